@@ -1,0 +1,16 @@
+using System;
+using Melnovo.Connect.Sdk.Authentication;
+
+namespace Melnovo.Connect.Sdk.Daemon.Legacy
+{
+    /// <summary>
+    /// Adds the session expiry to the base token cache; null when no expiry is known.
+    /// </summary>
+    public interface ILegacyConnectionTokenCache : IConnectionTokenCache
+    {
+        /// <summary>    
+        /// Expiry time for current session    
+        /// </summary>    
+        DateTime? ExpiryTime { get; set; }
+    }
+}

@@ -1,0 +1,112 @@
+namespace Ixvoto.Utilities.Errors
+{
+    /// <summary>
+    /// Error and warning states for a case study; it has the same kinds of states as
+    /// OptimizationSetErrorType, without an objective-function error.
+    /// </summary>
+    public enum CaseStudyErrorType
+    {
+        NoError,
+        VariablesError,
+        VariablesWarning,
+        Stale,
+        StaleError,
+        InputError,
+        SolverError
+    }
+
+    public enum ModelErrorType
+    {
+        /// <summary>
+        /// The no error
+        /// </summary>
+        NoError,
+        /// <summary>
+        /// The input error
+        /// </summary>
+        InputError,
+        /// <summary>
+        /// The not solved
+        /// </summary>
+        NotSolved,
+        /// <summary>
+        /// The stale
+        /// </summary>
+        Stale,
+        /// <summary>
+        /// The input warning
+        /// </summary>
+        InputWarning,
+        /// <summary>
+        /// The thermo warning
+        /// </summary>
+        ThermoWarning,
+        /// <summary>
+        /// The disconnected
+        /// </summary>
+        Disconnected,
+        /// <summary>
+        /// The custom error
+        /// </summary>
+        CustomError,
+        /// <summary>
+        /// The custom warning
+        /// </summary>
+        CustomWarning,
+        /// <summary>
+        /// These members have no summaries; each names a fluid, curve or model type that was not
+        /// propagated.
+        /// </summary>
+        UnPropagatedFluidTypeError,
+        UnPropagatedCurveTypeError,
+        UnPropagatedModelTypeError,
+    }
+
+    public enum OptimizationSetErrorType
+    {
+        /// <summary>
+        /// The no error
+        /// </summary>
+        NoError,
+        /// <summary>
+        /// The objective function error
+        /// </summary>
+        ObjectiveFunctionError,
+        /// <summary>
+        /// The variables error
+        /// </summary>
+        VariablesError,
+        /// <summary>
+        /// The variables warning
+        /// </summary>
+        VariablesWarning,
+        /// <summary>
+        /// Optimization set is stale
+        /// </summary>
+        Stale,
+        /// <summary>
+        /// Optimization set is stale with an error
+        /// </summary>
+        StaleError,
+        /// <summary>
+        /// The input error
+        /// </summary>
+        InputError,
+        /// <summary>
+        /// The solver error
+        /// </summary>
+        SolverError
+    }
+
+    /// <summary>
+    /// Describes an object for status analysis and pushes its error state up to the owning object.
+    /// </summary>
+    public interface IAnalyzeStatus
+    {
+        string GetObjectDescription();
+
+        void SetErrorStatusOnOwner();
+
+        string GetOwnerName();
+    }
+}

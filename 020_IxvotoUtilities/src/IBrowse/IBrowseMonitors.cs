@@ -1,0 +1,30 @@
+namespace Ixvoto.Utilities.IBrowse
+{
+    /// <summary>
+    /// The member names are used as identifiers for the browse monitors.
+    /// </summary>
+    public enum IBrowseMonitors
+    {
+        ModelHierarchyWithGraphicsCDM,
+        ModelHierarchy,
+        ModelHierarchyWithGraphics,
+        ModelHierarchyMainFlowSheet,
+        ModelHierarchy_NoSubModel,
+        SimulationHierarchy,
+        SimulationSlateHierarchy,
+        ConnectionModels,
+        ScenarioCommands,
+        OptimizerSetVariables,
+        FlatView,
+        LibraryRepositoryComponents,
+        SimulationHierarchyInExcel,
+        DataSetProperties,
+        TagCollectionQuery,
+        TagMappings,
+        IDataPoints,
+        Log,
+        SimulationExtensionData,
+        CaseStudyVariableParameters,
+        PrintInfo,
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Ixvoto.Utilities.IData
+{
+    /// <summary>
+    /// Holds sets of mappings used throughout the Variant framework
+    /// </summary>
+    public static class SupportedKeywordMapping
+    {
+        /// <summary>
+        /// Maps a list of <see cref="SupportedKeywords"/> by their enum name structure as a string
+        /// e.g {"Clear",<see cref="SupportedKeywords.Clear"/>}
+        /// </summary>
+        public static IDictionary<string, SupportedKeywords> KeywordDictionary { get { return SupportedKeywordDictionary.Value; } }
+
+        private static readonly Lazy<IDictionary<string, SupportedKeywords>> SupportedKeywordDictionary =
+            new Lazy<IDictionary<string, SupportedKeywords>>(() =>
+            {
+                // Keys are the enum member names, compared case-sensitively. ToDictionary would
+                // throw on duplicate names coming from aliased values that share a name.
+                var supportedKeywordMap = ((SupportedKeywords[])Enum.GetValues(typeof(SupportedKeywords)))
+                .ToDictionary(el => el.ToString());
+
+                return supportedKeywordMap;
+            });
+    }
+}

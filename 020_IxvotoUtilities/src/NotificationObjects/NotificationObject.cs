@@ -1,0 +1,52 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
+
+namespace Ixvoto.Utilities.NotificationObjects
+{
+    public abstract class NotificationObject : INotificationObject
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            PropertyChanged?.Invoke(this, e);
+        }
+
+        [NotifyPropertyChangedInvocator]
+        protected bool SetProperty<T>(ref T backingField, T value, [CallerMemberName] string propertyName = null)
+        {
+            // One default comparer per type, cached in a static map shared by all instances.
+            if (!TypeComparers.TryGetValue(typeof(T), out var comparer))
+                TypeComparers[typeof(T)] = comparer = EqualityComparer<T>.Default;
+
+            // Equal values raise no event and return false.
+            if (comparer.Equals(backingField, value))
+                return false;
+
+            // Assigned before notifying, so handlers reading the property see the new value.
+            backingField = value;
+            OnPropertyChanged(propertyName);
+
+            return true;
+        }
+
+        protected bool SetPropertyIfNotNegative(string propertyName, ref int backingField, int value)
+        {
+            // Negatives are rejected without notifying; zero passes.
+            if (value < 0)
+                return false;
+
+            return SetProperty(ref backingField, value, propertyName);
+        }
+
+        private static readonly IDictionary<System.Type, IEqualityComparer> TypeComparers = new Dictionary<System.Type, IEqualityComparer>();
+    }
+}

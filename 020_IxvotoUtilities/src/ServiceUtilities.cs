@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.ServiceProcess;
+
+namespace Ixvoto.Utilities
+{
+    public static class ServiceUtilities
+    {
+        public static ServiceControllerStatus GetServiceStatus(string serviceName)
+        {
+            using (var runningService = new ServiceController(serviceName))
+            {
+                return runningService.Status;
+            }
+        }
+
+        public static bool IsServiceRunning(string serviceName)
+        {
+            using (var runningService = new ServiceController(serviceName))
+            {
+                return runningService.Status == ServiceControllerStatus.Running;
+            }
+        }
+
+        public static bool IsServiceStopped(string serviceName)
+        {
+            using (var runningService = new ServiceController(serviceName))
+            {
+                return runningService.Status == ServiceControllerStatus.Stopped;
+            }
+        }
+
+        public static bool IsServiceInstalledAndRunning(string serviceName, out bool installed)
+        {
+            installed = false;
+            var isRunning = false;
+            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.Equals(serviceName, StringComparison.OrdinalIgnoreCase));
+            if (service != null)
+            {
+                installed = true;
+                isRunning = service.Status == ServiceControllerStatus.Running;
+            }
+
+            return isRunning;
+        }
+    }
+}

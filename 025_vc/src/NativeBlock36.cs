@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Opaque native block; the declared Size of 36 bytes sets its layout.
+/// </summary>
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
+internal struct NativeBlock36
+{
+	private long data;
+}

@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Opaque native struct; the declared Size of 16 bytes sets its layout.
+/// </summary>
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 16)]
+[UnsafeValueType]
+internal struct _lldiv_t
+{
+	private long data;
+}

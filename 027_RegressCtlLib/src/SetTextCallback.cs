@@ -1,0 +1,7 @@
+namespace RegressCtlLib
+{
+    /// <summary>
+    /// Carries the status text to be shown when invoked.
+    /// </summary>
+    public delegate void SetTextCallback(string text);
+}

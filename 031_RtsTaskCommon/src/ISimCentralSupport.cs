@@ -1,0 +1,13 @@
+using System;
+
+namespace RtsTaskCommon
+{
+	public interface ISimCentralSupport
+	{
+		/// <summary>
+		/// target picks process, user or machine scope, as in Environment.SetEnvironmentVariable.
+		/// </summary>
+		void SetEnvironmentVariable(string variable, string value, EnvironmentVariableTarget target);
+		(string apsHandle, IOsProcess apsProcess) ConfirmApsIsRunning(string apsInstanceName);
+	}
+}

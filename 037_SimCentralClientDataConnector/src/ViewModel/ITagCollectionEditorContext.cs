@@ -1,0 +1,11 @@
+namespace SimCentral.Client.DataConnector.ViewModel {
+    /// <summary>
+    /// Context shared with the tag collection editor.
+    /// </summary>
+    public interface ITagCollectionEditorContext : System.ComponentModel.INotifyPropertyChanged {
+        /// <summary>
+        /// Gets or sets the ActiveTagCollection
+        /// </summary>
+        SimCentral.Client.DataConnector.Model.Model.ITagCollection ActiveTagCollection { get; set; }
+    }
+}

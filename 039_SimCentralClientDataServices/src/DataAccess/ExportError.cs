@@ -1,0 +1,18 @@
+namespace SimCentral.Client.DataServices.DataAccess
+{
+    /// <summary>
+    /// Export Errors
+    /// </summary>
+    public enum ExportError
+    {
+        /// <summary>
+        /// No error.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Export simulation is too large.
+        /// </summary>
+        TooLarge
+    }
+}

@@ -1,0 +1,12 @@
+namespace SimCentral.Client.DataServices.DataModel
+{
+    /// <summary>
+    /// Update progress for a model.
+    /// </summary>
+    public enum ModelUpdateState
+    {
+        Indeterminate,
+        InProgress,
+        Done
+    }
+}

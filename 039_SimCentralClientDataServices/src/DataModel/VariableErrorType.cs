@@ -1,0 +1,12 @@
+namespace SimCentral.Client.DataServices.DataModel
+{
+    /// <summary>
+    /// Ordered by severity.
+    /// </summary>
+    public enum VariableErrorType
+    {
+        None,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,45 @@
+namespace SimCentral.Client.IConfig.NuGet.ASB.Common.Data {
+    using System;
+    using System.CodeDom.Compiler;
+    using System.ServiceModel;
+    using System.ServiceModel.Channels;
+    using System.Xml;
+    using System.Xml.Serialization;
+    using Enum=System.Enum;
+    
+    
+    /// <summary>
+    /// Specifies the current state of the operation.
+    /// </summary>
+    [GeneratedCodeAttribute("System.Xml", "4.0.30319.34230")]
+    [SerializableAttribute()]
+    [XmlTypeAttribute(Namespace="urn:data.asb.se.com:1")]
+    [XmlRootAttribute(Namespace="urn:data.asb.se.com:1", IsNullable=false)]
+    public enum OperationState {
+        
+        /// <summary>
+        /// Pending
+        /// </summary>
+        Pending,
+        
+        /// <summary>
+        /// OnGoing
+        /// </summary>
+        OnGoing,
+        
+        /// <summary>
+        /// Complete
+        /// </summary>
+        Complete,
+        
+        /// <summary>
+        /// CancelRequested
+        /// </summary>
+        CancelRequested,
+        
+        /// <summary>
+        /// Cancelled
+        /// </summary>
+        Cancelled,
+    }
+}

@@ -1,0 +1,18 @@
+namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
+    
+    
+    /// <summary>
+    /// Chooses where cryptographic configuration is read from; Custom leaves the store to other
+    /// code.
+    /// </summary>
+    public enum CryptographicConfigurationRepositoryType {
+        
+        ASBFrameworkRegistry,
+        
+        XmlFile,
+        
+        SqlServer,
+        
+        Custom,
+    }
+}

@@ -1,0 +1,10 @@
+namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
+    
+    
+    public enum SharedKeySelectorType {
+        
+        SolutionName,
+        
+        UserAuthenticationToken,
+    }
+}

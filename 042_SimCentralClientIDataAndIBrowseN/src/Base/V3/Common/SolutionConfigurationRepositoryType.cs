@@ -1,0 +1,14 @@
+namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
+    
+    
+    public enum SolutionConfigurationRepositoryType {
+        
+        ASBFrameworkRegistry,
+        
+        XmlFile,
+        
+        SqlServer,
+        
+        Custom,
+    }
+}

@@ -1,0 +1,40 @@
+namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop.DragDropInstantiator
+{
+    using System.ComponentModel.Composition;
+    using SimCentral.Client.DataServices.Helpers;
+    using SimCentral.Client.DataServices.Interfaces;
+
+    /// <summary>
+    /// DragDropTernaryPhaseDiagramInstantiator Drag Drop Handler Class.
+    /// </summary>
+    [Export(typeof(IDragDropInstantiator))]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    public class DragDropTernaryPhaseDiagramInstantiator : IDragDropInstantiator
+    {
+        /// <summary>
+        /// Gets the type of the object.
+        /// </summary>
+        /// <value>
+        /// The type of the object.
+        /// </value>
+        public string ObjectType
+        {
+             // The key matches the palette item's Name. A duplicate ObjectType breaks the
+             // instantiate handler's dictionary.
+             get { return "TernaryPhaseDiagram_Content"; }
+        }
+
+        /// <summary>
+        /// Instantiates the specified new object.
+        /// </summary>
+        /// <param name="flowsheet">The flowsheet.</param>
+        /// <param name="dropNodeInfo">The drop node information.</param>
+        /// <returns>Whether the create was successful</returns>
+        public bool Instantiate(IFlowsheet flowsheet, GraphicalContainerInfo dropNodeInfo)
+        {
+            // The object is created from the drop info's Type with no explicit name, so the
+            // flowsheet names it.
+            return flowsheet.CreateObject(dropNodeInfo.Type, null, dropNodeInfo.GraphicalDoubles, dropNodeInfo.Strings);
+        }
+    }
+}

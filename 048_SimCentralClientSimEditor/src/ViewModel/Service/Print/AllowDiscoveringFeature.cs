@@ -1,0 +1,12 @@
+using Ixvoto.Utilities.DependencyContainer;
+
+namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
+{
+    /// <summary>
+    /// Marks the feature name checked by ExportAndPrint through IExperimentalFeatures.
+    /// </summary>
+    [SimCentralFeatureAttribute("Canvas+Export")]
+    public class AllowDiscoveringFeature
+    {
+    }
+}

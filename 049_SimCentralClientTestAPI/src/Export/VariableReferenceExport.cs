@@ -1,0 +1,26 @@
+#pragma warning disable
+
+using SimCentralClientAPI;
+using SimCentralEngineAPI;
+using SimCentralWebApi;
+using SimCentral.Client.Test.API;
+using Microsoft.CSharp.RuntimeBinder;
+using Newtonsoft.Json;
+using System.Dynamic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace SimCentral.Client.Test.API.Export
+{
+/// <summary>
+/// Exporter for VariableReference
+/// </summary>
+[System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
+public class VariableReferenceExport
+{
+    public async Task<dynamic> CheckVariableReferences(dynamic input) 
+    {
+         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableReferenceManager>().CheckVariableReferences(input);
+    }
+}
+}

@@ -1,0 +1,47 @@
+namespace SimCentral.Client.View.History
+{
+    using System.Windows;
+    using System.Windows.Controls;
+    using Ixvoto.Utilities;
+    using Ixvoto.Utilities.DependencyContainer;
+    using SimCentral.Client.DataServices.Interfaces;
+    using SimCentral.Client.View.Resources;
+    using SimCentral.Client.ViewModel.History;
+
+    /// <summary>
+    /// Interaction logic for HistoryManagerView.xaml
+    /// </summary>
+    [IUIServices.UILayout.ExportSimplePane("HistoryManagerView", "HistoryManagerHeader", typeof(HistoryResources), Infragistics.Windows.DockManager.InitialPaneLocation.DockableFloating, false, X = 254d, Y = 178d, DefaultHeight = 200, DefaultWidth = 460)]
+    public partial class HistoryManagerView : UserControl
+    {
+        /// <summary>
+        /// Initializes a new instance of the HistoryManagerView class.
+        /// </summary>
+        public HistoryManagerView()
+        {
+            DiagnosticUtilities.LogConstruction(this.GetType());
+
+            this.InitializeComponent();
+
+            this.Loaded += this.HistoryManagerViewLoaded;
+            this.Unloaded += this.HistoryManagerViewUnloaded;
+        }
+
+        private void HistoryManagerViewUnloaded(object sender, RoutedEventArgs e)
+        {
+            // The direct cast throws if DataContext was replaced with another type; it relies on
+            // the Loaded handler having set a HistoryManagerViewModel.
+            HistoryManagerViewModel hmvm = (HistoryManagerViewModel)this.DataContext;
+            // Cleanup happens on every unload, and a fresh view model is built on the next load,
+            // so each load-unload pair owns exactly one view model.
+            hmvm.CleanUp();
+        }
+
+        private void HistoryManagerViewLoaded(object sender, RoutedEventArgs e)
+        {
+            // A new view model is created on each load rather than once in the constructor,
+            // because the previous one was cleaned up on unload.
+            this.DataContext = new HistoryManagerViewModel(ServiceProvider.Instance.GetService<IClientDataModel>());
+        }
+    }
+}

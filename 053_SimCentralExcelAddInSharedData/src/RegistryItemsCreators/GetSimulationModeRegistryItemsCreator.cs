@@ -1,0 +1,74 @@
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
+using System;
+using System.Globalization;
+
+namespace SimCentral.ExcelAddIn.SharedData.RegistryItemsCreators
+{  
+    /// <summary>
+    /// Builds the path that reads a simulation's mode, either live or from a named snapshot.
+    /// </summary>
+    class GetSimulationModeRegistryItemsCreator : IRegistryItemsCreator<ZaldeLinFormula>
+    {
+        private const string SimMode = "Sim::{0}:SimulationMode";
+        private const string FormatWithSnapshot = "@\"{1}\"";
+
+        /// <summary>
+        /// Create a Get Simulation Mode item registry
+        /// </summary>
+        /// <param name="formula">The ZaldeLin formula.</param>
+        /// <returns>The formed registry item from the specified formula</returns>
+        public string Create(ZaldeLinFormula formula)
+        {
+            if (formula == null)
+            {
+                throw new ArgumentNullException("formula");
+            }
+            formula.Trim();
+
+            // With snapshot S1 this gives Sim::Sim1:SimulationMode@"S1". Without a snapshot, the
+            // second format argument is not passed.
+            string simulationMode = !string.IsNullOrEmpty(formula.SnapshotName)
+                ? "Sim::{0}:SimulationMode@\"{1}\""
+                : SimMode;
+            string registryItem = !string.IsNullOrEmpty(formula.SnapshotName) ? string.Format(CultureInfo.InvariantCulture, simulationMode, formula.SimulationName, formula.SnapshotName) : string.Format(CultureInfo.InvariantCulture, simulationMode, formula.SimulationName);
+
+            return registryItem;
+        }
+
+        /// <summary>
+        /// Gets the actual item value.
+        /// </summary>
+        /// <param name="itemValue">The item value.</param>
+        /// <returns>The actual item value of the specified itemValue</returns>
+        public object GetActualValue(Variant itemValue)
+        {
+            // If the data source does not have the value then it returns null
+            VariantReader reader = new VariantReader(itemValue);
+            // A missing value and a missing payload both give null.
+            if (reader.Value?.Payload == null)
+            {
+                return null;
+            }
+
+            return reader.GetAsString();
+        }
+
+        /// <summary>
+        /// Determines whether the specified item is valid.
+        /// </summary>
+        /// <param name="formula">The ZaldeLin formula.</param>
+        /// <returns>
+        ///   <c>true</c> if [is valid item] [the specified formula]; otherwise, <c>false</c>.
+        /// </returns>
+        public bool IsValidItem(ZaldeLinFormula formula)
+        {
+            if (formula == null)
+            {
+                throw new ArgumentNullException("formula");
+            }
+            // Only the simulation is required, and a snapshot is optional.
+            return !string.IsNullOrEmpty(formula.SimulationName);
+        }
+    }
+}

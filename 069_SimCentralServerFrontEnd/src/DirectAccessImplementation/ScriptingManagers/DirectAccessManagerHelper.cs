@@ -1,0 +1,199 @@
+using Ixvoto.Utilities;
+using Ixvoto.Utilities.Logging;
+using Ixvoto.Utilities.Saving;
+using System;
+using System.ComponentModel.Composition;
+using System.Threading.Tasks;
+using JetBrains.Annotations;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using Newtonsoft.Json;
+using SimCentral.Server.ApplicationServices.UoWProcessor;
+using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
+using SimCentral.Server.LibraryManagement.Engineering.Fluids;
+using SimCentral.Server.LibraryManagement.Interfaces;
+using SimCentral.Server.LibraryManagement.Managers;
+using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Factory;
+using SimCentral.Server.SimulationBuilding.Interfaces;
+using SimCentral.Server.Utils.Messages;
+using SimCentral.Server.SimulationBuilding.Managers;
+
+namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers
+{
+    public static class DirectAccessUtilMethods
+    {
+
+        /// <summary>
+        /// Analyzes, solves and saves only when the revision has grown past the one seen before the
+        /// change, for example 5 against 4; otherwise nothing runs and it reports ModelNotReady
+        /// with an already-completed Saved.Yes.
+        /// </summary>
+        public static (AnalyzeAndSolveStatus, Task<Saved>) AnalyzeSolveAndSaveSimulation(ISimulation sim,
+            bool isAnalyzeOnly, long revision, bool persistDefaultSnapshot)
+        {
+            if (sim.Revision > revision)
+            {
+                // A false result from AnalyzeAndSolve maps to ModelNotReady, but the save still
+                // runs.
+                var status = sim.AnalyzeAndSolve(new WorkInProgress(),
+                    isAnalyzeOnly)
+                    ? AnalyzeAndSolveStatus.Success
+                    : AnalyzeAndSolveStatus.ModelNotReady;
+                return (status, sim.Save(persistDefaultSnapshot));
+            }
+
+            return (AnalyzeAndSolveStatus.ModelNotReady, Task.FromResult(Saved.Yes));
+        }
+
+        /// <summary>
+        /// Saves only when the simulation revision has moved past the given one.
+        /// </summary>
+        public static Task<Saved> SaveSimulation(ISimulation sim, long revision, bool persistDefaultSnapshot)
+        {
+            if (sim.Revision > revision)
+            {
+                return sim.Save(persistDefaultSnapshot);
+            }
+
+            return Task.FromResult(Saved.Yes);
+        }
+        /// <summary>
+        /// After a library change, compiles it, notifies clients and updates either the one
+        /// simulation named by the work item or every simulation; it does nothing if the library
+        /// revision has not grown.
+        /// </summary>
+        public static (AnalyzeAndSolveStatus, Task<Saved>) AnalyzeSolveLibraryAndSimulation(
+            ILibrary library, ISimObject simObject, ISimSessionInternal session, long revision,
+            UnitOfWorkMsg uowMsg, ISimulationManager simulationManager)
+        {
+            if (library.Revision > revision)
+            {
+                var libraryFile = LibManager.FetchLibraryFile(library.Name);
+                var primary = new PrimaryKey(uowMsg.Namespace, uowMsg.NameKey);
+
+                var wip = new WorkInProgress();
+                // Compilation fills wip, which the simulation updates and the final SendUpdate
+                // then use, so it has to run first.
+                LibraryManagement.Repository.LibraryFile.CompileLibrary(uowMsg, primary, simObject, wip);
+
+
+                libraryFile?.Update(session.SessionId);
+
+                SimSession.NotifyClients(library, uowMsg);
+                
+                Task<Saved> saved;
+                // A key in the simulation namespace touches only that simulation and cleans its
+                // reference data; any other key updates all simulations, keeps their reference
+                // data and clears their undo/redo stacks.
+                if (primary.InSimulationNamespace)
+                {
+                    var simName = UpdateUoWProcessor.ExtractSimulationNameFromWorkItem(uowMsg);
+                    var sim = simulationManager.FindSimulation(simName);
+
+                    saved = simulationManager.UpdateSimulationAfterLibraryChange(wip,
+                        uowMsg, (ISimulationInternal)sim, cleanRefDB: true);
+                }
+                else
+                {
+                    saved = simulationManager.UpdateAllSimulationAfterLibraryChange(
+                        session.SessionId,
+                        wip,
+                        uowMsg,
+                        cleanAllRefDB: false,
+                        clearUndoRedoStacks: true);
+                }
+                
+                if (simObject is FluidType fluidType)
+                {
+                    fluidType.ClearAllDirtyFlag();
+                }
+
+                simulationManager.Communication.SendUpdate(wip);
+
+                // saved.Result blocks until the save finishes, so the returned task is already
+                // complete.
+                return (AnalyzeAndSolveStatus.Success, Task.FromResult(saved.Result));
+            }
+
+
+            return (AnalyzeAndSolveStatus.ModelNotReady, Task.FromResult(Saved.Yes));
+        }
+    }
+
+    [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "Unity.IncorrectMethodSignature")]
+    [Export(typeof(IDirectAccessManager))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class FlowsheetManager : SimulationBasedDirectAccessManager
+    {
+        [ImportingConstructor]
+        public FlowsheetManager() : base()
+        {
+            RequestProcessors = DirectAccessMethodAttribute.Discover(this);
+        }
+
+        protected override System.Collections.Generic.IReadOnlyDictionary<string, (IDirectAccessMethodDefinition, Func<ISimSessionInternal, Request, ISimulation, System.Threading.CancellationToken, Task<DirectAccessMethodReturnValue>>)> RequestProcessors { get; }
+
+        #region Direct Access Methods
+
+        /// <summary>
+        /// Request parameters: [0] target, [1] equation name, [2] formula; exactly three are
+        /// required.
+        /// </summary>
+        [DirectAccessMethod(true, DirectAccessMethodAttribute.UndoRedoWorkFlow.ClearStack)]
+        public static Task<DirectAccessMethodReturnValue> CreateEquation(ISimSessionInternal session,
+             [NotNull] Request request, ISimulation simulation, System.Threading.CancellationToken cancellationToken)
+        {
+            ApiValidator.ValidateNumberOfParametersToBeEqual(request.Parameters.Length, 3);
+            ApiValidator.ValidateForString(request.Parameters[1], out var name, "name");
+            ApiValidator.ValidateForString(request.Parameters[2], out var formula, "formula");
+            try
+            {
+                using (new SimulationBuilder.RequiredSimLocker(simulation, shouldConsiderAsModification: true))
+                {
+                    //remember initial revision
+                    var initialSimulationRevision = simulation.Revision;
+
+                    // Default placement and size of the new equation on the main flowsheet.
+                    const double defaultHeight = 30.0;
+                    const double defaultWidth = 140.0;
+
+                    var graphicalProperties = new GraphicalProperties()
+                    {
+                        X = 70, Y = 15, Height = defaultHeight, Width = defaultWidth
+                    };
+
+                    var result = simulation.MainFlowsheet.AddFlowsheetEquation(name, formula, graphicalProperties);
+                    // A null result means the name was rejected and no revisions change.
+                    if (result != null)
+                    {
+                        // it is required to separate simulation modification from simobject modification
+                        // because we use simobject revision in undo/redo process
+                        unchecked
+                        {
+                            ++(result.Revision);
+                            // The simulation revision must end above initialSimulationRevision,
+                            // otherwise the analyze, solve and save below is skipped.
+                            ++(simulation.Revision);
+                        }
+
+                        return Task.FromResult(ReturnHelper.AsModificationChange(
+                            new Response(StatusMsg.State.Done,
+                                OperationState.Success, JsonConvert.SerializeObject(result.Name)),
+                            DirectAccessUtilMethods.AnalyzeSolveAndSaveSimulation(simulation, false,
+                                initialSimulationRevision, true)));
+                    }
+
+                    return Task.FromResult(ReturnHelper.AsError("Name is invalid"));
+                }
+            }
+            catch (Exception e)
+            {
+                LogUtilities.LogInfo("Server: CreateEquation API failed " + e.Message);
+                return Task.FromResult(ReturnHelper.AsError(e.ToString()));
+            }
+        }
+
+        #endregion
+    }
+}

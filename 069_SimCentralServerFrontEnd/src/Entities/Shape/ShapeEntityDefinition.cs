@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using Newtonsoft.Json;
+using SimCentral.Server.FrontEnd.Entities.Base;
+using SimCentral.Server.FrontEnd.Services;
+using SimCentral.Server.SimulationBuilding.Engineering.SimulationBuilder;
+using SimCentral.Server.SimulationBuilding.Interfaces;
+using SimCentral.Server.Shared;
+
+namespace SimCentral.Server.FrontEnd.Entities.Shape
+{
+    [Export(typeof(IGraphicalEntitySerializer)), PartCreationPolicy(CreationPolicy.Shared)]
+    [Export(typeof(IEntityDefinition))]
+    public class ShapeEntityDefinition : IGraphicalEntitySerializer
+    {
+        /// <summary>
+        /// The default size is 70 by 70, given as a width and height pair.
+        /// </summary>
+        private static readonly (double width, double height) DefaultSize = (70, 70);
+
+        #region Implementation of IEntityDefinition
+
+        public SimObject.ItemTypes RelatedType => SimObject.ItemTypes.Shape;
+
+        public string Name => "Shape";
+
+        public GraphicalObjectDefinition GraphicalObjectDefinition => GraphicalObjectDefinition.GraphicalObject;
+
+        /// <summary>
+        /// Shapes hold no child graphical objects, so asking for them throws.
+        /// </summary>
+        public object GetGraphicalObjects(IGraphicalContainer simObject)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Only the type, id and name are sent; every Get*Properties list returns null to match.
+        /// </summary>
+        public object GetJson(ISimObject simObject)
+        {
+            var myCGO = (ICanvasGraphicalObject)simObject;
+            var id = myCGO.ObjectId;
+            return new
+            {
+                type = myCGO.ItemTypeString,
+                id = id,
+                name = myCGO.Name,
+            };
+        }
+
+        public IReadOnlyCollection<string> GetStringAndEnumProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetIntProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetBoolProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetArrayObjectProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetObjectProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetDoubleProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetLongProperties()
+        {
+            return null;
+        }
+
+        public IReadOnlyCollection<string> GetDictionaryProperties()
+        {
+            return null;
+        }
+        #endregion
+    }
+}

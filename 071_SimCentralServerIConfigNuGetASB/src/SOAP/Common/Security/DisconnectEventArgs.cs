@@ -1,0 +1,34 @@
+using System;
+
+namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common.Security
+{
+    /// <summary>
+    /// Carries the id of a connection being closed. The id stays writable after construction.
+    /// </summary>
+    public class DisconnectEventArgs : EventArgs
+    {
+        #region Private Data
+
+        private Guid mConnectionId = Guid.Empty;
+
+        #endregion
+        #region Constructor
+
+        public DisconnectEventArgs(Guid connectionId)
+        {
+            this.mConnectionId = connectionId;
+        }
+
+        #endregion
+
+        #region Properties
+
+        public Guid ConnectionId
+        {
+            get { return this.mConnectionId; }set { this.mConnectionId = value; }
+
+        }
+
+        #endregion
+    }
+}

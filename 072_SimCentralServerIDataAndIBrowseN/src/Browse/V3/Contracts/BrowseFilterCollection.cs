@@ -1,0 +1,11 @@
+using System.Collections.ObjectModel;
+
+namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts {
+    #region Archestra
+    /// <summary>
+    /// Represents Archestra's collection of BrowseFilters.
+    /// </summary>
+    public class BrowseFilterCollection : ObservableCollection<BrowseFilter> {
+    }
+    #endregion
+}

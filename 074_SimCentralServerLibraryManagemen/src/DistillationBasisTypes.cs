@@ -1,0 +1,11 @@
+namespace SimCentral.Server.LibraryManagement.Interfaces
+{
+    /// <summary>Distillation Basis data types used as parameters.</summary>
+    public enum DistillationBasisTypes
+    {
+        /// <summary>Volume data type.</summary>
+        volume,
+        /// <summary>Weight data type.</summary>
+        weight
+    };
+}

@@ -1,0 +1,14 @@
+namespace NewCode
+{
+    using SimCentral.Server.SimulationBuilding.Engineering.Repository;
+    using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+    using SimCentral.Server.SimulationBuilding.Interfaces;
+
+    /// <summary>
+    /// Hands out the ModelKernel that the implementer works with.
+    /// </summary>
+    public interface IModelKernelProvider
+    {
+        ModelKernel GetModelKernel();
+    }
+}

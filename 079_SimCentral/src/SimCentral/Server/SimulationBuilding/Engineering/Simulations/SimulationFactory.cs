@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using SimCentral.Server.LibraryManagement.Shared.Uom;
+using SimCentral.Server.SimulationBuilding.Managers;
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.Logging;
+
+namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
+{
+    /// <summary>
+    /// A factory for creating and loading the next generation simulations.
+    /// </summary>
+    public abstract class SimulationFactory : ISimulationFactory, ISimulationFactoryForTest
+    {
+        // Private
+        protected readonly ISimulationManager simulationManager;
+        protected readonly IUomManager uomManager;
+
+        // Constructors
+        protected SimulationFactory(ISimulationManager simulationManager, IUomManager uomManager)
+        {
+            this.simulationManager = simulationManager;
+            this.uomManager = uomManager;
+        }
+
+        // Test Passthrough
+        // Intention is to test desktop session code (Ngt::CreateSsnWithDefaultSim) w/o injecting a desktop dependency.
+        // Makes it a bit easier to work with hard to test code.
+        public ISimulation CallerSuppliedSimForTest(System.Func<ISimulationManager, IUomManager, ISimulation> action)
+        {
+            return action(simulationManager, uomManager);
+        }
+
+        // public
+        public ISimulation CreateSimulationFromXml(int sessionId, XElement element)
+        {
+            // The simulation name is read from the XML before loading so the instance exists
+            // before the lock is taken.
+            ISimulation sim = NewCode.Simulation.CreateInstance(GetSimulationName(element), simulationManager, uomManager);
+
+            // Holding MainSimSync across registration and load keeps other threads from seeing a
+            // half-loaded simulation.
+            lock (sim.MainSimSync)  // can't let anyone else in until the load is complete.
+            {
+                ISimulationManager simManager = ServiceProvider.Instance.GetService<ISimulationManager>();
+                // The session is registered before the load so the loader can find it.
+                simManager.AddSessionToSimulationSession(sessionId, sim);
+
+                LoadSimulation(sessionId, sim, element);
+
+                if (sim == null)
+                {
+                    // something went wrong during load, and the simulation has been removed
+                    var tuple = simManager.Simulations.FirstOrDefault(a => a.Item1 == sim);
+                    if (tuple != null)
+                    {
+                        simManager.Simulations.Remove(tuple);
+                        tuple.Item2.Clear();
+                    }
+                    return null;
+                }
+                
+                return sim;
+            }
+        }
+
+        public static string GetSimulationName(XElement element)
+        {
+            // Name lookup is namespace-qualified; an element without this Name child throws on
+            // reading Value.
+            XNamespace ns = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
+            return element.Element(ns + "Name").Value;
+        }
+
+        // abstract
+        public abstract void LoadSimulation(int sessionId, ISimulation simulation, XElement element);
+    }
+}

@@ -1,0 +1,24 @@
+#region using directives
+
+using SimCentral.Server.SimulationBuilding.Interfaces;
+
+#endregion using directives
+
+namespace SimCentral.Server.SimulationBuilding
+{
+    /// <summary>
+    /// Optimization set names must be non-empty and unique.
+    /// </summary>
+    internal class OptimizationSetNamingRule : IItemTypeNamingRule
+    {
+        #region Public Properties
+
+        public bool CanBeEmpty => false;
+
+        public bool CanBeDuplicated => false;
+
+        public string FriendlyName => "optimization set";
+
+        #endregion Public Properties
+    }
+}

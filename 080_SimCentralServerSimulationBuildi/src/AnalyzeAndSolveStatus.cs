@@ -1,0 +1,17 @@
+namespace SimCentral.Server.SimulationBuilding.Interfaces
+{
+    /// <summary>
+    /// Failed is the zero value, so a default result reads as Failed.
+    /// </summary>
+    public enum AnalyzeAndSolveStatus
+    {
+        /// <summary>
+        /// Analyze and Solve Failed
+        /// </summary>
+        Failed,
+        /// <summary>
+        /// Analyze and Solve Completed Successfully
+        /// </summary>
+        Succeeded,
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace SimCentral.Server.SimulationBuilding.Interfaces
+{
+    /// <summary>
+    /// This provides information as to whether the object represented by an Item.cs file is a "single curve" or an
+    /// "isobaric/isothermal set of curves". This effects how the curve is solved.
+    /// </summary>
+    public enum CurveCardinality
+    {
+        /// <summary>
+        /// Tells whether one curve is solved or an isobaric set of curves.
+        /// </summary>
+        Single,
+        MultipleIsobaric
+    }
+}

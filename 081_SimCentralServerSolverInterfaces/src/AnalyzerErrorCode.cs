@@ -1,0 +1,11 @@
+namespace SimCentral.Server.Solver.Interfaces
+{
+    /// <summary>
+    /// Overall status of an analysis pass.
+    /// </summary>
+    public enum AnalyzerErrorCode
+    {
+        NoError = 0,
+        Failed = 1
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Windows.Forms;
+
+namespace TDMCtlLib
+{
+    /// <summary>
+    /// Enum used to identify whether the application hosting TDMCtlLib is EXCEL, TDM or OTHERS
+    /// </summary>
+    public enum e_ApplicationType
+    {
+        /// <summary>
+        /// Values are 0, 1, 2 in this order.
+        /// </summary>
+        EXCEL, TDM, OTHERS
+    };
+}//end namespace
