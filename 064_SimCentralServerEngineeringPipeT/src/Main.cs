@@ -3,9 +3,9 @@ using System.Linq;
 
 using Ixvoto.Utilities;
 using SimCentral.Server.Engineering.PipeTable.Rev1;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
-using Severity = ZaldeLin.SimCentral.Interfaces.Severity;
+using Severity = SimSci.SimCentral.Interfaces.Severity;
 
 namespace SimCentral.Server.Engineering.PipeTable
 {

@@ -4,9 +4,9 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Ixvoto.Utilities.Logging;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
-using Severity = ZaldeLin.SimCentral.Interfaces.Severity;
+using Severity = SimSci.SimCentral.Interfaces.Severity;
 
 namespace SimCentral.Server.Engineering.PipeTable
 {

@@ -2,7 +2,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 {
 	using System;
 
-	using ZaldeLin.SimCentral.Interfaces;
+	using SimSci.SimCentral.Interfaces;
 
 	public class ExternalEquationSetTypeErrorArgs : EventArgs
 	{

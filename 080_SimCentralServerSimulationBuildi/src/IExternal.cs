@@ -4,7 +4,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;
     using SimCentral.Server.Solver.Interfaces;
-    using ZaldeLin.SimCentral.Interfaces;
+    using SimSci.SimCentral.Interfaces;
 
     /// <summary>
     /// Interface for IExternalDLL class wrapper.

@@ -1,6 +1,6 @@
 namespace SimCentral.Server.SimulationBuilding.Interfaces
 {
-    using ZaldeLin.SimCentral.Interfaces;
+    using SimSci.SimCentral.Interfaces;
 
     /// <summary>
     /// External equation type error/warning - e.g. Input array of wrong dimension

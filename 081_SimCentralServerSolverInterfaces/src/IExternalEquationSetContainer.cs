@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Server.Solver.Interfaces
 {

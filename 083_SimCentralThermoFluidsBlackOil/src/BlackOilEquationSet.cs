@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
 
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Thermo.Fluids.BlackOil
 {

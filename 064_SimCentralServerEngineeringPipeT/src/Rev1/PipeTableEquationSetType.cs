@@ -1,7 +1,7 @@
 using System;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
-using Severity = ZaldeLin.SimCentral.Interfaces.Severity;
+using Severity = SimSci.SimCentral.Interfaces.Severity;
 
 namespace SimCentral.Server.Engineering.PipeTable.Rev1
 {

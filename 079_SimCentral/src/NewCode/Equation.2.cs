@@ -19,7 +19,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.Shared;
 using SolutionEngine;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace NewCode
 {

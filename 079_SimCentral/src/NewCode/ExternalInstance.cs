@@ -7,7 +7,7 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Server.Engineering.RatebasedRandomPacking
 {
@@ -7,7 +7,7 @@ namespace SimCentral.Server.Engineering.RatebasedRandomPacking
     /// Class Main.
     /// Provides the <see cref="IExternalClass"/> to create an external type for the PRI.rateBasedRandomPacking model.
     /// </summary>
-    /// <seealso cref="ZaldeLin.SimCentral.Interfaces.IExternalClass" />
+    /// <seealso cref="SimSci.SimCentral.Interfaces.IExternalClass" />
     public sealed class Main : IExternalClass, IDisposable
     {
         /// <summary>

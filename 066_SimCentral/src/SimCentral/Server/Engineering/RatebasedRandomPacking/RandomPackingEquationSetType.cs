@@ -8,7 +8,7 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Ixvoto.Utilities.Logging;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 #endregion
 
@@ -43,7 +43,7 @@ public class CoefficientDatum
 ///     Class RandomPackingEquationSetType.
 ///     Provides the <see cref="IExternalEquationSetType" /> for the PRI.rateBasedRandomPacking model.
 /// </summary>
-/// <seealso cref="ZaldeLin.SimCentral.Interfaces.IExternalEquationSetType" />
+/// <seealso cref="SimSci.SimCentral.Interfaces.IExternalEquationSetType" />
 public sealed class RandomPackingEquationSetType : IExternalEquationSetType, IDisposable
 {
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
 using Ixvoto.Utilities.Logging;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
 {

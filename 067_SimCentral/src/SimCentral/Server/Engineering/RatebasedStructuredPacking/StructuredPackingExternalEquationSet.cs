@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Ixvoto.Utilities.Logging;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
 {

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using System.IO;
 using System.Xml;
 
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using Ixvoto.Utilities.Logging;
 using System.Diagnostics;
 

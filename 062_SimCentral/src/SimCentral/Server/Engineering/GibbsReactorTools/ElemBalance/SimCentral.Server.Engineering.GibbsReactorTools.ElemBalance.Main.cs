@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using Ixvoto.Utilities.Logging;
 
 namespace SimCentral.Server.Engineering.GibbsReactorTools.ElemBalance

@@ -10,7 +10,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.ThermoPackages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.Solver.Interfaces;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 {

@@ -14,7 +14,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using SolutionEngine.SolutionEngine;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
@@ -419,7 +419,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
             }
         }
         
-        private static void UpdateParameterValue(ZaldeLin.SimCentral.Interfaces.IExternalEquationSet externalEqnSet, int index, IParameterInstance parameter)
+        private static void UpdateParameterValue(SimSci.SimCentral.Interfaces.IExternalEquationSet externalEqnSet, int index, IParameterInstance parameter)
         {
         }
 

@@ -1,5 +1,5 @@
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
 {

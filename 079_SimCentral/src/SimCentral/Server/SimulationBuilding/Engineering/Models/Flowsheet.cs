@@ -50,7 +50,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.Operations;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using SolutionEngine.Solvers;
 using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 using IVariableData = SimCentral.Server.SimulationBuilding.Interfaces.IVariableData;

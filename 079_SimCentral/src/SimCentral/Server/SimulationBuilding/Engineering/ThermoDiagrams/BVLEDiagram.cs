@@ -8,7 +8,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Plot2D;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

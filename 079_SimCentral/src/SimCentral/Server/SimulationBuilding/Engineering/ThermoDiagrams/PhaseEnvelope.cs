@@ -13,7 +13,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Plot2D;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using ZaldeLin.SimCentral.Interfaces;
+    using SimSci.SimCentral.Interfaces;
     using SolutionEngine;
     using System;
     using System.Collections.Generic;

@@ -10,7 +10,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.TernaryDiagrams;
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.TernaryDiagrams.CanvasRendering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using ZaldeLin.SimCentral.Interfaces;
+using SimSci.SimCentral.Interfaces;
 using SolutionEngine;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,11 @@
+namespace SimSci.SimCentral.Interfaces
+{
+    /// <summary>
+    /// Data type of an external equation set's parameter.
+    /// </summary>
+    public enum DataType
+    {
+        Double,
+        String,
+    }
+}
