@@ -155,7 +155,7 @@ namespace SimCentral.Thermo.Fluids.BlackOil
 
         /// <summary>
         /// Reads "name=value" (name in any case). A missing, unreadable or out-of-range value
-        /// is kept as the type's error and gives NaN.
+        /// gives NaN, and the first such one is kept as the type's error.
         /// </summary>
         private double ReadParameter(string[] parameters, string name, double min, double max)
         {
@@ -173,12 +173,12 @@ namespace SimCentral.Thermo.Fluids.BlackOil
                     return value;
                 }
 
-                errorMsg = string.Format(CultureInfo.InvariantCulture, "Black Oil parameter {0} = '{1}' is outside {2} to {3}",
+                errorMsg ??= string.Format(CultureInfo.InvariantCulture, "Black Oil parameter {0} = '{1}' is outside {2} to {3}",
                     name, parameter.Substring(index + 1).Trim(), min, max);
                 return double.NaN;
             }
 
-            errorMsg = string.Format(CultureInfo.InvariantCulture, "Black Oil parameter {0} is missing", name);
+            errorMsg ??= string.Format(CultureInfo.InvariantCulture, "Black Oil parameter {0} is missing", name);
             return double.NaN;
         }
 
