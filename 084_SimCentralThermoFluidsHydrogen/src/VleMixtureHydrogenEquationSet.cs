@@ -98,13 +98,9 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
         readonly List<string> variables0 = new List<string>
         { "P", "T", "VF", "LF", "MW", "H", "V", "U","S", "rho","z[OH2]","z[PH2]", "Hl", "Hv", "Vv", "Vl", "Ul", "Uv", "Sl", "Sv", "rhov","rhol","mu","muv","mul" };
 
-        /// <summary>
-        /// The last three names are cp, cpl, cpv, but the constants place Cpv at 26 and Cpl at 27,
-        /// so the name in slot 26 and the value stored there differ in phase.
-        /// </summary>
         readonly List<string> variables1 = new List<string>
         { "P", "T", "VF", "LF", "MW", "H", "V", "U","S", "rho","z[OH2]","z[PH2]", "Hl", "Hv", "Vv", "Vl", "Ul", "Uv", "Sl", "Sv", "rhov","rhol",
-            "mu","muv","mul","cp","cpl","cpv" };
+            "mu","muv","mul","cp","cpv","cpl" };
 
         readonly List<string> variablesWithOutTransport = new List<string>
         { "P", "T", "VF", "LF", "MW", "H", "V", "U","S", "rho","z[OH2]","z[PH2]", "Hl", "Hv", "Vv", "Vl", "Ul", "Uv", "Sl", "Sv", "rhov","rhol" };
