@@ -6,7 +6,7 @@ namespace Ixvoto.Utilities
     /// <summary>
     /// Application configuration settings
     /// </summary>
-    public interface IAppSettings : ISimSciPerfCounterSettings, IExperimentalFeatures, IDiagnosticsFlags
+    public interface IAppSettings : IZaldeLinPerfCounterSettings, IExperimentalFeatures, IDiagnosticsFlags
     {
         /// <summary>
         /// Sets the <see cref="IExperimentalFeatures.IsExperimentalFeatureOn"/> using the specified value.

@@ -78,6 +78,22 @@ namespace Ixvoto.Utilities.DependencyContainer
             get;
         }
 
+        /// <summary>
+        /// The "EnabledFeatures" list of addin.json; empty when it has none.
+        /// </summary>
+        public IEnumerable<string> EnabledFeatures => GetStrings("EnabledFeatures");
+
+        /// <summary>
+        /// The "BlackListedParts" list of addin.json (parts left out of composition); empty when
+        /// it has none.
+        /// </summary>
+        public IEnumerable<string> BlackListedParts => GetStrings("BlackListedParts");
+
+        private IEnumerable<string> GetStrings(string key)
+        {
+            return configuration?[key] is JArray values ? values.Values<string>() : new string[0];
+        }
+
         public JObject Configuration
         {
             get

@@ -1,6 +1,7 @@
 #region using System, ...
 using Ixvoto.Utilities.Logging;
 
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Reflection;
 using System.Collections.Generic;

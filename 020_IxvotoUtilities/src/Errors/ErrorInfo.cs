@@ -6,7 +6,7 @@ namespace Ixvoto.Utilities.Errors
     /// Class to handle error information
     /// </summary>
     /// <typeparam name="T">Error type - ModelErrorType, SpyErrorType, etc</typeparam>
-    public class ErrorInfo<T> : ErrorWarningInfo<T>
+    public class ErrorInfo<T> : ErrorWarningInfo<T>, IErrorInfo<T>
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="ErrorInfo&lt;T&gt;" /> class

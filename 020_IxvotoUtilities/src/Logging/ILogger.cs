@@ -16,7 +16,8 @@ namespace Ixvoto.Utilities.Logging
         Warning,
         WriteLine,
         Info,
-        Debug
+        Debug,
+        Diagnostic
     }
 
     /// <summary>

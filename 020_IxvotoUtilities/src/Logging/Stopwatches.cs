@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
+using Ixvoto.Utilities.Logging.Measure;
 
 namespace Ixvoto.Utilities.Logging
 {
@@ -247,7 +248,7 @@ namespace Ixvoto.Utilities.Logging
             {
                 var label = agg.Label;
                 var sw = agg.Sw;
-                strings.Add(Measure.FormatEndMeasurement(
+                strings.Add(AutoStopwatch.FormatEndMeasurement(
                     DateTime.Now,
                     Environment.CurrentManagedThreadId,
                     0,

@@ -3,7 +3,7 @@ namespace Ixvoto.Utilities
     /// <summary>
     /// Shared by settings and counters so that both expose the same on/off switch.
     /// </summary>
-    public interface ISimSciPerfCounterSettings
+    public interface IZaldeLinPerfCounterSettings
     {
         /// <summary>
         /// Gets or sets a value indicating whether [enable counters].

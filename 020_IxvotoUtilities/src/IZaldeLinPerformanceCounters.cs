@@ -6,7 +6,7 @@ namespace Ixvoto.Utilities
     /// Counters are addressed by name. Increments and decrements come in matched pairs and are
     /// expected to balance.
     /// </summary>
-    public interface ISimSciPerformanceCounters : ISimSciPerfCounterSettings
+    public interface IZaldeLinPerformanceCounters : IZaldeLinPerfCounterSettings
     {
         /// <summary>
         /// Increments the specified counter name.

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Ixvoto.Utilities
+{
+    public static class DictionaryUtilities
+    {
+        /// <summary>
+        /// Adds the entry unless the key is already there; true when it was added.
+        /// </summary>
+        public static bool TryAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            if (dictionary.ContainsKey(key))
+            {
+                return false;
+            }
+
+            dictionary.Add(key, value);
+            return true;
+        }
+
+        public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(this IReadOnlyDictionary<TKey, TValue> dictionary)
+        {
+            return dictionary?.ToDictionary(pair => pair.Key, pair => pair.Value);
+        }
+
+        /// <summary>
+        /// "label: key=value, key=value".
+        /// </summary>
+        public static string ToStringCommaDelimited<TValue>(string label, IDictionary<string, TValue> dictionary)
+        {
+            return label + ": " + string.Join(", ", dictionary.Select(pair => pair.Key + "=" + pair.Value));
+        }
+
+        /// <summary>
+        /// The label, then one "key = value" line per entry.
+        /// </summary>
+        public static string ToStringNewLineDelimited<TValue>(string label, IDictionary<string, TValue> dictionary)
+        {
+            return EnumerableUtilities.ToStringNewLineDelimited(label, dictionary.Select(pair => pair.Key + " = " + pair.Value));
+        }
+    }
+
+    public static class EnumerableUtilities
+    {
+        /// <summary>
+        /// The label on the first line, then each item on its own indented line.
+        /// </summary>
+        public static string ToStringNewLineDelimited(string label, IEnumerable<string> items)
+        {
+            return label + System.Environment.NewLine + string.Join(System.Environment.NewLine, items.Select(item => "  " + item));
+        }
+    }
+}
