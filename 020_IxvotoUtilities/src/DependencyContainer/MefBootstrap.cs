@@ -160,11 +160,18 @@ namespace Ixvoto.Utilities.DependencyContainer
             }
             catch (CompositionException ex)
             {
-                foreach (var rootCause in ex.RootCauses)
-                {
-                    LogUtilities.LogError(rootCause);
-                }
+                LogRootCauses(ex);
                 throw;
+            }
+        }
+
+        // A method of its own: Mono's MEF has no RootCauses, and there only a method that reads it
+        // fails to load.
+        private static void LogRootCauses(CompositionException ex)
+        {
+            foreach (var rootCause in ex.RootCauses)
+            {
+                LogUtilities.LogError(rootCause);
             }
         }
 

@@ -611,7 +611,18 @@ namespace Ixvoto.Utilities.Env
 
         private static void InheritSecurityPermissions(string destFileName)
         {
-            FileSecurity dirInfo = File.GetAccessControl(Path.GetDirectoryName(destFileName));
+            FileSecurity dirInfo;
+            try
+            {
+                dirInfo = File.GetAccessControl(Path.GetDirectoryName(destFileName));
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No Windows access rules here (Mono on Linux): the file keeps the permissions it
+                // was given by the move.
+                return;
+            }
+
             // Clears the protection flag so the file takes the inheritable rules of its folder.
             // The descriptor read from the folder is then written onto the file.
             dirInfo.SetAccessRuleProtection(false, false);
