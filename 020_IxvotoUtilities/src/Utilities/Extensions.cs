@@ -112,6 +112,35 @@ namespace Ixvoto.Utilities.Utilities
             return false;
         }
 
+        /// <summary>
+        /// At most maxLength characters: the first ones, or with truncateFront the last ones.
+        /// </summary>
+        public static string Truncate(this string value, int maxLength, bool truncateFront = false)
+        {
+            if (value == null || value.Length <= maxLength)
+            {
+                return value;
+            }
+
+            return truncateFront ? value.Substring(value.Length - maxLength) : value.Substring(0, maxLength);
+        }
+
+        /// <summary>
+        /// Indexes of the values whose magnitude exceeds the tolerance, largest first, at most
+        /// maxCount of them; greaterThanMax counts those left out beyond maxCount, and
+        /// indexOfLargest is the first index returned (-1 if none).
+        /// </summary>
+        public static IEnumerable<int> SortByAbsoluteValue(this IReadOnlyList<double> values, int maxCount, double tolerance, out int indexOfLargest, out int greaterThanMax)
+        {
+            var sorted = Enumerable.Range(0, values.Count)
+                                   .Where(i => Math.Abs(values[i]) > tolerance || double.IsNaN(values[i]))
+                                   .OrderByDescending(i => double.IsNaN(values[i]) ? double.PositiveInfinity : Math.Abs(values[i]))
+                                   .ToList();
+            greaterThanMax = Math.Max(0, sorted.Count - maxCount);
+            indexOfLargest = sorted.Count > 0 ? sorted[0] : -1;
+            return sorted.Take(maxCount);
+        }
+
         public static T CompileEx<T>(this Expression<T> expression)
         {
             return expression.Compile();
