@@ -19,9 +19,10 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
         [DataMemberAttribute]
         public List<RoleMsg> Roles
         {
-            // This property has no setter, so callers fill the list held in the field instead of
+            // Only the serializer sets this property, so callers fill the list held in the field instead of
             // replacing it.
             get { return roleDetails; }
+            private set { roleDetails = value; }
         }
 
         // public IExtensibleDataObject data member to make the Add-A-Service-Reference "just work" nicely
@@ -33,10 +34,10 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
         #region Private Fields
 
         /// <summary>
-        /// This field is readonly and starts empty, so on a locally built instance Roles is never
+        /// This field starts empty, so on a locally built instance Roles is never
         /// null.
         /// </summary>
-        private readonly List<RoleMsg> roleDetails = new List<RoleMsg>();
+        private List<RoleMsg> roleDetails = new List<RoleMsg>();
 
         #endregion Private Fields
     }

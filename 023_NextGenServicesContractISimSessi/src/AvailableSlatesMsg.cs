@@ -19,9 +19,10 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
         [DataMemberAttribute]
         public List<SlateMsg> Slates
         {
-            // This property has no setter, so slates are added to the list held in the field
+            // Only the serializer sets this property, so slates are added to the list held in the field
             // rather than replacing it.
             get { return slateDetails; }
+            private set { slateDetails = value; }
         }
 
         // public IExtensibleDataObject data member to make the Add-A-Service-Reference "just work" nicely
@@ -33,10 +34,10 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
         #region Private Fields
 
         /// <summary>
-        /// This field is readonly and starts empty, so on a locally built instance Slates is never
+        /// This field starts empty, so on a locally built instance Slates is never
         /// null.
         /// </summary>
-        private readonly List<SlateMsg> slateDetails = new List<SlateMsg>();
+        private List<SlateMsg> slateDetails = new List<SlateMsg>();
 
         #endregion Private Fields
     }

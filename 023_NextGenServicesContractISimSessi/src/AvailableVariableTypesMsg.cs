@@ -19,9 +19,10 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
         [DataMemberAttribute]
         public List<VariableTypeMsg> VariableTypes
         {
-            // This property has no setter, so variable types are added to the list held in the
+            // Only the serializer sets this property, so variable types are added to the list held in the
             // field rather than replacing it.
             get { return variableTypes; }
+            private set { variableTypes = value; }
         }
 
         // public IExtensibleDataObject data member to make the Add-A-Service-Reference "just work" nicely
@@ -33,10 +34,10 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
         #region Private Fields
 
         /// <summary>
-        /// This field is readonly and starts empty, so on a locally built instance VariableTypes is
+        /// This field starts empty, so on a locally built instance VariableTypes is
         /// never null.
         /// </summary>
-        private readonly List<VariableTypeMsg> variableTypes = new List<VariableTypeMsg>();
+        private List<VariableTypeMsg> variableTypes = new List<VariableTypeMsg>();
 
         #endregion Private Fields
     }

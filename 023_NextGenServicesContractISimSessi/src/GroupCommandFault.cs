@@ -7,7 +7,7 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
     /// </summary>
     [DataContract(Name = "GroupCommandFault", 
         Namespace = "http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.8.1/GroupCommandFault")]
-    internal class GroupCommandFault
+    public class GroupCommandFault
     {
         // the individual faults that occurred
         [DataMember]

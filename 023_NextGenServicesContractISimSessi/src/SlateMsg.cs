@@ -7,10 +7,9 @@ namespace NextGenServices.Contract.ISimSessionService.Messages {
     public class SlateMsg : IResponse, IRequest, System.Runtime.Serialization.IExtensibleDataObject {
         
         /// <summary>
-        /// Readonly and created with the object, so local code can always add to it without a null
-        /// check.
+        /// Created with the object, so local code can always add to it without a null check.
         /// </summary>
-        private readonly Dictionary<string, string> variableTypes = new Dictionary<string, string>();
+        private Dictionary<string, string> variableTypes = new Dictionary<string, string>();
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         public string Name {
@@ -49,12 +48,13 @@ namespace NextGenServices.Contract.ISimSessionService.Messages {
         }
         
         /// <summary>
-        /// Get-only collection member. The data contract serializer fills the existing dictionary,
-        /// so a setter is not needed.
+        /// The data contract serializer runs no constructor or field initializer, so it sets the
+        /// dictionary it reads through the private setter.
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         public Dictionary<string, string> VariableTypes {
             get { return this.variableTypes; }
+            private set { this.variableTypes = value; }
         }
         
         public System.Runtime.Serialization.ExtensionDataObject ExtensionData {

@@ -11,16 +11,15 @@ namespace NextGenServices.Contract.ISimSessionService.Messages {
     public class VariableTypeMsg : System.Runtime.Serialization.IExtensibleDataObject {
 
         /// <summary>
-        /// Created in the constructor and exposed get-only, so callers add units instead of
-        /// replacing the collection.
+        /// Created in the constructor; only the serializer replaces it, so callers add units
+        /// instead of replacing the collection.
         /// </summary>
-        private readonly System.Collections.ObjectModel.Collection<string> units;
+        private System.Collections.ObjectModel.Collection<string> units;
 
         /// <summary>
-        /// Initialized inline and readonly, so ConversionFactors is never null on an instance built
-        /// locally.
+        /// Initialized inline, so ConversionFactors is never null on an instance built locally.
         /// </summary>
-        private readonly List<ConversionFactor> conversionFactors = new List<ConversionFactor>();
+        private List<ConversionFactor> conversionFactors = new List<ConversionFactor>();
 
         /// <summary>
         /// Default constructor
@@ -56,6 +55,7 @@ namespace NextGenServices.Contract.ISimSessionService.Messages {
         [System.Runtime.Serialization.DataMemberAttribute()]
         public System.Collections.ObjectModel.Collection<string> Units {
             get { return this.units; }
+            private set { this.units = value; }
         }
         
         [System.Runtime.Serialization.DataMemberAttribute()]
@@ -121,6 +121,7 @@ namespace NextGenServices.Contract.ISimSessionService.Messages {
         [System.Runtime.Serialization.DataMemberAttribute()]
         public List<ConversionFactor> ConversionFactors {
             get { return this.conversionFactors; }
+            private set { this.conversionFactors = value; }
         }
         
         /// <summary>
