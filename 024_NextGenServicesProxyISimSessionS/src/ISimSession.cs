@@ -1,3 +1,6 @@
+using NextGenServices.Contract.ISimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
+
 namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
     using System;
     

@@ -1,3 +1,6 @@
+using NextGenServices.Contract.ISimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
+
 namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
