@@ -992,7 +992,7 @@ namespace SimCentral.Server.FrontEnd
             }
             else
             {
-                result.Status = StatusMsg.State.Ready;
+                result.Status = StatusMsg.State.CmdNotFound;
                 result.History = "Command not found.";
             }
 
@@ -1285,7 +1285,7 @@ namespace SimCentral.Server.FrontEnd
             foreach (var cmdHandle in unitOfWorkHandles)
             {
                 var unitOfWorkMessage = new UnitOfWorkWithStatusMessage { CommandStatus = this.GetCmdStatus(cmdHandle) };
-                if (unitOfWorkMessage.CommandStatus.Status == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Complete)
+                if (unitOfWorkMessage.CommandStatus.Status == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success)
                 {
                     unitOfWorkMessage.UnitOfWorkMessage = this.GetCommandResult<UnitOfWorkMsg>(cmdHandle);
                 }

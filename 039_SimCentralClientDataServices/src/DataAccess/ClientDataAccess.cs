@@ -231,7 +231,7 @@ namespace SimCentral.Client.DataServices.DataAccess
 
                     if (serverInfo != null)
                     {
-                        processId = serverInfo.processId;
+                        processId = serverInfo.ProcessId;
                     }
                 }
 
@@ -249,7 +249,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                     var thermoServerInfo = proxy.GetThermoServerVersion();
                     if (thermoServerInfo != null)
                     {
-                        thermoVersion = thermoServerInfo.version;
+                        thermoVersion = thermoServerInfo.Version;
                     }
                 }
 
@@ -285,7 +285,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                     var serverInfo = proxy.GetServerInfo();
                     if (serverInfo != null)
                     {
-                        version = serverInfo.version;
+                        version = serverInfo.Version;
                     }
                 }
 
@@ -994,7 +994,7 @@ namespace SimCentral.Client.DataServices.DataAccess
 
                 // Reads the copied data with the handle captured at send time, not the callback
                 // argument.
-                AddCommand(handle, _ => tcs.SetResult(proxy.GetCopyRecordsMsg(handle).copiedData));
+                AddCommand(handle, _ => tcs.SetResult(proxy.GetCopyRecordsMsg(handle).CopiedData));
             }
             catch (CommunicationObjectFaultedException ex)
             {
@@ -1901,7 +1901,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                 var simulationMsg = new SimulationMsg
                 {
                     ObjectId = simulation.ObjectId,
-                    isRevert = isRevert
+                    IsRevert = isRevert
                 };
 
                 var handle = proxy.CloseSim(simulationMsg);

@@ -152,7 +152,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                     Remove( handle );
 
                     DiagClientCmdLogging.LogInfo( "DiagClientCmdLogging - Command completed" );
-                    if (commandStatus.Status == StatusMsg.State.SUCCESS)
+                    if (commandStatus.Status == StatusMsg.State.Success)
                         {
                         // Call the callback on the UI thread.
                         completedCommands.Enqueue( new Tuple<int, Action<int>>( handle, callback ) );
@@ -246,10 +246,10 @@ namespace SimCentral.Client.DataServices.DataAccess
 
         private static bool IsFinished( StatusMsg.State messageState )
             {
-            return messageState == StatusMsg.State.SUCCESS ||
-                   messageState == StatusMsg.State.ERROR ||
-                   messageState == StatusMsg.State.CANCEL ||
-                   messageState == StatusMsg.State.VOID;
+            return messageState == StatusMsg.State.Success ||
+                   messageState == StatusMsg.State.Error ||
+                   messageState == StatusMsg.State.Aborted ||
+                   messageState == StatusMsg.State.CmdNotFound;
             }
 
         /// <summary>

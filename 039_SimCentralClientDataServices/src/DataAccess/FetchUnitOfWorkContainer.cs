@@ -191,20 +191,20 @@ namespace SimCentral.Client.DataServices.DataAccess
         }
 
         /// <summary>
-        /// Successful, Errors and Warnings results are left untouched here. Every other state drops
+        /// Success and Error results are left untouched here. Every other state drops
         /// its handle after it is handled.
         /// </summary>
         private void ProcessReceivedMessage(KeyValuePair<int, UnitOfWorkWithStatusMessage> message)
         {
-            if (message.Value.CommandStatus.Status != StatusMsg.State.Successful && message.Value.CommandStatus.Status != StatusMsg.State.Errors && message.Value.CommandStatus.Status != StatusMsg.State.Warnings)
+            if (message.Value.CommandStatus.Status != StatusMsg.State.Success && message.Value.CommandStatus.Status != StatusMsg.State.Error)
             {
                 // A work item that is still processing is passed on to the message container.
-                if (message.Value.CommandStatus.Status == StatusMsg.State.Processing)
+                if (message.Value.CommandStatus.Status == StatusMsg.State.Working)
                 {
                     messages.Add(message.Value.UnitOfWorkMessage);
                     LogUtilities.DiagBenchmarkNoisy.LogInfo("DiagBenchmarkNoisy - UnitOfWorkMessage - Add");
                 }
-                else if (message.Value.CommandStatus.Status != StatusMsg.State.NotStarted)
+                else if (message.Value.CommandStatus.Status != StatusMsg.State.CmdNotFound)
                 {
                     ProcessCommandFailure(message.Value.CommandStatus, message.Key);
                 }

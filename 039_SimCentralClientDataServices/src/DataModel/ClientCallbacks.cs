@@ -63,7 +63,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <param name="pendingTask"></param>
         public void OnExportLibrary(ISimSessionService.SimSessionService.ExportLibraryMsg msg, string exportPath, TaskCompletionSource<bool> pendingTask)
         {
-            OnExportExtracted(msg, exportPath, msg.stream, "Export Library status can't be null.", pendingTask);
+            OnExportExtracted(msg, exportPath, msg.ExportStream, "Export Library status can't be null.", pendingTask);
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <param name="pendingTask"></param>
         public void OnExportLibrary(ISimSessionService.SimSessionService.ExportLibraryMsg msg, TaskCompletionSource<Stream> pendingTask)
         {
-            OnExportExtracted(msg, pendingTask, msg.stream, "Export Library status can't be null.");
+            OnExportExtracted(msg, pendingTask, msg.ExportStream, "Export Library status can't be null.");
         }
 
         /// <summary>
@@ -87,24 +87,24 @@ namespace SimCentral.Client.DataServices.DataModel
             try
             {
                 AssertUtilities.IsNotNull(msg, "Export Simulation status can't be null.");
-                if (msg.commandStatus == NextGenServices.Proxy.ISimSessionService.SimSessionService.ExportSimulationMsg.CmdStatus.Success)
+                if (msg.CommandStatus == NextGenServices.Proxy.ISimSessionService.SimSessionService.ExportSimulationMsg.CmdStatus.Success)
                 {
                     if (!deflateStream)
                     {
-                        WriteToFile(exportPath, msg.stream);
+                        WriteToFile(exportPath, msg.ExportStream);
                         action.SetResult(ExportError.None);
                     }
                     else
                     {
                         // The decompressed stream is disposed by the using block only after
                         // WriteToFile has fully copied it to disk.
-                        using (DeflateStream decompressedStream = DeflateCompressionUtilities.Decompress(msg.stream))
+                        using (DeflateStream decompressedStream = DeflateCompressionUtilities.Decompress(msg.ExportStream))
                         {
                             var tempFileSize = WriteToFile(exportPath, decompressedStream);
 
                             // The logged sizes pair the compressed message length with the written
                             // file size, e.g. 2 MB received against 9 MB on disk.
-                            DiagnosticUtilities.LogCompressionDetailsEnd("Export", msg.GetType().Name, "Decompression", "Completed", msg.stream.Length, tempFileSize);
+                            DiagnosticUtilities.LogCompressionDetailsEnd("Export", msg.GetType().Name, "Decompression", "Completed", msg.ExportStream.Length, tempFileSize);
                             action.SetResult(ExportError.None);
                         }
                     }
@@ -116,7 +116,7 @@ namespace SimCentral.Client.DataServices.DataModel
                     // here.
                     LogUtilities.LogInfo("Export simulation unsuccessful as the message stream received from server is null.");
                     //Error returned from server
-                    if (msg.commandStatus == ISimSessionService.SimSessionService.ExportSimulationMsg.CmdStatus.TooLarge)
+                    if (msg.CommandStatus == ISimSessionService.SimSessionService.ExportSimulationMsg.CmdStatus.TooLarge)
                     {
                         action?.SetResult(ExportError.TooLarge);
                     }
@@ -308,11 +308,11 @@ namespace SimCentral.Client.DataServices.DataModel
             //Collection of missed libraries. Treat as special case and do not import model. Show user a message specifying missed libraries in a message box.
             if (!string.IsNullOrEmpty(msg.MissingLibraryNames))
             {
-                HandleSimulationMissedLibraries(msg.name, msg.MissingLibraryNames, true);
+                HandleSimulationMissedLibraries(msg.Name, msg.MissingLibraryNames, true);
                 return null;
             }
 
-            var sim = new Simulation(msg.name, msg.simObjectId, clientDataModel);
+            var sim = new Simulation(msg.Name, msg.SimObjectId, clientDataModel);
             SetImportedSimulationProperties(msg, sim);
 
             return sim;
@@ -328,13 +328,13 @@ namespace SimCentral.Client.DataServices.DataModel
             // The simulation is added to OpenSims before its unit of work is fetched, so results
             // arriving for it can be matched against the open list.
             clientDataModel.OpenSims.Add(simM);
-            simM.MainFlowsheet = new Flowsheet(simM, msg.flowsheetName);
+            simM.MainFlowsheet = new Flowsheet(simM, msg.FlowsheetName);
 
             clientDataModel.ClientDataAccess.FetchUnitOfWork(simM);
 
-            simM.CurrentSimulationMode = msg.impSimMode;
-            simM.ChangeSlate(new PrimaryKey(msg.impSimCurrentSlate));
-            simM.SolveSufficiencyMode = msg.solveSufficiencyMode;
+            simM.CurrentSimulationMode = msg.ImpSimMode;
+            simM.ChangeSlate(new PrimaryKey(msg.ImpSimCurrentSlate));
+            simM.SolveSufficiencyMode = msg.SolveSufficiencyMode;
 
             // A successful import clears any earlier missing-library record for the same name
             // (case-insensitive) and marks libraries as valid again.
@@ -375,13 +375,13 @@ namespace SimCentral.Client.DataServices.DataModel
             //Collection of missed libraries. Treat as special case and do not open sim. Show user a message specifying missed libraries in a message box.
             if (!string.IsNullOrEmpty(msg.MissingLibraryNames))
             {
-                HandleSimulationMissedLibraries(msg.name, msg.MissingLibraryNames, false);
+                HandleSimulationMissedLibraries(msg.Name, msg.MissingLibraryNames, false);
                 return;
             }
 
             // The mode is set at construction so it is in place before the opening-context
             // extension and the slate change run.
-            var sim = new Simulation(msg.name, msg.ObjectId, clientDataModel) { CurrentSimulationMode = msg.mode };
+            var sim = new Simulation(msg.Name, msg.ObjectId, clientDataModel) { CurrentSimulationMode = msg.Mode };
 
             Helpers.Helper.AddSimulationOpeningContextExtension(sim, isNewSim);
 
@@ -402,10 +402,10 @@ namespace SimCentral.Client.DataServices.DataModel
         private void SetSimulationProperties(ISimSessionService.SimSessionService.SimulationMsg msg, Simulation simM)
         {
             // Unlike import, the slate is changed before the simulation is added to OpenSims.
-            simM.ChangeSlate(new PrimaryKey(msg.currentSlateName));
+            simM.ChangeSlate(new PrimaryKey(msg.CurrentSlateName));
             clientDataModel.OpenSims.Add(simM);
-            simM.MainFlowsheet = new Flowsheet(simM, msg.fsmsg.Name);
-            simM.SolveSufficiencyMode = msg.solveSufficiencyMode;
+            simM.MainFlowsheet = new Flowsheet(simM, msg.Fsmsg.Name);
+            simM.SolveSufficiencyMode = msg.SolveSufficiencyMode;
 
             ClearSimulationMissedLibrary(simM.Name);
         }
@@ -1006,7 +1006,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             if (msg != null)
             {
-                GetHelpContainerObject(msg.libraryName, msg.modelName).LoadHelpObject(msg.helpContent);
+                GetHelpContainerObject(msg.LibraryName, msg.ModelName).LoadHelpObject(msg.Content);
             }
         }
 

@@ -209,7 +209,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
 
         private void UndoModelWhenSolveOnSufficiencyDisabled(string key)
         {
-            if (Simulation.CurrentSimulationMode != SimulationMode.SolveOnly && Simulation.IsSolveOnSufficiencyDisabled)
+            if (Simulation.CurrentSimulationMode != SimulationMode.Dynamics && Simulation.IsSolveOnSufficiencyDisabled)
             {
                 // After the forced solve, the snapshot is reverted again so the solve does not
                 // overwrite the restored values. Throws if no snapshot was stored under the key.

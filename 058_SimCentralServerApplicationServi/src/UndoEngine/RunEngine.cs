@@ -102,7 +102,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
         {
             // The cast assumes every ISimulation passed here also implements ISimulationInternal;
             // any other implementation throws InvalidCastException.
-            if (((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.Auto)
+            if (((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.On)
             {
                 var solveSufficiencyResult = RunUpdateUoW(new UpdateUoWProcessor(simulationManager, GetSolveUnitOfWorkMsg(simulation)));
                 result = result.With(solveSufficiencyResult);
@@ -591,7 +591,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
 
             // Only dynamic mode can ramp over time; the ramp starts at the current simulated time
             // and advances by the simulation's time step.
-            if (simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+            if (simulation.CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 // If we're in dynamic mode, we want to place a ramp command
                 simulation.SimulationDynamic.RampConductor.AddRamp(forInterval, simulation.TimeStep, varObject, variableValueToSet, simulation.Time.Value,
@@ -789,11 +789,11 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             var str = scenarioCommand.Arg1;
             if (str == "AUTO")
             {
-                basicStepMode = SolveSufficiencyEnabled.Auto;
+                basicStepMode = SolveSufficiencyEnabled.On;
             }
             if (str == "MANUAL")
             {
-                basicStepMode = SolveSufficiencyEnabled.Manual;
+                basicStepMode = SolveSufficiencyEnabled.Off;
             }
 
             Task<AnalyzeAndSolveResult> returnValue = null;
@@ -936,7 +936,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             }
 
             // When we change mode, clear all ramps - ticket# 4308
-            if (newMode != SimulationMode.Dynamic)
+            if (newMode != SimulationMode.Dynamics)
             {
                 simulation.ScenarioRampMonitor.ClearRampCommands();
             }
@@ -1048,8 +1048,8 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
         {
             var unitOfWork = GetSimulationUpdateUnitOfWorkMsg(simulation);
 
-            // Auto maps to "On" and every other value, including Manual, to "Off".
-            unitOfWork.DirtyItems[0].Strings = new Dictionary<string, string> { { "SolveSufficiencyMode", (solveSufficiencyEnabled == SolveSufficiencyEnabled.Auto ? "On" : "Off") } };
+            // On is sent as "On" and Off as "Off".
+            unitOfWork.DirtyItems[0].Strings = new Dictionary<string, string> { { "SolveSufficiencyMode", (solveSufficiencyEnabled == SolveSufficiencyEnabled.On ? "On" : "Off") } };
 
             unitOfWork.DirtyItems[0].Bools = new Dictionary<string, bool> { { "IsScenarioRun", true } };
 
@@ -1112,7 +1112,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 uow.DirtyItems = new[] { new ItemMsg { ItemType = "Snapshot", Name = snapshotName, ObjectRevision = snapshot.Revision, Bools = new Dictionary<string, bool>() } };
                 // Overwrite flags follow the stored snapshot's mode, while a new snapshot follows
                 // the simulation's current mode.
-                if (snapshot.SimulationMode == SimulationMode.Dynamic)
+                if (snapshot.SimulationMode == SimulationMode.Dynamics)
                 {
                     uow.DirtyItems[0].Bools.Add("IsOverwriteSnapshotWithHistory", true);
                     uow.DirtyItems[0].Bools.Add("SnapshotWithHistory", true);
@@ -1127,7 +1127,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             {
                 // New snapshots get no IsScenarioRun flag, unlike the overwrite path.
                 uow.NewItems = new[] { new ItemMsg { ItemType = "Snapshot", Name = snapshotName, ObjectRevision = -1 } };
-                if (simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+                if (simulation.CurrentSimulationMode == SimulationMode.Dynamics)
                 {
                     uow.NewItems[0].Bools = new Dictionary<string, bool>() { { "SnapshotWithHistory", true } };
                 }

@@ -290,7 +290,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 // A rename, or a dynamics run or single step while already in dynamic mode,
                 // empties both stacks. Commands recorded before that point are not replayed
                 // afterwards.
-                if (dirtyItem.Strings.ContainsKey("Rename") || (simulation.CurrentSimulationMode == SimulationMode.Dynamic &&
+                if (dirtyItem.Strings.ContainsKey("Rename") || (simulation.CurrentSimulationMode == SimulationMode.Dynamics &&
                     (dirtyItem.Strings.ContainsKey("DynamicsMode") || dirtyItem.Strings.ContainsKey("DynamicsSingleStep"))))
                     ClearAllUndoRedoStack();
             }
@@ -448,7 +448,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
 
         private void SetAnalyzeInDynamicsMode()
         {
-            if (simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+            if (simulation.CurrentSimulationMode == SimulationMode.Dynamics)
                 simulation.IsNeedAnalyzeNextTimeStep = true;
         }
 

@@ -478,7 +478,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 HistoryLoader.AddDefaultHistoryConfiguration(simulation);
             }
 
-            if (isFluidTypeParameter && simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+            if (isFluidTypeParameter && simulation.CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 simulation.SimulationDynamic.RefreshHistory();
             }

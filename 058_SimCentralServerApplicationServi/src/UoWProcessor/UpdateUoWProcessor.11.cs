@@ -64,7 +64,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         private static AnalyzeAndSolveStatus TurnSosOnEmmOffAnalyzeAndSolve(ISimulation simulation, bool extendedManualMode)
         {
             ((ISimulationInternal)simulation).UpdateExtendedManualModeToAvoidMutipleAnalyzeSolve(extendedManualMode);
-            ((ISimulationInternal)simulation).SolveSufficiencyMode = SolveSufficiencyEnabled.Enabled;
+            ((ISimulationInternal)simulation).SolveSufficiencyMode = SolveSufficiencyEnabled.On;
             simulation.SolnSimulation.NeedsSolving = true;
 
             if (!simulation.AnalyzeAndSolve(new WorkInProgress(), false, (IModelBase)((ISimulationInternal)simulation).MainIFlowsheet))
@@ -435,12 +435,12 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         {
             // The returned flags are the previous states, so the caller can restore them;
             // prevSolveSufficiency is true when it was already disabled.
-            var prevSolveSufficiency = ((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.Disabled;
+            var prevSolveSufficiency = ((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.Off;
             var prevExtendedManualMode = simulation.IsExtendedManualMode;
 
             if (!prevSolveSufficiency)
             {
-                ((ISimulationInternal)simulation).SolveSufficiencyMode = SolveSufficiencyEnabled.Disabled;
+                ((ISimulationInternal)simulation).SolveSufficiencyMode = SolveSufficiencyEnabled.Off;
             }
 
             if (!prevExtendedManualMode)

@@ -71,7 +71,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     {
                         if (item.Bools.TryGetValue("Process", out bool specProcess))
                         {
-                            newVar.UpdateIsSpecifiedInMode(SimulationMode.ProcessMode, specProcess, null, simulation);
+                            newVar.UpdateIsSpecifiedInMode(SimulationMode.Process, specProcess, null, simulation);
                         }
 
                         if (item.Bools.TryGetValue("FluidFlow", out bool specFluid))
@@ -81,7 +81,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
                         if (item.Bools.TryGetValue("Dynamics", out bool specDynamic))
                         {
-                            newVar.UpdateIsSpecifiedInMode(SimulationMode.DynamicMode, specDynamic, null, simulation);
+                            newVar.UpdateIsSpecifiedInMode(SimulationMode.Dynamics, specDynamic, null, simulation);
                         }
 
                         // The value is read from Doubles["Value"] only when IsSetByUser is
@@ -223,7 +223,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     if (sim != null && disabledAutoSolve)
                     {
                         // Enable us to solve again at the next call
-                        sim.SolveSufficiencyMode = SolveSufficiencyEnabled.Enabled;
+                        sim.SolveSufficiencyMode = SolveSufficiencyEnabled.On;
                     }
 
                     if (sim != null)
@@ -244,10 +244,10 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // When the caller asks not to solve and save, automatic solving is switched off for
             // the rest of this batch, and the out flag tells ProcessUnitOfWork to switch it back
             // on; a simulation that is already disabled is left as it is and the flag stays false.
-            if (sim != null && !solveAndSave && sim.SolveSufficiencyMode == SolveSufficiencyEnabled.Enabled)
+            if (sim != null && !solveAndSave && sim.SolveSufficiencyMode == SolveSufficiencyEnabled.On)
             {
                 // Disables sim solves
-                sim.SolveSufficiencyMode = SolveSufficiencyEnabled.Disabled;
+                sim.SolveSufficiencyMode = SolveSufficiencyEnabled.Off;
                 disabledAutoSolve = true;
             }
 

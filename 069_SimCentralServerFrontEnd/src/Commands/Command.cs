@@ -133,12 +133,12 @@ namespace SimCentral.Server.FrontEnd.Commands
 		}
 
 		/// <summary>
-		/// Marks the command Complete rather than Aborted, so the aborted checks in Execute do not
+		/// Marks the command Success rather than Aborted, so the aborted checks in Execute do not
 		/// fire. The token only stops a task that has not started yet.
 		/// </summary>
 		public void Stop()
 		{
-			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Complete, OperationState.Complete, CommandState.History);
+			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Success, OperationState.Complete, CommandState.History);
 			cancellationTokenSource.Cancel();
 			Untrack();
 		}
@@ -179,7 +179,7 @@ namespace SimCentral.Server.FrontEnd.Commands
 		public virtual void Queue(ITaskStarter taskStarter)
 		{
 			// The queue note is not added to History when the command is already aborted.
-			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Waiting, OperationState.Idle,
+			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Queued, OperationState.Idle,
 				State != ISimSessionServiceMessages.StatusMsg.State.Aborted
 					? CommandState.History + StringUtilities.FormatWith("Queue, thread = {0}\n", Environment.CurrentManagedThreadId)
 					: CommandState.History);
@@ -322,7 +322,7 @@ namespace SimCentral.Server.FrontEnd.Commands
 
 			CheckOutBaseLicense();
 
-			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Running,
+			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Working,
 				OperationState.Busy, CommandState.History + StringUtilities.FormatWith("started, thread = {0}\n", Environment.CurrentManagedThreadId));
 
 			ISimSessionServiceMessages.IResponse response;
@@ -338,9 +338,9 @@ namespace SimCentral.Server.FrontEnd.Commands
 				if(State == ISimSessionServiceMessages.StatusMsg.State.Aborted)
 					throw new CommandAbortedException();
 
-				// Only Running becomes Complete and only Busy becomes Complete; any other state
+				// Only Working becomes Success and only Busy becomes Complete; any other state
 				// set by ExecuteTask is kept.
-				CommandState = new InternalCommandState(State == ISimSessionServiceMessages.StatusMsg.State.Running ? ISimSessionServiceMessages.StatusMsg.State.Complete : State,
+				CommandState = new InternalCommandState(State == ISimSessionServiceMessages.StatusMsg.State.Working ? ISimSessionServiceMessages.StatusMsg.State.Success : State,
 					CommandStatus == OperationState.Busy ? OperationState.Complete : CommandStatus,
 					CommandState.History + StringUtilities.FormatWith("ended, thread = {0}\n", Environment.CurrentManagedThreadId));
 			}
@@ -348,7 +348,7 @@ namespace SimCentral.Server.FrontEnd.Commands
 			{
 				// The task completes normally with a null response instead of faulting.
 				response = null;
-				CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Complete, OperationState.Complete,
+				CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Success, OperationState.Complete,
 					CommandState.History + StringUtilities.FormatWith("ended, Failed Silently, thread = {0}\n", Environment.CurrentManagedThreadId));
 			}
 			catch(FaultException e)
@@ -389,7 +389,7 @@ namespace SimCentral.Server.FrontEnd.Commands
 		public void RaiseLicenseError(string userMessage)
 		{
 			// This always throws, after setting the state to Failed.
-			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Failed, OperationState.Failed,
+			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Error, OperationState.Failed,
 				RewriteHistoryOnGeneralException(CommandState.History + userMessage));
 			LogUtilities.LogError(userMessage);
 
@@ -398,7 +398,7 @@ namespace SimCentral.Server.FrontEnd.Commands
 
 		private void CancelCommand(Exception ex, bool logErrorException)
 		{
-			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Failed, OperationState.Failed,
+			CommandState = new InternalCommandState(ISimSessionServiceMessages.StatusMsg.State.Error, OperationState.Failed,
 				RewriteHistoryOnGeneralException(CommandState.History + ex));
 
 			if(logErrorException)

@@ -239,7 +239,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
           if (!sim.IsDynamicsRunning)
           {
             sim.SetNeedsSolveAnalyzeForTopObject(false, false, false);
-            sim.OnUpdateSolveMode(SolveSufficiencyEnabled.NEITHER_ENABLED);
+            sim.OnUpdateSolveMode(SolveSufficiencyEnabled.Off);
           }
           sim.Revision++;
         }

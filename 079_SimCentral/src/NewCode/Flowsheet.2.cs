@@ -327,7 +327,7 @@ namespace NewCode
                             {
                                 this.Simulation.SolnSimulation.NeedsFlattening = true;
                                 this.Simulation.SolnSimulation.NeedsAnalyzing = true;
-                                if (Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.Yes)
+                                if (Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.On)
                                 {
                                     this.Simulation.SolnSimulation.NeedsSolving = true;
                                     needsSolving = Simulation.GetNeedsSolving();
@@ -446,7 +446,7 @@ namespace NewCode
 
 
             // Sufficiency is treated as already checked only when solve sufficiency is disabled.
-            var simulationSuffChecked = s.SolveSufficiencyMode == SolveSufficiencyEnabled.No;
+            var simulationSuffChecked = s.SolveSufficiencyMode == SolveSufficiencyEnabled.Off;
 
             var status = s.AnalyzeAndSolve(null, simulationSuffChecked, targetModelForAnalyzeSolve);
 

@@ -474,7 +474,7 @@ namespace NewCode
         {
             ISimulationInternal simulationInternal = (ISimulationInternal)sim;
             // Sufficiency solving is passed through only when the simulation has it enabled.
-            bool solveSufficiency = simulationInternal.SolveSufficiencyMode == SolveSufficiencyEnabled.Enabled;
+            bool solveSufficiency = simulationInternal.SolveSufficiencyMode == SolveSufficiencyEnabled.On;
             AnalyzeAndSolveStatus status = sim.AnalyzeAndSolve(new WorkInProgress(), solveSufficiency, this)
                 ? AnalyzeAndSolveStatus.Succeeded
                 : AnalyzeAndSolveStatus.Failed;

@@ -391,7 +391,7 @@ namespace NewCode
 				variable.UpdateSolvedStatus();
 			}
 			// Entering steady mode resets simulation time to 0.
-			if (mode == SimulationMode.Steady)
+			if (mode == SimulationMode.Process)
 			{
 				this.Simulation.Time.UpdateValue(0.0, false, mode, null, false);
 			}

@@ -180,7 +180,7 @@ namespace NewCode
             // Either pending analysis or pending solving makes an extended manual result
             // inconclusive, outside dynamic mode and with solve on sufficiency disabled.
             var needSolving = simulation.SolnSimulation.NeedsAnalyzing || simulation.SolnSimulation.NeedsSolving;
-            if (simulation.IsExtendedManualMode && simulation.CurrentSimulationMode != SimulationMode.Dynamic &&
+            if (simulation.IsExtendedManualMode && simulation.CurrentSimulationMode != SimulationMode.Dynamics &&
                 simulation.IsSolveOnSufficiencyDisabled && needSolving)  
                 simulationErrors[nameof(SimulationErrorPropertyKeys.ExtendedManualModeInconclusive)] = bool.TrueString;
         }
@@ -192,7 +192,7 @@ namespace NewCode
         private void AddNextDynamicsStepFailsWarning(IDictionary<string, string> simulationErrors)
         {
             var simulation = (ISimulation)Owner;
-            if (simulation.CurrentSimulationMode == SimulationMode.Dynamic && !string.IsNullOrEmpty(simulation.SimulationDynamic.DynamicNextStepFailedErrorMsg))
+            if (simulation.CurrentSimulationMode == SimulationMode.Dynamics && !string.IsNullOrEmpty(simulation.SimulationDynamic.DynamicNextStepFailedErrorMsg))
                 simulationErrors.Add(nameof(SimulationErrorPropertyKeys.DynamicsNextStepFails), simulation.SimulationDynamic.DynamicNextStepFailedErrorMsg);
         }
 
@@ -282,7 +282,7 @@ namespace NewCode
             {
                 // The stale warning is shown only in steady-state mode with solve sufficiency
                 // enabled, as the last fallback.
-                if ((!Simulation.CurrentSimulationMode.Equals(SimulationMode.Dynamic)) && Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.Enabled && HasStaleError)
+                if ((!Simulation.CurrentSimulationMode.Equals(SimulationMode.Dynamics)) && Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.On && HasStaleError)
                     toolTip = GetStaleErrorToolTip(Implementation.ToString());
             }
 
@@ -309,9 +309,9 @@ namespace NewCode
             string toolTip = null;
             // Dynamic mode always gives the dynamic stale text whatever errorLevel is given; an
             // errorLevel that is neither Flowsheet nor Simulation gives null.
-            if (Simulation.CurrentSimulationMode.Equals(SimulationMode.Dynamic)) //In Dynamic Mode
+            if (Simulation.CurrentSimulationMode.Equals(SimulationMode.Dynamics)) //In Dynamic Mode
                 toolTip = StringResources.TooltipDynamicStaleFlowsheet;
-            else if (Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.Enabled)
+            else if (Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.On)
                 switch (errorLevel)
                 {
                     case nameof(ModelType.Flowsheet):

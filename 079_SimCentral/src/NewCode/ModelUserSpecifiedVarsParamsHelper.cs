@@ -166,7 +166,7 @@ namespace NewCode
 
 							if (spec[1, 2])
 							{
-								variable.UpdateIsSpecifiedInMode(SimulationMode.Dynamic, spec[0, 2], variable.GetElementComponentName(elementIndex), sim);
+								variable.UpdateIsSpecifiedInMode(SimulationMode.Dynamics, spec[0, 2], variable.GetElementComponentName(elementIndex), sim);
 							}
 
 							setValue = true;

@@ -217,7 +217,7 @@ namespace NewCode
 					changedVariableType.PreviousProcess, changedVariableType.Process);
 				ResetSpecOverriddenFlagWhenTypeIsChanged(sim, varDataArray, i, SimulationMode.FluidFlow,
 					changedVariableType.PreviousFluidFlow, changedVariableType.FluidFlow);
-				ResetSpecOverriddenFlagWhenTypeIsChanged(sim, varDataArray, i, SimulationMode.Dynamic,
+				ResetSpecOverriddenFlagWhenTypeIsChanged(sim, varDataArray, i, SimulationMode.Dynamics,
 					changedVariableType.PreviousDynamics, changedVariableType.Dynamics);
 			}
 			ReplaceTypeInternal(changedVariableType, sim, modelKernel);
@@ -230,7 +230,7 @@ namespace NewCode
 			{
 				ResetSpecOverriddenFlagWhenTypeIsReplaced(sim, varDataArray, i, SimulationMode.Process, newVariableType.Process);
 				ResetSpecOverriddenFlagWhenTypeIsReplaced(sim, varDataArray, i, SimulationMode.FluidFlow, newVariableType.FluidFlow);
-				ResetSpecOverriddenFlagWhenTypeIsReplaced(sim, varDataArray, i, SimulationMode.Dynamic, newVariableType.Dynamics);
+				ResetSpecOverriddenFlagWhenTypeIsReplaced(sim, varDataArray, i, SimulationMode.Dynamics, newVariableType.Dynamics);
 			}
 			ReplaceTypeInternal(newVariableType, sim, modelKernel);
 		}
@@ -316,7 +316,7 @@ namespace NewCode
 						State.MergedSpecification.Process && !Declaration.Process)
 					|| (((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.FluidFlow &&
 						State.MergedSpecification.FluidFlow && !Declaration.FluidFlow)
-					|| (((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.Dynamic &&
+					|| (((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.Dynamics &&
 						State.MergedSpecification.Dynamic && !Declaration.Dynamics))
 				{
 					needResetDefault = false;
@@ -1123,7 +1123,7 @@ namespace NewCode
 			{
 				VariableSvc.IsSpecifiedInMode(in this, SimulationMode.Process),
 				VariableSvc.IsSpecifiedInMode(in this, SimulationMode.FluidFlow),
-				VariableSvc.IsSpecifiedInMode(in this, SimulationMode.Dynamic),
+				VariableSvc.IsSpecifiedInMode(in this, SimulationMode.Dynamics),
 			};
 		}
 		
@@ -1648,7 +1648,7 @@ namespace NewCode
 				{
 					case SimulationMode.Process:
 						return isSpecifiedOverriddenDirectly[0].Process;
-					case SimulationMode.Dynamic:
+					case SimulationMode.Dynamics:
 						return isSpecifiedOverriddenDirectly[0].Dynamic;
 					case SimulationMode.FluidFlow:
 						return isSpecifiedOverriddenDirectly[0].FluidFlow;
@@ -1685,7 +1685,7 @@ namespace NewCode
 								return false;
 							}
 							break;
-						case SimulationMode.Dynamic:
+						case SimulationMode.Dynamics:
 							if (!ispecOvDir.Value.Dynamic)
 							{
 								return false;
@@ -1716,7 +1716,7 @@ namespace NewCode
 							return true;
 						}
 						break;
-					case SimulationMode.Dynamic:
+					case SimulationMode.Dynamics:
 						if (ispecOvDir.Value.Dynamic)
 						{
 							return true;
@@ -1735,7 +1735,7 @@ namespace NewCode
 				{
 					case SimulationMode.Process:
 						return ispecOvDir.Process;
-					case SimulationMode.Dynamic:
+					case SimulationMode.Dynamics:
 						return ispecOvDir.Dynamic;
 					case SimulationMode.FluidFlow:
 						return ispecOvDir.FluidFlow;
@@ -1854,7 +1854,7 @@ namespace NewCode
 					case SimulationMode.Process:
 						ispecOvDir.Process = isSpecOvDir;
 						break;
-					case SimulationMode.Dynamic:
+					case SimulationMode.Dynamics:
 						ispecOvDir.Dynamic = isSpecOvDir;
 						break;
 					case SimulationMode.FluidFlow:

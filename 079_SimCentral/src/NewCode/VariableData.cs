@@ -46,15 +46,15 @@ namespace NewCode
 
             switch (simulationMode)
             {
-                case SimulationMode.ProcessSim:
+                case SimulationMode.Process:
                     Process = true;
                     break;
 
-                case SimulationMode.DynamicSim:
+                case SimulationMode.Dynamics:
                     Dynamic = true;
                     break;
 
-                case SimulationMode.FluidFlowSim:
+                case SimulationMode.FluidFlow:
                     FluidFlow = true;
                     break;
             }
@@ -198,13 +198,13 @@ namespace NewCode
         {
             switch (simulationMode)
             {
-                case SimulationMode.ProcessSim:
+                case SimulationMode.Process:
                     return SpecifiedOverridden.Process;
 
-                case SimulationMode.FluidFlowSim:
+                case SimulationMode.FluidFlow:
                     return SpecifiedOverridden.FluidFlow;
 
-                case SimulationMode.DynamicSim:
+                case SimulationMode.Dynamics:
                     return SpecifiedOverridden.Dynamic;
 
                 default:
@@ -220,9 +220,9 @@ namespace NewCode
         {
             var valArr = new bool[2, 3];
 
-            valArr[0, 0] = this.IsSpecifiedInMode(SimulationMode.ProcessSim, variable);
-            valArr[0, 1] = this.IsSpecifiedInMode(SimulationMode.FluidFlowSim, variable);
-            valArr[0, 2] = this.IsSpecifiedInMode(SimulationMode.DynamicSim, variable);
+            valArr[0, 0] = this.IsSpecifiedInMode(SimulationMode.Process, variable);
+            valArr[0, 1] = this.IsSpecifiedInMode(SimulationMode.FluidFlow, variable);
+            valArr[0, 2] = this.IsSpecifiedInMode(SimulationMode.Dynamics, variable);
 
             valArr[1, 0] = SpecifiedOverridden.Process;
             valArr[1, 1] = SpecifiedOverridden.FluidFlow;
@@ -298,15 +298,15 @@ namespace NewCode
 
             switch (simulationMode)
             {
-                case SimulationMode.ProcessSim:
+                case SimulationMode.Process:
                     result = SpecifiedOverridden.Process ^ (variable.State?.MergedSpecification.Process ?? variable.Declaration.Process);
                     break;
 
-                case SimulationMode.FluidFlowSim:
+                case SimulationMode.FluidFlow:
                     result = SpecifiedOverridden.FluidFlow ^ (variable.State?.MergedSpecification.FluidFlow ?? variable.Declaration.FluidFlow);
                     break;
 
-                case SimulationMode.DynamicSim:
+                case SimulationMode.Dynamics:
                     result = SpecifiedOverridden.Dynamic ^ (variable.State?.MergedSpecification.Dynamic ?? variable.Declaration.Dynamics);
                     break;
 
@@ -327,17 +327,17 @@ namespace NewCode
         {
             switch (simulationMode)
             {
-                case SimulationMode.ProcessSim:
+                case SimulationMode.Process:
                     SpecifiedOverridden.Process = isSpecifiedInMode ^
                         (variable.State?.MergedSpecification.Process ?? variable.Declaration.Process);
                     break;
 
-                case SimulationMode.FluidFlowSim:
+                case SimulationMode.FluidFlow:
                     SpecifiedOverridden.FluidFlow = isSpecifiedInMode ^
                         (variable.State?.MergedSpecification.FluidFlow ?? variable.Declaration.FluidFlow);
                     break;
 
-                case SimulationMode.DynamicSim:
+                case SimulationMode.Dynamics:
                     SpecifiedOverridden.Dynamic = isSpecifiedInMode ^
                         (variable.State?.MergedSpecification.Dynamic ?? variable.Declaration.Dynamics);
                     break;
@@ -372,15 +372,15 @@ namespace NewCode
         {
             switch (simMode)
             {
-                case SimulationMode.ProcessSim:
+                case SimulationMode.Process:
                     SpecifiedOverridden.Process = false;
                     break;
 
-                case SimulationMode.FluidFlowSim:
+                case SimulationMode.FluidFlow:
                     SpecifiedOverridden.FluidFlow = false;
                     break;
 
-                case SimulationMode.DynamicSim:
+                case SimulationMode.Dynamics:
                     SpecifiedOverridden.Dynamic = false;
                     break;
             }

@@ -1018,11 +1018,11 @@ namespace NewCode
                 {
                     switch (simulationMode)
                     {
-                        case SimulationMode.Steady:
+                        case SimulationMode.Process:
                             return variable.State.MergedSpecification.Process;
-                        case SimulationMode.Transient:
+                        case SimulationMode.FluidFlow:
                             return variable.State.MergedSpecification.FluidFlow;
-                        case SimulationMode.Dynamic:
+                        case SimulationMode.Dynamics:
                             return variable.State.MergedSpecification.Dynamic;
                     }
                 }
@@ -1030,11 +1030,11 @@ namespace NewCode
                 {
                     switch (simulationMode)
                     {
-                        case SimulationMode.Steady:
+                        case SimulationMode.Process:
                             return variable.LmVariableType.Process;
-                        case SimulationMode.Transient:
+                        case SimulationMode.FluidFlow:
                             return variable.LmVariableType.FluidFlow;
-                        case SimulationMode.Dynamic:
+                        case SimulationMode.Dynamics:
                             return variable.LmVariableType.Dynamics;
                     }
                 }
@@ -1745,9 +1745,9 @@ namespace NewCode
 
         private static bool IsSpecifiedInAnyMode(in Variable fromVariable)
         {
-            return fromVariable.IsSpecifiedInMode(SimulationMode.Steady)
-                   || fromVariable.IsSpecifiedInMode(SimulationMode.Transient)
-                   || fromVariable.IsSpecifiedInMode(SimulationMode.Dynamic);
+            return fromVariable.IsSpecifiedInMode(SimulationMode.Process)
+                   || fromVariable.IsSpecifiedInMode(SimulationMode.FluidFlow)
+                   || fromVariable.IsSpecifiedInMode(SimulationMode.Dynamics);
         }
         private static double[] GetDefaultValueForArrayVariable(ref Variable variable)
         {

@@ -394,7 +394,7 @@ namespace NewCode {
       switch (mode) {
         case SimulationMode.Process:
          return this.Declaration.Process;
-        case SimulationMode.Fluidflow:
+        case SimulationMode.FluidFlow:
          return this.Declaration.FluidFlow;
         case SimulationMode.Dynamics:
          return this.Declaration.Dynamics;
@@ -457,7 +457,7 @@ namespace NewCode {
       switch (mode) {
         case SimulationMode.Process:
          return this.Declaration.ProcessSpecificationLocked;
-        case SimulationMode.Fluidflow:
+        case SimulationMode.FluidFlow:
          return this.Declaration.FluidFlowSpecificationLocked;
         case SimulationMode.Dynamics:
          return this.Declaration.DynamicsSpecificationLocked;
@@ -1221,13 +1221,13 @@ namespace NewCode {
     public IReadOnlyList<bool> IsSpecifiedOverriddenDirectly { get => throw new NotImplementedException(); }
 
     public void SetIsSpecifiedOverriddenDirectly(int index, bool value) {
-      // The index maps 0 to Process, 1 to Dynamics and 2 to Fluidflow; any other value also falls
+      // The index is the mode's value: 0 Process, 1 FluidFlow and 2 Dynamics; any other value falls
       // back to Process.
       SimulationMode simulationMode = SimulationMode.Process;
       if (index == 1) {
-        simulationMode = SimulationMode.Dynamics;
+        simulationMode = SimulationMode.FluidFlow;
       } else if (index == 2) {
-        simulationMode = SimulationMode.Fluidflow;
+        simulationMode = SimulationMode.Dynamics;
       }
       
       // Element -1 appears to apply the flag to the variable as a whole rather than to a single

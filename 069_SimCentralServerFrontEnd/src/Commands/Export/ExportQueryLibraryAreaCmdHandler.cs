@@ -84,7 +84,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Export
             else
             {
                 // output failure
-                var importSimObjectMsg = new ExportSimObjectMsg() { CommandStatus = ExportSimObjectMsg.CmdStatus.Error };
+                var importSimObjectMsg = new ExportSimObjectMsg() { CommandStatus = ExportSimObjectMsg.CmdStatus.NoStatus };
                 return importSimObjectMsg;
             }
         }

@@ -120,7 +120,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Import
             }
             catch(ArgumentOutOfRangeException argOrEx)
             {
-                response = new ImportSimObjectMsg() { CommandStatus = ImportSimObjectMsg.CmdStatus.Error };
+                response = new ImportSimObjectMsg() { CommandStatus = ImportSimObjectMsg.CmdStatus.NoStatus };
                 // The simulation is null when it was not found, so nothing can be logged against
                 // it and only an error message is returned.
                 if (simulation != null)
@@ -130,7 +130,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Import
             }
             catch(InvalidDataException invDataEx)
             {
-                response = new ImportSimObjectMsg() { CommandStatus = ImportSimObjectMsg.CmdStatus.Error };
+                response = new ImportSimObjectMsg() { CommandStatus = ImportSimObjectMsg.CmdStatus.NoStatus };
                 SimulationBuilding.Engineering.Logs.ExternalDataManagerLog.LogExternalDataManagerError(simulation, invDataEx.Message, true);
             }
             catch

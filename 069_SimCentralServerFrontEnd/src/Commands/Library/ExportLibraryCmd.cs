@@ -87,7 +87,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
             // ownership passes with it.
             DeflateCompressionUtilities.Compress(stream, out compressedStream);
 
-            this.ResultMsg = new ExportLibraryMsg { ExportStream = compressedStream, LibName = this.libName, CommandStatus = ExportLibraryMsg.CmdStatus.OK };
+            this.ResultMsg = new ExportLibraryMsg { ExportStream = compressedStream, LibName = this.libName, CommandStatus = ExportLibraryMsg.CmdStatus.Success };
         }
     }
 }

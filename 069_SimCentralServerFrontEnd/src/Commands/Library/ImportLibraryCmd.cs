@@ -154,10 +154,10 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
                 throw new Exception(StringUtilities.FormatWith("Import library command failed for {0}, session id {1}", this.importLibraryName, this.SessionDetail.SessionId));
             }
 
-            this.CommandState = new InternalCommandState(StatusMsg.State.OK, this.CommandState.CommandStatus, this.CommandState.History);
+            this.CommandState = new InternalCommandState(StatusMsg.State.Success, this.CommandState.CommandStatus, this.CommandState.History);
             // Clients hear of the new library only after the recompile has succeeded.
             Communication.NotifyClients(null, file.Library.UnitOfWorkMsgForCreate); // Workorder925:  Inform user about new library imported
-            this.ResultMsg = new ImportLibraryMsg { Name = file.Library.Name, ImportStatus = ImportLibraryMsg.ImpStatus.OK };
+            this.ResultMsg = new ImportLibraryMsg { Name = file.Library.Name, ImportStatus = ImportLibraryMsg.ImpStatus.FileImported };
 
             return result ?? Task.FromResult(Saved.Already);
         }

@@ -66,7 +66,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
             var content = loadedHelpFile.ContentBytes;
 
             // Null content is passed through as null instead of an empty array.
-            this.ResultMsg = new LoadHelpMsg { Content = content != null ? content.ToArray() : null, LibraryName = this.libraryName, ModelName = this.modelName, CommandStatus = LoadHelpMsg.CmdStatus.OK };
+            this.ResultMsg = new LoadHelpMsg { Content = content != null ? content.ToArray() : null, LibraryName = this.libraryName, ModelName = this.modelName, CommandStatus = LoadHelpMsg.CmdStatus.Success };
             response = this.ResultMsg;
         }
     }

@@ -152,7 +152,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             }
 
             this.CommandState = new InternalCommandState(
-                StatusMsg.State.DONE,
+                StatusMsg.State.Success,
                 this.CommandState.CommandStatus,
                 this.CommandState.History + StringUtilities.FormatWith("File = {0} {1} Closed\n", this.IsRevert ? "Reverted and " : string.Empty, this.simulationMessage.Name));
         }

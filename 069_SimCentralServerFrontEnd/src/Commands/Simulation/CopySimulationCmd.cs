@@ -58,22 +58,22 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             try
             {
                 // Every failure from the copy or the registration is swallowed and reported
-                // through the message as FAILED on both sides, with no detail of which step
+                // through the message as SimNotFound on both sides, with no detail of which step
                 // failed.
                 ISimulationProperties copiedSimulationProperties =
                     this.simulationRepository.Copy(this.oldSimName, this.newSimName);
                 DependencyContainer.ServiceProvider.GetService<ISimulationManager>().SimulationPropertiesRepository.Add(copiedSimulationProperties);
                 copySimMsg.OldSimFound = true;
-                copySimMsg.OldSimStatus = CopySimulationMsg.SimStatus.OK;
+                copySimMsg.OldSimStatus = CopySimulationMsg.SimStatus.SimFound;
                 copySimMsg.NewSimCreated = true;
-                copySimMsg.NewSimStatus = CopySimulationMsg.SimStatus.OK;
+                copySimMsg.NewSimStatus = CopySimulationMsg.SimStatus.SimCopied;
             }
             catch (Exception)
             {
                 copySimMsg.OldSimFound = false;
-                copySimMsg.OldSimStatus = CopySimulationMsg.SimStatus.FAILED;
+                copySimMsg.OldSimStatus = CopySimulationMsg.SimStatus.SimNotFound;
                 copySimMsg.NewSimCreated = false;
-                copySimMsg.NewSimStatus = CopySimulationMsg.SimStatus.FAILED;
+                copySimMsg.NewSimStatus = CopySimulationMsg.SimStatus.SimNotFound;
             }
 
             response = copySimMsg;

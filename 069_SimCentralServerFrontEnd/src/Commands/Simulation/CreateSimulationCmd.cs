@@ -39,7 +39,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             {
                 Name = simulation.Name,
                 Fsmsg = new FlowsheetMsg() { Name = ((ISimulationInternal)simulation).MainIFlowsheet.Name },
-                Mode = SessionSimulationMode.Live,
+                Mode = SessionSimulationMode.Process,
                 CurrentSlateName = simulation.CurrentSlateOwnerName + ((ISimulationInternal)simulation).CurrentSlateName,
                 ObjectId = simulation.ObjectId,
                 SolveSufficiencyMode = ((ISimulationInternal)simulation).SolveSufficiencyMode,

@@ -81,7 +81,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                             {
                                 ExportStream = bufferStream,
                                 SimName = this.simName,
-                                CommandStatus = ExportSimulationMsg.CmdStatus.DONE
+                                CommandStatus = ExportSimulationMsg.CmdStatus.Success
                             };
                         }
                         else
@@ -119,7 +119,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             {
                 ExportStream = bufferStream,
                 SimName = this.simName,
-                CommandStatus = ExportSimulationMsg.CmdStatus.DONE
+                CommandStatus = ExportSimulationMsg.CmdStatus.Success
             };
         }
 
@@ -151,7 +151,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                 ExportStream = null,
                 SimName = this.simName,
                 CommandStatus =
-                    ExportSimulationMsg.CmdStatus.SIM_GREATER_THANSPECIFIED_LIMIT
+                    ExportSimulationMsg.CmdStatus.TooLarge
             };
         }
     }

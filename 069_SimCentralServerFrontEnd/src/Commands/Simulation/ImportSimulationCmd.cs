@@ -147,7 +147,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
 
             this.ResultMsg = new ImportSimulationMsg() { Name = simName, MissingLibraryNames = missingLibraryNames };
             // The command is marked done even though nothing was opened.
-            this.CommandState = new InternalCommandState(StatusMsg.State.DONE, this.CommandState.CommandStatus, this.CommandState.History);
+            this.CommandState = new InternalCommandState(StatusMsg.State.Success, this.CommandState.CommandStatus, this.CommandState.History);
             return true;
         }
 
@@ -158,7 +158,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                 this.ResultMsg = new ImportSimulationMsg()
                 {
                     Name = simulation.Name,
-                    ImportStatus = ImportSimulationMsg.ImpStatus.DONE,
+                    ImportStatus = ImportSimulationMsg.ImpStatus.FileImported,
                     ImpSimMode = ((ISimulationInternal)simulation).CurrentSimulationMode,
                     ImpSimCurrentSlate = simulation.CurrentSlateOwnerName + ((ISimulationInternal)simulation).CurrentSlateName,
                     SlatesMsg = ((ISimulationInternal)simulation).SlateMessages,
@@ -166,7 +166,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                     SolveSufficiencyMode = ((ISimulationInternal)simulation).SolveSufficiencyMode,
                     SimObjectId = simulation.ObjectId
                 };
-                this.CommandState = new InternalCommandState(StatusMsg.State.DONE, this.CommandState.CommandStatus, this.CommandState.History + StringUtilities.FormatWith("File = {0} Imported\n", simulation.Name));
+                this.CommandState = new InternalCommandState(StatusMsg.State.Success, this.CommandState.CommandStatus, this.CommandState.History + StringUtilities.FormatWith("File = {0} Imported\n", simulation.Name));
             }
             else
             {

@@ -120,7 +120,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             ResultMsg = new ImportSimulationMsg()
             {
                 Name = simulation.Name,
-                ImportStatus = ImportSimulationMsg.ImpStatus.CSimulations_Config,
+                ImportStatus = ImportSimulationMsg.ImpStatus.FileImported,
                 ImpSimMode = simulation.CurrentSimulationMode,
                 ImpSimCurrentSlate = simulation.CurrentSlateName,
                 SlatesMsg = simulation.SlateMessages,
@@ -131,7 +131,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
 
             // Keeps the existing command status and appends to the history, so earlier history
             // lines are kept and only the state changes.
-            CommandState = new InternalCommandState(StatusMsg.State.ImportSimulation_Config,
+            CommandState = new InternalCommandState(StatusMsg.State.Success,
                                                     CommandState.CommandStatus,
                                                     CommandState.History +
                                                     StringUtilities.FormatWith("File = {0} Imported\n", simulation.Name));

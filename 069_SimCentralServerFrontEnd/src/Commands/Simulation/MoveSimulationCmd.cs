@@ -106,11 +106,11 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             // reflect the task's outcome.
             response = new MoveSimulationMsg
             {
-                CommandStatus = MoveSimulationMsg.CmdStatus.OK,
+                CommandStatus = MoveSimulationMsg.CmdStatus.Success,
                 NewSimCreated = true,
-                NewSimStatus = MoveSimulationMsg.SimStatus.MoveSimError,
+                NewSimStatus = MoveSimulationMsg.SimStatus.SimMoved,
                 OldSimFound = true,
-                OldSimStatus = MoveSimulationMsg.SimStatus.Saved
+                OldSimStatus = MoveSimulationMsg.SimStatus.SimFound
             };
 
             // The move result is delivered through the task list rather than through the response.

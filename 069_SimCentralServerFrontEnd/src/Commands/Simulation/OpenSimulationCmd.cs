@@ -150,7 +150,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                 return;
             }
 
-            this.CommandState = new InternalCommandState(StatusMsg.State.ERR, CommandState.CommandStatus, CommandState.History);
+            this.CommandState = new InternalCommandState(StatusMsg.State.Error, CommandState.CommandStatus, CommandState.History);
         }
 
         private bool ValidateMissingLibraries()
@@ -163,9 +163,9 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             }
 
             // The reply carries only the name and the missing library list; the command still
-            // reports OK so the client can choose mappings.
+            // reports Success so the client can choose mappings.
             this.resultMsg = new SimulationMsg { Name = simName, MissingLibraryNames = missingLibraryNames };
-            this.CommandState = new InternalCommandState(StatusMsg.State.OK, CommandState.CommandStatus, CommandState.History);
+            this.CommandState = new InternalCommandState(StatusMsg.State.Success, CommandState.CommandStatus, CommandState.History);
             return true;
         }
 
@@ -189,7 +189,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             }
 
             // The history line records the open under the wording "created".
-            this.CommandState = new InternalCommandState(StatusMsg.State.OK, CommandState.CommandStatus, CommandState.History + StringUtilities.FormatWith("File = {0} created\n", simName));
+            this.CommandState = new InternalCommandState(StatusMsg.State.Success, CommandState.CommandStatus, CommandState.History + StringUtilities.FormatWith("File = {0} created\n", simName));
         }
 
         private static IEnumerable<SlateMsg> GetSlateMessage(ISimulationInternal simulation)

@@ -178,7 +178,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                         }
 
                         return Task.FromResult(ReturnHelper.AsModificationChange(
-                            new Response(StatusMsg.State.Done,
+                            new Response(StatusMsg.State.Success,
                                 OperationState.Success, JsonConvert.SerializeObject(result.Name)),
                             DirectAccessUtilMethods.AnalyzeSolveAndSaveSimulation(simulation, false,
                                 initialSimulationRevision, true)));

@@ -567,7 +567,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             try
             {
                 // A false status still goes through the unit of work and the analysis; it only
-                // changes the reply state to UnhandledException.
+                // changes the reply state to Error.
                 var (processStatus, fluidType, blend) = library.ProcessBlend(fluidName, blendName);
                 var unitOfWorkMessage = GenerateUoWForProcessingBlend(request, library, fluidName, fluidType, blend);
 
@@ -575,7 +575,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                 return Task.FromResult
                     (ReturnHelper.AsModificationChange(
                         new Response(
-                            processStatus ? StatusMsg.State.Success : StatusMsg.State.UnhandledException,
+                            processStatus ? StatusMsg.State.Success : StatusMsg.State.Error,
                             OperationState.Completed, JsonConvert.SerializeObject(processStatus)),
                         DirectAccessUtilMethods.AnalyzeSolveLibraryAndSimulation(library, fluidType, session, currentLibraryRevision, unitOfWorkMessage, simulationManager)));
             }
@@ -670,7 +670,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             {
                 LogUtilities.LogError(e, "Server: Failed to Add Component");
                 var errMsg = "Server: Failed to Add Component, reason : " + e.Message;
-                return Task.FromResult(ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.UnhandledException, OperationState.UnhandledException, errMsg))));
+                return Task.FromResult(ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.Error, OperationState.UnhandledException, errMsg))));
             }
         }
 
@@ -736,7 +736,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             {
                 LogUtilities.LogError(e, "Server: Failed to Update Component Data");
                 var errMsg = "Server: Failed to Update Component Data, reason : " + e.Message;
-                return Task.FromResult(ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.UnhandledException, OperationState.UnhandledException, errMsg))));
+                return Task.FromResult(ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.Error, OperationState.UnhandledException, errMsg))));
             }
         }
 
@@ -1206,7 +1206,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             {
                 var errMsg = "Failed to Clear Temperature Dependent Override, reason : " + e.Message;
                 LogUtilities.LogError(errMsg);
-                return ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.UnhandledException, OperationState.UnhandledException, errMsg)));
+                return ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.Error, OperationState.UnhandledException, errMsg)));
             }
         }
 
@@ -1253,7 +1253,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             {
                 var errMsg = "Failed to Update Temperature Dependent Override, reason : " + e.Message;
                 LogUtilities.LogError(errMsg);
-                return ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.UnhandledException, OperationState.UnhandledException, errMsg)));
+                return ReturnHelper.AsError(JsonConvert.SerializeObject(new Response(StatusMsg.State.Error, OperationState.UnhandledException, errMsg)));
             }
         }
 

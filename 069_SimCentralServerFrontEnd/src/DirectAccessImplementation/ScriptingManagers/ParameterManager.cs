@@ -113,7 +113,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                     // Save returns a task that is handed back, so saving can finish after this
                     // method returns.
                     var saveResult = ((ISimulationInternal)sim).Save(SimulationScriptingOptionsHelper.SimulationScriptingOptions(sim).UpdateDefaultSnapshot);
-                    return Task.FromResult(ReturnHelper.AsModificationChange(new Response(State.Completed, OperationState.Success, bool.TrueString), (analyzeAndSolveStatus: analyzeAndSolveResult, saveResult: saveResult)));
+                    return Task.FromResult(ReturnHelper.AsModificationChange(new Response(State.Success, OperationState.Success, bool.TrueString), (analyzeAndSolveStatus: analyzeAndSolveResult, saveResult: saveResult)));
                 }
                 catch (ArgumentException argsException)
                 {

@@ -14,14 +14,14 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
     {
         public static DirectAccessMethodReturnValue AsSuccessfulReadOnlyRequest(string responsePayload = null)
         {
-            return new DirectAccessMethodReturnValue(response: new Response(State.Completed, OperationState.Success, responsePayload), analyzeAndSolveStatus: null, Task.FromResult(Ixvoto.Utilities.Saving.Saved.NotRequired));
+            return new DirectAccessMethodReturnValue(response: new Response(State.Success, OperationState.Success, responsePayload), analyzeAndSolveStatus: null, Task.FromResult(Ixvoto.Utilities.Saving.Saved.NotRequired));
         }
 
         public static DirectAccessMethodReturnValue AsError(string errorMessage)
         {
             // The error text is carried in the response payload with State.Failed; no save is
             // needed for an error.
-            return new DirectAccessMethodReturnValue(response: new Response(State.Failed, OperationState.Success, errorMessage), analyzeAndSolveStatus: null, Task.FromResult(Ixvoto.Utilities.Saving.Saved.NotRequired));
+            return new DirectAccessMethodReturnValue(response: new Response(State.Error, OperationState.Success, errorMessage), analyzeAndSolveStatus: null, Task.FromResult(Ixvoto.Utilities.Saving.Saved.NotRequired));
         }
 
         public static DirectAccessMethodReturnValue AsModificationChange(Response response, (AnalyzeAndSolveStatus analyzeAndSolveStatus, Task<Ixvoto.Utilities.Saving.Saved> saveResult) solveAndSave)

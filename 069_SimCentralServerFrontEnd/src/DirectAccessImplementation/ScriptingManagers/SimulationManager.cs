@@ -115,11 +115,11 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                     DirectAccessUtilMethods.SaveSimulation(simulation, startRevision,
                         simulation.SimulationScriptingOptions().UpdateDefaultSnapshot);
 
-                    return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed,
+                    return new Response(StatusMsg.State.Success, OperationState.Completed,
                         JsonConvert.SerializeObject(simulation.MainFlowsheet.GetErrorsSummary()));
                 }
 
-                return new Response(StatusMsg.State.ScriptCommandFailed, OperationState.Completed,
+                return new Response(StatusMsg.State.Error, OperationState.Completed,
                         JsonConvert.SerializeObject(simulation.MainFlowsheet.GetErrorsSummary()));
             }
         }
@@ -133,7 +133,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             ApiValidator.ValidateForBoolean(request.Parameters[1], out var autoMode, "autoMode");
             simulation.MainFlowsheet.IsAutoSaveModeEnabled = autoMode;
 
-            return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed, null);
+            return new Response(StatusMsg.State.Success, OperationState.Completed, null);
         }
 
         [NotNull]
@@ -147,10 +147,10 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             // command rather than as an exception.
             if (!simulation.ForceSaveIgnoringScriptingOptions())
             {
-                return new Response(StatusMsg.State.ScriptCommandFailed, OperationState.Completed, null);
+                return new Response(StatusMsg.State.Error, OperationState.Completed, null);
             }
 
-            return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed, null);
+            return new Response(StatusMsg.State.Success, OperationState.Completed, null);
             
         }
 
@@ -162,7 +162,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             ApiValidator.ValidateForSimulationName(request.Parameters[0], out ISimulation simulation);
             simulation.SimulationScriptingOptions().SetOptions(request.Parameters[1]);
 
-            return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed, null);
+            return new Response(StatusMsg.State.Success, OperationState.Completed, null);
         }
 
         [NotNull]
@@ -206,7 +206,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             }
 
             // Return Result
-            return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed, JsonConvert.SerializeObject(refreshRequired));
+            return new Response(StatusMsg.State.Success, OperationState.Completed, JsonConvert.SerializeObject(refreshRequired));
         }
 
         /// <summary>PRIVATE METHODS</summary>
@@ -224,7 +224,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             {
                 {"ClosedSimulationsStillInMemoryCount", closedSimulationsStillInMemoryCount.ToString(CultureInfo.InvariantCulture)}
             };
-            return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed,
+            return new Response(StatusMsg.State.Success, OperationState.Completed,
                 JsonConvert.SerializeObject(result));
         }
         
@@ -246,13 +246,13 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             {
                 // SetLog replaces any earlier content of the log.
                 simulation.GetExtension<ILogManager>().SetLog(uniqueLogName, message);
-                return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed, null);
+                return new Response(StatusMsg.State.Success, OperationState.Completed, null);
             }
             catch (Exception exception)
             {
                 LogUtilities.LogError($"StartLog failed for simulation '{simulation.Name}', " +
                     $"log '{uniqueLogName}': {exception.Message}");
-                return new Response(StatusMsg.State.ScriptCommandFailed, OperationState.Completed, null);
+                return new Response(StatusMsg.State.Error, OperationState.Completed, null);
             }
         }
 
@@ -290,13 +290,13 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                     logManager.AppendToLog(uniqueLogName, message);
                 }
 
-                return new Response(StatusMsg.State.ScriptCommandSucceeded, OperationState.Completed, null);
+                return new Response(StatusMsg.State.Success, OperationState.Completed, null);
             }
             catch (Exception exception)
             {
                 LogUtilities.LogError($"AppendToLog failed for simulation '{simulation.Name}', " +
                     $"log '{uniqueLogName}': {exception.Message}");
-                return new Response(StatusMsg.State.ScriptCommandFailed, OperationState.Completed, null);
+                return new Response(StatusMsg.State.Error, OperationState.Completed, null);
             }
         }
     }

@@ -66,7 +66,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                 : AnalyzeAndSolveStatus.NotAttempted;
 
                 var saveResult = ((ISimulationInternal)sim).Save(SimulationScriptingOptionsHelper.SimulationScriptingOptions(sim).UpdateDefaultSnapshot);
-                return Task.FromResult(ReturnHelper.AsModificationChange(new Response(State.Completed, OperationState.Success, bool.TrueString), (analyzeAndSolveStatus: solveStatus,
+                return Task.FromResult(ReturnHelper.AsModificationChange(new Response(State.Success, OperationState.Success, bool.TrueString), (analyzeAndSolveStatus: solveStatus,
                     saveResult: saveResult)));
             }
 

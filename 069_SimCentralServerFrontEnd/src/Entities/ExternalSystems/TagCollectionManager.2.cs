@@ -75,7 +75,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
             UpdateVariablePrimaryKey(sim, tagMapping, variableOrParameterName);
 
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }        
 
         #endregion
@@ -155,7 +155,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 // edited simulation.
                 DirectAccessUtilMethods.SaveSimulation(sim, initialRevision);
             }
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
 
         #region UpdateLastGoodValues
@@ -184,7 +184,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 tagCollection.Revision++;
                 DirectAccessUtilMethods.SaveSimulation(sim, initialRevision, true);
             }
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
         #endregion
 
@@ -223,7 +223,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 DirectAccessUtilMethods.SaveSimulation(sim, initialRevision, true);
             }
 
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
         #endregion
 
@@ -251,7 +251,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             // The last argument names the tag mapping property to read, for example
             // "TagLastGoodValue"; the result is returned already serialized as the response
             // payload.
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames, "TagLastGoodValue"));
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames, "TagLastGoodValue"));
         }
 
         #endregion
@@ -286,7 +286,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             // The property name string decides which tag mapping field is written; it must match
             // the name used by GetLastGoodValue for the two to round-trip.
             SetTagMappingPropertyValue(sim, tagCollection, tagMappingData, "TagLastGoodValue");
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
 
         #endregion
@@ -310,7 +310,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             string[] tagNames;
             ApiValidator.ValidateForTagNames(request.Parameters[2], out tagNames);
 
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames,"TagScreenedValue"));
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames,"TagScreenedValue"));
         }
         #endregion
 
@@ -339,7 +339,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             dynamic tagMappingData = JsonConvert.DeserializeObject<IDictionary<string, string>>(tagMappingDataSerialized);
 
             SetTagMappingPropertyValue(sim, tagCollection, tagMappingData, "TagScreenedValue");
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
 
         #endregion 
@@ -363,7 +363,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             string[] tagNames;
             ApiValidator.ValidateForTagNames(request.Parameters[2], out tagNames);
 
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames, "TagIfBadQuality"));
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames, "TagIfBadQuality"));
         }
 
         #endregion
@@ -394,7 +394,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             
             SetTagMappingPropertyValue(sim, tagCollection, tagMappingData, "TagIfBadQuality");
 
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
 
         #endregion
@@ -464,7 +464,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 // are null.
                 DirectAccessUtilMethods.SaveSimulation(sim, initialRevision, true);
             }
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed);
         }
         #endregion
 
@@ -498,7 +498,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                             provider = tagCollection.Provider.ToString()
                         });
                     }
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed, collectionData);
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed, collectionData);
         }
         #endregion 
         #region GetTagQuality
@@ -522,7 +522,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
             // "Quality" names the tag mapping property read here, so tag quality is returned in
             // the same serialized form as the other per-tag getters.
-            return new Response(SimSessionService.Messages.StatusMsg.State.Complete, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames, "Quality"));
+            return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed, GetTagMappingPropertyValueAsSerializedValue(sim, tagCollection, tagNames, "Quality"));
         }
         #endregion
         #endregion Tag Collection Section

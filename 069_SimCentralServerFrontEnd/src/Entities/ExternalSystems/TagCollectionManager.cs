@@ -168,7 +168,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 serializedValue = JsonConvert.SerializeObject(tagCollectionExists.ReadTags());
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, serializedValue);
+            return new Response(StatusMsg.State.Success, OperationState.Success, serializedValue);
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 DirectAccessUtilMethods.AnalyzeSolveAndSaveSimulation(sim, false, oldRevision, saveRevision: true);
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 serializedValue = JsonConvert.SerializeObject(tagCollectionExists.CheckTags());
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, serializedValue);
+            return new Response(StatusMsg.State.Success, OperationState.Success, serializedValue);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 serializedValue = GetTagCollectionInfoAsSerializedValue(simulation, null, "TagCollections");
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, serializedValue);
+            return new Response(StatusMsg.State.Success, OperationState.Success, serializedValue);
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 });
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, serializedValue);
+            return new Response(StatusMsg.State.Success, OperationState.Success, serializedValue);
         }
 
         /// <summary>
@@ -335,7 +335,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
             // The response is worked out from the collection after the lock is released and the
             // save has been made, so it reflects the screened state.
-            return new Response(StatusMsg.State.Executed, OperationState.Success, JsonConvert.SerializeObject(new { ScreenTagsResponse = CalculateScreenTagsResponse(tagCollectionExists) }));
+            return new Response(StatusMsg.State.Success, OperationState.Success, JsonConvert.SerializeObject(new { ScreenTagsResponse = CalculateScreenTagsResponse(tagCollectionExists) }));
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -396,7 +396,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             // The quality and value handlers share this helper and differ only in the property
             // name passed, here "Quality".
             SetTagMappingPropertyValue(sim, tagCollectionExists, tagMapping, "Quality");
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             dynamic tagMapping = JsonConvert.DeserializeObject<IDictionary<string, string>>(tagMappingData);
             // Same path as SetTagQuality, but the property name passed is "Value".
             SetTagMappingPropertyValue(sim, tagCollectionExists, tagMapping, "Value");
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -458,7 +458,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -501,7 +501,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -547,7 +547,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 });
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, serializedValue);
+            return new Response(StatusMsg.State.Success, OperationState.Success, serializedValue);
         }
 
         /// <summary>
@@ -566,7 +566,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             ApiValidator.ValidateNumberOfParametersToBeEqual(request.Parameters.Length, 1);
             // No lock is taken here. Passing nameof(ITagCollection) makes the key the text
             // "ITagCollection", so renaming the interface changes the response key.
-            return new Response(StatusMsg.State.Executed, OperationState.Success, GetTagCollectionInfoAsSerializedValue(sim, null, nameof(ITagCollection)));
+            return new Response(StatusMsg.State.Success, OperationState.Success, GetTagCollectionInfoAsSerializedValue(sim, null, nameof(ITagCollection)));
         }
 
         /// <summary>
@@ -626,7 +626,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
             }
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, null);
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             // lock. The key is "TagMappings", taken from nameof.
             var serializedValue = GetTagCollectionInfoAsSerializedValue(sim, tagCollectionExists, nameof(ITagCollection.TagMappings));
 
-            return new Response(StatusMsg.State.Executed, OperationState.Success, serializedValue);
+            return new Response(StatusMsg.State.Success, OperationState.Success, serializedValue);
         }
     }
 }

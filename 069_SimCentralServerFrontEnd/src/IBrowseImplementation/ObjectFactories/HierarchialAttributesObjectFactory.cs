@@ -412,10 +412,10 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         private static string GetStateAndDerivativeVarTooltip(IVariableInstance newVariable, ISimulation simulation)
         {
             string toolTip;
-            // The state message appears only in Basic mode and only when no tooltip is already
+            // The state message appears only in Dynamics mode and only when no tooltip is already
             // set. A derivative variable gets its message in every mode and replaces any existing
             // tooltip.
-            if (simulation.CurrentSimulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Basic
+            if (simulation.CurrentSimulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics
                 && string.IsNullOrEmpty(newVariable.ToolTip)
                 && newVariable.VarTypeAttribute == SolverVariableType.State)
             {

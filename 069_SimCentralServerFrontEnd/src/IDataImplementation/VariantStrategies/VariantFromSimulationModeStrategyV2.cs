@@ -40,9 +40,9 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         {
             lock (lockValue)
             {
-                // PlantSchematic is shown as "Fluid Flow"; every other mode uses its enum name, so
+                // FluidFlow is shown as "Fluid Flow"; every other mode uses its enum name, so
                 // renaming an enum member changes what clients receive.
-                var mode = simulation.CurrentSimulationMode == SimulationMode.PlantSchematic ? "Fluid Flow" : simulation.CurrentSimulationMode.ToString();
+                var mode = simulation.CurrentSimulationMode == SimulationMode.FluidFlow ? "Fluid Flow" : simulation.CurrentSimulationMode.ToString();
                 if (VariantComparer.IsLastValueChanged(itemDescription, mode))
                 {
                     return VariantFactory.MakeVariantValue(mode);

@@ -44,9 +44,9 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         {
             lock (lockValue)
             {
-                // PlantSchematic shows as "Fluid Flow" here as well, so snapshot and simulation
+                // FluidFlow shows as "Fluid Flow" here as well, so snapshot and simulation
                 // report the same label for that mode.
-                var mode = snap.SimulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.PlantSchematic ? "Fluid Flow" : snap.SimulationMode.ToString();
+                var mode = snap.SimulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.FluidFlow ? "Fluid Flow" : snap.SimulationMode.ToString();
                 if (VariantComparer.IsLastValueChanged(itemDescription, mode))
                 {
                     return VariantFactory.MakeVariantValue(mode);

@@ -231,7 +231,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 
 			if (instanceVariable.FluidFlow != sourceVariable.FluidFlow)
 			{
-				if (currentMode == SimulationMode.NonLinear)
+				if (currentMode == SimulationMode.FluidFlow)
 					varXElement.Add(instanceVariable.FluidFlow ? new XElement(ns + "Specified") : new XElement(ns + "Specified", false));
 				else
 				{
@@ -243,7 +243,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 
 			if (instanceVariable.Dynamics != sourceVariable.Dynamics)
 			{
-				if (currentMode == SimulationMode.Dynamic)
+				if (currentMode == SimulationMode.Dynamics)
 					varXElement.Add(instanceVariable.Dynamics ? new XElement(ns + "Specified") : new XElement(ns + "Specified", false));
 				else
 				{
@@ -284,7 +284,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 			}
 			if (instanceVariableData.FluidFlow != sourceVariable.FluidFlow)
 			{
-				if (currentMode == SimulationMode.NonLinear)
+				if (currentMode == SimulationMode.FluidFlow)
 					varXElement.Add(instanceVariableData.FluidFlow ? new XElement(ns + "Specified") : new XElement(ns + "Specified", false));
 				else
 				{
@@ -296,7 +296,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 
 			if (instanceVariableData.Dynamics != sourceVariable.Dynamics)
 			{
-				if (currentMode == SimulationMode.Dynamic)
+				if (currentMode == SimulationMode.Dynamics)
 					varXElement.Add(instanceVariableData.Dynamics ? new XElement(ns + "Specified") : new XElement(ns + "Specified", false));
 				else
 				{
@@ -504,14 +504,14 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 		private static bool ValidateVariablesMode(SimulationMode currentMode, IVariable instanceVariable, IVariable sourceVariable)
 		{
 			// The Fixed state in the current mode is compared against the source's flag for that
-			// mode. Process uses Process, NonLinear uses FluidFlow and Dynamic uses Dynamics.
+			// mode. Each mode uses its own flag.
 			if (currentMode == SimulationMode.Process && (instanceVariable.Fixed != sourceVariable.Process))
 				return true;
 
-			if (currentMode == SimulationMode.NonLinear && (instanceVariable.Fixed != sourceVariable.FluidFlow))
+			if (currentMode == SimulationMode.FluidFlow && (instanceVariable.Fixed != sourceVariable.FluidFlow))
 				return true;
 
-			if (currentMode == SimulationMode.Dynamic && (instanceVariable.Fixed != sourceVariable.Dynamics))
+			if (currentMode == SimulationMode.Dynamics && (instanceVariable.Fixed != sourceVariable.Dynamics))
 				return true;
 
 			if (instanceVariable.IsScalar)
@@ -541,10 +541,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 			if (currentMode == SimulationMode.Process && instanceVariableData.Fixed != sourceVariable.Process)
 				return true;
 
-			if (currentMode == SimulationMode.NonLinear && instanceVariableData.Fixed != sourceVariable.FluidFlow)
+			if (currentMode == SimulationMode.FluidFlow && instanceVariableData.Fixed != sourceVariable.FluidFlow)
 				return true;
 
-			if (currentMode == SimulationMode.Dynamic && (instanceVariableData.Fixed != sourceVariable.Dynamics))
+			if (currentMode == SimulationMode.Dynamics && (instanceVariableData.Fixed != sourceVariable.Dynamics))
 				return true;
 
 			if (instanceVariableData.Process != sourceVariable.Process)

@@ -785,9 +785,9 @@ namespace SimCentral.Server.SimulationBuilding
             variableIdToIndexMap.Add(objectId, solnVariablesCount);
 
             int dimension = variable.IsScalar ? 1 : variable.ArraySize;
-            // In DynamicHistorize mode the solved status on the variable is left alone, and every
+            // In Dynamics mode the solved status on the variable is left alone, and every
             // element is recorded as None.
-            var setSolveStatus = simulation.CurrentSimulationMode != SimulationMode.DynamicHistorize;
+            var setSolveStatus = simulation.CurrentSimulationMode != SimulationMode.Dynamics;
             for (int j = 0; j < dimension; j++)
             {
                 variableIndexIdMap.Add(solnVariablesCount + j, new ValueTuple<long, int>(objectId, j));

@@ -348,7 +348,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
       {
          // In dynamic mode the steady-state NeedsSolving flag is not used: a solve is needed while
          // running or when a single step is requested.
-         if (simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+         if (simulation.CurrentSimulationMode == SimulationMode.Dynamics)
          {
             if (simulation.IsDynamicsRunning)
             {
@@ -367,7 +367,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
       /// <returns></returns>
       public static bool CanRunHomotopyEx(this ISimulation simulation)
       {
-         if (simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+         if (simulation.CurrentSimulationMode == SimulationMode.Dynamics)
          {
             return false;
          }

@@ -1231,7 +1231,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 
 				if (successful)
 				{
-					analyzeAndSolveStatus = ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.DynamicMode
+					analyzeAndSolveStatus = ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamics
 						? SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(simulation, simulation.IsRunDynamicPause ? AnalyzeAndSolveRequest.AnalyzeOnly : AnalyzeAndSolveRequest.AnalyzeAndSolve, false)
 						: SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(simulation, simulation.IsSolveOnSufficiencyDisabled ? AnalyzeAndSolveRequest.AnalyzeOnly : AnalyzeAndSolveRequest.AnalyzeAndSolve, false);
 				}
@@ -1276,7 +1276,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
                     continue;
                 if (sim.UpdateMissingTypes())
                 {
-                    var result1 = ((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.DynamicMode
+                    var result1 = ((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.Dynamics
                         ? sim.IsRunDynamicPause
                         : sim.IsSolveOnSufficiencyDisabled;
                     ((ISimulationInternal)sim).AnalyzeAndSolve(work, result1);
@@ -1387,7 +1387,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 		[MustUseReturnValue]
 		private static Task<Saved> AnalyzeSolveAndSave(WorkInProgress work, ISimulation simulation)
 		{
-			var result = ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.DynamicMode
+			var result = ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamics
 				? simulation.IsRunDynamicPause
 				: simulation.IsSolveOnSufficiencyDisabled;
 
@@ -3363,7 +3363,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 								sim.MainFlowsheet.HasSpecificationError ||
 								sim.MainFlowsheet.HasSolverError)
 							{
-								var isDynamicSolve = ((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.DynamicMode
+								var isDynamicSolve = ((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.Dynamics
 									? sim.IsRunDynamicPause
 									: sim.IsSolveOnSufficiencyDisabled;
 

@@ -145,7 +145,7 @@ namespace SimCentral.Server.SimulationBuilding.Ramp
                 {
                     var value = GetValue(timeStep, rampVariableDef, variableInstance, arrayIndexName);
                     variableInstance.UpdateValue(value, updateUnit: true,
-                        mode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamic,
+                        mode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics,
                         arrayIndexName: arrayIndexName);
                     // ChangeVariable follows the value update so that the change is propagated for
                     // the same index.
@@ -236,7 +236,7 @@ namespace SimCentral.Server.SimulationBuilding.Ramp
                     var rampUpdatedValue = rampValue.Value;
                     // The stored values are written back in dynamic mode, and the flattened model
                     // is updated only when an analyzable model exists.
-                    variableInstance.UpdateValue(rampUpdatedValue, updateUnit: true, mode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamic, arrayIndexName: arrayIndexName);
+                    variableInstance.UpdateValue(rampUpdatedValue, updateUnit: true, mode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics, arrayIndexName: arrayIndexName);
                     if (simulationObject.SolnSimulation.Analyzable != null)
                     {
                         simulationObject.UpdateFlattenedModelForVariableChange(variableInstance,

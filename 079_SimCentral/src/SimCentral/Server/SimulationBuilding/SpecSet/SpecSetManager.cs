@@ -20,15 +20,15 @@ public class SpecSetManager : ISpecSetManager
         this.simulation = simulation;
         SpecificationSets = new Dictionary<SimulationMode, IDictionary<int, SpecSetStatus>>
         {
-            { SimulationMode.ONLINE, new Dictionary<int, SpecSetStatus>() },
-            { SimulationMode.TRAINING, new Dictionary<int, SpecSetStatus>() },
-            { SimulationMode.OFFLINE, new Dictionary<int, SpecSetStatus>() }
+            { SimulationMode.Process, new Dictionary<int, SpecSetStatus>() },
+            { SimulationMode.FluidFlow, new Dictionary<int, SpecSetStatus>() },
+            { SimulationMode.Dynamics, new Dictionary<int, SpecSetStatus>() }
         };
         VariableSpecificationInfo = new Dictionary<SimulationMode, IDictionary<VariableObjIdArrayIndex, int>>
         {
-            { SimulationMode.ONLINE, new Dictionary<VariableObjIdArrayIndex, int>() },
-            { SimulationMode.TRAINING, new Dictionary<VariableObjIdArrayIndex, int>() },
-            { SimulationMode.OFFLINE, new Dictionary<VariableObjIdArrayIndex, int>() }
+            { SimulationMode.Process, new Dictionary<VariableObjIdArrayIndex, int>() },
+            { SimulationMode.FluidFlow, new Dictionary<VariableObjIdArrayIndex, int>() },
+            { SimulationMode.Dynamics, new Dictionary<VariableObjIdArrayIndex, int>() }
         };
     }
     public IDictionary<SimulationMode, IDictionary<int, SpecSetStatus>> SpecificationSets { get; }

@@ -92,7 +92,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         {
             LoadFlowsheetEquationModeFlag(flowsheetEquation, ns, equationElement, SimulationMode.Process);
             LoadFlowsheetEquationModeFlag(flowsheetEquation, ns, equationElement, SimulationMode.FluidFlow);
-            LoadFlowsheetEquationModeFlag(flowsheetEquation, ns, equationElement, SimulationMode.Dynamic);
+            LoadFlowsheetEquationModeFlag(flowsheetEquation, ns, equationElement, SimulationMode.Dynamics);
         }
 
         // Load the enabled flag for the mode provided from the provided XML element.  
@@ -150,7 +150,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
 
             if (!flowsheetEquation.IsActiveInDynamicsMode)
             {
-                AssembleFlowsheeetEquationModeFlagToXml(flowsheetEquation, ns, equationElement, SimulationMode.Dynamic);
+                AssembleFlowsheeetEquationModeFlagToXml(flowsheetEquation, ns, equationElement, SimulationMode.Dynamics);
             }
         }
 

@@ -3889,7 +3889,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             var sim = (ISimulation)Owner;
             bool sufficiencySolveIsNeeded = sim.SolnSimulation.NeedsAnalyzing || sim.SolnSimulation.NeedsSolving;
-            if (sim.IsExtendedManualMode && sim.CurrentSimulationMode != SimulationMode.Offline && sim.IsSolveOnSufficiencyDisabled &&
+            if (sim.IsExtendedManualMode && sim.CurrentSimulationMode != SimulationMode.Dynamics && sim.IsSolveOnSufficiencyDisabled &&
                 sufficiencySolveIsNeeded)
             {
                 simulationErrors["ExtendedManualModeInconclusive"] = bool.TrueString;

@@ -103,7 +103,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var sim = equationInstance.TopObject as ISimulation;
             // Stale variables are recorded only outside initialization mode and only while solve
             // on sufficiency is disabled.
-            if (sim != null && ((ISimulationInternal)sim).CurrentSimulationMode != SimulationMode.InitializationMode && sim.IsSolveOnSufficiencyDisabled)
+            if (sim != null && ((ISimulationInternal)sim).CurrentSimulationMode != SimulationMode.Dynamics && sim.IsSolveOnSufficiencyDisabled)
             {
                 VariableChangedWhileSolveOnSufficiencyOff(equationInstance, sim);
             }

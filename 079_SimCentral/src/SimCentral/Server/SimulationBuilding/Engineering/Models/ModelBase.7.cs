@@ -676,11 +676,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var simulation = this.TopObject as ISimulation;
             if (simulation != null)
             {
-                if (simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+                if (simulation.CurrentSimulationMode == SimulationMode.Dynamics)
                 {
                     tooltip = Resources.StringResources.TooltipDynamicStaleFlowsheet;
                 }
-                else if (simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.SolveProtectionEnabled)
+                else if (simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.On)
                 {
                     switch (errorLevel)
                     {

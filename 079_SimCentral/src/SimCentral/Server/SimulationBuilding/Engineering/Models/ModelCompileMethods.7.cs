@@ -469,22 +469,22 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     varData.Value = savedVal.Item4;
                     varData.IsTrackingDefault = savedVal.Item6;
                     varData.IsSetByUser = savedVal.Item3;
-                    if (savedVal.Item1[(int)SimulationMode.Transient])
+                    if (savedVal.Item1[(int)SimulationMode.FluidFlow])
                     {
                         // The stored flag is XORed with the per-mode mask, and only when that
                         // mode's mask bit is set. Modes whose mask bit is false are left
                         // untouched, so the spec they received from the recompile stands.
-                        varData.SetIsSpecifiedInMode(SimulationMode.Transient, savedVal.Item2[(int)SimulationMode.Transient] ^ savedVal.Item1[(int)SimulationMode.Transient]);
+                        varData.SetIsSpecifiedInMode(SimulationMode.FluidFlow, savedVal.Item2[(int)SimulationMode.FluidFlow] ^ savedVal.Item1[(int)SimulationMode.FluidFlow]);
 
                     }
-                    if (savedVal.Item1[(int)SimulationMode.CircSS])
+                    if (savedVal.Item1[(int)SimulationMode.Process])
                     {
-                        varData.SetIsSpecifiedInMode(SimulationMode.CircSS, savedVal.Item2[(int)SimulationMode.CircSS] ^ savedVal.Item1[(int)SimulationMode.CircSS]);
+                        varData.SetIsSpecifiedInMode(SimulationMode.Process, savedVal.Item2[(int)SimulationMode.Process] ^ savedVal.Item1[(int)SimulationMode.Process]);
                     }
 
-                    if (savedVal.Item1[(int)SimulationMode.MarchingToFinal])
+                    if (savedVal.Item1[(int)SimulationMode.Dynamics])
                     {
-                        varData.SetIsSpecifiedInMode(SimulationMode.MarchingToFinal, savedVal.Item2[(int)SimulationMode.MarchingToFinal] ^ savedVal.Item1[(int)SimulationMode.MarchingToFinal]);
+                        varData.SetIsSpecifiedInMode(SimulationMode.Dynamics, savedVal.Item2[(int)SimulationMode.Dynamics] ^ savedVal.Item1[(int)SimulationMode.Dynamics]);
                     }
                 }
             }
@@ -506,19 +506,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 // Both lists are indexed by the SimulationMode value cast to int, so each must
                 // hold at least as many entries as the highest mode used here, or the indexer
                 // throws.
-                if (savedVal.Item1[(int)SimulationMode.Transient])
+                if (savedVal.Item1[(int)SimulationMode.FluidFlow])
                 {
-                    v.UpdateIsSpecifiedByUserInMode(SimulationMode.Transient, savedVal.Item2[(int)SimulationMode.Transient] ^ savedVal.Item1[(int)SimulationMode.Transient]);
+                    v.UpdateIsSpecifiedByUserInMode(SimulationMode.FluidFlow, savedVal.Item2[(int)SimulationMode.FluidFlow] ^ savedVal.Item1[(int)SimulationMode.FluidFlow]);
 
                 }
-                if (savedVal.Item1[(int)SimulationMode.CircSS])
+                if (savedVal.Item1[(int)SimulationMode.Process])
                 {
-                    v.UpdateIsSpecifiedByUserInMode(SimulationMode.CircSS, savedVal.Item2[(int)SimulationMode.CircSS] ^ savedVal.Item1[(int)SimulationMode.CircSS]);
+                    v.UpdateIsSpecifiedByUserInMode(SimulationMode.Process, savedVal.Item2[(int)SimulationMode.Process] ^ savedVal.Item1[(int)SimulationMode.Process]);
                 }
 
-                if (savedVal.Item1[(int)SimulationMode.MarchingToFinal])
+                if (savedVal.Item1[(int)SimulationMode.Dynamics])
                 {
-                    v.UpdateIsSpecifiedByUserInMode(SimulationMode.MarchingToFinal, savedVal.Item2[(int)SimulationMode.MarchingToFinal] ^ savedVal.Item1[(int)SimulationMode.MarchingToFinal]);
+                    v.UpdateIsSpecifiedByUserInMode(SimulationMode.Dynamics, savedVal.Item2[(int)SimulationMode.Dynamics] ^ savedVal.Item1[(int)SimulationMode.Dynamics]);
                 }
             }
         }

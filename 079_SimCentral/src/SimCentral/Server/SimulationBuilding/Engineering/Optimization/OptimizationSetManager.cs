@@ -344,7 +344,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization
 
             // In manual mode the simulation is not analyzed by itself, so it is flagged to analyze
             // on the next time step so the new name is picked up.
-            if (simulation.CurrentSimulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Manual)
+            if (simulation.CurrentSimulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics)
             {
                 simulation.IsNeedAnalyzeNextTimeStep = true;
             }

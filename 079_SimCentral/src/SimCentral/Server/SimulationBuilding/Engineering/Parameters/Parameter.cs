@@ -2014,7 +2014,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             var sim = TopObject as ISimulation;
             if (sim != null &&
-                sim.CurrentSimulationMode != NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.SolveSufficient &&
+                sim.CurrentSimulationMode != NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics &&
                 sim.IsSolveOnSufficiencyDisabled)
             {
                 sim.ParametersThatChangedWhileSolveOnSufficiencyOff.Add(this);

@@ -130,7 +130,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 
                 // If changing a unit operation parameter in dynamics mode, refresh history before solve
                 if (parameter.LmParameterDataType == LmParameterDataType.UnitOp
-                    && simulationInstance.CurrentSimulationMode == SimulationMode.DynamicSimulation)
+                    && simulationInstance.CurrentSimulationMode == SimulationMode.Dynamics)
                 {
                     simulationInstance.SimulationDynamic.RefreshHistory();
                 }

@@ -221,7 +221,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         public void ClockSingleStep()
         {
             // Single-stepping is allowed only in Dynamic mode with a clock that is not running.
-            if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamic && this.clock != null && !this.clock.Running)
+            if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamics && this.clock != null && !this.clock.Running)
             {
                 this.clock.SingleStep();
             }
@@ -400,7 +400,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             // Tell the catalyst (solution engine at this point) that something has changed so it 
             // needs to analyze or/and flatten the simulation to solve the model.
             this.simulation.SolnSimulation.NeedsAnalyzing = this.simulation.IsNeedAnalyzeNextTimeStep &&
-                                             this.simulation.CurrentSimulationMode == SimulationMode.Dynamic;
+                                             this.simulation.CurrentSimulationMode == SimulationMode.Dynamics;
 
             this.simulation.SolnSimulation.NeedsFlattening = this.simulation.SolnSimulation.NeedsAnalyzing;
 
@@ -547,7 +547,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
 
             // Ignored until history has been created and while not in Dynamic mode.
-            if (this.dataHistory == null || this.simulation.CurrentSimulationMode != SimulationMode.Dynamic)
+            if (this.dataHistory == null || this.simulation.CurrentSimulationMode != SimulationMode.Dynamics)
             {
                 return;
             }
@@ -787,7 +787,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// <param name="includeHistory">if set to <c>true</c> [include history].</param>
         public void ActOnSnapshotTaken(string snapShotName, long snapShotId, bool autoSnap, bool includeHistory)
         {
-            if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+            if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 // Automatic snapshots and snapshots whose names start with UndoRedo leave any
                 // stored history for that id untouched.
@@ -836,7 +836,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// <param name="snapShotId">The Id of the Snapshot.</param>
         public void ActOnSnapshotReverted(long snapShotId)
         {
-            if (this.simulation.CurrentSimulationMode != SimulationMode.Dynamic)
+            if (this.simulation.CurrentSimulationMode != SimulationMode.Dynamics)
             {
                 return;
             }
@@ -937,7 +937,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             }
             else
             {
-                if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamic)
+                if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamics)
                 {
                     this.RefreshHistory();
                 }
@@ -997,7 +997,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
             // Favourite points are added only in Dynamic mode and only under the OnlyIfInTrend
             // snapshot option. The walk recurses through every submodel and port.
-            if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamic && this.simulation.HistoryConfigurations.HistorySnapshotVariablesOption == HistorySnapshotVariablesOption.OnlyIfInTrend)
+            if (this.simulation.CurrentSimulationMode == SimulationMode.Dynamics && this.simulation.HistoryConfigurations.HistorySnapshotVariablesOption == HistorySnapshotVariablesOption.OnlyIfInTrend)
             {
                 this.AddPointsForFavoriteVariables(model);
 
@@ -1234,7 +1234,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         [MustUseReturnValue]
         internal Task<Saved> OnRunFor(double span, Func<bool> isPaused)
         {
-            if (this.simulation.CurrentSimulationMode != SimulationMode.Dynamic)
+            if (this.simulation.CurrentSimulationMode != SimulationMode.Dynamics)
             {
                 return Task.FromResult(Saved.No);
             }
@@ -1311,7 +1311,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         internal Task<Saved> OnRunUntil(double until, IScenarioCondition scenarioCondition, Func<bool> isPaused)
         {
             Task<Saved> result = Task.FromResult(Saved.No);
-            if (this.simulation.CurrentSimulationMode != SimulationMode.Dynamic)
+            if (this.simulation.CurrentSimulationMode != SimulationMode.Dynamics)
             {
                 return result;
             }

@@ -213,11 +213,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
             // Solve is written as Automatic or Manual. Any other sufficiency mode writes no Solve
             // element.
-            if (((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.Enabled)
+            if (((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.On)
             {
                 simulationExportMsg.Add(new XElement(ns + "Solve", "Automatic"));
             }
-            else if (((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.Disabled)
+            else if (((ISimulationInternal)simulation).SolveSufficiencyMode == SolveSufficiencyEnabled.Off)
             {
                 simulationExportMsg.Add(new XElement(ns + "Solve", "Manual"));
             }
@@ -283,7 +283,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
             // Data history is exported only in Dynamic mode and only when it holds samples. In
             // every other case an empty collection is returned, never null.
-            IDataHistory simulationDataSamples = ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamic ? ((ISimulationInternal)simulation).DataHistory : null;
+            IDataHistory simulationDataSamples = ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamics ? ((ISimulationInternal)simulation).DataHistory : null;
             if ((simulationDataSamples != null) && (simulationDataSamples.IsDataPresent()))
             {
                 return new SimSampleDataCollection(simulationDataSamples.PointNames.ToList(), simulationDataSamples.CloneSampleData());

@@ -45,7 +45,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
 
             // In snapshot mode, the persistence snapshot takes the live data history and returns
             // early, so its stored sample collection is not written.
-            if (simDataForSnapshot.SimulationModeMode == SimulationMode.Snapshot && snapshot.Name == simDataForSnapshot.PersistenceSnapshotName)
+            if (simDataForSnapshot.SimulationModeMode == SimulationMode.Dynamics && snapshot.Name == simDataForSnapshot.PersistenceSnapshotName)
             {
                 var historyElement = AssembleHistoryXmlMsg(simDataForSnapshot.DataHistoryData, ns);
                 snapshotElement.Add(historyElement);

@@ -61,7 +61,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
             // Sufficiency mode is switched off before the temporary fix/free changes to T, H and
             // P.
-            Sim.SolveSufficiencyMode = NextGenServices.Contract.ISimSessionService.Messages.SolveSufficiencyEnabled.False;
+            Sim.SolveSufficiencyMode = NextGenServices.Contract.ISimSessionService.Messages.SolveSufficiencyEnabled.Off;
 
             if (heatCurve.Composition.Count > 0 &&
                 FluidState.TryGetChildByName("z", out _) &&

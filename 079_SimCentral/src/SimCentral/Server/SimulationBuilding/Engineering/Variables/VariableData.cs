@@ -162,9 +162,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 
       private void CopyFixedFreeStatus( IVariableData source )
       {
-         SetIsSpecifiedInMode( SimulationMode.Normal, source.IsSpecifiedInMode( SimulationMode.Normal ) );
-         SetIsSpecifiedInMode( SimulationMode.Operational, source.IsSpecifiedInMode( SimulationMode.Operational ) );
-         SetIsSpecifiedInMode( SimulationMode.Parameter, source.IsSpecifiedInMode( SimulationMode.Parameter ) );
+         SetIsSpecifiedInMode( SimulationMode.Process, source.IsSpecifiedInMode( SimulationMode.Process ) );
+         SetIsSpecifiedInMode( SimulationMode.FluidFlow, source.IsSpecifiedInMode( SimulationMode.FluidFlow ) );
+         SetIsSpecifiedInMode( SimulationMode.Dynamics, source.IsSpecifiedInMode( SimulationMode.Dynamics ) );
       }
 
       private void CopySpecSetStatus( IVariableData source )
@@ -341,7 +341,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
          if ( setVariableStale && SolvedStatus != SolvedStatusReason.ObjectIsNotEnabled )
          {
             //comes back from stopping state
-            if ( !IsSpecified && owner.VariableState.GetCurrentSimulationMode() != SimulationMode.Parameter )
+            if ( !IsSpecified && owner.VariableState.GetCurrentSimulationMode() != SimulationMode.Dynamics )
             {
                SolvedStatus = SolvedStatusReason.InfeasiblePath;
             }
@@ -672,9 +672,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 
       private void SetSolveOnSufficiency()
       {
-         // Marks the element as modified when solve-on-sufficiency is disabled outside Parameter
+         // Marks the element as modified when solve-on-sufficiency is disabled outside Dynamics
          // mode.
-         if ( Owner.TopObject is Simulation sim && sim.CurrentSimulationMode != SimulationMode.Parameter &&
+         if ( Owner.TopObject is Simulation sim && sim.CurrentSimulationMode != SimulationMode.Dynamics &&
               sim.IsSolveOnSufficiencyDisabled )
          {
             IsModifiedWhenSolveSufficiencyModeOff = true;
@@ -690,8 +690,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
       {
          ValidateInputError();
          CheckValueRange();
-         // Outside Parameter mode, a free variable is marked InfeasiblePath after a mode switch.
-         if ( !IsSpecified && mode != SimulationMode.Parameter )
+         // Outside Dynamics mode, a free variable is marked InfeasiblePath after a mode switch.
+         if ( !IsSpecified && mode != SimulationMode.Dynamics )
          {
             solverVariable.SolvedStatus = SolvedStatusReason.InfeasiblePath;
          }

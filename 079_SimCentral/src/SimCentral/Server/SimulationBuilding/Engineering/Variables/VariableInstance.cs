@@ -1913,11 +1913,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 
             switch (this.variableState.GetCurrentSimulationMode())
             {
-                case SimulationMode.PROCESS:
+                case SimulationMode.Process:
                     return this.Declaration.ProcessSpecificationLocked;
-                case SimulationMode.FLUID_FLOW:
+                case SimulationMode.FluidFlow:
                     return this.Declaration.FluidFlowSpecificationLocked;
-                case SimulationMode.DYNAMIC:
+                case SimulationMode.Dynamics:
                     return this.Declaration.DynamicsSpecificationLocked;
                 default: return VariableSpecificationLockOptions.None;
             }
@@ -1941,11 +1941,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 
             switch (this.variableState.GetCurrentSimulationMode())
             {
-                case SimulationMode.PROCESS:
+                case SimulationMode.Process:
                     return this.Declaration.Process;
-                case SimulationMode.FLUID_FLOW:
+                case SimulationMode.FluidFlow:
                     return this.Declaration.FluidFlow;
-                case SimulationMode.DYNAMIC:
+                case SimulationMode.Dynamics:
                     return this.Declaration.Dynamics;
                 default: return false;
             }
@@ -1982,21 +1982,21 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         public void UpdateSpecificationForReplacingVariable( IVariableInstance replacedVar )
         {
             IReadOnlyList<bool> specifiedOverriddenDirectly = replacedVar.IsSpecifiedOverriddenDirectly;
-            this.SetIsSpecifiedOverriddenDirectly( (int)SimulationMode.PROCESS, specifiedOverriddenDirectly[(int)SimulationMode.PROCESS]);
-            this.SetIsSpecifiedOverriddenDirectly( (int)SimulationMode.FLUID_FLOW, specifiedOverriddenDirectly[(int)SimulationMode.FLUID_FLOW]);
-            this.SetIsSpecifiedOverriddenDirectly( (int)SimulationMode.DYNAMIC, specifiedOverriddenDirectly[(int)SimulationMode.DYNAMIC]);
+            this.SetIsSpecifiedOverriddenDirectly( (int)SimulationMode.Process, specifiedOverriddenDirectly[(int)SimulationMode.Process]);
+            this.SetIsSpecifiedOverriddenDirectly( (int)SimulationMode.FluidFlow, specifiedOverriddenDirectly[(int)SimulationMode.FluidFlow]);
+            this.SetIsSpecifiedOverriddenDirectly( (int)SimulationMode.Dynamics, specifiedOverriddenDirectly[(int)SimulationMode.Dynamics]);
 
             ISimulation simulation = (ISimulation)this.TopObject;
             bool declarationValue = false;
-            if ( simulation.CurrentSimulationMode == SimulationMode.PROCESS )
+            if ( simulation.CurrentSimulationMode == SimulationMode.Process )
             {
                 declarationValue = this.Declaration.Process;
             }
-            else if ( simulation.CurrentSimulationMode == SimulationMode.FLUID_FLOW )
+            else if ( simulation.CurrentSimulationMode == SimulationMode.FluidFlow )
             {
                 declarationValue = this.Declaration.FluidFlow;
             }
-            else if ( simulation.CurrentSimulationMode == SimulationMode.DYNAMIC)
+            else if ( simulation.CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 declarationValue = this.Declaration.Dynamics;
             }

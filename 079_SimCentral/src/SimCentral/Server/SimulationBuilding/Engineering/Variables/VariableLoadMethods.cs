@@ -221,7 +221,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 			// follows "common sense" in where this flag will be reset and some testing will have to be done to 
 			// make sure the model is correct, particularly in the case of non-composition form simulations
 			// (and therefore non-"integratable" equations) like tabulation.  
-			if (sim.CurrentSimulationMode != SimulationMode.Offline)
+			if (sim.CurrentSimulationMode != SimulationMode.Dynamics)
 			{
 				return;
 			}
@@ -469,10 +469,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 		internal static void SetIsModifiedWhenSolveSufficiencyModeOff(IVariableData variable)
 		{
 			var sim = variable.Owner.TopObject as ISimulation;
-			// The variable is flagged only in a non-Offline session with solve on sufficiency
+			// The variable is flagged only in a non-Dynamics session with solve on sufficiency
 			// disabled; in every other case this does nothing.
 			if (sim != null
-				&& sim.CurrentSimulationMode != NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Offline 
+				&& sim.CurrentSimulationMode != NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics 
 				&& sim.IsSolveOnSufficiencyDisabled)
 			{
 				variable.IsModifiedWhenSolveSufficiencyModeOff = true;

@@ -1010,7 +1010,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 
         public bool IsDynamicState()
         {
-            return GetCurrentSimulationMode() == SimulationMode.Dynamic;
+            return GetCurrentSimulationMode() == SimulationMode.Dynamics;
         }
 
         public bool IsValueInDefault()
@@ -1402,7 +1402,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             var simulation = variableStateOwner.TopObject as Simulation;
             if (simulation == null)
             {
-                return SimulationMode.Theoretical;
+                return SimulationMode.Process;
             }
 
             return simulation.CurrentSimulationMode;
@@ -1593,34 +1593,34 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         /// <param name="varInstance">The variable instance.</param>
         private static void ApplySpecOverriddenFromCache(bool[,] isSpecOverriddenCache, int[,] specSetCache, IVariableInstance varInstance)
         {
-            // If the winning instance overrode the Theoretical spec, that override is copied to
+            // If the winning instance overrode the Process spec, that override is copied to
             // this vertex; otherwise any stale per-vertex override is cleared so every connected
             // vertex ends up agreeing.
-            if (isSpecOverriddenCache[(int)SimulationMode.Theoretical, 0])
+            if (isSpecOverriddenCache[(int)SimulationMode.Process, 0])
             {
-                varInstance.UpdateIsSpecifiedInMode(SimulationMode.Theoretical, isSpecOverriddenCache[(int)SimulationMode.Theoretical, 1]);
+                varInstance.UpdateIsSpecifiedInMode(SimulationMode.Process, isSpecOverriddenCache[(int)SimulationMode.Process, 1]);
             }
-            else if (varInstance.IsSpecifiedOverriddenInMode(SimulationMode.Theoretical))
+            else if (varInstance.IsSpecifiedOverriddenInMode(SimulationMode.Process))
             {
-                varInstance.ClearSpecifiedOverriddenFlag(SimulationMode.Theoretical);
-            }
-
-            if (isSpecOverriddenCache[(int)SimulationMode.Batch, 0])
-            {
-                varInstance.UpdateIsSpecifiedInMode(SimulationMode.Batch, isSpecOverriddenCache[(int)SimulationMode.Batch, 1]);
-            }
-            else if (varInstance.IsSpecifiedOverriddenInMode(SimulationMode.Batch))
-            {
-                varInstance.ClearSpecifiedOverriddenFlag(SimulationMode.Batch);
+                varInstance.ClearSpecifiedOverriddenFlag(SimulationMode.Process);
             }
 
-            if (isSpecOverriddenCache[(int)SimulationMode.Dynamic, 0])
+            if (isSpecOverriddenCache[(int)SimulationMode.FluidFlow, 0])
             {
-                varInstance.UpdateIsSpecifiedInMode(SimulationMode.Dynamic, isSpecOverriddenCache[(int)SimulationMode.Dynamic, 1]);
+                varInstance.UpdateIsSpecifiedInMode(SimulationMode.FluidFlow, isSpecOverriddenCache[(int)SimulationMode.FluidFlow, 1]);
             }
-            else if (varInstance.IsSpecifiedOverriddenInMode(SimulationMode.Dynamic))
+            else if (varInstance.IsSpecifiedOverriddenInMode(SimulationMode.FluidFlow))
             {
-                varInstance.ClearSpecifiedOverriddenFlag(SimulationMode.Dynamic);
+                varInstance.ClearSpecifiedOverriddenFlag(SimulationMode.FluidFlow);
+            }
+
+            if (isSpecOverriddenCache[(int)SimulationMode.Dynamics, 0])
+            {
+                varInstance.UpdateIsSpecifiedInMode(SimulationMode.Dynamics, isSpecOverriddenCache[(int)SimulationMode.Dynamics, 1]);
+            }
+            else if (varInstance.IsSpecifiedOverriddenInMode(SimulationMode.Dynamics))
+            {
+                varInstance.ClearSpecifiedOverriddenFlag(SimulationMode.Dynamics);
             }
 
             // Every mode gets a spec set. The cached one is used only where that mode is
@@ -1638,8 +1638,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         /// <returns></returns>
         private IVariableDeclaration GetMergedDeclarationForConnectedVariables(out bool[,] isSpecOverriddenCache, out int[,] specSetCache)
         {
-            // The arrays are indexed by (int)SimulationMode, so this relies on Theoretical, Batch
-            // and Dynamic being 0 to 2 and on there being no other mode values.
+            // The arrays are indexed by (int)SimulationMode, so this relies on Process, FluidFlow
+            // and Dynamics being 0 to 2 and on there being no other mode values.
             isSpecOverriddenCache = new bool[3, 2];
             specSetCache = new int[3, 2];
             var newDeclaration = new VariableDeclaration(VariableStateOwner);
@@ -1648,16 +1648,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             if (connectedVariableInstancesGraph != null)
             {
                 var mergedDeclarationFromType = GetMergedDeclarationFromType();
-                GetMergedDeclarationAfterApplyOverriddenRules(ref isSpecOverriddenCache, ref specSetCache, mergedDeclarationFromType, SimulationMode.Theoretical);
-                GetMergedDeclarationAfterApplyOverriddenRules(ref isSpecOverriddenCache, ref specSetCache, mergedDeclarationFromType, SimulationMode.Batch);
-                GetMergedDeclarationAfterApplyOverriddenRules(ref isSpecOverriddenCache, ref specSetCache, mergedDeclarationFromType, SimulationMode.Dynamic);
+                GetMergedDeclarationAfterApplyOverriddenRules(ref isSpecOverriddenCache, ref specSetCache, mergedDeclarationFromType, SimulationMode.Process);
+                GetMergedDeclarationAfterApplyOverriddenRules(ref isSpecOverriddenCache, ref specSetCache, mergedDeclarationFromType, SimulationMode.FluidFlow);
+                GetMergedDeclarationAfterApplyOverriddenRules(ref isSpecOverriddenCache, ref specSetCache, mergedDeclarationFromType, SimulationMode.Dynamics);
 
                 // The base specification per mode is the OR of the connected declarations (see
                 // GetMergedDeclarationFromType). Overrides are carried separately in the caches,
                 // not baked into this declaration.
-                newDeclaration.SetIsSpecified((int)SimulationMode.Theoretical, mergedDeclarationFromType[(int)SimulationMode.Theoretical]);
-                newDeclaration.SetIsSpecified((int)SimulationMode.Dynamic, mergedDeclarationFromType[(int)SimulationMode.Dynamic]);
-                newDeclaration.SetIsSpecified((int)SimulationMode.Batch, mergedDeclarationFromType[(int)SimulationMode.Batch]);
+                newDeclaration.SetIsSpecified((int)SimulationMode.Process, mergedDeclarationFromType[(int)SimulationMode.Process]);
+                newDeclaration.SetIsSpecified((int)SimulationMode.Dynamics, mergedDeclarationFromType[(int)SimulationMode.Dynamics]);
+                newDeclaration.SetIsSpecified((int)SimulationMode.FluidFlow, mergedDeclarationFromType[(int)SimulationMode.FluidFlow]);
             }
 
             return newDeclaration;
@@ -1757,12 +1757,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             var mergedDeclarationFromType = new bool[3];
             if (connectedVariableInstancesGraph != null)
             {
-                // Each mode maps to a different declaration flag: Theoretical to Process, Dynamic
-                // to Dynamics, Batch to FluidFlow. A mode counts as specified if any connected
+                // Each mode maps to a different declaration flag: Process to Process, Dynamics
+                // to Dynamics, FluidFlow to FluidFlow. A mode counts as specified if any connected
                 // declaration sets its flag, and a null declaration never counts.
-                mergedDeclarationFromType[(int)SimulationMode.Theoretical] = connectedVariableInstancesGraph.Vertices.Any(v => v.Value.Declaration != null && v.Value.Declaration.Process);
-                mergedDeclarationFromType[(int)SimulationMode.Dynamic] = connectedVariableInstancesGraph.Vertices.Any(v => v.Value.Declaration != null && v.Value.Declaration.Dynamics);
-                mergedDeclarationFromType[(int)SimulationMode.Batch] = connectedVariableInstancesGraph.Vertices.Any(v => v.Value.Declaration != null && v.Value.Declaration.FluidFlow);
+                mergedDeclarationFromType[(int)SimulationMode.Process] = connectedVariableInstancesGraph.Vertices.Any(v => v.Value.Declaration != null && v.Value.Declaration.Process);
+                mergedDeclarationFromType[(int)SimulationMode.Dynamics] = connectedVariableInstancesGraph.Vertices.Any(v => v.Value.Declaration != null && v.Value.Declaration.Dynamics);
+                mergedDeclarationFromType[(int)SimulationMode.FluidFlow] = connectedVariableInstancesGraph.Vertices.Any(v => v.Value.Declaration != null && v.Value.Declaration.FluidFlow);
             }
 
             return mergedDeclarationFromType;

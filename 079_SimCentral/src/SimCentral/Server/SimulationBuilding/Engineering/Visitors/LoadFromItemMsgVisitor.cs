@@ -279,7 +279,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 
         private void HandleSolveSufficiencyMode(ISimulation simulation, string solveMode)
         {
-            // Names are parsed case-insensitively. Any parsed value other than AutoCalc is
+            // Names are parsed case-insensitively. Any parsed value other than On is
             // recorded as MANUAL.
             if (Enum.TryParse(solveMode, true, out SolveSufficiencyEnabled solve))
             {
@@ -288,7 +288,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                 simulation.Revision += 1;
                 simulation.SimulationUndoRedo.Track(
                     "SOLVER",
-                    solve == SolveSufficiencyEnabled.AutoCalc
+                    solve == SolveSufficiencyEnabled.On
                         ? "AUTO"
                         : "MANUAL");
             }

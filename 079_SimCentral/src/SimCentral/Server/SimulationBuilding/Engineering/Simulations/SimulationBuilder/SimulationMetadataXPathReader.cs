@@ -129,7 +129,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
                 ((ISimulationInternal) simulation).CurrentSimulationMode = (SimulationMode) Enum.Parse(typeof (SimulationMode), simulationModeElement.Value);
                 // The simulation time is told about the mode only when the mode is dynamic, and
                 // only if a time object already exists.
-                if (((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.DynamicMode)
+                if (((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamics)
                 {
                     if (simulation.Time != null) simulation.Time.UpdateMode(((ISimulationInternal) simulation).CurrentSimulationMode);
                 }
@@ -140,7 +140,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         {
             // Any value outside the accepted list, including an empty one, disables
             // solve-on-sufficient.
-            return !AutomaticSolveOnSuffientValues.Contains(value) ? SolveSufficiencyEnabled.Disabled : SolveSufficiencyEnabled.Enabled;
+            return !AutomaticSolveOnSuffientValues.Contains(value) ? SolveSufficiencyEnabled.Off : SolveSufficiencyEnabled.On;
         }
 
         #endregion

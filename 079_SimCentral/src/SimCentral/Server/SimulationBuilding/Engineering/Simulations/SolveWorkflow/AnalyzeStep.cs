@@ -159,7 +159,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
                 // If solve on sufficiency is on, then we don't need to check whether any value changed.
                 // This will be handled via the OnValueSet event for each variable. Only if solve on sufficiency
                 // is off, we should check whether a value changed whether the sim should be resolved.
-                if (simulation.CurrentSimulationMode != SimulationMode.OnDemand &&
+                if (simulation.CurrentSimulationMode != SimulationMode.Dynamics &&
                     simulation.IsSolveOnSufficiencyDisabled)
                 {
                     CheckModifiedParameterAndSetStaleVariables(simulation);

@@ -148,14 +148,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
         {
             // The solved state is recorded before errors are cleared, since clearing can change
             // what IsSolved reports.
-            if (((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamic)
+            if (((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 simulation.SimulationDynamic.IsPreviouslyInSolvedState = simulation.IsSolved;
             }
             // Reset all errors ahead of analysis (these might be structural so need removing)
             // And dynamics mode.
             if (simulation.IsSolveOnSufficiencyDisabled ||
-                ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamic)
+                ((ISimulationInternal)simulation).CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 // Outside dynamics, errors are only cleared when solve-on-sufficiency is disabled.
                 ClearSolveErrors(simulation);
@@ -346,7 +346,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
                 // Indexes are reset to -1 so every element looks unassigned until the solver
                 // numbers them again.
                 varElement.SolverVariable.Index = -1;
-                if (((ISimulationInternal)sim).CurrentSimulationMode != SimulationMode.Dynamic)
+                if (((ISimulationInternal)sim).CurrentSimulationMode != SimulationMode.Dynamics)
                 {
                     //If in solve mode
                     varElement.SolverVariable.SetSolvedStatus(SolvedStatusReason.None, string.Empty);
@@ -358,7 +358,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
             }
             sim.FlowsheetVariables.Add(variable);
             // If we are in dynamic simulation mode
-            if (((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.Dynamic)
+            if (((ISimulationInternal)sim).CurrentSimulationMode == SimulationMode.Dynamics)
             {
                 // In dynamics every element is set to None, including specified ones; the loop
                 // above does not change status in this mode.
