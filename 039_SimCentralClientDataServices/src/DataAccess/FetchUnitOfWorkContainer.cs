@@ -230,8 +230,8 @@ namespace SimCentral.Client.DataServices.DataAccess
 
             FetchUnitOfWorkRequest fetchRequest = new FetchUnitOfWorkRequest
             {
-                Keys = pendingFetchFullNames.ToArray(),
-                Handles = pendingFetchHandles.ToArray()
+                Keys = pendingFetchFullNames,
+                Handles = pendingFetchHandles
             };
 
             try
