@@ -108,7 +108,7 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Contract.ISimSessionService.Messages.LoadHelpMsg.CmdStatus))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Contract.ISimSessionService.Messages.SaveHelpMsg))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Contract.ISimSessionService.Messages.SaveHelpMsg.CmdStatus))]
-    [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Proxy.ISimSessionService.SimSessionService.HelpType))]
+    [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Contract.ISimSessionService.Messages.HelpType))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Proxy.ISimSessionService.SimSessionService.CreateEntityData[]))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Proxy.ISimSessionService.SimSessionService.CreateEntityData))]
     [System.Runtime.Serialization.KnownTypeAttribute(typeof(NextGenServices.Proxy.ISimSessionService.SimSessionService.DeleteEntityData[]))]
