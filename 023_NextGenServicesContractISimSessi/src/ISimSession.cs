@@ -170,7 +170,7 @@ namespace NextGenServices.Contract.ISimSessionService
         string Ping(string p);
 
         [OperationContract]
-        Task<string> RequestDirectAccess(string request);
+        Task<string> RequestDirectAccess(string p);
 
         [OperationContract]
         string Diagnostics(string options);

@@ -21,8 +21,8 @@ namespace NextGenServices.Proxy.ISimSessionService.Tests
 
         /// <summary>
         /// What the client's SimSessionClient sends (the proxy's contract) is what the service
-        /// contract answers: the same contract, and per operation the same name, request action,
-        /// reply action and fault actions.
+        /// contract answers: the same contract, and per operation the same name, request and reply
+        /// actions and body elements, and fault actions.
         /// </summary>
         [Fact]
         public void ProxyAndServiceContractAgreePerOperation()
@@ -45,7 +45,8 @@ namespace NextGenServices.Proxy.ISimSessionService.Tests
         private static string Describe(OperationDescription operation)
         {
             var actions = new List<string> { operation.Name };
-            actions.AddRange(operation.Messages.Select(m => m.Direction + " " + m.Action));
+            actions.AddRange(operation.Messages.Select(m => m.Direction + " " + m.Action + " " + m.Body.WrapperName
+                + "(" + string.Join(", ", m.Body.Parts.Select(p => p.Name)) + ") " + m.Body.ReturnValue?.Name));
             actions.AddRange(operation.Faults.Select(f => "fault " + f.Action).OrderBy(a => a));
             return string.Join("\n", actions);
         }
