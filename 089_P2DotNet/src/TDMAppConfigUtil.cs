@@ -25,7 +25,9 @@ public class TDMAppConfigUtil
         StandardLicensingCheck,      // Determines whether to perform standard licensing check or not
         DefaultDiagnosticLogFile,    // Determines whether to perform default diagnostic file storage or not
         EnableDiagnosticLogFile,      // Determines whether to enable support of diagnostic log file or not
-        EnableCopyPaste             // Determines whether to enable copy paste option or not
+        EnableCopyPaste,            // Determines whether to enable copy paste option or not
+        ENTHALPYREFERENCE,          // Determines whether pure component enthalpy follows the mixture reference scheme
+        RegCompLib                  // Determines whether the RegCompLib.exe library registration utility is supported
     }
 
     /// <summary>
@@ -308,6 +310,14 @@ public class TDMAppConfigUtil
                 strOptionKey = "enableCopyPaste";
                 // default value changes
                 defOption = false;
+                break;
+
+            case FeatureOptionInfo.ENTHALPYREFERENCE:
+                strOptionKey = "enableEnthalpyReference";
+                break;
+
+            case FeatureOptionInfo.RegCompLib:
+                strOptionKey = "enableRegCompLib";
                 break;
         }
 

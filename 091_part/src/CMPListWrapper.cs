@@ -17,6 +17,12 @@ public partial class CMPListWrapper : IDisposable
         }
         GC.KeepAlive(this);
     }
+
+    private unsafe void Cleanup()
+    {
+        fixed (CompList** pList = &cList)
+            global::Module1.NativeDelCompList(pList);
+    }
     
     /// <summary>
     /// Frees all unmanaged resources

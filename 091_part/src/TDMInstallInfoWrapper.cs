@@ -48,6 +48,13 @@ public class TDMInstallInfoWrapper : IDisposable
         return vcVersion;
     }
     /// <summary>
+    /// The folder this assembly was loaded from, which holds the TDM binaries.
+    /// </summary>
+    public string GetBinPath()
+    {
+        return System.IO.Path.GetDirectoryName(typeof(TDMInstallInfoWrapper).Assembly.Location);
+    }
+    /// <summary>
     /// Always returns false.
     /// </summary>
     public bool IsTDMBinPathLookUpFromRegistry()

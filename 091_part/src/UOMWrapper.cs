@@ -7,6 +7,8 @@ using ZaldeLinTools;
 /// </summary>
 public class UOMWrapper : IDisposable
 {
+    private readonly UOMServer.UomServer uomServer = UOMServer.UomServer.Instance;
+
     void Cleanup()
     {
         global::Module1.CoUninitialize();
@@ -26,6 +28,66 @@ public class UOMWrapper : IDisposable
         conditions.Add("Metric");
         conditions.Add("SI");
         return conditions;
+    }
+
+    public double convert(double inVal, string uomClass, string inUnit, string outUnit)
+    {
+        return uomServer.convert(inVal, uomClass, inUnit, outUnit);
+    }
+
+    public double[] convertArray(double[] inVal, string uomClass, string inUnit, string outUnit)
+    {
+        return uomServer.convertArray(inVal, uomClass, inUnit, outUnit);
+    }
+
+    public string getDisplay(string uomClass, string uomSpec, string format)
+    {
+        return uomServer.getDisplay(uomClass, uomSpec, format);
+    }
+
+    public bool IsValidUOMUnit(string uomClass, string uomUnit)
+    {
+        return uomServer.IsValidUOMUnit(uomClass, uomUnit);
+    }
+
+    public ArrayList getSlateUomValues(string slateName, string[] uomClassNames)
+    {
+        return uomServer.getSlateUomValues(slateName, uomClassNames);
+    }
+
+    public bool saveSlateDetails(string slateName, string[] uomClassNames, string[] uomNames)
+    {
+        return uomServer.saveSlateDetails(slateName, uomClassNames, uomNames);
+    }
+
+    public bool addNewSlate(string slateName, string parentSlate)
+    {
+        return uomServer.addNewSlate(slateName, parentSlate);
+    }
+
+    public bool copySlate(string fromSlate, string toSlate)
+    {
+        return uomServer.copySlate(fromSlate, toSlate);
+    }
+
+    public bool renameSlate(string fromSlate, string toSlate)
+    {
+        return uomServer.renameSlate(fromSlate, toSlate);
+    }
+
+    public bool deleteSlate(string slateName)
+    {
+        return uomServer.deleteSlate(slateName);
+    }
+
+    public string getParentSlate(string slateName)
+    {
+        return uomServer.getParentSlate(slateName);
+    }
+
+    public string getRootSlate(string slateName)
+    {
+        return uomServer.getRootSlate(slateName);
     }
 
     /// <summary>
