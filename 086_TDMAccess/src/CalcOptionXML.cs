@@ -1,7 +1,5 @@
 using System;
-using WRAPPERLib;
 using System.Collections;
-using LMWrapper;
 using System.Xml;
 using System.Xml.Serialization;
 

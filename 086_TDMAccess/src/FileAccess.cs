@@ -30,7 +30,7 @@ namespace TDMAccess
             RemoteChannel channel = RemoteChannel.getInstance();
             if (channel.CHANNEL != null)
             {
-                RemoteTDM.FileAccess fileAccess = null;
+                FileBelbeno fileAccess = null;
                 string svrRef = null;
 
                 // Opening the well-known object...
@@ -41,7 +41,7 @@ namespace TDMAccess
                     svrRef = "tcp://" + channel.SERVER + ":" + channel.PORT + "/FILEWrapper";
                     // The proxy is created without contacting the server. Connection failures
                     // surface on the first call, which is getInstance below.
-                    fileAccess = (RemoteTDM.FileAccess)Activator.GetObject(typeof(RemoteTDM.FileAccess), svrRef);
+                    fileAccess = (FileBelbeno)Activator.GetObject(typeof(FileBelbeno), svrRef);
                     if (fileAccess.Equals(null))
                     {
                         Console.WriteLine("Error: unable to locate server");
@@ -102,7 +102,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string commonAppFolderPath;
-            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.COMMON, out commonAppFolderPath))
+            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SharedLibrary, out commonAppFolderPath))
             {
                 // When no configured common path exists, this falls back to
                 // %ProgramData%\SIMSCI\TDM.
@@ -114,7 +114,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string userDir;
-            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.USER, out userDir))
+            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out userDir))
             {
                 // When no configured user path exists, this falls back to the roaming
                 // %AppData%\SIMSCI\TDM.
@@ -132,7 +132,7 @@ namespace TDMAccess
         {
             string productName;
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
-            if (!instance.GetDescDtls(TDMAppConfigUtil.DescInfo.APP_NAME, out productName))
+            if (!instance.GetDescDtls(TDMAppConfigUtil.DescInfo.ProductName, out productName))
             {
                 productName = "application";
             }
@@ -142,7 +142,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string corpConfigPath;
-            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.USER_CORP, out corpConfigPath))
+            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.CorporateLibrary, out corpConfigPath))
             {
                 // The corporate config falls back to the common application folder, not the user
                 // folder.
@@ -154,7 +154,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string sysLibFolderPath;
-            if (!instance.GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.SYSTEM, out sysLibFolderPath))
+            if (!instance.GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.SystemLibrary, out sysLibFolderPath))
             {
                 return GetCommonAppFolderPath();
             }
@@ -164,7 +164,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string userLibFolderPath;
-            if (!instance.GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.USER, out userLibFolderPath))
+            if (!instance.GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out userLibFolderPath))
             {
                 return GetUserFolderPath();
             }
@@ -175,7 +175,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string sysConfigFolderPath;
-            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SYSTEM, out sysConfigFolderPath))
+            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SystemLibrary, out sysConfigFolderPath))
             {
                 return GetCommonAppFolderPath();
             }
@@ -185,7 +185,7 @@ namespace TDMAccess
         {
             TDMAppConfigUtil instance = TDMAppConfigUtil.GetInstance();
             string userDir;
-            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.USER, out userDir))
+            if (!instance.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out userDir))
             {
                 return GetUserFolderPath();
             }

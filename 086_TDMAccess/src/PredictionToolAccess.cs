@@ -368,19 +368,19 @@ namespace TDMAccess
                             switch (pdnTolInfo.CORRDATA[index].TEMPUNIT.ToUpper())
                             {
                                 case "K":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.K);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.K);
                                     break;
                                 case "C":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.C);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.C);
                                     break;
                                 case "R":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.R);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.R);
                                     break;
                                 case "F":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.F);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.F);
                                     break;
                                 default:
-                                    eSolver.TEMPUNIT = (int)TdmUtils.EnthTempUnit.K;
+                                    eSolver.TEMPUNIT = (int)TempDepCompData.TEMPERATURECODES.K;
                                     break;
                             }
 
@@ -404,19 +404,19 @@ namespace TDMAccess
                             switch (pdnTolInfo.CORRDATA[index].TEMPUNIT.ToUpper())
                             {
                                 case "K":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.K);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.K);
                                     break;
                                 case "C":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.C);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.C);
                                     break;
                                 case "R":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.R);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.R);
                                     break;
                                 case "F":
-                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.F);
+                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.F);
                                     break;
                                 default:
-                                    eSolver.TEMPUNIT = (int)TdmUtils.EnthTempUnit.K;
+                                    eSolver.TEMPUNIT = (int)TempDepCompData.TEMPERATURECODES.K;
                                     break;
                             }
 
@@ -587,19 +587,19 @@ namespace TDMAccess
                                             switch (pdnTolInfo.CORRDATA[index].TEMPUNIT.ToUpper())
                                             {
                                                 case "K":
-                                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.K);
+                                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.K);
                                                     break;
                                                 case "C":
-                                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.C);
+                                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.C);
                                                     break;
                                                 case "R":
-                                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.R);
+                                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.R);
                                                     break;
                                                 case "F":
-                                                    eSolver.TEMPUNIT = (int)(TdmUtils.EnthTempUnit.F);
+                                                    eSolver.TEMPUNIT = (int)(TempDepCompData.TEMPERATURECODES.F);
                                                     break;
                                                 default:
-                                                    eSolver.TEMPUNIT = (int)TdmUtils.EnthTempUnit.K;
+                                                    eSolver.TEMPUNIT = (int)TempDepCompData.TEMPERATURECODES.K;
                                                     break;
                                             }
 
@@ -1046,7 +1046,7 @@ namespace TDMAccess
                 // WR DVPTDM00005660
                 // Get Enthalpy Vapor Data
                 lmDataAccess.getPureComponentData(dataBankName, "PURECOMP", ENTH_PROP_ID,
-                                (int)TdmUtils.PropDependency.Critical, strCompAliasName, out object ov);
+                                (int)TDMConstants.PropDependency.Critical, strCompAliasName, out object ov);
 
                 TempDepCompData vapEnthData = (TempDepCompData)ov;
                 // An empty array means the correlation has no equation or no coefficients. That
@@ -1054,14 +1054,14 @@ namespace TDMAccess
                 double[] vapEnthCorrData = GetCoeffDataFromTempData(vapEnthData);
 
                 lmDataAccess.getPureComponentData(dataBankName, "PURECOMP", ENTH_PROP_ID,
-                            (int)TdmUtils.PropDependency.Zero, strCompAliasName, out object oz);
+                            (int)TDMConstants.PropDependency.Zero, strCompAliasName, out object oz);
 
                 TempDepCompData intVapEnthData = (TempDepCompData)oz;
                 double[] intVapEnthCorrData = GetCoeffDataFromTempData(intVapEnthData);
 
                 // WR DVPTDM00005660 : Get Enthalpy Liquid Data
                 lmDataAccess.getPureComponentData(dataBankName, "PURECOMP", ENTH_PROP_ID,
-                               (int)TdmUtils.PropDependency.NormalBoiling, strCompAliasName, out object ol);
+                               (int)TDMConstants.PropDependency.NormalBoiling, strCompAliasName, out object ol);
 
                 // Kept in a field, because ConvertLiqEnthalpyCorrData and SaveLiqEnthCorrData also
                 // write into it.
@@ -1164,7 +1164,7 @@ namespace TDMAccess
                     intVapEnthData[0] = spLatHeat;
                     /* Persist in Component Pooling Enthalpy Value */
                     lmDataAccess.setPureCompData(libPath, strDataBank, "PURECOMP", ENTH_PROP_ID, strCompAliasName,
-                        intVapEnthData, (int)TdmUtils.PropDependency.Zero);
+                        intVapEnthData, (int)TDMConstants.PropDependency.Zero);
                     // Relative change against the previous value. Example: 1000 to 1000.5 gives
                     // 0.0005, which counts as converged. A zero previous value uses the new value
                     // as the divisor, and two zeros count as converged.
@@ -1187,7 +1187,7 @@ namespace TDMAccess
                     // their library values.
                     tDepHLiqData[0] = liqEnthCorrData[0];
                     // WR DVPTDM00005660 : Replace the existing correlation
-                    lmDataAccess.setPureCompData(libPath, strDataBank, "PURECOMP", ENTH_PROP_ID, strCompAliasName, tDepHLiqData, (int)TdmUtils.PropDependency.NormalBoiling);
+                    lmDataAccess.setPureCompData(libPath, strDataBank, "PURECOMP", ENTH_PROP_ID, strCompAliasName, tDepHLiqData, (int)TDMConstants.PropDependency.NormalBoiling);
 
                     /* WR#: 5025187: FQC Integration Constant and Reference Enthalpy Scheme for the Pure Component
                      * should be equal as it would be for Mixtures as well. Hence using the same feature check logic here
@@ -1228,7 +1228,7 @@ namespace TDMAccess
             LMDataAccess lmDataAccess = LMDataAccess._instance;
             string strCompAliasName = cmpInfo.compInfo[0].aliasName[0];
             lmDataAccess.setPureCompData(strLibPath, strDataBank, "PURECOMP", ENTH_PROP_ID,
-                                            strCompAliasName, tDepHLiqData, (int)TdmUtils.PropDependency.NormalBoiling);
+                                            strCompAliasName, tDepHLiqData, (int)TDMConstants.PropDependency.NormalBoiling);
         }
 
         /// <summary>
@@ -1248,11 +1248,11 @@ namespace TDMAccess
                 tData.MINTEMP = 0;
                 tData.NUMCOEFFS = 0;
                 tData.PROPUNIT = 0;
-                tData.TEMPUNIT = (int)TdmUtils.EnthTempUnit.K;
+                tData.TEMPUNIT = (int)TempDepCompData.TEMPERATURECODES.K;
                 lmDataAccess.setPureCompData(strLibPath, strDataBank, "PURECOMP", ENTH_PROP_ID, 
-                                                strCompAliasName, tData, (int)TdmUtils.PropDependency.Zero);
+                                                strCompAliasName, tData, (int)TDMConstants.PropDependency.Zero);
                 lmDataAccess.setPureCompData(strLibPath, strDataBank, "PURECOMP", ENTH_PROP_ID, 
-                                                strCompAliasName, tData, (int)TdmUtils.PropDependency.NormalBoiling);
+                                                strCompAliasName, tData, (int)TDMConstants.PropDependency.NormalBoiling);
             }
         }
 

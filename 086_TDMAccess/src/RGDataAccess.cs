@@ -2331,7 +2331,7 @@ namespace TDMAccess
             // A data set counts as valid only when its component status is OK, its
             // selected-variables status is YES, it has at least one component, and slot 4 of the
             // setup info, the selected-variable count, is positive.
-            datasetValid = compStatus == e_status.STAT_OK && selvarstatus == e_status.YES;
+            datasetValid = compStatus == e_status.YES && selvarstatus == e_status.YES;
             datasetValid = datasetValid && compList.Count > 0 && ((short[])dsUpInfo[4])[0] > 0;
 
             return datasetValid;

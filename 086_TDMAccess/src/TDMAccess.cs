@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Timers;
-using TestDataModule;
 
 namespace TDMAccess
 {

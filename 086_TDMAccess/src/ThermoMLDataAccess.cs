@@ -7,8 +7,6 @@ using System.Xml.Schema;
 using System.Collections.Generic;
 
 // TDMRemGPL includes
-using fileaccess;
-using clientInstall;
 
 namespace TDMAccess {
     public class ThermoMLDataAccess {

@@ -69,7 +69,7 @@ namespace TDMAccess
                     // converted to J by 1000.
                     if (propPhaseId == ePhaseName.Gas || propPhaseId == ePhaseName.Idealgas)
                     {
-                        m_RxnPropIndex = (int)e_ReactionFixedPropIndex.HT_25C;
+                        m_RxnPropIndex = (int)e_ReactionFixedPropIndex.HFORMSTD;
                         m_multiplicationFactor = 1000;
                         // The index is set for any reaction type, but true is returned only for
                         // formation from elements in their stable state.

@@ -8,7 +8,7 @@ using ZaldeLinTools;
 /// Holds the key names for regression cases, calculations and scenarios, and maps correlation
 /// indexes to Modular_Thermo property ids.
 /// </summary>
-public class RGAccessWrapper : IDisposable
+public partial class RGAccessWrapper : IDisposable
 {
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
-namespace ObveZa
+namespace TDMAccess
 {
 	public class CustomUomSlate
 	{
@@ -56,7 +56,7 @@ namespace ObveZa
 			nSlateCount = slateNames_master.Length;
 
 			XmlSerializer slateSerialiser = new XmlSerializer(typeof(UOMSlates));
-			string FilePath = IXVANORInstallInfo.GetInstance().USER_APP_FOLDER_PATH + "\\" + "CustomUom.xml";
+			string FilePath = TDMInstallInfo.GetInstance().USER_APP_FOLDER_PATH + "\\" + "CustomUom.xml";
 			// Returns false whenever the result is the SI fallback rather than a stored default.
 			if (!File.Exists(FilePath)) // no saved file, return master SI values
 			{

@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-namespace ObveZa
+namespace TDMAccess
 {
 	/// <summary>
 	/// Root of the saved settings file: the chosen default slate name plus any custom slate

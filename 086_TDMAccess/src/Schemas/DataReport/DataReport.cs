@@ -1,4 +1,4 @@
-namespace TDMAccess.Schemas.DataReport {
+namespace TDMAccess {
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]

@@ -1,4 +1,4 @@
-namespace ThermoData.ThermoDB231230 {
+namespace TDMAccess {
     using System.Xml.Serialization;
 
     /// <remarks/>

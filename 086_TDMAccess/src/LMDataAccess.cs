@@ -1,0 +1,637 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LMLibrary;
+
+namespace TDMAccess
+{
+    /// <summary>
+    /// Access to one component library at a time, through the LM library. A library is opened
+    /// with tryOpenLibFile or instance(path, mode) and stays the current one (_instance) until it
+    /// is released or another is opened. Pure-component data is kept per component as the fixed
+    /// property array (AllPureCompData.e_fixedPropIndex positions), one array per
+    /// temperature-dependent correlation (TempDepCompData.DataOrderIndex layout) and one per
+    /// property bank (COSTALD, ALPHA, RACKETT).
+    /// </summary>
+    public class LMDataAccess : ITDM
+    {
+        public enum OPENMODE { ReadOnly = 0, ReadWrite = 1 }
+
+        /// <summary>Bank type keys of the library registry.</summary>
+        public enum e_RegDBKeys { PURECOMP }
+
+        /// <summary>The library opened last; null when none is open.</summary>
+        public static LMDataAccess _instance;
+
+        /// <summary>The primary (master) library, when one is held open beside the current one.</summary>
+        public static LMDataAccess masterFileInstance;
+
+        private const double NULL_VALUE = -1.5e+35;
+        private const string FIXED_KEY = "FIXED";
+        private const string TEMPDEP_KEY = "TEMPDEP:";
+        private const int TEMPDEP_CORR_COUNT = 13;
+
+        private static string importError = "";
+
+        private LibraryStore store;
+        private string password;
+        private double[] allPropertyData;
+
+        private LMDataAccess(LibraryStore store, string password)
+        {
+            this.store = store;
+            this.password = password;
+        }
+
+        #region Opening and closing
+
+        public static LMDataAccess instance()
+        {
+            return _instance;
+        }
+
+        /// <summary>
+        /// The current library when it is this file and open in a fitting mode; otherwise opens
+        /// the file without a password (mode: OPENMODE).
+        /// </summary>
+        public static LMDataAccess instance(string path, int mode)
+        {
+            if (_instance != null && _instance.store != null
+                && string.Equals(Path.GetFullPath(_instance.store.FilePath), Path.GetFullPath(path), StringComparison.OrdinalIgnoreCase)
+                && (mode == (int)OPENMODE.ReadOnly || _instance.store.IsWritable))
+                return _instance;
+            tryOpenLibFile(path, "", 0, mode);
+            return _instance;
+        }
+
+        /// <summary>
+        /// Releases the current library and opens this one (mode: OPENMODE). The LM library's
+        /// errors, a wrong password among them, pass to the caller; _instance stays null then.
+        /// </summary>
+        public static bool tryOpenLibFile(string path, string password, int userAccess, int mode)
+        {
+            if (_instance != null)
+                _instance.releaseLib();
+            _instance = new LMDataAccess(LibraryStore.Open(path, password, mode == (int)OPENMODE.ReadWrite), password);
+            return true;
+        }
+
+        /// <summary>Creates an empty library file; returns 0, or 1 when it can't be written.</summary>
+        public static int createNewLib(string path)
+        {
+            try
+            {
+                LibraryStore.Create(path);
+                return 0;
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return 1;
+            }
+        }
+
+        public void releaseLib()
+        {
+            store = null;
+            if (_instance == this)
+                _instance = null;
+        }
+
+        public void releaseMasterLib()
+        {
+            if (masterFileInstance != null)
+                masterFileInstance.releaseLib();
+            masterFileInstance = null;
+        }
+
+        private LibraryStore Store
+        {
+            get
+            {
+                if (store == null)
+                    throw new LMException("The library has been released.");
+                return store;
+            }
+        }
+
+        public long GetLibraryType()
+        {
+            return Store.LibraryType;
+        }
+
+        /// <summary>Sets the protection level (0 none, 1 modify, 2 read and modify) and password.</summary>
+        public bool setPassword(string password, int passType)
+        {
+            bool set = Store.setPassword(password, passType);
+            if (set)
+                this.password = password;
+            return set;
+        }
+
+        /// <summary>The protection level, and the password this library was opened with.</summary>
+        public void GetPasswordDtls(out int passType, out string password)
+        {
+            passType = Store.ProtectionLevel;
+            password = this.password;
+        }
+
+        /// <summary>The library's id for a bank type.</summary>
+        public string GetProgIdbankType(string bankType)
+        {
+            return bankType.Trim().ToUpper();
+        }
+
+        #endregion
+
+        #region Banks and components
+
+        public string[] getDataBanks(string strLogicalPath, string strDbankType, string strFilePath, int AccessMode)
+        {
+            return (string[])Store.getDatabanks(strDbankType).ToArray(typeof(string));
+        }
+
+        public bool AddBank(string bankName, string bankType)
+        {
+            return Store.AddBank(bankType, bankName, 0);
+        }
+
+        public ArrayList getComponents(string strLogicalPath, string strDbName, string strDbankType, bool allAlias, out ArrayList alias, out ArrayList formula)
+        {
+            ArrayList componentType, systemCompId;
+            return ListComponents(strDbName, strDbankType, out alias, out formula, out componentType, out systemCompId);
+        }
+
+        public ArrayList getComponents(string strLogicalPath, string strDbName, string strDbankType, bool allAlias, string primaryFile, out ArrayList alias, out ArrayList formula, out ArrayList componentType, out ArrayList systemCompId, out int missingCmps)
+        {
+            missingCmps = 0;
+            return ListComponents(strDbName, strDbankType, out alias, out formula, out componentType, out systemCompId);
+        }
+
+        public ArrayList getComponents(string strLogicalPath, string strDbName, bool allAlias, string primaryFile, out ArrayList alias, out ArrayList formula, out ArrayList componentType, out ArrayList systemCompId)
+        {
+            return ListComponents(strDbName, e_RegDBKeys.PURECOMP.ToString(), out alias, out formula, out componentType, out systemCompId);
+        }
+
+        /// <summary>Full names of a bank's components, with their aliases, formulas, phases and ids.</summary>
+        private ArrayList ListComponents(string strDbName, string dbType, out ArrayList alias, out ArrayList formula, out ArrayList componentType, out ArrayList systemCompId)
+        {
+            ArrayList names = new ArrayList();
+            alias = new ArrayList();
+            formula = new ArrayList();
+            componentType = new ArrayList();
+            systemCompId = new ArrayList();
+            foreach (Component comp in Store.getComponents(dbType, strDbName))
+            {
+                names.Add(comp.Name);
+                alias.Add(comp.Alias);
+                formula.Add(comp.Formula);
+                componentType.Add(comp.Phase);
+                systemCompId.Add(comp.Id);
+            }
+            return names;
+        }
+
+        public bool addUserComponent(string libPath, string bankName, string dbType, int id, string fullName, string alias, int casNum, string formula)
+        {
+            return Store.addUserComponent(bankName, dbType, alias, fullName, casNum, id, formula);
+        }
+
+        public long getCompID(string primaryFile, string name)
+        {
+            return Store.getCompID(name);
+        }
+
+        #endregion
+
+        #region Pure component data
+
+        private double[] GetFixed(string dbType, string dbankName, string alias)
+        {
+            double[] fixedData = Store.GetData(dbType, dbankName, alias, FIXED_KEY);
+            if (fixedData == null)
+                fixedData = Enumerable.Repeat(NULL_VALUE, AllPureCompData.FIXED_PROP_COUNT).ToArray();
+            return fixedData;
+        }
+
+        public int getPureComponentData(string dbankName, string dbType, int propertyType, string compName, out object propertyData)
+        {
+            return getPureComponentData(dbankName, dbType, propertyType, 0, compName, out propertyData);
+        }
+
+        public int getPureComponentData(string dbankName, string dbType, int propertyType, int compId, out object propertyData)
+        {
+            return getPureComponentData(dbankName, dbType, propertyType, 0, compId, out propertyData);
+        }
+
+        public int getPureComponentData(string dbankName, string dbType, int propertyType, int corrIndx, int compId, out object propertyData)
+        {
+            Component comp = Store.getComponents(dbType, dbankName).FirstOrDefault(c => c.Id == compId);
+            propertyData = null;
+            return comp == null ? -1 : getPureComponentData(dbankName, dbType, propertyType, corrIndx, comp.Alias, out propertyData);
+        }
+
+        /// <summary>
+        /// Reads one group of a component's data (propertyType: PureComponentData.PureCompDataType)
+        /// into its data class; ALLPURE and DIPPR give the whole fixed-property array. Every read
+        /// also loads the fixed-property array that GetAllPropertyData returns. Returns 0, or -1
+        /// when the component or the group is unknown.
+        /// </summary>
+        public int getPureComponentData(string dbankName, string dbType, int propertyType, int corrIndx, string compName, out object propertyData)
+        {
+            propertyData = null;
+            Component comp = Store.getComponent(dbType, dbankName, compName);
+            if (comp == null)
+                return -1;
+            double[] f = GetFixed(dbType, dbankName, compName);
+            allPropertyData = f;
+            PureComponentData pure = new PureComponentData { CompName = comp.Name, ZaldelinId = comp.Id };
+            switch ((PureComponentData.PureCompDataType)propertyType)
+            {
+                case PureComponentData.PureCompDataType.BASIC:
+                    propertyData = new BasicCompData(pure)
+                    {
+                        zaldelinID = comp.Id, ALIAS = comp.Alias, CASNO = comp.CasNo, MOLFORMULA = comp.Formula,
+                        MW = f[(int)BasicCompData.BasicPropIndex.MW], NMP = f[(int)BasicCompData.BasicPropIndex.NMP], NBP = f[(int)BasicCompData.BasicPropIndex.NBP]
+                    };
+                    break;
+                case PureComponentData.PureCompDataType.FIXED:
+                    propertyData = new FixedCompData(pure)
+                    {
+                        MW = f[(int)FixedCompData.FixedPropIndex.MW], NMP = f[(int)FixedCompData.FixedPropIndex.NMP], NBP = f[(int)FixedCompData.FixedPropIndex.NBP],
+                        SG60F = f[(int)FixedCompData.FixedPropIndex.SG60F], MVOL25C = f[(int)FixedCompData.FixedPropIndex.MVOL25C]
+                    };
+                    break;
+                case PureComponentData.PureCompDataType.CRITICAL:
+                    propertyData = new CriticalCompData(pure)
+                    {
+                        TC = f[(int)CriticalCompData.CritPropIndex.TC], PC = f[(int)CriticalCompData.CritPropIndex.PC],
+                        VC = f[(int)CriticalCompData.CritPropIndex.VC], ZC = f[(int)CriticalCompData.CritPropIndex.ZC]
+                    };
+                    break;
+                case PureComponentData.PureCompDataType.MOLCONST:
+                    propertyData = new MolConstCompData(pure)
+                    {
+                        RADIUS = f[(int)MolConstCompData.MolConstIndex.RADIUS], VDWV = f[(int)MolConstCompData.MolConstIndex.VDWV],
+                        VDWA = f[(int)MolConstCompData.MolConstIndex.VDWA], DIELECTRIC = f[(int)MolConstCompData.MolConstIndex.DIELECTRIC]
+                    };
+                    break;
+                case PureComponentData.PureCompDataType.HEATFORMN:
+                    propertyData = new HeatFormnCompData(pure)
+                    {
+                        GFORMATION = f[(int)HeatFormnCompData.HeatFormnIndex.GFORMATION], HFORMATION = f[(int)HeatFormnCompData.HeatFormnIndex.HFORMATION],
+                        HCOMBUST = f[(int)HeatFormnCompData.HeatFormnIndex.HCOMBUST], HFUSIONNMP = f[(int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP],
+                        HVAPNBP = f[(int)HeatFormnCompData.HeatFormnIndex.HVAPNBP]
+                    };
+                    break;
+                case PureComponentData.PureCompDataType.OTHERPROP:
+                    propertyData = new OtherPropCompData(pure)
+                    {
+                        ACENTRIC = f[(int)OtherPropCompData.OtherPropIndex.ACENTRIC], DIPOLE = f[(int)OtherPropCompData.OtherPropIndex.DIPOLE],
+                        PARACHOR = f[(int)AllPureCompData.e_fixedPropIndex.PARACHOR], SOLUPARA = f[(int)OtherPropCompData.OtherPropIndex.SOLUPARA],
+                        AUTOIGNITION = f[(int)OtherPropCompData.OtherPropIndex.AUTOIGNITION], FLASHPOINT = f[(int)OtherPropCompData.OtherPropIndex.FLASHPOINT],
+                        LOFLAMM = f[(int)OtherPropCompData.OtherPropIndex.LOFLAMM], HIFLAMM = f[(int)OtherPropCompData.OtherPropIndex.HIFLAMM],
+                        TTP = f[(int)OtherPropCompData.OtherPropIndex.TTP], PTP = f[(int)OtherPropCompData.OtherPropIndex.PTP]
+                    };
+                    break;
+                case PureComponentData.PureCompDataType.ALLPURE:
+                case PureComponentData.PureCompDataType.DIPPR:
+                    propertyData = f;
+                    break;
+                case PureComponentData.PureCompDataType.TEMPDEP:
+                    propertyData = ToTempDep(pure, Store.GetData(dbType, dbankName, compName, TEMPDEP_KEY + corrIndx));
+                    break;
+                case PureComponentData.PureCompDataType.COSTALD:
+                    double[] c = Store.GetData(dbType, dbankName, compName, PureComponentData.PureCompDataType.COSTALD.ToString());
+                    if (c != null)
+                        propertyData = new CostaldCompData { CompName = comp.Name, ZaldelinId = comp.Id, Tc = c[0], ACENTRIC = c[1], CHARVOL = c[2] };
+                    break;
+                case PureComponentData.PureCompDataType.RACKETT:
+                    double[] r = Store.GetData(dbType, dbankName, compName, PureComponentData.PureCompDataType.RACKETT.ToString());
+                    if (r != null)
+                        propertyData = new RackettCompData(pure) { ZRA = r[(int)RackettCompData.DataIndex.ZRA] };
+                    break;
+                case PureComponentData.PureCompDataType.ALPHA:
+                    double[] a = Store.GetData(dbType, dbankName, compName, PureComponentData.PureCompDataType.ALPHA.ToString());
+                    if (a != null)
+                        propertyData = ToAlpha(pure, a);
+                    break;
+            }
+            return propertyData == null ? -1 : 0;
+        }
+
+        private static TempDepCompData ToTempDep(PureComponentData pure, double[] d)
+        {
+            TempDepCompData t = new TempDepCompData(pure);
+            if (d == null)
+                return t;
+            t.EQNNUM = (long)d[(int)TempDepCompData.DataOrderIndex.EQNNUM];
+            t.TEMPUNIT = (long)d[(int)TempDepCompData.DataOrderIndex.TEMPUNIT];
+            t.PROPUNIT = (long)d[(int)TempDepCompData.DataOrderIndex.PROPUNIT];
+            t.LOGBASIS = (long)d[(int)TempDepCompData.DataOrderIndex.LOGBASIS];
+            t.MOLEWTBASIS = (long)d[(int)TempDepCompData.DataOrderIndex.MOLEWTBASIS];
+            t.NUMCOEFFS = (long)d[(int)TempDepCompData.DataOrderIndex.NUMCOEFFS];
+            t.MINTEMP = d[(int)TempDepCompData.DataOrderIndex.MINTEMP];
+            t.MAXTEMP = d[(int)TempDepCompData.DataOrderIndex.MAXTEMP];
+            for (int i = 0; i < t.NUMCOEFFS; i++)
+                t[i] = d[(int)TempDepCompData.DataOrderIndex.COEFF + i];
+            return t;
+        }
+
+        private static double[] FromTempDep(TempDepCompData t)
+        {
+            List<double> d = new List<double> { t.EQNNUM, t.TEMPUNIT, t.PROPUNIT, t.LOGBASIS, t.MOLEWTBASIS, t.NUMCOEFFS, t.MINTEMP, t.MAXTEMP };
+            for (int i = 0; i < t.NUMCOEFFS; i++)
+                d.Add(t[i]);
+            return d.ToArray();
+        }
+
+        /// <summary>Alpha data is kept as n, m, EOS[n], FORM[n], COEFF[n, m] by rows, DEVIATION[n].</summary>
+        private static AlphaCompData ToAlpha(PureComponentData pure, double[] a)
+        {
+            int n = (int)a[0], m = (int)a[1], at = 2;
+            AlphaCompData alpha = new AlphaCompData { CompName = pure.CompName, ZaldelinId = pure.ZaldelinId, EOS = new long[n], FORM = new long[n], COEFF = new double[n, m], DEVIATION = new double[n] };
+            for (int i = 0; i < n; i++) alpha.EOS[i] = (long)a[at++];
+            for (int i = 0; i < n; i++) alpha.FORM[i] = (long)a[at++];
+            for (int i = 0; i < n; i++)
+                for (int j = 0; j < m; j++) alpha.COEFF[i, j] = a[at++];
+            for (int i = 0; i < n; i++) alpha.DEVIATION[i] = a[at++];
+            return alpha;
+        }
+
+        private static double[] FromAlpha(AlphaCompData alpha)
+        {
+            List<double> a = new List<double> { alpha.EOS.Length, alpha.COEFF.GetLength(1) };
+            a.AddRange(alpha.EOS.Select(e => (double)e));
+            a.AddRange(alpha.FORM.Select(e => (double)e));
+            a.AddRange(alpha.COEFF.Cast<double>());
+            a.AddRange(alpha.DEVIATION);
+            return a.ToArray();
+        }
+
+        /// <summary>The fixed-property array of the component read last.</summary>
+        public double[] GetAllPropertyData()
+        {
+            return allPropertyData;
+        }
+
+        /// <summary>Every temperature-dependent correlation of a component, by correlation index.</summary>
+        public ArrayList GetAllTempDepPropertyData(string dbName, string aliasName)
+        {
+            ArrayList all = new ArrayList();
+            Component comp = Store.getComponent(e_RegDBKeys.PURECOMP.ToString(), dbName, aliasName);
+            PureComponentData pure = new PureComponentData { CompName = comp.Name, ZaldelinId = comp.Id };
+            for (int corr = 0; corr < TEMPDEP_CORR_COUNT; corr++)
+                all.Add(ToTempDep(pure, Store.GetData(e_RegDBKeys.PURECOMP.ToString(), dbName, aliasName, TEMPDEP_KEY + corr)));
+            return all;
+        }
+
+        public int setPureCompData(string strLogicalPath, string dbankName, string strDbankType, int propertyType, string compName, object propertyData)
+        {
+            return setPureCompData(strLogicalPath, dbankName, strDbankType, propertyType, compName, propertyData, 0);
+        }
+
+        /// <summary>
+        /// Writes one group of a component's data, given as its data class, or as the whole
+        /// fixed-property array. A component missing from a property bank (COSTALD, ALPHA ...)
+        /// is added to it first. Returns 0, or -1 when the group or the data is not known.
+        /// </summary>
+        public int setPureCompData(string strLogicalPath, string dbankName, string strDbankType, int propertyType, string compName, object propertyData, int corrIndex)
+        {
+            if (Store.getComponent(strDbankType, dbankName, compName) == null)
+            {
+                if (strDbankType.Equals(e_RegDBKeys.PURECOMP.ToString(), StringComparison.OrdinalIgnoreCase)
+                    || !Store.addUserComponent(dbankName, strDbankType, compName, compName, 0, Store.getCompID(compName), ""))
+                    return -1;
+            }
+            double[] f = GetFixed(strDbankType, dbankName, compName);
+            string key = FIXED_KEY;
+            double[] values = f;
+            if (propertyData is double[])
+                values = (double[])propertyData;
+            else if (propertyData is BasicCompData)
+            {
+                BasicCompData b = (BasicCompData)propertyData;
+                f[(int)BasicCompData.BasicPropIndex.MW] = b.MW;
+                f[(int)BasicCompData.BasicPropIndex.NMP] = b.NMP;
+                f[(int)BasicCompData.BasicPropIndex.NBP] = b.NBP;
+            }
+            else if (propertyData is FixedCompData)
+            {
+                FixedCompData x = (FixedCompData)propertyData;
+                f[(int)FixedCompData.FixedPropIndex.MW] = x.MW;
+                f[(int)FixedCompData.FixedPropIndex.NMP] = x.NMP;
+                f[(int)FixedCompData.FixedPropIndex.NBP] = x.NBP;
+                f[(int)FixedCompData.FixedPropIndex.SG60F] = x.SG60F;
+                f[(int)FixedCompData.FixedPropIndex.MVOL25C] = x.MVOL25C;
+            }
+            else if (propertyData is CriticalCompData)
+            {
+                CriticalCompData x = (CriticalCompData)propertyData;
+                f[(int)CriticalCompData.CritPropIndex.TC] = x.TC;
+                f[(int)CriticalCompData.CritPropIndex.PC] = x.PC;
+                f[(int)CriticalCompData.CritPropIndex.VC] = x.VC;
+                f[(int)CriticalCompData.CritPropIndex.ZC] = x.ZC;
+            }
+            else if (propertyData is MolConstCompData)
+            {
+                MolConstCompData x = (MolConstCompData)propertyData;
+                f[(int)MolConstCompData.MolConstIndex.RADIUS] = x.RADIUS;
+                f[(int)MolConstCompData.MolConstIndex.VDWV] = x.VDWV;
+                f[(int)MolConstCompData.MolConstIndex.VDWA] = x.VDWA;
+                f[(int)MolConstCompData.MolConstIndex.DIELECTRIC] = x.DIELECTRIC;
+            }
+            else if (propertyData is HeatFormnCompData)
+            {
+                HeatFormnCompData x = (HeatFormnCompData)propertyData;
+                f[(int)HeatFormnCompData.HeatFormnIndex.GFORMATION] = x.GFORMATION;
+                f[(int)HeatFormnCompData.HeatFormnIndex.HFORMATION] = x.HFORMATION;
+                f[(int)HeatFormnCompData.HeatFormnIndex.HCOMBUST] = x.HCOMBUST;
+                f[(int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP] = x.HFUSIONNMP;
+                f[(int)HeatFormnCompData.HeatFormnIndex.HVAPNBP] = x.HVAPNBP;
+            }
+            else if (propertyData is OtherPropCompData)
+            {
+                OtherPropCompData x = (OtherPropCompData)propertyData;
+                f[(int)OtherPropCompData.OtherPropIndex.ACENTRIC] = x.ACENTRIC;
+                f[(int)OtherPropCompData.OtherPropIndex.DIPOLE] = x.DIPOLE;
+                f[(int)AllPureCompData.e_fixedPropIndex.PARACHOR] = x.PARACHOR;
+                f[(int)OtherPropCompData.OtherPropIndex.SOLUPARA] = x.SOLUPARA;
+                f[(int)OtherPropCompData.OtherPropIndex.AUTOIGNITION] = x.AUTOIGNITION;
+                f[(int)OtherPropCompData.OtherPropIndex.FLASHPOINT] = x.FLASHPOINT;
+                f[(int)OtherPropCompData.OtherPropIndex.LOFLAMM] = x.LOFLAMM;
+                f[(int)OtherPropCompData.OtherPropIndex.HIFLAMM] = x.HIFLAMM;
+                f[(int)OtherPropCompData.OtherPropIndex.TTP] = x.TTP;
+                f[(int)OtherPropCompData.OtherPropIndex.PTP] = x.PTP;
+            }
+            else if (propertyData is TempDepCompData)
+            {
+                key = TEMPDEP_KEY + corrIndex;
+                values = FromTempDep((TempDepCompData)propertyData);
+            }
+            else if (propertyData is CostaldCompData)
+            {
+                CostaldCompData x = (CostaldCompData)propertyData;
+                key = PureComponentData.PureCompDataType.COSTALD.ToString();
+                values = new double[] { x.Tc, x.ACENTRIC, x.CHARVOL };
+            }
+            else if (propertyData is RackettCompData)
+            {
+                key = PureComponentData.PureCompDataType.RACKETT.ToString();
+                values = Enumerable.Repeat(NULL_VALUE, (int)RackettCompData.DataIndex.ZRA + 1).ToArray();
+                values[(int)RackettCompData.DataIndex.ZRA] = ((RackettCompData)propertyData).ZRA;
+            }
+            else if (propertyData is AlphaCompData)
+            {
+                key = PureComponentData.PureCompDataType.ALPHA.ToString();
+                values = FromAlpha((AlphaCompData)propertyData);
+            }
+            else
+                return -1;
+            Store.SetData(strDbankType, dbankName, compName, key, values);
+            return 0;
+        }
+
+        /// <summary>Removes one temperature-dependent correlation of a component.</summary>
+        public int clearTempDepData(string strLogicalPath, string dbankName, string strDbankType, int propertyType, string compName, int corrIndex)
+        {
+            Store.SetData(strDbankType, dbankName, compName, TEMPDEP_KEY + corrIndex, null);
+            return 0;
+        }
+
+        #endregion
+
+        #region Binary data
+
+        /// <summary>
+        /// The entry of a binary bank keyed by the components, as a list of records; a record
+        /// holds one array per attribute of getDataBankInfo, integer attributes as int[]. With no
+        /// such entry the one record is empty.
+        /// </summary>
+        public int getBinaryData(string dbankName, string strDbankType, string compRef, string[] compName, out object propertyData)
+        {
+            ArrayList record = new ArrayList();
+            DataBankInfo info = getDataBankInfo(strDbankType, 0);
+            if (Store.getBinaryComponents(strDbankType, dbankName).Cast<string[]>().Any(k => k.SequenceEqual(compName, StringComparer.OrdinalIgnoreCase)))
+                for (int i = 0; i < info.ATTRCOUNT; i++)
+                {
+                    double[] values = Store.getBinaryData(strDbankType, dbankName, compName, info.ATTRNAMES[i])
+                        ?? Enumerable.Repeat(NULL_VALUE, info.DATALENGTH[i]).ToArray();
+                    if (info.DATATYPE[i] == DataBankInfo.e_dataType.DATATYPE_LONG)
+                        record.Add(values.Select(v => (int)v).ToArray());
+                    else
+                        record.Add(values);
+                }
+            propertyData = new ArrayList { record };
+            return record.Count == 0 ? -1 : 0;
+        }
+
+        public int setBinaryData(string strLogicalPath, string dbankName, string strDbankType, string compName1, string compName2, string propertyName, double data)
+        {
+            return setBinaryData(strLogicalPath, dbankName, strDbankType, compName1, compName2, propertyName, 0, 1, data);
+        }
+
+        public int setBinaryData(string strLogicalPath, string dbankName, string strDbankType, string compName1, string compName2, string propertyName, int pos, int length, double data)
+        {
+            Store.setBinaryData(strDbankType, dbankName, new[] { compName1, compName2 }, propertyName, (short)BKP_DataType.BKP_DOUBLE, pos, length, data, NULL_VALUE);
+            return 0;
+        }
+
+        public int setBinaryData(string strLogicalPath, string dbankName, string strDbankType, string compName1, string compName2, string propertyName, int data)
+        {
+            return setBinaryData(strLogicalPath, dbankName, strDbankType, compName1, compName2, propertyName, 0, 1, data);
+        }
+
+        public int setBinaryData(string strLogicalPath, string dbankName, string strDbankType, string compName1, string compName2, string propertyName, int pos, int length, int data)
+        {
+            Store.setBinaryData(strDbankType, dbankName, new[] { compName1, compName2 }, propertyName, (short)BKP_DataType.BKP_LONG, pos, length, data, NULL_VALUE);
+            return 0;
+        }
+
+        /// <summary>The attributes the library's banks of a type hold.</summary>
+        public DataBankInfo getDataBankInfo(string bankType, short bankFormat)
+        {
+            short keyCount;
+            List<LMLibrary.DataItem> attrs = Store.getBankTypeInfo(bankType, out keyCount);
+            int n = attrs.Count;
+            short[] lengths = attrs.Select(a => (short)a.Values.Length).ToArray();
+            return new DataBankInfo(n, attrs.Select(a => a.Key).ToArray(), attrs.Select(a => a.Type).ToArray(), lengths,
+                new string[n], attrs.Select(a => a.Key).ToArray(), new short[n], new Hashtable(),
+                new short[] { keyCount }, new short[] { keyCount }, bankFormat, (short)lengths.Sum(l => l), (short)e_keyType.KEY_COMPONENT);
+        }
+
+        /// <summary>The formats the library's banks of a type use.</summary>
+        public void getMultipleBankFormatDescription(string dataBankType, out int numBankFormats, out string[] bankFormatDesc)
+        {
+            bankFormatDesc = Store.getDatabanks(dataBankType).Cast<string>()
+                .Select(b => "Format " + Store.getBankFormat(dataBankType, b)).Distinct().ToArray();
+            numBankFormats = bankFormatDesc.Length;
+        }
+
+        #endregion
+
+        #region XML, CMP files and CAS numbers
+
+        public bool ExportComponentToXML(string dbName, string compName, string outPath)
+        {
+            return Store.ExportComponentToXML(e_RegDBKeys.PURECOMP.ToString(), dbName, compName, outPath);
+        }
+
+        /// <summary>
+        /// Opens the target library for writing, with the node's password, and adds the
+        /// exported component to the bank; GetImportError tells why an import failed.
+        /// </summary>
+        public bool ImportComponentfromXML(string xmlPath, string libPath, string bankName, string dbType, LibraryNode node)
+        {
+            tryOpenLibFile(libPath, node == null ? "" : node.Password, node == null ? 0 : node.UserAccess, (int)OPENMODE.ReadWrite);
+            importError = "";
+            bool imported = _instance.Store.ImportComponentFromXML(xmlPath, bankName, dbType);
+            importError = _instance.Store.GetImportError();
+            return imported;
+        }
+
+        public string GetImportError()
+        {
+            return importError;
+        }
+
+        /// <summary>Writes the component list of a pure-component bank of a library.</summary>
+        public bool CreateCMPFile(string libraryFilePath, string password, bool isPrimaryLibrary, string dbName, string cmpFilePath)
+        {
+            LibraryStore lib = (store != null && string.Equals(Path.GetFullPath(store.FilePath), Path.GetFullPath(libraryFilePath), StringComparison.OrdinalIgnoreCase))
+                ? store : LibraryStore.Open(libraryFilePath, password, false);
+            return lib.CreateCMPFile(e_RegDBKeys.PURECOMP.ToString(), dbName, cmpFilePath);
+        }
+
+        public string GetAliasNameFromCMP(string cmpFilePath, string filterField, ArrayList filterValueList)
+        {
+            return LibraryStore.GetAliasNameFromCMP(cmpFilePath, filterField, filterValueList);
+        }
+
+        /// <summary>
+        /// Finds a component by CAS number. untitled tells that the component found has no full
+        /// name of its own.
+        /// </summary>
+        public bool GetCompIdAliasFromCasn(string casNumber, out int compId, out bool untitled, out string alias)
+        {
+            ArrayList found = Store.GetCompIdAliasFromCasn(casNumber);
+            compId = -1;
+            untitled = false;
+            alias = null;
+            if (found.Count == 0)
+                return false;
+            object[] first = (object[])found[0];
+            compId = (int)first[0];
+            alias = (string)first[1];
+            int id = compId;
+            Component comp = Store.GetLMBankTypeList().Cast<string>()
+                .SelectMany(t => Store.getDatabanks(t).Cast<string>().SelectMany(b => Store.getComponents(t, b)))
+                .First(c => c.Id == id);
+            untitled = string.IsNullOrEmpty(comp.Name);
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,187 @@
+namespace TDMAccess
+{
+    /// <summary>
+    /// Basic identification data of a pure component: ids, CAS number, formula and the basic
+    /// fixed properties.
+    /// </summary>
+    public class BasicCompData : PureComponentData
+    {
+        /// <summary>Positions in the fixed-property array (AllPureCompData.e_fixedPropIndex).</summary>
+        public enum BasicPropIndex
+        {
+            MW = (int)AllPureCompData.e_fixedPropIndex.FP_MW,
+            NMP = (int)AllPureCompData.e_fixedPropIndex.FP_TM,
+            NBP = (int)AllPureCompData.e_fixedPropIndex.FP_TB
+        }
+
+        public BasicCompData() { }
+
+        public BasicCompData(PureComponentData pureDat)
+        {
+            this.CompName = pureDat.CompName;
+            this.ZaldelinId = pureDat.ZaldelinId;
+        }
+
+        public long zaldelinID;
+        public string ALIAS;
+        public int CASNO;
+        public string MOLFORMULA;
+        public double MW;
+        public double NMP;
+        public double NBP;
+    }
+
+    /// <summary>Critical properties of a pure component.</summary>
+    public class CriticalCompData : PureComponentData
+    {
+        public enum CritPropIndex
+        {
+            TC = (int)AllPureCompData.e_fixedPropIndex.FP_TC,
+            PC = (int)AllPureCompData.e_fixedPropIndex.FP_PC,
+            VC = (int)AllPureCompData.e_fixedPropIndex.FP_VC,
+            ZC = (int)AllPureCompData.e_fixedPropIndex.FP_CRITICAL_COMPRESSIBILITY
+        }
+
+        public CriticalCompData() { }
+
+        public CriticalCompData(PureComponentData pureDat)
+        {
+            this.CompName = pureDat.CompName;
+            this.ZaldelinId = pureDat.ZaldelinId;
+        }
+
+        public double TC;
+        public double PC;
+        public double VC;
+        public double ZC;
+    }
+
+    /// <summary>Molecular constants of a pure component.</summary>
+    public class MolConstCompData : PureComponentData
+    {
+        public enum MolConstIndex
+        {
+            RADIUS = (int)AllPureCompData.e_fixedPropIndex.FP_RADIUS,
+            VDWV = (int)AllPureCompData.e_fixedPropIndex.FP_VDWV,
+            VDWA = (int)AllPureCompData.e_fixedPropIndex.FP_VDWA,
+            DIELECTRIC = (int)AllPureCompData.e_fixedPropIndex.FP_DIELECTRIC
+        }
+
+        public MolConstCompData() { }
+
+        public MolConstCompData(PureComponentData pureDat)
+        {
+            this.CompName = pureDat.CompName;
+            this.ZaldelinId = pureDat.ZaldelinId;
+        }
+
+        public double RADIUS;
+        public double VDWV;
+        public double VDWA;
+        public double DIELECTRIC;
+    }
+
+    /// <summary>Other fixed properties of a pure component.</summary>
+    public class OtherPropCompData : PureComponentData
+    {
+        public enum OtherPropIndex
+        {
+            ACENTRIC = (int)AllPureCompData.e_fixedPropIndex.FP_ACENTRIC_FACTOR,
+            DIPOLE = (int)AllPureCompData.e_fixedPropIndex.FP_DIPOLE,
+            SOLUPARA = (int)AllPureCompData.e_fixedPropIndex.FP_SOLUPARA,
+            AUTOIGNITION = (int)AllPureCompData.e_fixedPropIndex.FP_AUTOIGNITION,
+            FLASHPOINT = (int)AllPureCompData.e_fixedPropIndex.FP_FLASHPOINT,
+            LOFLAMM = (int)AllPureCompData.e_fixedPropIndex.FP_LOFLAMM,
+            HIFLAMM = (int)AllPureCompData.e_fixedPropIndex.FP_HIFLAMM,
+            TTP = (int)AllPureCompData.e_fixedPropIndex.FP_T_TRIPLE_POINT,
+            PTP = (int)AllPureCompData.e_fixedPropIndex.FP_P_TRIPLE_POINT
+        }
+
+        public OtherPropCompData() { }
+
+        public OtherPropCompData(PureComponentData pureDat)
+        {
+            this.CompName = pureDat.CompName;
+            this.ZaldelinId = pureDat.ZaldelinId;
+        }
+
+        public double ACENTRIC;
+        public double DIPOLE;
+        public double PARACHOR;
+        public double SOLUPARA;
+        public double AUTOIGNITION;
+        public double FLASHPOINT;
+        public double LOFLAMM;
+        public double HIFLAMM;
+        public double TTP;
+        public double PTP;
+    }
+
+    /// <summary>Alpha-function data of a pure component, one column per equation of state.</summary>
+    public class AlphaCompData : PureComponentData
+    {
+        public long[] EOS;
+        public long[] FORM;
+        public double[,] COEFF;
+        public double[] DEVIATION;
+    }
+
+    /// <summary>COSTALD liquid density data of a pure component.</summary>
+    public class CostaldCompData : PureComponentData
+    {
+        public double Tc;
+        public double ACENTRIC;
+        public double CHARVOL;
+    }
+
+    /// <summary>
+    /// Layout of the whole pure-component property record: the positions of the fixed properties
+    /// in the fixed-property array, and the codes of the property groups kept beside it.
+    /// </summary>
+    public class AllPureCompData : PureComponentData
+    {
+        /// <summary>Size of the fixed-property array.</summary>
+        public const int FIXED_PROP_COUNT = 100;
+
+        public enum e_fixedPropIndex
+        {
+            FP_MW = (int)FixedCompData.FixedPropIndex.MW,
+            FP_TC = 1,
+            FP_PC = 2,
+            FP_VC = 3,
+            FP_CRITICAL_COMPRESSIBILITY = 4,
+            FP_ACENTRIC_FACTOR = 5,
+            FP_DIPOLE = 6,
+            FP_TM = (int)FixedCompData.FixedPropIndex.NMP,
+            FP_TB = (int)FixedCompData.FixedPropIndex.NBP,
+            FP_SG60F = FixedCompData.FixedPropIndex.SG60F,
+            FP_MVOL25C = FixedCompData.FixedPropIndex.MVOL25C,
+            FP_RADIUS = 11,
+            FP_VDWV = 12,
+            FP_VDWA = 13,
+            FP_DIELECTRIC = 14,
+            PARACHOR = 15,
+            FP_SOLUPARA = 16,
+            FP_AUTOIGNITION = 17,
+            FP_FLASHPOINT = 18,
+            FP_LOFLAMM = 19,
+            FP_HIFLAMM = 20,
+            FP_T_TRIPLE_POINT = 21,
+            FP_P_TRIPLE_POINT = 22,
+            FP_GFORMATION = (int)HeatFormnCompData.HeatFormnIndex.GFORMATION,
+            FP_HSTD = (int)HeatFormnCompData.HeatFormnIndex.HFORMATION,
+            FP_DENSC = 25,
+            FP_LIQDENS = 26,
+            FP_RACKETTZRA = 27,
+            FP_HCOMBUST = (int)HeatFormnCompData.HeatFormnIndex.HCOMBUST,
+            FP_HFUSION = (int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP,
+            FP_HVAPNBP = (int)HeatFormnCompData.HeatFormnIndex.HVAPNBP
+        }
+
+        /// <summary>Property groups that are kept in banks of their own.</summary>
+        public enum e_miscPropIndex
+        {
+            MP_COSTALD = (int)PureCompDataType.COSTALD
+        }
+    }
+}

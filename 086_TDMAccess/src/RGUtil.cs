@@ -1,0 +1,128 @@
+using System.Collections;
+using System.Linq;
+
+namespace TDMAccess
+{
+    /// <summary>
+    /// The regression engine's catalog of data-set types and variables, read once from
+    /// RGDataAccess.getMasterData (data types as DSDataTypeInfo, variables as DSVarInfo), and
+    /// helpers over it.
+    /// </summary>
+    public class RGUtil
+    {
+        private static RGUtil _instance;
+
+        private ArrayList dataTypes = new ArrayList();
+        private ArrayList dataVars = new ArrayList();
+
+        private RGUtil()
+        {
+            ArrayList master = RGDataAccess.getInstance().getMasterData();
+            if (master != null && master.Count > 1)
+            {
+                dataTypes = (ArrayList)master[0];
+                dataVars = (ArrayList)master[1];
+            }
+        }
+
+        public static RGUtil getInstance()
+        {
+            if (_instance == null)
+                _instance = new RGUtil();
+            return _instance;
+        }
+
+        /// <summary>The id of a data type, or -1.</summary>
+        public int getDataTypeEnum(string dataType)
+        {
+            foreach (DSDataTypeInfo type in dataTypes)
+                if (type.name == dataType)
+                    return type._enum;
+            return -1;
+        }
+
+        /// <summary>The name of a data type, or "".</summary>
+        public string getDataType(int dataTypeEnum)
+        {
+            foreach (DSDataTypeInfo type in dataTypes)
+                if (type._enum == dataTypeEnum)
+                    return type.name;
+            return "";
+        }
+
+        /// <summary>The names of the variables a data type takes, with their descriptions and count.</summary>
+        public ArrayList getDataVariableList(string dataType, out ArrayList dataVarsOut, out int numVar)
+        {
+            ArrayList names = new ArrayList();
+            dataVarsOut = new ArrayList();
+            foreach (DSDataTypeInfo type in dataTypes)
+                if (type.name == dataType && type.reqVar != null)
+                    foreach (DSVarInfo var in dataVars)
+                        if (type.reqVar.Contains(var._enum))
+                        {
+                            names.Add(var.name);
+                            dataVarsOut.Add(var.desc);
+                        }
+            numVar = names.Count;
+            return names;
+        }
+
+        /// <summary>The variables of these names, in the order given.</summary>
+        public ArrayList getDataVarInfo(ArrayList varNames)
+        {
+            ArrayList info = new ArrayList();
+            foreach (object name in varNames)
+                foreach (DSVarInfo var in dataVars)
+                    if (var.name == name.ToString())
+                        info.Add(var);
+            return info;
+        }
+
+        /// <summary>The names of the variables of these ids, in the order given.</summary>
+        public ArrayList getDataVarList(ArrayList varEnums)
+        {
+            ArrayList names = new ArrayList();
+            foreach (object id in varEnums)
+                foreach (DSVarInfo var in dataVars)
+                    if (var._enum == System.Convert.ToInt32(id))
+                        names.Add(var.name);
+            return names;
+        }
+
+        /// <summary>The columns of a data set's table.</summary>
+        public static DataTableColInfo[] getColInfoArr(int caseId, int dataSetId)
+        {
+            ArrayList cols = RGDataAccess.getInstance().getColInfoArr(caseId, dataSetId);
+            return cols.Cast<object[]>().Select(c => new DataTableColInfo
+            {
+                _enum = (int)c[0], name = (string)c[1], dim = (string)c[2], uom = (string)c[3],
+                desc = (string)c[4], cmp1 = (string)c[5], cmp2 = (string)c[6]
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// The units that the preferences ("class=unit" entries) give for the classes named in
+        /// keys, in the order of the keys; classes without a preference are left out.
+        /// </summary>
+        public void setUoms(string[] uomPrefs, ArrayList keys, out ArrayList values)
+        {
+            values = new ArrayList();
+            foreach (object key in keys)
+                foreach (string pref in uomPrefs)
+                {
+                    int eq = pref == null ? -1 : pref.IndexOf('=');
+                    if (eq > 0 && pref.Substring(0, eq).Trim().ToUpper() == key.ToString().Trim().ToUpper())
+                    {
+                        values.Add(pref.Substring(eq + 1).Trim());
+                        break;
+                    }
+                }
+        }
+
+        /// <summary>The name an alpha form is listed under: its position, counted from 1, and its label.</summary>
+        public string GetDisplayNameForAlphaForm(int index, string label)
+        {
+            return (index + 1).ToString() + ". " + label;
+        }
+    }
+}

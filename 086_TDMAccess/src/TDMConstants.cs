@@ -1,0 +1,77 @@
+namespace TDMAccess
+{
+    /// <summary>
+    /// Codes shared by the TDM data access classes. Where a code names an entry of an existing
+    /// enumeration it takes that entry's value.
+    /// </summary>
+    public class TDMConstants
+    {
+        /// <summary>Temperature-dependent correlation categories (TempDepCompData correlation indexes).</summary>
+        public enum TempDepCorrCateg : long
+        {
+            _H_Ideal_real = (long)TempDepCompData.CorrelationIndex.IdealEnthalpy,
+            _ENTHALPY = (long)TempDepCompData.CorrelationIndex.LiquidEnthalpy,
+            _LATENT_HEAT = (long)TempDepCompData.CorrelationIndex.LatentHeat
+        }
+
+        /// <summary>Temperature-dependent regression data variables (CalcOption.e_DSVARS).</summary>
+        public enum TempDepData
+        {
+            VAP_PRESS = (int)CalcOption.e_DSVARS.DSVARS_VP,
+            _LATENT_HEAT = (int)CalcOption.e_DSVARS.DSVARS_LATHEAT
+        }
+
+        /// <summary>Which member of the enthalpy correlation family is meant.</summary>
+        public enum PropDependency
+        {
+            Critical, NormalBoiling, Zero
+        }
+
+        /// <summary>Library bank types, numbered as the library passwords number them.</summary>
+        public enum LibBankType
+        {
+            _PURECOMP = 1, _BINARY, _MIXTURE, _REACTION
+        }
+
+        /// <summary>Isothermal/isobaric mode of a regression data set (e_DSISO).</summary>
+        public enum DATA_MODE
+        {
+            _MIXED = (int)e_DSISO.DSISO_NONE
+        }
+
+        /// <summary>Mole or weight basis of a correlation (TempDepCompData.MOLEBASISCODES).</summary>
+        public enum BasisDG : long
+        {
+            MOLE = (long)TempDepCompData.MOLEBASISCODES.M,
+            MOLE_WEIGHT = (long)TempDepCompData.MOLEBASISCODES.WT
+        }
+
+        /// <summary>Logarithm basis of a correlation (e_logBasis).</summary>
+        public enum LogBasis : long
+        {
+            NONE = (long)e_logBasis.NONE
+        }
+
+        /// <summary>Enthalpy property unit codes, in the numbering of TempDepCompData.UOMCODES.</summary>
+        public enum EnthPropCategories : long
+        {
+            _J_PER_MOLE = 28014
+        }
+    }
+
+    /// <summary>Library constants.</summary>
+    public class LibDBConstants
+    {
+        /// <summary>Library node types (LibraryNode.TYPE); VL is the vendor (system) library.</summary>
+        public enum e_LNType
+        {
+            VL = (int)LibraryNode.TYPE.LIB_SYSTEM
+        }
+    }
+
+    /// <summary>Attribute data types of the library banks.</summary>
+    public enum BKP_DataType : short
+    {
+        BKP_LONG, BKP_DOUBLE, BKP_CHARACTER, BKP_ENUMERATION
+    }
+}
