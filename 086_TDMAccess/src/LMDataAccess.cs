@@ -147,7 +147,8 @@ namespace TDMAccess
 
         #region Banks and components
 
-        public string[] getDataBanks(string strLogicalPath, string strDbankType, string strFilePath, int AccessMode)
+        /// <summary>The banks of a type; every caller passes the bank type first.</summary>
+        public string[] getDataBanks(string strDbankType, string strLogicalPath, string strFilePath, int AccessMode)
         {
             return (string[])Store.getDatabanks(strDbankType).ToArray(typeof(string));
         }

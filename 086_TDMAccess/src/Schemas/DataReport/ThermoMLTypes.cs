@@ -91,11 +91,8 @@ namespace TDMAccess {
     public class NumValuesPropertyValue {
         [XmlElement(DataType = "integer")] public string nPropNumber;
         [XmlElement(DataType = "integer")] public string nPropDigits;
-        /// <summary>The value: nPropValue, or the limit values when only a bound is reported.</summary>
+        /// <summary>The value (nPropValue).</summary>
         [XmlElement("nPropValue", typeof(double))]
-        [XmlElement("nPropLimit", typeof(double))]
-        [XmlElement("nPropLowerLimitValue", typeof(double))]
-        [XmlElement("nPropUpperLimitValue", typeof(double))]
         public object[] Items;
     }
 
@@ -121,7 +118,6 @@ namespace TDMAccess {
         /// <summary>The equation name: eEqName for a ThermoML equation, sEqName for another.</summary>
         [XmlElement("eEqName", typeof(EquationEEqName))]
         [XmlElement("sEqName", typeof(string))]
-        [XmlElement("Covariance", typeof(string))]
         public object[] Items;
         public string url;
         public string sFunction;
@@ -174,7 +170,7 @@ namespace TDMAccess {
     }
 
     // Property groups of a pure or mixture data property. The groups whose method-name lists are
-    // not among the schema enumerations keep the method name as text.
+    // not among the schema enumerations keep only the free-text method name (sMethodName).
 
     public enum PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupVolumetricPropEPropName {
         [XmlEnum("Mass density, kg/m3")] Massdensitykgm3,
@@ -204,7 +200,6 @@ namespace TDMAccess {
         public PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupVolumetricPropEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
@@ -214,7 +209,6 @@ namespace TDMAccess {
         public PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupVaporPBoilingTAzeotropTandPEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
@@ -224,7 +218,6 @@ namespace TDMAccess {
         public PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupTransportPropEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
@@ -274,7 +267,6 @@ namespace TDMAccess {
         public PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupISTEXEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
@@ -284,7 +276,6 @@ namespace TDMAccess {
         public PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupNTCEXEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
@@ -294,7 +285,6 @@ namespace TDMAccess {
         public PureOrMixtureDataPropertyPropertyMethodIDPropertyGroupNVCEXEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
@@ -341,7 +331,6 @@ namespace TDMAccess {
         public ReactionDataPropertyPropertyMethodIDPropertyGroupReactionStateChangePropEPropName ePropName;
         [XmlElement("CriticalEvaluation", typeof(CriticalEvaluation))]
         [XmlElement("Prediction", typeof(Prediction))]
-        [XmlElement("eMethodName", typeof(string))]
         [XmlElement("sMethodName", typeof(string))]
         public object Item;
     }
