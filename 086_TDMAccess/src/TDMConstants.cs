@@ -39,11 +39,14 @@ namespace TDMAccess
             _MIXED = (int)e_DSISO.DSISO_NONE
         }
 
-        /// <summary>Mole or weight basis of a correlation (TempDepCompData.MOLEBASISCODES).</summary>
+        /// <summary>
+        /// Basis of a correlation (TempDepCompData.MOLEBASISCODES). An enthalpy per mole is a
+        /// per-weight unit on the mole basis, as the ThermoML import stores kJ/mol.
+        /// </summary>
         public enum BasisDG : long
         {
             MOLE = (long)TempDepCompData.MOLEBASISCODES.M,
-            MOLE_WEIGHT = (long)TempDepCompData.MOLEBASISCODES.WT
+            MOLE_WEIGHT = (long)TempDepCompData.MOLEBASISCODES.M
         }
 
         /// <summary>Logarithm basis of a correlation (e_logBasis).</summary>
@@ -52,10 +55,10 @@ namespace TDMAccess
             NONE = (long)e_logBasis.NONE
         }
 
-        /// <summary>Enthalpy property unit codes, in the numbering of TempDepCompData.UOMCODES.</summary>
+        /// <summary>Enthalpy property unit codes (TempDepCompData.UOMCODES); J/mol is J/g on the mole basis.</summary>
         public enum EnthPropCategories : long
         {
-            _J_PER_MOLE = 28014
+            _J_PER_MOLE = (long)TempDepCompData.UOMCODES.ENTH_JG
         }
     }
 

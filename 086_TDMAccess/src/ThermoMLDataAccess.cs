@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Collections.Generic;
 
-// TDMRemGPL includes
 
 namespace TDMAccess {
     public class ThermoMLDataAccess {
