@@ -10,7 +10,7 @@ namespace Ixvoto.Math.Exceptions
     /// The NegativeLog exception.
     /// </summary>
     [Serializable]
-    public class NegativeLogException : ZaldeLinMathException
+    public class NegativeLogException : SimSciMathException
     {
         /// <summary>
         /// The default message.

@@ -10,7 +10,7 @@ namespace Ixvoto.Math.Exceptions
     /// The out of range exception.
     /// </summary>
     [Serializable]
-    public class OutOfRangeException : ZaldeLinMathException
+    public class OutOfRangeException : SimSciMathException
     {
         /// <summary>
         /// The default message.

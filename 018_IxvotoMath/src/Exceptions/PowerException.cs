@@ -9,7 +9,7 @@ namespace Ixvoto.Math.Exceptions
     /// The power exception.
     /// </summary>
     [Serializable]
-    public class PowerException : ZaldeLinMathException
+    public class PowerException : SimSciMathException
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="PowerException"/> class.

@@ -35,7 +35,7 @@ namespace Ixvoto.Math.Exceptions
         {
             // No message reaches the base, so Message is the runtime's default "Exception of type
             // ... was thrown." text. The details live only in SelectData. This type does not
-            // derive from ZaldeLinMathException, so a handler for that base will not catch it.
+            // derive from SimSciMathException, so a handler for that base will not catch it.
             this.SelectData = new SelectFunctionData(variableValue, rampRange, yValue, yLeft, yRight);
         }
 

@@ -10,7 +10,7 @@ namespace Ixvoto.Math.Exceptions
     /// The Square Root exception.
     /// </summary>
     [Serializable]
-    public class SquareRootException : ZaldeLinMathException
+    public class SquareRootException : SimSciMathException
     {
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             {
                 throw new System.ArgumentNullException(nameof(node), "node is null");
             }
-            if (ZaldeLinMath.IsZaldeLinGetValue(node.Method))
+            if (SimSciMath.IsZaldeLinGetValue(node.Method))
             {
                 // The first argument is assumed to be a constant holding the variable name.
                 var nameOfVar = ((ConstantExpression)node.Arguments[0]).Value.ToString();

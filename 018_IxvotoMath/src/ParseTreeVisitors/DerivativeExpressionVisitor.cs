@@ -4,7 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Utilities;
-using ZaldeLinMath = Ixvoto.Math.ZaldeLinMath;
+using ZaldeLinMath = Ixvoto.Math.SimSciMath;
 using MathExpression = System.Linq.Expressions.Expression;
 
 namespace Ixvoto.Math.ParseTreeVisitors

@@ -80,7 +80,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
         {
             // Methods are matched by MethodInfo identity, so only these exact overloads are
             // analysed.
-            if (node.Method == ZaldeLinMath.SumDouble || node.Method == ZaldeLinMath.MinDoubleDouble || node.Method == ZaldeLinMath.MaxDoubleDouble)
+            if (node.Method == SimSciMath.SumDouble || node.Method == SimSciMath.MinDoubleDouble || node.Method == SimSciMath.MaxDoubleDouble)
             {
                 this.hasSumOrMinOrMaxMethodInExpression = true;
                 var array = (NewArrayExpression)node.Arguments[0];
@@ -152,7 +152,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
         {
             // Sum over a multi-port array variable is only flagged invalid when it has no braces.
             // Min or max over one always records it as a vector variable.
-            if (method == ZaldeLinMath.SumDouble)
+            if (method == SimSciMath.SumDouble)
             {
                 if (!containsEmptyBraces)
                 {

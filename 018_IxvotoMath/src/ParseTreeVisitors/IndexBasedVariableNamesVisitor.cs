@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using Ixvoto.Utilities;
+using Ixvoto.WWTG.Objects;
 
 namespace Ixvoto.Math.ParseTreeVisitors
 {
@@ -270,14 +271,14 @@ namespace Ixvoto.Math.ParseTreeVisitors
 
         private static void ListOfExpressionsWithFourArgument(MethodCallExpression argCall, List<List<Expression>> arguments, List<Expression> expressions)
         {
-            if (argCall.Method == ZaldeLinMath.SelectDouble)
+            if (argCall.Method == SimSciMath.SelectDouble)
             {
                 var selectArguments = new List<Expression>();
                 var arg1 = arguments[0];
                 var arg2 = arguments[1];
                 var arg3 = arguments[2];
                 var arg4 = arguments[3];
-                var selectMethod = typeof(ZaldeLinMath).GetMethod("Select", new[] { typeof(double), typeof(double), typeof(double), typeof(double) });
+                var selectMethod = typeof(SimSciMath).GetMethod("Select", new[] { typeof(double), typeof(double), typeof(double), typeof(double) });
                 var count1 = arg1.Count;
                 var count2 = arg2.Count;
                 var count3 = arg3.Count;
@@ -320,7 +321,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             // The same broadcasting as SetArgumentsType applies. Unequal lengths that are both
             // greater than 1 fall through every branch and add nothing.
             var count = System.Math.Max(arg1.Count, arg2.Count);
-            if (argCall.Method == ZaldeLinMath.DivideDouble)
+            if (argCall.Method == SimSciMath.DivideDouble)
             {
                 if (arg1.Count == arg2.Count)
                 {
@@ -349,7 +350,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
                     return;
                 }
             }
-            else if (argCall.Method == ZaldeLinMath.PowerDouble)
+            else if (argCall.Method == SimSciMath.PowerDouble)
             {
                 if (arg1.Count == arg2.Count)
                 {
@@ -392,31 +393,31 @@ namespace Ixvoto.Math.ParseTreeVisitors
             var arg = arguments[0];
             for (var j = 0; j < arg.Count; j++)
             {
-                if (argCall.Method == ZaldeLinMath.AbsDouble)
+                if (argCall.Method == SimSciMath.AbsDouble)
                 {
                     expressions.Add(ExpressionTools.Abs(arg[j]));
                 }
-                else if (argCall.Method == ZaldeLinMath.SignDouble)
+                else if (argCall.Method == SimSciMath.SignDouble)
                 {
                     expressions.Add(ExpressionTools.Sign(arg[j]));
                 }
-                else if (argCall.Method == ZaldeLinMath.SquareRootDouble)
+                else if (argCall.Method == SimSciMath.SquareRootDouble)
                 {
                     expressions.Add(ExpressionTools.Sqrt(arg[j]));
                 }
-                else if (argCall.Method == ZaldeLinMath.SinDouble)
+                else if (argCall.Method == SimSciMath.SinDouble)
                 {
                     expressions.Add(ExpressionTools.Sin(arg[j]));
                 }
-                else if (argCall.Method == ZaldeLinMath.CosDouble)
+                else if (argCall.Method == SimSciMath.CosDouble)
                 {
                     expressions.Add(ExpressionTools.Cos(arg[j]));
                 }
-                else if (argCall.Method == ZaldeLinMath.TanDouble)
+                else if (argCall.Method == SimSciMath.TanDouble)
                 {
                     expressions.Add(ExpressionTools.Tan(arg[j]));
                 }
-                else if (argCall.Method == ZaldeLinMath.LogDouble)
+                else if (argCall.Method == SimSciMath.LogDouble)
                 {
                     expressions.Add(ExpressionTools.Ln(arg[j]));
                 }
@@ -593,7 +594,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
         protected override Expression VisitMethodCall(MethodCallExpression node)
         {
             // In the case of sum expression keeps the rename of variables i.e. don't convert Cl.m[1], to some number, keep the variable names as it was.
-            if (node.Method == ZaldeLinMath.SumDouble || node.Method == ZaldeLinMath.MinDoubleDouble || node.Method == ZaldeLinMath.MaxDoubleDouble)
+            if (node.Method == SimSciMath.SumDouble || node.Method == SimSciMath.MinDoubleDouble || node.Method == SimSciMath.MaxDoubleDouble)
             {
                 MethodInfo methodInfo = null;
                 isMinMax = false;
@@ -602,20 +603,20 @@ namespace Ixvoto.Math.ParseTreeVisitors
                 // ±1.7976931348623158e+307 (one tenth of double.MaxValue) is used as the lone
                 // element when nothing is left to compare.
                 Expression cushionExpression = Expression.Constant(0.0);
-                if (node.Method == ZaldeLinMath.SumDouble)
+                if (node.Method == SimSciMath.SumDouble)
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Sum", new[] { typeof(double[]) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Sum", new[] { typeof(double[]) });
                     isSum = true;
                 }
-                else if (node.Method == ZaldeLinMath.MinDoubleDouble)
+                else if (node.Method == SimSciMath.MinDoubleDouble)
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Min", new[] { typeof(double[]) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Min", new[] { typeof(double[]) });
                     isMinMax = true;
                     cushionExpression = Expression.Constant(1.7976931348623158e+307);
                 }
-                else if (node.Method == ZaldeLinMath.MaxDoubleDouble)
+                else if (node.Method == SimSciMath.MaxDoubleDouble)
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Max", new[] { typeof(double[]) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Max", new[] { typeof(double[]) });
                     isMinMax = true;
                     cushionExpression = Expression.Constant(-1.7976931348623158e+307);
                 }
@@ -752,27 +753,27 @@ namespace Ixvoto.Math.ParseTreeVisitors
 
         private MethodCallExpression CheckNodeMethodAndSetUpExpression(MethodCallExpression node)
         {
-            if (node.Method == ZaldeLinMath.DerDouble ||
-                node.Method == ZaldeLinMath.TearDouble ||
-                node.Method == ZaldeLinMath.PowerDouble ||
-                node.Method == ZaldeLinMath.DivideDouble)
+            if (node.Method == SimSciMath.DerDouble ||
+                node.Method == SimSciMath.TearDouble ||
+                node.Method == SimSciMath.PowerDouble ||
+                node.Method == SimSciMath.DivideDouble)
             {
                 MethodInfo methodInfo;
-                if (node.Method == ZaldeLinMath.DerDouble)
+                if (node.Method == SimSciMath.DerDouble)
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Der", new[] { typeof(double), typeof(double) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Der", new[] { typeof(double), typeof(double) });
                 }
-                else if (node.Method == ZaldeLinMath.TearDouble)
+                else if (node.Method == SimSciMath.TearDouble)
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Tear", new[] { typeof(double), typeof(double) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Tear", new[] { typeof(double), typeof(double) });
                 }
-                else if (node.Method == ZaldeLinMath.PowerDouble)
+                else if (node.Method == SimSciMath.PowerDouble)
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Pow", new[] { typeof(double), typeof(double) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Pow", new[] { typeof(double), typeof(double) });
                 }
                 else
                 {
-                    methodInfo = typeof(ZaldeLinMath).GetMethod("Divide", new[] { typeof(double), typeof(double) });
+                    methodInfo = typeof(SimSciMath).GetMethod("Divide", new[] { typeof(double), typeof(double) });
                 }
 
                 // Both operands are visited, so indexed reads inside Der, Tear, Pow or Divide get
@@ -782,9 +783,9 @@ namespace Ixvoto.Math.ParseTreeVisitors
 
                 node = Expression.Call(methodInfo, arg1, arg2);
             }
-            else if (node.Method == ZaldeLinMath.SelectDouble)
+            else if (node.Method == SimSciMath.SelectDouble)
             {
-                var methodInfo = typeof(ZaldeLinMath).GetMethod("Select", new[] { typeof(double), typeof(double), typeof(double), typeof(double) });
+                var methodInfo = typeof(SimSciMath).GetMethod("Select", new[] { typeof(double), typeof(double), typeof(double), typeof(double) });
                 var arg1 = Visit(node.Arguments[0]);
                 var arg2 = Visit(node.Arguments[1]);
                 var arg3 = Visit(node.Arguments[2]);
@@ -792,23 +793,23 @@ namespace Ixvoto.Math.ParseTreeVisitors
 
                 node = Expression.Call(methodInfo, arg1, arg2, arg3, arg4);
             }
-            else if (node.Method == ZaldeLinMath.AbsDouble ||
-                node.Method == ZaldeLinMath.SignDouble ||
-                node.Method == ZaldeLinMath.SquareRootDouble ||
-                node.Method == ZaldeLinMath.FlowSquareRootDouble ||
-                node.Method == ZaldeLinMath.SinDouble ||
-                node.Method == ZaldeLinMath.CosDouble ||
-                node.Method == ZaldeLinMath.TanDouble ||
-                node.Method == ZaldeLinMath.ArcSinDouble ||
-                node.Method == ZaldeLinMath.ArcCosDouble ||
-                node.Method == ZaldeLinMath.ArcTanDouble ||
-                node.Method == ZaldeLinMath.ExpDouble ||
-                node.Method == ZaldeLinMath.LogDouble ||
-                node.Method == ZaldeLinMath.Log10Double)
+            else if (node.Method == SimSciMath.AbsDouble ||
+                node.Method == SimSciMath.SignDouble ||
+                node.Method == SimSciMath.SquareRootDouble ||
+                node.Method == SimSciMath.FlowSquareRootDouble ||
+                node.Method == SimSciMath.SinDouble ||
+                node.Method == SimSciMath.CosDouble ||
+                node.Method == SimSciMath.TanDouble ||
+                node.Method == SimSciMath.ArcSinDouble ||
+                node.Method == SimSciMath.ArcCosDouble ||
+                node.Method == SimSciMath.ArcTanDouble ||
+                node.Method == SimSciMath.ExpDouble ||
+                node.Method == SimSciMath.LogDouble ||
+                node.Method == SimSciMath.Log10Double)
             {
                 node = SetUpExpression(node);
             }
-            else if (node.Method == ZaldeLinMath.TotalizeDouble)
+            else if (node.Method == SimSciMath.TotalizeDouble)
             {
                 var argument = (NewArrayExpression)node.Arguments[0];
                 // Only the one-operand form of Totalize is rewritten. Other forms pass through
@@ -857,57 +858,57 @@ namespace Ixvoto.Math.ParseTreeVisitors
         private MethodCallExpression SetUpExpression(MethodCallExpression node)
         {
             MethodInfo methodInfo = null;
-            if (node.Method == ZaldeLinMath.AbsDouble)
+            if (node.Method == SimSciMath.AbsDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Abs", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Abs", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.SignDouble)
+            else if (node.Method == SimSciMath.SignDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Sign", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Sign", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.SquareRootDouble)
+            else if (node.Method == SimSciMath.SquareRootDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Sqrt", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Sqrt", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.FlowSquareRootDouble)
+            else if (node.Method == SimSciMath.FlowSquareRootDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("FSqrt", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("FSqrt", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.SinDouble)
+            else if (node.Method == SimSciMath.SinDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Sin", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Sin", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.CosDouble)
+            else if (node.Method == SimSciMath.CosDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Cos", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Cos", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.TanDouble)
+            else if (node.Method == SimSciMath.TanDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Tan", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Tan", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.ArcSinDouble)
+            else if (node.Method == SimSciMath.ArcSinDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("ArcSin", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("ArcSin", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.ArcCosDouble)
+            else if (node.Method == SimSciMath.ArcCosDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("ArcCos", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("ArcCos", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.ArcTanDouble)
+            else if (node.Method == SimSciMath.ArcTanDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("ArcTan", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("ArcTan", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.ExpDouble)
+            else if (node.Method == SimSciMath.ExpDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Exp", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Exp", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.LogDouble)
+            else if (node.Method == SimSciMath.LogDouble)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Ln", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Ln", new[] { typeof(double) });
             }
-            else if (node.Method == ZaldeLinMath.Log10Double)
+            else if (node.Method == SimSciMath.Log10Double)
             {
-                methodInfo = typeof(ZaldeLinMath).GetMethod("Log10", new[] { typeof(double) });
+                methodInfo = typeof(SimSciMath).GetMethod("Log10", new[] { typeof(double) });
             }
 
             if (methodInfo == null)

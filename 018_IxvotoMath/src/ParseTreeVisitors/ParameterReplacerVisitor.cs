@@ -61,7 +61,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             //________________________________________________________
             if (source == null)
             {
-                if (ZaldeLinMath.IsZaldeLinGetValue(node.Method))
+                if (SimSciMath.IsZaldeLinGetValue(node.Method))
                 {
                     // GetValue calls are expected to carry the variable name as a constant first
                     // argument; any other shape fails this cast.
@@ -76,7 +76,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             //________________________________________________________
             else
             {
-                if (ZaldeLinMath.IsZaldeLinGetValue(node.Method))
+                if (SimSciMath.IsZaldeLinGetValue(node.Method))
                 {
                     var argument = ((ConstantExpression)node.Arguments[0]).Value.ToString();
                     bool found = source.Name == argument;

@@ -53,7 +53,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             // Every visited method call is assumed to take a new-array as its first argument;
             // other calls throw on this cast.
             var arg = (NewArrayExpression) node.Arguments[0];
-            if (node.Method == ZaldeLinMath.TotalizeDouble && arg.Expressions.Count == 1)
+            if (node.Method == SimSciMath.TotalizeDouble && arg.Expressions.Count == 1)
             {
                 if(arg.Expressions[0] is BinaryExpression exp && exp.NodeType == ExpressionType.ArrayIndex)
                 {

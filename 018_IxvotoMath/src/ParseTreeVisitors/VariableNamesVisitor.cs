@@ -74,7 +74,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
                 return node;
             }
 
-            if (ZaldeLinMath.IsZaldeLinGetValue(node.Method))
+            if (SimSciMath.IsZaldeLinGetValue(node.Method))
             {
                 var argument = ((ConstantExpression)node.Arguments[0]).Value.ToString();
                 variables.Add(argument);

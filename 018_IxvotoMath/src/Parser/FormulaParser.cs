@@ -398,7 +398,7 @@ namespace Ixvoto.Math.Parser
 					var exponentExpr = ExponentExpr(p1);
 
 					// Division is delegated to our Divide method, if one exists for the argument types.
-					MethodInfo mi_Divide = typeof(ZaldeLinMath).GetMethod("Divide", new[] { x.Type, exponentExpr.Type });
+					MethodInfo mi_Divide = typeof(SimSciMath).GetMethod("Divide", new[] { x.Type, exponentExpr.Type });
 					if (mi_Divide != null)
 					{
 						x = Expression.Call(mi_Divide, x, exponentExpr);
@@ -433,7 +433,7 @@ namespace Ixvoto.Math.Parser
 				var powExpr = PrimaryExpr(p1);
 
 				// Exponentiation is delegated to our Pow method, if one exists for the argument types.
-				var mi_pow = typeof(ZaldeLinMath).GetMethod("Pow", new[] { x.Type, powExpr.Type });
+				var mi_pow = typeof(SimSciMath).GetMethod("Pow", new[] { x.Type, powExpr.Type });
 				if (mi_pow != null)
 				{
 					x = Expression.Call(mi_pow, x, powExpr);
@@ -916,7 +916,7 @@ namespace Ixvoto.Math.Parser
 			Match(')');
 
 			// first search for ZaldeLinMath function with right argument type, then System.Math
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { argument.Type }) ?? typeof(System.Math).GetMethod(funcName, new[] { typeof(double) });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { argument.Type }) ?? typeof(System.Math).GetMethod(funcName, new[] { typeof(double) });
 			if (mi == null)
 			{
 				MethodInZaldeLinMathNotFound(funcName, argument);
@@ -954,7 +954,7 @@ namespace Ixvoto.Math.Parser
 				// Invoke wraps whatever the target throws in a TargetInvocationException. Only
 				// math-library errors are turned into a parser error; anything else is rethrown
 				// wrapped.
-				if (ex.InnerException is ZaldeLinMathException)
+				if (ex.InnerException is SimSciMathException)
 				{
 					// The rebuilt exception carries no formula or position, unlike the ones the
 					// syntax errors raise.
@@ -1002,7 +1002,7 @@ namespace Ixvoto.Math.Parser
 				DerInvalidArguments(argument1);
 			}
 
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { argument1.Type, argument1.Type });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { argument1.Type, argument1.Type });
 			if (mi == null)
 			{
 				MethodInZaldeLinMathNotFoundEx(funcName, argument1);
@@ -1197,7 +1197,7 @@ namespace Ixvoto.Math.Parser
 
 			ProcessArgumentsForTear(argument1);
 
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { argument1.Type, argument1.Type });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { argument1.Type, argument1.Type });
 
 			if (mi == null)
 			{
@@ -1331,7 +1331,7 @@ namespace Ixvoto.Math.Parser
 
 			TotalizedVariables.Add(varName);
 
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { typeof(double[]) });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { typeof(double[]) });
 
 			if (mi == null)
 			{
@@ -1367,7 +1367,7 @@ namespace Ixvoto.Math.Parser
 
 			Match(')');
 
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { typeof(double[]) });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { typeof(double[]) });
 
 			if (mi == null)
 			{
@@ -1421,7 +1421,7 @@ namespace Ixvoto.Math.Parser
 			if (argument.NodeType == ExpressionType.Call)
 			{
 				var methodCall = (MethodCallExpression)argument;
-				if (ZaldeLinMath.IsZaldeLinGetValue(methodCall.Method))
+				if (SimSciMath.IsZaldeLinGetValue(methodCall.Method))
 				{
 					return false;
 				}
@@ -1453,7 +1453,7 @@ namespace Ixvoto.Math.Parser
 			Match(')');
 
 			// search for ZaldeLinMath function with right argument types
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { expression1.Type, expression2.Type });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { expression1.Type, expression2.Type });
 			if (mi == null)
 			{
 				throw new MissingMethodException(StringUtilities.FormatWith("Method {0}({1}, {2}) was not found in the ZaldeLinMath library", funcName, expression1.Type, expression2.Type));
@@ -1461,7 +1461,7 @@ namespace Ixvoto.Math.Parser
 
 			// A clip that is zero or negative is rejected while parsing only when it is a literal
 			// constant. A clip computed at run time goes through unchecked.
-			if (mi == ZaldeLinMath.FlowSquareRootDouble && expression2.NodeType == ExpressionType.Constant && (double)((ConstantExpression)expression2).Value <= 0)
+			if (mi == SimSciMath.FlowSquareRootDouble && expression2.NodeType == ExpressionType.Constant && (double)((ConstantExpression)expression2).Value <= 0)
 			{
 				throw new ParserInvalidArgumentException("The value of clip must be > 0");
 			}
@@ -1520,7 +1520,7 @@ namespace Ixvoto.Math.Parser
 
 			Match(')');
 
-			var mi = typeof(ZaldeLinMath).GetMethod(funcName, new[] { argument1.Type, argument2.Type, argument3.Type, argument4.Type });
+			var mi = typeof(SimSciMath).GetMethod(funcName, new[] { argument1.Type, argument2.Type, argument3.Type, argument4.Type });
 			if (mi == null)
 			{
 				throw new MissingMethodException(

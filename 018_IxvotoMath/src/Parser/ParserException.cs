@@ -12,9 +12,9 @@ namespace Ixvoto.Math.Parser
 	public class ParserException : Exception
 	{
 		/// <summary>
-		/// Only the four-argument constructor sets formula and position. With any other
-		/// constructor, formula stays null and position stays 0, so the summary shows only the
-		/// message.
+		/// Only the three- and four-argument constructors set formula and position (the
+		/// three-argument one sets position -1). With any other constructor, formula stays null
+		/// and position stays 0, so the summary shows only the message.
 		/// </summary>
 		private readonly string formula;
 		private readonly int    position;
@@ -54,6 +54,16 @@ namespace Ixvoto.Math.Parser
 		{
 			this.formula  = formula;
 			this.position = position;
+		}
+
+		/// <summary>
+		/// Constructor for an error that belongs to the whole formula, with no position in it.
+		/// </summary>
+		/// <param name="msg">Exception detail message.</param>
+		/// <param name="exception">Inner exception.</param>
+		/// <param name="formula">Invalid formula.</param>
+		public ParserException(string msg, Exception exception, string formula) : this(msg, exception, formula, -1)
+		{
 		}
 
 		/// <summary>

@@ -68,7 +68,7 @@ namespace Ixvoto.Math.Parser
                 // one, in any order.
                 if (!this.ElementsInSet.SetEquals(currentSet) || IsSetComplementaryUsed != newSetToken.IsComplementary)
                 {
-                    throw new ParserException("Different sets are used in formula", formula: lex.Formula, index: lex.Index);
+                    throw new ParserException("Different sets are used in formula", null, lex.Formula, lex.Index);
                 }
             }
 

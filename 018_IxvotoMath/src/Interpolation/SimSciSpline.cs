@@ -10,7 +10,7 @@ namespace Ixvoto.Math.Interpolation
     /// <summary>
     /// Cubic spline interpolator requiring at least three points.
     /// </summary>
-    public class ZaldeLinSpline : IInterpolator
+    public class SimSciSpline : IInterpolator
     {
         private readonly int numberOfPoints;
 
@@ -40,10 +40,10 @@ namespace Ixvoto.Math.Interpolation
         private readonly string dependentVariable;
 
         /// <summary>
-        /// Initialize a new instance of the <see cref="ZaldeLinSpline" /> class with an ordered series of points.
+        /// Initialize a new instance of the <see cref="SimSciSpline" /> class with an ordered series of points.
         /// </summary>
         /// <param name="orderedPoints">Series of points ordered by increasing X value (where Item1 is X and Item2 is Y).</param>
-        public ZaldeLinSpline(IEnumerable<Tuple<double, double>> orderedPoints, string independentVariable = "x",
+        public SimSciSpline(IEnumerable<Tuple<double, double>> orderedPoints, string independentVariable = "x",
             string dependentVariable = "y")
         {
             this.independentVariable = independentVariable;

@@ -7,14 +7,14 @@ namespace Ixvoto.Math.Exceptions
     /// This class is the super class of the few exceptions ZaldeLinMath implements
     /// </summary>
     [Serializable]
-    public abstract class ZaldeLinMathException : Exception
+    public abstract class SimSciMathException : Exception
     {
         #region Constructors
 
         /// <summary>
         /// The default constructor
         /// </summary>
-        protected ZaldeLinMathException() : base()
+        protected SimSciMathException() : base()
         {
         }
 
@@ -22,7 +22,7 @@ namespace Ixvoto.Math.Exceptions
         /// Creates an instance of this class using the message string.
         /// </summary>
         /// <param name="message">The message.</param>
-        protected ZaldeLinMathException(string message) : base(message)
+        protected SimSciMathException(string message) : base(message)
         {
         }
 
@@ -31,7 +31,7 @@ namespace Ixvoto.Math.Exceptions
         /// </summary>
         /// <param name="message">The message</param>
         /// <param name="inner">The inner exception.</param>
-        protected ZaldeLinMathException(string message, Exception inner) : base(message, inner)
+        protected SimSciMathException(string message, Exception inner) : base(message, inner)
         {
         }
 
@@ -40,7 +40,7 @@ namespace Ixvoto.Math.Exceptions
         /// </summary>
         /// <param name="info">The info</param>
         /// <param name="context">The context</param>
-        protected ZaldeLinMathException(SerializationInfo info, StreamingContext context) : base(info, context)
+        protected SimSciMathException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
         #endregion

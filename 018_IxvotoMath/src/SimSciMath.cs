@@ -14,7 +14,7 @@ namespace Ixvoto.Math
     /// Static helpers that equation code calls in place of System.Math. They turn NaN, infinite or
     /// very large results into typed exceptions instead of letting them spread through a solve.
     /// </summary>
-    public static class ZaldeLinMath
+    public static class SimSciMath
     {
         /// <summary>
         /// Read by Select on every call. It decides whether Select throws as well as returning its
@@ -53,38 +53,38 @@ namespace Ixvoto.Math
         /// signature changes, the matching field becomes null and the Is* check for it never
         /// matches.
         /// </summary>
-        public static readonly MethodInfo ExpDouble = typeof(ZaldeLinMath).GetMethod("Exp", new[] { typeof(double) });
-        public static readonly MethodInfo LogDouble = typeof(ZaldeLinMath).GetMethod("Ln", new[] { typeof(double) });
-        public static readonly MethodInfo Log10Double = typeof(ZaldeLinMath).GetMethod("Log10", new[] { typeof(double) });
-        public static readonly MethodInfo AbsDouble = typeof(ZaldeLinMath).GetMethod("Abs", new[] { typeof(double) });
-        public static readonly MethodInfo FlowSquareRootDouble = typeof(ZaldeLinMath).GetMethod("FSqrt", new[] { typeof(double), typeof(double) });
-        public static readonly MethodInfo SquareRootDouble = typeof(ZaldeLinMath).GetMethod("Sqrt", new[] { typeof(double) });
-        public static readonly MethodInfo PowerDouble = typeof(ZaldeLinMath).GetMethod("Pow", new[] { typeof(double), typeof(double) });
-        public static readonly MethodInfo SignDouble = typeof(ZaldeLinMath).GetMethod("Sign", new[] { typeof(double) });
-        public static readonly MethodInfo DivideDouble = typeof(ZaldeLinMath).GetMethod("Divide", new[] { typeof(double), typeof(double) });
+        public static readonly MethodInfo ExpDouble = typeof(SimSciMath).GetMethod("Exp", new[] { typeof(double) });
+        public static readonly MethodInfo LogDouble = typeof(SimSciMath).GetMethod("Ln", new[] { typeof(double) });
+        public static readonly MethodInfo Log10Double = typeof(SimSciMath).GetMethod("Log10", new[] { typeof(double) });
+        public static readonly MethodInfo AbsDouble = typeof(SimSciMath).GetMethod("Abs", new[] { typeof(double) });
+        public static readonly MethodInfo FlowSquareRootDouble = typeof(SimSciMath).GetMethod("FSqrt", new[] { typeof(double), typeof(double) });
+        public static readonly MethodInfo SquareRootDouble = typeof(SimSciMath).GetMethod("Sqrt", new[] { typeof(double) });
+        public static readonly MethodInfo PowerDouble = typeof(SimSciMath).GetMethod("Pow", new[] { typeof(double), typeof(double) });
+        public static readonly MethodInfo SignDouble = typeof(SimSciMath).GetMethod("Sign", new[] { typeof(double) });
+        public static readonly MethodInfo DivideDouble = typeof(SimSciMath).GetMethod("Divide", new[] { typeof(double), typeof(double) });
         /// <summary>
         /// Min and Max are found with a double[] parameter because that is how their params
         /// signature looks through reflection.
         /// </summary>
-        public static readonly MethodInfo MinDoubleDouble = typeof(ZaldeLinMath).GetMethod("Min", new[] { typeof(double[]) });
-        public static readonly MethodInfo MaxDoubleDouble = typeof(ZaldeLinMath).GetMethod("Max", new[] { typeof(double[]) });
-        public static readonly MethodInfo DerDouble = typeof(ZaldeLinMath).GetMethod("Der", new[] { typeof(double), typeof(double) });
+        public static readonly MethodInfo MinDoubleDouble = typeof(SimSciMath).GetMethod("Min", new[] { typeof(double[]) });
+        public static readonly MethodInfo MaxDoubleDouble = typeof(SimSciMath).GetMethod("Max", new[] { typeof(double[]) });
+        public static readonly MethodInfo DerDouble = typeof(SimSciMath).GetMethod("Der", new[] { typeof(double), typeof(double) });
         /// <summary>
         /// The double[] type picks the params overload of Sum, not the IEnumerable&lt;double&gt;
         /// overload.
         /// </summary>
-        public static readonly MethodInfo SumDouble = typeof(ZaldeLinMath).GetMethod("Sum", new[] { typeof(double[]) });
+        public static readonly MethodInfo SumDouble = typeof(SimSciMath).GetMethod("Sum", new[] { typeof(double[]) });
         public static readonly MethodInfo SumEnumerableDouble = typeof(System.Linq.Enumerable).GetMethod("Sum", new[] { typeof(System.Collections.Generic.IEnumerable<double>) });
-        public static readonly MethodInfo TearDouble = typeof(ZaldeLinMath).GetMethod("Tear", new[] { typeof(double), typeof(double) });
-        public static readonly MethodInfo SelectDouble = typeof(ZaldeLinMath).GetMethod("Select", new[] { typeof(double), typeof(double), typeof(double), typeof(double) });
-        public static readonly MethodInfo TotalizeDouble = typeof(ZaldeLinMath).GetMethod("Totalize", new[] { typeof(double[]) });
+        public static readonly MethodInfo TearDouble = typeof(SimSciMath).GetMethod("Tear", new[] { typeof(double), typeof(double) });
+        public static readonly MethodInfo SelectDouble = typeof(SimSciMath).GetMethod("Select", new[] { typeof(double), typeof(double), typeof(double), typeof(double) });
+        public static readonly MethodInfo TotalizeDouble = typeof(SimSciMath).GetMethod("Totalize", new[] { typeof(double[]) });
 
-        public static readonly MethodInfo SinDouble = typeof(ZaldeLinMath).GetMethod("Sin", new[] { typeof(double) });
-        public static readonly MethodInfo CosDouble = typeof(ZaldeLinMath).GetMethod("Cos", new[] { typeof(double) });
-        public static readonly MethodInfo TanDouble = typeof(ZaldeLinMath).GetMethod("Tan", new[] { typeof(double) });
-        public static readonly MethodInfo ArcSinDouble = typeof(ZaldeLinMath).GetMethod("ArcSin", new[] { typeof(double) });
-        public static readonly MethodInfo ArcCosDouble = typeof(ZaldeLinMath).GetMethod("ArcCos", new[] { typeof(double) });
-        public static readonly MethodInfo ArcTanDouble = typeof(ZaldeLinMath).GetMethod("ArcTan", new[] { typeof(double) });
+        public static readonly MethodInfo SinDouble = typeof(SimSciMath).GetMethod("Sin", new[] { typeof(double) });
+        public static readonly MethodInfo CosDouble = typeof(SimSciMath).GetMethod("Cos", new[] { typeof(double) });
+        public static readonly MethodInfo TanDouble = typeof(SimSciMath).GetMethod("Tan", new[] { typeof(double) });
+        public static readonly MethodInfo ArcSinDouble = typeof(SimSciMath).GetMethod("ArcSin", new[] { typeof(double) });
+        public static readonly MethodInfo ArcCosDouble = typeof(SimSciMath).GetMethod("ArcCos", new[] { typeof(double) });
+        public static readonly MethodInfo ArcTanDouble = typeof(SimSciMath).GetMethod("ArcTan", new[] { typeof(double) });
 
         /// <summary>
         /// Lets the Is* checks recognise a variable lookup of the form dictionary[name] in a
@@ -94,9 +94,9 @@ namespace Ixvoto.Math
 
         private static bool usingTornSolver;
 
-        static ZaldeLinMath()
+        static SimSciMath()
         {
-            ZaldeLinMath.UsingTornSolver = false;
+            SimSciMath.UsingTornSolver = false;
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace Ixvoto.Math
             // SquareRootException naming the clipping value.
             try
             {
-                return ZaldeLinMath.Divide(argument, System.Math.Sqrt(minX));
+                return SimSciMath.Divide(argument, System.Math.Sqrt(minX));
             }
             catch (DivideException e)
             {
@@ -454,7 +454,7 @@ namespace Ixvoto.Math
                 sum += x[i] * x[i];
             }
 
-            return ZaldeLinMath.Sqrt(sum);
+            return SimSciMath.Sqrt(sum);
         }
 
         /// <summary>
@@ -492,8 +492,8 @@ namespace Ixvoto.Math
             // Reversing both gives descending order with the original positions kept.
             Array.Sort(value, index);
 
-            var sortedValue = value.Reverse().ToList();
-            var sortedIndex = index.Reverse().ToList();
+            var sortedValue = Enumerable.Reverse(value).ToList();
+            var sortedIndex = Enumerable.Reverse(index).ToList();
 
             var result = new List<int>();
 
