@@ -192,8 +192,8 @@ namespace RtsServer
 				Console.Title = string.Format(CultureInfo.InvariantCulture, "RTS Server: {0}", ctx.ResolvedName);
 			}
 
-			var startupEventName = autoPort.GetEventFullName(AutoPort.EventId.ServerStarting, RunningAsService);
-			var shutdownEventName = autoPort.GetEventFullName(AutoPort.EventId.ServerStopping, RunningAsService);
+			var startupEventName = autoPort.GetEventFullName(AutoPort.EventId.StartupIndicator, RunningAsService);
+			var shutdownEventName = autoPort.GetEventFullName(AutoPort.EventId.ShutdownIndicator, RunningAsService);
 			Log.Verbose("startupEventName: {0}, shutdownEventName: {1}", startupEventName, shutdownEventName);
 			var rtsService = RtsServerSvcImpl.Value;
 			rtsService.Initialize();
@@ -216,7 +216,7 @@ namespace RtsServer
 				}
 
 				var grpcListenResult = grpcCommon.GrpcListen(rtsService, startupEventName, shutdownEventName, rtsServer.host, autoPort.ConnectionInfo.PortNumber, new[] { serverServiceDefinition }, RunningAsService);
-				if (grpcListenResult == GrpcCommon.GrpcListenResponse.AddrInUse && rtsServer.port == "auto")
+				if (grpcListenResult == GrpcCommon.GrpcListenResponse.FailedToBindPort && rtsServer.port == "auto")
 				{
 					// No delay after the last attempt, since no retry follows it.
 					if (i == rtsSettingsService.RtsSettings.auto_port_retryCount - 1)

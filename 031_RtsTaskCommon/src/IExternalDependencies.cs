@@ -1,7 +1,7 @@
 using Microsoft.Win32;
-using Simcentralrts.RtsScriptHostSvc;
-using Simcentralrts.RtsServerSvc;
-using Simcentralrts.RtsWebUISvc;
+using static Simcentralrts.RtsScriptHostSvc;
+using static Simcentralrts.RtsServerSvc;
+using static Simcentralrts.RtsWebUISvc;
 using SimCentral.Rts.Shared.Settings;
 using System;
 using System.Diagnostics;

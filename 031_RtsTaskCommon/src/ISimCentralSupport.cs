@@ -8,6 +8,6 @@ namespace RtsTaskCommon
 		/// target picks process, user or machine scope, as in Environment.SetEnvironmentVariable.
 		/// </summary>
 		void SetEnvironmentVariable(string variable, string value, EnvironmentVariableTarget target);
-		(string apsHandle, IOsProcess apsProcess) ConfirmApsIsRunning(string apsInstanceName);
+		(string eventName, IOsProcess process) ConfirmApsIsRunning(string apsInstanceName);
 	}
 }

@@ -200,9 +200,9 @@ namespace RtsTaskCommon
                 writer.WriteField(scriptHostStatus.ApsStatus);
                 writer.WriteField(scriptHostStatus.ProductVersion);
                 // -1 marks an unknown id and is written as N/A; real ids are written as numbers.
-                writer.WriteField(scriptHostStatus.ProcessId == -1 ? "N/A" : scriptHostStatus.ProcessId);
-                writer.WriteField(scriptHostStatus.PortNumber == -1 ? "N/A" : scriptHostStatus.PortNumber);
-                writer.WriteField(scriptHostStatus.ApsProcessId == -1 ? "N/A" : scriptHostStatus.ApsProcessId);
+                writer.WriteField<object>(scriptHostStatus.ProcessId == -1 ? "N/A" : scriptHostStatus.ProcessId);
+                writer.WriteField<object>(scriptHostStatus.PortNumber == -1 ? "N/A" : scriptHostStatus.PortNumber);
+                writer.WriteField<object>(scriptHostStatus.ApsProcessId == -1 ? "N/A" : scriptHostStatus.ApsProcessId);
                 writer.NextRecord();
             }
 
@@ -294,12 +294,12 @@ namespace RtsTaskCommon
                 if (serverPortExport.Value.IsProcessRunning())
                 {
                     rtsServerProcessStatus = serverPortExport.Value.ConnectionInfo.AsService
-                        ? Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.StartedAsService
-                        : Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.Running;
+                        ? Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.RunningAsService
+                        : Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.RunningAsProcess;
                 }
 
                 statusRtsServers.Add((serverName, rtsServerProcessStatus));
-                // Both Running and StartedAsService count as running for the script host query.
+                // Both RunningAsProcess and RunningAsService count as running for the script host query.
                 if (rtsServerProcessStatus != Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.NotRunning)
                 {
                     runningRtsServerNames.Add(serverName);
@@ -372,8 +372,8 @@ namespace RtsTaskCommon
                 if (scriptHostExport.Value.IsProcessRunning())
                 {
                     processStatus = scriptHostExport.Value.ConnectionInfo.AsService
-                        ? Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.StartedAsService
-                        : Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.Running;
+                        ? Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.RunningAsService
+                        : Simcentralrts.ScriptHostStatusRec.Types.RtsProcessStatus.RunningAsProcess;
                 }
 
                 (Simcentralrts.ScriptHostStatusRec.Types.ApsProcessStatus ApsProcessStatus,

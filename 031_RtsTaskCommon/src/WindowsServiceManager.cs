@@ -13,7 +13,7 @@ namespace RtsTaskCommon
     public class FailureAction
     {
         public FailureAction(RecoverAction actionType,
-            int actionDelay)
+            int actionDelay = 0)
         {
             this.Type = actionType;
             this.Delay = actionDelay;

@@ -1,10 +1,8 @@
 using RtsTaskCommon;
 using Serilog;
-using Simcentralcommon;
-using SimCentral.Rts.Runtime.Model;
 using SimCentral.Rts.ServerLib.RunInfo;
 using SimCentral.Rts.ServerLib.SequenceRun;
-using SimCentral.Rts.ServerLib.SequenceRun.Sequence;
+using static SimCentral.Rts.ServerLib.SequenceRun.Sequence;
 using SimCentral.Rts.Shared.Logging;
 using SimCentral.Rts.Shared.Settings;
 using Simcentralrts;
@@ -86,9 +84,9 @@ namespace SimCentral.Rts.ServerLib
         {
             foreach (ScheduledRunInfo schRunInfo in schRunInfos)
             {
-                schRunInfo.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Enqueued;
+                schRunInfo.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Queued;
             }
-            // Persist the Enqueued status before queuing so the saved state shows it even if a
+            // Persist the Queued status before queuing so the saved state shows it even if a
             // consumer picks the run up at once.
             SequenceRunState.Write();
 
@@ -186,17 +184,17 @@ namespace SimCentral.Rts.ServerLib
                 return;
             }
 
-            // Mark Running and persist before invoking, then Idle afterwards, so the stored state
+            // Mark Running and persist before invoking, then Completed afterwards, so the stored state
             // reflects an in-progress run.
             nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Running;
             SequenceRunState.Write();
             string histTimestamp = nextJobToRun.NextRunTime.ToString(CultureInfo.InvariantCulture);
-            SequenceRunResponse result = new SequenceRunResponse(ScriptRunStatus.ScriptRunNone);
+            SequenceRunResponse result = new SequenceRunResponse(ScriptRunStatus.None);
             DateTime lastActualRunStartTime = DateTime.Now;
 
             await ProcessScheduledRunForTimestampAsync(nextJobToRun, sequenceName, scriptHostName, histTimestamp, ct).ConfigureAwait(false);
 
-            // result here is still the local seeded with ScriptRunNone; attempts assign the
+            // result here is still the local seeded with None; attempts assign the
             // captured variable inside the local functions, so this records the last attempt's
             // status.
             nextJobToRun.LastActualStatus = result.ScriptRunStatus;
@@ -204,7 +202,7 @@ namespace SimCentral.Rts.ServerLib
             nextJobToRun.LastActualRunStartTime = lastActualRunStartTime;
             nextJobToRun.LastActualRunEndTime = DateTime.Now;
 
-            nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Idle;
+            nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Completed;
             SequenceRunState.Write();
 
 
@@ -252,7 +250,7 @@ namespace SimCentral.Rts.ServerLib
                 lastActualRunStartTime = DateTime.Now;
                 // Preset so that an exception thrown before InvokeAsync returns leaves the status
                 // as failed to start.
-                result = new SequenceRunResponse(ScriptRunStatus.ScriptRunFailToStart);
+                result = new SequenceRunResponse(ScriptRunStatus.Failed);
 
                 try
                 {

@@ -254,7 +254,7 @@ namespace SimCentral.Rts.ServerLib
 
             // The instance counts as running only when some status record has the same host name,
             // ignoring case, and its APS status is Up. Any other status lets the delete go ahead.
-            bool serverExists = scriptHostStatus.Any(shs => shs.ApsStatus == ScriptHostStatusRec.Types.ApsProcessStatus.Up && shs.HostName.Equals(instanceName, StringComparison.OrdinalIgnoreCase));
+            bool serverExists = scriptHostStatus.Any(shs => shs.ApsStatus == ScriptHostStatusRec.Types.ApsProcessStatus.Running && shs.HostName.Equals(instanceName, StringComparison.OrdinalIgnoreCase));
 
             return serverExists;
         }

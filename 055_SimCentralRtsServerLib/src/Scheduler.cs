@@ -6,7 +6,7 @@ using RtsTaskCommon;
 using Serilog;
 using SimCentral.Rts.ServerLib.RunInfo;
 using SimCentral.Rts.ServerLib.SequenceRun;
-using SimCentral.Rts.ServerLib.SequenceRun.Sequence;
+using static SimCentral.Rts.ServerLib.SequenceRun.Sequence;
 using SimCentral.Rts.Shared.Logging;
 using SimCentral.Rts.Shared.Settings;
 using Simcentralrts;
@@ -130,7 +130,7 @@ namespace SimCentral.Rts.ServerLib
       // cancel even if the task does not stop in time.
       if (SequenceRunState.BackgroundRuns.TryGetValue(sequenceName, out var brunInfo))
       {
-        brunInfo.Status = ScriptRunStatus.Canceled;
+        brunInfo.Status = ScriptRunStatus.Stopped;
       }
 
       CancellationTokenSource ct = null;
@@ -556,11 +556,11 @@ namespace SimCentral.Rts.ServerLib
       using var sequence = this.SequenceCreator.CreateSequence(shConn, sequenceName, timestamp.ToString(CultureInfo.InvariantCulture), sequenceProgressUpdate);
       var response = sequence.Value.InvokeAsync(scriptEvent, ct).Result;
 
-      if (ScriptEvent.Execute == scriptEvent)
+      if (ScriptEvent.Run == scriptEvent)
       {
-        // Only a successful Execute that does not request a restart is recorded as completed; Init
-        // and ShutDown are never recorded.
-        if (response.ScriptRunStatus == ScriptRunStatus.Success
+        // Only a successful Run that does not request a restart is recorded as completed; Init
+        // and Shutdown are never recorded.
+        if (response.ScriptRunStatus == ScriptRunStatus.Succeeded
           && !response.ScriptStatusRestartOnFailure(out string formattedStatus))
         {
           // Write the record to the completed timestamp records
@@ -684,7 +684,7 @@ namespace SimCentral.Rts.ServerLib
           Log.Warning("ProcessNamedTimestamps - ProcessFileBasedTimestamp - Restarting");
         }
 
-        return Task.FromResult(ScriptRunStatus.Undefined);
+        return Task.FromResult(ScriptRunStatus.None);
       }
       else if (timestamps.ContainsKey("timestamp"))
       {
@@ -728,7 +728,7 @@ namespace SimCentral.Rts.ServerLib
           Log.Warning("ProcessNamedTimestamps - ProcessRangeBasedTimestamp - Restarting");
         }
 
-        return Task.FromResult(ScriptRunStatus.Undefined);
+        return Task.FromResult(ScriptRunStatus.None);
       }
       else
       {
@@ -758,8 +758,8 @@ namespace SimCentral.Rts.ServerLib
       tokenSourceBackgroundRuns.TryGetValue(sequenceName, out var tokenSource);
       CancellationToken ct = tokenSource == null ? CancellationToken.None : tokenSource.Token;
 
-      // With an empty file this default is never used: no Execute runs, so isRestart stays false
-      // and no ShutDown is sent.
+      // With an empty file this default is never used: no Run is sent, so isRestart stays false
+      // and no Shutdown is sent.
       var lastTimestamp = records.FirstOrDefault()?.Timestamp ?? DateTime.Now;
       bool isRestart = false;
       try
@@ -797,7 +797,7 @@ namespace SimCentral.Rts.ServerLib
           }
 
           // Init runs once, at the first timestamp actually processed. If Init does not succeed,
-          // the loop stops before any Execute is sent.
+          // the loop stops before any Run is sent.
           if (!isDoneSequenceRunOne)
           {
             //
@@ -807,7 +807,7 @@ namespace SimCentral.Rts.ServerLib
             response = Run(timestamp, ScriptEvent.Init, ct);
             lastTimestamp = timestamp;
 
-            if (response.ScriptRunStatus != ScriptRunStatus.Success)
+            if (response.ScriptRunStatus != ScriptRunStatus.Succeeded)
             {
               break;
             }
@@ -815,7 +815,7 @@ namespace SimCentral.Rts.ServerLib
           //
           // Scoring run every timestamp.
           //
-          response = Run(timestamp, ScriptEvent.Execute, ct);
+          response = Run(timestamp, ScriptEvent.Run, ct);
           lastTimestamp = timestamp;
 
           isRestart = true;
@@ -833,12 +833,12 @@ namespace SimCentral.Rts.ServerLib
         Log.Warning("ProcessFileBasedTimestamp - backfill operation canceled - invoking Shutdown event");
       }
 
-      // ShutDown is sent only after at least one Execute, and not when the response asks for
+      // Shutdown is sent only after at least one Run, and not when the response asks for
       // restart on failure. It uses CancellationToken.None so it still runs after a cancel.
       if (isRestart && response?.ScriptStatusRestartOnFailure(out var erorrText) == false)
       {
         // Move through the shutdown event.
-        response = Run(lastTimestamp, ScriptEvent.ShutDown, CancellationToken.None);
+        response = Run(lastTimestamp, ScriptEvent.Shutdown, CancellationToken.None);
       }
 
       // The caller loops while this returns true, reprocessing the file on a fresh connection.
@@ -931,7 +931,7 @@ namespace SimCentral.Rts.ServerLib
             response = Run(timestamp, ScriptEvent.Init, ct);
             lastTimestamp = timestamp;
 
-            if (response.ScriptRunStatus != ScriptRunStatus.Success)
+            if (response.ScriptRunStatus != ScriptRunStatus.Succeeded)
             {
               break;
             }
@@ -940,12 +940,12 @@ namespace SimCentral.Rts.ServerLib
           //
           // Scoring run every timestamp.  
           //
-          response = Run(timestamp, ScriptEvent.Execute, ct);
+          response = Run(timestamp, ScriptEvent.Run, ct);
           lastTimestamp = timestamp;
 
           isRestart = true;
 
-          // The step is added after Execute, so the next pass checks the new value against the
+          // The step is added after Run, so the next pass checks the new value against the
           // end.
           timestamp = timestamp.Add(interval);
         } // done loop
@@ -960,12 +960,12 @@ namespace SimCentral.Rts.ServerLib
         Log.Warning("ProcessRangeBasedTimestamp - backfill operation canceled - invoking Shutdown event");
       }
 
-      // Same ShutDown rule as file mode: only after an Execute, and with no token so it runs even
+      // Same Shutdown rule as file mode: only after a Run, and with no token so it runs even
       // after a cancel.
       if (isRestart && response?.ScriptStatusRestartOnFailure(out var erorrText) == false)
       {
         // Move through the shutdown event.
-        response = Run(lastTimestamp, ScriptEvent.ShutDown, CancellationToken.None);
+        response = Run(lastTimestamp, ScriptEvent.Shutdown, CancellationToken.None);
       }
 
       var shouldRstart = false;
@@ -1010,7 +1010,7 @@ namespace SimCentral.Rts.ServerLib
     /// <param name="cancellationToken">Cancellation token.</param>
     private SequenceRunResponse RunSequenceOfLoop(string scriptHostName, string sequenceName, SortedSet<TimestampEntry> completedRecords, string completedFilepath, DateTime timestamp, bool isRunningInBackground, ScriptEvent scriptEvent, IProgress<RtsProgress> progress, ISequenceProgressUpdate sequenceProgressUpdate, CancellationToken cancellationToken)
     {
-      // Every Init, Execute and ShutDown is reported, so LastRunTimestamp follows the most recent
+      // Every Init, Run and Shutdown is reported, so LastRunTimestamp follows the most recent
       // step attempted.
       if (progress != null)
       {
@@ -1040,7 +1040,7 @@ namespace SimCentral.Rts.ServerLib
 
       // Any script failure becomes a RestartException. BackgroundRun catches it, closes the
       // connection and retries the request.
-      if (ScriptRunStatus.Failure == response.ScriptRunStatus)
+      if (ScriptRunStatus.Failed == response.ScriptRunStatus)
       {
         // Raise an exception that will close the connection if script failed.
         throw new RestartException();
@@ -1074,11 +1074,11 @@ namespace SimCentral.Rts.ServerLib
         {
           var runInfo = sequenceRun.Value;
           var runName = runInfo.RunName;
-          // A run waiting on a sequence state change gets a new next-run time computed from now
-          // and is reset to Undefined so it can be queued again.
-          if (runInfo.RunStatus == ActiveScheduleRec.Types.SequenceRunStatus.WaitOnSequenceStateChange)
+          // A completed run gets a new next-run time computed from now
+          // and is reset to Pending so it can be queued again.
+          if (runInfo.RunStatus == ActiveScheduleRec.Types.SequenceRunStatus.Completed)
           {
-            runInfo.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Undefined;
+            runInfo.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Pending;
             var (nextRunTime, isNextRunTimeCalculated, rttErrorMessage) = RuntimeCalculator.GetNextRuntime(ctx, DateTime.Now, runInfo.SequenceSettings, sequenceInfo.SequenceName, runName);
 
             if (isNextRunTimeCalculated)
@@ -1095,7 +1095,7 @@ namespace SimCentral.Rts.ServerLib
             this.SequenceRunState.Write();
           }
           // A run is queued only when it is due and not already in another state.
-          if (DateTime.Now >= runInfo.NextRunTime && runInfo.RunStatus == ActiveScheduleRec.Types.SequenceRunStatus.Undefined)
+          if (DateTime.Now >= runInfo.NextRunTime && runInfo.RunStatus == ActiveScheduleRec.Types.SequenceRunStatus.Pending)
           {
             nextScheduledRuns.Add(runInfo);
           }

@@ -21,7 +21,7 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
       private readonly bool scriptHostShutdownRequested;
       public ScriptRunStatus ScriptRunStatus {get;}
 
-      public SequenceRunResponse(ScriptRunStatus scriptRunStatus = ScriptRunStatus.Unknown,
+      public SequenceRunResponse(ScriptRunStatus scriptRunStatus = ScriptRunStatus.None,
         bool scriptHostShutdownRequested = false)
       {
         ScriptRunStatus = scriptRunStatus;
@@ -51,7 +51,7 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
       {
         msg = FormattableString.Invariant($"ScriptRunStatus is {ScriptRunStatus}");
 
-        // Only Restart and Failed force a restart; Close, Unknown and any other status do not.
+        // Only Restart and Failed force a restart; Succeeded, None and any other status do not.
         var x = ScriptRunStatus switch
         {
           ScriptRunStatus.Restart => true,
@@ -98,12 +98,12 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
 
     public async Task<SequenceRunResponse> InvokeAsync(CancellationToken ct = default)
     {
-      // Starts as Failed so that an Init that does not end in Close reports failure without Run
+      // Starts as Failed so that an Init that does not end in Succeeded reports failure without Run
       // being called.
       var response = new SequenceRunResponse(ScriptRunStatus.Failed);
 
       var initResponse = await InvokeInitAsync(ct).ConfigureAwait(false);
-      if (initResponse.ScriptRunStatus == ScriptRunStatus.Close)
+      if (initResponse.ScriptRunStatus == ScriptRunStatus.Succeeded)
       {
         response = await InvokeRunAsync(ct).ConfigureAwait(false);
       }
@@ -158,10 +158,10 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
       {
         switch (response.ScriptRunStatus)
         {
-          // Clean Close and Unknown results stay silent; every other status, or any result needing
+          // Clean Succeeded and None results stay silent; every other status, or any result needing
           // a restart, is reported to the client.
-          case ScriptRunStatus.Close when !shouldRestart:
-          case ScriptRunStatus.Unknown when !shouldRestart: break;
+          case ScriptRunStatus.Succeeded when !shouldRestart:
+          case ScriptRunStatus.None when !shouldRestart: break;
           default:
             sequenceProgressUpdate?.LogMessage(
               string.Format(CultureInfo.InvariantCulture, "MSG {0}: See RtsServer log for sequence '{1}', event '{2}', timestamp: '{3}', runReply status: {4}", msg, sequenceName, scriptEvent, histTimestamp, response.ScriptRunStatus).MsgToSeriLogEventEncoding());
@@ -208,9 +208,9 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
           switch (response.LogUpdateOneofCase)
           {
             case ScriptHostRunSequenceReply.LogUpdateOneofOneofCase.Status:
-              // Statuses other than Close and Unknown are logged at Information, so only unusual
+              // Statuses other than Succeeded and None are logged at Information, so only unusual
               // outcomes show at default log levels.
-              var why = response.Status != ScriptRunStatus.Close && response.Status != ScriptRunStatus.Unknown ? Log.Information : new Action<string, object[]>(Log.Debug);
+              var why = response.Status != ScriptRunStatus.Succeeded && response.Status != ScriptRunStatus.None ? Log.Information : new Action<string, object[]>(Log.Debug);
               why("InvokeSequenceEventAsync - sequenceName {0}, event {1}, timestamp: {2}, runReply status: {3}", new object[] { sequenceName, scriptEvent, histTimestamp, response.Status });
               return new SequenceRunResponse(response.Status, response.ScriptHostShutdownRequested);
             case ScriptHostRunSequenceReply.LogUpdateOneofOneofCase.LogeventUpdate:
@@ -264,8 +264,8 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
 
       if (isCanceled)
       {
-        // A timeout counts as Failed; cancellation by the caller's token alone counts as Close.
-        return new SequenceRunResponse(invocationTimeoutCt.IsCancellationRequested ? ScriptRunStatus.Failed : ScriptRunStatus.Close);
+        // A timeout counts as Failed; cancellation by the caller's token alone counts as Succeeded.
+        return new SequenceRunResponse(invocationTimeoutCt.IsCancellationRequested ? ScriptRunStatus.Failed : ScriptRunStatus.Succeeded);
       }
 
       Log.Information("InvokeSequenceEventAsync return ScriptRunStatus.Failed - on sequenceName: {ScriptEvent}, histTimestamp: '{SequenceName}': {HistTimestamp}", scriptEvent, sequenceName, histTimestamp);

@@ -50,7 +50,7 @@ namespace SimCentral.Rts.ServerLib.SequenceRun
     {
       // Blocks until the write finishes, keeping messages in order; a writer that was never set
       // drops the message without error.
-      responseStream?.WriteAsync(new ServerRunUpdatesReply {LogeventUpdate = message, ReplyStatus = ServerRunStatus.Undefined}).Wait();
+      responseStream?.WriteAsync(new ServerRunUpdatesReply {LogeventUpdate = message, ReplyStatus = ServerRunStatus.Info}).Wait();
     }
   }
 }

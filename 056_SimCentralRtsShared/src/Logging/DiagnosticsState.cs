@@ -20,6 +20,11 @@ namespace SimCentral.Rts.Shared.Logging
 	[Shared]
 	public class DiagnosticsState : IDisposable
 	{
+		public enum CallDescriptions
+		{
+			RunSequenceEvent,
+		}
+
 		class Entry
 		{
 			public DateTime Timestamp { get; set; }

@@ -125,15 +125,20 @@ namespace SimCentral.Rts.Shared.Port
         }
 
         /// <summary>
-        /// The owner keeps the file open with only read sharing. If opening it for write fails with
-        /// IOException, the owning process still holds it and the data is active. If the open
-        /// succeeds, nobody holds it and the file is stale.
+        /// On Windows the owner keeps the file open with only read sharing. If opening it for write
+        /// fails with IOException, the owning process still holds it and the data is active. If the
+        /// open succeeds, nobody holds it and the file is stale. Elsewhere file sharing does not
+        /// lock out other processes, so the data is active while the process it names is running.
         /// </summary>
         public bool IsPortDataActive()
         {
             if (!File.Exists(PortFilepath))
             {
                 return false;
+            }
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return IsRecordedProcessRunning();
             }
             try
             {
@@ -144,6 +149,21 @@ namespace SimCentral.Rts.Shared.Port
                 return true;
             }
 
+        }
+
+        private bool IsRecordedProcessRunning()
+        {
+            try
+            {
+                using var reader = new StreamReader(new FileStream(PortFilepath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+                Process recorded = DeserializeObjectConnectionInfo(reader.ReadToEnd())?.GetProcess();
+                return recorded != null && !recorded.HasExited;
+            }
+            catch (Exception e) when (e is IOException || e is ArgumentException || e is InvalidOperationException || e is Newtonsoft.Json.JsonException)
+            {
+                // The file went away or is half written, or no process has the recorded id.
+                return false;
+            }
         }
 
         public virtual bool IsProcessRunning()

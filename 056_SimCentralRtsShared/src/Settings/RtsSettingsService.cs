@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
-using RtsInterface;
 using SimCentral.Rts.Shared.PathDiscovery;
 using SimCentral.Shared.Directory;
 using SimCentral.Shared.FileSystem;

@@ -2,11 +2,11 @@ using System.Composition;
 using System.Text.Json;
 using Newtonsoft.Json;
 using Serilog;
-using BraleTro.Rts.Shared.Logging;
-using BraleTro.Rts.Shared.Settings;
-using BraleTro.Shared.ProcessSupport;
+using SimCentral.Rts.Shared.Logging;
+using SimCentral.Rts.Shared.Settings;
+using SimCentral.Shared.ProcessSupport;
 
-namespace BraleTro.Rts.Shared.Port
+namespace SimCentral.Rts.Shared.Port
 {
     [Export(typeof(RtsServerPort))]
     public class RtsServerPort : AutoPort
@@ -30,7 +30,7 @@ namespace BraleTro.Rts.Shared.Port
 
         protected override IConnectionInfo DeserializeObjectConnectionInfo(string value)
         {
-            return ConnectionInfo.Deserialize(value);
+            return Port.ConnectionInfo.Deserialize(value);
         }
     }
 

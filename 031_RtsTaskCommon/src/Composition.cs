@@ -1,0 +1,9 @@
+namespace RtsTaskCommon
+{
+    /// <summary>
+    /// Names this assembly in a composition host's assembly list.
+    /// </summary>
+    public static class Composition
+    {
+    }
+}

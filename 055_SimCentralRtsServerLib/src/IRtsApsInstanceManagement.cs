@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using SimCentral.Rts.ServerLib.RunInfo;
+
+namespace SimCentral.Rts.ServerLib
+{
+    public interface IRtsApsInstanceManagement
+    {
+        void Initialize();
+        void ValidateApsInstances();
+        IEnumerable<string> GetInstances();
+        void CreateInstance(string instanceName);
+        void DeleteInstance(string instanceName, bool moveToBackupLocation = true);
+        IEnumerable<SequenceInfoInternal> GetSequences(SequenceRunState sequenceRunState, string rootDirectory = null);
+        SequenceInfoInternal LocateSequenceByName(string seqName);
+    }
+}

@@ -1,0 +1,9 @@
+namespace SimCentral.Rts.ServerLib
+{
+    public interface IScriptHostConnectionManager
+    {
+        ScriptHostConnectionManager.ScriptHostConnection OpenConnection(string scriptHost);
+        void CloseConnection(string scriptHostName);
+        bool IsConnectionOpen(string scriptHostName);
+    }
+}

@@ -1,0 +1,8 @@
+using global::Serilog.Core;
+
+namespace SimCentral.Logging.Serilog
+{
+    public interface IEventSinkLogProducer : ILogEventSink
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Diagnostics;
+
+namespace SimCentral.Shared.ProcessSupport
+{
+    public class ProcessService
+    {
+        public string GetFullPathForProcess(Process process) => process?.MainModule?.FileName;
+    }
+}

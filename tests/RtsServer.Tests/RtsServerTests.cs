@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Google.Protobuf.WellKnownTypes;
+using Newtonsoft.Json.Linq;
+using Simcentralrts;
+using Xunit;
+
+namespace RtsServer.Tests
+{
+    public class RtsServerTests : IClassFixture<RtsServerFixture>
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
+        private readonly RtsServerFixture f;
+
+        public RtsServerTests(RtsServerFixture fixture)
+        {
+            f = fixture;
+        }
+
+        [Fact]
+        public void Server_starts_and_reports_status()
+        {
+            JObject port = JObject.Parse(File.ReadAllText(f.StatePath("rts_servers_default_connection.json")));
+            Assert.True((int)port["PortNumber"] > 0);
+            Assert.False(Process.GetProcessById((int)port["ProcessId"]).HasExited);
+
+            ScriptHostStatusRec scriptHost = Assert.Single(f.Client.GetScriptHostStatusList(new Empty()).ScriptHostStatusList);
+            Assert.Equal("default", scriptHost.HostName);
+            Assert.Equal(ScriptHostStatusRec.Types.RtsProcessStatus.NotRunning, scriptHost.HostStatus);
+        }
+
+        [Fact]
+        public void Instances_are_listed_created_and_deleted()
+        {
+            Assert.Equal(new[] { "default" }, f.Client.ListInstances(new Empty()).Instances);
+
+            ServerInstanceReply created = f.Client.CreateInstance(new ServerApsCreateRequest { InstanceName = "lab" });
+            Assert.True(created.Succeeded, created.ReplyMessage);
+            Assert.Equal(new[] { "default", "lab" }, f.Client.ListInstances(new Empty()).Instances);
+            Assert.True(Directory.Exists(Path.Combine(f.Root, "Instances", "lab")));
+            Assert.NotNull(JObject.Parse(File.ReadAllText(f.RtsSettingsPath))["script_hosts"]["lab"]);
+
+            ServerInstanceReply deleted = f.Client.DeleteInstance(new ServerApsDeleteRequest { InstanceName = "lab" });
+            Assert.True(deleted.Succeeded, deleted.ReplyMessage);
+            Assert.Equal(new[] { "default" }, f.Client.ListInstances(new Empty()).Instances);
+            Assert.False(Directory.Exists(Path.Combine(f.Root, "Instances", "lab")));
+        }
+
+        [Fact]
+        public void Backfill_over_a_timestamp_range_is_scheduled_and_its_state_written()
+        {
+            using var scriptHost = new FakeScriptHost(f.StatePath("script_hosts_default_connection.json"));
+
+            ServerRunReply reply = f.Client.StartBackfillRun(new ServerRunSequenceRequest { SequenceName = "Sample", HistTimestamp = "range" });
+            Assert.Equal(ServerRunStatus.Success, reply.ReplyStatus);
+
+            // While the script host holds the first event, the run stands in the sequence state.
+            Assert.True(scriptHost.FirstEventReceived.Wait(Timeout));
+            Assert.Equal("range", (string)f.ReadSequenceState()["BackgroundRuns"]["Sample"]["Timestamp"]);
+            scriptHost.Release.Set();
+
+            // Once the range is done the run leaves the state and its completed timestamps go to the logs.
+            string logs = Path.Combine(f.Root, "Logs");
+            Assert.True(SpinWait.SpinUntil(() => Directory.GetFiles(logs, "completed_Sample_*.csv").Any(), Timeout));
+            Assert.False(f.ReadSequenceState()["BackgroundRuns"].HasValues);
+            Assert.Equal(
+                new[] { "Sample Init 01/01/2024 00:00:00", "Sample Run 01/01/2024 00:00:00", "Sample Run 01/01/2024 01:00:00", "Sample Run 01/01/2024 02:00:00", "Sample Shutdown 01/01/2024 02:00:00" },
+                scriptHost.Events);
+            Assert.Equal(
+                new[] { "Timestamp", "01/01/2024 00:00:00", "01/01/2024 01:00:00", "01/01/2024 02:00:00" },
+                File.ReadAllLines(Directory.GetFiles(logs, "completed_Sample_*.csv").Single()));
+        }
+
+        [Fact]
+        public void Scheduled_run_gets_its_next_slot()
+        {
+            DateTime now = DateTime.Now;
+            ServerRunReply reply = f.Client.StartScheduledRun(new ServerStartScheduledRunRequest { SequenceName = "Sample" });
+            try
+            {
+                Assert.Equal(ServerRunStatus.Success, reply.ReplyStatus);
+                // Sample's default schedule: every 4 hours from Monday 01:00.
+                DateTime slot = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7)).AddHours(1);
+                while (slot < now.AddSeconds(-1))
+                {
+                    slot = slot.AddHours(4);
+                }
+                JToken scheduledRun = f.ReadSequenceState()["ScheduledRuns"]["Sample"];
+                Assert.Equal("default", (string)scheduledRun["RunName"]);
+                Assert.Equal("Pending", (string)scheduledRun["RunStatus"]);
+                Assert.InRange((DateTime)scheduledRun["NextRunTime"], slot, slot.AddSeconds(2));
+            }
+            finally
+            {
+                f.Client.StopScheduledRun(new ServerStopScheduledRunRequest { SequenceName = "Sample" });
+            }
+        }
+
+        [Fact]
+        public void Unknown_sequence_is_refused()
+        {
+            ServerRunReply reply = f.Client.StartBackfillRun(new ServerRunSequenceRequest { SequenceName = "NoSuchSequence", HistTimestamp = "range" });
+
+            Assert.Equal(ServerRunStatus.Error, reply.ReplyStatus);
+            Assert.StartsWith("Sequence 'NoSuchSequence' not found", reply.ReplyMessage);
+            Assert.False(File.Exists(f.StatePath("sequence_state.json")) && f.ReadSequenceState()["BackgroundRuns"]["NoSuchSequence"] != null);
+        }
+
+        [Fact]
+        public void Stop_request_ends_the_server()
+        {
+            f.Common.RtsServerChannel("second").ShutdownAsync().Wait();
+            string portFile = f.StatePath("rts_servers_second_connection.json");
+            Process server = Process.GetProcessById((int)JObject.Parse(File.ReadAllText(portFile))["ProcessId"]);
+
+            Assert.True(f.Common.StopServer("second", false));
+
+            Assert.True(server.HasExited);
+            Assert.False(File.Exists(portFile));
+        }
+    }
+}
