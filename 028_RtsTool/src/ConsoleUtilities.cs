@@ -33,14 +33,14 @@ namespace RtsTool {
                 // returned instead.
                 if (!ctx.InitializedOk) {
                     result.message = ctx.InitErrorMsg;
-                    result.status = ServerRunStatus.ERROR;
+                    result.status = ServerRunStatus.Error;
                 }
                 else {
                     result = await command().ConfigureAwait(false);
                 }
             }
             catch(Grpc.Core.RpcException e) {
-                result = ("Failed to send command to server", ServerRunStatus.ERROR);
+                result = ("Failed to send command to server", ServerRunStatus.Error);
                 loggerUtilities.LogException(e, result.message);
             }
             catch(AggregateException ae) {
@@ -59,11 +59,11 @@ namespace RtsTool {
                     }
                 }
                 catch(Grpc.Core.RpcException e) {
-                    result = ("Failed to send command to server", ServerRunStatus.ERROR);
+                    result = ("Failed to send command to server", ServerRunStatus.Error);
                     loggerUtilities.LogException(e, result.message);
                 }
                 catch(Exception e) {
-                    result = ($"Unknown failure '{e.GetType().Name}'. See logs.", ServerRunStatus.ERROR);
+                    result = ($"Unknown failure '{e.GetType().Name}'. See logs.", ServerRunStatus.Error);
                     // Logs only when a logger is present, so the failure is still printed even
                     // without one.
                     if(ctx?.Log != null)
@@ -71,7 +71,7 @@ namespace RtsTool {
                 }
             } 
             catch (Exception e) {
-                result = ($"Unknown failure '{e.GetType().Name}'. See logs.", ServerRunStatus.ERROR);
+                result = ($"Unknown failure '{e.GetType().Name}'. See logs.", ServerRunStatus.Error);
                 if (ctx?.Log != null)
                     loggerUtilities.LogException(e, result.message);
             }
@@ -86,13 +86,13 @@ namespace RtsTool {
             if(string.IsNullOrEmpty(msg))
                 return;
             switch(status) {
-                case ServerRunStatus.ERROR:
+                case ServerRunStatus.Error:
                     Console.ForegroundColor = ConsoleColor.Red;
                     break;
-                case ServerRunStatus.WARNING:
+                case ServerRunStatus.Warn:
                     Console.ForegroundColor = ConsoleColor.Yellow;
                     break;
-                case ServerRunStatus.SUCCESS:
+                case ServerRunStatus.Success:
                     Console.ForegroundColor = ConsoleColor.Green;
                     break;
                 // Other statuses print in the current colour.
@@ -106,19 +106,19 @@ namespace RtsTool {
 
         internal void ReportTextResult(TextResult textResult) {
             switch (textResult.ReplyStatus) {
-                case ResultType.Error:
+                case ResultType.ResultError:
                     Log.Error("{0}", textResult.ReplyMessage);
                     break;
 
-                case ResultType.Warning:
+                case ResultType.ResultWarning:
                     Log.Warning("{0}", textResult.ReplyMessage);
                     break;
 
-                case ResultType.Inprogress:
+                case ResultType.ResultInfo:
                     Log.Information("{0}", textResult.ReplyMessage);
                     break;
 
-                case ResultType.Success:
+                case ResultType.ResultCompleted:
                     Log.Information("Completed: {0}", textResult.ReplyMessage);
                     break;
                 default:

@@ -54,7 +54,7 @@ namespace RtsTool {
             using var portCreator = rtsServerPortFactory.CreateExport();
             portCreator.Value.Initialize(resolvedServerName);
             var replyMessage = string.Empty;
-            var replyStatus = Status.Unknown;
+            var replyStatus = Status.Info;
 
             // check if server is already running
             // only check for a single instance of an RTS server (don't check for other servers instances running as a process)
@@ -66,7 +66,7 @@ namespace RtsTool {
                     string.Format(CultureInfo.InvariantCulture, "Server '{0}' already running{1}", 
                                   resolvedServerName,
                                   connectionInfo.AsService ? " as a service" : string.Empty);
-                replyStatus = Status.AlreadyRunning;
+                replyStatus = Status.Warn;
                 return new StatusReply {
                     ReplyMessage = replyMessage,
                     ReplyStatus = replyStatus
@@ -81,7 +81,7 @@ namespace RtsTool {
                     replyMessage = string.Format(CultureInfo.InvariantCulture,
                                                  "Could not start the {0} service. Elevated privileges are required.",
                                                  Internal.service_internalname);
-                    replyStatus = Status.Failed;
+                    replyStatus = Status.Error;
                     Log.Error("{ReplyMessage}", replyMessage);
                 }
                 // Service control is tied to the single internal service name, not to
@@ -95,7 +95,7 @@ namespace RtsTool {
                         sc.WaitForStatus(ServiceControllerStatus.Running);
                         replyMessage=
                         string.Format(CultureInfo.InvariantCulture, "Server '{0}' started", resolvedServerName);
-                        replyStatus = Status.Started;
+                        replyStatus = Status.Success;
                     }
                     catch (InvalidOperationException) {
                         Log.Error("Could not start the {0} service.", Internal.service_internalname);
@@ -114,7 +114,7 @@ namespace RtsTool {
 
                 replyMessage= string.Format(CultureInfo.InvariantCulture, "Server '{0}' started",
                     resolvedServerName);
-                replyStatus = Status.Started;
+                replyStatus = Status.Success;
             }
             return new StatusReply {
                 ReplyMessage = replyMessage,
@@ -141,7 +141,7 @@ namespace RtsTool {
                 Log.Warning("RTS server is not running at this time.");
                 return new StatusReply {
                     ReplyMessage = "RTS server is not running at this time.",
-                    ReplyStatus = Status.AlreadyStopped
+                    ReplyStatus = Status.Warn
                     };
             }
             // A server running as a service can only be stopped from an elevated process, so the
@@ -154,7 +154,7 @@ namespace RtsTool {
                           Internal.service_internalname);
                 return new StatusReply {
                     ReplyMessage = replyMessage_,
-                    ReplyStatus = Status.Failed
+                    ReplyStatus = Status.Error
                     };
             }
 
@@ -180,7 +180,7 @@ namespace RtsTool {
 
             return new StatusReply {
                 ReplyMessage = replyMessage,
-                ReplyStatus = success ? Status.Stopped : Status.Failed
+                ReplyStatus = success ? Status.Success : Status.Error
                 };
         }
     }

@@ -346,7 +346,7 @@ namespace ScriptHost {
         void ReplyToServer(IServerStreamWriter<Simcentralrts.ScriptHostRunSequenceReply> responseStream, ScriptState<object> callState, bool scriptHostShutdownRequested) {
             // Only a script whose return value is the boolean true counts as Success; a null
             // state, a non-bool result or false all report Trigger.
-            Simcentralrts.ScriptRunStatus status = callState?.ReturnValue is bool b && b ? Simcentralrts.ScriptRunStatus.Success : Simcentralrts.ScriptRunStatus.Trigger;
+            Simcentralrts.ScriptRunStatus status = callState?.ReturnValue is bool b && b ? Simcentralrts.ScriptRunStatus.Succeeded : Simcentralrts.ScriptRunStatus.Failed;
             diagnosticsState.Set("ReplyToServer", "Before - Status: {0}, ScriptHostShutdownRequested: {1}", status, scriptHostShutdownRequested);
             // Blocks until the reply is written, so the reply goes out while the lock taken by the
             // caller is still held and replies keep the order of the runs.
@@ -403,7 +403,7 @@ namespace ScriptHost {
 
             OuterState outerScriptState;
             switch (scriptEvent) {
-                case Simcentralrts.ScriptEvent.Trigger:
+                case Simcentralrts.ScriptEvent.Init:
                     // A Trigger reloads the script when its file write time differs from the one
                     // stored with the state; the old global is disposed first so it is not leaked
                     // when the entry is replaced.

@@ -71,8 +71,8 @@ namespace RtsTool.Commands {
                 // A reply that did not succeed is mapped to AlreadyStopped, not Failed, so callers
                 // see AlreadyStopped for any refused create.
                 return Task.FromResult((reply.ReplyMessage,
-                                        reply.Succeeded ? Simcentralrts.ServerRunStatus.Completed :
-                                                          Simcentralrts.ServerRunStatus.AlreadyStopped));
+                                        reply.Succeeded ? Simcentralrts.ServerRunStatus.Success :
+                                                          Simcentralrts.ServerRunStatus.Warn));
             });
         }
     }

@@ -51,7 +51,7 @@ namespace RtsTool.Commands
 
                     var response = windowsClient.DeleteInstance(new ServerApsDeleteRequest() { InstanceName = instanceName });
 
-                    return Task.FromResult((response.ReplyMessage, response.Succeeded ? ServerRunStatus.Finished : ServerRunStatus.Failed));
+                    return Task.FromResult((response.ReplyMessage, response.Succeeded ? ServerRunStatus.Success : ServerRunStatus.Error));
                 });
     }
 }

@@ -54,7 +54,7 @@ namespace RtsTool.Commands
                     // The channel is shut down only after the list is printed. If the call throws,
                     // the shutdown is skipped.
                     await windowsChannel.ShutdownAsync().ConfigureAwait(false);
-                    return (string.Empty, ServerRunStatus.Ignore);
+                    return (string.Empty, ServerRunStatus.Info);
                 });
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace RtsTool.Commands
                             this.Log.Information("  - Make sure the user under which the service runs can run MELNOVO Process Simulation.");
                             this.Log.Information("  - You can start the service from the service manager or the RTS Start command (e.g. 'rts start --as-service')");
 
-                            return Task.FromResult((string.Empty, Simcentralrts.ServerRunStatus.Finished));
+                            return Task.FromResult((string.Empty, Simcentralrts.ServerRunStatus.Success));
                         }
                     }
                     finally

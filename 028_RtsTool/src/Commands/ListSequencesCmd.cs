@@ -134,7 +134,7 @@ namespace RtsTool.Commands
 
             await channelRtsWebUi.ShutdownAsync().ConfigureAwait(false);
 
-            return (string.Empty, ServerRunStatus.Ignore);
+            return (string.Empty, ServerRunStatus.Info);
         }
 
         private async Task OuputListResult(bool all, string output, string format, IOsChannel channelRtsWebUi)
@@ -447,7 +447,7 @@ namespace RtsTool.Commands
                         nextRun = seqLine.ActiveSchedule.NextRun.ToDateTimeOffset().ToLocalTime().ToString(DateTimeFmt_TextSortable, CultureInfo.CurrentCulture);
                         if (all)
                         {
-                            lastRunStatus = seqLine.ActiveSchedule.LastActualStatus == ScriptRunStatus.Unknown ? string.Empty : seqLine.ActiveSchedule.LastActualStatus.ToString();
+                            lastRunStatus = seqLine.ActiveSchedule.LastActualStatus == ScriptRunStatus.None ? string.Empty : seqLine.ActiveSchedule.LastActualStatus.ToString();
                             lastActualStarttimeValue = seqLine.ActiveSchedule.LastActualRunStarttime.ToDateTimeOffset().ToLocalTime().ToString(DateTimeFmt_TextSortable, CultureInfo.CurrentCulture);
                             // Duration is end minus start, e.g. 10:00:00 to 10:01:30.250 gives
                             // "00:01:30.250". The hh format drops whole days, and a negative span

@@ -103,7 +103,7 @@ namespace RtsTool.Commands
                 if (rtsWebUiChannel == null)
                 {
                     Log.Warning("Could not establish connection to RTS WebUI");
-                    return Task.FromResult<(string, Simcentralrts.ServerRunStatus)>((string.Empty, Simcentralrts.ServerRunStatus.V3));
+                    return Task.FromResult<(string, Simcentralrts.ServerRunStatus)>((string.Empty, Simcentralrts.ServerRunStatus.Error));
                 }
 
                 var client = common.CreateRtsWebUISvcClient(rtsWebUiChannel);
@@ -119,15 +119,15 @@ namespace RtsTool.Commands
                 {
                     var r = callTextResult.ResponseStream.Current;
                     consoleUtilities.ReportTextResult(r);
-                    if (r.ReplyStatus == Simcentralrts.ResultType.Failure)
+                    if (r.ReplyStatus == Simcentralrts.ResultType.ResultError)
                     {
                         // unexpected
-                        return Task.FromResult((r.ReplyMessage, Simcentralrts.ServerRunStatus.V3));
+                        return Task.FromResult((r.ReplyMessage, Simcentralrts.ServerRunStatus.Error));
                     }
-                    if (Simcentralrts.ResultType.Complete == r.ReplyStatus)
+                    if (Simcentralrts.ResultType.ResultCompleted == r.ReplyStatus)
                     {
                         // we are done
-                        return Task.FromResult((r.ReplyMessage, Simcentralrts.ServerRunStatus.V0));
+                        return Task.FromResult((r.ReplyMessage, Simcentralrts.ServerRunStatus.Info));
                     }
 
                     // received OK, in progress, loop to wait for complete

@@ -89,7 +89,7 @@ namespace RtsTool.Commands
                 if (rtsWebUiChannel == null)
                 {
                     Log.Warning("Could not establish connection to RTS WebUI");
-                    return Task.FromResult<(string, Simcentralrts.ServerRunStatus)>((string.Empty, Simcentralrts.ServerRunStatus.V3));
+                    return Task.FromResult<(string, Simcentralrts.ServerRunStatus)>((string.Empty, Simcentralrts.ServerRunStatus.Error));
                 }
 
                 var client = common.CreateRtsWebUISvcClient(rtsWebUiChannel);
@@ -98,7 +98,7 @@ namespace RtsTool.Commands
                 var rep = client.Ping(new Simcentralrts.PingRequest { Time = Timestamp.FromDateTimeOffset(DateTimeOffset.UtcNow) });
                 var time = rep.Time.ToDateTimeOffset();
                 Log.Information("Time returned from the server: {0}", time);
-                return Task.FromResult<(string, Simcentralrts.ServerRunStatus)>((string.Empty, Simcentralrts.ServerRunStatus.V0));
+                return Task.FromResult<(string, Simcentralrts.ServerRunStatus)>((string.Empty, Simcentralrts.ServerRunStatus.Info));
             });
         }
     }

@@ -80,7 +80,7 @@ namespace RtsTool.Commands
                 // Both null and "" count as missing, because the argument defaults to "".
                 if (string.IsNullOrEmpty(sequenceName))
                 {
-                    return (replyMessage: "Required argument missing for command: sequence-name", replyStatus: Simcentralrts.ServerRunStatus.V3);
+                    return (replyMessage: "Required argument missing for command: sequence-name", replyStatus: Simcentralrts.ServerRunStatus.Error);
                 }
 
                 var channel = common.RtsServerChannel(server);

@@ -102,11 +102,11 @@ namespace RtsTool.Commands
                 // timestamp stays "".
                 if (sequenceAndTimestamp == null || sequenceAndTimestamp.Count == 0)
                 {
-                    return (replyMessage: "Required argument missing for command: sequence-and-timestamp", replyStatus: Simcentralrts.ServerRunStatus.V3);
+                    return (replyMessage: "Required argument missing for command: sequence-and-timestamp", replyStatus: Simcentralrts.ServerRunStatus.Error);
                 }
                 if (sequenceAndTimestamp.Count > 2)
                 {
-                    return (replyMessage: "Invalid number of arguments", replyStatus: Simcentralrts.ServerRunStatus.V3);
+                    return (replyMessage: "Invalid number of arguments", replyStatus: Simcentralrts.ServerRunStatus.Error);
                 }
                 // Always true here, because the empty case has already returned.
                 if (sequenceAndTimestamp.Count > 0)
@@ -183,7 +183,7 @@ namespace RtsTool.Commands
                     // or error.
                     await channel.ShutdownAsync().ConfigureAwait(false);
                 }
-                return (replyMessage: string.Empty, replyStatus: Simcentralrts.ServerRunStatus.V1);
+                return (replyMessage: string.Empty, replyStatus: Simcentralrts.ServerRunStatus.Success);
             });
         }
 

@@ -87,13 +87,27 @@ namespace SimCentral.Rts.Shared.Port
 
         /// <summary>
         /// True only when the file exists and cannot be opened for writing, which is taken to mean
-        /// another process is holding it.
+        /// another process is holding it. Elsewhere than on Windows file sharing does not lock out
+        /// other processes, so there it is true while the process the file names is running.
         /// </summary>
         public bool IsPortDataActive()
         {
             if (!File.Exists(this.portFilePath))
             {
                 return false;
+            }
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                try
+                {
+                    using var reader = new StreamReader(new FileStream(this.portFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+                    Process recorded = JsonSerializer.Deserialize<RtsWebHostConnectionInfo>(reader.ReadToEnd())?.GetProcess();
+                    return recorded != null && !recorded.HasExited;
+                }
+                catch (Exception e) when (e is IOException || e is ArgumentException || e is InvalidOperationException || e is JsonException)
+                {
+                    return false;
+                }
             }
             try
             {
