@@ -49,7 +49,7 @@ namespace Melnovo.Connect.Sdk.ApiClientCore
             // request is made.
             if (values == null)
             {
-                path = UriHelper.SetQueryParam(path, paramName, null);
+                path = UriHelper.SetQueryParam(path, paramName, (string)null);
 
                 return await queryFunc(path);
             }

@@ -14,7 +14,7 @@ namespace Melnovo.Connect.Sdk.Authentication
         /// <param name="tokenResponse">The token response.</param>
         /// <param name="previousRefreshToken">The refresh token from the previous response. This supports the old OIDC providers that don't return a new refresh token.</param>
         /// <returns>ConnectionToken.</returns>
-        public static ConnectionToken Create(TokenResponse tokenResponse, string previousRefreshToken)
+        public static ConnectionToken Create(TokenResponse tokenResponse, string previousRefreshToken = null)
         {
             // When the response carries no refresh token, the previous one is kept, so a refresh
             // does not drop the session.

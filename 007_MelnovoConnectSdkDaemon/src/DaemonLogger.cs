@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using Melnovo.Connect.Sdk.Core;
-using Environment = Melnovo.Connect.Sdk.Authentication.Legacy.Environment;
+using Environment = Melnovo.Connect.Sdk.Authentication.Daemon.Environment;
 
 namespace Melnovo.Connect.Sdk.Daemon
 {

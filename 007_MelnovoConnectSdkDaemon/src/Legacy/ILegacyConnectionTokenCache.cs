@@ -12,5 +12,10 @@ namespace Melnovo.Connect.Sdk.Daemon.Legacy
         /// Expiry time for current session    
         /// </summary>    
         DateTime? ExpiryTime { get; set; }
+
+        /// <summary>
+        /// Refresh token of the current session; null when none is stored.
+        /// </summary>
+        string RefreshTokenLegacy { get; }
     }
 }

@@ -16,6 +16,8 @@ namespace Melnovo.Connect.Sdk.Daemon.Legacy
             get; set;
         }
 
+        public string RefreshTokenLegacy => Get()?.RefreshToken;
+
         public ConnectionToken Get() {
             if (!this._tokenCache.HasValue) {
                 return null;

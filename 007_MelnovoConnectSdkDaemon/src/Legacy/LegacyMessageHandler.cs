@@ -212,7 +212,9 @@ namespace Melnovo.Connect.Sdk.Daemon.Legacy
         
         private async Task<object> OnGetAccessTokenRequest<TRequest>(TRequest request, Func<IUserConnection, Task<string>> getAccessToken) where TRequest:IClientDetailsMessage
         {
-            var connectionDetails = await _connectionHandler.GetConnectionDetails(ApplicationUsageType.NonInteractive, request.ClientDetails, request.ConnectionId, _settingsHandler.Setting.Authority);
+            // Stored refresh tokens serve the request unless the client asks for a sign-in.
+            var usageType = request.AuthRefreshTokens ? ApplicationUsageType.NonInteractive : ApplicationUsageType.InteractiveLocal;
+            var connectionDetails = await _connectionHandler.GetConnectionDetails(usageType, request.ClientDetails, request.ConnectionId, _settingsHandler.Setting.Authority);
 
             var accessToken = await DispatchTaskAsync(_dispatcher, () => getAccessToken(connectionDetails.Connection), 180000);
             var authenticationData = new AuthenticationData
