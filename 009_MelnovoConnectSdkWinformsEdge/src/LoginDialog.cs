@@ -306,7 +306,8 @@ namespace Melnovo.Connect.Sdk.Winforms.Edge
             }
             else
             {
-                _dispatcher.Invoke(action);
+                // The Delegate overload: Mono's WindowsBase has no Invoke(Action).
+                _dispatcher.Invoke((Delegate)action);
             }
         }
 
