@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -7,15 +8,15 @@ using Newtonsoft.Json.Serialization;
 namespace Melnovo.Connect.Sdk.Pipe
 {
     /// <summary>
-    /// Frames are a 4-byte little-endian length followed by that many bytes of UTF-8 JSON. Type
-    /// names are written wherever the declared type is not the actual one, and only the SDK's own
-    /// types, exceptions, collections and simple values are read back.
+    /// Frames are a 4-byte little-endian length followed by that many bytes of UTF-8 JSON. Members
+    /// declared as object (the message content, for one) carry their type name, and only the SDK's
+    /// own types, exceptions, collections and simple values are read back.
     /// </summary>
     internal static class PipeSerializer
     {
         private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
-            TypeNameHandling = TypeNameHandling.Auto,
+            ContractResolver = new Resolver(),
             SerializationBinder = new Binder()
         };
 
@@ -54,6 +55,19 @@ namespace Melnovo.Connect.Sdk.Pipe
                 read += n;
             }
             return buffer;
+        }
+
+        private class Resolver : DefaultContractResolver
+        {
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                if (property.PropertyType == typeof(object))
+                {
+                    property.TypeNameHandling = TypeNameHandling.Auto;
+                }
+                return property;
+            }
         }
 
         private class Binder : DefaultSerializationBinder

@@ -42,6 +42,14 @@ namespace ConnectStubs
             }
         }
 
+        public void AddAccount(string name)
+        {
+            lock (_accounts)
+            {
+                _accounts.Add(new JObject { ["id"] = Guid.NewGuid().ToString(), ["name"] = name, ["type"] = "Corporate", ["enabled"] = true, ["status"] = "Active" });
+            }
+        }
+
         public void SetIcon(string accountId, byte[] image)
         {
             lock (_accounts)

@@ -1,5 +1,5 @@
 // Runs the Account Management API stand-in until the process is stopped (see AccountManagementApi.cs).
-// Arguments: --authority URL --client ID:SECRET [--port N] [--region LABEL:VALUE:LEGACY ...]
+// Arguments: --authority URL --client ID:SECRET [--port N] [--region LABEL:VALUE:LEGACY ...] [--account NAME ...]
 using System;
 using System.Linq;
 using System.Threading;
@@ -21,6 +21,10 @@ namespace ConnectStubs
                     {
                         var region = args[i + 1].Split(':');
                         api.AddRegion(region[0], region.ElementAtOrDefault(1), region.ElementAtOrDefault(2));
+                    }
+                    else if (args[i] == "--account")
+                    {
+                        api.AddAccount(args[i + 1]);
                     }
                 }
 
