@@ -2,7 +2,6 @@ using System;
 
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel.Configuration;
-using SimCentral.Server.IConfig.NuGet.ASB.Common.Utilities;
 
 namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common
 {

@@ -1,6 +1,5 @@
 using System;
 using SimCentral.Server.IConfig.NuGet.ASB.Common;
-using SimCentral.Server.IConfig.NuGet.ASB.Common.Utilities;
 using System.Diagnostics;
 
 using Microsoft.Win32;

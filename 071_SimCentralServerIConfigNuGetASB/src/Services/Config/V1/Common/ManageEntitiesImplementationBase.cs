@@ -11,9 +11,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Services.Config.V1.Common
     using ASB.Config.V1.Data;
     using ASB.Services.Base.V3.Common;
     using ASB.Services.Config.V1.Contracts;
-    using ASB.Services.Config.V1.Common.WCFServices;
     using ASB.Services.Base.V3.Contracts;
-    using ASB.Base.V3.Exceptions;
     #endregion
 
     /// <summary>

@@ -1,0 +1,72 @@
+using System;
+using System.Globalization;
+using System.Xml.Serialization;
+
+namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
+{
+    /// <summary>
+    /// The data type a Value is tagged with.
+    /// </summary>
+    [Serializable]
+    [XmlType(Namespace = "urn:data.asb.iom:3")]
+    public enum ValueDataType
+    {
+        Any,
+        VT_BSTR,
+        VT_I4,
+        VT_I8,
+    }
+
+    /// <summary>
+    /// A value with the data type it is tagged with. The item is written with its own schema type.
+    /// </summary>
+    [Serializable]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [XmlType(Namespace = "urn:data.asb.iom:3")]
+    public partial class Value
+    {
+        private object itemField;
+
+        private ValueDataType dataTypeField;
+
+        [XmlElement(Order = 0)]
+        public object Item
+        {
+            get { return this.itemField; }
+            set { this.itemField = value; }
+        }
+
+        [XmlElement(Order = 1)]
+        public ValueDataType DataType
+        {
+            get { return this.dataTypeField; }
+            set { this.dataTypeField = value; }
+        }
+
+        public long GetLong()
+        {
+            return Convert.ToInt64(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public int GetInt()
+        {
+            return Convert.ToInt32(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public double GetDouble()
+        {
+            return Convert.ToDouble(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public bool GetBoolean()
+        {
+            return Convert.ToBoolean(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public string GetString()
+        {
+            return Convert.ToString(this.itemField, CultureInfo.InvariantCulture);
+        }
+    }
+}
