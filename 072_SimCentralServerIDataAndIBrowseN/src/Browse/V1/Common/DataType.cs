@@ -169,6 +169,21 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
         /// Type Array of Enum
         /// </summary>
         TypeEnumArray = 60,
+        TypeDateTimeSpan = 61,
+        TypeDiagnosticInfo = 62,
+        TypeCellArrayind = 63,
+        TypeCellArrayint32 = 64,
+        TypeIndirectField = 65,
+        TypeIndirectArrayint32 = 66,
+        TypeIndirectArrayind = 67,
+        TypeIndirectCell = 68,
+        TypeIndirectCellArrayint32 = 69,
+        TypeIndirectCellArrayind = 70,
+        TypeIndirectCellAntennaRef = 71,
+        TypeIndirectCellAntennaRefArrayint32 = 72,
+        TypeIndirectCellAntennaRefArrayind = 73,
+        TypeIndirectArrayint32ElementRefNoSpacingArray = 74,
+        TypeIndirectRefArrayElementRef = 75,
         /// <summary>
         /// Type Unknown
         /// </summary>

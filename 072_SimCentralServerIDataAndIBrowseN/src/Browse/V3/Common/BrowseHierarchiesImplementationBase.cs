@@ -9,7 +9,6 @@ using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
-using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Definitions;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Properties;
 
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Common.Collections;

@@ -19,6 +19,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public BrowseNextResponse() {
         }
         
+        public BrowseNextResponse(SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ArchestrAResult result) : 
+                base(result) {
+        }
+        
         public BrowseNextResponse(SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ArchestrAResult result, SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts.ArchestraBrowseResult browseResult) : 
                 base(result) {
             this.BrowseResult = browseResult;

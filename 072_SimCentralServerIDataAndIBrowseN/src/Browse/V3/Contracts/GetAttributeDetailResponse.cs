@@ -20,6 +20,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public GetAttributeDetailResponse() {
         }
         
+        public GetAttributeDetailResponse(SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ArchestrAResult result) : 
+                base(result) {
+        }
+        
         public GetAttributeDetailResponse(SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ArchestrAResult result, SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts.ArchestrAAttribute attribute) : 
                 base(result) {
             this.Attribute = attribute;

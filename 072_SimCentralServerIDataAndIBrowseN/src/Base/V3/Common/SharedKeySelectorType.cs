@@ -1,0 +1,10 @@
+namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common {
+    
+    
+    public enum SharedKeySelectorType {
+        
+        SolutionName,
+        
+        UserAuthenticationToken,
+    }
+}
