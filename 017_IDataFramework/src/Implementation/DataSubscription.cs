@@ -10,6 +10,7 @@ using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
+using VariantFactory = SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common.VariantFactory;
 
 namespace IDataFramework.Implementation
 {

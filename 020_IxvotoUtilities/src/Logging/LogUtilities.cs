@@ -113,6 +113,10 @@ namespace Ixvoto.Utilities.Logging
 
         public static void LogDebug(string message) => CurrentLogger.LogDebug(message);
 
+        public static void LogDebug(Exception exception) => CurrentLogger.WriteLine(exception, LogLevel.Debug);
+
+        public static void LogDebug(Exception exception, string message) => CurrentLogger.WriteLine(exception, message, LogLevel.Debug);
+
         public static void LogDebug(string format, params object[] args) => CurrentLogger.LogDebug(Format(format, args));
 
         public static void LogDebug<T>(string format, T arg) => LogDebug(format, new object[] { arg });

@@ -20,11 +20,29 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
     [System.Xml.Serialization.XmlType(Namespace = "urn:data.asb.iom:3")]
     public class MessageInformation
     {
-        public Guid ConnectionId { get; set; }
+        private Guid connectionIdField;
 
-        public ulong MessageNumber { get; set; }
+        private ulong messageNumberField;
 
-        public string SecurityToken { get; set; }
+        private string securityTokenField;
+
+        public Guid ConnectionId
+        {
+            get { return this.connectionIdField; }
+            set { this.connectionIdField = value; }
+        }
+
+        public ulong MessageNumber
+        {
+            get { return this.messageNumberField; }
+            set { this.messageNumberField = value; }
+        }
+
+        public string SecurityToken
+        {
+            get { return this.securityTokenField; }
+            set { this.securityTokenField = value; }
+        }
     }
 
     /// <summary>
