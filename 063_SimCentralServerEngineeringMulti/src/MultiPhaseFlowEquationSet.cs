@@ -296,16 +296,16 @@ namespace SimCentral.Server.Engineering.MultiPhaseFlow
                 }
                 else if (fluid.Incidence[equationNumber, stateInd])
                 {
-                    double storedState = perturbedState[outDerivativesInd];
+                    double storedState = perturbedState[stateInd];
                     // The step is relative with a floor: a value of 2.0 gives 0.00001 × 2.001 ≈
                     // 2.0e-5, while 0.0 gives 1e-8.
                     double epsAll = 0.00001 * (Math.Abs(storedState) + 0.001);
-                    perturbedState[outDerivativesInd] = storedState + epsAll;
+                    perturbedState[stateInd] = storedState + epsAll;
                     GetEquationResidual(equationNumber, perturbedState, out double upper);
-                    perturbedState[outDerivativesInd] = storedState - epsAll;
+                    perturbedState[stateInd] = storedState - epsAll;
                     GetEquationResidual(equationNumber, perturbedState, out double lower);
                     // reset perturbedState
-                    perturbedState[outDerivativesInd] = storedState;
+                    perturbedState[stateInd] = storedState;
                     // Central difference (upper - lower) / 2·eps, which has second-order error in
                     // the step.
                     outDerivatives[outDerivativesInd++] = (upper - lower) / (epsAll * 2);
