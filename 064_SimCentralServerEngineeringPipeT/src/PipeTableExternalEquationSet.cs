@@ -100,6 +100,8 @@ namespace SimCentral.Server.Engineering.PipeTable
 
         private readonly IReadOnlyDictionary<string, IReadOnlyList<PipeDatum>> pipeDataMap;
 
+        private readonly string nextLargerStandard;
+
         #endregion
 
         #region Constructors, Destructor
@@ -139,6 +141,15 @@ namespace SimCentral.Server.Engineering.PipeTable
             derivatives[EqnCalThk][CalThkEqnPipeD] = 1.0;
             derivatives[EqnCalThk][CalThkEqnThk] = 1.0;
 
+        }
+
+        /// <summary>
+        /// Construct a new instance over the pipe data of one standard (revision 1). The standard's
+        /// own size option, "NextLarger" followed by its name, picks the next larger pipe too.
+        /// </summary>
+        public PipeTableExternalEquationSet(Rev1.PipeData pipeData) : this(pipeData.PipeDataMap)
+        {
+            nextLargerStandard = pipeData.AvailableSizes.FirstOrDefault(e => e.StartsWith("NextLarger", StringComparison.Ordinal));
         }
 
         #endregion
@@ -355,7 +366,7 @@ namespace SimCentral.Server.Engineering.PipeTable
                 return Severity.Error;
             }
 
-            if (sizeToUse == NextLargerNps || sizeToUse == NextLargerDn)
+            if (IsNextLarger(sizeToUse))
             {
                 return CalculateForNextLargerSize(equationNumber, out outResidual, pipeDataForSch, schedule);
             }
@@ -452,6 +463,11 @@ namespace SimCentral.Server.Engineering.PipeTable
         /// </summary>
         private int MinimumNumberOfVariablesIncidenceInEquation()
         {
+            if (IsNextLarger(parameterValues[0]))
+            {
+                return 3;
+            }
+
             switch (parameterValues[0])
             {
                 case NextLargerNps:
@@ -568,7 +584,7 @@ namespace SimCentral.Server.Engineering.PipeTable
         {
             // The values written here are the constant partials of the residuals; for example
             // Other mode gives D - DOther, which has ∂/∂DOther = -1.
-            if (stringValue == NextLargerNps || stringValue == NextLargerDn)
+            if (IsNextLarger(stringValue))
             {
                 // Diameter variable not necessary.
                 derivatives[EqnCalcD][DOther] = 0.0;
@@ -605,6 +621,11 @@ namespace SimCentral.Server.Engineering.PipeTable
                 derivatives[EqnCalThk][CalThkEqnPipeD] = 0.0;
                 derivatives[EqnCalThk][CalThkEqnThkOth] = 0.0;
             }
+        }
+
+        private bool IsNextLarger(string size)
+        {
+            return size == NextLargerNps || size == NextLargerDn || size == nextLargerStandard;
         }
 
         private void SetCalcError(out double outResidual, string description)

@@ -54,6 +54,7 @@ namespace SimCentral.Server.Engineering.PipeTable.Rev1
                         var pipe = new PipeDatum
                         {
                             Size = (string)eachSchedule.Attribute("Size"),
+                            DnSize = (string)eachSchedule.Attribute("DnSize"),
                             Diameter = (double)eachSchedule.Attribute("Dia"),
                             Thickness = (double)eachSchedule.Attribute("Thk"),
                             Skip = skip != null && (bool)skip
