@@ -16,5 +16,10 @@ namespace Ixvoto.Utilities.Logging
         {
             LogUtilities.LogError(exception);
         }
+
+        public static void LogError(this Exception exception, string message)
+        {
+            LogUtilities.LogError(exception, message);
+        }
     }
 }

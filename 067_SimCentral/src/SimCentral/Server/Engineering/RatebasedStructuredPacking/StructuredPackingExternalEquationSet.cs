@@ -66,7 +66,7 @@ namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
             this.coefDataMap = coefDataMap;
             // The numbers stay zero until a packing type is set. The initial type string below is
             // not looked up.
-            parameterValues = new double[ParameterCount];
+            parameterValues = new double[ParameterCount - 1];
 
             // Set initial type
             parameterType = "Sulzer Mellapack 250Y P (250 m2/m3 - Structured)";
@@ -248,10 +248,10 @@ namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
             if (correlationData != null)
             {
                 parameterValues[0] = correlationData.ap;
-                parameterValues[1] = correlationData.eps;
-                parameterValues[2] = correlationData.Hc;
-                parameterValues[3] = correlationData.B;
-                parameterValues[4] = correlationData.S;
+                parameterValues[1] = correlationData.Hc;
+                parameterValues[2] = correlationData.B;
+                parameterValues[3] = correlationData.S;
+                parameterValues[4] = correlationData.eps;
                 parameterValues[5] = correlationData.theta;
             }
             else
