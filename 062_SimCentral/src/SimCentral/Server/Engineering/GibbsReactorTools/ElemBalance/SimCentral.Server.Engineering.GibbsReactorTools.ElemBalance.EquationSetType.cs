@@ -373,7 +373,7 @@ namespace SimCentral.Server.Engineering.GibbsReactorTools.ElemBalance
         /// <value>The parameter data types.</value>
         public IReadOnlyList<DataType> ParameterDataTypes
         {
-            get { return ParameterDataTypes; }
+            get { return Parameters.ConvertAll(p => DataType.Double); }
         }
 
         /// <summary>
