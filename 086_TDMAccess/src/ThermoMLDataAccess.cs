@@ -6,9 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Collections.Generic;
 
-// TDMRemGPL includes
-using fileaccess;
-using clientInstall;
 
 namespace TDMAccess {
     public class ThermoMLDataAccess {
