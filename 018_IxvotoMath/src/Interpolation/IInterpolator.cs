@@ -19,7 +19,7 @@ namespace Ixvoto.Math.Interpolation
         /// <summary>
         /// Each input point with the slope of the curve's normal there.
         /// </summary>
-        IReadOnlyList<(double xValue, double yValue, double normSlope)> NormalVector { get; }
+        IReadOnlyList<(double X, double Y, double M)> NormalVector { get; }
     }
 
     /// <summary>

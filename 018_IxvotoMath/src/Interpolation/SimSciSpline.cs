@@ -309,6 +309,6 @@ namespace Ixvoto.Math.Interpolation
             }
         }
 
-        public IReadOnlyList<(double xValue, double yValue, double normSlope)> NormalVector => normalVector;
+        public IReadOnlyList<(double X, double Y, double M)> NormalVector => normalVector;
     }
 }

@@ -2,6 +2,7 @@ using Ixvoto.Math.Interpolation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SimCentral.Server.Engineering.Curves.Rev1;
 
 namespace SimCentral.Server.Engineering.Curves.Rev2
 {
