@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
-using RtsInterface;
 using RtsTaskCommon;
 
 namespace RtsTaskSupport
