@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Composition;
 using System.IO;
 using RtsTaskCommon;
-using RtsTaskCommon.Extensions;
-using RtsTaskCommon.Settings;
 using RtsTaskSupport;
 using SimCentral.Rts.Shared.Container;
 using ScriptHost.Commands;

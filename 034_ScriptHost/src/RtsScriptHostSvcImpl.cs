@@ -445,8 +445,8 @@ namespace ScriptHost {
             return outerScriptState;
         }
 
-        internal Activity GetActivityForSequence(string sequenceName, ClientUpdater clientUpdater) {
-            return new Activity(ctx, sequenceName, clientUpdater);
+        internal RtsTaskSupport.Activity GetActivityForSequence(string sequenceName, ClientUpdater clientUpdater) {
+            return new RtsTaskSupport.Activity(ctx, sequenceName, clientUpdater);
         }
 
         internal ILoggerSession GetLogForSequence(string fullSequenceName) {
@@ -472,7 +472,7 @@ namespace ScriptHost {
             l.CreateLogger(seqLogConfig);
 
             //apply sequence log level
-            if (Enum.TryParse(ScriptHost.initial_global_sequence_loglevel, out LogEventLevel setval)) {
+            if (System.Enum.TryParse(ScriptHost.initial_global_sequence_loglevel, out LogEventLevel setval)) {
                 l.LevelSwitch.MinimumLevel = setval;
             }
             else {

@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using Xunit;
+
+namespace ScriptHost.Tests
+{
+    /// <summary>
+    /// ScriptHost's own commands, run as a user runs them: mono ScriptHost.exe COMMAND ...
+    /// </summary>
+    public sealed class ScriptHostCommandTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "ScriptHostTests_" + Guid.NewGuid().ToString("N"));
+
+        public ScriptHostCommandTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void Run_file_uses_the_references_and_imports_given()
+        {
+            string script = WriteScript("big.csx", "WriteLine(BigInteger.Pow(2, 64));");
+
+            var (exitCode, output, error) = Run(null, "run-file", script, "-r", "System.Numerics.dll", "-i", "System.Numerics");
+
+            Assert.Equal(0, exitCode);
+            Assert.Equal("18446744073709551616", output.Trim());
+            Assert.Equal(string.Empty, error);
+        }
+
+        [Fact]
+        public void Evaluate_prints_the_value_of_an_expression()
+        {
+            var (exitCode, output, _) = Run(null, "evaluate", "Max(6, 7) * 6");
+
+            Assert.Equal(0, exitCode);
+            Assert.Equal("42", output.Trim());
+        }
+
+        [Fact]
+        public void Encoded_file_evaluates_as_the_script_it_holds()
+        {
+            string body = "var text = \"{\\\"a\\\": 1}\";\nJsonConvert.DeserializeObject<Dictionary<string, int>>(text)[\"a\"] + 1";
+            string script = WriteScript("quoted.csx", body);
+
+            var (exitCode, encoded, _) = Run(null, "encode-file", script);
+            Assert.Equal(0, exitCode);
+            Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes(body)), encoded.Trim());
+
+            var (evalExitCode, output, _) = Run(null, "evaluate", "--encoded", encoded.Trim());
+            Assert.Equal(0, evalExitCode);
+            Assert.Equal("2", output.Trim());
+        }
+
+        [Fact]
+        public void Interactive_answers_each_line_typed_in()
+        {
+            var (exitCode, output, _) = Run("x = 6 * 7\nx * 2\n#quit\n", "interactive");
+
+            Assert.Equal(0, exitCode);
+            Assert.Contains("> 84", output);
+        }
+
+        [Fact]
+        public void Compile_error_is_reported_with_its_place_and_a_failing_exit_code()
+        {
+            string script = WriteScript("bad.csx", "int n = 1;\nreturn n + missing;");
+
+            var (exitCode, output, error) = Run(null, "run-file", script);
+
+            Assert.Equal(1, exitCode);
+            Assert.Contains("bad.csx(2,12): error CS0103: The name 'missing' does not exist in the current context", error);
+            Assert.Equal(string.Empty, output);
+        }
+
+        private string WriteScript(string name, string body)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, body);
+            return path;
+        }
+
+        private static (int exitCode, string output, string error) Run(string input, params string[] args)
+        {
+            var arguments = new StringBuilder("\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScriptHost.exe") + "\"");
+            foreach (string arg in args)
+            {
+                arguments.Append(" \"").Append(arg.Replace("\"", "\\\"")).Append('"');
+            }
+            var startInfo = new ProcessStartInfo("mono", arguments.ToString())
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using Process process = Process.Start(startInfo);
+            process.StandardInput.Write(input ?? string.Empty);
+            process.StandardInput.Close();
+            var error = process.StandardError.ReadToEndAsync();
+            string output = process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(120000), "ScriptHost did not exit");
+            return (process.ExitCode, output, error.Result);
+        }
+    }
+}
