@@ -10,16 +10,6 @@ namespace NextGenServices.Proxy.ISimSessionService.Tests
     public class ProxyContractTests
     {
         /// <summary>
-        /// The entity operations take the service-bus data contracts of SimCentral.Server.IConfig.NuGet
-        /// and join the service contract with that assembly.
-        /// </summary>
-        private static readonly string[] EntityOperations =
-        {
-            "CreateEntities", "DeleteEntities", "OpenEntityData", "RenameEntities", "DuplicateEntities", "GetCreateEntitiesDetail",
-            "GetDeleteEntitiesDetail", "GetEntityData", "GetRenameEntitiesDetail", "GetDuplicateEntitiesDetail", "SetEntityData",
-        };
-
-        /// <summary>
         /// What the client's SimSessionClient sends (the proxy's contract) is what the service
         /// contract answers: the same contract, and per operation the same name, request and reply
         /// actions and body elements, and fault actions.
@@ -35,7 +25,7 @@ namespace NextGenServices.Proxy.ISimSessionService.Tests
 
             var proxyOperations = proxy.Operations.ToDictionary(o => o.Name, Describe);
             var serviceOperations = service.Operations.ToDictionary(o => o.Name, Describe);
-            Assert.Equal(proxyOperations.Keys.Except(EntityOperations).OrderBy(n => n), serviceOperations.Keys.Except(EntityOperations).OrderBy(n => n));
+            Assert.Equal(proxyOperations.Keys.OrderBy(n => n), serviceOperations.Keys.OrderBy(n => n));
             foreach (var operation in serviceOperations)
             {
                 Assert.Equal(proxyOperations[operation.Key], operation.Value);
