@@ -99,6 +99,25 @@ namespace TDMAccess
                 _instance = null;
         }
 
+        /// <summary>The primary (system) library that component ids refer to; "" when none is set.</summary>
+        public static string globalPrimaryFile = "";
+
+        public void setPrimaryLib(string path)
+        {
+            globalPrimaryFile = path;
+        }
+
+        /// <summary>
+        /// Writes the support files of the library: the component list (CMP file) of each
+        /// pure-component bank, beside the library as library_bank.cmp.
+        /// </summary>
+        public void CreateSupportFiles()
+        {
+            string root = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Store.FilePath)), Path.GetFileNameWithoutExtension(Store.FilePath));
+            foreach (string bank in Store.getDatabanks(e_RegDBKeys.PURECOMP.ToString()))
+                Store.CreateCMPFile(e_RegDBKeys.PURECOMP.ToString(), bank, root + "_" + bank + ".cmp");
+        }
+
         public void releaseMasterLib()
         {
             if (masterFileInstance != null)
@@ -526,6 +545,12 @@ namespace TDMAccess
                 }
             propertyData = new ArrayList { record };
             return record.Count == 0 ? -1 : 0;
+        }
+
+        /// <summary>Adds an entry with no data for the two components to a binary bank.</summary>
+        public void createEmptyObject(string strLogicalPath, string dbankName, string strDbankType, string compName1, string compName2)
+        {
+            Store.createEmptyObject(strDbankType, dbankName, new[] { compName1, compName2 });
         }
 
         public int setBinaryData(string strLogicalPath, string dbankName, string strDbankType, string compName1, string compName2, string propertyName, double data)

@@ -172,9 +172,19 @@ namespace LMLibrary
 
         #region Components
 
+        /// <summary>
+        /// The keys of a component: its alias may list several, separated by commas, the first
+        /// being its main alias.
+        /// </summary>
+        private static string[] Keys(string alias)
+        {
+            return (alias ?? "").Split(',');
+        }
+
+        /// <summary>The component that has any of the keys, or null.</summary>
         private Component FindComponent(Bank bank, string alias)
         {
-            return bank.Components.FirstOrDefault(c => Same(c.Alias, alias));
+            return bank.Components.FirstOrDefault(c => Keys(c.Alias).Any(k => Keys(alias).Any(a => Same(k, a))));
         }
 
         private Component GetComponent(string dbType, string dbName, string alias)
@@ -200,7 +210,7 @@ namespace LMLibrary
         /// <summary>Id of the component with this alias in any bank, or -1.</summary>
         public int getCompID(string alias)
         {
-            Component comp = lib.Banks.SelectMany(b => b.Components).FirstOrDefault(c => Same(c.Alias, alias));
+            Component comp = lib.Banks.SelectMany(b => b.Components).FirstOrDefault(c => Keys(c.Alias).Any(k => Same(k, alias)));
             return comp == null ? -1 : comp.Id;
         }
 
@@ -285,6 +295,15 @@ namespace LMLibrary
         {
             return bank.Entries.FirstOrDefault(e => e.Keys.Length == compNames.Length
                 && e.Keys.Zip(compNames, Same).All(x => x));
+        }
+
+        /// <summary>Adds an entry with no data keyed by the components, unless the bank has one.</summary>
+        public void createEmptyObject(string dbType, string dbName, string[] compNames)
+        {
+            Bank bank = GetBank(dbType, dbName);
+            if (FindEntry(bank, compNames) == null)
+                bank.Entries.Add(new BinaryEntry { Keys = compNames.Select(c => c.Trim()).ToArray() });
+            Save();
         }
 
         /// <summary>The keys of every entry of a binary bank.</summary>
@@ -413,7 +432,8 @@ namespace LMLibrary
 
         /// <summary>
         /// Writes the component list of a bank: two heading lines, then one tab-separated row per
-        /// component with full name, id, row index, alias, formula and CAS number.
+        /// component with full name, id, row index, alias, formula and CAS number; a component's
+        /// further keys follow on a row of their own with an empty first column.
         /// </summary>
         public bool CreateCMPFile(string dbType, string dbName, string cmpFilePath)
         {
@@ -423,7 +443,12 @@ namespace LMLibrary
                 writer.WriteLine("Components of " + dbType + " bank " + dbName + " in " + Path.GetFileName(FilePath));
                 writer.WriteLine("FULLNAME\tID\tINDEX\tALIAS\tFORMULA\tCASN");
                 for (int i = 0; i < comps.Count; i++)
-                    writer.WriteLine(string.Join("\t", comps[i].Name, comps[i].Id, i, comps[i].Alias, comps[i].Formula, FormatCas(comps[i].CasNo)));
+                {
+                    string[] keys = Keys(comps[i].Alias);
+                    writer.WriteLine(string.Join("\t", comps[i].Name, comps[i].Id, i, keys[0], comps[i].Formula, FormatCas(comps[i].CasNo)));
+                    if (keys.Length > 1)
+                        writer.WriteLine("\t" + string.Join("\t", keys.Skip(1)));
+                }
             }
             return true;
         }
