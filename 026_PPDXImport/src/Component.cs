@@ -58,7 +58,7 @@ namespace PPDXImport
             Component oldComp = SystemCmp.LookupByName(key);
 
             string application;
-            if (!TDMAppConfigUtil.GetInstance().GetDescDtls(TDMAppConfigUtil.DescInfo.DESC_APPNAME, out application))
+            if (!TDMAppConfigUtil.GetInstance().GetDescDtls(TDMAppConfigUtil.DescInfo.ProductName, out application))
             {
                 application = "application";
             }

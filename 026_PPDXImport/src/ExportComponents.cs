@@ -179,16 +179,16 @@ namespace PPDXImport
                     fixedData.MW = value;
                     break;
                 case propertyCode.TC:
-                    criticalData.Tc = value;
+                    criticalData.TC = value;
                     break;
                 case propertyCode.PC:
-                    criticalData.Pc = value;
+                    criticalData.PC = value;
                     break;
                 case propertyCode.VC:
-                    criticalData.Vc = value;
+                    criticalData.VC = value;
                     break;
                 case propertyCode.ZC:
-                    criticalData.Zc = value;
+                    criticalData.ZC = value;
                     break;
                 case propertyCode.ACENTRIC:
                     otherData.ACENTRIC = value;
