@@ -119,9 +119,15 @@ namespace LMLibrary
             return string.Equals((a ?? "").Trim(), (b ?? "").Trim(), StringComparison.OrdinalIgnoreCase);
         }
 
+        // The library knows the UNIQUAC liquid-liquid bank type under two spellings.
+        private static bool SameType(string a, string b)
+        {
+            return Same(a, b) || (Same(a, "UNIQLL") || Same(a, "UNIQUACLL")) && (Same(b, "UNIQLL") || Same(b, "UNIQUACLL"));
+        }
+
         private Bank FindBank(string dbType, string dbName)
         {
-            return lib.Banks.FirstOrDefault(b => Same(b.Type, dbType) && Same(b.Name, dbName));
+            return lib.Banks.FirstOrDefault(b => SameType(b.Type, dbType) && Same(b.Name, dbName));
         }
 
         private Bank GetBank(string dbType, string dbName)
@@ -135,7 +141,7 @@ namespace LMLibrary
         /// <summary>Names of the banks of one type, in the order they were added.</summary>
         public ArrayList getDatabanks(string dbType)
         {
-            return new ArrayList(lib.Banks.Where(b => Same(b.Type, dbType)).Select(b => b.Name).ToArray());
+            return new ArrayList(lib.Banks.Where(b => SameType(b.Type, dbType)).Select(b => b.Name).ToArray());
         }
 
         /// <summary>The bank types the library holds.</summary>
@@ -172,9 +178,19 @@ namespace LMLibrary
 
         #region Components
 
+        /// <summary>
+        /// The keys of a component: its alias may list several, separated by commas, the first
+        /// being its main alias.
+        /// </summary>
+        private static string[] Keys(string alias)
+        {
+            return (alias ?? "").Split(',');
+        }
+
+        /// <summary>The component that has any of the keys, or null.</summary>
         private Component FindComponent(Bank bank, string alias)
         {
-            return bank.Components.FirstOrDefault(c => Same(c.Alias, alias));
+            return bank.Components.FirstOrDefault(c => Keys(c.Alias).Any(k => Keys(alias).Any(a => Same(k, a))));
         }
 
         private Component GetComponent(string dbType, string dbName, string alias)
@@ -200,7 +216,7 @@ namespace LMLibrary
         /// <summary>Id of the component with this alias in any bank, or -1.</summary>
         public int getCompID(string alias)
         {
-            Component comp = lib.Banks.SelectMany(b => b.Components).FirstOrDefault(c => Same(c.Alias, alias));
+            Component comp = lib.Banks.SelectMany(b => b.Components).FirstOrDefault(c => Keys(c.Alias).Any(k => Same(k, alias)));
             return comp == null ? -1 : comp.Id;
         }
 
@@ -287,6 +303,15 @@ namespace LMLibrary
                 && e.Keys.Zip(compNames, Same).All(x => x));
         }
 
+        /// <summary>Adds an entry with no data keyed by the components, unless the bank has one.</summary>
+        public void createEmptyObject(string dbType, string dbName, string[] compNames)
+        {
+            Bank bank = GetBank(dbType, dbName);
+            if (FindEntry(bank, compNames) == null)
+                bank.Entries.Add(new BinaryEntry { Keys = compNames.Select(c => c.Trim()).ToArray() });
+            Save();
+        }
+
         /// <summary>The keys of every entry of a binary bank.</summary>
         public ArrayList getBinaryComponents(string dbType, string dbName)
         {
@@ -333,7 +358,7 @@ namespace LMLibrary
         {
             List<DataItem> attrs = new List<DataItem>();
             keyCount = 0;
-            foreach (BinaryEntry entry in lib.Banks.Where(b => Same(b.Type, dbType)).SelectMany(b => b.Entries))
+            foreach (BinaryEntry entry in lib.Banks.Where(b => SameType(b.Type, dbType)).SelectMany(b => b.Entries))
             {
                 keyCount = (short)Math.Max(keyCount, entry.Keys.Length);
                 foreach (DataItem item in entry.Data)
@@ -413,7 +438,8 @@ namespace LMLibrary
 
         /// <summary>
         /// Writes the component list of a bank: two heading lines, then one tab-separated row per
-        /// component with full name, id, row index, alias, formula and CAS number.
+        /// component with full name, id, row index, alias, formula and CAS number; a component's
+        /// further keys follow on a row of their own with an empty first column.
         /// </summary>
         public bool CreateCMPFile(string dbType, string dbName, string cmpFilePath)
         {
@@ -423,7 +449,12 @@ namespace LMLibrary
                 writer.WriteLine("Components of " + dbType + " bank " + dbName + " in " + Path.GetFileName(FilePath));
                 writer.WriteLine("FULLNAME\tID\tINDEX\tALIAS\tFORMULA\tCASN");
                 for (int i = 0; i < comps.Count; i++)
-                    writer.WriteLine(string.Join("\t", comps[i].Name, comps[i].Id, i, comps[i].Alias, comps[i].Formula, FormatCas(comps[i].CasNo)));
+                {
+                    string[] keys = Keys(comps[i].Alias);
+                    writer.WriteLine(string.Join("\t", comps[i].Name, comps[i].Id, i, keys[0], comps[i].Formula, FormatCas(comps[i].CasNo)));
+                    if (keys.Length > 1)
+                        writer.WriteLine("\t" + string.Join("\t", keys.Skip(1)));
+                }
             }
             return true;
         }
