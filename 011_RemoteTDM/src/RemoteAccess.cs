@@ -29,7 +29,12 @@ namespace RemoteTDM
 			Console.WriteLine("Server listening on port:" + nPort.ToString());
 
 
-			TcpChannel channel = new TcpChannel(nPort);
+			// The address to listen on comes from the bindTo setting; without one, every address.
+			System.Collections.IDictionary channelProps = new System.Collections.Hashtable();
+			channelProps["port"] = nPort;
+			if (System.Configuration.ConfigurationManager.AppSettings["bindTo"] != null)
+				channelProps["bindTo"] = System.Configuration.ConfigurationManager.AppSettings["bindTo"];
+			TcpChannel channel = new TcpChannel(channelProps, null, null);
 			ChannelServices.RegisterChannel(channel);
 			System.Runtime.Remoting.RemotingConfiguration.RegisterWellKnownServiceType(typeof(LibCfg),
 				"CFGWrapper",

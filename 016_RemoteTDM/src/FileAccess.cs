@@ -82,7 +82,7 @@ namespace RemoteTDM
 			public string GetCommonAppFolderPath()
 			{
 				string commonAppPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.CommonAppDataFolder, out commonAppPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SharedLibrary, out commonAppPath))
 				{
 					commonAppPath = System.Environment.GetFolderPath(
 						Environment.SpecialFolder.CommonApplicationData) +
@@ -93,7 +93,7 @@ namespace RemoteTDM
 			public string GetUserFolderPath()
 			{
 				string appPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.UserConfigFilesFolder, out appPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out appPath))
 				{
 					appPath = System.Environment.GetFolderPath(
 						Environment.SpecialFolder.ApplicationData) +
@@ -118,7 +118,7 @@ namespace RemoteTDM
 			public string GetCorporateConfigFilesFolderPath()
 			{
 				string corpPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.CorporateConfigFilesFolder, out corpPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.CorporateLibrary, out corpPath))
 				{
 					return GetCommonAppFolderPath();
 				}
@@ -128,7 +128,7 @@ namespace RemoteTDM
 			public string GetSystemLibraryFolderPath()
 			{
 				string sysPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.SystemLibraryFilesFolder, out sysPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.SystemLibrary, out sysPath))
 				{
 					return GetCommonAppFolderPath();
 				}
@@ -138,7 +138,7 @@ namespace RemoteTDM
 			public string GetUserLibraryFolderPath()
 			{
 				string userPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.UserLibraryFilesFolder, out userPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out userPath))
 				{
 					return GetUserFolderPath();
 				}
@@ -149,7 +149,7 @@ namespace RemoteTDM
 			public string GetSystemConfigFilesFolderPath()
 			{
 				string sysconfigPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SystemConfigFilesFolder, out sysconfigPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SystemLibrary, out sysconfigPath))
 				{
 					return GetCommonAppFolderPath();
 				}
@@ -160,7 +160,7 @@ namespace RemoteTDM
 			public string GetUserConfigFilesFolderPath()
 			{
 				string userconfigPath;
-				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.UserConfigFilesFolder, out userconfigPath))
+				if (!TDMAppConfigUtil.GetInstance().GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out userconfigPath))
 				{
 					return GetUserFolderPath();
 				}
@@ -392,6 +392,13 @@ namespace RemoteTDM
 					AuthorizationRuleCollection authRules = fileInfo.GetAccessControl().GetAccessRules (true, true, typeof (SecurityIdentifier));
 					readOk = IsAccessAllowed (FileSystemRights.Read, authRules);
 					writeOk = IsAccessAllowed (FileSystemRights.Write, authRules);
+				} 
+				catch (PlatformNotSupportedException) 
+				{
+					// No ACLs on this platform: the file's read-only attribute tells.
+					FileInfo fileInfo = new FileInfo (fileName);
+					readOk = fileInfo.Exists;
+					writeOk = fileInfo.Exists && !fileInfo.IsReadOnly;
 				} 
 				catch (Exception ex) 
 				{

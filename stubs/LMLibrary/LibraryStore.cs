@@ -14,9 +14,13 @@ using System.Xml.Serialization;
 namespace LMLibrary
 {
     /// <summary>Errors of the library, with the text the native library reported.</summary>
+    [Serializable]
     public class LMException : Exception
     {
         public LMException(string message) : base(message) { }
+
+        /// <summary>Remoting hands the error on to a remote caller (RemoteTDM's LMWrapper).</summary>
+        protected LMException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 
     public class LibraryStore
