@@ -158,7 +158,7 @@ namespace Ixvoto.Math
         /// <param name="zeroBased">if set to <c>true</c> [zero based].</param>
         /// <param name="showHeader">if set to <c>true</c> show header.</param>
         /// <returns>System.String.</returns>
-        public string PrintMatrix(bool includeRowColumnIndexes, bool incidenceFormat, bool zeroBased = true, bool showHeader = true)
+        public string PrintMatrix(bool includeRowColumnIndexes = true, bool incidenceFormat = false, bool zeroBased = true, bool showHeader = true)
         {
             var pool = PooledStringBuilder.GetInstance();
 

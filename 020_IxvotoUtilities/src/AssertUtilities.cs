@@ -279,5 +279,13 @@ namespace Ixvoto.Utilities
                 throw new AssertException(message + " (" + ps + ")");
             }
         }
+    
+        /// <summary>
+        /// Asserts with the value that was tested as the message.
+        /// </summary>
+        public static void IsTrue<T>(bool expression, T value)
+        {
+            IsTrue(expression, Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+        }
     }
 }

@@ -6,6 +6,8 @@ namespace SimCentral.Server.Solver.Interfaces
     public enum AnalyzerErrorCode
     {
         NoError = 0,
-        Failed = 1
+        Success = NoError,
+        Failed = 1,
+        AnalyzerFailed = Failed
     }
 }

@@ -8,5 +8,12 @@ namespace SimCentral.Server.Solver.Interfaces
         SolveNotAttempted = 0,
         SolveAttemptedAndFailed = 1,
         SolveAttemptedAndSucceeded = 2,
+        ClosedFormToBeSolved = SolveNotAttempted,
+        Failed = SolveAttemptedAndFailed,
+        not_solved = SolveAttemptedAndFailed,
+        Succeeded = SolveAttemptedAndSucceeded,
+        Solved = SolveAttemptedAndSucceeded,
+        solved = SolveAttemptedAndSucceeded,
+        OkSolved = SolveAttemptedAndSucceeded,
     }
 }

@@ -13,7 +13,7 @@ namespace SimCentral.Server.Solver.Interfaces
         public List<int> KnownAndFixedVarsLocalIndex;
         public List<Tuple<int, int>> AssignedIndexes;
 
-        public ExternalVarInfo(List<int> knownAndFixedVarsLocalIndex, List<Tuple<int, int>> assignedIndexes)
+        public ExternalVarInfo(List<int> knownAndFixedVarsLocalIndex, List<Tuple<int, int>> assignedIndexes = null)
         {
             KnownAndFixedVarsLocalIndex = knownAndFixedVarsLocalIndex;
             AssignedIndexes = assignedIndexes;

@@ -55,7 +55,7 @@ namespace SimCentral.Server.Solver.Interfaces
         /// 2) For each : name, description
         /// Later, we could also add additional information about why results were non-general.
         /// </summary>
-        string ToSortedCsvTable(string title, bool showValues);
+        string ToSortedCsvTable(string title, bool showValues = false);
 
         double[] VariableValue { get; }
 

@@ -96,6 +96,11 @@ namespace SimCentral.Server.Solver.Interfaces
 
         List<IModelBlock> Blocks { get; }
 
+        /// <summary>
+        /// 0 to Count - 1.
+        /// </summary>
+        IReadOnlyList<int> AllBlockIndexes { get; }
+
         IReadOnlyDictionary<int, HashSet<int>> FixedVariableAppearsInBlock { get; }
 
         IReadOnlyList<HashSet<int>> BlockSparsityPattern { get; }

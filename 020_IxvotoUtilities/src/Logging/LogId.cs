@@ -10,5 +10,6 @@ namespace Ixvoto.Utilities.Logging
         public const int CreateNonlinearSolver = Stopwatches.Index.MakeEquationSolver;
         public const int GetEquationSystem = Stopwatches.Index.GetEquationSystem;
         public const int UnMapEquationSystem = Stopwatches.Index.GetEquationSystem1X1;
+        public const int Create1X1Solver = Stopwatches.Index.Make1X1Solver;
     }
 }

@@ -287,5 +287,13 @@ namespace Ixvoto.Utilities.Logging
 
             public Stopwatch Sw { get; set; }
         }
+    
+        /// <summary>
+        /// Counters that code names, as Cnts indexes.
+        /// </summary>
+        public enum CounterId
+        {
+            InitializeCalls = Index.InitializeCounter,
+        }
     }
 }

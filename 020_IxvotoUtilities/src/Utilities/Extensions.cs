@@ -10,7 +10,7 @@ namespace Ixvoto.Utilities.Utilities
     /// <summary>
     /// Argument checks and small helpers on common types.
     /// </summary>
-    public static class Extensions
+    public static partial class Extensions
     {
         /// <summary>
         /// Throws ArgumentNullException for parameterName when value is null.

@@ -7,7 +7,6 @@ using Ixvoto.Math;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.Utilities;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 
 namespace SolutionEngine.SolutionEngine

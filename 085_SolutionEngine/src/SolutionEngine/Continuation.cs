@@ -10,10 +10,10 @@ namespace SolutionEngine.SolutionEngine
     using Ixvoto.Math;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
+    using static Ixvoto.Utilities.Logging.LogUtilities;
 
     using global::SolutionEngine.Solvers;
 
-    using SimCentral.Server.Solver.Interfaces.Encapsulation;
     using Ixvoto.Utilities.Utilities;
 
 
@@ -326,20 +326,20 @@ namespace SolutionEngine.SolutionEngine
             this.innerSolver.SetSolverParameters(solverParameters);
             this.predictor.SetSolverParameters(solverParameters);
 
-            // Because the minimum is 1, this value is never 0 after parsing.
-            this.enableReSolve = solverParameters.GetSolverParameterValue("EnableReSolve", defaultValue: 1, minimumValue: 1);
+            // A stored 1 gives the default 1, so ReSolve stays on unless set to 0.
+            this.enableReSolve = solverParameters.GetSolverParameterValue("EnableReSolve", defaultValue: 1, useDefaultIfValueEqualsThis: 1);
             
-            this.maxHomotopyIterations = solverParameters.GetSolverParameterValue("HomotopyMaxIterations", defaultValue: 75, minimumValue: -1);
-            this.maxInitialIterations = solverParameters.GetSolverParameterValue("HomotopyMaxInitialIterations", defaultValue: 20, minimumValue: 0);
-            this.maxInnerIterations = solverParameters.GetSolverParameterValue("MaxIterations", defaultValue: 100, minimumValue: 0);
-            this.minPercentStep = solverParameters.GetSolverParameterValue("HomotopyMinPercentStep", defaultValue: 1e-3, minimumValue: -1);
-            this.maxPercentStep = solverParameters.GetSolverParameterValue("HomotopyMaxPercentStep", defaultValue: 100.0, minimumValue: 0.0);
+            this.maxHomotopyIterations = solverParameters.GetSolverParameterValue("HomotopyMaxIterations", defaultValue: 75, useDefaultIfValueEqualsThis: -1);
+            this.maxInitialIterations = solverParameters.GetSolverParameterValue("HomotopyMaxInitialIterations", defaultValue: 20, useDefaultIfValueEqualsThis: 0);
+            this.maxInnerIterations = solverParameters.GetSolverParameterValue("MaxIterations", defaultValue: 100, useDefaultIfValueEqualsThis: 0);
+            this.minPercentStep = solverParameters.GetSolverParameterValue("HomotopyMinPercentStep", defaultValue: 1e-3, useDefaultIfValueEqualsThis: -1);
+            this.maxPercentStep = solverParameters.GetSolverParameterValue("HomotopyMaxPercentStep", defaultValue: 100.0, useDefaultIfValueEqualsThis: 0.0);
 
-            this.showFullIterationReport = solverParameters.GetSolverParameterValue("HomotopyFullIterationReport", defaultValue: 0, minimumValue: 0);
+            this.showFullIterationReport = solverParameters.GetSolverParameterValue("HomotopyFullIterationReport", defaultValue: 0, useDefaultIfValueEqualsThis: 0);
 
-            this.originalSolverTolerance = solverParameters.GetSolverParameterValue("SolverTolerance", defaultValue: -999, minimumValue: 0);
+            this.originalSolverTolerance = solverParameters.GetSolverParameterValue("SolverTolerance", defaultValue: -999, useDefaultIfValueEqualsThis: 0);
 
-            this.originalHomotopyInnerSolverTolerance = solverParameters.GetSolverParameterValue("HomotopyInnerSolverTolerance", defaultValue: -999, minimumValue: 0);
+            this.originalHomotopyInnerSolverTolerance = solverParameters.GetSolverParameterValue("HomotopyInnerSolverTolerance", defaultValue: -999, useDefaultIfValueEqualsThis: 0);
             // The inner solver runs with the homotopy tolerance during stepping.
             // originalSolverTolerance is put back after the loop.
             this.ChangeSolverParameter(SolverParams.SolverTolerance, this.originalHomotopyInnerSolverTolerance);
@@ -974,5 +974,33 @@ namespace SolutionEngine.SolutionEngine
                 yield return subSolver;
             }
         }
-    }
+    
+        #region ISolver members passed on to the inner solver
+
+        public bool GetFailFast() => this.failFastStatus;
+
+        public int GetNumberOfSignChanged() => ((ISolver)this.innerSolver).GetNumberOfSignChanged();
+
+        public void SetDiagnosticLevel(int value)
+        {
+            ((ISolver)this.innerSolver).SetDiagnosticLevel(value);
+        }
+
+        public void SetShowDeterminantInfo(int showDeterminantInfo)
+        {
+            ((ISolver)this.innerSolver).SetShowDeterminantInfo(showDeterminantInfo);
+        }
+
+        public void UpdateSolverStats()
+        {
+            ((ISolver)this.innerSolver).UpdateSolverStats();
+        }
+
+        public void Dispose()
+        {
+            // The inner solver is handed in, and its creator disposes of it.
+        }
+
+        #endregion
+}
 }

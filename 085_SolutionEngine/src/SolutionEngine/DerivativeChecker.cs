@@ -7,7 +7,6 @@ using System.Text;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.ExternalEquation.Interfaces;
 
 #nullable disable
 

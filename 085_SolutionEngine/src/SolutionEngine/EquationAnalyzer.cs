@@ -4,7 +4,7 @@ namespace SolutionEngine.SolutionEngine
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using SolutionEngine.SolutionEngine.Analyzer;
+    using global::SolutionEngine.SolutionEngine.Analyzer;
 
     using Ixvoto.Math;
     using Ixvoto.Utilities;
@@ -534,23 +534,23 @@ namespace SolutionEngine.SolutionEngine
                     break;
 
                 case -1:
-                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(resultSummaryOnly: false, sortAlgorithmResults: true, elideSets: true, tagForMultipleEquationBlocks: false));
+                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(showKnownVariables: true, showVerboseErrorMessages: true, show1X1Blocks: true));
                     break;
 
                 case 1:
-                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(resultSummaryOnly: false, sortAlgorithmResults: true, elideSets: true, tagForMultipleEquationBlocks: true));
+                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(showKnownVariables: true, showVerboseErrorMessages: true, show1X1Blocks: false));
                     break;
 
                 case 2:
-                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(resultSummaryOnly: true, sortAlgorithmResults: true, elideSets: true, tagForMultipleEquationBlocks: true));
+                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(showKnownVariables: false, showVerboseErrorMessages: false, show1X1Blocks: false));
                     break;
 
                 case 3:
-                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(resultSummaryOnly: true, sortAlgorithmResults: false, elideSets: true, tagForMultipleEquationBlocks: true));
+                    analyzable.Logger.AppendLog(analyzerResults.ToStringRecipe(showKnownVariables: false, showVerboseErrorMessages: false, show1X1Blocks: false));
                     break;
 
                 case 4:
-                    analyzable.Logger.AppendLog(analyzerResults.ExternalModelsReportDetailed());
+                    analyzable.Logger.AppendLog(analyzerResults.ExternalModelsReportDetailed(exclude1X1Blocks: true));
                     break;
 
                 case 5:

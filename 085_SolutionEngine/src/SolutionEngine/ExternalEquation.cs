@@ -6,8 +6,6 @@ using Ixvoto.Math.Parser;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Utilities;
-using SimCentral.Server.ExternalEquation;
-using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
 using SimSci.SimCentral.Interfaces;
 

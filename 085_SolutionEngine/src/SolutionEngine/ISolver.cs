@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SolutionEngine.Solvers;
 using System.Diagnostics.CodeAnalysis;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
@@ -10,7 +11,7 @@ namespace SolutionEngine.SolutionEngine
     /// Contract for block solvers. In EquationSolver, StopSolve is checked at each residual
     /// evaluation, and a stop that reaches Solve makes it return false instead of throwing.
     /// </summary>
-    public interface ISolver : IDisposable
+    public interface ISolver : ISolverDiagnostics, IDisposable
     {
         void InitializeErrorMessages();
         bool Solve(bool isDynamicMode = false);
@@ -28,5 +29,13 @@ namespace SolutionEngine.SolutionEngine
         void SetFailFast(bool value);
         bool GetFailFast();
         IEnumerable<ISolver> GetSolversRecursive();
+        bool CanReSolve { get; set; }
+        string GetId();
+        int Size();
+        bool PreSolve(bool resetStatus, bool dynamicMode);
+        double GetVariableValue(int globalIndex);
+        IReadOnlyList<int> GetVariableOrdering();
+        double[] GetValuesAsCopy();
+        void SetValues(double[] values);
     }
 }

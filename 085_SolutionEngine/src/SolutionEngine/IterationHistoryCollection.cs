@@ -154,8 +154,8 @@ namespace SolutionEngine.SolutionEngine
                     // DetInfoData are left out of the report entirely.
                     if (thisIterData.DetInfoData != null)
                     {
-                        sb.AppendLine(iterData.IterationSummaryForDetInfo(firstRow: true));  // Just a reminder, this is true
-                        sb.AppendLine(iterData.IterationSummaryForDetInfo(firstRow: false)); // Just a reminder, this is false
+                        sb.AppendLine(iterData.IterationSummaryForDetInfo(iterationPrevious: true));  // Just a reminder, this is true
+                        sb.AppendLine(iterData.IterationSummaryForDetInfo(iterationPrevious: false)); // Just a reminder, this is false
                         sb.AppendLine("");
                     }
                 }

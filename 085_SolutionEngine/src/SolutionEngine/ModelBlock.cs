@@ -2,7 +2,6 @@ using Ixvoto.Math;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SolutionEngine.Framework;
 using SolutionEngine.SolutionEngine.Utilities;
@@ -122,7 +121,7 @@ namespace SolutionEngine.SolutionEngine
             SquareStatus = status;
 
             // Initialize stats collector if not the empty square block
-            if (SquareStatus == SquareStatus.NotSquare)
+            if (SquareStatus != SquareStatus.NotSquare)
             {
                 SolverStats = new SolverStatistics(SolvabilityClassification.NotYetSet, Equations.Count);
             }
@@ -532,7 +531,7 @@ namespace SolutionEngine.SolutionEngine
         {
             return NameTable.GetVariableDescription(index);
         }
-        public (string shortMessage, string message) ToStringSummarySorted()
+        public (string detailed, string compressed) ToStringSummarySorted()
         {
             StringBuilder sb = new StringBuilder();
             string shortBlockType = SolvabilityClassification.ShortName();

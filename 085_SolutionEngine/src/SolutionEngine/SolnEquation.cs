@@ -1,6 +1,7 @@
 using Ixvoto.Math;
 using Ixvoto.Math.Parser;
 using Ixvoto.Math.ParseTreeVisitors;
+using Ixvoto.WWTG.Objects;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Utilities;
@@ -454,7 +455,7 @@ namespace SolutionEngine.SolutionEngine
             // variableName is passed both as the variable names and as the tear/non-tear list.
             var variableMaps = SetupVariableMapAndVariableNames(baseEquation, iteratorVarNames, out var variableName);
 
-            var formula = EquationToStringVisitor.CreateFormula(prefix, baseEquation.EqnExpression.Body, variables: null, variableMaps);
+            var formula = EquationToStringVisitor.CreateFormula(prefix, baseEquation.EqnExpression.Body, varData: null, variableMaps);
 
             return new SolnEquation(
                 name,
@@ -561,7 +562,7 @@ namespace SolutionEngine.SolutionEngine
             // The cast assumes the visitor's map is a Dictionary<int, string>.
             var tVarMap = (Dictionary<int, string>)totalizedVisitor.VariableMap; // Renamed just for clarity with the names (this the variable maps as a dictionary).
 
-            var formula = EquationToStringVisitor.CreateFormula(null, tEqn.Body, variables: null, tVarMap);
+            var formula = EquationToStringVisitor.CreateFormula(null, tEqn.Body, varData: null, tVarMap);
 
             // Update derNames, tearNames and variblesBothTearAndNoneTear
             // Hint: We need to pass varData to UpdateEquationVariableNames when iterators exist.  But since this path is not used, we do not need to worry for now...

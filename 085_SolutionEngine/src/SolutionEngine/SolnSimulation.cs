@@ -711,8 +711,8 @@ namespace SolutionEngine.SolutionEngine
             {
                 solveAsOneBlockValue = (int)solverParameters.GetSolverParameterValue(
                                                       "ForceSolveAs1Block", 
-                                                      minValue:0, 
-                                                      maxValue:0);
+                                                      defaultValue: 0, 
+                                                      useDefaultIfValueEqualsThis: 0);
             }
             // Only a value of exactly 1 forces a single block. Null parameters never force it.
             return solveAsOneBlockValue == 1;

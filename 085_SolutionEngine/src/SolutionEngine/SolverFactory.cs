@@ -8,7 +8,7 @@ namespace SolutionEngine.SolutionEngine
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Logging;
     using SimCentral.Server.Solver.Interfaces;
-    using SolutionEngine.Solvers;
+    using global::SolutionEngine.Solvers;
     using static Ixvoto.Utilities.Logging.LogId;    
 
     /// <summary>

@@ -18,7 +18,6 @@ using Ixvoto.Utilities.Utilities;
 using SimCentral.Server.Solver.Interfaces;
 using IModelBlock = SimCentral.Server.Solver.Interfaces.IModelBlock;
 using ParallelChoice = Ixvoto.Utilities.Tracked.ParallelChoice;
-using SolutionEngine.SolutionEngine.DiagnosticSettings;
 using SolutionEngine.Solvers;
 
 namespace SolutionEngine.SolutionEngine
@@ -2020,5 +2019,37 @@ namespace SolutionEngine.SolutionEngine
             disposed = true;
         }
         #endregion //public methods
-    }
+    
+        #region ISolver members passed on to the block solvers
+
+        public bool GetFailFast() => failFast;
+
+        public int GetNumberOfSignChanged() => solvers.Where(s => s != null).Sum(s => s.GetNumberOfSignChanged());
+
+        public void SetDiagnosticLevel(int value)
+        {
+            foreach (var solver in solvers.Where(s => s != null))
+            {
+                solver.SetDiagnosticLevel(value);
+            }
+        }
+
+        public void SetShowDeterminantInfo(int showDeterminantInfo)
+        {
+            foreach (var solver in solvers.Where(s => s != null))
+            {
+                solver.SetShowDeterminantInfo(showDeterminantInfo);
+            }
+        }
+
+        public void UpdateSolverStats()
+        {
+            foreach (var solver in solvers.Where(s => s != null))
+            {
+                solver.UpdateSolverStats();
+            }
+        }
+
+        #endregion
+}
 }

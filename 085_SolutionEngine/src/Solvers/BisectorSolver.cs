@@ -564,5 +564,45 @@ namespace SolutionEngine.Solvers
         {
             yield return this;
         }
-    }
+    
+        #region ISolver members without an effect here
+
+        /// <summary>
+        /// This solver has no fail fast mode (see SetFailFast).
+        /// </summary>
+        public bool GetFailFast() => false;
+
+        public int GetNumberOfSignChanged() => 0;
+
+        public void SetDiagnosticLevel(int value)
+        {
+            equationSet.SetDiagnosticLevel(value);
+        }
+
+        public void SetShowDeterminantInfo(int showDeterminantInfo)
+        {
+            // There is no Jacobian factorization, so there is no determinant to show.
+        }
+
+        public void UpdateSolverStats()
+        {
+            // The iteration history is the only statistic kept; it is filled during Solve.
+        }
+
+        public void Dispose()
+        {
+            // Holds no linear solver or other disposable resource.
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The bisector only runs inside Solver1X1, which calculates the sensitivity of its
+        /// block from the Jacobian of its last step.
+        /// </summary>
+        public void CalculateSensitivity(SensitivityAnalysis sa)
+        {
+            throw new NotSupportedException("Sensitivity is calculated by the Solver1X1 that uses this bisector");
+        }
+}
 }

@@ -5,7 +5,6 @@ using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.Solver.Interfaces;
 using System.Linq;
-using SimCentral.Server.Shared;
 using SolutionEngine.Exceptions;
 using SolutionEngine.SolutionEngine;
 
@@ -218,5 +217,36 @@ namespace SolutionEngine.Solvers
             yield return this;
         }
 
-    }
+    
+        #region ISolver members without an effect here
+
+        /// <summary>
+        /// This solver has no fail fast mode (see SetFailFast).
+        /// </summary>
+        public bool GetFailFast() => false;
+
+        public int GetNumberOfSignChanged() => 0;
+
+        public void SetDiagnosticLevel(int value)
+        {
+            equationSet.SetDiagnosticLevel(value);
+        }
+
+        public void SetShowDeterminantInfo(int showDeterminantInfo)
+        {
+            // There is no Jacobian factorization, so there is no determinant to show.
+        }
+
+        public void UpdateSolverStats()
+        {
+            // The iteration history is the only statistic kept; it is filled during Solve.
+        }
+
+        public void Dispose()
+        {
+            // Holds no linear solver or other disposable resource.
+        }
+
+        #endregion
+}
 }

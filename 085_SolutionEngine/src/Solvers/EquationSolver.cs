@@ -9,9 +9,7 @@ using System.Text;
 using Ixvoto.Math;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
-using Ixvoto.Utilities.Parallel;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.Solver.Interfaces.ExtensionMethods;
 using SolutionEngine.Exceptions;
 using SolutionEngine.SolutionEngine;
 using static Ixvoto.Math.SimSciMath;
@@ -20,7 +18,6 @@ using static Ixvoto.Utilities.Utilities.Extensions;
 using static Ixvoto.Utilities.StringUtilities;
 using static Ixvoto.Utilities.AssertUtilities;
 using static Ixvoto.Utilities.CollectionUtilities;
-using static Ixvoto.Utilities.FileUtilities;
 
 
 namespace SolutionEngine.Solvers
@@ -277,7 +274,7 @@ namespace SolutionEngine.Solvers
             // Only the tolerance can be changed here; other parameters are ignored. Zero or
             // negative restores the default, and the residual and variable tolerances are always
             // set together.
-            if (parameter != SolverParams.Tolerance)
+            if (parameter != SolverParams.SolverTolerance)
             {
                 return;
             }
@@ -698,7 +695,7 @@ namespace SolutionEngine.Solvers
 
             // ReSolve runs only when the equation set can reset. A false result skips the solve
             // and leaves the current state as it is.
-            if (!equationSet.PreSolve(resetStatus: true))
+            if (!equationSet.PreSolve(forceInitialize: true))
             {
                 LogUtilities.WriteLine($"ReSolve of {BlockId} was skipped because no external models could be ReInitialized()");
                 return false;
@@ -1407,7 +1404,7 @@ namespace SolutionEngine.Solvers
         [ExcludeFromCodeCoverage]
         private void LineSearchVariableMoveReport(double step, string type)
         {
-            var indexOfVariableWithMaximumMove = IndexOfMaximumAbsoluteValue(this.delX);
+            var indexOfVariableWithMaximumMove = this.delX.IndexOfMaximumAbsoluteValue();
             var variableName = this.equationSet.GetVariableName(indexOfVariableWithMaximumMove);
             var variableMove = (step * delX[indexOfVariableWithMaximumMove]).ToString("G6", CultureInfo.InvariantCulture);
             LogUtilities.WriteLine($"{BlockId}  DoLineSearch({type}) iteration = {IterationCount}. Largest Variable Move: {variableName}  {variableMove}\r\n");
@@ -2298,7 +2295,7 @@ namespace SolutionEngine.Solvers
                 // Reached when no residual exceeds Tolerance, so the failure came from the
                 // variable step test.
                 sb.AppendLine("The equations are solved but some variables are still changing:");
-                sb.AppendLine($"      {iterationHistoryCollection.Last().GetVariablesWithMaximumRelativeChangeAsString(verbose: true)[0]}");
+                sb.AppendLine($"      {iterationHistoryCollection.Last().GetVariablesWithMaximumRelativeChangeAsString(formatForTooltip: true)[0]}");
             }
             return pooledStringBuilder.ToStringAndFree().TrimEnd();
         }

@@ -728,17 +728,17 @@ namespace SolutionEngine.Solvers
             if (solverParameters == null || solverParameters.IsEmpty())
                 return;
 
-            TearStrategy = solverParameters.GetSolverParameterValue("TearStrategy", 0, min: 0);
-            maxTearIterations = solverParameters.GetSolverParameterValue("TearMaxIterations", defaultValue: 50, min: -1);
-            outerLoopTolerance = solverParameters.GetSolverParameterValue("TearOuterLoopTolerance", defaultValue: 0.0001, min: 0.0);
-            analyzeTearing = solverParameters.GetSolverParameterValue("AnalyzeTearing", 0, min: 0);
-            showSolverInput = solverParameters.GetSolverParameterValue("ShowInputsToSolver", 0, min: 0);
+            TearStrategy = solverParameters.GetSolverParameterValue("TearStrategy", 0, useDefaultIfValueEqualsThis: 0);
+            maxTearIterations = solverParameters.GetSolverParameterValue("TearMaxIterations", defaultValue: 50, useDefaultIfValueEqualsThis: -1);
+            outerLoopTolerance = solverParameters.GetSolverParameterValue("TearOuterLoopTolerance", defaultValue: 0.0001, useDefaultIfValueEqualsThis: 0.0);
+            analyzeTearing = solverParameters.GetSolverParameterValue("AnalyzeTearing", 0, useDefaultIfValueEqualsThis: 0);
+            showSolverInput = solverParameters.GetSolverParameterValue("ShowInputsToSolver", 0, useDefaultIfValueEqualsThis: 0);
 
             if (showSolverInput > 0)
             {
                 // -1 is the default for both IDs.
-                int id = solverParameters.GetSolverParameterValue("ShowBlockWithID", defaultValue: -1, min: -1);
-                int parentID = solverParameters.GetSolverParameterValue("ShowBlockWithParentID", defaultValue: -1, min: -1);
+                int id = solverParameters.GetSolverParameterValue("ShowBlockWithID", defaultValue: -1, useDefaultIfValueEqualsThis: -1);
+                int parentID = solverParameters.GetSolverParameterValue("ShowBlockWithParentID", defaultValue: -1, useDefaultIfValueEqualsThis: -1);
                 traceBlock = new BlockId(id, parentID);
             }
 
@@ -965,5 +965,31 @@ namespace SolutionEngine.Solvers
             foreach (var solver in innerSolver.GetSolversRecursive())
                 yield return solver;
         }
-    }
+    
+        #region ISolver members passed on to the inner and finishing solvers
+
+        public bool GetFailFast() => innerSolver.GetFailFast();
+
+        public int GetNumberOfSignChanged() => innerSolver.GetNumberOfSignChanged() + finishingSolver.GetNumberOfSignChanged();
+
+        public void SetDiagnosticLevel(int value)
+        {
+            innerSolver.SetDiagnosticLevel(value);
+            finishingSolver.SetDiagnosticLevel(value);
+        }
+
+        public void SetShowDeterminantInfo(int showDeterminantInfo)
+        {
+            innerSolver.SetShowDeterminantInfo(showDeterminantInfo);
+            finishingSolver.SetShowDeterminantInfo(showDeterminantInfo);
+        }
+
+        public void UpdateSolverStats()
+        {
+            innerSolver.UpdateSolverStats();
+            finishingSolver.UpdateSolverStats();
+        }
+
+        #endregion
+}
 }

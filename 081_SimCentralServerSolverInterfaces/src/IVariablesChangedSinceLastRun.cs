@@ -1,0 +1,14 @@
+namespace SimCentral.Server.Solver.Interfaces
+{
+    /// <summary>
+    /// The variables whose values or specs changed since the last run.
+    /// </summary>
+    public interface IVariablesChangedSinceLastRun
+    {
+        /// <summary>
+        /// Set when the whole model must be solved again, not only the blocks that depend on the
+        /// changed variables.
+        /// </summary>
+        bool NeedsFullSolve { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace SimCentral.Server.Solver.Interfaces
+{
+    /// <summary>
+    /// Whether a variable is known or solved for.
+    /// </summary>
+    public enum VariableStatus
+    {
+        Free = 0,
+        Fixed,
+        Parameter
+    }
+}

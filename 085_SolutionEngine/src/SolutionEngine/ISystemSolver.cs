@@ -1,0 +1,21 @@
+using SimCentral.Server.Solver.Interfaces;
+
+namespace SolutionEngine.SolutionEngine
+{
+    /// <summary>
+    /// Solves the blocks of a model in order, each with its own solver. It lives beside ISolver,
+    /// whose members it has.
+    /// </summary>
+    public interface ISystemSolver : ISolver
+    {
+        IModelBlockCollection SubBlocksToSolve { get; }
+
+        BlockId LastFailedBlockId { get; }
+
+        ISolver GetSolver(int modelIndex);
+
+        void SetProcessErrors(bool value);
+
+        bool IsVariableFixedInThisContext(int variableGlobalIndex);
+    }
+}

@@ -1,0 +1,14 @@
+namespace SolutionEngine.SolutionEngine
+{
+    /// <summary>
+    /// The kind of a solver variable, as the model's attribute gives it.
+    /// </summary>
+    public enum SolverVariableType
+    {
+        None,
+        Unknown,
+        State,
+        Derivative,
+        Differential
+    }
+}
