@@ -1,7 +1,8 @@
 namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
-    /// Classifies block and equation outcomes. Warning and Skipped are separate from failure codes.
+    /// Classifies block and equation outcomes. Warning and Skipped are separate from failure codes. The
+    /// names the solver uses for the same outcome (Error, Unsolvable, ...) stand for one value each.
     /// </summary>
     public enum ErrorType
     {
@@ -14,14 +15,14 @@ namespace SimCentral.Server.Solver.Interfaces
         NotSolved = 4,
         Skipped = 5,
         Warning = 6,
-        Error = 7,
-        ParserError = 8,
-        FormulaOrder = 9,
-        EquationError = 10,
-        EquationStructureError = 11,
-        BoundsError = 12,
-        EquationBoundsWarning = 13,
-        ParentOfNotSolvedChild = 14,
-        Unsolvable = 15,
+        ParserError = 7,
+        FormulaOrder = 8,
+        ParentOfNotSolvedChild = 9,
+        Error = NotSolved,
+        EquationError = NotSolved,
+        BoundsError = NotSolved,
+        Unsolvable = NotSquare,
+        EquationStructureError = FormulaOrder,
+        EquationBoundsWarning = Warning,
     }
 }

@@ -1,19 +1,20 @@
 namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
-    /// Error state reported for an equation or variable.
+    /// Error states reported for an equation or variable; several can be set at once.
     /// </summary>
+    [System.Flags]
     public enum SolutionEngineErrorState
     {
         None = 0,
         NoError = None,
-        Warning,
-        Flagged,
-        Stale,
-        EvalError,
-        ParserError,
-        SettingsError,
-        DependencyError,
-        Unsolvable
+        Warning = 1,
+        Flagged = 2,
+        Stale = 4,
+        EvalError = 8,
+        ParserError = 16,
+        SettingsError = 32,
+        DependencyError = 64,
+        Unsolvable = 128
     }
 }

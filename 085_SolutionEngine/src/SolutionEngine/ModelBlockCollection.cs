@@ -150,25 +150,31 @@ namespace SolutionEngine.SolutionEngine
         }
 
         /// <summary>
-        /// Numbers the blocks and classifies each one: torn blocks are solved by tearing, a block
-        /// whose equations all belong to one external set that can solve them from the block's
-        /// known variables is solved in closed form, and any other is solved as a general
-        /// nonlinear block.
+        /// Numbers the blocks and classifies each one: torn blocks are solved by tearing; the
+        /// blocks whose equations all belong to one external set are solved in closed form when
+        /// the set can solve for all they assign from the rest of its variables (those the set's
+        /// blocks don't assign); any other block is solved as a general nonlinear block.
         /// </summary>
         public void FinishCreatingSolvableModelsCollection()
         {
+            var closedForm = new Dictionary<IClosedFormSolvableEquationSet, bool>();
+            foreach (var group in Blocks.Where(b => !b.IsBlockTorn).GroupBy(b => b.GetExternalEquationSetUsedByAllEquations()).Where(g => g.Key != null))
+            {
+                var known = group.SelectMany(b => b.KnownVariables).Except(group.SelectMany(b => b.AssignedVariables)).Distinct().ToList();
+                var first = group.First();
+                closedForm[group.Key] = group.Key.CanSolve(known, first.VariableNameToIndex, first.AllVariableStatuses);
+            }
+
             for (int i = 0; i < Blocks.Count; i++)
             {
                 var block = Blocks[i];
                 block.BlockId = new BlockId(i, ParentTornBlockId);
+                var set = block.IsBlockTorn ? null : block.GetExternalEquationSetUsedByAllEquations();
                 if (block.IsBlockTorn)
                 {
                     block.SetTearSolvable();
-                    continue;
                 }
-
-                var set = block.GetExternalEquationSetUsedByAllEquations();
-                if (set != null && set.CanSolve(block.KnownVariables, block.VariableIdIndexMap, block.AllVariableStatuses))
+                else if (set != null && closedForm[set])
                 {
                     block.SetClosedFormSolvable();
                 }
