@@ -1,0 +1,20 @@
+namespace SimCentral.Server.Solver.Interfaces
+{
+    /// <summary>
+    /// Error states reported for an equation or variable; several can be set at once.
+    /// </summary>
+    [System.Flags]
+    public enum SolutionEngineErrorState
+    {
+        None = 0,
+        NoError = None,
+        Warning = 1,
+        Flagged = 2,
+        Stale = 4,
+        EvalError = 8,
+        ParserError = 16,
+        SettingsError = 32,
+        DependencyError = 64,
+        Unsolvable = 128
+    }
+}
