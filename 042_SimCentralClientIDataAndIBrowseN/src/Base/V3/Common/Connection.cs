@@ -14,6 +14,7 @@ using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Configuration
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Properties;
 
 namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
+    [Serializable]
     public class Connection : IDisposable {
         
         private static readonly RandomNumberGenerator mRANDOM = RandomNumberGenerator.Create();

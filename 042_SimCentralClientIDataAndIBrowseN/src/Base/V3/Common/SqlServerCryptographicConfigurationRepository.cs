@@ -15,6 +15,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         /// </summary>
         public SqlServerCryptographicConfigurationRepository(string connectionString)
         {
+            connectionStringField = connectionString;
         }
         #endregion
     }

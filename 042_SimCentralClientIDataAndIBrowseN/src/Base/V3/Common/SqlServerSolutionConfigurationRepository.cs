@@ -19,6 +19,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
             {
                 throw new ArgumentNullException(nameof(repositoryConfiguration));
             }
+            connectionStringField = repositoryConfiguration;
         }
         #endregion
     }

@@ -2271,5 +2271,12 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Common
             return col;
         }
         #endregion
+
+        /// <summary>
+        /// The V1 channel proxies answer with V1 results; this forwards to the base conversion.
+        /// </summary>
+        public static ArchestrAResult ConvertToV3(this Base.V1a.Contracts.ArchestrAResult value) {
+            return Base.V3.Common.NamespaceConversions.ConvertToV3(value);
+        }
     }
 }

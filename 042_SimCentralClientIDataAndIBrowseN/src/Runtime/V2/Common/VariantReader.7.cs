@@ -32,12 +32,12 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
             {
                 case DataType.TypeBool:
                 case DataType.TypeBoolArray:
-                    arrayValue = GetAsBoolArray();
+                    arrayValue = (Array)GetAsBoolArray();
                     break;
 
                 case DataType.TypeDuration:
                 case DataType.TypeDurationArray:
-                    arrayValue = GetAsDurationArray();
+                    arrayValue = (Array)GetAsDurationArray();
                     break;
 
                 // ReSharper disable RedundantCaseLabel
@@ -46,69 +46,69 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
                 case DataType.TypeByteArray:
                 case DataType.TypeByteStringArray:
                     // ReSharper restore RedundantCaseLabel
-                    arrayValue = GetAsByteArray();
+                    arrayValue = (Array)GetAsByteArray();
                     break;
 
                 case DataType.TypeSByte:
                 case DataType.TypeSByteArray:
-                    arrayValue = GetAsSByteArray();
+                    arrayValue = (Array)GetAsSByteArray();
                     break;
 
                 case DataType.TypeInt16:
                 case DataType.TypeInt16Array:
-                    arrayValue = GetAsInt16Array();
+                    arrayValue = (Array)GetAsInt16Array();
                     break;
 
                 case DataType.TypeUInt16:
                 case DataType.TypeUInt16Array:
-                    arrayValue = GetAsUInt16Array();
+                    arrayValue = (Array)GetAsUInt16Array();
                     break;
 
                 case DataType.TypeInt32:
                 case DataType.TypeInt32Array:
-                    arrayValue = GetAsInt32Array();
+                    arrayValue = (Array)GetAsInt32Array();
                     break;
 
                 case DataType.TypeUInt32:
                 case DataType.TypeUInt32Array:
-                    arrayValue = GetAsUInt32Array();
+                    arrayValue = (Array)GetAsUInt32Array();
                     break;
 
                 case DataType.TypeInt64:
                 case DataType.TypeInt64Array:
-                    arrayValue = GetAsInt64Array();
+                    arrayValue = (Array)GetAsInt64Array();
                     break;
 
                 case DataType.TypeUInt64:
                 case DataType.TypeUInt64Array:
-                    arrayValue = GetAsUInt64Array();
+                    arrayValue = (Array)GetAsUInt64Array();
                     break;
 
                 case DataType.TypeFloat:
                 case DataType.TypeFloatArray:
-                    arrayValue = GetAsFloatArray();
+                    arrayValue = (Array)GetAsFloatArray();
                     break;
 
                 case DataType.TypeDouble:
                 case DataType.TypeDoubleArray:
-                    arrayValue = GetAsDoubleArray();
+                    arrayValue = (Array)GetAsDoubleArray();
                     break;
 
                 case DataType.TypeLocalizedText:
                 case DataType.TypeLocalizedTextArray:
                 case DataType.TypeString:
                 case DataType.TypeStringArray:
-                    arrayValue = GetAsStringArray();
+                    arrayValue = (Array)GetAsStringArray();
                     break;
 
                 case DataType.TypeDateTime:
                 case DataType.TypeDateTimeArray:
-                    arrayValue = GetAsDateTimeArray();
+                    arrayValue = (Array)GetAsDateTimeArray();
                     break;
 
                 case DataType.TypeGuid:
                 case DataType.TypeGuidArray:
-                    arrayValue = GetAsGuidArray();
+                    arrayValue = (Array)GetAsGuidArray();
                     break;
 
                 case DataType.TypeEnum:
