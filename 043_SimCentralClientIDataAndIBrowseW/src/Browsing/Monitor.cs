@@ -6,7 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Entities.BrowseFilters;
+using static Ixvoto.Utilities.Entities.BrowseFilters;
 using Ixvoto.Utilities.Memory;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
@@ -581,7 +581,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
             {
                 var sortProperty = new SortProperty
                 {
-                    Ascending = sortAttribute.SortOrder == SortOrder.Ascending,
+                    Ascending = sortAttribute.SortOrder == Filter.SortOrder.Ascending,
                     PropertyName = sortAttribute.Name
                 };
                 request.SortOrder.Add(sortProperty);

@@ -15,65 +15,65 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
         public static ValueDataType GetDataType(object obj)
         {
             // Only exact runtime types match; a boxed byte, float, decimal or enum, and also null,
-            // fall through to NotAValue.
+            // fall through to TypeString.
             if (obj is string)
             {
-                return ValueDataType.String;
+                return ValueDataType.TypeString;
             }
 
             if (obj is short)
             {
-                return ValueDataType.Int16;
+                return ValueDataType.TypeShort;
             }
 
             if (obj is int)
             {
-                return ValueDataType.Int32;
+                return ValueDataType.TypeInt;
             }
 
             if (obj is long)
             {
-                return ValueDataType.Int64;
+                return ValueDataType.TypeLong;
             }
 
             if (obj is ushort)
             {
-                return ValueDataType.UInt16;
+                return ValueDataType.TypeUnsignedShort;
             }
 
             if (obj is uint)
             {
-                return ValueDataType.UInt32;
+                return ValueDataType.TypeUnsignedInt;
             }
 
             if (obj is ulong)
             {
-                return ValueDataType.UInt64;
+                return ValueDataType.TypeUnsignedLong;
             }
 
-            // Only double is matched, so a float yields NotAValue and is not widened.
+            // Only double is matched, so a float yields TypeString and is not widened.
             if (obj is double)
             {
-                return ValueDataType.Double;
+                return ValueDataType.TypeDouble;
             }
 
             if (obj is System.Guid)
             {
-                return ValueDataType.UUID;
+                return ValueDataType.TypeGuid;
             }
 
             if (obj is bool)
             {
-                return ValueDataType.Boolean;
+                return ValueDataType.TypeBoolean;
             }
 
             if (obj is System.DateTime)
             {
-                return ValueDataType.DateTime;
+                return ValueDataType.TypeDateTime;
             }
 
-            // default case - unrecognized
-            return ValueDataType.NotAValue;
+            // default case - unrecognized: the V3 value types have no "not a value", so it goes as text
+            return ValueDataType.TypeString;
         }
     }
 }

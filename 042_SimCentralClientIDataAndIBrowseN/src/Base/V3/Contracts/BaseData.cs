@@ -78,6 +78,37 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contract
             }
         }
 
+        /// <summary>
+        /// Zero when the other result reports the same: success, result code and messages.
+        /// </summary>
+        public int CompareTo(ArchestrAResult other)
+        {
+            if (other == null)
+            {
+                return 1;
+            }
+
+            int compared = this.Success.CompareTo(other.Success);
+            if (compared == 0)
+            {
+                compared = this.ResultCode.CompareTo(other.ResultCode);
+            }
+
+            return compared != 0 ? compared : string.CompareOrdinal(Texts(this), Texts(other));
+        }
+
+        private static string Texts(ArchestrAResult result)
+        {
+            var all = new System.Collections.Generic.List<LocalizedText>();
+            foreach (LocalizedTextCollection messages in new[] { result.ErrorMessages, result.InformationMessages, result.SuccessMessages })
+            {
+                all.AddRange(messages ?? new LocalizedTextCollection());
+                all.Add(null);
+            }
+
+            return string.Join("\n", all.ConvertAll(m => m == null ? "|" : m.Text));
+        }
+
         private static LocalizedTextCollection Append(LocalizedTextCollection target, System.Collections.Generic.IEnumerable<LocalizedText> messages)
         {
             if (messages == null)
