@@ -27,5 +27,8 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Configuration
         WSHttp,
 
         Msmq,
+
+        // No binding: a discovery scope without a binding part.
+        None,
     }
 }

@@ -5,7 +5,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Contracts
     using System;
     using SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data;
     using SimCentral.Client.IConfig.NuGet.ASB.Common.Collections;
-    using SimCentral.Client.IConfig.NuGet.ASB.Common.Utilities;
     using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data;
     using SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Contracts;
     using SimCentral.Client.IConfig.NuGet.ASB.Entities.V1.Data;

@@ -6,7 +6,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Contracts
     using SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data;
     using SimCentral.Client.IConfig.NuGet.ASB.Common.Collections;
     using SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Contracts;
-    using SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.EventArgs;
     using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data;
 
     /// <summary>

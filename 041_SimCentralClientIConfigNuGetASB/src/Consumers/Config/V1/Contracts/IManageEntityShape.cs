@@ -1,7 +1,6 @@
 using SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Client.IConfig.NuGet.ASB.Common.Collections;
 using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data;
-using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.ServiceContracts.Common;
 using SimCentral.Client.IConfig.NuGet.ASB.Entities.V1.Data;
 using System;
 using System.CodeDom.Compiler;

@@ -1,6 +1,5 @@
 using SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data;
-using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.ServiceContracts.Common;
 
 using System;
 using System.CodeDom.Compiler;

@@ -1,4 +1,4 @@
-namespace BraleTro.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Common
+namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Common
 {
     using System;
     using System.CodeDom.Compiler;
@@ -6,13 +6,13 @@ namespace BraleTro.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Common
     using System.ComponentModel;
     using System.ServiceModel;
     using System.ServiceModel.Channels;
-    using BraleTro.Client.IConfig.NuGet.ASB.Base.V3.Data;
-    using BraleTro.Client.IConfig.NuGet.ASB.Common.Collections;
-    using BraleTro.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common;
-    using BraleTro.Client.IConfig.NuGet.ASB.Config.V1.Data;
-	using BraleTro.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Contracts;
-    using BraleTro.Client.IConfig.NuGet.ASB.Entities.V1.Data;
-	using BraleTro.Client.IConfig.NuGet.ASB.SOAP.Common.Properties;
+    using SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data;
+    using SimCentral.Client.IConfig.NuGet.ASB.Common.Collections;
+    using SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common;
+    using SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data;
+	using SimCentral.Client.IConfig.NuGet.ASB.Consumers.Config.V1.Contracts;
+    using SimCentral.Client.IConfig.NuGet.ASB.Entities.V1.Data;
+	using SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Properties;
 
 	[DebuggerStepThrough()]
     [GeneratedCode("System.ServiceModel", "4.0.0.0")]
