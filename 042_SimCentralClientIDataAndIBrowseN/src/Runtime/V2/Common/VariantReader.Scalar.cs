@@ -59,6 +59,14 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
             return First(this.GetAsDoubleArray());
         }
 
+        /// <summary>
+        /// The value as a bool, or null when it holds none.
+        /// </summary>
+        public object GetAsBool()
+        {
+            return First(this.GetAsBoolArray());
+        }
+
         private static object First(object values)
         {
             var array = values as Array;
