@@ -77,6 +77,10 @@ namespace RtsTool {
             }
 
             ColorWriteLine(result.message, result.status);
+            // The program's exit code tells a caller that the command failed (see Program.MainEntry).
+            if (result.status == ServerRunStatus.Error) {
+                Environment.ExitCode = 1;
+            }
 
             return result;
         }

@@ -10,7 +10,6 @@ using RtsTool.Commands;
 using Serilog;
 using SimCentral.Rts.Shared.Container;
 using SimCentral.Rts.Shared.Logging;
-using SimCentral.Rts.Shared.Protocol;
 
 namespace RtsTool {
     /// <summary>
@@ -162,9 +161,10 @@ namespace RtsTool {
                 Console.WriteLine("type --help or /?");
             });
             // Blocking on Result keeps Main synchronous; the value returned is the exit code
-            // produced by System.CommandLine for the chosen handler.
+            // produced by System.CommandLine for the chosen handler, or 1 when that is 0 and the
+            // command reported an error.
             var exitCode= rootCommand.InvokeAsync(args).Result;
-            return exitCode;
+            return exitCode != 0 ? exitCode : Environment.ExitCode;
         }
         
         /// <summary>

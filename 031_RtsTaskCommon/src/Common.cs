@@ -312,7 +312,7 @@ namespace RtsTaskCommon
                 shutdownEvent.Set();
                 shutdownEvent.Dispose();
             }
-            if (process.WaitForExit(Internal.rtsserver_process_shutdown_timeout))
+            if (WaitForExit(process, Internal.rtsserver_process_shutdown_timeout))
             {
                 return true;
             }
@@ -320,9 +320,27 @@ namespace RtsTaskCommon
             {
                 Log.Warning("Killing pid {Pid}, which did not stop in time", process.Id);
                 process.Kill();
-                return process.WaitForExit(Internal.rtsserver_process_shutdown_timeout);
+                return WaitForExit(process, Internal.rtsserver_process_shutdown_timeout);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Mono's Process.WaitForExit returns at once for a process that this one did not start;
+        /// HasExited tells for any process.
+        /// </summary>
+        private static bool WaitForExit(Process process, int timeoutMilliseconds)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!process.HasExited)
+            {
+                if (watch.ElapsedMilliseconds >= timeoutMilliseconds)
+                {
+                    return false;
+                }
+                Thread.Sleep(StartupPollMilliseconds);
+            }
+            return true;
         }
 
         /// <summary>

@@ -41,6 +41,11 @@ namespace RtsTaskCommon
         /// </summary>
         public bool InstallMelnovoRtsService(string username, System.Security.SecureString securePassword)
         {
+            if (!WindowsServicesAvailable())
+            {
+                return false;
+            }
+
             // Refuse to reinstall over an existing service of the same name.
             if (GetServiceController(ctx) != null)
             {
@@ -140,6 +145,11 @@ namespace RtsTaskCommon
         /// </summary>
         public bool UninstallMelnovoRtsService(CommonContext ctx)
         {
+            if (!WindowsServicesAvailable())
+            {
+                return false;
+            }
+
             var controller = GetServiceController(ctx);
             if (controller == null)
             {
@@ -178,6 +188,21 @@ namespace RtsTaskCommon
             }
             return true;
 
+        }
+
+        /// <summary>
+        /// The RTS service is a Windows service; elsewhere installing and uninstalling it say so and
+        /// fail.
+        /// </summary>
+        public static bool IsSupported => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        private bool WindowsServicesAvailable()
+        {
+            if (!IsSupported)
+            {
+                Log.Error("The RTS service needs Windows services, which this system does not have.");
+            }
+            return IsSupported;
         }
 
         /// <summary>

@@ -79,7 +79,14 @@ namespace RtsTaskCommon
                 Console.WriteLine("Version: {0}", ctx.GetProductNameVersionAndChannel());
 
                 // Service status first (or Service Error if things go wrong)
-                serviceSupport.LogStatus(ctx);
+                if (ServiceSupport.IsSupported)
+                {
+                    serviceSupport.LogStatus(ctx);
+                }
+                else
+                {
+                    Console.WriteLine("Service status: not available (Windows services are needed)");
+                }
             }
 
             // RTS status for all configured Hosts and RTS servers (if running)

@@ -34,7 +34,7 @@ namespace RtsTool.Commands
             // from them.
             containerSettings.RtsSettingsFilePath = settingsFile;
             containerSettings.InternalSettingsFilePath = internalSettingsFile;
-            ctx.Initialize(autoLoadProject: true);
+            ctx.Initialize(startLogClient: true);
 
             return Execute(server, instanceName);
         }

@@ -33,7 +33,7 @@ namespace RtsTool.Commands
             // settings from these files.
             containerSettings.RtsSettingsFilePath = settingsFile;
             containerSettings.InternalSettingsFilePath = internalSettingsFile;
-            ctx.Initialize(autoLoadProject: true);
+            ctx.Initialize(startLogClient: true);
 
             return Execute(server);
         }

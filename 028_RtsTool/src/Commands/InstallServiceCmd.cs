@@ -37,7 +37,7 @@ namespace RtsTool.Commands
             // The paths must be set before ctx.Initialize, which loads the settings from them.
             containerSettings.RtsSettingsFilePath = settingsFile;
             containerSettings.InternalSettingsFilePath = internalSettingsFile;
-            ctx.Initialize(autoLoadProject: true);
+            ctx.Initialize(startLogClient: true);
 
             return Execute();
         }

@@ -72,8 +72,8 @@ namespace RtsTool.Commands
             containerSettings.InternalSettingsFilePath = internalSettingsFile;
 
             ctx.Initialize(
-                autoLoadProject: true,
-                Action: (internalSettings, rtsSettings) =>
+                startLogClient: true,
+                settingsConfigurator: (internalSettings, rtsSettings) =>
                 {
                     //Change the log level for commands where console output should only contains the sequences.
                     if (all && !string.IsNullOrEmpty(format))
@@ -129,8 +129,8 @@ namespace RtsTool.Commands
                 return (null, ServerRunStatus.Error);
             }
 
-            // Format is lower-cased so CSV, Json and similar match. A null format throws here.
-            await OuputListResult(all, output, format.ToLower(CultureInfo.InvariantCulture), channelRtsWebUi).ConfigureAwait(false);
+            // Format is lower-cased so CSV, Json and similar match. Without -f the list is text.
+            await OuputListResult(all, output, (format ?? string.Empty).ToLower(CultureInfo.InvariantCulture), channelRtsWebUi).ConfigureAwait(false);
 
             await channelRtsWebUi.ShutdownAsync().ConfigureAwait(false);
 
