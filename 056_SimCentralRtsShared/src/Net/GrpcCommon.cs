@@ -104,10 +104,12 @@ namespace SimCentral.Rts.Shared.Net
 
         /// <summary>
         /// The server uses insecure credentials. When binding fails, the returned server is null.
+        /// gRPC would share a port with another process on Linux (SO_REUSEPORT); it is switched off
+        /// so that a port in use fails to bind, as on Windows.
         /// </summary>
         public (Server server, GrpcListenResponse response) Start(string host, int port, IEnumerable<ServerServiceDefinition> serviceDefinitions)
         {
-            Server grpcServer = new();
+            Server grpcServer = new(new[] { new ChannelOption(ChannelOptions.SoReuseport, 0) });
 
             grpcServer.Ports.Add(host, port, ServerCredentials.Insecure);
 
