@@ -92,8 +92,8 @@ namespace ScriptHost.Tests
                 sample = updates.ResponseStream.Current.Sequences.Single(s => s.SequenceName == "Sample");
             }
             CustomFieldRec field = Assert.Single(sample.Customfields);
-            Assert.Equal("LastTimestamp", field.FieldName);
-            Assert.Equal("2024-01-01 05:00:00", field.FieldValue);
+            Assert.Equal("SimStatus", field.FieldName);
+            Assert.Equal("Ran for 2024-01-01 05:00:00", field.FieldValue);
             await channel.ShutdownAsync();
         }
     }

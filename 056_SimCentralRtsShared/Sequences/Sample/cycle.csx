@@ -9,7 +9,8 @@ bool Init()
 bool Run()
 {
     Log.Information("Run {Sequence} for {Timestamp}", SequenceName, HistTimestamp);
-    Activity.SetFieldValue("LastTimestamp", HistTimestamp.ToString("yyyy-MM-dd HH:mm:ss"));
+    // RtsTool list shows the field SimStatus.
+    Activity.SetFieldValue("SimStatus", "Ran for " + HistTimestamp.ToString("yyyy-MM-dd HH:mm:ss"));
     return true;
 }
 
