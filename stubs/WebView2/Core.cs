@@ -78,15 +78,12 @@ namespace Microsoft.Web.WebView2.Core
 
     public class CoreWebView2NavigationCompletedEventArgs : EventArgs
     {
-        internal CoreWebView2NavigationCompletedEventArgs(bool isSuccess, int httpStatusCode)
+        internal CoreWebView2NavigationCompletedEventArgs(bool isSuccess)
         {
             IsSuccess = isSuccess;
-            HttpStatusCode = httpStatusCode;
         }
 
         public bool IsSuccess { get; }
-
-        public int HttpStatusCode { get; }
     }
 
     public enum CoreWebView2ClientCertificateKind

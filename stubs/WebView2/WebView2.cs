@@ -64,7 +64,7 @@ namespace Microsoft.Web.WebView2.WinForms
                 }
                 catch (HttpRequestException e)
                 {
-                    Show(uri, e.Message, false, 0);
+                    Show(uri, e.Message, false);
                     return;
                 }
 
@@ -77,17 +77,17 @@ namespace Microsoft.Web.WebView2.WinForms
                         continue;
                     }
 
-                    Show(uri, await response.Content.ReadAsStringAsync(), response.IsSuccessStatusCode, status);
+                    Show(uri, await response.Content.ReadAsStringAsync(), response.IsSuccessStatusCode);
                     return;
                 }
             }
         }
 
-        private void Show(Uri uri, string text, bool success, int status)
+        private void Show(Uri uri, string text, bool success)
         {
             _source = uri;
             _page.Text = text;
-            NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs(success, status));
+            NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs(success));
         }
     }
 }

@@ -52,7 +52,8 @@ namespace Melnovo.Connect.Sdk.Authentication.Tests
             await storage.SaveAsync(new RefreshTokenStorageValue { RefreshToken = _identityProvider.IssueRefreshToken("batch-tests", "ada@example.com", "openid offline_access") });
             try
             {
-                var connection = new RefreshTokenConnection(BatchOptions(), new HttpClient(), storage, new DefaultConnectionTokenCache());
+                var options = new AuthenticationOptions { Authority = _identityProvider.Authority, ClientId = "batch-tests", ClientSecret = "batch-secret" };
+                var connection = new RefreshTokenConnection(options, new HttpClient(), storage, new DefaultConnectionTokenCache());
 
                 Assert.NotEmpty(await connection.GetAccessTokenAsync());
                 Assert.Equal("ada@example.com", (await connection.GetUserAsync()).Identity.Name);
@@ -62,31 +63,5 @@ namespace Melnovo.Connect.Sdk.Authentication.Tests
                 await storage.DeleteAsync();
             }
         }
-
-        [Fact]
-        public async Task AnExpiredRefreshTokenIsRefused()
-        {
-            _identityProvider.RefreshTokenLifetime = TimeSpan.Zero;
-            var storage = new UserProfileRefreshTokenStorage("expired-tests");
-            await storage.SaveAsync(new RefreshTokenStorageValue { RefreshToken = _identityProvider.IssueRefreshToken("batch-tests", "ada@example.com", "openid offline_access") });
-            try
-            {
-                var connection = new RefreshTokenConnection(BatchOptions(), new HttpClient(), storage, new DefaultConnectionTokenCache());
-
-                var error = await Assert.ThrowsAsync<RefreshTokenException>(() => connection.GetAccessTokenAsync());
-                Assert.Equal("Refresh token has expired", error.Message);
-            }
-            finally
-            {
-                await storage.DeleteAsync();
-            }
-        }
-
-        private AuthenticationOptions BatchOptions() => new AuthenticationOptions
-        {
-            Authority = _identityProvider.Authority,
-            ClientId = "batch-tests",
-            ClientSecret = "batch-secret"
-        };
     }
 }

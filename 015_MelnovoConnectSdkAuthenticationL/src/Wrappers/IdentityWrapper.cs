@@ -18,6 +18,7 @@ namespace Melnovo.Connect.Sdk.Authentication.Legacy.Wrappers
     public class IdentityWrapper : IIdentityWrapper
     {
         private readonly HttpClient _httpClient = new HttpClient();
+        private readonly OidcProtocolHandler _protocol;
         private readonly string _authority;
         private readonly string _scope;
         private readonly string _scopeSecret;
@@ -27,18 +28,13 @@ namespace Melnovo.Connect.Sdk.Authentication.Legacy.Wrappers
             _authority = authority;
             _scope = scope;
             _scopeSecret = scopeSecret;
+            _protocol = new OidcProtocolHandler(_httpClient);
         }
 
         public async Task<DiscoveryDocumentDetails> GetDiscoveryDocumentAsync()
         {
             var disco = await DiscoverAsync();
-            return new DiscoveryDocumentDetails
-            {
-                Issuer = disco.Issuer,
-                IntrospectionEndpoint = disco.IntrospectionEndpoint,
-                UserInfoEndpoint = disco.UserInfoEndpoint,
-                JwksUri = disco.JwksUri
-            };
+            return new DiscoveryDocumentDetails { Issuer = disco.Issuer };
         }
 
         public async Task<IntrospectDetails> IntrospectAsync(string token)
@@ -69,13 +65,7 @@ namespace Melnovo.Connect.Sdk.Authentication.Legacy.Wrappers
         {
             var disco = await DiscoverAsync();
             using var request = new UserInfoRequest { Address = disco.UserInfoEndpoint, Token = token };
-            var response = await _httpClient.GetUserInfoAsync(request);
-            if (response.IsError)
-            {
-                throw new OidcProtocolException("Failed to load the user info: " + response.Error, response.HttpStatusCode);
-            }
-
-            return new UserInfoDetails { Claims = response.Claims };
+            return new UserInfoDetails { Claims = (await _protocol.GetUserInfoAsync(request)).Claims };
         }
 
         public async Task<ICollection<SecurityKey>> GetSigningKeys()
@@ -91,14 +81,6 @@ namespace Melnovo.Connect.Sdk.Authentication.Legacy.Wrappers
             return handler.ValidateToken(token, validationParameters, out _).Claims;
         }
 
-        private async Task<DiscoveryDocumentResponse> DiscoverAsync()
-        {
-            var disco = await _httpClient.GetDiscoveryDocumentAsync(_authority);
-            if (disco.IsError)
-            {
-                throw new OidcProtocolException("Error retrieving the OIDC Discovery Document: " + disco.Error);
-            }
-            return disco;
-        }
+        private Task<DiscoveryDocumentResponse> DiscoverAsync() => _protocol.GetDiscoveryDocumentAsync(_authority, true);
     }
 }
