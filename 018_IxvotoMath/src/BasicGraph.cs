@@ -149,7 +149,7 @@ namespace Ixvoto.Math
         /// </summary>
         /// <param name="incidence">The input list to transpose.</param>
         /// <returns>IReadOnlyList&lt;System.Int32&gt;[].</returns>
-        public static IReadOnlyList<int>[] Transpose(IReadOnlyList<IEnumerable<int>> incidence)
+        public static IReadOnlyList<int>[] Transpose(this IReadOnlyList<IEnumerable<int>> incidence)
 
         {
             var count = incidence.Count;

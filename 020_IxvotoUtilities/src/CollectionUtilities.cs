@@ -117,22 +117,5 @@ namespace Ixvoto.Utilities
 
             return result;
         }
-    
-        /// <summary>
-        /// For a graph given as the nodes each node links to, the nodes that link to each node.
-        /// </summary>
-        public static IReadOnlyList<int>[] Transpose(this IReadOnlyList<HashSet<int>> incidence)
-        {
-            var result = Enumerable.Range(0, incidence.Count).Select(_ => new List<int>()).ToArray();
-            for (int i = 0; i < incidence.Count; i++)
-            {
-                foreach (var j in incidence[i])
-                {
-                    result[j].Add(i);
-                }
-            }
-
-            return result;
-        }
     }
 }

@@ -23,14 +23,16 @@ namespace HydraulicDLL.Tests
         //   F = ((u*rw1+rw)/rw)^1.8/(1-KappaL)^2.5 = 1.21501; FFluoi 71.4 < 350 so fHdl 1;
         //   Re = Fvd*sqrt(2)*0.016/0.01*1000 = 3506.1, dry = (Aof+Bof/Re)*Fvd^2/0.016/100 = 0.508113,
         //   dp = dry/0.9875^2.5*F = 0.63709 mbar/m; holdup = KappaL/(1-dp/12)^0.15 = 0.033954.
+        private static PackingHydraulic M250Y() => new PackingHydraulic
+        {
+            Param1 = 9, Param2 = 0.5, Param3 = 1.0, Param4 = 1500, Param5 = 1500,
+            Param6 = 2, Param7 = 800, Param8 = 0.01, Param9 = 0.5, Param10 = 20
+        };
+
         [Fact]
         public void CalcStart_M250Y_GivesCapacityPressureDropAndHoldup()
         {
-            var p = new PackingHydraulic
-            {
-                Param1 = 9, Param2 = 0.5, Param3 = 1.0, Param4 = 1500, Param5 = 1500,
-                Param6 = 2, Param7 = 800, Param8 = 0.01, Param9 = 0.5, Param10 = 20
-            };
+            var p = M250Y();
 
             p.CalcStart();
 
@@ -45,11 +47,7 @@ namespace HydraulicDLL.Tests
         [Fact]
         public void CalcStart_IndexNotInPackingTable_ThrowsAndKeepsLastResults()
         {
-            var p = new PackingHydraulic
-            {
-                Param1 = 9, Param2 = 0.5, Param3 = 1.0, Param4 = 1500, Param5 = 1500,
-                Param6 = 2, Param7 = 800, Param8 = 0.01, Param9 = 0.5, Param10 = 20
-            };
+            var p = M250Y();
             p.CalcStart();
 
             p.Param1 = 23; // a gap in the table's sparse keys

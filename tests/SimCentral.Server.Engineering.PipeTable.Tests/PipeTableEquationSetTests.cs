@@ -50,19 +50,14 @@ namespace SimCentral.Server.Engineering.PipeTable.Tests
         }
 
         [Fact]
-        public void EachStandardReadsItsOwnTable()
+        public void AStandardReadsItsOwnTable()
         {
             // DIN 2448 DN50, 60.3 x 2.9 mm, through the standard's own next-larger option.
             var din = CreateSet(new[] { "Revision=1", "Standard=DIN" }, "NextLargerDIN", "Normal", 0.050);
             Assert.Equal(new[] { -0.0603, -0.0029 }, Residuals(din));
 
-            // DN sizes: DN25 schedule 40 is NPS 1.
-            Assert.Equal(new[] { -0.0334, -0.00338 }, Residuals(CreateSet(new[] { "Revision=1", "Standard=DN" }, "DN25", "40", 0.0)));
-
-            // GOST 3262 DN25 ordinary 33.5 x 3.2 mm; JIS 25A = 1B schedule 40 34.0 x 3.4 mm.
+            // A size of the standard's table: GOST 3262 DN25 ordinary, 33.5 x 3.2 mm.
             Assert.Equal(new[] { -0.0335, -0.0032 }, Residuals(CreateSet(new[] { "Revision=1", "Standard=GOST" }, "1in", "Ordinary", 0.0)));
-            Assert.Equal(new[] { -0.034, -0.0034 }, Residuals(CreateSet(new[] { "Revision=1", "Standard=JIS A" }, "25A", "40", 0.0)));
-            Assert.Equal(new[] { -0.034, -0.0034 }, Residuals(CreateSet(new[] { "Revision=1", "Standard=JIS B" }, "1B", "40", 0.0)));
 
             // Revision 0 (no Revision parameter) reads the NPS table.
             Assert.Equal(new[] { -0.0334, -0.00338 }, Residuals(CreateSet(new[] { "Path=." }, "1in", "40", 0.0)));

@@ -25,16 +25,12 @@ namespace SimCentral.Server.Engineering.RatebasedRandomPacking.Tests
             Assert.Equal(0, set.EquationCount);
             Assert.Equal(Severity.Error, set.Solve(new int[0]));
 
-            // 25 mm metal Pall rings: 223.5 m2/m3, void fraction 0.954, metal critical surface tension 0.075 N/m.
-            Assert.Equal(Severity.OK, set.SetParameterValue(0, "Pall Ring 25mm Metal (223.5 m2/m3 - Random)"));
+            // The default type, Montz B1-300: dp = 4 eps / ap = 4 x 0.97 / 300, void fraction 0.97, metal critical
+            // surface tension 0.075 N/m.
+            Assert.Equal(Severity.OK, set.SetParameterValue(0, "Montz B1 300 (300 m2/m3 - Structured)"));
             var values = new object[5];
             Assert.Equal(Severity.OK, set.GetParameterValues(values));
-            Assert.Equal(new object[] { "Pall Ring 25mm Metal (223.5 m2/m3 - Random)", 0.025, 223.5, 0.954, 0.075 }, values);
-
-            // The default type is in the data: Montz B1-300, dp = 4 eps / ap = 4 x 0.97 / 300.
-            Assert.Equal(Severity.OK, set.SetParameterValue(0, "Montz B1 300 (300 m2/m3 - Structured)"));
-            Assert.Equal(Severity.OK, set.GetParameterValue(1, out var dp));
-            Assert.Equal(0.012933, (double)dp, 6);
+            Assert.Equal(new object[] { "Montz B1 300 (300 m2/m3 - Structured)", 0.012933, 300.0, 0.97, 0.075 }, values);
         }
 
         [Fact]

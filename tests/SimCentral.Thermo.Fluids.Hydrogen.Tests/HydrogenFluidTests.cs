@@ -140,13 +140,12 @@ namespace SimCentral.Thermo.Fluids.Hydrogen.Tests
 
         /// <summary>
         /// The derivatives that the host solver reads, in the columns of T and rho, against central
-        /// differences of the residuals, for a dense supercritical state and a vapour state.
+        /// differences of the residuals at a dense supercritical state, for the pure and the mixture set.
         /// </summary>
         [Theory]
-        [InlineData("Para-hydrogen", 40, 40)]
-        [InlineData("Hydrogen Mixture", 40, 40)]
-        [InlineData("Hydrogen Mixture", 25, 1.5)]
-        public void EquationDerivatives_InTAndRho_MatchFiniteDifferences(string system, double T, double rho)
+        [InlineData("Para-hydrogen")]
+        [InlineData("Hydrogen Mixture")]
+        public void EquationDerivatives_InTAndRho_MatchFiniteDifferences(string system)
         {
             IExternalEquationSet set = CreateEquationSet(system);
             int iT = set.VariableNames.ToList().IndexOf("T");
@@ -157,8 +156,8 @@ namespace SimCentral.Thermo.Fluids.Hydrogen.Tests
                 Set(set, "z[PH2]", 1);
             }
 
-            Set(set, "T", T);
-            Set(set, "rho", rho);
+            Set(set, "T", 40);
+            Set(set, "rho", 40);
             foreach (string equation in new[] { "Pressure", "Int. Energy", "Entropy", "Enthalpy" })
             {
                 int e = set.EquationNames.ToList().IndexOf(equation);

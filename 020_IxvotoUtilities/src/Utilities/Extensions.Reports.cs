@@ -16,7 +16,7 @@ namespace Ixvoto.Utilities.Utilities
         /// </summary>
         public static bool IsNullOrEmpty<T>(IEnumerable<T> values)
         {
-            return values == null || !values.Any();
+            return CollectionUtilities.IsNullOrEmpty(values);
         }
 
         /// <summary>

@@ -23,20 +23,13 @@ namespace SolutionEngine.SolutionEngine
         {
             Converged = converged;
             HomotopyVariableValue = homotopyVariableValue;
-            Psi = psi;
             Runtime = runtime;
-            BoundData = boundData;
             VariableName = variableName;
             FractionStepAttempted = stepAttempted;
             Iteration = iteration;
             Cosine = cosine;
             TotalDistanceCovered = totalDistanceCovered;
-            FailedUsingFailFast = failedUsingFailFast;
-            ReusedJacobians = reusedJacobians;
             FailedBlockId = failedBlockId;
-            FailedBlockSize = failedBlockSize;
-            CallsToInitialize = callsToInitialize;
-            LastFailedCount = lastFailedCount;
             IterationCount = totalFailedCount;
         }
 
@@ -44,11 +37,7 @@ namespace SolutionEngine.SolutionEngine
 
         public double HomotopyVariableValue { get; }
 
-        public double Psi { get; }
-
         public long Runtime { get; }
-
-        public ContinuationPredictor.BoundExtrapolationData BoundData { get; }
 
         public string VariableName { get; }
 
@@ -60,17 +49,7 @@ namespace SolutionEngine.SolutionEngine
 
         public double TotalDistanceCovered { get; }
 
-        public bool FailedUsingFailFast { get; }
-
-        public int ReusedJacobians { get; }
-
         public BlockId FailedBlockId { get; }
-
-        public int FailedBlockSize { get; }
-
-        public int CallsToInitialize { get; }
-
-        public int LastFailedCount { get; }
 
         /// <summary>
         /// The inner solver's iterations in this step.

@@ -19,10 +19,9 @@ namespace SolutionEngine.SolutionEngine
         /// </summary>
         public class BoundExtrapolationData
         {
-            public BoundExtrapolationData(double fractionToBound, int variableIndex)
+            public BoundExtrapolationData(double fractionToBound)
             {
                 FractionToBound = fractionToBound;
-                VariableIndex = variableIndex;
             }
 
             /// <summary>
@@ -30,16 +29,6 @@ namespace SolutionEngine.SolutionEngine
             /// means no bound is in the way.
             /// </summary>
             public double FractionToBound { get; }
-
-            /// <summary>
-            /// Local index of the variable that limits the step, or -1.
-            /// </summary>
-            public int VariableIndex { get; }
-
-            public override string ToString()
-            {
-                return VariableIndex < 0 ? "none" : string.Format("{0:G4} (var {1})", FractionToBound, VariableIndex);
-            }
         }
 
         private readonly double startingValue;
@@ -63,7 +52,7 @@ namespace SolutionEngine.SolutionEngine
             this.boundData = MissingBoundData;
         }
 
-        public BoundExtrapolationData MissingBoundData { get; } = new BoundExtrapolationData(double.PositiveInfinity, -1);
+        public BoundExtrapolationData MissingBoundData { get; } = new BoundExtrapolationData(double.PositiveInfinity);
 
         public double Range => finishingValue - startingValue;
 
@@ -157,7 +146,7 @@ namespace SolutionEngine.SolutionEngine
                 double room = change > 0 ? upperBounds[i] - values[i] : values[i] - lowerBounds[i];
                 if (change != 0 && !double.IsInfinity(room) && room / Math.Abs(change) < boundData.FractionToBound)
                 {
-                    boundData = new BoundExtrapolationData(room / Math.Abs(change), i);
+                    boundData = new BoundExtrapolationData(room / Math.Abs(change));
                 }
             }
 
