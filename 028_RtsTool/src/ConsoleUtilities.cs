@@ -23,7 +23,7 @@ namespace RtsTool {
         }
 
         /// <summary>
-        /// Never throws for command failures; every path ends in a printed message and an ERROR
+        /// Never throws for command failures; every path ends in a printed message and an Error
         /// status, or the command's own result.
         /// </summary>
         public async Task<(string message, ServerRunStatus status)> WriteCommandResponse(Func<Task<(string message, ServerRunStatus status)>> command) {

@@ -72,7 +72,7 @@ namespace RtsTool {
                     ReplyStatus = replyStatus
                     };
             }
-            // In service mode the reply keeps the Unknown status unless the service was found
+            // In service mode the reply keeps the Info status unless the service was found
             // stopped and reached Running.
             if (startAsService) {
                 // start as a service
@@ -136,7 +136,7 @@ namespace RtsTool {
             port.Value.Initialize(resolvedServerName);
 
             // An empty shutdown event name in the port data is taken to mean no server is running,
-            // and the stop ends here with AlreadyStopped.
+            // and the stop ends here with Warn.
             if (string.IsNullOrEmpty(port.Value.ConnectionInfo.ShutdownEventName)) {
                 Log.Warning("RTS server is not running at this time.");
                 return new StatusReply {

@@ -231,7 +231,7 @@ namespace RtsServer
 				else
 				{
 					// Any other listen result, including a fatal one, counts as served and stops
-					// the loop; AddrInUse on a fixed port also lands here.
+					// the loop; FailedToBindPort on a fixed port also lands here.
 					serveSucceeded = true;
 					break; // success or fatal error (eg. fail to load server credentials)
 				}

@@ -344,8 +344,8 @@ namespace ScriptHost {
         }
 
         void ReplyToServer(IServerStreamWriter<Simcentralrts.ScriptHostRunSequenceReply> responseStream, ScriptState<object> callState, bool scriptHostShutdownRequested) {
-            // Only a script whose return value is the boolean true counts as Success; a null
-            // state, a non-bool result or false all report Trigger.
+            // Only a script whose return value is the boolean true counts as Succeeded; a null
+            // state, a non-bool result or false all report Failed.
             Simcentralrts.ScriptRunStatus status = callState?.ReturnValue is bool b && b ? Simcentralrts.ScriptRunStatus.Succeeded : Simcentralrts.ScriptRunStatus.Failed;
             diagnosticsState.Set("ReplyToServer", "Before - Status: {0}, ScriptHostShutdownRequested: {1}", status, scriptHostShutdownRequested);
             // Blocks until the reply is written, so the reply goes out while the lock taken by the
@@ -404,7 +404,7 @@ namespace ScriptHost {
             OuterState outerScriptState;
             switch (scriptEvent) {
                 case Simcentralrts.ScriptEvent.Init:
-                    // A Trigger reloads the script when its file write time differs from the one
+                    // An Init reloads the script when its file write time differs from the one
                     // stored with the state; the old global is disposed first so it is not leaked
                     // when the entry is replaced.
                     if (outerStates.TryGetValue(scriptPath, out outerScriptState) && File.GetLastWriteTime(scriptPath) != outerScriptState.LastWriteTime) {
@@ -417,7 +417,7 @@ namespace ScriptHost {
                     }
                     if (outerScriptState == null) {
                         // States whose script failed are still stored after the error is handled,
-                        // so later non-Trigger events find the entry instead of aborting.
+                        // so later non-Init events find the entry instead of aborting.
                         outerScriptState = maker();
 
                         if (outerScriptState.ScriptState.Exception != null)
@@ -426,7 +426,7 @@ namespace ScriptHost {
                     }
                     break;
 
-                // Any event other than Trigger needs a state created by an earlier Trigger;
+                // Any event other than Init needs a state created by an earlier Init;
                 // without one the event is logged and null is returned to the caller.
                 default:
                     if (!outerStates.TryGetValue(scriptPath, out outerScriptState)) {

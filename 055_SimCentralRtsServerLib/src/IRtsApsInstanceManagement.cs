@@ -6,7 +6,6 @@ namespace SimCentral.Rts.ServerLib
     public interface IRtsApsInstanceManagement
     {
         void Initialize();
-        void ValidateApsInstances();
         IEnumerable<string> GetInstances();
         void CreateInstance(string instanceName);
         void DeleteInstance(string instanceName, bool moveToBackupLocation = true);

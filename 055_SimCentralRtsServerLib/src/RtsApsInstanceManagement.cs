@@ -253,7 +253,7 @@ namespace SimCentral.Rts.ServerLib
             var scriptHostStatus = systemstatus.GetScriptHostStatusList();
 
             // The instance counts as running only when some status record has the same host name,
-            // ignoring case, and its APS status is Up. Any other status lets the delete go ahead.
+            // ignoring case, and its APS status is Running. Any other status lets the delete go ahead.
             bool serverExists = scriptHostStatus.Any(shs => shs.ApsStatus == ScriptHostStatusRec.Types.ApsProcessStatus.Running && shs.HostName.Equals(instanceName, StringComparison.OrdinalIgnoreCase));
 
             return serverExists;

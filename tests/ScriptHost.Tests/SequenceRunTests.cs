@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using RtsServer;
 using RtsTaskCommon;
 using SimCentral.Rts.Shared.Container;
-using SimCentral.Rts.Shared.Port;
 using Simcentralrts;
 using Xunit;
 
@@ -56,10 +55,6 @@ namespace ScriptHost.Tests
 
         public void Dispose()
         {
-            // Off Windows a started script host outlives its server: it is stopped by its own port.
-            ScriptHostPort scriptHostPort = container.GetExport<ScriptHostPort>();
-            scriptHostPort.Initialize("default");
-            common.StopScriptHost("default", false, scriptHostPort);
             common.StopServer("default", true);
             container.Dispose();
             Directory.Delete(root, true);

@@ -68,8 +68,8 @@ namespace RtsTool.Commands {
                 var rtsServerSvcClient = common.CreateRtsServerSvcClient(channel);
                 var reply = rtsServerSvcClient.CreateInstance(new Simcentralrts.ServerApsCreateRequest { InstanceName = instanceName });
 #pragma warning restore CA1416
-                // A reply that did not succeed is mapped to AlreadyStopped, not Failed, so callers
-                // see AlreadyStopped for any refused create.
+                // A reply that did not succeed is mapped to Warn, not Error, so callers
+                // see Warn for any refused create.
                 return Task.FromResult((reply.ReplyMessage,
                                         reply.Succeeded ? Simcentralrts.ServerRunStatus.Success :
                                                           Simcentralrts.ServerRunStatus.Warn));

@@ -40,8 +40,8 @@ namespace RtsTool.Commands
         }
 
         /// <summary>
-        /// The command reports the server's reply message and maps the Succeeded flag to Finished
-        /// or Failed. The channel is not shut down here.
+        /// The command reports the server's reply message and maps the Succeeded flag to Success
+        /// or Error. The channel is not shut down here.
         /// </summary>
         internal Task<(string Response, ServerRunStatus ServerRunStatus)> Execute(string server, string instanceName) => consoleUtilities.WriteCommandResponse(
                 () =>

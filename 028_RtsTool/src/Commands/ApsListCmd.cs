@@ -39,7 +39,7 @@ namespace RtsTool.Commands
         }
 
         /// <summary>
-        /// The instances are printed directly to the console. The empty response with Ignore
+        /// The instances are printed directly to the console. The empty response with Info
         /// signals that there is nothing more to print.
         /// </summary>
         internal Task<(string Response, ServerRunStatus ServerRunStatus)> Execute(string server) => consoleUtilities.WriteCommandResponse(

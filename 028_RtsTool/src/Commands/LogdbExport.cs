@@ -100,7 +100,7 @@ namespace RtsTool.Commands
 
                 // Rts WebUI
                 var rtsWebUiChannel = common.RtsWebUiChannel(server);
-                // With no WebUI channel the command returns an empty message and V3 without
+                // With no WebUI channel the command returns an empty message and Error without
                 // sending any request.
                 if (rtsWebUiChannel == null)
                 {
@@ -116,7 +116,7 @@ namespace RtsTool.Commands
                     ToDate = Timestamp.FromDateTimeOffset(toDate),
                 });
                 // Blocking on .Result makes any stream fault surface as an AggregateException.
-                // Only Failure or Complete ends the loop with a result; every other status is just
+                // Only ResultError or ResultCompleted ends the loop with a result; every other status is just
                 // reported.
                 while (callTextResult.ResponseStream.MoveNext(CancellationToken.None).Result)
                 {
@@ -135,7 +135,7 @@ namespace RtsTool.Commands
 
                     // received OK, in progress, loop to wait for complete
                 }
-                // Reached only when the stream ends without a Failure or Complete message.
+                // Reached only when the stream ends without a ResultError or ResultCompleted message.
                 throw new InvalidOperationException("client response failure");
             });
         }

@@ -77,8 +77,8 @@ namespace RtsTool.Commands
 
         /// <summary>
         /// Split from Run so the request can be driven without touching settings or context
-        /// initialisation. It returns V0 only when the server sends Complete. On Failure or a
-        /// missing WebUI channel it returns V3.
+        /// initialisation. It returns Info only when the server sends ResultCompleted. On ResultError or a
+        /// missing WebUI channel it returns Error.
         /// </summary>
         internal Task<(string, Simcentralrts.ServerRunStatus)> Execute(
             string server,
@@ -94,7 +94,7 @@ namespace RtsTool.Commands
                 // Rts WebUI
                 var rtsWebUiChannel = common.RtsWebUiChannel(server);
                 // If no WebUI channel can be built, the command stops here with an empty message
-                // and status V3 instead of throwing.
+                // and status Error instead of throwing.
                 if (rtsWebUiChannel == null)
                 {
                     Log.Warning("Could not establish connection to RTS WebUI");
@@ -105,7 +105,7 @@ namespace RtsTool.Commands
                 using AsyncServerStreamingCall<Simcentralrts.TextResult> callTextResult = client.LogDbImport(
                     new Simcentralrts.Filepath { Filepath_ = filepathServer });
                 // MoveNext is awaited by blocking on .Result, so a stream error comes out wrapped
-                // in an AggregateException. Messages that are neither Failure nor Complete are
+                // in an AggregateException. Messages that are neither ResultError nor ResultCompleted are
                 // only reported, and the loop keeps reading.
                 while (callTextResult.ResponseStream.MoveNext(CancellationToken.None).Result)
                 {
@@ -124,7 +124,7 @@ namespace RtsTool.Commands
 
                     // received OK, in progress, loop to wait for complete
                 }
-                // The server closed the stream without ever sending Failure or Complete, so there
+                // The server closed the stream without ever sending ResultError or ResultCompleted, so there
                 // is no result to return.
                 throw new InvalidOperationException("client response failure");
             });

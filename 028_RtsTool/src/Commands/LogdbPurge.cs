@@ -99,7 +99,7 @@ namespace RtsTool.Commands
 
                 // Rts WebUI
                 var rtsWebUiChannel = common.RtsWebUiChannel(server);
-                // A missing WebUI channel gives an empty message and V3, and nothing is purged.
+                // A missing WebUI channel gives an empty message and Error, and nothing is purged.
                 if (rtsWebUiChannel == null)
                 {
                     Log.Warning("Could not establish connection to RTS WebUI");
@@ -114,7 +114,7 @@ namespace RtsTool.Commands
                     ToDate = Timestamp.FromDateTimeOffset(toDate),
                 });
                 // Blocking reads wrap stream errors in AggregateException. The loop ends only on
-                // Failure, on Complete, or when the stream closes.
+                // ResultError, on ResultCompleted, or when the stream closes.
                 while (callTextResult.ResponseStream.MoveNext(CancellationToken.None).Result)
                 {
                     var r = callTextResult.ResponseStream.Current;
@@ -132,7 +132,7 @@ namespace RtsTool.Commands
 
                     // received OK, in progress, loop to wait for complete
                 }
-                // The stream closed before a Failure or Complete reply arrived.
+                // The stream closed before a ResultError or ResultCompleted reply arrived.
                 throw new InvalidOperationException("client response failure");
             });
         }

@@ -69,7 +69,7 @@ namespace RtsTool.Commands
         }
 
         /// <summary>
-        /// A successful reply always returns an empty message with V0. A missing channel gives V3,
+        /// A successful reply always returns an empty message with Info. A missing channel gives Error,
         /// and an RPC failure propagates from the unary call.
         /// </summary>
         internal Task<(string, Simcentralrts.ServerRunStatus)> Execute(
@@ -84,7 +84,7 @@ namespace RtsTool.Commands
 
                 // Rts WebUI
                 var rtsWebUiChannel = common.RtsWebUiChannel(server);
-                // If the WebUI channel cannot be created, the command returns V3 without sending a
+                // If the WebUI channel cannot be created, the command returns Error without sending a
                 // ping.
                 if (rtsWebUiChannel == null)
                 {

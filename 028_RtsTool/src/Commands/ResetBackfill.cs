@@ -68,7 +68,7 @@ namespace RtsTool.Commands
         }
 
         /// <summary>
-        /// Returns the server's own message and status. A missing sequence name returns V3 without
+        /// Returns the server's own message and status. A missing sequence name returns Error without
         /// contacting the server.
         /// </summary>
         internal Task<(string replyMessage, Simcentralrts.ServerRunStatus replyStatus)> Execute(

@@ -87,8 +87,8 @@ namespace RtsTool.Commands
         }
 
         /// <summary>
-        /// If the stream ends normally or is cancelled, it returns an empty message with V1.
-        /// Argument errors return V3.
+        /// If the stream ends normally or is cancelled, it returns an empty message with Success.
+        /// Argument errors return Error.
         /// </summary>
         internal Task<(string replyMessage, Simcentralrts.ServerRunStatus replyStatus)> Execute(
             string server,

@@ -9,7 +9,6 @@ namespace SimCentral.Rts.Shared.Port
         string ShutdownEventName { get; set; }
         bool AsService { get; set; }
         bool IsPortNumberValid();
-        bool IsValidProcessId();
         Process GetProcess();
     }
 }

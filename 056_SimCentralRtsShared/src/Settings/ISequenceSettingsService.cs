@@ -5,13 +5,5 @@ namespace SimCentral.Rts.Shared.Settings
         (SequenceSettings, string) TryGetSequenceSettings(string sequenceFullName);
 
         (SequenceSettings, string) TryGetSequenceSettingsByPath(string settingsFilePath);
-
-        void WriteJson(string path, SequenceSettings settings);
-
-        void ApplySequenceSettings(string sequenceFullName, SequenceSettings settings);
-
-        string GetSequencesFullPath();
-
-        string ResolvedRtsSettingsPath { get; set; }
     }
 }

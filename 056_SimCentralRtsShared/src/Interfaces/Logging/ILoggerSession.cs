@@ -14,8 +14,6 @@ namespace SimCentral.Rts.Shared.Interfaces.Logging
 
         event EventHandler LogUpdateEvent;
 
-        void LogUpdate(string message);
-
         LoggerConfiguration BuildLoggerConfiguration();
 
         void CreateLogger(LoggerConfiguration loggerConfiguration);
