@@ -11,7 +11,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.asb.iom:3")]
     public class VariantValue : object, System.ComponentModel.INotifyPropertyChanged
     {
-        
         private object itemField;
         
         private VariantValueDataType dataTypeField;
@@ -95,7 +94,5 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.asb.iom:3")]
     public class VariantValueArray
     {
-        [System.Xml.Serialization.XmlElementAttribute("Item", Order=0)]
-        public VariantValueCollection Item { get; set; }
     }
 }

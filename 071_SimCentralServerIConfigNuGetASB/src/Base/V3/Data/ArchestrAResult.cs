@@ -106,47 +106,12 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
             }
         }
 
-        public void AddSuccessMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.SuccessMessages = Append(this.SuccessMessages, new[] { Format(message, arguments) });
-            }
-        }
-
-        public void AddInformationMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.InformationMessages = Append(this.InformationMessages, new[] { Format(message, arguments) });
-            }
-        }
-
         public void AddErrorMessage(string message, params object[] arguments)
         {
             this.Success = false;
             if (!string.IsNullOrEmpty(message))
             {
                 this.ErrorMessages = Append(this.ErrorMessages, new[] { Format(message, arguments) });
-            }
-        }
-
-        /// <summary>
-        /// Adds the exception and its inner exceptions as error messages, with their stack traces
-        /// when ApplicationSettings.CollectStackTracesInResult is set.
-        /// </summary>
-        public void AddException(Exception exception)
-        {
-            for (; exception != null; exception = exception.InnerException)
-            {
-                if (ApplicationSettings.CollectStackTracesInResult)
-                {
-                    this.AddErrorMessage("<Exception><Message>{0}</Message><Source>{1}</Source><StackTrace>{2}</StackTrace></Exception>", exception.Message, exception.Source, exception.StackTrace);
-                }
-                else
-                {
-                    this.AddErrorMessage(exception.Message);
-                }
             }
         }
 

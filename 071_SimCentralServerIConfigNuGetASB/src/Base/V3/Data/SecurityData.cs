@@ -12,20 +12,12 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
     public partial class AuthenticationData : object, System.ComponentModel.INotifyPropertyChanged
     {
         private byte[] dataField;
-        private byte[] initializationVectorField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0, DataType="base64Binary")]
         public byte[] Data
         {
             get { return this.dataField; }
             set { this.dataField = value; this.RaisePropertyChanged("Data"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1, DataType="base64Binary")]
-        public byte[] InitializationVector
-        {
-            get { return this.initializationVectorField; }
-            set { this.initializationVectorField = value; this.RaisePropertyChanged("InitializationVector"); }
         }
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -81,8 +73,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
     {
         private byte[] primeField;
         private byte[] generatorField;
-        private CryptographicHashAlgorithm hashField;
-        private SymmetricEncryptionAlgorithm symmetricAlgorithmField;
         private int keySizeField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0, DataType="base64Binary")]
@@ -97,20 +87,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         {
             get { return this.generatorField; }
             set { this.generatorField = value; this.RaisePropertyChanged("Generator"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public CryptographicHashAlgorithm Hash
-        {
-            get { return this.hashField; }
-            set { this.hashField = value; this.RaisePropertyChanged("Hash"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=3)]
-        public SymmetricEncryptionAlgorithm SymmetricAlgorithm
-        {
-            get { return this.symmetricAlgorithmField; }
-            set { this.symmetricAlgorithmField = value; this.RaisePropertyChanged("SymmetricAlgorithm"); }
         }
 
         [System.Xml.Serialization.XmlElementAttribute(Order=4)]
@@ -168,27 +144,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
                 propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.asb.iom:3")]
-    public enum CryptographicHashAlgorithm
-    {
-        SHA1,
-        SHA256,
-        SHA384,
-        SHA512,
-        MD5
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.asb.iom:3")]
-    public enum SymmetricEncryptionAlgorithm
-    {
-        AES,
-        TripleDES,
-        DES,
-        RC2
     }
 
     /// <summary>

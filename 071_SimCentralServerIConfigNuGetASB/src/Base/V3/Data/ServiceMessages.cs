@@ -109,12 +109,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
             set { this.connectionLifetimeField = ParseLifetime(value); }
         }
 
-        public TimeSpan ConnectionLifetimeTimeSpan
-        {
-            get { return this.connectionLifetimeField; }
-            set { this.connectionLifetimeField = value; }
-        }
-
         public ConnectResponse()
         {
         }
@@ -155,12 +149,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         {
             get { return XmlConvert.ToString(this.newConnectionLifetimeField); }
             set { this.newConnectionLifetimeField = ConnectResponse.ParseLifetime(value); }
-        }
-
-        public TimeSpan NewConnectionLifetimeTimeSpan
-        {
-            get { return this.newConnectionLifetimeField; }
-            set { this.newConnectionLifetimeField = value; }
         }
 
         [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 4)]

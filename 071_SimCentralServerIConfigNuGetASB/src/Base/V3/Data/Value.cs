@@ -49,21 +49,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
             return Convert.ToInt64(this.itemField, CultureInfo.InvariantCulture);
         }
 
-        public int GetInt()
-        {
-            return Convert.ToInt32(this.itemField, CultureInfo.InvariantCulture);
-        }
-
-        public double GetDouble()
-        {
-            return Convert.ToDouble(this.itemField, CultureInfo.InvariantCulture);
-        }
-
-        public bool GetBoolean()
-        {
-            return Convert.ToBoolean(this.itemField, CultureInfo.InvariantCulture);
-        }
-
         public string GetString()
         {
             return Convert.ToString(this.itemField, CultureInfo.InvariantCulture);

@@ -138,20 +138,12 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
     public partial class DuplicateEntityData : object, System.ComponentModel.INotifyPropertyChanged
     {
         private SourceHandle originalEntityField;
-        private string newNameField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public SourceHandle OriginalEntity
         {
             get { return this.originalEntityField; }
             set { this.originalEntityField = value; this.RaisePropertyChanged("OriginalEntity"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string NewName
-        {
-            get { return this.newNameField; }
-            set { this.newNameField = value; this.RaisePropertyChanged("NewName"); }
         }
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -176,20 +168,12 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
     public partial class RenameEntityData : object, System.ComponentModel.INotifyPropertyChanged
     {
         private SourceHandle handleField;
-        private string newNameField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public SourceHandle Handle
         {
             get { return this.handleField; }
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string NewName
-        {
-            get { return this.newNameField; }
-            set { this.newNameField = value; this.RaisePropertyChanged("NewName"); }
         }
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -312,20 +296,12 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
     public partial class CheckInEntityData : object, System.ComponentModel.INotifyPropertyChanged
     {
         private SourceHandle handleField;
-        private string commentField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public SourceHandle Handle
         {
             get { return this.handleField; }
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string Comment
-        {
-            get { return this.commentField; }
-            set { this.commentField = value; this.RaisePropertyChanged("Comment"); }
         }
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;

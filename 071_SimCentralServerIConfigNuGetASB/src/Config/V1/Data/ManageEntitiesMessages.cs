@@ -17,17 +17,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public CancelOperationRequest()
-        {
-        }
-
-        public CancelOperationRequest(string securityToken, Guid operationId, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -55,16 +44,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetOperationSummaryRequest()
-        {
-        }
-
-        public GetOperationSummaryRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -76,11 +55,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public OperationSummary Status;
 
         public GetOperationSummaryResponse()
-        {
-        }
-
-        public GetOperationSummaryResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -129,11 +103,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         {
         }
 
-        public CreateEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
         public CreateEntitiesResponse(ArchestrAResult result, Guid operationId)
             : base(result)
         {
@@ -154,17 +123,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public DuplicateEntitiesRequest()
-        {
-        }
-
-        public DuplicateEntitiesRequest(string securityToken, DuplicateEntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -176,11 +134,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public DuplicateEntitiesResponse()
-        {
-        }
-
-        public DuplicateEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -204,17 +157,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public RenameEntitiesRequest()
-        {
-        }
-
-        public RenameEntitiesRequest(string securityToken, RenameEntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -226,11 +168,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public RenameEntitiesResponse()
-        {
-        }
-
-        public RenameEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -254,17 +191,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public CheckOutEntitiesRequest()
-        {
-        }
-
-        public CheckOutEntitiesRequest(string securityToken, CheckOutEntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -276,11 +202,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public CheckOutEntitiesResponse()
-        {
-        }
-
-        public CheckOutEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -304,17 +225,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public UndoCheckOutEntitiesRequest()
-        {
-        }
-
-        public UndoCheckOutEntitiesRequest(string securityToken, UndoCheckOutEntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -326,11 +236,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public UndoCheckOutEntitiesResponse()
-        {
-        }
-
-        public UndoCheckOutEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -354,17 +259,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public CheckInEntitiesRequest()
-        {
-        }
-
-        public CheckInEntitiesRequest(string securityToken, CheckInEntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -376,11 +270,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public CheckInEntitiesResponse()
-        {
-        }
-
-        public CheckInEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -404,17 +293,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public DeleteEntitiesRequest()
-        {
-        }
-
-        public DeleteEntitiesRequest(string securityToken, DeleteEntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -426,11 +304,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public DeleteEntitiesResponse()
-        {
-        }
-
-        public DeleteEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -457,18 +330,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=4)]
         public string Locale;
-
-        public ImportEntitiesRequest()
-        {
-        }
-
-        public ImportEntitiesRequest(string securityToken, StringCollection importFilePaths, NamedValueCollection options, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.ImportFilePaths = importFilePaths;
-            this.Options = options;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -480,11 +341,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public ImportEntitiesResponse()
-        {
-        }
-
-        public ImportEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -514,19 +370,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=5)]
         public string Locale;
-
-        public ExportEntitiesRequest()
-        {
-        }
-
-        public ExportEntitiesRequest(string securityToken, ExportEntityDataCollection exportData, string exportFilePath, NamedValueCollection options, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.ExportData = exportData;
-            this.ExportFilePath = exportFilePath;
-            this.Options = options;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -538,11 +381,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public ExportEntitiesResponse()
-        {
-        }
-
-        public ExportEntitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -563,16 +401,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetCreateEntitiesDetailRequest()
-        {
-        }
-
-        public GetCreateEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -584,11 +412,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public CreateEntityStatus Status;
 
         public GetCreateEntitiesDetailResponse()
-        {
-        }
-
-        public GetCreateEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -609,16 +432,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetDuplicateEntitiesDetailRequest()
-        {
-        }
-
-        public GetDuplicateEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -630,11 +443,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public DuplicateEntityStatus Status;
 
         public GetDuplicateEntitiesDetailResponse()
-        {
-        }
-
-        public GetDuplicateEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -655,16 +463,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetRenameEntitiesDetailRequest()
-        {
-        }
-
-        public GetRenameEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -676,11 +474,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public RenameEntityStatus Status;
 
         public GetRenameEntitiesDetailResponse()
-        {
-        }
-
-        public GetRenameEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -701,16 +494,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetCheckOutEntitiesDetailRequest()
-        {
-        }
-
-        public GetCheckOutEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -722,11 +505,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public CheckOutEntityStatus Status;
 
         public GetCheckOutEntitiesDetailResponse()
-        {
-        }
-
-        public GetCheckOutEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -747,16 +525,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetUndoCheckOutEntitiesDetailRequest()
-        {
-        }
-
-        public GetUndoCheckOutEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -768,11 +536,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public UndoCheckOutEntityStatus Status;
 
         public GetUndoCheckOutEntitiesDetailResponse()
-        {
-        }
-
-        public GetUndoCheckOutEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -793,16 +556,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetCheckInEntitiesDetailRequest()
-        {
-        }
-
-        public GetCheckInEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -814,11 +567,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public CheckInEntityStatus Status;
 
         public GetCheckInEntitiesDetailResponse()
-        {
-        }
-
-        public GetCheckInEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -839,16 +587,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetDeleteEntitiesDetailRequest()
-        {
-        }
-
-        public GetDeleteEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -860,11 +598,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public DeleteEntityStatus Status;
 
         public GetDeleteEntitiesDetailResponse()
-        {
-        }
-
-        public GetDeleteEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -885,16 +618,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetImportEntitiesDetailRequest()
-        {
-        }
-
-        public GetImportEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -906,11 +629,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public ImportEntityStatus Status;
 
         public GetImportEntitiesDetailResponse()
-        {
-        }
-
-        public GetImportEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -931,16 +649,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public string Locale;
-
-        public GetExportEntitiesDetailRequest()
-        {
-        }
-
-        public GetExportEntitiesDetailRequest(Guid operationId, string locale)
-        {
-            this.OperationId = operationId;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -952,11 +660,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public ExportEntityStatus Status;
 
         public GetExportEntitiesDetailResponse()
-        {
-        }
-
-        public GetExportEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 

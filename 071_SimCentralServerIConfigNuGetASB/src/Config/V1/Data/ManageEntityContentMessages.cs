@@ -24,19 +24,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=5)]
         public string Locale;
-
-        public OpenEntityDataRequest()
-        {
-        }
-
-        public OpenEntityDataRequest(string securityToken, SourceHandleCollection handles, StringCollection desiredProperties, EntityDataFormat desiredDataFormat, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.Handles = handles;
-            this.DesiredProperties = desiredProperties;
-            this.DesiredDataFormat = desiredDataFormat;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -48,11 +35,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid QueryId;
 
         public OpenEntityDataResponse()
-        {
-        }
-
-        public OpenEntityDataResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -82,19 +64,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=5)]
         public string Locale;
-
-        public GetEntityDataRequest()
-        {
-        }
-
-        public GetEntityDataRequest(string securityToken, Guid queryId, int skip, int take, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.QueryId = queryId;
-            this.Skip = skip;
-            this.Take = take;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -106,11 +75,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public EntityData Data;
 
         public GetEntityDataResponse()
-        {
-        }
-
-        public GetEntityDataResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -134,17 +98,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public string Locale;
-
-        public SetEntityDataRequest()
-        {
-        }
-
-        public SetEntityDataRequest(string securityToken, EntityDataCollection entityData, string locale)
-        {
-            this.SecurityToken = securityToken;
-            this.EntityData = entityData;
-            this.Locale = locale;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -156,11 +109,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         public Guid OperationId;
 
         public SetEntityDataResponse()
-        {
-        }
-
-        public SetEntityDataResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 

@@ -12,16 +12,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
     [XmlType(Namespace = "urn:data.entities.asb.iom:1")]
     public partial class EntityData
     {
-        private EntityDataFormat dataFormatField;
-
         private object itemField;
-
-        [XmlElement(Order = 0)]
-        public EntityDataFormat DataFormat
-        {
-            get { return this.dataFormatField; }
-            set { this.dataFormatField = value; }
-        }
 
         [XmlElement("EntityList", typeof(EntityList), Order = 1)]
         [XmlElement("Json", typeof(string), Order = 1)]

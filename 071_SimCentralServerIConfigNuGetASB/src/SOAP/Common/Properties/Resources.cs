@@ -19,10 +19,5 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common.Properties
                 return resourceMan;
             }
         }
-
-        internal static string InvalidRequest
-        {
-            get { return ResourceManager.GetString("InvalidRequest"); }
-        }
     }
 }

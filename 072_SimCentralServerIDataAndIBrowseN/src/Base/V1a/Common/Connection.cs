@@ -81,11 +81,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common
             return request != null && request.ConnectionValidator != null && Connections.ContainsKey(request.ConnectionValidator.ConnectionId);
         }
 
-        public static bool IsValidResponse(ConnectedResponse response)
-        {
-            return IsValidRequest(response) && response.Result != null && response.Result.Success;
-        }
-
         /// <summary>
         /// Stamps the message with the connection and that connection's next message number. A
         /// message for a connection that is not open is left as it is.

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Common.Collections;
 
-
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts
 {
     /// <summary>
@@ -74,11 +73,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
         }
 
         /// <summary>
-        /// Whether AddException records stack traces along with the exception messages.
-        /// </summary>
-        public static bool CollectStackTracesInResult { get; set; }
-
-        /// <summary>
         /// Creates a successful result with no messages.
         /// </summary>
         /// <param name="location">The call location, or null.</param>
@@ -112,47 +106,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
             }
         }
 
-        public void AddSuccessMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.SuccessMessages = Append(this.SuccessMessages, new[] { Format(message, arguments) });
-            }
-        }
-
-        public void AddInformationMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.InformationMessages = Append(this.InformationMessages, new[] { Format(message, arguments) });
-            }
-        }
-
         public void AddErrorMessage(string message, params object[] arguments)
         {
             this.Success = false;
             if (!string.IsNullOrEmpty(message))
             {
                 this.ErrorMessages = Append(this.ErrorMessages, new[] { Format(message, arguments) });
-            }
-        }
-
-        /// <summary>
-        /// Adds the exception and its inner exceptions as error messages, with their stack traces
-        /// when CollectStackTracesInResult is set.
-        /// </summary>
-        public void AddException(Exception exception)
-        {
-            for (; exception != null; exception = exception.InnerException)
-            {
-                if (CollectStackTracesInResult)
-                {
-                    this.AddErrorMessage("<Exception><Message>{0}</Message><Source>{1}</Source><StackTrace>{2}</StackTrace></Exception>", exception.Message, exception.Source, exception.StackTrace);
-                }
-                else
-                {
-                    this.AddErrorMessage(exception.Message);
-                }
             }
         }
 

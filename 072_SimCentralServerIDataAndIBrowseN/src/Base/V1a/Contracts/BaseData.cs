@@ -6,68 +6,18 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
     /// Authentication data exchanged when a connection is opened, renewed or closed.
     /// </summary>
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://asb.contracts.data/20111111")]
-    public partial class AuthenticationData : object, System.ComponentModel.INotifyPropertyChanged
+    public partial class AuthenticationData : object
     {
-        private byte[] dataField;
-        private byte[] initializationVectorField;
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=0, DataType="base64Binary")]
-        public byte[] Data
-        {
-            get { return this.dataField; }
-            set { this.dataField = value; this.RaisePropertyChanged("Data"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1, DataType="base64Binary")]
-        public byte[] InitializationVector
-        {
-            get { return this.initializationVectorField; }
-            set { this.initializationVectorField = value; this.RaisePropertyChanged("InitializationVector"); }
-        }
-
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
-
-        protected void RaisePropertyChanged(string propertyName)
-        {
-            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-            if (propertyChanged != null)
-            {
-                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
-            }
-        }
     }
 
     /// <summary>
     /// A Diffie-Hellman public key.
     /// </summary>
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://asb.contracts.data/20111111")]
-    public partial class PublicKey : object, System.ComponentModel.INotifyPropertyChanged
+    public partial class PublicKey : object
     {
-        private byte[] dataField;
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=0, DataType="base64Binary")]
-        public byte[] Data
-        {
-            get { return this.dataField; }
-            set { this.dataField = value; this.RaisePropertyChanged("Data"); }
-        }
-
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
-
-        protected void RaisePropertyChanged(string propertyName)
-        {
-            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-            if (propertyChanged != null)
-            {
-                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
-            }
-        }
     }
 
     [System.SerializableAttribute()]

@@ -13,8 +13,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
     {
         private Guid connectionIdField;
         private ulong messageNumberField;
-        private byte[] messageAuthenticationCodeField;
-        private byte[] signatureInitializationVectorField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public Guid ConnectionId
@@ -28,20 +26,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
         {
             get { return this.messageNumberField; }
             set { this.messageNumberField = value; this.RaisePropertyChanged("MessageNumber"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2, DataType="base64Binary")]
-        public byte[] MessageAuthenticationCode
-        {
-            get { return this.messageAuthenticationCodeField; }
-            set { this.messageAuthenticationCodeField = value; this.RaisePropertyChanged("MessageAuthenticationCode"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=3, DataType="base64Binary")]
-        public byte[] SignatureInitializationVector
-        {
-            get { return this.signatureInitializationVectorField; }
-            set { this.signatureInitializationVectorField = value; this.RaisePropertyChanged("SignatureInitializationVector"); }
         }
 
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;

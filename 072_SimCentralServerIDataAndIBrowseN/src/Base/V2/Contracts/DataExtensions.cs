@@ -17,7 +17,5 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
         public static int CompareTo(this byte[] left, byte[] right) => V1a.Contracts.DataExtensions.CompareTo(left, right);
 
         public static int CompareTo(this XmlQualifiedName left, XmlQualifiedName right) => V1a.Contracts.DataExtensions.CompareTo(left, right);
-
-        public static byte[] Concatenate(this byte[] left, byte[] right) => V1a.Contracts.DataExtensions.Concatenate(left, right);
     }
 }

@@ -26,11 +26,5 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
         {
             return Configurations.GetOrAdd(key ?? DefaultKey, name => new SystemAuthenticationConfiguration { SolutionName = name, SharedSecret = string.Empty });
         }
-
-        public static ArchestrAResult Add(SystemAuthenticationConfiguration configuration)
-        {
-            Configurations[configuration.SolutionName ?? DefaultKey] = configuration;
-            return ArchestrAResult.Create();
-        }
     }
 }

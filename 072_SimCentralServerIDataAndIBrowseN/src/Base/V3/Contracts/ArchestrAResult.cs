@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
 
-
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
 {
     /// <summary>
@@ -108,22 +107,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
             if (this.ResultCode == 0)
             {
                 this.ResultCode = result.ResultCode;
-            }
-        }
-
-        public void AddSuccessMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.SuccessMessages = Append(this.SuccessMessages, new[] { Format(message, arguments) });
-            }
-        }
-
-        public void AddInformationMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.InformationMessages = Append(this.InformationMessages, new[] { Format(message, arguments) });
             }
         }
 

@@ -100,14 +100,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetStatusItemsRequest", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
     public partial class GetStatusItemsRequest : ConnectedRequest
     {
-        public GetStatusItemsRequest()
-        {
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -126,12 +121,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
             : base(result)
         {
         }
-
-        public GetStatusItemsResponse(ArchestrAResult result, StringCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -141,15 +130,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.asb.iom:3", Order=1)]
         public StringCollection ItemsToReturn;
-
-        public GetStatusRequest()
-        {
-        }
-
-        public GetStatusRequest(StringCollection itemsToReturn)
-        {
-            this.ItemsToReturn = itemsToReturn;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -167,12 +147,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         public GetStatusResponse(ArchestrAResult result)
             : base(result)
         {
-        }
-
-        public GetStatusResponse(ArchestrAResult result, NamedValueCollection items)
-            : base(result)
-        {
-            this.Items = items;
         }
     }
 

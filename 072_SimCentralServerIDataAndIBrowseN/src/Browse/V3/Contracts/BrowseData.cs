@@ -314,7 +314,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         private SourceHandle iDField;
         private ushort sourceIdField;
-        private string namePathField;
         private string uniqueNameField;
         private bool isTemplateField;
         private string userDataField;
@@ -334,13 +333,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         {
             get { return this.sourceIdField; }
             set { this.sourceIdField = value; this.RaisePropertyChanged("SourceId"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public string NamePath
-        {
-            get { return this.namePathField; }
-            set { this.namePathField = value; this.RaisePropertyChanged("NamePath"); }
         }
 
         [System.Xml.Serialization.XmlElementAttribute(Order=3)]

@@ -4,14 +4,9 @@ using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Common.Collections;
 
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts
 {
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRelationshipsRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class GetRelationshipsRequest : ConnectedRequest
     {
-        public GetRelationshipsRequest()
-        {
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -30,12 +25,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
             : base(result)
         {
         }
-
-        public GetRelationshipsResponse(ArchestrAResult result, ArchestraRelationshipCollection relationships)
-            : base(result)
-        {
-            this.Relationships = relationships;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -48,16 +37,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public bool FillUserData;
-
-        public GetNodeDetailRequest()
-        {
-        }
-
-        public GetNodeDetailRequest(UInt64Collection nodeID, bool fillUserData)
-        {
-            this.NodeID = nodeID;
-            this.FillUserData = fillUserData;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -76,12 +55,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
             : base(result)
         {
         }
-
-        public GetNodeDetailResponse(ArchestrAResult result, ArchestrAEntityCollection entity)
-            : base(result)
-        {
-            this.Entity = entity;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -91,15 +64,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=1)]
         public BrowseFilterCollection Filters;
-
-        public AddBrowseFilterRequest()
-        {
-        }
-
-        public AddBrowseFilterRequest(BrowseFilterCollection filters)
-        {
-            this.Filters = filters;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -117,14 +81,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetBrowseFiltersRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class GetBrowseFiltersRequest : ConnectedRequest
     {
-        public GetBrowseFiltersRequest()
-        {
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -143,12 +102,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
             : base(result)
         {
         }
-
-        public GetBrowseFiltersResponse(ArchestrAResult result, BrowseFilterCollection filters)
-            : base(result)
-        {
-            this.Filters = filters;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -158,15 +111,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=1)]
         public BrowseFilter Filter;
-
-        public SelectBrowseFilterRequest()
-        {
-        }
-
-        public SelectBrowseFilterRequest(BrowseFilter filter)
-        {
-            this.Filter = filter;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -194,16 +138,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public bool FillUserData;
-
-        public GetNodeDetailExRequest()
-        {
-        }
-
-        public GetNodeDetailExRequest(ArchestraBrowseNodeCollection nodeUniqueID, bool fillUserData)
-        {
-            this.NodeUniqueID = nodeUniqueID;
-            this.FillUserData = fillUserData;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -221,12 +155,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public GetNodeDetailExResponse(ArchestrAResult result)
             : base(result)
         {
-        }
-
-        public GetNodeDetailExResponse(ArchestrAResult result, ArchestrAEntityCollection entity)
-            : base(result)
-        {
-            this.Entity = entity;
         }
     }
 
@@ -249,13 +177,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
             : base(result)
         {
         }
-
-        public GetAutoCompleteListResponse(ArchestrAResult result, AutoCompleteInfoCollection autoCompleteList, int totalCount)
-            : base(result)
-        {
-            this.AutoCompleteList = autoCompleteList;
-            this.TotalCount = totalCount;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -265,15 +186,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=1)]
         public string SecurityToken;
-
-        public ActivateSessionRequest()
-        {
-        }
-
-        public ActivateSessionRequest(string securityToken)
-        {
-            this.SecurityToken = securityToken;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -298,15 +210,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=1)]
         public Guid FilterId;
-
-        public GetTotalCountRequest()
-        {
-        }
-
-        public GetTotalCountRequest(Guid filterId)
-        {
-            this.FilterId = filterId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -321,11 +224,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public uint TotalCount;
 
         public GetTotalCountResponse()
-        {
-        }
-
-        public GetTotalCountResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -366,22 +264,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=8)]
         public uint RowNumber;
-
-        public RegisterFilterRequest()
-        {
-        }
-
-        public RegisterFilterRequest(Guid filterId, SortPropertyCollection sortOrder, StringCollection propertiesToInclude, uint maxResults, string suggestedPollInterval, FilterExpression filterCriteria, FilterExpression cursorCriteria, uint rowNumber)
-        {
-            this.FilterId = filterId;
-            this.SortOrder = sortOrder;
-            this.PropertiesToInclude = propertiesToInclude;
-            this.MaxResults = maxResults;
-            this.SuggestedPollInterval = suggestedPollInterval;
-            this.FilterCriteria = filterCriteria;
-            this.CursorCriteria = cursorCriteria;
-            this.RowNumber = rowNumber;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -393,11 +275,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public Guid FilterId;
 
         public RegisterFilterResponse()
-        {
-        }
-
-        public RegisterFilterResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -415,15 +292,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=1)]
         public Guid FilterId;
-
-        public UnregisterFilterRequest()
-        {
-        }
-
-        public UnregisterFilterRequest(Guid filterId)
-        {
-            this.FilterId = filterId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -435,11 +303,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public Guid FilterId;
 
         public UnregisterFilterResponse()
-        {
-        }
-
-        public UnregisterFilterResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -457,15 +320,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=1)]
         public Guid FilterId;
-
-        public GetChangedNodesRequest()
-        {
-        }
-
-        public GetChangedNodesRequest(Guid filterId)
-        {
-            this.FilterId = filterId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -492,11 +346,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         public StringCollection Deleted;
 
         public GetChangedNodesResponse()
-        {
-        }
-
-        public GetChangedNodesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 

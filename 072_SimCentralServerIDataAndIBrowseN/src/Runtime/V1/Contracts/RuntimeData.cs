@@ -48,10 +48,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V1.Contra
         }
     }
 
-    public class VariantCollection : System.Collections.ObjectModel.ObservableCollection<Variant>
-    {
-    }
-
     /// <summary>
     /// The quality and status bits of a value.
     /// </summary>

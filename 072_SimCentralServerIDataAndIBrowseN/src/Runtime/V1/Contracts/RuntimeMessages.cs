@@ -4,860 +4,183 @@ using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts;
 
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V1.Contracts
 {
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="ReadRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class ReadRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        public ReadRequest()
-        {
-        }
-
-        public ReadRequest(ItemIdentityCollection items)
-        {
-            this.Items = items;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="ReadResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class ReadResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public RuntimeValueCollection Values;
-
-        public ReadResponse()
-        {
-        }
-
-        public ReadResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public ReadResponse(ArchestrAResult result, ItemStatusCollection status, RuntimeValueCollection values)
-            : base(result)
-        {
-            this.Status = status;
-            this.Values = values;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteUserRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteUserRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public WriteValueCollection Values;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public UserToken User;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=4)]
-        public uint WriteHandle;
-
-        public WriteUserRequest()
-        {
-        }
-
-        public WriteUserRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.WriteHandle = writeHandle;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteUserResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteUserResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        public WriteUserResponse()
-        {
-        }
-
-        public WriteUserResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteUserResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteVerifiedRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteVerifiedRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public WriteValueCollection Values;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public UserToken User;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=4)]
-        public UserToken Supervisor;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=5)]
-        public uint WriteHandle;
-
-        public WriteVerifiedRequest()
-        {
-        }
-
-        public WriteVerifiedRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, UserToken supervisor, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.Supervisor = supervisor;
-            this.WriteHandle = writeHandle;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteVerifiedResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteVerifiedResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        public WriteVerifiedResponse()
-        {
-        }
-
-        public WriteVerifiedResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteVerifiedResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteSecuredRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteSecuredRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public WriteValueCollection Values;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public UserToken User;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=4)]
-        public uint WriteHandle;
-
-        public WriteSecuredRequest()
-        {
-        }
-
-        public WriteSecuredRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.WriteHandle = writeHandle;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteSecuredResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteSecuredResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        public WriteSecuredResponse()
-        {
-        }
-
-        public WriteSecuredResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteSecuredResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteConfirmedRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteConfirmedRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentity Item;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public WriteValue Value;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public UserToken User;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=4)]
-        public UserToken Supervisor;
-
-        public WriteConfirmedRequest()
-        {
-        }
-
-        public WriteConfirmedRequest(ItemIdentity item, WriteValue value, UserToken user, UserToken supervisor)
-        {
-            this.Item = item;
-            this.Value = value;
-            this.User = user;
-            this.Supervisor = supervisor;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteConfirmedResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteConfirmedResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public WriteValue ValueReceived;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public long WriteToken;
-
-        public WriteConfirmedResponse()
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result, WriteValue valueReceived, long writeToken)
-            : base(result)
-        {
-            this.ValueReceived = valueReceived;
-            this.WriteToken = writeToken;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="ConfirmWriteRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class ConfirmWriteRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentity Item;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public long WriteToken;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public WriteValue Value;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=4)]
-        public UserToken User;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=5)]
-        public UserToken Supervisor;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=6)]
-        public uint WriteHandle;
-
-        public ConfirmWriteRequest()
-        {
-        }
-
-        public ConfirmWriteRequest(ItemIdentity item, long writeToken, WriteValue value, UserToken user, UserToken supervisor, uint writeHandle)
-        {
-            this.Item = item;
-            this.WriteToken = writeToken;
-            this.Value = value;
-            this.User = user;
-            this.Supervisor = supervisor;
-            this.WriteHandle = writeHandle;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="ConfirmWriteResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class ConfirmWriteResponse : ConnectedResponse
     {
-        public ConfirmWriteResponse()
-        {
-        }
-
-        public ConfirmWriteResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class PublishWriteCompleteRequest : ConnectedRequest
     {
-        public PublishWriteCompleteRequest()
-        {
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class PublishWriteCompleteResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemWriteCompleteCollection CompleteWrites;
-
-        public PublishWriteCompleteResponse()
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result, ItemWriteCompleteCollection completeWrites)
-            : base(result)
-        {
-            this.CompleteWrites = completeWrites;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="CreateSubscriptionRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class CreateSubscriptionRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long MaxQueueSize;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ulong SampleInterval;
-
-        public CreateSubscriptionRequest()
-        {
-        }
-
-        public CreateSubscriptionRequest(long maxQueueSize, ulong sampleInterval)
-        {
-            this.MaxQueueSize = maxQueueSize;
-            this.SampleInterval = sampleInterval;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="CreateSubscriptionResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class CreateSubscriptionResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public long SubscriptionId;
-
-        public CreateSubscriptionResponse()
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result, long subscriptionId)
-            : base(result)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetSubscriptionStateRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class SetSubscriptionStateRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public Variant NewState;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public ushort StateToChange;
-
-        public SetSubscriptionStateRequest()
-        {
-        }
-
-        public SetSubscriptionStateRequest(long subscriptionId, Variant newState, ushort stateToChange)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.NewState = newState;
-            this.StateToChange = stateToChange;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetSubscriptionStateResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class SetSubscriptionStateResponse : ConnectedResponse
     {
-        public SetSubscriptionStateResponse()
-        {
-        }
-
-        public SetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetSubscriptionStateRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class GetSubscriptionStateRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ushort StateToGet;
-
-        public GetSubscriptionStateRequest()
-        {
-        }
-
-        public GetSubscriptionStateRequest(long subscriptionId, ushort stateToGet)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.StateToGet = stateToGet;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetSubscriptionStateResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class GetSubscriptionStateResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public Variant State;
-
-        public GetSubscriptionStateResponse()
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result, Variant state)
-            : base(result)
-        {
-            this.State = state;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteSubscriptionRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class DeleteSubscriptionRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        public DeleteSubscriptionRequest()
-        {
-        }
-
-        public DeleteSubscriptionRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteSubscriptionResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class DeleteSubscriptionResponse : ConnectedResponse
     {
-        public DeleteSubscriptionResponse()
-        {
-        }
-
-        public DeleteSubscriptionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddMonitoredItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class AddMonitoredItemsRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public MonitoredItemCollection Items;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public bool RequireId;
-
-        public AddMonitoredItemsRequest()
-        {
-        }
-
-        public AddMonitoredItemsRequest(long subscriptionId, MonitoredItemCollection items, bool requireId)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.Items = items;
-            this.RequireId = requireId;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddMonitoredItemsResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class AddMonitoredItemsResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public ItemRegistrationCollection ItemCapabilities;
-
-        public AddMonitoredItemsResponse()
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result, ItemStatusCollection status, ItemRegistrationCollection itemCapabilities)
-            : base(result)
-        {
-            this.Status = status;
-            this.ItemCapabilities = itemCapabilities;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteMonitoredItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class DeleteMonitoredItemsRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public MonitoredItemCollection Items;
-
-        public DeleteMonitoredItemsRequest()
-        {
-        }
-
-        public DeleteMonitoredItemsRequest(long subscriptionId, MonitoredItemCollection items)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.Items = items;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteMonitoredItemsResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class DeleteMonitoredItemsResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        public DeleteMonitoredItemsResponse()
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetMonitoredItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class GetMonitoredItemsRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        public GetMonitoredItemsRequest()
-        {
-        }
-
-        public GetMonitoredItemsRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetMonitoredItemsResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class GetMonitoredItemsResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public MonitoredItemCollection Items;
-
-        public GetMonitoredItemsResponse()
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result, MonitoredItemCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class PublishRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public long SubscriptionId;
-
-        public PublishRequest()
-        {
-        }
-
-        public PublishRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class PublishResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public MonitoredItemValueCollection Values;
-
-        public PublishResponse()
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result, ItemStatusCollection status, MonitoredItemValueCollection values)
-            : base(result)
-        {
-            this.Status = status;
-            this.Values = values;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="RegisterItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class RegisterItemsRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public bool RequireId;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public bool RegisterOnly;
-
-        public RegisterItemsRequest()
-        {
-        }
-
-        public RegisterItemsRequest(ItemIdentityCollection items, bool requireId, bool registerOnly)
-        {
-            this.Items = items;
-            this.RequireId = requireId;
-            this.RegisterOnly = registerOnly;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="RegisterItemsResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class RegisterItemsResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public ItemRegistrationCollection ItemCapabilities;
-
-        public RegisterItemsResponse()
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result, ItemStatusCollection status, ItemRegistrationCollection itemCapabilities)
-            : base(result)
-        {
-            this.Status = status;
-            this.ItemCapabilities = itemCapabilities;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnregisterItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class UnregisterItemsRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        public UnregisterItemsRequest()
-        {
-        }
-
-        public UnregisterItemsRequest(ItemIdentityCollection items)
-        {
-            this.Items = items;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnregisterItemsResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class UnregisterItemsResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        public UnregisterItemsResponse()
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteBasicRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteBasicRequest : ConnectedRequest
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=1)]
-        public ItemIdentityCollection Items;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public WriteValueCollection Values;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
-        public uint WriteHandle;
-
-        public WriteBasicRequest()
-        {
-        }
-
-        public WriteBasicRequest(ItemIdentityCollection items, WriteValueCollection values, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.WriteHandle = writeHandle;
-        }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteBasicResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class WriteBasicResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
-        public ItemStatusCollection Status;
-
-        public WriteBasicResponse()
-        {
-        }
-
-        public WriteBasicResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteBasicResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 }

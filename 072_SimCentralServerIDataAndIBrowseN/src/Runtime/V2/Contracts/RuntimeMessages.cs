@@ -37,11 +37,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         {
         }
 
-        public ReadResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
         public ReadResponse(ArchestrAResult result, ItemStatusCollection status, RuntimeValueCollection values)
             : base(result)
         {
@@ -66,18 +61,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=4)]
         public uint WriteHandle;
-
-        public WriteUserRequest()
-        {
-        }
-
-        public WriteUserRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -89,11 +72,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteUserResponse()
-        {
-        }
-
-        public WriteUserResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -123,19 +101,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=5)]
         public uint WriteHandle;
-
-        public WriteVerifiedRequest()
-        {
-        }
-
-        public WriteVerifiedRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, UserToken supervisor, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.Supervisor = supervisor;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -147,11 +112,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteVerifiedResponse()
-        {
-        }
-
-        public WriteVerifiedResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -178,18 +138,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=4)]
         public uint WriteHandle;
-
-        public WriteSecuredRequest()
-        {
-        }
-
-        public WriteSecuredRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -201,11 +149,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteSecuredResponse()
-        {
-        }
-
-        public WriteSecuredResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -232,18 +175,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=4)]
         public UserToken Supervisor;
-
-        public WriteConfirmedRequest()
-        {
-        }
-
-        public WriteConfirmedRequest(ItemIdentity item, WriteValue value, UserToken user, UserToken supervisor)
-        {
-            this.Item = item;
-            this.Value = value;
-            this.User = user;
-            this.Supervisor = supervisor;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -258,11 +189,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public long WriteToken;
 
         public WriteConfirmedResponse()
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -296,20 +222,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=6)]
         public uint WriteHandle;
-
-        public ConfirmWriteRequest()
-        {
-        }
-
-        public ConfirmWriteRequest(ItemIdentity item, long writeToken, WriteValue value, UserToken user, UserToken supervisor, uint writeHandle)
-        {
-            this.Item = item;
-            this.WriteToken = writeToken;
-            this.Value = value;
-            this.User = user;
-            this.Supervisor = supervisor;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -327,14 +239,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class PublishWriteCompleteRequest : ConnectedRequest
     {
-        public PublishWriteCompleteRequest()
-        {
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -346,11 +253,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemWriteCompleteCollection CompleteWrites;
 
         public PublishWriteCompleteResponse()
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -371,16 +273,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ulong SampleInterval;
-
-        public CreateSubscriptionRequest()
-        {
-        }
-
-        public CreateSubscriptionRequest(long maxQueueSize, ulong sampleInterval)
-        {
-            this.MaxQueueSize = maxQueueSize;
-            this.SampleInterval = sampleInterval;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -392,11 +284,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public long SubscriptionId;
 
         public CreateSubscriptionResponse()
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -420,17 +307,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public ushort StateToChange;
-
-        public SetSubscriptionStateRequest()
-        {
-        }
-
-        public SetSubscriptionStateRequest(long subscriptionId, Variant newState, ushort stateToChange)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.NewState = newState;
-            this.StateToChange = stateToChange;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -458,16 +334,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ushort StateToGet;
-
-        public GetSubscriptionStateRequest()
-        {
-        }
-
-        public GetSubscriptionStateRequest(long subscriptionId, ushort stateToGet)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.StateToGet = stateToGet;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -479,11 +345,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public Variant State;
 
         public GetSubscriptionStateResponse()
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -501,15 +362,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public long SubscriptionId;
-
-        public DeleteSubscriptionRequest()
-        {
-        }
-
-        public DeleteSubscriptionRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -540,17 +392,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public bool RequireId;
-
-        public AddMonitoredItemsRequest()
-        {
-        }
-
-        public AddMonitoredItemsRequest(long subscriptionId, MonitoredItemCollection items, bool requireId)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.Items = items;
-            this.RequireId = requireId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -565,11 +406,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemRegistrationCollection ItemCapabilities;
 
         public AddMonitoredItemsResponse()
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -591,16 +427,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public MonitoredItemCollection Items;
-
-        public DeleteMonitoredItemsRequest()
-        {
-        }
-
-        public DeleteMonitoredItemsRequest(long subscriptionId, MonitoredItemCollection items)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.Items = items;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -612,11 +438,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public DeleteMonitoredItemsResponse()
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -634,15 +455,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public long SubscriptionId;
-
-        public GetMonitoredItemsRequest()
-        {
-        }
-
-        public GetMonitoredItemsRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -654,11 +466,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public MonitoredItemCollection Items;
 
         public GetMonitoredItemsResponse()
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -676,15 +483,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public long SubscriptionId;
-
-        public PublishRequest()
-        {
-        }
-
-        public PublishRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -699,11 +497,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public MonitoredItemValueCollection Values;
 
         public PublishResponse()
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -728,17 +521,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public bool RegisterOnly;
-
-        public RegisterItemsRequest()
-        {
-        }
-
-        public RegisterItemsRequest(ItemIdentityCollection items, bool requireId, bool registerOnly)
-        {
-            this.Items = items;
-            this.RequireId = requireId;
-            this.RegisterOnly = registerOnly;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -753,11 +535,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemRegistrationCollection ItemCapabilities;
 
         public RegisterItemsResponse()
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -776,15 +553,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public ItemIdentityCollection Items;
-
-        public UnregisterItemsRequest()
-        {
-        }
-
-        public UnregisterItemsRequest(ItemIdentityCollection items)
-        {
-            this.Items = items;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -796,11 +564,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public UnregisterItemsResponse()
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -824,17 +587,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public uint WriteHandle;
-
-        public WriteRequest()
-        {
-        }
-
-        public WriteRequest(ItemIdentityCollection items, WriteValueCollection values, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -846,11 +598,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteResponse()
-        {
-        }
-
-        public WriteResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -868,15 +615,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public UserToken UserToken;
-
-        public ActivateUserRequest()
-        {
-        }
-
-        public ActivateUserRequest(UserToken userToken)
-        {
-            this.UserToken = userToken;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -901,15 +639,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public string ClientCapabilities;
-
-        public ExchangeCapabilitiesRequest()
-        {
-        }
-
-        public ExchangeCapabilitiesRequest(string clientCapabilities)
-        {
-            this.ClientCapabilities = clientCapabilities;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -921,11 +650,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public string ServiceCapabilities;
 
         public ExchangeCapabilitiesResponse()
-        {
-        }
-
-        public ExchangeCapabilitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 

@@ -99,11 +99,6 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Services.Base.V3.Common
             return request != null && request.MessageInformation != null && Connections.ContainsKey(request.MessageInformation.ConnectionId);
         }
 
-        public static bool IsValidResponse(ConnectedResponse response)
-        {
-            return IsValidRequest(response) && response.Result != null && response.Result.Success;
-        }
-
         /// <summary>
         /// Stamps the message with the connection and that connection's next message number. A
         /// message for a connection that is not open is left as it is.
