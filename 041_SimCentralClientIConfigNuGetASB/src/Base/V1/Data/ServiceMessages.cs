@@ -13,15 +13,11 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
     [MessageContract]
     public class ConnectedRequest : ServiceMessage
     {
-        [MessageBodyMember(Namespace = "http://asb.contracts.messages/20111111", Order = 0)]
-        public ConnectionValidator ConnectionValidator;
     }
 
     [MessageContract]
     public class ConnectedResponse : ConnectedRequest
     {
-        [MessageBodyMember(Namespace = "http://asb.contracts.messages/20111111", Order = 10)]
-        public ArchestrAResult Result;
     }
 
     /// <summary>

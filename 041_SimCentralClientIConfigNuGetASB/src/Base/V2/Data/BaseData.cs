@@ -25,50 +25,17 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V2.Data
 
         [XmlElement("ErrorMessages", Order = 4)]
         public LocalizedTextCollection ErrorMessages { get; set; }
-
-        [XmlElement("Extensions", Order = 5)]
-        public NamedValueCollection Extensions { get; set; }
-
-        public static ArchestrAResult Create(string location)
-        {
-            return new ArchestrAResult { Success = true };
-        }
-
-        public void AddErrorMessage(string message)
-        {
-            this.Success = false;
-            this.ErrorMessages = this.ErrorMessages ?? new LocalizedTextCollection();
-            this.ErrorMessages.Add(new LocalizedText { Locale = string.Empty, Text = message });
-        }
     }
 
     [Serializable]
     [XmlType(Namespace = "http://archestra.services.common.data/20111111")]
     public partial class LocalizedText
     {
-        [XmlElement(Order = 0)]
-        public string Locale { get; set; }
-
         [XmlElement(Order = 1)]
         public string Text { get; set; }
     }
 
     public class LocalizedTextCollection : ObservableCollection<LocalizedText>
-    {
-    }
-
-    [Serializable]
-    [XmlType(Namespace = "http://archestra.services.common.data/20111111")]
-    public partial class NamedValue
-    {
-        [XmlElement(Order = 0)]
-        public string Name { get; set; }
-
-        [XmlElement(Order = 1)]
-        public Value Value { get; set; }
-    }
-
-    public class NamedValueCollection : ObservableCollection<NamedValue>
     {
     }
 
@@ -79,35 +46,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V2.Data
     [XmlType(Namespace = "http://archestra.services.common.data/20111111")]
     public partial class Value
     {
-        [XmlElement("TypeAnyUri", typeof(string), DataType = "anyURI", Order = 0)]
-        [XmlElement("TypeBase64Binary", typeof(byte[]), DataType = "base64Binary", Order = 0)]
-        [XmlElement("TypeBoolean", typeof(bool), Order = 0)]
-        [XmlElement("TypeByte", typeof(sbyte), Order = 0)]
-        [XmlElement("TypeChar", typeof(ushort), Order = 0)]
-        [XmlElement("TypeDate", typeof(DateTime), DataType = "date", Order = 0)]
-        [XmlElement("TypeDateTime", typeof(DateTime), Order = 0)]
-        [XmlElement("TypeDecimal", typeof(decimal), Order = 0)]
-        [XmlElement("TypeDouble", typeof(double), Order = 0)]
-        [XmlElement("TypeDuration", typeof(string), DataType = "duration", Order = 0)]
-        [XmlElement("TypeFloat", typeof(float), Order = 0)]
-        [XmlElement("TypeGuid", typeof(Guid), Order = 0)]
-        [XmlElement("TypeHexBinary", typeof(byte[]), DataType = "hexBinary", Order = 0)]
-        [XmlElement("TypeInt", typeof(int), Order = 0)]
-        [XmlElement("TypeInteger", typeof(string), DataType = "integer", Order = 0)]
-        [XmlElement("TypeLocalizedText", typeof(LocalizedText), Order = 0)]
-        [XmlElement("TypeLong", typeof(long), Order = 0)]
-        [XmlElement("TypeShort", typeof(short), Order = 0)]
-        [XmlElement("TypeString", typeof(string), Order = 0)]
-        [XmlElement("TypeTime", typeof(DateTime), DataType = "time", Order = 0)]
-        [XmlElement("TypeUnsignedByte", typeof(byte), Order = 0)]
-        [XmlElement("TypeUnsignedInt", typeof(uint), Order = 0)]
-        [XmlElement("TypeUnsignedLong", typeof(ulong), Order = 0)]
-        [XmlElement("TypeUnsignedShort", typeof(ushort), Order = 0)]
-        [XmlChoiceIdentifier("DataType")]
-        public object Item { get; set; }
-
-        [XmlIgnore]
-        public ValueDataType DataType { get; set; }
     }
 
     [Serializable]
@@ -127,26 +65,5 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V2.Data
     {
         [XmlElement(Order = 0, DataType = "base64Binary")]
         public byte[] Data { get; set; }
-    }
-
-    /// <summary>
-    /// Stamped on every message of a connection: the connection, the number of the message and
-    /// the code that authenticates it.
-    /// </summary>
-    [Serializable]
-    [XmlType(Namespace = "http://archestra.services.common.data/20111111")]
-    public partial class ConnectionValidator
-    {
-        [XmlElement(Order = 0)]
-        public Guid ConnectionId { get; set; }
-
-        [XmlElement(Order = 1)]
-        public ulong MessageNumber { get; set; }
-
-        [XmlElement(Order = 2, DataType = "base64Binary")]
-        public byte[] MessageAuthenticationCode { get; set; }
-
-        [XmlElement(Order = 3, DataType = "base64Binary")]
-        public byte[] SignatureInitializationVector { get; set; }
     }
 }

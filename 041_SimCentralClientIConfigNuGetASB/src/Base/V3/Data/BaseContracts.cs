@@ -94,22 +94,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
             }
         }
 
-        public void AddSuccessMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.SuccessMessages = Append(this.SuccessMessages, new[] { Format(message, arguments) });
-            }
-        }
-
-        public void AddInformationMessage(string message, params object[] arguments)
-        {
-            if (!string.IsNullOrEmpty(message))
-            {
-                this.InformationMessages = Append(this.InformationMessages, new[] { Format(message, arguments) });
-            }
-        }
-
         public void AddErrorMessage(string message, params object[] arguments)
         {
             this.Success = false;
@@ -201,14 +185,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     [System.ServiceModel.MessageContractAttribute(WrapperName="AuthenticateMeResponse", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
     public class AuthenticateMeResponse : ConnectedResponse
     {
-        public AuthenticateMeResponse()
-        {
-        }
-
-        public AuthenticateMeResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RenewRequest", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
@@ -242,9 +218,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetStatusItemsRequest", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
     public class GetStatusItemsRequest : ConnectedRequest
     {
-        public GetStatusItemsRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetStatusItemsResponse", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
@@ -252,21 +225,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.asb.iom:3", Order=2)]
         public StringCollection Items;
-
-        public GetStatusItemsResponse()
-        {
-        }
-
-        public GetStatusItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetStatusItemsResponse(ArchestrAResult result, StringCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetStatusRequest", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
@@ -290,21 +248,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.asb.iom:3", Order=2)]
         public NamedValueCollection Items;
-
-        public GetStatusResponse()
-        {
-        }
-
-        public GetStatusResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetStatusResponse(ArchestrAResult result, NamedValueCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UpdateSystemAuthenticationConfiguration", WrapperNamespace="urn:msg.asb.iom:3", IsWrapped=true)]
@@ -379,20 +322,12 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
 
         [System.Xml.Serialization.XmlElementAttribute(Order=3)]
         public SymmetricEncryptionAlgorithm SymmetricAlgorithm { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=4)]
-        public int KeySize { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.asb.iom:3")]
     public partial class NamedValue
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public string Name { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public Value Value { get; set; }
     }
 
     [MessageContract]
@@ -408,8 +343,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
 
         private ulong messageNumberField;
 
-        private string securityTokenField;
-
         public Guid ConnectionId
         {
             get { return this.connectionIdField; }
@@ -421,18 +354,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
             get { return this.messageNumberField; }
             set { this.messageNumberField = value; }
         }
-
-        public string SecurityToken
-        {
-            get { return this.securityTokenField; }
-            set { this.securityTokenField = value; }
-        }
-    }
-
-    [Serializable]
-    [System.Xml.Serialization.XmlType(Namespace = "urn:data.asb.iom:3")]
-    public class MessageSignature
-    {
     }
 
     [MessageContract]
@@ -440,9 +361,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     {
         [MessageHeader(Namespace = "urn:msg.asb.iom:3")]
         public MessageInformation MessageInformation;
-
-        [MessageHeader(Namespace = "urn:msg.asb.iom:3")]
-        public MessageSignature MessageSignature;
     }
 
     [MessageContract]
@@ -480,24 +398,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
             set { this.connectionLifetimeField = ParseLifetime(value); }
         }
 
-        public TimeSpan ConnectionLifetimeTimeSpan
-        {
-            get { return this.connectionLifetimeField; }
-            set { this.connectionLifetimeField = value; }
-        }
-
-        public ConnectResponse()
-        {
-        }
-
-        public ConnectResponse(ArchestrAResult result, PublicKey servicePublicKey, AuthenticationData serviceAuthenticationData, TimeSpan connectionLifetime)
-            : base(result)
-        {
-            this.ServicePublicKey = servicePublicKey;
-            this.ServiceAuthenticationData = serviceAuthenticationData;
-            this.connectionLifetimeField = connectionLifetime;
-        }
-
         internal static TimeSpan ParseLifetime(string value)
         {
             try
@@ -514,9 +414,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     [MessageContract(WrapperName = "RenewResponse", WrapperNamespace = "urn:msg.asb.iom:3", IsWrapped = true)]
     public class RenewResponse : ConnectedResponse
     {
-        [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 2)]
-        public Guid NewConnectionId;
-
         private TimeSpan newConnectionLifetimeField = ApplicationSettings.DefaultConnectionLifetime;
 
         [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 3)]
@@ -527,101 +424,17 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
             set { this.newConnectionLifetimeField = ConnectResponse.ParseLifetime(value); }
         }
 
-        public TimeSpan NewConnectionLifetimeTimeSpan
-        {
-            get { return this.newConnectionLifetimeField; }
-            set { this.newConnectionLifetimeField = value; }
-        }
-
         [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 4)]
         public PublicKey NewServicePublicKey;
 
         [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 5)]
         public AuthenticationData NewServiceAuthenticationData;
-
-        public RenewResponse()
-        {
-        }
-
-        public RenewResponse(ArchestrAResult result, Guid newConnectionId, TimeSpan newConnectionLifetime, PublicKey newServicePublicKey, AuthenticationData newServiceAuthenticationData)
-            : base(result)
-        {
-            this.NewConnectionId = newConnectionId;
-            this.newConnectionLifetimeField = newConnectionLifetime;
-            this.NewServicePublicKey = newServicePublicKey;
-            this.NewServiceAuthenticationData = newServiceAuthenticationData;
-        }
-    }
-
-    [Serializable]
-    [XmlType(Namespace = "urn:data.asb.iom:3")]
-    public partial class Value
-    {
-        private object itemField;
-
-        private ValueDataType dataTypeField;
-
-        [XmlElement(Order = 0)]
-        public object Item
-        {
-            get { return this.itemField; }
-            set { this.itemField = value; }
-        }
-
-        [XmlElement(Order = 1)]
-        public ValueDataType DataType
-        {
-            get { return this.dataTypeField; }
-            set { this.dataTypeField = value; }
-        }
-
-        public long GetLong()
-        {
-            return Convert.ToInt64(this.itemField, CultureInfo.InvariantCulture);
-        }
-
-        public int GetInt()
-        {
-            return Convert.ToInt32(this.itemField, CultureInfo.InvariantCulture);
-        }
-
-        public double GetDouble()
-        {
-            return Convert.ToDouble(this.itemField, CultureInfo.InvariantCulture);
-        }
-
-        public bool GetBoolean()
-        {
-            return Convert.ToBoolean(this.itemField, CultureInfo.InvariantCulture);
-        }
-
-        public string GetString()
-        {
-            return Convert.ToString(this.itemField, CultureInfo.InvariantCulture);
-        }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class OperationSummary
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public OperationState State { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public int NumberProcessed { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public int NumberFailed { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=3)]
-        public int NumberRemaining { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=4)]
-        public ArchestrAResult OperationResult { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=5)]
-        public string UnitsOfMeasure { get; set; }
     }
 
     public class SourceHandleCollection : System.Collections.ObjectModel.ObservableCollection<SourceHandle>
@@ -636,14 +449,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.entities.asb.iom:1")]
     public partial class SourceHandle
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public Value Key { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ushort SourceId { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public string NamePath { get; set; }
     }
 
     /// <summary>

@@ -9,85 +9,48 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class CreateEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public string Name { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string AssociationTypeName { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public SourceHandle AssociateWith { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=3)]
-        public PropertyCollection Properties { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class DuplicateEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle OriginalEntity { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string NewName { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class RenameEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string NewName { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class DeleteEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public SourceHandle AssociateWith { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class CheckOutEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class UndoCheckOutEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class CheckInEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string Comment { get; set; }
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class ExportEntityData
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
     }
 
     public class CreateEntityDataCollection : System.Collections.ObjectModel.ObservableCollection<CreateEntityData>
@@ -124,39 +87,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class CreateEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class CreateEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<CreateEntityDetailStatus>
-    {
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class CreateEntityStatus : OperationSummary
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public CreateEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class DuplicateEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class DuplicateEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<DuplicateEntityDetailStatus>
     {
     }
 
@@ -164,45 +95,11 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class DuplicateEntityStatus : OperationSummary
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public DuplicateEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class RenameEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class RenameEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<RenameEntityDetailStatus>
-    {
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class RenameEntityStatus : OperationSummary
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public RenameEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class CheckOutEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class CheckOutEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<CheckOutEntityDetailStatus>
     {
     }
 
@@ -210,45 +107,11 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class CheckOutEntityStatus : OperationSummary
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public CheckOutEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class UndoCheckOutEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class UndoCheckOutEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<UndoCheckOutEntityDetailStatus>
-    {
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class UndoCheckOutEntityStatus : OperationSummary
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public UndoCheckOutEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class CheckInEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class CheckInEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<CheckInEntityDetailStatus>
     {
     }
 
@@ -256,45 +119,11 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class CheckInEntityStatus : OperationSummary
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public CheckInEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class DeleteEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class DeleteEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<DeleteEntityDetailStatus>
-    {
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class DeleteEntityStatus : OperationSummary
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public DeleteEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class ImportEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class ImportEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<ImportEntityDetailStatus>
     {
     }
 
@@ -302,31 +131,12 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class ImportEntityStatus : OperationSummary
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public ImportEntityDetailStatusCollection Details { get; set; }
-    }
-
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
-    public partial class ExportEntityDetailStatus
-    {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public SourceHandle Handle { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ArchestrAResult Result { get; set; }
-    }
-
-    public class ExportEntityDetailStatusCollection : System.Collections.ObjectModel.ObservableCollection<ExportEntityDetailStatus>
-    {
     }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.config.asb.iom:1")]
     public partial class ExportEntityStatus : OperationSummary
     {
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public ExportEntityDetailStatusCollection Details { get; set; }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CancelOperationRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -356,14 +166,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.ServiceModel.MessageContractAttribute(WrapperName="CancelOperationResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
     public class CancelOperationResponse : ConnectedResponse
     {
-        public CancelOperationResponse()
-        {
-        }
-
-        public CancelOperationResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetOperationSummaryRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -391,21 +193,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public OperationSummary Status;
-
-        public GetOperationSummaryResponse()
-        {
-        }
-
-        public GetOperationSummaryResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetOperationSummaryResponse(ArchestrAResult result, OperationSummary status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CreateEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -437,21 +224,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public CreateEntitiesResponse()
-        {
-        }
-
-        public CreateEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public CreateEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DuplicateEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -483,21 +255,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public DuplicateEntitiesResponse()
-        {
-        }
-
-        public DuplicateEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public DuplicateEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RenameEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -529,21 +286,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public RenameEntitiesResponse()
-        {
-        }
-
-        public RenameEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public RenameEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CheckOutEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -575,21 +317,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public CheckOutEntitiesResponse()
-        {
-        }
-
-        public CheckOutEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public CheckOutEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UndoCheckOutEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -621,21 +348,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public UndoCheckOutEntitiesResponse()
-        {
-        }
-
-        public UndoCheckOutEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public UndoCheckOutEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CheckInEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -667,21 +379,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public CheckInEntitiesResponse()
-        {
-        }
-
-        public CheckInEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public CheckInEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -713,21 +410,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public DeleteEntitiesResponse()
-        {
-        }
-
-        public DeleteEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public DeleteEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ImportEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -763,21 +445,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public ImportEntitiesResponse()
-        {
-        }
-
-        public ImportEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public ImportEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ExportEntitiesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -817,21 +484,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public ExportEntitiesResponse()
-        {
-        }
-
-        public ExportEntitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public ExportEntitiesResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetCreateEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -859,21 +511,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public CreateEntityStatus Status;
-
-        public GetCreateEntitiesDetailResponse()
-        {
-        }
-
-        public GetCreateEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetCreateEntitiesDetailResponse(ArchestrAResult result, CreateEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetDuplicateEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -901,21 +538,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public DuplicateEntityStatus Status;
-
-        public GetDuplicateEntitiesDetailResponse()
-        {
-        }
-
-        public GetDuplicateEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetDuplicateEntitiesDetailResponse(ArchestrAResult result, DuplicateEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRenameEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -943,21 +565,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public RenameEntityStatus Status;
-
-        public GetRenameEntitiesDetailResponse()
-        {
-        }
-
-        public GetRenameEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetRenameEntitiesDetailResponse(ArchestrAResult result, RenameEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetCheckOutEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -985,21 +592,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public CheckOutEntityStatus Status;
-
-        public GetCheckOutEntitiesDetailResponse()
-        {
-        }
-
-        public GetCheckOutEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetCheckOutEntitiesDetailResponse(ArchestrAResult result, CheckOutEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetUndoCheckOutEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1027,21 +619,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public UndoCheckOutEntityStatus Status;
-
-        public GetUndoCheckOutEntitiesDetailResponse()
-        {
-        }
-
-        public GetUndoCheckOutEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetUndoCheckOutEntitiesDetailResponse(ArchestrAResult result, UndoCheckOutEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetCheckInEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1069,21 +646,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public CheckInEntityStatus Status;
-
-        public GetCheckInEntitiesDetailResponse()
-        {
-        }
-
-        public GetCheckInEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetCheckInEntitiesDetailResponse(ArchestrAResult result, CheckInEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetDeleteEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1111,21 +673,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public DeleteEntityStatus Status;
-
-        public GetDeleteEntitiesDetailResponse()
-        {
-        }
-
-        public GetDeleteEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetDeleteEntitiesDetailResponse(ArchestrAResult result, DeleteEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetImportEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1153,21 +700,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public ImportEntityStatus Status;
-
-        public GetImportEntitiesDetailResponse()
-        {
-        }
-
-        public GetImportEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetImportEntitiesDetailResponse(ArchestrAResult result, ImportEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetExportEntitiesDetailRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1195,21 +727,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public ExportEntityStatus Status;
-
-        public GetExportEntitiesDetailResponse()
-        {
-        }
-
-        public GetExportEntitiesDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetExportEntitiesDetailResponse(ArchestrAResult result, ExportEntityStatus status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="OpenEntityDataRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1249,21 +766,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid QueryId;
-
-        public OpenEntityDataResponse()
-        {
-        }
-
-        public OpenEntityDataResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public OpenEntityDataResponse(ArchestrAResult result, Guid queryId)
-            : base(result)
-        {
-            this.QueryId = queryId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityDataRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1303,21 +805,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public EntityData Data;
-
-        public GetEntityDataResponse()
-        {
-        }
-
-        public GetEntityDataResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetEntityDataResponse(ArchestrAResult result, EntityData data)
-            : base(result)
-        {
-            this.Data = data;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetEntityDataRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1349,20 +836,5 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public SetEntityDataResponse()
-        {
-        }
-
-        public SetEntityDataResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public SetEntityDataResponse(ArchestrAResult result, Guid operationId)
-            : base(result)
-        {
-            this.OperationId = operationId;
-        }
     }
 }

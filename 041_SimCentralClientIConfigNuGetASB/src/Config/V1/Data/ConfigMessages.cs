@@ -192,9 +192,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetAssociationTypesRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
     public class GetAssociationTypesRequest : ConnectedRequest
     {
-        public GetAssociationTypesRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetAssociationsRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -392,9 +389,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityShapeModifiersRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
     public class GetEntityShapeModifiersRequest : ConnectedRequest
     {
-        public GetEntityShapeModifiersRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityShapeRequest", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -982,10 +976,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public AddShapeResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="BackupResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -993,10 +983,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public BackupResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CreateAssociationsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1004,10 +990,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public System.Guid OperationId;
-
-        public CreateAssociationsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteAssociationsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1015,10 +997,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public System.Guid OperationId;
-
-        public DeleteAssociationsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeployResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1026,48 +1004,11 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public DeployResponse()
-        {
-        }
-    }
-
-    [System.ServiceModel.MessageContractAttribute(WrapperName="EndGetMonitoredChangesResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
-    public class EndGetMonitoredChangesResponse : ConnectedResponse
-    {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
-        public MonitoredConfigurationItemChangeCollection Changes;
-
-        public EndGetMonitoredChangesResponse()
-        {
-        }
-    }
-
-    [System.ServiceModel.MessageContractAttribute(WrapperName="EndRequestChangeMonitoringResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
-    public class EndRequestChangeMonitoringResponse : ConnectedResponse
-    {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
-        public Guid SubscriptionId;
-
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
-        public string ActualMinimumPollTimeout;
-
-        public System.TimeSpan ActualMinimumPollTimeoutTimeSpan
-        {
-            get { return string.IsNullOrEmpty(this.ActualMinimumPollTimeout) ? System.TimeSpan.Zero : System.Xml.XmlConvert.ToTimeSpan(this.ActualMinimumPollTimeout); }
-        }
-
-        public EndRequestChangeMonitoringResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="FreeMonitoredChangesBatchResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
     public class FreeMonitoredChangesBatchResponse : ConnectedResponse
     {
-        public FreeMonitoredChangesBatchResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetAddShapeDetailResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1075,10 +1016,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public AddShapeStatus Status;
-
-        public GetAddShapeDetailResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetAssociationTypesResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1086,10 +1023,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SimCentral.Client.IConfig.NuGet.ASB.Entities.V1.Data.AssociationTypeCollection AssociationTypes;
-
-        public GetAssociationTypesResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetAssociationsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1097,10 +1030,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SimCentral.Client.IConfig.NuGet.ASB.Entities.V1.Data.AssociationCollection Associations;
-
-        public GetAssociationsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetBackupDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1108,10 +1037,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public BackupStatus Status;
-
-        public GetBackupDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetCreateAssociationsDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1119,10 +1044,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data.CreateAssociationsStatus Status;
-
-        public GetCreateAssociationsDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetDeleteAssociationsDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1130,10 +1051,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data.DeleteAssociationsStatus Status;
-
-        public GetDeleteAssociationsDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetDescriptorsDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1141,10 +1058,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public GetDescriptorsStatus Status;
-
-        public GetDescriptorsDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetDescriptorsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1152,10 +1065,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public GetDescriptorsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityContextsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1163,10 +1072,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public EntityContextDefinitionCollection Contexts;
-
-        public GetEntityContextsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityDataTypesResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1174,10 +1079,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public DataTypeCollection DataTypes;
-
-        public GetEntityDataTypesResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntitySearchCriteriaResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1188,10 +1089,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public EntityFilterValueCollection NameOperandPairs;
-
-        public GetEntitySearchCriteriaResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityShapeModifiersResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1199,10 +1096,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public EntityShapeModifier ModifierDefinition;
-
-        public GetEntityShapeModifiersResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntityShapeResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1210,10 +1103,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public EntityCollection Entities;
-
-        public GetEntityShapeResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetEntitySourcesResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1221,10 +1110,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public EntitySourceDefinitionCollection Sources;
-
-        public GetEntitySourcesResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetFilteredEntityHandlesResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1232,10 +1117,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid QueryId;
-
-        public GetFilteredEntityHandlesResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetModifyAssociationsDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1243,10 +1124,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data.ModifyAssociationStatus Status;
-
-        public GetModifyAssociationsDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetMonitoredChangesResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1257,10 +1134,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=3)]
         public System.Guid BatchId;
-
-        public GetMonitoredChangesResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRemoveShapeDetailResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1268,10 +1141,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public RemoveShapeStatus Status;
-
-        public GetRemoveShapeDetailResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRenameShapeDetailResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1279,10 +1148,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public RenameShapeStatus Status;
-
-        public GetRenameShapeDetailResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRestoreDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1290,10 +1155,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public RestoreStatus Status;
-
-        public GetRestoreDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetSetEntityDataDetailResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1301,10 +1162,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SetEntityDataStatus Status;
-
-        public GetSetEntityDataDetailResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetUndeployDetailStatusResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1312,10 +1169,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public UndeployStatus Status;
-
-        public GetUndeployDetailStatusResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetUpdateShapeDetailResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1323,10 +1176,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public UpdateShapeStatus Status;
-
-        public GetUpdateShapeDetailResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetValidateAssociationsDetailsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1334,10 +1183,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data.ValidateAssociationStatus Status;
-
-        public GetValidateAssociationsDetailsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetValidateEntityDataDetailResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1345,10 +1190,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public ValidateEntityDataStatus Status;
-
-        public GetValidateEntityDataDetailResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ModifyAssociationsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1356,10 +1197,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public System.Guid OperationId;
-
-        public ModifyAssociationsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="OpenQueryResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1367,10 +1204,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid QueryId;
-
-        public OpenQueryResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RemoveShapeResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1378,10 +1211,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public RemoveShapeResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RenameShapeResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1389,10 +1218,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public RenameShapeResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RequestChangeMonitoringResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1407,10 +1232,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
         public System.TimeSpan ActualMinimumPollTimeoutTimeSpan
         {
             get { return string.IsNullOrEmpty(this.ActualMinimumPollTimeout) ? System.TimeSpan.Zero : System.Xml.XmlConvert.ToTimeSpan(this.ActualMinimumPollTimeout); }
-        }
-
-        public RequestChangeMonitoringResponse()
-        {
         }
     }
 
@@ -1427,10 +1248,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
         {
             get { return string.IsNullOrEmpty(this.ActualMinimumPollTimeout) ? System.TimeSpan.Zero : System.Xml.XmlConvert.ToTimeSpan(this.ActualMinimumPollTimeout); }
         }
-
-        public RequestPersistentChangeMonitoringResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RestoreResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1438,10 +1255,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public RestoreResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UndeployResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1449,10 +1262,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public UndeployResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UpdateShapeResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1460,10 +1269,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public UpdateShapeResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ValidateAssociationsResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1471,10 +1276,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public System.Guid OperationId;
-
-        public ValidateAssociationsResponse()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ValidateEntityDataResponse", WrapperNamespace="urn:msg.config.asb.iom:1", IsWrapped=true)]
@@ -1482,9 +1283,5 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Config.V1.Data
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.config.asb.iom:1", Order=2)]
         public Guid OperationId;
-
-        public ValidateEntityDataResponse()
-        {
-        }
     }
 }

@@ -69,18 +69,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contrac
         /// </summary>
         [MessageBodyMember(Namespace = "http://asb.contracts.messages/20111111", Order = 4)]
         public string ConnectionLifetime;
-
-        public ConnectResponse()
-        {
-        }
-
-        public ConnectResponse(ArchestrAResult result, PublicKey servicePublicKey, AuthenticationData serviceAuthenticationData, TimeSpan connectionLifetime)
-            : base(result)
-        {
-            this.ServicePublicKey = servicePublicKey;
-            this.ServiceAuthenticationData = serviceAuthenticationData;
-            this.ConnectionLifetime = XmlConvert.ToString(connectionLifetime);
-        }
     }
 
     [MessageContract(WrapperName = "AuthenticateMeRequest", WrapperNamespace = "http://asb.contracts.messages/20111111", IsWrapped = true)]
@@ -126,9 +114,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contrac
     [MessageContract(WrapperName = "RenewResponse", WrapperNamespace = "http://asb.contracts.messages/20111111", IsWrapped = true)]
     public class RenewResponse : ConnectedResponse
     {
-        [MessageBodyMember(Namespace = "http://asb.contracts.messages/20111111", Order = 2)]
-        public Guid NewConnectionId;
-
         [MessageBodyMember(Namespace = "http://asb.contracts.messages/20111111", Order = 3)]
         public string NewConnectionLifetime;
 

@@ -170,23 +170,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Contract
     [MessageContract(WrapperName = "UpdateSystemAuthenticationConfiguration", WrapperNamespace = "http://archestra.services.common.messages/20111111", IsWrapped = true)]
     public class UpdateSystemAuthenticationConfigurationRequest : ConnectedRequest
     {
-        [MessageBodyMember(Namespace = "http://archestra.services.common.messages/20111111", Order = 1)]
-        [System.Xml.Serialization.XmlElement(DataType = "base64Binary")]
-        public byte[] EncryptedConfigurationData;
-
-        [MessageBodyMember(Namespace = "http://archestra.services.common.messages/20111111", Order = 2)]
-        [System.Xml.Serialization.XmlElement(DataType = "base64Binary")]
-        public byte[] InitializationVector;
-
-        public UpdateSystemAuthenticationConfigurationRequest()
-        {
-        }
-
-        public UpdateSystemAuthenticationConfigurationRequest(byte[] encryptedConfigurationData, byte[] initializationVector)
-        {
-            this.EncryptedConfigurationData = encryptedConfigurationData;
-            this.InitializationVector = initializationVector;
-        }
     }
 
     [MessageContract(WrapperName = "DisconnectRequest", WrapperNamespace = "http://archestra.services.common.messages/20111111", IsWrapped = true)]

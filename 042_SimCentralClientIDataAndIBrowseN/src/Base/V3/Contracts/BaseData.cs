@@ -251,12 +251,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contract
     {
         [XmlElement(Order = 0)]
         public string SolutionName { get; set; }
-
-        [XmlElement(Order = 1)]
-        public string PrimaryDiscoveryAddress { get; set; }
-
-        [XmlElement(Order = 2)]
-        public string SecondaryDiscoveryAddress { get; set; }
     }
 
     /// <summary>

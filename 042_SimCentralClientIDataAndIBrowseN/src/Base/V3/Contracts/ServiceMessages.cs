@@ -246,16 +246,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contract
     {
         [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 2)]
         public StringCollection Items;
-
-        public GetStatusItemsResponse()
-        {
-        }
-
-        public GetStatusItemsResponse(ArchestrAResult result, StringCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [MessageContract(WrapperName = "GetStatusRequest", WrapperNamespace = "urn:msg.asb.iom:3", IsWrapped = true)]
@@ -279,16 +269,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contract
     {
         [MessageBodyMember(Namespace = "urn:msg.asb.iom:3", Order = 2)]
         public NamedValueCollection Items;
-
-        public GetStatusResponse()
-        {
-        }
-
-        public GetStatusResponse(ArchestrAResult result, NamedValueCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [MessageContract(WrapperName = "DisconnectRequest", WrapperNamespace = "urn:msg.asb.iom:3", IsWrapped = true)]

@@ -20,15 +20,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
 	[GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 	[DebuggerStepThrough]
 	public class ASBIBrowseChannelProxy : ArchestrAServiceChannelProxyBase<IASBIBrowse>, IASBIBrowse, IArchestrAService {
-		
         #region Constructor
-        public ASBIBrowseChannelProxy() : base()
-        {
-        }
-
-        public ASBIBrowseChannelProxy(Binding binding, EndpointAddress remoteAddress) : base(binding, remoteAddress)
-        {
-        }
         #endregion
 		
         #region Method

@@ -293,9 +293,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRelationshipsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class GetRelationshipsRequest : ConnectedRequest
     {
-        public GetRelationshipsRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRelationshipsResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -303,21 +300,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ArchestraRelationshipCollection Relationships;
-
-        public GetRelationshipsResponse()
-        {
-        }
-
-        public GetRelationshipsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetRelationshipsResponse(ArchestrAResult result, ArchestraRelationshipCollection relationships)
-            : base(result)
-        {
-            this.Relationships = relationships;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="BrowseRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -353,21 +335,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ArchestraBrowseResult BrowseResult;
-
-        public BrowseResponse()
-        {
-        }
-
-        public BrowseResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public BrowseResponse(ArchestrAResult result, ArchestraBrowseResult browseResult)
-            : base(result)
-        {
-            this.BrowseResult = browseResult;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="BrowseNextRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -395,21 +362,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ArchestraBrowseResult BrowseResult;
-
-        public BrowseNextResponse()
-        {
-        }
-
-        public BrowseNextResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public BrowseNextResponse(ArchestrAResult result, ArchestraBrowseResult browseResult)
-            : base(result)
-        {
-            this.BrowseResult = browseResult;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetNodeDetailRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -437,21 +389,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ArchestrAEntityCollection Entity;
-
-        public GetNodeDetailResponse()
-        {
-        }
-
-        public GetNodeDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetNodeDetailResponse(ArchestrAResult result, ArchestrAEntityCollection entity)
-            : base(result)
-        {
-            this.Entity = entity;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddBrowseFilterRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -473,14 +410,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddBrowseFilterResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class AddBrowseFilterResponse : ConnectedResponse
     {
-        public AddBrowseFilterResponse()
-        {
-        }
-
-        public AddBrowseFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteBrowseFilterRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -502,22 +431,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteBrowseFilterResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class DeleteBrowseFilterResponse : ConnectedResponse
     {
-        public DeleteBrowseFilterResponse()
-        {
-        }
-
-        public DeleteBrowseFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetBrowseFiltersRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class GetBrowseFiltersRequest : ConnectedRequest
     {
-        public GetBrowseFiltersRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetBrowseFiltersResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -525,21 +443,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public BrowseFilterCollection Filters;
-
-        public GetBrowseFiltersResponse()
-        {
-        }
-
-        public GetBrowseFiltersResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetBrowseFiltersResponse(ArchestrAResult result, BrowseFilterCollection filters)
-            : base(result)
-        {
-            this.Filters = filters;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="SelectBrowseFilterRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -561,14 +464,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="SelectBrowseFilterResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class SelectBrowseFilterResponse : ConnectedResponse
     {
-        public SelectBrowseFilterResponse()
-        {
-        }
-
-        public SelectBrowseFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetAttributeDetailRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -592,21 +487,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ArchestrAAttribute Attribute;
-
-        public GetAttributeDetailResponse()
-        {
-        }
-
-        public GetAttributeDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetAttributeDetailResponse(ArchestrAResult result, ArchestrAAttribute attribute)
-            : base(result)
-        {
-            this.Attribute = attribute;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetNodeDetailExRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -634,20 +514,5 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ArchestrAEntityCollection Entity;
-
-        public GetNodeDetailExResponse()
-        {
-        }
-
-        public GetNodeDetailExResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetNodeDetailExResponse(ArchestrAResult result, ArchestrAEntityCollection entity)
-            : base(result)
-        {
-            this.Entity = entity;
-        }
     }
 }

@@ -37,10 +37,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
 
     public class ArchestraNodeCollection : ObservableCollection<ArchestraNode>
     {
-        public Task<Task> LiaTaskPromise { get; set; }
-
-        public Task SimulationReady { get; set; }
-
     }
 
     [System.SerializableAttribute()]
@@ -187,12 +183,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
         public SourceHandle ID { get; set; }
 
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public ushort SourceId { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public string NamePath { get; set; }
-
         [System.Xml.Serialization.XmlElementAttribute(Order=3)]
         public string UniqueName { get; set; }
 
@@ -271,9 +261,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRelationshipsRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class GetRelationshipsRequest : ConnectedRequest
     {
-        public GetRelationshipsRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetRelationshipsResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -281,21 +268,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public ArchestraRelationshipCollection Relationships;
-
-        public GetRelationshipsResponse()
-        {
-        }
-
-        public GetRelationshipsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetRelationshipsResponse(ArchestrAResult result, ArchestraRelationshipCollection relationships)
-            : base(result)
-        {
-            this.Relationships = relationships;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetNodeDetailRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -323,21 +295,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public ArchestrAEntityCollection Entity;
-
-        public GetNodeDetailResponse()
-        {
-        }
-
-        public GetNodeDetailResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetNodeDetailResponse(ArchestrAResult result, ArchestrAEntityCollection entity)
-            : base(result)
-        {
-            this.Entity = entity;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddBrowseFilterRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -359,22 +316,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddBrowseFilterResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class AddBrowseFilterResponse : ConnectedResponse
     {
-        public AddBrowseFilterResponse()
-        {
-        }
-
-        public AddBrowseFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetBrowseFiltersRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class GetBrowseFiltersRequest : ConnectedRequest
     {
-        public GetBrowseFiltersRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetBrowseFiltersResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -382,21 +328,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public BrowseFilterCollection Filters;
-
-        public GetBrowseFiltersResponse()
-        {
-        }
-
-        public GetBrowseFiltersResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetBrowseFiltersResponse(ArchestrAResult result, BrowseFilterCollection filters)
-            : base(result)
-        {
-            this.Filters = filters;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="SelectBrowseFilterRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -418,14 +349,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="SelectBrowseFilterResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class SelectBrowseFilterResponse : ConnectedResponse
     {
-        public SelectBrowseFilterResponse()
-        {
-        }
-
-        public SelectBrowseFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetNodeDetailExRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -453,21 +376,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public ArchestrAEntityCollection Entity;
-
-        public GetNodeDetailExResponse()
-        {
-        }
-
-        public GetNodeDetailExResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetNodeDetailExResponse(ArchestrAResult result, ArchestrAEntityCollection entity)
-            : base(result)
-        {
-            this.Entity = entity;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ActivateSessionRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -489,14 +397,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="ActivateSessionResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class ActivateSessionResponse : ConnectedResponse
     {
-        public ActivateSessionResponse()
-        {
-        }
-
-        public ActivateSessionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetTotalCountRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -518,27 +418,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetTotalCountResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class GetTotalCountResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
-        public Guid FilterId;
-
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=3)]
         public uint TotalCount;
-
-        public GetTotalCountResponse()
-        {
-        }
-
-        public GetTotalCountResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetTotalCountResponse(ArchestrAResult result, Guid filterId, uint totalCount)
-            : base(result)
-        {
-            this.FilterId = filterId;
-            this.TotalCount = totalCount;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RegisterFilterRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -600,21 +481,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public Guid FilterId;
-
-        public RegisterFilterResponse()
-        {
-        }
-
-        public RegisterFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public RegisterFilterResponse(ArchestrAResult result, Guid filterId)
-            : base(result)
-        {
-            this.FilterId = filterId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnregisterFilterRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -636,23 +502,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnregisterFilterResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public partial class UnregisterFilterResponse : ConnectedResponse
     {
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
-        public Guid FilterId;
-
-        public UnregisterFilterResponse()
-        {
-        }
-
-        public UnregisterFilterResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public UnregisterFilterResponse(ArchestrAResult result, Guid filterId)
-            : base(result)
-        {
-            this.FilterId = filterId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetChangedNodesRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -691,26 +540,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=7)]
         public StringCollection Deleted;
-
-        public GetChangedNodesResponse()
-        {
-        }
-
-        public GetChangedNodesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetChangedNodesResponse(ArchestrAResult result, bool isInitialResult, uint indexOfFirstEntityWithinTotalResults, uint totalEntityCount, EntityInfoCollection added, EntityInfoCollection updated, StringCollection deleted)
-            : base(result)
-        {
-            this.IsInitialResult = isInitialResult;
-            this.IndexOfFirstEntityWithinTotalResults = indexOfFirstEntityWithinTotalResults;
-            this.TotalEntityCount = totalEntityCount;
-            this.Added = added;
-            this.Updated = updated;
-            this.Deleted = deleted;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="BrowseNextRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -734,18 +563,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     public class BrowseNextResponse : SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ConnectedResponse {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.ArchestraBrowseResult BrowseResult;
-        
-        public BrowseNextResponse() {
-        }
-        
-        public BrowseNextResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result) : 
-                base(result) {
-        }
-        
-        public BrowseNextResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.ArchestraBrowseResult browseResult) : 
-                base(result) {
-            this.BrowseResult = browseResult;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="BrowseRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -777,18 +594,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     public class BrowseResponse : SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ConnectedResponse {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.ArchestraBrowseResult BrowseResult;
-        
-        public BrowseResponse() {
-        }
-        
-        public BrowseResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result) : 
-                base(result) {
-        }
-        
-        public BrowseResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.ArchestraBrowseResult browseResult) : 
-                base(result) {
-            this.BrowseResult = browseResult;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteBrowseFilterRequest", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
@@ -807,12 +612,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteBrowseFilterResponse", WrapperNamespace="urn:msg.browse.asb.iom:3", IsWrapped=true)]
     public class DeleteBrowseFilterResponse : SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ConnectedResponse {
-        public DeleteBrowseFilterResponse() {
-        }
-        
-        public DeleteBrowseFilterResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result) : 
-                base(result) {
-        }
     }
 
     [System.SerializableAttribute()]
@@ -880,17 +679,5 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contra
     public class GetAttributeDetailResponse : SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ConnectedResponse {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.browse.asb.iom:3", Order=2)]
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.ArchestrAAttribute Attribute;
-        
-        public GetAttributeDetailResponse() {
-        }
-        
-        public GetAttributeDetailResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result) : 
-                base(result) {
-        }
-        
-        public GetAttributeDetailResponse(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult result, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.ArchestrAAttribute attribute) : 
-                base(result) {
-            this.Attribute = attribute;
-        }
     }
 }

@@ -17,10 +17,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
         public byte[] Payload { get; set; }
     }
 
-    public class VariantCollection : System.Collections.ObjectModel.ObservableCollection<Variant>
-    {
-    }
-
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://ArchestrAServices.Data")]
     public partial class ASBStatus
@@ -279,22 +275,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
         public RuntimeValueCollection Values;
-
-        public ReadResponse()
-        {
-        }
-
-        public ReadResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public ReadResponse(ArchestrAResult result, ItemStatusCollection status, RuntimeValueCollection values)
-            : base(result)
-        {
-            this.Status = status;
-            this.Values = values;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteUserRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -330,21 +310,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ItemStatusCollection Status;
-
-        public WriteUserResponse()
-        {
-        }
-
-        public WriteUserResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteUserResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteSecuredRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -380,21 +345,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ItemStatusCollection Status;
-
-        public WriteSecuredResponse()
-        {
-        }
-
-        public WriteSecuredResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteSecuredResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteConfirmedRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -433,22 +383,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
         public long WriteToken;
-
-        public WriteConfirmedResponse()
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result, WriteValue valueReceived, long writeToken)
-            : base(result)
-        {
-            this.ValueReceived = valueReceived;
-            this.WriteToken = writeToken;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ConfirmWriteRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -490,22 +424,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="ConfirmWriteResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class ConfirmWriteResponse : ConnectedResponse
     {
-        public ConfirmWriteResponse()
-        {
-        }
-
-        public ConfirmWriteResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class PublishWriteCompleteRequest : ConnectedRequest
     {
-        public PublishWriteCompleteRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -513,21 +436,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ItemWriteCompleteCollection CompleteWrites;
-
-        public PublishWriteCompleteResponse()
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result, ItemWriteCompleteCollection completeWrites)
-            : base(result)
-        {
-            this.CompleteWrites = completeWrites;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CreateSubscriptionRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -555,21 +463,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public long SubscriptionId;
-
-        public CreateSubscriptionResponse()
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result, long subscriptionId)
-            : base(result)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetSubscriptionStateRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -599,14 +492,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetSubscriptionStateResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class SetSubscriptionStateResponse : ConnectedResponse
     {
-        public SetSubscriptionStateResponse()
-        {
-        }
-
-        public SetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetSubscriptionStateRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -634,21 +519,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public Variant State;
-
-        public GetSubscriptionStateResponse()
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result, Variant state)
-            : base(result)
-        {
-            this.State = state;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteSubscriptionRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -670,14 +540,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteSubscriptionResponse", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
     public partial class DeleteSubscriptionResponse : ConnectedResponse
     {
-        public DeleteSubscriptionResponse()
-        {
-        }
-
-        public DeleteSubscriptionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddMonitoredItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -712,22 +574,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
         public ItemRegistrationCollection ItemCapabilities;
-
-        public AddMonitoredItemsResponse()
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result, ItemStatusCollection status, ItemRegistrationCollection itemCapabilities)
-            : base(result)
-        {
-            this.Status = status;
-            this.ItemCapabilities = itemCapabilities;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteMonitoredItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -755,21 +601,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ItemStatusCollection Status;
-
-        public DeleteMonitoredItemsResponse()
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetMonitoredItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -793,21 +624,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public MonitoredItemCollection Items;
-
-        public GetMonitoredItemsResponse()
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result, MonitoredItemCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -834,22 +650,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
         public MonitoredItemValueCollection Values;
-
-        public PublishResponse()
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result, ItemStatusCollection status, MonitoredItemValueCollection values)
-            : base(result)
-        {
-            this.Status = status;
-            this.Values = values;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RegisterItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -884,22 +684,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=3)]
         public ItemRegistrationCollection ItemCapabilities;
-
-        public RegisterItemsResponse()
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result, ItemStatusCollection status, ItemRegistrationCollection itemCapabilities)
-            : base(result)
-        {
-            this.Status = status;
-            this.ItemCapabilities = itemCapabilities;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnregisterItemsRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -923,21 +707,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ItemStatusCollection Status;
-
-        public UnregisterItemsResponse()
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteBasicRequest", WrapperNamespace="http://ArchestrAServices.Contract", IsWrapped=true)]
@@ -969,20 +738,5 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V1.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://ArchestrAServices.Contract", Order=2)]
         public ItemStatusCollection Status;
-
-        public WriteBasicResponse()
-        {
-        }
-
-        public WriteBasicResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteBasicResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 }

@@ -18,10 +18,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
         public byte[] Payload { get; set; }
     }
 
-    public class VariantCollection : System.Collections.ObjectModel.ObservableCollection<Variant>
-    {
-    }
-
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:data.asb.iom:2")]
     public partial class ASBStatus
@@ -280,22 +276,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public RuntimeValueCollection Values;
-
-        public ReadResponse()
-        {
-        }
-
-        public ReadResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public ReadResponse(ArchestrAResult result, ItemStatusCollection status, RuntimeValueCollection values)
-            : base(result)
-        {
-            this.Status = status;
-            this.Values = values;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteConfirmedRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -334,22 +314,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public long WriteToken;
-
-        public WriteConfirmedResponse()
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result, WriteValue valueReceived, long writeToken)
-            : base(result)
-        {
-            this.ValueReceived = valueReceived;
-            this.WriteToken = writeToken;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ConfirmWriteRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -391,22 +355,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="ConfirmWriteResponse", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class ConfirmWriteResponse : ConnectedResponse
     {
-        public ConfirmWriteResponse()
-        {
-        }
-
-        public ConfirmWriteResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class PublishWriteCompleteRequest : ConnectedRequest
     {
-        public PublishWriteCompleteRequest()
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteResponse", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -414,21 +367,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ItemWriteCompleteCollection CompleteWrites;
-
-        public PublishWriteCompleteResponse()
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result, ItemWriteCompleteCollection completeWrites)
-            : base(result)
-        {
-            this.CompleteWrites = completeWrites;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="CreateSubscriptionRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -456,21 +394,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public long SubscriptionId;
-
-        public CreateSubscriptionResponse()
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result, long subscriptionId)
-            : base(result)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetSubscriptionStateRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -500,14 +423,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="SetSubscriptionStateResponse", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class SetSubscriptionStateResponse : ConnectedResponse
     {
-        public SetSubscriptionStateResponse()
-        {
-        }
-
-        public SetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetSubscriptionStateRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -535,21 +450,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public Variant State;
-
-        public GetSubscriptionStateResponse()
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result, Variant state)
-            : base(result)
-        {
-            this.State = state;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteSubscriptionRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -571,14 +471,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteSubscriptionResponse", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class DeleteSubscriptionResponse : ConnectedResponse
     {
-        public DeleteSubscriptionResponse()
-        {
-        }
-
-        public DeleteSubscriptionResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="AddMonitoredItemsRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -613,22 +505,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public ItemRegistrationCollection ItemCapabilities;
-
-        public AddMonitoredItemsResponse()
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result, ItemStatusCollection status, ItemRegistrationCollection itemCapabilities)
-            : base(result)
-        {
-            this.Status = status;
-            this.ItemCapabilities = itemCapabilities;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="DeleteMonitoredItemsRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -656,21 +532,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ItemStatusCollection Status;
-
-        public DeleteMonitoredItemsResponse()
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="GetMonitoredItemsRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -694,21 +555,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public MonitoredItemCollection Items;
-
-        public GetMonitoredItemsResponse()
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result, MonitoredItemCollection items)
-            : base(result)
-        {
-            this.Items = items;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -735,22 +581,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public MonitoredItemValueCollection Values;
-
-        public PublishResponse()
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result, ItemStatusCollection status, MonitoredItemValueCollection values)
-            : base(result)
-        {
-            this.Status = status;
-            this.Values = values;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="RegisterItemsRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -785,22 +615,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public ItemRegistrationCollection ItemCapabilities;
-
-        public RegisterItemsResponse()
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result, ItemStatusCollection status, ItemRegistrationCollection itemCapabilities)
-            : base(result)
-        {
-            this.Status = status;
-            this.ItemCapabilities = itemCapabilities;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="UnregisterItemsRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -824,21 +638,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ItemStatusCollection Status;
-
-        public UnregisterItemsResponse()
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result, ItemStatusCollection status)
-            : base(result)
-        {
-            this.Status = status;
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ActivateUserRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -860,14 +659,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     [System.ServiceModel.MessageContractAttribute(WrapperName="ActivateUserResponse", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class ActivateUserResponse : ConnectedResponse
     {
-        public ActivateUserResponse()
-        {
-        }
-
-        public ActivateUserResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="ExchangeCapabilitiesRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
@@ -891,21 +682,6 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public string ServiceCapabilities;
-
-        public ExchangeCapabilitiesResponse()
-        {
-        }
-
-        public ExchangeCapabilitiesResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
-        public ExchangeCapabilitiesResponse(ArchestrAResult result, string serviceCapabilities)
-            : base(result)
-        {
-            this.ServiceCapabilities = serviceCapabilities;
-        }
     }
 
     /// <summary>
