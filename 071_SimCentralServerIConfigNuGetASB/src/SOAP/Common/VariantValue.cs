@@ -1,4 +1,3 @@
-using System;
 
 namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common
 {

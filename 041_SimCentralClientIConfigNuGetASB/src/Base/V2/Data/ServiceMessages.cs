@@ -1,6 +1,4 @@
-using System;
 using System.ServiceModel;
-using System.Xml;
 
 namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V2.Data
 {

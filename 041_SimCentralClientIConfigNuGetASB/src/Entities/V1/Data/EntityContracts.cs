@@ -1,4 +1,3 @@
-using SimCentral.Client.IConfig.NuGet.ASB.Base.V3.Data;
 using System.Xml.Serialization;
 using System;
 

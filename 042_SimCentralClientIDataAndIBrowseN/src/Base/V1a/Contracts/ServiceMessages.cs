@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using System.Xml;
 
 namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts
 {

@@ -1,6 +1,5 @@
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections;
-using System;
 
 namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Contracts
 {

@@ -1,12 +1,6 @@
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections;
-using System.CodeDom.Compiler;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
-using System.Diagnostics;
-using System.ServiceModel;
-using System.Threading.Tasks;
-using System.Xml.Serialization;
 using System.Xml;
 using System;
 

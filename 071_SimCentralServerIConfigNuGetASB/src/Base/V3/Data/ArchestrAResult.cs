@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
-using SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common;
 
 namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
 {

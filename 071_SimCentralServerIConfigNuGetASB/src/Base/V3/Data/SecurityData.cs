@@ -1,4 +1,3 @@
-using System;
 
 namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
 {

@@ -1,4 +1,3 @@
-using System;
 
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts
 {

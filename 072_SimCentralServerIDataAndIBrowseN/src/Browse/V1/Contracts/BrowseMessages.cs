@@ -1,7 +1,4 @@
-using System;
-using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts;
-using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Common.Collections;
 
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Contracts
 {
