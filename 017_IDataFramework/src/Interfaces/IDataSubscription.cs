@@ -28,8 +28,6 @@ namespace IDataFramework.Interfaces
 
         ArchestrAResult DeleteMonitoredItems(MonitoredItemCollection items, out ItemStatusCollection status);
 
-        long GetSourceId();
-
         IItemRegistryV2 GetItemRegistry(ulong id);
     }
 }

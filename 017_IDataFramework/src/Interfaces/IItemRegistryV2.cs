@@ -12,8 +12,6 @@ namespace IDataFramework.Interfaces
     {
         ICollection<IDataSourceV2> DataSources { get; }
 
-        ICollection<IRegisteredItemV2> RegisteredItems { get; }
-
         IRegisteredItemFactoryV2 ItemFactory { get; }
 
         ArchestrAResult RegisterItems(ItemIdentityCollection items, bool requireId, out ItemStatusCollection status, out ItemRegistrationCollection itemCapabilities);
@@ -25,8 +23,6 @@ namespace IDataFramework.Interfaces
         ArchestrAResult UnregisterItems(MonitoredItemCollection items, out ItemStatusCollection status);
 
         void AddDataSource(IDataSourceV2 source);
-
-        void RemoveDataSource(IDataSourceV2 source);
 
         IRegisteredItemV2 GetRegisteredItem(ulong itemId);
 

@@ -6,7 +6,5 @@ namespace IDataFramework.Interfaces
     public interface IRegisteredItemFactoryV2
     {
         IRegisteredItemV2 CreateRegisteredItem(string name);
-
-        IRegisteredItemV2 CreateRegisteredSystemItem(string name);
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 
 namespace IDataFramework.Interfaces
 {
@@ -12,8 +11,6 @@ namespace IDataFramework.Interfaces
 
         ulong DataSourceHandle { get; set; }
 
-        ICollection<ulong> Ids { get; }
-
         bool IsSystemItem { get; set; }
 
         bool IsWritable { get; set; }
@@ -21,7 +18,5 @@ namespace IDataFramework.Interfaces
         IDataSourceV2 DataSource { get; set; }
 
         void AddItemId(ulong itemId);
-
-        void RemoveItemId(ulong itemId);
     }
 }

@@ -37,21 +37,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
     {
         IIndexedRuntimeDataCollection<T, ulong> MonitoredItemValues { get; }
 
-        IRuntimeDataCollection<T> KeywordMonitoredItemValues { get; }
-
         void AddItem(RuntimeData<T> runtimeData);
-
-        void RemoveItem(RuntimeData<T> runtimeData);
-
-        void RemoveByObjectKey(long objectKey);
-
-        void AddKeywordItem(RuntimeData<T> runtimeData);
-
-        void ClearKeywords();
-
-        RuntimeData<T> GetItem(ulong id);
-
-        void RaiseReplace(RuntimeDataCollection<T> newValues, RuntimeDataCollection<T> oldValues);
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using System.Numerics;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 
@@ -30,27 +29,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             }
         }
 
-        public string DefaultKey
-        {
-            get { return string.Empty; }
-        }
-
-        public IQueryable<CryptographicConfiguration> All
-        {
-            get { return new[] { this.Default }.AsQueryable(); }
-        }
-
         public CryptographicConfiguration GetSpecific(string key)
         {
             return this.Default;
         }
 
         public ArchestrAResult Add(CryptographicConfiguration element)
-        {
-            throw new NotSupportedException();
-        }
-
-        public ArchestrAResult Update(CryptographicConfiguration element)
         {
             throw new NotSupportedException();
         }
