@@ -2,8 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.ServiceModel;
-using System.ServiceModel.Channels;
 
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Common;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts;
@@ -20,15 +18,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
 	[GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 	[DebuggerStepThrough]
 	public class ASBIBrowseChannelProxy : ArchestrAServiceChannelProxyBase<IASBIBrowse>, IASBIBrowse, IArchestrAService {
-		
         #region Constructor
-        public ASBIBrowseChannelProxy() : base()
-        {
-        }
-
-        public ASBIBrowseChannelProxy(Binding binding, EndpointAddress remoteAddress) : base(binding, remoteAddress)
-        {
-        }
         #endregion
 		
         #region Method

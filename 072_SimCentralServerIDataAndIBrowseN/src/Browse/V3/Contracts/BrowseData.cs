@@ -1,4 +1,3 @@
-using System;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 
 namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts
@@ -314,7 +313,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
     {
         private SourceHandle iDField;
         private ushort sourceIdField;
-        private string namePathField;
         private string uniqueNameField;
         private bool isTemplateField;
         private string userDataField;
@@ -334,13 +332,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contrac
         {
             get { return this.sourceIdField; }
             set { this.sourceIdField = value; this.RaisePropertyChanged("SourceId"); }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public string NamePath
-        {
-            get { return this.namePathField; }
-            set { this.namePathField = value; this.RaisePropertyChanged("NamePath"); }
         }
 
         [System.Xml.Serialization.XmlElementAttribute(Order=3)]

@@ -1,4 +1,3 @@
-using System;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts;
 
@@ -37,11 +36,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         {
         }
 
-        public ReadResponse(ArchestrAResult result)
-            : base(result)
-        {
-        }
-
         public ReadResponse(ArchestrAResult result, ItemStatusCollection status, RuntimeValueCollection values)
             : base(result)
         {
@@ -66,18 +60,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=4)]
         public uint WriteHandle;
-
-        public WriteUserRequest()
-        {
-        }
-
-        public WriteUserRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -89,11 +71,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteUserResponse()
-        {
-        }
-
-        public WriteUserResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -123,19 +100,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=5)]
         public uint WriteHandle;
-
-        public WriteVerifiedRequest()
-        {
-        }
-
-        public WriteVerifiedRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, UserToken supervisor, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.Supervisor = supervisor;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -147,11 +111,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteVerifiedResponse()
-        {
-        }
-
-        public WriteVerifiedResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -178,18 +137,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=4)]
         public uint WriteHandle;
-
-        public WriteSecuredRequest()
-        {
-        }
-
-        public WriteSecuredRequest(ItemIdentityCollection items, WriteValueCollection values, UserToken user, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.User = user;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -201,11 +148,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteSecuredResponse()
-        {
-        }
-
-        public WriteSecuredResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -232,18 +174,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=4)]
         public UserToken Supervisor;
-
-        public WriteConfirmedRequest()
-        {
-        }
-
-        public WriteConfirmedRequest(ItemIdentity item, WriteValue value, UserToken user, UserToken supervisor)
-        {
-            this.Item = item;
-            this.Value = value;
-            this.User = user;
-            this.Supervisor = supervisor;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -258,11 +188,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public long WriteToken;
 
         public WriteConfirmedResponse()
-        {
-        }
-
-        public WriteConfirmedResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -296,20 +221,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=6)]
         public uint WriteHandle;
-
-        public ConfirmWriteRequest()
-        {
-        }
-
-        public ConfirmWriteRequest(ItemIdentity item, long writeToken, WriteValue value, UserToken user, UserToken supervisor, uint writeHandle)
-        {
-            this.Item = item;
-            this.WriteToken = writeToken;
-            this.Value = value;
-            this.User = user;
-            this.Supervisor = supervisor;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -327,14 +238,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         }
     }
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
     [System.ServiceModel.MessageContractAttribute(WrapperName="PublishWriteCompleteRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class PublishWriteCompleteRequest : ConnectedRequest
     {
-        public PublishWriteCompleteRequest()
-        {
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -346,11 +252,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemWriteCompleteCollection CompleteWrites;
 
         public PublishWriteCompleteResponse()
-        {
-        }
-
-        public PublishWriteCompleteResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -371,16 +272,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ulong SampleInterval;
-
-        public CreateSubscriptionRequest()
-        {
-        }
-
-        public CreateSubscriptionRequest(long maxQueueSize, ulong sampleInterval)
-        {
-            this.MaxQueueSize = maxQueueSize;
-            this.SampleInterval = sampleInterval;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -392,11 +283,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public long SubscriptionId;
 
         public CreateSubscriptionResponse()
-        {
-        }
-
-        public CreateSubscriptionResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -420,17 +306,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public ushort StateToChange;
-
-        public SetSubscriptionStateRequest()
-        {
-        }
-
-        public SetSubscriptionStateRequest(long subscriptionId, Variant newState, ushort stateToChange)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.NewState = newState;
-            this.StateToChange = stateToChange;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -458,16 +333,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public ushort StateToGet;
-
-        public GetSubscriptionStateRequest()
-        {
-        }
-
-        public GetSubscriptionStateRequest(long subscriptionId, ushort stateToGet)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.StateToGet = stateToGet;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -479,11 +344,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public Variant State;
 
         public GetSubscriptionStateResponse()
-        {
-        }
-
-        public GetSubscriptionStateResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -501,15 +361,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public long SubscriptionId;
-
-        public DeleteSubscriptionRequest()
-        {
-        }
-
-        public DeleteSubscriptionRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -540,17 +391,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public bool RequireId;
-
-        public AddMonitoredItemsRequest()
-        {
-        }
-
-        public AddMonitoredItemsRequest(long subscriptionId, MonitoredItemCollection items, bool requireId)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.Items = items;
-            this.RequireId = requireId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -565,11 +405,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemRegistrationCollection ItemCapabilities;
 
         public AddMonitoredItemsResponse()
-        {
-        }
-
-        public AddMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -591,16 +426,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
         public MonitoredItemCollection Items;
-
-        public DeleteMonitoredItemsRequest()
-        {
-        }
-
-        public DeleteMonitoredItemsRequest(long subscriptionId, MonitoredItemCollection items)
-        {
-            this.SubscriptionId = subscriptionId;
-            this.Items = items;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -612,11 +437,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public DeleteMonitoredItemsResponse()
-        {
-        }
-
-        public DeleteMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -634,15 +454,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public long SubscriptionId;
-
-        public GetMonitoredItemsRequest()
-        {
-        }
-
-        public GetMonitoredItemsRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -654,11 +465,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public MonitoredItemCollection Items;
 
         public GetMonitoredItemsResponse()
-        {
-        }
-
-        public GetMonitoredItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -676,15 +482,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public long SubscriptionId;
-
-        public PublishRequest()
-        {
-        }
-
-        public PublishRequest(long subscriptionId)
-        {
-            this.SubscriptionId = subscriptionId;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -699,11 +496,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public MonitoredItemValueCollection Values;
 
         public PublishResponse()
-        {
-        }
-
-        public PublishResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -728,17 +520,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public bool RegisterOnly;
-
-        public RegisterItemsRequest()
-        {
-        }
-
-        public RegisterItemsRequest(ItemIdentityCollection items, bool requireId, bool registerOnly)
-        {
-            this.Items = items;
-            this.RequireId = requireId;
-            this.RegisterOnly = registerOnly;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -753,11 +534,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemRegistrationCollection ItemCapabilities;
 
         public RegisterItemsResponse()
-        {
-        }
-
-        public RegisterItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -776,15 +552,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public ItemIdentityCollection Items;
-
-        public UnregisterItemsRequest()
-        {
-        }
-
-        public UnregisterItemsRequest(ItemIdentityCollection items)
-        {
-            this.Items = items;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -796,11 +563,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public UnregisterItemsResponse()
-        {
-        }
-
-        public UnregisterItemsResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -824,17 +586,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
         public uint WriteHandle;
-
-        public WriteRequest()
-        {
-        }
-
-        public WriteRequest(ItemIdentityCollection items, WriteValueCollection values, uint writeHandle)
-        {
-            this.Items = items;
-            this.Values = values;
-            this.WriteHandle = writeHandle;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -846,11 +597,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ItemStatusCollection Status;
 
         public WriteResponse()
-        {
-        }
-
-        public WriteResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
@@ -868,15 +614,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public UserToken UserToken;
-
-        public ActivateUserRequest()
-        {
-        }
-
-        public ActivateUserRequest(UserToken userToken)
-        {
-            this.UserToken = userToken;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -901,15 +638,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
         public string ClientCapabilities;
-
-        public ExchangeCapabilitiesRequest()
-        {
-        }
-
-        public ExchangeCapabilitiesRequest(string clientCapabilities)
-        {
-            this.ClientCapabilities = clientCapabilities;
-        }
     }
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -921,11 +649,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public string ServiceCapabilities;
 
         public ExchangeCapabilitiesResponse()
-        {
-        }
-
-        public ExchangeCapabilitiesResponse(ArchestrAResult result)
-            : base(result)
         {
         }
 
