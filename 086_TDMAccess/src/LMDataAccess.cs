@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using LMLibrary;
+using static LMLibrary.LibraryStore;
 
 namespace TDMAccess
 {
@@ -25,12 +26,7 @@ namespace TDMAccess
         /// <summary>The library opened last; null when none is open.</summary>
         public static LMDataAccess _instance;
 
-        /// <summary>The primary (master) library, when one is held open beside the current one.</summary>
-        public static LMDataAccess masterFileInstance;
-
         private const double NULL_VALUE = -1.5e+35;
-        private const string FIXED_KEY = "FIXED";
-        private const string TEMPDEP_KEY = "TEMPDEP:";
         private const int TEMPDEP_CORR_COUNT = 13;
 
         private static string importError = "";
@@ -118,11 +114,9 @@ namespace TDMAccess
                 Store.CreateCMPFile(e_RegDBKeys.PURECOMP.ToString(), bank, root + "_" + bank + ".cmp");
         }
 
+        /// <summary>No primary (master) library is held open beside the current one: nothing to release.</summary>
         public void releaseMasterLib()
         {
-            if (masterFileInstance != null)
-                masterFileInstance.releaseLib();
-            masterFileInstance = null;
         }
 
         private LibraryStore Store
@@ -323,17 +317,17 @@ namespace TDMAccess
                     propertyData = ToTempDep(pure, Store.GetData(dbType, dbankName, compName, TEMPDEP_KEY + corrIndx));
                     break;
                 case PureComponentData.PureCompDataType.COSTALD:
-                    double[] c = Store.GetData(dbType, dbankName, compName, PureComponentData.PureCompDataType.COSTALD.ToString());
+                    double[] c = Store.GetData(dbType, dbankName, compName, COSTALD_KEY);
                     if (c != null)
                         propertyData = new CostaldCompData { CompName = comp.Name, ZaldelinId = comp.Id, Tc = c[0], ACENTRIC = c[1], CHARVOL = c[2] };
                     break;
                 case PureComponentData.PureCompDataType.RACKETT:
-                    double[] r = Store.GetData(dbType, dbankName, compName, PureComponentData.PureCompDataType.RACKETT.ToString());
+                    double[] r = Store.GetData(dbType, dbankName, compName, RACKETT_KEY);
                     if (r != null)
                         propertyData = new RackettCompData(pure) { ZRA = r[(int)RackettCompData.DataIndex.ZRA] };
                     break;
                 case PureComponentData.PureCompDataType.ALPHA:
-                    double[] a = Store.GetData(dbType, dbankName, compName, PureComponentData.PureCompDataType.ALPHA.ToString());
+                    double[] a = Store.GetData(dbType, dbankName, compName, ALPHA_KEY);
                     if (a != null)
                         propertyData = ToAlpha(pure, a);
                     break;
@@ -493,18 +487,18 @@ namespace TDMAccess
             else if (propertyData is CostaldCompData)
             {
                 CostaldCompData x = (CostaldCompData)propertyData;
-                key = PureComponentData.PureCompDataType.COSTALD.ToString();
+                key = COSTALD_KEY;
                 values = new double[] { x.Tc, x.ACENTRIC, x.CHARVOL };
             }
             else if (propertyData is RackettCompData)
             {
-                key = PureComponentData.PureCompDataType.RACKETT.ToString();
+                key = RACKETT_KEY;
                 values = Enumerable.Repeat(NULL_VALUE, (int)RackettCompData.DataIndex.ZRA + 1).ToArray();
                 values[(int)RackettCompData.DataIndex.ZRA] = ((RackettCompData)propertyData).ZRA;
             }
             else if (propertyData is AlphaCompData)
             {
-                key = PureComponentData.PureCompDataType.ALPHA.ToString();
+                key = ALPHA_KEY;
                 values = FromAlpha((AlphaCompData)propertyData);
             }
             else

@@ -154,8 +154,6 @@ namespace TDMAccess
             FP_DIPOLE = 6,
             FP_TM = (int)FixedCompData.FixedPropIndex.NMP,
             FP_TB = (int)FixedCompData.FixedPropIndex.NBP,
-            FP_SG60F = FixedCompData.FixedPropIndex.SG60F,
-            FP_MVOL25C = FixedCompData.FixedPropIndex.MVOL25C,
             FP_RADIUS = 11,
             FP_VDWV = 12,
             FP_VDWA = 13,
@@ -168,14 +166,11 @@ namespace TDMAccess
             FP_HIFLAMM = 20,
             FP_T_TRIPLE_POINT = 21,
             FP_P_TRIPLE_POINT = 22,
-            FP_GFORMATION = (int)HeatFormnCompData.HeatFormnIndex.GFORMATION,
             FP_HSTD = (int)HeatFormnCompData.HeatFormnIndex.HFORMATION,
             FP_DENSC = 25,
             FP_LIQDENS = 26,
             FP_RACKETTZRA = 27,
-            FP_HCOMBUST = (int)HeatFormnCompData.HeatFormnIndex.HCOMBUST,
-            FP_HFUSION = (int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP,
-            FP_HVAPNBP = (int)HeatFormnCompData.HeatFormnIndex.HVAPNBP
+            FP_HFUSION = (int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP
         }
 
         /// <summary>Property groups that are kept in banks of their own.</summary>

@@ -30,7 +30,7 @@ namespace TDMAccess
         /// <summary>Library bank types, numbered as the library passwords number them.</summary>
         public enum LibBankType
         {
-            _PURECOMP = 1, _BINARY, _MIXTURE, _REACTION
+            _PURECOMP = 1
         }
 
         /// <summary>Isothermal/isobaric mode of a regression data set (e_DSISO).</summary>

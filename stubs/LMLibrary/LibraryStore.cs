@@ -28,6 +28,14 @@ namespace LMLibrary
         /// <summary>Protection levels: none, password to modify, password to read and modify.</summary>
         public const int PASS_NONE = 0, PASS_MODIFY = 1, PASS_READANDMODIFY = 2;
 
+        /// <summary>
+        /// Keys of a component's data, which TDMAccess's LMDataAccess and RemoteTDM's LMAccessWrapper
+        /// both read and write: the fixed-property array, one temperature-dependent correlation
+        /// (TEMPDEP_KEY and its index) and the property groups.
+        /// </summary>
+        public const string FIXED_KEY = "FIXED", TEMPDEP_KEY = "TEMPDEP:", COSTALD_KEY = "COSTALD",
+            RACKETT_KEY = "RACKETT", ALPHA_KEY = "ALPHA", UNIFAC_KEY = "UNIFAC";
+
         private static readonly XmlSerializer fileSerializer = new XmlSerializer(typeof(LibraryFile));
         private static readonly XmlSerializer exportSerializer = new XmlSerializer(typeof(ComponentExport));
 

@@ -32,13 +32,8 @@ public struct MTGUI { }
 /// <summary>Windows module handle, as returned by LoadLibrary (opaque).</summary>
 public struct HINSTANCE__ { }
 
-/// <summary>Windows GUID as the native code holds it.</summary>
-public struct _GUID
-{
-    public uint Data1;
-    public ushort Data2, Data3;
-    public ulong Data4;
-}
+/// <summary>Windows GUID as the native code holds it (opaque).</summary>
+public struct _GUID { }
 
 namespace Modular_Flash
 {

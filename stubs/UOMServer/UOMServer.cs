@@ -131,11 +131,6 @@ namespace UOMServer
             return GetSlate(slateName).Units[uomClass.Trim()];
         }
 
-        public ArrayList getMasterSlateNames()
-        {
-            return new ArrayList(MASTER_SLATES);
-        }
-
         /// <summary>The units of the classes in a slate, in the order of the classes.</summary>
         public ArrayList getSlateUomValues(string slateName, string[] uomClasses)
         {

@@ -89,15 +89,10 @@ public class TDMAccessJobsTests : IDisposable
 
         Assert.True(LMDataAccess.tryOpenLibFile(path, "s3cret", 2, READ));
         Assert.Equal(190.56, CriticalTemperature(LMDataAccess._instance, "MYBANK", "C1"));
-    }
 
-    [Fact]
-    public void ModifyProtectionLetsEveryoneReadButOnlyThePasswordWrite()
-    {
-        string path = NewLibrary("modify.lb1", "MYBANK");
-        LMDataAccess.tryOpenLibFile(path, "", 0, WRITE);
+        // Protected against modifying only: everyone reads, only the password writes.
+        LMDataAccess.tryOpenLibFile(path, "s3cret", 2, WRITE);
         LMDataAccess._instance.setPassword("s3cret", 1);
-
         Assert.True(LMDataAccess.tryOpenLibFile(path, "", 0, READ));
         Assert.Throws<LMException>(() => LMDataAccess._instance.AddBank("OTHER", "PURECOMP"));
         Assert.Throws<LMException>(() => LMDataAccess.tryOpenLibFile(path, "", 0, WRITE));

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using LMLibrary;
+using static LMLibrary.LibraryStore;
 
 namespace RemoteTDM
 {
@@ -14,14 +15,12 @@ namespace RemoteTDM
 	/// The LMBelbeno members over the library store (stubs/LMLibrary), which stands in for the
 	/// native LM library. A LibMaint or LibFile pointer is a handle to an open library of the
 	/// store; closeFiles releases it. A component is named by its alias, and a bank type by its
-	/// progID (PURECOMP when none is given). A component's data sits under the keys TDMAccess's
-	/// LMDataAccess keeps it under, so both read the same libraries.
+	/// progID (PURECOMP when none is given). A component's data sits under the store's keys, as
+	/// TDMAccess's LMDataAccess keeps it, so both read the same libraries.
 	/// </summary>
 	public partial class LMAccessWrapper
 	{
 		private const string PURECOMP = "PURECOMP";
-		private const string FIXED_KEY = "FIXED", TEMPDEP_KEY = "TEMPDEP:", COSTALD_KEY = "COSTALD",
-			RACKETT_KEY = "RACKETT", ALPHA_KEY = "ALPHA", UNIFAC_KEY = "UNIFAC";
 		private const string NOT_IN_STORE = "The library store does not hold ";
 
 		private static readonly string[] elements = ("H He Li Be B C N O F Ne Na Mg Al Si P S Cl Ar K Ca Sc Ti V Cr Mn Fe Co Ni Cu Zn " +

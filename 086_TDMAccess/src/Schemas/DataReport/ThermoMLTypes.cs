@@ -18,48 +18,26 @@ namespace TDMAccess {
     [XmlType(AnonymousType = true)]
     public class PureOrMixtureDataPhaseID {
         public ePhaseName ePhase;
-        public RegNum RegNum;
     }
 
     [XmlType(AnonymousType = true)]
     public class PureOrMixtureDataPropertyPropPhaseID {
         public ePhaseName ePropPhase;
-        public RegNum RegNum;
     }
 
     [XmlType(AnonymousType = true)]
-    public class PureOrMixtureDataPropertyRefPhaseID {
-        public ePhaseName eRefPhase;
-        public RegNum RegNum;
-    }
+    public class PureOrMixtureDataPropertyRefPhaseID { }
 
     [XmlType(AnonymousType = true)]
-    public class PureOrMixtureDataConstraint {
-        [XmlElement(DataType = "integer")] public string nConstraintNumber;
-        public ConstraintIDType ConstraintID;
-        public ConstraintPhaseIDType ConstraintPhaseID;
-        public double nConstraintValue;
-        [XmlElement(DataType = "integer")] public string nConstrDigits;
-    }
+    public class PureOrMixtureDataConstraint { }
 
     [XmlType(AnonymousType = true)]
     public class ReactionDataConstraint : PureOrMixtureDataConstraint { }
-
-    public class ConstraintIDType {
-        public ConstraintVariableType ConstraintType;
-        public RegNum RegNum;
-    }
-
-    public class ConstraintPhaseIDType {
-        public ePhaseName eConstraintPhase;
-        public RegNum RegNum;
-    }
 
     [XmlType(AnonymousType = true)]
     public class PureOrMixtureDataVariable {
         [XmlElement(DataType = "integer")] public string nVarNumber;
         public VariableIDType VariableID;
-        public VarPhaseIDType VarPhaseID;
     }
 
     [XmlType(AnonymousType = true)]
@@ -67,12 +45,6 @@ namespace TDMAccess {
 
     public class VariableIDType {
         public ConstraintVariableType VariableType;
-        public RegNum RegNum;
-    }
-
-    public class VarPhaseIDType {
-        public ePhaseName eVarPhase;
-        public RegNum RegNum;
     }
 
     public class NumValues {
@@ -83,46 +55,26 @@ namespace TDMAccess {
     [XmlType(AnonymousType = true)]
     public class NumValuesVariableValue {
         [XmlElement(DataType = "integer")] public string nVarNumber;
-        public double nVarValue;
-        [XmlElement(DataType = "integer")] public string nVarDigits;
     }
 
     [XmlType(AnonymousType = true)]
     public class NumValuesPropertyValue {
         [XmlElement(DataType = "integer")] public string nPropNumber;
-        [XmlElement(DataType = "integer")] public string nPropDigits;
         /// <summary>The value (nPropValue).</summary>
         [XmlElement("nPropValue", typeof(double))]
         public object[] Items;
     }
 
-    public class CombinedUncertainty {
-        [XmlElement(DataType = "integer")] public string nCombUncertAssessNum;
-        public string sCombUncertEvaluator;
-        public CombinedUncertaintyECombUncertEvalMethod eCombUncertEvalMethod;
-        [XmlIgnore] public bool eCombUncertEvalMethodSpecified;
-        public double nCombStdUncertValue;
-        [XmlIgnore] public bool nCombStdUncertValueSpecified;
-        public double nCombExpandUncertValue;
-        [XmlIgnore] public bool nCombExpandUncertValueSpecified;
-    }
+    public class CombinedUncertainty { }
 
-    public class CurveDev {
-        [XmlElement(DataType = "integer")] public string nCurveDevAssessNum;
-        public string sCurveDevEvaluator;
-        public double nCurveDevValue;
-        public double nCurveRmsDevValue;
-    }
+    public class CurveDev { }
 
     public class Equation {
         /// <summary>The equation name: eEqName for a ThermoML equation, sEqName for another.</summary>
         [XmlElement("eEqName", typeof(EquationEEqName))]
         [XmlElement("sEqName", typeof(string))]
         public object[] Items;
-        public string url;
-        public string sFunction;
         [XmlElement("EqProperty")] public EquationEqProperty[] EqProperty;
-        [XmlElement("EqConstraint")] public EquationEqConstraint[] EqConstraint;
         [XmlElement("EqVariable")] public EquationEqVariable[] EqVariable;
         [XmlElement("EqParameter")] public EquationEqParameter[] EqParameter;
         [XmlElement("EqConstant")] public EquationEqConstant[] EqConstant;
@@ -131,21 +83,12 @@ namespace TDMAccess {
     [XmlType(AnonymousType = true)]
     public class EquationEqProperty {
         [XmlElement(DataType = "integer")] public string nPropNumber;
-        public string sEqPropSymbol;
         public string sOtherPropUnit;
-        [XmlElement(DataType = "integer")] public string nEqPropIndex;
-    }
-
-    [XmlType(AnonymousType = true)]
-    public class EquationEqConstraint {
-        [XmlElement(DataType = "integer")] public string nConstraintNumber;
-        public string sEqConstrSymbol;
     }
 
     [XmlType(AnonymousType = true)]
     public class EquationEqVariable {
         [XmlElement(DataType = "integer")] public string nVarNumber;
-        public string sEqVarSymbol;
         public string sOtherVarUnit;
         public double nEqVarRangeMin;
         [XmlIgnore] public bool nEqVarRangeMinSpecified;
@@ -158,7 +101,6 @@ namespace TDMAccess {
         [XmlElement("sEqParSymbol")] public string[] sEqParSymbol;
         [XmlElement("nEqParIndex", DataType = "integer")] public string[] nEqParIndex;
         public double nEqParValue;
-        [XmlElement(DataType = "integer")] public string nEqParDigits;
     }
 
     [XmlType(AnonymousType = true)]
@@ -166,7 +108,6 @@ namespace TDMAccess {
         public string sEqConstantSymbol;
         [XmlElement("nEqConstantIndex", DataType = "integer")] public string[] nEqConstantIndex;
         public double nEqConstantValue;
-        [XmlElement(DataType = "integer")] public string nEqConstantDigits;
     }
 
     // Property groups of a pure or mixture data property. The groups whose method-name lists are
