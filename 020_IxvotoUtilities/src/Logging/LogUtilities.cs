@@ -172,5 +172,7 @@ namespace Ixvoto.Utilities.Logging
                 HomotopySlope = 50
             }
         }
+
+        public static void LogInfo(Exception exception) => CurrentLogger.WriteLine(exception, LogLevel.Info);
     }
 }
