@@ -50,6 +50,7 @@ namespace RtsTaskCommon
         private readonly EventWaitHandleService eventWaitHandleService;
         private readonly IThreadingFactory threadingFactory;
         private readonly LoggerUtilities loggerUtilities;
+        private bool serverLaunched;
 
         private ILogger Log => loggerUtilities.LoggerSession.Log;
         private InternalSettings Internal => internalSettingsService.InternalSettings;
@@ -168,6 +169,7 @@ namespace RtsTaskCommon
                 return true;
             }
             string arguments = string.Format(CultureInfo.InvariantCulture, "serve --server \"{0}\"{1}", resolvedServerName, SettingsArguments());
+            serverLaunched = true;
             return LaunchAndWaitForStartup(port, false, Internal.server_exepath, arguments, false);
         }
 
@@ -221,11 +223,16 @@ namespace RtsTaskCommon
         }
 
         /// <summary>
-        /// Null when the web UI is not running.
+        /// Null when the web UI is not running. A server that this process has just started starts
+        /// the web UI, which writes its port file a little later: then it is waited for up to long_timeout.
         /// </summary>
         public IOsChannel RtsWebUiChannel(string server)
         {
             string grpcUrl = RtsWebUiGrpcEndpoint(server);
+            for (var watch = Stopwatch.StartNew(); string.IsNullOrEmpty(grpcUrl) && serverLaunched && watch.ElapsedMilliseconds < Internal.long_timeout; grpcUrl = RtsWebUiGrpcEndpoint(server))
+            {
+                Thread.Sleep(StartupPollMilliseconds);
+            }
             if (string.IsNullOrEmpty(grpcUrl))
             {
                 return null;

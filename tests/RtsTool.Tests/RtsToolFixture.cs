@@ -20,6 +20,14 @@ namespace RtsTool.Tests
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
 
         public RtsToolFixture()
+            : this(true)
+        {
+        }
+
+        /// <summary>
+        /// Without start, nothing runs until the first command.
+        /// </summary>
+        internal RtsToolFixture(bool start)
         {
             Root = Path.Combine(Path.GetTempPath(), "RtsToolTests_" + Guid.NewGuid().ToString("N"));
             string bin = AppDomain.CurrentDomain.BaseDirectory;
@@ -40,9 +48,12 @@ namespace RtsTool.Tests
             rtsSettings["rts_servers"]["second"] = rtsSettings["rts_servers"]["default"].DeepClone();
             File.WriteAllText(RtsSettingsPath, rtsSettings.ToString());
 
-            (int exitCode, string output) = Run("start");
-            Assert.True(exitCode == 0, output);
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(StatePath("rts_webui_default_connection.json")), Timeout), "the web UI did not start");
+            if (start)
+            {
+                (int exitCode, string output) = Run("start");
+                Assert.True(exitCode == 0, output);
+                Assert.True(SpinWait.SpinUntil(() => File.Exists(StatePath("rts_webui_default_connection.json")), Timeout), "the web UI did not start");
+            }
         }
 
         public string Root { get; }
@@ -77,11 +88,12 @@ namespace RtsTool.Tests
 
         public void Dispose()
         {
-            Process webUi = Process.GetProcessById((int)JObject.Parse(File.ReadAllText(StatePath("rts_webui_default_connection.json")))["ProcessId"]);
+            string webUiPortFile = StatePath("rts_webui_default_connection.json");
+            SpinWait.SpinUntil(() => File.Exists(webUiPortFile), Timeout);
             Run("stop");
             Run("--server", "second", "stop");
-            // The web UI ends with the server it follows.
-            SpinWait.SpinUntil(() => webUi.HasExited, Timeout);
+            // The web UI ends with the server it follows, and removes its port file then.
+            SpinWait.SpinUntil(() => !File.Exists(webUiPortFile), Timeout);
             Directory.Delete(Root, true);
         }
 

@@ -28,6 +28,17 @@ namespace RtsTool.Tests
         }
 
         [Fact]
+        public void List_as_the_first_command_starts_the_server_and_waits_for_the_web_ui()
+        {
+            using var cold = new RtsToolFixture(false);
+
+            (int exitCode, string output) = cold.Run("list", "-a", "-f", "csv");
+
+            Assert.True(exitCode == 0, output);
+            Assert.Contains("Sample,default,", output);
+        }
+
+        [Fact]
         public void Scheduled_run_is_started_listed_and_stopped()
         {
             (int exitCode, string output) = f.Run("start-sch", "Sample");
