@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.CodeAnalysis;
@@ -44,8 +45,9 @@ namespace SimCentral.Scripting.Shared
         }
 
         /// <summary>
-        /// #r looks in refDirs and #load in loadDirs; both also take paths relative to filePath's
-        /// folder (the current directory when filePath is null).
+        /// #r looks in refDirs and then the runtime's folder, as the Resolver does, and #load in
+        /// loadDirs; both also take paths relative to filePath's folder (the current directory when
+        /// filePath is null).
         /// </summary>
         public ScriptOptions GetBaseOptions(IList<string> references, IList<string> imports, IList<string> refDirs, IList<string> loadDirs, string filePath)
         {
@@ -53,7 +55,7 @@ namespace SimCentral.Scripting.Shared
                 .WithFilePath(filePath)
                 .WithReferences(FrameworkReferences.Concat(references))
                 .WithImports(imports)
-                .WithMetadataResolver(ScriptMetadataResolver.Default.WithSearchPaths(refDirs).WithBaseDirectory(Directory.GetCurrentDirectory()))
+                .WithMetadataResolver(ScriptMetadataResolver.Default.WithSearchPaths(refDirs.Append(RuntimeEnvironment.GetRuntimeDirectory())).WithBaseDirectory(Directory.GetCurrentDirectory()))
                 .WithSourceResolver(new SourceFileResolver(loadDirs, Directory.GetCurrentDirectory()));
         }
 

@@ -36,6 +36,18 @@ namespace ScriptHost.Tests
         }
 
         [Fact]
+        public void Run_file_finds_a_hash_r_reference_where_it_finds_a_given_one()
+        {
+            string script = WriteScript("hashr.csx", "#r \"System.Numerics.dll\"\nWriteLine(System.Numerics.BigInteger.Pow(2, 64));");
+
+            var (exitCode, output, error) = Run(null, "run-file", script);
+
+            Assert.Equal(string.Empty, error);
+            Assert.Equal(0, exitCode);
+            Assert.Equal("18446744073709551616", output.Trim());
+        }
+
+        [Fact]
         public void Evaluate_prints_the_value_of_an_expression()
         {
             var (exitCode, output, _) = Run(null, "evaluate", "Max(6, 7) * 6");
