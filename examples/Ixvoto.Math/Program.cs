@@ -16,11 +16,26 @@ namespace Ixvoto.Math.Example
         public static int Main(string[] args)
         {
             args = args.Length > 0 ? args : new[] { "ln(x)*y^2 = z", "x=2", "y=3", "z=5" };
-            var data = FormulaCompiler.BuildExpression(string.Empty, args[0]);
+            ResponseData data;
+            try
+            {
+                data = FormulaCompiler.BuildExpression(string.Empty, args[0]);
+            }
+            catch (ParserException e)
+            {
+                Console.Error.WriteLine(e.Message);
+                return 1;
+            }
 
             var values = new double[data.VariableMaps.Count];
             foreach (var assignment in args.Skip(1).Select(arg => arg.Split('=')))
             {
+                if (!data.VariableMaps.ContainsValue(assignment[0].ToLowerInvariant()))
+                {
+                    Console.Error.WriteLine("'{0}' is not a variable of the equation", assignment[0]);
+                    return 1;
+                }
+
                 var slot = data.VariableMaps.Single(pair => pair.Value == assignment[0].ToLowerInvariant()).Key;
                 values[slot] = double.Parse(assignment[1], CultureInfo.InvariantCulture);
             }

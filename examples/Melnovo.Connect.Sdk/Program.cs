@@ -19,14 +19,24 @@ namespace Melnovo.Connect.Sdk.Example
     internal static class Program
     {
         [STAThread]
-        private static void Main(string[] args)
+        private static int Main(string[] args)
         {
             // The dialog's awaits resume through this thread's message loop, as in any WinForms program.
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var run = RunAsync(args);
             run.ContinueWith(_ => Application.ExitThread(), TaskScheduler.FromCurrentSynchronizationContext());
             Application.Run();
-            run.GetAwaiter().GetResult();
+            try
+            {
+                run.GetAwaiter().GetResult();
+            }
+            catch (LoginException e)
+            {
+                Console.Error.WriteLine(e.Message);
+                return 1;
+            }
+
+            return 0;
         }
 
         private static async Task RunAsync(string[] args)

@@ -17,7 +17,13 @@ namespace SolutionEngine.Example
         public static int Main(string[] args)
         {
             LogUtilities.ResetLogger(new TextWriterLogger(Console.Out));
-            double a = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : 2.0;
+            double a = 2.0;
+            if (args.Length > 0 && !double.TryParse(args[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out a))
+            {
+                Console.Error.WriteLine("'{0}' is not a number", args[0]);
+                return 1;
+            }
+
             MefBootstrap.TryInitialize(new[] { typeof(LinearSolverFactory).Assembly });
 
             var model = new FlatModel();
