@@ -1,0 +1,264 @@
+// Stand-in for the Microsoft.Xaml.Behaviors.Wpf package (not served here): behaviors and triggers
+// attached to an element through Interaction.GetBehaviors/GetTriggers, an event trigger that runs
+// its actions when the element raises the named event, and trigger actions.
+using System;
+using System.Collections.ObjectModel;
+using System.Reflection;
+using System.Windows;
+
+namespace Microsoft.Xaml.Behaviors
+{
+    /// <summary>An object that is attached to one element at a time.</summary>
+    public abstract class AttachedObject : DependencyObject
+    {
+        private readonly Type associatedType;
+
+        protected AttachedObject(Type associatedType)
+        {
+            this.associatedType = associatedType;
+        }
+
+        public DependencyObject AssociatedObject { get; private set; }
+
+        public void Attach(DependencyObject dependencyObject)
+        {
+            if (dependencyObject == AssociatedObject)
+            {
+                return;
+            }
+
+            if (AssociatedObject != null)
+            {
+                throw new InvalidOperationException(GetType().Name + " is already attached to another element.");
+            }
+
+            if (dependencyObject != null && !associatedType.IsInstanceOfType(dependencyObject))
+            {
+                throw new InvalidOperationException(GetType().Name + " can't be attached to a " + dependencyObject.GetType().Name + ".");
+            }
+
+            AssociatedObject = dependencyObject;
+            if (dependencyObject != null)
+            {
+                OnAttached();
+            }
+        }
+
+        public void Detach()
+        {
+            if (AssociatedObject != null)
+            {
+                OnDetaching();
+            }
+
+            AssociatedObject = null;
+        }
+
+        protected virtual void OnAttached()
+        {
+        }
+
+        protected virtual void OnDetaching()
+        {
+        }
+    }
+
+    public abstract class Behavior : AttachedObject
+    {
+        protected Behavior(Type associatedType)
+            : base(associatedType)
+        {
+        }
+    }
+
+    public abstract class Behavior<T> : Behavior where T : DependencyObject
+    {
+        protected Behavior()
+            : base(typeof(T))
+        {
+        }
+
+        public new T AssociatedObject => (T)base.AssociatedObject;
+    }
+
+    /// <summary>A collection whose items are attached to the collection's element while they are in it.</summary>
+    public class AttachableCollection<T> : Collection<T> where T : AttachedObject
+    {
+        public DependencyObject AssociatedObject { get; private set; }
+
+        internal void Attach(DependencyObject dependencyObject)
+        {
+            AssociatedObject = dependencyObject;
+            foreach (var item in this)
+            {
+                item.Attach(dependencyObject);
+            }
+        }
+
+        protected override void InsertItem(int index, T item)
+        {
+            base.InsertItem(index, item);
+            item.Attach(AssociatedObject);
+        }
+
+        protected override void SetItem(int index, T item)
+        {
+            this[index].Detach();
+            base.SetItem(index, item);
+            item.Attach(AssociatedObject);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Detach();
+            base.RemoveItem(index);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var item in this)
+            {
+                item.Detach();
+            }
+
+            base.ClearItems();
+        }
+    }
+
+    public sealed class BehaviorCollection : AttachableCollection<Behavior>
+    {
+    }
+
+    public sealed class TriggerCollection : AttachableCollection<TriggerBase>
+    {
+    }
+
+    public class TriggerActionCollection : AttachableCollection<TriggerAction>
+    {
+    }
+
+    public abstract class TriggerAction : AttachedObject
+    {
+        protected TriggerAction(Type associatedType)
+            : base(associatedType)
+        {
+        }
+
+        internal void CallInvoke(object parameter)
+        {
+            Invoke(parameter);
+        }
+
+        protected abstract void Invoke(object parameter);
+    }
+
+    public abstract class TriggerBase : AttachedObject
+    {
+        protected TriggerBase(Type associatedType)
+            : base(associatedType)
+        {
+        }
+
+        public TriggerActionCollection Actions { get; } = new TriggerActionCollection();
+
+        protected override void OnAttached()
+        {
+            Actions.Attach(AssociatedObject);
+        }
+
+        protected override void OnDetaching()
+        {
+            Actions.Attach(null);
+        }
+
+        protected void InvokeActions(object parameter)
+        {
+            foreach (var action in Actions)
+            {
+                action.CallInvoke(parameter);
+            }
+        }
+    }
+
+    /// <summary>Runs its actions, with the event's arguments, whenever the element raises the named event.</summary>
+    public class EventTrigger : TriggerBase
+    {
+        private static readonly MethodInfo OnEventMethod = typeof(EventTrigger).GetMethod(nameof(OnEvent), BindingFlags.NonPublic | BindingFlags.Instance);
+        private EventInfo eventInfo;
+        private Delegate handler;
+
+        public EventTrigger()
+            : base(typeof(DependencyObject))
+        {
+        }
+
+        public EventTrigger(string eventName)
+            : this()
+        {
+            EventName = eventName;
+        }
+
+        public string EventName { get; set; }
+
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            eventInfo = AssociatedObject.GetType().GetEvent(EventName)
+                        ?? throw new ArgumentException("Event " + EventName + " not found on " + AssociatedObject.GetType().Name + ".");
+            handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, this, OnEventMethod);
+            eventInfo.AddEventHandler(AssociatedObject, handler);
+        }
+
+        protected override void OnDetaching()
+        {
+            eventInfo?.RemoveEventHandler(AssociatedObject, handler);
+            eventInfo = null;
+            handler = null;
+            base.OnDetaching();
+        }
+
+        private void OnEvent(object sender, EventArgs eventArgs)
+        {
+            InvokeActions(eventArgs);
+        }
+    }
+
+    public static class Interaction
+    {
+        private static readonly DependencyProperty BehaviorsProperty = DependencyProperty.RegisterAttached(
+            "ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction));
+
+        private static readonly DependencyProperty TriggersProperty = DependencyProperty.RegisterAttached(
+            "ShadowTriggers", typeof(TriggerCollection), typeof(Interaction));
+
+        public static BehaviorCollection GetBehaviors(DependencyObject obj)
+        {
+            return GetCollection<BehaviorCollection>(obj, BehaviorsProperty);
+        }
+
+        public static TriggerCollection GetTriggers(DependencyObject obj)
+        {
+            return GetCollection<TriggerCollection>(obj, TriggersProperty);
+        }
+
+        private static T GetCollection<T>(DependencyObject obj, DependencyProperty property)
+            where T : class, new()
+        {
+            if (obj == null)
+            {
+                throw new ArgumentNullException(nameof(obj));
+            }
+
+            var collection = (T)obj.GetValue(property);
+            if (collection == null)
+            {
+                collection = new T();
+                (collection as BehaviorCollection)?.Attach(obj);
+                (collection as TriggerCollection)?.Attach(obj);
+                obj.SetValue(property, collection);
+            }
+
+            return collection;
+        }
+    }
+}
