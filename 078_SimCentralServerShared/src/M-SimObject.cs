@@ -13,6 +13,7 @@ using System.Text;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Threading;
+using Utilities = Ixvoto.Utilities.Utilities;
 namespace SimCentral.Server.Shared
 {
     /// <summary>

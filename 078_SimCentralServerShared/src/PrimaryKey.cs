@@ -98,7 +98,7 @@ namespace SimCentral.Server.Shared
             if (pos > 0)
             {
                 var newLastName = lastName.Substring(0, pos);
-                string[] originalLevels = OriginalLevels;
+                string[] originalLevels = System.Linq.Enumerable.ToArray(OriginalLevels);
                 // The last level of the copied path is swapped for the name without its index, and
                 // the key is rebuilt in the same namespace, so only the final level changes.
                 originalLevels[originalLevels.Length - 1] = newLastName;

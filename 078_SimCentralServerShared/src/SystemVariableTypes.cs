@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Repository.Interfaces;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 
 namespace SimCentral.Server.Shared
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 
 namespace SimCentral.Server.Shared
 {

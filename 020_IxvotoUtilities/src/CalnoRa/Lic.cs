@@ -28,7 +28,16 @@ namespace CalnoRa
             PROD_ID_RENEW_AND_UTILITIES = 3008,//VNN-332:Renew And Utilities
             PROD_ID_ONLINE_RUNTIME = 3009,//VNN-333:Online Runtime
             PROD_ID_REAL_TIME_SYSTEM = 3010,//VNN-334:Real Time System
-            INVALID = Int32.MaxValue
+            INVALID = Int32.MaxValue,
+            // The names the server's licensing metadata uses for the same products.
+            PROD_ID_VISUAL_FLOWSHEETING = PROD_ID_VSFLW,
+            PROD_ID_LIBRARY_COOLING = PROD_ID_COOLING_WATER_LIBRARY,
+            PROD_ID_LIBRARY_FLARE = PROD_ID_FLARE_LIBRARY,
+            PROD_ID_LIBRARY_STEAM = PROD_ID_STEAM_LIBRARY,
+            PROD_ID_LIBRARY_PROCESS = PROD_ID_PROCESS_LIBRARY,
+            PROD_ID_DYNAMICS = PROD_ID_DYNAMIC_MODULE,
+            PROD_ID_MODEL_WRITING = PROD_ID_MODEL_WRITING_MODULE,
+            PROD_ID_RT = PROD_ID_REAL_TIME_SYSTEM,
         }
     }
 }
