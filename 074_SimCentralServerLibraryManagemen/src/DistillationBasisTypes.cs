@@ -6,6 +6,10 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary>Volume data type.</summary>
         volume,
         /// <summary>Weight data type.</summary>
-        weight
+        weight,
+        // The names the library code uses for the same two bases.
+        Volume = volume,
+        Weight = weight,
+        Liquid = weight,
     };
 }

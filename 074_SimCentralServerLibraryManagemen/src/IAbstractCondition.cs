@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Interfaces;
 
 namespace SimCentral.Server.LibraryManagement.Interfaces
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.SimObject.SimTypes;
 using Newtonsoft.Json;
 using SimCentral.Server.Shared;
 

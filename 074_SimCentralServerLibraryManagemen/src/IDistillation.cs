@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using Ixvoto.Utilities.Errors;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.ModelParameters;
 
 namespace SimCentral.Server.LibraryManagement.Interfaces
 {

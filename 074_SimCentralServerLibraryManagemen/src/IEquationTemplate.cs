@@ -4,7 +4,6 @@ using System.Linq;
 using Ixvoto.Utilities.Errors;
 using System.Linq.Expressions;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.ModelParameters;
 
 namespace SimCentral.Server.LibraryManagement.Interfaces
 {

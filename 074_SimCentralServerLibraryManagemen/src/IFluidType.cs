@@ -5,7 +5,6 @@ using JetBrains.Annotations;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using ThermoServer;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.ThermoData;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using SimCentral.Server.DataTransferObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Thermo.External.Interfaces;
-using Thermo.ThermoMethodConstants;
+using static Thermo.ThermoMethodConstants;
 
 namespace SimCentral.Server.LibraryManagement.Interfaces
 {

@@ -1,4 +1,4 @@
-namespace SolutionEngine.SolutionEngine
+namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
     /// The kind of a solver variable, as the model's attribute gives it.

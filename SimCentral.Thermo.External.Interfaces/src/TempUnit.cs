@@ -1,0 +1,14 @@
+namespace SimCentral.Thermo.External.Interfaces
+{
+    /// <summary>
+    /// The temperature unit of a correlation.
+    /// </summary>
+    public enum TempUnit
+    {
+        Kelvin,
+        K = Kelvin,
+        Celcius,
+        Farenheit,
+        Rankine,
+    }
+}
