@@ -13,5 +13,18 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// Analyze and Solve Completed Successfully
         /// </summary>
         Succeeded,
+        AnalyzeCurrent,
+        ModelNotReady,
+
+        // Other names the server uses for the two outcomes.
+        None = Failed,
+        Failure = Failed,
+        Error = Failed,
+        InternalError = Failed,
+        NotAttempted = Failed,
+        Success = Succeeded,
+        Solved = Succeeded,
+        Ok = Succeeded,
+        Attempted = Succeeded,
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SimCentral.Server.Shared;
 
 namespace SimCentral.Server.SimulationBuilding.Interfaces
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SimCentral.Server.LibraryManagement;
 
 namespace SimCentral.Server.SimulationBuilding.Interfaces
 {

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
@@ -27,7 +26,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
       /// </summary>
       /// <param name="fluidTypeName"></param>
       /// <returns></returns>
-      FluidType FindFluidType(string fluidTypeName);
+      IFluidType FindFluidType(string fluidTypeName);
 
       /// <summary>
       /// Type of this model

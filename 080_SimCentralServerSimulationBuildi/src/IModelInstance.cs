@@ -35,7 +35,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
       /// <summary>
       /// Creates a child instance with the given name from the library model source and returns it.
       /// </summary>
-      IModelInstance AddModelInstance(string name, LmModelBase source);
+      IModelInstance AddModelInstance(string name, ILmModelBase source);
 
       /// <summary>
       /// Applies position and size values, keyed by property name, to the graphical container.

@@ -1,6 +1,5 @@
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.Types;
 
 namespace SimCentral.Server.SimulationBuilding.Interfaces
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
@@ -208,7 +207,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
       /// Returns the FluidType of this ParameterInstance based on the state ParameterType (FullQualifiedValue)
       ///  Valid for fluid type parameters only.
       /// </summary>
-      FluidType CurrentFluidType { get; set; }
+      IFluidType CurrentFluidType { get; set; }
 
       /// <summary>
       /// Specifies the array index name to get the parameter state

@@ -6,7 +6,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Saving;
-    using Ixvoto.Utilities.Tasks.TimedLock;
+    using static Ixvoto.Utilities.Tasks.TimedLock;
     using JetBrains.Annotations;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Interfaces;
@@ -40,9 +40,10 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool TryGetVariableOrParameterByName(string varParamName, out ISimObject simObject);
         bool TryGetChild(NameKey nameKey, out ISimObject simObject);
         /// <summary>
-        /// With isAnalyzeOnly set, only analysis is asked for and no solve.
+        /// With isAnalyzeOnly set, only analysis is asked for and no solve. With modelToSolve, only
+        /// that model (a flowsheet) is analyzed and solved.
         /// </summary>
-        bool AnalyzeAndSolve(WorkInProgress work, bool isAnalyzeOnly);
+        bool AnalyzeAndSolve(WorkInProgress work, bool isAnalyzeOnly = false, IModelBase modelToSolve = null);
         HashSet<string> LibrariesInUse { get; }
 
         ISolverSettings SolverSettings { get; }

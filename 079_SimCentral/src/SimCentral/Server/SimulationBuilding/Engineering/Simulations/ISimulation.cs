@@ -124,8 +124,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         Library AddLibrary(string libName);
 
-        bool AnalyzeAndSolve(WorkInProgress work, bool isAnalyzeOnly, IModelBase modelBase);
-
         /// <summary>
         /// Passing null analyzes and solves the whole simulation; the result is null when no status
         /// is produced.

@@ -11,6 +11,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
     using SolutionEngine.SolutionEngine;
 
     using SimCentral.Server.SimulationBuilding.Managers;
+    using SimCentral.Server.SimulationBuilding.Interfaces;
 
     [System.ComponentModel.Composition.Export(typeof(IAnalyzeAndSolvePipeline))]
     [System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.Shared)]
@@ -101,7 +102,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
                 {
                     // Runs even on exceptions, so handlers always see SolveDone and the
                     // incremental model is always deleted.
-                    this.PostAnalyzeAndSolve(simulation, new AnalyzeAndSolveResult(isSolveSuccessful, request, isAnalyzeSuccessful), ctx);
+                    this.PostAnalyzeAndSolve(simulation, new AnalyzeAndSolveResult(null, isAnalyzeSuccessful && isSolveSuccessful ? AnalyzeAndSolveStatus.Succeeded : AnalyzeAndSolveStatus.Failed), ctx);
                     simulation.SolnSimulation.DeleteIncrementalFlattenedModel();
                     
                     if (LogUtilities.DiagMemoryUsage.IsDiagnosticFlagsOn)

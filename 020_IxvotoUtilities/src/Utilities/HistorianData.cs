@@ -1,0 +1,127 @@
+using System;
+
+namespace Ixvoto.Utilities.Utilities
+{
+    /// <summary>The historian systems a tag collection can read from.</summary>
+    public enum ExternalHistorianProviders
+    {
+        None,
+        NoProvider = None,
+        OsiPi,
+        OSIsoftPi,
+        OsiPiAttributes,
+        OSIPIAFAttributes = OsiPiAttributes,
+        Aspen,
+        Sim,
+    }
+
+    /// <summary>The quality of a historian value.</summary>
+    public enum Quality
+    {
+        Good,
+        GoodQuestionable,
+        Certain,
+        Uncertain,
+        Replaced,
+        Bad,
+    }
+
+    /// <summary>The kind of a historian tag's values.</summary>
+    public enum TagDataType
+    {
+        None,
+        Unknown,
+        Analog,
+        Boolean,
+        StringType,
+        Unsupported,
+    }
+
+    /// <summary>The outcome of a query to a historian.</summary>
+    public enum HistorianQueryStatus
+    {
+        NotSet,
+        Success,
+        SuccessfulInOnePart,
+        TagCheckPending,
+        Failed,
+        ServerError,
+        UnsupportedError,
+    }
+
+    /// <summary>Whether a tag collection's asset framework root was found.</summary>
+    public enum AFRootStatus
+    {
+        NotChecked,
+        Success,
+        Error,
+    }
+
+    /// <summary>The state of a tag mapping (a variable mapped to a historian tag) after a check.</summary>
+    public enum TagMappingStatus
+    {
+        NotChecked,
+        OK,
+        Warning,
+        Excluded,
+        NotFound,
+        TagNotFound,
+        TagDataTypeNotReal,
+        TagStatusUndefined,
+        TagStatusCheckCannotComplete,
+        OnlyConnectedToTheTagMapping,
+        VariableFoundInMapping,
+        ExcessData,
+        ExtrapolatedData,
+        ServiceError,
+        FatalError,
+    }
+
+    /// <summary>A historian value: value, quality and time stamp.</summary>
+    public class VQTTag
+    {
+        public double? Value { get; set; }
+
+        public Quality Quality { get; set; }
+
+        public DateTime TimeStamp { get; set; }
+
+        /// <summary>Forgets the value: no value, bad quality, no time.</summary>
+        public void Reset()
+        {
+            Value = null;
+            Quality = Quality.Bad;
+            TimeStamp = default(DateTime);
+        }
+    }
+
+    /// <summary>A historian tag: its names, unit, kind, and its last value.</summary>
+    public class Tag
+    {
+        public string Name { get; set; }
+
+        public string FullName { get; set; }
+
+        public string PIPointName { get; set; }
+
+        public string PIPointUOM { get; set; }
+
+        public string UOM { get; set; }
+
+        public bool IsTagValid { get; set; }
+
+        public TagDataType TagDataType { get; set; }
+
+        public VQTTag VQT { get; } = new VQTTag();
+    }
+
+    /// <summary>The result of a query to a historian.</summary>
+    public class HistorianQueryResult
+    {
+        public HistorianQueryStatus Status { get; set; }
+
+        public AFRootStatus AFRootStatus { get; set; }
+
+        public string ErrorMessage { get; set; }
+    }
+}

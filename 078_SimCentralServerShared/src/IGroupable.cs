@@ -1,0 +1,17 @@
+namespace SimCentral.Server.Shared
+{
+    /// <summary>
+    /// A variable or parameter shown in a group of its model (the client's property grids group
+    /// by it).
+    /// </summary>
+    public interface IGroupable
+    {
+        string Group { get; set; }
+
+        int ModelGroupSequenceId { get; set; }
+
+        string ModelGroupDescription { get; set; }
+
+        bool GroupIsExpandedByDefault { get; set; }
+    }
+}

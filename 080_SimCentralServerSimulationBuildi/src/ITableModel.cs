@@ -1,0 +1,12 @@
+namespace SimCentral.Server.SimulationBuilding.Interfaces
+{
+    /// <summary>
+    /// A model row of a table (its instance report): its name and its id.
+    /// </summary>
+    public interface ITableModel
+    {
+        long ObjectId { get; }
+
+        string Name { get; set; }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+
+namespace SolutionEngine.SolutionEngine
+{
+    /// <summary>The basis of a thermo diagram's compositions and flows.</summary>
+    public enum Basis
+    {
+        NotSet = -1,
+        Mole,
+        Molar = Mole,
+        Moles = Mole,
+        Mass,
+    }
+
+    /// <summary>What a BVLE diagram holds constant.</summary>
+    public enum CalculateAtConstant
+    {
+        Pressure,
+        Temperature,
+    }
+
+    /// <summary>What a heat curve reports beside its curve (phase and transport properties).</summary>
+    [Flags]
+    public enum ReportOptions
+    {
+        None = 0,
+        Phase = 1,
+        DisplayPhase = Phase,
+        Transport = 2,
+        DisplayTransport = Transport,
+        Complete = Phase | Transport,
+        Specifications = 4,
+        SimpleReport = 8,
+    }
+
+    /// <summary>Which side of a heat exchanger a heat curve reports.</summary>
+    public enum FluidReportType
+    {
+        NotSet,
+        Hot,
+        Cold,
+    }
+
+    /// <summary>How a ternary diagram is calculated: at a given temperature, or at bubble point for a given pressure.</summary>
+    public enum TernaryCalculateAt
+    {
+        Temperature,
+        ConstantT = Temperature,
+        BubblePointT,
+        Pressure = BubblePointT,
+    }
+
+    /// <summary>What a ternary diagram draws.</summary>
+    [Flags]
+    public enum TernaryDiagramCalculationOptions
+    {
+        None = 0,
+        Azeotropes = 1,
+        LLETielines = 2,
+        LLETieline = LLETielines,
+        Both = Azeotropes | LLETielines,
+        ResidualCurves = 4,
+    }
+}
