@@ -9,8 +9,10 @@ namespace SimCentral.Server.Repository
    using Ixvoto.Utilities.Tasks;
 
    using System;
+   using System.Collections.Generic;
    using System.ComponentModel.Composition;
    using System.IO;
+   using System.Linq;
    using System.Threading.Tasks;
 
    /// <summary>Repository for managing the lifecycle of libraries</summary>
@@ -112,6 +114,24 @@ namespace SimCentral.Server.Repository
       public XDocument Load(Stream stream)
       {
          return XDocument.Load(stream);
+      }
+
+      /// <summary>Whether the data store holds the library file</summary>
+      public bool Exist(string filePath)
+      {
+         return this.dataFileIo.ExistsAsync(filePath).Result;
+      }
+
+      /// <summary>Remove the library file from the data store</summary>
+      public void Delete(string filePath)
+      {
+         TaskHelper.WaitInfinite(this.dataFileIo.DeleteAsync(filePath), 600000);
+      }
+
+      /// <summary>The names, without extension, of the library files in the data store</summary>
+      public IEnumerable<string> GetLibraryNames()
+      {
+         return this.dataFileIo.ListAsync("*.libx").Result.Select(Path.GetFileNameWithoutExtension);
       }
    }
 }
