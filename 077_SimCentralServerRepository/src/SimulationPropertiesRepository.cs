@@ -3,6 +3,7 @@ namespace SimCentral.Server.Repository
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.ComponentModel.Composition;
     using System.IO;
     using System.Linq;
     using System.Security;
@@ -19,6 +20,8 @@ namespace SimCentral.Server.Repository
     /// The class is thread safe by locking all access sections. The class is not made singleton,
     /// but it can be enforced with creating statically in the calling code.
     /// </summary>
+    [Export(typeof(ISimulationPropertiesRepository))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     public class SimulationPropertiesRepository : ISimulationPropertiesRepository, IDisposable
     {
         private const string MetadataFileName = "SimsMetadata.xml";
@@ -50,6 +53,7 @@ namespace SimCentral.Server.Repository
         /// <param name="environment"></param>
         /// <param name="propertiesIo"></param>
         /// <param name="namingRuleFactory"></param>
+        [ImportingConstructor]
         public SimulationPropertiesRepository(IRepositoryEnvironment environment, ISimulationPropertiesIO propertiesIo, INamingRuleFactory namingRuleFactory)
         {
             this.namingRuleFactory = namingRuleFactory;

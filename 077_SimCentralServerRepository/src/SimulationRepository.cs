@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Composition;
 using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
@@ -16,6 +17,8 @@ namespace SimCentral.Server.Repository
     /// <summary>
     /// root folder of simulation (".simx") files
     /// </summary>
+    [Export(typeof(ISimulationRepository))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     public class SimulationRepository : ISimulationFileRepository, ISimulationRepository
     {
         private static readonly object SyncRoot = new object();
@@ -27,6 +30,7 @@ namespace SimCentral.Server.Repository
         private bool? scSkipSimRepositoryTempfileCache; 
         private bool useCrossVolumeAtomicFileMove;
 
+        [ImportingConstructor]
         public SimulationRepository(IRepositoryEnvironment environment,
                                     ISimulationPropertiesRepository simulationPropertiesRepository,
                                     ISimulationNameGenerator nameGenerator,
