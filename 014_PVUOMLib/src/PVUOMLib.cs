@@ -23,6 +23,35 @@ namespace PVUOMLib
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(-552)]
 		void AboutBox();
+		[DispId(-501)]
+		uint BackColor { get; set; }
+		[DispId(-513)]
+		uint ForeColor { get; set; }
+		[DispId(1)]
+		string UOMClass { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+		[DispId(2)]
+		string Unit { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+		[DispId(-515)]
+		int hWnd { get; set; }
+		[DispId(-514)]
+		sbyte Enabled { get; set; }
+		[DispId(-517)]
+		string Text { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+		[DispId(3)]
+		int Basis { get; set; }
+		[DispId(4)]
+		sbyte AllowChangeUnits { get; set; }
+	}
+
+	[ComImport, Guid("C8F838F6-D20D-11D0-88F4-00001B33930E"), CoClass(typeof(PVUOMClass))]
+	public interface PVUOM : _DPVUOM, _DPVUOMEvents_Event
+	{
+	}
+
+	[ComVisible(false), ComEventInterface(typeof(_DPVUOMEvents), typeof(_DPVUOMEvents_EventProvider)), TypeLibType(TypeLibTypeFlags.FHidden)]
+	public interface _DPVUOMEvents_Event
+	{
+		event _DPVUOMEvents_UnitChangedEventHandler UnitChanged;
 	}
 
 	[ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), Guid("C8F838F7-D20D-11D0-88F4-00001B33930E"), TypeLibType(TypeLibTypeFlags.FDispatchable)]
@@ -90,5 +119,24 @@ namespace PVUOMLib
 		public virtual extern int DisplayChangeDialog();
 		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(-552)]
 		public virtual extern void AboutBox();
+		[DispId(-501)]
+		public virtual extern uint BackColor { get; set; }
+		[DispId(-513)]
+		public virtual extern uint ForeColor { get; set; }
+		[DispId(1)]
+		public virtual extern string UOMClass { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+		[DispId(2)]
+		public virtual extern string Unit { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+		[DispId(-515)]
+		public virtual extern int hWnd { get; set; }
+		[DispId(-514)]
+		public virtual extern sbyte Enabled { get; set; }
+		[DispId(-517)]
+		public virtual extern string Text { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+		[DispId(3)]
+		public virtual extern int Basis { get; set; }
+		[DispId(4)]
+		public virtual extern sbyte AllowChangeUnits { get; set; }
+		public virtual extern event _DPVUOMEvents_UnitChangedEventHandler UnitChanged;
 	}
 }

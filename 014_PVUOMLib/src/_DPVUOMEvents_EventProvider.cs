@@ -87,6 +87,12 @@ namespace PVUOMLib
          GC.SuppressFinalize(this);
       }
 
+    event _DPVUOMEvents_UnitChangedEventHandler _DPVUOMEvents_Event.UnitChanged
+    {
+        add { add_UnitChanged(value); }
+        remove { remove_UnitChanged(value); }
+    }
+
     private IConnectionPointContainer m_ConnectionPointContainer;
     private ArrayList            m_aEventSinkHelpers;
     private IConnectionPoint     m_ConnectionPoint;
