@@ -37,5 +37,35 @@ namespace TDMAccess
                 }
             }
         }
+
+        /// <summary>
+        /// The components of a bank of a system library, with their aliases, formulas, phases and
+        /// ids (as getComponents gives them), sorted by FULLNAME, ALIAS or FORMULA.
+        /// </summary>
+        public ArrayList getCMPComponents(LMDataAccess reader, LibraryNode node, string dbName, string dbType, string sortColumn, bool allAlias,
+            out ArrayList aliases, out ArrayList formulas, out ArrayList componentType, out ArrayList systemCompId)
+        {
+            int missing;
+            ArrayList names = reader.getComponents(dbName, dbName, dbType, allAlias, null, out aliases, out formulas, out componentType, out systemCompId, out missing);
+            ArrayList keys = sortColumn == "ALIAS" ? aliases : sortColumn == "FORMULA" ? formulas : names;
+            int[] order = new int[names.Count];
+            string[] sortKeys = new string[names.Count];
+            for (int i = 0; i < order.Length; i++)
+            {
+                order[i] = i;
+                sortKeys[i] = System.Convert.ToString(keys[i]);
+            }
+            System.Array.Sort(sortKeys, order, System.StringComparer.OrdinalIgnoreCase);
+            ArrayList[] lists = { names, aliases, formulas, componentType, systemCompId };
+            for (int l = 0; l < lists.Length; l++)
+            {
+                ArrayList sorted = new ArrayList();
+                foreach (int at in order)
+                    sorted.Add(lists[l][at]);
+                lists[l] = sorted;
+            }
+            aliases = lists[1]; formulas = lists[2]; componentType = lists[3]; systemCompId = lists[4];
+            return lists[0];
+        }
     }
 }

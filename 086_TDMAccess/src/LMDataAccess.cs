@@ -16,7 +16,7 @@ namespace TDMAccess
     /// temperature-dependent correlation (TempDepCompData.DataOrderIndex layout) and one per
     /// property bank (COSTALD, ALPHA, RACKETT).
     /// </summary>
-    public class LMDataAccess : ITDM
+    public partial class LMDataAccess : ITDM
     {
         public enum OPENMODE { ReadOnly = 0, ReadWrite = 1 }
 

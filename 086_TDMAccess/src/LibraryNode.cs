@@ -36,6 +36,9 @@ namespace TDMAccess
 
 		//Tree Node Images
 		public enum IMAGES { PURE_COMP=0, LOCKED=1 };
+
+		/// <summary>Modes a library is opened in (LMDataAccess.OPENMODE).</summary>
+		public const int READ_ONLY = 0, READ_WRITE = 1;
 		#endregion
 		private String path;
 		private bool isPrimary;

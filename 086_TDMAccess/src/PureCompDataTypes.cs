@@ -22,13 +22,13 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public long zaldelinID;
-        public string ALIAS;
-        public int CASNO;
-        public string MOLFORMULA;
-        public double MW;
-        public double NMP;
-        public double NBP;
+        public long zaldelinID { get; set; }
+        public string ALIAS { get; set; }
+        public int CASNO { get; set; }
+        public string MOLFORMULA { get; set; }
+        public double MW { get; set; }
+        public double NMP { get; set; }
+        public double NBP { get; set; }
     }
 
     /// <summary>Critical properties of a pure component.</summary>
@@ -50,10 +50,10 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public double TC;
-        public double PC;
-        public double VC;
-        public double ZC;
+        public double TC { get; set; }
+        public double PC { get; set; }
+        public double VC { get; set; }
+        public double ZC { get; set; }
     }
 
     /// <summary>Molecular constants of a pure component.</summary>
@@ -75,10 +75,10 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public double RADIUS;
-        public double VDWV;
-        public double VDWA;
-        public double DIELECTRIC;
+        public double RADIUS { get; set; }
+        public double VDWV { get; set; }
+        public double VDWA { get; set; }
+        public double DIELECTRIC { get; set; }
     }
 
     /// <summary>Other fixed properties of a pure component.</summary>
@@ -105,33 +105,33 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public double ACENTRIC;
-        public double DIPOLE;
-        public double PARACHOR;
-        public double SOLUPARA;
-        public double AUTOIGNITION;
-        public double FLASHPOINT;
-        public double LOFLAMM;
-        public double HIFLAMM;
-        public double TTP;
-        public double PTP;
+        public double ACENTRIC { get; set; }
+        public double DIPOLE { get; set; }
+        public double PARACHOR { get; set; }
+        public double SOLUPARA { get; set; }
+        public double AUTOIGNITION { get; set; }
+        public double FLASHPOINT { get; set; }
+        public double LOFLAMM { get; set; }
+        public double HIFLAMM { get; set; }
+        public double TTP { get; set; }
+        public double PTP { get; set; }
     }
 
     /// <summary>Alpha-function data of a pure component, one column per equation of state.</summary>
     public class AlphaCompData : PureComponentData
     {
-        public long[] EOS;
-        public long[] FORM;
-        public double[,] COEFF;
-        public double[] DEVIATION;
+        public long[] EOS { get; set; }
+        public long[] FORM { get; set; }
+        public double[,] COEFF { get; set; }
+        public double[] DEVIATION { get; set; }
     }
 
     /// <summary>COSTALD liquid density data of a pure component.</summary>
     public class CostaldCompData : PureComponentData
     {
-        public double Tc;
-        public double ACENTRIC;
-        public double CHARVOL;
+        public double Tc { get; set; }
+        public double ACENTRIC { get; set; }
+        public double CHARVOL { get; set; }
     }
 
     /// <summary>

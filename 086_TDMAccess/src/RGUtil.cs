@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 using System.Linq;
 
 namespace TDMAccess
@@ -30,6 +31,25 @@ namespace TDMAccess
             if (_instance == null)
                 _instance = new RGUtil();
             return _instance;
+        }
+
+        /// <summary>
+        /// The picture of an equation in the BMP folder: classType and eqnNo name a property
+        /// equation (property10.bmp); eqType and bankFormat a binary bank's (nrtl_Original.bmp).
+        /// </summary>
+        public string GetCalcOptionEqnFilePath(string classType, int eqnNo, string eqType, short bankFormat)
+        {
+            string name = eqType != null && eqType.Length > 0
+                ? eqType.ToLower() + "_" + (bankFormat == 0 ? "Original" : "Format" + bankFormat)
+                : classType.ToLower() + eqnNo;
+            return Path.Combine(TDMInstallInfo.GetInstance().BMPDIRPATH ?? "", name + ".bmp");
+        }
+
+        /// <summary>The caption picture of a binary bank type's method, when the BMP folder has one.</summary>
+        public bool GetMethodCaptionImagePath(string dbType, out string path)
+        {
+            path = Path.Combine(TDMInstallInfo.GetInstance().BMPDIRPATH ?? "", dbType.ToLower() + "_caption.bmp");
+            return File.Exists(path);
         }
 
         /// <summary>The id of a data type, or -1.</summary>

@@ -224,7 +224,7 @@ namespace TDMCtlLib
                     }
                     string tmpDirPath = TDMInstallInfo.GetInstance().TDM_TMP_FOLDER_PATH;
                     string filePath = tmpDirPath + "\\" + bankInfo.strDbankName + ".xml";
-                    FileAccess fileAccess = new FileAccess();
+                    TDMAccess.FileAccess fileAccess = new TDMAccess.FileAccess();
                     fileAccess.CreateDirectory(tmpDirPath);
 
                     bankType = bankInfo.strDbankType;
@@ -567,7 +567,7 @@ namespace TDMCtlLib
                 DialogResult confirmationResult = DialogResult.OK;
 
                 XmlDocument xmlDocument = new XmlDocument();
-                FileAccess fileAccess = new FileAccess();
+                TDMAccess.FileAccess fileAccess = new TDMAccess.FileAccess();
                 String xmlData = fileAccess.getXmlData(tmpDirPath + "\\" + compDataList.compInfo[i].aliasName[0] + ".xml");
 
                 xmlDocument.LoadXml(xmlData);

@@ -5,7 +5,6 @@ using System.Text;
 
 using System.Windows.Forms;
 
-using PP.LibMgr;
 using TDMAccess;
 
 namespace TDMCtlLib

@@ -733,7 +733,7 @@ namespace TDMCtlLib
 			// Grid editing through the hosted controls is enabled only when WRITEACCESS parses to
 			// a non-zero number.
 			BinaryBankUtil.displayBinaryGrid(LMAccess, gridx, dbtype, outbinary , style_helper, hc, proTip_helper, 
-											new _DPVUOMEvents_UnitChangedEventHandler(l_uom_UnitChanged), 
+											new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(l_uom_UnitChanged), 
 											Convert.ToInt32(WRITEACCESS) != 0, bankname);
 			LMAccess.closeFile();
 			this.Cursor = Cursors.Default;
@@ -767,7 +767,7 @@ namespace TDMCtlLib
 		public void applyUOMSlate()
 		{
 			if (this.gridQuick.Visible)
-				C1FlexGridUtil.applyUOMSlate(this.hc, new _DPVUOMEvents_UnitChangedEventHandler(l_uom_UnitChanged));
+				C1FlexGridUtil.applyUOMSlate(this.hc, new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(l_uom_UnitChanged));
 		}
 
 		#region Getting Data
@@ -1302,7 +1302,7 @@ namespace TDMCtlLib
 		private void gridx_ContextMenu_Popup(object sender, EventArgs e)
 		{
 			Type type = typeof(AxPVUOMLib.AxPVUOM);
-			PropertyInfo[] propertyInfos = type.GetProperties();
+			System.Reflection.PropertyInfo[] propertyInfos = type.GetProperties();
 			bool uomFocus = false;
 			for (int i = 0; i < this.hc.Count; i++)
 			{

@@ -1608,7 +1608,7 @@ namespace TDMCtlLib
             SuspendLayout();
             // The controls show only when the feature option is on and the file opened as a
             // library of type 13.
-            if (fileObj.getInstance().IsOptionEnabled(TDMAppConfigUtil.FeatureOptionInfo.SharedUserLibraryEnabled))
+            if (fileObj.getInstance().IsOptionEnabled(TDMAppConfigUtil.FeatureOptionInfo.ShareUserLibrary))
             {
                 chkBoxSharedUserLib.Visible = check;
                 imageViewerSharedUserLib.Visible = check;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using TDMAccess;
-using FileCopy;
 
 namespace TDMCtlLib {
   // class declaration

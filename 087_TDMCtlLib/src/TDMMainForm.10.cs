@@ -13,9 +13,6 @@ using AxPVUOMLib;
 using C1.Win.C1Input;
 using C1.Win.C1FlexGrid;
 using System.Drawing.Drawing2D;
-using ThemedForm = TDMPropsUserCtl.ThemedForm;
-using TDMPropsUserCtl;
-using C1.Win.C1FlexGrid.Util;
 
 namespace TDMCtlLib
 {

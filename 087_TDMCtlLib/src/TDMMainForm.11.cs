@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using TDMCtlLib.BinaryData;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
@@ -53,10 +52,10 @@ namespace TDMCtlLib
 		// anything represented with this pattern -- lots of VARCHARs in TDM DB...
 		void addUserPropSubItems(MenuItem item, Type t)
 		{
-			PropertyInfo[] propArray = t.GetProperties();
-			PropertyInfo[] allArray = typeof(TDMAccess.AllPureCompData).GetProperties();
+			System.Reflection.PropertyInfo[] propArray = t.GetProperties();
+			System.Reflection.PropertyInfo[] allArray = typeof(TDMAccess.AllPureCompData).GetProperties();
 
-			foreach (PropertyInfo pix in propArray)
+			foreach (System.Reflection.PropertyInfo pix in propArray)
 			{
 				MenuItem propItem = item.MenuItems.Add(pix.Name);
 				// A menu item is still added when no match is found in AllPureCompData, but it has
@@ -988,7 +987,7 @@ namespace TDMCtlLib
 			bool writer = Convert.ToInt32(WRITEACCESSTAG) != 0;
 			//PLATO-11724  Readonly mode not to show the error messages
 			//Display notification to user when crit data exists.
-			bool critDataIsOk = dataValidn.IsMinMaxTempDataValidForCorrWithTc(minTVal.VALUE, maxTVal.VALUE, critCompData.Tc,
+			bool critDataIsOk = dataValidn.IsMinMaxTempDataValidForCorrWithTc(minTVal.VALUE, maxTVal.VALUE, critCompData.TC,
 				tempUnt.Text, corrNo.Text, out tcKelvin, out minTGTtc, out maxTGTtc, out propCondMsg, out primes,
 				out maxRangeValid, out maxRangeProcValid, numCoefDisp, tempDepCoeffs, out enableResidualPlot, out _, out _);
 

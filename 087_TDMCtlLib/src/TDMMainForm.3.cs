@@ -6,8 +6,7 @@ using System.Windows.Forms;
 using System.Collections;
 using AxPVUOMLib;
 using TDMAccess;
-using TDMAppConfigUtil;
-using FileCopy;
+using static TDMAppConfigUtil;
 
 
 namespace TDMCtlLib
@@ -450,7 +449,7 @@ namespace TDMCtlLib
                 // In the finally block the KIJ tabs are added only with write access and removed
                 // without it; the temperature-dependent one is also removed when that option is
                 // off.
-                if (!this.dataValidn.IsUnaryBankType
+                if (!dataValidn.IsUnaryBankType
                     (this.PURECOMPTAG.ToString(), LMDataAccess._instance))
                 {
                     this.SuspendLayout();

@@ -7,7 +7,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using C1.Win.C1FlexGrid.Util;
 using AxPVUOMLib;
 using TDMAccess;
 

@@ -715,11 +715,11 @@ namespace TDMCtlLib
 				boolError = false;
 				if ((binaryDataBut.Visible == false) || ((binaryDataBut.Visible == true) && (binaryDataBut.Checked == true)))
 				{
-					boolError = this.dataValidn.isErrorDataInGrid(PURECOMPTAG.ToString(),((object[])cellStyle.getTagData(0, col))[0].ToString(), cel_tag, out indexBreak, out message, tag, cellStyle);
+					boolError = dataValidn.isErrorDataInGrid(PURECOMPTAG.ToString(),((object[])cellStyle.getTagData(0, col))[0].ToString(), cel_tag, out indexBreak, out message, tag, cellStyle);
 				}
 				else
 				{
-					boolError = this.dataValidn.isErrorDataInGrid("PURECOMP", ((object[])cellStyle.getTagData(0, col))[0].ToString(), cel_tag, out indexBreak, out message, tag, cellStyle);
+					boolError = dataValidn.isErrorDataInGrid("PURECOMP", ((object[])cellStyle.getTagData(0, col))[0].ToString(), cel_tag, out indexBreak, out message, tag, cellStyle);
 				}
 
 				if (boolError)

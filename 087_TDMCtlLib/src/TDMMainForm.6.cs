@@ -6,7 +6,6 @@ using System.Drawing;
 using AxPVUOMLib;
 using PVUOMLib;
 using C1.Win.C1FlexGrid;
-using C1.Win.C1FlexGrid.Util;
 using TDMAccess;
 using System.IO;
 using System.Collections.Generic;
@@ -81,7 +80,7 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
 
             compData = new TDMAccess.CriticalCompData();
             lmDataAccess.getPureComponentData(listView1.Tag.ToString(), "PURECOMP", 2, compname, out compData);
-            tcVal.VALUE = ((TDMAccess.CriticalCompData)compData).Tc;
+            tcVal.VALUE = ((TDMAccess.CriticalCompData)compData).TC;
             this.critCompData = (TDMAccess.CriticalCompData)compData;
             tcVal.disableUnit();
 
@@ -268,7 +267,7 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
                 this.expFactor.Text = Convert.ToString(1 / ((TDMAccess.TempDepCompData)compData)[(int)(no - 1)]);
                 this.expFactor.Validated += new System.EventHandler(this.expFactor_TextChanged);
                 {
-                    double tcVal1 = this.critCompData.Tc;
+                    double tcVal1 = this.critCompData.TC;
                     if (tcVal1 > Double.Epsilon) //since we pass as a zero
                         this.tcVal.VALUE = tcVal1;
                 }
@@ -857,7 +856,7 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
                 BinaryBankUtil.displayBinaryGrid(lmDataAccess, gridx, 
                    PURECOMPTAG.ToString(), dataInfo,
                     cs, hc, proTip,
-                    new _DPVUOMEvents_UnitChangedEventHandler(
+                    new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(
                        l_uom_UnitChanged), Convert.ToInt32(WRITEACCESSTAG) != 0
                     , LISTTAG.ToString());
                 }

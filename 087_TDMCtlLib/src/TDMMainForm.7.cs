@@ -4,12 +4,10 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Data;
 using System.Diagnostics;
-using TDMSecurity;
 using C1.Win.C1FlexGrid;
 using System.IO;
 using System.Collections.Generic;
 using TDMAccess;
-using TDMErrorManager;
 
 using System.ComponentModel;
 using AxPVUOMLib;
@@ -20,7 +18,6 @@ using C1.Win.C1Chart;
 using C1.Win.C1Input;
 using System.Xml.XPath;
 
-using TDMAccess.Utility;
 namespace TDMCtlLib {
     public partial class TDMMainForm : System.Windows.Forms.UserControl
     {
@@ -66,12 +63,12 @@ namespace TDMCtlLib {
                 // plotting stops if either one is in NULLDATALIST.
                 if ( id ==  47 ||  id == 48)
                 {
-                    if ( NULLDATALIST.Contains(critCompData.Pc+"") )
+                    if ( NULLDATALIST.Contains(critCompData.PC+"") )
                     {
                         MessageBox.Show("Critical Pressure Value is missing.\nPlease enter the critical pressure", "Missing Critical Pressure", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
-                    if ( NULLDATALIST.Contains(critCompData.Tc+"") )
+                    if ( NULLDATALIST.Contains(critCompData.TC+"") )
                     {
                         MessageBox.Show("Critical Temperature Value is missing.\nPlease enter the critical Temperature", "Missing Critical Temperature", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
@@ -157,7 +154,7 @@ namespace TDMCtlLib {
                     // to the selected property unit. In every other case PC stays at the 0.0 set
                     // above.
                     if (tempDepCorr == 0 && propUnt.Text.Trim().Length > 0)
-                        cf.PC = getConvertUomValue("PC", critCompData.Pc, propUnt.Text);
+                        cf.PC = getConvertUomValue("PC", critCompData.PC, propUnt.Text);
                     if (logBasis.Text.ToUpper() == "LOG") cf.LOGBASE10 = true;
                     // For these two properties, isXInverse is set on the chart.
                     if (cf.TITLEY.Trim().Equals("Vapor Pressure") || cf.TITLEY.Equals("Liquid Viscosity"))

@@ -830,7 +830,7 @@ namespace TDMCtlLib
 			// Equations 47 and 48 need a positive critical pressure.
 			if (curveNumber == 47 || curveNumber == 48)
 			{
-				if (this.critCompData.Pc <= 0)
+				if (this.critCompData.PC <= 0)
 				{
 					MessageBox.Show("Critical Pressure Value is missing.\n" +
 						"Please enter the critical pressure", "Missing Critical Pressure",
@@ -861,7 +861,7 @@ namespace TDMCtlLib
 			// Critical pressure is converted to the displayed property unit only for correlation
 			// id 0 and when a unit is shown.
 			if (tempDepCorr == 0 && propUnt.Text.Trim().Length > 0)
-				tempCurrent = getConvertUomValue("PC", critCompData.Pc, propUnt.Text);
+				tempCurrent = getConvertUomValue("PC", critCompData.PC, propUnt.Text);
 			/* converting to critical pressure revisit required since the 
 			* CriticalComponentData object may be null
 			* */

@@ -81,7 +81,7 @@ namespace TDMCtlLib
             // SetClsId must run before InitializeComponent, because the ActiveX unit selectors are
             // created after it.
             if (LicenseManager.UsageMode != LicenseUsageMode.Designtime)
-                AxPVUOMLib.AxPVUOM.SetClsId(TDMInstallInfo.GetInstance().VC_VERSION);
+                AxPVUOMLib.AxPVUOM.SetClsId(TDMAccess.TDMInstallInfo.GetInstance().VC_VERSION);
             //
             // Required for Win Form Designer support
             //
@@ -129,7 +129,7 @@ namespace TDMCtlLib
             {
                 // The unit data file has to be set before UOMClass is assigned. Both selectors
                 // share the "temp" class, and only axPVUOM2 is given the file.
-                axPVUOM2.SetUOMDataFile(TDMInstallInfo.GetInstance().TDMBinDir + "\\uomdata.txt");
+                axPVUOM2.SetUOMDataFile(TDMAccess.TDMInstallInfo.GetInstance().TDMBinDir + "\\uomdata.txt");
                 axPVUOM1.UOMClass = "temp";
                 axPVUOM2.UOMClass = "temp";
             }
@@ -172,7 +172,7 @@ namespace TDMCtlLib
             {
                 XmlSerializer dc = new XmlSerializer(typeof(UnifacGroupObj[]));
 
-                s = TDMInstallInfo.GetInstance().HELPDIRPATH + "\\UnifacGroups.xml";
+                s = TDMAccess.TDMInstallInfo.GetInstance().HELPDIRPATH + "\\UnifacGroups.xml";
                 StreamReader sr = File.OpenText(s);
                 uObj = (UnifacGroupObj[])dc.Deserialize(sr);
                 sr.Close();
@@ -427,7 +427,7 @@ namespace TDMCtlLib
             int[] selEqns;
             // Checks the min/max temperatures against each other and against Tc for the selected
             // correlation; every result below comes back through out parameters.
-            bool ted = dataValidn.IsMinMaxTempDataValidForCorrWithTc(minTVal.VALUE, maxTVal.VALUE, critCompData.Tc, tempUnt.Text, this.corrNo.Text, out tCrit, out minFlg, out maxFlg, out msg, out corrNo, out isMinLessThanMax,
+            bool ted = dataValidn.IsMinMaxTempDataValidForCorrWithTc(minTVal.VALUE, maxTVal.VALUE, critCompData.TC, tempUnt.Text, this.corrNo.Text, out tCrit, out minFlg, out maxFlg, out msg, out corrNo, out isMinLessThanMax,
                 out isEqnValid, numCoefDisp, tempDepCoeffs, out eqnSelected, out selEqns, out eMessage);
             // The sender decides which field gets reported. crled is the field being validated,
             // tbool is its own Tc check, and visa is the other field's check. The default values

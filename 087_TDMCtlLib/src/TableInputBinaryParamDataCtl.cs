@@ -366,7 +366,7 @@ namespace TDMCtlLib
 				}
 				
 				BinaryBankUtil.displayBinSummaryGrid(lmDataAccess,gridTableInput,dbtype,temp,gridStyles,hc,tt, 
-					new _DPVUOMEvents_UnitChangedEventHandler(this.l_uom_UnitChanged),
+					new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(this.l_uom_UnitChanged),
 					Convert.ToInt32(WRITEACCESS) == 0 ? false : true,
 					bankname);
 
@@ -431,7 +431,7 @@ namespace TDMCtlLib
 				}
 				
 				BinaryBankUtil.displayBinSummaryGrid(lmDataAccess,gridTableInput,dbtype,temp,gridStyles,hc,tt,
-					new _DPVUOMEvents_UnitChangedEventHandler(this.l_uom_UnitChanged),
+					new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(this.l_uom_UnitChanged),
 					Convert.ToInt32(WRITEACCESS) == 0 ? false : true,
 					bankname); 
 				
@@ -545,7 +545,7 @@ namespace TDMCtlLib
 				// No pair data is passed here; each row is filled when the user picks its
 				// components in SelectBinaryPairs.
 				BinaryBankUtil.displayBinSummaryGrid(lmDataAccess,gridTableInput,dbtype, binDataCompPairs, gridStyles, hc, tt,
-					new _DPVUOMEvents_UnitChangedEventHandler(this.l_uom_UnitChanged),
+					new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(this.l_uom_UnitChanged),
 					Convert.ToInt32(WRITEACCESS) == 0 ? false : true,
 					bankname);
 

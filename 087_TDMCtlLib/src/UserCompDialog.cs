@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 // TDM specific namespaces
 
-using TDMGeneral;
 using TDMAccess;
 using System.Xml;
 

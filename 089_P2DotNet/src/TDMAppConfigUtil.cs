@@ -27,7 +27,8 @@ public class TDMAppConfigUtil
         EnableDiagnosticLogFile,      // Determines whether to enable support of diagnostic log file or not
         EnableCopyPaste,            // Determines whether to enable copy paste option or not
         ENTHALPYREFERENCE,          // Determines whether pure component enthalpy follows the mixture reference scheme
-        RegCompLib                  // Determines whether the RegCompLib.exe library registration utility is supported
+        RegCompLib,                 // Determines whether the RegCompLib.exe library registration utility is supported
+        OPT_KIJ_TEMPDEPENDENT       // Determines whether temperature-dependent binary parameters can be entered as a table
     }
 
     /// <summary>
@@ -318,6 +319,10 @@ public class TDMAppConfigUtil
 
             case FeatureOptionInfo.RegCompLib:
                 strOptionKey = "enableRegCompLib";
+                break;
+
+            case FeatureOptionInfo.OPT_KIJ_TEMPDEPENDENT:
+                strOptionKey = "enableKijTempDependent";
                 break;
         }
 

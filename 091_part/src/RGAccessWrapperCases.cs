@@ -1056,16 +1056,18 @@ public partial class RGAccessWrapper
         return -1;
     }
 
+    /// <summary>The correlation m_ICORR with the first NN coefficients of X at the temperatures m_Tcor.</summary>
     public double[] GetCalcTDepCorrelation(string bankType, int m_ICORR, double m_TMAXcor, double m_TMINcor, int NN, double[] X, double m_TC,
         double m_PC, double m_TB, int m_LOGBAS, int m_IVARUN, double[] m_Tcor, int propunit, int corrprop)
     {
-        throw NotAvailable();
+        return Correlations.Evaluate(m_ICORR, X.Take(NN).ToArray(), m_TC, m_TB, m_LOGBAS, m_Tcor);
     }
 
+    /// <summary>As above; the component's other data is not needed by the forms evaluated.</summary>
     public double[] GetCalcTDepCorrelation(string bankType, int m_ICORR, double m_TMAXcor, double m_TMINcor, int NN, double[] X, double m_TC,
         double m_PC, double m_TB, int m_LOGBAS, int m_IVARUN, double[] m_Tcor, double[] fixedProps, ArrayList tdepPropData, int propunit, int corrprop)
     {
-        throw NotAvailable();
+        return GetCalcTDepCorrelation(bankType, m_ICORR, m_TMAXcor, m_TMINcor, NN, X, m_TC, m_PC, m_TB, m_LOGBAS, m_IVARUN, m_Tcor, propunit, corrprop);
     }
 
     public double getDepartureEnthalpyData(string regLibName, string strCompName, string dbName, double[] reqFixedPropData)

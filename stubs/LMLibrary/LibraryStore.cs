@@ -46,6 +46,8 @@ namespace LMLibrary
         public bool IsWritable { get; private set; }
         public int ProtectionLevel { get { return lib.Protection.Level; } }
         public int LibraryType { get { return lib.LibraryType; } }
+        /// <summary>The id the next added component takes when it asks for none.</summary>
+        public int NextCompId { get { return lib.NextCompId; } }
 
         private LibraryStore(string path, LibraryFile lib, bool writable)
         {
@@ -270,6 +272,50 @@ namespace LMLibrary
             bank.Components.Remove(comp);
             Save();
             return true;
+        }
+
+        /// <summary>Gives a component another id, unless another component has it.</summary>
+        public bool setCompId(string dbType, string dbName, string alias, int id)
+        {
+            Component comp = GetComponent(dbType, dbName, alias);
+            if (comp.Id != id && lib.Banks.SelectMany(b => b.Components).Any(c => c.Id == id))
+                return false;
+            comp.Id = id;
+            lib.NextCompId = Math.Max(lib.NextCompId, id + 1);
+            Save();
+            return true;
+        }
+
+        /// <summary>
+        /// Copies an entry of a bank of another library (or of this one) into a bank of the same
+        /// type here: a component's data, or a binary entry, keyed by the target keys. A
+        /// component missing here is added with the source's name, formula and CAS number; a
+        /// binary entry replaces the one with the same keys.
+        /// </summary>
+        public void CopyEntry(LibraryStore source, string dbType, string srcBank, string[] srcKey, string targetBank, string[] targetKey)
+        {
+            Bank from = source.GetBank(dbType, srcBank), to = GetBank(dbType, targetBank);
+            if (srcKey.Length == 1)
+            {
+                Component comp = source.GetComponent(dbType, srcBank, srcKey[0]);
+                Component here = FindComponent(to, targetKey[0]);
+                if (here == null)
+                {
+                    to.Components.Add(here = new Component { Id = AssignId(comp.Id), Alias = targetKey[0].Trim(), Name = comp.Name, Formula = comp.Formula, CasNo = comp.CasNo, Phase = comp.Phase });
+                }
+                here.Data = comp.Data.Select(d => new DataItem { Key = d.Key, Type = d.Type, Values = (double[])d.Values.Clone() }).ToList();
+            }
+            else
+            {
+                BinaryEntry entry = FindEntry(from, srcKey);
+                if (entry == null)
+                    throw new LMException("The bank " + srcBank + " has no entry " + string.Join(":", srcKey) + ".");
+                BinaryEntry old = FindEntry(to, targetKey);
+                if (old != null)
+                    to.Entries.Remove(old);
+                to.Entries.Add(new BinaryEntry { Keys = targetKey.Select(k => k.Trim()).ToArray(), Data = entry.Data.Select(d => new DataItem { Key = d.Key, Type = d.Type, Values = (double[])d.Values.Clone() }).ToList() });
+            }
+            Save();
         }
 
         public int getCompPhaseInfo(string dbName, string dbType, string alias)

@@ -124,6 +124,12 @@ namespace UOMServer
                 && units.Any(u => string.Equals(u.Name, (unit ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>The names of a class's units, its base unit first.</summary>
+        public string[] getUnitNames(string uomClass)
+        {
+            return GetClass(uomClass).Select(u => u.Name).ToArray();
+        }
+
         /// <summary>The class's unit in a slate.</summary>
         public string getDisplay(string uomClass, string slateName, string format)
         {
