@@ -520,6 +520,13 @@ namespace TDMAccess
 				writeOk = IsAccessAllowed(FileSystemRights.Write, arc);
 				
 			} 
+			catch (Exception e) when (e is PlatformNotSupportedException || e is NotImplementedException)
+			{
+				// No ACLs on this platform: the file's read-only attribute tells.
+				FileInfo fileInfo = new FileInfo(fileName);
+				readOk = fileInfo.Exists;
+				writeOk = fileInfo.Exists && !fileInfo.IsReadOnly;
+			}
 			catch(Exception ee) 
 			{                                
 				System.Windows.Forms.MessageBox.Show("local copy");

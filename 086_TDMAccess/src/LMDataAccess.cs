@@ -28,6 +28,7 @@ namespace TDMAccess
 
         private const double NULL_VALUE = -1.5e+35;
         private const int TEMPDEP_CORR_COUNT = 13;
+        private const string LOCAL_COMPONENT = "LOCAL";
 
         private static string importError = "";
 
@@ -188,7 +189,10 @@ namespace TDMAccess
             return ListComponents(strDbName, e_RegDBKeys.PURECOMP.ToString(), out alias, out formula, out componentType, out systemCompId);
         }
 
-        /// <summary>Full names of a bank's components, with their aliases, formulas, phases and ids.</summary>
+        /// <summary>
+        /// Full names of a bank's components, with their aliases, formulas, types and ids. The type
+        /// is LOCAL: every component the store lists is defined in the library itself.
+        /// </summary>
         private ArrayList ListComponents(string strDbName, string dbType, out ArrayList alias, out ArrayList formula, out ArrayList componentType, out ArrayList systemCompId)
         {
             ArrayList names = new ArrayList();
@@ -201,7 +205,7 @@ namespace TDMAccess
                 names.Add(comp.Name);
                 alias.Add(comp.Alias);
                 formula.Add(comp.Formula);
-                componentType.Add(comp.Phase);
+                componentType.Add(LOCAL_COMPONENT);
                 systemCompId.Add(comp.Id);
             }
             return names;

@@ -20,7 +20,7 @@ namespace C1.Win.C1Input
         public FormatTypeEnum FormatType
         {
             get { return formatType; }
-            set { formatType = value; Show(); }
+            set { formatType = value; ShowValue(); }
         }
 
         public event EventHandler ValueChanged;
@@ -33,13 +33,13 @@ namespace C1.Win.C1Input
                 object v = value == null || value is DBNull ? (object)DBNull.Value : Convert.ChangeType(value, DataType, CultureInfo.CurrentCulture);
                 bool changed = !Equals(v, this.value);
                 this.value = v;
-                Show();
+                ShowValue();
                 if (changed)
                     ValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
-        private void Show()
+        private void ShowValue()
         {
             if (value is DBNull)
                 Text = "";
@@ -63,7 +63,7 @@ namespace C1.Win.C1Input
             if (double.TryParse(Text, NumberStyles.Any, CultureInfo.CurrentCulture, out d))
                 Value = d;
             else
-                Show();
+                ShowValue();
         }
 
         public void BeginInit()

@@ -22,7 +22,7 @@ namespace PVUOM
 
         public UnitPicker()
         {
-            button = new Button { Dock = DockStyle.Fill, FlatStyle = FlatStyle.Flat, Name = "unitButton" };
+            button = new Button { Dock = DockStyle.Fill, FlatStyle = FlatStyle.Flat, Name = "unitButton", BackColor = SystemColors.Window, ForeColor = SystemColors.WindowText };
             button.Click += (s, e) => ((_DPVUOM)this).DisplayChangeDialog();
             Controls.Add(button);
         }
@@ -77,16 +77,18 @@ namespace PVUOM
             UnitChanged?.Invoke(lVal);
         }
 
+        // The picker's own colours: its host (the ActiveX wrapper) asks the picker for its
+        // colours, so the picker can't take the host's as a WinForms control would.
         uint _DPVUOM.BackColor
         {
-            get { return (uint)ColorTranslator.ToOle(BackColor); }
-            set { BackColor = ColorTranslator.FromOle((int)value); }
+            get { return (uint)ColorTranslator.ToOle(button.BackColor); }
+            set { button.BackColor = ColorTranslator.FromOle((int)value); }
         }
 
         uint _DPVUOM.ForeColor
         {
-            get { return (uint)ColorTranslator.ToOle(ForeColor); }
-            set { ForeColor = ColorTranslator.FromOle((int)value); }
+            get { return (uint)ColorTranslator.ToOle(button.ForeColor); }
+            set { button.ForeColor = ColorTranslator.FromOle((int)value); }
         }
 
         string _DPVUOM.UOMClass

@@ -1,0 +1,152 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using TDMAccess;
+using TDMCtlLib;
+using Xunit;
+
+// TDMMainForm in a host form, as TDM's main window holds it, on libraries the tests make through
+// TDMAccess. LMDataAccess keeps the open library in a static, so these jobs run one after another.
+public partial class TDMMainFormTests : IDisposable
+{
+    private const int WRITE = (int)LMDataAccess.OPENMODE.ReadWrite;
+    private readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
+    private readonly string dir = Path.Combine(Path.GetTempPath(), "TDMCtlLibTests-" + Guid.NewGuid().ToString("N"));
+    private readonly Form host = new Form { Width = 1000, Height = 720 };
+    private readonly TDMMainForm main;
+
+    public TDMMainFormTests()
+    {
+        Directory.CreateDirectory(dir);
+        Dialogs.Answer();
+        TDMInstallInfo.GetInstance().SetTDMGUIOption(Path.Combine(bin, "CMPFiles"), Path.Combine(bin, "BMP"), Path.Combine(bin, "Help"), Path.Combine(bin, "PDNFiles"));
+        main = new TDMMainForm();
+        host.Controls.Add(main);
+        host.Show();
+        Application.DoEvents();
+    }
+
+    public void Dispose()
+    {
+        foreach (string d in Dialogs.Seen) Console.WriteLine("DIALOG " + d);
+        Dialogs.Stop();
+        host.Dispose();
+        if (LMDataAccess._instance != null)
+            LMDataAccess._instance.releaseLib();
+        Directory.Delete(dir, true);
+    }
+
+    /// <summary>
+    /// A new library: bank MYBANK with methane (C1) and ethane (C2), their molecular weights,
+    /// critical data and methane's vapor pressure (extended Kirchhoff form, in K and kPa);
+    /// NRTL bank KIJ with the pair C1-C2.
+    /// </summary>
+    private string NewLibrary(string fileName)
+    {
+        string path = Path.Combine(dir, fileName);
+        Assert.Equal(0, LMDataAccess.createNewLib(path));
+        LMDataAccess.tryOpenLibFile(path, "", 0, WRITE);
+        LMDataAccess lib = LMDataAccess._instance;
+        lib.AddBank("MYBANK", "PURECOMP");
+        lib.addUserComponent(path, "MYBANK", "PURECOMP", 0, "METHANE", "C1", 74828, "CH4");
+        lib.addUserComponent(path, "MYBANK", "PURECOMP", 0, "ETHANE", "C2", 74840, "C2H6");
+        double[] all = (double[])Data(lib, "C1", PureComponentData.PureCompDataType.ALLPURE);
+        all[(int)BasicCompData.BasicPropIndex.MW] = 16.043;
+        lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.ALLPURE, "C1", all);
+        lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.CRITICAL, "C1",
+            new CriticalCompData { TC = 190.56, PC = 4599.0, VC = 0.0986, ZC = 0.286 });
+        lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.CRITICAL, "C2",
+            new CriticalCompData { TC = 305.32, PC = 4872.0, VC = 0.1455, ZC = 0.279 });
+        TempDepCompData vp = new TempDepCompData { EQNNUM = 20, TEMPUNIT = 10, PROPUNIT = 4015, NUMCOEFFS = 3, MINTEMP = 91.0, MAXTEMP = 190.0 };
+        vp[0] = 14.0; vp[1] = -1000.0; vp[2] = 0.0;
+        lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.TEMPDEP, "C1", vp,
+            (int)TempDepCompData.CorrelationIndex.VaporPressure);
+        lib.AddBank("KIJ", "NRTL");
+        lib.setBinaryData(path, "KIJ", "NRTL", "C1", "C2", "A12", 120.0);
+        lib.setBinaryData(path, "KIJ", "NRTL", "C1", "C2", "A21", -40.0);
+        lib.releaseLib();
+        return path;
+    }
+
+    private static object Data(LMDataAccess lib, string alias, PureComponentData.PureCompDataType type)
+    {
+        object data;
+        lib.getPureComponentData("MYBANK", "PURECOMP", (int)type, alias, out data);
+        return data;
+    }
+
+    /// <summary>What the host does when a databank is picked: the form is told the library,
+    /// bank and type, and lists the bank's components.</summary>
+    private LibraryNode Show(string path, string bank, string bankType, string password = "")
+    {
+        LibraryNode node = new WindowsSecurityWorker().execute(Path.GetFileNameWithoutExtension(path), path, false);
+        node.Password = password;
+        new NodeDataBuilder(null).buildNode(node, bankType, "", false, null);
+        main.Tag = path;
+        main.LIBRARYNODE = node;
+        main.LISTTAG = bank;
+        main.PURECOMPTAG = bankType;
+        main.WRITEACCESSTAG = node.Locked ? 0 : 1;
+        Assert.True(main.loadList(true, 1));
+        return node;
+    }
+
+    private T Ctl<T>(Control root, string name) where T : Control
+    {
+        return (T)root.Controls.Find(name, true).Single();
+    }
+
+    private T Ctl<T>(string name) where T : Control
+    {
+        return Ctl<T>(main, name);
+    }
+
+    /// <summary>Calls a handler (or other method) of a form by name.</summary>
+    private static object Call(object target, string method, params object[] args)
+    {
+        MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .Single(x => x.Name == method && x.GetParameters().Length == args.Length);
+        try
+        {
+            return m.Invoke(target, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            throw e.InnerException;
+        }
+    }
+
+    /// <summary>Checks a component in the list, as a click on its box does.</summary>
+    private void Check(string name)
+    {
+        ListView list = Ctl<ListView>("listView1");
+        ListViewItem item = list.Items.Cast<ListViewItem>().Single(i => i.Text == name);
+        item.Checked = true;
+        Application.DoEvents();
+    }
+
+    private void SelectTab(string tabControl, string text)
+    {
+        TabControl tabs = Ctl<TabControl>(tabControl);
+        tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == text);
+        Application.DoEvents();
+    }
+
+    [Fact]
+    public void OpeningALibraryShowsItsBanksAndComponents()
+    {
+        string path = NewLibrary("user.lb1");
+        LibraryNode node = new WindowsSecurityWorker().execute("user", path, false);
+        TreeNode tree = new NodeDataBuilder(null).buildNode(node, "PURECOMP", "", false, null);
+        Assert.Equal(new[] { "MYBANK" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+        Assert.False(node.Locked);
+
+        Show(path, "MYBANK", "PURECOMP");
+        ListView list = Ctl<ListView>("listView1");
+        Assert.Equal(new[] { "METHANE|C1|CH4", "ETHANE|C2|C2H6" },
+            list.Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
+    }
+}
