@@ -208,6 +208,15 @@ namespace TDMAccess
                 componentType.Add(LOCAL_COMPONENT);
                 systemCompId.Add(comp.Id);
             }
+            // A binary bank's components are those its entries are keyed by.
+            foreach (string key in Store.getBinaryComponents(dbType, strDbName).Cast<string[]>().SelectMany(k => k).Distinct(StringComparer.OrdinalIgnoreCase))
+            {
+                names.Add(key);
+                alias.Add(key);
+                formula.Add("");
+                componentType.Add(LOCAL_COMPONENT);
+                systemCompId.Add(Math.Max(0, Store.getCompID(key)));
+            }
             return names;
         }
 
@@ -216,9 +225,10 @@ namespace TDMAccess
             return Store.addUserComponent(bankName, dbType, alias, fullName, casNum, id, formula);
         }
 
+        /// <summary>The id of the component with this alias in the library; 0 when it has none.</summary>
         public long getCompID(string primaryFile, string name)
         {
-            return Store.getCompID(name);
+            return Math.Max(0, Store.getCompID(name));
         }
 
         #endregion
@@ -252,7 +262,8 @@ namespace TDMAccess
 
         /// <summary>
         /// Reads one group of a component's data (propertyType: PureComponentData.PureCompDataType)
-        /// into its data class; ALLPURE and DIPPR give the whole fixed-property array. Every read
+        /// into its data class; ALLPURE gives all fixed properties (AllPureCompData) and DIPPR the whole
+        /// fixed-property array. Every read
         /// also loads the fixed-property array that GetAllPropertyData returns. Returns 0, or -1
         /// when the component or the group is unknown.
         /// </summary>
@@ -314,6 +325,8 @@ namespace TDMAccess
                     };
                     break;
                 case PureComponentData.PureCompDataType.ALLPURE:
+                    propertyData = new AllPureCompData(pure, f);
+                    break;
                 case PureComponentData.PureCompDataType.DIPPR:
                     propertyData = f;
                     break;
@@ -428,6 +441,8 @@ namespace TDMAccess
             double[] values = f;
             if (propertyData is double[])
                 values = (double[])propertyData;
+            else if (propertyData is AllPureCompData)
+                values = ((AllPureCompData)propertyData).FixedData();
             else if (propertyData is BasicCompData)
             {
                 BasicCompData b = (BasicCompData)propertyData;
@@ -523,26 +538,41 @@ namespace TDMAccess
         #region Binary data
 
         /// <summary>
-        /// The entry of a binary bank keyed by the components, as a list of records; a record
-        /// holds one array per attribute of getDataBankInfo, integer attributes as int[]. With no
-        /// such entry the one record is empty.
+        /// Entries of a binary bank as a list of records: with compRef, one record per component
+        /// j of compName, for the entry keyed by compRef and j; without, the one entry keyed by
+        /// compName. A record holds one array per attribute of getDataBankInfo, integer attributes
+        /// as int[]; a record is empty when the bank has no such entry. Returns 0 when an entry
+        /// was found, else -1.
         /// </summary>
         public int getBinaryData(string dbankName, string strDbankType, string compRef, string[] compName, out object propertyData)
         {
-            ArrayList record = new ArrayList();
+            List<string[]> keys = string.IsNullOrEmpty(compRef)
+                ? new List<string[]> { compName }
+                : compName.Select(j => new[] { compRef, j }).ToList();
+            ArrayList records = new ArrayList();
             DataBankInfo info = getDataBankInfo(strDbankType, 0);
-            if (Store.getBinaryComponents(strDbankType, dbankName).Cast<string[]>().Any(k => k.SequenceEqual(compName, StringComparer.OrdinalIgnoreCase)))
-                for (int i = 0; i < info.ATTRCOUNT; i++)
+            List<string[]> entries = Store.getBinaryComponents(strDbankType, dbankName).Cast<string[]>().ToList();
+            bool found = false;
+            foreach (string[] key in keys)
+            {
+                ArrayList record = new ArrayList();
+                if (entries.Any(k => k.SequenceEqual(key, StringComparer.OrdinalIgnoreCase)))
                 {
-                    double[] values = Store.getBinaryData(strDbankType, dbankName, compName, info.ATTRNAMES[i])
-                        ?? Enumerable.Repeat(NULL_VALUE, info.DATALENGTH[i]).ToArray();
-                    if (info.DATATYPE[i] == DataBankInfo.e_dataType.DATATYPE_LONG)
-                        record.Add(values.Select(v => (int)v).ToArray());
-                    else
-                        record.Add(values);
+                    found = true;
+                    for (int i = 0; i < info.ATTRCOUNT; i++)
+                    {
+                        double[] values = Store.getBinaryData(strDbankType, dbankName, key, info.ATTRNAMES[i])
+                            ?? Enumerable.Repeat(NULL_VALUE, info.DATALENGTH[i]).ToArray();
+                        if (info.DATATYPE[i] == DataBankInfo.e_dataType.DATATYPE_LONG)
+                            record.Add(values.Select(v => (int)v).ToArray());
+                        else
+                            record.Add(values);
+                    }
                 }
-            propertyData = new ArrayList { record };
-            return record.Count == 0 ? -1 : 0;
+                records.Add(record);
+            }
+            propertyData = records;
+            return found ? 0 : -1;
         }
 
         /// <summary>Adds an entry with no data for the two components to a binary bank.</summary>
@@ -580,8 +610,9 @@ namespace TDMAccess
             List<LMLibrary.DataItem> attrs = Store.getBankTypeInfo(bankType, out keyCount);
             int n = attrs.Count;
             short[] lengths = attrs.Select(a => (short)a.Values.Length).ToArray();
+            // The store keeps no units for the attributes: each has none ("").
             return new DataBankInfo(n, attrs.Select(a => a.Key).ToArray(), attrs.Select(a => a.Type).ToArray(), lengths,
-                new string[n], attrs.Select(a => a.Key).ToArray(), new short[n], new Hashtable(),
+                Enumerable.Repeat("", n).ToArray(), attrs.Select(a => a.Key).ToArray(), new short[n], new Hashtable(),
                 new short[] { keyCount }, new short[] { keyCount }, bankFormat, (short)lengths.Sum(l => l), (short)e_keyType.KEY_COMPONENT);
         }
 

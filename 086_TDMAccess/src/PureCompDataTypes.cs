@@ -143,6 +143,58 @@ namespace TDMAccess
         /// <summary>Size of the fixed-property array.</summary>
         public const int FIXED_PROP_COUNT = 100;
 
+        private readonly double[] values;
+
+        public AllPureCompData()
+        {
+            values = new double[FIXED_PROP_COUNT];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = -1.5e+35;
+        }
+
+        /// <summary>A component's properties over its fixed-property array.</summary>
+        public AllPureCompData(PureComponentData pureDat, double[] fixedData)
+        {
+            CompName = pureDat.CompName;
+            ZaldelinId = pureDat.ZaldelinId;
+            values = fixedData;
+        }
+
+        /// <summary>The fixed-property array the properties read and write.</summary>
+        public double[] FixedData()
+        {
+            return values;
+        }
+
+        public double MW { get { return values[(int)FixedCompData.FixedPropIndex.MW]; } set { values[(int)FixedCompData.FixedPropIndex.MW] = value; } }
+        public double NMP { get { return values[(int)FixedCompData.FixedPropIndex.NMP]; } set { values[(int)FixedCompData.FixedPropIndex.NMP] = value; } }
+        public double NBP { get { return values[(int)FixedCompData.FixedPropIndex.NBP]; } set { values[(int)FixedCompData.FixedPropIndex.NBP] = value; } }
+        public double SG60F { get { return values[(int)FixedCompData.FixedPropIndex.SG60F]; } set { values[(int)FixedCompData.FixedPropIndex.SG60F] = value; } }
+        public double MVOL25C { get { return values[(int)FixedCompData.FixedPropIndex.MVOL25C]; } set { values[(int)FixedCompData.FixedPropIndex.MVOL25C] = value; } }
+        public double TC { get { return values[(int)CriticalCompData.CritPropIndex.TC]; } set { values[(int)CriticalCompData.CritPropIndex.TC] = value; } }
+        public double PC { get { return values[(int)CriticalCompData.CritPropIndex.PC]; } set { values[(int)CriticalCompData.CritPropIndex.PC] = value; } }
+        public double VC { get { return values[(int)CriticalCompData.CritPropIndex.VC]; } set { values[(int)CriticalCompData.CritPropIndex.VC] = value; } }
+        public double ZC { get { return values[(int)CriticalCompData.CritPropIndex.ZC]; } set { values[(int)CriticalCompData.CritPropIndex.ZC] = value; } }
+        public double RADIUS { get { return values[(int)MolConstCompData.MolConstIndex.RADIUS]; } set { values[(int)MolConstCompData.MolConstIndex.RADIUS] = value; } }
+        public double VDWV { get { return values[(int)MolConstCompData.MolConstIndex.VDWV]; } set { values[(int)MolConstCompData.MolConstIndex.VDWV] = value; } }
+        public double VDWA { get { return values[(int)MolConstCompData.MolConstIndex.VDWA]; } set { values[(int)MolConstCompData.MolConstIndex.VDWA] = value; } }
+        public double DIELECTRIC { get { return values[(int)MolConstCompData.MolConstIndex.DIELECTRIC]; } set { values[(int)MolConstCompData.MolConstIndex.DIELECTRIC] = value; } }
+        public double GFORMATION { get { return values[(int)HeatFormnCompData.HeatFormnIndex.GFORMATION]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.GFORMATION] = value; } }
+        public double HFORMATION { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HFORMATION]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HFORMATION] = value; } }
+        public double HCOMBUST { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HCOMBUST]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HCOMBUST] = value; } }
+        public double HFUSIONNMP { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP] = value; } }
+        public double HVAPNBP { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HVAPNBP]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HVAPNBP] = value; } }
+        public double ACENTRIC { get { return values[(int)OtherPropCompData.OtherPropIndex.ACENTRIC]; } set { values[(int)OtherPropCompData.OtherPropIndex.ACENTRIC] = value; } }
+        public double DIPOLE { get { return values[(int)OtherPropCompData.OtherPropIndex.DIPOLE]; } set { values[(int)OtherPropCompData.OtherPropIndex.DIPOLE] = value; } }
+        public double PARACHOR { get { return values[(int)e_fixedPropIndex.PARACHOR]; } set { values[(int)e_fixedPropIndex.PARACHOR] = value; } }
+        public double SOLUPARA { get { return values[(int)OtherPropCompData.OtherPropIndex.SOLUPARA]; } set { values[(int)OtherPropCompData.OtherPropIndex.SOLUPARA] = value; } }
+        public double AUTOIGNITION { get { return values[(int)OtherPropCompData.OtherPropIndex.AUTOIGNITION]; } set { values[(int)OtherPropCompData.OtherPropIndex.AUTOIGNITION] = value; } }
+        public double FLASHPOINT { get { return values[(int)OtherPropCompData.OtherPropIndex.FLASHPOINT]; } set { values[(int)OtherPropCompData.OtherPropIndex.FLASHPOINT] = value; } }
+        public double LOFLAMM { get { return values[(int)OtherPropCompData.OtherPropIndex.LOFLAMM]; } set { values[(int)OtherPropCompData.OtherPropIndex.LOFLAMM] = value; } }
+        public double HIFLAMM { get { return values[(int)OtherPropCompData.OtherPropIndex.HIFLAMM]; } set { values[(int)OtherPropCompData.OtherPropIndex.HIFLAMM] = value; } }
+        public double TTP { get { return values[(int)OtherPropCompData.OtherPropIndex.TTP]; } set { values[(int)OtherPropCompData.OtherPropIndex.TTP] = value; } }
+        public double PTP { get { return values[(int)OtherPropCompData.OtherPropIndex.PTP]; } set { values[(int)OtherPropCompData.OtherPropIndex.PTP] = value; } }
+
         public enum e_fixedPropIndex
         {
             FP_MW = (int)FixedCompData.FixedPropIndex.MW,

@@ -17,11 +17,20 @@ namespace TDMCtlLib
 
 		private LibraryNode libraryNode;
 
-		/// <summary>The library shown; it is also the current library node others look up.</summary>
+		/// <summary>
+		/// The library shown. It is also the current library node others look up, the library
+		/// the data validation compares with and the library file edited (actualFileLocation).
+		/// </summary>
 		public LibraryNode LIBRARYNODE
 		{
 			get { return libraryNode; }
-			set { libraryNode = value; LibraryNode.CurrentLibNode = value; }
+			set
+			{
+				libraryNode = value;
+				LibraryNode.CurrentLibNode = value;
+				dataValidn.CurrentNodeData = value;
+				actualFileLocation = value == null ? null : value.Path;
+			}
 		}
 
 		/// <summary>The databank shown (the component list's tag).</summary>

@@ -344,11 +344,22 @@ namespace LMLibrary
             Save();
         }
 
-        private static void SetItem(List<DataItem> data, string key, double[] values)
+        /// <summary>Sets the values under the key, where the key stands (a new key goes last); null removes them.</summary>
+        private static DataItem SetItem(List<DataItem> data, string key, double[] values)
         {
-            data.RemoveAll(d => d.Key == key);
-            if (values != null)
-                data.Add(new DataItem { Key = key, Values = (double[])values.Clone() });
+            int at = data.FindIndex(d => d.Key == key);
+            if (values == null)
+            {
+                if (at >= 0)
+                    data.RemoveAt(at);
+                return null;
+            }
+            DataItem item = new DataItem { Key = key, Values = (double[])values.Clone() };
+            if (at >= 0)
+                data[at] = item;
+            else
+                data.Add(item);
+            return item;
         }
 
         #endregion
@@ -403,8 +414,7 @@ namespace LMLibrary
             for (int i = old; i < values.Length; i++)
                 values[i] = nullValue;
             values[pos] = d;
-            SetItem(entry.Data, attrName, values);
-            entry.Data.Last().Type = type;
+            SetItem(entry.Data, attrName, values).Type = type;
             Save();
         }
 

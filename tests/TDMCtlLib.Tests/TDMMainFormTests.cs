@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using C1.Win.C1FlexGrid;
 using TDMAccess;
 using TDMCtlLib;
 using Xunit;
@@ -53,8 +54,8 @@ public partial class TDMMainFormTests : IDisposable
         lib.AddBank("MYBANK", "PURECOMP");
         lib.addUserComponent(path, "MYBANK", "PURECOMP", 0, "METHANE", "C1", 74828, "CH4");
         lib.addUserComponent(path, "MYBANK", "PURECOMP", 0, "ETHANE", "C2", 74840, "C2H6");
-        double[] all = (double[])Data(lib, "C1", PureComponentData.PureCompDataType.ALLPURE);
-        all[(int)BasicCompData.BasicPropIndex.MW] = 16.043;
+        AllPureCompData all = (AllPureCompData)Data(lib, "C1", PureComponentData.PureCompDataType.ALLPURE);
+        all.MW = 16.043;
         lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.ALLPURE, "C1", all);
         lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.CRITICAL, "C1",
             new CriticalCompData { TC = 190.56, PC = 4599.0, VC = 0.0986, ZC = 0.286 });
@@ -115,7 +116,8 @@ public partial class TDMMainFormTests : IDisposable
         }
         catch (TargetInvocationException e)
         {
-            throw e.InnerException;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            throw;
         }
     }
 
@@ -148,5 +150,39 @@ public partial class TDMMainFormTests : IDisposable
         ListView list = Ctl<ListView>("listView1");
         Assert.Equal(new[] { "METHANE|C1|CH4", "ETHANE|C2|C2H6" },
             list.Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
+    }
+
+    [Fact]
+    public void PureComponentDataIsShownEditedAndSaved()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("ETHANE");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridBasic");
+        Assert.Equal(new object[] { "ETHANE", "C2", "74-84-0", "C2H6" }, new[] { grid[2, 0], grid[2, 2], grid[2, 3], grid[2, 4] });
+        Assert.Equal("Mol Wt", grid[0, 5]);
+
+        grid[2, 5] = "30.07";
+        Call(main, "FixedCell_ValueChanged", grid, new RowColEventArgs(2, 5));
+        Assert.Equal(30.07, ((BasicCompData)Data(LMDataAccess.instance(path, 0), "C2", PureComponentData.PureCompDataType.BASIC)).MW);
+    }
+
+    [Fact]
+    public void BinaryInteractionValueIsShownAndEdited()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "KIJ", "NRTL");
+        Ctl<RadioButton>("binaryDataBut").Checked = true;
+        Check("C1");
+        Check("C2");
+        Ctl<ComboBox>("cmbBinaryDataCompList").SelectedIndex = 0;
+        C1FlexGrid grid = Ctl<C1FlexGrid>("binGrid");
+        Assert.Equal(new object[] { "A12", "A21", "C2", "120", "-40" }, new[] { grid[0, 1], grid[0, 2], grid[2, 0], grid[2, 1], grid[2, 2] });
+
+        grid[2, 1] = "150";
+        Call(main, "FixedCell_ValueChanged", grid, new RowColEventArgs(2, 1));
+        object data;
+        LMDataAccess.instance(path, 0).getBinaryData("KIJ", "NRTL", "C1", new[] { "C2" }, out data);
+        Assert.Equal(new[] { 150.0 }, (double[])((ArrayList)((ArrayList)data)[0])[0]);
     }
 }
