@@ -95,6 +95,7 @@ namespace TDMCtlLib
 							try
 							{
 								rLibOk = LMDataAccess.tryOpenLibFile(fileName, libraryNode.Password, libraryNode.UserAccess, 1);
+								lmDataAccess = LMDataAccess.instance();
 								if (rLibOk)
 								{
 									libraryNode.Locked = false;

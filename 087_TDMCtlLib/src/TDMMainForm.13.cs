@@ -40,15 +40,31 @@ namespace TDMCtlLib
 			set { listView1.Tag = value; }
 		}
 
-		/// <summary>The type of the databank shown (the data tabs' tag), e.g. PURECOMP.</summary>
+		/// <summary>The type of the databank shown (the data tabs' tag), e.g. PURECOMP; the grids'
+		/// copy and paste is told it.</summary>
 		public object PURECOMPTAG
 		{
 			get { return pureCompTab.Tag; }
-			set { pureCompTab.Tag = value; kijTab.Tag = value; }
+			set
+			{
+				pureCompTab.Tag = value;
+				kijTab.Tag = value;
+				eventUtil.strDbType = Convert.ToString(value);
+			}
 		}
 
-		/// <summary>1 when the library may be written, else 0.</summary>
-		public object WRITEACCESSTAG { get; set; }
+		private object writeAccess;
+
+		/// <summary>1 when the library may be written, else 0; the grids' copy and paste is told it.</summary>
+		public object WRITEACCESSTAG
+		{
+			get { return writeAccess; }
+			set
+			{
+				writeAccess = value;
+				eventUtil.WRITEACCESSTAG = Convert.ToString(value);
+			}
+		}
 
 		/// <summary>The kind of tree node selected in the host; 2 is a databank.</summary>
 		public int SELECTEDNODETYPE

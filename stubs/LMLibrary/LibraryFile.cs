@@ -63,13 +63,29 @@ namespace LMLibrary
         [XmlElement("Data")] public List<DataItem> Data = new List<DataItem>();
     }
 
-    /// <summary>The file written by ExportComponentToXML: one component and the bank it came from.</summary>
+    /// <summary>
+    /// The file written by ExportComponentToXML: the bank it came from; first the component, its
+    /// id, name, formula, CAS number and phase as attributes and its aliases (space-separated) as
+    /// text, as TDM's dialogs read and rewrite it; then its data.
+    /// </summary>
     [XmlRoot("LMComponent")]
     public class ComponentExport
     {
         [XmlAttribute] public string Format = LibraryFile.FORMAT;
         [XmlAttribute] public string BankType;
         [XmlAttribute] public string BankName;
-        public Component Component;
+        [XmlElement("component")] public ExportedComponent Component;
+        [XmlElement("Data")] public List<DataItem> Data = new List<DataItem>();
+    }
+
+    public class ExportedComponent
+    {
+        [XmlAttribute("number")] public int Number;
+        [XmlAttribute("name")] public string Name;
+        [XmlAttribute("formula")] public string Formula;
+        /// <summary>The CAS number as digits or as written (74-82-8); empty for none.</summary>
+        [XmlAttribute("casNum")] public string CasNum;
+        [XmlAttribute("phase")] public int Phase;
+        [XmlText] public string Aliases;
     }
 }

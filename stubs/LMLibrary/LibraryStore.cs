@@ -459,7 +459,18 @@ namespace LMLibrary
         public bool ExportComponentToXML(string dbType, string dbName, string compName, string outPath)
         {
             Bank bank = GetBank(dbType, dbName);
-            ComponentExport export = new ComponentExport { BankType = bank.Type, BankName = bank.Name, Component = GetComponent(dbType, dbName, compName) };
+            Component comp = GetComponent(dbType, dbName, compName);
+            ComponentExport export = new ComponentExport
+            {
+                BankType = bank.Type,
+                BankName = bank.Name,
+                Component = new ExportedComponent
+                {
+                    Number = comp.Id, Name = comp.Name, Formula = comp.Formula, Phase = comp.Phase,
+                    CasNum = comp.CasNo > 0 ? comp.CasNo.ToString() : "", Aliases = comp.Alias.Replace(",", " ")
+                },
+                Data = comp.Data
+            };
             using (FileStream stream = File.Create(outPath))
                 exportSerializer.Serialize(stream, export);
             return true;
@@ -484,13 +495,19 @@ namespace LMLibrary
                 importError = "The library has no " + dbType + " bank " + targetDBName + ".";
                 return false;
             }
-            if (FindComponent(bank, export.Component.Alias) != null)
+            ExportedComponent c = export.Component;
+            string alias = string.Join(",", (c.Aliases ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+            if (alias.Length == 0 || FindComponent(bank, alias) != null)
             {
-                importError = "The bank " + targetDBName + " already holds " + export.Component.Alias + ".";
+                importError = "The bank " + targetDBName + " already holds " + alias + ".";
                 return false;
             }
-            export.Component.Id = AssignId(export.Component.Id);
-            bank.Components.Add(export.Component);
+            int cas;
+            bank.Components.Add(new Component
+            {
+                Id = AssignId(c.Number), Alias = alias, Name = c.Name, Formula = c.Formula, Phase = c.Phase,
+                CasNo = int.TryParse((c.CasNum ?? "").Replace("-", ""), out cas) ? cas : 0, Data = export.Data
+            });
             Save();
             return true;
         }
