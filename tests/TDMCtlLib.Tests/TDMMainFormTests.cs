@@ -32,7 +32,6 @@ public partial class TDMMainFormTests : IDisposable
 
     public void Dispose()
     {
-        foreach (string d in Dialogs.Seen) Console.WriteLine("DIALOG " + d);
         Dialogs.Stop();
         host.Dispose();
         if (LMDataAccess._instance != null)
