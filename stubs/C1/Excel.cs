@@ -60,7 +60,6 @@ namespace C1.C1Excel
         internal readonly List<XLSheet> Items = new List<XLSheet>();
 
         public XLSheet this[int index] { get { return Items[index]; } }
-        public int Count { get { return Items.Count; } }
 
         public XLSheet Add(string name)
         {
