@@ -5,7 +5,6 @@ using System.Text;
 
 using System.Windows.Forms;
 
-using PP.LibMgr;
 using TDMAccess;
 
 namespace TDMCtlLib
@@ -96,6 +95,7 @@ namespace TDMCtlLib
 							try
 							{
 								rLibOk = LMDataAccess.tryOpenLibFile(fileName, libraryNode.Password, libraryNode.UserAccess, 1);
+								lmDataAccess = LMDataAccess.instance();
 								if (rLibOk)
 								{
 									libraryNode.Locked = false;
