@@ -8,10 +8,12 @@ namespace SimCentral.Server.Windows
 {
     /// <summary>
     /// Gives the solution engine its linear solvers through MEF: the dense LAPACK solver when the
-    /// Mkl linear algebra is asked for, the sparse CSparse solver otherwise.
+    /// Mkl linear algebra is asked for, the sparse CSparse solver otherwise; the thermo diagrams get
+    /// the dense solver of the size they ask for.
     /// </summary>
     [Export(typeof(ILinearSolverFactory))]
-    public class LinearSolverFactory : ILinearSolverFactory
+    [Export(typeof(IThermoDiagramLinearSolverFactory))]
+    public class LinearSolverFactory : IThermoDiagramLinearSolverFactory
     {
         public int Priority => 0;
 
@@ -23,6 +25,11 @@ namespace SimCentral.Server.Windows
             }
 
             return new CSparseLinearSolver(sparseStructure.Value);
+        }
+
+        public ILinearSolver CreateLinearSolver(int size)
+        {
+            return new LAPackLinearSolver(size, true);
         }
     }
 }

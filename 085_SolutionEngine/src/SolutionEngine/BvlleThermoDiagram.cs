@@ -9,8 +9,8 @@ using Ixvoto.Math;
 using static System.Environment;
 using static System.Math;
 using static SimCentral.Server.Solver.Interfaces.SolvedStatus;
-using Basis = SolutionEngine.SolutionEngine.CompositionBasis;
-using CalculateAtConstant = SolutionEngine.SolutionEngine.BvleThermoDiagramCalculateAt;
+using Basis = SolutionEngine.SolutionEngine.Basis;
+using CalculateAtConstant = SolutionEngine.SolutionEngine.CalculateAtConstant;
 
 namespace SolutionEngine.SolutionEngine
 {

@@ -90,11 +90,11 @@ namespace SolutionEngine.SolutionEngine
         /// <param name="propertyItems">The property items.</param>
         /// <param name="propertiesData">The properties data.</param>
         /// <param name="title">The title.</param>
-        /// <param name="metadata">Optional metadata</param>
+        /// <param name="attributes">Optional metadata</param>
         /// <exception cref="System.ArgumentNullException">When <paramref name="propertyItems"/>, <paramref name="propertiesData"/> or
         /// <paramref name="title"/> is null.</exception>
         public CurveResult(List<IPropertyItem> propertyItems, List<IPropertyDataPoints> propertiesData,
-            string title, IReadOnlyDictionary<string, string> metadata = null)
+            string title, IReadOnlyDictionary<string, string> attributes = null)
         {
             // These three checks run before anything is assigned, so a null argument leaves no
             // partly built object.
@@ -109,9 +109,9 @@ namespace SolutionEngine.SolutionEngine
             // caller's dictionary do not reach this result.
             var metadictionary = new Dictionary<string, string>();
 
-            if (metadata != null)
+            if (attributes != null)
             {
-                foreach (var kvp in metadata)
+                foreach (var kvp in attributes)
                 {
                     // Using the indexer means a duplicate key overwrites the earlier value instead
                     // of throwing.

@@ -15,7 +15,7 @@ namespace SolutionEngine.SolutionEngine
         /// Mole-basis properties shown for every point of the curve. DefaultPropertiesMass holds
         /// the same keys with mass-basis units.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> DefaultPropertiesMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> DefaultPropertiesMole =
             new List<(string, string, string)> {
                 ("P", "Pressure", "Pressure"),
                 ("T", "Temperature", "Temperature"),
@@ -23,34 +23,34 @@ namespace SolutionEngine.SolutionEngine
                 ("VF", "Vapor Fraction", "Fraction")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsV =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsV =
             new List<(string, string, string)> {
                 ("muv", "Viscosity", "Viscosity"),
                 ("kappav", "Conductivity", "Thermal_Conductivity")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsL =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsL =
             new List<(string, string, string)> {
                 ("mul", "Viscosity", "Viscosity"),
                 ("kappal", "Conductivity", "Thermal_Conductivity"),
                 ("sigmal", "Surface Tension", "Surface_Tension")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsL1 =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsL1 =
             new List<(string, string, string)> {
                 ("mul1", "Viscosity", "Viscosity"),
                 ("kappal1", "Conductivity", "Thermal_Conductivity"),
                 ("sigmal1", "Surface Tension", "Surface_Tension")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsL2 =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsL2 =
             new List<(string, string, string)> {
                 ("mul2", "Viscosity", "Viscosity"),
                 ("kappal2", "Conductivity", "Thermal_Conductivity"),
                 ("sigmal2", "Surface Tension", "Surface_Tension")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsB =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsB =
             new List<(string, string, string)> {
                 ("mu", "Viscosity", "Viscosity"),
                 ("kappa", "Conductivity", "Thermal_Conductivity")
@@ -60,13 +60,13 @@ namespace SolutionEngine.SolutionEngine
         /// The single-phase transport lists use the unsuffixed keys ("mu", "kappa") rather than the
         /// phase-specific ones, since there is only one phase to report.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsSinglePhaseVapor =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsSinglePhaseVapor =
             new List<(string, string, string)> {
                 ("mu", "Viscosity", "Viscosity"),
                 ("kappa", "Conductivity", "Thermal_Conductivity")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsSinglePhaseLiquid =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsSinglePhaseLiquid =
             new List<(string, string, string)> {
                 ("mu", "Viscosity", "Viscosity"),
                 ("kappa", "Conductivity", "Thermal_Conductivity"),
@@ -77,14 +77,14 @@ namespace SolutionEngine.SolutionEngine
         /// Unlike the other single-phase lists, this one reuses the liquid1 keys, the same keys as
         /// TransportPropsL1.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsSinglePhaseLiquid1 =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsSinglePhaseLiquid1 =
             new List<(string, string, string)> {
                 ("mul1", "Viscosity", "Viscosity"),
                 ("kappal1", "Conductivity", "Thermal_Conductivity"),
                 ("sigmal1", "Surface Tension", "Surface_Tension")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> TransportPropsSinglePhaseLiquid2 =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsSinglePhaseLiquid2 =
             new List<(string, string, string)> {
                 ("mul12", "Viscosity", "Viscosity"),
                 ("kappal12", "Conductivity", "Thermal_Conductivity"),
@@ -95,7 +95,7 @@ namespace SolutionEngine.SolutionEngine
         /// "MW" keeps the Mole_Weight variable type in both the mole and the mass lists, so
         /// molecular weight is never given a mass-based unit.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> SinglePhasePropertiesMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> SinglePhasePropertiesMole =
             new List<(string, string, string)> {
                 ("Rho", "Density", "Mole_Density"),
                 ("CP", "Specific Heat", "Mole_Heat_Capacity"),
@@ -103,7 +103,7 @@ namespace SolutionEngine.SolutionEngine
                 ("H", "Enthalpy", "Mole_Enthalpy"),
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> SinglePhasePropertiesMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> SinglePhasePropertiesMass =
             new List<(string, string, string)> {
                 ("Rho", "Density", "Mass_Density"),
                 ("CP", "Specific Heat", "Mass_Heat_Capacity"),
@@ -111,7 +111,7 @@ namespace SolutionEngine.SolutionEngine
                 ("H", "Enthalpy", "Mass_Enthalpy")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> VaporPhasePropertiesMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> VaporPhasePropertiesMole =
             new List<(string, string, string)> {
                 ("rhov", "Density", "Mole_Density"),
                 ("muv", "Viscosity", "Viscosity"),
@@ -125,7 +125,7 @@ namespace SolutionEngine.SolutionEngine
         /// "LH" (latent heat) reuses the enthalpy variable type, so it is shown in the same units
         /// as "Hl".
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> LiquidPhasePropertiesMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> LiquidPhasePropertiesMole =
             new List<(string, string, string)> {
                 ("rhol", "Density", "Mole_Density"),
                 ("mul", "Viscosity", "Viscosity"),
@@ -141,7 +141,7 @@ namespace SolutionEngine.SolutionEngine
         /// Only the liquid1 lists include the "L1F" fraction; the liquid2 lists have no matching
         /// fraction entry.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> Liquid1PhasePropertiesMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> Liquid1PhasePropertiesMole =
             new List<(string, string, string)> {
                 ("L1F", "Liquid1 Fraction", "Fraction"),
                 ("MWl1", "Molecular Weight", "Mole_Weight"),
@@ -153,7 +153,7 @@ namespace SolutionEngine.SolutionEngine
                 ("sigmal1", "Surface Tension", "Surface_Tension")
         };
 
-        public static readonly IReadOnlyList<(string, string, string)> Liquid2PhasePropertiesMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> Liquid2PhasePropertiesMole =
             new List<(string, string, string)> {
                 ("MWl2", "Molecular Weight", "Mole_Weight"),
                 ("rhol2", "Density", "Mole_Density"),
@@ -164,7 +164,7 @@ namespace SolutionEngine.SolutionEngine
                 ("sigmal2", "Surface Tension", "Surface_Tension")
         };
         
-        public static readonly IReadOnlyList<(string, string, string)> TotalBulkFlowMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TotalBulkFlowMass =
             new List<(string, string, string)> {
                 ("Wv", "Vapor", "Mass_Flow"),
                 ("Wl", "Liquid", "Mass_Flow")
@@ -174,14 +174,14 @@ namespace SolutionEngine.SolutionEngine
         /// The vapor, liquid and total heat flows use the same keys as the phase enthalpies but are
         /// tagged Heat_Flow, so they convert as flows rather than specific enthalpies.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> TotalHeatFlow =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TotalHeatFlow =
             new List<(string, string, string)> {
                 ("Hv", "Vapor", "Heat_Flow"),
                 ("Hl", "Liquid", "Heat_Flow"),
                 ("H", "Total", "Heat_Flow")
             };
         
-        public static readonly IReadOnlyList<(string, string, string)> DefaultPropertiesMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> DefaultPropertiesMass =
             new List<(string, string, string)> {
                 ("P", "Pressure", "Pressure"),
                 ("T", "Temperature", "Temperature"),
@@ -189,7 +189,7 @@ namespace SolutionEngine.SolutionEngine
                 ("VF", "Vapor Weight Fraction", "Fraction")
             };
 
-        public static readonly IReadOnlyList<(string, string, string)> VaporPhasePropertiesMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> VaporPhasePropertiesMass =
             new List<(string, string, string)> {
                 ("rhov", "Density", "Mass_Density"),
                 ("muv", "Viscosity", "Viscosity"),
@@ -199,7 +199,7 @@ namespace SolutionEngine.SolutionEngine
                 ("MWv", "Molecular Weight", "Mole_Weight")
             };
 
-        public static readonly IReadOnlyList<(string, string, string)> LiquidPhasePropertiesMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> LiquidPhasePropertiesMass =
             new List<(string, string, string)> {
                 ("rhol", "Density", "Mass_Density"),
                 ("mul", "Viscosity", "Viscosity"),
@@ -215,7 +215,7 @@ namespace SolutionEngine.SolutionEngine
         /// The density keys here are capitalized ("Rhol1"), while the mole list uses "rhol1"; the
         /// key must match what the simulator reports, so the two lists are not interchangeable.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> Liquid1PhasePropertiesMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> Liquid1PhasePropertiesMass =
             new List<(string, string, string)> {
                 ("L1F", "Liquid1 Weight Fraction", "Fraction"),
                 ("MWl1", "Molecular Weight", "Mole_Weight"),
@@ -227,7 +227,7 @@ namespace SolutionEngine.SolutionEngine
                 ("sigmal1", "Surface Tension", "Surface_Tension")
             };
 
-        public static readonly IReadOnlyList<(string, string, string)> Liquid2PhasePropertiesMass =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> Liquid2PhasePropertiesMass =
             new List<(string, string, string)> {
                 ("MWl2", "Molecular Weight", "Mole_Weight"),
                 ("Rhol2", "Density", "Mass_Density"),
@@ -242,7 +242,7 @@ namespace SolutionEngine.SolutionEngine
         /// Pseudo-critical values of the mixture, labelled as computed with Kay's rule, a
         /// mole-fraction-weighted average of the component critical constants.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> CriticalProperties = new List<(string, string, string)>
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> CriticalProperties = new List<(string, string, string)>
         {
             ("Pc", "CriticalPressure (Kay's rule)","Pressure"),
             ("Tc", "CriticalTemperature (Kay's rule)","Temperature")
@@ -253,7 +253,7 @@ namespace SolutionEngine.SolutionEngine
         /// These reuse the "Wv"/"Wl" keys of TotalBulkFlowMass; only the Mole_Flow variable type
         /// differs.
         /// </summary>
-        public static readonly IReadOnlyList<(string, string, string)> TotalBulkFlowMole =
+        public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TotalBulkFlowMole =
             new List<(string, string, string)> {
                 ("Wv", "Vapor", "Mole_Flow"),
                 ("Wl", "Liquid", "Mole_Flow")

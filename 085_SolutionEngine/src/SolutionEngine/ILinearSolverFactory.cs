@@ -17,9 +17,10 @@ namespace SolutionEngine.SolutionEngine
     }
 
     /// <summary>
-    /// The linear solver factory that the thermo diagrams use.
+    /// The linear solver factory that the thermo diagrams use: a dense solver of a given size.
     /// </summary>
     public interface IThermoDiagramLinearSolverFactory : ILinearSolverFactory
     {
+        ILinearSolver CreateLinearSolver(int size);
     }
 }

@@ -1,4 +1,3 @@
-using SimCentral.Mathematics;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -61,4 +61,23 @@ namespace SolutionEngine.SolutionEngine
         Both = Azeotropes | LLETielines,
         ResidualCurves = 4,
     }
+
+    /// <summary>How many heat curves are drawn: one from the start to the end pressure, or several isobaric ones.</summary>
+    public enum CardinalityType
+    {
+        Single,
+        MultipleIsobaric,
+        Isobaric = MultipleIsobaric,
+    }
+
+    /// <summary>
+    /// How a heat curve's points are spaced: at equal temperature steps, or at equal enthalpy steps
+    /// between the enthalpies of the start and end temperature and pressure.
+    /// </summary>
+    public enum IntervalSpecificationType
+    {
+        EqualTemperature,
+        EqualEnthalpy,
+        ByTemperatureAndPressure = EqualEnthalpy,
+    }
 }
