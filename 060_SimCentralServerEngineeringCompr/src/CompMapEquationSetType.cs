@@ -9,6 +9,7 @@ using System.Xml.Linq;
 using SimSci.SimCentral.Interfaces;
 
 using Ixvoto.Math.Interpolation;
+using SimCentral.Server.Engineering.Curves.Rev1;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 
@@ -16,6 +17,7 @@ using SimCentral.Server.Engineering.CompressorMap.Properties;
 using SimCentral.Server.LibraryManagement.Interfaces;
 
 using Utilities = Ixvoto.Utilities.Utilities;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 
 namespace SimCentral.Server.Engineering.CompressorMap
 {
@@ -82,7 +84,7 @@ namespace SimCentral.Server.Engineering.CompressorMap
             try
             {
                 XDocument xDoc = XDocument.Parse(curveTypeXml);
-                XNamespace ns2 = "http://SimSci.Com/NextGenSim/Schema2.0.0";
+                XNamespace ns2 = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 // Only the first Curve element in this namespace is used. If there is none, First
                 // throws InvalidOperationException, which is not caught here because only

@@ -1,11 +1,13 @@
 using Ixvoto.Math;
 using Ixvoto.Math.Interpolation;
+using SimCentral.Server.Engineering.Curves.Rev1;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Server.Engineering.CompressorMap.Properties;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -105,7 +107,7 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
                 XDocument doc = XDocument.Parse(curveTypeXml);
                 // Only Curve elements in this namespace are considered, and the first one defines
                 // the curve type.
-                XNamespace ns = "http://SimSci.Com/NextGenSim/Schema2.0.0";
+                XNamespace ns = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 ICurveType curveType = doc.Descendants(ns + "Curve").Select(lib => this.curveTypeFactory.CreateFromXml(null, lib)).First();
                 return curveType;
