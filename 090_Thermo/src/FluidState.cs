@@ -148,6 +148,9 @@ namespace Thermo
                     }
                     // The buffer width passed here must match the padding length used above.
                     ThermoAccess.DllImportNativeMethods.THPFluidState_EquationNames(fluidStatePtr, numberOfEntries, maxEntryLength + 1, fluidStateTypePtr.CachedEquationNames);
+                    // Mono hands the padded strings themselves to the native side, which writes each
+                    // name and its terminator into them: a name ends at its terminator.
+                    fluidStateTypePtr.CachedEquationNames = Array.ConvertAll(fluidStateTypePtr.CachedEquationNames, name => name.Split('\0')[0]);
                 }
                 return fluidStateTypePtr.CachedEquationNames;
             }
@@ -168,6 +171,7 @@ namespace Thermo
                         fluidStateTypePtr.CachedVariableNames[iEntry] = new StringBuilder().Append(' ', maxEntryLength + 1).ToString();
                     }
                     ThermoAccess.DllImportNativeMethods.THPFluidState_VariableNames(fluidStatePtr, numberOfEntries, maxEntryLength + 1, fluidStateTypePtr.CachedVariableNames);
+                    fluidStateTypePtr.CachedVariableNames = Array.ConvertAll(fluidStateTypePtr.CachedVariableNames, name => name.Split('\0')[0]);
                 }
                 return fluidStateTypePtr.CachedVariableNames;
             }

@@ -1,0 +1,104 @@
+using System.Linq;
+using SimSci.SimCentral.Interfaces;
+using Thermo;
+using Xunit;
+
+namespace ThermoServer.Tests
+{
+    public class FluidStateTests
+    {
+        /// <summary>
+        /// Benzene and toluene as the server hands a fluid to the thermo ("config="), with the
+        /// constants the thermo stand-in reads: TC (K), PC (kPa), ACENTRIC, MW, CP (kJ/kmol K).
+        /// </summary>
+        internal const string BenzeneToluene =
+            "<Fluid xmlns=\"http://ZaldeLin.Com/NextGenSim/Schema2.0.0\"><Name>BT</Name><Components>" +
+            "<Component><Name>Benzene</Name><Type>User</Type><Property Name=\"TC\">562.05</Property><Property Name=\"PC\">4895</Property>" +
+            "<Property Name=\"ACENTRIC\">0.21</Property><Property Name=\"MW\">78.11</Property><Property Name=\"CP\">82.4</Property><Composition>0.5</Composition></Component>" +
+            "<Component><Name>Toluene</Name><Type>User</Type><Property Name=\"TC\">591.75</Property><Property Name=\"PC\">4108</Property>" +
+            "<Property Name=\"ACENTRIC\">0.264</Property><Property Name=\"MW\">92.14</Property><Property Name=\"CP\">103.6</Property><Composition>0.5</Composition></Component>" +
+            "</Components></Fluid>";
+
+        // T, P, H, VF, z[Benzene], z[Toluene], x[..], y[..], Hv, Hl, MW; T, P and z are known.
+        private static readonly int[] KnownTPz = { 0, 1, 4, 5 };
+
+        private static IExternalEquationSet CreateState(out IExternalClass root)
+        {
+            root = ComponentProperties.InitializeClass(string.Empty);
+            Assert.NotNull(root);
+            Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + BenzeneToluene }, out var type));
+            Assert.Equal(Severity.None, type.CreateEquationSet("S1", out var state));
+            return state;
+        }
+
+        private static double[] Solve(IExternalEquationSet state, double t, double p)
+        {
+            var values = new double[state.VariableCount];
+            state.GetAllVariableValues(values);
+            values[0] = t;
+            values[1] = p;
+            values[4] = values[5] = 0.5;
+            state.SetAllVariableValues(values);
+            Assert.True(state.CanSolve(KnownTPz));
+            Assert.Equal(Severity.None, state.Solve(KnownTPz));
+            state.GetAllVariableValues(values);
+            return values;
+        }
+
+        [Fact]
+        public void AFluidsPropertiesAtTwoStates()
+        {
+            var state = CreateState(out _);
+            Assert.Equal(new[] { "T", "P", "H", "VF", "z[Benzene]", "z[Toluene]", "x[Benzene]", "x[Toluene]", "y[Benzene]", "y[Toluene]", "Hv", "Hl", "MW" },
+                         state.VariableNames);
+            Assert.Equal(9, state.EquationCount);
+
+            // 300 K, 1 atm: liquid, of the feed's composition; the mixture's molecular weight.
+            var liquid = Solve(state, 300.0, 101.325);
+            Assert.Equal(0.0, liquid[3]);
+            Assert.Equal(0.5, liquid[6], 12);
+            Assert.Equal(85.125, liquid[12], 9);
+
+            // 365 K, 1 atm: between bubble and dew point; the vapour is richer in benzene, both
+            // phases sum to one and the state satisfies every equation.
+            var twoPhase = Solve(state, 365.0, 101.325);
+            Assert.InRange(twoPhase[3], 0.01, 0.99);
+            Assert.True(twoPhase[8] > 0.5 && twoPhase[6] < 0.5);
+            Assert.Equal(1.0, twoPhase[6] + twoPhase[7], 9);
+            Assert.Equal(1.0, twoPhase[8] + twoPhase[9], 9);
+            Assert.True(twoPhase[2] > liquid[2]);
+            for (int e = 0; e < state.EquationCount; e++)
+            {
+                Assert.Equal(Severity.None, ((IExternalEquationSet)state).GetEquationResidual(e, out var residual, false));
+                Assert.Equal(0.0, residual, 6);
+            }
+
+            // The host's derivatives: d(y - K x)/dx = -K for benzene's equilibrium equation.
+            state.GetVariableIncidence(2, out var incidence);
+            Assert.Equal(new[] { 0, 1, 6, 8 }, incidence);
+            var derivatives = new double[incidence.Length];
+            Assert.Equal(Severity.None, state.GetEquationDerivatives(2, derivatives));
+            Assert.Equal(-twoPhase[8] / twoPhase[6], derivatives[2], 6);
+        }
+
+        [Fact]
+        public void AStateOutsideWhatTheThermoAcceptsIsReported()
+        {
+            var state = CreateState(out var root);
+            var values = new double[state.VariableCount];
+            state.GetAllVariableValues(values);
+            values[0] = -5.0;
+            state.SetAllVariableValues(values);
+
+            Assert.Equal(Severity.Error, state.Solve(KnownTPz));
+            Assert.Equal(Severity.Error, state.GetErrorInformation(out var message));
+            Assert.Contains("outside what the thermo accepts", message);
+
+            // A fluid without the constants the thermo needs is refused when its type is made.
+            Assert.Equal(Severity.Error, root.CreateEquationSetType(string.Empty, new[] { "config=<Fluid><Components><Component><Name>Water</Name></Component></Components></Fluid>" }, out var type));
+            Assert.Null(type);
+            Assert.Equal(Severity.Error, root.GetErrorInformation(out message));
+            Assert.Contains("Water has no TC", message);
+        }
+    }
+}
