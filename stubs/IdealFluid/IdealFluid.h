@@ -41,7 +41,7 @@ typedef struct {
 } if_fluid;
 
 /* UTF-16 (what the marshaller hands over for LPWStr) to UTF-8; the caller frees the result. */
-static char *if_from_utf16(const uint16_t *s)
+static inline char *if_from_utf16(const uint16_t *s)
 {
     size_t n = 0, i, o = 0;
     char *out;
@@ -70,7 +70,7 @@ static char *if_from_utf16(const uint16_t *s)
 }
 
 /* UTF-8 to UTF-16 into a buffer of `capacity` characters, always terminated. */
-static void if_to_utf16(const char *s, uint16_t *out, int capacity)
+static inline void if_to_utf16(const char *s, uint16_t *out, int capacity)
 {
     int o = 0;
     const unsigned char *p = (const unsigned char *)s;
@@ -92,7 +92,7 @@ static void if_to_utf16(const char *s, uint16_t *out, int capacity)
 }
 
 /* The text of the first <tag>...</tag> between from and to, trimmed, into out. */
-static int if_element_text(const char *from, const char *to, const char *tag, char *out, size_t size)
+static inline int if_element_text(const char *from, const char *to, const char *tag, char *out, size_t size)
 {
     char open[64], close[64];
     const char *a, *b;
@@ -121,7 +121,7 @@ static int if_element_text(const char *from, const char *to, const char *tag, ch
 }
 
 /* Reads the components of a fluid XML; 0 and a message in err when the fluid can't be used. */
-static int if_parse(const char *xml, if_fluid *f, char *err, size_t errSize)
+static inline int if_parse(const char *xml, if_fluid *f, char *err, size_t errSize)
 {
     const char *p = xml;
     f->n = 0;
@@ -203,7 +203,7 @@ static inline int if_find(const if_fluid *f, const char *name)
 }
 
 /* A state the relations hold for: T > 0 K and P > 0 kPa. */
-static int if_check_state(double T, double P, char *err, size_t errSize)
+static inline int if_check_state(double T, double P, char *err, size_t errSize)
 {
     if (!(T > 0) || !(P > 0) || isinf(T) || isinf(P)) {
         snprintf(err, errSize, "T = %g K, P = %g kPa is outside what the thermo accepts (T > 0 K, P > 0 kPa).", T, P);
@@ -213,7 +213,7 @@ static int if_check_state(double T, double P, char *err, size_t errSize)
 }
 
 /* ln K = ln(Psat/P) of component i, and its T and P derivatives. */
-static double if_lnk(const if_fluid *f, int i, double T, double P, double *dT, double *dP)
+static inline double if_lnk(const if_fluid *f, int i, double T, double P, double *dT, double *dP)
 {
     const if_component *c = &f->c[i];
     double a = 5.373 * (1.0 + c->value[IF_ACENTRIC]);
@@ -226,18 +226,18 @@ static double if_lnk(const if_fluid *f, int i, double T, double P, double *dT, d
     return log(c->value[IF_PC] / P) + a * (1.0 - c->value[IF_TC] / T);
 }
 
-static double if_h_vapour(const if_fluid *f, int i, double T)
+static inline double if_h_vapour(const if_fluid *f, int i, double T)
 {
     return f->c[i].value[IF_CP] * (T - IF_TREF);
 }
 
-static double if_latent_heat(const if_fluid *f, int i)
+static inline double if_latent_heat(const if_fluid *f, int i)
 {
     return IF_R * 5.373 * (1.0 + f->c[i].value[IF_ACENTRIC]) * f->c[i].value[IF_TC];
 }
 
 /* Rachford-Rice at fixed vapour fraction V: sum z (K - 1) / (1 + V (K - 1)) over sum z. */
-static double if_rr(const if_fluid *f, const double *z, double T, double P, double V)
+static inline double if_rr(const if_fluid *f, const double *z, double T, double P, double V)
 {
     double s = 0, sz = 0;
     for (int i = 0; i < f->n; i++) {
@@ -250,7 +250,7 @@ static double if_rr(const if_fluid *f, const double *z, double T, double P, doub
 
 /* Flash at T and P: vapour fraction and phase compositions (x = z/(1 + V(K-1)), y = K x), the
  * absent phase's composition being the incipient one. */
-static void if_flash_tp(const if_fluid *f, const double *z, double T, double P, double *V, double *x, double *y)
+static inline void if_flash_tp(const if_fluid *f, const double *z, double T, double P, double *V, double *x, double *y)
 {
     double lo = 0.0, hi = 1.0, v;
     if (if_rr(f, z, T, P, 0.0) <= 0.0) {
@@ -277,7 +277,7 @@ static void if_flash_tp(const if_fluid *f, const double *z, double T, double P, 
 }
 
 /* The enthalpy of a phase of composition w (not necessarily normalised) at T. */
-static double if_h_phase(const if_fluid *f, const double *w, double T, int liquid)
+static inline double if_h_phase(const if_fluid *f, const double *w, double T, int liquid)
 {
     double h = 0, s = 0;
     for (int i = 0; i < f->n; i++) {
@@ -289,7 +289,7 @@ static double if_h_phase(const if_fluid *f, const double *w, double T, int liqui
 
 /* The temperature (zero of g, rising in T) or pressure (g falling in P) where the Rachford-Rice
  * sum at vapour fraction V vanishes, by bisection on its logarithm. */
-static int if_solve_saturation(const if_fluid *f, const double *z, double V, double *T, double *P, int forTemperature)
+static inline int if_solve_saturation(const if_fluid *f, const double *z, double V, double *T, double *P, int forTemperature)
 {
     double lo = forTemperature ? log(1.0) : log(1e-12), hi = forTemperature ? log(1e5) : log(1e12);
     for (int it = 0; it < 300 && hi - lo > 1e-14; it++) {

@@ -1,5 +1,6 @@
 using System.Linq;
 using SimSci.SimCentral.Interfaces;
+using Tests.Shared;
 using Thermo;
 using Xunit;
 
@@ -7,18 +8,6 @@ namespace ThermoServer.Tests
 {
     public class FluidStateTests
     {
-        /// <summary>
-        /// Benzene and toluene as the server hands a fluid to the thermo ("config="), with the
-        /// constants the thermo stand-in reads: TC (K), PC (kPa), ACENTRIC, MW, CP (kJ/kmol K).
-        /// </summary>
-        internal const string BenzeneToluene =
-            "<Fluid xmlns=\"http://ZaldeLin.Com/NextGenSim/Schema2.0.0\"><Name>BT</Name><Components>" +
-            "<Component><Name>Benzene</Name><Type>User</Type><Property Name=\"TC\">562.05</Property><Property Name=\"PC\">4895</Property>" +
-            "<Property Name=\"ACENTRIC\">0.21</Property><Property Name=\"MW\">78.11</Property><Property Name=\"CP\">82.4</Property><Composition>0.5</Composition></Component>" +
-            "<Component><Name>Toluene</Name><Type>User</Type><Property Name=\"TC\">591.75</Property><Property Name=\"PC\">4108</Property>" +
-            "<Property Name=\"ACENTRIC\">0.264</Property><Property Name=\"MW\">92.14</Property><Property Name=\"CP\">103.6</Property><Composition>0.5</Composition></Component>" +
-            "</Components></Fluid>";
-
         // T, P, H, VF, z[Benzene], z[Toluene], x[..], y[..], Hv, Hl, MW; T, P and z are known.
         private static readonly int[] KnownTPz = { 0, 1, 4, 5 };
 
@@ -26,7 +15,7 @@ namespace ThermoServer.Tests
         {
             root = ComponentProperties.InitializeClass(string.Empty);
             Assert.NotNull(root);
-            Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + BenzeneToluene }, out var type));
+            Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + TestFluids.BenzeneToluene }, out var type));
             Assert.Equal(Severity.None, type.CreateEquationSet("S1", out var state));
             return state;
         }

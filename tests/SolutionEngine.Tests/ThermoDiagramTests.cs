@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Server.Solver.Interfaces;
+using SimCentral.Server.Windows;
+using SimSci.SimCentral.Interfaces;
+using SolutionEngine.Example;
+using SolutionEngine.SolutionEngine;
+using Tests.Shared;
+using Thermo;
+using Xunit;
+
+namespace SolutionEngine.Tests
+{
+    public class ThermoDiagramTests
+    {
+        static ThermoDiagramTests()
+        {
+            MefBootstrap.TryInitialize(new[] { typeof(LinearSolverFactory).Assembly });
+        }
+
+        /// <summary>
+        /// Raoult's law with the thermo's vapour pressures, ln(Psat/Pc) = 5.373 (1 + w)(1 - Tc/T):
+        /// the bubble pressure sum x Psat and the dew pressure 1 / sum(y / Psat) of an equimolar
+        /// benzene-toluene mixture.
+        /// </summary>
+        private static (double Bubble, double Dew) Raoult(double t)
+        {
+            double benzene = 4895 * Math.Exp(5.373 * 1.21 * (1 - 562.05 / t));
+            double toluene = 4108 * Math.Exp(5.373 * 1.264 * (1 - 591.75 / t));
+            return (0.5 * benzene + 0.5 * toluene, 1 / (0.5 / benzene + 0.5 / toluene));
+        }
+
+        [Fact]
+        public void PhaseEnvelopeOfABinaryMixture()
+        {
+            var spec = XElement.Parse("<PhaseEnvSpec><Input><CompNames>Benzene Toluene</CompNames><Composition>0.5 0.5</Composition>" +
+                                      "<MW>78.11 92.14</MW><CompositionBasis>Mole</CompositionBasis><OperatingTemperature>300</OperatingTemperature>" +
+                                      "<OperatingPressure>101.325</OperatingPressure><ConfigurationBasis>Fluid</ConfigurationBasis></Input></PhaseEnvSpec>");
+            var curves = new List<ICurveResult>();
+
+            Assert.True(new PhaseEnvelopes(spec, TestFluids.BenzeneToluene).CalculatePhaseEnvelope(curves));
+
+            // Columns: temperature, dew point pressure, bubble point pressure (NaN off its curve);
+            // both curves traced from 1 atm up to the pressure limit, and the fluid's starting point.
+            var curve = Assert.Single(curves);
+            var t = curve.PropertiesData[0].Points;
+            var dew = curve.PropertiesData[1].Points;
+            var bubble = curve.PropertiesData[2].Points;
+            int start = int.Parse(curve.PropertyItems[0].Attributes["SinglePoint.Fluid Starting Value"]);
+            Assert.Equal((300.0, 101.325), (t[start], bubble[start]));
+            Assert.True(dew.Count(p => !double.IsNaN(p)) > 10 && bubble.Count(p => !double.IsNaN(p)) > 10);
+            Assert.Equal(101.325, dew.Where(p => !double.IsNaN(p)).Min(), 6);
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (i != start)
+                {
+                    Assert.Equal(1.0, double.IsNaN(dew[i]) ? bubble[i] / Raoult(t[i]).Bubble : dew[i] / Raoult(t[i]).Dew, 8);
+                }
+            }
+        }
+
+        [Fact]
+        public void HeatCurveOfABinaryMixture()
+        {
+            // The stream S1: a fluid state of the thermo server, its T, P and z fixed.
+            var root = ComponentProperties.InitializeClass(string.Empty);
+            Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + TestFluids.BenzeneToluene }, out var type));
+            Assert.Equal(Severity.None, type.CreateEquationSet("S1", out var state));
+            var start = new double[state.VariableCount];
+            state.GetAllVariableValues(start);
+            var model = new FlatModel();
+            var variableMap = new Dictionary<string, ISolnVariable>();
+            for (int i = 0; i < state.VariableCount; i++)
+            {
+                string name = state.VariableNames[i];
+                bool isFixed = name == "T" || name == "P" || name.StartsWith("z[", StringComparison.Ordinal);
+                model.AddVariable("S1." + name, start[i], isFixed);
+                variableMap[name] = new SolnVariable("S1." + name, start[i]);
+            }
+
+            var container = new ExternalEquationSetContainer("S1", "FluidState", state, variableMap);
+            container.ExternalVariableIndex = state.VariableNames.Select(n => model.VariableNameToIndex["S1." + n]).ToArray();
+            foreach (var equation in container.ExternalEquations)
+            {
+                state.GetVariableIncidence(equation.EquationIndex, out var incidence);
+                model.Add(equation.Name, equation, incidence.Select(i => container.ExternalVariableIndex[i]).ToArray());
+            }
+
+            model.FinishCreating();
+            var spec = XElement.Parse("<HCurveSpec><Input><Composition>0.5 0.5</Composition><MW>78.11 92.14</MW><PC>4895 4108</PC><TC>562.05 591.75</TC>" +
+                                      "<Points>14</Points><CompositionBasis>Mole</CompositionBasis><TotalMassFlowRate>85.125</TotalMassFlowRate>" +
+                                      "<TotalMolarFlowRate>1</TotalMolarFlowRate><TemperatureUom>K</TemperatureUom><PressureUom>kPa</PressureUom>" +
+                                      "<StartTemp>330</StartTemp><EndTemp>400</EndTemp><StartPres>101.325</StartPres><EndPres>101.325</EndPres>" +
+                                      "<IntervalSpacing>EqualTemperatures</IntervalSpacing><Cardinality>Single</Cardinality>" +
+                                      "<MarginPercentage>0</MarginPercentage><Phase>VLE</Phase></Input></HCurveSpec>");
+            var heatCurves = new HeatCurves(variableType => variableType, spec);
+            var simulation = new SolnSimulation { Analyzable = model };
+
+            var variables = model.VariableNameToIndex.ToDictionary(p => p.Key, p => p.Value);
+            Assert.True(heatCurves.CalculateHeatCurve("S1", simulation, 101.325, variables, out var curves, out bool foundBubbleDew), model.Log);
+
+            // Pressure, temperature, enthalpy and vapour fraction from 330 K to 400 K in 5 K steps:
+            // liquid below the bubble point, vapour above the dew point, the enthalpy rising.
+            Assert.True(foundBubbleDew);
+            var moleCurve = curves[0];
+            var t = moleCurve.PropertiesData[1].Points;
+            var h = moleCurve.PropertiesData[2].Points;
+            var vf = moleCurve.PropertiesData[3].Points;
+            Assert.Equal(Enumerable.Range(0, 15).Select(i => 330.0 + 5 * i), t.Select(x => Math.Round(x, 9)));
+            Assert.All(moleCurve.PropertiesData[0].Points, p => Assert.Equal(101.325, p, 9));
+            for (int i = 0; i < t.Count; i++)
+            {
+                var (bubble, dew) = Raoult(t[i]);
+                double expected = bubble < 101.325 ? 0.0 : dew > 101.325 ? 1.0 : double.NaN;
+                if (double.IsNaN(expected))
+                {
+                    Assert.InRange(vf[i], 0.0, 1.0);
+                }
+                else
+                {
+                    Assert.Equal(expected, vf[i], 9);
+                }
+
+                Assert.True(i == 0 || h[i] > h[i - 1]);
+            }
+
+            Assert.Contains(vf, v => v > 0 && v < 1);
+        }
+    }
+}
