@@ -2,14 +2,17 @@ using System;
 
 namespace SolutionEngine.SolutionEngine
 {
-    /// <summary>The basis of a thermo diagram's compositions and flows.</summary>
+    /// <summary>
+    /// The basis of a thermo diagram's compositions and flows. Mass comes first: the heat curve keeps
+    /// its flows with the composition basis's at index 0 (HeatCurves.ReportProperties).
+    /// </summary>
     public enum Basis
     {
         NotSet = -1,
+        Mass,
         Mole,
         Molar = Mole,
         Moles = Mole,
-        Mass,
     }
 
     /// <summary>What a BVLE diagram holds constant.</summary>
