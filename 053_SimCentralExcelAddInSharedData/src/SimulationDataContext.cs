@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts;
@@ -22,6 +23,9 @@ using Newtonsoft.Json.Linq;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities;
 using FilterType = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts.FilterType;
+using SourceHandle = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.SourceHandle;
+using ArchestrAResult = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts.ArchestrAResult;
+using Value = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.Value;
 
 namespace SimCentral.ExcelAddIn.SharedData
 {
@@ -71,7 +75,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// <summary>
         /// Entries are keyed by formula ToString, so formulas with identical text share one entry.
         /// </summary>
-        private readonly Dictionary<string, SimSciFormula> bulkFormulaCache = new Dictionary<string, SimSciFormula>();
+        private readonly Dictionary<string, ZaldeLinFormula> bulkFormulaCache = new Dictionary<string, ZaldeLinFormula>();
         public const string ExcelError = "#N/A";
 
         internal IReadOnlyCollection<SimulationMetadata> SimulationsCache
@@ -79,7 +83,7 @@ namespace SimCentral.ExcelAddIn.SharedData
             get { return simulationsCache; }
         }
 
-        private readonly Dictionary<uint, SimSciFormulaBuilder> builderDictionary = new Dictionary<uint, SimSciFormulaBuilder>();
+        private readonly Dictionary<uint, ZaldeLinFormulaBuilder> builderDictionary = new Dictionary<uint, ZaldeLinFormulaBuilder>();
         public string AssociatedWorkbookName { get; private set; }
 
         /// <summary>
@@ -363,7 +367,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
             var browserNode = new ArchestraBrowseNode
             {
-                Direction = ArchestraBrowseDirection.Forward,
+                Direction = ArchestraBrowseDirection.ForwardOrDown,
                 NodeID = node.Node.NodeID,
                 RelationshipId = node.Node.RelationshipId
             };
@@ -394,7 +398,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         private string BuildFormula(string workbookName, string modelName, string variableName, string uom, string simulationName)
         {
             //SCSETVALUE, "Simulation Name", "Model Name", "Variable Name",Unit Of Measurement
-            var localFormulaValue = new SimSciFormula
+            var localFormulaValue = new ZaldeLinFormula
             {
                 ItemKey = "SCSETVALUE",
                 SimulationName = simulationName,
@@ -489,7 +493,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         {
             ArchestraBrowseNode nodeToBrowseTargets = new ArchestraBrowseNode
             {
-                Direction = ArchestraBrowseDirection.Forward,
+                Direction = ArchestraBrowseDirection.ForwardOrDown,
                 NodeID = nodeId,
                 RelationshipId = relationshipId
             };
@@ -599,7 +603,7 @@ namespace SimCentral.ExcelAddIn.SharedData
             BrowseFilterValueCollection collectionToFilter = new BrowseFilterValueCollection();
             collectionToFilter.Add(new BrowseFilterValue
             {
-                Operator = BrowseFilterOperator.Or,
+                Operator = BrowseFilterOperator.In,
                 Value = new ValueCollection
                 {
                     new Value {Item = "Model", DataType = ValueConverter.GetDataType("Model")},
@@ -611,8 +615,8 @@ namespace SimCentral.ExcelAddIn.SharedData
             BrowseFilterElementCollection filterCollection = new BrowseFilterElementCollection();
             filterCollection.Add(new BrowseFilterElement
             {
-                AppliesTo = FilterType.Data,
-                Type = ElementType.Matches,
+                AppliesTo = FilterType.Attribute,
+                Type = ElementType.Attribute,
                 Name = "ItemType",
                 FilterValue = currentFilter
             });
@@ -635,7 +639,7 @@ namespace SimCentral.ExcelAddIn.SharedData
             var collectionToFilter = new BrowseFilterValueCollection();
             collectionToFilter.Add(new BrowseFilterValue
             {
-                Operator = BrowseFilterOperator.Or,
+                Operator = BrowseFilterOperator.In,
                 Value = new ValueCollection
                 {
                     new Value {Item = simulationName, DataType = ValueConverter.GetDataType(simulationName)}
@@ -645,8 +649,8 @@ namespace SimCentral.ExcelAddIn.SharedData
             var filterCollection = new BrowseFilterElementCollection();
             filterCollection.Add(new BrowseFilterElement
             {
-                AppliesTo = FilterType.Data,
-                Type = ElementType.Matches,
+                AppliesTo = FilterType.Attribute,
+                Type = ElementType.Attribute,
                 Name = "ItemType",
                 FilterValue = collectionToFilter
             });
@@ -671,7 +675,7 @@ namespace SimCentral.ExcelAddIn.SharedData
             SimulationMetadata simulationMetadata = GetSimulationMetadataBySimulationName(simulationName);
             var simulationNode = new ArchestraBrowseNode
             {
-                Direction = ArchestraBrowseDirection.Forward,
+                Direction = ArchestraBrowseDirection.ForwardOrDown,
                 NodeID = simulationMetadata.NodeId,
                 RelationshipId = simNamespaceRelationshipId
             };
@@ -734,7 +738,7 @@ namespace SimCentral.ExcelAddIn.SharedData
                 simNamespaceRelationshipId = serverRelationships[SimRelationshipId].Id;
             }
             //setup the node so that that sim namespace is browsed for all simulations.
-            nodeToBrowse.Direction = ArchestraBrowseDirection.Forward;
+            nodeToBrowse.Direction = ArchestraBrowseDirection.ForwardOrDown;
             // A default SourceHandle starts the browse at the root of the simulation namespace.
             nodeToBrowse.NodeID = new SourceHandle();
             nodeToBrowse.RelationshipId = simNamespaceRelationshipId;
@@ -745,7 +749,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         {
             var nodeToBrowseSnapshots = new ArchestraBrowseNode
             {
-                Direction = ArchestraBrowseDirection.Forward,
+                Direction = ArchestraBrowseDirection.ForwardOrDown,
                 NodeID = nodeId,
                 RelationshipId = relationshipId
             };
@@ -839,10 +843,9 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         private static bool IsFinished(StatusMsg.State messageState)
         {
-            return messageState == StatusMsg.State.Cancelled ||
-                   messageState == StatusMsg.State.TimedOut ||
+            return messageState == StatusMsg.State.Aborted ||
                    messageState == StatusMsg.State.Success ||
-                   messageState == StatusMsg.State.Failure;
+                   messageState == StatusMsg.State.Error;
         }
 
         public SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.IBrowseHierarchiesClient BrowseClient { get; set; }
@@ -853,7 +856,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public int SessionId { get; set; }
 
-        private object GetFormulaValue(SimSciFormula formula, bool waitForConstruct)
+        private object GetFormulaValue(ZaldeLinFormula formula, bool waitForConstruct)
         {
             object cellValue = null;
             var formulaString = formula.ToString();
@@ -867,7 +870,7 @@ namespace SimCentral.ExcelAddIn.SharedData
                 return cellValue;
             }
 
-            var builder = new SimSciFormulaBuilder(DataClient, new[] { formula }, OpenSimulationIfNotOpened, OpenedSimulations);
+            var builder = new ZaldeLinFormulaBuilder(DataClient, new[] { formula }, OpenSimulationIfNotOpened, OpenedSimulations);
             Task task = ExtensionBuilder.Construct(builder);
 
             // Without waitForConstruct, builder.Objects is read as soon as Construct hands back
@@ -1066,7 +1069,7 @@ namespace SimCentral.ExcelAddIn.SharedData
             var targetNodeId = WorkbookManager.WorkbookPreferences.ContainsKey(AssociatedWorkbookName) ? GetSimulationNode(WorkbookManager.GetDefaultSimulationName(AssociatedWorkbookName)).NodeID : null;
             var nodeToBrowseSourceHandle = new ArchestraBrowseNode
             {
-                Direction = ArchestraBrowseDirection.Forward,
+                Direction = ArchestraBrowseDirection.ForwardOrDown,
                 NodeID = targetNodeId ?? new SourceHandle(),
                 RelationshipId = serverRelationships[UOMSlateRelationshipId].Id
             };
@@ -1188,7 +1191,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// </returns>
         public object GetValue(string workbookName, string modelName, string variableName, string uom, string simulationName, string snapshotName, bool waitForConstruct)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCVALUE",
                 SimulationName = simulationName,
@@ -1226,7 +1229,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// </returns>
         public object GetValue(string workbookName, string modelName, string variableName, string uom, string simulationName, string snapshotName, double time)
         {
-            var newFormula = new SimSciHistoryFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCDYNVALUE",
                 SimulationName = simulationName,
@@ -1253,7 +1256,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         public int GetSimulationRevision(string simulationName)
         {
             // SCSIMULATIONREVISION, "Simulation Name"
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCSIMULATIONREVISION",
                 SimulationName = simulationName,
@@ -1293,12 +1296,12 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// <param name="formulas">The formulas.</param>
         /// <param name="formulaBuilder">The builder.</param>
         /// <returns>WriteHandle UInt32</returns>
-        public uint SetValue(SimSciFormula[] formulas, out SimSciFormulaBuilder formulaBuilder)
+        public uint SetValue(ZaldeLinFormula[] formulas, out ZaldeLinFormulaBuilder formulaBuilder)
         {
-            var builder = new SetObjectDirector<SimSciFormula>();
+            var builder = new SetObjectDirector<ZaldeLinFormula>();
             // Each SetValue replaces the write cache used by GetWriteValue. The builder is kept
             // per write handle for GetWriteStatus; if a handle repeats, the first builder stays.
-            formulaBuilder = new SimSciFormulaBuilder(DataClient, formulas, OpenSimulationIfNotOpened, OpenedSimulations) { IdentifyUniqueFormulaForWrite = true };
+            formulaBuilder = new ZaldeLinFormulaBuilder(DataClient, formulas, OpenSimulationIfNotOpened, OpenedSimulations) { IdentifyUniqueFormulaForWrite = true };
             builder.Construct(formulaBuilder);
             CreateWriteFormulaCache(formulas, builder.WriteHandle);
             if (!builderDictionary.ContainsKey(builder.WriteHandle))
@@ -1355,7 +1358,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// Creates a cache with the specified formulas.
         /// </summary>
         /// <param name="formulas">The formulas.</param>
-        public void CreateWriteFormulaCache(SimSciFormula[] formulas, uint writeHandle)
+        public void CreateWriteFormulaCache(ZaldeLinFormula[] formulas, uint writeHandle)
         {
             if (formulas == null)
             {
@@ -1439,7 +1442,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// <returns>Value of the specified variable in specified uom context.</returns>
         public object GetUomValue(string modelName, string variableName, string uom, string simulationName)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCUOM",
                 SimulationName = simulationName,
@@ -1452,7 +1455,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public object GetSolState(string simulationName, string snapshotName)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCSOLSTATE",
                 SimulationName = simulationName,
@@ -1463,7 +1466,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public object GetModelState(string simulationName, string modelName)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCMODELSTATE",
                 SimulationName = simulationName,
@@ -1475,7 +1478,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public object GetSimulationMode(string simulationName, string snapshotName)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCMODE",
                 SimulationName = simulationName,
@@ -1545,7 +1548,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public string GetModelDescription(string simulationName, string modelName)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCMODELDESC",
                 SimulationName = simulationName,
@@ -1559,7 +1562,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// Creates a cache with the specified formulas.
         /// </summary>
         /// <param name="formulas">The formulas.</param>
-        public void CreateBulkFormulaCache(SimSciFormula[] formulas)
+        public void CreateBulkFormulaCache(ZaldeLinFormula[] formulas)
         {
             if (formulas == null)
             {
@@ -1578,7 +1581,7 @@ namespace SimCentral.ExcelAddIn.SharedData
                     bulkFormulaCache.Add(formula.ToString(), formula);
                 }
             }
-            var formulaBuilder = new SimSciFormulaBuilder(DataClient, bulkFormulaCache.Values.ToArray(), OpenSimulationIfNotOpened, OpenedSimulations) { IdentifyUniqueFormulaForWrite = false };
+            var formulaBuilder = new ZaldeLinFormulaBuilder(DataClient, bulkFormulaCache.Values.ToArray(), OpenSimulationIfNotOpened, OpenedSimulations) { IdentifyUniqueFormulaForWrite = false };
             // The construct task is not awaited; only objects already present when it returns
             // overwrite the cached formulas. An object whose text matches no input key is added as
             // a new entry.
@@ -1600,7 +1603,7 @@ namespace SimCentral.ExcelAddIn.SharedData
             // Failure status instead of a second waiter.
             if (!pollList.TryAdd(handle, tcs))
             {
-                return Task.FromResult(new StatusMsg { Status = StatusMsg.State.Failure });
+                return Task.FromResult(new StatusMsg { Status = StatusMsg.State.Error });
             }
 
             return tcs.Task;
@@ -1608,7 +1611,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public object GetSnapshotDescription(string simulationName, string snapshotName)
         {
-            var newFormula = new SimSciFormula
+            var newFormula = new ZaldeLinFormula
             {
                 ItemKey = "SCSNAPSHOTDESC",
                 SimulationName = simulationName,
@@ -1632,7 +1635,7 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         public IWorkbookPreferenceManager WorkbookManager { get; private set; }
 
-        public Dictionary<string, SimSciFormula> BulkFormulaCache
+        public Dictionary<string, ZaldeLinFormula> BulkFormulaCache
         {
             get { return bulkFormulaCache; }
         }
@@ -1651,7 +1654,7 @@ namespace SimCentral.ExcelAddIn.SharedData
         /// calls, reuses it.
         /// </summary>
         private CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
-        private List<SimSciFormula> bulkWriteFormulaCache = new List<SimSciFormula>();
+        private List<ZaldeLinFormula> bulkWriteFormulaCache = new List<ZaldeLinFormula>();
 
     }
 }

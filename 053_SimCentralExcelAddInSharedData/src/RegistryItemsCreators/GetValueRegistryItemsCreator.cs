@@ -118,7 +118,7 @@ namespace SimCentral.ExcelAddIn.SharedData.RegistryItemsCreators
                 // number rather than a string.
                 if (reader.Value.Type == VariantType.VariantTypeString)
                 {
-                    var strValue = reader.GetAsString();
+                    var strValue = (string)reader.GetAsString();
 
                     // see BugNo: 83609 for more information
                     var doubleStyles = NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign |
