@@ -10,7 +10,7 @@ using SimCentral.Server.Shared;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using System.Linq;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 
 namespace SimCentral.Server.LibraryManagement.Engineering
 {

@@ -1,3 +1,4 @@
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Utilities;

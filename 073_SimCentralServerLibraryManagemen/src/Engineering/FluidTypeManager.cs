@@ -8,7 +8,7 @@ using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.LibraryManagement.Repository;
 using SimCentral.Server.Shared;

@@ -1,6 +1,6 @@
 namespace SimCentral.Server.LibraryManagement.Engineering
 {
-	using Shared;
+	using SimCentral.Server.Shared;
 	using System.Xml.Linq;
 
 	/// <summary>

@@ -1,3 +1,4 @@
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
@@ -10,8 +11,6 @@ using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Helps;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
-using SimCentral.Server.LibraryManagement.Engineering.Ports;
-using SimCentral.Server.LibraryManagement.Engineering.Special;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;

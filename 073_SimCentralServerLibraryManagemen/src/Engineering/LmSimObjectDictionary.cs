@@ -5,7 +5,7 @@ using System.Linq;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 
 namespace SimCentral.Server.LibraryManagement.Engineering
 {

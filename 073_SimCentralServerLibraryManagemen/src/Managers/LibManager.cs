@@ -10,32 +10,25 @@ namespace SimCentral.Server.LibraryManagement.Managers
 	using System.Threading;
 	using System.Threading.Tasks;
 	using NextGenServices.Contract.ISimSessionService.Messages;
-	using Ixvoto.Licensing;
 	using Ixvoto.Math;
 	using Ixvoto.RuleEngine;
 	using Ixvoto.Utilities;
 	using Ixvoto.Utilities.Logging;
 	using Ixvoto.Utilities.Tasks;
 	using Ixvoto.Utilities.Utilities;
-	using Library;
-	using SimCentral.Shared;
 	using SimCentral.Server.LibraryManagement.Engineering;
 	using SimCentral.Server.LibraryManagement.Engineering.Models;
 	using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 	using LibraryManagement.Interfaces;
-	using Shared;
+	using SimCentral.Server.Shared;
 	using Utilities;
-	using Utilities.Comparer;
-	using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+	using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 	using SimCentral.Server.Repository.Interfaces;
 	using SimCentral.Server.LibraryManagement.Engineering.Utilities;
 	using SimCentral.Server.LibraryManagement.Repository;
 
-	using Ixvoto.Utilities.Itertools;
-	using SolutionEngineFactory;
 	using CalnoRa;
 	using SimCentral.Server.Solver.Interfaces;
-	using PcCommon;
 	using Ixvoto.Utilities.DependencyContainer;
 
 	/// <summary>

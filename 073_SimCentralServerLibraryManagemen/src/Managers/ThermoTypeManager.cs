@@ -1,3 +1,4 @@
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 #region Using Directives
 
 using Ixvoto.Utilities;

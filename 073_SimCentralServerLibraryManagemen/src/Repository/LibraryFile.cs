@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using SimCentral.Server.LibraryManagement.Engineering;
-using SimCentral.Server.LibraryManagement.Engineering.Exceptions;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;

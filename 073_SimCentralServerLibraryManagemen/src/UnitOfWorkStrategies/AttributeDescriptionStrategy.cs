@@ -1,12 +1,10 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
-using SimCentral.Shared.Utility.ExceptionInfrastructure;
 
 namespace SimCentral.Server.LibraryManagement.UnitOfWorkStrategies
 {
 	using NextGenServices.Contract.ISimSessionService.Messages;
 	using SimCentral.Server.Shared;
-	using SimCentral.Shared.Utility.ExceptionInfrastructure;
 
 	/// <summary>
 	/// Provides <see cref="IUnitOfWorkStrategy{T}"/> implementation for descripotion of attribute, this class will then set description of each attirbute based on dirty Item Description

@@ -1,12 +1,10 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
-using SimCentral.Shared.Utility.ExceptionInfrastructure;
 
 namespace SimCentral.Server.LibraryManagement.UnitOfWorkStrategies
 {
 	using NextGenServices.Contract.ISimSessionService.Messages;
 	using SimCentral.Server.Shared;
-	using SimCentral.Shared.Utility.ExceptionInfrastructure;
 
 	/// <summary>
 	/// Provides <see cref="IUnitOfWorkStrategy{T}"/> implementation for the UnitOfWork that contains a FluidType ItemMsg with FluidTypeData in JSON format.

@@ -11,7 +11,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
 
     using Resources;
 
-    using Shared;
+    using SimCentral.Server.Shared;
 
     /// <summary>
     /// Gravity row; the stored value is compared as specific gravity, and the meaning of the range

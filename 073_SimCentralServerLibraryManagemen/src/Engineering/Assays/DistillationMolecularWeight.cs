@@ -6,7 +6,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
     using Interfaces;
     using Ixvoto.Utilities.Errors;
     using Resources;
-    using Shared;
+    using SimCentral.Server.Shared;
 
     /// <summary>
     /// Molecular weight row; validated for the minimum value, missing pair and percent distilled

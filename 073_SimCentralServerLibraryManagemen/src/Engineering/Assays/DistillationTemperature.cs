@@ -6,7 +6,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
     using Interfaces;
     using Ixvoto.Utilities.Errors;
     using Resources;
-    using Shared;
+    using SimCentral.Server.Shared;
 
     /// <summary>
     /// Temperature row; both temperature and percent distilled must rise strictly with SequenceId

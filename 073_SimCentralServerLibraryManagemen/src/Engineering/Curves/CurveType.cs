@@ -1,10 +1,10 @@
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.DependencyResolver;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;

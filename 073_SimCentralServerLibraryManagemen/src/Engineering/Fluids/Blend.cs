@@ -1,3 +1,4 @@
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 {
   #region Using Directives
@@ -10,7 +11,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
   using SimCentral.Server.LibraryManagement.Interfaces;
   using SimCentral.Server.LibraryManagement.Resources;
   using SimCentral.Server.Shared;
-  using SimCentral.Shared.Cryptography;
   using SimCentral.Thermo.External.Interfaces;
   using System;
   using System.Collections.Generic;

@@ -1,13 +1,11 @@
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 {
     using System.Linq;
-    using Core;
     using Interfaces;
     using Ixvoto.Utilities.Utilities;
     using Resources;
     using SimCentral.Server.LibraryManagement.Engineering.Assays;
     using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-    using SimCentral.Server.LibraryManagement.Framework;
     using SimCentral.Server.Shared;
 
     /// <summary>

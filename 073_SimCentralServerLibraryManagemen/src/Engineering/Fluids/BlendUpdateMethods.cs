@@ -2,7 +2,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 {
     using System.Linq;
     using System.Collections.Generic;
-    using Core;
     using Interfaces;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Engineering.Visitors;

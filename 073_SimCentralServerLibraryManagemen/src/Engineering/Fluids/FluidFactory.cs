@@ -1,6 +1,5 @@
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.ModelElement;
 using System;
 using System.Xml.Linq;
 

@@ -6,15 +6,7 @@ using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using System.Linq.Expressions;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
-using SimCentral.Server.LibraryManagement.Parser;
-using Ixvoto.Common.Comparer;
-using Ixvoto.Common.Enumerable;
-using Ixvoto.Common.Extensions;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-using System.Collections.Immutable;
-using SimCentral.Server.LibraryManagement.Engineering.Core;
-using SimCentral.Server.LibraryManagement.Engineering.Interfaces;
-using SimCentral.Server.Repository.Session;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 

@@ -1,12 +1,9 @@
-using Ixvoto.DesignPatterns;
-using Ixvoto.Thermo;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.ThermoData;
 using Ixvoto.Utilities.Utilities;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using SimCentral.Server.LibraryManagement.Engineering.ExternalEquation;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;

@@ -9,14 +9,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using Ixvoto.Math;
-using Ixvoto.Math.Solver.Newton;
-using Ixvoto.Math.Solver.Newton.Objective;
 using Ixvoto.RuleEngine;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Localization;
 using Ixvoto.Utilities.Logging;
-using Ixvoto.Utilities.ReferenceCounting;
 using Ixvoto.Utilities.ThermoData;
 
 using JetBrains.Annotations;
@@ -25,22 +22,11 @@ using Newtonsoft.Json;
 
 using NextGenServices.Contract.ISimSessionService;
 
-using SimCentral.ExternalEquation.Interfaces;
-using SimCentral.Server.ExternalEquation.Interfaces;
-using SimCentral.Server.LibraryManagement.HeatExchangers;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.LibraryManagement.Variables;
 using SimCentral.Server.Shared.Plot2D;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.Utilities.Clone;
-using SimCentral.Server.Utilities.ErrorLog;
-using SimCentral.Server.Utilities.Interaction;
-using SimCentral.Server.Utilities.Xml;
-using SimCentral.Shared;
 using SimCentral.Thermo.External.Interfaces;
 
-using StaticConstructor;
-using StaticConstructor.Constructors;
 
 using static Ixvoto.Utilities.ThermoData.FluidTypeMethodDataUtils;
 

@@ -10,7 +10,6 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Shared.Plot2D;
-using SimCentral.Shared;
 using SimCentral.Thermo.External.Interfaces;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids

@@ -15,9 +15,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Shared;
 using SimCentral.Thermo.External.Interfaces;
-using ThermoServer;
 using PropertyColumnData = Ixvoto.Utilities.ThermoData.PropertyColumnData;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids

@@ -1,6 +1,5 @@
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 {
-    using Shared;
     using Interfaces;
     using JetBrains.Annotations;
     using NextGenServices.Contract.ISimSessionService;

@@ -1,13 +1,6 @@
-using Ixvoto.ProcessEngineering;
-using SimCentral.Library;
-using SimCentral.Server.LibraryManagement.Engineering.CSharp.FluidMethod;
-using SimCentral.Server.LibraryManagement.Engineering.CSharp.FluidProperty;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.ConstraintStatus;
-using SimCentral.Server.Shared.ModelElement;
-using SimCentral.Server.Shared.WorkflowStatus;
 using SimCentral.Thermo.External.Interfaces;
 using static SimCentral.Server.LibraryManagement.Engineering.Fluids.FluidType;
 

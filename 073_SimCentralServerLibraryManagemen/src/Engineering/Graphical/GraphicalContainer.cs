@@ -10,7 +10,6 @@ using Ixvoto.Utilities.Utilities;
 
 using NextGenServices.Contract.ISimSessionService.Messages;
 
-using SimCentral.Shared;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;

@@ -1,3 +1,4 @@
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
 {
     using System;

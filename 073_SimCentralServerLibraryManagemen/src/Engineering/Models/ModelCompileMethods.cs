@@ -23,8 +23,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     using Ixvoto.Math.Graph;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Errors;
-    using Ixvoto.Utilities.Utilities.Extensions;
-    using Ixvoto.Utilities.Utilities.ObservableCollectionExtensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
 
     /// <summary>
     /// This class is code that is executed by the library manager before sending updated information  down to the simulation engine.

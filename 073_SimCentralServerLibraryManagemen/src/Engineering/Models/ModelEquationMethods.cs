@@ -6,7 +6,6 @@ using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Repository.DBModels;
 using SimCentral.Server.Shared;
 
 using static Ixvoto.Utilities.Utilities.Extensions;

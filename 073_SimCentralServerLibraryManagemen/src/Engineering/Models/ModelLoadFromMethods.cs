@@ -4,7 +4,6 @@ using SimCentral.Server.Shared;
 using System;
 using System.Linq;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.FastComponentModel.Extensions;
 using Ixvoto.Utilities.Logging;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Models

@@ -6,16 +6,11 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Engineering.CustomMessages;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
-using SimCentral.Server.LibraryManagement.Engineering.SimCalc;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Utilities;
-using SimCentral.Thermo.External.Interfaces.FluidDefinition;
-using SimCentral.Thermo.External.Interfaces.PropertyFramework;
-using SimCentral.Thermo.External.Interfaces.Services;
-using SimCentral.Thermo.External.Interfaces.Utilities.Collections.Generic;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Models
 {

@@ -2,6 +2,8 @@ using System;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Models
 {
+    using Shared = SimCentral.Server.Shared;
+
     /// <summary>
     /// Lightweight model type that carries only a name and a model type name. Only these members
     /// work: Name, ModelType, NeedPropagation, AlreadyCompileForPropagation, IsFlowsheetModelType,

@@ -4,10 +4,8 @@ using Ixvoto.Utilities.Logging;
 using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-using SimCentral.Server.LibraryManagement.Enumeration;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using Ixvoto.RuleEngine;
-using SimCentral.Server.LibraryManagement.Characterization;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 {

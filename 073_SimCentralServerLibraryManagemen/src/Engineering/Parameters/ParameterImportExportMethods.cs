@@ -6,11 +6,8 @@ using System.Xml.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.Shared;
-using SimCentral.Server.LibraryManagement.Characterization;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-using SimCentral.Server.LibraryManagement.Enumeration;
-using SimCentral.Server.LibraryManagement.Engineering.ImportChecks;
 using SimCentral.Server.LibraryManagement.Interfaces;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Parameters

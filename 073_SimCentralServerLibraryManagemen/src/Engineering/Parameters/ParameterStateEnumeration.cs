@@ -7,9 +7,6 @@ using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-using SimCentral.Server.LibraryManagement.Exceptions;
-using SimCentral.Server.LibraryManagement.Externals;
-using SimCentral.Server.LibraryManagement.Extensions;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 

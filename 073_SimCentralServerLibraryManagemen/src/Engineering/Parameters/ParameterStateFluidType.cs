@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using SimCentral.Server.LibraryManagement.Generic;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;

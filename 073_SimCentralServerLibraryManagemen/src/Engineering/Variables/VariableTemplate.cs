@@ -8,7 +8,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Errors;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
-    using SimCentral.Server.LibraryManagement.Engineering.Nodes;
     using SimCentral.Server.LibraryManagement.Engineering.Visitors;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;

@@ -10,7 +10,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 
 	using NextGenServices.Contract.ISimSessionService.Messages;
 
-	using Shared;
+	using SimCentral.Server.Shared;
 
 	/// <summary>
 	///     Class AssembleChildItemMsgVisitor

@@ -14,7 +14,6 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Shared;
 using SimCentral.Thermo.External.Interfaces;
 using ThermoConstants = Thermo.ThermoMethodConstants.Constants;
 using NamedPoint = SimCentral.Server.Shared.NamedPoint;

@@ -13,7 +13,6 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
 
-    using SimCentral.Server.LibraryManagement.Interfaces.Uom;
     using SimCentral.Server.Repository.Interfaces.Resources;
     using SimCentral.Server.Shared;
 

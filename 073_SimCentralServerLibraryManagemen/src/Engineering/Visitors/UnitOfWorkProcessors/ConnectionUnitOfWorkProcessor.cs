@@ -5,7 +5,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
     using Ixvoto.Utilities;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
-    using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+    using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
     using SimCentral.Server.LibraryManagement.Managers;
     using SimCentral.Server.Shared;
 

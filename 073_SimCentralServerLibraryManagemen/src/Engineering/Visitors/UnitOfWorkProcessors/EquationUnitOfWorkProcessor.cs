@@ -4,7 +4,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
 
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
-    using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+    using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 
     /// <summary>
     /// Class that contains functionality for LmEquation to process a UnitOfWork message.

@@ -3,7 +3,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
-    using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+    using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 
     /// <summary>
     /// Class that contains functionality to process a ExternalDll object with a UnitOfWork message.

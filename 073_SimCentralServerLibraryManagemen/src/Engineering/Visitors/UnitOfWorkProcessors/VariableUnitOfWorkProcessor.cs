@@ -9,6 +9,8 @@ using System.Linq;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkProcessors
 {
+    using Shared = SimCentral.Server.Shared;
+
     public static class VariableUnitOfWorkProcessor
     {
         /// <summary>
