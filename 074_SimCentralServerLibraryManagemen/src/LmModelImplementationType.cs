@@ -2,7 +2,10 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 {
     /// <summary>
     /// How a library model is implemented (template, instance, port, container, event block, ...),
-    /// with every name the library code uses; names that stand for one kind are not yet joined.
+    /// with every name the library code uses. A library model type is built by one class for each
+    /// of its names (ModelFactory makes a ModelType for Model, a PortType for Port), so the names
+    /// the library code gives a model template (Classic, SimpleContainer, Template, TemplateModel)
+    /// stand for Model, and those of a port template (PortModel, PortTemplate) for Port.
     /// </summary>
     public enum LmModelImplementationType
     {
@@ -10,7 +13,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         Alias,
         CONNECTOR,
         CheckBox,
-        Classic,
         Connector,
         Container,
         Default,
@@ -28,13 +30,10 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         Ole,
         PackedRod,
         Port,
-        PortModel,
         PortModelInstance,
-        PortTemplate,
         Property,
         Royal,
         SimObject,
-        SimpleContainer,
         SolutionEngine,
         Solver,
         SpecializedModelReference,
@@ -43,8 +42,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         StateEventBlockInstanceFromTemplate,
         StickyNote,
         Submodel,
-        Template,
-        TemplateModel,
         TimeEventBlock,
         Undefined,
         UnknownImplementationType,
@@ -55,5 +52,12 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         VesselDistillation,
         us_Model,
         us_Port,
+
+        Classic = Model,
+        PortModel = Port,
+        PortTemplate = Port,
+        SimpleContainer = Model,
+        Template = Model,
+        TemplateModel = Model,
     }
 }

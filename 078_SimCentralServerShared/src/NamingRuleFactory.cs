@@ -20,6 +20,10 @@ namespace SimCentral.Server.Shared
 
       private static readonly TextRule NameRule = new TextRule(DisallowInvalidFileNameCharacters);
 
+      private static readonly TextRule IdentifierRule = new TextRule(AllowIdentifierCharactersOnly);
+
+      private static readonly TextRule ComponentNameRule = new TextRule(DisallowInvalidFileNameCharacters, DisallowPathDelimiter);
+
       public TextRule GetSimulationNameRule() => NameRule;
 
       public TextRule GetLibraryNameRule() => NameRule;
@@ -30,10 +34,44 @@ namespace SimCentral.Server.Shared
 
       public TextRule SimulationChildCollectionNamingRule() => NameRule;
 
+      // Model, equation and declaration names are written in equations and dotted paths
+      // ("Valve.In.P"), so they are identifiers.
+      public TextRule GetModelNameRule() => IdentifierRule;
+
+      public TextRule GetEquationNameRule() => IdentifierRule;
+
+      public TextRule GetModelComponentDeclarationNamingRule() => IdentifierRule;
+
+      // A fluid component's name is one level of a dotted path.
+      public TextRule GetComponentNameRule() => ComponentNameRule;
+
       private static IValidationError DisallowInvalidFileNameCharacters(InputText text)
       {
          int index = (text.Input ?? string.Empty).IndexOfAny(InvalidCharacters);
          return index < 0 ? null : new DisallowCharacterValidationError(text.Input[index]);
+      }
+
+      /// <summary>
+      /// Letters, digits and underscores, not starting with a digit.
+      /// </summary>
+      private static IValidationError AllowIdentifierCharactersOnly(InputText text)
+      {
+         var input = text.Input ?? string.Empty;
+         for (var i = 0; i < input.Length; i++)
+         {
+            var c = input[i];
+            if (!(char.IsLetter(c) || c == '_' || (i > 0 && char.IsDigit(c))))
+            {
+               return new DisallowCharacterValidationError(c);
+            }
+         }
+
+         return null;
+      }
+
+      private static IValidationError DisallowPathDelimiter(InputText text)
+      {
+         return (text.Input ?? string.Empty).IndexOf('.') < 0 ? null : new DisallowCharacterValidationError('.');
       }
    }
 }

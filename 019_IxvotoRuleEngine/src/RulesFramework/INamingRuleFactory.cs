@@ -2,8 +2,9 @@ namespace Ixvoto.RuleEngine.RulesFramework {
 	using Ixvoto.RuleEngine.Rules;
 
 	/// <summary>
-	/// The rules that the names of simulations, libraries, roles, slates and a simulation's child
-	/// collections must keep.
+	/// The rules that the names of simulations, libraries, roles, slates, a simulation's child
+	/// collections, model types, equations, a model's variables and parameters and fluid
+	/// components must keep.
 	/// </summary>
 	public interface INamingRuleFactory
 	{
@@ -16,5 +17,13 @@ namespace Ixvoto.RuleEngine.RulesFramework {
 		TextRule GetSlateNameRule();
 
 		TextRule SimulationChildCollectionNamingRule();
+
+		TextRule GetModelNameRule();
+
+		TextRule GetEquationNameRule();
+
+		TextRule GetModelComponentDeclarationNamingRule();
+
+		TextRule GetComponentNameRule();
 	}
 }

@@ -21,7 +21,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Pipe model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement insertedStandard = null;
 
@@ -72,7 +72,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Pipe model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -97,7 +97,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Compressor model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -125,7 +125,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Compressor model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -154,7 +154,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 // New parameters are collected here and appended after the loop. Adding to a List
                 // while a foreach enumerates it throws InvalidOperationException.
                 var newParams = new List<XElement>();
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -195,7 +195,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 // New entries are gathered separately, because the loop cannot add to
                 // paramElements while it is enumerating it.
                 var newParams = new List<XElement>();
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -252,7 +252,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Pump model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -293,7 +293,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 // New entries are buffered until the loop ends, because the list is being
                 // enumerated.
                 var newParams = new List<XElement>();
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -331,7 +331,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 LogUtilities.LogInfo("Valve model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
                 var newParams = new List<XElement>();
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 XElement newParameter = null;
 
                 foreach (XElement param in paramElements)
@@ -360,7 +360,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("GMR model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                XNamespace ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                XNamespace ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "Feps"), new XElement(ns + "Value", "1e-13"));
                 paramElements.Insert(0, newParam);
@@ -375,7 +375,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Source model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                XNamespace ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                XNamespace ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "FlowCapacity"),
                     new XElement(ns + "Value", "ValveDynamics"));
@@ -391,7 +391,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Source model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                XNamespace ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                XNamespace ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 bool found = false;
                 foreach (XElement param in paramElements)
@@ -424,7 +424,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Column model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                XNamespace ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                XNamespace ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 foreach (XElement param in paramElements)
                 {
                     var paramValue = (string)param.Element(ns + "Value");
@@ -444,7 +444,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Drum Separator Column model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                XNamespace ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                XNamespace ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 // This is a lazy projection. It throws NullReferenceException if any parameter
                 // lacks a Name element.
@@ -468,7 +468,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("CSTR HXTR model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                XNamespace ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                XNamespace ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = null;
                 // This default is used when neither the Sep nor the Shell StaticHead is present.
@@ -498,7 +498,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Drum model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Geometry.HeadRatio"))
@@ -523,7 +523,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Column model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 
                 XElement newParam = null;
 
@@ -559,7 +559,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Mix/Split model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement insertedStandard = null;
                 XElement insertedStdRunSize = null;
@@ -659,7 +659,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Mix/Split model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -691,7 +691,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Enlarger model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement insertedStandard = null;
                 XElement insertedStd1Size = null;
@@ -775,7 +775,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Pipe model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -808,7 +808,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Pipe/PipeRig model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement insertedStandard = null;
 
@@ -862,7 +862,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Pipe/PipeRig model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -887,7 +887,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("SolarFarm model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newSubModels = null;
                 foreach (XElement param in paramElements)
@@ -917,7 +917,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Flare stack model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -952,7 +952,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Flare stack model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -973,7 +973,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Source model with reaction parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = null;
 
@@ -1005,7 +1005,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("EQR model parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "RxnRateBasis"),
                     new XElement(ns + "Value", "Absolute"));
@@ -1022,7 +1022,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
                 LogUtilities.LogInfo("CNVR model parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "RxnRateBasis"),
                     new XElement(ns + "Value", "Absolute"));
@@ -1038,7 +1038,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("CSTRRxnSet model parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "RxnRateBasis"),
                     new XElement(ns + "Value", "Absolute"));
@@ -1054,7 +1054,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("ColRxnSet model parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "RxnRateBasis"),
                     new XElement(ns + "Value", "Absolute"));
@@ -1070,7 +1070,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Burner model parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "RxnRateBasis"),
                     new XElement(ns + "Value", "Absolute"));
@@ -1087,7 +1087,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Mix/Split model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -1113,7 +1113,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("HX model 'Reactions' parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement parameterReactionSS = null;
                 XElement parameterReactionTS = null;
@@ -1149,7 +1149,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Steam turbine 'Efficiency' parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -1175,7 +1175,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Renewables model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -1202,7 +1202,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Renewables model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -1233,7 +1233,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             var evolutionCutOff = "7.1.0";
             if (IsEvolutionRequired(p, evolutionCutOff))
             {
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 // CritFlowCalc=Ignore is added only when it is absent.
@@ -1251,7 +1251,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             var evolutionCutOff = "7.1.0";
             if (IsEvolutionRequired(p, evolutionCutOff))
             {
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (!paramNames.Contains("CritFlowCalc"))
@@ -1269,7 +1269,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             var evolutionCutOff = "7.2.0";
             if (IsEvolutionRequired(p, evolutionCutOff))
             {
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -1294,7 +1294,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Valve model RFState parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "RFState"),
                     new XElement(ns + "Value", "Single"));
@@ -1312,7 +1312,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 LogUtilities.LogInfo("Column sump configuration parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
                 string sumpConfig = "None";
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -1365,7 +1365,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 LogUtilities.LogInfo("Valve model dplin parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
                 var newParams = new List<XElement>();
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 XElement newParameter = null;
 
                 foreach (XElement param in paramElements)
@@ -1397,7 +1397,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 LogUtilities.LogInfo("Orifice model RFState, VaporPressure, and Cavitation parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
                 var newParams = new List<XElement>();
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParameter = new XElement(ns + "Parameter", new XElement(ns + "Name", "RFState"),
                                     new XElement(ns + "Value", "Single"));
@@ -1454,7 +1454,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Fittings and Cole eps parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Cole.eps"))
@@ -1476,7 +1476,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("CW Enlarger model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 XElement insertedStandard = null;
                 XElement insertedStd1Size = null;
                 XElement insertedStd2Size = null;
@@ -1549,7 +1549,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Process Enlarger model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
                 XElement insertedStandard = null;
                 XElement insertedStd1Size = null;
                 XElement insertedStd2Size = null;
@@ -1618,7 +1618,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Enlarger model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -1651,7 +1651,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Valve model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("LineSize"))
@@ -1692,7 +1692,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Orifice/FlareLib.Valve model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement var in varElements)
                 {
@@ -1717,7 +1717,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Orifice model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Size"))
@@ -1757,7 +1757,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Orifice model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Size"))
@@ -1799,7 +1799,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Column submodel ColValve parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var ColValveSubModels = new[] { "RefluxValve", "RefluxValve2", "VoutValve", "DoutValve", "LoutValve" };
                 foreach (string modelName in ColValveSubModels)
@@ -1838,7 +1838,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Recycle model FlowBasis parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Operation"))
@@ -1870,7 +1870,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Flare Valve parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 // Valves that had a line-sized Cv are switched to a Manual Size.
@@ -1891,7 +1891,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Col CapEx Material parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("CapEx.Internals.MOC"))
@@ -1919,7 +1919,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Source model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Industry"))
@@ -1950,7 +1950,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Source model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("Industry"))
@@ -1978,7 +1978,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("FlareLib Converter model parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "OutletFluid"), new XElement(ns + "Value", "FlareGas"));
                 paramElements.Add(newParam);
@@ -1993,7 +1993,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Controls Select Ports parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 XElement newParam = new XElement(ns + "Parameter", new XElement(ns + "Name", "Ports"), new XElement(ns + "Value", "Fixed"));
                 paramElements.Add(newParam);
@@ -2008,7 +2008,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("HXAC model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 // This is the sentinel for a missing value. Only values strictly greater than it
                 // are treated as present and written back.
@@ -2048,7 +2048,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("HX model variables evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 foreach (XElement param in paramElements)
                 {
@@ -2092,7 +2092,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Recycle model Reactions parameter evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 // Reactions=Ignore is added only when no Reactions parameter exists.
@@ -2244,7 +2244,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             {
                 LogUtilities.LogInfo("Heat Transfer HXCell TubeSideModels and ShellSideModels parameters evolved from {0} to {1}", p.modelVersion, p.libraryVersion);
 
-                var ns = (XNamespace)"http://schemas.example/NextGenSim/Schema2.0.0";
+                var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
                 var paramNames = paramElements.Select(x => x.Element(ns + "Name").Value);
                 if (paramNames.Contains("TubeSideModel"))

@@ -11,7 +11,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         /// Returns true whenever the instance value is non-empty, found or not; the not-found flag
         /// records the lookup result. Empty values return false and leave the flag unchanged.
         /// </summary>
-        public static bool ValidateParametersOfGivenType<T>(IParameter parameter) where T : class
+        public static bool ValidateParametersOfGivenType<T>(this IParameter parameter) where T : class
         {
             var foundParameter = false;
             if (!string.IsNullOrEmpty(parameter.InstanceValue.ToString()))

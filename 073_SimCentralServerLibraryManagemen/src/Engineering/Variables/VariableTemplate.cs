@@ -117,7 +117,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         {
             // Name and Type are read as child elements in this namespace. If either one is
             // missing, the cast gives null.
-            XNamespace ns = "http://vendor.example/NextGenSim/Schema2.0.0";
+            XNamespace ns = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
             string xmlName = (string)element.Element(ns + "Name");
             string xmlType = (string)element.Element(ns + "Type");
             string varType = string.Empty;

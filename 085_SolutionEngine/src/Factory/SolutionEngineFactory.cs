@@ -1,0 +1,37 @@
+using SimCentral.Server.Solver.Interfaces;
+using SolutionEngine.SolutionEngine;
+
+namespace SolutionEngine.Factory
+{
+    /// <summary>
+    /// Makes the solver's variables and equation sets for the models that hand their values and
+    /// equations to the solution engine (the library's variables and parameters).
+    /// </summary>
+    public class SolutionEngineFactory
+    {
+        public static SolutionEngineFactory Instance { get; } = new SolutionEngineFactory();
+
+        public ISolnVariable GetSolnVariable(string name, double value)
+        {
+            return new SolnVariable(name, value);
+        }
+
+        /// <summary>
+        /// A variable holding a text value (an enumeration parameter's choice).
+        /// </summary>
+        public ISolnVariable GetSolnVariable(string name, string value)
+        {
+            return new SolnVariable(name, value);
+        }
+
+        public ISolnVariable GetSolnVariable(string name, double value, double minValue, double maxValue)
+        {
+            return new SolnVariable(name, value, minValue, maxValue);
+        }
+
+        public ISolnEquations GetSolnEquations()
+        {
+            return new SolnEquations();
+        }
+    }
+}
