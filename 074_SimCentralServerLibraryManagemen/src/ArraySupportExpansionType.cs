@@ -23,5 +23,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// Used when vertical and horizontal expansion on an integer.
         /// </summary>
         VectorBasedOnInteger,
+        Auto,
+
+        NotArray = Scalar,
+        ComponentSet = VectorBasedOnComponent,
+        StreamArrayList = VectorBasedOnStreams,
+        IntegerExpression = VectorBasedOnInteger,
     }
 }

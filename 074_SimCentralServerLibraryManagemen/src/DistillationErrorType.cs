@@ -11,6 +11,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         OutOfBoundsError,
         RequiredFieldsError,
         LowerBoundError,
-        HigherBoundError
+        HigherBoundError,
+        Data,
+
+        AboveMaximum = HigherBoundError,
+        BelowMinumum = LowerBoundError,
+        MissingField = RequiredFieldsError,
     }
 }

@@ -6,6 +6,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary>TBP gravity type.</summary>
         Gravity,
         /// <summary>Watson K gravity type.</summary>
-        WatsonK        
+        WatsonK,
+        findGravity,
+        userEntered,
+
+        SpecificGravity = Gravity,
+        WatsonKFactor = WatsonK,
     };
 }

@@ -8,6 +8,8 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// </summary>
     public enum DistillationWarningType
     {
-        GravityOutOfBoundsWarning
+        GravityOutOfBoundsWarning,
+
+        BoundaryWarning = GravityOutOfBoundsWarning,
     }
 }

@@ -10,6 +10,18 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary> Petro type.</summary>
         Petro,
         /// <summary> User type.</summary>
-        User
+        User,
+        CommonComponent,
+        Generic,
+        Liquid,
+        MODIFIED,
+        PetroFraction,
+        Petroleum,
+        Pseudo,
+        Pseudocomponent,
+        Standard,
+        ZALDELIN,
+        phantom,
+        system,
     }
 }

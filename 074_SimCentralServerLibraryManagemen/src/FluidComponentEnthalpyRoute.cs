@@ -9,6 +9,9 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary> Vapor enthalpy route.</summary>
         Vapor,
         /// <summary> Liquid enthalpy route.</summary>
-        Liquid
+        Liquid,
+
+        None = Default,
+        VaporEnthalpyRoute = Vapor,
     }
 }

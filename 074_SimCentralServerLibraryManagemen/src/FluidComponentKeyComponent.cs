@@ -10,6 +10,9 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary> Light Key component.</summary>
         L1Key,
         /// <summary> Heavy Key component.</summary>
-        L2Key
+        L2Key,
+        None,
+
+        NotAKeyComponent = NotKey,
     }
 }

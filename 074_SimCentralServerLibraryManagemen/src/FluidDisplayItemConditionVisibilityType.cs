@@ -10,6 +10,10 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         Disable,
 
         /// <summary>Do not show the Item.</summary>
-        Hide
+        Hide,
+        Default,
+        None,
+        Normal,
+        Visible,
     }
 }

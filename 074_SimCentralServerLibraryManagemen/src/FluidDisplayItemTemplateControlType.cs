@@ -22,6 +22,24 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         // Radio Button Component Type.
         RadioButton,
         // Model Component Type.
-        Model
+        Model,
+        ComboString,
+        DoubleTextBox,
+        GroupBox,
+        IntegerTextBox,
+        LIST,
+        Label,
+        LibraryBank,
+        OnOffSwitch,
+        ProductTable,
+        ReadOnlyTextBox,
+        RealTextBox,
+        SingleSelect,
+        SingleTextBox,
+        String,
+        TextBox,
+
+        RADIO = RadioButton,
+        ModelType = Model,
     }
 }

@@ -157,7 +157,7 @@ namespace SimCentral.Server.Shared
          {
             // Includes the trailing delimiter, e.g. Uom gives "Uom:", matching
             // NamespacePrefix.Uom.
-            return keyNamespace.ToString() + ":";
+            return NameOf(keyNamespace) + ":";
          }
       }
 
@@ -218,13 +218,13 @@ namespace SimCentral.Server.Shared
       public static class NamespacePrefix
       {
          #region Public Members
-         public static readonly String Filter = KeyNamespace.Filter.ToString() + NamespaceDelimiter;
-         public static readonly String Lib = KeyNamespace.Lib.ToString() + NamespaceDelimiter;
-         public static readonly String Role = KeyNamespace.Role.ToString() + NamespaceDelimiter;
-         public static readonly String Sim = KeyNamespace.Sim.ToString() + NamespaceDelimiter;
-         public static readonly String Uom = KeyNamespace.Uom.ToString() + NamespaceDelimiter;
-         public static readonly String Comp = KeyNamespace.Comp.ToString() + NamespaceDelimiter;
-         public static readonly String LongOperation = KeyNamespace.LongOperation.ToString() + NamespaceDelimiter;
+         public static readonly String Filter = NameOf(KeyNamespace.Filter) + NamespaceDelimiter;
+         public static readonly String Lib = NameOf(KeyNamespace.Lib) + NamespaceDelimiter;
+         public static readonly String Role = NameOf(KeyNamespace.Role) + NamespaceDelimiter;
+         public static readonly String Sim = NameOf(KeyNamespace.Sim) + NamespaceDelimiter;
+         public static readonly String Uom = NameOf(KeyNamespace.Uom) + NamespaceDelimiter;
+         public static readonly String Comp = NameOf(KeyNamespace.Comp) + NamespaceDelimiter;
+         public static readonly String LongOperation = NameOf(KeyNamespace.LongOperation) + NamespaceDelimiter;
          #endregion
       }
       public enum KeyNamespace
@@ -236,8 +236,20 @@ namespace SimCentral.Server.Shared
          Sim,
          Uom,
          Comp,
-         LongOperation
+         LongOperation,
+         Ext,
          #endregion
+
+         // Other names the library code gives these namespaces. A name shared by several values
+         // prints as any one of them, so the key's text comes from NameOf.
+         Library = Lib,
+         LibraryNamespace = Lib,
+         RefrigLibraryNamespace = Lib,
+         Repository = Lib,
+         Simulation = Sim,
+         Model = Sim,
+         TopObjectModel = Sim,
+         UomSlate = Uom,
       }
       #endregion
 
@@ -245,5 +257,24 @@ namespace SimCentral.Server.Shared
       #region Public Class properties
       public static readonly Char NamespaceDelimiter = ':';
       #endregion
+
+      /// <summary>
+      /// The namespace's name as keys write it ("Lib", "Sim", ...).
+      /// </summary>
+      public static string NameOf( KeyNamespace keyNamespace )
+      {
+         switch( keyNamespace )
+         {
+            case KeyNamespace.Filter: return nameof( KeyNamespace.Filter );
+            case KeyNamespace.Lib: return nameof( KeyNamespace.Lib );
+            case KeyNamespace.Role: return nameof( KeyNamespace.Role );
+            case KeyNamespace.Sim: return nameof( KeyNamespace.Sim );
+            case KeyNamespace.Uom: return nameof( KeyNamespace.Uom );
+            case KeyNamespace.Comp: return nameof( KeyNamespace.Comp );
+            case KeyNamespace.LongOperation: return nameof( KeyNamespace.LongOperation );
+            case KeyNamespace.Ext: return nameof( KeyNamespace.Ext );
+            default: return keyNamespace.ToString();
+         }
+      }
    }
 }

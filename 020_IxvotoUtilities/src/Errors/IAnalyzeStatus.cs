@@ -60,6 +60,14 @@ namespace Ixvoto.Utilities.Errors
         UnPropagatedFluidTypeError,
         UnPropagatedCurveTypeError,
         UnPropagatedModelTypeError,
+        CanNotDetermineData,
+        Connection,
+        Error,
+        ExternalDllInterfaceHasErrors,
+        Input,
+        Model,
+        Submodel,
+        Warning,
     }
 
     public enum OptimizationSetErrorType

@@ -9,6 +9,8 @@ namespace SimCentral.Server.Solver.Interfaces
         Unknown,
         State,
         Derivative,
-        Differential
+        Differential,
+        Algebraic,
+        Undefined,
     }
 }

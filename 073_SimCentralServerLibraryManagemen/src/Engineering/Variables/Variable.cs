@@ -365,19 +365,19 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         public string FluidTypeLinkVariable
         {
             get => arraySupport.FluidTypeLinkVariable;
-            set => arraySupport.SetupFluidTypeLink(value, ObjectId, LmArraySupport.FluidTypeLink.Default);
+            set => arraySupport.SetupFluidTypeLink(value, ObjectId, LmArraySupport.FluidTypeLink.DefaultValue);
         }
 
         public string FluidTypeLinkVariableMin
         {
             get => arraySupport.FluidTypeLinkVariableMin;
-            set => arraySupport.SetupFluidTypeLink(value, ObjectId, LmArraySupport.FluidTypeLink.Min);
+            set => arraySupport.SetupFluidTypeLink(value, ObjectId, LmArraySupport.FluidTypeLink.MinValue);
         }
 
         public string FluidTypeLinkVariableMax
         {
             get => arraySupport.FluidTypeLinkVariableMax;
-            set => arraySupport.SetupFluidTypeLink(value, ObjectId, LmArraySupport.FluidTypeLink.Max);
+            set => arraySupport.SetupFluidTypeLink(value, ObjectId, LmArraySupport.FluidTypeLink.MaxValue);
         }
 
         public string ValidateAndGetDimensionChoices() => arraySupport.ValidateAndGetDimensionChoices((ILmModelBaseTransitional)Owner, this);
