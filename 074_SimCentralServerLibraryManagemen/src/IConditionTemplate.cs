@@ -15,7 +15,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         // ArgumentList.Item1: UniqueName: Name of the argument (with ":Boss1").
         // ArgumentList.Item2: Type of the argument as defined in above enumeration.
         // ArgumentList.Item3: Token index.
-        List<(string, ArgumentType, short)> ArgumentList { get; set; }
+        List<(string symbol, ArgumentType argumentType, short index)> ArgumentList { get; set; }
         /// <summary>
         /// Evaluates the condition against the argument objects, looked up by unique name.
         /// </summary>

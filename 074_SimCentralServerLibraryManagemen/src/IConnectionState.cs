@@ -21,10 +21,10 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary>
         /// Each tuple pairs an argument name with its token index in the matching expression.
         /// </summary>
-        IReadOnlyList<(string, short)> FromArgumentList { get; }
-        IReadOnlyList<(string, short)> ToArgumentList { get; }
-        IReadOnlyList<(string, short)> StartArgumentList { get; }
-        IReadOnlyList<(string, short)> EndArgumentList { get; }
+        IReadOnlyList<(string argumentParameterName, short argumentParameterIndex)> FromArgumentList { get; }
+        IReadOnlyList<(string argumentParameterName, short argumentParameterIndex)> ToArgumentList { get; }
+        IReadOnlyList<(string argumentParameterName, short argumentParameterIndex)> StartArgumentList { get; }
+        IReadOnlyList<(string argumentParameterName, short argumentParameterIndex)> EndArgumentList { get; }
 
         /// <summary>
         /// Each tuple holds the expression tree and its compiled delegate, so the source can be

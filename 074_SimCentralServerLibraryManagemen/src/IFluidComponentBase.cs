@@ -197,12 +197,12 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// Cache of included components as name and position pairs, kept to work out which
         /// components were added between updates.
         /// </summary>
-        List<(string, int)> IncludedComponentsCache { get; set; }
+        List<(string name, int order)> IncludedComponentsCache { get; set; }
         /// <summary>
         /// Pairs mapping one component index to another, used when components are added, removed or
         /// reordered.
         /// </summary>
-        List<(int, int)> IndexMapping { get; set; }
+        List<(int source, int target)> IndexMapping { get; set; }
         /// <summary>
         /// Current component ordering as indices; it must stay the same length as the component
         /// list it indexes.
@@ -212,7 +212,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// Cache of excluded components as name and position pairs, the counterpart of
         /// IncludedComponentsCache.
         /// </summary>
-        List<(string, int)> ExcludedComponentsCache { get; set; }
+        List<(string name, int order)> ExcludedComponentsCache { get; set; }
 
         /// <summary>
         /// Components of the reduced set, in the order given by ReducedComponentNames.

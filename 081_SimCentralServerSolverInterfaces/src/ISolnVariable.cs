@@ -16,5 +16,27 @@ namespace SimCentral.Server.Solver.Interfaces
         bool IsParameterType { get; set; }
 
         bool IsStale();
+
+        Ixvoto.Utilities.Errors.IAnalyzeStatus NotifyStatus { get; set; }
+
+        string PrimaryKey { get; set; }
+
+        SolverVariableType VarTypeAttribute { get; set; }
+
+        string Precision { get; set; }
+
+        SolvedStatusReason SolvedStatus { get; set; }
+
+        bool Fixable { get; set; }
+
+        bool Freeable { get; set; }
+
+        bool ValueChangedAfterConstruction { get; set; }
+
+        string ParameterDataType { get; set; }
+
+        string ParameterEnumValue { get; set; }
+
+        void SetValueAndRestoreDefaultTracking(double newValue);
     }
 }

@@ -632,5 +632,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
         T IAbstractCondition.GetDescendent<T>(string path) => GetDescendent<T>(path);
 
         #endregion IAbstractCondition explicit members
+
+        // A condition is not a value an equation may use; its expression's errors are the parser's.
+        public bool IsValidPseudoAttributeForEquation(string pseudoAttributeName) => false;
+
+        public string GetValidationErrorMessage() => parserErrorMessage ?? string.Empty;
     }
 }

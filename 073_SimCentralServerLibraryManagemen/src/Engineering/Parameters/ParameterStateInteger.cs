@@ -536,5 +536,16 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
          solverParameter.PrimaryKey = this.parent.PrimaryKey.FullName;
          return solverParameter;
       }
+
+      // Text is not ordered and this parameter is no boolean, so these comparisons are syntax errors.
+      public bool TestGreaterThan(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestGreaterThanOrEqual(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestLessThan(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestLessThanOrEqual(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+       public bool TestBoolean(string expression) => throw new ArgumentException("Parameter must be a boolean");
    }
 }

@@ -106,5 +106,38 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
       public int GetIntValue() => throw new ArgumentException("Parameter must be a integer");
 
       private readonly LmSwitchableValue<string> unitsOfMeasure = new LmSwitchableValue<string>(string.Empty);
+
+      // A parameter without a data type has no value to check, load or compare.
+      InvariantType ILmParameterState.InvariantType { get => InvariantType; set { } }
+
+      public void AssignParameterTypeDefaults() { }
+
+      public void CompileUpdates(ILmParameterState state) { }
+
+      public bool IsValueInDefault() => true;
+
+      public bool IsValueInRange() => true;
+
+      public object LoadFromXmlParameterDataType(System.Xml.Linq.XElement element, System.Xml.Linq.XElement xmlValue, System.Xml.Linq.XNamespace ns, System.Xml.Linq.XElement xmlMaxValue, System.Xml.Linq.XElement xmlMinValue, bool isSimulation) => null;
+
+      public void LoadIntegerMinMaxValue(int? xmlValue, int? xmlMaxValue, int? xmlMinValue) { }
+
+      public void LoadRealMinMaxValue(double? value, double? max, double? min) { }
+
+      public void PreDelete() { }
+
+      public void ProcessRename(ISimObject originator) { }
+
+      public void SetInstanceValue(object value) => InstanceValue = value;
+
+      public bool TestGreaterThan(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestGreaterThanOrEqual(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestLessThan(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestLessThanOrEqual(string expression, string obj) => throw new ArgumentException("Parameter must be a real or an integer");
+
+      public bool TestBoolean(string expression) => throw new ArgumentException("Parameter must be a boolean");
    }
 }

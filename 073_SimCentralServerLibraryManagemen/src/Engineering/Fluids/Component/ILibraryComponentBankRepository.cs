@@ -9,7 +9,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids.Component
         /// Keyed by databank name; component lists are Lazy, so a bank's data loads only when Value
         /// is first read.
         /// </summary>
-        IReadOnlyDictionary<string, (IDatabankInfo DatabankInfo, Lazy<IReadOnlyList<ILibraryComponentInfo>> Data)> Databanks { get; }
+        IReadOnlyDictionary<string, (IDatabankInfo DatabankInfo, Lazy<IReadOnlyList<ILibraryComponentInfo>> LibraryComponents)> Databanks { get; }
         /// <summary>
         /// Settable revision number, so callers can record a change of component data.
         /// </summary>
