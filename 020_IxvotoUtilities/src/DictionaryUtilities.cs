@@ -39,6 +39,25 @@ namespace Ixvoto.Utilities
         {
             return EnumerableUtilities.ToStringNewLineDelimited(label, dictionary.Select(pair => pair.Key + " = " + pair.Value));
         }
+
+        /// <summary>
+        /// Adds the key and value as Dictionary.Add does: a key already present throws ArgumentException.
+        /// </summary>
+        public static void Add<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            if (!dictionary.TryAdd(key, value))
+            {
+                throw new System.ArgumentException("An item with the same key has already been added.", nameof(key));
+            }
+        }
+
+        /// <summary>
+        /// Removes the key, as Dictionary.Remove does; false when it was not there.
+        /// </summary>
+        public static bool Remove<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return dictionary.TryRemove(key, out _);
+        }
     }
 
     public static class EnumerableUtilities

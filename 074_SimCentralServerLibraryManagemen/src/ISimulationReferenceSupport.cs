@@ -13,9 +13,5 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         void AddReferencedBy(long simId, long modelInstanceId, short paramIndex);
 
         void RemoveReferencedBy(long simId, long modelInstanceId, short paramIndex);
-
-        IList<long> GetModelInstancesId(long simulationId);
-
-        bool IsFluidUsedInSimulation();
     }
 }

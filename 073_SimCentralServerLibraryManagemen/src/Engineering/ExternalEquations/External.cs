@@ -248,5 +248,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.ExternalEquations
         T IExternal.GetDescendent<T>(string path) => base.GetDescendent<T>(path);
 
         #endregion
+
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            return new External((LmModelBase)parent, newName, this);
+        }
     }
 }

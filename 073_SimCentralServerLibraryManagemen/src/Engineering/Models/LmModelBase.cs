@@ -14,6 +14,7 @@ using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Engineering.Helps;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
+using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.Shared;
@@ -980,8 +981,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         {
             simulationReferenceSupport.UpdateReference(reason, targetType, objectId);
         }
-
-        public bool IsFluidUsedInSimulation() => simulationReferenceSupport.IsFluidUsedInSimulation();
 
         #endregion
 

@@ -383,5 +383,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             }
         }
         #endregion
+
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            return new ModelType(parent, newName, this, false);
+        }
     }
 }

@@ -1,11 +1,11 @@
-namespace SimCentral.Server.LibraryManagement.Engineering
+namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 {
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
 
     /// <summary>
     /// A visitor over the library's objects: each library object's Accept calls the method for its
-    /// kind. <see cref="Visitors.LmSimObjectVisitor"/> implements every method as a no-op.
+    /// kind. <see cref="LmSimObjectVisitor"/> implements every method as a no-op.
     /// </summary>
     public interface ILmSimObjectVisitor
     {
