@@ -17,6 +17,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Utilities;
 using System.IO.Compression;
+using SimCentral.Server.LibraryManagement.Engineering.Exceptions;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
 using SimCentral.Server.Repository.Interfaces;
 using Logging = Ixvoto.Utilities.Logging;

@@ -11,6 +11,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Resources;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Shared.Plot2D;
+using SimCentral.Shared.Cryptography;
 using SimCentral.Thermo.External.Interfaces;
 using System;
 using System.Collections.Generic;

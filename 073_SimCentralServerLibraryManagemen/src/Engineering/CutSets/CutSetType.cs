@@ -8,6 +8,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using Ixvoto.Utilities.ThermoData;
+using SimCentral.Shared.Cryptography;
 using System.Globalization;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.CutSets {

@@ -15,7 +15,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Thermo.External.Interfaces;
-using ThermoConstants = Thermo.ThermoMethodConstants.Constants;
+using ThermoConstants = Thermo.ThermoMethodConstants;
 using NamedPoint = SimCentral.Server.Shared.NamedPoint;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
@@ -1107,11 +1107,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 					{
 						// Coefficients past the end of the mapping for this equation are not
 						// written.
-						if (index >= ThermoConstants.CpCoefsToHCoefsMapping[property.Equation.Value].Item2.Length)
+						if (index >= ThermoConstants.Constants.CpCoefsToHCoefsMapping[property.Equation.Value].Item2.Length)
 						{
 							continue;
 						}
-						multiplier = ThermoConstants.CpCoefsToHCoefsMapping[property.Equation.Value].Item2[index];
+						multiplier = ThermoConstants.Constants.CpCoefsToHCoefsMapping[property.Equation.Value].Item2[index];
 						// For equation 41 the last coefficient is written without the multiplier.
 						if (property.Equation == 41 && index == property.Coeffs.Count - 1)
 						{

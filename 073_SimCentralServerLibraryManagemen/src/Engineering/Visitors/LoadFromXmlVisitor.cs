@@ -24,7 +24,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Thermo.External.Interfaces;
 using Thermo;
-using ThermoMethodConstants = global::Thermo.ThermoMethodConstants.Constants;
+using ThermoMethodConstants = global::Thermo.ThermoMethodConstants;
 
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
@@ -398,7 +398,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 							var propUnit = (string) element.Attribute("PropUnit");
 							// The unit enum name is the property's prefix followed by the file's
 							// unit text; an unknown combination leaves PropUnit as it was.
-							if (!string.IsNullOrEmpty(propUnit) && Enum.TryParse<PropUnit>(ThermoMethodConstants.PrefixToTemperatureDependentPropertyUOM[overriddenProperty] + propUnit, out var propertyUnit))
+							if (!string.IsNullOrEmpty(propUnit) && Enum.TryParse<PropUnit>(ThermoMethodConstants.Constants.PrefixToTemperatureDependentPropertyUOM[overriddenProperty] + propUnit, out var propertyUnit))
 							{
 								overriddenData.PropUnit = propertyUnit;
 							}
@@ -491,9 +491,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 						// When coefficients are loaded as enthalpy, the index shifted by the
 						// offset must fall inside the Cp-to-H multiplier table; coefficients past
 						// its end are skipped entirely and are not stored with a multiplier of 1.
-						if (index - offset >= ThermoMethodConstants.CpCoefsToHCoefsMapping[overriddenData.Equation.Value].Item2.Length)
+						if (index - offset >= ThermoMethodConstants.Constants.CpCoefsToHCoefsMapping[overriddenData.Equation.Value].Item2.Length)
 							continue;  // Some models don't need this multiplier (with offset removed) different than 1/CnT
-						multiplier = ThermoMethodConstants.CpCoefsToHCoefsMapping[overriddenData.Equation.Value].Item2[index - offset];
+						multiplier = ThermoMethodConstants.Constants.CpCoefsToHCoefsMapping[overriddenData.Equation.Value].Item2[index - offset];
 						// For equation 41 the last coefficient keeps a multiplier of 1.0 even when
 						// the table gives another value.
 						if (overriddenData.Equation == 41 && index == overriddenData.Coeffs.Count)

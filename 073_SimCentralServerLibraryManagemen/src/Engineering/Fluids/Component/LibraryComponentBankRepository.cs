@@ -11,6 +11,9 @@ using Ixvoto.Utilities.Utilities;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids.Component
 {
+    // The library's own Engineering.Utilities namespace hides Ixvoto.Utilities here.
+    using Utilities = Ixvoto.Utilities;
+
     /// <summary>
     /// A single MEF-shared instance builds the databank catalogue once and rebuilds it only after
     /// Reset.
