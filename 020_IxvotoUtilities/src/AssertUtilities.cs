@@ -163,7 +163,7 @@ namespace Ixvoto.Utilities
         }
 
         [ContractAnnotation("value:null => halt")]
-        public static void IsNotNull<T>(T value) where T : class
+        public static void IsNotNull<T>(this T value) where T : class
         {
             IsNotNull(value, "value should not be null");
         }

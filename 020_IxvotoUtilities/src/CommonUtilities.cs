@@ -9,7 +9,7 @@ namespace Ixvoto.Utilities
 {
     public static class CommonUtilities
     {
-        public static T ConvertType<T>(object value)
+        public static T ConvertType<T>(this object value)
         {
             // Parses with the current culture, so "1,5" becomes 1.5 under de-DE.
             return (T)Convert.ChangeType(value, typeof(T), CultureInfo.CurrentCulture);

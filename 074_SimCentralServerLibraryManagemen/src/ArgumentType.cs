@@ -10,5 +10,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         Variable,
         Port,
         Condition,
+        SpecialPseudo,
     }
 }

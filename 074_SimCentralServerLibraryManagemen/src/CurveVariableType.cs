@@ -8,6 +8,8 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     {
         Independent,
         Dependent,
-        Parametric
+        Parametric,
+
+        ParameterVariable = Parametric,
     };
 }

@@ -44,6 +44,8 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         /// <summary>
         /// Mixed Phase of Immiscible components.
         /// </summary>
-        I
+        I,
+
+        None = PHASE_NONE,
     }
 }

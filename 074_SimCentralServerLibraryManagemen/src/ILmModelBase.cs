@@ -11,7 +11,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     /// <summary>
     /// A library model (model template or type) as the server reaches it; <c>LmModelBase</c> and <c>ExtensionModelType</c> implement it.
     /// </summary>
-    public interface ILmModelBase : ISimObject
+    public interface ILmModelBase : ISimObject, IGraphicalContainer
     {
         string Dimension { get; set; }
 
@@ -113,6 +113,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         IConnection AddConnection(string name, string connectionType, RelativeKey connectionFrom, RelativeKey connectionTo);
 
+        IConnection AddConnection(string name, string connectionType);
+
         ILmEquation AddEquation(string name, string formula);
 
         ILmEquation AddEquation(string name, string formula, bool runChecks);
@@ -206,5 +208,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         string UniqueName(string root);
 
         void UpdateFluidTypeAvailability();
+
+        T FindTypeInLibrary<T>(string typeName) where T : class;
+
+        bool HaveSimObjects();
     }
 }

@@ -10,7 +10,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// fluid, curve or model type) and the value, bounds and units that the state of that type
     /// keeps.
     /// </summary>
-    public interface IParameter : ILmCommonForVariableParameter
+    public interface IParameter : ILmCommonForVariableParameter, ISimObjectInConditionExpressions
     {
         LmModelImplementationType Implementation { get; }
 

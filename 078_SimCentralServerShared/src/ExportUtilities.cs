@@ -22,7 +22,7 @@ namespace SimCentral.Server.Shared
         /// Appends "/Informational" to the namespace name, e.g. Schema2Text becomes Schema2Text +
         /// "/Informational".
         /// </summary>
-        public static XNamespace InformationalNamespace(XNamespace ns)
+        public static XNamespace InformationalNamespace(this XNamespace ns)
         {
             return ns.NamespaceName + "/Informational";
         }

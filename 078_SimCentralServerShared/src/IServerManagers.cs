@@ -15,5 +15,7 @@ namespace SimCentral.Server.Shared
         ISimSessionInternal GetSimSession(int sessionId);
 
         IReadOnlyCollection<ISimSessionInternal> GetSimSessions();
+
+        Ixvoto.Utilities.IExperimentalFeatures ExperimentalFeatures { get; }
     }
 }

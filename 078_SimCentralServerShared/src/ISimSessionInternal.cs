@@ -14,5 +14,7 @@ namespace SimCentral.Server.Shared
         string Ping(string p);
 
         string Diagnostics(string options);
+
+        bool IsFeatureLicensedWithThrottle(CalnoRa.Lic.Id prodId, out string userMessage);
     }
 }

@@ -100,7 +100,7 @@ namespace SimCentral.Server.Shared
         /// </summary>
         /// <param name="work">Work that <see cref="SimCentralService"/> must evaluate.</param>
         /// <returns>True if <see paramref="work"/> is a model icon reorder update, false otherwise.</returns>
-        public static bool IsModelIconReorderUpdateInLib(UnitOfWorkMsg work)
+        public static bool IsModelIconReorderUpdateInLib(this UnitOfWorkMsg work)
         {
             bool result = false;
             // Only a library change whose first dirty item is a Model or FluidType carrying a

@@ -86,5 +86,9 @@ namespace SimCentral.Server.Solver.Interfaces
         void SetWarning(bool status, string message);
 
         void SetErrorOnOwners();
+
+        void ClearUnderivableVariables();
+
+        void AddUnderivableVariable(string variableName);
     }
 }

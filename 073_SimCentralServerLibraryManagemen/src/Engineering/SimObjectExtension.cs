@@ -175,5 +175,21 @@ namespace SimCentral.Server.LibraryManagement.Engineering
                 conditionByName.AddReferencedBy(simObject.ObjectId, referenceByType);
             }
         }
+
+        /// <summary>
+        /// The item message that tells the client of the object.
+        /// </summary>
+        public static NextGenServices.Contract.ISimSessionService.Messages.ItemMsg GenerateItemMsg(this ISimObject simObject)
+        {
+            return Visitors.GenerateItemMsgVisitor.GenerateItemMsg(simObject);
+        }
+
+        /// <summary>
+        /// Loads the object from a client's item message; gives how many values were loaded.
+        /// </summary>
+        public static int LoadFrom(this ISimObject simObject, NextGenServices.Contract.ISimSessionService.Messages.ItemMsg itemMsg)
+        {
+            return Visitors.LoadFromItemMsgVisitor.LoadFrom(simObject, itemMsg);
+        }
     }
 }

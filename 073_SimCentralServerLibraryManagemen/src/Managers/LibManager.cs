@@ -448,7 +448,7 @@ namespace SimCentral.Server.LibraryManagement.Managers
 		//a model library with an icon property (i.e., a class) before the png files are all there.
 		private static void WaitForBinFileCreation()
 		{
-			var la = ServiceProvider.Instance.GetService<ILibraryRepository>();
+			var la = ServiceProvider.Instance.GetService<SimCentral.Server.Repository.Interfaces.ILibraryRepository>();
 			// A null completion source means there is no bin file creation to wait for.
 			if (la.IsBinFilesCreated == null)
 				return;
@@ -751,7 +751,7 @@ namespace SimCentral.Server.LibraryManagement.Managers
 			// Repositories are checked with the .simx extension, so a name is refused if either a
 			// library or a simulation already uses it.
 			var newNameWithExt = newName + ".simx";
-			var libRepo = ServiceProvider.Instance.GetService<ILibraryRepository>();
+			var libRepo = ServiceProvider.Instance.GetService<SimCentral.Server.Repository.Interfaces.ILibraryRepository>();
 			var simRepo = ServiceProvider.Instance.GetService<ISimulationRepository>();
 			if (libRepo.Exist(newNameWithExt) || simRepo.Exist(newNameWithExt))
 				throw new ArgumentException("There is already a library or simulation with the name {0}. Please select another name.".FormatWith(newName), "newName");

@@ -45,7 +45,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
         /// <param name="name">Name of the part (must be unique within it's owner).</param>
         /// <param name="fromXml">Indicates the object is being added from an xml document.</param>
         public AssayType(ISimObject owner, string name, bool fromXml = false)
-            : base(owner, name, ItemTypes.Stream | ItemTypes.MixedPhasePropertiesContainer | ItemTypes.AssayPropertiesContainer)
+            : base(owner, name, ItemTypes.AssayType)
         {
             // These defaults (TBP at 101.325 kPa, Celsius, specific gravity, volume light-ends
             // basis) apply only to new assays. Copies take their values from the source instead.
@@ -88,7 +88,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
         /// <param name="name">Name of the part (must be unique within it's owner).</param>
         /// <param name="source">The source to copy values from.</param>
         public AssayType(ISimObject owner, string name, IAssayType source)
-            : base(owner, name, source, ItemTypes.Stream | ItemTypes.MixedPhasePropertiesContainer | ItemTypes.AssayPropertiesContainer)
+            : base(owner, name, source, ItemTypes.AssayType)
         {
             source.ThrowIfNullArgument("The source assayType can't be empty");
 

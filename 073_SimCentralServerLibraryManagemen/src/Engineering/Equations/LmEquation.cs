@@ -135,13 +135,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
                 return;
             }
 
-            ResponseData data;
             try
             {
-                data = FormulaCompiler.BuildExpression(string.Empty, formula);
+                SolnEquation = new SolutionEngine.SolutionEngine.SolnEquation(string.Empty, Name, formula);
             }
             catch (ParserException e)
             {
+                SolnEquation = null;
                 SetParserError(e.Message);
                 return;
             }
@@ -153,9 +153,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
             }
 
             var unknown = new List<string>();
-            foreach (var name in data.VariableMaps.Values.Concat(data.DerVariableNames ?? Enumerable.Empty<string>()).Distinct(StringComparer.OrdinalIgnoreCase))
+            var derivativeNames = SolnEquation.DerNamesInEquation ?? new HashSet<string>();
+            foreach (var name in SolnEquation.VarNamesInEquation.Concat(derivativeNames).Distinct(StringComparer.OrdinalIgnoreCase))
             {
-                if (!Resolve(model, name, data.DerVariableNames != null && data.DerVariableNames.Contains(name)))
+                if (!Resolve(model, name, derivativeNames.Contains(name)))
                 {
                     unknown.Add(name);
                 }

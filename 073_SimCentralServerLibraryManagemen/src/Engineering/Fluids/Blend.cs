@@ -1,6 +1,9 @@
 using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 {
+  // The library's own Engineering.Utilities namespace hides Ixvoto.Utilities.Utilities here.
+  using Utilities = Ixvoto.Utilities.Utilities;
+
   #region Using Directives
 
   using Ixvoto.Utilities;
@@ -56,7 +59,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
     /// <param name="owner">The owner.</param>
     /// <param name="name">The name.</param>
     public Blend(ISimObject owner, string name)
-      : base(owner, name, ItemTypes.NamedItem | ItemTypes.AttributeCollection | ItemTypes.UserFunctionCollection)
+      : base(owner, name, ItemTypes.Blend)
     {
       this.CutSetTypeProvider = new CutSetTypeProvider(this);
       this.thermoSystem = DependencyContainer.ServiceProvider.GetService<IThermoSystem>(DependencyContainer.ServiceProvider.Instance);
@@ -69,7 +72,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
     /// <param name="name">The name.</param>
     /// <param name="source">The source.</param>
     public Blend(ISimObject owner, string name, IBlend source)
-      : base(owner, name, source, ItemTypes.NamedItem | ItemTypes.AttributeCollection | ItemTypes.UserFunctionCollection)
+      : base(owner, name, source, ItemTypes.Blend)
     {
       Utilities.Extensions.ThrowIfNullArgument(source, "The source blend can't be empty");
 

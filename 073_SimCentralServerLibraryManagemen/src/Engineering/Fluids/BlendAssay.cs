@@ -21,7 +21,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         /// <param name="owner">The owner.</param>
         /// <param name="name">The name.</param>
         public BlendAssay(ISimObject owner, string name)
-            : base(owner, name, ItemTypes.BlendAssay | ItemTypes.Lmalc)
+            : base(owner, name, ItemTypes.BlendAssay)
         {
             // A new assay counts at full weight until the client sends another ratio.
             AssayTypeProvider = new AssayTypeProvider(this);
@@ -38,7 +38,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             ISimObject owner,
             string name,
             IBlendAssay source)
-            : base(owner, name, source, ItemTypes.BlendAssay | ItemTypes.Lmalc)
+            : base(owner, name, source, ItemTypes.BlendAssay)
         {
             // The base constructor has already read the source before this check runs, so a null
             // source may fail there first.

@@ -80,7 +80,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Groups
 
         private void UpdateGroupNameInVariables(string oldName, string newName)
         {
-            foreach (var v in ((IModelType)Owner).VariableDictionary)
+            foreach (var v in ((LmModelBase)Owner).VariableDictionary)
             {
                 if(v.Group?.Equals(oldName, System.StringComparison.OrdinalIgnoreCase) == true)
                 {

@@ -35,6 +35,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         /// </summary>
         public enum PortDeclarationConnectionsType
         {
+            None,
             Single,
             Multiple,
         }
@@ -70,7 +71,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         /// Upgrade steps that turn saved variables into parameters when a model is loaded from an
         /// older file.
         /// </summary>
-        public Action<IEnumerable<XElement>, List<XElement>, EvolveArgs> evolveVariablesToParameters;
+        public Action<List<XElement>, List<XElement>, EvolveArgs> evolveVariablesToParameters;
 
         protected LmModelBase(ISimObject owner, string name, LmModelImplementationType implementation, NameKey modelType)
             : base(owner, name, ItemTypes.Model)
@@ -692,7 +693,14 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         public IConditionTemplate AddConditionTemplate(string name) => Kernel.AddConditionTemplate(name);
 
+        public IConditionTemplate AddConditionTemplate(string name, string expression) => Kernel.AddConditionTemplate(name, expression);
+
         public IConnection AddConnection(string name, string connectionType, RelativeKey connectionFrom, RelativeKey connectionTo) => Kernel.AddConnection(name, connectionType, connectionFrom, connectionTo);
+
+        /// <summary>
+        /// A new connection of the type whose ends are yet to be set.
+        /// </summary>
+        public IConnection AddConnection(string name, string connectionType) => Kernel.AddConnection(name, connectionType, null, null);
 
         public IConnection AddInternalConnection(string name, string connectionType, RelativeKey connectionFrom, RelativeKey connectionTo) => Kernel.AddInternalConnection(name, connectionType, connectionFrom, connectionTo);
 

@@ -101,45 +101,45 @@ public static class ModelConnectionMethods
 
     private static bool HasDeletedParameters(UnitOfWorkMsg work)
     {
-        return work?.RemovedItems is not null && work.RemovedItems.Any(wi => wi.ItemType == nameof(Parameter));
+        return work?.RemovedItems is not null && work.RemovedItems.Any(wi => wi.ItemType == "Parameter");
     }
 
     private static bool HasDeletedVariables(UnitOfWorkMsg work)
     {
-        return work?.RemovedItems is not null && work.RemovedItems.Any(wi => wi.ItemType == nameof(Variable));
+        return work?.RemovedItems is not null && work.RemovedItems.Any(wi => wi.ItemType == "Variable");
     }
 
     private static bool HasNewParameters(UnitOfWorkMsg work)
     {
-        return work?.NewItems != null && work.NewItems.Any(wi => wi.ItemType == nameof(Parameter));
+        return work?.NewItems != null && work.NewItems.Any(wi => wi.ItemType == "Parameter");
     }
 
     private static bool HasNewVariables(UnitOfWorkMsg work)
     {
-        return work?.NewItems != null && work.NewItems.Any(wi => wi.ItemType == nameof(Variable));
+        return work?.NewItems != null && work.NewItems.Any(wi => wi.ItemType == "Variable");
     }
 
     private static bool HasRenamedParameters(UnitOfWorkMsg work)
     {
         // A dirty item counts as a rename only when its Strings map carries a "Rename" key; other
         // dirty edits to the same item are ignored.
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == nameof(Parameter) && wi.Strings is not null && wi.Strings.ContainsKey("Rename"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == "Parameter" && wi.Strings is not null && wi.Strings.ContainsKey("Rename"));
     }
 
     private static bool HasRenamedVariables(UnitOfWorkMsg work)
     {
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == nameof(Variable) && wi.Strings is not null && wi.Strings.ContainsKey("Rename"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == "Variable" && wi.Strings is not null && wi.Strings.ContainsKey("Rename"));
     }
 
     private static bool HasRenamedSubmodels(UnitOfWorkMsg work)
     {
         // Submodel renames and model type changes arrive as dirty Model items and are told apart
         // by the "SubmodelName" and "ModelType" keys.
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == nameof(Model) && wi.Strings is not null && wi.Strings.ContainsKey("SubmodelName"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == "Model" && wi.Strings is not null && wi.Strings.ContainsKey("SubmodelName"));
     }
 
     private static bool HasChangedModelType(UnitOfWorkMsg work)
     {
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == nameof(Model) && wi.Strings is not null && wi.Strings.ContainsKey("ModelType"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == "Model" && wi.Strings is not null && wi.Strings.ContainsKey("ModelType"));
     }
 }

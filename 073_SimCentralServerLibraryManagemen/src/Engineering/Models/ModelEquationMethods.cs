@@ -117,12 +117,12 @@ public static class ModelEquationMethods
 
     private static bool HasDeletedVariablesOrParameters(UnitOfWorkMsg work)
     {
-        return work?.RemovedItems is not null && work.RemovedItems.Any(wi => wi.ItemType == nameof(Variable) || wi.ItemType == nameof(Parameter));
+        return work?.RemovedItems is not null && work.RemovedItems.Any(wi => wi.ItemType == "Variable" || wi.ItemType == "Parameter");
     }
 
     private static bool HasNewVariablesOrParameters(UnitOfWorkMsg work)
     {
-        return work?.NewItems != null && work.NewItems.Any(wi => wi.ItemType == nameof(Variable) || wi.ItemType == nameof(Parameter));
+        return work?.NewItems != null && work.NewItems.Any(wi => wi.ItemType == "Variable" || wi.ItemType == "Parameter");
     }
 
     /// <summary>
@@ -131,16 +131,16 @@ public static class ModelEquationMethods
     /// </summary>
     public static bool HasRenamedVariablesOrParameters(UnitOfWorkMsg work)
     {
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => (wi.ItemType == nameof(Variable) || wi.ItemType == nameof(Parameter)) && wi.Strings is not null && wi.Strings.ContainsKey("Rename"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => (wi.ItemType == "Variable" || wi.ItemType == "Parameter") && wi.Strings is not null && wi.Strings.ContainsKey("Rename"));
     }
 
     private static bool HasRenamedSubmodels(UnitOfWorkMsg work)
     {
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == nameof(Model) && wi.Strings is not null && wi.Strings.ContainsKey("SubmodelName"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == "Model" && wi.Strings is not null && wi.Strings.ContainsKey("SubmodelName"));
     }
 
     private static bool HasChangedModelType(UnitOfWorkMsg work)
     {
-        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == nameof(Model) && wi.Strings is not null && wi.Strings.ContainsKey("ModelType"));
+        return work?.DirtyItems is not null && work.DirtyItems.Any(wi => wi.ItemType == "Model" && wi.Strings is not null && wi.Strings.ContainsKey("ModelType"));
     }
 }

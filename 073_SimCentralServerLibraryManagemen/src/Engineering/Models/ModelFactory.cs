@@ -412,5 +412,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       return model;
     }
     #endregion
+
+    /// <summary>
+    /// Creates an empty model of the given kind, with no model type.
+    /// </summary>
+    public static LmModelBase CreateModel(ISimObject owner, String name, LmModelImplementationType implementation)
+    {
+        return CreateModel(owner, name, implementation, null);
+    }
   }
 }

@@ -69,7 +69,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       item.Strings.Add("ClassificationTypes", LmModelBase.ImplementationTypes);
       item.Strings.Add("Direction", model.Direction.ToString());
       item.Strings.Add("DirectionTypes", LmModelBase.DirectionTypes);
-      item.Strings.Add("PortDeclarationConnections", model.PortDeclarationConnections.ToString());
+      item.Strings.Add("PortDeclarationConnections", ((LmModelBase)model).PortDeclarationConnections.ToString());
       item.Strings.Add("PortDeclarationConnectionsTypes", LmModelBase.PortDeclarationConnectionsTypes);
       item.Strings.Add("SubmodelValidationMsg", model.ValidationMsg);
       item.Strings.Add("CanvasBackgroundColor", model.CanvasBackgroundColor);

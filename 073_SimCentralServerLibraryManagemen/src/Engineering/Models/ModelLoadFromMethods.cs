@@ -183,7 +183,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             try
             {
                 var type = (LmModelBase.PortDeclarationConnectionsType)Enum.Parse(typeof(LmModelBase.PortDeclarationConnectionsType), value);
-                model.PortDeclarationConnections = type;
+                ((LmModelBase)model).PortDeclarationConnections = type;
             }
             catch (Exception e)
             {

@@ -108,7 +108,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
           case "CustomMessage":
             UpdateNewCustomMessage(model, msg, list);
             break;
-          case nameof(Group):
+          case "Group":
             ProcessNewGroupMessage(model, msg, list);
             break;
         }
@@ -132,7 +132,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     private static void UpdateNewCustomMessage(ILmModelBase model, ItemMsg itemMsg, List<ItemMsg> newItems)
     {
-      var newObject = model.AddCustomMessageType(itemMsg.Name);
+      var newObject = ((LmModelBase)model).AddCustomMessageType(itemMsg.Name);
       itemMsg.ObjectId = newObject.ObjectId;
       itemMsg.Name = newObject.Name;
       itemMsg.ObjectRevision = newObject.Revision;
@@ -144,7 +144,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     {
       // A connection uses the model template's LastConnectionType when one is set. Any other
       // model, or a template with an empty value, falls back to the Parameter connection type.
-      var connectionType = model is ModelType && !string.IsNullOrEmpty(((ModelType)model).LastConnectionType) ? ((ModelType)model).LastConnectionType : nameof(Parameter);
+      var connectionType = model is ModelType && !string.IsNullOrEmpty(((ModelType)model).LastConnectionType) ? ((ModelType)model).LastConnectionType : "Parameter";
       var newObject = model.AddConnection(itemMsg.Name, connectionType);
       itemMsg.ObjectId = newObject.ObjectId;
       itemMsg.Name = newObject.Name;
@@ -205,7 +205,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     private static void UpdateNewExternalDllInterface(ILmModelBase model, ItemMsg itemMsg, List<ItemMsg> newItems)
     {
-      var test = model.AddExternalDllInterface(itemMsg.Name, string.Empty, string.Empty);
+      var test = ((LmModelBase)model).AddExternalDllInterface(itemMsg.Name, string.Empty, string.Empty);
       itemMsg.ObjectId = test.ObjectId;
       itemMsg.Name = test.Name;
       itemMsg.ObjectRevision = test.Revision;
@@ -608,7 +608,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       else if (!string.IsNullOrEmpty(itemMsg.ModelType))
         modelTemplatePrimaryKey = new PrimaryKey(itemMsg.ModelType);
 
-      var newModel = model.AddModel(itemMsg.Name, modelTemplatePrimaryKey, implementationType);
+      var newModel = ((LmModelBase)model).AddModel(itemMsg.Name, modelTemplatePrimaryKey, implementationType);
       itemMsg.ObjectId = newModel.ObjectId;
       itemMsg.Name = newModel.Name;
       itemMsg.ObjectRevision = newModel.Revision;

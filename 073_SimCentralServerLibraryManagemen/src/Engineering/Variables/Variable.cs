@@ -77,9 +77,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             FluidFlowSpecificationLocked = source.FluidFlowSpecificationLocked;
             DynamicsSpecificationLocked = source.DynamicsSpecificationLocked;
             arraySupport.Dimension = source.Dimension;
-            arraySupport.FluidTypeLinkVariable = source.FluidTypeLinkVariable;
-            arraySupport.FluidTypeLinkVariableMin = source.FluidTypeLinkVariableMin;
-            arraySupport.FluidTypeLinkVariableMax = source.FluidTypeLinkVariableMax;
+            arraySupport.SetupFluidTypeLink(source.FluidTypeLinkVariable, ObjectId, LmArraySupport.FluidTypeLink.DefaultValue);
+            arraySupport.SetupFluidTypeLink(source.FluidTypeLinkVariableMin, ObjectId, LmArraySupport.FluidTypeLink.MinValue);
+            arraySupport.SetupFluidTypeLink(source.FluidTypeLinkVariableMax, ObjectId, LmArraySupport.FluidTypeLink.MaxValue);
             Group = source.Group;
             IsFavorite = source.IsFavorite;
             IsGlobal = source.IsGlobal;
@@ -507,5 +507,20 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             base.Accept(visitor);
             (visitor as ILmSimObjectVisitor)?.VisitVariable(this);
         }
+
+        #region Condition expressions
+
+        /// <summary>
+        /// A variable's value is not known to a library model, so conditions check only that it is
+        /// named properly (VariableTemplate's tests); it has no integer value and no pseudo-attribute an
+        /// equation may use.
+        /// </summary>
+        public bool IsValidPseudoAttributeForEquation(string pseudoAttributeName) => false;
+
+        public string GetValidationErrorMessage() => string.Empty;
+
+        public int GetIntValue() => throw new ArgumentException(Ixvoto.Utilities.Resources.StringResources.SyntaxError);
+
+        #endregion
     }
 }

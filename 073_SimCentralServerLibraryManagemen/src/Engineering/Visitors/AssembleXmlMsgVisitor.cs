@@ -1122,7 +1122,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 
 					// Element names are shifted by startingIndex, e.g. index 0 with startingIndex
 					// 1 gives "c1".
-					var xCoeff = new XElement(ns + "c" + (index + startingIndex), value);
+					var xCoeff = new XElement(ns + ("c" + (index + startingIndex)), value);
 					propertyElement.Add(xCoeff);
 				}
 			}
@@ -1138,7 +1138,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			{
 				var value = property.Coeffs[index];
 
-				var xCoeff = new XElement(ns + "c" + (index + 1), value);
+				var xCoeff = new XElement(ns + ("c" + (index + 1)), value);
 				propertyElement.Add(xCoeff);
 			}
 		}
@@ -1583,19 +1583,19 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 				AssembleXmlMsgElement("Parameters", model.ParameterDictionary);
 				AssembleXmlMsgElement("Conditions", model.ConditionDictionary);
 				AssembleXmlMsgElement("Connections", model.ConnectionDictionary);
-				AssembleXmlMsgElement("Variables", model.VariableDictionary);
+				AssembleXmlMsgElement("Variables", ((LmModelBase)model).VariableDictionary);
 				AssembleXmlMsgElement("Equations", model.EquationDictionary);
-				AssembleXmlMsgElement("Externals", model.ExternalDllInterfaceDictionary);
-				AssembleXmlMsgModelElement("Models", model.ModelTemplateDictionary);
+				AssembleXmlMsgElement("Externals", ((LmModelBase)model).ExternalDllInterfaceDictionary);
+				AssembleXmlMsgModelElement("Models", ((LmModelBase)model).ModelTemplateDictionary);
 
-				if (model.PortTemplateDictionary.Any())
+				if (((LmModelBase)model).PortTemplateDictionary.Any())
 				{
-					AssembleXmlMsgModelElement("Ports", model.PortTemplateDictionary);
+					AssembleXmlMsgModelElement("Ports", ((LmModelBase)model).PortTemplateDictionary);
 					hasPort = true;
 				}
 
 				AssembleXmlMsgElement("Groups", model.GroupsDictionary);
-				AssembleXmlMsgElement("Messages", model.CustomMessageTypeDictionary);
+				AssembleXmlMsgElement("Messages", ((LmModelBase)model).CustomMessageTypeDictionary);
 			}
 
 			AssembleXmlMsgGraphics(model, hasPort);
@@ -1891,9 +1891,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 				var xDirectionVal = new XElement(ns + "Direction", model.Direction);
 				subElement.Add(xDirectionVal);
 			}
-			if (model.PortDeclarationConnections != PortDeclarationConnectionsType.None)
+			if (((LmModelBase)model).PortDeclarationConnections != LmModelBase.PortDeclarationConnectionsType.None)
 			{
-				var xConnectionsVal = new XElement(ns + "Connections", model.PortDeclarationConnections);
+				var xConnectionsVal = new XElement(ns + "Connections", ((LmModelBase)model).PortDeclarationConnections);
 				subElement.Add(xConnectionsVal);
 			}
 		}

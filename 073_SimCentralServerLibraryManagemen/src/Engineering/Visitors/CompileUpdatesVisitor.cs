@@ -133,7 +133,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
                 // The model is a port. Check to see if the submodel name has changed. If so, we need to update the 
                 // update latent flag so custom, validation will perform the needed conversion for the new submodel version
                 // (all updates to all ports are done in one step).
-                LmModelBase submodel = model.FetchSubmodelFromLibrary();
+                LmModelBase submodel = ((LmModelBase)model).FetchSubmodelFromLibrary();
 
                 // Set the submodel last name to which we are merged
                 if (submodel != null && model.OriginalSubmodelLastName != submodel.SubmodelName)

@@ -2928,7 +2928,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 		/// <param name="element">The element.</param>
 		private static void LoadFromXmlPort(ILmModelBase model, XNamespace ns, XContainer element)
 		{
-			ILmReadOnlySimObjectDictionary<LmModelBase> dictionary = model.PortTemplateDictionary;
+			ILmReadOnlySimObjectDictionary<LmModelBase> dictionary = ((LmModelBase)model).PortTemplateDictionary;
 			if (!dictionary.Any())
 			{
 				return;
@@ -3139,7 +3139,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 						// This code path is executed while running NgsHarness. This will also be executed
 						// on the server side if someone creates a new instance model.
 						// parent (model1).Owner will be the Model Object
-						submodelOutput = model1.AddModel(submodel.ModelIdentifyName, modelTypeKey,
+						submodelOutput = ((LmModelBase)model1).AddModel(submodel.ModelIdentifyName, modelTypeKey,
 							implementationType);
 						submodelOutput.SubmodelName = submodel.SubName;
 						submodelOutput.Description = submodel.Description;
