@@ -58,6 +58,14 @@ namespace Ixvoto.Utilities
         {
             return dictionary.TryRemove(key, out _);
         }
+
+        /// <summary>
+        /// The value kept under a key equal to the given one ignoring case, or null.
+        /// </summary>
+        public static string KeysLike(this IReadOnlyDictionary<string, string> dictionary, string key)
+        {
+            return dictionary.FirstOrDefault(pair => string.Equals(pair.Key, key, System.StringComparison.OrdinalIgnoreCase)).Value;
+        }
     }
 
     public static class EnumerableUtilities

@@ -11,7 +11,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     /// <summary>
     /// A library model (model template or type) as the server reaches it; <c>LmModelBase</c> and <c>ExtensionModelType</c> implement it.
     /// </summary>
-    public interface ILmModelBase : ISimObject, IGraphicalContainer
+    public interface ILmModelBase : ISimObject, IGraphicalContainer, IHelpContainer
     {
         string Dimension { get; set; }
 

@@ -87,17 +87,17 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             System.Array.Copy(coeffStatus, CoeffStatus, coeffStatus.Length);
         }
 
-        public void SetOverriddenData(int? equNumber, TempUnit tempUnit, PropUnit propUnit, LogForm log, PropBasis propBasis,
-            double tC, double? tMin, double? tMax, double[] coeffs)
+        public void SetOverriddenData(int? equNumber, TempUnit tempUnit, PropUnit uom, LogForm logs, PropBasis basis,
+            double tc, double? tmin, double? tmax, double[] coeffs)
         {
             Equation = equNumber;
             TempUnit = tempUnit;
-            PropUnit = propUnit;
-            Log = log;
-            Basis = propBasis;
-            TC = tC;
-            TMin = tMin;
-            TMax = tMax;
+            PropUnit = uom;
+            Log = logs;
+            Basis = basis;
+            TC = tc;
+            TMin = tmin;
+            TMax = tmax;
             // Keys are array indexes. Keys beyond the new array's length are not removed, so
             // earlier values remain.
             for (int i = 0; i < coeffs.Length; i++)

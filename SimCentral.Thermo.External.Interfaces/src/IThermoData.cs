@@ -12,7 +12,7 @@ namespace SimCentral.Thermo.External.Interfaces
 
         IEnumerable<(CorrProperty propertyType, string title, int columns)> TempDepPropertyList { get; }
 
-        IEnumerable<string> MethodList { get; }
+        IReadOnlyList<string> MethodList { get; }
 
         (string[] names, string[] casNumbers, int[] attributes, string[] formulas) GetConstantPropertySummary();
 
@@ -22,7 +22,7 @@ namespace SimCentral.Thermo.External.Interfaces
 
         int[] GetDefaultComponentPhase();
 
-        (string[] headerNames, string[] columnDataTypes, string[] thermoMethodHeaders, string[] columnToolTips) GetCompDataTableFormat(string property);
+        (string[] headerNames, ThermoDataType[] columnDataTypes, string[] thermoMethodHeaders, string[] columnToolTips) GetCompDataTableFormat(string property);
 
         (int? equationNumber, TempUnit tempUnit, PropUnit propUnit, LogForm logForm, PropBasis propBasis, double criticalTemperature, double? minimumTemperature, double? maximumTemperature, double[] coefficients,
             (bool equationNumber, bool tempUnit, bool propUnit, bool logForm, bool propBasis, bool criticalTemperature, bool minimumTemperature, bool maximumTemperature, bool[] coefficients) overriddenStatus,
@@ -48,13 +48,13 @@ namespace SimCentral.Thermo.External.Interfaces
 
         (int[] componentIndexes, string[] columnHeadings, string[,] parameterNames, double?[,] values) GetUnaryMethodData(int methodIndex);
 
-        (int[,] componentIndexes, string[] columnHeadings, double?[,] values, bool[,] isUserSet, string[] tooltips) GetAllMethodData(int methodIndex, int parameterIndex);
+        (int[,] ComponentIndexes, string[] ColumnHeadings, double?[,] Values, bool[,] IsUserSet, bool[] IsUomEditable) GetAllMethodData(int methodIndex, int parameterIndex);
 
         (string[] TableHeadings, string[] UOMClasses, string[] Tooltips) GetTableFormat(int methodIndex);
 
-        IEnumerable<string> GetAlphaForms();
+        IEnumerable<int> GetAlphaForms();
 
-        (double[] coefficients, bool[] isCoefficientSet, double[] temperatureLimits, bool[] isLimitSet, string correlationName) GetAlphaFormCorrData(string componentName, ref int datasetNumber);
+        (double[] value, bool[] user, double[] temperatureLimits, bool[] isLimitSet, string correlationName) GetAlphaFormCorrData(string componentName, ref int datasetNumber);
 
         string GetAlphaFormEquation(int datasetNumber);
 

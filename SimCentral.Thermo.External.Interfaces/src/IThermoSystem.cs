@@ -24,6 +24,8 @@ namespace SimCentral.Thermo.External.Interfaces
     {
         void SetBlendData(string basis, int rangeCount, double[] temperatures, int[] numberOfCuts);
 
+        void CreateBlendAssay(string gravityOption, double blendRatio);
+
         void SetBlendAssayDistData(int assayIndex, string distillationType, string basis, int count, double[] percents, double[] temperatures, double pressure);
 
         void SetBlendAssayPropData(int assayIndex, string property, int count, double[] percents, double[] values, double average);

@@ -174,5 +174,9 @@ namespace Ixvoto.Utilities.Logging
         }
 
         public static void LogInfo(Exception exception) => CurrentLogger.WriteLine(exception, LogLevel.Info);
+
+        public static void WriteError<T>(string format, T argument) => WriteError(string.Format(CultureInfo.InvariantCulture, format, argument));
+
+        public static void WriteDebug(string format, params object[] arguments) => WriteDebug(string.Format(CultureInfo.InvariantCulture, format, arguments));
     }
 }

@@ -1099,7 +1099,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
             itemMsg.ObjectRevision = simObject.Revision;
             LoadFromItemMsgVisitor.LoadFrom(simObject, itemMsg);
             AssembleModelItemMessage(simObject, itemMsg);
-            TypeManagers[itemType].ValidateModel(itemMsg, simObject, forceValidate: false);
+            TypeManagers[itemType].ValidateModel(itemMsg, simObject, isCopyNotInstantiate: false);
             TypeManagers[itemType].UpdateReference(this, simObject, Interfaces.SimulationReferenceSupport.PropagationReason.New);
         }
 

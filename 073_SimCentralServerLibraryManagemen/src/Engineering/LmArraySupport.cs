@@ -829,5 +829,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering
         }
 
         #endregion
+
+        /// <summary>
+        /// The dimension choices of the model that holds the array, the array being checked itself.
+        /// </summary>
+        public string ValidateAndGetDimensionChoices() => ValidateAndGetDimensionChoices((ILmModelBaseTransitional)this.parent, (ISimObject)this.parent);
     }
 }

@@ -115,5 +115,9 @@ namespace SimCentral.Server.LibraryManagement.Resources
         public static string ConnectionBetweenScalarVectorVars => ResourceManager.GetString(nameof(ConnectionBetweenScalarVectorVars));
 
         public static string ConnectionBetweenInvalidDimensionedVars => ResourceManager.GetString(nameof(ConnectionBetweenInvalidDimensionedVars));
+
+        public static string ConnectionBetweenComponentsComponentSubset => ResourceManager.GetString(nameof(ConnectionBetweenComponentsComponentSubset));
+
+        public static string ConnectionBetweenTwoDifferentComponentSubsets => ResourceManager.GetString(nameof(ConnectionBetweenTwoDifferentComponentSubsets));
     }
 }

@@ -429,7 +429,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
                 var found = false;
                 // Only the edited matrix is used. Any true cell marks the whole property
                 // overridden, and the flag is never set back to false here.
-                var (_, _, _, edited) = thermoDataInterface.GetAllMethodData(methodIndex, property.OrderId);
+                var (_, _, _, edited, _) = thermoDataInterface.GetAllMethodData(methodIndex, property.OrderId);
                 var numRows = edited.GetLength(0);
                 var numColumns = edited.GetLength(1);
                 for (var i = 0; i < numRows; i++)

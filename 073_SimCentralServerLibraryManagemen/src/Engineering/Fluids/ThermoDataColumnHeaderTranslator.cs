@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Ixvoto.Utilities;
 using SimCentral.Server.Shared;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids

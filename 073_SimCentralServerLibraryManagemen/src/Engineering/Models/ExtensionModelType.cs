@@ -1105,4 +1105,11 @@ public class ExtensionModelType : IModelType, ILmModelBase, IErrors, IHelpContai
 	{
 		throw new NotImplementedException();
 	}
+
+	// Not among the members this stand-in supports.
+	public IConnection AddConnection(string name, string connectionType) => throw new NotImplementedException();
+
+	public void ClearPrimaryKeyCache() => throw new NotImplementedException();
+
+	public T GetDescendent<T>(string path) where T : class, ISimObject => throw new NotImplementedException();
 }

@@ -2596,11 +2596,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         /// <param name="sourceModel">The source model.</param>
         public static void CompileIcons(LmModelBase model, WorkInProgress work, GraphicalContainer sourceModel)
         {
-            LmGraphicalObject sourceIcons;
+            IGraphicalObject sourceIcons;
             if (sourceModel.GraphicalObjectsDictionary.TryGetValue("Icons", out sourceIcons))
             {
                 // Simply Replace the old Icons Object with a new one...blind copy
-                LmGraphicalObject oldIcons;
+                IGraphicalObject oldIcons;
                 if (model.GraphicalObjectsDictionary.TryGetValue("Icons", out oldIcons))
                 {
                     model.GraphicalObjectsDictionary.Remove("Icons");

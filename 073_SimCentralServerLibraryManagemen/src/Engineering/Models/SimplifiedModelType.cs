@@ -12,7 +12,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     /// IModelType view of DimensionExpressionCompiledCode. Every other member throws
     /// NotImplementedException, so pass an instance only to code that keeps to that set.
     /// </summary>
-    public class SimplifiedModelType : Interfaces.ILmModelBaseTransitional
+    public class SimplifiedModelType : Interfaces.ILmModelBaseTransitional, IModelType
     {
         /// <summary>
         /// Both values are stored as given, with no null or empty check. A null modelType reaches
@@ -893,5 +893,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         public System.Collections.Generic.IList<long> GetModelInstancesId(long simulationId) =>
             throw new NotImplementedException();
 
+            // Not among the members this stand-in supports.
+            public Interfaces.IConnection AddConnection(string name, string connectionType) => throw new NotImplementedException();
+
+            public void ClearPrimaryKeyCache() => throw new NotImplementedException();
+
+            public T GetDescendent<T>(string path) where T : class, Shared.ISimObject => throw new NotImplementedException();
     }
 }
