@@ -14,5 +14,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         Outbound = Output,
         Both,
         Auto,
+        In = Input,
     }
 }

@@ -5,10 +5,11 @@ namespace Ixvoto.Utilities.Utilities
     public static partial class Extensions
     {
         /// <summary>
-        /// Hands the object to use and gives it back when use succeeds; when use throws or returns
-        /// false, the object is disposed (and a false result throws InvalidOperationException).
+        /// Hands the object to use and gives it back when use succeeds. When use returns false the
+        /// object is disposed and null comes back (callers read null as "could not be taken into
+        /// use"); when use throws, the object is disposed and the exception goes on.
         /// </summary>
-        public static T DisposeOnlyOnFailure<T>(this T disposable, Func<T, bool> use) where T : IDisposable
+        public static T DisposeOnlyOnFailure<T>(this T disposable, Func<T, bool> use) where T : class, IDisposable
         {
             bool succeeded;
             try
@@ -24,7 +25,7 @@ namespace Ixvoto.Utilities.Utilities
             if (!succeeded)
             {
                 disposable.Dispose();
-                throw new InvalidOperationException(typeof(T).Name + " could not be taken into use.");
+                return null;
             }
 
             return disposable;

@@ -188,8 +188,24 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
                 return false;
             }
 
-            var container = model.FindModel(path.Take(path.Length - 1));
-            if (container == null || !container.TryGetVariable(path[path.Length - 1], out IVariable containerVariable) && !container.TryGetParameter(path[path.Length - 1], out _))
+            var container = model;
+            foreach (var submodelName in path.Take(path.Length - 1))
+            {
+                container = (container.GetChildBySubmodelName(submodelName) ?? TypeOf(container)?.GetChildBySubmodelName(submodelName)) as LmModelBase;
+                if (container == null)
+                {
+                    return false;
+                }
+            }
+
+            IVariable containerVariable = null;
+            var found = false;
+            for (var holder = container; holder != null && !found; holder = TypeOf(holder))
+            {
+                found = holder.TryGetVariable(path[path.Length - 1], out containerVariable) || holder.TryGetParameter(path[path.Length - 1], out _);
+            }
+
+            if (!found)
             {
                 return false;
             }
@@ -202,6 +218,17 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// A submodel or port declared in a library model holds no children of its own: its
+        /// variables, parameters and ports are those of its model type.
+        /// </summary>
+        private static LmModelBase TypeOf(LmModelBase model)
+        {
+            var key = model.ModelTypePrimaryKey;
+            var type = key == null ? null : model.FindTypeInLibrary<LmModelBase>(key.FullName);
+            return ReferenceEquals(type, model) ? null : type;
         }
 
         public bool ClearParserError()

@@ -16,6 +16,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         private const string TypeMustBeSpecified = "Type must be specified.";
 
         /// <summary>
+        /// The session's channel to its clients; the session sets it with the other library
+        /// helpers' channels.
+        /// </summary>
+        public static ICommunication SessionService { get; set; }
+
+        /// <summary>
         /// Validates the submodels and port instances of the model against their types.
         /// </summary>
         public static void Validate(ILmModelBase model)

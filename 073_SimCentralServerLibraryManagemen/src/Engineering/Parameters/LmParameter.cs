@@ -14,7 +14,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
     /// keeps its value, default, bounds and units, answers condition expressions about it and
     /// loads it from XML; a new data type starts a new state with that type's defaults.
     /// </summary>
-    public class LmParameter : LmCommonForVariableParameter, IParameter, ISimObjectInConditionExpressions
+    public class LmParameter : LmCommonForVariableParameter, IParameter, ISimObjectInConditionExpressions, IGroupable
     {
         private readonly Dictionary<long, ReferenceByType> referencedBy = new Dictionary<long, ReferenceByType>();
 
@@ -396,5 +396,15 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             base.Accept(visitor);
             (visitor as ILmSimObjectVisitor)?.VisitParameter(this);
         }
+
+        /// <summary>
+        /// The place, description and expansion of the model group this one belongs to, as the
+        /// client shows them (IGroupable).
+        /// </summary>
+        public int ModelGroupSequenceId { get; set; }
+
+        public string ModelGroupDescription { get; set; }
+
+        public bool GroupIsExpandedByDefault { get; set; }
     }
 }

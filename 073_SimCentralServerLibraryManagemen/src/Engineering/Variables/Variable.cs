@@ -17,7 +17,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
     /// (fixed or calculated) for each simulation mode, an optional dimension, and one data entry
     /// per element, each with its solver variable.
     /// </summary>
-    public abstract class Variable : LmCommonForVariableParameter, IVariable, ILmArraySupport
+    public abstract class Variable : LmCommonForVariableParameter, IVariable, ILmArraySupport, IGroupable
     {
         private readonly List<ILmVariableData> variableDataList = new List<ILmVariableData>();
 
@@ -522,5 +522,15 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         public int GetIntValue() => throw new ArgumentException(Ixvoto.Utilities.Resources.StringResources.SyntaxError);
 
         #endregion
+
+        /// <summary>
+        /// The place, description and expansion of the model group this one belongs to, as the
+        /// client shows them (IGroupable).
+        /// </summary>
+        public int ModelGroupSequenceId { get; set; }
+
+        public string ModelGroupDescription { get; set; }
+
+        public bool GroupIsExpandedByDefault { get; set; }
     }
 }

@@ -1,0 +1,35 @@
+using System.Linq;
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Server.LibraryManagement.Shared.Uom;
+using SimCentral.Server.Shared;
+using Xunit;
+
+namespace SimCentral.Server.LibraryManagement.Tests
+{
+    public class UnitsTests : Session
+    {
+        [Fact]
+        public void StandardSlatesAreListedAndAValueConvertsBetweenTheirUnits()
+        {
+            var slates = ServiceProvider.Instance.GetService<IUomManager>().SlatesWithVariableTypes.ToDictionary(s => s.Name);
+
+            Assert.Equal(new[] { "English", "Metric", "SI" }, slates.Keys.OrderBy(n => n));
+            Assert.True(slates.Values.All(s => s.IsStandardSlate));
+            var english = slates["English"].VariableTypes;
+            var metric = slates["Metric"].VariableTypes;
+            Assert.Equal(14.503773773, UomConverter.Convert(english["Pressure"], metric["Pressure"], 1, "Pressure"), 6);
+            Assert.Equal(212, UomConverter.Convert(english["Temperature"], metric["Temperature"], 100, "Temperature"), 9);
+        }
+
+        [Fact]
+        public void VariableTypesAreListedWithTheirUnits()
+        {
+            var types = SystemVariableTypes.VariableTypes;
+
+            Assert.Equal(new[] { "MassFlow", "Pressure", "Temperature", "Time" }, types.Keys.OrderBy(n => n));
+            Assert.Equal("kPa", types["Pressure"].InternalUnit);
+            Assert.Equal("Mass Flow", types["MassFlow"].DisplayName);
+            Assert.Equal(new[] { "K", "C", "F", "R" }, types["Temperature"].UomDisplayUnits.Select(u => u.Name));
+        }
+    }
+}
