@@ -39,6 +39,33 @@ namespace Ixvoto.Utilities
         {
             return EnumerableUtilities.ToStringNewLineDelimited(label, dictionary.Select(pair => pair.Key + " = " + pair.Value));
         }
+
+        /// <summary>
+        /// Adds the key and value as Dictionary.Add does: a key already present throws ArgumentException.
+        /// </summary>
+        public static void Add<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            if (!dictionary.TryAdd(key, value))
+            {
+                throw new System.ArgumentException("An item with the same key has already been added.", nameof(key));
+            }
+        }
+
+        /// <summary>
+        /// Removes the key, as Dictionary.Remove does; false when it was not there.
+        /// </summary>
+        public static bool Remove<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return dictionary.TryRemove(key, out _);
+        }
+
+        /// <summary>
+        /// The value kept under a key equal to the given one ignoring case, or null.
+        /// </summary>
+        public static string KeysLike(this IReadOnlyDictionary<string, string> dictionary, string key)
+        {
+            return dictionary.FirstOrDefault(pair => string.Equals(pair.Key, key, System.StringComparison.OrdinalIgnoreCase)).Value;
+        }
     }
 
     public static class EnumerableUtilities

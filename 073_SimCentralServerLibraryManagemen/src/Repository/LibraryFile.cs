@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using SimCentral.Server.LibraryManagement.Engineering;
-using SimCentral.Server.LibraryManagement.Engineering.Exceptions;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
@@ -18,6 +17,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Utilities;
 using System.IO.Compression;
+using SimCentral.Server.LibraryManagement.Engineering.Exceptions;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
 using SimCentral.Server.Repository.Interfaces;
 using Logging = Ixvoto.Utilities.Logging;

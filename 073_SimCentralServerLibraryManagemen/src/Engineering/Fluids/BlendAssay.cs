@@ -1,13 +1,11 @@
 namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 {
     using System.Linq;
-    using Core;
     using Interfaces;
     using Ixvoto.Utilities.Utilities;
     using Resources;
     using SimCentral.Server.LibraryManagement.Engineering.Assays;
     using SimCentral.Server.LibraryManagement.Engineering.Visitors;
-    using SimCentral.Server.LibraryManagement.Framework;
     using SimCentral.Server.Shared;
 
     /// <summary>
@@ -23,7 +21,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         /// <param name="owner">The owner.</param>
         /// <param name="name">The name.</param>
         public BlendAssay(ISimObject owner, string name)
-            : base(owner, name, ItemTypes.BlendAssay | ItemTypes.Lmalc)
+            : base(owner, name, ItemTypes.BlendAssay)
         {
             // A new assay counts at full weight until the client sends another ratio.
             AssayTypeProvider = new AssayTypeProvider(this);
@@ -40,7 +38,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             ISimObject owner,
             string name,
             IBlendAssay source)
-            : base(owner, name, source, ItemTypes.BlendAssay | ItemTypes.Lmalc)
+            : base(owner, name, source, ItemTypes.BlendAssay)
         {
             // The base constructor has already read the source before this check runs, so a null
             // source may fail there first.

@@ -23,8 +23,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     using Ixvoto.Math.Graph;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Errors;
-    using Ixvoto.Utilities.Utilities.Extensions;
-    using Ixvoto.Utilities.Utilities.ObservableCollectionExtensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
 
     /// <summary>
     /// This class is code that is executed by the library manager before sending updated information  down to the simulation engine.
@@ -2597,11 +2596,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         /// <param name="sourceModel">The source model.</param>
         public static void CompileIcons(LmModelBase model, WorkInProgress work, GraphicalContainer sourceModel)
         {
-            LmGraphicalObject sourceIcons;
+            IGraphicalObject sourceIcons;
             if (sourceModel.GraphicalObjectsDictionary.TryGetValue("Icons", out sourceIcons))
             {
                 // Simply Replace the old Icons Object with a new one...blind copy
-                LmGraphicalObject oldIcons;
+                IGraphicalObject oldIcons;
                 if (model.GraphicalObjectsDictionary.TryGetValue("Icons", out oldIcons))
                 {
                     model.GraphicalObjectsDictionary.Remove("Icons");

@@ -4,7 +4,6 @@ using SimCentral.Server.Shared;
 using System;
 using System.Linq;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.FastComponentModel.Extensions;
 using Ixvoto.Utilities.Logging;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Models
@@ -184,7 +183,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             try
             {
                 var type = (LmModelBase.PortDeclarationConnectionsType)Enum.Parse(typeof(LmModelBase.PortDeclarationConnectionsType), value);
-                model.PortDeclarationConnections = type;
+                ((LmModelBase)model).PortDeclarationConnections = type;
             }
             catch (Exception e)
             {

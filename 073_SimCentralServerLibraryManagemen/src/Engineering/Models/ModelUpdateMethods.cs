@@ -6,16 +6,11 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Engineering.CustomMessages;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
-using SimCentral.Server.LibraryManagement.Engineering.SimCalc;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Utilities;
-using SimCentral.Thermo.External.Interfaces.FluidDefinition;
-using SimCentral.Thermo.External.Interfaces.PropertyFramework;
-using SimCentral.Thermo.External.Interfaces.Services;
-using SimCentral.Thermo.External.Interfaces.Utilities.Collections.Generic;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Models
 {
@@ -113,7 +108,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
           case "CustomMessage":
             UpdateNewCustomMessage(model, msg, list);
             break;
-          case nameof(Group):
+          case "Group":
             ProcessNewGroupMessage(model, msg, list);
             break;
         }
@@ -137,7 +132,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     private static void UpdateNewCustomMessage(ILmModelBase model, ItemMsg itemMsg, List<ItemMsg> newItems)
     {
-      var newObject = model.AddCustomMessageType(itemMsg.Name);
+      var newObject = ((LmModelBase)model).AddCustomMessageType(itemMsg.Name);
       itemMsg.ObjectId = newObject.ObjectId;
       itemMsg.Name = newObject.Name;
       itemMsg.ObjectRevision = newObject.Revision;
@@ -149,7 +144,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     {
       // A connection uses the model template's LastConnectionType when one is set. Any other
       // model, or a template with an empty value, falls back to the Parameter connection type.
-      var connectionType = model is ModelType && !string.IsNullOrEmpty(((ModelType)model).LastConnectionType) ? ((ModelType)model).LastConnectionType : nameof(Parameter);
+      var connectionType = model is ModelType && !string.IsNullOrEmpty(((ModelType)model).LastConnectionType) ? ((ModelType)model).LastConnectionType : "Parameter";
       var newObject = model.AddConnection(itemMsg.Name, connectionType);
       itemMsg.ObjectId = newObject.ObjectId;
       itemMsg.Name = newObject.Name;
@@ -210,7 +205,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     private static void UpdateNewExternalDllInterface(ILmModelBase model, ItemMsg itemMsg, List<ItemMsg> newItems)
     {
-      var test = model.AddExternalDllInterface(itemMsg.Name, string.Empty, string.Empty);
+      var test = ((LmModelBase)model).AddExternalDllInterface(itemMsg.Name, string.Empty, string.Empty);
       itemMsg.ObjectId = test.ObjectId;
       itemMsg.Name = test.Name;
       itemMsg.ObjectRevision = test.Revision;
@@ -613,7 +608,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       else if (!string.IsNullOrEmpty(itemMsg.ModelType))
         modelTemplatePrimaryKey = new PrimaryKey(itemMsg.ModelType);
 
-      var newModel = model.AddModel(itemMsg.Name, modelTemplatePrimaryKey, implementationType);
+      var newModel = ((LmModelBase)model).AddModel(itemMsg.Name, modelTemplatePrimaryKey, implementationType);
       itemMsg.ObjectId = newModel.ObjectId;
       itemMsg.Name = newModel.Name;
       itemMsg.ObjectRevision = newModel.Revision;
