@@ -92,7 +92,7 @@ namespace SimCentral.Client.DataServices
         /// Boolean and double item messages are ignored for this item type; both overrides are
         /// intentionally empty.
         /// </summary>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg) { }
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg) { }
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg) { }
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg) { }
     }
 }

@@ -226,12 +226,12 @@ namespace SimCentral.Client.DataConnector.Model.Model
         /// Tag mappings are only updated through ParseEntity, so the typed dirty-item paths always
         /// throw.
         /// </summary>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             throw new NotSupportedException();
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             throw new NotSupportedException();
         }

@@ -12,12 +12,13 @@ namespace SimCentral.Client.DataServices.DataAccess
     using System.Threading.Tasks;
     using System.Reflection;
     using System.Diagnostics;
-    using Ixvoto.Utilities.AppSettingsManager;
+    using static Ixvoto.Utilities.AppSettingsManager;
     using System.ComponentModel.Composition;
     using System.Windows.Threading;
     using JetBrains.Annotations;
     using NextGenServices.Proxy.ISimSessionService;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
 
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;

@@ -5,10 +5,11 @@ using System.Linq;
 using System.ServiceModel;
 using Ixvoto.Utilities.Logging;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Exceptions;
 using static Ixvoto.Utilities.Logging.LogUtilities;
-using CommandFaultException = NextGenServices.Proxy.ISimSessionService.SimSessionService.CommandFault;
+using CommandFaultException = NextGenServices.Contract.ISimSessionService.Messages.CommandFault;
 using SimSessionProxy = NextGenServices.Proxy.ISimSessionService.SimSessionService.ISimSession;
 
 namespace SimCentral.Client.DataServices.DataAccess

@@ -73,7 +73,7 @@ namespace SimCentral.Client.DataServices.DataAccess
 
             // The item carries the operation name as its type and the simulation name as its
             // identity; null parameter dictionaries are passed through as they are.
-            SimSessionService.ItemMsg extensionMsg = new SimSessionService.ItemMsg {
+            Messages.ItemMsg extensionMsg = new Messages.ItemMsg {
                 ItemType = extensionType,
                 Name = relatedSimulation.Name,
                 ObjectRevision = -1,
@@ -118,7 +118,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <returns>
         /// The task.
         /// </returns>
-        public static async Task<SimSessionService.ItemMsg> PostExtensionUoW(this IClientDataAccess clientDataAccess,
+        public static async Task<Messages.ItemMsg> PostExtensionUoW(this IClientDataAccess clientDataAccess,
             string extensionType,
             ISimulation relatedSimulation,
             Dictionary<string, string> strings = null,
@@ -129,7 +129,7 @@ namespace SimCentral.Client.DataServices.DataAccess
             // The pair is created before anything is sent, so a result posted by the server has a
             // pending task it can complete.
             long operationId;
-            Task<SimSessionService.ItemMsg> operationTask;
+            Task<Messages.ItemMsg> operationTask;
             
             (operationId, operationTask) = clientDataAccess.UOWLongOperation.CreateLongOperationTask();
 
@@ -148,7 +148,7 @@ namespace SimCentral.Client.DataServices.DataAccess
             // overwritten.
             strings["LongOperationId"] = operationId.ToString(CultureInfo.InvariantCulture);
 
-            SimSessionService.ItemMsg extensionMsg = new SimSessionService.ItemMsg {
+            Messages.ItemMsg extensionMsg = new Messages.ItemMsg {
                 ItemType = extensionType,
                 Name = relatedSimulation.Name,
                 ObjectRevision = -1,
@@ -208,7 +208,7 @@ namespace SimCentral.Client.DataServices.DataAccess
             // identity.
             var uow = relatedLibrary.CreateUowMsg();
 
-            SimSessionService.ItemMsg extensionMsg = new SimSessionService.ItemMsg {
+            Messages.ItemMsg extensionMsg = new Messages.ItemMsg {
                 ItemType = extensionType,
                 Name = relatedLibrary.PrimaryKey,
                 ObjectRevision = -1,

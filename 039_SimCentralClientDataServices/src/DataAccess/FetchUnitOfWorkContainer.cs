@@ -7,7 +7,8 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Exceptions;
 using SimCentral.Client.DataServices.Interfaces;
-using static NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.DataServices.DataAccess
 {

@@ -26,7 +26,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// Called when the list of slates has been received.
         /// </summary>
         /// <param name="msg">The message.</param>
-        void OnListSlates(Sim.AvailableSlatesMsg msg);
+        void OnListSlates(Messages.AvailableSlatesMsg msg);
 
         /// <summary>
         /// Executed on client after CloseSim call gets executed on server.
@@ -39,7 +39,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         /// <param name="msg">Message about sim opening process.</param>
         /// <param name="isNewSim">Whether the opened simulation is a new one.</param>
-        void OnOpenSim(Sim.SimulationMsg msg, bool isNewSim);
+        void OnOpenSim(Messages.SimulationMsg msg, bool isNewSim);
 
         /// <summary>
         /// Executed on client after DeleteSim call gets executed on server.
@@ -53,7 +53,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <param name="msg">Simulation message.</param>
         /// <param name="oldName">Name of the copied simulation.</param>
         /// <param name="newName">New name for Sim object</param>
-        void OnCopySim(Sim.SimulationMsg msg, string oldName, string newName);
+        void OnCopySim(Messages.SimulationMsg msg, string oldName, string newName);
 
         /// <summary>
         /// Executed on client after MovSim call executed on server
@@ -73,29 +73,29 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <param name="msg">Export library message.</param>
         /// <param name="exportPath">Path to where export should be created.</param>
         /// <param name="pendingTask">Task completed when the export finishes.</param>
-        void OnExportLibrary(Sim.ExportLibraryMsg msg, string exportPath, TaskCompletionSource<bool> pendingTask);
+        void OnExportLibrary(Messages.ExportLibraryMsg msg, string exportPath, TaskCompletionSource<bool> pendingTask);
 
         /// <summary>
         /// Executed when a library is exported.
         /// </summary>
         /// <param name="msg">Export library message.</param>
         /// <param name="pendingTask">Task completed with the exported stream.</param>
-        void OnExportLibrary(Sim.ExportLibraryMsg msg, TaskCompletionSource<Stream> pendingTask);
+        void OnExportLibrary(Messages.ExportLibraryMsg msg, TaskCompletionSource<Stream> pendingTask);
 
         /// <summary>
         /// Executed when a simultion is exported.
         /// </summary>
         /// <param name="msg">Export msg.</param>
         /// <param name="exportPath">Path to where export should be created.</param>
-        void OnExportSim(Sim.ExportSimulationMsg msg, string exportPath, bool deflateStream, TaskCompletionSource<ExportError> pendingTask);
+        void OnExportSim(Messages.ExportSimulationMsg msg, string exportPath, bool deflateStream, TaskCompletionSource<ExportError> pendingTask);
 
         /// <summary>
         /// Executed after a import attempt on the server.
         /// </summary>
         /// <param name="msg">Msg</param>
-        ISimulation OnImportSim(Sim.ImportSimulationMsg msg);
+        ISimulation OnImportSim(Messages.ImportSimulationMsg msg);
 
-        void OnFetchUnitOfWork(Sim.UnitOfWorkMsg work);
+        void OnFetchUnitOfWork(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// Executed after UnitOfWork changes made on the server.
@@ -113,17 +113,17 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// Handles each queued server unit-of-work message when the container pumps messages to the
         /// UI thread.
         /// </summary>
-        void OnCallbackUnitOfWork(Sim.UnitOfWorkMsg work);
+        void OnCallbackUnitOfWork(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// Executed after VariableType list returned form server
         /// </summary>
-        void OnListVariableTypes(Sim.AvailableVariableTypesMsg msg);
+        void OnListVariableTypes(Messages.AvailableVariableTypesMsg msg);
 
         /// <summary>
         /// Handler for Role Server msg
         /// </summary>
-        void OnListRoles(Sim.AvailableRolesMsg msg);
+        void OnListRoles(Messages.AvailableRolesMsg msg);
 
         /// <summary>
         /// Receives the token that the server returns for a copy of a sim object.
@@ -134,13 +134,13 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// Executed after load help is called.
         /// </summary>
         /// <param name="msg">Load help message.</param>
-        void OnLoadHelp(Sim.LoadHelpMsg msg);
+        void OnLoadHelp(Messages.LoadHelpMsg msg);
 
         /// <summary>
         /// Executed after save help is called.
         /// </summary>
         /// <param name="msg">Save help message.</param>
-        void OnSaveHelp(Sim.SaveHelpMsg msg);
+        void OnSaveHelp(Messages.SaveHelpMsg msg);
 
         /// <summary>
         /// Signal Model Loaded
@@ -151,12 +151,12 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// The export result, as a stream, is delivered by completing the given task source.
         /// </summary>
-        void OnExportSimObject(Sim.ExportSimObjectMsg exportSimObjectMsg, TaskCompletionSource<Stream> tsc);
+        void OnExportSimObject(Messages.ExportSimObjectMsg exportSimObjectMsg, TaskCompletionSource<Stream> tsc);
 
         /// <summary>
         /// Executed after ImportSimObject is called.
         /// </summary>
         /// <param name="importSimObjectMsg">ImportSimObject Msg.</param>
-        void OnImportSimObject(Sim.ImportSimObjectMsg importSimObjectMsg, TaskCompletionSource<bool> tsc);
+        void OnImportSimObject(Messages.ImportSimObjectMsg importSimObjectMsg, TaskCompletionSource<bool> tsc);
     }
 }

@@ -14,6 +14,6 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// The help bytes are sent together with the given unit of work.
         /// </summary>
-        void SaveHelp(string libraryName, string modelName, IEnumerable<byte> content, Sim.UnitOfWorkMsg uow);
+        void SaveHelp(string libraryName, string modelName, IEnumerable<byte> content, Messages.UnitOfWorkMsg uow);
     }
 }

@@ -8,7 +8,7 @@ namespace SimCentral.Client.DataServices.DataAccess
     /// </summary>
     public interface IUOWLongOperation
     {
-        (long operationId, Task<Sim.ItemMsg> result) CreateLongOperationTask();
-        void ProcessLongOperation(long operationId, Sim.UnitOfWorkMsg work);
+        (long operationId, Task<Messages.ItemMsg> result) CreateLongOperationTask();
+        void ProcessLongOperation(long operationId, Messages.UnitOfWorkMsg work);
     }
 }

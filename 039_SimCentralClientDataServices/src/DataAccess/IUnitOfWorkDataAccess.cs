@@ -23,33 +23,33 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// Just send the uow to the server with Undo/Redo off
         /// </summary>
-        Task UpdateUnitOfWork(Sim.UnitOfWorkMsg work);
+        Task UpdateUnitOfWork(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// Send the uow to the server and notify that it is undo/redo-able.
         /// </summary>
-        Task<bool> UpdateUndoRedo(Sim.UnitOfWorkMsg work);
+        Task<bool> UpdateUndoRedo(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// Send the uow to the server without recording into history log
         /// </summary>
-        void UpdateUnitOfWorkWithoutLogMessage(Sim.UnitOfWorkMsg work);
+        void UpdateUnitOfWorkWithoutLogMessage(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// Discards the results held for a handle once its callbacks have run.
         /// </summary>
         void ClearUnitOfWorkResults(int handle);
 
-        void CopySimObject(Sim.UnitOfWorkMsg work);
+        void CopySimObject(Messages.UnitOfWorkMsg work);
 
-        void PasteSimObject(Sim.UnitOfWorkMsg work);
+        void PasteSimObject(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// The dictionary holds the copied records, keyed by string.
         /// </summary>
-        Task<Dictionary<string, string>> CopyRecords(Sim.UnitOfWorkMsg work);
+        Task<Dictionary<string, string>> CopyRecords(Messages.UnitOfWorkMsg work);
 
-        Task PasteRecords(Sim.UnitOfWorkMsg work);
+        Task PasteRecords(Messages.UnitOfWorkMsg work);
 
         /// <summary>
         /// specSet picks which specification set's variables are returned.

@@ -8,13 +8,13 @@ namespace SimCentral.Client.DataServices.DataAccess
     /// </summary>
     public interface IUnitOfWorkMessageContainer
     {
-        void Add(Sim.UnitOfWorkMsg message);
+        void Add(Messages.UnitOfWorkMsg message);
 
         /// <summary>
         /// Both overloads empty the queue, calling the handler once per message in arrival order.
         /// </summary>
         void PumpMessagesToUiThread(IClientCallbacks callback);
-        void PumpMessagesToUiThread(Action<Sim.UnitOfWorkMsg> callback);
+        void PumpMessagesToUiThread(Action<Messages.UnitOfWorkMsg> callback);
 
         int Count();
     }

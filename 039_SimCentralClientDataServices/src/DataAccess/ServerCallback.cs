@@ -96,7 +96,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                 return;
             }
 
-            SimSessionService.UnitOfWorkMsg message = null; // default value
+            Messages.UnitOfWorkMsg message = null; // default value
             // The start time is taken once. The loop keeps draining messages until there are none
             // left, or for at most 100 ms, so one step cannot stall the caller.
             var endTime = DateTime.Now;
@@ -146,7 +146,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <returns>
         /// <c>true</c> if the message contains an error message from the server; otherwise, <c>false</c>.
         /// </returns>
-        private static bool ContainsErrorMessage(SimSessionService.UnitOfWorkMsg message)
+        private static bool ContainsErrorMessage(Messages.UnitOfWorkMsg message)
         {
             /*********************************************************************************
              * WARNING: As long as this error reporting mechanism is in place, SS MUST 
@@ -167,7 +167,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// This returns null when there are no dirty items; otherwise it returns the first item's
         /// ErrorString, which may itself be null.
         /// </summary>
-        private static string GetErrorString(SimSessionService.UnitOfWorkMsg message)
+        private static string GetErrorString(Messages.UnitOfWorkMsg message)
         {
             /*********************************************************************************
             * WARNING: As long as this error reporting mechanism is in place, SS MUST 
@@ -189,12 +189,12 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <returns>
         /// A message to process; or <c>null</c>.
         /// </returns>
-        private static SimSessionService.UnitOfWorkMsg GetMessage(SimSessionServiceReferenceProxyObject channel)
+        private static Messages.UnitOfWorkMsg GetMessage(SimSessionServiceReferenceProxyObject channel)
         {
             // Communication failures are logged and reported as null rather than thrown, so the
             // polling loop simply stops for this step. Any other exception type propagates to the
             // caller.
-            SimSessionService.UnitOfWorkMsg message = null;
+            Messages.UnitOfWorkMsg message = null;
             try
             {
                 message = channel.CheckCallbackMsg();

@@ -14,7 +14,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// The original fault is kept so callers can read details beyond the message and source.
         /// </summary>
-        private readonly SimSessionService.CommandFault commandFault;
+        private readonly Messages.CommandFault commandFault;
 
         #endregion
 
@@ -23,7 +23,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// Initializes a new instance of the <see cref="ServerCommandFaultException"/> class.
         /// </summary>
-        public ServerCommandFaultException(SimSessionService.CommandFault commandFault)
+        public ServerCommandFaultException(Messages.CommandFault commandFault)
             : base("A command fault occurred (" + commandFault.Message + ", " + commandFault.Source + ").")
         {
             // The base message is built from the fault before this assignment, so a null fault
@@ -43,7 +43,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// Gets the server command fault.
         /// </summary>
-        public SimSessionService.CommandFault ServerCommandFault => commandFault;
+        public Messages.CommandFault ServerCommandFault => commandFault;
 
         /// <summary>
         /// Gets the user message.

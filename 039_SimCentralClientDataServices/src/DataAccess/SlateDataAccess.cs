@@ -21,14 +21,14 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void CreateSlate()
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 NameKey = null,
                 ItemType = "Repository",
                 NewItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         Name = null, 
                         ItemType = "UomSlate",
@@ -46,14 +46,14 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void DeleteSlate(string name)
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 NameKey = null,
                 ItemType = "Repository",
                 RemovedItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         Name = name,
                         ItemType = "UomSlate"
@@ -71,14 +71,14 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void RenameSlate(string key, string slateName, string newSlateName, string clientId)
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 NameKey = null,
                 ItemType = "Uom",
                 DirtyItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         Name = slateName,
                         ItemType = "UomSlate",
@@ -100,13 +100,13 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void CopyUomSlate(string fromSlate, string toSlate)
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 ItemType = "Repository",
                 DirtyItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         Name = fromSlate,
                         ItemType = "UomSlate",
@@ -127,14 +127,14 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void UpdateSlate(string name, string variableType, string unit)
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 NameKey = null,
                 ItemType = "Repository",
                 DirtyItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         // ObjectRevision is always 1 here and in the two methods below. It is
                         // never the slate's current revision.
@@ -158,14 +158,14 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void UpdateSlateString(string name, string key, string value)
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 NameKey = null,
                 ItemType = "Repository",
                 DirtyItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         Name = name,
                         ItemType = "UomSlate",
@@ -186,14 +186,14 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         public void UpdateSlateDoubles(string name, string key, double value, string clientId)
         {
-            var uow = new Sim.UnitOfWorkMsg
+            var uow = new Messages.UnitOfWorkMsg
             {
                 Namespace = "Uom:",
                 NameKey = null,
                 ItemType = "Repository",
                 DirtyItems = new[]
                 {
-                    new Sim.ItemMsg
+                    new Messages.ItemMsg
                     {
                         Name = name,
                         ItemType = "UomSlate",

@@ -20,13 +20,13 @@ namespace SimCentral.Client.DataServices.DataAccess
     public class UOWLongOperation : IUOWLongOperation
     {
 
-        public void ProcessLongOperation(long operationId, Sim.UnitOfWorkMsg work)
+        public void ProcessLongOperation(long operationId, Messages.UnitOfWorkMsg work)
         {
             lock (callbacks)
             {
                 // An id that is unknown, already completed, or never created causes an
                 // ArgumentException. Each id completes exactly once.
-                if (!callbacks.TryGetValue(operationId, out TaskCompletionSource<Sim.ItemMsg> source))
+                if (!callbacks.TryGetValue(operationId, out TaskCompletionSource<Messages.ItemMsg> source))
                 {
                     throw new ArgumentException("operation id is not recognize", nameof(operationId));
                 }
@@ -38,18 +38,18 @@ namespace SimCentral.Client.DataServices.DataAccess
             }
         }
 
-        public (long operationId, Task<Sim.ItemMsg> result) CreateLongOperationTask()
+        public (long operationId, Task<Messages.ItemMsg> result) CreateLongOperationTask()
         {
             lock (callbacks)
             {
                 // Ids start at 1 and only ever go up, so no id is reused while the process runs.
                 long operationId = Interlocked.Increment(ref longOperationId);
-                callbacks[operationId] = new TaskCompletionSource<Sim.ItemMsg>();
+                callbacks[operationId] = new TaskCompletionSource<Messages.ItemMsg>();
                 return (operationId, callbacks[operationId].Task);
             }
         }
 
-        private readonly Dictionary<long, TaskCompletionSource<Sim.ItemMsg>> callbacks = new Dictionary<long, TaskCompletionSource<Sim.ItemMsg>>();
+        private readonly Dictionary<long, TaskCompletionSource<Messages.ItemMsg>> callbacks = new Dictionary<long, TaskCompletionSource<Messages.ItemMsg>>();
         private long longOperationId;
     }
 }

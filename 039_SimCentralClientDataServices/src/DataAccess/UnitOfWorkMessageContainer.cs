@@ -10,17 +10,17 @@ namespace SimCentral.Client.DataServices.DataAccess
     /// </summary>
     public class UnitOfWorkMessageContainer : IUnitOfWorkMessageContainer
     {
-        private readonly ConcurrentQueue<Sim.UnitOfWorkMsg> messages =
-            new ConcurrentQueue<Sim.UnitOfWorkMsg>();
+        private readonly ConcurrentQueue<Messages.UnitOfWorkMsg> messages =
+            new ConcurrentQueue<Messages.UnitOfWorkMsg>();
 
-        public void Add(Sim.UnitOfWorkMsg message)
+        public void Add(Messages.UnitOfWorkMsg message)
         {
             messages.Enqueue(message);
         }
 
         public void PumpMessagesToUiThread(IClientCallbacks callback)
         {
-            Sim.UnitOfWorkMsg message;
+            Messages.UnitOfWorkMsg message;
 
             // The loop keeps draining until the queue is empty. Messages added while the loop runs
             // are delivered in the same pump.
@@ -30,9 +30,9 @@ namespace SimCentral.Client.DataServices.DataAccess
             }
         }
 
-        public void PumpMessagesToUiThread(Action<Sim.UnitOfWorkMsg> callback)
+        public void PumpMessagesToUiThread(Action<Messages.UnitOfWorkMsg> callback)
         {
-            Sim.UnitOfWorkMsg message;
+            Messages.UnitOfWorkMsg message;
 
             while (messages.TryDequeue(out message))
             {

@@ -7,21 +7,21 @@ namespace SimCentral.Client.DataServices.DataMarshaling
         /// <summary>
         /// Applies each typed value map of a dirty item to the client model.
         /// </summary>
-        void ProcessDirtyItemMsgBooleans(Sim.ItemMsg itemMsg);
-        void ProcessDirtyItemMsgDoubles(Sim.ItemMsg itemMsg);
-        void ProcessDirtyItemMsgInts(Sim.ItemMsg itemMsg);
-        void ProcessDirtyItemMsgStrings(Sim.ItemMsg itemMsg);
+        void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg);
+        void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg);
+        void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg);
+        void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg);
 
         /// <summary>
         /// Each method handles one item list of a unit of work, namely clean, dirty, new or
         /// removed.
         /// </summary>
-        void ProcessUnitOfWorkCleanItems(Sim.ItemMsg[] items);
+        void ProcessUnitOfWorkCleanItems(Messages.ItemMsg[] items);
 
-        void ProcessUnitOfWorkDirtyItems(Sim.ItemMsg[] items);
+        void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg[] items);
 
-        void ProcessUnitOfWorkNewItems(Sim.ItemMsg[] items);
+        void ProcessUnitOfWorkNewItems(Messages.ItemMsg[] items);
 
-        void ProcessUnitOfWorkRemovedItems(Sim.ItemMsg[] items);
+        void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items);
     }
 }

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataMarshaling
 {
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
     using System;
 
     /// <summary>

@@ -2,6 +2,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
 {
     using Ixvoto.Utilities;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
     using System;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataMarshaling;

@@ -44,7 +44,7 @@ namespace SimCentral.Client.DataServices.DataModel
     {
       if (ServerFactory.ClientDataModel != null)
       {
-        SimSessionService.UnitOfWorkMsg creationUow = GenerateUowForCreate(objType, modelType, graphicDoubles, graphicStrings, graphicBooleans, null);
+        Messages.UnitOfWorkMsg creationUow = GenerateUowForCreate(objType, modelType, graphicDoubles, graphicStrings, graphicBooleans, null);
 
         if (creationUow != null)
         {
@@ -71,7 +71,7 @@ namespace SimCentral.Client.DataServices.DataModel
       return false;
     }
 
-    public override void ProcessUnitOfWork(SimSessionService.UnitOfWorkMsg work)
+    public override void ProcessUnitOfWork(Messages.UnitOfWorkMsg work)
     {
       base.ProcessUnitOfWork(work);
     }
@@ -80,11 +80,11 @@ namespace SimCentral.Client.DataServices.DataModel
     /// New BlendAssay items get a local object, which takes its current values from the same
     /// message before it is added, so the collection never holds an assay with unset properties.
     /// </summary>
-    public override void ProcessUnitOfWorkNewItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkNewItems(Messages.ItemMsg[] items)
     {
       base.ProcessUnitOfWorkNewItems(items);
 
-      foreach (SimSessionService.ItemMsg item in items)
+      foreach (Messages.ItemMsg item in items)
       {
         if (item.ItemType == @"BlendAssay")
         {
@@ -100,11 +100,11 @@ namespace SimCentral.Client.DataServices.DataModel
     /// object, and FluidType items to the owner, which must then implement IFluidType or the cast
     /// throws.
     /// </summary>
-    public override void ProcessUnitOfWorkDirtyItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg[] items)
     {
       base.ProcessUnitOfWorkDirtyItems(items);
 
-      foreach (SimSessionService.ItemMsg item in items)
+      foreach (Messages.ItemMsg item in items)
       {
         switch (item.ItemType)
         {
@@ -127,11 +127,11 @@ namespace SimCentral.Client.DataServices.DataModel
     /// Only BlendAssay removals are handled here; other removed item types are left to the base
     /// class.
     /// </summary>
-    public override void ProcessUnitOfWorkRemovedItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items)
     {
       base.ProcessUnitOfWorkRemovedItems(items);
 
-      foreach (SimSessionService.ItemMsg item in items)
+      foreach (Messages.ItemMsg item in items)
       {
         if (item.ItemType == @"BlendAssay")
         {
@@ -144,13 +144,13 @@ namespace SimCentral.Client.DataServices.DataModel
     /// Clean items are treated as new, so each BlendAssay in a clean batch is added again; a batch
     /// that repeats an assay already present adds it twice.
     /// </summary>
-    public override void ProcessUnitOfWorkCleanItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkCleanItems(Messages.ItemMsg[] items)
     {
       base.ProcessUnitOfWorkCleanItems(items);
       ProcessUnitOfWorkNewItems(items);
     }
 
-    public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
     {
       Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
     }
@@ -158,12 +158,12 @@ namespace SimCentral.Client.DataServices.DataModel
     /// <summary>
     /// Blends carry no marshaled double properties, so incoming doubles are ignored.
     /// </summary>
-    public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
     {
       //nothing here
     }
 
-    public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgStrings(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);
@@ -258,7 +258,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
-    public Blend(ISimObject owner, SimSessionService.ItemMsg item)
+    public Blend(ISimObject owner, Messages.ItemMsg item)
       : base(owner, item.Name, @"Blend", item)
     {
       // The base call uses item.Name before this check runs, so a null item fails there first.

@@ -71,7 +71,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
-    public BlendAssay(ISimObject owner, SimSessionService.ItemMsg item)
+    public BlendAssay(ISimObject owner, Messages.ItemMsg item)
       : base(owner, @"BlendAssay", item)
     {
     }
@@ -98,7 +98,7 @@ namespace SimCentral.Client.DataServices.DataModel
     #endregion
 
     #region Methods
-    public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
     {
       // The base string handler runs here, not the base boolean one, before the booleans are
       // unmarshaled.
@@ -106,13 +106,13 @@ namespace SimCentral.Client.DataServices.DataModel
       Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
     }
 
-    public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgDoubles(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
     }
 
-    public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgStrings(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);

@@ -348,12 +348,12 @@ namespace SimCentral.Client.DataServices.DataModel
         ErrorMessage = errorMessage;
       }
     }
-    public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
     {
       throw new NotImplementedException();
     }
 
-    public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
     {
       throw new NotImplementedException();
     }

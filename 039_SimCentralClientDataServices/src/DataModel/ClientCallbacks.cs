@@ -61,7 +61,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <param name="msg">The MSG.</param>
         /// <param name="exportPath">The export path.</param>
         /// <param name="pendingTask"></param>
-        public void OnExportLibrary(ISimSessionService.SimSessionService.ExportLibraryMsg msg, string exportPath, TaskCompletionSource<bool> pendingTask)
+        public void OnExportLibrary(Messages.ExportLibraryMsg msg, string exportPath, TaskCompletionSource<bool> pendingTask)
         {
             OnExportExtracted(msg, exportPath, msg.ExportStream, "Export Library status can't be null.", pendingTask);
         }
@@ -71,7 +71,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="msg">The MSG.</param>
         /// <param name="pendingTask"></param>
-        public void OnExportLibrary(ISimSessionService.SimSessionService.ExportLibraryMsg msg, TaskCompletionSource<Stream> pendingTask)
+        public void OnExportLibrary(Messages.ExportLibraryMsg msg, TaskCompletionSource<Stream> pendingTask)
         {
             OnExportExtracted(msg, pendingTask, msg.ExportStream, "Export Library status can't be null.");
         }
@@ -82,12 +82,12 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <param name="msg">The MSG.</param>
         /// <param name="exportPath">The export path.</param>
         /// <param name="deflateStream">Whether to decompress or not</param>
-        public void OnExportSim(ISimSessionService.SimSessionService.ExportSimulationMsg msg, string exportPath, bool deflateStream, TaskCompletionSource<ExportError> action)
+        public void OnExportSim(Messages.ExportSimulationMsg msg, string exportPath, bool deflateStream, TaskCompletionSource<ExportError> action)
         {
             try
             {
                 AssertUtilities.IsNotNull(msg, "Export Simulation status can't be null.");
-                if (msg.CommandStatus == NextGenServices.Proxy.ISimSessionService.SimSessionService.ExportSimulationMsg.CmdStatus.Success)
+                if (msg.CommandStatus == Messages.ExportSimulationMsg.CmdStatus.Success)
                 {
                     if (!deflateStream)
                     {
@@ -116,7 +116,7 @@ namespace SimCentral.Client.DataServices.DataModel
                     // here.
                     LogUtilities.LogInfo("Export simulation unsuccessful as the message stream received from server is null.");
                     //Error returned from server
-                    if (msg.CommandStatus == ISimSessionService.SimSessionService.ExportSimulationMsg.CmdStatus.TooLarge)
+                    if (msg.CommandStatus == Messages.ExportSimulationMsg.CmdStatus.TooLarge)
                     {
                         action?.SetResult(ExportError.TooLarge);
                     }
@@ -297,7 +297,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="msg">The MSG.</param>
         /// <returns>Imported simulation.</returns>
-        public virtual ISimulation OnImportSim(ISimSessionService.SimSessionService.ImportSimulationMsg msg)
+        public virtual ISimulation OnImportSim(Messages.ImportSimulationMsg msg)
         {
             if (msg == null)
             {
@@ -323,7 +323,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="msg">The MSG</param>
         /// <param name="simM">The Simulation Object</param>
-        private void SetImportedSimulationProperties(ISimSessionService.SimSessionService.ImportSimulationMsg msg, Simulation simM)
+        private void SetImportedSimulationProperties(Messages.ImportSimulationMsg msg, Simulation simM)
         {
             // The simulation is added to OpenSims before its unit of work is fetched, so results
             // arriving for it can be matched against the open list.
@@ -365,7 +365,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Simulation is not created and a UI notification is sent with the list of missing libraries
         /// </summary>
         /// <param name="msg">The MSG.</param>
-        public void OnOpenSim(ISimSessionService.SimSessionService.SimulationMsg msg, bool isNewSim)
+        public void OnOpenSim(Messages.SimulationMsg msg, bool isNewSim)
         {
             if (msg == null)
             {
@@ -399,7 +399,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="msg">Simulation message msg value</param>
         /// <param name="simM">The SimM.</param>
-        private void SetSimulationProperties(ISimSessionService.SimSessionService.SimulationMsg msg, Simulation simM)
+        private void SetSimulationProperties(Messages.SimulationMsg msg, Simulation simM)
         {
             // Unlike import, the slate is changed before the simulation is added to OpenSims.
             simM.ChangeSlate(new PrimaryKey(msg.CurrentSlateName));
@@ -424,7 +424,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Tells the client available slates.
         /// </summary>
         /// <param name="msg">The MSG.</param>
-        public void OnListSlates(ISimSessionService.SimSessionService.AvailableSlatesMsg msg)
+        public void OnListSlates(Messages.AvailableSlatesMsg msg)
         {
             if (msg != null)
             {
@@ -631,7 +631,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Called when [result].
         /// </summary>
         /// <param name="work">The work.</param>
-        public virtual void OnFetchUnitOfWork(ISimSessionService.SimSessionService.UnitOfWorkMsg work)
+        public virtual void OnFetchUnitOfWork(Messages.UnitOfWorkMsg work)
         {
             if (work == null)
             {
@@ -702,7 +702,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Sent to UI by Model. Only 1 of these can be open at a time.
         /// </summary>
         /// <param name="work">The work.</param>
-        public virtual void OnCallbackUnitOfWork(ISimSessionService.SimSessionService.UnitOfWorkMsg work)
+        public virtual void OnCallbackUnitOfWork(Messages.UnitOfWorkMsg work)
         {
             if (LogUtilities.IsDebugEnabled)
             {
@@ -719,7 +719,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Clears the details in UnitOfWork single instance after updating all the UI Dirty Items.
         /// </summary>
         /// <param name="work">The unit of work containing results of server callback message.</param>
-        private static void ClearProcessedUnitOfWork(ISimSessionService.SimSessionService.UnitOfWorkMsg work)
+        private static void ClearProcessedUnitOfWork(Messages.UnitOfWorkMsg work)
         {
             AssertUtilities.IsNotNull(work);
             // Dirty items are dropped only after the whole unit of work has been processed.
@@ -732,7 +732,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <param name="msg">The MSG.</param>
         /// <param name="oldName">The old name.</param>
         /// <param name="newName">The new name.</param>
-        public void OnCopySim(ISimSessionService.SimSessionService.SimulationMsg msg, string oldName, string newName)
+        public void OnCopySim(Messages.SimulationMsg msg, string oldName, string newName)
         {
             // The copy is added only when the source name exists in AllSims; the new entry is
             // created from the name alone, without the message.
@@ -769,7 +769,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Called when [available variable types].
         /// </summary>
         /// <param name="msg">The MSG.</param>
-        public void OnListVariableTypes(ISimSessionService.SimSessionService.AvailableVariableTypesMsg msg)
+        public void OnListVariableTypes(Messages.AvailableVariableTypesMsg msg)
         {
             if (msg == null)
             {
@@ -823,7 +823,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Called when commmand context has a Load Help Message.
         /// </summary>
         /// <param name="msg"></param>
-        public void OnLoadHelp(ISimSessionService.SimSessionService.LoadHelpMsg msg)
+        public void OnLoadHelp(Messages.LoadHelpMsg msg)
         {
             OnHelpExtracted(msg);
         }
@@ -832,7 +832,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Called when commmand context has a Save Help Message.
         /// </summary>
         /// <param name="msg"></param>
-        public void OnSaveHelp(ISimSessionService.SimSessionService.SaveHelpMsg msg)
+        public void OnSaveHelp(Messages.SaveHelpMsg msg)
         {
         }
 
@@ -850,7 +850,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="exportSimObjectMsg">The Export SimObject Message</param>
         /// <param name="tsc">The tasks result completion</param>
-        public void OnExportSimObject(ISimSessionService.SimSessionService.ExportSimObjectMsg exportSimObjectMsg, TaskCompletionSource<Stream> tsc)
+        public void OnExportSimObject(Messages.ExportSimObjectMsg exportSimObjectMsg, TaskCompletionSource<Stream> tsc)
         {
             OnExportExtracted(exportSimObjectMsg, tsc, exportSimObjectMsg.ExportStream, "Export SimObject status can't be null.");
         }
@@ -860,7 +860,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="msg">The import simulation message</param>
         /// <param name="tsc">The tasks result completion</param>
-        public void OnImportSimObject(ISimSessionService.SimSessionService.ImportSimObjectMsg msg, TaskCompletionSource<bool> tsc)
+        public void OnImportSimObject(Messages.ImportSimObjectMsg msg, TaskCompletionSource<bool> tsc)
         {
             if (msg == null)
             {
@@ -873,7 +873,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="variableType">Source variable type instance</param>
         /// <param name="variableTypeMsg">source variable type message</param>
-        private static void GetVariableTypeConversionFactors(VariableType variableType, ISimSessionService.SimSessionService.VariableTypeMsg variableTypeMsg)
+        private static void GetVariableTypeConversionFactors(VariableType variableType, Messages.VariableTypeMsg variableTypeMsg)
         {
             // A null or empty factor array leaves the type's conversion factors unchanged.
             if (variableTypeMsg.ConversionFactors == null || variableTypeMsg.ConversionFactors.Length == 0)
@@ -898,7 +898,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Called when [available roles].
         /// </summary>
         /// <param name="msg">The MSG.</param>
-        public void OnListRoles(ISimSessionService.SimSessionService.AvailableRolesMsg msg)
+        public void OnListRoles(Messages.AvailableRolesMsg msg)
         {
             if (msg == null)
             {
@@ -920,7 +920,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="roleInfo">The RoleMsg.</param>
         /// <returns>The role object.</returns>
-        private static Role CreateRole(ISimSessionService.SimSessionService.RoleMsg roleInfo)
+        private static Role CreateRole(Messages.RoleMsg roleInfo)
         {
             return new Role(roleInfo.Name) { RoleType = roleInfo.RoleType, Process = roleInfo.Process, FluidFlow = roleInfo.FluidFlow, Dynamics = roleInfo.Dynamics, Favorites = roleInfo.Favorites, SimulationManagerFilter = roleInfo.SimulationManagerFilter, ModelLibraryFilter = roleInfo.ModelLibraryFilter, CanEditLibraryHelp = roleInfo.EditLibraryHelp, CanHideModel = roleInfo.HideModel, CanEditLibrary = roleInfo.EditLibrary };
         }
@@ -953,11 +953,11 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Sets the NewItems/DirtyItems/RemovedItems to an empty list if given as null.
         /// </summary>
         /// <param name="work">The unit of work message.</param>
-        public static void SetupEmptyItems(ISimSessionService.SimSessionService.UnitOfWorkMsg work)
+        public static void SetupEmptyItems(Messages.UnitOfWorkMsg work)
         {
-            work.NewItems = work.NewItems ?? new ISimSessionService.SimSessionService.ItemMsg[0];
-            work.DirtyItems = work.DirtyItems ?? new ISimSessionService.SimSessionService.ItemMsg[0];
-            work.RemovedItems = work.RemovedItems ?? new ISimSessionService.SimSessionService.ItemMsg[0];
+            work.NewItems = work.NewItems ?? new Messages.ItemMsg[0];
+            work.DirtyItems = work.DirtyItems ?? new Messages.ItemMsg[0];
+            work.RemovedItems = work.RemovedItems ?? new Messages.ItemMsg[0];
         }
 
         /// <summary>
@@ -1002,7 +1002,7 @@ namespace SimCentral.Client.DataServices.DataModel
             clientDataModel.SimulationMissedLibrarys.Add(simMissedLibraries);
         }
 
-        private void OnHelpExtracted(ISimSessionService.SimSessionService.LoadHelpMsg msg)
+        private void OnHelpExtracted(Messages.LoadHelpMsg msg)
         {
             if (msg != null)
             {

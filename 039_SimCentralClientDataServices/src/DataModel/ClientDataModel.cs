@@ -308,7 +308,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Routes a server unit of work by its namespace prefix, trailing colon included. A null
         /// message, or a namespace with no case here, is dropped silently.
         /// </summary>
-        public void ProcessUnitOfWork(SimSessionService.UnitOfWorkMsg work)
+        public void ProcessUnitOfWork(Messages.UnitOfWorkMsg work)
         {
             if (work == null)
             {
@@ -400,7 +400,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Processes the unit of work on library.
         /// </summary>
         /// <param name="work">The work.</param>
-        private void ProcessUnitOfWorkOnLib(SimSessionService.UnitOfWorkMsg work)
+        private void ProcessUnitOfWorkOnLib(Messages.UnitOfWorkMsg work)
         {
             // An empty NameKey means the message targets the library set as a whole. The lazy list
             // of each simulation's custom library is only built if the library manager reads it.
@@ -434,7 +434,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Processes the long operation.
         /// </summary>
         /// <param name="work">The work.</param>
-        private void ProcessLongOperation(SimSessionService.UnitOfWorkMsg work)
+        private void ProcessLongOperation(Messages.UnitOfWorkMsg work)
         {
             ClientDataAccess.UOWLongOperation.ProcessLongOperation(work.MessageId, work);
         }

@@ -54,7 +54,7 @@ namespace SimCentral.Client.DataServices.DataModel
             // blank
         }
 
-        public Connection(ISimObject owner, SimSessionService.ItemMsg item)
+        public Connection(ISimObject owner, Messages.ItemMsg item)
             : base(owner, item.Name, "Connection", item)
         {
             AssertUtilities.IsNotNull(item);
@@ -319,7 +319,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
         }
@@ -327,7 +327,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// Connections carry no doubles. A message with dirty doubles throws here.
         /// </summary>
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             throw new DoesNotExecuteException("this simulation object subclass does not process these types");
         }
@@ -336,13 +336,13 @@ namespace SimCentral.Client.DataServices.DataModel
         /// The base class unmarshals its own fields first. Then the keyed properties of this type
         /// are applied.
         /// </summary>
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgInts(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);

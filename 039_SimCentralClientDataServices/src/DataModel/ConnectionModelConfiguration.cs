@@ -71,12 +71,12 @@ namespace SimCentral.Client.DataServices.DataModel
             get { throw new NotSupportedException(); }
         }
 
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             throw new NotSupportedException();
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             throw new NotSupportedException();
         }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Proxy.ISimSessionService;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 

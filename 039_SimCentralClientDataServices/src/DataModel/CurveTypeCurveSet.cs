@@ -3,6 +3,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using NextGenServices.Proxy.ISimSessionService;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;

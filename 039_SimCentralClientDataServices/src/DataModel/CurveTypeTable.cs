@@ -14,6 +14,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
    using NextGenServices.Proxy.ISimSessionService;
    using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+   using NextGenServices.Contract.ISimSessionService.Messages;
    using SimCentral.Client.DataServices.Interfaces;
 
    /// <summary>

@@ -11,6 +11,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
    using NextGenServices.Proxy.ISimSessionService;
    using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+   using NextGenServices.Contract.ISimSessionService.Messages;
 
    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 

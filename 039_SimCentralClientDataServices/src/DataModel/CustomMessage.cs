@@ -6,6 +6,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
    using NextGenServices.Proxy.ISimSessionService;
    using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+   using NextGenServices.Contract.ISimSessionService.Messages;
 
    /// <summary>
    /// The CustomMessage class.

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using Ixvoto.Utilities;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 

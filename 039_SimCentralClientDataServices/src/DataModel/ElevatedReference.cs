@@ -16,7 +16,7 @@ using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.AutoValidations.Support;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataModel.ModelExtensions;
+using static SimCentral.Client.DataServices.DataModel.ModelExtensions;
 
 
 namespace SimCentral.Client.DataServices.DataModel
@@ -466,13 +466,13 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #region SimSessionStateChange pushing methods
 
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             // Dirty-item pushes for booleans are not handled by this type. Any call throws.
             throw new NotImplementedException();
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             // Dirty-item pushes for doubles are not handled by this type. Any call throws.
             throw new NotImplementedException();

@@ -51,7 +51,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="owner">Owner of equation.</param>
         /// <param name="item">ItemMsg from simulation.</param>
-        public Equation(IModel owner, SimSessionService.ItemMsg item)
+        public Equation(IModel owner, Messages.ItemMsg item)
             : base(owner, item, "Equation")
         {
             AssertUtilities.IsNotNull(item);
@@ -437,7 +437,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Processes the DirtyItemMsg Booleans
         /// </summary>
         /// <param name="itemMsg">The item MSG.</param>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             // Only keys marked with MarshalKey are copied from the message.
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
@@ -447,7 +447,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Processes the DirtyItemMsg Doubles
         /// </summary>
         /// <param name="itemMsg">The item MSG.</param>
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             // No Marshaler.ProcessDoubles since no doubles to process for equations.
             throw new DoesNotExecuteException("this simulation object subclass does not process these types");
@@ -457,7 +457,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Processes the DirtyItemMsg Integers
         /// </summary>
         /// <param name="itemMsg">The item MSG.</param>
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgInts(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
@@ -467,7 +467,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Method to process dirty item message strings
         /// </summary>
         /// <param name="itemMsg">The item MSG.</param>
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             // Base string processing runs first, so the keyed properties and the elements are
             // applied over the base state.
@@ -480,7 +480,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// Processes the dirty item MSG values strings for equation elements.
         /// </summary>
-        private void ProcessDirtyItemMsgStringForEquationElements(SimSessionService.ItemMsg item)
+        private void ProcessDirtyItemMsgStringForEquationElements(Messages.ItemMsg item)
         {
             // Element strings are processed only for objects in the simulation namespace, and only
             // for comp-list equations.
@@ -510,7 +510,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// This method fills data into the equation element.
         /// </summary>
-        private void ProcessStrings(SimSessionService.ItemMsg item, string name, int index)
+        private void ProcessStrings(Messages.ItemMsg item, string name, int index)
         {
             // Keys are formatted with the current culture, so they must match the server's
             // attribute names exactly, e.g. "BadgeColor[A]".
@@ -589,7 +589,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Processes item msg's in list in order that they appear.
         /// </summary>
         /// <param name="items">An array of item messages.</param>
-        public override void ProcessUnitOfWorkCleanItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkCleanItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkCleanItems(items);
             // A clean unit of work is a full snapshot, so the variable list is rebuilt from
@@ -627,7 +627,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Method to process new item messages
         /// </summary>
         /// <param name="items">An array of item messages.</param>
-        public override void ProcessUnitOfWorkNewItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkNewItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkNewItems(items);
             foreach (var item in items)
@@ -661,7 +661,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Method to process dirty item messages
         /// </summary>
         /// <param name="items">An array of item messages.</param>
-        public override void ProcessUnitOfWorkDirtyItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkDirtyItems(items);
             foreach (var item in items)
@@ -677,7 +677,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Method to process Removed Item messages
         /// </summary>
         /// <param name="items">An array of item messages.</param>
-        public override void ProcessUnitOfWorkRemovedItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkRemovedItems(items);
             foreach (var item in items)

@@ -7,6 +7,7 @@ using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.Marshalling;
 using NextGenServices.Proxy.ISimSessionService;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using System;
 using System.Collections;
 

@@ -8,6 +8,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;

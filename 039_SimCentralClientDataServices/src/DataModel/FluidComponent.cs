@@ -45,7 +45,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
         }
 
-        public FluidComponent(ISimObject owner, SimSessionService.ItemMsg item)
+        public FluidComponent(ISimObject owner, Messages.ItemMsg item)
           : base(owner, item.Name, className: "FluidComponent", item: item)
         {
             AssertUtilities.IsNotNull(item);
@@ -329,17 +329,17 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public override bool Editable => this.Owner == null || this.Owner.Editable;
 
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
         }
 
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             // The flag is set before the base call so that changes raised there are also seen as
             // server updates. It is not reset if unmarshaling throws.
@@ -349,7 +349,7 @@ namespace SimCentral.Client.DataServices.DataModel
             this.IsServerUpdate = false;
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             // Same bracketing as for ints; bools and doubles are applied without setting the flag.
             this.IsServerUpdate = true;

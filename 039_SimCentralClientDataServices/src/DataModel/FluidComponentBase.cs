@@ -53,7 +53,7 @@ namespace SimCentral.Client.DataServices.DataModel
             : base(owner, name, type)
         { }
 
-        protected FluidComponentBase(ISimObject owner, string type, SimSessionService.ItemMsg item)
+        protected FluidComponentBase(ISimObject owner, string type, Messages.ItemMsg item)
             : base(owner, type, item)
         { }
 
@@ -226,25 +226,25 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Each channel runs the base marshaling first, then this type's keys, so both levels see
         /// the same message.
         /// </summary>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgBooleans(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);
         }
 
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgInts(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgDoubles(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
@@ -263,13 +263,13 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Removal is matched by object id and then by name, so a message that has only one of them
         /// still finds the component.
         /// </summary>
-        public override void ProcessUnitOfWorkRemovedItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items)
         {
             // Components are gathered first and removed in one call after the loop. The collection
             // raises a single Remove notification and is not changed while the messages are read.
             List<IFluidComponent> fluidComponentsToRemove = new List<IFluidComponent>();
             base.ProcessUnitOfWorkRemovedItems(items);
-            foreach (SimSessionService.ItemMsg itemMsg in items)
+            foreach (Messages.ItemMsg itemMsg in items)
             {
                 if (itemMsg.ItemType == "FluidComponent")
                 {
@@ -293,10 +293,10 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessUnitOfWorkDirtyItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkDirtyItems(items);
-            foreach (SimSessionService.ItemMsg itemMsg in items)
+            foreach (Messages.ItemMsg itemMsg in items)
             {
                 if (itemMsg.ItemType == "FluidComponent")
                 {
@@ -307,11 +307,11 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessUnitOfWorkNewItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkNewItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkNewItems(items);
             List<IFluidComponent> fluidComponentsToAdd = new List<IFluidComponent>();
-            foreach (SimSessionService.ItemMsg itemMsg in items)
+            foreach (Messages.ItemMsg itemMsg in items)
             {
                 if (itemMsg.ItemType == "FluidComponent")
                 {
@@ -337,7 +337,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public async Task CreateFluidComponent(Dictionary<string, string> strings, Dictionary<string, bool> bools)
         {
-            SimSessionService.UnitOfWorkMsg uow = GenerateUowForCreate("FluidComponent", null, null, strings, bools, null);
+            Messages.UnitOfWorkMsg uow = GenerateUowForCreate("FluidComponent", null, null, strings, bools, null);
             await this.ServerFactory.ClientDataAccess.UpdateUnitOfWork(uow);
         }
 

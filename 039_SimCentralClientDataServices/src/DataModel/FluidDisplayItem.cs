@@ -51,7 +51,7 @@ namespace SimCentral.Client.DataServices.DataModel
             : base(owner, name, "FluidDataValue")
         { }
 
-        public FluidDisplayItem(SimObject owner, SimSessionService.ItemMsg item)
+        public FluidDisplayItem(SimObject owner, Messages.ItemMsg item)
             : base(owner, item.Name, "FluidDataValue", item)
         {
             AssertUtilities.IsNotNull(item);
@@ -310,22 +310,22 @@ namespace SimCentral.Client.DataServices.DataModel
         /// The booleans, doubles and ints channels skip the base call, so only this type's keys are
         /// applied on them. The strings channel calls the base first.
         /// </summary>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
         }
 
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using JetBrains.Annotations;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.Constants;
+using static Ixvoto.Utilities.Constants;
 using NextGenServices.Proxy.ISimSessionService;
 using Ixvoto.Utilities.ThermoData;
 using Newtonsoft.Json;
@@ -63,7 +63,7 @@ namespace SimCentral.Client.DataServices.DataModel
       // of work was produced.
       if (ServerFactory.ClientDataModel != null)
       {
-        SimSessionService.UnitOfWorkMsg work = GenerateUowForCreate(objType, modelType, graphicDoubles, graphicStrings, graphicBooleans, null);
+        Messages.UnitOfWorkMsg work = GenerateUowForCreate(objType, modelType, graphicDoubles, graphicStrings, graphicBooleans, null);
         if (work != null)
         {
           // True means only that the update was sent; it does not mean the server created the
@@ -88,7 +88,7 @@ namespace SimCentral.Client.DataServices.DataModel
       {
         return; // Nothing to remove
       }
-      SimSessionService.UnitOfWorkMsg work = GenerateUowForDelete(blendsToBeRemoved);
+      Messages.UnitOfWorkMsg work = GenerateUowForDelete(blendsToBeRemoved);
       // The task is not awaited, so server failures are not seen by the caller.
       ServerFactory.ClientDataAccess.UpdateUnitOfWork(work);
     }
@@ -113,7 +113,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// </summary>
     /// <param name="owner">The client object that owns this FluidType</param>
     /// <param name="item">Item service message</param>
-    public FluidType(ISimObject owner, SimSessionService.ItemMsg item) : this(owner, "FluidType", item)
+    public FluidType(ISimObject owner, Messages.ItemMsg item) : this(owner, "FluidType", item)
     {
       AssertUtilities.IsNotNull(item);
     }
@@ -124,7 +124,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// <param name="owner">The client object that owns this FluidType</param>
     /// <param name="type">The Type to be used on the base constructor</param>
     /// <param name="item">Item service message</param>
-    protected FluidType(ISimObject owner, string type, SimSessionService.ItemMsg item) : base(owner, type, item) {}
+    protected FluidType(ISimObject owner, string type, Messages.ItemMsg item) : base(owner, type, item) {}
 
     #endregion
 
@@ -353,7 +353,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// Process UOW
     /// </summary>
     /// <param name="work">iItem service unit of work message</param>
-    public override void ProcessUnitOfWork(SimSessionService.UnitOfWorkMsg work)
+    public override void ProcessUnitOfWork(Messages.UnitOfWorkMsg work)
     {
       base.ProcessUnitOfWork(work);
       
@@ -400,7 +400,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// Returns true when the collection held the object, which tells the caller to stop searching
     /// the other collections.
     /// </summary>
-    private static bool ProcessUowForDisplayItems(SimSessionService.UnitOfWorkMsg work, SimObjectCollection<IFluidDisplayItem> itemList)
+    private static bool ProcessUowForDisplayItems(Messages.UnitOfWorkMsg work, SimObjectCollection<IFluidDisplayItem> itemList)
     {
       IFluidDisplayItem simObject = itemList.GetSimObject(work.ObjectId);
       simObject?.ProcessUnitOfWork(work);
@@ -412,7 +412,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process a unit of work
     /// </summary>
     /// <param name="items">The removed fluidtype item</param>
-    public override void ProcessUnitOfWorkRemovedItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items)
     {
       base.ProcessUnitOfWorkRemovedItems(items);
 
@@ -442,7 +442,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the FluidType dirty boolean values in the itemMsg
     /// </summary>
     /// <param name="itemMsg">The FluidType dirty item</param>
-    public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgBooleans(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
@@ -452,7 +452,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the FluidType dirty strings in the itemMsg
     /// </summary>
     /// <param name="itemMsg">The FluidType dirty item</param>
-    public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgStrings(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);
@@ -462,7 +462,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the FluidType dirty ints in the itemMsg
     /// </summary>
     /// <param name="itemMsg">The FluidType dirty item</param>
-    public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgInts(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
@@ -472,7 +472,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the FluidType dirty doubles in the itemMsg
     /// </summary>
     /// <param name="itemMsg">The FluidType dirty item</param>
-    public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+    public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
     {
       base.ProcessDirtyItemMsgDoubles(itemMsg);
       Marshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
@@ -500,7 +500,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the FluidType unit of work
     /// </summary>
     /// <param name="items">The new FluidType item</param>
-    public override void ProcessUnitOfWorkCleanItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkCleanItems(Messages.ItemMsg[] items)
     {
       // Clean items replace the whole child set: the children are cleared first, so the re-adds do
       // not duplicate existing items.
@@ -513,13 +513,13 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the unit of work
     /// </summary>
     /// <param name="items">FluidType components</param>
-    public override void ProcessUnitOfWorkDirtyItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg[] items)
     {
       // Override and rename flags are taken from the batch before the items are dispatched, so
       // listeners see them before the child updates.
       UpdateMethodOverridenData(items);
       RefreshTemperatureDependentData(items);
-      foreach (SimSessionService.ItemMsg itemMsg in items)
+      foreach (Messages.ItemMsg itemMsg in items)
       {
         switch (itemMsg.ItemType)
         {
@@ -565,11 +565,11 @@ namespace SimCentral.Client.DataServices.DataModel
     /// process the FluidType unit of work
     /// </summary>
     /// <param name="items">New items</param>
-    public override void ProcessUnitOfWorkNewItems(SimSessionService.ItemMsg[] items)
+    public override void ProcessUnitOfWorkNewItems(Messages.ItemMsg[] items)
     {
       base.ProcessUnitOfWorkNewItems(items);
 
-      foreach (SimSessionService.ItemMsg itemMsg in items)
+      foreach (Messages.ItemMsg itemMsg in items)
       {
         string itemType = itemMsg.ItemType;
 
@@ -652,13 +652,13 @@ namespace SimCentral.Client.DataServices.DataModel
       {
         // The keys are case-insensitive. fluidTypeTemplate must not be null, since its full key
         // name is read here.
-        SimSessionService.ItemMsg itemMsg = UowUtilities.CreateItemMsgWithStrings(this, new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        Messages.ItemMsg itemMsg = UowUtilities.CreateItemMsgWithStrings(this, new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
           {"Validation", fluidTypeTemplate.PrimaryKeyInfo.FullName},
           {"CanEditLibrary", UowUtilities.CanEditLibraryAsUow()}
         });
 
-        SimSessionService.UnitOfWorkMsg work = this.CreateUowMsg();
+        Messages.UnitOfWorkMsg work = this.CreateUowMsg();
         work.DirtyItems = new [] { itemMsg };
         // This is not awaited, so the return value reports that the message was sent, not the
         // result of validation.
@@ -1084,13 +1084,13 @@ namespace SimCentral.Client.DataServices.DataModel
     /// Updates the overriden data in Methods.
     /// </summary>
     /// <param name="items">The items.</param>
-    internal void UpdateMethodOverridenData(SimSessionService.ItemMsg[] items)
+    internal void UpdateMethodOverridenData(Messages.ItemMsg[] items)
     {
       if (items.Length != 0)
       {
         // Only the first item of the batch is checked for override or reorder keys. Later items
         // are never consulted for them.
-        SimSessionService.ItemMsg item = items[0];
+        Messages.ItemMsg item = items[0];
 
         // atleast an update was sent, this should only be used for the case where a method is madeoveridden.
         if (item.Strings != null && item.Strings.TryGetValue("ComponentPairKey", out string value))
@@ -1112,11 +1112,11 @@ namespace SimCentral.Client.DataServices.DataModel
     /// Refreshes the temperature dependent data.
     /// </summary>
     /// <param name="items">The items.</param>
-    private void RefreshTemperatureDependentData(SimSessionService.ItemMsg[] items)
+    private void RefreshTemperatureDependentData(Messages.ItemMsg[] items)
     {
       if (items.Length != 0)
       {
-        SimSessionService.ItemMsg item = items[0];
+        Messages.ItemMsg item = items[0];
 
         if (item.Bools != null && item.Bools.TryGetValue("Reorder", out bool newValue))
         {

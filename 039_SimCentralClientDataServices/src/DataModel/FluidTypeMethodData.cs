@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.DataServices.DataModel

@@ -4,6 +4,7 @@ using System.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;

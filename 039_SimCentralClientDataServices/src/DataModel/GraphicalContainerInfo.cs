@@ -3,6 +3,7 @@ namespace SimCentral.Client.DataServices.DataModel
   using System.Collections.Generic;
 
   using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+  using NextGenServices.Contract.ISimSessionService.Messages;
 
   using SimCentral.Client.DataServices.DataMarshaling;
 

@@ -70,20 +70,20 @@ namespace SimCentral.Client.DataServices.DataModel
             : this(owner, name, ObjectType.GraphicalObject.ToString())
         { }
 
-        public GraphicalObject(ISimObject owner, SimSessionService.ItemMsg item, string type)
+        public GraphicalObject(ISimObject owner, Messages.ItemMsg item, string type)
             : base(owner, item.Name, type, item)
         {
             AssertUtilities.IsNotNull(item);
         }
 
-        public GraphicalObject(ISimObject owner, SimSessionService.ItemMsg item): this(owner, item, ObjectType.GraphicalObject.ToString())
+        public GraphicalObject(ISimObject owner, Messages.ItemMsg item): this(owner, item, ObjectType.GraphicalObject.ToString())
         {
             
         }
 
-        public SimSessionService.ItemMsg GenerateItemMsgForStyleChange(string format, IReadOnlyDictionary<string, double> graphicalDoubles, IReadOnlyDictionary<string, string> graphicalStrings)
+        public Messages.ItemMsg GenerateItemMsgForStyleChange(string format, IReadOnlyDictionary<string, double> graphicalDoubles, IReadOnlyDictionary<string, string> graphicalStrings)
         {
-            SimSessionService.ItemMsg item = new SimSessionService.ItemMsg
+            Messages.ItemMsg item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -112,7 +112,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return item;
         }
 
-        protected override SimSessionService.ItemMsg GenerateItemMsgForDelete()
+        protected override Messages.ItemMsg GenerateItemMsgForDelete()
         {
             var itemMsg = base.GenerateItemMsgForDelete();
             itemMsg.Strings = new Dictionary<string, string> { { "OwnerObjectName", Owner.Name } };
@@ -414,9 +414,9 @@ namespace SimCentral.Client.DataServices.DataModel
             return Name;
         }
 
-        private SimSessionService.UnitOfWorkMsg GenerateUowForLabelPropertiesUpdate(IReadOnlyDictionary<string, string> graphicStrings)
+        private Messages.UnitOfWorkMsg GenerateUowForLabelPropertiesUpdate(IReadOnlyDictionary<string, string> graphicStrings)
         {
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = GetItemName(),
@@ -601,7 +601,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return val;
         }
 
-        public override void ProcessUnitOfWorkRemovedItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items)
         {
             foreach (var item in items)
             {
@@ -623,7 +623,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             var boolDictionary = itemMsg.Bools;
             AssertUtilities.IsNotNull(boolDictionary);
@@ -634,7 +634,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             var doubleDictionary = itemMsg.Doubles;
             AssertUtilities.IsNotNull(doubleDictionary);
@@ -651,7 +651,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             // Base processing runs first, then ints are copied into Ints without change
             // notifications.
@@ -683,12 +683,12 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        protected void ProcessDirtyItemMsgStringsWithPropagationToBase(SimSessionService.ItemMsg itemMsg)
+        protected void ProcessDirtyItemMsgStringsWithPropagationToBase(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             var stringDictionary = itemMsg.Strings;
             AssertUtilities.IsNotNull(stringDictionary);
@@ -1129,9 +1129,9 @@ namespace SimCentral.Client.DataServices.DataModel
             return updInfo != null ? ServerFactory.ClientDataAccess.UpdateUnitOfWork(updInfo) : Task.CompletedTask;
         }
 
-        public SimSessionService.ItemMsg GenerateItemMsgForConfigurationChange(IReadOnlyDictionary<string, string> itemMsgStrings, IReadOnlyDictionary<string, double> itemMsgDoubles)
+        public Messages.ItemMsg GenerateItemMsgForConfigurationChange(IReadOnlyDictionary<string, string> itemMsgStrings, IReadOnlyDictionary<string, double> itemMsgDoubles)
         {
-            SimSessionService.ItemMsg item = new SimSessionService.ItemMsg
+            Messages.ItemMsg item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -1153,14 +1153,14 @@ namespace SimCentral.Client.DataServices.DataModel
             return item;
         }
 
-        internal SimSessionService.UnitOfWorkMsg GenerateUowForGraphicalObjectOverrideName(string ownerName, IReadOnlyDictionary<string, string> stringData, IReadOnlyDictionary<string, int> intData, IReadOnlyDictionary<string, double> doubleData)
+        internal Messages.UnitOfWorkMsg GenerateUowForGraphicalObjectOverrideName(string ownerName, IReadOnlyDictionary<string, string> stringData, IReadOnlyDictionary<string, int> intData, IReadOnlyDictionary<string, double> doubleData)
         {
-            SimSessionService.UnitOfWorkMsg uow = null;
+            Messages.UnitOfWorkMsg uow = null;
             // This counts how many of the string, int and double sets are non-empty. With all
             // three empty or null the method returns null and UpdateGraphicalObject sends nothing.
             var createDirtyItemMsg = 0;
 
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 ItemType = ObjectType.GraphicalObject.ToString(),
@@ -1188,7 +1188,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
             if (createDirtyItemMsg > 0)
             {
-                uow = new SimSessionService.UnitOfWorkMsg
+                uow = new Messages.UnitOfWorkMsg
                 {
                     Namespace = Owner.PrimaryKeyInfo.Namespace,
                     TopObjectId = Owner.TopObjectId,
@@ -1203,7 +1203,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return uow;
         }
 
-        internal SimSessionService.UnitOfWorkMsg GenerateUowForGraphicalObject(IReadOnlyDictionary<string, string> stringData, IReadOnlyDictionary<string, int> intData, IReadOnlyDictionary<string, double> doubleData)
+        internal Messages.UnitOfWorkMsg GenerateUowForGraphicalObject(IReadOnlyDictionary<string, string> stringData, IReadOnlyDictionary<string, int> intData, IReadOnlyDictionary<string, double> doubleData)
         {
             return GenerateUowForGraphicalObjectOverrideName(Owner.PrimaryKeyInfo.OriginalKey, stringData, intData, doubleData);
         }
@@ -1246,7 +1246,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// Prevent Graphics update from local SimCentral client.
         /// </summary>
-        public void SetDValue(SimSessionService.ItemMsg itemMsg, string objectKey, double value)
+        public void SetDValue(Messages.ItemMsg itemMsg, string objectKey, double value)
         {
             // Position values from a message this client sent itself are dropped, so an object the
             // user just dragged is not snapped back by the server's echo.
@@ -1259,14 +1259,14 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Check clientId so that we can prevent the objects resetting its position after the local user dragged it.
         /// </summary>
         /// <param name="objectKey">X/Y/X2/Y2</param>
-        public static bool IsPositionChangedLocally(SimSessionService.ItemMsg itemMsg, string objectKey = "X")
+        public static bool IsPositionChangedLocally(Messages.ItemMsg itemMsg, string objectKey = "X")
         {
             // Only position keys (X, Y, X2, Y2) count as a local echo. Any other key in a message
             // carrying this client's id is still applied.
             return HasLocalClientId(itemMsg) && (objectKey == "X" || objectKey == "Y" || objectKey == "X2" || objectKey == "Y2");
         }
 
-        public static bool HasLocalClientId(SimSessionService.ItemMsg itemMsg)
+        public static bool HasLocalClientId(Messages.ItemMsg itemMsg)
         {
             // SimCentral client sets this clientId when updating item object position on a flowsheet,
             // making CLB skip the unit of work sent from server when updating its position.

@@ -1,6 +1,7 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;

@@ -33,7 +33,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         void ProcessUpdate(IErrorInfo<ModelErrorType> error);
 
-        bool ProcessUpdate(SimSessionService.ItemMsg itemMsg);
+        bool ProcessUpdate(Messages.ItemMsg itemMsg);
 
         void Clear();
     }

@@ -14,15 +14,15 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// A unit of work carries the new, removed, clean and dirty items applied below.
         /// </summary>
-        void ProcessUnitOfWork(ILibrary library, SimSessionService.UnitOfWorkMsg work);
+        void ProcessUnitOfWork(ILibrary library, Messages.UnitOfWorkMsg work);
 
-        void ProcessNewItems(ILibrary library, SimSessionService.ItemMsg item);
+        void ProcessNewItems(ILibrary library, Messages.ItemMsg item);
 
-        void ProcessRemovedItems(ILibrary library, SimSessionService.ItemMsg item);
+        void ProcessRemovedItems(ILibrary library, Messages.ItemMsg item);
 
         void PreProcessCleanItems(ILibrary library);
 
-        void ProcessCleanItems(ILibrary library, SimSessionService.ItemMsg item);
+        void ProcessCleanItems(ILibrary library, Messages.ItemMsg item);
 
         /// <summary>
         /// Refreshes the library primary key after clean items change it.
@@ -31,7 +31,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         void PreProcessDirtyItems(ILibrary library);
 
-        void ProcessDirtyItems(ILibrary library, SimSessionService.ItemMsg item);
+        void ProcessDirtyItems(ILibrary library, Messages.ItemMsg item);
         
         void PostProcessDirtyItems(ILibrary library);
 

@@ -31,14 +31,14 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// Builds a single key and flag message for the server.
         /// </summary>
-        SimSessionService.ItemMsg GenerateItemMsg(
+        Messages.ItemMsg GenerateItemMsg(
             string key,
             bool value);
 
         /// <summary>
         /// Builds a unit of work that sets the element value and its set-by-user flag together.
         /// </summary>
-        SimSessionService.UnitOfWorkMsg GenerateUowForParameterElementChange(
+        Messages.UnitOfWorkMsg GenerateUowForParameterElementChange(
             string valueKey,
             string setByUserKey,
             string value,

@@ -42,7 +42,7 @@ namespace SimCentral.Client.DataServices.DataModel
 	    /// <summary>
 	    /// Applies a dirty item from the server to this slate.
 	    /// </summary>
-	    void ProcessDirtyItemMsg(SimSessionService.ItemMsg item);
+	    void ProcessDirtyItemMsg(Messages.ItemMsg item);
 
 	    void PreDelete();
     }

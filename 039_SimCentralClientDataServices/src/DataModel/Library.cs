@@ -13,7 +13,8 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
-using static NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.NuGet;
 

@@ -16,7 +16,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <inheritdoc />
-        public void ProcessRemovedItems(ILibrary library, SimSessionService.ItemMsg item)
+        public void ProcessRemovedItems(ILibrary library, Messages.ItemMsg item)
         {
             // Looks up by object id first and falls back to the name when no element matches the
             // id. Ids of 0 or less and empty names never match.
@@ -33,7 +33,7 @@ namespace SimCentral.Client.DataServices.DataModel
                     child.UpdatePrimaryKey();
         }
 
-        public void ProcessUnitOfWork(ILibrary library, SimSessionService.UnitOfWorkMsg work)
+        public void ProcessUnitOfWork(ILibrary library, Messages.UnitOfWorkMsg work)
         {
             // The level that follows this library's key names the child assay. For example, a
             // library key with 2 levels and a message key with 3 levels routes the message to the
@@ -79,7 +79,7 @@ namespace SimCentral.Client.DataServices.DataModel
         #region Process Unit Of Work Segments
 
         /// <inheritdoc />
-        public void ProcessNewItems(ILibrary library, SimSessionService.ItemMsg item)
+        public void ProcessNewItems(ILibrary library, Messages.ItemMsg item)
         {
             // The item is filled from its message before it is added, so the collection's
             // listeners see a populated object. Its own data is then fetched.
@@ -98,7 +98,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <inheritdoc />
-        public void ProcessCleanItems(ILibrary library, SimSessionService.ItemMsg item)
+        public void ProcessCleanItems(ILibrary library, Messages.ItemMsg item)
         {
             // Clean items take their object id from the message explicitly, so later lookups by id
             // can find them.
@@ -114,7 +114,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <inheritdoc />
-        public void ProcessDirtyItems(ILibrary library, SimSessionService.ItemMsg item)
+        public void ProcessDirtyItems(ILibrary library, Messages.ItemMsg item)
         {
             // Updates for assays that are not in this library are ignored without logging.
             if (!((FindAssayType(library, item.ObjectId) ?? (ISimObject)FindAssayType(library, item.Name)) is ISimObject foundAssayType))

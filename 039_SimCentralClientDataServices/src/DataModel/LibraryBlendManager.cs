@@ -9,7 +9,7 @@ namespace SimCentral.Client.DataServices.DataModel
 {
     public class LibraryBlendManager : LibrarySubTypeManager
     {
-        public override void ProcessUnitOfWork(ILibrary library, SimSessionService.UnitOfWorkMsg work)
+        public override void ProcessUnitOfWork(ILibrary library, Messages.UnitOfWorkMsg work)
         {
             // Blends sit under fluid types, not directly under the library, so every fluid type's
             // blends are searched by object id. Nothing happens when no blend matches.
@@ -23,7 +23,7 @@ namespace SimCentral.Client.DataServices.DataModel
         #region Process Unit Of Work Segments
 
         /// <inheritdoc />
-        public override void ProcessDirtyItems(ILibrary library, SimSessionService.ItemMsg item)
+        public override void ProcessDirtyItems(ILibrary library, Messages.ItemMsg item)
         {
             //Not a top-level object only method exists to satisfy sub type manager
         }

@@ -167,7 +167,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         private readonly object uowLocker = new object();
 
-        protected Model([CanBeNull] ISimObject owner, string type, SimSessionService.ItemMsg item)
+        protected Model([CanBeNull] ISimObject owner, string type, Messages.ItemMsg item)
             : base(owner, type, item)
         {
             ConstructAll();
@@ -250,7 +250,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
         }
 
-        public Model(ISimObject owner, [NotNull] SimSessionService.ItemMsg item) : this(owner, "Model", item)
+        public Model(ISimObject owner, [NotNull] Messages.ItemMsg item) : this(owner, "Model", item)
         {
         }
 
@@ -808,7 +808,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public string ExtensionSubmodelNames { get; set; }
 
-        protected override SimSessionService.ItemMsg GenerateItemMsgForDelete()
+        protected override Messages.ItemMsg GenerateItemMsgForDelete()
         {
             var msg = base.GenerateItemMsgForDelete();
 
@@ -1065,7 +1065,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// class handles the work first. After that, the work is passed to at most one direct
         /// child, and only when ChildMatchMessage says it targets something below this model.
         /// </summary>
-        public override void ProcessUnitOfWork(SimSessionService.UnitOfWorkMsg work)
+        public override void ProcessUnitOfWork(Messages.UnitOfWorkMsg work)
         {
             // We lock the uow here because it can be called from multiple threads
             lock (this.uowLocker)
@@ -1104,9 +1104,9 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Revision -1 is sent for extension submodel removal. The ExtensionModel flag marks the
         /// item as an extension.
         /// </summary>
-        private static SimSessionService.ItemMsg GenerateItemMsgForDelete(IModel model, string submodelName)
+        private static Messages.ItemMsg GenerateItemMsgForDelete(IModel model, string submodelName)
         {
-            var msg = new SimSessionService.ItemMsg
+            var msg = new Messages.ItemMsg
             {
                 Name = submodelName,
                 ItemType = model.EOType,
@@ -1120,7 +1120,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return msg;
         }
 
-        private void ProcessName(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessName(Messages.UnitOfWorkMsg work, string name)
         {
             // Every child collection is asked in turn. If the same name exists in more than one
             // collection, each of those children processes the work, in this order.
@@ -1134,7 +1134,7 @@ namespace SimCentral.Client.DataServices.DataModel
             ProcessConnections(work, name);
         }
 
-        private void ProcessConnections(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessConnections(Messages.UnitOfWorkMsg work, string name)
         {
             var connectionSimObj = Connections.GetSimObject(name);
             if (connectionSimObj != null)
@@ -1143,7 +1143,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessExternals(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessExternals(Messages.UnitOfWorkMsg work, string name)
         {
             var external = Externals.GetSimObject(name);
             if (external != null)
@@ -1152,7 +1152,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessEquations(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessEquations(Messages.UnitOfWorkMsg work, string name)
         {
             var eqObj = Equations.GetSimObject(name);
             if (eqObj != null)
@@ -1161,7 +1161,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessConnectors(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessConnectors(Messages.UnitOfWorkMsg work, string name)
         {
             var connectorInstance = Connectors.GetSimObject(name);
             if (connectorInstance != null)
@@ -1170,7 +1170,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessPortInstances(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessPortInstances(Messages.UnitOfWorkMsg work, string name)
         {
             var portInstance = PortInstances.GetSimObject(name);
             if (portInstance != null)
@@ -1179,7 +1179,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessPortDeclarations(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessPortDeclarations(Messages.UnitOfWorkMsg work, string name)
         {
             var portDeclaration = PortDeclarations.GetSimObject(name);
             if (portDeclaration != null)
@@ -1188,7 +1188,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessnamePortTemplates(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessnamePortTemplates(Messages.UnitOfWorkMsg work, string name)
         {
             var portTemplateSimObj = PortTemplates.GetSimObject(name);
             if (portTemplateSimObj != null)
@@ -1197,7 +1197,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessNameSubmodels(SimSessionService.UnitOfWorkMsg work, string name)
+        private void ProcessNameSubmodels(Messages.UnitOfWorkMsg work, string name)
         {
             var submodelSimObj = Submodels.GetSimObject(name);
             if (submodelSimObj != null)
@@ -1206,7 +1206,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessHandle(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessHandle(Messages.UnitOfWorkMsg work, long handle)
         {
             // Follows the same order as ProcessName. Collections with no object for this handle
             // are skipped.
@@ -1220,7 +1220,7 @@ namespace SimCentral.Client.DataServices.DataModel
             ProcessConnections(work, handle);
         }
 
-        private void ProcessConnections(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessConnections(Messages.UnitOfWorkMsg work, long handle)
         {
             var connectionSimObj = Connections.GetSimObject(handle);
             if (connectionSimObj != null)
@@ -1229,7 +1229,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessExternals(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessExternals(Messages.UnitOfWorkMsg work, long handle)
         {
             var external = Externals.GetSimObject(handle);
             if (external != null)
@@ -1238,7 +1238,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessEquations(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessEquations(Messages.UnitOfWorkMsg work, long handle)
         {
             var eqObj = Equations.GetSimObject(handle);
             if (eqObj != null)
@@ -1247,7 +1247,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessConnectors(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessConnectors(Messages.UnitOfWorkMsg work, long handle)
         {
             var connectorInstance = Connectors.GetSimObject(handle);
             if (connectorInstance != null)
@@ -1256,7 +1256,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessPortInstances(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessPortInstances(Messages.UnitOfWorkMsg work, long handle)
         {
             var portInstance = PortInstances.GetSimObject(handle);
             if (portInstance != null)
@@ -1265,7 +1265,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessPortDeclarations(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessPortDeclarations(Messages.UnitOfWorkMsg work, long handle)
         {
             var portDeclaration = PortDeclarations.GetSimObject(handle);
             if (portDeclaration != null)
@@ -1274,7 +1274,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessPortTemplates(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessPortTemplates(Messages.UnitOfWorkMsg work, long handle)
         {
             var portTemplateSimObj = PortTemplates.GetSimObject(handle);
             if (portTemplateSimObj != null)
@@ -1283,7 +1283,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessSubmodels(SimSessionService.UnitOfWorkMsg work, long handle)
+        private void ProcessSubmodels(Messages.UnitOfWorkMsg work, long handle)
         {
             var submodelSimObj = Submodels.GetSimObject(handle);
             if (submodelSimObj != null)
@@ -1477,12 +1477,12 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private SimSessionService.UnitOfWorkMsg GenerateUowForMoveIcon(
+        private Messages.UnitOfWorkMsg GenerateUowForMoveIcon(
             string iconKey,
             Dictionary<string, double> graphicDoubles,
             Dictionary<string, bool> graphicBools)
         {
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -1514,11 +1514,11 @@ namespace SimCentral.Client.DataServices.DataModel
             return uow;
         }
 
-        private SimSessionService.UnitOfWorkMsg GenerateUowForPortStreamOrientation(
+        private Messages.UnitOfWorkMsg GenerateUowForPortStreamOrientation(
             string iconKey,
             string orientation)
         {
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -1540,12 +1540,12 @@ namespace SimCentral.Client.DataServices.DataModel
             return uow;
         }
 
-        private SimSessionService.UnitOfWorkMsg GenerateUowWhenSwitchingPortConnectionType(
+        private Messages.UnitOfWorkMsg GenerateUowWhenSwitchingPortConnectionType(
             string iconKey,
             string portConnectionType,
             IReadOnlyDictionary<string, double> graphicDoubles)
         {
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -1584,7 +1584,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgBooleans(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
@@ -1595,7 +1595,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Bools only decide whether the parent flowsheet gets updated. The model's own error
         /// badges come from the "ErrorsUpdated" string key.
         /// </summary>
-        private void ProcessDirtyItemMsgforError(SimSessionService.ItemMsg itemMsg)
+        private void ProcessDirtyItemMsgforError(Messages.ItemMsg itemMsg)
         {
             // This routine is for setting the parent canvas error only.
             // Actual error is set in processing each key of itemMsg.Strings
@@ -1605,7 +1605,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgInts(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
@@ -1617,7 +1617,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);
@@ -1625,7 +1625,7 @@ namespace SimCentral.Client.DataServices.DataModel
             ProcessAllDirtyItemMsgStrings(itemMsg);
         }
 
-        private void ProcessAllDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        private void ProcessAllDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             foreach (var key in itemMsg.Strings.Keys)
             {
@@ -1664,7 +1664,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// The badges are rebuilt from scratch. ProcessBadges only ever sets flags to true, so the
         /// reset first is what clears badges the server no longer reports.
         /// </summary>
-        private void UpdateModelBadgeErrors(SimSessionService.ItemMsg itemMsg)
+        private void UpdateModelBadgeErrors(Messages.ItemMsg itemMsg)
         {
             ResetErrors();
 
@@ -1912,7 +1912,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// A clean-items message replaces the whole content. Every child is cleared, and the items
         /// are then loaded as if they were new.
         /// </summary>
-        public override void ProcessUnitOfWorkCleanItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkCleanItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkCleanItems(items);
             ClearChildren();
@@ -1924,7 +1924,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Equation. "ExternalDllInterface" is the only server spelling that maps to a different
         /// member. Any other type throws.
         /// </summary>
-        internal static ServerDomainModelType GetServerDomainModelType(SimSessionService.ItemMsg item)
+        internal static ServerDomainModelType GetServerDomainModelType(Messages.ItemMsg item)
         {
             if (Enum.IsDefined(typeof(ServerDomainModelType), item.ItemType))
             {
@@ -1945,7 +1945,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         private ClientDomainModelType? GetClientDomainModelType(
             ServerDomainModelType serverDomainModelType,
-            SimSessionService.ItemMsg item)
+            Messages.ItemMsg item)
         {
             switch (serverDomainModelType)
             {
@@ -1986,7 +1986,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// The collections are checked in this order, and the first one holding the id wins. Null
         /// means the object is not a child of this model, and the caller then skips the item.
         /// </summary>
-        private ClientDomainModelType? ClientDomainModelTypeModel(SimSessionService.ItemMsg item)
+        private ClientDomainModelType? ClientDomainModelTypeModel(Messages.ItemMsg item)
         {
             if (Submodels.HaveSimObject(item.ObjectId))
             {
@@ -2020,7 +2020,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Returns null for unknown children. For a known type, only the client types registered in
         /// InitializeModelCollections have an entry, and any other type makes the indexer throw.
         /// </summary>
-        private ISimObjectCollection GetModelCollectionFromItem(SimSessionService.ItemMsg item)
+        private ISimObjectCollection GetModelCollectionFromItem(Messages.ItemMsg item)
         {
             var serverDomainModelType = GetServerDomainModelType(item);
 
@@ -2039,7 +2039,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Each dirty item is passed to the collection that owns it. Items for objects this model
         /// does not hold are ignored.
         /// </summary>
-        public override void ProcessUnitOfWorkDirtyItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkDirtyItems(items);
 
@@ -2051,12 +2051,12 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public void ProcessDirtyItemsForHelp(SimSessionService.ItemMsg item)
+        public void ProcessDirtyItemsForHelp(Messages.ItemMsg item)
         {
             HelpObjectContainer.ProcessDirtyItemsForHelp(item);
         }
 
-        private void ProcessUnitOfWorkNewModelItems(IEnumerable<SimSessionService.ItemMsg> newItems)
+        private void ProcessUnitOfWorkNewModelItems(IEnumerable<Messages.ItemMsg> newItems)
         {
             foreach (var item in newItems)
             {
@@ -2107,49 +2107,49 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessUnitOfWorkNewGroup(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewGroup(Messages.ItemMsg item)
         {
             var newGroup = new Group(this, item);
             newGroup.ProcessDirtyItemMsg(item);
             Groups.Add(newGroup);
         }
 
-        private void ProcessUnitOfWorkNewCustomMessage(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewCustomMessage(Messages.ItemMsg item)
         {
             var newCustomMessage = new CustomMessage(this, item);
             newCustomMessage.ProcessDirtyItemMsg(item);
             CustomMessages.Add(newCustomMessage);
         }
 
-        private void ProcessUnitOfWorkNewExternalDllInterface(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewExternalDllInterface(Messages.ItemMsg item)
         {
             var newExternal = new ExternalDllInterface(this, item);
             newExternal.ProcessDirtyItemMsg(item);
             Externals.Add(newExternal);
         }
 
-        private void ProcessUnitOfWorkNewConnection(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewConnection(Messages.ItemMsg item)
         {
             var newConnection = new Connection(this, item);
             newConnection.ProcessDirtyItemMsg(item);
             Connections.Add(newConnection);
         }
 
-        private void ProcessUnitOfWorkNewCondition(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewCondition(Messages.ItemMsg item)
         {
             var newCondition = new ConditionDeclaration(this, item);
             newCondition.ProcessDirtyItemMsg(item);
             ConditionDeclarations.Add(newCondition);
         }
 
-        private void ProcessUnitOfWorkNewParameter(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewParameter(Messages.ItemMsg item)
         {
             var newParameter = new Parameter(this, item);
             newParameter.ProcessDirtyItemMsg(item);
             Parameters.Add(newParameter);
         }
 
-        private void ProcessUnitOfWorkNewGraphicalObject(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewGraphicalObject(Messages.ItemMsg item)
         {
             // An unnamed graphical object is named "MyCanvas" before it is used. The name is
             // written into the incoming message itself.
@@ -2173,21 +2173,21 @@ namespace SimCentral.Client.DataServices.DataModel
             newGraphicalObject.ProcessDirtyItemMsg(item);
         }
 
-        private void ProcessUnitOfWorkNewVariable(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewVariable(Messages.ItemMsg item)
         {
             var newVariable = new Variable(this, item);
             newVariable.ProcessDirtyItemMsg(item);
             Variables.Add(newVariable);
         }
 
-        private void ProcessUnitOfWorkNewEquation(SimSessionService.ItemMsg item)
+        private void ProcessUnitOfWorkNewEquation(Messages.ItemMsg item)
         {
             var newEquation = new Equation(this, item);
             newEquation.ProcessDirtyItemMsg(item);
             Equations.Add(newEquation);
         }
 
-        public override void ProcessUnitOfWorkNewItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkNewItems(Messages.ItemMsg[] items)
         {
             // The base class processes the items first, and only then are the model-level child
             // types created.
@@ -2195,7 +2195,7 @@ namespace SimCentral.Client.DataServices.DataModel
             ProcessUnitOfWorkNewModelItems(items);
         }
 
-        private void ProcessNewItemsForModel(SimSessionService.ItemMsg item)
+        private void ProcessNewItemsForModel(Messages.ItemMsg item)
         {
             if (ProcessNewItemsForModelPort(item))
             {
@@ -2205,14 +2205,14 @@ namespace SimCentral.Client.DataServices.DataModel
             ProcessNewItemsForModelModel(item);
         }
 
-        private void ProcessNewItemsForModelModel(SimSessionService.ItemMsg item)
+        private void ProcessNewItemsForModelModel(Messages.ItemMsg item)
         {
             var newModel = new Model(this, item);
             newModel.ProcessDirtyItemMsg(item);
             Submodels.Add(newModel);
         }
 
-        private bool ProcessNewItemsForModelPort(SimSessionService.ItemMsg item)
+        private bool ProcessNewItemsForModelPort(Messages.ItemMsg item)
         {
             // Only port templates are accepted as new port items, and they are stored as
             // PortDeclaration. Any other port classification throws.
@@ -2234,7 +2234,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return false;
         }
 
-        public override void ProcessUnitOfWorkRemovedItems(SimSessionService.ItemMsg[] items)
+        public override void ProcessUnitOfWorkRemovedItems(Messages.ItemMsg[] items)
         {
             base.ProcessUnitOfWorkRemovedItems(items);
 
@@ -2302,7 +2302,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        private void ProcessRemovedItemsForGraphicalObject(SimSessionService.ItemMsg[] items)
+        private void ProcessRemovedItemsForGraphicalObject(Messages.ItemMsg[] items)
         {
             var graphicalObject = GetGraphicalObject("Icons") as GraphicalObject;
             graphicalObject?.ProcessUnitOfWorkRemovedItems(Array.FindAll(items, i => i.ItemType == "GraphicalObject"));
@@ -2388,7 +2388,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return null;
         }
 
-        private void ProcessRemovedItemsForVariable(SimSessionService.ItemMsg item)
+        private void ProcessRemovedItemsForVariable(Messages.ItemMsg item)
         {
             // The lookup is by object id first, then by name. If neither matches, nothing is
             // removed.
@@ -2487,7 +2487,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return propagated;
         }
 
-        public SimSessionService.UnitOfWorkMsg GenerateUowChangePortGraphicalData(
+        public Messages.UnitOfWorkMsg GenerateUowChangePortGraphicalData(
             string iconKey,
             double x,
             double y,
@@ -2523,9 +2523,9 @@ namespace SimCentral.Client.DataServices.DataModel
             return uow;
         }
 
-        private SimSessionService.ItemMsg GetItemMessage()
+        private Messages.ItemMsg GetItemMessage()
         {
-            return new SimSessionService.ItemMsg
+            return new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -2535,7 +2535,7 @@ namespace SimCentral.Client.DataServices.DataModel
             };
         }
 
-        public SimSessionService.UnitOfWorkMsg GenerateUowChangeModelType(string key, string value)
+        public Messages.UnitOfWorkMsg GenerateUowChangeModelType(string key, string value)
         {
             var item = CreateItemMsg(key, value);
 
@@ -2549,7 +2549,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return CreateUowMsgWithDirtyItems(item);
         }
 
-        private SimSessionService.UnitOfWorkMsg CreateUowMsgWithDirtyItems(SimSessionService.ItemMsg item)
+        private Messages.UnitOfWorkMsg CreateUowMsgWithDirtyItems(Messages.ItemMsg item)
         {
             var uow = CreateUowMsg();
             uow.DirtyItems = new[] { item };
@@ -2557,9 +2557,9 @@ namespace SimCentral.Client.DataServices.DataModel
             return uow;
         }
 
-        private SimSessionService.ItemMsg CreateItemMsg(string key, string value)
+        private Messages.ItemMsg CreateItemMsg(string key, string value)
         {
-            return new SimSessionService.ItemMsg
+            return new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -2573,7 +2573,7 @@ namespace SimCentral.Client.DataServices.DataModel
             };
         }
 
-        private void GenerateUowChangeModelTypeForPortTemplate(SimSessionService.ItemMsg item)
+        private void GenerateUowChangeModelTypeForPortTemplate(Messages.ItemMsg item)
         {
             item.Doubles = new Dictionary<string, double>();
 
@@ -2605,7 +2605,7 @@ namespace SimCentral.Client.DataServices.DataModel
             var propagated = false;
             if (ServerFactory.ClientDataModel != null)
             {
-                var item = new SimSessionService.ItemMsg
+                var item = new Messages.ItemMsg
                 {
                     ObjectId = ObjectId,
                     Name = Name,
@@ -2635,11 +2635,11 @@ namespace SimCentral.Client.DataServices.DataModel
             return propagated;
         }
 
-        private SimSessionService.UnitOfWorkMsg GenerateUowForModelGraphicalStrings(
+        private Messages.UnitOfWorkMsg GenerateUowForModelGraphicalStrings(
             Dictionary<string, string> graphicStrings,
             string graphicalObjectName)
         {
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -2678,7 +2678,7 @@ namespace SimCentral.Client.DataServices.DataModel
             return ok;
         }
 
-        private SimSessionService.UnitOfWorkMsg GenerateUowForPreference(
+        private Messages.UnitOfWorkMsg GenerateUowForPreference(
             Dictionary<string, string> graphicStrings)
         {
             var item = CreatePreferenceItemMsg(graphicStrings);
@@ -2688,9 +2688,9 @@ namespace SimCentral.Client.DataServices.DataModel
             return uow;
         }
 
-        public SimSessionService.ItemMsg CreatePreferenceItemMsg(Dictionary<string, string> graphicStrings)
+        public Messages.ItemMsg CreatePreferenceItemMsg(Dictionary<string, string> graphicStrings)
         {
-            var item = new SimSessionService.ItemMsg
+            var item = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,

@@ -2,6 +2,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Messaging;
 using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
 

@@ -43,7 +43,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
 		protected Plot(ISimObject owner, string name, string type) : base(owner, name, type) { }
 
-		protected Plot(ISimObject owner, string type, NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg item) : base(owner, type, item) { }
+		protected Plot(ISimObject owner, string type, Messages.ItemMsg item) : base(owner, type, item) { }
 
 		public double XAxisMinValue
 		{

@@ -5,6 +5,7 @@ namespace SimCentral.Client.DataServices.DataModel
     using System;
     using System.Collections.Generic;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
 
     /// <summary>
     /// Provides a point port graphical object.

@@ -558,7 +558,7 @@ namespace SimCentral.Client.DataServices.DataModel
 		/// </summary>
 		/// <param name="work"></param>
 		/// <returns></returns>
-		public bool SubtreeMatchMessage(SimSessionService.UnitOfWorkMsg work)
+		public bool SubtreeMatchMessage(Messages.UnitOfWorkMsg work)
 		{
 			// A plain string prefix, so siblings that share leading text also match.
 			return work != null &&
@@ -571,7 +571,7 @@ namespace SimCentral.Client.DataServices.DataModel
 		/// </summary>
 		/// <param name="work"></param>
 		/// <returns></returns>
-		public bool ChildMatchMessage(SimSessionService.UnitOfWorkMsg work)
+		public bool ChildMatchMessage(Messages.UnitOfWorkMsg work)
 		{
 			return work != null &&
 				this.Namespace == work.Namespace &&
@@ -584,7 +584,7 @@ namespace SimCentral.Client.DataServices.DataModel
 		/// </summary>
 		/// <param name="work"></param>
 		/// <returns></returns>
-		public bool ExactMatchMessage(SimSessionService.UnitOfWorkMsg work)
+		public bool ExactMatchMessage(Messages.UnitOfWorkMsg work)
 		{
 			return work != null &&
 				this.Namespace == work.Namespace &&

@@ -15,7 +15,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         }
 
-        public Shape(ISimObject owner, SimSessionService.ItemMsg item)
+        public Shape(ISimObject owner, Messages.ItemMsg item)
           : base(owner, item, "Shape")
         {
 
@@ -36,10 +36,10 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Should only be used to patch the back hull
         /// </summary>
         /// <returns></returns>
-        public SimSessionService.UnitOfWorkMsg GenerateUowToUpdateShape(Dictionary<string, string> strings, Dictionary<string, double> doubles)
+        public Messages.UnitOfWorkMsg GenerateUowToUpdateShape(Dictionary<string, string> strings, Dictionary<string, double> doubles)
         {
             // Input dictionaries are copied, so callers' dictionaries are never modified.
-            var itemMsg = new SimSessionService.ItemMsg
+            var itemMsg = new Messages.ItemMsg
             {
                 ObjectId = ObjectId,
                 Name = Name,
@@ -64,7 +64,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
 
             // The unit of work is addressed to the owner; this shape is its only dirty item.
-            var msg = new SimSessionService.UnitOfWorkMsg
+            var msg = new Messages.UnitOfWorkMsg
             {
                 Namespace = this.Owner.PrimaryKeyInfo.Namespace,
                 TopObjectId = this.Owner.TopObjectId,
@@ -72,7 +72,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 NameKey = this.Owner.PrimaryKeyInfo.OriginalKey,
                 ItemType = this.Owner.EOType,
                 MessageId = this.Owner.UnitOfWorkId,
-                DirtyItems = new SimSessionService.ItemMsg[]
+                DirtyItems = new Messages.ItemMsg[]
                 {
                     itemMsg
                 }

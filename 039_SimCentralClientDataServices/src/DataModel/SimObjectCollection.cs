@@ -124,7 +124,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public void ProcessUnitOfWorkDirtyItems(SimSessionService.ItemMsg item)
+        public void ProcessUnitOfWorkDirtyItems(Messages.ItemMsg item)
         {
             // The id is tried first and the name only as a fallback, so a message whose id is
             // unknown here can still reach an object matched by name.
@@ -138,7 +138,7 @@ namespace SimCentral.Client.DataServices.DataModel
             element?.ProcessDirtyItemMsg(item);
         }
 
-        public void ProcessRemovedItems(SimSessionService.ItemMsg item)
+        public void ProcessRemovedItems(Messages.ItemMsg item)
         {
             var element = GetSimObject(item.ObjectId);
             if (element == null)

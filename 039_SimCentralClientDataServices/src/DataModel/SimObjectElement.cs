@@ -102,7 +102,7 @@ namespace SimCentral.Client.DataServices.DataModel
         protected abstract ushort GetEntitySourceId();
         protected abstract void ParseEntity(EntityParser entityParser);
 
-        protected SimObjectEntity(ISimObject owner, string name, string type, SimSessionService.ItemMsg item, Type monitorType = null)
+        protected SimObjectEntity(ISimObject owner, string name, string type, Messages.ItemMsg item, Type monitorType = null)
             : base(owner, name, type, item, monitorType)
         {
         }

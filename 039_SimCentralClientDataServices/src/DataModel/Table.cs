@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataMarshaling.Attributes;

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Threading;
 using Ixvoto.Utilities.NotificationObjects;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using System.Linq;

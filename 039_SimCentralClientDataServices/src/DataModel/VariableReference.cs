@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using static SimCentral.Client.DataServices.Helpers.CommonConstants;

@@ -11,7 +11,7 @@ namespace SimCentral.Client.DataServices.Exceptions
     [Serializable]
     public abstract class ExpectedServerCommandFaultException : ServerCommandFaultException
     {
-        protected ExpectedServerCommandFaultException(SimSessionService.CommandFault commandFault) : base(commandFault)
+        protected ExpectedServerCommandFaultException(Messages.CommandFault commandFault) : base(commandFault)
         {
         }
     }

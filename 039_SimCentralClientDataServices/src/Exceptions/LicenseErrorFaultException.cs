@@ -15,7 +15,7 @@ namespace SimCentral.Client.DataServices.Exceptions
             }
         }
 
-        public LicenseErrorFaultException(SimSessionService.CommandFault commandFault) : base(commandFault)
+        public LicenseErrorFaultException(Messages.CommandFault commandFault) : base(commandFault)
         {
         }
 

@@ -7,7 +7,7 @@ namespace SimCentral.Client.DataServices.Exceptions
     [Serializable]
     public class ModelConversionFaultException : ExpectedServerCommandFaultException
     {
-        public ModelConversionFaultException(SimSessionService.CommandFault commandFault) : base(commandFault)
+        public ModelConversionFaultException(Messages.CommandFault commandFault) : base(commandFault)
         {
         }
 

@@ -6,8 +6,8 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using static Ixvoto.Utilities.Logging.LogUtilities;
-using ItemMsg = NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg;
-using UnitOfWorkMsg = NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg;
+using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
+using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
 
 namespace SimCentral.Client.DataServices.Filters
 {

@@ -6,6 +6,7 @@ namespace SimCentral.Client.DataServices.Helpers
   using Ixvoto.Utilities;
 
   using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+  using NextGenServices.Contract.ISimSessionService.Messages;
 
   using SimCentral.Client.DataServices.DataMarshaling;
   using SimCentral.Client.DataServices.DataModel;

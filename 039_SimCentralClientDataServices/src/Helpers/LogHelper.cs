@@ -6,6 +6,7 @@ namespace SimCentral.Client.DataServices.Helpers
   using Ixvoto.Utilities.Logging;
 
   using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+  using NextGenServices.Contract.ISimSessionService.Messages;
 
   using SimCentral.Client.DataServices.DataMarshaling;
 

@@ -5,6 +5,7 @@ namespace SimCentral.Client.DataServices.Helpers
   using System.Globalization;
   using System.Text;
   using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+  using NextGenServices.Contract.ISimSessionService.Messages;
 
   /// <summary>
   /// Provides helper methods for the UnitOfWorkMsg

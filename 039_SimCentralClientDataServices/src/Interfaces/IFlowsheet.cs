@@ -109,7 +109,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Builds one unit of work naming every given object, so the action reaches the server as a
         /// single message.
         /// </summary>
-        SimSessionService.UnitOfWorkMsg GetUnitOfWorkMsgUsingNameForSimObjectAction(IEnumerable<ISimObject> simObjects, string action);
+        Messages.UnitOfWorkMsg GetUnitOfWorkMsgUsingNameForSimObjectAction(IEnumerable<ISimObject> simObjects, string action);
 
         IFlowsheetEquation FindEquation(string equationName);
 

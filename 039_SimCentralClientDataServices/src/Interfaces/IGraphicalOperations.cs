@@ -17,14 +17,14 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <param name="graphicalDoubles">Dictionary of graphical doubles that are eventually Serialized into a byte array for server consumption</param>
         /// <param name="graphicalStrings">Dictionary of graphical strings that are eventually Serialized into a byte array for server consumption</param>
         /// <returns>Returns an item message that is serialized to a byte array </returns>
-        SimSessionService.ItemMsg GenerateItemMsgForStyleChange(string format, IReadOnlyDictionary<string, double> graphicalDoubles, IReadOnlyDictionary<string, string> graphicalStrings);
+        Messages.ItemMsg GenerateItemMsgForStyleChange(string format, IReadOnlyDictionary<string, double> graphicalDoubles, IReadOnlyDictionary<string, string> graphicalStrings);
 
         /// <summary>
         /// Does not return the ItemMsg if the body of UnitOfWork function returns false
         /// </summary>
         /// <param name="workInProgress">Dictionary of matched names for the ItemGuid for the new items</param>
         /// <param name="dirtyItems">IEnumerable of ItemMessages</param>
-        Task<bool> RequestUpdate(Dictionary<string, string> workInProgress, IEnumerable<SimSessionService.ItemMsg> dirtyItems);
+        Task<bool> RequestUpdate(Dictionary<string, string> workInProgress, IEnumerable<Messages.ItemMsg> dirtyItems);
 
         /// <summary>
         /// Maps each style key to its current value.

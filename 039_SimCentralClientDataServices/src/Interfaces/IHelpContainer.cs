@@ -35,6 +35,6 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <summary>
         /// Applies a server item change notice to this container's help data.
         /// </summary>
-        void ProcessDirtyItemsForHelp(SimSessionService.ItemMsg item);
+        void ProcessDirtyItemsForHelp(Messages.ItemMsg item);
     }
 }

@@ -29,7 +29,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// for all libraries.
         /// </summary>
         void ProcessUnitOfWorkOnLibraries(
-            SimSessionService.UnitOfWorkMsg work, 
+            Messages.UnitOfWorkMsg work, 
             //// ReSharper disable once UnusedParameter.Global
             System.Lazy<IReadOnlyList<ILibrary>> customLibs);
 

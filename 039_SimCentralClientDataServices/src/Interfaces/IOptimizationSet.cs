@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 
 namespace SimCentral.Client.DataServices.Interfaces
 {

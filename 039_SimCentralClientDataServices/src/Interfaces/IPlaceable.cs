@@ -17,7 +17,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <summary>
         /// Builds the server message for a configuration change but does not send it.
         /// </summary>
-        SimSessionService.ItemMsg GenerateItemMsgForConfigurationChange(
+        Messages.ItemMsg GenerateItemMsgForConfigurationChange(
             IReadOnlyDictionary<string, string> strings,
             IReadOnlyDictionary<string, double> doubles);
 

@@ -8,6 +8,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     using Ixvoto.Utilities.NotificationObjects;
     using ModelVisitors;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
     using Newtonsoft.Json;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
     using System.Collections.Generic;

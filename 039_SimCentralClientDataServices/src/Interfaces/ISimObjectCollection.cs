@@ -5,6 +5,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     using System.Threading.Tasks;
     using ModelVisitors;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
 
     /// <summary>
     /// The ISimObjectCollection interface.

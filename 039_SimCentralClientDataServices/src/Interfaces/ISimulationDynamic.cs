@@ -1,7 +1,7 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
     using System.Threading.Tasks;
-    using DataModel.Trend;
+    using static DataModel.Trend;
     using Helpers;
 
     /// <summary>

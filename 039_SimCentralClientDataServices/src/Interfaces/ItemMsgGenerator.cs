@@ -17,7 +17,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// </summary>
         public static void GenerateItemMsgForCreateGenericStringsBasedItem(IReadOnlyDictionary<string, double> graphicDoubles,
                                                                            IReadOnlyDictionary<string, string> graphicStrings,
-                                                                           SimSessionService.ItemMsg item)
+                                                                           Messages.ItemMsg item)
         {
             if (graphicStrings != null)
             {
@@ -27,7 +27,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         public static void GenerateItemMsgForCreateObject(IReadOnlyDictionary<string, double> graphicDoubles,
                                                           IReadOnlyDictionary<string, string> graphicStrings,
-                                                          SimSessionService.ItemMsg item)
+                                                          Messages.ItemMsg item)
         {
             // Unlike the other generators, graphicDoubles must be non-null here, because it is
             // converted without a check.
@@ -42,7 +42,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         public static void GenerateItemMsgForCreateModel(IReadOnlyDictionary<string, double> graphicDoubles,
                                                          IReadOnlyDictionary<string, string> graphicStrings,
-                                                         SimSessionService.ItemMsg item)
+                                                         Messages.ItemMsg item)
         {
             // Doubles the caller already placed on the item are kept; graphic doubles are added to
             // them with parent canvas key formatting.
@@ -59,10 +59,10 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Server revision -1 and a null name mark a new item; the bool, double and string data are
         /// only set when graphicDoubles has entries.
         /// </summary>
-        public static SimSessionService.ItemMsg GenerateCreateReferenceMsg(string newObjectType, IReadOnlyDictionary<string, double> graphicDoubles,
+        public static Messages.ItemMsg GenerateCreateReferenceMsg(string newObjectType, IReadOnlyDictionary<string, double> graphicDoubles,
             Dictionary<string, string> strings, IReadOnlyDictionary<string, bool> boolData)
         {
-            SimSessionService.ItemMsg item = new SimSessionService.ItemMsg
+            Messages.ItemMsg item = new Messages.ItemMsg
             {
                 Name = null,
                 ItemType = newObjectType,
@@ -88,7 +88,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Returns null for types with no generator; graphic types need at least one double, or
         /// they fall through to the string-based check.
         /// </summary>
-        public static Action<IReadOnlyDictionary<string, double>, IReadOnlyDictionary<string, string>, SimSessionService.ItemMsg> GetGenerator(string newObjectType, IReadOnlyDictionary<string, double> graphicDoubles)
+        public static Action<IReadOnlyDictionary<string, double>, IReadOnlyDictionary<string, string>, Messages.ItemMsg> GetGenerator(string newObjectType, IReadOnlyDictionary<string, double> graphicDoubles)
         {
             if (graphicDoubles != null && graphicDoubles.Count > 0)
             {

@@ -48,7 +48,7 @@ namespace SimCentral.Client.DataServices.DataModel.Declarations
         /// information about the sim objects they are stored in, so as a result, their owner
         /// should be the sim object itself.</param>
         /// <param name="item">The item.</param>
-        public ConditionDeclaration(SimObject owner, SimSessionService.ItemMsg item)
+        public ConditionDeclaration(SimObject owner, Messages.ItemMsg item)
             : base(owner, item.Name, "Condition", item, null)
         {
             // The base constructor has already read item.Name, so a null item throws there before
@@ -152,27 +152,27 @@ namespace SimCentral.Client.DataServices.DataModel.Declarations
         }
         
         /// <inheritdoc />
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
         }
 
         /// <inheritdoc />
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             // Doubles are not marshaled for conditions, so any double dirty item sent here throws.
             throw new DoesNotExecuteException("this simulation object subclass does not process these types");
         }
 
         /// <inheritdoc />
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgInts(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
         }
 
         /// <inheritdoc />
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);

@@ -7,7 +7,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.IBrowse;
-    using Ixvoto.Utilities.Logging.LogUtilities;
+    using static Ixvoto.Utilities.Logging.LogUtilities;
 
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;

@@ -4,8 +4,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.IBrowse;
-    using Ixvoto.Utilities.Entities.BrowseFilters;
-    using Ixvoto.Utilities.Logging.LogUtilities;
+    using static Ixvoto.Utilities.Entities.BrowseFilters;
+    using static Ixvoto.Utilities.Logging.LogUtilities;
 
     using Newtonsoft.Json.Linq;
 

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.Logging.LogUtilities;
+using static Ixvoto.Utilities.Logging.LogUtilities;
 using Ixvoto.Utilities.Logging.Measure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

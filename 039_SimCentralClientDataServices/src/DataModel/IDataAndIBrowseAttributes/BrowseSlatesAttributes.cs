@@ -6,7 +6,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.IBrowse;
     using Ixvoto.Utilities.Logging;
-    using Ixvoto.Utilities.Logging.LogUtilities;
+    using static Ixvoto.Utilities.Logging.LogUtilities;
     using IRBrowseTypes = IDataAndIBrowse.Wrapper.Browsing.EntityModel.ModelEntityTypes;
     using Filter = IDataAndIBrowse.Wrapper.Browsing.Filter;
     using ASB = IDataAndIBrowse.NuGet.ASB;

@@ -1,4 +1,4 @@
-using Ixvoto.Utilities.Entities.BrowseFilters;
+using static Ixvoto.Utilities.Entities.BrowseFilters;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes

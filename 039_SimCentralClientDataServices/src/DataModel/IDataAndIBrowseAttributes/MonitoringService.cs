@@ -5,7 +5,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     using System.ComponentModel.Composition;
     using System.Linq;
     using Ixvoto.Utilities;
-    using Ixvoto.Utilities.Entities.BrowseFilters;
+    using static Ixvoto.Utilities.Entities.BrowseFilters;
     using Ixvoto.Utilities.IBrowse;
     using Ixvoto.Utilities.Utilities;
     using SimCentral.Client.DataServices.DataModel;

@@ -1,10 +1,10 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     using Interfaces;
-    using Ixvoto.Utilities.Utilities.Extensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
     using Newtonsoft.Json.Linq;
     using NextGenServices.Proxy.ISimSessionService;
-    using SimCentral.Client.DataServices.Helpers.CommonConstants;
+    using static SimCentral.Client.DataServices.Helpers.CommonConstants;
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
@@ -303,7 +303,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="ints">Integer attribute values to set.</param>
         /// <param name="uowOwner">Which object the unit of work is created for.</param>
         /// <returns>The generated unit of work.</returns>
-        private SimSessionService.UnitOfWorkMsg GenerateUowToUpdateReferenceObject(
+        private Messages.UnitOfWorkMsg GenerateUowToUpdateReferenceObject(
             IDictionary<string, string> strings, IDictionary<string, double> doubles, IDictionary<string, bool> bools, IDictionary<string, int> ints,
             UowOwner uowOwner)
         {
@@ -311,7 +311,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             var itemToSend = GenerateItemMsgForConfigurationChange(strings, doubles, bools, ints);
 
             // Create Unit of Work
-            SimSessionService.UnitOfWorkMsg uow;
+            Messages.UnitOfWorkMsg uow;
             // A unit of work owned by Self is built from this reference, with ObjectId forced to
             // 0; by default it is built from the owner's owner, which must not be null.
             if (uowOwner == UowOwner.Self)
@@ -339,10 +339,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="bools">Boolean attribute values to set.</param>
         /// <param name="ints">Integer attribute values to set.</param>
         /// <returns>The generated item message.</returns>
-        private SimSessionService.ItemMsg GenerateItemMsgForConfigurationChange(
+        private Messages.ItemMsg GenerateItemMsgForConfigurationChange(
             IDictionary<string, string> strings, IDictionary<string, double> doubles, IDictionary<string, bool> bools, IDictionary<string, int> ints)
         {
-            var itemToSend = new SimSessionService.ItemMsg { ObjectId = ReferenceObject.ObjectId, ItemType = referenceType, Name = ReferenceObject.Name };
+            var itemToSend = new Messages.ItemMsg { ObjectId = ReferenceObject.ObjectId, ItemType = referenceType, Name = ReferenceObject.Name };
             
             // Each null dictionary leaves its field on the item unset, and non-null ones are
             // copied so later changes by the caller do not reach the message.

@@ -5,6 +5,7 @@ using SimCentral.Client.DataServices.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using System.Reflection;
 using SimCentral.Client.DataServices.Helpers;
 

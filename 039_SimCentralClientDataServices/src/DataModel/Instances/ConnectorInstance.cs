@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using System.Threading.Tasks;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.DataMarshaling;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.Filters;
 using SimCentral.Client.DataServices.Interfaces;
 

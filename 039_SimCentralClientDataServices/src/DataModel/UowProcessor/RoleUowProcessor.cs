@@ -1,6 +1,7 @@
 using System.Linq;
 using Ixvoto.Utilities.Logging;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.Interfaces;
 
 

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
+{
+    public interface IBrowseSubModelAttributes
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.DataServices.Interfaces
+{
+    public interface ISimulationOpeningContext
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.DataServices.Interfaces.Print
+{
+    public interface IPrintInfo
+    {
+    }
+}
