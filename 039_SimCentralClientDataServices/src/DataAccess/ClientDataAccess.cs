@@ -30,7 +30,6 @@ namespace SimCentral.Client.DataServices.DataAccess
     using Ixvoto.Utilities.Env;
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Logging;
-    using SimCentral.Client.Utilities.Contracts;
     using System.Globalization;
     using SimCentral.Client.DataServices.Helpers;
     using Newtonsoft.Json.Linq;

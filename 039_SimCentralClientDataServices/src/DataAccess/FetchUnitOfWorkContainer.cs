@@ -9,6 +9,7 @@ using SimCentral.Client.DataServices.Exceptions;
 using SimCentral.Client.DataServices.Interfaces;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using FetchUnitOfWorkHandle = NextGenServices.Contract.ISimSessionService.FetchUnitOfWorkHandle;
 
 namespace SimCentral.Client.DataServices.DataAccess
 {

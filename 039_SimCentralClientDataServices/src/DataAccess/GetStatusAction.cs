@@ -1,6 +1,5 @@
 using System;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Utils;
 using Sim = NextGenServices.Proxy.ISimSessionService.SimSessionService;
 
 namespace SimCentral.Client.DataServices.DataAccess

@@ -1,5 +1,4 @@
 using System;
-using SimCentral.Client.Common.Utilities;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using Sim = NextGenServices.Proxy.ISimSessionService.SimSessionService;

@@ -8,21 +8,13 @@ using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-using SimCentral.Client.DataServices.DataViewModel;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.LogModel.EventArgs;
-using SimCentral.Client.DataServices.MessageClient;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Services;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.DataServices.DataViewModel.Models;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.NotificationObjects;
-using SimCentral.Client.Utilities.TimeSpaceObjects;
-using IDItem = NextGenServices.Proxy.ISimSessionService.SimSessionService.Item;
-using TDItem = NextGenServices.Proxy.ISimSessionService.SimSessionService.Item;
 
 #endregion
 

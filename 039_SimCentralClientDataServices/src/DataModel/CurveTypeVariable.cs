@@ -6,7 +6,6 @@ namespace SimCentral.Client.DataServices.DataModel
 
    using SimCentral.Client.DataServices.DataMarshaling;
    using SimCentral.Client.DataServices.DataModel.Abstract;
-   using SimCentral.Client.DataServices.DataServer.Runtime;
    using SimCentral.Client.DataServices.Interfaces;
 
    using NextGenServices.Proxy.ISimSessionService;

@@ -13,7 +13,6 @@ using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataMarshaling;
-using SimCentral.Client.DataServices.AutoValidations.Support;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using static SimCentral.Client.DataServices.DataModel.ModelExtensions;

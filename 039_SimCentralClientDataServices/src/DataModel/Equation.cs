@@ -8,7 +8,6 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.UtilityServices.ErrorHandling;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.Abstract;

@@ -5,7 +5,6 @@ using System;
 using Ixvoto.Utilities.NotificationObjects;
 using Newtonsoft.Json.Linq;
 using System.Globalization;
-using SimCentral.Client.UtilityServices.ErrorHandling;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.Abstract;

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using Ixvoto.Utilities.Errors;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Marshalling;
 using NextGenServices.Proxy.ISimSessionService;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Marshalling;
 
 namespace SimCentral.Client.DataServices.DataModel
 {

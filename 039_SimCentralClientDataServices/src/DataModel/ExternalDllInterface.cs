@@ -1,10 +1,8 @@
 using Ixvoto.Utilities;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Client.DataServices.Collections;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Marshalling;
 
 namespace SimCentral.Client.DataServices.DataModel
 {

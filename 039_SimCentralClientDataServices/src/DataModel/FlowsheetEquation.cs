@@ -6,7 +6,6 @@ using System.Windows.Media;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Resources;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
 namespace SimCentral.Client.DataServices.DataModel

@@ -11,7 +11,6 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Attributes;
 using SimCentral.Client.Utilities;
 
 namespace SimCentral.Client.DataServices.DataModel

@@ -1,6 +1,5 @@
 using Ixvoto.Utilities.NotificationObjects;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Attributes;
 namespace SimCentral.Client.DataServices.DataModel
 {
     /// <summary>

@@ -6,9 +6,7 @@ using JetBrains.Annotations;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Interfaces.FluidDefinition;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Attributes;
-using SimCentral.Client.Utilities.SingleServerDependencyContainer;
+using static SimCentral.Client.DataServices.Interfaces.FluidDefinition;
 
 namespace SimCentral.Client.DataServices.DataModel
 {

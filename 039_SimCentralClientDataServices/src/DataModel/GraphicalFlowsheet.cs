@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using Ixvoto.Utilities;
 
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Design;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
-using SimCentral.Client.Constants;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataObjects;
 using SimCentral.Client.DataServices.DataMarshaling;
 using System.ComponentModel.Composition;
-using SimCentral.Client.Exceptions;
 using SimCentral.Client.Utilities;
 using System.Windows;
 using Ixvoto.Utilities.DependencyContainer;

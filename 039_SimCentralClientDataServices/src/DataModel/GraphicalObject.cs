@@ -4,8 +4,6 @@ using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.SimDispatcher;
-using SimCentral.Client.DataServices.Tokens;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using System;
 using System.Collections.Generic;

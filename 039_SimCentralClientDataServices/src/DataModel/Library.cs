@@ -7,7 +7,6 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.NotificationObjects;
-using Ixvoto.Utilities.UserManagement;
 using JetBrains.Annotations;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;

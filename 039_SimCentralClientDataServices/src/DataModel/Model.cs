@@ -22,7 +22,6 @@ using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel.Declarations;
 using SimCentral.Client.DataServices.DataModel.Instances;
 using SimCentral.Client.DataServices.DataModel.Templates;
-using SimCentral.Client.DataServices.Extensibility;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.ModelVisitors;

@@ -14,7 +14,7 @@ using NextGenServices.Proxy.ISimSessionService;
 
 namespace SimCentral.Client.DataServices.DataModel
 {
-    using static SimSessionService;
+    using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 
     /// <summary>
     /// Client mirror of a server optimization set: goal, function, run state and variables, plus

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataModel.Exceptions;
 using SimCentral.Client.DataServices.Interfaces;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;

@@ -7,7 +7,6 @@ using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Utilities.Helpers;
 
 namespace SimCentral.Client.DataServices.DataModel
 {

@@ -13,15 +13,12 @@ using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataMarshaling;
-using SimCentral.Client.DataServices.DataMarshaling.Attributes;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataModel.SimObjectServices;
 using SimCentral.Client.DataServices.Exceptions;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using CommonConstants = SimCentral.Client.DataServices.Helpers.CommonConstants;
-using SimObject = SimCentral.Client.DataServices.DataModel.SimObjectServices.SimObject;
 
 #endregion
 

@@ -2,7 +2,6 @@ namespace SimCentral.Client.DataServices.Helpers
 {
   using Ixvoto.Utilities.DependencyContainer;
   using SimCentral.Client.DataServices.Interfaces;
-  using SimCentral.Client.DataServices.DataModel.SimulationExtensions;
   using SimCentral.Client.DataServices.DataModel;
 
   /// <summary>

@@ -1,14 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SimCentral.Client.DataServices.Caching;
-using SimCentral.Client.DataServices.CommandManagement;
-using SimCentral.Client.DataServices.DataIndexing;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.SimulationSessionOperations;
-using Ixvoto.Utilities.UnitConversion;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.DataServices.ReferenceObjects;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
 namespace SimCentral.Client.DataServices.Interfaces

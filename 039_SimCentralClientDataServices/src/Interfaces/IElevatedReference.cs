@@ -1,4 +1,3 @@
-using Ixvoto.Utilities.UnitConversion;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;

@@ -1,6 +1,5 @@
 using Ixvoto.Utilities.Env;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.Storage;
 using SimCentral.Client.Utilities;
 using System.Collections.Generic;
 using System.IO;

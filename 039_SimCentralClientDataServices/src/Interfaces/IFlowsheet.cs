@@ -5,9 +5,7 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.DataServices.ViewModelCommands;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
-using SimCentral.Client.DataServices.Caching;
 
 namespace SimCentral.Client.DataServices.Interfaces
 {

@@ -1,5 +1,6 @@
 using JetBrains.Annotations;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataMarshaling;
 using Ixvoto.Utilities.DependencyContainer;
 
 namespace SimCentral.Client.DataServices.Interfaces

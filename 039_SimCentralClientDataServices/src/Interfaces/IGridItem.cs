@@ -1,7 +1,5 @@
 using Ixvoto.Utilities.NotificationObjects;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.EventsReport;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Trend.Disk;
 
 namespace SimCentral.Client.DataServices.Interfaces
 {

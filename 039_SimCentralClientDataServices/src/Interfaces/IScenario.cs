@@ -2,7 +2,6 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     using DataModel;
     using DataModel.IDataAndIBrowseAttributes;
-    using DataModel.Scenario;
     using System.Threading.Tasks;
 
     /// <summary>

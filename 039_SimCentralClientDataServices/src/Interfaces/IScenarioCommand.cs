@@ -1,7 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
     using DataModel;
-    using DataModel.Scenario;
     using Newtonsoft.Json;
 
     /// <summary>

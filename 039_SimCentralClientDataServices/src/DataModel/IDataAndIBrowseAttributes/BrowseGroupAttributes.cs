@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.BrowseSchema;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes

@@ -2,10 +2,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using SimCentral.Client.DataServices.DataModel.ThermoDiagrams;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Pluggable;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.BrowseSchema;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
-using SimCentral.Services.ISimSessionService;
 
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {

@@ -1,9 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Linq;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.BrowseSchema;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
-using SimCentral.Services.ISimSessionService;
 
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {

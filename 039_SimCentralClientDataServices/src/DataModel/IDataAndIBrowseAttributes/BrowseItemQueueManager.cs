@@ -6,7 +6,6 @@ using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.DataServices.DataModel.Instances;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Collection;
 
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Ixvoto.Utilities.Collections;
 using Ixvoto.Utilities.IBrowse;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.DataServices.DataModel.Abstract;

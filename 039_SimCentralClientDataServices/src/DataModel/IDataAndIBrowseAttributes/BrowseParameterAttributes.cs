@@ -7,7 +7,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
-    using SimCentral.Client.DataServices.Interfaces.NamedCollectionManager;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 
     /// <summary>

@@ -4,7 +4,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     using System.Linq;
 
     using SimCentral.Client.DataServices.DataModel.ThermoDiagrams;
-    using SimCentral.Client.DataServices.DataModel.XyDiagrams;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 

@@ -6,7 +6,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.IBrowse;
-    using SimCentral.Client.DataServices.DataModel.FlowsheetEntities;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;

@@ -1,12 +1,10 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    using FlowsheetEntities;
     using Interfaces;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.IBrowse;
     using Ixvoto.Utilities.Logging;
     using static Ixvoto.Utilities.Logging.LogUtilities;
-    using IRBrowseTypes = IDataAndIBrowse.Wrapper.Browsing.EntityModel.ModelEntityTypes;
     using Filter = IDataAndIBrowse.Wrapper.Browsing.Filter;
     using IDataAndIBrowse.Wrapper.Browsing;
     using IDataAndIBrowse.Wrapper.Browsing.EntityModel;

@@ -1,13 +1,11 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     using System.Collections.Specialized;
-    using FlowsheetEntities;
     using Interfaces;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.IBrowse;
     using Ixvoto.Utilities.Logging;
     using static Ixvoto.Utilities.Logging.LogUtilities;
-    using IRBrowseTypes = IDataAndIBrowse.Wrapper.Browsing.EntityModel.ModelEntityTypes;
     using Filter = IDataAndIBrowse.Wrapper.Browsing.Filter;
     using ASB = IDataAndIBrowse.NuGet.ASB;
     using IDataAndIBrowse.Wrapper.Browsing;

@@ -11,7 +11,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     using SimCentral.Client.DataServices.Helpers;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
-    using SimCentral.Client.IDataAndIBrowse.Wrapper.Attributes;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 

@@ -5,7 +5,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
-    using SimCentral.Client.IDataAndIBrowse.Wrapper.Attributes;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 

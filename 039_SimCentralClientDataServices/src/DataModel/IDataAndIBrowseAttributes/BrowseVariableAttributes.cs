@@ -5,7 +5,6 @@ using System.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
-using SimCentral.DataModel.Constants;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.Helpers;

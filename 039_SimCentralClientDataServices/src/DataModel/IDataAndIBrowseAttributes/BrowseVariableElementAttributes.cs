@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;
-using SimCentral.BrowseCommon;
 using SimCentral.Client.IDataAndIBrowse.Wrapper;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
-using SimCentral.DataModel.Constants;
 using Ixvoto.Utilities;
 
 using Ixvoto.Utilities.NotificationObjects;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
-using Ixvoto.Utilities.Trackable;
 using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.DataServices.Interfaces;

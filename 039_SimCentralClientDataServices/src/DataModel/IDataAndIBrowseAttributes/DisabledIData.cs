@@ -1,8 +1,6 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     using Ixvoto.Utilities.DependencyContainer;
-    using NextGenServices.Services.ContractByCollection.Contracts;
-    using SimCentral.Client.DataServices.Constants;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;

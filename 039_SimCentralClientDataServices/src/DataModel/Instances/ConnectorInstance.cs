@@ -8,7 +8,6 @@ using SimCentral.Client.DataServices.DataMarshaling;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Ixvoto.Utilities.Utilities;
-using Ixvoto.Utilities.Utilities.Diagnostics;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.Interfaces;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.Interfaces.Print;
 using SimCentral.Client.IDataAndIBrowse.Wrapper;

@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+
+namespace Ixvoto.Utilities
+{
+    /// <summary>
+    /// A dictionary that tells its listeners when an entry is added, changed or removed.
+    /// </summary>
+    public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged, INotifyPropertyChanged
+    {
+        private readonly Dictionary<TKey, TValue> items = new Dictionary<TKey, TValue>();
+
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public int Count => this.items.Count;
+
+        public TValue this[TKey key]
+        {
+            get => this.items[key];
+            set
+            {
+                this.items[key] = value;
+                this.Changed();
+            }
+        }
+
+        public void Add(TKey key, TValue value)
+        {
+            this.items.Add(key, value);
+            this.Changed();
+        }
+
+        public bool Remove(TKey key)
+        {
+            if (!this.items.Remove(key))
+            {
+                return false;
+            }
+
+            this.Changed();
+            return true;
+        }
+
+        public bool TryGetValue(TKey key, out TValue value) => this.items.TryGetValue(key, out value);
+
+        public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() => this.items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();
+
+        private void Changed()
+        {
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(this.Count)));
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
+            this.CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+    }
+}
