@@ -98,7 +98,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Walks the precedence order and takes the first two types present. Either slot falls back
         /// to the no-error entry, so both values are never null.
         /// </summary>
-        public (IErrorInfo<ModelErrorType> ErrorInfo1, IErrorInfo<ModelErrorType> ErrorInfo2) CalculateFirstAndSecondPrecedenceErrorInfo()
+        public ValueTuple<IErrorInfo<ModelErrorType>, IErrorInfo<ModelErrorType>> CalculateFirstAndSecondPrecedenceErrorInfo()
         {
             IErrorInfo<ModelErrorType> firstPrecedenceErrorInfo = null;
             IErrorInfo<ModelErrorType> secondPrecedenceErrorInfo = null;

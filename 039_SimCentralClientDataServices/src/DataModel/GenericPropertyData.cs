@@ -18,7 +18,7 @@ namespace SimCentral.Client.DataServices.DataModel {
             source = jObject;
         }
 
-        public (string source, string lockedMessage) GetSourceMetadata() {
+        public (string Value, string Tooltip) GetSourceMetadata() {
             // Matches the text anywhere in the serialized JSON, not in one named field.
             return source.ToString().Contains("Set by User")
                 ? ("User", "User Overridden")
@@ -67,7 +67,7 @@ namespace SimCentral.Client.DataServices.DataModel {
         /// <summary>
         /// For indexed attributes the tooltip is a format string with the value substituted as {0}.
         /// </summary>
-        public (string value, string tooltip, bool canRecompute)? GetAttributeInfo(string attribute, string attributeTooltip, bool isEditable, int? hintIndex = null) {
+        public (string Value, string Tooltip, bool IsEditable)? GetAttributeInfo(string attribute, string attributeTooltip, bool isEditable, int? hintIndex = null) {
             if (IsArrayAttribute(attribute) && IsArrayAttribute(attributeTooltip)) {
                 var valueArray = GetAttributeValue(attribute);
                 var toolTipArray = string.Format(CultureInfo.CurrentCulture, GetAttributeValue(attributeTooltip), Convert.ToString(valueArray, CultureInfo.CurrentCulture));

@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalBVLEDiagram
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalBVLEDiagram : IBVLEDiagram
     {
     }
 }

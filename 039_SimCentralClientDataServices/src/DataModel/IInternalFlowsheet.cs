@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalFlowsheet
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalFlowsheet : IFlowsheet
     {
     }
 }

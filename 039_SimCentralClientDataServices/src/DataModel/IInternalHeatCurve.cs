@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalHeatCurve
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalHeatCurve : IHeatCurve
     {
     }
 }

@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalPhaseEnvelope
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalPhaseEnvelope : IPhaseEnvelope
     {
     }
 }

@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalPlot
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalPlot : IPlot
     {
     }
 }

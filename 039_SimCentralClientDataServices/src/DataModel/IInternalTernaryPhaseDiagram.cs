@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalTernaryPhaseDiagram
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalTernaryPhaseDiagram : ITernaryPhaseDiagram
     {
     }
 }

@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
-    public interface IInternalTrend
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalTrend : ITrend
     {
     }
 }

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.Helpers;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
-using NextGenServices.Contract.ISimSessionService.Messages;
+using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using static SimCentral.Client.DataServices.Helpers.CommonConstants;

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IAssayType
+    public interface IAssayType : IFluidComponentBase
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IBlendAssay
+    public interface IBlendAssay : IGraphicalContainer
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IConnectionModel
+    public interface IConnectionModel : IConnectorInstance
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IConnectorGraphicalObject
+    public interface IConnectorGraphicalObject : IGraphicalObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IConnectorInstance
+    public interface IConnectorInstance : IModel
     {
     }
 }

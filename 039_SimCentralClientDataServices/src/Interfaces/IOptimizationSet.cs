@@ -97,7 +97,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <value>
         ///   <c>true</c> if has variables error; otherwise, <c>false</c>.
         /// </value>
-        VariableErrorType VariablesError { get; }
+        OptimizationSet.VariableErrorType VariablesError { get; }
 
         /// <summary>
         /// Gets the state of the run.

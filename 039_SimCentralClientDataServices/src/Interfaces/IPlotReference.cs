@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IPlotReference
+    public interface IPlotReference : IGraphicalObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IThermoDiagram
+    public interface IThermoDiagram : ISimObject, IThermoDiagramBase
     {
     }
 }

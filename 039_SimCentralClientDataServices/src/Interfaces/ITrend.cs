@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ITrend
+    public interface ITrend : IPlot
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IVariableReference
+    public interface IVariableReference : IGraphicalObject
     {
     }
 }

@@ -15,7 +15,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
     /// polls Publish every polling period and sets each new value on its item (SetValue), which
     /// hands it to the item's object; Stop ends the polling.
     /// </summary>
-    public class SubscriptionManager<T> : IInternalSubscriptionManager<T>
+    public class SubscriptionManager<T>
     {
         private CancellationTokenSource polling;
         private TimeSpan pollingPeriod;
