@@ -6,7 +6,16 @@ namespace Ixvoto.Utilities.Utilities
     public enum ExternalHistorianProviders
     {
         None,
-        OsiPiAttributes
+        OsiPiAttributes,
+
+        /// <summary>The AspenTech InfoPlus.21 historian (no provider in this tree).</summary>
+        Aspen_Infoplus21,
+
+        // The client's names for the same systems.
+        NotAssigned = None,
+        OSIPI = OsiPiAttributes,
+        PIAsset = OsiPiAttributes,
+        PIAFSDK = OsiPiAttributes
     }
 
     /// <summary>

@@ -145,8 +145,16 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public virtual void CleanReferences()
         {
-            this.CleanupCalled?.Invoke(this, EventArgs.Empty);
+            this.OnCleanupCalled();
             this.monitoring.CleanReferences(this.Sim);
+        }
+
+        /// <summary>
+        /// Tells the object's listeners that it is being cleaned up (removed from the client).
+        /// </summary>
+        public void OnCleanupCalled()
+        {
+            this.CleanupCalled?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -437,6 +445,27 @@ namespace SimCentral.Client.DataServices.DataModel
             }
 
             return this.RequestServerUpdate(work);
+        }
+
+        /// <summary>
+        /// Sends the dirty items in a unit of work of this object; the work in progress goes with
+        /// them as strings of this object's item.
+        /// </summary>
+        public Task<bool> RequestUpdate(Dictionary<string, string> workInProgress, IEnumerable<ItemMsg> dirtyItems)
+        {
+            var items = dirtyItems.ToList();
+            if (workInProgress != null && workInProgress.Count > 0)
+            {
+                var item = this.CreateItemMsg();
+                foreach (var entry in workInProgress)
+                {
+                    item.Strings[entry.Key] = entry.Value;
+                }
+
+                items.Add(item);
+            }
+
+            return this.RequestServerUpdate(this.CreateUow(items));
         }
 
         public Task<bool> RequestDeleteFromCollection()

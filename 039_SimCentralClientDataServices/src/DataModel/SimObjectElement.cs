@@ -151,5 +151,13 @@ namespace SimCentral.Client.DataServices.DataModel
 
             return ServerFactory.ClientDataAccess.SetEntityDataOnServer(new[] { entityData });
         }
+
+        /// <summary>
+        /// Copies the entity on the server (its duplicate).
+        /// </summary>
+        public virtual Task<bool> Copy()
+        {
+            return this.RequestDuplicate();
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// <summary>
     /// The ISimulation interface.
     /// </summary>
-    public interface ISimulation : IModelElement, IDataExtension, ISimulationSlate, IContainer, ISimulationScenario, ISimulationSnapshots, ISimulationConnectionModel, ISimulationUndoRedo, ISimulationLibraries, ISimulationDynamic, ISimulationSolver, ISimulationStatus
+    public interface ISimulation : IModelElement, IDataExtension, ISimulationSlate, DataModel.Abstract.IContainer, ISimulationScenario, ISimulationSnapshots, ISimulationConnectionModel, ISimulationUndoRedo, ISimulationLibraries, ISimulationDynamic, ISimulationSolver, ISimulationStatus
     {
         /// <summary>
         /// Event handler for simulation delete message.

@@ -15,7 +15,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [SimCentralFeature(nameof(DisabledIData))]
     [ExcludeFromCodeCoverage]
-    public sealed class DisabledIData : IDataItemAttributes
+    public sealed class DisabledIData : IDataItemAttributes, ISubscriptionManager<object>, ISubscriptionManager<byte[]>
     {
         /// <summary>
         /// Empty collections are handed out through the object-typed interface so callers that

@@ -1,11 +1,9 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
-
     /// <summary>
-    /// The IData subscriptions of a simulation's objects: values (object) and data points (byte[]).
+    /// The IData subscriptions of a simulation's objects: their values and data points.
     /// </summary>
-    public interface IDataItemAttributes : ISubscriptionManager<object>, ISubscriptionManager<byte[]>
+    public interface IDataItemAttributes
     {
     }
 }

@@ -368,5 +368,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
             return itemToSend;
         }
+    
+        /// <summary>
+        /// A reference takes its object's values only, no data points.
+        /// </summary>
+        public virtual void ProcessIDataUpdate(RuntimeData<byte[]> runtimeData)
+        {
+        }
     }
 }
