@@ -131,7 +131,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public IMonitoredObject Monitoring => this.monitoring.Resolve();
 
-        public virtual IContainer Container => this.Sim;
+        public virtual Abstract.IContainer Container => this.Sim;
 
         public bool IsMonitoringSet() => this.monitoring.IsInstantiated;
 

@@ -1,12 +1,64 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Collections.ObjectModel;
+    using System.ComponentModel;
+    using System.Globalization;
+    using System.Linq;
+    using System.Threading.Tasks;
+    using Abstract;
+    using DataAccess;
+    using DataMarshaling;
+    using Helpers;
+    using IDataAndIBrowseAttributes;
     using Interfaces;
+    using Ixvoto.Utilities.DependencyContainer;
+    using Ixvoto.Utilities.Errors;
+    using Newtonsoft.Json;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
+    using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
+    using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
 
     /// <summary>
-    /// The client's copy of a simulation.
+    /// The client's copy of a simulation: its main flowsheet, slates, snapshots, scenarios,
+    /// libraries and state. The server's units of work for the simulation's subtree reach it
+    /// (its own item, its snapshots; everything below the main flowsheet goes on to the
+    /// flowsheet), its IBrowse entity sets the properties marked with MarshalKey, and its IData
+    /// "SimulationError" value carries the solution status. Commands go to the server as strings
+    /// of the simulation's item ("Mode", "Solve", "SetSlate", "UndoRedo", ...).
     /// </summary>
     public class Simulation : SimObject, ISimulation, IInternalSimulation
     {
+        private static readonly Marshaler SimulationMarshaler = new Marshaler(typeof(Simulation));
+
+        private readonly DataExtension dataExtensionImplementation = new DataExtension();
+        private readonly IClientDataModel clientDataModel;
+        private EventHandler<PropertyChangedEventArgs> externalPropertyChanged;
+        private IFlowsheet mainFlowsheet;
+        private CommonConstants.SimulationMode currentSimulationMode;
+        private CommonConstants.SolveSufficiencyEnabled solveSufficiencyMode;
+        private DynamicsMode currentDynamicsMode;
+        private string currentSlateName;
+        private string currentSlateOwner;
+        private bool isSimulationSolved;
+        private bool isSimulationSquare;
+        private bool isSimulationStale;
+        private bool isSnapshotApplied;
+        private bool isFastTime;
+        private bool isExtendedManualMode;
+        private bool extendedManualModeInconclusive;
+        private bool isUndoAvailable;
+        private bool isRedoAvailable;
+        private bool undoRedoSolveError;
+        private bool undoRedoSpecError;
+        private string notSolvedTooltip;
+        private string error;
+        private string lastSavedOrRevertedSnapshotName;
+        private bool isSimulationActive;
+        private bool isScenarioRunning;
+
         public Simulation(string name, long objectId, IClientDataModel clientDataModel)
             : this(name, clientDataModel)
         {
@@ -16,9 +68,746 @@ namespace SimCentral.Client.DataServices.DataModel
         public Simulation(string name, IClientDataModel clientDataModel)
             : base(null, name, "Simulation")
         {
-            this.ClientDataModel = clientDataModel;
+            this.clientDataModel = clientDataModel;
+            this.HistoryConfigurations = new HistoryConfigurations(this);
         }
 
-        public IClientDataModel ClientDataModel { get; }
+        public event EventHandler SimulationDeleted;
+
+        #region State
+
+        public bool IsLoading { get; set; }
+
+        public bool IsSimulationActive
+        {
+            get => this.isSimulationActive;
+            set => this.SetProperty(ref this.isSimulationActive, value);
+        }
+
+        public bool IsTypeSuppressed { get; set; }
+
+        public CommonConstants.SimulationMode CurrentSimulationMode
+        {
+            get => this.currentSimulationMode;
+            set => this.SetProperty(ref this.currentSimulationMode, value);
+        }
+
+        /// <summary>The last modification the server reports for the simulation (its "Modified" string).</summary>
+        public DateTime Modified { get; private set; }
+
+        public bool IsDeleted { get; private set; }
+
+        public bool IsReadyCompleted { get; set; }
+
+        public IFlowsheet MainFlowsheet
+        {
+            get => this.mainFlowsheet;
+            set => this.SetProperty(ref this.mainFlowsheet, value);
+        }
+
+        public Dictionary<long, string> AllParametersNamesInSimulation { get; } = new Dictionary<long, string>();
+
+        public Dictionary<long, string> AllRealParametersNamesInSimulation { get; } = new Dictionary<long, string>();
+
+        public List<string> AllConnectorsInSimulation { get; } = new List<string>();
+
+        public bool MainFlowsheetModelError => this.MainFlowsheet?.InputError ?? false;
+
+        public SimObjectCollection<IVariable> AllVariablesInSimulation { get; } = new SimObjectCollection<IVariable>();
+
+        public ObservableCollection<string> AllVariablesAndParametersNamesInSimulationForPlots { get; } = new ObservableCollection<string>();
+
+        public Dictionary<long, string> AllVariablesAndParametersNamesInSimulation { get; } = new Dictionary<long, string>();
+
+        public Dictionary<string, IVariable> AllVariablesInSimulationDictionary { get; } = new Dictionary<string, IVariable>(StringComparer.OrdinalIgnoreCase);
+
+        public IMoniteredContainer ContainerMonitoring => this.Monitoring as IMoniteredContainer;
+
+        public override Abstract.IContainer Container => this;
+
+        #endregion
+
+        #region IDataExtension
+
+        public IReadOnlyDictionary<Type, object> DataExtensions => this.dataExtensionImplementation.DataExtensions;
+
+        public IReadOnlyDictionary<string, object> NamedDataExtensions => this.dataExtensionImplementation.NamedDataExtensions;
+
+        public void AddExtension<T>(T dataExtension) where T : class => this.dataExtensionImplementation.AddExtension(dataExtension);
+
+        public T GetExtension<T>() where T : class => this.dataExtensionImplementation.GetExtension<T>();
+
+        #endregion
+
+        #region Life cycle
+
+        public void PreDelete()
+        {
+            this.MainFlowsheet?.CleanReferences();
+        }
+
+        public void OnSimulationDeleted()
+        {
+            this.SimulationDeleted?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void SetDeleted()
+        {
+            this.IsDeleted = true;
+            this.OnPropertyChanged(nameof(this.IsDeleted));
+        }
+
+        public Task<ExportError> Export(string nameWithPathAndExtension)
+        {
+            return ServerFactory.ClientDataAccess.ExportSim(this, nameWithPathAndExtension);
+        }
+
+        public void Close(bool isRevert)
+        {
+            ServerFactory.ClientDataAccess.CloseSim(this, isRevert);
+        }
+
+        /// <summary>
+        /// Fetches the simulation's subtree, which brings its flowsheet's children.
+        /// </summary>
+        public void LoadChildren()
+        {
+            ServerFactory.ClientDataAccess.FetchUnitOfWork(this);
+        }
+
+        public void SetExternalSubscriptionPropertyChangedEvent(EventHandler<PropertyChangedEventArgs> propertyChanged)
+        {
+            this.externalPropertyChanged = propertyChanged;
+        }
+
+        #endregion
+
+        #region Units of work
+
+        /// <summary>
+        /// A unit of work of the simulation itself takes its own item and its snapshots; one of
+        /// the subtree below goes to the main flowsheet.
+        /// </summary>
+        public override void ProcessUnitOfWork(UnitOfWorkMsg work)
+        {
+            if (this.PrimaryKeyInfo.ExactMatchMessage(work))
+            {
+                base.ProcessUnitOfWork(work);
+                return;
+            }
+
+            this.MainFlowsheet?.ProcessUnitOfWork(work);
+        }
+
+        public override void ProcessUnitOfWorkCleanItems(ItemMsg[] items)
+        {
+            base.ProcessUnitOfWorkCleanItems(items);
+            this.Snapshots.Clear();
+            this.ProcessUnitOfWorkNewItems(items);
+            this.ForwardToMainFlowsheet(items, (flowsheet, item) => flowsheet.ProcessDirtyItemMsg(item));
+        }
+
+        public override void ProcessUnitOfWorkNewItems(ItemMsg[] items)
+        {
+            base.ProcessUnitOfWorkNewItems(items);
+            foreach (var item in items.Where(i => i.ItemType == "Snapshot"))
+            {
+                if (!this.Snapshots.HaveSimObject(item.ObjectId))
+                {
+                    var snapshot = new Snapshot(this, item);
+                    snapshot.ProcessDirtyItemMsg(item);
+                    this.Snapshots.Add(snapshot);
+                    this.OnExplicitPropertyChanged(ISimulation.ExplicitPropertyChangedEvents.IsSnapshotCollectionChanged);
+                }
+            }
+        }
+
+        public override void ProcessUnitOfWorkDirtyItems(ItemMsg[] items)
+        {
+            base.ProcessUnitOfWorkDirtyItems(items);
+            foreach (var item in items.Where(i => i.ItemType == "Snapshot"))
+            {
+                this.Snapshots.ProcessUnitOfWorkDirtyItems(item);
+            }
+
+            this.ForwardToMainFlowsheet(items, (flowsheet, item) => flowsheet.ProcessDirtyItemMsg(item));
+        }
+
+        public override void ProcessUnitOfWorkRemovedItems(ItemMsg[] items)
+        {
+            base.ProcessUnitOfWorkRemovedItems(items);
+            foreach (var item in items.Where(i => i.ItemType == "Snapshot"))
+            {
+                this.Snapshots.ProcessRemovedItems(item);
+                this.OnExplicitPropertyChanged(ISimulation.ExplicitPropertyChangedEvents.IsSnapshotCollectionChanged);
+            }
+        }
+
+        public override void ProcessDirtyItemMsgStrings(ItemMsg itemMsg)
+        {
+            base.ProcessDirtyItemMsgStrings(itemMsg);
+            var strings = itemMsg.Strings;
+            if (strings.TryGetValue("Mode", out var mode) && Enum.TryParse(mode, true, out CommonConstants.SimulationMode simulationMode))
+            {
+                this.CurrentSimulationMode = simulationMode;
+            }
+
+            if (strings.TryGetValue("SolveSufficiencyMode", out var solveMode) && Enum.TryParse(solveMode, true, out CommonConstants.SolveSufficiencyEnabled solveSufficiency))
+            {
+                this.SolveSufficiencyMode = solveSufficiency;
+            }
+
+            if (strings.TryGetValue("DynamicsMode", out var dynamicsMode) && Enum.TryParse(dynamicsMode, true, out DynamicsMode newDynamicsMode))
+            {
+                this.SetDynamicsMode(newDynamicsMode);
+            }
+
+            if (strings.TryGetValue("MissingModelTypes", out var missingModelTypes))
+            {
+                this.MissingModelTypes = missingModelTypes;
+            }
+
+            if (strings.TryGetValue("Modified", out var modified) && DateTime.TryParse(modified, CultureInfo.InvariantCulture, DateTimeStyles.None, out var modifiedDate))
+            {
+                this.Modified = modifiedDate;
+                this.OnPropertyChanged(nameof(this.Modified));
+            }
+        }
+
+        /// <summary>
+        /// Takes the properties of the simulation's IBrowse entity that no other handler takes.
+        /// </summary>
+        public void ProcessEntity(EntityParser entity)
+        {
+            SimulationMarshaler.UnmarshalIDataProperties(entity, this);
+        }
+
+        /// <summary>
+        /// Takes an IData value of the simulation: its solution status ("SimulationError", a
+        /// JSON object of the status entries the server sets).
+        /// </summary>
+        public void LoadIDataUpdate(IDataKey key, string payLoad)
+        {
+            if (key != IDataKey.SimulationError)
+            {
+                return;
+            }
+
+            var status = string.IsNullOrEmpty(payLoad)
+                ? new Dictionary<string, string>()
+                : JsonConvert.DeserializeObject<Dictionary<string, string>>(payLoad) ?? new Dictionary<string, string>();
+
+            status.TryGetValue("NotSolved", out var notSolved);
+            this.NotSolvedTooltip = notSolved;
+            this.IsSimulationSolved = notSolved == null;
+            this.UndoRedoSolveError = IsTrue(status, "UndoRedoSolveError");
+            this.UndoRedoSpecError = IsTrue(status, "UndoRedoSpecError");
+            this.ExtendedManualModeInconclusive = IsTrue(status, "ExtendedManualModeInconclusive");
+            status.TryGetValue("InputWarning", out var inputWarning);
+            this.Error = inputWarning;
+        }
+
+        private void ForwardToMainFlowsheet(IEnumerable<ItemMsg> items, Action<IFlowsheet, ItemMsg> process)
+        {
+            if (this.MainFlowsheet == null)
+            {
+                return;
+            }
+
+            foreach (var item in items.Where(i => i.ItemType == "Flowsheet" && string.Equals(i.Name, this.MainFlowsheet.Name, StringComparison.OrdinalIgnoreCase)))
+            {
+                process(this.MainFlowsheet, item);
+            }
+        }
+
+        private static bool IsTrue(IReadOnlyDictionary<string, string> status, string key)
+        {
+            return status.TryGetValue(key, out var value) && bool.TryParse(value, out var flag) && flag;
+        }
+
+        #endregion
+
+        #region Commands
+
+        public Task<bool> UpdateStringKeyValue(string key, string value)
+        {
+            return this.UpdateValueOnServer(key, value);
+        }
+
+        public bool CreateObject(string objType, string modelType, Dictionary<string, double> graphicDoubles, Dictionary<string, string> graphicStrings, string name)
+        {
+            return this.SendCreate(this.GenerateUowForCreate(objType, modelType, graphicDoubles, graphicStrings, null, name));
+        }
+
+        public bool CreateObject(string objType, string modelType, Dictionary<string, double> graphicDoubles, Dictionary<string, string> graphicStrings, Dictionary<string, bool> bools)
+        {
+            return this.SendCreate(this.GenerateUowForCreate(objType, modelType, graphicDoubles, graphicStrings, bools));
+        }
+
+        public Task<bool> SwitchMode(CommonConstants.SimulationMode selectedMode)
+        {
+            return this.UpdateValueOnServer("Mode", selectedMode.ToString());
+        }
+
+        private bool SendCreate(UnitOfWorkMsg work)
+        {
+            if (ServerFactory.ClientDataModel == null)
+            {
+                return false;
+            }
+
+            ServerFactory.ClientDataAccess.UpdateUnitOfWork(work);
+            return true;
+        }
+
+        #endregion
+
+        #region Slates
+
+        public ObservableCollection<IUomSlate> Slates { get; } = new ObservableCollection<IUomSlate>();
+
+        /// <summary>The current slate with its owner ("Uom:" for a repository slate).</summary>
+        public string CurrentSlateFullName => this.currentSlateOwner + this.currentSlateName;
+
+        public string CurrentSlateName => this.currentSlateName;
+
+        public void ChangeSlate(PrimaryKey slateKey)
+        {
+            this.ChangeSlate(slateKey.InSimulationNamespace ? string.Empty : slateKey.Namespace, slateKey.Name);
+        }
+
+        public void ChangeSlate(string slateOwner, string slate)
+        {
+            this.currentSlateOwner = slateOwner;
+            this.currentSlateName = slate;
+            this.OnPropertyChanged(nameof(this.CurrentSlateName));
+            this.OnPropertyChanged(nameof(this.CurrentSlateFullName));
+        }
+
+        public IUomSlate GetCurrentSlate()
+        {
+            return this.Slates.FirstOrDefault(s => s.Name == this.currentSlateName)
+                ?? this.clientDataModel?.SlatesList.FirstOrDefault(s => s.Name == this.currentSlateName);
+        }
+
+        /// <summary>
+        /// Makes the simulation use a slate: the server sets it and its owner.
+        /// </summary>
+        public Task UpdateSlate(string slateOwner, string selectedSlate)
+        {
+            this.ChangeSlate(slateOwner, selectedSlate);
+            return this.SendStrings(new Dictionary<string, string> { { "SetSlate", selectedSlate }, { "SetSlateOwner", slateOwner } });
+        }
+
+        public Task<bool> AddSlate()
+        {
+            var work = this.CreateUowMsg();
+            work.NewItems = new[] { new ItemMsg { ItemType = "Slate", Strings = new Dictionary<string, string>() } };
+            return this.RequestServerUpdate(work);
+        }
+
+        public Task<bool> CopySlate(string toSlate, string fromSlate)
+        {
+            return this.SendSlateStrings(fromSlate, new Dictionary<string, string> { { "CopySlate", toSlate } });
+        }
+
+        public Task<bool> CopySlateToRepository(string fromSlate, string toSlate)
+        {
+            return this.SendSlateStrings(fromSlate, new Dictionary<string, string> { { "CopySlateToRepository", toSlate } });
+        }
+
+        public Task RenameSlate(string slateName, string newSlateName, string clientId)
+        {
+            return this.SendSlateStrings(slateName, new Dictionary<string, string> { { "Rename", newSlateName }, { "ClientID", clientId } });
+        }
+
+        public Task<bool> DeleteSlate(string slateName)
+        {
+            var work = this.CreateUowMsg();
+            work.RemovedItems = new[] { new ItemMsg { Name = slateName, ItemType = "Slate" } };
+            return this.RequestServerUpdate(work);
+        }
+
+        public Task<bool> UpdateSlateInfo(IUomSlate slateInfo)
+        {
+            return this.SendSlateStrings(slateInfo.Name, new Dictionary<string, string> { { "UpdateSlateDescription", slateInfo.Description } });
+        }
+
+        public Task<bool> UpdateSlatePBasisInfo(string slateName, string unit)
+        {
+            return this.SendSlateStrings(slateName, new Dictionary<string, string> { { "PressureBasis", unit } });
+        }
+
+        public Task<bool> UpdateSlateBasisValue(string slateName, string propertyType, double value, string clientId)
+        {
+            var work = this.CreateUowMsg();
+            work.DirtyItems = new[]
+            {
+                new ItemMsg
+                {
+                    Name = slateName,
+                    ItemType = "Slate",
+                    Doubles = new Dictionary<string, double> { { propertyType, value } },
+                    Strings = new Dictionary<string, string> { { "ClientID", clientId } }
+                }
+            };
+            return this.RequestServerUpdate(work);
+        }
+
+        public Task<bool> UpdateSlateVariableType(string slateName, string varType, string changedUnit)
+        {
+            return this.SendSlateStrings(slateName, new Dictionary<string, string> { { varType, changedUnit } });
+        }
+
+        /// <summary>
+        /// The slate's units changed: the values shown in them are told so.
+        /// </summary>
+        public void RefreshVariable()
+        {
+            this.OnPropertyChanged(nameof(this.CurrentSlateName));
+        }
+
+        public void DeleteSlateObject(string removedSlateName)
+        {
+            var slate = this.Slates.FirstOrDefault(s => s.Name == removedSlateName);
+            if (slate != null)
+            {
+                this.Slates.Remove(slate);
+            }
+        }
+
+        private Task<bool> SendSlateStrings(string slateName, Dictionary<string, string> strings)
+        {
+            var work = this.CreateUowMsg();
+            work.DirtyItems = new[] { new ItemMsg { Name = slateName, ItemType = "Slate", Strings = strings } };
+            return this.RequestServerUpdate(work);
+        }
+
+        private Task<bool> SendStrings(Dictionary<string, string> strings)
+        {
+            return this.RequestServerUpdate(this.CreateUow(this.GenerateDirtyItemsForUpdate(strings)));
+        }
+
+        #endregion
+
+        #region Scenarios, snapshots, connection models, libraries
+
+        public SimObjectCollection<IScenario> Scenarios { get; } = new SimObjectCollection<IScenario>();
+
+        public bool IsScenarioRunning
+        {
+            get => this.isScenarioRunning;
+            set => this.SetProperty(ref this.isScenarioRunning, value);
+        }
+
+        /// <summary>
+        /// Asks the server for a new scenario entity of the simulation.
+        /// </summary>
+        public void CreateScenario()
+        {
+            this.RequestCreateChildEntity(ServerFactory.ClientDataAccess, "Scenario");
+        }
+
+        public SimObjectCollection<ISnapshot> Snapshots { get; } = new SimObjectCollection<ISnapshot>();
+
+        [MarshalKey]
+        public bool IsSnapshotApplied
+        {
+            get => this.isSnapshotApplied;
+            set => this.SetProperty(ref this.isSnapshotApplied, value);
+        }
+
+        public int NumberOfSnapshotsIncurrentSimulationMode => this.Snapshots.Count(s => s.SimulationMode == this.CurrentSimulationMode);
+
+        [MarshalKey]
+        public string LastSavedOrRevertedSnapshotName
+        {
+            get => this.lastSavedOrRevertedSnapshotName;
+            set => this.SetProperty(ref this.lastSavedOrRevertedSnapshotName, value);
+        }
+
+        public ISnapshot LastSavedOrRevertedSnapshotInCurrentSimulationMode =>
+            this.Snapshots.FirstOrDefault(s => s.Name == this.LastSavedOrRevertedSnapshotName && s.SimulationMode == this.CurrentSimulationMode);
+
+        public bool CreateSnapshot(string name = null)
+        {
+            return this.SendCreate(this.GenerateUowForCreate("Snapshot", null, null, null, null, name));
+        }
+
+        public bool CreateSnapshotWithHistory()
+        {
+            return this.SendCreate(this.GenerateUowForCreate("Snapshot", null, null, null, new Dictionary<string, bool> { { "HasHistory", true } }));
+        }
+
+        public void RevertLastSavedOrRevertedSnapshotForCurrentSimulationMode()
+        {
+            var snapshot = this.LastSavedOrRevertedSnapshotInCurrentSimulationMode;
+            if (snapshot != null)
+            {
+                this.UpdateSnapshots(new[] { snapshot }, "Revert", true);
+            }
+        }
+
+        /// <summary>
+        /// Sets a flag of the snapshots in one unit of work of the simulation.
+        /// </summary>
+        public void UpdateSnapshots(IEnumerable<ISnapshot> snapshotsForUpdate, string key, bool value)
+        {
+            var work = this.CreateUowMsg();
+            work.DirtyItems = snapshotsForUpdate
+                .Select(s => new ItemMsg { Name = s.Name, ObjectId = s.ObjectId, ItemType = "Snapshot", Bools = new Dictionary<string, bool> { { key, value } } })
+                .ToArray();
+            this.RequestServerUpdate(work);
+        }
+
+        public SimObjectCollection<ConnectionModelConfiguration> ConnectionModels { get; } = new SimObjectCollection<ConnectionModelConfiguration>();
+
+        public string MissingModelTypes { get; set; }
+
+        public bool IsAllLibraryAvailable { get; set; }
+
+        /// <summary>The simulation's own library (the one named after it).</summary>
+        public ILibrary CustomLib => this.Libraries.FirstOrDefault(l => string.Equals(l.Name, this.Name, StringComparison.OrdinalIgnoreCase));
+
+        public ISet<string> AvailableLibraries { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public ObservableCollection<ILibrary> Libraries { get; } = new ObservableCollection<ILibrary>();
+
+        #endregion
+
+        #region Undo and redo
+
+        public bool IsUndoAvailable
+        {
+            get => this.isUndoAvailable;
+            set => this.SetProperty(ref this.isUndoAvailable, value);
+        }
+
+        public bool IsRedoAvailable
+        {
+            get => this.isRedoAvailable;
+            set => this.SetProperty(ref this.isRedoAvailable, value);
+        }
+
+        public string UndoTooltips { get; set; }
+
+        public string RedoTooltips { get; set; }
+
+        public bool UndoRedoSolveError
+        {
+            get => this.undoRedoSolveError;
+            private set => this.SetProperty(ref this.undoRedoSolveError, value);
+        }
+
+        public bool UndoRedoSpecError
+        {
+            get => this.undoRedoSpecError;
+            private set => this.SetProperty(ref this.undoRedoSpecError, value);
+        }
+
+        /// <summary>
+        /// Undoes or redoes the simulation's last change (the server's "UndoRedo" request).
+        /// </summary>
+        public Task<bool> UndoRedoSimulation(bool isUndoNotRedo)
+        {
+            return ServerFactory.ClientDataAccess.UpdateUndoRedo(this.CreateUow(this.GenerateDirtyItemsForUpdate(
+                new Dictionary<string, string> { { "UndoRedo", isUndoNotRedo ? "Undo" : "Redo" } })));
+        }
+
+        #endregion
+
+        #region Dynamics
+
+        public IParameter DtParameter => this.MainFlowsheet?.GetParameter("dt");
+
+        public IVariable TimeVariable => this.MainFlowsheet?.GetVariable("t");
+
+        /// <summary>
+        /// The dynamics run state; setting it asks the server for it.
+        /// </summary>
+        public DynamicsMode CurrentDynamicsMode
+        {
+            get => this.currentDynamicsMode;
+            set
+            {
+                if (this.currentDynamicsMode != value)
+                {
+                    this.SetDynamicsMode(value);
+                    this.UpdateValueOnServer("DynamicsMode", value.ToString());
+                }
+            }
+        }
+
+        [MarshalKey]
+        public bool IsFastTime
+        {
+            get => this.isFastTime;
+            set => this.SetProperty(ref this.isFastTime, value);
+        }
+
+        public string ResetTimeSeries { get; private set; }
+
+        /// <summary>
+        /// The time series of the trends start anew.
+        /// </summary>
+        public void ResetTimeVariable()
+        {
+            this.ResetTimeSeries = Guid.NewGuid().ToString();
+            this.OnPropertyChanged(nameof(this.ResetTimeSeries));
+        }
+
+        public Task<bool> UpdateFastTime(bool value)
+        {
+            return this.UpdateValueOnServer("IsFastTime", value);
+        }
+
+        public Task<bool> RunSingleStep()
+        {
+            return this.UpdateValueOnServer("DynamicsSingleStep", string.Empty);
+        }
+
+        public Task<bool> RunFor(double span)
+        {
+            return this.UpdateValueOnServer("DynamicsRunFor", span.ToString(CultureInfo.InvariantCulture));
+        }
+
+        public IHistoryConfigurations HistoryConfigurations { get; }
+
+        private void SetDynamicsMode(DynamicsMode value)
+        {
+            if (this.SetProperty(ref this.currentDynamicsMode, value, nameof(this.CurrentDynamicsMode)))
+            {
+                this.OnExplicitPropertyChanged(ISimulation.ExplicitPropertyChangedEvents.DynamicsMode);
+            }
+        }
+
+        private void OnExplicitPropertyChanged(ISimulation.ExplicitPropertyChangedEvents changed)
+        {
+            this.externalPropertyChanged?.Invoke(this, new PropertyChangedEventArgs(changed.ToString()));
+        }
+
+        #endregion
+
+        #region Solver
+
+        /// <summary>
+        /// Stops the solver (the server's "Pause" of dynamics).
+        /// </summary>
+        public void InterruptSolver()
+        {
+            this.UpdateValueOnServer("DynamicsMode", "Pause");
+        }
+
+        [MarshalKey]
+        public bool IsExtendedManualMode
+        {
+            get => this.isExtendedManualMode;
+            set => this.SetProperty(ref this.isExtendedManualMode, value);
+        }
+
+        public CommonConstants.SolveSufficiencyEnabled SolveSufficiencyMode
+        {
+            get => this.solveSufficiencyMode;
+            set => this.SetProperty(ref this.solveSufficiencyMode, value);
+        }
+
+        public bool ExtendedManualModeInconclusive
+        {
+            get => this.extendedManualModeInconclusive;
+            private set => this.SetProperty(ref this.extendedManualModeInconclusive, value);
+        }
+
+        public Task RequestUpdateSolveSufficient(CommonConstants.SolveSufficiencyEnabled selectedMode)
+        {
+            return this.UpdateValueOnServer("SolveSufficiencyMode", selectedMode.ToString());
+        }
+
+        public Task<bool> TriggerManualSolve()
+        {
+            return this.UpdateValueOnServer("Solve", string.Empty);
+        }
+
+        public Task RequestUpdateExtendedManualMode(bool isExtendedManualMode)
+        {
+            return this.UpdateValueOnServer("IsExtendedManualMode", isExtendedManualMode);
+        }
+
+        #endregion
+
+        #region Status
+
+        public bool IsSimulationSquare
+        {
+            get => this.isSimulationSquare;
+            set => this.SetProperty(ref this.isSimulationSquare, value);
+        }
+
+        public bool IsSimulationSolved
+        {
+            get => this.isSimulationSolved;
+            set => this.SetProperty(ref this.isSimulationSolved, value);
+        }
+
+        public bool IsSimulationStale
+        {
+            get => this.isSimulationStale;
+            set => this.SetProperty(ref this.isSimulationStale, value);
+        }
+
+        public bool DynamicsNextStepFails { get; private set; }
+
+        public bool DynamicStepSizeReductionInProgress { get; set; }
+
+        public string DynamicStepSizeReductionInProgressMsg { get; set; }
+
+        public string Error
+        {
+            get => this.error;
+            set => this.SetProperty(ref this.error, value);
+        }
+
+        public string SolutionStatusTooltipForNotSolved => this.NotSolvedTooltip;
+
+        public string SolutionStatusTooltipBadSpecifications => this.IsSimulationSquare ? null : this.NotSolvedTooltip;
+
+        public string SolutionStatusTooltipForInputDataRequired => this.Error;
+
+        public string DynamicsNextStepFailsErrorMsg { get; private set; }
+
+        public bool HasFluidErrors => this.MainFlowsheet?.HasFluidErrors ?? false;
+
+        public bool HasFluidWarnings => this.MainFlowsheet?.HasFluidWarnings ?? false;
+
+        public string NotSolvedTooltip
+        {
+            get => this.notSolvedTooltip;
+            set => this.SetProperty(ref this.notSolvedTooltip, value);
+        }
+
+        public string ModelTypeDeletedToolTip => this.MissingModelTypes;
+
+        public ModelErrorType PrecedenceError => this.MainFlowsheet?.PrecedenceError ?? default(ModelErrorType);
+
+        public ModelErrorType InputError => this.MainFlowsheet?.InputError == true ? ModelErrorType.InputError : default(ModelErrorType);
+
+        public IErrorInfo<ModelErrorType> SecondPrecedenceErrorInfo => this.MainFlowsheet?.SecondPrecedenceErrorInfo;
+
+        public string CustomMessageTooltip { get; set; }
+
+        /// <summary>
+        /// The flowsheet's precedence error changed: the simulation's follows it.
+        /// </summary>
+        public void SetPrecedenceError()
+        {
+            this.OnPropertyChanged(nameof(this.PrecedenceError));
+            this.OnPropertyChanged(nameof(this.SecondPrecedenceErrorInfo));
+        }
+
+        public void SetSimulationErrorsSummary(string resultsSummary)
+        {
+            this.NotSolvedTooltip = resultsSummary;
+        }
+
+        #endregion
     }
 }
