@@ -232,5 +232,13 @@ namespace SimCentral.Client.DataServices.DataModel
 
             return entity;
         }
+
+        /// <summary>
+        /// A command takes its entity by JSON (it has no marshaler).
+        /// </summary>
+        protected override void ParseEntity(EntityParser entityParser)
+        {
+            entityParser.Populate(this);
+        }
     }
 }

@@ -449,5 +449,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #endregion
 
+        /// <summary>A trend's x-axis is time.</summary>
+        public override string SelectedXUnitName => this.SelectedTimeUnit;
     }
 }

@@ -1,6 +1,9 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    /// <summary>The run state of a scenario as the client shows it, and the run commands.</summary>
+    /// <summary>
+    /// The run state of a scenario as the client shows it, and the run commands. The server sends
+    /// its own state names, which stand here for the client's.
+    /// </summary>
     public enum ScenarioRunState
     {
         Undefined,
@@ -17,6 +20,14 @@ namespace SimCentral.Client.DataServices.Interfaces
         Stop,
         Record,
         Recording,
-        StopRecord
+        StopRecord,
+
+        NeverRun = NotRun,
+        RunRequested = RunPending,
+        StopRequested = AbortRequested,
+        Ran = RunComplete,
+        Stopped = Stop,
+        RecordingRequested = Record,
+        StopRecordingRequested = StopRecord
     }
 }
