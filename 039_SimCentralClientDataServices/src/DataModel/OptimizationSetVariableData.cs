@@ -357,5 +357,25 @@ namespace SimCentral.Client.DataServices.DataModel
                 }
             }
         }
+
+        /// <summary>
+        /// Changes the referenced variable's values through the optimization set that owns this
+        /// entry.
+        /// </summary>
+        public Task<bool> UpdateReferenceObject(System.Collections.Generic.IDictionary<string, string> strings, System.Collections.Generic.IDictionary<string, double> doubles, System.Collections.Generic.IDictionary<string, bool> bools, System.Collections.Generic.IDictionary<string, int> ints)
+        {
+            return this.referenceManager.GenerateUowAndSendToUpdateReferenceObject(strings, doubles, bools, ints, CommonConstants.UowOwner.DirectOwner);
+        }
+
+        /// <summary>
+        /// The element of the referenced array: for Extruder.Device[3], "3"; empty for a scalar.
+        /// </summary>
+        public string GetReferenceArrayElementName()
+        {
+            var levels = this.VariablePrimaryKey.Split('.');
+            var lastLevel = levels[levels.Length - 1];
+            var start = lastLevel.LastIndexOf('[');
+            return start > 0 ? lastLevel.Substring(start + 1, lastLevel.LastIndexOf(']') - start - 1) : string.Empty;
+        }
     }
 }

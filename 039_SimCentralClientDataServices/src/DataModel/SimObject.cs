@@ -474,6 +474,27 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
+        /// This object's item with one flag.
+        /// </summary>
+        public ItemMsg GenerateItemMsg(string key, bool value)
+        {
+            var item = this.CreateItemMsg();
+            item.Bools = new Dictionary<string, bool> { { key, value } };
+            return item;
+        }
+
+        /// <summary>
+        /// A unit of work that sets an element's value and its set-by-user flag together.
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForParameterElementChange(string valueKey, string setByUserKey, string value, bool isSet)
+        {
+            var item = this.CreateItemMsg();
+            item.Strings[valueKey] = value;
+            item.Bools = new Dictionary<string, bool> { { setByUserKey, isSet } };
+            return this.CreateUow(new[] { item });
+        }
+
+        /// <summary>
         /// Sends one property of an entity object through the server's entity service.
         /// </summary>
         public void SetEntityData(string propertyNameField, string propertyValueField)

@@ -77,7 +77,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// Gets the fully qualified name of the variable element including its array index.For e.g. VSSH.W[1]
         /// </summary>
-        [DependsOn(nameof(IVariable.IsCompList), nameof(INotificationObject.Name))]
+        [DependsOn(nameof(IVariable.IsCompList), nameof(IVariable.Name))]
         public string VariableElementName
         {
             get
@@ -95,7 +95,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        [DependsOn(nameof(IVariable.IsCompList), nameof(INotificationObject.Name))]
+        [DependsOn(nameof(IVariable.IsCompList), nameof(IVariable.Name))]
         public string PrimaryKey
         {
             get

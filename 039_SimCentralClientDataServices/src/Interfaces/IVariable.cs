@@ -1,6 +1,21 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
+    using Helpers;
+
+    /// <summary>
+    /// A variable of a model or equation.
+    /// </summary>
     public interface IVariable : IModelElement
     {
+        bool IsCompList { get; }
+
+        bool IsConnectorVariable { get; }
+
+        /// <summary>The specification state (fixed or free) the lock keeps in the current mode.</summary>
+        bool SpecificationFromTypeInCurrentMode { get; }
+
+        CommonConstants.SpecificationLockOptions SpecificationLockInCurrentMode { get; set; }
+
+        string VarTypeAttribute { get; }
     }
 }

@@ -80,6 +80,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         IsTrackingGlobalOff,
         TrackingDefault,
         SolutionChangedTicks,
+
+        /// <summary>A profile's values (the server's keyword of that name).</summary>
+        VALUEPROFILE,
     }
 
     /// <summary>

@@ -66,10 +66,10 @@ namespace SimCentral.Client.DataServices.DataModel.Instances
         /// match the property name raised by the referenced model or the mirrored value stops
         /// updating.
         /// </summary>
-        [DependsOn(nameof(IBasicErrorProvider.InputError))]
+        [DependsOn(nameof(IModel.InputError))]
         public override bool InputError => ReferencedModel.InputError;
 
-        [DependsOn(nameof(IBasicErrorProvider.InputErrorMessage))]
+        [DependsOn(nameof(IModel.InputErrorMessage))]
         public override string InputErrorMessage => ReferencedModel.InputErrorMessage;
 
         [DependsOn(nameof(IModel.NotSolved))]
@@ -105,10 +105,10 @@ namespace SimCentral.Client.DataServices.DataModel.Instances
         [DependsOn(nameof(IModel.StaleMessage))]
         public override string StaleMessage => ReferencedModel.StaleMessage;
 
-        [DependsOn(nameof(IBasicErrorProvider.InputWarning))]
+        [DependsOn(nameof(IModel.InputWarning))]
         public override bool InputWarning => ReferencedModel.InputWarning;
 
-        [DependsOn(nameof(IBasicErrorProvider.InputWarningMessage))]
+        [DependsOn(nameof(IModel.InputWarningMessage))]
         public override string InputWarningMessage => ReferencedModel.InputWarningMessage;
 
         [DependsOn(nameof(IModel.CustomWarningMessage))]
