@@ -1,6 +1,81 @@
+using Ixvoto.Utilities;
+using NextGenServices.Proxy.ISimSessionService;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataModel.UowProcessor;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Filters;
+using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Configuration;
+using System.Globalization;
+using System.Linq;
+using System;
+using Ixvoto.Utilities.NotificationObjects;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IClientDataModel
+    public interface IClientDataModel : INotificationObject
     {
+
+        ISimulation ActiveSimulation { get; set; }
+
+        ObservableCollection<Filter> AllFilters { get; }
+
+        ObservableCollection<ISimulation> AllSims { get; }
+
+        ObservableCollection<IVariableType> AllVariableTypes { get; }
+
+        ISet<string> AvailableLibraries { get; }
+
+        void ClearUnitOfWorkResults(int handle);
+
+        IClientDataAccess ClientDataAccess { get; }
+
+        string CurrentSlateName { get; set; }
+
+        int DataModelDelta { get; set; }
+
+        SimulationTemplate DefaultSimulationTemplate { get; set; }
+
+        void DeleteOpenSlate(string slateName);
+
+        bool IsPasteEnable { get; set; }
+
+        bool IsSimulationHasValidLibraries { get; set; }
+
+        bool IsTogglePanEnabled { get; set; }
+
+        ILibraryManager LibraryManager { get; }
+
+        Tuple<string, string> LibraryRenameInfo { get; set; }
+
+        string LocalClientId { get; }
+
+        bool ModeVisible { get; set; }
+
+        ObservableCollection<ISimulation> OpenSims { get; }
+
+        IUomSlate OpenUomSlate { get; set; }
+
+        IUserPreferences Preferences { get; set; }
+
+        void ProcessUnitOfWork(Messages.UnitOfWorkMsg work);
+
+        IMonitor RepositoryMonitor { get; set; }
+
+        ObservableCollection<Role> Roles { get; }
+
+        Role SelectedRole { get; set; }
+
+        ObservableCollection<SimulationMissedLibrary> SimulationMissedLibrarys { get; }
+
+        SimulationTemplates SimulationTemplates { get; }
+
+        ObservableCollection<IUomSlate> SlatesList { get; }
+
+        SubscriptionParameters SubscriptionParameters { get; }
+
+        void UpdateAssociatedLibraries(bool raiseAssociationChange);
     }
 }

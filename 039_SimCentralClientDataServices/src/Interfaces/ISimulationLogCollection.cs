@@ -1,6 +1,14 @@
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.NotificationObjects;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Helpers;
+using System.ComponentModel.Composition;
 namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface ISimulationLogCollection
     {
+
+        SimObjectCollection<ILog> LogCollection { get; }
     }
 }

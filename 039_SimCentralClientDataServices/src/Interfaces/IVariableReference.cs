@@ -1,6 +1,18 @@
+using Ixvoto.Utilities.NotificationObjects;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface IVariableReference : IGraphicalObject
     {
+
+        string PlacableName { get; }
     }
 }

@@ -1,6 +1,17 @@
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
+using Ixvoto.Utilities.Logging;
+using Ixvoto.Utilities;
+using SimCentral.Client.DataServices.Interfaces;
+using System.Diagnostics.CodeAnalysis;
+using System;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     public interface IBrowseSimulationSlatesAttribute
     {
+
+        void SetupMonitor(IUomSlate slate, IBrowseMonitors type);
+
+        void UnregisterMonitor(IUomSlate slate, IBrowseMonitors type);
     }
 }

@@ -1,6 +1,25 @@
+using Ixvoto.Utilities.IBrowse;
+using Ixvoto.Utilities.Utilities;
+using Ixvoto.Utilities;
+using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     public interface IMonitoringService
     {
+
+        void GenericSetupMonitorForObject<T>(T containerObject, IBrowseMonitors browseMonitor) where T : IContainerObject;
+
+        void GenericSubscribeIDataPoints<T>(T entity) where T : IDataPointsEntity;
+
+        void GenericUnsubscribeIDataPoints<T>(T entity) where T : IDataPointsEntity;
+
+        void GenericUnsubscribeMonitorForObject<T>(T containerObject, IBrowseMonitors browseMonitor) where T : IContainerObject;
     }
 }
