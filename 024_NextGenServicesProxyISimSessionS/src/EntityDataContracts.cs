@@ -146,6 +146,15 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         [EnumMember] Complete,
         [EnumMember] CancelRequested,
         [EnumMember] Cancelled,
+        [EnumMember] Unknown,
+        [EnumMember] Failed,
+        [EnumMember] Partial,
+
+        // The client's names for these states.
+        Initial = Pending,
+        completed = Complete,
+        failed = Failed,
+        partial = Partial,
     }
 
     [DataContract(Name="ValueDataType", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data")]
@@ -191,5 +200,19 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         [EnumMember] TypeUnsignedLong,
         [EnumMember] TypeUnsignedShort,
         [EnumMember] TypeValueArray,
+
+        // The client's names for these types.
+        VT_I4 = TypeInt,
+        Int32 = TypeInt,
+        UnsignedInt32 = TypeUnsignedInt,
+        kDtUnsignedInt64 = TypeUnsignedLong,
+        UI8 = TypeUnsignedLong,
+        DERIVED = TypeUnsignedLong,
+        kDtString = TypeString,
+        VT_BSTR = TypeString,
+        DataTypeString = TypeString,
+        STRING = TypeString,
+        UW = TypeString,
+        DataTypeDouble = TypeDouble,
     }
 }

@@ -333,6 +333,12 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         EntityList = 3,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Json = 4,
+
+        // The client's name for the entity list format.
+        Legacy = EntityList,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]

@@ -12,7 +12,16 @@ namespace Ixvoto.Utilities.Errors
         Stale,
         StaleError,
         InputError,
-        SolverError
+        SolverError,
+
+        VariableParamInformation,
+
+        // The client's names for these errors.
+        Error = VariablesError,
+        Warning = VariablesWarning,
+        VariableParamError = VariablesError,
+        VariableParamWarning = VariablesWarning,
+        ParserError = InputError
     }
 
     public enum ModelErrorType
@@ -60,6 +69,32 @@ namespace Ixvoto.Utilities.Errors
         UnPropagatedFluidTypeError,
         UnPropagatedCurveTypeError,
         UnPropagatedModelTypeError,
+
+        Error,
+        Warning,
+        Information,
+        Fatal,
+        Notification,
+        SpecificationsError,
+        SimulationError,
+        PropValReadFailure,
+        NoAccessError,
+        FailedToRunError,
+        CheckSolveError,
+
+        // The client's names for these errors.
+        None = NoError,
+        Valid = NoError,
+        Info = Information,
+        InputWarn = InputWarning,
+        ThermoWarn = ThermoWarning,
+        StaleModelError = Stale,
+        FlowsheetDisconnectWarn = Disconnected,
+        CustomMessageError = CustomError,
+        CustomMessageWarning = CustomWarning,
+        UnPropagatedFluidType = UnPropagatedFluidTypeError,
+        UnPropagatedCurveType = UnPropagatedCurveTypeError,
+        UnPropagatedModelType = UnPropagatedModelTypeError
     }
 
     public enum OptimizationSetErrorType
@@ -95,7 +130,15 @@ namespace Ixvoto.Utilities.Errors
         /// <summary>
         /// The solver error
         /// </summary>
-        SolverError
+        SolverError,
+
+        // The client's names for these errors.
+        Parser = ObjectiveFunctionError,
+        VariablesDomainError = VariablesError,
+        VariablesDomainWarning = VariablesWarning,
+        OptimizerParserError = InputError,
+        OptimizerStaleError = StaleError,
+        OptimizerSolverError = SolverError
     }
 
     /// <summary>

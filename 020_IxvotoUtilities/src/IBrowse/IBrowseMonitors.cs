@@ -26,5 +26,26 @@ namespace Ixvoto.Utilities.IBrowse
         SimulationExtensionData,
         CaseStudyVariableParameters,
         PrintInfo,
+
+        Simulation,
+        SimulationChildren,
+        SimulationConnectionModelChildren,
+        SimulationSlatesProperties,
+        Children,
+        ModelElements,
+        Parameters,
+        EquationChildren,
+        EquationElements,
+        ProfileChildren,
+        TrendVariablesAndState,
+        IData,
+        Runtime,
+        GenericEntity,
+        MonitorChildren,
+        MonitorProperties,
+        Verifications,
+        OptimizationSetLockStatus,
+        CaseStudyParameterEvaluationStatus,
+        PhysicalPropRepositoryBanks
     }
 }

@@ -58,6 +58,9 @@ namespace SimCentral.Client.DataServices.DataModel
         private string lastSavedOrRevertedSnapshotName;
         private bool isSimulationActive;
         private bool isScenarioRunning;
+        private string specificationError;
+        private string requiredError;
+        private string fluidWarnings;
 
         public Simulation(string name, long objectId, IClientDataModel clientDataModel)
             : this(name, clientDataModel)
@@ -283,28 +286,14 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// Takes an IData value of the simulation: its solution status ("SimulationError", a
-        /// JSON object of the status entries the server sets).
+        /// Takes an IData value of the simulation: its solution status ("SimulationError").
         /// </summary>
         public void LoadIDataUpdate(IDataKey key, string payLoad)
         {
-            if (key != IDataKey.SimulationError)
+            if (key == IDataKey.SimulationError)
             {
-                return;
+                this.SetSimulationErrorsSummary(payLoad);
             }
-
-            var status = string.IsNullOrEmpty(payLoad)
-                ? new Dictionary<string, string>()
-                : JsonConvert.DeserializeObject<Dictionary<string, string>>(payLoad) ?? new Dictionary<string, string>();
-
-            status.TryGetValue("NotSolved", out var notSolved);
-            this.NotSolvedTooltip = notSolved;
-            this.IsSimulationSolved = notSolved == null;
-            this.UndoRedoSolveError = IsTrue(status, "UndoRedoSolveError");
-            this.UndoRedoSpecError = IsTrue(status, "UndoRedoSpecError");
-            this.ExtendedManualModeInconclusive = IsTrue(status, "ExtendedManualModeInconclusive");
-            status.TryGetValue("InputWarning", out var inputWarning);
-            this.Error = inputWarning;
         }
 
         private void ForwardToMainFlowsheet(IEnumerable<ItemMsg> items, Action<IFlowsheet, ItemMsg> process)
@@ -768,15 +757,16 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public string SolutionStatusTooltipForNotSolved => this.NotSolvedTooltip;
 
-        public string SolutionStatusTooltipBadSpecifications => this.IsSimulationSquare ? null : this.NotSolvedTooltip;
+        public string SolutionStatusTooltipBadSpecifications => this.specificationError;
 
-        public string SolutionStatusTooltipForInputDataRequired => this.Error;
+        public string SolutionStatusTooltipForInputDataRequired => this.requiredError;
 
         public string DynamicsNextStepFailsErrorMsg { get; private set; }
 
-        public bool HasFluidErrors => this.MainFlowsheet?.HasFluidErrors ?? false;
+        /// <summary>Set by whoever checks the simulation's fluids; the server's summary has no such entry.</summary>
+        public bool HasFluidErrors { get; set; }
 
-        public bool HasFluidWarnings => this.MainFlowsheet?.HasFluidWarnings ?? false;
+        public bool HasFluidWarnings => !string.IsNullOrEmpty(this.fluidWarnings);
 
         public string NotSolvedTooltip
         {
@@ -803,9 +793,35 @@ namespace SimCentral.Client.DataServices.DataModel
             this.OnPropertyChanged(nameof(this.SecondPrecedenceErrorInfo));
         }
 
+        /// <summary>
+        /// Takes the server's summary of the simulation's errors: a JSON object of the entries
+        /// it sets (NotSolved, SpecificationError, RequiredError, InputWarning for the fluids'
+        /// warnings, UndoRedoSolveError, UndoRedoSpecError, ExtendedManualModeInconclusive); an
+        /// entry that is missing means that state is fine.
+        /// </summary>
         public void SetSimulationErrorsSummary(string resultsSummary)
         {
-            this.NotSolvedTooltip = resultsSummary;
+            var status = string.IsNullOrEmpty(resultsSummary)
+                ? new Dictionary<string, string>()
+                : JsonConvert.DeserializeObject<Dictionary<string, string>>(resultsSummary) ?? new Dictionary<string, string>();
+
+            this.NotSolvedTooltip = GetValue(status, "NotSolved");
+            this.IsSimulationSolved = this.NotSolvedTooltip == null;
+            this.specificationError = GetValue(status, "SpecificationError");
+            this.IsSimulationSquare = this.specificationError == null;
+            this.requiredError = GetValue(status, "RequiredError");
+            this.fluidWarnings = GetValue(status, "InputWarning");
+            this.UndoRedoSolveError = IsTrue(status, "UndoRedoSolveError");
+            this.UndoRedoSpecError = IsTrue(status, "UndoRedoSpecError");
+            this.ExtendedManualModeInconclusive = IsTrue(status, "ExtendedManualModeInconclusive");
+            this.OnPropertyChanged(nameof(this.SolutionStatusTooltipBadSpecifications));
+            this.OnPropertyChanged(nameof(this.SolutionStatusTooltipForInputDataRequired));
+            this.OnPropertyChanged(nameof(this.HasFluidWarnings));
+        }
+
+        private static string GetValue(IReadOnlyDictionary<string, string> status, string key)
+        {
+            return status.TryGetValue(key, out var value) ? value : null;
         }
 
         #endregion

@@ -11,5 +11,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         IReadOnlyList<IPropertyData> AttributeData { get; }
 
         IReadOnlyList<IPropertyDefinition> PropertyList { get; }
+
+        string Group { get; }
     }
 }

@@ -22,5 +22,9 @@ namespace SimCentral.Client.DataServices.Interfaces
     {
 
         long ObjectId { get; set; }
+
+        string Name { get; set; }
+
+        int SequenceId { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface IThermoDiagram : ISimObject, IThermoDiagramBase
     {
+        void OnCleanupCalled();
     }
 }

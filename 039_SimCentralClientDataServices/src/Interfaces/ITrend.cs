@@ -1,6 +1,32 @@
+using Ixvoto.Utilities.NotificationObjects;
+using Ixvoto.Utilities;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using NextGenServices.Proxy.ISimSessionService;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataMarshaling;
+using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface ITrend : IPlot
     {
+
+        void ReadHistoryDataPoints();
+
+        void ReadHistoryDataPoints(bool timeSeriesAdd);
+
+        CommonConstants.TrendTickFormat TickFormat { get; set; }
+
+        double TimeSpan { get; set; }
+
+        ObservableCollection<ITrendTimeSeries> TrendTimeSeriesCollection { get; }
     }
 }

@@ -1,3 +1,9 @@
+using Ixvoto.Utilities;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Client.DataServices.DataMarshaling;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Helpers;
+using System.Linq;
 namespace SimCentral.Client.DataServices.Interfaces
 {
     using Helpers;
@@ -17,5 +23,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         CommonConstants.SpecificationLockOptions SpecificationLockInCurrentMode { get; set; }
 
         string VarTypeAttribute { get; }
+
+        ObservableRangeCollection<IVariableElement> VariableElements { get; }
     }
 }

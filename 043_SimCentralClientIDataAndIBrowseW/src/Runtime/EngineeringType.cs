@@ -66,6 +66,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
         CaseStudyVariableParameterData = 27,
 
-        PrintInfo = 28
+        PrintInfo = 28,
+
+        StaticInfo = 29,
+        GuaranteedReal = 30,
+        Text = 31,
+        Boolean = 32
     }
 }
