@@ -94,7 +94,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
         /// <param name="key">The key.</param>
         /// <param name="value">The value.</param>
         /// <returns></returns>
-        public static ItemMsg CreateItemMsgWithString(ISimObject simObject, string key, string value)
+        public static ItemMsg CreateItemMsgWithString(this ISimObject simObject, string key, string value)
         {
             var item = CreateItemMsg(simObject);
             item.Strings = new Dictionary<string, string> { { key, value } };

@@ -275,7 +275,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             // Only ERRORINFO is subscribed. It must stay subscribed while the object exists,
             // because ProcessIDataUpdate is how error and warning status reach this object.
-            Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(ObjectId, this, EngType, DataKey.AttributeERRORINFO, true);
+            Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(ObjectId, this, EngType, IDataKey.AttributeERRORINFO, true);
         }
 
         public void UnSubscribeIDataPoints()
@@ -288,7 +288,7 @@ namespace SimCentral.Client.DataServices.DataModel
         public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
         {
             // Subscribing to IData.ERRORINFO to overcome RAAS Pattern.
-            if (runtimeData.Value != null && runtimeData.AttributeKey == DataKey.AttributeERRORINFO)
+            if (runtimeData.Value != null && runtimeData.AttributeKey == IDataKey.AttributeERRORINFO)
             {
                 // Status and message are reset before parsing, so an error-info update that is
                 // neither Error nor Warning clears an earlier error or warning.

@@ -321,6 +321,99 @@ namespace SimCentral.Client.DataServices.DataModel
             return new[] { item };
         }
 
+        /// <summary>
+        /// A new item of the given type (not yet known to the server) with its graphics.
+        /// </summary>
+        public static ItemMsg GenerateItemMsgForCreate(
+            string newObjectType,
+            string newModelType,
+            IReadOnlyDictionary<string, double> doubles,
+            IReadOnlyDictionary<string, string> strings)
+        {
+            return GenerateItemMsgForCreate(newObjectType, newModelType, doubles, null, strings);
+        }
+
+        public static ItemMsg GenerateItemMsgForCreate(
+            string newObjectType,
+            string newModelType,
+            IReadOnlyDictionary<string, double> doubles,
+            IReadOnlyDictionary<string, int> ints,
+            IReadOnlyDictionary<string, string> strings,
+            IReadOnlyDictionary<string, bool> bools = null,
+            string name = null)
+        {
+            return new ItemMsg
+            {
+                Name = name,
+                ItemType = newObjectType,
+                ModelType = newModelType,
+                ObjectRevision = -1,
+                Doubles = doubles?.ToDictionary(kv => kv.Key, kv => kv.Value),
+                Ints = ints?.ToDictionary(kv => kv.Key, kv => kv.Value),
+                Strings = strings?.ToDictionary(kv => kv.Key, kv => kv.Value),
+                Bools = bools?.ToDictionary(kv => kv.Key, kv => kv.Value)
+            };
+        }
+
+        /// <summary>
+        /// A unit of work of this object that creates the item.
+        /// </summary>
+        public UnitOfWorkMsg GetUnitOfWorkForItemMsg(ItemMsg newItem)
+        {
+            var work = this.CreateUowMsg();
+            work.NewItems = new[] { newItem };
+            return work;
+        }
+
+        /// <summary>
+        /// A unit of work of this object that creates a reference to it (a graphical object of the
+        /// given type with its graphics).
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForCreatingReference(string objType, IReadOnlyDictionary<string, double> graphicDoubles, IReadOnlyDictionary<string, string> strings, IReadOnlyDictionary<string, bool> boolData)
+        {
+            return this.GetUnitOfWorkForItemMsg(GenerateItemMsgForCreate(objType, null, graphicDoubles, null, strings, boolData));
+        }
+
+        /// <summary>
+        /// A unit of work that sets one value of this object.
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForPropertyChange<TV>(string key, TV value)
+        {
+            var item = this.CreateItemMsg();
+            SetItemValue(item, key, value);
+            return this.CreateUow(new[] { item });
+        }
+
+        public UnitOfWorkMsg GenerateUowForUpdate<TV>(string key, TV value) => this.GenerateUowForPropertyChange(key, value);
+
+        /// <summary>
+        /// A unit of work of this object that removes it.
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForDelete()
+        {
+            var work = this.CreateUowMsg();
+            work.RemovedItems = new[] { this.GenerateItemMsgForDelete() };
+            return work;
+        }
+
+        /// <summary>
+        /// A unit of work of this object that removes its children.
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForDelete(IEnumerable<ISimObject> children)
+        {
+            var work = this.CreateUowMsg();
+            work.RemovedItems = children.Select(child => child is SimObject own ? own.GenerateItemMsgForDelete() : DataMarshaling.UowUtilities.CreateItemMsg(child)).ToArray();
+            return work;
+        }
+
+        /// <summary>
+        /// Sends string values of this object.
+        /// </summary>
+        public Task<bool> UpdateStringsOnServer(IReadOnlyDictionary<string, string> values)
+        {
+            return this.RequestServerUpdate(this.GenerateUowForUpdates(values));
+        }
+
         public UnitOfWorkMsg GenerateUowForCreate(
             string newObjectType,
             string newModelType,
@@ -330,19 +423,7 @@ namespace SimCentral.Client.DataServices.DataModel
             string name = null)
         {
             var work = this.CreateUowMsg();
-            work.NewItems = new[]
-            {
-                new ItemMsg
-                {
-                    Name = name,
-                    ItemType = newObjectType,
-                    ModelType = newModelType,
-                    ObjectRevision = -1,
-                    Doubles = graphicDoubles?.ToDictionary(kv => kv.Key, kv => kv.Value),
-                    Strings = graphicStrings?.ToDictionary(kv => kv.Key, kv => kv.Value),
-                    Bools = bools?.ToDictionary(kv => kv.Key, kv => kv.Value)
-                }
-            };
+            work.NewItems = new[] { GenerateItemMsgForCreate(newObjectType, newModelType, graphicDoubles, null, graphicStrings, bools, name) };
             return work;
         }
 
@@ -558,16 +639,14 @@ namespace SimCentral.Client.DataServices.DataModel
                 || (string.Equals(item.Name, this.Name, StringComparison.OrdinalIgnoreCase) && string.Equals(item.ItemType, this.EOType, StringComparison.Ordinal));
         }
 
+        /// <summary>
+        /// This object's item (named, typed and revised as UowUtilities gives it) with an empty
+        /// string map, stamped with the client id when one is given.
+        /// </summary>
         private ItemMsg CreateItemMsg(string clientId = null)
         {
-            var item = new ItemMsg
-            {
-                Name = this.Name,
-                ObjectId = this.ObjectId,
-                ItemType = this.EOType,
-                ModelType = this.ModelType,
-                Strings = new Dictionary<string, string>()
-            };
+            var item = DataMarshaling.UowUtilities.CreateItemMsg(this);
+            item.Strings = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(clientId))
             {
                 item.Strings["LocalClientId"] = clientId;

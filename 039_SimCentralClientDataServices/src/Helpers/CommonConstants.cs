@@ -372,7 +372,12 @@ namespace SimCentral.Client.DataServices.Helpers
         public enum UowOwner
         {
             DirectOwner,
-            OwnerAncestor
+            OwnerAncestor,
+
+            Self,
+
+            // The reference's own owner object (a tag mapping's).
+            User = Self
         }
 
         /// <summary>

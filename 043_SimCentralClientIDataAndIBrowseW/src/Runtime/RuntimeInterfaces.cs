@@ -83,6 +83,15 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
         /// <summary>A profile's values (the server's keyword of that name).</summary>
         VALUEPROFILE,
+
+        /// <summary>An object's error information.</summary>
+        AttributeERRORINFO,
+
+        /// <summary>A trend's history (the server's keyword of that name).</summary>
+        HISTORYVALUE,
+
+        /// <summary>A one-off read of a trend's values over its time span (the server's keyword).</summary>
+        VALUETSREAD,
     }
 
     /// <summary>

@@ -1,0 +1,39 @@
+using System.IO;
+using System.IO.Compression;
+
+namespace Ixvoto.Utilities
+{
+    /// <summary>
+    /// Deflate compression of the streams client and server exchange (exported and imported
+    /// simulations and libraries).
+    /// </summary>
+    public static class DeflateCompressionUtilities
+    {
+        /// <summary>
+        /// Compresses the rest of the input into a new stream, positioned at its start.
+        /// </summary>
+        public static void Compress(Stream input, out MemoryStream compressed)
+        {
+            compressed = new MemoryStream();
+            using (var deflate = new DeflateStream(compressed, CompressionLevel.Optimal, true))
+            {
+                input.CopyTo(deflate);
+            }
+
+            compressed.Position = 0;
+        }
+
+        /// <summary>
+        /// A stream that reads the input decompressed (from its start, when it can seek).
+        /// </summary>
+        public static DeflateStream Decompress(Stream input)
+        {
+            if (input.CanSeek)
+            {
+                input.Position = 0;
+            }
+
+            return new DeflateStream(input, CompressionMode.Decompress);
+        }
+    }
+}
