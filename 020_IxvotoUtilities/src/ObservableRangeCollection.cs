@@ -72,5 +72,27 @@ namespace Ixvoto.Utilities
             this.OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
+
+        public void InsertRange(int index, IEnumerable<T> collection)
+        {
+            this.CheckReentrancy();
+            foreach (var item in collection.ToList())
+            {
+                this.Items.Insert(index++, item);
+            }
+
+            this.RaiseReset();
+        }
+
+        public void RemoveRange(int index, int count)
+        {
+            this.CheckReentrancy();
+            for (var i = 0; i < count; i++)
+            {
+                this.Items.RemoveAt(index);
+            }
+
+            this.RaiseReset();
+        }
     }
 }

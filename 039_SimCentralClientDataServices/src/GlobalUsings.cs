@@ -5,3 +5,4 @@ global using SimSessionService = NextGenServices.Proxy.ISimSessionService.SimSes
 global using ISimSessionService = NextGenServices.Proxy.ISimSessionService;
 global using Messages = NextGenServices.Contract.ISimSessionService.Messages;
 global using IBrowse = Ixvoto.Utilities.IBrowse;
+global using DependencyContainer = Ixvoto.Utilities.DependencyContainer;

@@ -97,6 +97,8 @@ namespace Ixvoto.Utilities.Logging
 
         public static void LogWarning(Exception exception) => CurrentLogger.WriteLine(exception, LogLevel.Warning);
 
+        public static void LogWarning(Exception exception, string message) => CurrentLogger.WriteLine(exception, message, LogLevel.Warning);
+
         public static void LogWarning(string format, params object[] args) => CurrentLogger.LogWarning(Format(format, args));
 
         public static void LogWarning<T>(string format, T arg) => LogWarning(format, new object[] { arg });

@@ -48,5 +48,13 @@ namespace Ixvoto.Utilities.NotificationObjects
         }
 
         private static readonly IDictionary<System.Type, IEqualityComparer> TypeComparers = new Dictionary<System.Type, IEqualityComparer>();
+
+        /// <summary>
+        /// Sets the field and raises PropertyChanged for the property the expression names.
+        /// </summary>
+        protected bool SetProperty<T>(ref T backingField, T value, System.Linq.Expressions.Expression<System.Func<T>> property)
+        {
+            return this.SetProperty(ref backingField, value, ((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
     }
 }

@@ -145,5 +145,14 @@ namespace Ixvoto.Utilities.Utilities
         {
             return expression.Compile();
         }
+
+        /// <summary>
+        /// Throws ArgumentNullException for parameterName when value is null (called on the
+        /// object that checks its argument).
+        /// </summary>
+        public static void ThrowIfNullArgument<T>(this object owner, T value, string parameterName)
+        {
+            value.ThrowIfNullArgument(parameterName);
+        }
     }
 }

@@ -10,6 +10,7 @@ using SimCentral.Client.DataServices.Interfaces;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using FetchUnitOfWorkHandle = NextGenServices.Contract.ISimSessionService.FetchUnitOfWorkHandle;
+using FetchUnitOfWorkRequest = NextGenServices.Contract.ISimSessionService.FetchUnitOfWorkRequest;
 
 namespace SimCentral.Client.DataServices.DataAccess
 {

@@ -30,7 +30,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
         /// <param name="appendDictionary"> The append dictionary. </param>
         /// <param name="newKeyFormat"> The new key format. </param>
         public static void AddWithKeyFormatting<T>(
-            IReadOnlyDictionary<string, T> sourceDictionary,
+            this IReadOnlyDictionary<string, T> sourceDictionary,
             IDictionary<string, T> appendDictionary,
             string newKeyFormat)
         {
