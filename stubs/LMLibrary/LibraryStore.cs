@@ -46,6 +46,8 @@ namespace LMLibrary
         public bool IsWritable { get; private set; }
         public int ProtectionLevel { get { return lib.Protection.Level; } }
         public int LibraryType { get { return lib.LibraryType; } }
+        /// <summary>The id the next added component takes when it asks for none.</summary>
+        public int NextCompId { get { return lib.NextCompId; } }
 
         private LibraryStore(string path, LibraryFile lib, bool writable)
         {
@@ -272,6 +274,50 @@ namespace LMLibrary
             return true;
         }
 
+        /// <summary>Gives a component another id, unless another component has it.</summary>
+        public bool setCompId(string dbType, string dbName, string alias, int id)
+        {
+            Component comp = GetComponent(dbType, dbName, alias);
+            if (comp.Id != id && lib.Banks.SelectMany(b => b.Components).Any(c => c.Id == id))
+                return false;
+            comp.Id = id;
+            lib.NextCompId = Math.Max(lib.NextCompId, id + 1);
+            Save();
+            return true;
+        }
+
+        /// <summary>
+        /// Copies an entry of a bank of another library (or of this one) into a bank of the same
+        /// type here: a component's data, or a binary entry, keyed by the target keys. A
+        /// component missing here is added with the source's name, formula and CAS number; a
+        /// binary entry replaces the one with the same keys.
+        /// </summary>
+        public void CopyEntry(LibraryStore source, string dbType, string srcBank, string[] srcKey, string targetBank, string[] targetKey)
+        {
+            Bank from = source.GetBank(dbType, srcBank), to = GetBank(dbType, targetBank);
+            if (srcKey.Length == 1)
+            {
+                Component comp = source.GetComponent(dbType, srcBank, srcKey[0]);
+                Component here = FindComponent(to, targetKey[0]);
+                if (here == null)
+                {
+                    to.Components.Add(here = new Component { Id = AssignId(comp.Id), Alias = targetKey[0].Trim(), Name = comp.Name, Formula = comp.Formula, CasNo = comp.CasNo, Phase = comp.Phase });
+                }
+                here.Data = comp.Data.Select(d => new DataItem { Key = d.Key, Type = d.Type, Values = (double[])d.Values.Clone() }).ToList();
+            }
+            else
+            {
+                BinaryEntry entry = FindEntry(from, srcKey);
+                if (entry == null)
+                    throw new LMException("The bank " + srcBank + " has no entry " + string.Join(":", srcKey) + ".");
+                BinaryEntry old = FindEntry(to, targetKey);
+                if (old != null)
+                    to.Entries.Remove(old);
+                to.Entries.Add(new BinaryEntry { Keys = targetKey.Select(k => k.Trim()).ToArray(), Data = entry.Data.Select(d => new DataItem { Key = d.Key, Type = d.Type, Values = (double[])d.Values.Clone() }).ToList() });
+            }
+            Save();
+        }
+
         public int getCompPhaseInfo(string dbName, string dbType, string alias)
         {
             return GetComponent(dbType, dbName, alias).Phase;
@@ -298,11 +344,22 @@ namespace LMLibrary
             Save();
         }
 
-        private static void SetItem(List<DataItem> data, string key, double[] values)
+        /// <summary>Sets the values under the key, where the key stands (a new key goes last); null removes them.</summary>
+        private static DataItem SetItem(List<DataItem> data, string key, double[] values)
         {
-            data.RemoveAll(d => d.Key == key);
-            if (values != null)
-                data.Add(new DataItem { Key = key, Values = (double[])values.Clone() });
+            int at = data.FindIndex(d => d.Key == key);
+            if (values == null)
+            {
+                if (at >= 0)
+                    data.RemoveAt(at);
+                return null;
+            }
+            DataItem item = new DataItem { Key = key, Values = (double[])values.Clone() };
+            if (at >= 0)
+                data[at] = item;
+            else
+                data.Add(item);
+            return item;
         }
 
         #endregion
@@ -357,8 +414,7 @@ namespace LMLibrary
             for (int i = old; i < values.Length; i++)
                 values[i] = nullValue;
             values[pos] = d;
-            SetItem(entry.Data, attrName, values);
-            entry.Data.Last().Type = type;
+            SetItem(entry.Data, attrName, values).Type = type;
             Save();
         }
 
@@ -403,7 +459,18 @@ namespace LMLibrary
         public bool ExportComponentToXML(string dbType, string dbName, string compName, string outPath)
         {
             Bank bank = GetBank(dbType, dbName);
-            ComponentExport export = new ComponentExport { BankType = bank.Type, BankName = bank.Name, Component = GetComponent(dbType, dbName, compName) };
+            Component comp = GetComponent(dbType, dbName, compName);
+            ComponentExport export = new ComponentExport
+            {
+                BankType = bank.Type,
+                BankName = bank.Name,
+                Component = new ExportedComponent
+                {
+                    Number = comp.Id, Name = comp.Name, Formula = comp.Formula, Phase = comp.Phase,
+                    CasNum = comp.CasNo > 0 ? comp.CasNo.ToString() : "", Aliases = comp.Alias.Replace(",", " ")
+                },
+                Data = comp.Data
+            };
             using (FileStream stream = File.Create(outPath))
                 exportSerializer.Serialize(stream, export);
             return true;
@@ -428,13 +495,19 @@ namespace LMLibrary
                 importError = "The library has no " + dbType + " bank " + targetDBName + ".";
                 return false;
             }
-            if (FindComponent(bank, export.Component.Alias) != null)
+            ExportedComponent c = export.Component;
+            string alias = string.Join(",", (c.Aliases ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+            if (alias.Length == 0 || FindComponent(bank, alias) != null)
             {
-                importError = "The bank " + targetDBName + " already holds " + export.Component.Alias + ".";
+                importError = "The bank " + targetDBName + " already holds " + alias + ".";
                 return false;
             }
-            export.Component.Id = AssignId(export.Component.Id);
-            bank.Components.Add(export.Component);
+            int cas;
+            bank.Components.Add(new Component
+            {
+                Id = AssignId(c.Number), Alias = alias, Name = c.Name, Formula = c.Formula, Phase = c.Phase,
+                CasNo = int.TryParse((c.CasNum ?? "").Replace("-", ""), out cas) ? cas : 0, Data = export.Data
+            });
             Save();
             return true;
         }
