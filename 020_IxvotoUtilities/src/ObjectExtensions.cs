@@ -11,5 +11,13 @@ namespace Ixvoto.Utilities
         {
             return value != null && type.IsInstanceOfType(value);
         }
+
+        /// <summary>
+        /// Asserts that the object is there.
+        /// </summary>
+        public static void IsNotNull(this object value)
+        {
+            AssertUtilities.IsNotNull(value);
+        }
     }
 }

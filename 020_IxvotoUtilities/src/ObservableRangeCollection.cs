@@ -73,7 +73,7 @@ namespace Ixvoto.Utilities
             this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
-        public void InsertRange(int index, IEnumerable<T> collection)
+        public void InsertRange(IEnumerable<T> collection, int index)
         {
             this.CheckReentrancy();
             foreach (var item in collection.ToList())
@@ -93,6 +93,23 @@ namespace Ixvoto.Utilities
             }
 
             this.RaiseReset();
+        }
+
+        /// <summary>
+        /// Removes the items, told to listeners as one Reset or, with Remove, one removal each.
+        /// </summary>
+        public void RemoveRange(IEnumerable<T> collection, NotifyCollectionChangedAction notificationMode)
+        {
+            if (notificationMode != NotifyCollectionChangedAction.Remove)
+            {
+                this.RemoveRange(collection);
+                return;
+            }
+
+            foreach (var item in collection.ToList())
+            {
+                this.Remove(item);
+            }
         }
     }
 }

@@ -6,3 +6,4 @@ global using ISimSessionService = NextGenServices.Proxy.ISimSessionService;
 global using Messages = NextGenServices.Contract.ISimSessionService.Messages;
 global using IBrowse = Ixvoto.Utilities.IBrowse;
 global using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
+global using IDataAndIBrowseAttributes = SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;

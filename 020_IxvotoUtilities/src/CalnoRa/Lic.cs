@@ -38,6 +38,9 @@ namespace CalnoRa
             PROD_ID_DYNAMICS = PROD_ID_DYNAMIC_MODULE,
             PROD_ID_MODEL_WRITING = PROD_ID_MODEL_WRITING_MODULE,
             PROD_ID_RT = PROD_ID_REAL_TIME_SYSTEM,
+
+            // The client's name for the model-writing licence.
+            EditAppServer = PROD_ID_MODEL_WRITING_MODULE
         }
     }
 }

@@ -56,5 +56,13 @@ namespace Ixvoto.Utilities.NotificationObjects
         {
             return this.SetProperty(ref backingField, value, ((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
         }
+
+        /// <summary>
+        /// Raises PropertyChanged for the property the expression names.
+        /// </summary>
+        public void OnPropertyChanged<T>(System.Linq.Expressions.Expression<System.Func<T>> property)
+        {
+            this.OnPropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
     }
 }

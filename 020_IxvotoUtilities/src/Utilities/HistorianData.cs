@@ -13,6 +13,13 @@ namespace Ixvoto.Utilities.Utilities
         OSIPIAFAttributes = OsiPiAttributes,
         Aspen,
         Sim,
+
+        // The client's names for these systems.
+        NotAssigned = None,
+        OSIPI = OsiPi,
+        PIAsset = OsiPiAttributes,
+        PIAFSDK = OsiPiAttributes,
+        Aspen_Infoplus21 = Aspen
     }
 
     /// <summary>The quality of a historian value.</summary>

@@ -337,7 +337,7 @@ namespace SimCentral.Client.DataServices.DataModel
         public async Task CreateFluidComponent(Dictionary<string, string> strings, Dictionary<string, bool> bools)
         {
             Messages.UnitOfWorkMsg uow = GenerateUowForCreate("FluidComponent", null, null, strings, bools, null);
-            await this.ServerFactory.ClientDataAccess.UpdateUnitOfWork(uow);
+            await ServerFactory.ClientDataAccess.UpdateUnitOfWork(uow);
         }
 
         public bool CanEditModelLibrary

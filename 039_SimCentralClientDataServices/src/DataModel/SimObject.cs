@@ -281,17 +281,22 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #region Units of work to the server
 
-        public UnitOfWorkMsg CreateUowMsg()
+        public UnitOfWorkMsg CreateUowMsg() => CreateUowMsg(this);
+
+        /// <summary>
+        /// An empty unit of work of the object: its key, ids, type and unit of work id.
+        /// </summary>
+        public static UnitOfWorkMsg CreateUowMsg(ISimObject simObject)
         {
-            var key = this.PrimaryKeyInfo;
+            var key = simObject.PrimaryKeyInfo;
             return new UnitOfWorkMsg
             {
                 Namespace = key.Namespace,
                 NameKey = key.OriginalKey,
-                TopObjectId = this.TopObjectId,
-                ObjectId = this.ObjectId,
-                ItemType = this.EOType,
-                MessageId = this.UnitOfWorkId
+                TopObjectId = simObject.TopObjectId,
+                ObjectId = simObject.ObjectId,
+                ItemType = simObject.EOType,
+                MessageId = simObject.UnitOfWorkId
             };
         }
 

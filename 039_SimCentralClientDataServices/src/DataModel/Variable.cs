@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
     using System.Linq;
+    using System.Threading.Tasks;
     using DataMarshaling;
     using Helpers;
     using Interfaces;
@@ -20,6 +21,14 @@ namespace SimCentral.Client.DataServices.DataModel
         private bool specificationFromTypeInCurrentMode;
         private CommonConstants.SpecificationLockOptions specificationLockInCurrentMode;
         private string varTypeAttribute;
+        private string compList;
+        private bool isScalar = true;
+        private int arraySize;
+        private string serverVarType;
+        private string internalUnit;
+        private double defaultValue;
+        private bool isTrackingGlobal;
+        private string group;
 
         public Variable(ISimObject owner, ItemMsg item)
             : base(owner, item.Name, "Variable", item)
@@ -31,12 +40,64 @@ namespace SimCentral.Client.DataServices.DataModel
         {
         }
 
+        protected Variable(ISimObject owner, string name, string type)
+            : base(owner, name, type)
+        {
+        }
+
+        protected Variable(ISimObject owner, string type, ItemMsg item)
+            : base(owner, item.Name, type, item)
+        {
+        }
+
         public bool IsLoading { get; set; }
 
         public ObservableRangeCollection<IVariableElement> VariableElements { get; } = new ObservableRangeCollection<IVariableElement>();
 
         [MarshalKey]
         public bool IsCompList { get => this.isCompList; set => this.SetProperty(ref this.isCompList, value); }
+
+        /// <summary>The names of the elements of a component-list variable, comma separated.</summary>
+        [MarshalKey]
+        public string CompList
+        {
+            get => this.compList;
+            set
+            {
+                if (this.SetProperty(ref this.compList, value))
+                {
+                    this.IsCompList = !string.IsNullOrEmpty(value);
+                }
+            }
+        }
+
+        public System.Collections.Generic.List<string> GetComponents =>
+            string.IsNullOrEmpty(this.CompList) ? new System.Collections.Generic.List<string>() : this.CompList.Split(',').ToList();
+
+        [MarshalKey]
+        public bool IsScalar { get => this.isScalar; set => this.SetProperty(ref this.isScalar, value); }
+
+        [MarshalKey]
+        public int ArraySize { get => this.arraySize; set => this.SetProperty(ref this.arraySize, value); }
+
+        /// <summary>The variable type the server gives it (its units' kind).</summary>
+        [MarshalKey]
+        public string ServerVarType { get => this.serverVarType; set => this.SetProperty(ref this.serverVarType, value); }
+
+        /// <summary>The variable type the client converts the values' units by.</summary>
+        public string GuiVarType => this.ServerVarType;
+
+        [MarshalKey]
+        public string InternalUnit { get => this.internalUnit; set => this.SetProperty(ref this.internalUnit, value); }
+
+        [MarshalKey]
+        public double DefaultValue { get => this.defaultValue; set => this.SetProperty(ref this.defaultValue, value); }
+
+        [MarshalKey]
+        public bool IsTrackingGlobal { get => this.isTrackingGlobal; set => this.SetProperty(ref this.isTrackingGlobal, value); }
+
+        [MarshalKey]
+        public string Group { get => this.group; set => this.SetProperty(ref this.group, value); }
 
         [MarshalKey]
         public bool IsConnectorVariable { get => this.isConnectorVariable; set => this.SetProperty(ref this.isConnectorVariable, value); }
@@ -71,6 +132,43 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
+        /// <summary>
+        /// Sets the value of an element the user entered (or reset): for a scalar the server's
+        /// "Value", for an element of an array or component list "Value[element]", with whether
+        /// the user set it.
+        /// </summary>
+        public Task<bool> VariableElementGuiSetValue(double value, string elementName, bool isSetByUser)
+        {
+            return this.UpdateValueOnServer(this.IsScalar ? "Value" : $"Value[{elementName}]", value, isSetByUser);
+        }
+
+        /// <summary>
+        /// Sets the value of the element at a one-based index (see the overload by name).
+        /// </summary>
+        public Task<bool> VariableElementGuiSetValue(double value, int index, bool isSetByUser)
+        {
+            return this.VariableElementGuiSetValue(value, index.ToString(System.Globalization.CultureInfo.InvariantCulture), isSetByUser);
+        }
+
+        /// <summary>
+        /// Takes the properties of the variable's IBrowse entity.
+        /// </summary>
+        public void ProcessEntity(SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel.EntityParser entityParser)
+        {
+            VariableMarshaler.UnmarshalIDataProperties(entityParser, this);
+        }
+
+        /// <summary>
+        /// Before the variable is removed: its elements let go of their subscriptions.
+        /// </summary>
+        public void PreDelete()
+        {
+            foreach (var element in this.VariableElements.OfType<VariableElement>())
+            {
+                element.PreDelete();
+            }
+        }
+
         public virtual void SubscribeIDataPoints()
         {
         }
@@ -83,6 +181,18 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessDirtyItemMsgBooleans(itemMsg);
             VariableMarshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
+        }
+
+        public override void ProcessDirtyItemMsgDoubles(ItemMsg itemMsg)
+        {
+            base.ProcessDirtyItemMsgDoubles(itemMsg);
+            VariableMarshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
+        }
+
+        public override void ProcessDirtyItemMsgInts(ItemMsg itemMsg)
+        {
+            base.ProcessDirtyItemMsgInts(itemMsg);
+            VariableMarshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
         }
 
         public override void ProcessDirtyItemMsgStrings(ItemMsg itemMsg)

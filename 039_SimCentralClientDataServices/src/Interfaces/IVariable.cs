@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
@@ -25,5 +26,27 @@ namespace SimCentral.Client.DataServices.Interfaces
         string VarTypeAttribute { get; }
 
         ObservableRangeCollection<IVariableElement> VariableElements { get; }
+
+        int ArraySize { get; set; }
+
+        string CompList { get; set; }
+
+        System.Collections.Generic.List<string> GetComponents { get; }
+
+        string GuiVarType { get; }
+
+        string InternalUnit { get; set; }
+
+        bool IsScalar { get; set; }
+
+        bool IsTrackingGlobal { get; set; }
+
+        void PreDelete();
+
+        void ProcessEntity(SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel.EntityParser entityParser);
+
+        Task<bool> VariableElementGuiSetValue(double value, string elementName, bool isSetByUser);
+
+        Task<bool> VariableElementGuiSetValue(double value, int index, bool isSetByUser);
     }
 }

@@ -26,7 +26,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    using (AutoStopwatch.Method(LogUtilities.DiagCommunication, slate.Name, nameof(NotifyCollectionChangedAction.Add)))
+                    using (LogUtilities.DiagCommunication.Measure.Block(slate.Name, nameof(NotifyCollectionChangedAction.Add)))
                     {
 
                         // Added entities fill in variable types; replaced ones can also change the
@@ -40,7 +40,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                     }
 
                 case NotifyCollectionChangedAction.Replace:
-                    using (AutoStopwatch.Method(LogUtilities.DiagCommunication, slate.Name, nameof(NotifyCollectionChangedAction.Replace)))
+                    using (LogUtilities.DiagCommunication.Measure.Block(slate.Name, nameof(NotifyCollectionChangedAction.Replace)))
                     {
                         foreach (ASB.Consumers.Browse.V3.Contracts.EntityInfo addedEntity in e.NewItems)
                         {

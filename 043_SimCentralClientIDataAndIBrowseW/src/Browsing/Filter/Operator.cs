@@ -56,6 +56,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter
         /// <summary>
         /// Match Filter
         /// </summary>
-        Match
+        Match,
+
+        // The client's name for Equal.
+        Equals = Equal
     }
 }
