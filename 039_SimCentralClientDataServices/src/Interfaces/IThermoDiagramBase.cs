@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IThermoDiagramBase
+    public interface IThermoDiagramBase : IDataPointsEntity
     {
     }
 }

@@ -11,5 +11,16 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
             : base(owner, name, type)
         {
         }
+
+        private Ixvoto.Utilities.ObservableRangeCollection<string> fluidComponents = new Ixvoto.Utilities.ObservableRangeCollection<string>();
+
+        /// <summary>
+        /// The components of the diagram's fluid, as the server reports them.
+        /// </summary>
+        public Ixvoto.Utilities.ObservableRangeCollection<string> FluidComponents
+        {
+            get { return fluidComponents; }
+            set { SetProperty(ref fluidComponents, value); }
+        }
     }
 }
