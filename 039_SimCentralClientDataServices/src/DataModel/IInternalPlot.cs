@@ -2,7 +2,7 @@ namespace SimCentral.Client.DataServices.DataModel
 {
     using SimCentral.Client.DataServices.Interfaces;
 
-    public interface IInternalPlot : IPlot
+    public interface IInternalPlot : IPlot, IDataPointsEntity
     {
     }
 }

@@ -9,7 +9,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// Interface for OptimizationSet
     /// </summary>
     /// <seealso cref="SimCentral.Client.DataServices.Interfaces.ISimObject" />
-    public interface IOptimizationSet : ISimObjectEntity
+    public interface IOptimizationSet : ISimObjectEntity, IDataPointsEntity
     {
         /// <summary>
         /// Gets the objective goal.

@@ -8,7 +8,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// This Interface Contains references to the objects which are data
     /// referenced in the flowsheet.
     /// </summary>
-    public interface IOptimizerVariableData : IModelElement, IDataReference
+    public interface IOptimizerVariableData : IModelElement, IDataReference, IDataPointsEntity
     {
         /// <summary>Gets a value indicating whether this variable is active for optimization.</summary>
         /// <value>True if the variable is active for optimization, otherwise false.</value>

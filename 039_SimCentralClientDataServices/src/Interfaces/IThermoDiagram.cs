@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IThermoDiagram : ISimObject, IThermoDiagramBase
+    public interface IThermoDiagram : ISimObject, IThermoDiagramBase, IDataPointsEntity
     {
         void OnCleanupCalled();
     }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IThermoDiagramBase : IDataPointsEntity
+    public interface IThermoDiagramBase
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseConnectionModelAttributes
+    using SimCentral.Client.DataServices.Interfaces;
+    public interface IBrowseConnectionModelAttributes : IBrowseTypeAttributes<ISimulationConnectionModel>, IBrowseMonitorCollection<ISimulationConnectionModel>
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseHistoryAttributes
+    using SimCentral.Client.DataServices.Interfaces;
+    public interface IBrowseHistoryAttributes : IBrowseTypeAttributes<ISimulation>
     {
     }
 }

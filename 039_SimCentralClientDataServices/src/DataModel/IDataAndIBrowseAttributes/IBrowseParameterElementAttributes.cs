@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseParameterElementAttributes
+    using SimCentral.Client.DataServices.Interfaces;
+    public interface IBrowseParameterElementAttributes : IBrowseMonitorCollection<IParameter>
     {
     }
 }

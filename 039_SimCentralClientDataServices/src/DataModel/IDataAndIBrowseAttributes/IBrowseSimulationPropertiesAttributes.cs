@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseSimulationPropertiesAttributes
+    using SimCentral.Client.DataServices.Interfaces;
+    public interface IBrowseSimulationPropertiesAttributes : IBrowseTypeAttributes<ISimulation>
     {
     }
 }

@@ -7,7 +7,7 @@ using System.Diagnostics.CodeAnalysis;
 using System;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseSimulationSlatesAttribute
+    public interface IBrowseSimulationSlatesAttribute : IBrowseTypeAttributes<ISimulation>, IBrowseMonitorCollection<IUomSlate>
     {
 
         void SetupMonitor(IUomSlate slate, IBrowseMonitors type);

@@ -12,7 +12,7 @@ using System.Linq;
 using System;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseSlatesAttributes
+    public interface IBrowseSlatesAttributes : IBrowseTypeAttributes<ISimulation>
     {
 
         void EntitiesCollectionChanged(IBrowseMonitors monitorType, IUomSlate slate, NotifyCollectionChangedEventArgs e);

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseSubModelAttributes
+    using SimCentral.Client.DataServices.Interfaces;
+    public interface IBrowseSubModelAttributes : IBrowseTypeAttributes<IModel>
     {
     }
 }

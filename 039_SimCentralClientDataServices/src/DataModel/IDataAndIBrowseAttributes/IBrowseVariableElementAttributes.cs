@@ -16,7 +16,7 @@ using System.Windows.Threading;
 using System;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseVariableElementAttributes
+    public interface IBrowseVariableElementAttributes : IBrowseMonitorCollection<IVariable>
     {
 
         void SetupMonitor(IVariable variable, IBrowseMonitors dataType);

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     using Interfaces;
+    using SimCentral.Client.DataServices.Helpers;
     using static Ixvoto.Utilities.Utilities.Extensions;
     using Newtonsoft.Json.Linq;
     using NextGenServices.Proxy.ISimSessionService;
