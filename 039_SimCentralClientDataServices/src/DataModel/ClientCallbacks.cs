@@ -332,9 +332,9 @@ namespace SimCentral.Client.DataServices.DataModel
 
             clientDataModel.ClientDataAccess.FetchUnitOfWork(simM);
 
-            simM.CurrentSimulationMode = msg.ImpSimMode;
+            simM.CurrentSimulationMode = msg.ImpSimMode.ToClient();
             simM.ChangeSlate(new PrimaryKey(msg.ImpSimCurrentSlate));
-            simM.SolveSufficiencyMode = msg.SolveSufficiencyMode;
+            simM.SolveSufficiencyMode = msg.SolveSufficiencyMode.ToClient();
 
             // A successful import clears any earlier missing-library record for the same name
             // (case-insensitive) and marks libraries as valid again.
@@ -381,7 +381,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
             // The mode is set at construction so it is in place before the opening-context
             // extension and the slate change run.
-            var sim = new Simulation(msg.Name, msg.ObjectId, clientDataModel) { CurrentSimulationMode = msg.Mode };
+            var sim = new Simulation(msg.Name, msg.ObjectId, clientDataModel) { CurrentSimulationMode = msg.Mode.ToClient() };
 
             Helpers.Helper.AddSimulationOpeningContextExtension(sim, isNewSim);
 
@@ -405,7 +405,7 @@ namespace SimCentral.Client.DataServices.DataModel
             simM.ChangeSlate(new PrimaryKey(msg.CurrentSlateName));
             clientDataModel.OpenSims.Add(simM);
             simM.MainFlowsheet = new Flowsheet(simM, msg.Fsmsg.Name);
-            simM.SolveSufficiencyMode = msg.SolveSufficiencyMode;
+            simM.SolveSufficiencyMode = msg.SolveSufficiencyMode.ToClient();
 
             ClearSimulationMissedLibrary(simM.Name);
         }
@@ -876,7 +876,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private static void GetVariableTypeConversionFactors(VariableType variableType, Messages.VariableTypeMsg variableTypeMsg)
         {
             // A null or empty factor array leaves the type's conversion factors unchanged.
-            if (variableTypeMsg.ConversionFactors == null || variableTypeMsg.ConversionFactors.Length == 0)
+            if (variableTypeMsg.ConversionFactors == null || variableTypeMsg.ConversionFactors.Count == 0)
             {
                 return;
             }

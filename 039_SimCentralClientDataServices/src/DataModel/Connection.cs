@@ -364,5 +364,10 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         #endregion Metadata
+
+        /// <summary>
+        /// True when the connection is in error (the name <see cref="Error"/> notifies under).
+        /// </summary>
+        public bool IsError => this.error;
     }
 }

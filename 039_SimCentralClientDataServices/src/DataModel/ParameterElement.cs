@@ -350,5 +350,8 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             Marshaler.UnmarshalIDataProperties(entity, this);
         }
+
+        /// <inheritdoc />
+        public int SequenceId => this.Index;
     }
 }

@@ -70,5 +70,11 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Tells the server that the user accepted the value.
         /// </summary>
         void AcceptCurrentValue(string value);
+
+        /// <summary>
+        /// The element's position in its parameter (the server's SequenceId; the same as
+        /// <see cref="Index"/>).
+        /// </summary>
+        int SequenceId { get; }
     }
 }

@@ -8,6 +8,11 @@ namespace SimCentral.Client.DataServices.DataModel.Abstract
     public interface IContainer : IContainerObject
     {
         IMoniteredContainer ContainerMonitoring { get; }
+
+        /// <summary>
+        /// The names of the connectors in the container (a simulation).
+        /// </summary>
+        System.Collections.Generic.List<string> AllConnectorsInSimulation { get; }
     }
 
     public interface IContainerObject

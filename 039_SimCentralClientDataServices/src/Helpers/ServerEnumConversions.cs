@@ -1,0 +1,27 @@
+namespace SimCentral.Client.DataServices.Helpers
+{
+    using System;
+    using NextGenServices.Proxy.ISimSessionService;
+
+    /// <summary>
+    /// The server's enums (023) as the client's: by member name, since the numbering differs
+    /// (the server has FluidFlow = 1, Dynamics = 2; the client Dynamics = 1, FluidFlow = 2).
+    /// </summary>
+    public static class ServerEnumConversions
+    {
+        public static CommonConstants.SimulationMode ToClient(this Messages.SimulationMode mode)
+        {
+            return ByName(mode, CommonConstants.SimulationMode.Process);
+        }
+
+        public static CommonConstants.SolveSufficiencyEnabled ToClient(this Messages.SolveSufficiencyEnabled mode)
+        {
+            return ByName(mode, CommonConstants.SolveSufficiencyEnabled.On);
+        }
+
+        private static TClient ByName<TClient>(Enum server, TClient fallback) where TClient : struct, Enum
+        {
+            return Enum.TryParse(server.ToString(), out TClient value) ? value : fallback;
+        }
+    }
+}
