@@ -1,5 +1,6 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Messaging;
+using Ixvoto.Utilities.DependencyContainer;
 using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ISimulationExternalSubscription
+    public interface ISimulationExternalSubscription : Ixvoto.Utilities.DependencyContainer.ISetContext<ISimulationExternalSubscription, ISimulation>
     {
     }
 }

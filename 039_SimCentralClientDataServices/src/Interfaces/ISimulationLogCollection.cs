@@ -6,7 +6,7 @@ using SimCentral.Client.DataServices.Helpers;
 using System.ComponentModel.Composition;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ISimulationLogCollection
+    public interface ISimulationLogCollection : ISetContext<ISimulationLogCollection, ISimulation>
     {
 
         SimObjectCollection<ILog> LogCollection { get; }

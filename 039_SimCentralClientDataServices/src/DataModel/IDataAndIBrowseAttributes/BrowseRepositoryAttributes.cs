@@ -7,6 +7,7 @@ using System.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using static Ixvoto.Utilities.Logging.LogUtilities;
+using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
