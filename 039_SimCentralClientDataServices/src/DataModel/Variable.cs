@@ -52,7 +52,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public bool IsLoading { get; set; }
 
-        public ObservableRangeCollection<IVariableElement> VariableElements { get; } = new ObservableRangeCollection<IVariableElement>();
+        public ObservableRangeCollection<VariableElement> VariableElements { get; } = new ObservableRangeCollection<VariableElement>();
 
         [MarshalKey]
         public bool IsCompList { get => this.isCompList; set => this.SetProperty(ref this.isCompList, value); }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ICaseStudyVarParamData : ISimObjectEntity
+    public interface ICaseStudyVarParamData : ISimObjectEntity, IDataReference
     {
     }
 }

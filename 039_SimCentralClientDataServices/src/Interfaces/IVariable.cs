@@ -25,7 +25,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         string VarTypeAttribute { get; }
 
-        ObservableRangeCollection<IVariableElement> VariableElements { get; }
+        ObservableRangeCollection<VariableElement> VariableElements { get; }
 
         int ArraySize { get; set; }
 

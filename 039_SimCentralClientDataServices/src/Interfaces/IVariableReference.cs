@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IVariableReference : IGraphicalObject
+    public interface IVariableReference : IGraphicalObject, IDataReference
     {
 
         string PlacableName { get; }
