@@ -134,7 +134,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 			{
 				var connectInstance = CreateConnectInstance(parentModel, name, connectorData);
 				UpdateConnectorGraphicalData(connectorData, connectInstance);
-				connectInstance.IsRequiredIfEnabledFor();
+				Extensions.SelectedOnCreate.IsRequiredIfEnabledFor(connectInstance);
 
 				cachedObjects.Add(connectInstance);
 			}
