@@ -2,5 +2,9 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface ISimulationOpeningContext
     {
+        /// <summary>
+        /// True when the simulation was created new in this session.
+        /// </summary>
+        bool IsNewSimulation { get; }
     }
 }
