@@ -9,7 +9,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
     /// attributes are subscribed and unsubscribed, and the values polled while it runs are handed
     /// to the objects.
     /// </summary>
-    public interface ISubscriptionManager<T>
+    public interface ISubscriptionManager<T> : System.ComponentModel.INotifyPropertyChanged, IDisposable
     {
         IRuntimeDataCollection<T> MonitoredItemValues { get; }
 
@@ -42,6 +42,33 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         void ClearCachedData();
 
         void PublishDataOnSubscriptionStop();
+
+        /// <summary>The server's id of the subscription.</summary>
+        long SubscriptionId { get; }
+
+        /// <summary>How many value updates wait to be applied to the model.</summary>
+        int PendingUpdatesCount { get; set; }
+
+        /// <summary>True once the subscription's items have been sent to the server.</summary>
+        bool IsStarted { get; }
+
+        /// <summary>True while the values are polled.</summary>
+        bool IsRunning { get; }
+
+        /// <summary>True for a manager of array values (data points).</summary>
+        bool IsArrayType { get; set; }
+
+        /// <summary>Subscribes the requested values of the simulation with key <paramref name="simObjectKey"/>.</summary>
+        void SubscribeItems(long simObjectKey, IReadOnlyList<RuntimeDataRequest<T>> runtimeDataRequestCollection, bool includeSubModel = true);
+
+        /// <summary>Subscribes keyword values (the equation editor's).</summary>
+        void SubscribeKeywordItems(long simObjectKey, IReadOnlyList<RuntimeDataRequest<T>> runtimeDataRequestCollection);
+
+        /// <summary>Registers the requested values for a one-off read; returns their ids and names.</summary>
+        List<Tuple<ulong, string>> SubscribeItemsForRead(long simObjectKey, IReadOnlyList<RuntimeDataRequest<T>> runtimeDataRequestCollection);
+
+        /// <summary>Ends the subscriptions of the requested values.</summary>
+        Task UnsubscribeItems(IReadOnlyList<RuntimeDataRequest<T>> runtimeDataRequestCollection);
     }
 
     /// <summary>
@@ -49,5 +76,10 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
     /// </summary>
     public interface IInternalSubscriptionManager<T> : ISubscriptionManager<T>
     {
+        /// <summary>Set by the owner once the items are sent.</summary>
+        new bool IsStarted { get; set; }
+
+        /// <summary>The simulation whose values the manager subscribes.</summary>
+        void SetSimulationId(long simulationId);
     }
 }
