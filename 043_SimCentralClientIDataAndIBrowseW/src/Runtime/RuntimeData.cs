@@ -46,5 +46,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         /// </summary>
         /// <value><c>true</c> if this instance is stale; otherwise, <c>false</c>.</value>
         public bool IsStale { get; set; }
+
+        /// <summary>
+        /// True for a keyword value (the equation editor's), which is dropped with the other
+        /// keyword values.
+        /// </summary>
+        public bool IsKeyword { get; set; }
     }
 }

@@ -154,5 +154,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         ArchestrAResult Publish(long subscriptionId, out ItemStatusCollection status, out MonitoredItemValueCollection values);
 
         void SetSubscriptionState(long subscriptionId, Variant newState, ushort stateToChange);
+
+        ArchestrAResult DeleteMonitoredItems(long subscriptionId, MonitoredItemCollection items, out ItemStatusCollection status);
     }
 }
