@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Client.DataServices.DataMarshaling;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
+using Xunit;
+
+namespace SimCentral.Client.DataServices.Tests
+{
+    /// <summary>
+    /// The rule the client's jobs rest on: what the server sends (an item message of the
+    /// session service, a runtime item name) lands in the client model under the names the
+    /// model declares with <see cref="MarshalKeyAttribute"/>.
+    /// </summary>
+    public class ServerMessageIntoClientModelTests
+    {
+        public sealed class Probe
+        {
+            [MarshalKey]
+            public string Unit { get; set; }
+
+            [MarshalKey("Size")]
+            public int Count { get; set; }
+
+            public string NotKeyed { get; set; }
+        }
+
+        [Fact]
+        public void KeyedPropertiesTakeTheValuesOfTheirKeysAndNothingElse()
+        {
+            var probe = new Probe { NotKeyed = "kept" };
+            var marshaler = new Marshaler(typeof(Probe));
+
+            marshaler.UnmarshalKeyedProperties(new Dictionary<string, string> { ["Unit"] = "kPa", ["NotKeyed"] = "changed" }, probe);
+            marshaler.UnmarshalKeyedProperties(new Dictionary<string, int> { ["Size"] = 3 }, probe);
+
+            Assert.Equal("kPa", probe.Unit);
+            Assert.Equal(3, probe.Count);
+            Assert.Equal("kept", probe.NotKeyed);
+        }
+
+        [Fact]
+        public void AParameterItemFromTheServerFillsTheClientParameter()
+        {
+            var parameter = new Parameter(null, "P1");
+            var item = new ItemMsg { Name = "P1", ObjectId = 17, ItemType = "Parameter" };
+            item.AddStrings(new Dictionary<string, string> { ["DisplayUnits"] = "kPa", ["ServerParameterType"] = "Pressure", ["CompList"] = "H2O,CO2" });
+            item.AddBools(new Dictionary<string, bool> { ["IsSetByUser"] = true, ["IsScalar"] = false });
+            item.AddInts(new Dictionary<string, int> { ["ArraySize"] = 2 });
+
+            parameter.ProcessDirtyItemMsg(item);
+
+            Assert.Equal("kPa", parameter.DisplayUnits);
+            Assert.Equal("Pressure", parameter.ServerParameterType);
+            Assert.True(parameter.IsSetByUser);
+            Assert.False(parameter.IsScalar);
+            Assert.Equal(2, parameter.ArraySize);
+            Assert.True(parameter.IsCompList);
+            Assert.Equal(new[] { "H2O", "CO2" }, parameter.GetComponents);
+        }
+
+        [Theory]
+        [InlineData(SimulationMode.Process, CommonConstants.SimulationMode.Process)]
+        [InlineData(SimulationMode.Dynamics, CommonConstants.SimulationMode.Dynamics)]
+        [InlineData(SimulationMode.FluidFlow, CommonConstants.SimulationMode.FluidFlow)]
+        public void TheServersSimulationModeIsTakenByNameNotByNumber(SimulationMode server, CommonConstants.SimulationMode client)
+        {
+            Assert.Equal(client, server.ToClient());
+        }
+
+        [Fact]
+        public void RuntimeItemsAreNamedAsTheServerReadsThem()
+        {
+            Assert.Equal("Sim::7.42:VALUE", ItemNames.Build(7, 42, null, IDataKey.Value));
+            Assert.Equal("Sim::7.42[H2O]:VALUE", ItemNames.Build(7, 42, "H2O", IDataKey.VALUE));
+            Assert.Equal("Sim::7.42:ERRORLIST", ItemNames.Build(7, 42, null, IDataKey.OptimizationSet_ErrorList));
+            Assert.Equal("Sim::7.42:SOLNSTATUS", ItemNames.Build(7, 42, null, IDataKey.Status));
+        }
+    }
+}
