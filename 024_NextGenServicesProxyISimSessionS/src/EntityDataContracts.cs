@@ -155,6 +155,7 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         completed = Complete,
         failed = Failed,
         partial = Partial,
+        OS_OPERATION_IN_PROGRESS = OnGoing,
     }
 
     [DataContract(Name="ValueDataType", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data")]
@@ -214,5 +215,9 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         STRING = TypeString,
         UW = TypeString,
         DataTypeDouble = TypeDouble,
+        VT_I8 = TypeLong,
+        ID = TypeLong,
+        String = TypeString,
+        Guid = TypeGuid,
     }
 }

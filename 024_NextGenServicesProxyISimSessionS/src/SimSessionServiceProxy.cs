@@ -339,6 +339,9 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
 
         // The client's name for the entity list format.
         Legacy = EntityList,
+
+        // The client's name for the JSON format.
+        EDF_JSON_SCRIPT = Json,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]

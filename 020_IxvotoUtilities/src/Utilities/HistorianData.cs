@@ -32,6 +32,9 @@ namespace Ixvoto.Utilities.Utilities
         Uncertain,
         Replaced,
         Bad,
+
+        /// <summary>The client's name for a quality not set.</summary>
+        Unknown = NotSet,
     }
 
     /// <summary>The kind of a historian tag's values.</summary>
@@ -56,6 +59,9 @@ namespace Ixvoto.Utilities.Utilities
         Failed,
         ServerError,
         UnsupportedError,
+
+        /// <summary>A search that succeeded and found no tag (the client's state).</summary>
+        No_Tags_Found,
     }
 
     /// <summary>Whether a tag collection's asset framework root was found.</summary>
@@ -84,6 +90,12 @@ namespace Ixvoto.Utilities.Utilities
         ExtrapolatedData,
         ServiceError,
         FatalError,
+
+        /// <summary>The mapping waits for the tags' check (the client's state).</summary>
+        TagCheckPending,
+
+        /// <summary>The client's other name for <see cref="TagCheckPending"/>.</summary>
+        Check_Pending = TagCheckPending,
     }
 
     /// <summary>A historian value: value, quality and time stamp.</summary>
@@ -107,7 +119,7 @@ namespace Ixvoto.Utilities.Utilities
     }
 
     /// <summary>A historian tag: its names, unit, kind, and its last value.</summary>
-    public class Tag
+    public class Tag : ITag
     {
         public string Name { get; set; }
 

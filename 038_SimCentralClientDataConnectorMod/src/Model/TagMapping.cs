@@ -585,5 +585,20 @@ namespace SimCentral.Client.DataConnector.Model.Model
 
             return updatedEntity;
         }
+
+        /// <summary>
+        /// The last value, quality and time read for the mapped tag.
+        /// </summary>
+        public VQTTag VQT => this.Tag?.VQT;
+
+        /// <summary>
+        /// The unit of the mapped tag.
+        /// </summary>
+        public string UOM => this.Tag?.UOM;
+
+        /// <summary>
+        /// The unit of the mapped tag's PI point.
+        /// </summary>
+        public string PIPointUOM => this.Tag?.PIPointUOM;
     }
 }

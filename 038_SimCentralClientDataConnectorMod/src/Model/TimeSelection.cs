@@ -99,5 +99,21 @@ namespace SimCentral.Client.DataConnector.Model.Model
             double conversionRemainder = this.Timespan.Value.TotalSeconds % 60D;
             return conversionRemainder == 0;
         }
+
+        /// <summary>
+        /// A start time the user typed (in <see cref="CultureInfo"/>, or the current culture, and
+        /// in <see cref="TimeZoneInfo"/>, or the local zone) as the UTC text the server takes
+        /// (round-trip format); empty when the text is not a time.
+        /// </summary>
+        public readonly string ToUtcDateTimeString(string localDateTime)
+        {
+            if (!DateTime.TryParse(localDateTime, this.CultureInfo ?? CultureInfo.CurrentCulture, DateTimeStyles.None, out var local))
+            {
+                return string.Empty;
+            }
+
+            var utc = TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(local, DateTimeKind.Unspecified), this.TimeZoneInfo ?? TimeZoneInfo.Local);
+            return utc.ToString("o", CultureInfo.InvariantCulture);
+        }
     }
 }

@@ -248,6 +248,25 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel
                 simObject = (JObject)this.simObject?.DeepClone()
             };
         }
+
+        /// <summary>
+        /// Parses JSON text handed over as an object (a runtime value read as text).
+        /// </summary>
+        public void Parse(object jSonData)
+        {
+            switch (jSonData)
+            {
+                case EntityInfo entity:
+                    this.Parse(entity);
+                    break;
+                case JObject json:
+                    this.Parse(json);
+                    break;
+                default:
+                    this.Parse(jSonData?.ToString());
+                    break;
+            }
+        }
     }
 
 

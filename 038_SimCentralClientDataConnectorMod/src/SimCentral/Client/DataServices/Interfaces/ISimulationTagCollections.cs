@@ -7,7 +7,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// Gives access to a simulation's tag collections, lets a new one be created, and asks for a
     /// server-side check of them all.
     /// </summary>
-    public interface ISimulationTagCollections
+    public interface ISimulationTagCollections : Ixvoto.Utilities.DependencyContainer.ISetContext<ISimulationTagCollections, ISimulation>
     {
         SimObjectCollection<ITagCollection> TagCollections { get; }
 

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.DataConnector.Model.DataAccess
+{
+    public interface IBrowseTagCollectionAttributes
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.DataServices.DataModel
+{
+    public interface IInternalTagCollection : Interfaces.ITagCollection
+    {
+    }
+}

@@ -1,0 +1,43 @@
+using Ixvoto.Utilities.Utilities;
+using Ixvoto.Utilities;
+using NextGenServices.Proxy.ISimSessionService;
+using SimCentral.Client.DataConnector.Model.DataAccess;
+using SimCentral.Client.DataConnector.Model.Model;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataMarshaling;
+using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Threading.Tasks;
+using System;
+namespace SimCentral.Client.DataServices.Interfaces
+{
+    public interface ITagCollection : ISimObjectEntity
+    {
+
+        string AFRoot { get; set; }
+
+        AFRootStatus AFRootStatus { get; set; }
+
+        ObservableCollection<ExternalHistorianProviders> AvailableSystems { get; }
+
+        string ErrorMessage { get; set; }
+
+        bool IsDataRead { get; set; }
+
+        ExternalHistorianProviders Provider { get; set; }
+
+        HistorianQueryStatus Status { get; set; }
+
+        TagMappingStatus TagCollectionCheckStatus { get; set; }
+
+        ObservableCollection<ITagMapping> TagMappings { get; }
+
+        ObservableRangeCollection<ITag> Tags { get; }
+    }
+}
