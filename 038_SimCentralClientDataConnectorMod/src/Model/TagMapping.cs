@@ -226,12 +226,12 @@ namespace SimCentral.Client.DataConnector.Model.Model
         /// Tag mappings are only updated through ParseEntity, so the typed dirty-item paths always
         /// throw.
         /// </summary>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             throw new NotSupportedException();
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             throw new NotSupportedException();
         }
@@ -585,5 +585,20 @@ namespace SimCentral.Client.DataConnector.Model.Model
 
             return updatedEntity;
         }
+
+        /// <summary>
+        /// The last value, quality and time read for the mapped tag.
+        /// </summary>
+        public VQTTag VQT => this.Tag?.VQT;
+
+        /// <summary>
+        /// The unit of the mapped tag.
+        /// </summary>
+        public string UOM => this.Tag?.UOM;
+
+        /// <summary>
+        /// The unit of the mapped tag's PI point.
+        /// </summary>
+        public string PIPointUOM => this.Tag?.PIPointUOM;
     }
 }

@@ -8,21 +8,13 @@ using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-using SimCentral.Client.DataServices.DataViewModel;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.LogModel.EventArgs;
-using SimCentral.Client.DataServices.MessageClient;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Services;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.DataServices.DataViewModel.Models;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.NotificationObjects;
-using SimCentral.Client.Utilities.TimeSpaceObjects;
-using IDItem = NextGenServices.Proxy.ISimSessionService.SimSessionService.Item;
-using TDItem = NextGenServices.Proxy.ISimSessionService.SimSessionService.Item;
 
 #endregion
 
@@ -283,7 +275,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             // Only ERRORINFO is subscribed. It must stay subscribed while the object exists,
             // because ProcessIDataUpdate is how error and warning status reach this object.
-            Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(ObjectId, this, EngType, DataKey.AttributeERRORINFO, true);
+            Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(ObjectId, this, EngType, IDataKey.AttributeERRORINFO, true);
         }
 
         public void UnSubscribeIDataPoints()
@@ -296,7 +288,7 @@ namespace SimCentral.Client.DataServices.DataModel
         public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
         {
             // Subscribing to IData.ERRORINFO to overcome RAAS Pattern.
-            if (runtimeData.Value != null && runtimeData.AttributeKey == DataKey.AttributeERRORINFO)
+            if (runtimeData.Value != null && runtimeData.AttributeKey == IDataKey.AttributeERRORINFO)
             {
                 // Status and message are reset before parsing, so an error-info update that is
                 // neither Error nor Warning clears an earlier error or warning.

@@ -4,9 +4,9 @@ using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using Ixvoto.Utilities.Errors;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Marshalling;
 using NextGenServices.Proxy.ISimSessionService;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using System;
 using System.Collections;
 
@@ -98,7 +98,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// Walks the precedence order and takes the first two types present. Either slot falls back
         /// to the no-error entry, so both values are never null.
         /// </summary>
-        public (IErrorInfo<ModelErrorType> ErrorInfo1, IErrorInfo<ModelErrorType> ErrorInfo2) CalculateFirstAndSecondPrecedenceErrorInfo()
+        public ValueTuple<IErrorInfo<ModelErrorType>, IErrorInfo<ModelErrorType>> CalculateFirstAndSecondPrecedenceErrorInfo()
         {
             IErrorInfo<ModelErrorType> firstPrecedenceErrorInfo = null;
             IErrorInfo<ModelErrorType> secondPrecedenceErrorInfo = null;

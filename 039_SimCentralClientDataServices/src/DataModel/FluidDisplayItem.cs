@@ -6,9 +6,7 @@ using JetBrains.Annotations;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Interfaces.FluidDefinition;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Attributes;
-using SimCentral.Client.Utilities.SingleServerDependencyContainer;
+using static SimCentral.Client.DataServices.Interfaces.FluidDefinition;
 
 namespace SimCentral.Client.DataServices.DataModel
 {
@@ -51,7 +49,7 @@ namespace SimCentral.Client.DataServices.DataModel
             : base(owner, name, "FluidDataValue")
         { }
 
-        public FluidDisplayItem(SimObject owner, SimSessionService.ItemMsg item)
+        public FluidDisplayItem(SimObject owner, Messages.ItemMsg item)
             : base(owner, item.Name, "FluidDataValue", item)
         {
             AssertUtilities.IsNotNull(item);
@@ -310,22 +308,22 @@ namespace SimCentral.Client.DataServices.DataModel
         /// The booleans, doubles and ints channels skip the base call, so only this type's keys are
         /// applied on them. The strings channel calls the base first.
         /// </summary>
-        public override void ProcessDirtyItemMsgBooleans(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgBooleans(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Bools, this);
         }
 
-        public override void ProcessDirtyItemMsgDoubles(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgDoubles(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
         }
 
-        public override void ProcessDirtyItemMsgInts(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgInts(Messages.ItemMsg itemMsg)
         {
             Marshaler.UnmarshalKeyedProperties(itemMsg.Ints, this);
         }
 
-        public override void ProcessDirtyItemMsgStrings(SimSessionService.ItemMsg itemMsg)
+        public override void ProcessDirtyItemMsgStrings(Messages.ItemMsg itemMsg)
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);

@@ -7,13 +7,13 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.NotificationObjects;
-using Ixvoto.Utilities.UserManagement;
 using JetBrains.Annotations;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
-using static NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.NuGet;
 

@@ -1,7 +1,9 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Messaging;
+using Ixvoto.Utilities.DependencyContainer;
 using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
 

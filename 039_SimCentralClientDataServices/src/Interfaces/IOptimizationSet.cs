@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 
 namespace SimCentral.Client.DataServices.Interfaces
 {
@@ -9,7 +9,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// Interface for OptimizationSet
     /// </summary>
     /// <seealso cref="SimCentral.Client.DataServices.Interfaces.ISimObject" />
-    public interface IOptimizationSet : ISimObjectEntity
+    public interface IOptimizationSet : ISimObjectEntity, IDataPointsEntity
     {
         /// <summary>
         /// Gets the objective goal.
@@ -97,7 +97,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <value>
         ///   <c>true</c> if has variables error; otherwise, <c>false</c>.
         /// </value>
-        VariableErrorType VariablesError { get; }
+        OptimizationSet.VariableErrorType VariablesError { get; }
 
         /// <summary>
         /// Gets the state of the run.

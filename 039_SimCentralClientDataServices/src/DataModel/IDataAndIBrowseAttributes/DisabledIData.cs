@@ -1,8 +1,6 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     using Ixvoto.Utilities.DependencyContainer;
-    using NextGenServices.Services.ContractByCollection.Contracts;
-    using SimCentral.Client.DataServices.Constants;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
@@ -17,7 +15,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [SimCentralFeature(nameof(DisabledIData))]
     [ExcludeFromCodeCoverage]
-    public sealed class DisabledIData : IDataItemAttributes
+    public sealed class DisabledIData : IDataItemAttributes, ISubscriptionManager<object>, ISubscriptionManager<byte[]>
     {
         /// <summary>
         /// Empty collections are handed out through the object-typed interface so callers that

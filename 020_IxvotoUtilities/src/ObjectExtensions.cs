@@ -1,0 +1,31 @@
+using System;
+
+namespace Ixvoto.Utilities
+{
+    public static class ObjectExtensions
+    {
+        /// <summary>
+        /// Whether the object is of the type (or derives from or implements it).
+        /// </summary>
+        public static bool IsKindOf(this object value, Type type)
+        {
+            return value != null && type.IsInstanceOfType(value);
+        }
+
+        /// <summary>
+        /// Asserts that the object is there.
+        /// </summary>
+        public static void IsNotNull(this object value)
+        {
+            AssertUtilities.IsNotNull(value);
+        }
+
+        /// <summary>
+        /// <paramref name="value"/> as <typeparamref name="T"/>, as <see cref="CommonUtilities.ConvertType{T}"/> converts it.
+        /// </summary>
+        public static T ConvertType<T>(this object value)
+        {
+            return CommonUtilities.ConvertType<T>(value);
+        }
+    }
+}

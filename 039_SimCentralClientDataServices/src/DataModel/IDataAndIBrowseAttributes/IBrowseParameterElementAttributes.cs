@@ -1,0 +1,7 @@
+namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
+{
+    using SimCentral.Client.DataServices.Interfaces;
+    public interface IBrowseParameterElementAttributes : IBrowseMonitorCollection<IParameter>
+    {
+    }
+}

@@ -1,0 +1,26 @@
+namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
+{
+    using Interfaces;
+
+    /// <summary>
+    /// A thermodynamic diagram of a connection's fluid (heat curve, phase envelope).
+    /// </summary>
+    public abstract class ThermoDiagramExtended : ThermoDiagram, IThermoDiagramExtended
+    {
+        protected ThermoDiagramExtended(ISimObject owner, string name, string type)
+            : base(owner, name, type)
+        {
+        }
+
+        private Ixvoto.Utilities.ObservableRangeCollection<string> fluidComponents = new Ixvoto.Utilities.ObservableRangeCollection<string>();
+
+        /// <summary>
+        /// The components of the diagram's fluid, as the server reports them.
+        /// </summary>
+        public Ixvoto.Utilities.ObservableRangeCollection<string> FluidComponents
+        {
+            get { return fluidComponents; }
+            set { SetProperty(ref fluidComponents, value); }
+        }
+    }
+}
