@@ -19,13 +19,5 @@ namespace Ixvoto.Utilities
         {
             AssertUtilities.IsNotNull(value);
         }
-
-        /// <summary>
-        /// <paramref name="value"/> as <typeparamref name="T"/>, as <see cref="CommonUtilities.ConvertType{T}"/> converts it.
-        /// </summary>
-        public static T ConvertType<T>(this object value)
-        {
-            return CommonUtilities.ConvertType<T>(value);
-        }
     }
 }
