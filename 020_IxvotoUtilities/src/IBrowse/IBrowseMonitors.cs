@@ -46,6 +46,7 @@ namespace Ixvoto.Utilities.IBrowse
         Verifications,
         OptimizationSetLockStatus,
         CaseStudyParameterEvaluationStatus,
-        PhysicalPropRepositoryBanks
+        PhysicalPropRepositoryBanks,
+        MiniPropertyInspector
     }
 }

@@ -295,7 +295,8 @@ namespace SimCentral.Client.DataServices.Helpers
             [Description("Dynamics")]
             Dynamics,
             [Description("Fluid Flow")]
-            FluidFlow
+            FluidFlow,
+            Dynamic = Dynamics
         }
 
         public enum SolveSufficiencyEnabled

@@ -77,5 +77,9 @@ namespace SimCentral.Client.DataServices.Interfaces
         SubscriptionParameters SubscriptionParameters { get; }
 
         void UpdateAssociatedLibraries(bool raiseAssociationChange);
+
+        CommonConstants.SimulationMode SimulationMode { get; set; }
+
+        string KeywordType { get; set; }
     }
 }

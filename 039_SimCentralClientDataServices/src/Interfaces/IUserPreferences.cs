@@ -14,5 +14,11 @@ namespace SimCentral.Client.DataServices.Interfaces
         bool ShowSimManagerFilterView { get; set; }
 
         void VisibleViewPanes(bool isVisible);
+
+        int GlobalDisplayPrecision { get; set; }
+
+        double GlobalThresholdDisplayValue { get; set; }
+
+        bool IsDataGridSetFocusDisabled { get; set; }
     }
 }

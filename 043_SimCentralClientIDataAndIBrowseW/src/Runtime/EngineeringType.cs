@@ -71,6 +71,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         StaticInfo = 29,
         GuaranteedReal = 30,
         Text = 31,
-        Boolean = 32
+        Boolean = 32,
+
+        /// <summary>
+        /// A model shown in the properties window.
+        /// </summary>
+        ModelView = 33
     }
 }

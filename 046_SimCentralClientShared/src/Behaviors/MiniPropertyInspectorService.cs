@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.IBrowse;
-using Ixvoto.Utilities.Logging.LogUtilities;
+using static Ixvoto.Utilities.Logging.LogUtilities;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.View;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;

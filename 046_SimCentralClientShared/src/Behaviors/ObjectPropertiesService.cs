@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Ixvoto.Utilities.Logging.LogUtilities;
+using static Ixvoto.Utilities.Logging.LogUtilities;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.IUIServices;

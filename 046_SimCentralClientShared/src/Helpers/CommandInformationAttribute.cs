@@ -105,7 +105,7 @@ namespace SimCentral.Client.Shared.Helpers
         /// <param name="commandParameter">parameter to pass to the commands when they are executed</param>
         public static void PopulateFrom(this ContextMenu contextMenu, object viewModelOrView, string group = null, object commandParameter = null)
         {
-            viewModelOrView.ThrowIfNullArgument("viewModelOrView", "");
+            viewModelOrView.ThrowIfNullArgument<object>("viewModelOrView", "");
             contextMenu.ThrowIfNullArgument("contextMenu", "");
 
             // Keyed by attribute instance, so a property with two matching attributes adds two

@@ -1,4 +1,5 @@
 using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.DataServices.DataModel;
 using Syncfusion.UI.Xaml.Diagram;
 using IConnectorInstance = SimCentral.Client.DataServices.Interfaces.IConnectorInstance;
 

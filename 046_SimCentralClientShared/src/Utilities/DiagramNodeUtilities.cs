@@ -9,7 +9,6 @@ using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IUIServices.Interfaces;
 using SimCentral.Client.Shared.Controls;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.Utilities;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Windows.Themes;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Shared.Enums;
 using Path = System.Windows.Shapes.Path;
 using Rectangle = System.Windows.Shapes.Rectangle;
 

@@ -1,28 +1,115 @@
 // Stand-in for Infragistics WPF's data grid (InfragisticsWPF.DataPresenter, commercial, not served
-// here): XamDataGrid shows its DataSource in a WPF DataGrid, makes one DataRecord per item
-// (raising InitializeRecord for each), and reports cell edits (CellChanged), column moves
-// (FieldPositionChanged), sorting (Sorting), and the cells it shows (InitializeCellValuePresenter).
-// It has no grouping, record filtering or child records: RecordExpanded and RecordFilterChanged are
-// never raised.
+// here): XamDataGrid shows its DataSource in a WPF DataGrid and makes one DataRecord per item
+// (raising InitializeRecord for each, also for items added to an observable source later). It keeps
+// an active record (RecordActivated; the active cell raises CellActivated), a selection of records
+// and cells that follows the grid's rows (SelectedItemsChanged), the sort of its field layout
+// (SortedFields, Sorting and Sorted), cell edits (EditModeStarting, CellChanged), column moves
+// (FieldPositionChanged), and the commands that toggle the active record's selection and delete the
+// selected records from the source (RecordsDeleting, RecordsDeleted). Each cell is shown inside a
+// CellValuePresenter (InitializeCellValuePresenter). It has no grouping, record filtering or child
+// records: RecordExpanded and RecordFilterChanged are never raised.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 using Infragistics.Windows.DataPresenter.Events;
+using Infragistics.Windows.Selection;
 
 [assembly: XmlnsDefinition("http://infragistics.com/DataPresenter", "Infragistics.Windows.DataPresenter")]
 
+namespace Infragistics.Windows.Selection
+{
+    /// <summary>A record or cell that can be selected.</summary>
+    public interface ISelectableItem
+    {
+        bool IsSelected { get; set; }
+    }
+}
+
 namespace Infragistics.Windows.DataPresenter
 {
-    public abstract class Record
+    public abstract class Record : ISelectableItem
     {
         public object DataItem { get; internal set; }
 
         public int Index { get; internal set; }
+
+        public DataPresenterBase DataPresenter { get; internal set; }
+
+        public object Tag { get; set; }
+
+        public bool IsSelected
+        {
+            get => DataPresenter != null && DataPresenter.SelectedItems.Records.Contains(this);
+            set
+            {
+                if (DataPresenter == null || value == IsSelected)
+                {
+                    return;
+                }
+
+                if (value)
+                {
+                    DataPresenter.SelectedItems.Records.Add(this);
+                }
+                else
+                {
+                    DataPresenter.SelectedItems.Records.Remove(this);
+                }
+            }
+        }
+
+        public bool IsActive
+        {
+            get => DataPresenter != null && DataPresenter.ActiveRecord == this;
+            set
+            {
+                if (DataPresenter != null)
+                {
+                    if (value)
+                    {
+                        DataPresenter.ActiveRecord = this;
+                    }
+                    else if (IsActive)
+                    {
+                        DataPresenter.ActiveRecord = null;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Moves the record to where the current sort puts it.</summary>
+        public void RefreshSortPosition() => DataPresenter?.RefreshSortPosition(this);
+
+        /// <summary>Writes a value to the field's property of the data item (converted to the property's type).</summary>
+        public bool SetCellValue(Field field, object value, bool suppressCellDataError)
+        {
+            var property = DataItem != null && field?.Name != null ? TypeDescriptor.GetProperties(DataItem)[field.Name] : null;
+            if (property == null || property.IsReadOnly)
+            {
+                return false;
+            }
+
+            try
+            {
+                var converted = value == null || property.PropertyType.IsInstanceOfType(value) ? value : property.Converter.ConvertFrom(null, System.Globalization.CultureInfo.CurrentCulture, value);
+                property.SetValue(DataItem, converted);
+                return true;
+            }
+            catch (Exception) when (suppressCellDataError)
+            {
+                return false;
+            }
+        }
     }
 
     public class DataRecord : Record
@@ -38,57 +125,235 @@ namespace Infragistics.Windows.DataPresenter
         public int Index { get; internal set; }
     }
 
+    /// <summary>One cell: a record's value of a field.</summary>
+    public class Cell : ISelectableItem
+    {
+        internal Cell(DataRecord record, Field field)
+        {
+            Record = record;
+            Field = field;
+        }
+
+        public DataRecord Record { get; }
+
+        public Field Field { get; }
+
+        public bool IsSelected
+        {
+            get => Record.DataPresenter != null && Record.DataPresenter.SelectedItems.Cells.Contains(this);
+            set
+            {
+                var presenter = Record.DataPresenter;
+                if (presenter == null || value == IsSelected)
+                {
+                    return;
+                }
+
+                if (value)
+                {
+                    presenter.SelectedItems.Cells.Add(this);
+                }
+                else
+                {
+                    presenter.SelectedItems.Cells.Remove(this);
+                }
+            }
+        }
+
+        /// <summary>Ends the editing of the cell, keeping the edited value.</summary>
+        public bool EndEditMode() => Record.DataPresenter?.CommitCellEdit() ?? false;
+
+        public override bool Equals(object obj) => obj is Cell other && other.Record == Record && other.Field?.Name == Field?.Name;
+
+        public override int GetHashCode() => (Record?.GetHashCode() ?? 0) ^ (Field?.Name?.GetHashCode() ?? 0);
+    }
+
+    /// <summary>The selected records and cells of a data presenter; enumerates the records, then the cells.</summary>
+    public class SelectedItemHolder : IEnumerable
+    {
+        public ObservableCollection<Record> Records { get; } = new ObservableCollection<Record>();
+
+        public ObservableCollection<Cell> Cells { get; } = new ObservableCollection<Cell>();
+
+        public IEnumerator GetEnumerator() => Records.Cast<object>().Concat(Cells).GetEnumerator();
+    }
+
+    /// <summary>The records of a data presenter, in the order of its source.</summary>
+    public class RecordCollection : ObservableCollection<Record>
+    {
+    }
+
+    /// <summary>The sort of a field: the field's name and the direction.</summary>
+    public class FieldSortDescription
+    {
+        public string FieldName { get; set; }
+
+        public ListSortDirection Direction { get; set; }
+
+        public bool IsGroupBy { get; set; }
+    }
+
+    /// <summary>A field layout: the fields its records are sorted by, outermost first.</summary>
+    public class FieldLayout
+    {
+        public ObservableCollection<FieldSortDescription> SortedFields { get; } = new ObservableCollection<FieldSortDescription>();
+    }
+
+    public enum AllowClipboardOperations
+    {
+        None,
+        Cut
+    }
+
+    public class FieldLayoutSettings
+    {
+        internal event EventHandler Changed;
+
+        private bool copyFieldLabelsToClipboard;
+
+        public AllowClipboardOperations AllowClipboardOperations { get; set; }
+
+        /// <summary>Whether copied cells take their field labels with them.</summary>
+        public bool CopyFieldLabelsToClipboard
+        {
+            get => copyFieldLabelsToClipboard;
+            set
+            {
+                copyFieldLabelsToClipboard = value;
+                Changed?.Invoke(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    public static class DataPresenterCommands
+    {
+        public static readonly RoutedCommand ToggleActiveRecordSelectionState = new RoutedCommand(nameof(ToggleActiveRecordSelectionState), typeof(DataPresenterCommands));
+
+        public static readonly RoutedCommand DeleteSelectedDataRecords = new RoutedCommand(nameof(DeleteSelectedDataRecords), typeof(DataPresenterCommands));
+    }
+
     /// <summary>The header of a field.</summary>
     public class LabelPresenter : ContentControl
     {
     }
 
-    /// <summary>The element that shows one cell.</summary>
+    /// <summary>The element that shows one cell (inside the grid's cell).</summary>
     public class CellValuePresenter : ContentControl
     {
-        public Field Field { get; internal set; }
+        private Field assignedField;
+        private DataRecord assignedRecord;
 
-        public DataRecord Record { get; internal set; }
+        public Field Field
+        {
+            get => assignedField ?? (GridCell?.Column != null ? DataPresenter?.FieldOf(GridCell.Column) : null);
+            internal set => assignedField = value;
+        }
+
+        public DataRecord Record
+        {
+            get => assignedRecord ?? (GridCell != null ? DataPresenter?.RecordFor(GridCell.DataContext) as DataRecord : null);
+            internal set => assignedRecord = value;
+        }
+
+        /// <summary>The data presenter the cell is shown in.</summary>
+        public DataPresenterBase DataPresenter => Ancestor<DataPresenterBase>(this);
+
+        /// <summary>Whether the cell is the grid's current cell; setting it makes it so.</summary>
+        public bool IsActive
+        {
+            get
+            {
+                var grid = Ancestor<DataGrid>(this);
+                var cell = GridCell;
+                return grid != null && cell != null && grid.CurrentCell.Column == cell.Column && Equals(grid.CurrentCell.Item, cell.DataContext);
+            }
+
+            set
+            {
+                var grid = Ancestor<DataGrid>(this);
+                var cell = GridCell;
+                if (value && grid != null && cell != null)
+                {
+                    grid.CurrentCell = new DataGridCellInfo(cell.DataContext, cell.Column);
+                }
+            }
+        }
+
+        private DataGridCell GridCell => Ancestor<DataGridCell>(this);
+
+        internal static T Ancestor<T>(DependencyObject element) where T : DependencyObject
+        {
+            do
+            {
+                element = element is Visual ? VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+            }
+            while (element != null && !(element is T));
+
+            return (T)element;
+        }
     }
 
     public abstract class DataPresenterBase : Control
     {
         public static readonly DependencyProperty DataSourceProperty = DependencyProperty.Register(
-            nameof(DataSource), typeof(IEnumerable), typeof(DataPresenterBase), new PropertyMetadata(null, (d, e) => ((DataPresenterBase)d).OnDataSourceChanged()));
+            nameof(DataSource), typeof(IEnumerable), typeof(DataPresenterBase), new PropertyMetadata(null, (d, e) => ((DataPresenterBase)d).OnDataSourceChanged(e.OldValue as INotifyCollectionChanged)));
 
-        private readonly DataGrid grid = new DataGrid { AutoGenerateColumns = true, CanUserReorderColumns = true };
-        private readonly List<DataRecord> records = new List<DataRecord>();
+        private readonly PresenterGrid grid;
+        private Record activeRecord;
+        private bool syncingSelection;
 
         protected DataPresenterBase()
         {
+            grid = new PresenterGrid(this);
             AddVisualChild(grid);
+            FieldLayouts.Add(new FieldLayout());
+            FieldLayouts[0].SortedFields.CollectionChanged += (s, e) => ApplySort();
+            FieldLayoutSettings.Changed += (s, e) => grid.ClipboardCopyMode = FieldLayoutSettings.CopyFieldLabelsToClipboard ? DataGridClipboardCopyMode.IncludeHeader : DataGridClipboardCopyMode.ExcludeHeader;
+            SelectedItems.Records.CollectionChanged += (s, e) => OnSelectedRecordsChanged();
+            SelectedItems.Cells.CollectionChanged += (s, e) => SelectedItemsChanged?.Invoke(this, new SelectedItemsChangedEventArgs());
             grid.CellEditEnding += (s, e) =>
             {
                 if (e.EditAction == DataGridEditAction.Commit)
                 {
-                    CellChanged?.Invoke(this, new CellChangedEventArgs(RecordOf(e.Row.Item), FieldOf(e.Column)));
+                    var editor = e.EditingElement as Infragistics.Windows.Editors.ValueEditor ?? FindEditor(e.EditingElement);
+                    CellChanged?.Invoke(this, new CellChangedEventArgs(RecordFor(e.Row.Item) as DataRecord, FieldOf(e.Column)) { Editor = editor });
                 }
             };
-            grid.ColumnReordered += (s, e) => FieldPositionChanged?.Invoke(this, new FieldPositionChangedEventArgs(FieldOf(e.Column)));
-            grid.Sorting += (s, e) =>
+            grid.BeginningEdit += (s, e) =>
             {
-                var args = new SortingEventArgs(FieldOf(e.Column));
-                Sorting?.Invoke(this, args);
-                e.Handled = args.Cancel;
+                var args = new EditModeStartingEventArgs(new Cell(RecordFor(e.Row.Item) as DataRecord, FieldOf(e.Column)));
+                EditModeStarting?.Invoke(this, args);
+                e.Cancel = args.Cancel;
             };
-            grid.LoadingRow += (s, e) => InitializeRecord?.Invoke(this, new InitializeRecordEventArgs(RecordOf(e.Row.Item)));
+            grid.ColumnReordered += (s, e) => FieldPositionChanged?.Invoke(this, new FieldPositionChangedEventArgs(FieldOf(e.Column)));
             grid.AutoGeneratingColumn += (s, e) => e.Column.Header = e.PropertyName;
-            grid.Loaded += (s, e) =>
+            grid.SelectionChanged += (s, e) =>
             {
-                foreach (var column in grid.Columns)
+                if (!syncingSelection)
                 {
-                    foreach (var record in records)
+                    syncingSelection = true;
+                    foreach (var record in e.RemovedItems.Cast<object>().Select(RecordFor).Where(r => r != null))
                     {
-                        if (column.GetCellContent(record.DataItem) is FrameworkElement content)
-                        {
-                            var presenter = new CellValuePresenter { Field = FieldOf(column), Record = record, Content = content.DataContext };
-                            InitializeCellValuePresenter?.Invoke(this, new InitializeCellValuePresenterEventArgs(presenter));
-                        }
+                        SelectedItems.Records.Remove(record);
+                    }
+
+                    foreach (var record in e.AddedItems.Cast<object>().Select(RecordFor).Where(r => r != null && !SelectedItems.Records.Contains(r)))
+                    {
+                        SelectedItems.Records.Add(record);
+                    }
+
+                    syncingSelection = false;
+                }
+            };
+            grid.CurrentCellChanged += (s, e) =>
+            {
+                var record = grid.CurrentCell.Item != null ? RecordFor(grid.CurrentCell.Item) : null;
+                if (record != null)
+                {
+                    ActiveRecord = record;
+                    if (grid.CurrentCell.Column != null)
+                    {
+                        CellActivated?.Invoke(this, new CellActivatedEventArgs(new Cell(record as DataRecord, FieldOf(grid.CurrentCell.Column))));
                     }
                 }
             };
@@ -96,11 +361,21 @@ namespace Infragistics.Windows.DataPresenter
 
         public event EventHandler<CellChangedEventArgs> CellChanged;
 
+        public event EventHandler<CellActivatedEventArgs> CellActivated;
+
+        public event EventHandler<EditModeStartingEventArgs> EditModeStarting;
+
         public event EventHandler<FieldPositionChangedEventArgs> FieldPositionChanged;
 
         public event EventHandler<InitializeCellValuePresenterEventArgs> InitializeCellValuePresenter;
 
         public event EventHandler<InitializeRecordEventArgs> InitializeRecord;
+
+        public event EventHandler<RecordActivatedEventArgs> RecordActivated;
+
+        public event EventHandler<RecordsDeletingEventArgs> RecordsDeleting;
+
+        public event EventHandler<RecordsDeletedEventArgs> RecordsDeleted;
 
         public event EventHandler<RecordExpandedEventArgs> RecordExpanded
         {
@@ -114,13 +389,77 @@ namespace Infragistics.Windows.DataPresenter
             remove { }
         }
 
+        public event EventHandler<SelectedItemsChangedEventArgs> SelectedItemsChanged;
+
         public event EventHandler<SortingEventArgs> Sorting;
+
+        public event EventHandler<SortedEventArgs> Sorted;
 
         public IEnumerable DataSource { get => (IEnumerable)GetValue(DataSourceProperty); set => SetValue(DataSourceProperty, value); }
 
-        public IReadOnlyList<DataRecord> Records => records;
+        public RecordCollection Records { get; } = new RecordCollection();
+
+        public SelectedItemHolder SelectedItems { get; } = new SelectedItemHolder();
+
+        public ObservableCollection<FieldLayout> FieldLayouts { get; } = new ObservableCollection<FieldLayout>();
+
+        public FieldLayoutSettings FieldLayoutSettings { get; } = new FieldLayoutSettings();
+
+        /// <summary>The active record; setting another one raises RecordActivated.</summary>
+        public Record ActiveRecord
+        {
+            get => activeRecord;
+            set
+            {
+                if (value == activeRecord)
+                {
+                    return;
+                }
+
+                activeRecord = value;
+                if (value != null)
+                {
+                    if (!Equals(grid.CurrentItem, value.DataItem))
+                    {
+                        grid.CurrentItem = value.DataItem;
+                    }
+
+                    RecordActivated?.Invoke(this, new RecordActivatedEventArgs(value));
+                }
+            }
+        }
 
         protected override int VisualChildrenCount => 1;
+
+        /// <summary>Runs one of the <see cref="DataPresenterCommands"/>.</summary>
+        public bool ExecuteCommand(RoutedCommand command)
+        {
+            if (command == DataPresenterCommands.ToggleActiveRecordSelectionState)
+            {
+                if (ActiveRecord == null)
+                {
+                    return false;
+                }
+
+                ActiveRecord.IsSelected = !ActiveRecord.IsSelected;
+                return true;
+            }
+
+            if (command == DataPresenterCommands.DeleteSelectedDataRecords)
+            {
+                return DeleteSelectedDataRecords();
+            }
+
+            return false;
+        }
+
+        public void BringRecordIntoView(Record record)
+        {
+            if (record?.DataItem != null)
+            {
+                grid.ScrollIntoView(record.DataItem);
+            }
+        }
 
         protected override Visual GetVisualChild(int index) => grid;
 
@@ -136,16 +475,226 @@ namespace Infragistics.Windows.DataPresenter
             return arrangeBounds;
         }
 
-        private void OnDataSourceChanged()
+        internal Record RecordFor(object item) => Records.FirstOrDefault(r => Equals(r.DataItem, item));
+
+        internal Field FieldOf(DataGridColumn column) => new Field { Name = column.SortMemberPath, Label = column.Header, Index = column.DisplayIndex };
+
+        internal void RefreshSortPosition(Record record)
         {
-            records.Clear();
-            records.AddRange((DataSource?.Cast<object>() ?? Enumerable.Empty<object>()).Select((item, index) => new DataRecord { DataItem = item, Index = index }));
-            grid.ItemsSource = DataSource;
+            if (grid.Items.SortDescriptions.Count > 0 && grid.Items is IEditableCollectionView view && view.CanRemove && !view.IsAddingNew && !view.IsEditingItem && grid.Items.Contains(record.DataItem))
+            {
+                // Committing an edit of the item puts it where the view's sort places it.
+                view.EditItem(record.DataItem);
+                view.CommitEdit();
+            }
         }
 
-        private DataRecord RecordOf(object item) => records.FirstOrDefault(r => Equals(r.DataItem, item)) ?? new DataRecord { DataItem = item, Index = -1 };
+        internal bool CommitCellEdit() => grid.CommitEdit(DataGridEditingUnit.Cell, true);
 
-        private Field FieldOf(DataGridColumn column) => new Field { Name = column.SortMemberPath, Label = column.Header, Index = column.DisplayIndex };
+        private static Infragistics.Windows.Editors.ValueEditor FindEditor(DependencyObject element)
+        {
+            for (int i = 0; element != null && i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                var child = VisualTreeHelper.GetChild(element, i);
+                var editor = child as Infragistics.Windows.Editors.ValueEditor ?? FindEditor(child);
+                if (editor != null)
+                {
+                    return editor;
+                }
+            }
+
+            return null;
+        }
+
+        internal void OnInitializeCellValuePresenter(CellValuePresenter presenter) => InitializeCellValuePresenter?.Invoke(this, new InitializeCellValuePresenterEventArgs(presenter));
+
+        /// <summary>Sorts by a column the user clicked, unless a Sorting handler cancels; then raises Sorted.</summary>
+        internal void OnGridSorting(DataGridSortingEventArgs e, Action sortByGrid)
+        {
+            var args = new SortingEventArgs(FieldOf(e.Column));
+            Sorting?.Invoke(this, args);
+            if (args.Cancel)
+            {
+                e.Handled = true;
+                return;
+            }
+
+            sortByGrid();
+            var sorted = FieldLayouts[0].SortedFields;
+            sorted.Clear();
+            if (e.Column.SortDirection.HasValue)
+            {
+                sorted.Add(new FieldSortDescription { FieldName = e.Column.SortMemberPath, Direction = e.Column.SortDirection.Value });
+            }
+
+            Sorted?.Invoke(this, new SortedEventArgs(sorted.FirstOrDefault()));
+        }
+
+        private void ApplySort()
+        {
+            grid.Items.SortDescriptions.Clear();
+            foreach (var sort in FieldLayouts[0].SortedFields)
+            {
+                grid.Items.SortDescriptions.Add(new SortDescription(sort.FieldName, sort.Direction));
+            }
+
+            foreach (var column in grid.Columns)
+            {
+                column.SortDirection = FieldLayouts[0].SortedFields.FirstOrDefault(s => s.FieldName == column.SortMemberPath)?.Direction;
+            }
+        }
+
+        private bool DeleteSelectedDataRecords()
+        {
+            var selected = SelectedItems.Records.OfType<DataRecord>().ToList();
+            if (selected.Count == 0)
+            {
+                return false;
+            }
+
+            var deleting = new RecordsDeletingEventArgs(selected);
+            RecordsDeleting?.Invoke(this, deleting);
+            if (deleting.Cancel)
+            {
+                return false;
+            }
+
+            if (DataSource is IList list && !list.IsReadOnly && !list.IsFixedSize)
+            {
+                foreach (var record in selected.Where(r => list.Contains(r.DataItem)))
+                {
+                    list.Remove(record.DataItem);
+                }
+            }
+
+            // A source that does not report its changes keeps its items; the records go all the same.
+            foreach (var record in selected.Where(Records.Contains))
+            {
+                RemoveRecord(record);
+            }
+
+            RecordsDeleted?.Invoke(this, new RecordsDeletedEventArgs());
+            return true;
+        }
+
+        private void OnSelectedRecordsChanged()
+        {
+            if (!syncingSelection && grid.SelectionMode == DataGridSelectionMode.Extended)
+            {
+                syncingSelection = true;
+                grid.SelectedItems.Clear();
+                foreach (var record in SelectedItems.Records.Where(r => grid.Items.Contains(r.DataItem)))
+                {
+                    grid.SelectedItems.Add(record.DataItem);
+                }
+
+                syncingSelection = false;
+            }
+
+            SelectedItemsChanged?.Invoke(this, new SelectedItemsChangedEventArgs());
+        }
+
+        private void OnDataSourceChanged(INotifyCollectionChanged oldSource)
+        {
+            if (oldSource != null)
+            {
+                oldSource.CollectionChanged -= OnSourceCollectionChanged;
+            }
+
+            ActiveRecord = null;
+            SelectedItems.Records.Clear();
+            SelectedItems.Cells.Clear();
+            Records.Clear();
+            grid.ItemsSource = DataSource;
+            foreach (var item in DataSource?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                AddRecord(item, Records.Count);
+            }
+
+            if (DataSource is INotifyCollectionChanged source)
+            {
+                source.CollectionChanged += OnSourceCollectionChanged;
+            }
+        }
+
+        private void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Reset || e.Action == NotifyCollectionChangedAction.Move)
+            {
+                OnDataSourceChanged(null);
+                return;
+            }
+
+            foreach (var item in e.OldItems?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                var record = RecordFor(item);
+                if (record != null)
+                {
+                    RemoveRecord(record);
+                }
+            }
+
+            var index = e.NewStartingIndex >= 0 ? e.NewStartingIndex : Records.Count;
+            foreach (var item in e.NewItems?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                AddRecord(item, Math.Min(index++, Records.Count));
+            }
+        }
+
+        private void AddRecord(object item, int index)
+        {
+            var record = new DataRecord { DataItem = item, DataPresenter = this };
+            Records.Insert(index, record);
+            Reindex();
+            InitializeRecord?.Invoke(this, new InitializeRecordEventArgs(record));
+        }
+
+        private void RemoveRecord(Record record)
+        {
+            SelectedItems.Records.Remove(record);
+            foreach (var cell in SelectedItems.Cells.Where(c => c.Record == record).ToList())
+            {
+                SelectedItems.Cells.Remove(cell);
+            }
+
+            if (ActiveRecord == record)
+            {
+                ActiveRecord = null;
+            }
+
+            Records.Remove(record);
+            Reindex();
+        }
+
+        private void Reindex()
+        {
+            for (int i = 0; i < Records.Count; i++)
+            {
+                Records[i].Index = i;
+            }
+        }
+
+        /// <summary>The WPF DataGrid that shows the records; each cell's content sits in a CellValuePresenter.</summary>
+        private sealed class PresenterGrid : DataGrid
+        {
+            private readonly DataPresenterBase owner;
+
+            public PresenterGrid(DataPresenterBase owner)
+            {
+                this.owner = owner;
+                AutoGenerateColumns = true;
+                CanUserReorderColumns = true;
+                var presenter = new FrameworkElementFactory(typeof(CellValuePresenter));
+                presenter.SetValue(ContentControl.ContentProperty, new FrameworkElementFactory(typeof(ContentPresenter)));
+                presenter.AddHandler(LoadedEvent, new RoutedEventHandler((s, e) => owner.OnInitializeCellValuePresenter((CellValuePresenter)s)));
+                var template = new ControlTemplate(typeof(DataGridCell)) { VisualTree = presenter };
+                var style = new Style(typeof(DataGridCell));
+                style.Setters.Add(new Setter(TemplateProperty, template));
+                CellStyle = style;
+            }
+
+            protected override void OnSorting(DataGridSortingEventArgs eventArgs) => owner.OnGridSorting(eventArgs, () => base.OnSorting(eventArgs));
+        }
     }
 
     public class XamDataGrid : DataPresenterBase
@@ -155,17 +704,47 @@ namespace Infragistics.Windows.DataPresenter
 
 namespace Infragistics.Windows.DataPresenter.Events
 {
+    using Infragistics.Windows.Editors;
+
     public class CellChangedEventArgs : RoutedEventArgs
     {
         public CellChangedEventArgs(DataRecord record, Field field)
         {
             Record = record;
             Field = field;
+            Cell = new Cell(record, field);
         }
 
         public DataRecord Record { get; }
 
         public Field Field { get; }
+
+        public Cell Cell { get; }
+
+        /// <summary>The value editor the cell was edited in (null when it is not one).</summary>
+        public ValueEditor Editor { get; internal set; }
+    }
+
+    public class CellActivatedEventArgs : RoutedEventArgs
+    {
+        public CellActivatedEventArgs(Cell cell)
+        {
+            Cell = cell;
+        }
+
+        public Cell Cell { get; }
+    }
+
+    public class EditModeStartingEventArgs : RoutedEventArgs
+    {
+        public EditModeStartingEventArgs(Cell cell)
+        {
+            Cell = cell;
+        }
+
+        public Cell Cell { get; }
+
+        public bool Cancel { get; set; }
     }
 
     public class FieldPositionChangedEventArgs : RoutedEventArgs
@@ -198,12 +777,45 @@ namespace Infragistics.Windows.DataPresenter.Events
         public Record Record { get; }
     }
 
+    public class RecordActivatedEventArgs : RoutedEventArgs
+    {
+        public RecordActivatedEventArgs(Record record)
+        {
+            Record = record;
+        }
+
+        public Record Record { get; }
+    }
+
+    public class RecordsDeletingEventArgs : RoutedEventArgs
+    {
+        public RecordsDeletingEventArgs(IList<DataRecord> records)
+        {
+            Records = records;
+        }
+
+        public IList<DataRecord> Records { get; }
+
+        /// <summary>Whether the grid asks the user first; this stand-in never asks.</summary>
+        public bool DisplayPromptMessage { get; set; } = true;
+
+        public bool Cancel { get; set; }
+    }
+
+    public class RecordsDeletedEventArgs : RoutedEventArgs
+    {
+    }
+
     public class RecordExpandedEventArgs : RoutedEventArgs
     {
         public Record Record { get; set; }
     }
 
     public class RecordFilterChangedEventArgs : RoutedEventArgs
+    {
+    }
+
+    public class SelectedItemsChangedEventArgs : RoutedEventArgs
     {
     }
 
@@ -217,5 +829,16 @@ namespace Infragistics.Windows.DataPresenter.Events
         public Field Field { get; }
 
         public bool Cancel { get; set; }
+    }
+
+    public class SortedEventArgs : RoutedEventArgs
+    {
+        public SortedEventArgs(FieldSortDescription sortDescription)
+        {
+            SortDescription = sortDescription;
+        }
+
+        /// <summary>The sort now in force, or null when the records are not sorted.</summary>
+        public FieldSortDescription SortDescription { get; }
     }
 }

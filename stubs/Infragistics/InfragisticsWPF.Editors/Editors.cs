@@ -1,7 +1,9 @@
 // Stand-in for Infragistics WPF's value editors (InfragisticsWPF.Editors, commercial, not served
-// here): a value editor holds a Value (and its Text), goes into edit mode when it gets the keyboard
-// focus and out of it when it loses it, raising the edit-mode events; the text, numeric, combo and
-// check editors show a WPF TextBox, ComboBox or CheckBox bound to that value.
+// here): a value editor holds a Value (and its Text, raising TextChanged), goes into edit mode when
+// it gets the keyboard focus (or IsInEditMode is set) and out of it when it loses it, raising the
+// edit-mode events through overridable On... methods; the text, numeric, combo and check editors
+// show a WPF TextBox, ComboBox or CheckBox bound to that value. The combo editor passes its selected
+// item and index, drop-down state, height and style, and the typed text's selection to its ComboBox.
 using System;
 using System.Collections;
 using System.Windows;
@@ -28,12 +30,13 @@ namespace Infragistics.Windows.Editors
 
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
             nameof(Text), typeof(string), typeof(ValueEditor),
-            new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ValueEditor)d).OnTextChanged((string)e.NewValue)));
+            new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ValueEditor)d).OnTextChanged((string)e.OldValue, (string)e.NewValue)));
 
         public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
             nameof(IsReadOnly), typeof(bool), typeof(ValueEditor), new PropertyMetadata(false));
 
         private bool syncing;
+        private bool isInEditMode;
 
         public event EventHandler<EditModeStartingEventArgs> EditModeStarting;
 
@@ -43,13 +46,33 @@ namespace Infragistics.Windows.Editors
 
         public event EventHandler<EditModeEndedEventArgs> EditModeEnded;
 
+        public event RoutedPropertyChangedEventHandler<string> TextChanged;
+
         public object Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
 
         public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
 
-        public bool IsInEditMode { get; private set; }
+        /// <summary>Whether the keyboard focus is in the editor.</summary>
+        public bool IsFocusWithin => IsKeyboardFocusWithin;
+
+        /// <summary>Whether the editor is in edit mode; setting it starts or ends edit mode (keeping the value).</summary>
+        public bool IsInEditMode
+        {
+            get => isInEditMode;
+            set
+            {
+                if (value)
+                {
+                    StartEditMode();
+                }
+                else
+                {
+                    EndEditMode(true, false);
+                }
+            }
+        }
 
         /// <summary>Enters edit mode unless a handler of EditModeStarting cancels.</summary>
         public bool StartEditMode()
@@ -60,14 +83,14 @@ namespace Infragistics.Windows.Editors
             }
 
             var starting = new EditModeStartingEventArgs(this);
-            EditModeStarting?.Invoke(this, starting);
+            OnEditModeStarting(starting);
             if (starting.Cancel)
             {
                 return false;
             }
 
-            IsInEditMode = true;
-            EditModeStarted?.Invoke(this, new EditModeStartedEventArgs(this));
+            isInEditMode = true;
+            OnEditModeStarted(new EditModeStartedEventArgs(this));
             return true;
         }
 
@@ -80,16 +103,28 @@ namespace Infragistics.Windows.Editors
             }
 
             var ending = new EditModeEndingEventArgs(this) { AcceptChanges = acceptChanges };
-            EditModeEnding?.Invoke(this, ending);
+            OnEditModeEnding(ending);
             if (ending.Cancel && !force)
             {
                 return false;
             }
 
-            IsInEditMode = false;
-            EditModeEnded?.Invoke(this, new EditModeEndedEventArgs(this) { ChangesAccepted = ending.AcceptChanges });
+            isInEditMode = false;
+            OnEditModeEnded(new EditModeEndedEventArgs(this) { ChangesAccepted = ending.AcceptChanges });
             return true;
         }
+
+        /// <summary>Raises EditModeStarting.</summary>
+        protected virtual void OnEditModeStarting(EditModeStartingEventArgs args) => EditModeStarting?.Invoke(this, args);
+
+        /// <summary>Raises EditModeStarted.</summary>
+        protected virtual void OnEditModeStarted(EditModeStartedEventArgs args) => EditModeStarted?.Invoke(this, args);
+
+        /// <summary>Raises EditModeEnding.</summary>
+        protected virtual void OnEditModeEnding(EditModeEndingEventArgs args) => EditModeEnding?.Invoke(this, args);
+
+        /// <summary>Raises EditModeEnded.</summary>
+        protected virtual void OnEditModeEnded(EditModeEndedEventArgs args) => EditModeEnded?.Invoke(this, args);
 
         protected override void OnGotKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
         {
@@ -122,8 +157,9 @@ namespace Infragistics.Windows.Editors
             }
         }
 
-        private void OnTextChanged(string text)
+        private void OnTextChanged(string oldText, string text)
         {
+            TextChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<string>(oldText, text));
             if (!syncing)
             {
                 syncing = true;
@@ -182,40 +218,114 @@ namespace Infragistics.Windows.Editors
 
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(
             nameof(SelectedItem), typeof(object), typeof(XamComboEditor),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((XamComboEditor)d).Value = e.NewValue));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((XamComboEditor)d).OnSelectedItemChanged(e.OldValue, e.NewValue)));
+
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(
+            nameof(SelectedIndex), typeof(int), typeof(XamComboEditor), new FrameworkPropertyMetadata(-1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public static readonly DependencyProperty IsEditableProperty = DependencyProperty.Register(
             nameof(IsEditable), typeof(bool), typeof(XamComboEditor));
 
+        public static readonly DependencyProperty IsDropDownOpenProperty = DependencyProperty.Register(
+            nameof(IsDropDownOpen), typeof(bool), typeof(XamComboEditor), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public static readonly DependencyProperty MaxDropDownHeightProperty = DependencyProperty.Register(
+            nameof(MaxDropDownHeight), typeof(double), typeof(XamComboEditor), new PropertyMetadata(SystemParameters.PrimaryScreenHeight / 3));
+
+        public static readonly DependencyProperty ComboBoxStyleProperty = DependencyProperty.Register(
+            nameof(ComboBoxStyle), typeof(Style), typeof(XamComboEditor));
+
         static XamComboEditor()
         {
             var combo = new FrameworkElementFactory(typeof(ComboBox));
-            foreach (var (property, editorProperty) in new[] { (ComboBox.ItemsSourceProperty, ItemsSourceProperty), (ComboBox.SelectedItemProperty, SelectedItemProperty), (ComboBox.IsEditableProperty, IsEditableProperty) })
+            foreach (var (property, editorProperty) in new[]
+                     {
+                         (ComboBox.ItemsSourceProperty, ItemsSourceProperty), (ComboBox.SelectedItemProperty, SelectedItemProperty), (ComboBox.SelectedIndexProperty, SelectedIndexProperty),
+                         (ComboBox.IsEditableProperty, IsEditableProperty), (ComboBox.IsDropDownOpenProperty, IsDropDownOpenProperty), (ComboBox.MaxDropDownHeightProperty, MaxDropDownHeightProperty),
+                         (ComboBox.TextProperty, TextProperty), (FrameworkElement.StyleProperty, ComboBoxStyleProperty)
+                     })
             {
-                combo.SetBinding(property, new Binding(editorProperty.Name) { RelativeSource = RelativeSource.TemplatedParent, Mode = BindingMode.TwoWay });
+                combo.SetBinding(property, new Binding(editorProperty.Name) { RelativeSource = RelativeSource.TemplatedParent, Mode = editorProperty == ComboBoxStyleProperty ? BindingMode.OneWay : BindingMode.TwoWay });
             }
 
             TemplateProperty.OverrideMetadata(typeof(XamComboEditor), new FrameworkPropertyMetadata(new ControlTemplate { VisualTree = combo }));
         }
 
-        public event EventHandler DropDownOpened;
+        public event RoutedEventHandler DropDownOpened;
 
-        public event EventHandler DropDownClosed;
+        public event RoutedEventHandler DropDownClosed;
+
+        public event RoutedPropertyChangedEventHandler<object> SelectedItemChanged;
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
 
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
 
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+
         public bool IsEditable { get => (bool)GetValue(IsEditableProperty); set => SetValue(IsEditableProperty, value); }
+
+        public bool IsDropDownOpen { get => (bool)GetValue(IsDropDownOpenProperty); set => SetValue(IsDropDownOpenProperty, value); }
+
+        public double MaxDropDownHeight { get => (double)GetValue(MaxDropDownHeightProperty); set => SetValue(MaxDropDownHeightProperty, value); }
+
+        /// <summary>The style of the WPF combo box the editor shows.</summary>
+        public Style ComboBoxStyle { get => (Style)GetValue(ComboBoxStyleProperty); set => SetValue(ComboBoxStyleProperty, value); }
+
+        /// <summary>The WPF combo box the editor shows (null before its template is applied).</summary>
+        public ComboBox ComboBox => VisualChildrenCount > 0 ? GetVisualChild(0) as ComboBox : null;
+
+        /// <summary>Where the selection of the typed text starts (0 when the list is not editable).</summary>
+        public int SelectionStart
+        {
+            get => EditableTextBox?.SelectionStart ?? 0;
+            set
+            {
+                if (EditableTextBox != null)
+                {
+                    EditableTextBox.SelectionStart = value;
+                }
+            }
+        }
+
+        /// <summary>How many characters of the typed text are selected.</summary>
+        public int SelectionLength
+        {
+            get => EditableTextBox?.SelectionLength ?? 0;
+            set
+            {
+                if (EditableTextBox != null)
+                {
+                    EditableTextBox.SelectionLength = value;
+                }
+            }
+        }
+
+        private TextBox EditableTextBox => ComboBox?.Template?.FindName("PART_EditableTextBox", ComboBox) as TextBox;
+
+        /// <summary>Selects all of the typed text.</summary>
+        public void SelectAll() => EditableTextBox?.SelectAll();
 
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            if (VisualChildrenCount > 0 && GetVisualChild(0) is ComboBox combo)
+            if (ComboBox is ComboBox combo)
             {
-                combo.DropDownOpened += (s, e) => DropDownOpened?.Invoke(this, e);
-                combo.DropDownClosed += (s, e) => DropDownClosed?.Invoke(this, e);
+                combo.DropDownOpened += (s, e) => OnDropDownOpened(new RoutedEventArgs());
+                combo.DropDownClosed += (s, e) => OnDropDownClosed(new RoutedEventArgs());
             }
+        }
+
+        /// <summary>Raises DropDownOpened.</summary>
+        protected virtual void OnDropDownOpened(RoutedEventArgs args) => DropDownOpened?.Invoke(this, args);
+
+        /// <summary>Raises DropDownClosed.</summary>
+        protected virtual void OnDropDownClosed(RoutedEventArgs args) => DropDownClosed?.Invoke(this, args);
+
+        private void OnSelectedItemChanged(object oldItem, object newItem)
+        {
+            Value = newItem;
+            SelectedItemChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<object>(oldItem, newItem));
         }
     }
 }

@@ -21,5 +21,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         void GenericUnsubscribeIDataPoints<T>(T entity) where T : IDataPointsEntity;
 
         void GenericUnsubscribeMonitorForObject<T>(T containerObject, IBrowseMonitors browseMonitor) where T : IContainerObject;
+
+        bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType, bool includeSubModel);
+
+        void UnsubscribeIBrowse(IModel model, IBrowseMonitors type);
     }
 }
