@@ -21,6 +21,14 @@ namespace Ixvoto.Utilities
             LogUtilities.LogDebug("Constructed " + type.FullName);
         }
 
+        /// <summary>
+        /// Logs a construction with the number of live instances of the type.
+        /// </summary>
+        public static void LogConstruction(Type type, int instanceCount)
+        {
+            LogUtilities.LogDebug(string.Format(CultureInfo.InvariantCulture, "Constructed {0} ({1} live)", type.FullName, instanceCount));
+        }
+
         public static void LogCompressionDetailsStart(string operation, string item, string process, string state)
         {
             LogUtilities.LogInfo("{0} {1}: {2} {3}", operation, item, process, state);

@@ -7,7 +7,7 @@ namespace SimCentral.Client.Shell.Debug
     /// View model that represents the selectable state of an experimental feature.
     /// </summary>
     [ExcludeFromCodeCoverage]
-    public class ExperimentalFeatureViewModel : ViewModelBase
+    public class ExperimentalFeatureViewModel : IxvotoViewModelBase
     {
         private readonly Action<string, bool> updateExperimentalFeature;
 

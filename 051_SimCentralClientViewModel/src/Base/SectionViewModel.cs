@@ -23,7 +23,7 @@ namespace SimCentral.Client.ViewModel.Base
     /// </summary>
     /// <typeparam name="T">Object in ModelCollection</typeparam>
     /// <typeparam name="TU">ViewModel for Object in T</typeparam>
-    public abstract class SectionViewModel<T, TU> : ViewModelBase
+    public abstract class SectionViewModel<T, TU> : IxvotoViewModelBase
         where T : ISimObject
         where TU : ModelEditorBaseViewModel
     {

@@ -17,7 +17,7 @@ namespace SimCentral.Client.ViewModel.Search
     /// are sent to the server, and matching items reach Results through that container's collection
     /// events.
     /// </summary>
-    public class SearchViewModel : ViewModelBase
+    public class SearchViewModel : IxvotoViewModelBase
     {
         private readonly IClientDataModel clientDataModel;
         private readonly ISimulation simulation;

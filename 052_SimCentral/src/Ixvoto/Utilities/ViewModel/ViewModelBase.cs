@@ -6,9 +6,9 @@ using Ixvoto.Utilities.Special;
 
 namespace Ixvoto.Utilities.ViewModel
 {
-    public abstract class ViewModelBase : NotificationObject, IDataErrorInfo
+    public abstract class IxvotoViewModelBase : NotificationObject, IDataErrorInfo
     {
-        protected ViewModelBase() : this(ViewModelInstanceCounterSingleton)
+        protected IxvotoViewModelBase() : this(ViewModelInstanceCounterSingleton)
         {
         }
 
@@ -16,7 +16,7 @@ namespace Ixvoto.Utilities.ViewModel
         /// Every construction increments the count for the runtime subclass type, and the finalizer
         /// decrements it, so the counter tracks live instances per type for leak logging.
         /// </summary>
-        protected ViewModelBase(IDictionaryCounter<Type> viewModelInstanceCounter)
+        protected IxvotoViewModelBase(IDictionaryCounter<Type> viewModelInstanceCounter)
         {
             this.viewModelInstanceCounter = viewModelInstanceCounter;
 
@@ -42,7 +42,7 @@ namespace Ixvoto.Utilities.ViewModel
         /// The finalizer runs on the GC thread, so exceptions are caught here; an uncaught
         /// exception in a finalizer would end the process.
         /// </summary>
-        ~ViewModelBase()
+        ~IxvotoViewModelBase()
         {
             try
             {
