@@ -23,7 +23,7 @@ namespace Ixvoto.Utilities.IData
             var jsonUtil = new JsonUtil();
             var errorDetails = new
             {
-                ErrorType = errorInfo.ErrorType.ToString(),
+                ErrorType = errorInfo.ErrorType.ToDeclaredName(),
                 Tooltip = errorInfo.Tooltip
             };
             return jsonUtil.GetJsonString(errorDetails);
@@ -47,7 +47,7 @@ namespace Ixvoto.Utilities.IData
             {
                 var errorDetails = new
                 {
-                    ErrorType = errorInfo.ErrorType.ToString(),
+                    ErrorType = errorInfo.ErrorType.ToDeclaredName(),
                     Tooltip = errorInfo.Tooltip
                 };
                 items.Add(errorDetails);
