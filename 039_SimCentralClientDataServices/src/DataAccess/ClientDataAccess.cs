@@ -12,12 +12,13 @@ namespace SimCentral.Client.DataServices.DataAccess
     using System.Threading.Tasks;
     using System.Reflection;
     using System.Diagnostics;
-    using Ixvoto.Utilities.AppSettingsManager;
+    using static Ixvoto.Utilities.AppSettingsManager;
     using System.ComponentModel.Composition;
     using System.Windows.Threading;
     using JetBrains.Annotations;
     using NextGenServices.Proxy.ISimSessionService;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
 
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
@@ -29,7 +30,6 @@ namespace SimCentral.Client.DataServices.DataAccess
     using Ixvoto.Utilities.Env;
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Logging;
-    using SimCentral.Client.Utilities.Contracts;
     using System.Globalization;
     using SimCentral.Client.DataServices.Helpers;
     using Newtonsoft.Json.Linq;

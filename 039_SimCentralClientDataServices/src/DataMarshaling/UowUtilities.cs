@@ -2,6 +2,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
 {
     using Ixvoto.Utilities;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
     using System;
@@ -29,7 +30,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
         /// <param name="appendDictionary"> The append dictionary. </param>
         /// <param name="newKeyFormat"> The new key format. </param>
         public static void AddWithKeyFormatting<T>(
-            IReadOnlyDictionary<string, T> sourceDictionary,
+            this IReadOnlyDictionary<string, T> sourceDictionary,
             IDictionary<string, T> appendDictionary,
             string newKeyFormat)
         {
@@ -93,7 +94,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
         /// <param name="key">The key.</param>
         /// <param name="value">The value.</param>
         /// <returns></returns>
-        public static ItemMsg CreateItemMsgWithString(ISimObject simObject, string key, string value)
+        public static ItemMsg CreateItemMsgWithString(this ISimObject simObject, string key, string value)
         {
             var item = CreateItemMsg(simObject);
             item.Strings = new Dictionary<string, string> { { key, value } };

@@ -6,11 +6,11 @@ namespace SimCentral.Client.DataServices.DataModel
 
    using SimCentral.Client.DataServices.DataMarshaling;
    using SimCentral.Client.DataServices.DataModel.Abstract;
-   using SimCentral.Client.DataServices.DataServer.Runtime;
    using SimCentral.Client.DataServices.Interfaces;
 
    using NextGenServices.Proxy.ISimSessionService;
    using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+   using NextGenServices.Contract.ISimSessionService.Messages;
 
    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 

@@ -14,7 +14,7 @@ using NextGenServices.Proxy.ISimSessionService;
 
 namespace SimCentral.Client.DataServices.DataModel
 {
-    using static SimSessionService;
+    using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 
     /// <summary>
     /// Client mirror of one optimizer variable: referenced object, active flag, bounds and
@@ -356,6 +356,26 @@ namespace SimCentral.Client.DataServices.DataModel
                     this.ErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)errorInfo).Tooltip;
                 }
             }
+        }
+
+        /// <summary>
+        /// Changes the referenced variable's values through the optimization set that owns this
+        /// entry.
+        /// </summary>
+        public Task<bool> UpdateReferenceObject(System.Collections.Generic.IDictionary<string, string> strings, System.Collections.Generic.IDictionary<string, double> doubles, System.Collections.Generic.IDictionary<string, bool> bools, System.Collections.Generic.IDictionary<string, int> ints)
+        {
+            return this.referenceManager.GenerateUowAndSendToUpdateReferenceObject(strings, doubles, bools, ints, CommonConstants.UowOwner.DirectOwner);
+        }
+
+        /// <summary>
+        /// The element of the referenced array: for Extruder.Device[3], "3"; empty for a scalar.
+        /// </summary>
+        public string GetReferenceArrayElementName()
+        {
+            var levels = this.VariablePrimaryKey.Split('.');
+            var lastLevel = levels[levels.Length - 1];
+            var start = lastLevel.LastIndexOf('[');
+            return start > 0 ? lastLevel.Substring(start + 1, lastLevel.LastIndexOf(']') - start - 1) : string.Empty;
         }
     }
 }

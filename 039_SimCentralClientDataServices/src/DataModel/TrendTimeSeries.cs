@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;
@@ -448,5 +449,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #endregion
 
+        /// <summary>A trend's x-axis is time.</summary>
+        public override string SelectedXUnitName => this.SelectedTimeUnit;
     }
 }

@@ -5,9 +5,7 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.DataServices.ViewModelCommands;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
-using SimCentral.Client.DataServices.Caching;
 
 namespace SimCentral.Client.DataServices.Interfaces
 {
@@ -109,7 +107,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Builds one unit of work naming every given object, so the action reaches the server as a
         /// single message.
         /// </summary>
-        SimSessionService.UnitOfWorkMsg GetUnitOfWorkMsgUsingNameForSimObjectAction(IEnumerable<ISimObject> simObjects, string action);
+        Messages.UnitOfWorkMsg GetUnitOfWorkMsgUsingNameForSimObjectAction(IEnumerable<ISimObject> simObjects, string action);
 
         IFlowsheetEquation FindEquation(string equationName);
 

@@ -80,6 +80,18 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         IsTrackingGlobalOff,
         TrackingDefault,
         SolutionChangedTicks,
+
+        /// <summary>A profile's values (the server's keyword of that name).</summary>
+        VALUEPROFILE,
+
+        /// <summary>An object's error information.</summary>
+        AttributeERRORINFO,
+
+        /// <summary>A trend's history (the server's keyword of that name).</summary>
+        HISTORYVALUE,
+
+        /// <summary>A one-off read of a trend's values over its time span (the server's keyword).</summary>
+        VALUETSREAD,
     }
 
     /// <summary>
@@ -142,5 +154,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         ArchestrAResult Publish(long subscriptionId, out ItemStatusCollection status, out MonitoredItemValueCollection values);
 
         void SetSubscriptionState(long subscriptionId, Variant newState, ushort stateToChange);
+
+        ArchestrAResult DeleteMonitoredItems(long subscriptionId, MonitoredItemCollection items, out ItemStatusCollection status);
     }
 }

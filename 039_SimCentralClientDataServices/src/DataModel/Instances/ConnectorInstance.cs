@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using System.Threading.Tasks;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.DataMarshaling;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Ixvoto.Utilities.Utilities;
-using Ixvoto.Utilities.Utilities.Diagnostics;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.Interfaces;
 

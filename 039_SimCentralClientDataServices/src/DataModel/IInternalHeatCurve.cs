@@ -1,0 +1,8 @@
+namespace SimCentral.Client.DataServices.DataModel
+{
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IInternalHeatCurve : IHeatCurve
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SimCentral.Client.DataServices.Interfaces
+{
+    public interface IThermoDiagram : ISimObject, IThermoDiagramBase, IDataPointsEntity
+    {
+        void OnCleanupCalled();
+    }
+}
