@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -45,7 +46,13 @@ namespace Melnovo.Connect.Sdk.Daemon.Tests
                 await connection.StoreAsync();
                 Assert.True(connection.Shutdown());
 
-                Thread.Sleep(2000);
+                // The daemon ends a little after its reply; on a loaded machine that takes a while.
+                var stopped = Stopwatch.StartNew();
+                while (new PipeClient(pipeName).WaitForConnection(500) && stopped.Elapsed < TimeSpan.FromSeconds(30))
+                {
+                    Thread.Sleep(500);
+                }
+
                 Assert.False(new PipeClient(pipeName).WaitForConnection(500));
                 Assert.Equal(accessToken, (await storage.LoadAsync()).AccessToken);
             }
