@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using TDMCtlLib;
-using TDMCtlLib.Properties;
 using TDMRemBelbeno;
 using TDMAccess;
 using C1.Win.C1FlexGrid;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using Aspen.P2DotNetMessages;
 using TDMCtlLib;
 using TDMAccess;
 using System.Reflection;

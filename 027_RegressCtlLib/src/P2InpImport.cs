@@ -320,7 +320,7 @@ namespace RegressCtlLib
                 progressLabel.Refresh();
 
                 string server = RemoteChannel.getInstance().SERVER;
-                string port = RemoteChannel.getInstance().PORT;
+                string port = RemoteChannel.getInstance().PORT.ToString();
 
                 p2Server = new P2Server();
                 p2ServerIf = p2Server.getInstance(server, port);
@@ -866,7 +866,7 @@ namespace RegressCtlLib
                     // reads dsVar[1] from it, which is the property variable for format 2.
                     ht.Add(dsId, dsVars);
 
-                    AddDataSetRetVal drv = rgAc.setDataSetUpInfo(rgCaseId, dsId,
+                    bool drv = rgAc.setDataSetUpInfo(rgCaseId, dsId,
                         dsetTypeP2ToRG((p2SType)prData.SetType), setFlags, constP, constT, dsVars);
 
                     double[,] measData;
@@ -897,11 +897,11 @@ namespace RegressCtlLib
                     {
                         switch (dsVars[j])
                         {
-                            case (short)CalcOption.e_DSVARS.e_pres:
+                            case (short)CalcOption.e_DSVARS.DSVARS_P:
                                 if (setFlags != 3 && setFlags != 2)
                                     isoVars.Add(dsVars[j]);
                                 break;
-                            case (short)CalcOption.e_DSVARS.e_temp:
+                            case (short)CalcOption.e_DSVARS.DSVARS_T:
                                 if (setFlags != 3 && setFlags != 1)
                                     isoVars.Add(dsVars[j]);
                                 break;
@@ -960,7 +960,7 @@ namespace RegressCtlLib
                     {
                         case 1:
                             {
-                                type = CalcOption.e_RGTYPE.TCOR;
+                                type = CalcOption.e_RGTYPE.PROPERTY;
                                 if (objFunc <= 0)
                                     objFunc = (int)CalcOption.e_OFTYPE.VLE;
                                 break;
@@ -1005,7 +1005,7 @@ namespace RegressCtlLib
 
                     short sysTyp = -1;
 
-                    if (type == CalcOption.e_RGTYPE.TCOR)
+                    if (type == CalcOption.e_RGTYPE.PROPERTY)
                     {
                         TDMAccess.DataTableColInfo[] colInfo = TDMAccess.RGUtil.getColInfoArr(rgCaseId, dsId);
 
@@ -1092,7 +1092,7 @@ namespace RegressCtlLib
                     int sid = rgAc.addNewCalcScen(rgCaseId, tmpAnlsID1);
                     rgAc.setScenarioDescription(rgCaseId, sid, prCalOpt.Description);
                     rgAc.addDataSetScen(rgCaseId, tmpAnlsID1, dsId);
-                    if ((type != CalcOption.e_RGTYPE.TCOR) && (sysTyp == -1))
+                    if ((type != CalcOption.e_RGTYPE.PROPERTY) && (sysTyp == -1))
                     {
                         MessageBox.Show("CalcOption: " + tmpAnlsID + ", is not complete.\n" +
                             "Configuration of Scenario: " + tmpAnlsID1 + ", will be incomplete.\n" +
@@ -1302,7 +1302,7 @@ namespace RegressCtlLib
 
                 switch (calcOptObj.NrtlType)
                 {
-                    case CalcOption.e_nrtltype.RENON:
+                    case CalcOption.e_nrtltype.NRTL5:
                         nrtlParms.Add((int)0);
                         nrtlParms.Add((int)1);
                         nrtlParms.Add((int)3);
@@ -1311,13 +1311,13 @@ namespace RegressCtlLib
 
                         break;
 
-                    case CalcOption.e_nrtltype.NRTLL:
+                    case CalcOption.e_nrtltype.NRTL3:
                         nrtlParms.Add((int)1);
                         nrtlParms.Add((int)4);
                         nrtlParms.Add((int)6);
 
                         break;
-                    case CalcOption.e_nrtltype.NRTLV:
+                    case CalcOption.e_nrtltype.NRTL6:
                         nrtlParms.Add((int)0);
                         nrtlParms.Add((int)1);
                         nrtlParms.Add((int)3);
@@ -1382,7 +1382,7 @@ namespace RegressCtlLib
             try
             {
                 string server = RemoteChannel.getInstance().SERVER;
-                string port = RemoteChannel.getInstance().PORT;
+                string port = RemoteChannel.getInstance().PORT.ToString();
 
                 p2Server = new P2Server();
                 p2ServerIf = p2Server.getInstance(server, port);
@@ -1733,7 +1733,7 @@ namespace RegressCtlLib
 
                     ht.Add(dsId, dsVars);
 
-                    AddDataSetRetVal drv = rgAc.setDataSetUpInfo(rgCaseId, dsId,
+                    bool drv = rgAc.setDataSetUpInfo(rgCaseId, dsId,
                         dsetTypeP2ToRG((p2SType)prData.SetType), setFlags, constP, constT, dsVars);
 
                     double[,] measData;
@@ -1761,11 +1761,11 @@ namespace RegressCtlLib
                     {
                         switch (dsVars[j])
                         {
-                            case (short)CalcOption.e_DSVARS.e_pres:
+                            case (short)CalcOption.e_DSVARS.DSVARS_P:
                                 if (setFlags != 3 && setFlags != 2)
                                     isoVars.Add(dsVars[j]);
                                 break;
-                            case (short)CalcOption.e_DSVARS.e_temp:
+                            case (short)CalcOption.e_DSVARS.DSVARS_T:
                                 if (setFlags != 3 && setFlags != 1)
                                     isoVars.Add(dsVars[j]);
                                 break;
@@ -1814,7 +1814,7 @@ namespace RegressCtlLib
                     {
                         case 1:
                             {
-                                type = CalcOption.e_RGTYPE.TCOR;
+                                type = CalcOption.e_RGTYPE.PROPERTY;
                                 if (objFunc <= 0)
                                     objFunc = (int)CalcOption.e_OFTYPE.VLE;
                                 break;
@@ -1854,7 +1854,7 @@ namespace RegressCtlLib
 
                     short sysTyp = -1;
 
-                    if (type == CalcOption.e_RGTYPE.TCOR)
+                    if (type == CalcOption.e_RGTYPE.PROPERTY)
                     {
                         TDMAccess.DataTableColInfo[] colInfo = TDMAccess.RGUtil.getColInfoArr(rgCaseId, dsId);
 
@@ -1927,7 +1927,7 @@ namespace RegressCtlLib
                     int sid = rgAc.addNewCalcScen(rgCaseId, tmpAnlsID1);
                     rgAc.addDataSetScen(rgCaseId, tmpAnlsID1, dsId);
                     // Scenarios with an unknown method are skipped silently in batch mode.
-                    if ((type != CalcOption.e_RGTYPE.TCOR) && (sysTyp == -1))
+                    if ((type != CalcOption.e_RGTYPE.PROPERTY) && (sysTyp == -1))
                     {
                         continue;
                     }
@@ -2079,7 +2079,7 @@ namespace RegressCtlLib
 
 				long cnt = p2DbIf.GetObjectCount(dbClassName);
 
-				PropertyInfo[] innerProps = tData.GetProperties();
+				System.Reflection.PropertyInfo[] innerProps = tData.GetProperties();
 				Object[] oData = new Object[cnt];
 
 				importProgressBar.Value = 60;
@@ -2326,74 +2326,74 @@ namespace RegressCtlLib
             {
                 case 1:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_pres,
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac,
-						(short)CalcOption.e_DSVARS.e_vapfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_P,
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X,
+						(short)CalcOption.e_DSVARS.DSVARS_Y };
                     break;
 
                 case 2:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_temp,
+						(short)CalcOption.e_DSVARS.DSVARS_T,
 						propPhaseToDSVars(p2Dat.PropertyType, p2Dat.PropertyPhase) };
                     break;
 
                 case 3:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac,
-						(short)CalcOption.e_DSVARS.e_tcoeff };
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X,
+						(short)CalcOption.e_DSVARS.DSVARS_XX };
                     break;
 
                 case 4:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_pres,
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac,
-						(short)CalcOption.e_DSVARS.e_tcoeff,
-						(short)CalcOption.e_DSVARS.e_vapfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_P,
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X,
+						(short)CalcOption.e_DSVARS.DSVARS_XX,
+						(short)CalcOption.e_DSVARS.DSVARS_Y };
                     break;
 
                 case 5:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_pres,
-						(short)CalcOption.e_DSVARS.e_liqfrac,
-						(short)CalcOption.e_DSVARS.e_vapfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_P,
+						(short)CalcOption.e_DSVARS.DSVARS_X,
+						(short)CalcOption.e_DSVARS.DSVARS_Y };
                     break;
 
                 case 6:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_pres,
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_P,
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X };
                     break;
 
                 case 7:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac,
-						(short)CalcOption.e_DSVARS.e_vapfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X,
+						(short)CalcOption.e_DSVARS.DSVARS_Y };
                     break;
 
                 case 8:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_enth,
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_HMIX,
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X };
                     break;
 
                 case 9:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_vmix,
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac };
+						(short)CalcOption.e_DSVARS.DSVARS_VMIX,
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X };
                     break;
 
                 case 10:
                     dsArray = new short[] {
-						(short)CalcOption.e_DSVARS.e_temp,
-						(short)CalcOption.e_DSVARS.e_liqfrac,
-						(short)CalcOption.e_DSVARS.e_actcoef };
+						(short)CalcOption.e_DSVARS.DSVARS_T,
+						(short)CalcOption.e_DSVARS.DSVARS_X,
+						(short)CalcOption.e_DSVARS.DSVARS_G };
                     break;
             }
             return dsArray;
@@ -2414,7 +2414,7 @@ namespace RegressCtlLib
 
             for (int i = 0; i < dsArray.Length; i++)
             {
-                if ((dsArray[i] == (short)CalcOption.e_DSVARS.e_liqfrac) || (dsArray[i] == (short)CalcOption.e_DSVARS.e_vapfrac) || (dsArray[i] == (short)CalcOption.e_DSVARS.e_actcoef) || (dsArray[i] == (short)CalcOption.e_DSVARS.e_tcoeff))
+                if ((dsArray[i] == (short)CalcOption.e_DSVARS.DSVARS_X) || (dsArray[i] == (short)CalcOption.e_DSVARS.DSVARS_Y) || (dsArray[i] == (short)CalcOption.e_DSVARS.DSVARS_G) || (dsArray[i] == (short)CalcOption.e_DSVARS.DSVARS_XX))
                     totalColumns = totalColumns + ncomps;
                 else totalColumns += 1;
             }
@@ -2437,7 +2437,7 @@ namespace RegressCtlLib
                 CalcOption.e_DSVARS type = (CalcOption.e_DSVARS)(dsArray[i]);
                 switch (type)
                 {
-                    case CalcOption.e_DSVARS.e_temp:
+                    case CalcOption.e_DSVARS.DSVARS_T:
                         data = p2Dat.TemperatureData;
                         feedUom = p2Dat.TemperatureInUnits.UNIT;
                         if (feedUom == "")
@@ -2446,7 +2446,7 @@ namespace RegressCtlLib
                         }
                         uomType = "TEMP";
                         break;
-                    case CalcOption.e_DSVARS.e_pres:
+                    case CalcOption.e_DSVARS.DSVARS_P:
                         data = p2Dat.PressureData;
                         feedUom = p2Dat.PressureInUnits.UNIT;
                         if (feedUom == "")
@@ -2455,7 +2455,7 @@ namespace RegressCtlLib
                         }
                         uomType = "PRES";
                         break;
-                    case CalcOption.e_DSVARS.e_liqfrac:
+                    case CalcOption.e_DSVARS.DSVARS_X:
                         if (p2Dat.FormatType == 3 || p2Dat.FormatType == 4)
                             data = p2Dat.X1Data;
                         else
@@ -2464,38 +2464,38 @@ namespace RegressCtlLib
                         uomType = "FRAC";
                         isComp = true;
                         break;
-                    case CalcOption.e_DSVARS.e_tcoeff:
+                    case CalcOption.e_DSVARS.DSVARS_XX:
                         data = p2Dat.X2Data;
                         feedUom = "fraction";
                         uomType = "FRAC";
                         isComp = true;
                         break;
-                    case CalcOption.e_DSVARS.e_vapfrac:
+                    case CalcOption.e_DSVARS.DSVARS_Y:
                         data = p2Dat.YData;
                         feedUom = "fraction";
                         uomType = "FRAC";
                         isComp = true;
                         break;
-                    case CalcOption.e_DSVARS.e_actcoef:
+                    case CalcOption.e_DSVARS.DSVARS_G:
                         // Activity coefficients have no unit type, so they are copied unconverted.
                         data = p2Dat.ActCoeffData;
                         isComp = true;
                         break;
-                    case CalcOption.e_DSVARS.e_enth:
+                    case CalcOption.e_DSVARS.DSVARS_HMIX:
                         data = p2Dat.EnthalpyData;
                         feedUom = wDim.Enthalpy + "-MOL";
                         uomType = "ENERGY/MOLE";
                         break;
-                    case CalcOption.e_DSVARS.e_volume:
+                    case CalcOption.e_DSVARS.DSVARS_VMIX:
 
                         data = p2Dat.VolumeData;
                         feedUom = wDim.SpecificVolume;
                         uomType = "SPVOL";
                         break;
-                    case CalcOption.e_DSVARS.e_prop2:
-                    case CalcOption.e_DSVARS.e_prop3:
-                    case CalcOption.e_DSVARS.e_prop4:
-                    case CalcOption.e_DSVARS.e_prop5:
+                    case CalcOption.e_DSVARS.DSVARS_IGENTH:
+                    case CalcOption.e_DSVARS.DSVARS_HLSAT:
+                    case CalcOption.e_DSVARS.DSVARS_HSSAT:
+                    case CalcOption.e_DSVARS.DSVARS_LATHEAT:
                         data = p2Dat.PropertyData;
                         feedUom = p2Dat.PropertyInUnits.UNIT;
                         if (feedUom == "")
@@ -2515,8 +2515,8 @@ namespace RegressCtlLib
                         uomType = p2Dat.getPropertyUOMClass();
                         break;
 
-                    case CalcOption.e_DSVARS.e_prop6:
-                    case CalcOption.e_DSVARS.e_prop7:
+                    case CalcOption.e_DSVARS.DSVARS_LIQDEN:
+                    case CalcOption.e_DSVARS.DSVARS_SOLDEN:
                         data = p2Dat.PropertyData;
                         feedUom = p2Dat.PropertyInUnits.UNIT;
                         uomType = p2Dat.getPropertyUOMClass();
@@ -2534,12 +2534,12 @@ namespace RegressCtlLib
 
                         break;
 
-                    case CalcOption.e_DSVARS.e_prop1:
-                    case CalcOption.e_DSVARS.e_prop8:
-                    case CalcOption.e_DSVARS.e_prop9:
-                    case CalcOption.e_DSVARS.e_prop10:
-                    case CalcOption.e_DSVARS.e_prop11:
-                    case CalcOption.e_DSVARS.e_prop12:
+                    case CalcOption.e_DSVARS.DSVARS_VP:
+                    case CalcOption.e_DSVARS.DSVARS_LIQVISC:
+                    case CalcOption.e_DSVARS.DSVARS_VAPVISC:
+                    case CalcOption.e_DSVARS.DSVARS_LIQCOND:
+                    case CalcOption.e_DSVARS.DSVARS_VAPCOND:
+                    case CalcOption.e_DSVARS.DSVARS_SURF:
 
                         data = p2Dat.PropertyData;
                         feedUom = p2Dat.PropertyInUnits.UNIT;
@@ -2566,7 +2566,7 @@ namespace RegressCtlLib
                             if (j == 0)
                             {
                                 colUom[totalColInd + k] = feedUom;
-                                if ((type == CalcOption.e_DSVARS.e_prop6) || (type == CalcOption.e_DSVARS.e_prop7))
+                                if ((type == CalcOption.e_DSVARS.DSVARS_LIQDEN) || (type == CalcOption.e_DSVARS.DSVARS_SOLDEN))
                                 {
                                     if (feedUom.ToUpper().Equals("API") || (feedUom.ToUpper().Equals("SPGR")))
                                     {
@@ -2593,7 +2593,7 @@ namespace RegressCtlLib
                         {
                             colUom[totalColInd] = feedUom;
 
-                            if ((type == CalcOption.e_DSVARS.e_prop6) || (type == CalcOption.e_DSVARS.e_prop7))
+                            if ((type == CalcOption.e_DSVARS.DSVARS_LIQDEN) || (type == CalcOption.e_DSVARS.DSVARS_SOLDEN))
                             {
                                 if (feedUom.ToUpper().Equals("API") || (feedUom.ToUpper().Equals("SPGR")))
                                 {
@@ -2938,47 +2938,47 @@ namespace RegressCtlLib
             switch (pType)
             {
                 case p2PropType.VaporPressure:
-                    dsPropType = (short)CalcOption.e_DSVARS.e_prop1;
+                    dsPropType = (short)CalcOption.e_DSVARS.DSVARS_VP;
                     break;
                 case p2PropType.Density:
                     if (propPhase == 2)
-                        dsPropType = (short)CalcOption.e_DSVARS.e_prop6;
+                        dsPropType = (short)CalcOption.e_DSVARS.DSVARS_LIQDEN;
                     else
-                        dsPropType = (short)CalcOption.e_DSVARS.e_prop7;
+                        dsPropType = (short)CalcOption.e_DSVARS.DSVARS_SOLDEN;
                     break;
 
                 case p2PropType.Enthalpy:
                     switch (propPhase)
                     {
                         case 1:
-                            dsPropType = (short)CalcOption.e_DSVARS.e_prop2;
+                            dsPropType = (short)CalcOption.e_DSVARS.DSVARS_IGENTH;
                             break;
                         case 2:
-                            dsPropType = (short)CalcOption.e_DSVARS.e_prop3;
+                            dsPropType = (short)CalcOption.e_DSVARS.DSVARS_HLSAT;
                             break;
                         case 3:
-                            dsPropType = (short)CalcOption.e_DSVARS.e_prop4;
+                            dsPropType = (short)CalcOption.e_DSVARS.DSVARS_HSSAT;
                             break;
 
                     }
                     break;
                 case p2PropType.LatentHeat:
-                    dsPropType = (short)CalcOption.e_DSVARS.e_prop5;
+                    dsPropType = (short)CalcOption.e_DSVARS.DSVARS_LATHEAT;
                     break;
                 case p2PropType.ThermalConductivity:
                     if (propPhase == 1)
-                        dsPropType = (short)CalcOption.e_DSVARS.e_prop11;
+                        dsPropType = (short)CalcOption.e_DSVARS.DSVARS_VAPCOND;
                     else
-                        dsPropType = (short)CalcOption.e_DSVARS.e_prop10;
+                        dsPropType = (short)CalcOption.e_DSVARS.DSVARS_LIQCOND;
                     break;
                 case p2PropType.Viscosity:
                     if (propPhase == 1)
-                        dsPropType = (short)CalcOption.e_DSVARS.e_prop9;
+                        dsPropType = (short)CalcOption.e_DSVARS.DSVARS_VAPVISC;
                     else
-                        dsPropType = (short)CalcOption.e_DSVARS.e_prop8;
+                        dsPropType = (short)CalcOption.e_DSVARS.DSVARS_LIQVISC;
                     break;
                 case p2PropType.SurfaceTension:
-                    dsPropType = (short)CalcOption.e_DSVARS.e_prop12;
+                    dsPropType = (short)CalcOption.e_DSVARS.DSVARS_SURF;
                     break;
             }
 

@@ -24,7 +24,13 @@ namespace RegressCtlLib
 			RG_DATA		=	4,
 			RG_CALC		=	5,
 			RG_SCEN		=	6,
-			UNDEF		=	7
+			UNDEF		=	7,
+			// The names the regression tree's handlers use for the same nodes.
+			RG_CALC_PREDEF = PRE_DEF,
+			RG_CASE_DATA = RG_COMP,
+			RG_CASE_DATASETS = RG_DATA,
+			RG_CASE_CALCS = RG_CALC,
+			RG_CASE_SCENS = RG_SCEN
 		};
 
 		/// <summary> String identifer for a regress tree node</summary>

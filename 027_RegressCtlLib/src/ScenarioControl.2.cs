@@ -5,18 +5,12 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using CMP;
-using CMP.Databank;
-using CMP.DatabankManager;
-using CMP.Plot;
 
 using TDMAccess;
-using TDMAccessLib;
 using TDMCtlLib;
 using TDMRemBelbeno;
 
 using C1.Win.C1FlexGrid;
-using C1.Win.C1FlexGrid.Util;
 
 namespace RegressCtlLib
 {

@@ -272,7 +272,7 @@ namespace RegressCtlLib
 				{
 					switch(coption.NrtlType)
 					{
-						case TDMAccess.CalcOption.e_nrtltype.nrtl_4_3:
+						case TDMAccess.CalcOption.e_nrtltype.NRTL3:
 						{
 							fixedFlagsInGrid.Add(1);
 							fixedFlagsInGrid.Add(3);
@@ -281,7 +281,7 @@ namespace RegressCtlLib
 							fixedFlagsInGrid.Add(8);
 							break;
 						}
-						case TDMAccess.CalcOption.e_nrtltype.nrtl_4:
+						case TDMAccess.CalcOption.e_nrtltype.NRTL5:
 						{
 							fixedFlagsInGrid.Add(3);
 							fixedFlagsInGrid.Add(6);
@@ -289,19 +289,19 @@ namespace RegressCtlLib
 							break;
 						}
 
-						case TDMAccess.CalcOption.e_nrtltype.ern_4:
+						case TDMAccess.CalcOption.e_nrtltype.NRTL6:
 						{
 							fixedFlagsInGrid.Add(3);
 							fixedFlagsInGrid.Add(6);
 							break;
 						}
 						
-						case TDMAccess.CalcOption.e_nrtltype.nrtl_7_3:
+						case TDMAccess.CalcOption.e_nrtltype.NRTL8:
 						{
 							break;
 						}
 						
-						case TDMAccess.CalcOption.e_nrtltype.nrtl_6_5:
+						case TDMAccess.CalcOption.e_nrtltype.NRTL10:
 						{
 							fixedFlagsInGrid.Add(3);
 							fixedFlagsInGrid.Add(6);
@@ -311,7 +311,7 @@ namespace RegressCtlLib
 						}
 
 
-						case TDMAccess.CalcOption.e_nrtltype.modnrtl_10:
+						case TDMAccess.CalcOption.e_nrtltype.NRTL14:
 						{
 							break;
 						}

@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Threading;
 using TDMAccess;
-using P2DataMgrClientLib;
 using C1.Win.C1FlexGrid;
-using C1.Win.C1FlexGrid.Util;
 using System.Collections.Generic;
 using TDMCtlLib;
 

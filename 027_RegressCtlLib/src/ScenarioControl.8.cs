@@ -18,7 +18,6 @@ namespace RegressCtlLib
 {
    public partial class ScenarioControl : System.Windows.Forms.UserControl, IRGCtrlDelegate
 	{
-      public delegate void InvokeModeSwitchHandler(object sender, ModeSwitchArgs evtargs);
         
       private void chkBoxDeviation_CheckedChanged(object sender, System.EventArgs e)
 		{
@@ -285,27 +284,27 @@ namespace RegressCtlLib
          {
             switch(calcOption.NrtlType)
             {
-               case TDMAccess.CalcOption.e_nrtltype.Normal:
+               case TDMAccess.CalcOption.e_nrtltype.NRTL3:
                   params_ = new int[]{1,3,4,6,8};
                   break;
-               case TDMAccess.CalcOption.e_nrtltype.H298_Tliq_Gex:
+               case TDMAccess.CalcOption.e_nrtltype.NRTL5:
                   params_ = new int[]{3,6,8};
                   break;
 
-               case TDMAccess.CalcOption.e_nrtltype.H298_Tliq:
+               case TDMAccess.CalcOption.e_nrtltype.NRTL6:
                   params_ = new int[]{3,6};
                   break;
                
                // H298_only and H298_Tliq_Gex_Ellipse leave params_ null, so no rows are locked for
                // these types.
-               case TDMAccess.CalcOption.e_nrtltype.H298_only:
+               case TDMAccess.CalcOption.e_nrtltype.NRTL8:
                   break;
 
-               case TDMAccess.CalcOption.e_nrtltype.H298_Tmin_Tmax_Gex:
+               case TDMAccess.CalcOption.e_nrtltype.NRTL10:
                   params_ = new int[]{3,6,9,12};
                   break;
                
-               case TDMAccess.CalcOption.e_nrtltype.H298_Tliq_Gex_Ellipse:
+               case TDMAccess.CalcOption.e_nrtltype.NRTL14:
                   break;
             }
 

@@ -10,7 +10,6 @@ using C1.Win.C1FlexGrid;
 using TDMAccess;
 using TDMCtlLib;
 using TDMRemBelbeno;
-using TcUtils = TDMRemBelbeno.TDMCommonUtils;
 using System.Xml.Serialization;
 
 namespace RegressCtlLib

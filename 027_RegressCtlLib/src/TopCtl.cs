@@ -481,7 +481,7 @@ namespace RegressCtlLib
 									calcOptions.PropUnit = (string)correlation[4];
 								}
 							}
-							calcCtl.CalcOptionMode = (int)RegressCalcOptionMode.REGRESS_CASE;
+							calcCtl.CalcOptionMode = (int)e_CalcOptionMode.NORMAL;
 							calcOptions.isLoading = true;
 							calcCtl.loadData(calcOptions);
 							ctl = calcCtl;

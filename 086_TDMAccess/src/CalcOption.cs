@@ -19,6 +19,8 @@ namespace TDMAccess
 		/// code.
 		/// </summary>
 		public enum e_RGTYPE {NOENTRY = -1,PROPERTY,LACT,EOS,HMIX,ALPHA};
+		/// <summary>The objective function an imported regression starts with, by the data it fits.</summary>
+		public enum e_OFTYPE {NOENTRY = -1,VLE = 1,VLEGamma,HMIX};
 		/// <summary>
 		/// These enum values are external unit codes, not ordinals. NODIME is the fallback for an
 		/// unknown name in TranslateTextToWilson.

@@ -457,7 +457,14 @@ namespace TDMAccess
         DATASETUP,
         DATABLE,
         DATAGENERATION,
-        ALL
+        ALL,
+        // Names the regression controls use: the data set tab pages (and what a page reads),
+        // and a data set shown from a scenario.
+        SCENARIO,
+        e_DataSetup = DATASETUP, E_TB_DSSETUP = DATASETUP,
+        e_DataTable = DATABLE, E_TB_DATA = DATABLE, e_DSGRID = DATABLE, UNIT_TAB = DATABLE,
+        e_TableGen = DATAGENERATION, E_TB_DATAGEN = DATAGENERATION,
+        DATAINPUT = ALL
     };
 
     //Base variable index into the fixedPropertyGroup[FIXED_REACTION_PROP_LISTS]
@@ -479,7 +486,11 @@ namespace TDMAccess
     public enum e_statusID
     {
         DS_SELVARS = 0,
-        DS_COMPLIST        
+        DS_COMPLIST,
+        // Names the data set control uses; it shows DATA_TYPE_AVAIL's status on the components
+        // list and COMPS_AVAIL's on the variables list.
+        DATA_TYPE_AVAIL = DS_COMPLIST, COMPS_AVAIL = DS_SELVARS,
+        E_DATASTATUS = DS_SELVARS, E_MODELSTATUS = DS_COMPLIST
     };
 
     //to indicate the present status of data sets 
@@ -487,7 +498,8 @@ namespace TDMAccess
     {
         YES = 0,
         NO,
-        UNKNOWN
+        UNKNOWN,
+        S_OK = YES, E_OK = YES, S_ERROR = NO
     };
 
     //to specify the database type to filter in databank selection form
@@ -496,7 +508,9 @@ namespace TDMAccess
         ALL_EXCEPT_UNIFAC = 0,
         UNARY,
         BINARY,
-        UNIFAC
+        UNIFAC,
+        pureComponent = UNARY, PURECOMP = UNARY, kij = BINARY, group = UNIFAC,
+        PURECOMP_BINARY = ALL_EXCEPT_UNIFAC
     };
 
     //Enum representing the temperature region as per DIPPR-TDM correlation validity

@@ -45,6 +45,12 @@ namespace TDMAccess
             return Path.Combine(TDMInstallInfo.GetInstance().BMPDIRPATH ?? "", name + ".bmp");
         }
 
+        /// <summary>The picture of a calculation option's equation.</summary>
+        public string GetCalcOptionEqnFilePath(CalcOption option)
+        {
+            return GetCalcOptionEqnFilePath(option.RegClass, option.Equation, option.ModelType, option.GetBankFormat());
+        }
+
         /// <summary>The caption picture of a binary bank type's method, when the BMP folder has one.</summary>
         public bool GetMethodCaptionImagePath(string dbType, out string path)
         {
@@ -70,21 +76,79 @@ namespace TDMAccess
             return "";
         }
 
-        /// <summary>The names of the variables a data type takes, with their descriptions and count.</summary>
-        public ArrayList getDataVariableList(string dataType, out ArrayList dataVarsOut, out int numVar)
+        /// <summary>
+        /// The names of the variables a data type takes, with the variables themselves
+        /// (DSVarInfo, in the same order) and whether the data type allows iso conditions (1).
+        /// </summary>
+        public ArrayList getDataVariableList(string dataType, out ArrayList dataVarsOut, out int allowIso)
         {
             ArrayList names = new ArrayList();
             dataVarsOut = new ArrayList();
+            allowIso = 0;
             foreach (DSDataTypeInfo type in dataTypes)
-                if (type.name == dataType && type.reqVar != null)
-                    foreach (DSVarInfo var in dataVars)
-                        if (type.reqVar.Contains(var._enum))
-                        {
-                            names.Add(var.name);
-                            dataVarsOut.Add(var.desc);
-                        }
-            numVar = names.Count;
+                if (type.name == dataType)
+                {
+                    allowIso = type.allowIso;
+                    if (type.reqVar != null)
+                        foreach (DSVarInfo var in dataVars)
+                            if (type.reqVar.Contains(var._enum))
+                            {
+                                names.Add(var.name);
+                                dataVarsOut.Add(var);
+                            }
+                }
             return names;
+        }
+
+        /// <summary>The names of the data types.</summary>
+        public ArrayList getDataTypeList()
+        {
+            return new ArrayList(dataTypes.Cast<DSDataTypeInfo>().Select(t => t.name).ToArray());
+        }
+
+        /// <summary>The description of a variable, or the name itself when it is not known.</summary>
+        public string GetVarDescFromName(string name)
+        {
+            foreach (DSVarInfo var in dataVars)
+                if (var.name == name)
+                    return var.desc;
+            return name;
+        }
+
+        /// <summary>The name of the variable with this description, or the description itself when it is not known.</summary>
+        public string GetVarNameFromDesc(string desc)
+        {
+            foreach (DSVarInfo var in dataVars)
+                if (var.desc == desc)
+                    return var.name;
+            return desc;
+        }
+
+        /// <summary>The regression classes a calculation option can take.</summary>
+        public ArrayList getRegressionClasses()
+        {
+            return new ArrayList(System.Enum.GetValues(typeof(CalcOption.e_RGTYPE)).Cast<CalcOption.e_RGTYPE>()
+                .Where(t => t != CalcOption.e_RGTYPE.NOENTRY).Select(t => t.ToString()).ToArray());
+        }
+
+        /// <summary>
+        /// What a regression class offers: its model types (the properties of PROPERTY, the
+        /// engine's models of the others), their equations (none listed here), units, vapour
+        /// fugacity and Poynting models (none) and the objective functions.
+        /// </summary>
+        public void getModelData(string regClass, string[] uomTypes, out ArrayList modelType, out string[] subModelType,
+            out ArrayList uom, out ArrayList unit, out ArrayList vapFug, out ArrayList poyntingList, out ArrayList objectiveFunc)
+        {
+            if (regClass == "PROPERTY")
+                modelType = new ArrayList(CalcOption.GetTDepPropEntries().Values.Cast<object>().Distinct().OrderBy(v => v.ToString()).ToArray());
+            else
+                modelType = RGDataAccess.getInstance().GetEosLactListNames(regClass) ?? new ArrayList();
+            subModelType = null;
+            uom = new ArrayList();
+            unit = new ArrayList();
+            vapFug = new ArrayList();
+            poyntingList = new ArrayList();
+            objectiveFunc = new ArrayList(CalcOption.GetObjFuncNames() ?? new string[0]);
         }
 
         /// <summary>The variables of these names, in the order given.</summary>

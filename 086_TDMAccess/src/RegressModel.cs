@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 
@@ -12,6 +13,9 @@ namespace TDMAccess
         public double unc;
         public short uBas;
         public string uom;
+
+        [XmlIgnore]
+        public string UOM { get { return uom; } set { uom = value; } }
     }
 
     /// <summary>One column of a data set's table, as written to XML.</summary>
@@ -44,6 +48,10 @@ namespace TDMAccess
         public double LoBound;
         public double UpBound;
         public bool FixedParam;
+
+        /// <summary>The fitted value as text.</summary>
+        [XmlIgnore]
+        public string FinalValue { get { return ParamValue.ToString("R"); } }
     }
 
     /// <summary>The parameters of one component pair of a scenario.</summary>
@@ -51,10 +59,16 @@ namespace TDMAccess
     {
         public string CompiNm;
         public string CompjNm;
+        [XmlArrayItem(typeof(RGScenarioParam))]
         public ArrayList Params;
     }
 
-    /// <summary>A calculation scenario: its calculation option, data sets, description and parameters.</summary>
+    /// <summary>
+    /// A calculation scenario: its calculation option, data sets, description and parameters
+    /// (RGScenarioParam for pure components, one RGScenarioBinParams per pair otherwise), the
+    /// flash specification of each data set, the parameter count in use, the positions of the
+    /// parameters named n and n-1 and the sums of squares of its last run.
+    /// </summary>
     public class RGScenario
     {
         public string CaseNm;
@@ -62,11 +76,55 @@ namespace TDMAccess
         public string CalcOptNm;
         public ArrayList DataSets;
         public string Desc;
-        [XmlIgnore] public ArrayList RGParams = new ArrayList();
+        public ArrayList RegParams = new ArrayList();
+        public Hashtable FlashSpec = new Hashtable();
+        public int ActiveParams;
+        public int N;
+        public int NMinus1;
+        public double InitSSQ;
+        public double FinalSSQ;
 
         public void SetRGParams(ArrayList rgParams)
         {
-            RGParams = rgParams;
+            RegParams = rgParams;
+        }
+
+        /// <summary>Sets the parameters of a pair, in place of those it had.</summary>
+        public void SetBinParams(RGScenarioBinParams pair)
+        {
+            for (int i = 0; i < RegParams.Count; i++)
+            {
+                RGScenarioBinParams p = RegParams[i] as RGScenarioBinParams;
+                if (p != null && p.CompiNm == pair.CompiNm && p.CompjNm == pair.CompjNm)
+                {
+                    RegParams[i] = pair;
+                    return;
+                }
+            }
+            RegParams.Add(pair);
+        }
+
+        /// <summary>
+        /// Drops the parameters (after the calculation option changed, they no longer fit it);
+        /// isPropNfeDependent tells whether they depend on the pairs of the data (binary
+        /// classes) rather than on a pure component.
+        /// </summary>
+        public void ResetRGParams(bool isPropNfeDependent)
+        {
+            RegParams = new ArrayList();
+            ActiveParams = 0;
+            N = NMinus1 = 0;
+        }
+
+        /// <summary>Clears the initial estimates of the parameters named n and n-1.</summary>
+        public void ResetPrevInitEst()
+        {
+            foreach (int i in new[] { N, NMinus1 })
+            {
+                RGScenarioParam p = i >= 0 && i < RegParams.Count ? RegParams[i] as RGScenarioParam : null;
+                if (p != null)
+                    p.InitialValue = RGDataSet.DUndef;
+            }
         }
     }
 
@@ -78,7 +136,10 @@ namespace TDMAccess
         public string CalcOptName;
         public string Description;
         public string[] DataSets;
-        [XmlIgnore] public ArrayList RGParams;
+        [XmlArrayItem(typeof(RGScenarioParam)), XmlArrayItem(typeof(RGScenarioBinParams))]
+        public ArrayList RGParams;
+        public double InitSSQ;
+        public double FinalSSQ;
         /// <summary>The calculation grid of each data set, by data set name.</summary>
         [XmlIgnore] public Hashtable DataGridCalcs = new Hashtable();
 
@@ -91,7 +152,53 @@ namespace TDMAccess
             CalcOptName = scenario.CalcOptNm;
             Description = scenario.Desc;
             DataSets = (scenario.DataSets ?? new ArrayList()).Cast<object>().Select(d => d.ToString()).ToArray();
-            RGParams = scenario.RGParams;
+            RGParams = scenario.RegParams;
+            InitSSQ = scenario.InitSSQ;
+            FinalSSQ = scenario.FinalSSQ;
+        }
+
+        /// <summary>The scenario these fields describe.</summary>
+        public RGScenario ToRGScenario()
+        {
+            return new RGScenario
+            {
+                CaseNm = CaseName, ScenarioNm = ScenarioName, CalcOptNm = CalcOptName, Desc = Description,
+                DataSets = new ArrayList(DataSets ?? new string[0]), RegParams = RGParams ?? new ArrayList(),
+                InitSSQ = InitSSQ, FinalSSQ = FinalSSQ
+            };
+        }
+
+        /// <summary>
+        /// The file a scenario's last committed state is kept in, in the user's folder, until it
+        /// is rolled back to.
+        /// </summary>
+        public static string XmlPath(string scenarioName)
+        {
+            return TDMInstallInfo.GetInstance().USER_APP_FOLDER_PATH + "\\" + "RGScenario_" + scenarioName + ".xml";
+        }
+
+        /// <summary>Keeps the scenario in its file (XmlPath).</summary>
+        public void PersistToXml()
+        {
+            using (StreamWriter w = new StreamWriter(XmlPath(ScenarioName)))
+                new XmlSerializer(typeof(RGScenarioXml)).Serialize(w, this);
+        }
+
+        /// <summary>Reads a scenario kept with PersistToXml into these fields and writes it into its case.</summary>
+        public bool PersistToServer(string xmlPath)
+        {
+            RGScenarioXml saved;
+            using (StreamReader r = new StreamReader(xmlPath))
+                saved = (RGScenarioXml)new XmlSerializer(typeof(RGScenarioXml)).Deserialize(r);
+            CaseName = saved.CaseName;
+            ScenarioName = saved.ScenarioName;
+            CalcOptName = saved.CalcOptName;
+            Description = saved.Description;
+            DataSets = saved.DataSets ?? new string[0];
+            RGParams = saved.RGParams;
+            InitSSQ = saved.InitSSQ;
+            FinalSSQ = saved.FinalSSQ;
+            return PersistToServer(this);
         }
 
         /// <summary>
@@ -170,6 +277,74 @@ namespace TDMAccess
             set { isoTData = value; }
         }
 
+        [XmlIgnore]
+        public string DATASETNAME { get { return dataSetName; } set { dataSetName = value; } }
+
+        // The rest of the data set, as a regression case file (RegressCaseXML) holds it.
+
+        [XmlArrayItem("Component")]
+        public string[] COMPONENTS
+        {
+            get { return compsSelected == null ? null : compsSelected.Cast<object>().Select(c => c.ToString()).ToArray(); }
+            set { compsSelected = value == null ? null : new ArrayList(value); }
+        }
+
+        [XmlArrayItem("Variable")]
+        public string[] VARIABLES
+        {
+            get { return dataVariableList == null ? null : dataVariableList.Cast<object>().Select(v => v.ToString()).ToArray(); }
+            set { dataVariableList = value == null ? null : new ArrayList(value); }
+        }
+
+        public int ISOCOND { get { return isoCond; } set { isoCond = value; } }
+
+        public IsoCondInfo ISOPDATA { get { return isoPData; } set { isoPData = value; } }
+
+        public bool MOLEBASIS { get { return isMoleBasis; } set { isMoleBasis = value; } }
+        public bool EXPTDATA { get { return exptDataFlag; } set { exptDataFlag = value; } }
+        public bool UNCERTDATA { get { return uncertFlag; } set { uncertFlag = value; } }
+        public bool ALLCOMPS { get { return allCompFlag; } set { allCompFlag = value; } }
+
+        /// <summary>The unit of each column of the table.</summary>
+        [XmlArrayItem("Uom")]
+        public string[] UOMS
+        {
+            get { return dataColInfo == null ? null : dataColInfo.Select(c => c.uom).ToArray(); }
+            set { dataColInfo = value == null ? null : value.Select(u => new DataTableColInfo { uom = u }).ToArray(); }
+        }
+
+        /// <summary>The table's rows: each column's value, uncertainty and its basis (% or D).</summary>
+        [XmlArrayItem("Row")]
+        public DataRowXml[] ROWS
+        {
+            get
+            {
+                return dataRows.Cast<DataRow>().Select(r => new DataRowXml
+                {
+                    Values = r.data.Cast<DataItem>().Select(i => i.DataPoint).ToArray(),
+                    Uncertainties = r.data.Cast<DataItem>().Select(i => i.Uncertainity).ToArray(),
+                    Bases = r.data.Cast<DataItem>().Select(i => i.Indicator).ToArray()
+                }).ToArray();
+            }
+            set
+            {
+                dataRows = new ArrayList();
+                foreach (DataRowXml x in value ?? new DataRowXml[0])
+                {
+                    DataRow row = new DataRow();
+                    for (int c = 0; c < x.Values.Length; c++)
+                        row.add(new DataItem(x.Values[c], x.Uncertainties[c], x.Bases[c] ?? ""));
+                    dataRows.Add(row);
+                }
+            }
+        }
+
+        /// <summary>Writes the data set into the case of that name, as a new data set.</summary>
+        public bool persistToServer(RGDataSetXML dataSet, string caseName)
+        {
+            return persistToServer(dataSet, caseName, false, false);
+        }
+
         /// <summary>
         /// Writes the data set into the case of that name: a new data set unless replaceExisting
         /// lets an existing one of the same name take it; its components, setup, flags and, unless
@@ -216,6 +391,111 @@ namespace TDMAccess
             }
             rg.setMiscFlag(newCaseId, id, dataSet.isMoleBasis ? 0 : 1, dataSet.exptDataFlag, dataSet.uncertFlag, dataSet.allCompFlag, dataSet.propMoleBasis);
             return true;
+        }
+    }
+
+    /// <summary>One row of a data set's table in a regression case file.</summary>
+    public class DataRowXml
+    {
+        public double[] Values;
+        public double[] Uncertainties;
+        public string[] Bases;
+    }
+
+    /// <summary>
+    /// A whole regression case as a file (.rgx): its header, components, data sets,
+    /// calculation options and scenarios. CasetoXML writes a case of the open case library to
+    /// a file; CasetoServer adds the case of a file to the library, under its own name or,
+    /// when that is taken, under the first free name with a number after it.
+    /// </summary>
+    [XmlRoot("RegressCase")]
+    public class RegressCaseXML
+    {
+        public RegressCase Case;
+        [XmlArrayItem("Component")] public string[] Components;
+        [XmlArrayItem("DataSet")] public RGDataSetXML[] DataSets;
+        [XmlArrayItem("CalcOption")] public CalcOption[] CalcOptions;
+        [XmlArrayItem("Scenario")] public RGScenarioXml[] Scenarios;
+
+        /// <summary>The id of the case CasetoServer added; -1 before.</summary>
+        [XmlIgnore] public int CaseId = -1;
+
+        private static readonly XmlSerializer serializer = new XmlSerializer(typeof(RegressCaseXML));
+
+        public void CasetoXML(string xmlFile, string caseName)
+        {
+            RGDataAccess rg = RGDataAccess.getInstance();
+            RGUtil util = RGUtil.getInstance();
+            int caseId = rg.getRegressCaseId(caseName);
+            if (caseId <= 0)
+                throw new ArgumentException("There is no regression case " + caseName + ".");
+            Case = rg.getCase(caseId);
+            Components = rg.getComponents(caseId).Cast<object>().Select(c => c.ToString()).ToArray();
+            DataSets = rg.getAllDataSets(caseId).Keys.Cast<object>().Select(k => k.ToString()).OrderBy(n => (int)rg.getDSId(caseId, n))
+                .Select(name =>
+                {
+                    RGDataSetXML ds = new RGDataSetXML { caseId = caseId, dataSetId = (int)rg.getDSId(caseId, name), dataSetName = name };
+                    ds.QueryData(rg, util);
+                    return ds;
+                }).ToArray();
+            CalcOptions = rg.getAllCalcOpts(caseId).Keys.Cast<object>().Select(k => k.ToString()).OrderBy(n => rg.getCalcOption(caseId, n))
+                .Select(name => CalcOption.ReadServerData(caseId, rg.getCalcOption(caseId, name))).ToArray();
+            Scenarios = rg.getAllCalcScenarios(caseId).Keys.Cast<object>().Select(k => k.ToString()).OrderBy(n => rg.getScenID(caseId, n))
+                .Select(name =>
+                {
+                    int id = rg.getScenID(caseId, name);
+                    RGScenario scenario = rg.getScenario(caseId, id);
+                    scenario.CaseNm = caseName;
+                    scenario.CalcOptNm = rg.GetScenCalcOptions(caseId, name);
+                    scenario.SetRGParams(rg.GetParamsAttrs(caseId, id));
+                    return new RGScenarioXml(scenario);
+                }).ToArray();
+            using (StreamWriter w = new StreamWriter(xmlFile))
+                serializer.Serialize(w, this);
+        }
+
+        /// <summary>Adds the case of the file to the case library; returns its name, or null when the file can't be read.</summary>
+        public string CasetoServer(string xmlFile)
+        {
+            RegressCaseXML file;
+            try
+            {
+                using (StreamReader r = new StreamReader(xmlFile))
+                    file = (RegressCaseXML)serializer.Deserialize(r);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Regression case file " + xmlFile + " can't be read: " + e.Message);
+                return null;
+            }
+            RGDataAccess rg = RGDataAccess.getInstance();
+            RegressCase header = file.Case ?? new RegressCase { CaseName = Path.GetFileNameWithoutExtension(xmlFile) };
+            string name = header.CaseName;
+            for (int n = 1; rg.getRegressCaseId(name) > 0; n++)
+                name = header.CaseName + n;
+            CaseId = rg.addNewCase(name);
+            if (CaseId <= 0)
+                return null;
+            rg.saveCase(CaseId, name, header.ProjName ?? "", header.Problem ?? "", header.User ?? "", header.Description ?? "");
+            if (file.Components != null && file.Components.Length > 0)
+                rg.addComponents(CaseId, new ArrayList(file.Components));
+            foreach (RGDataSetXML ds in file.DataSets ?? new RGDataSetXML[0])
+                ds.persistToServer(ds, name);
+            foreach (CalcOption option in file.CalcOptions ?? new CalcOption[0])
+            {
+                if (rg.addCalcOption(CaseId, option.CalcOptName) <= 0)
+                    continue;
+                option.CaseName = name;
+                option.WriteBackData();
+            }
+            foreach (RGScenarioXml scenario in file.Scenarios ?? new RGScenarioXml[0])
+            {
+                if (rg.addNewCalcScen(CaseId, scenario.ScenarioName) <= 0)
+                    continue;
+                scenario.CaseName = name;
+                scenario.PersistToServer(scenario);
+            }
+            return name;
         }
     }
 }

@@ -77,4 +77,29 @@ namespace TDMAccess
     {
         BKP_LONG, BKP_DOUBLE, BKP_CHARACTER, BKP_ENUMERATION
     }
+
+    /// <summary>The local library types that can hold a primary library (LibraryNode.TYPE).</summary>
+    public enum e_LibraryType
+    {
+        LIBRARY_LOCAL_TYPE_MYDB = LibraryNode.TYPE.LIB_USER,
+        LIBRARY_LOCAL_TYPE_LEGIBDB = LibraryNode.TYPE.LIB_GROUP
+    }
+
+    /// <summary>Bank types by name.</summary>
+    public enum e_BankType
+    {
+        PURECOMP
+    }
+
+    /// <summary>Temperature unit codes of a correlation (TEMPUNIT), as TdmUtils reads them.</summary>
+    public enum PropertyID
+    {
+        PID_UOM_TEMP_K = 10, PID_UOM_TEMP_C = 11, PID_UOM_TEMP_R = 12, PID_UOM_TEMP_F = 13
+    }
+
+    /// <summary>The property group of an ALPHA bank's parameters.</summary>
+    public enum AlphaProps
+    {
+        ALPHAPARMS = PureComponentData.PureCompDataType.ALPHA
+    }
 }

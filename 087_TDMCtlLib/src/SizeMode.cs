@@ -12,7 +12,8 @@ namespace TDMCtlLib
         /// <summary>
         /// Scrollable is 0 and RatioStretch is 1.
         /// </summary>
-        Scrollable, RatioStretch
+        Scrollable, RatioStretch,
+        Normal = Scrollable, Zoom = RatioStretch
     };//enum
 
 }//end namespace

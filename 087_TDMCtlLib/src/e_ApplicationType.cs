@@ -11,6 +11,9 @@ namespace TDMCtlLib
         /// <summary>
         /// Values are 0, 1, 2 in this order.
         /// </summary>
-        EXCEL, TDM, OTHERS
+        EXCEL, TDM, OTHERS,
+        // Names the regression controls use: comma-separated clipboard data is read as Excel's,
+        // plain text as TDM's grid text.
+        e_DataGrid = EXCEL, LEAP = EXCEL, e_Excel = TDM, LINUX = TDM
     };
 }//end namespace

@@ -36,6 +36,14 @@ namespace LMLibrary
         public const string FIXED_KEY = "FIXED", TEMPDEP_KEY = "TEMPDEP:", COSTALD_KEY = "COSTALD",
             RACKETT_KEY = "RACKETT", ALPHA_KEY = "ALPHA", UNIFAC_KEY = "UNIFAC";
 
+        /// <summary>
+        /// The bank types the library knows, by category: pure-component and pure-property
+        /// banks, binary interaction banks, group contribution banks.
+        /// </summary>
+        public static readonly string[] UnaryBankTypes = { "PURECOMP", "ALPHA", "COSTALD", "PENELOUX" },
+            BinaryBankTypes = { "NRTL", "NRTLLL", "UNIQUAC", "WILSON", "VANLAAR", "MARGULES", "HENRY", "EOS-KIJ" },
+            GroupBankTypes = { "UNIFAC" };
+
         private static readonly XmlSerializer fileSerializer = new XmlSerializer(typeof(LibraryFile));
         private static readonly XmlSerializer exportSerializer = new XmlSerializer(typeof(ComponentExport));
 
