@@ -6,8 +6,7 @@ namespace TDMAccess
 {
     /// <summary>
     /// The regression engine's catalog of data-set types and variables, read once from
-    /// RGDataAccess.getMasterData (data types as DSDataTypeInfo, variables as DSVarInfo), and
-    /// helpers over it.
+    /// RGDataAccess.getMasterData (kept as DSDataTypeInfo and DSVarInfo), and helpers over it.
     /// </summary>
     public class RGUtil
     {
@@ -21,8 +20,12 @@ namespace TDMAccess
             ArrayList master = RGDataAccess.getInstance().getMasterData();
             if (master != null && master.Count > 1)
             {
-                dataTypes = (ArrayList)master[0];
-                dataVars = (ArrayList)master[1];
+                foreach (Regress.DataTypeInfo t in (ArrayList)master[0])
+                    dataTypes.Add(new DSDataTypeInfo { _enum = t.Id, allowIso = t.AllowIso, reqNCmp = t.ReqNCmp,
+                        reqNVar = t.ReqVar.Length, reqVar = t.ReqVar, name = t.Name, desc = t.Desc });
+                foreach (Regress.VarInfo v in (ArrayList)master[1])
+                    dataVars.Add(new DSVarInfo { _enum = v.Id, isNComp = v.IsNComp, name = v.Name, dim = v.Dim,
+                        desc = v.Desc, hasBasis = v.HasBasis, lowBound = v.LowBound, upBound = v.UpBound });
             }
         }
 

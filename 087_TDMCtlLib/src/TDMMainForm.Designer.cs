@@ -13,7 +13,7 @@ namespace TDMCtlLib
 		private System.Windows.Forms.TextBox compFilt;
 		private System.Windows.Forms.TextBox aliasFilt;
 		private System.Windows.Forms.TextBox formuFilt;
-		private System.Windows.Forms.ListView listView1;
+		public System.Windows.Forms.ListView listView1;
 		private System.Windows.Forms.CheckBox chkComponents;
 		private System.Windows.Forms.Button btnUnCheckAll;
 		private System.Windows.Forms.CheckBox caseCheck;

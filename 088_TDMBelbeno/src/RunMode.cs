@@ -9,6 +9,10 @@ namespace TDMBelbeno
         METHOD = 3,
         LOCALLIB= 4,
         REGRESS = 5,
-        NONE = 6
+        NONE = 6,
+        // The names the entry points use: component, method and local-library contexts.
+        CMPONLY = LIB,
+        METHONLY = METHOD,
+        LOCLIB = LOCALLIB
     }
 }

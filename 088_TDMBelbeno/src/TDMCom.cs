@@ -274,7 +274,7 @@ namespace TDMBelbeno
 							MTComponent tmpComp = (MTComponent)compList[kciter];
 							// A library is listed as removed only if some current component's
 							// library name contains its name.
-							if(tmpComp.Library.IndexOf(lib.LIBNAME) != -1)
+							if(tmpComp.LIB.IndexOf(lib.LIBNAME) != -1)
 							{
 								mtgXml.removeLib(lib.LIBNAME);
 								break;

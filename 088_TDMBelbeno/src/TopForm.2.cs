@@ -13,7 +13,6 @@ using System.Windows.Forms;
 using TDMCtlLib;
 using TDMAccess;
 using RegressCtlLib;
-using TDMRemBelbeno;
 
 using Microsoft.Win32;
 using System.Security.Principal;

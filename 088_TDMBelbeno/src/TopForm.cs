@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.Threading;
 using System.Diagnostics;
 using System.Collections.Generic;
-using TDMRemBelbeno;
 using TDMAccess;
 using TDMCtlLib;
 using RegressCtlLib;

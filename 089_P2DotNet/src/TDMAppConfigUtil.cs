@@ -28,7 +28,8 @@ public class TDMAppConfigUtil
         EnableCopyPaste,            // Determines whether to enable copy paste option or not
         ENTHALPYREFERENCE,          // Determines whether pure component enthalpy follows the mixture reference scheme
         RegCompLib,                 // Determines whether the RegCompLib.exe library registration utility is supported
-        OPT_KIJ_TEMPDEPENDENT       // Determines whether temperature-dependent binary parameters can be entered as a table
+        OPT_KIJ_TEMPDEPENDENT,      // Determines whether temperature-dependent binary parameters can be entered as a table
+        ALLOW_TDM_XML_WRITE         // Determines whether TDM.xml is used where it is given, rather than a copy in the user config folder
     }
 
     /// <summary>
@@ -323,6 +324,10 @@ public class TDMAppConfigUtil
 
             case FeatureOptionInfo.OPT_KIJ_TEMPDEPENDENT:
                 strOptionKey = "enableKijTempDependent";
+                break;
+
+            case FeatureOptionInfo.ALLOW_TDM_XML_WRITE:
+                strOptionKey = "allowTdmXmlWrite";
                 break;
         }
 

@@ -363,10 +363,10 @@ public partial class RGAccessWrapper
         return cols;
     }
 
-    /// <summary>Data types and variables of the engine's catalog, which is not here: both lists are empty.</summary>
+    /// <summary>Data types and variables of the engine's catalog (Regress.DataTypeInfo, Regress.VarInfo).</summary>
     public ArrayList getDataSetMasterData()
     {
-        return new ArrayList { new ArrayList(), new ArrayList() };
+        return new ArrayList { new ArrayList(Catalog.DataTypes), new ArrayList(Catalog.Variables) };
     }
 
     public ArrayList GenerateData(int caseId, int DSId, bool xtraFlag)

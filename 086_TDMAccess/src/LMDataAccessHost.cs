@@ -5,6 +5,12 @@ namespace TDMAccess
 {
     public partial class LMDataAccess
     {
+        /// <summary>Removes a bank of the open library; false when there is none.</summary>
+        public bool DeleteBank(string bankName, string bankType)
+        {
+            return Store.DeleteBank(bankType, bankName);
+        }
+
         /// <summary>A bank's components (full names), their aliases, formulas and types; no component is missing here.</summary>
         public ArrayList getComponents(string strLogicalPath, string strDbName, string strDbankType, bool allAlias, string primaryFile,
             out ArrayList alias, out ArrayList formula, out ArrayList componentType, out int missingCmps)
