@@ -70,7 +70,7 @@ namespace RegressCtlLib
             }
         }}
 
-        string[] runScenarios = null;
+        string[] runScenarios = new string[0];
 
         public bool NORUN{set{noRun = value;}}
 
@@ -87,7 +87,7 @@ namespace RegressCtlLib
                 sendBank.InsertRange(sendBank.Count,value);
         }}
 
-        ArrayList sendBank = null;
+        ArrayList sendBank = new ArrayList();
 
         
         /// <summary>
@@ -709,6 +709,7 @@ namespace RegressCtlLib
                     WriteLogHeader("Error");
                     sWriter.WriteLine("BatchName:" + batchName + ", Error while running scenario:" + scenarioName);
                     sWriter.WriteLine("in Case:" + caseName);
+                    sWriter.WriteLine(errMsg);
                 }//end if
 
                 return -1;

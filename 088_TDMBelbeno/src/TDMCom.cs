@@ -159,7 +159,8 @@ namespace TDMBelbeno
                 xmlFileLoc = fullpath + @"\" +Path.GetFileName(xmlFile);
 
                 //create in case not exist
-                createTdmXml(xmlFileLoc);
+                if (!File.Exists(xmlFileLoc))
+                    createTdmXml(xmlFileLoc);
             }
             else
             {

@@ -30,16 +30,17 @@ namespace Regress
             new VarInfo { Id = 2, Name = "X", Dim = "frac", Desc = "Liquid Composition", IsNComp = 1, HasBasis = 1, LowBound = 0.0, UpBound = 1.0 },
             new VarInfo { Id = 3, Name = "XX", Dim = "frac", Desc = "Second Liquid Composition", IsNComp = 1, HasBasis = 1, LowBound = 0.0, UpBound = 1.0 },
             new VarInfo { Id = 4, Name = "Y", Dim = "frac", Desc = "Vapor Composition", IsNComp = 1, HasBasis = 1, LowBound = 0.0, UpBound = 1.0 },
-            new VarInfo { Id = 13, Name = "VP", Dim = "pres", Desc = "Vapor Pressure" },
-            new VarInfo { Id = 18, Name = "LIQDEN", Dim = "dens", Desc = "Sat Liquid Density" },
-            new VarInfo { Id = 20, Name = "LIQVISC", Dim = "visc", Desc = "Sat Liquid Viscosity" },
-            new VarInfo { Id = 24, Name = "SURF", Dim = "surf", Desc = "Surface Tension" }
+            new VarInfo { Id = 13, Name = "VapPres", Dim = "pres", Desc = "Vapor Pressure" },
+            new VarInfo { Id = 17, Name = "LatHeat", Dim = "enth", Desc = "Latent Heat" },
+            new VarInfo { Id = 18, Name = "SatLiqDens", Dim = "dens", Desc = "Sat Liquid Density" },
+            new VarInfo { Id = 20, Name = "LiqVisc", Dim = "visc", Desc = "Sat Liquid Viscosity" },
+            new VarInfo { Id = 24, Name = "SurfTens", Dim = "surf", Desc = "Surface Tension" }
         };
 
         public static readonly DataTypeInfo[] DataTypes =
         {
             new DataTypeInfo { Id = 1, Name = "Equil", Desc = "Equilibrium", AllowIso = 1, ReqNCmp = 2, ReqVar = new[] { 0, 1, 2, 3, 4 } },
-            new DataTypeInfo { Id = 2, Name = "TDepProp", Desc = "Temp Dependent", AllowIso = 0, ReqNCmp = 1, ReqVar = new[] { 1, 13, 18, 20, 24 } }
+            new DataTypeInfo { Id = 2, Name = "TDepProp", Desc = "Temp Dependent", AllowIso = 0, ReqNCmp = 1, ReqVar = new[] { 1, 13, 17, 18, 20, 24 } }
         };
     }
 }

@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using TDMAccess;
+using TDMBelbeno;
+using TDMCtlLib;
+using Xunit;
+
+// TDM sessions started through TDM's entry points (TDMCom.startTDM, TDMCom.startBatch, as TDM.exe
+// calls them) on a working library the tests make: the user configuration names it, TDM.xml
+// makes it the working library. The main window is driven through its own handlers and closed.
+public partial class TDMJobsTests : IDisposable
+{
+    private const int READ = (int)LMDataAccess.OPENMODE.ReadOnly, WRITE = (int)LMDataAccess.OPENMODE.ReadWrite;
+    private readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
+    private readonly string dir = Path.Combine(Path.GetTempPath(), "TDMBelbenoTests-" + Guid.NewGuid().ToString("N"));
+    private readonly string work;
+
+    public TDMJobsTests()
+    {
+        Directory.CreateDirectory(dir);
+        TDMInstallInfo.GetInstance().SetTDMGUIOption(Path.Combine(bin, "CMPFiles"), Path.Combine(bin, "BMP"), Path.Combine(bin, "Help"), Path.Combine(bin, "PDNFiles"));
+        LibraryInfo.GetInstance().RemoveAllLibraries();
+        work = NewLibrary("work");
+        string userCfg = Path.Combine(new TDMAccess.FileAccess().GetUserConfigFilesFolderPath(), "UserCfg.xml");
+        Directory.CreateDirectory(Path.GetDirectoryName(userCfg));
+        File.WriteAllText(userCfg, "<ArrayOfLibCfg><LibCfg><Name>work</Name><Location>" + work
+            + "</Location><Type>User</Type><IsPrimary>false</IsPrimary></LibCfg></ArrayOfLibCfg>");
+        Dialogs.Answer();
+    }
+
+    public void Dispose()
+    {
+        Dialogs.Stop();
+        if (LMDataAccess._instance != null)
+            LMDataAccess._instance.releaseLib();
+        Directory.Delete(dir, true);
+    }
+
+    /// <summary>A library with bank MYBANK holding methane (C1) and ethane (C2).</summary>
+    private string NewLibrary(string name)
+    {
+        string path = Path.Combine(dir, name + ".lb1");
+        Assert.Equal(0, LMDataAccess.createNewLib(path));
+        LMDataAccess.tryOpenLibFile(path, "", 0, WRITE);
+        LMDataAccess lib = LMDataAccess._instance;
+        lib.AddBank("MYBANK", "PURECOMP");
+        lib.addUserComponent(path, "MYBANK", "PURECOMP", 0, "METHANE", "C1", 74828, "CH4");
+        lib.addUserComponent(path, "MYBANK", "PURECOMP", 0, "ETHANE", "C2", 74840, "C2H6");
+        lib.releaseLib();
+        return path;
+    }
+
+    private string TdmXml(string context = "Full")
+    {
+        string path = Path.Combine(dir, "TDM.xml");
+        File.WriteAllText(path, "<MTGData><WorkingLibrary>work</WorkingLibrary><Context>" + context
+            + "</Context><DBTypes><Name>PURECOMP</Name></DBTypes><Libraries /><Components /></MTGData>");
+        return path;
+    }
+
+    /// <summary>Runs a GUI session on the TDM.xml: once the main window shows, steps drive it, then it is closed.</summary>
+    private static void Session(string tdmXml, Action<TopForm> steps)
+    {
+        Exception failure = null;
+        bool shown = false;
+        Timer timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            TopForm form = Application.OpenForms.OfType<TopForm>().FirstOrDefault(f => f.Visible);
+            if (form == null)
+                return;
+            timer.Stop();
+            shown = true;
+            try
+            {
+                steps(form);
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            form.Close();
+        };
+        timer.Start();
+        Assert.Equal(0, TDMCom.startTDM(tdmXml));
+        timer.Dispose();
+        if (failure != null)
+            ExceptionDispatchInfo.Capture(failure).Throw();
+        Assert.True(shown, "TDM's main window did not open");
+    }
+
+    private static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    private static object Call(object target, string method, params object[] args)
+    {
+        MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(x => x.Name == method && x.GetParameters().Length == args.Length);
+        try
+        {
+            return m.Invoke(target, args);
+        }
+        catch (TargetInvocationException e)
+        {
+            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            throw;
+        }
+    }
+
+    private static T Ctl<T>(Control root, string name) where T : Control
+    {
+        return (T)root.Controls.Find(name, true).Single();
+    }
+
+    private static TreeNode Library(TopForm form, string name)
+    {
+        return Field<TreeView>(form, "treeView1").Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+    }
+
+    /// <summary>A left click on a node of the library tree.</summary>
+    private static void Click(TopForm form, TreeNode node)
+    {
+        TreeView tree = Field<TreeView>(form, "treeView1");
+        tree.SelectedNode = node;
+        Call(form, "treeView1_MouseDown", tree, new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+        Application.DoEvents();
+    }
+
+    /// <summary>Answers TDM's file dialog with a file, through its name box and OK button (no drive letters here).</summary>
+    private static bool ChooseFile(Form f, string path)
+    {
+        if (!(f is TDMFileDlg))
+            return false;
+        typeof(TDMFileDlg).GetField("curDrv", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, "");
+        Ctl<TextBox>(f, "selectedBox").Text = path;
+        Call(f, "okButton_Click", f, EventArgs.Empty);
+        return true;
+    }
+
+    [Fact]
+    public void GuiSessionShowsTheWorkingLibraryOpensAComponentAndWritesTheLibrariesBack()
+    {
+        string xml = TdmXml();
+        Session(xml, form =>
+        {
+            TreeNode lib = Library(form, "work");
+            Assert.Equal(new[] { "MYBANK" }, lib.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Click(form, lib.Nodes[0]);
+            TDMMainForm main = Field<TDMMainForm>(form, "tdmMainForm2");
+            Assert.Equal(new[] { "METHANE", "ETHANE" }, main.listView1.Items.Cast<ListViewItem>().Select(i => i.Text));
+            main.listView1.Items[1].Checked = true;
+            Application.DoEvents();
+            Assert.Equal("ETHANE", Ctl<C1.Win.C1FlexGrid.C1FlexGrid>(main, "gridBasic")[2, 0]);
+        });
+
+        MTGXml back;
+        using (StreamReader r = new StreamReader(xml))
+            back = (MTGXml)new XmlSerializer(typeof(MTGXml)).Deserialize(r);
+        Assert.Contains(back.Libraries, l => l.Name == "work" && l.Path == work && l.Type == "User");
+        Assert.Equal("Full", back.Context);
+    }
+}
