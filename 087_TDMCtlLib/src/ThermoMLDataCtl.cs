@@ -33,8 +33,15 @@ namespace TDMCtlLib
 				// Reading Handle creates the window if needed, so this works from the constructor.
 				// It greys the system-menu close entry, which also disables the title-bar close
 				// box.
-				IntPtr hMenu = GetSystemMenu(this.Handle, false);
-				EnableMenuItem(hMenu, SC_CLOSE, ((value) ? MF_ENABLED : MF_GREYED));
+				try
+				{
+					IntPtr hMenu = GetSystemMenu(this.Handle, false);
+					EnableMenuItem(hMenu, SC_CLOSE, ((value) ? MF_ENABLED : MF_GREYED));
+				}
+				catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+				{
+					// No user32 system menu here (Mono): the close box stays as it is.
+				}
 				closeBoxEnabled = value;
 			}
 		}

@@ -45,6 +45,7 @@ namespace TDMBelbeno
 		private readonly Dictionary<string, string> libraryTypes = new Dictionary<string, string>();
 		private LibraryNode[] sysLibs = new LibraryNode[0];
 		private string tempCopyOf;
+		/// <summary>The node selected last (what a drop or an import goes to), and the node under the mouse.</summary>
 		private TreeNode DropNode, toolTipNode;
 		private TopCtl regressTopCtl;
 		private readonly GroupBox RegressGroup = new GroupBox();
@@ -262,6 +263,7 @@ namespace TDMBelbeno
 			if (node == null)
 				return;
 			treeView1.SelectedNode = node;
+			DropNode = node;
 			setCurrentNode(node);
 			if (currentNodeData == null)
 				return;

@@ -135,14 +135,22 @@ public partial class TDMJobsTests : IDisposable
         Application.DoEvents();
     }
 
-    /// <summary>Answers TDM's file dialog with a file, through its name box and OK button (no drive letters here).</summary>
+    /// <summary>
+    /// Answers TDM's file dialog with a file, through its name box and OK button. The dialog
+    /// takes Windows paths: the file is typed from the drive root (a leading backslash), with
+    /// no drive letter here. OK is pressed after this answer, so the dialogs it opens are
+    /// answered too.
+    /// </summary>
     private static bool ChooseFile(Form f, string path)
     {
         if (!(f is TDMFileDlg))
             return false;
+        if (f.Tag != null)
+            return true;
+        f.Tag = path;
         typeof(TDMFileDlg).GetField("curDrv", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, "");
-        Ctl<TextBox>(f, "selectedBox").Text = path;
-        Call(f, "okButton_Click", f, EventArgs.Empty);
+        Ctl<TextBox>(f, "selectedBox").Text = "\\" + path.Substring(1);
+        f.BeginInvoke((MethodInvoker)(() => Call(f, "okButton_Click", f, EventArgs.Empty)));
         return true;
     }
 
@@ -167,5 +175,49 @@ public partial class TDMJobsTests : IDisposable
             back = (MTGXml)new XmlSerializer(typeof(MTGXml)).Deserialize(r);
         Assert.Contains(back.Libraries, l => l.Name == "work" && l.Path == work && l.Type == "User");
         Assert.Equal("Full", back.Context);
+    }
+
+    /// <summary>Confirms TDM's ThermoML import dialog once its reading of the file has ended.</summary>
+    private static bool ConfirmThermoML(Form f)
+    {
+        if (!(f is ThermoMLDataCtl))
+            return false;
+        if (Ctl<Button>(f, "btnOk").Enabled)
+            Call(f, "btnOk_Click", f, EventArgs.Empty);
+        else if (Ctl<Button>(f, "btnCancel").Enabled)
+            Call(f, "btnCancel_Click", f, EventArgs.Empty);
+        return true;
+    }
+
+    [Fact]
+    public void ThermoMLAndLibraryManagerFilesAreImportedIntoTheWorkingLibrary()
+    {
+        string other = NewLibrary("other");
+        LMDataAccess.tryOpenLibFile(other, "", 0, WRITE);
+        LMDataAccess._instance.addUserComponent(other, "MYBANK", "PURECOMP", 0, "PROPANE", "C3", 74986, "C3H8");
+        string propane = Path.Combine(dir, "propane.xml");
+        Assert.True(LMDataAccess._instance.ExportComponentToXML("MYBANK", "C3", propane));
+        LMDataAccess._instance.releaseLib();
+
+        Session(TdmXml(), form =>
+        {
+            Click(form, Library(form, "work").Nodes[0]);
+            Dialogs.Answer(f => ChooseFile(f, Path.Combine(bin, "Data", "methane.xml")) || ConfirmThermoML(f));
+            Call(form, "menuImportComp_Click", Field<MenuItem>(form, "menuImportThermoML"), EventArgs.Empty);
+            Call(form, "menuFileSave_Click", form, EventArgs.Empty);
+
+            Click(form, Library(form, "work").Nodes.Cast<TreeNode>().Single(n => n.Text == "MYBANK"));
+            Dialogs.Answer(f => ChooseFile(f, propane));
+            Call(form, "menuImportComp_Click", Field<MenuItem>(form, "menuImportComp"), EventArgs.Empty);
+            Call(form, "menuFileSave_Click", form, EventArgs.Empty);
+        });
+
+        LMDataAccess lib = LMDataAccess.instance(work, READ);
+        object critical;
+        lib.getPureComponentData("MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.CRITICAL, "C1", out critical);
+        Assert.Equal(190.56, ((CriticalCompData)critical).TC);
+        ArrayList alias, formula;
+        lib.getComponents(work, "MYBANK", "PURECOMP", true, out alias, out formula);
+        Assert.Contains("C3", alias.Cast<string>());
     }
 }
