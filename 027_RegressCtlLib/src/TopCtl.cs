@@ -1330,8 +1330,8 @@ namespace RegressCtlLib
 					}
 
 					// This is the folder part of the primary library path, up to the last
-					// backslash.
-					string	szDirName = primaryLibPath.Substring(0, primaryLibPath.LastIndexOf("\\"));
+					// backslash (or slash).
+					string	szDirName = primaryLibPath.Substring(0, primaryLibPath.LastIndexOfAny(new[] { '\\', '/' }));
 					rgDataAccessObj.OpenLibrary(primaryLibName, szDirName);
 					resultId = rgDataAccessObj.addNewCase(this.caseName);
 					if(resultId < 1)

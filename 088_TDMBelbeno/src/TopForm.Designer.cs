@@ -55,7 +55,7 @@ namespace TDMBelbeno
 			menuImportDB = new MenuItem("&Databank (XML)...", menuImportComp_Click);
 			menuImportPPDX = new MenuItem("&PPDX (.ikc)...", menuImportComp_Click);
 			rgInpImport = new MenuItem("PRO/II &Keyword Input (.inp)...", rgInpImport_Click);
-			rgIkcImport = new MenuItem("D&ECHEMA (.ikc)...", FileOpen_Click);
+			rgIkcImport = new MenuItem("&DECHEMA (.ikc)...", FileOpen_Click);
 			nonLibCardUtil = new MenuItem("&NONLIB Card Utility...", NonLibCardUtil_Click);
 			rgInpImport.Visible = rgIkcImport.Visible = nonLibCardUtil.Visible = false;
 			menuImport = new MenuItem("&Import", new[] { menuImportComp, menuImportThermoML, menuImportDB, menuImportPPDX, rgInpImport, rgIkcImport, nonLibCardUtil });

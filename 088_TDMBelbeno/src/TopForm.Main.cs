@@ -122,7 +122,8 @@ namespace TDMBelbeno
 			primaryFile = node.Path;
 			LMDataAccess.globalPrimaryFile = primaryFile;
 			tdmMainForm2.PRIMARYFILE = primaryFile;
-			RGDataAccess.getInstance().OpenLibrary(node.LibName, Path.GetDirectoryName(node.Path));
+			RGDataAccess.getInstance().OpenLibrary(node.LibName, node.Path.Substring(0, node.Path.LastIndexOfAny(new[] { '\\', '/' })));
+			regressTopCtl.updateTree();
 			updateTreeForBankType();
 		}
 

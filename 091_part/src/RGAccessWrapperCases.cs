@@ -346,10 +346,10 @@ public partial class RGAccessWrapper
     }
 
     /// <summary>
-    /// One entry per column of the data grid, for each selected variable: its id and the
-    /// column unit, as object[] { id, name, dimension, unit, description, component 1,
-    /// component 2 }. Names and dimensions come from the engine's variable catalog, which is
-    /// not here, so they are empty.
+    /// One entry per column of the data grid: one per selected variable, and for a variable
+    /// taken per component (the catalog's IsNComp) one per component of the data set, as
+    /// object[] { id, name, dimension, unit, description, component 1, component 2 }, with the
+    /// name, dimension and description of the engine's catalog.
     /// </summary>
     public ArrayList getColInfoArr(int caseId, int DSId)
     {
@@ -357,9 +357,17 @@ public partial class RGAccessWrapper
         ArrayList grid = GetDataGridDataArr(caseId, DSId);
         string[] uoms = grid.Count > 3 ? (string[])grid[3] : new string[0];
         short[] vars = (short[])setup[5];
+        ArrayList comps = getDataSetComps(caseId, DSId);
         ArrayList cols = new ArrayList();
-        for (int i = 0; i < vars.Length; i++)
-            cols.Add(new object[] { (int)vars[i], "", "", i < uoms.Length ? uoms[i] : "", "", "", "" });
+        foreach (short id in vars)
+        {
+            VarInfo info = Catalog.Variables.FirstOrDefault(v => v.Id == id) ?? new VarInfo { Id = id, Name = "", Dim = "", Desc = "" };
+            foreach (object comp in info.IsNComp == 1 ? comps.Cast<object>() : new object[] { "" })
+            {
+                int col = cols.Count;
+                cols.Add(new object[] { (int)id, info.Name, info.Dim, col < uoms.Length ? uoms[col] : "", info.Desc, comp.ToString(), "" });
+            }
+        }
         return cols;
     }
 

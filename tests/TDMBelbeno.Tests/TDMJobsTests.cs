@@ -26,7 +26,9 @@ public partial class TDMJobsTests : IDisposable
     {
         Directory.CreateDirectory(dir);
         TDMInstallInfo.GetInstance().SetTDMGUIOption(Path.Combine(bin, "CMPFiles"), Path.Combine(bin, "BMP"), Path.Combine(bin, "Help"), Path.Combine(bin, "PDNFiles"));
+        // As in a new process: no libraries registered, no regression cases open.
         LibraryInfo.GetInstance().RemoveAllLibraries();
+        RGDataAccess.getInstance().OpenLibrary("none", dir);
         work = NewLibrary("work");
         string userCfg = Path.Combine(new TDMAccess.FileAccess().GetUserConfigFilesFolderPath(), "UserCfg.xml");
         Directory.CreateDirectory(Path.GetDirectoryName(userCfg));
@@ -148,6 +150,10 @@ public partial class TDMJobsTests : IDisposable
         if (f.Tag != null)
             return true;
         f.Tag = path;
+        // Without a window manager the dialog is not activated, which is when it takes its filters.
+        string filter = Field<string>(f, "filter");
+        if (filter != "" && !Field<ComboBox>(f, "filterCombo").Items.Contains(filter.Substring(0, filter.IndexOf('|'))))
+            Call(f, "TDMFileDlg_Activated", f, EventArgs.Empty);
         typeof(TDMFileDlg).GetField("curDrv", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, "");
         Ctl<TextBox>(f, "selectedBox").Text = "\\" + path.Substring(1);
         f.BeginInvoke((MethodInvoker)(() => Call(f, "okButton_Click", f, EventArgs.Empty)));
@@ -219,5 +225,118 @@ public partial class TDMJobsTests : IDisposable
         ArrayList alias, formula;
         lib.getComponents(work, "MYBANK", "PURECOMP", true, out alias, out formula);
         Assert.Contains("C3", alias.Cast<string>());
+    }
+
+    /// <summary>A batch file on the working library with one batch of these statements; returns its log.</summary>
+    private string Batch(params string[] statements)
+    {
+        string file = Path.Combine(dir, "job.bat"), log = Path.Combine(dir, "batch.log");
+        File.WriteAllLines(file, new[] { "@WORKLIB=work", "@SYSLOG=" + log, "batch B" }.Concat(statements).Concat(new[] { "endbatch", "@PROCESS" }));
+        Assert.Equal(0, TDMCom.startBatch(file));
+        return File.ReadAllText(log);
+    }
+
+    private static RegressCaseXML ReadCase(string rgx)
+    {
+        using (StreamReader r = new StreamReader(rgx))
+            return (RegressCaseXML)new XmlSerializer(typeof(RegressCaseXML)).Deserialize(r);
+    }
+
+    [Fact]
+    public void BatchOpensACaseFileIntoTheWorkingLibraryAndSavesItAsAnotherFile()
+    {
+        string copy = Path.Combine(dir, "copy.rgx");
+        Batch("open=" + Path.Combine(bin, "Data", "case.rgx"), "saveas=" + copy);
+
+        RGDataAccess rg = RGDataAccess.getInstance();
+        int caseId = rg.getRegressCaseId("VLE");
+        Assert.True(caseId > 0);
+        Assert.True(File.Exists(Path.Combine(dir, "work.rgl")));
+        Assert.Equal(new[] { "C1", "C2" }, rg.getComponents(caseId).Cast<string>());
+
+        RegressCaseXML saved = ReadCase(copy);
+        Assert.Equal("VLE", saved.Case.CaseName);
+        RGDataSetXML ds = saved.DataSets.Single();
+        Assert.Equal(new[] { "DS1", "Equil" }, new[] { ds.dataSetName, ds.dataType });
+        Assert.Equal(new[] { "T", "P", "X" }, ds.VARIABLES);
+        Assert.Equal(new[] { 160.0, 1500.0, 0.5, 0.5 }, ds.ROWS[1].Values);
+        Assert.Equal(new[] { "DS1" }, saved.Scenarios.Single().DataSets);
+    }
+
+    [Fact]
+    public void RunningAScenarioInABatchReportsThatTheRegressionEngineIsNotAvailable()
+    {
+        string log = Batch("open=" + Path.Combine(bin, "Data", "case.rgx"), "run=SC1");
+        Assert.Contains("Error while running scenario:SC1", log);
+        Assert.Contains(Regress.Engine.NOT_AVAILABLE, log);
+    }
+
+    [Fact]
+    public void TdmExeRefusesABatchFileWithoutAWorkingLibrary()
+    {
+        string file = Path.Combine(dir, "nowork.bat");
+        File.WriteAllLines(file, new[] { "batch B", "open=case.rgx", "endbatch", "@PROCESS" });
+        string exe = Path.GetFullPath(Path.Combine(bin, "..", "..", "..", "..", "..", "TDM", "bin", "Debug", "net48", "bin", "TDM.exe"));
+        ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" -batch \"" + file + "\"")
+        {
+            UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = dir
+        };
+        using (Process tdm = Process.Start(start))
+        {
+            string output = tdm.StandardOutput.ReadToEnd();
+            Assert.True(tdm.WaitForExit(60000));
+            Assert.Equal(255, tdm.ExitCode);
+            Assert.Contains("No working library specified. Please specify '@WORKLIB' in your batch file", output);
+        }
+    }
+
+    [Fact]
+    public void RegressionCaseWithADataSetIsCreatedInTheGuiAndSaved()
+    {
+        string rgx = Path.Combine(dir, "new.rgx");
+        string caseName = null;
+        Session(TdmXml(), form =>
+        {
+            Call(form, "menuSelectMode_Click", Field<MenuItem>(form, "menuSelectMode"), EventArgs.Empty);
+            Call(form, "menuFileNew_Click", form, EventArgs.Empty);
+            TreeView tree = Field<TreeView>(Field<RegressCtlLib.TopCtl>(form, "regressTopCtl"), "RegressTreeView");
+            TreeNode caseNode = tree.Nodes[0].Nodes.OfType<RegressCtlLib.RegressNode>().Single(n => n.NodeType == (int)RegressCtlLib.RegressNode.TYPE.RG_CASE);
+            caseName = caseNode.Text;
+            Assert.Single(caseNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "Data Sets").Nodes);
+            tree.SelectedNode = caseNode;
+            Dialogs.Answer(f => ChooseFile(f, rgx));
+            Call(form, "menuFileSave_Click", form, EventArgs.Empty);
+        });
+
+        RegressCaseXML saved = ReadCase(rgx);
+        Assert.Equal(caseName, saved.Case.CaseName);
+        Assert.Single(saved.DataSets);
+        Assert.Single(saved.CalcOptions);
+        Assert.Single(saved.Scenarios);
+    }
+
+    [Fact]
+    public void DechemaFileIsImportedIntoANewCase()
+    {
+        Session(TdmXml(), form =>
+        {
+            Call(form, "menuSelectMode_Click", Field<MenuItem>(form, "menuSelectMode"), EventArgs.Empty);
+            Dialogs.Answer(f => ChooseFile(f, Path.Combine(bin, "Data", "vp.ikc")));
+            Call(form, "FileOpen_Click", Field<MenuItem>(form, "rgIkcImport"), EventArgs.Empty);
+        });
+
+        RGDataAccess rg = RGDataAccess.getInstance();
+        int[] ids;
+        string[] names;
+        rg.getAllCaseIdName(out ids, out names);
+        int caseId = ids.Single();
+        Assert.Equal(new[] { "C1" }, rg.getComponents(caseId).Cast<string>());
+        string dataSet = rg.getAllDataSets(caseId).Keys.Cast<string>().Single();
+        RGDataSet ds = new RGDataSet { caseId = caseId, dataSetId = (int)rg.getDSId(caseId, dataSet) };
+        ds.QueryData(rg, RGUtil.getInstance());
+        Assert.Equal("TDepProp", ds.dataType);
+        Assert.Equal(new[] { "T", "VapPres" }, ds.dataVariableList.Cast<string>());
+        Assert.Equal(3, ds.dataRows.Count);
+        Assert.Equal(110.0, ((DataItem)((DataRow)ds.dataRows[1]).data[0]).DataPoint);
     }
 }
