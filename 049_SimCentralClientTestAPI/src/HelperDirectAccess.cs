@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataConnector.Model;
-using SimCentral.Client.DataServices.Commands;
-using SimCentral.Client.DataServices.Connector;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
@@ -25,7 +23,7 @@ namespace SimCentral.Client.Test.API
         /// unlike Execute; the anonymous object's property names must match the names the server
         /// reads.
         /// </summary>
-        public static async Task<Response> ExecuteUOW(NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg uowMsg, string interfaceName, string methodName, IClientDataAccess clientDataAccess)
+        public static async Task<Response> ExecuteUOW(NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg uowMsg, string interfaceName, string methodName, IClientDataAccess clientDataAccess)
         {
             var request = new
             {
@@ -62,13 +60,13 @@ namespace SimCentral.Client.Test.API
     {
         public readonly string InterfaceName;
         public readonly string MethodName;
-        public readonly NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg UowMsg;
+        public readonly NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg UowMsg;
         public readonly object[] Parameters;
         public readonly int TimeOut;
 
   
         /// <param name="timeOut">How long the client might wait for the manipulation to be done</param>
-        public Request(string interfaceName, string methodName, NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg uowMsg, object[] parameters, int timeOut)
+        public Request(string interfaceName, string methodName, NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg uowMsg, object[] parameters, int timeOut)
         {
             InterfaceName = interfaceName;
             MethodName = methodName;
@@ -84,11 +82,11 @@ namespace SimCentral.Client.Test.API
     /// </summary>
     public class Response
     {
-        public readonly NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State State;
+        public readonly NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State State;
         public readonly NextGenServices.Proxy.ISimSessionService.SimSessionService.OperationState CommandStatus;
         public readonly string Value;
 
-        public Response(NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State state, NextGenServices.Proxy.ISimSessionService.SimSessionService.OperationState commandStatus, string value = null)
+        public Response(NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State state, NextGenServices.Proxy.ISimSessionService.SimSessionService.OperationState commandStatus, string value = null)
         {
             State = state;
             CommandStatus = commandStatus;
@@ -103,9 +101,9 @@ namespace SimCentral.Client.Test.API
     /// </summary>
     public class ResponseUnitOfWorkMsg : Response
     {
-        public readonly NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg UnitOfWorkMsg;
+        public readonly NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg UnitOfWorkMsg;
 
-        public ResponseUnitOfWorkMsg(NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg unitOfWorkMsg, NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State state, NextGenServices.Proxy.ISimSessionService.SimSessionService.OperationState commandStatus)
+        public ResponseUnitOfWorkMsg(NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg unitOfWorkMsg, NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State state, NextGenServices.Proxy.ISimSessionService.SimSessionService.OperationState commandStatus)
             : base(state, commandStatus)
         {
             UnitOfWorkMsg = unitOfWorkMsg;

@@ -6,7 +6,6 @@ using Ixvoto.Utilities.Tasks;
 
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.DataModel.Scenario;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API

@@ -16,7 +16,7 @@ namespace SimCentral.Client.Test.API.Export
 		/// <param name="blendName">Blend name for attributes that are to be available from the library</param>
 		/// <param name="timeOut">timeOut in seconds for call to engine for response [optional]</param>
 		/// <returns>true</returns>
-		public async global::System.Threading.Tasks.Task<bool> ProcessBlendAsync(string libName, string fluidName, string blendName, object timeOut = default)
+		public async global::System.Threading.Tasks.Task<bool> ProcessBlend(string libName, string fluidName, string blendName, object timeOut = default)
 		{
 			// Stored before the call so diagnostics name this command even if the engine call
 			// throws.

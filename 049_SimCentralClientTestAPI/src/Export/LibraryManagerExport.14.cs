@@ -7,7 +7,6 @@ namespace SimCentral.Client.Test.API.Export
   using System.CodeDom.Compiler;
   using SimCentral.Scripting.Interface;
 
-  [GeneratedCode("Exporter", "1")]
   public partial class LibraryManagerExport: ILibraryManager, IAutomationManager
   {
         public async System.Threading.Tasks.Task<object> UpdateComponentData(string libName, string fluidName, object componentName, string parameterName, object parameterValue, int timeOut = 0, object apiOptions = null)

@@ -9,7 +9,7 @@ namespace SimCentral.Client.Test.API.Export
 {
     public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
     {
-        public async System.Threading.Tasks.Task<bool> UpdateParameterAsync(string libName, string modelName, string parameterName, string parameterValue, int timeOut = 0)
+        public async System.Threading.Tasks.Task<bool> UpdateParameter(string libName, string modelName, string parameterName, string parameterValue, int timeOut = 0)
         {
             DiagSupport.LastApiMethodMessage = "Scripting: UpdateParameter";
             LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);

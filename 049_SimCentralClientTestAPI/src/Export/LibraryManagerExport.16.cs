@@ -1,12 +1,7 @@
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices;
-using SimCentral.Client.Test.API.Adapter;
-using SimCentral.Client.Test.API.Clients;
-using SimCentral.Client.Test.API.Entity;
-using SimCentral.Client.Test.API.Helper;
 using SimCentral.Client.Test.API.Manager;
 using SimCentral.Scripting.Interface;
-using SimSessionService;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Concurrent;
@@ -20,7 +15,7 @@ using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Export
 {
-    [GeneratedCode("Exporter", "1")]public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
+    public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
      {
         /// <summary>
         // <ApiMember>

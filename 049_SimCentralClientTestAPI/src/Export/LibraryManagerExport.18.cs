@@ -4,9 +4,7 @@ namespace SimCentral.Client.Test.API.Export
     using System.Threading.Tasks;
     using System.Dynamic;
     using Ixvoto.Utilities.Logging;
-    using SimCentral.Client.DataServices.Core;
     using SimCentral.Client.Test.API.Manager;
-    using SimCentral.Client.Test.Script;
     using SimCentral.Scripting.Interface;
 
     public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
@@ -16,7 +14,7 @@ namespace SimCentral.Client.Test.API.Export
         /// reply beginning with "$EXCEPTION" or "$TIMEOUT" becomes an error, and any other reply is
         /// returned as the result.
         /// </summary>
-        public async Task<bool> UpdateTempDependentOverrideAsync(string libName, string fluidName, string propertyName, string componentName, string[] attributes, object[] attributeValues, object timeOut)
+        public async Task<bool> UpdateTempDependentOverride(string libName, string fluidName, string propertyName, string componentName, string[] attributes, object[] attributeValues, object timeOut)
         {
             // Recorded before the call so the last attempted method is known if the call throws.
             DiagSupport.LastApiMethodMessage = "Scripting: UpdateTempDependentOverride";

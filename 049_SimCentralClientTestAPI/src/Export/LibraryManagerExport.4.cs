@@ -4,8 +4,7 @@ using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Export
 {
-    [System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
-    public class LibraryManagerExport : ILibraryManager, IAutomationManager
+    public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
     {
         public async Task<bool> ChangeModelType(string libName, string modelName, string subModelName, string modelType, int timeOut = 0)
         {

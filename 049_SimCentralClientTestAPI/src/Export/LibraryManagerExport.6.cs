@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Threading.Tasks;
-using SimCentral.Client.Test.API.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Scripting.Interface;
 
@@ -10,7 +9,6 @@ namespace SimCentral.Client.Test.API.Export
 {
     using ScriptParams = Dictionary<String, object>;
 
-    [System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
     public partial class LibraryManagerExport: ILibraryManager, IAutomationManager
 
     {
@@ -62,12 +60,5 @@ namespace SimCentral.Client.Test.API.Export
             }
         }
 
-        async Task<dynamic> ILibraryManager.GetLib(string libName, Int32 timeOut)
-        {
-            DiagSupport.LastApiMethodMessage = "Scripting: GetLib";
-            LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage); dynamic pp = new ExpandoObject();
-            pp.libName = libName;
-            return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetLib(pp);
-        }
     }
 }

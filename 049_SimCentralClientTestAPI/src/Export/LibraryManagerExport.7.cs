@@ -1,6 +1,5 @@
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.Test.API.Manager;
-using SimCentral.Client.Utilities.Models;
 using SimCentral.Scripting.Interface;
 using System;
 using System.CodeDom.Compiler;
@@ -9,7 +8,6 @@ using System.Threading.Tasks;
 namespace SimCentral.Client.Test.API.Export
 {
     // Summary: the automation scripting interface wrapper
-    [GeneratedCode("Exporter", "1")]
     public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
     {
         #region ILibraryManager Members

@@ -1,14 +1,12 @@
 #pragma warning disable
 
 using SimCentral.Client.Test.API.Manager;
-using SimCentral.Client.Interface;
 using System;
 using SimCentral.Scripting.Interface;
 using System.Dynamic;
 
 namespace SimCentral.Client.Test.API.Export
 {
-	[System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
 	public partial class LibraryManagerExport : ILibraryManager, IAutomationManager
 	{
 		async public System.Threading.Tasks.Task<bool> IsModelError(string libName, string modelName, int timeOut = 0)

@@ -2,7 +2,7 @@
 namespace SimCentral.Client.Test.API.Export
 {
     [System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
-    public class LibraryManagerExport : SimCentral.Scripting.Interface.ILibraryManager, SimCentral.Scripting.Interface.IAutomationManager
+    public partial class LibraryManagerExport : SimCentral.Scripting.Interface.ILibraryManager, SimCentral.Scripting.Interface.IAutomationManager
     {
         public async System.Threading.Tasks.Task<bool> UpdateFluidFromAssay(string libName, string fluidName, string assayName, string cutSetName, int timeOut = 0)
         {

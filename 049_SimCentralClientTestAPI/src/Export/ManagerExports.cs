@@ -1,4 +1,3 @@
-using ManagerWrapper;
 using System.Threading.Tasks;
 using SimCentral.Client.Test.API.Manager;
 

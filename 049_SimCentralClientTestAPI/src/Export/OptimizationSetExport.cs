@@ -1,8 +1,5 @@
 #pragma warning disable
 
-using SimCentralClientAPI;
-using SimCentralEngineAPI;
-using SimCentralWebApi;
 using SimCentral.Client.Test.API;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using System;
-using SimCentral.Client.Test.API.ProxyService;
 #pragma warning disable
 namespace SimCentral.Client.Test.API.Export
 {

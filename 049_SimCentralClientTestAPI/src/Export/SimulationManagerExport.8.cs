@@ -1,6 +1,4 @@
-using SimCentral.Client.CommonServices.LogEvents;
 using SimCentral.Client.Test.API.Manager;
-using SimCentral.Client.Test.API.Model.TestResults;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
@@ -11,7 +9,6 @@ using Ixvoto.Utilities.Logging;
 
 using NextGenServices.Proxy.ISimSessionService;
 
-using SimCentral.Utility;
 
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;

@@ -9,7 +9,6 @@ namespace SimCentral.Client.Test.API.Export
 	/// <summary>
 	/// Script functions with TagCollectionManager ITagCollection interface
 	/// </summary>
-	[GeneratedCode("Exporter", "1")]
 	public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
 	{
         /// <summary>

@@ -13,7 +13,7 @@ namespace SimCentral.Client.Test.API.Export
     public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
     {
         
-        async System.Threading.Tasks.Task<object> SimCentral.Scripting.Interface.ITagCollectionManager.SearchTags(dynamic apiOptions, string simulationName, string tagCollectionName, string contains)
+        async System.Threading.Tasks.Task<object> SimCentral.Scripting.Interface.ITagCollectionManager.SearchTags(string simulationName, string tagCollectionName, string contains, dynamic apiOptions)
         {
             string exceptionString = null;
             // The message is stored before logging so diagnostics can still name the last API
@@ -56,7 +56,7 @@ namespace SimCentral.Client.Test.API.Export
             }            
         }
         
-        async System.Threading.Tasks.Task<bool> SimCentral.Scripting.Interface.ITagCollectionManager.SetAFRoot(dynamic apiOptions, string simulationName, string tagCollectionName, string afRootPath)
+        async System.Threading.Tasks.Task<bool> SimCentral.Scripting.Interface.ITagCollectionManager.SetAFRoot(string simulationName, string tagCollectionName, string afRootPath, dynamic apiOptions)
         {
             string exceptionString = null;
             SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: SetAFRoot";

@@ -3,17 +3,13 @@ using System.ComponentModel.Design;
 using System.Dynamic;
 using System.Threading.Tasks;
 using System.IO.Compression;
-using Ixvoto.Wrapper.Services.ISimProfileDataService.Model;
 
 
 using SimCentral.Scripting.Interface;
-using ExportHelper = SimCentral.Client.Test.API.ClassExport.ExportHelper;
-using CasterHelper = SimCentral.Client.Test.Utility.CasterHelper;
 
 
 namespace SimCentral.Client.Test.API.Export
 {
-    [global::System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
     public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
     {
         public async Task<bool> SetLastGoodValue(string simulationName, string tagCollectionName, string tagMappingData, dynamic apiOptions = null)

@@ -5,8 +5,7 @@ using System.CodeDom.Compiler;
 
 namespace SimCentral.Client.Test.API.Export
 {
-    [GeneratedCode("Exporter", "1")]
-    public class TagCollectionManagerExport : SimCentral.Scripting.Interface.ITagCollectionManager, SimCentral.Scripting.Interface.IAutomationManager
+    public partial class TagCollectionManagerExport : SimCentral.Scripting.Interface.ITagCollectionManager, SimCentral.Scripting.Interface.IAutomationManager
     {
         public async Task<bool> SetTagQuality(string simulationName, string tagCollectionName, string tagMappingData, object apiOptions)
         {

@@ -1,7 +1,6 @@
 namespace SimCentral.Client.Test.API.Export
 {
     using Ixvoto.Utilities.Logging;
-    using IOGlobalsExport;
     using Newtonsoft.Json;
     using SimCentral.Client.Test.API.Manager;
     using SimCentral.Scripting.Interface;
@@ -27,8 +26,7 @@ namespace SimCentral.Client.Test.API.Export
         /// <returns>Awaitable bool</returns>        
         /// <exception cref="System.InvalidOperationException">If the execution failed, the exception message includes the reason. If the underlying method return different return types, some with error info return an exception other may not</exception>
         /// <exception cref="System.TimeoutException">If a timeout has occurred</exception>
-        [JsonIgnore]
-        async Task<bool> ITagCollectionManager.SetTimeSpanAsync(string simulationName, string tagCollectionName, string timeSpan, object apiOptions)
+        async Task<bool> ITagCollectionManager.SetTimeSpan(string simulationName, string tagCollectionName, string timeSpan, object apiOptions)
         {
             // Last Method message for the Health Monitor log file is of the form "Scripting: SetTimeSpan".
             DiagSupport.LastApiMethodMessage = "Scripting: SetTimeSpan";
@@ -87,8 +85,7 @@ namespace SimCentral.Client.Test.API.Export
         /// <returns>Awaitable bool</returns>        
         /// <exception cref="System.InvalidOperationException">If the execution failed, the exception message includes the reason. If the underlying method return different return types, some with error info return an exception other may not</exception>
         /// <exception cref="System.TimeoutException">If a timeout has occurred</exception>
-        [JsonIgnore]
-        async Task<bool> ITagCollectionManager.UpdateLastGoodValuesAsync(string simulationName, string tagCollectionName, object apiOptions)
+        async Task<bool> ITagCollectionManager.UpdateLastGoodValues(string simulationName, string tagCollectionName, object apiOptions)
         {
             // Last Method message for the Health Monitor log file is of the form "Scripting: UpdateLastGoodValues".
             DiagSupport.LastApiMethodMessage = "Scripting: UpdateLastGoodValues";

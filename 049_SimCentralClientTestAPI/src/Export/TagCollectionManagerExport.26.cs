@@ -13,8 +13,7 @@ namespace SimCentral.Client.Test.API.Export
     /// Implements the <see cref="SimCentral.Scripting.Interface.ITagCollectionManager" />
     /// Implements the <see cref="SimCentral.Scripting.Interface.IAutomationManager" />
     /// </summary>
-    [System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
-    public class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
+    public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
     {
         /// <summary>
         /// Updates the tag by TagFullName.

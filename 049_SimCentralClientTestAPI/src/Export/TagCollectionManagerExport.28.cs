@@ -12,7 +12,7 @@ namespace SimCentral.Client.Test.API.Export
 
     public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
     {
-        private async System.Threading.Tasks.Task<System.Boolean> WriteTagsExportAsync(System.String simulationName, System.String tagCollectionName, System.Object apiOptions)
+        public async System.Threading.Tasks.Task<System.Boolean> WriteTags(System.String simulationName, System.String tagCollectionName, System.Object apiOptions)
         {
             // This message is stored before the call, so it stays set even if the write throws.
             DiagSupport.LastApiMethodMessage = "Scripting: WriteTags";

@@ -5,13 +5,11 @@ using System.Threading.Tasks;
 
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.DataServices;
-using SimCentral.Client.Utilities.Utils;
 using SimCentral.Scripting.Interface;
 using System.Diagnostics;
 namespace SimCentral.Client.Test.API.Export
 {
-    [GeneratedCode( "Exporter", "1" )]
-    public class TagCollectionManagerExport : SimCentral.Scripting.Interface.ITagCollectionManager, SimCentral.Scripting.Interface.IAutomationManager
+    public partial class TagCollectionManagerExport : SimCentral.Scripting.Interface.ITagCollectionManager, SimCentral.Scripting.Interface.IAutomationManager
     {
         [DebuggerStepThrough]
         public async Task<object> CheckAllTagCollections( string simulationName, dynamic apiOptions )
@@ -71,34 +69,5 @@ namespace SimCentral.Client.Test.API.Export
         }
 
 
-        [DebuggerStepThrough]
-        public async Task<bool> CreateTagCollection( string simulationName, string tagCollectionName, string tagCollectionDescription, dynamic apiOptions )
-        {
-            SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: CreateTagCollection";
-            Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo( SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage );
-            dynamic first = new ExpandoObject();
-            first.simulationName = simulationName;
-            first.tagCollectionName = tagCollectionName;
-            first.tagCollectionDescription = tagCollectionDescription;
-            first.apiOptions = apiOptions;
-            dynamic second = null;
-            try
-            {
-                second = await ( ( dynamic )SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.TagCollectionManager>().CreateTagCollection( first ) );
-                string helperResult = second as string;
-                if ( helperResult != null )
-                {
-                    if ( helperResult.StartsWith( "$EXCEPTION", StringComparison.CurrentCultureIgnoreCase ) )
-                        throw new InvalidOperationException( helperResult );
-                    if ( helperResult.StartsWith( "$TIMEOUT", StringComparison.CurrentCultureIgnoreCase ) )
-                        throw new TimeoutException( helperResult );
-                }
-                return second;
-            }
-            catch ( Microsoft.CSharp.RuntimeBinder.RuntimeBinderException ) when ( second is string )
-            {
-                throw new InvalidOperationException( second );
-            }
-        }
     }
 }

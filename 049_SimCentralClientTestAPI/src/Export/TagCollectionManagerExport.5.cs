@@ -11,7 +11,7 @@ namespace SimCentral.Client.Test.API.Export
 {
     public partial class TagCollectionManagerExport
     {
-		public virtual async Task<string> GetAFRootAsync(string simulationName, string tagCollectionName, object apiOptions)
+		public virtual async Task<string> GetAFRoot(string simulationName, string tagCollectionName, object apiOptions)
 		{
 			DiagSupport.LastApiMethodMessage = "Scripting: GetAFRoot";
 			LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
@@ -50,7 +50,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 		}
 
-		public virtual async Task<object> GetAverageValueAsync(string simulationName, string tagCollectionName, string tagName, object apiOptions)
+		public virtual async Task<object> GetAverageValue(string simulationName, string tagCollectionName, string tagName, object apiOptions)
 		{
 			DiagSupport.LastApiMethodMessage = "Scripting: GetAverageValue";
 			LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);

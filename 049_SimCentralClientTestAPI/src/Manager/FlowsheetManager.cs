@@ -19,7 +19,7 @@ namespace SimCentral.Client.Test.API.Manager
 
     using NextGenServices.Proxy.ISimSessionService;
 
-    using SimSessionStatusMsg = global::NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg;
+    using SimSessionStatusMsg = global::NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
 
     /// <summary>
     /// Flowsheet manager class.

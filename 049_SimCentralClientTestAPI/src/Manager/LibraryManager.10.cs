@@ -4,9 +4,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Utilities.Component;
-using SimCentral.Client.DataServices.DataConnector.Model;
-using Waiter=SimCentral.Client.Utilities.Component.Waiter;
 
 namespace SimCentral.Client.Test.API.Manager
 {

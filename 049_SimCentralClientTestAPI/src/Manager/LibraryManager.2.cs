@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using ScriptingInterface;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.Test.API.Manager

@@ -5,8 +5,6 @@ using System;
 using System.ComponentModel.Composition;
 using Ixvoto.Utilities;
 using System.Threading.Tasks;
-using WU = SimCentral.Client.Utilities.WindowsUtilities; // WindowsUtilities
-using IU = Ixvoto.Utilities.IxvoToUtilities;
 using SimCentral.Client.Test.API;
 using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
@@ -103,7 +101,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Calls the ILibraryManager.AddComponent service method through HelperDirectAccess;
             // the six parameters must stay in this order to match it.
             var response = await HelperDirectAccess.Execute("ILibraryManager", "AddComponent", parameters, clientDataModel.ClientDataAccess, timeOut).ConfigureAwait(false);
-            if (response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Success)
+            if (response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success)
             {
                 var converter = JsonConvert.DeserializeObject<bool[]>(response.Value);
                 // The service returns one bool per component. A single result is unwrapped to a

@@ -4,7 +4,6 @@ using SimCentral.Client.DataServices.Interfaces;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using static NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using Newtonsoft.Json;
 using System.Globalization;
 

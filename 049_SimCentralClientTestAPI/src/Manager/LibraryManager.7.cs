@@ -1,7 +1,5 @@
 using System;
-using SimCentral.Services;
 using SimCentral.Scripting.Interface;
-using NextGenServices.Proxy.ISimSessionServiceReference;
 using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager

@@ -7,11 +7,8 @@ using Newtonsoft.Json.Linq;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("Library")]
     public partial class LibraryManager : IHelper
     {
-        readonly IClientDataModel clientDataModel;
-
         /// <summary>
         /// UpdateBIPParameter() updates binary interaction parameter for a fluid.
         /// </summary>

@@ -446,7 +446,7 @@ namespace SimCentral.Client.Test.API.Manager
                 inputParams, clientDataAccess, timeout);
             // Any state other than DirectAccess is also reported as false, so a failure cannot be
             // told apart from a missing model.
-            if (res.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.DirectAccess)
+            if (res.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.DirectAccess)
             {
                 if (res.Value != false.ToString())
                 {
@@ -557,7 +557,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] inputParams = { simulationName, modelName};
             var res = await HelperDirectAccess.Execute("IModelManager", "GetModelErrorMessages",
                 inputParams, clientDataAccess, timeout);
-            if (res.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.DirectAccess)
+            if (res.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.DirectAccess)
             {
                 if (res.Value != false.ToString())
                 {

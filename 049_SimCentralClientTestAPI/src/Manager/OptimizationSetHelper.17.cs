@@ -1,9 +1,5 @@
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
-using SimCentral.Client.DataServices.Client;
-using SimCentral.Client.DataServices.Utilities;
-using SimCentral.Client.DataServices.Utilities.EventSupport;
-using SimCentral.Client.Test.API.Comparer;
 using SimCentral.Scripting;
 using SimCentral.Scripting.Interface;
 using System;
@@ -14,7 +10,6 @@ using System.Threading.Tasks;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
         /// <summary>

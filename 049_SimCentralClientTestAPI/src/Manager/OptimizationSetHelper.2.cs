@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
@@ -31,7 +30,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // A failed call and an empty reply both come back as null, so callers cannot tell them
             // apart.
-            if (response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.StateSuccess && !string.IsNullOrEmpty(response.Value))
+            if (response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.StateSuccess && !string.IsNullOrEmpty(response.Value))
             {
                 // The reply is a JSON array of objects; each one must carry both "Name" and
                 // "Description" keys or the indexer throws.
@@ -68,7 +67,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             var response = await HelperDirectAccess.Execute("IOptimizationSetManager", "GetOptimizationSet", param, clientDataAccess, timeoutMs);
 
-            if (response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.StateSuccess && !string.IsNullOrEmpty(response.Value))
+            if (response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.StateSuccess && !string.IsNullOrEmpty(response.Value))
             {
                 // Every field is read by indexer, so a reply lacking any expected key throws
                 // KeyNotFoundException rather than yielding a partial result.

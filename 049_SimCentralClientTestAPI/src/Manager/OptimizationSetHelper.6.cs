@@ -41,7 +41,7 @@ namespace SimCentral.Client.Test.API.Manager
 
       // Any state other than Completed, including a timeout result, gives false rather than an
       // exception.
-      return response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Completed;
+      return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Completed;
     }
 
     [ExportMethod("Delete a variable from a variable optimization set for a specific simulation")]
@@ -78,7 +78,7 @@ namespace SimCentral.Client.Test.API.Manager
 
       Response response = await HelperDirectAccess.Execute("IOptimizationSetManager", "DeleteOptimizerVariable", parameters, clientDataAccess, timeoutLimit);
 
-      return response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Completed;
+      return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Completed;
     }
 
     [ExportMethod("Run optimization")]

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace SimCentral.Client.Test.API.Manager
 {
-    using SimCentral.Client.DataServices.DataModel.OptimizationSet;
     using SimCentral.Client.DataServices.Interfaces;
     using System;
     using System.Linq;
@@ -9,8 +8,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Performs Optimization Set related actions
     /// </summary>
-    [ExportManager("OptimizationSet", "")]
-    public class OptimizationSetHelper : IHelper
+    public partial class OptimizationSetHelper : IHelper
     {
         #region PUBLIC METHODS
 

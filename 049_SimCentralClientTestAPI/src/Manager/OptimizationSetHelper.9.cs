@@ -3,7 +3,6 @@ using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Services;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;
@@ -11,7 +10,6 @@ using System.Threading.Tasks;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("OptimizationSet", "")]
 
     public partial class OptimizationSetHelper : IHelper
     {

@@ -20,7 +20,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// ExportMethod attributes.
     /// </summary>
     [ExportManager("OptimizationSet", "")]
-    public class OptimizationSetHelper : IHelper
+    public partial class OptimizationSetHelper : IHelper
     {
         private readonly IClientDataModel clientDataModel;
         private readonly IClientDataAccess clientDataAccess;

@@ -1,4 +1,3 @@
-using SimCentral.Client.Utility;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;

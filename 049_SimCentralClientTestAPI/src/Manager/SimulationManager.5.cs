@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
-using SimCentral.Client.DataServices.DataAccess.Rest.Model;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.Helpers.CommonConstants;
 using SimCentral.Client.DataServices.Interfaces;
 using System;
 using System.Globalization;
@@ -55,7 +53,7 @@ namespace SimCentral.Client.Test.API.Manager
                     // Waits for the solve to finish before the state is read; true only when the
                     // reported state is COMPLETED.
                     Waiter.WaitForResult(clientDataAccess, sim);
-                    return result.Result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.COMPLETED;
+                    return result.Result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.COMPLETED;
                 }
 
                 return false;

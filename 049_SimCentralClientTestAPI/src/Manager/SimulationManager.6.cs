@@ -1,10 +1,9 @@
-using ExternalType;
+using static SimCentral.Client.Test.API.ExternalType;
 using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Test.API.Helpers;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;

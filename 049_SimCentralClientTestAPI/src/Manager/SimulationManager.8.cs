@@ -15,10 +15,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// 
     [ExportManager("Simulation", @"The SimulationManager object is used to manage simulations and their model instances.
 For instance, you can use it to import, open and close simulations.")]
-    public class SimulationManager : IHelper
+    public partial class SimulationManager : IHelper
     {
-        private readonly IClientDataAccess clientDataAccess;
-
         /// <summary>
         /// Query Batch - Internal
         /// </summary>
@@ -111,7 +109,7 @@ For instance, you can use it to import, open and close simulations.")]
 
                 // A null response or any state other than Success returns null instead of
                 // throwing, so callers must check for null.
-                if (response != null && response.State.Equals(NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Success))
+                if (response != null && response.State.Equals(NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success))
                 {
                     return JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Value);
                 }

@@ -4,18 +4,14 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using SimCentral.Client.Utilities;
-using ExternalType;
+using static SimCentral.Client.Test.API.ExternalType;
 using System.Dynamic;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.DataConnector.Wrapper;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-using IODemoModels;
 using SimCentral.Scripting.Interface;
-using SimCentral.PythonSupport.Interface;
-using SimCentral.Client.DataServices.Core;
 using SimCentral.Client.DataServices.DataAccess;
-using DSS = NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg;
+using DSS = NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
 
 namespace SimCentral.Client.Test.API.Manager
 {

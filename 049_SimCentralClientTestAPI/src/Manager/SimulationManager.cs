@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using Newtonsoft.Json.Linq;
-using Ixvoto.SimCentral.Scripting;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
@@ -20,14 +19,14 @@ namespace SimCentral.Client.Test.API.Manager
 {
     [ExportManager("Simulation", @"The SimulationManager object is used to manage simulations and their model instances.
 For instance, you can use it to import, open and close simulations.")]
-    public class SimulationManager : IHelper
+    public partial class SimulationManager : IHelper
     {
         #region Private Fields
         private readonly IClientDataModel clientDataModel;
         private readonly IClientDataAccess clientDataAccess;
         private readonly ICommonTasksUtil commonTasksUtil;
         private readonly IMonitoringService monitoringService;
-        private readonly ICommonClientClasses.IBlockableClientCallbacks clientCallBacks;
+        private readonly IBlockableClientCallbacks clientCallBacks;
 
         #endregion Private Fields
 
@@ -61,7 +60,7 @@ For instance, you can use it to import, open and close simulations.")]
             // The cast throws InvalidCastException unless the callbacks object implements
             // IBlockableClientCallbacks. It is read through clientDataModel.ClientDataAccess, not
             // through the injected clientDataAccess.
-            clientCallBacks = (ICommonClientClasses.IBlockableClientCallbacks)this.clientDataModel.ClientDataAccess.ClientCallbacks;
+            clientCallBacks = (IBlockableClientCallbacks)this.clientDataModel.ClientDataAccess.ClientCallbacks;
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Threading.Tasks;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.Models;
-using SimCentral.Client.Test.API.ExternalType;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
@@ -40,7 +38,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await task;
             // Only a successful call with a non-empty payload is parsed; a failed state, or a null
             // or empty value, makes the method return null rather than an empty array.
-            if (result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(result.Value))
+            if (result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(result.Value))
             {
                 // The payload must be a JSON array of objects; each object must carry all seven
                 // keys read below, or the indexer throws KeyNotFoundException. A JSON null payload
@@ -115,7 +113,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await task;
             // Any state other than Success reports false; the payload is never read, so a
             // successful call counts as a deletion whatever it returns.
-            bool success = result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Success;
+            bool success = result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success;
             return success;
         }
 
@@ -148,7 +146,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await task;
             // Unlike the mapping query, an empty string value still reaches the parser, which
             // returns null for it.
-            if (result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Success && result.Value != null)
+            if (result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success && result.Value != null)
             {
                 // The payload is a JSON-encoded string, so it is unwrapped here rather than
                 // returned raw; a payload that is not a JSON string throws.

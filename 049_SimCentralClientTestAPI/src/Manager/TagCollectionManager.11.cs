@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Threading.Tasks;
-using SimCentral.Client.DataConnector.Model.POCO;
 
 namespace SimCentral.Client.Test.API.Manager
 {
@@ -77,7 +76,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // Only an Applied response with a non-empty Value is parsed; any other state, or an
             // empty payload, yields null rather than an exception, so callers must test for null.
-            if (commandResponse.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Applied && !string.IsNullOrEmpty(commandResponse.Value))
+            if (commandResponse.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Applied && !string.IsNullOrEmpty(commandResponse.Value))
             {
                 // Value holds a JSON-encoded string, so it is deserialized to strip the JSON
                 // quoting instead of being returned as raw text.
@@ -117,7 +116,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // Same rule as for the start date/time: only an Applied command with a payload gives a
             // value, otherwise null.
-            if (commandResponse.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Applied && !string.IsNullOrEmpty(commandResponse.Value))
+            if (commandResponse.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Applied && !string.IsNullOrEmpty(commandResponse.Value))
             {
                 string timespan = JsonConvert.DeserializeObject<string>(commandResponse.Value);
                 return timespan;

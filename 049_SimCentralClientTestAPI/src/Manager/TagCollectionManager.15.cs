@@ -1,24 +1,17 @@
 using System.ComponentModel.Composition;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using ExternalType;
+using static SimCentral.Client.Test.API.ExternalType;
 using Ixvoto.Utilities.Utilities;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
-using NextGenServices.Services;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataModel.Persistable;
-using SimCentral.Client.DataServices.DataModel.Provider;
-using SimCentral.Client.DataServices.InfrastructureServices;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.ObjectLoader;
-using SimCentral.Client.DataServices.ObjectMapper;
 using SimCentral.Scripting.Interface;
-using SimCentral.Utility.Log;
-using static ExternalType.TagCollection;
-using TagCollection = ExternalType.TagCollection;
-using TagMapping = ExternalType.TagMapping;
+using static SimCentral.Client.Test.API.ExternalType.TagCollection;
+using TagCollection = SimCentral.Client.Test.API.ExternalType.TagCollection;
+using TagMapping = SimCentral.Client.Test.API.ExternalType.TagMapping;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -1,10 +1,6 @@
 using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IDataAndIBrowse.Interfaces;
-using SimCentral.Client.Test.API.Base;
-using SimCentral.Client.Test.API.ExternalType;
-using SimCentral.Scripting.Interface.Wrapper.IDataAndIBrowse;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +11,6 @@ namespace SimCentral.Client.Test.API.Manager
   /// <summary>
   /// Manager implementation for TagCollection.
   /// </summary>
-  [ExportManager("TagCollection")]
   public partial class TagCollectionManager : IHelper
   {
     [Export]

@@ -1,5 +1,4 @@
 using System;
-using SimCentral.Client.DataConnector.Model.WebClient;
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Client.DataConnector.Model.Model;
@@ -13,7 +12,6 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Tag collection manager
     /// </summary>
-    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using Ixvoto.Utilities;
-using SimCentral.Client.Utilities.Common;
 using SimCentral.Scripting.Interface;
 using SimCentral.Client.IDataAndIBrowse.Wrapper;
 using System;

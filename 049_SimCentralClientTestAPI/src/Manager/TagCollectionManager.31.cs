@@ -1,5 +1,4 @@
 using Ixvoto.Utilities;
-using SimCentral.Client.Utilities.Helper;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Dynamic;

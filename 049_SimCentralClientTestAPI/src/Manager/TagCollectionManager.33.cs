@@ -2,7 +2,6 @@ using Ixvoto.Utilities;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SimCentral.Client.DataConnector.Client;
 using SimCentral.Client.DataConnector.Model;
 using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;
@@ -13,7 +12,6 @@ using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("TagCollection","")]
     public partial class TagCollectionManager : IHelper
     {
         public async Task<object> ReadTagCollection(dynamic input)

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model;
 using SimCentral.Client.DataServices;
 using SimCentral.Scripting.Interface;
-using SimCentral.Scripting.Interface.Client;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -14,7 +13,6 @@ using static SimCentral.Client.Test.API.Utilities.HelperUtilities;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("TagCollection")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using Ixvoto.Utilities;
-using SimCentral.Client.Utilities.Interface;
 using SimCentral.Client.IDataAndIBrowse.NuGet;
 using SimCentral.Scripting.Interface;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
-using SimCentral.Client.ApiHub;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;
@@ -11,7 +10,6 @@ namespace SimCentral.Client.Test.API.Manager
 	/// <summary>
 	/// C# Script for invoking SimCentral API implementations on tag collections.
 	/// </summary>
-	[ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
 		/// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
-using ExternalType;
+using static SimCentral.Client.Test.API.ExternalType;
 using Ixvoto.Utilities.Utilities;
 using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService;
@@ -12,16 +12,9 @@ using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("TagCollection", "")]
 
-    public class TagCollectionManager : IHelper
+    public partial class TagCollectionManager : IHelper
     {
-        /// <summary>
-        /// Nothing in this class assigns this field, so every call passes null to
-        /// HelperDirectAccess.Execute.
-        /// </summary>
-        private readonly IClientDataAccess clientDataAccess = null;
-
         /// <summary>
         /// Fetches every tag collection of the simulation and maps each JSON entry to a
         /// TagCollection; the remote method name "CheckAllTagsCollections" differs from this
@@ -43,7 +36,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "CheckAllTagsCollections", refParam, clientDataAccess, timeout);
             // Both a failed state and an empty payload return null rather than an empty array, so
             // callers must handle null.
-            if (response.State == SimSessionService.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value))
+            if (response.State == Messages.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value))
             {
                 IList<Dictionary<String, object>> result = JsonConvert.DeserializeObject<IList<Dictionary<String, object>>>(response.Value);
                 // The array is sized from the deserialized list, and ii fills it in order, so
@@ -95,7 +88,7 @@ namespace SimCentral.Client.Test.API.Manager
             //HelperDirectAccess only accepts ISimSession and ISimProject
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "PreviewTags", refParam, clientDataAccess, timeout);
-            if (response.State != SimSessionService.StatusMsg.State.Success)
+            if (response.State != Messages.StatusMsg.State.Success)
             {
                 return null;
             }
@@ -117,7 +110,7 @@ namespace SimCentral.Client.Test.API.Manager
             //HelperDirectAccess only accepts ISimSession and ISimProject
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "PreviewTags", refParam, clientDataAccess, timeout);
-            if (response.State != SimSessionService.StatusMsg.State.Success)
+            if (response.State != Messages.StatusMsg.State.Success)
             {
                 return null;
             }
@@ -147,7 +140,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Success with a non-empty payload returns the object under "result" as deserialized,
             // not necessarily a bool; a payload without "result" throws KeyNotFoundException, and
             // any other outcome returns false.
-            return (response.State == SimSessionService.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
+            return (response.State == Messages.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
         }
 
 
@@ -167,7 +160,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "ScreenTags", refParam, clientDataAccess, timeout);
             // Same result rule as ScreenTags: the "result" value on a non-empty success, otherwise
             // false.
-            return (response.State == SimSessionService.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
+            return (response.State == Messages.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
         }
 
 
@@ -191,7 +184,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "UpdateLastGoodValues", refParam, clientDataAccess, timeout);
             // Only the response state matters here; any payload in response.Value is ignored.
-            return response.State == SimSessionService.StatusMsg.State.Success ;
+            return response.State == Messages.StatusMsg.State.Success ;
         }
 
 
@@ -206,7 +199,7 @@ namespace SimCentral.Client.Test.API.Manager
             int timeout = apiOptions.Timeout.Value;
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "UpdateLastGoodValues", refParam, clientDataAccess, timeout);
-            return response.State == SimSessionService.StatusMsg.State.Success;
+            return response.State == Messages.StatusMsg.State.Success;
         }
 
 
@@ -231,7 +224,7 @@ namespace SimCentral.Client.Test.API.Manager
             // method receives them in.
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "ReadTags", refParam, clientDataAccess, timeout);
-            if (response.State != SimSessionService.StatusMsg.State.Success)
+            if (response.State != Messages.StatusMsg.State.Success)
             {
                 return null;
             }

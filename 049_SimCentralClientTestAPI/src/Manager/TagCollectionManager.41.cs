@@ -7,7 +7,6 @@ using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         async Task<object> InvokeManager(object input)

@@ -8,7 +8,6 @@ using System.Threading;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager: IHelper
     {
         /// <summary>

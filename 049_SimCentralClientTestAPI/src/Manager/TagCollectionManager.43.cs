@@ -4,12 +4,9 @@ using System.Threading;
 
 using Ixvoto.Utilities; using System.Threading.Tasks;
 
-using SimCentral.Client.Test.API.Trace;
-using SimCentral.Client.Test.Utility;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager {
-    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper {
         /// <summary>
         /// Takes a dynamic input object; simulationName, tagCollectionName and

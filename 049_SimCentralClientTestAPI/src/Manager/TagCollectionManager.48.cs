@@ -1,5 +1,4 @@
 using SimCentral.Client.DataServices;
-using SimCentral.Client.Scripting.Common;
 using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;
 using System;
@@ -8,11 +7,9 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Ixvoto.Utilities;
-using SimCentral.Logger;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-	[ExportManager("TagCollection", "")]
 	public partial class TagCollectionManager : IHelper
 	{
 		/// <summary>

@@ -1,12 +1,9 @@
-using ExternalType;
-using Ixvoto.SimCentral.Client.Modelsuite.Proxy;
+using static SimCentral.Client.Test.API.ExternalType;
 using Ixvoto.Utilities.Utilities;
 using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
-using SimCentral.Client.DataServices.Configuration;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Exceptions;
-using SimCentral.Client.DataServices.HelperTools;
 using SimCentral.Scripting.Interface;
 using System;
 using System.ComponentModel.Composition;

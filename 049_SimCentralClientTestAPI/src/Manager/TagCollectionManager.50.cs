@@ -1,19 +1,13 @@
 using System.Threading.Tasks;
-using Database.IO.File.Helper;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Telemetry;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataConnector.Model;
-using SimCentral.Client.Entities.Model.Edges;
-using SimCentral.Client.Entities.Model.Import;
 using SimCentral.Scripting.Interface;
-using SimCentral.Diagnostics;
 using System;
 using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-	[ExportManager("TagCollection", "")]
 	public partial class TagCollectionManager : IHelper
 	{
 

@@ -5,7 +5,6 @@ using Ixvoto.Utilities;
 using SimCentral.Scripting.Interface;
 namespace SimCentral.Client.Test.API.Manager  
 {
-	[ExportManager("TagCollection")]    
 	public partial class TagCollectionManager : IHelper
 	{
 		/// <summary>

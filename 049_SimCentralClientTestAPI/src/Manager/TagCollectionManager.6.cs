@@ -33,7 +33,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTags", arguments, clientDataAccess, timeout);
             // Both a Completed state and a non-empty reply are needed; any other state, or an
             // empty value, falls through to the blank status below.
-            if (response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Completed && !string.IsNullOrEmpty(response.Value))
+            if (response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Completed && !string.IsNullOrEmpty(response.Value))
             {
                 // Reply is expected to be a JSON object of strings; a reply without a "status" or
                 // "errorMessage" key makes the indexers below throw.

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using SimCentral.Client.DataServices.DataAccess;
 using Ixvoto.Utilities;
 using SimCentral.Scripting.Interface;
-using NextGenServices.DomainModel.BaseClasses;
 using Newtonsoft.Json.Linq;
 
 namespace SimCentral.Client.Test.API.Manager
@@ -63,7 +62,7 @@ namespace SimCentral.Client.Test.API.Manager
             response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetTimeSpan", methodParameters, this.clientDataAccess, timeOut);
             // Success means the server reported the Running state. Any other state returns false
             // rather than throwing.
-            return response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Running;
+            return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Running;
         }
         #endregion SetTimeSpan
 
@@ -90,7 +89,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Invoke the actual process method
             response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetInsertCurrentDateTime", methodParameters, this.clientDataAccess, timeOut);
             // As in SetTimeSpan, only a Running state counts as success.
-            return response.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Running;
+            return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Running;
         }
         #endregion SetInsertCurrentDateTime
     }

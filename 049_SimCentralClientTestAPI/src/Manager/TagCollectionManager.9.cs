@@ -1,4 +1,4 @@
-using ExternalType;
+using static SimCentral.Client.Test.API.ExternalType;
 using SimCentral.Scripting.Interface;
 using System;
 using SimCentral.Scripting;
@@ -17,14 +17,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// tag collection client manager
     /// </summary>
-    [ExportManager("TagCollection", "")]
-    public class TagCollectionManager : IHelper
+    public partial class TagCollectionManager : IHelper
     {
-        /// <summary>
-        /// Client data access
-        /// </summary>
-        private readonly IClientDataAccess clientDataAccess;
-
         #region IHelper
         [ExportMethod("updates a tag mapping with a variable or parameter")]
         [MethodParameter("simulationName: string", "simulationName")]
@@ -55,7 +49,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // Only an OK state counts as success; any other state returns false rather than
             // throwing.
-            return result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK;
+            return result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK;
         }
         #endregion
 
@@ -79,7 +73,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // A failed call or an empty reply returns null, not an empty array, so callers must
             // check for null.
-            if (result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
+            if (result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
             {
                 // load the collection
                 var list = JsonConvert.DeserializeObject<IList<Dictionary<string, object>>>(result.Value);
@@ -122,7 +116,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTagMappings", p, clientDataAccess, timeout);
 
             // Same guard as GetTagMappings: anything but OK with a non-empty reply returns null.
-            if (result.State != NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK || string.IsNullOrEmpty(result.Value))
+            if (result.State != NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK || string.IsNullOrEmpty(result.Value))
             {
                 return null;
             }
@@ -171,7 +165,7 @@ namespace SimCentral.Client.Test.API.Manager
             // collection name.
             Response result = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTagMappingsValues", p, clientDataAccess, timeout);
 
-            if (result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
+            if (result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
             {
                 // load the collection
                 var list = JsonConvert.DeserializeObject<IList<Dictionary<string, object>>>(result.Value);

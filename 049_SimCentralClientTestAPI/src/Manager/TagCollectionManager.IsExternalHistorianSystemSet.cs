@@ -1,4 +1,3 @@
-using SimCentral.Client.ApiHub.Interface;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Threading.Tasks;

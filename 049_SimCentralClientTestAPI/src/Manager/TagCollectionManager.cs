@@ -18,7 +18,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// name.
     /// </summary>
     [ExportManager("TagCollection", "")]
-    public class TagCollectionManager : IHelper
+    public partial class TagCollectionManager : IHelper
     {
         private readonly IClientDataModel clientDataModel;
         private readonly IClientDataAccess clientDataAccess;

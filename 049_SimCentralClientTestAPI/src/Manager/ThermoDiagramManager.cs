@@ -484,7 +484,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // The state must be checked before decoding, because on failure response.Value carries
             // the server's message text, not the encoded workbook.
-            if (!response.State.Equals(NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.SUCCESS))
+            if (!response.State.Equals(NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.SUCCESS))
             {
                 // The server's message is surfaced as the exception text, so the script caller
                 // sees why the export failed.
