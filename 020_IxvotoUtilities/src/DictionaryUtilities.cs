@@ -66,6 +66,17 @@ namespace Ixvoto.Utilities
         {
             return dictionary.FirstOrDefault(pair => string.Equals(pair.Key, key, System.StringComparison.OrdinalIgnoreCase)).Value;
         }
+
+        /// <summary>
+        /// Adds every entry of items; a key the dictionary already holds throws, as Add does.
+        /// </summary>
+        public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IEnumerable<KeyValuePair<TKey, TValue>> items)
+        {
+            foreach (KeyValuePair<TKey, TValue> item in items)
+            {
+                dictionary.Add(item.Key, item.Value);
+            }
+        }
     }
 
     public static class EnumerableUtilities

@@ -44,6 +44,22 @@ namespace NextGenServices.Contract.ISimSessionService.Messages {
             Success = 5,
             [System.Runtime.Serialization.EnumMemberAttribute()]
             Aborted = 6,
+
+            // The test API's names (049) for the state of a request that has succeeded; not part of
+            // the contract (no EnumMember), so they are never sent.
+            Completed = Success,
+            COMPLETED = Success,
+            OK = Success,
+            Executed = Success,
+            Finished = Success,
+            Finished_Ok = Success,
+            SUCCESS = Success,
+            ACTION_SUCCESS = Success,
+            StateSuccess = Success,
+            Applied = Success,
+            DirectAccess = Success,
+            Output = Success,
+            Running = Success,
         }
     }
 }

@@ -111,7 +111,7 @@ namespace SimCentral.Client.Test.API
             else
             {
                 // update query cache according to added simulation
-                this.clientDataModel.ActiveSimulation = this.clientDataModel.OpenSims.FirstOrDefault(s => string.Equals(s.Name, msg.name, StringComparison.OrdinalIgnoreCase));
+                this.clientDataModel.ActiveSimulation = this.clientDataModel.OpenSims.FirstOrDefault(s => string.Equals(s.Name, msg.Name, StringComparison.OrdinalIgnoreCase));
                 this.SignalBlockedCallback(executionException: null);
             }
 

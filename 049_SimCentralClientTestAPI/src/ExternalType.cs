@@ -101,6 +101,7 @@ namespace SimCentral.Client.Test.API
             public string provider;
             public string server;
             public string tagCollectionCheckStatus;
+            public string tagCollectionCheckMessage;
 
 
             public TagCollection()

@@ -1,3 +1,4 @@
 // The server's message types are the contract's (023); the code names them as the service
 // reference did (SimSessionService.X), here as Messages.X, as the client data services do.
 global using Messages = NextGenServices.Contract.ISimSessionService.Messages;
+global using DependencyContainer = Ixvoto.Utilities.DependencyContainer;

@@ -5,6 +5,8 @@ using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common;
+using VariantFactory = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common.VariantFactory;
+using VariantReader = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common.VariantReader;
 
 namespace SimCentral.Client.Test.API
 {

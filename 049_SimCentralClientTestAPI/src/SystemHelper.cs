@@ -131,7 +131,7 @@ namespace SimCentral.Client.Test.API
             // holds this thread until it returns.
             callback.Block();
 
-            Waiter.WaitForResult(clientDataAccess, (IEnumerable<object>)null, ApiOptions);
+            Waiter.WaitForResult(clientDataAccess, (ISimulation)null, ApiOptions);
         }
 
         public Task<object> GetSimCentralInfo()

@@ -12,7 +12,7 @@ namespace SimCentral.Client.Test.API
 {
     static class Waiter
     {
-        public static bool WaitForInprogress(Func<bool> condition, IClientDataAccess clientDataAccess, ISimulation simulation)
+        public static bool WaitForInprogress(Func<bool> condition, IClientDataAccess clientDataAccess, ISimulation simulation = null)
         {
             while (!condition())
             {
@@ -103,7 +103,7 @@ namespace SimCentral.Client.Test.API
             }
         }
 
-        public static void WaitForResult(IClientDataAccess clientDataAccess, ISimulation simulation, ApiOptions apiOptions = null)
+        public static void WaitForResult(IClientDataAccess clientDataAccess, ISimulation simulation = null, ApiOptions apiOptions = null)
         {
             bool hasPendingChanged()
             {

@@ -46,6 +46,9 @@ namespace Ixvoto.Utilities.IBrowse
         Verifications,
         OptimizationSetLockStatus,
         CaseStudyParameterEvaluationStatus,
-        PhysicalPropRepositoryBanks
+        PhysicalPropRepositoryBanks,
+
+        /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
+        Dynamic = SimulationChildren,
     }
 }

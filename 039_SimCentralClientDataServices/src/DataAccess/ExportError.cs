@@ -13,6 +13,11 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// Export simulation is too large.
         /// </summary>
-        TooLarge
+        TooLarge,
+
+        /// <summary>
+        /// The test API's name (049) for <see cref="None"/>.
+        /// </summary>
+        NONE = None,
     }
 }

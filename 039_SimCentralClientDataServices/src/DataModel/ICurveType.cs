@@ -29,6 +29,8 @@ namespace SimCentral.Client.DataServices.DataModel
         System.Threading.Tasks.Task<bool> AddParametricVariable();
 
         System.Threading.Tasks.Task<bool> AddCurveSet();
+
+        bool IsError { get; }
     }
 
     public interface ICurveTypeVariable

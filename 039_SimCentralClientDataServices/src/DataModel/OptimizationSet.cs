@@ -68,7 +68,11 @@ namespace SimCentral.Client.DataServices.DataModel
             Optimized = 32,
             Stopped = 64,
             Improved = 128,
-            FailedToOptimize = 256
+            FailedToOptimize = 256,
+
+            // The test API's names (049): a run under way, a run that has optimized.
+            InProgress = Running,
+            Completed = Optimized,
         }
 
         public ObjectiveFunctionGoal ObjectiveGoal

@@ -295,13 +295,23 @@ namespace SimCentral.Client.DataServices.Helpers
             [Description("Dynamics")]
             Dynamics,
             [Description("Fluid Flow")]
-            FluidFlow
+            FluidFlow,
+
+            // The test API's name (049) for the mode whose solver runs on its own clock.
+            Lab = Dynamics,
         }
 
         public enum SolveSufficiencyEnabled
         {
             On = 0,
-            Off = 1
+            Off = 1,
+
+            // The test API's names (049): automatic solve is on, manual solve is off.
+            Enabled = On,
+            Automatic = On,
+            Yes = On,
+            Disabled = Off,
+            Manual = Off,
         }
 
         public enum SolvedStatusReason

@@ -99,7 +99,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// With canCopyValuesOnly set only values are copied; extraFields adds more fields to each
         /// record.
         /// </summary>
-        Task<Dictionary<string, string>> CopyRecords(string selectedSimObjectNames, bool canCopyValuesOnly, string[] extraFields);
+        Task<Dictionary<string, string>> CopyRecords(string selectedSimObjectNames, bool canCopyValuesOnly = false, string[] extraFields = null);
 
         void PasteRecords(string selectedSimObjectNames, string pastedValues);
 

@@ -515,7 +515,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <param name="modelType"> </param>
         /// <param name="graphicDoubles"> dictionary of doubles </param>
         /// <param name="graphicStrings"> dictionary of strings </param>
-        bool CreateObject(string objType, string modelType, Dictionary<string, double> graphicDoubles, Dictionary<string, string> graphicStrings);
+        bool CreateObject(string objType, string modelType = null, Dictionary<string, double> graphicDoubles = null, Dictionary<string, string> graphicStrings = null);
 
         /// <summary>
         /// Creates a submodel of the given type on the server that extends this model.

@@ -14,5 +14,22 @@ namespace SimCentral.Client.DataServices.Interfaces
         bool ShowSimManagerFilterView { get; set; }
 
         void VisibleViewPanes(bool isVisible);
+
+        // What a snapshot takes in (the snapshot preferences the test API's snapshot manager sets).
+        bool IsSnapshotRealParameterValuesChecked { get; set; }
+
+        bool IsSnapshotLoadHistoryChecked { get; set; }
+
+        bool IsInvariantDataChecked { get; set; }
+
+        bool IsSnapshotVariableSpecificationStatusChecked { get; set; }
+
+        bool IsSnapshotVariableSpecifiedValuesChecked { get; set; }
+
+        bool IsSnapshotVariableCalculatedValuesChecked { get; set; }
+
+        bool IsSnapshotVariableStateValuesChecked { get; set; }
+
+        bool IsSnapshotExternalTagDataChecked { get; set; }
     }
 }

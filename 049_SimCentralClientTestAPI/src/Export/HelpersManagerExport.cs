@@ -30,11 +30,11 @@ namespace SimCentral.Client.Test.API.Export
 			dynamic param = new ExpandoObject();
 			param.folderId = folderId;
 			param.folderInfo = folderInfo;
-			param.timeOut = timeOut == 0 ? SimCentral.Client.Test.API.Manager.SystemHelper.Instance.Value.ApiOptions.Timeout : timeOut;
+			param.timeOut = timeOut == 0 ? SimCentral.Client.Test.API.SystemHelper.Instance.Value.ApiOptions.Timeout : timeOut;
             dynamic responseObj = null;
             try
             {
-                responseObj = await SimCentral.Client.Test.API.Manager.SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetFolderFullPath(param);
+                responseObj = await SimCentral.Client.Test.API.SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetFolderFullPath(param);
                 // SimCentral api return regular error by returning string "$EXCEPTION" or timeout by return "$TIMEOUT"
                 var responseString = responseObj as string;
                 if (responseString != null)
@@ -68,11 +68,11 @@ namespace SimCentral.Client.Test.API.Export
 			
 			
 			dynamic param = new ExpandoObject();
-			param.timeOut = timeOut == 0 ? SimCentral.Client.Test.API.Manager.SystemHelper.Instance.Value.ApiOptions.Timeout : timeOut;
+			param.timeOut = timeOut == 0 ? SimCentral.Client.Test.API.SystemHelper.Instance.Value.ApiOptions.Timeout : timeOut;
             dynamic responseObj = null;
             try
             {
-                responseObj = await SimCentral.Client.Test.API.Manager.SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetInternalProductVersion(param);
+                responseObj = await SimCentral.Client.Test.API.SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetInternalProductVersion(param);
                 // SimCentral api return regular error by returning string "$EXCEPTION" or timeout by return "$TIMEOUT"
                 var responseString = responseObj as string;
                 if (responseString != null)

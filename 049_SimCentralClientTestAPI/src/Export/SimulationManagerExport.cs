@@ -28,6 +28,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationPath;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "ImportSim",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -56,6 +57,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "OpenSimulation",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -110,6 +112,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=discard;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "CloseSimulation",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -141,6 +145,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=action;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "UndoRedoSimulation",ref data,index,apiOptions);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -173,6 +179,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=simulationPath;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "ExportSim",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -201,6 +209,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "DeleteSim",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -233,6 +242,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=creator;
+			data[index++]=template;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "CreateSim",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -263,6 +274,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=oldName;
+			data[index++]=newName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "RenameSim",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -295,6 +308,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "GetSimulationStatus",ref data,index,apiOptions);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -321,6 +335,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "GetSimulationActivities",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -350,6 +365,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=isAutomatic;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "UpdateSimulationAutomaticSolve",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -376,6 +393,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "GetSimulationAutomaticSolve",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -404,6 +422,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "TriggerManualSolve",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -434,6 +453,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "TriggerManualSolvePartialWait",ref data,index,solveActivityLevel,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -470,6 +490,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "RunDynamics",ref data,index,time,unit,apiOptions);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -498,6 +519,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "SolveSteadyStateDynamics",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -526,6 +548,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "TriggerStopSolve",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -559,6 +582,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=mode;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "UpdateSimulationMode",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -587,6 +612,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "GetSimulationMode",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -613,6 +639,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "GetSimulationTimeDetails",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -677,6 +704,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "RunSingleStep",ref data,index,apiOptions);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -705,6 +733,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "SaveSimulation",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -737,6 +766,8 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=autoMode;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "SetAutoSaveMode",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -763,6 +794,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "GetSimulationStats",ref data,index,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -798,6 +830,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=area;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "Query",ref data,index,resource,childTypes,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -829,6 +862,7 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=area;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "QueryBatch",ref data,index,queries,timeOut);
 			if (TestingSupport.TestExecutor != null)
     	    {
@@ -889,6 +923,9 @@ namespace SimCentral.Client.Test.API.Export
 			}
 			object[] data = new object[inputSet];
 			int index=0;
+			data[index++]=simulationName;
+			data[index++]=logName;
+			data[index++]=message;
 			ServiceInvoker invoker = new ServiceInvoker(this.GetType().Name, "AppendToLog",ref data,index,resetLog,apiOptions);
 			if (TestingSupport.TestExecutor != null)
     	    {

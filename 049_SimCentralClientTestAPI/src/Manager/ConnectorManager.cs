@@ -760,7 +760,7 @@ namespace SimCentral.Client.Test.API.Manager
                 graphicalInfo.Strings["UsingModelTypeName"] = usingModel;
             }
 
-            commonTasksUtil.WaitOnSolve(flowsheet.Sim, () => flowsheet.RequestCreate(graphicalInfo));
+            commonTasksUtil.WaitOnSolve(flowsheet.Sim, () => flowsheet.RequestCreate(graphicalInfo), true);
         }
 
         /// <summary>
@@ -800,7 +800,7 @@ namespace SimCentral.Client.Test.API.Manager
             }
 
             // No commands are sent with the create request.
-            IReadOnlyList<string> commands = new List<string>();
+            List<string> commands = new List<string>();
             IReadOnlyDictionary<string, string> linkItems = new Dictionary<string, string>
                 {
                     {"Dirty", dirtyItem},

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Globalization;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
 {
@@ -28,9 +29,9 @@ namespace SimCentral.Client.Test.API.Manager
 			{
 				input.libName,
 				input.fluidName,
-				SystemHelper.ConvertTo<string>(input.componentName),
+				SystemHelper.ConvertTo<string>(input.componentName, out bool _),
 				input.parameterName,
-				SystemHelper.ConvertTo<string>(input.parameterValue)
+				SystemHelper.ConvertTo<string>(input.parameterValue, out bool _)
 			};
 
 			Response response = await HelperDirectAccess.Execute("ILibraryManager", "UpdateComponentData", parameters, clientDataModel.ClientDataAccess, timeOut).ConfigureAwait(false);
@@ -105,7 +106,7 @@ namespace SimCentral.Client.Test.API.Manager
 
 				// Runs on every path, including false results, so pending client data access
 				// settles before the result is reported.
-				clientDataModel.ClientDataAccess.WaitForResult();
+				Waiter.WaitForResult(clientDataModel.ClientDataAccess);
 
 				return hasChangeParameter;
 			};

@@ -49,7 +49,7 @@ namespace SimCentral.Client.Test.API.Manager
                 if (mwValues != null)
                     mwValues = SystemHelper.ConvertToNetArray<double>(mwValues);
             }
-            ApiOptions opts = SystemHelper.Filter(typeof(ApiOptionsSupport), input.apiOptions);
+            ApiOptions opts = ApiOptionsSupport.Filter(input.apiOptions);
             // Reading Value throws if the filtered options carry no timeout.
             timeout = opts.Timeout.Value;
         }

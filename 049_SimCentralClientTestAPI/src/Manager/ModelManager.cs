@@ -95,7 +95,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             // The size values are fixed for every created model. Only X and Y come from the
             // caller.
-            var graphicalInfo = new Client.DataServices.Helpers.GraphicalContainerInfo
+            var graphicalInfo = new Client.DataServices.DataModel.GraphicalContainerInfo
             {
                 FullName = sourceModelName,
                 Type = "Model",

@@ -12,33 +12,6 @@ namespace SimCentral.Client.Test.API.Manager
 {
     public partial class OptimizationSetHelper : IHelper
     {
-        /// <summary>
-        /// Runs the optimizer for the named simulation and optimization set. When
-        /// shouldDirectAccess returns true, the call goes through Waiter.ExecuteTask with the
-        /// option timeout; otherwise it is awaited with no time limit.
-        /// </summary>
-        public async Task<object> RunOptimizerAPI(dynamic input)
-        {
-            string simulationName = input.simulationName;
-            string optimizationSetName = input.optimizationSetName;
-            // Options are filtered from the whole input here, while
-            // GetOptimizerVariablesWithReferenceObjectData filters input.apiOptions.
-            ApiOptions apiOptions = ApiOptionsSupport.Filter(input);
-
-            if ((shouldDirectAccess(apiOptions.UseClientAccess, false)))
-            {
-                return await Waiter.ExecuteTask(() =>
-                {
-                    return RunOptimizerAPI_DirectAccess(input);
-
-                }, apiOptions.Timeout).ConfigureAwait(false);
-
-            }
-            else
-            {
-                return await RunOptimizerAPI_DirectAccess(input).ConfigureAwait(false);
-            }
-        }
 
         public async Task<object> GetOptimizerVariablesWithReferenceObjectData(dynamic input)
         {

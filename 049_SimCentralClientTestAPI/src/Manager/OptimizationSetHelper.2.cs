@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -59,7 +59,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             // Passes false as the second argument to the overload defined elsewhere in this
             // partial class.
-            return await GetOptimizerVariables(input, false);
+            return await GetOptimizerVariables_DirectAccess(input);
         }
 
         /// <summary>

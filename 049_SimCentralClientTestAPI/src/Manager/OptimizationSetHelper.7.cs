@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 
 namespace SimCentral.Client.Test.API.Manager
 {

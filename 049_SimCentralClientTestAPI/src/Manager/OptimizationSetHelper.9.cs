@@ -172,7 +172,7 @@ namespace SimCentral.Client.Test.API.Manager
             var result = Waiter.WaitForExecutionThenResult(sim, optimizationSet.Copy, this.clientDataAccess);
 
             // Direct monitor of new created optimization set attribute
-            var variableSetBrowser = DependencyContainer.ServiceProvider.Instance.GetService<IMonitoringService>();
+            var variableSetBrowser = DependencyContainer.ServiceProvider.GetService<IMonitoringService>(DependencyContainer.ServiceProvider.Instance);
             // The copy is found by the name the copy operation gives it. For example, "Feed"
             // becomes "Feed - Copy", matched without regard to case. If two sets share that name,
             // the first one gets monitored.

@@ -9,8 +9,9 @@ using SimCentral.Scripting.Interface;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using NextGenServices.Proxy.ISimSessionService;
-using SimSession = NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using SimSession = NextGenServices.Contract.ISimSessionService.Messages;
 using System.Dynamic;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
 {
@@ -200,7 +201,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Unlike the other calls, this one hands the raw dynamic input to the proxy, which
             // reads the arguments and options itself. The result shape follows the declared return
             // type, an array of name and description pairs.
-            return HelperDirectAccess.GetOptimizationAccessProxyForMethod("IOptimizationSetManager", "GetOptimizationSetList", input, this.clientDataAccess, false);
+            return GetOptimizationSetList_DirectAccess(input);
         }
 
 

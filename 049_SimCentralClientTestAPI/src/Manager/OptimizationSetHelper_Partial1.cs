@@ -31,7 +31,7 @@ namespace SimCentral.Client.Test.API.Manager
                 //
                 // Use the client access object
                 //
-                dynamic result = await StopOptimization_DirectAccess(this, input);
+                dynamic result = await StopOptimization_DirectAccess(input);
 
                 return result;
             }
@@ -40,7 +40,7 @@ namespace SimCentral.Client.Test.API.Manager
                 //
                 // Use the program role
                 //
-                return await Waiter.ExecuteTask<dynamic>(() =>
+                return await Waiter.ExecuteTask(() =>
                 {
                     // The waited task returns null, so this branch always yields null once it
                     // completes within the timeout.

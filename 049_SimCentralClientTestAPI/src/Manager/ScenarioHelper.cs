@@ -81,7 +81,7 @@ namespace SimCentral.Client.Test.API.Manager
                 // completes.
                 clientCallBacks.Block(simulation, timeout);
 
-                int status = Waiter.WaitForScenarioRunCompletion(scenario, clientDataAccess, timeout);
+                bool status = Waiter.WaitForScenarioRunCompletion(scenario, clientDataAccess, timeout);
                 return status;
             };
 

@@ -7,6 +7,7 @@ using SimCentral.Client.DataServices.Interfaces;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager
 {

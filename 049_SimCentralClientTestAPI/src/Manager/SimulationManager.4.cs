@@ -9,6 +9,7 @@ using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
 {
@@ -186,7 +187,7 @@ namespace SimCentral.Client.Test.API.Manager
             SetupIBrowseSimulation(simulation);
             // Invariant culture keeps the decimal point as '.', so 0.5 is sent as "0.5" whatever
             // the client's regional settings.
-            UnitOfWorkMsg uowMsg = ((Simulation)simulation).GenerateUowChangeStringKeyValue("DynamicsRunFor", timeInSec.ToString(CultureInfo.InvariantCulture));
+            UnitOfWorkMsg uowMsg = ((Simulation)simulation).GenerateUowForPropertyChange("DynamicsRunFor", timeInSec.ToString(CultureInfo.InvariantCulture));
             Response response = await HelperDirectAccess.ExecuteUOW(uowMsg, "ISimulationManager", "RunDynamics", clientDataAccess);
             commonTasksUtil.SetSimulationErrorStatus(simulation);
             // The mode is set to Normal whatever the response state, including when the request

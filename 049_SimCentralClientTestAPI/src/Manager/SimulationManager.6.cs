@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -143,7 +143,7 @@ namespace SimCentral.Client.Test.API.Manager
                     {
                         // The list built so far is passed in along with the item, so the
                         // conversion of a nested dict can see entries already added.
-                        dictionaryObject = ConvertPythonDictToDictionary(outputDictionaryList, netObject, pythonObject);
+                        dictionaryObject = ConvertStringDictionaryToDictionary(outputDictionaryList, netObject, pythonObject);
 
                         outputDictionaryList.Add(dictionaryObject);
 

@@ -48,8 +48,7 @@ For instance, you can use it to import, open and close simulations.")]
                         PreserveReferencesHandling = PreserveReferencesHandling.All
                     }));
 
-                var res = HelperDirectAccess.ExportSimObject(
-                    clientDataAccess,
+                var res = clientDataAccess.ExportSimObject(
                     "/batchedparsed",
                     input.area,
                     0,

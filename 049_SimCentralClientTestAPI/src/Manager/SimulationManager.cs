@@ -130,7 +130,7 @@ For instance, you can use it to import, open and close simulations.")]
                         this.commonTasksUtil.SetSimulationErrorStatus(sim);
 
                         // Set scripting options
-                        this.SetScriptingOptions(sim.Name,
+                        SetScriptingOptions(sim.Name,
                             this.clientDataAccess, timeout); 
 
                         // Start evaluating the sim if flowsheeting status is on
@@ -237,7 +237,7 @@ For instance, you can use it to import, open and close simulations.")]
                                 commonTasksUtil.SetSimulationErrorStatus(openSim);
 
                                 // Set scripting options
-                                this.SetScriptingOptions(simulationName,
+                                SetScriptingOptions(simulationName,
                                     clientDataAccess, timeout); 
 
                                 // Start evaluating the sim if flowsheeting status is on
@@ -276,7 +276,7 @@ For instance, you can use it to import, open and close simulations.")]
             simulation.ThrowIfNullArgument(nameof(simulation));
             // Polls once per client tick until the status is Ready. There is no timeout here, so
             // callers bound the wait themselves with Task.Wait(timeout).
-            while (simulation.Status != SimStatus.Ready)
+            while (!simulation.IsReadyCompleted)
             {
                 await clientDataAccess.GetNextTickTask();
             }
@@ -421,9 +421,7 @@ For instance, you can use it to import, open and close simulations.")]
             var apiOptions = input.apiOptions;
 
             // A timeout of 180000 ms (3 minutes) is used when apiOptions does not supply one.
-            int timeout = Extensions.GetTimeout(apiOptions, 180000);
-
-            var (offLine, shouldUnblock) = this.GetOfflineSettings(apiOptions);
+            int timeout = ApiOptionsSupport.Filter(apiOptions).Timeout ?? 180000;
 
             Func<object> func = () =>
             {
@@ -450,10 +448,10 @@ For instance, you can use it to import, open and close simulations.")]
                 }
 
                 //Do the Undo/Redo
-                var undoRedo = sim.UndoRedoAsync(undo, redo).Result;
+                var undoRedo = sim.UndoRedoSimulation(undo).Result;
 
                 // wait for command completion
-                Waiter.WaitForBusy(clientDataAccess, sim);
+                Waiter.WaitForResult(clientDataAccess, sim);
 
                 // Returns null. Completion is signalled only by the wait above.
                 return (object)null;

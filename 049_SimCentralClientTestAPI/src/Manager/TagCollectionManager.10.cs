@@ -7,6 +7,7 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
+using static SimCentral.Client.Test.API.ExternalType;
 
 namespace SimCentral.Client.Test.API.Manager
 {

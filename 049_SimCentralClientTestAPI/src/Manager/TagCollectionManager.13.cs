@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Threading.Tasks;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 
 namespace SimCentral.Client.Test.API.Manager

@@ -75,7 +75,7 @@ namespace SimCentral.Client.Test.API.Manager
                 var r = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(response.Value);
                 // Status arrives as a JSON number, so it is converted to int and cast to the enum
                 // to report its name; an integer with no matching member prints as digits instead.
-                result.status = ((Utilities.HistorianQueryStatus)Convert.ToInt32(r["Status"], CultureInfo.InvariantCulture)).ToString();
+                result.status = ((Ixvoto.Utilities.Utilities.HistorianQueryStatus)Convert.ToInt32(r["Status"], CultureInfo.InvariantCulture)).ToString();
                 result.errorMessage = r["ErrorMessage"];
                 JArray tags = r["Tags"];
                 // Select is lazy, so each tag is converted only as the foreach below reaches it.
@@ -90,7 +90,7 @@ namespace SimCentral.Client.Test.API.Manager
                     {
                         tagFullName = Convert.ToString(val["FullName"], CultureInfo.InvariantCulture),
                         tagName = Convert.ToString(val["Name"], CultureInfo.InvariantCulture),
-                        dataType = ((Utilities.TagDataType)Enum.Parse(typeof(Utilities.TagDataType),
+                        dataType = ((Ixvoto.Utilities.Utilities.TagDataType)Enum.Parse(typeof(Ixvoto.Utilities.Utilities.TagDataType),
                             Convert.ToString(val["TagDataType"] ?? "None", CultureInfo.InvariantCulture))).ToString(),
                         uom = Convert.ToString(val["UOM"], CultureInfo.InvariantCulture)
                     };
@@ -122,7 +122,7 @@ namespace SimCentral.Client.Test.API.Manager
                 clientDataAccess, timeout);
             if ((response.State == Messages.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
             {
-                var readResult = JsonConvert.DeserializeObject<Utilities.HistorianQueryResult>(response.Value);
+                var readResult = JsonConvert.DeserializeObject<Ixvoto.Utilities.Utilities.HistorianQueryResult>(response.Value);
                 return new ExternalType.StatusMessage
                 {
                     status = readResult.Status.ToString(),
@@ -135,8 +135,8 @@ namespace SimCentral.Client.Test.API.Manager
                 // None would produce, so the two cases look alike to the caller.
                 return new ExternalType.StatusMessage
                 {
-                    status = Utilities.HistorianQueryStatus.None.ToString(),
-                    errorMessage = Utilities.HistorianQueryStatus.None.ToString(),
+                    status = Ixvoto.Utilities.Utilities.HistorianQueryStatus.None.ToString(),
+                    errorMessage = Ixvoto.Utilities.Utilities.HistorianQueryStatus.None.ToString(),
                 };
             }
         }
@@ -153,7 +153,7 @@ namespace SimCentral.Client.Test.API.Manager
                 clientDataAccess, timeout);
             if ((response.State == Messages.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
             {
-                var checkResult = JsonConvert.DeserializeObject<Utilities.HistorianQueryResult>(response.Value);
+                var checkResult = JsonConvert.DeserializeObject<Ixvoto.Utilities.Utilities.HistorianQueryResult>(response.Value);
                 return new ExternalType.StatusMessage
                 {
                     status = checkResult.Status.ToString(),
@@ -184,7 +184,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Collections are fetched first, then checked one at a time; each CheckTags gets the
             // full timeout, so the total wait can reach the collection count times the timeout. An
             // empty list is returned unchanged.
-            var task = GetAllTagCollections(input);
+            var task = GetTagCollections(input);
             dynamic taskOutput = await task;
             // Runtime conversion from dynamic; it fails if GetAllTagCollections returns anything
             // other than a TagCollection array.

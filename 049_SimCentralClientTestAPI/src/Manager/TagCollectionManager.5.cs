@@ -8,6 +8,7 @@ using SimCentral.Scripting.Interface;
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
 {
@@ -77,7 +78,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
-            ApiOptions apiOptions = ((IHelper)this).Filter<ApiOptions>(input.apiOptions, ApiOptionsSupport.propertyNameMap);
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
 
             int timeout = (int)apiOptions.Timeout;
             object[] args = { simulationName, tagCollectionName };
@@ -114,7 +115,7 @@ namespace SimCentral.Client.Test.API.Manager
             string tagCollectionName = (string)input.tagCollectionName;
             // Timeout is the only option these methods read. It is passed to Execute as the limit
             // for the remote operation.
-            ApiOptions apiOptions = ((IHelper)this).Filter<ApiOptions>(input.apiOptions, ApiOptionsSupport.propertyNameMap);
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
 
             int timeout = (int)apiOptions.Timeout;
             object[] args = { simulationName, tagCollectionName };
@@ -149,13 +150,13 @@ namespace SimCentral.Client.Test.API.Manager
         {
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
-            ApiOptions apiOptions = ((IHelper)this).Filter<ApiOptions>(input.apiOptions, ApiOptionsSupport.propertyNameMap);
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
 
             int timeout = (int)apiOptions.Timeout;
             object[] args = { simulationName, tagCollectionName };
             // This goes through Helper.Execute, not HelperDirectAccess, and calls the remote
             // "ReadTags" operation. The "GetTags" name exists only on the scripting side.
-            Response response = await Helper.Execute("ITagCollectionManager", "ReadTags", args, timeout);
+            Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "ReadTags", args, clientDataAccess, timeout);
             if (response.State == StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
             {
                 HistorianQueryResult result = JsonConvert.DeserializeObject<HistorianQueryResult>(response.Value);

@@ -16,7 +16,7 @@ namespace SimCentral.Client.Test.API.Manager
 		/// apiOptions; the member names are bound at run time, so a misspelled or absent field only
 		/// fails when this runs.
 		/// </summary>
-		public async Task<object> SetTimeSpanToTagCollection(dynamic input)
+		public async Task<object> SetTimeSpan(dynamic input)
 		{
 			string simulationName = input.simulationName;
 			string tagCollectionName = input.tagCollectionName;
@@ -29,7 +29,7 @@ namespace SimCentral.Client.Test.API.Manager
 			// through.
 			if (StringUtilities.Contains(apiOptions.UseClientAccess, "SetTimeSpan", StringComparison.OrdinalIgnoreCase))
 			{
-				return await Waiter.ExecuteTask(() => SetTimeSpan_DirectAccess(simulationName, tagCollectionName, timeSpan), timeoutMs, null);
+				return await Waiter.ExecuteTask(() => SetTimeSpan_DirectAccess(input).Result, timeoutMs, null);
 			}
 			else
 			{

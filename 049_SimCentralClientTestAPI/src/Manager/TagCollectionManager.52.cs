@@ -26,9 +26,9 @@ namespace SimCentral.Client.Test.API.Manager
             {
                 // Input fields are copied to locals first so the delegate captures plain strings
                 // rather than the dynamic request.
-                Func<object> myfunc = () => UpdateModelVariableValue_DirectAccess(simulationName, tagCollectionName, modelVarParamNameAndValues);
+                Func<object> myfunc = () => UpdateModelVariableValue_DirectAccess(input).Result;
 
-                return await Waiter.ExecuteTask<object, int>(myfunc, timeout, null);
+                return await Waiter.ExecuteTask(myfunc, timeout, null);
 
             }
             else

@@ -88,7 +88,7 @@ namespace SimCentral.Client.Test.API.Manager
                     tagMappings[i] = new TagMapping()
                     {
                         tagMappingId = Convert.ToInt32(item["TagMappingId"], CultureInfo.InvariantCulture),
-                        status = ((Utilities.TagMappingStatus)Convert.ToInt32(item["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString(),
+                        status = ((Ixvoto.Utilities.Utilities.TagMappingStatus)Convert.ToInt32(item["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString(),
                         errorMessage = Convert.ToString(item["ErrorMessage"], CultureInfo.InvariantCulture),
                         tagName = Convert.ToString(item["TagFullName"], CultureInfo.InvariantCulture),
                         varName = Convert.ToString(item["VariablePrimaryKey"], CultureInfo.InvariantCulture),
@@ -131,7 +131,7 @@ namespace SimCentral.Client.Test.API.Manager
                 mapping.tagMappingId = Convert.ToInt32(row["TagMappingId"], CultureInfo.InvariantCulture);
                 // The integer is cast to the enum and named; a number with no matching member
                 // prints as its digits, e.g. 7 becomes "7".
-                mapping.status = ((Utilities.TagMappingStatus)Convert.ToInt32(row["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString();
+                mapping.status = ((Ixvoto.Utilities.Utilities.TagMappingStatus)Convert.ToInt32(row["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString();
                 mapping.errorMessage = Convert.ToString(row["ErrorMessage"], CultureInfo.InvariantCulture);
                 mapping.tagName = Convert.ToString(row["TagFullName"], CultureInfo.InvariantCulture);
                 mapping.varName = Convert.ToString(row["VariablePrimaryKey"], CultureInfo.InvariantCulture);
@@ -169,14 +169,14 @@ namespace SimCentral.Client.Test.API.Manager
             {
                 // load the collection
                 var list = JsonConvert.DeserializeObject<IList<Dictionary<string, object>>>(result.Value);
-                var tagMappingValues = new TagMappingValues[list.Count];
+                var tagMappingValues = new TagMapping[list.Count];
                 int i = 0;
                 foreach (var item in list)
                 {
-                    tagMappingValues[i] = new TagMappingValues()
+                    tagMappingValues[i] = new TagMapping()
                     {
                         tagMappingId = Convert.ToInt32(item["TagMappingId"], CultureInfo.InvariantCulture),
-                        quality = ((Utilities.TagMappingQuality)Convert.ToInt32(item["TagMappingQuality"], CultureInfo.InvariantCulture)).ToString(),
+                        quality = ((Ixvoto.Utilities.Utilities.Quality)Convert.ToInt32(item["TagMappingQuality"], CultureInfo.InvariantCulture)).ToString(),
                         tagName = Convert.ToString(item["TagFullName"], CultureInfo.InvariantCulture),
                         tagValue = Convert.ToString(item["TagValue"], CultureInfo.InvariantCulture),
                         varName = Convert.ToString(item["VariablePrimaryKey"], CultureInfo.InvariantCulture),

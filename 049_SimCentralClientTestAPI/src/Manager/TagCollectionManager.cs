@@ -10,6 +10,7 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Test.API.Manager;
 using SimCentral.Client.Utilities;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
 {

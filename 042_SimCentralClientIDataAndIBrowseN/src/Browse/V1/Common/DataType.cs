@@ -149,5 +149,12 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
         /// 65535 is the largest ushort, so it can never clash with a real type.
         /// </summary>
         TypeUnknown = 65535,
+
+        // The names the test API (049) reads values with: a parameter's value as it is stored, a
+        // variable's (input or output) as a double, flags and counters.
+        Parameter = TypeUnknown,
+        InputOutput = TypeDouble,
+        Bool = TypeBool,
+        Int = TypeInt64,
     }
 }
