@@ -221,7 +221,7 @@ namespace SimCentral.Client.Auto
 
             await env.SetupEnvironment(configJson[Server]);
 
-            await env.RedirectClientLog().ConfigureAwait(false);
+            await env.RedirectClientLog(null).ConfigureAwait(false);
 
             // Options are applied only after the environment is set up and the client log
             // redirected, so the log file and level chosen here take effect from this point on.

@@ -38,9 +38,8 @@ namespace SimCentralConnect
                 // empty and sends to the console.
                 jsonMap.TryGetValue("LogFile", out logToFile);
             }
-            // First try is the bare file name, resolved against the current directory by
-            // File.Exists.
-            var assemblyPath = AssemblyFilename;
+            // First try is the file beside the program.
+            var assemblyPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AssemblyFilename);
             var assembly = Load(assemblyPath);
             var baseFolderOverride = string.Empty;
             if (null == assembly)

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Configuration;
 using System.Configuration.Assemblies;
 using System.Diagnostics;
+using System.Reflection;
 
 
 
@@ -50,12 +51,21 @@ namespace SimCentral.Client.Test.API.Export
         public async Task<object> SetupEnvironment(object config)
         {
             var env = (IDictionary<string, object>)config;
+            // The loaded settings are read-only. The .NET Framework reads them from one collection,
+            // which is opened here; Mono builds the collection anew from its loaded configuration on
+            // each read, so there the settings go into that configuration.
+            var appSettings = ConfigurationManager.AppSettings;
+            typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(appSettings, false);
+            object configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            var loadedConfiguration = configSystem?.GetType().GetProperty("Configuration", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(configSystem) as Configuration;
 
             foreach (KeyValuePair<string, object> pair in env)
             {
                 // This writes to the in-memory app settings only. Existing keys are overwritten,
                 // other keys stay, and a null value throws on ToString.
-                ConfigurationManager.AppSettings[pair.Key] = pair.Value.ToString();
+                appSettings[pair.Key] = pair.Value.ToString();
+                loadedConfiguration?.AppSettings.Settings.Remove(pair.Key);
+                loadedConfiguration?.AppSettings.Settings.Add(pair.Key, pair.Value.ToString());
             }
 
             // The async method wraps a Task in its own Task, so callers receive the inner Task

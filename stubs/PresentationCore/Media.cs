@@ -1,0 +1,82 @@
+// Stand-in for WPF's PresentationCore (System.Windows.Media), not available under Mono: the colour,
+// brush and text-measuring types the client's data services use (preferences' colours, the width
+// of a flowsheet equation's text).
+using System.Globalization;
+
+namespace System.Windows
+{
+    public enum FlowDirection
+    {
+        LeftToRight,
+        RightToLeft,
+    }
+}
+
+namespace System.Windows.Media
+{
+    public struct Color
+    {
+        public byte A { get; set; }
+
+        public byte R { get; set; }
+
+        public byte G { get; set; }
+
+        public byte B { get; set; }
+
+        public static Color FromArgb(byte a, byte r, byte g, byte b)
+        {
+            return new Color { A = a, R = r, G = g, B = b };
+        }
+    }
+
+    public abstract class Brush
+    {
+    }
+
+    public sealed class SolidColorBrush : Brush
+    {
+        public SolidColorBrush(Color color)
+        {
+            Color = color;
+        }
+
+        public Color Color { get; }
+    }
+
+    public static class Brushes
+    {
+        public static SolidColorBrush Black { get; } = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
+    }
+
+    public class Typeface
+    {
+        public Typeface(string typefaceName)
+        {
+            FontFamilyName = typefaceName;
+        }
+
+        public string FontFamilyName { get; }
+    }
+
+    /// <summary>
+    /// Text in a font at a size. Without a renderer the width is estimated: an average character is
+    /// taken to be half as wide as the font is high.
+    /// </summary>
+    public class FormattedText
+    {
+        private const double AverageCharacterWidth = 0.5;
+
+        public FormattedText(string textToFormat, CultureInfo culture, FlowDirection flowDirection, Typeface typeface, double emSize, Brush foreground)
+        {
+            Text = textToFormat;
+            EmSize = emSize;
+        }
+
+        public string Text { get; }
+
+        public double EmSize { get; }
+
+        public double Width => Text.Length * EmSize * AverageCharacterWidth;
+    }
+}
