@@ -6,14 +6,13 @@ using Ixvoto.Utilities.Tasks;
 
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.DataModel.Scenario;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API
 {
     static class Waiter
     {
-        public static bool WaitForInprogress(Func<bool> condition, IClientDataAccess clientDataAccess, ISimulation simulation)
+        public static bool WaitForInprogress(Func<bool> condition, IClientDataAccess clientDataAccess, ISimulation simulation = null)
         {
             while (!condition())
             {
@@ -104,7 +103,7 @@ namespace SimCentral.Client.Test.API
             }
         }
 
-        public static void WaitForResult(IClientDataAccess clientDataAccess, ISimulation simulation, ApiOptions apiOptions = null)
+        public static void WaitForResult(IClientDataAccess clientDataAccess, ISimulation simulation = null, ApiOptions apiOptions = null)
         {
             bool hasPendingChanged()
             {

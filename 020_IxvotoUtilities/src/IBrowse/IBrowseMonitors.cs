@@ -47,6 +47,9 @@ namespace Ixvoto.Utilities.IBrowse
         OptimizationSetLockStatus,
         CaseStudyParameterEvaluationStatus,
         PhysicalPropRepositoryBanks,
-        MiniPropertyInspector
+        MiniPropertyInspector,
+
+        /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
+        Dynamic = SimulationChildren,
     }
 }

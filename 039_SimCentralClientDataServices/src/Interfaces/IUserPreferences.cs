@@ -20,5 +20,22 @@ namespace SimCentral.Client.DataServices.Interfaces
         double GlobalThresholdDisplayValue { get; set; }
 
         bool IsDataGridSetFocusDisabled { get; set; }
+
+        // What a snapshot takes in (the snapshot preferences the test API's snapshot manager sets).
+        bool IsSnapshotRealParameterValuesChecked { get; set; }
+
+        bool IsSnapshotLoadHistoryChecked { get; set; }
+
+        bool IsInvariantDataChecked { get; set; }
+
+        bool IsSnapshotVariableSpecificationStatusChecked { get; set; }
+
+        bool IsSnapshotVariableSpecifiedValuesChecked { get; set; }
+
+        bool IsSnapshotVariableCalculatedValuesChecked { get; set; }
+
+        bool IsSnapshotVariableStateValuesChecked { get; set; }
+
+        bool IsSnapshotExternalTagDataChecked { get; set; }
     }
 }

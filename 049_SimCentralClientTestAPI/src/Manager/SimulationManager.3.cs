@@ -1,21 +1,13 @@
-using EspaLibrary;
-using EspaLibrary.Api;
-using EspaLibrary.Common;
-using EspaLibrary.SimCentral;
-using NextGenServices.Common.IDataAccess;
 using Newtonsoft.Json.Linq;
-using SimCentral.Client.DataServices.Comparers;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataModel.Extensions.IDataExtensions;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.ScriptingInterface;
-using SimCentral.Client.Test.API.Manager.Converter;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager
 {

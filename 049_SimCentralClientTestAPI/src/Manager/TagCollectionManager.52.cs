@@ -8,10 +8,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// TagCollectionManager Class
     /// </summary>
-    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
-        [ExportTask, ExportHelp(ApiMethodTagCollectionHelp.UpdateModelVariableValueHelp)]
         public async Task<object> UpdateModelVariableValue(dynamic input)
         {
             string simulationName = (string)input.simulationName;
@@ -28,9 +26,9 @@ namespace SimCentral.Client.Test.API.Manager
             {
                 // Input fields are copied to locals first so the delegate captures plain strings
                 // rather than the dynamic request.
-                Func<object> myfunc = () => UpdateModelVariableValue_DirectAccess(simulationName, tagCollectionName, modelVarParamNameAndValues);
+                Func<object> myfunc = () => UpdateModelVariableValue_DirectAccess(input).Result;
 
-                return await Waiter.ExecuteTask<object, int>(myfunc, timeout, null);
+                return await Waiter.ExecuteTask(myfunc, timeout, null);
 
             }
             else
