@@ -22,13 +22,13 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public long zaldelinID;
-        public string ALIAS;
-        public int CASNO;
-        public string MOLFORMULA;
-        public double MW;
-        public double NMP;
-        public double NBP;
+        public long zaldelinID { get; set; }
+        public string ALIAS { get; set; }
+        public int CASNO { get; set; }
+        public string MOLFORMULA { get; set; }
+        public double MW { get; set; }
+        public double NMP { get; set; }
+        public double NBP { get; set; }
     }
 
     /// <summary>Critical properties of a pure component.</summary>
@@ -50,10 +50,10 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public double TC;
-        public double PC;
-        public double VC;
-        public double ZC;
+        public double TC { get; set; }
+        public double PC { get; set; }
+        public double VC { get; set; }
+        public double ZC { get; set; }
     }
 
     /// <summary>Molecular constants of a pure component.</summary>
@@ -75,10 +75,10 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public double RADIUS;
-        public double VDWV;
-        public double VDWA;
-        public double DIELECTRIC;
+        public double RADIUS { get; set; }
+        public double VDWV { get; set; }
+        public double VDWA { get; set; }
+        public double DIELECTRIC { get; set; }
     }
 
     /// <summary>Other fixed properties of a pure component.</summary>
@@ -105,33 +105,33 @@ namespace TDMAccess
             this.ZaldelinId = pureDat.ZaldelinId;
         }
 
-        public double ACENTRIC;
-        public double DIPOLE;
-        public double PARACHOR;
-        public double SOLUPARA;
-        public double AUTOIGNITION;
-        public double FLASHPOINT;
-        public double LOFLAMM;
-        public double HIFLAMM;
-        public double TTP;
-        public double PTP;
+        public double ACENTRIC { get; set; }
+        public double DIPOLE { get; set; }
+        public double PARACHOR { get; set; }
+        public double SOLUPARA { get; set; }
+        public double AUTOIGNITION { get; set; }
+        public double FLASHPOINT { get; set; }
+        public double LOFLAMM { get; set; }
+        public double HIFLAMM { get; set; }
+        public double TTP { get; set; }
+        public double PTP { get; set; }
     }
 
     /// <summary>Alpha-function data of a pure component, one column per equation of state.</summary>
     public class AlphaCompData : PureComponentData
     {
-        public long[] EOS;
-        public long[] FORM;
-        public double[,] COEFF;
-        public double[] DEVIATION;
+        public long[] EOS { get; set; }
+        public long[] FORM { get; set; }
+        public double[,] COEFF { get; set; }
+        public double[] DEVIATION { get; set; }
     }
 
     /// <summary>COSTALD liquid density data of a pure component.</summary>
     public class CostaldCompData : PureComponentData
     {
-        public double Tc;
-        public double ACENTRIC;
-        public double CHARVOL;
+        public double Tc { get; set; }
+        public double ACENTRIC { get; set; }
+        public double CHARVOL { get; set; }
     }
 
     /// <summary>
@@ -142,6 +142,58 @@ namespace TDMAccess
     {
         /// <summary>Size of the fixed-property array.</summary>
         public const int FIXED_PROP_COUNT = 100;
+
+        private readonly double[] values;
+
+        public AllPureCompData()
+        {
+            values = new double[FIXED_PROP_COUNT];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = -1.5e+35;
+        }
+
+        /// <summary>A component's properties over its fixed-property array.</summary>
+        public AllPureCompData(PureComponentData pureDat, double[] fixedData)
+        {
+            CompName = pureDat.CompName;
+            ZaldelinId = pureDat.ZaldelinId;
+            values = fixedData;
+        }
+
+        /// <summary>The fixed-property array the properties read and write.</summary>
+        public double[] FixedData()
+        {
+            return values;
+        }
+
+        public double MW { get { return values[(int)FixedCompData.FixedPropIndex.MW]; } set { values[(int)FixedCompData.FixedPropIndex.MW] = value; } }
+        public double NMP { get { return values[(int)FixedCompData.FixedPropIndex.NMP]; } set { values[(int)FixedCompData.FixedPropIndex.NMP] = value; } }
+        public double NBP { get { return values[(int)FixedCompData.FixedPropIndex.NBP]; } set { values[(int)FixedCompData.FixedPropIndex.NBP] = value; } }
+        public double SG60F { get { return values[(int)FixedCompData.FixedPropIndex.SG60F]; } set { values[(int)FixedCompData.FixedPropIndex.SG60F] = value; } }
+        public double MVOL25C { get { return values[(int)FixedCompData.FixedPropIndex.MVOL25C]; } set { values[(int)FixedCompData.FixedPropIndex.MVOL25C] = value; } }
+        public double TC { get { return values[(int)CriticalCompData.CritPropIndex.TC]; } set { values[(int)CriticalCompData.CritPropIndex.TC] = value; } }
+        public double PC { get { return values[(int)CriticalCompData.CritPropIndex.PC]; } set { values[(int)CriticalCompData.CritPropIndex.PC] = value; } }
+        public double VC { get { return values[(int)CriticalCompData.CritPropIndex.VC]; } set { values[(int)CriticalCompData.CritPropIndex.VC] = value; } }
+        public double ZC { get { return values[(int)CriticalCompData.CritPropIndex.ZC]; } set { values[(int)CriticalCompData.CritPropIndex.ZC] = value; } }
+        public double RADIUS { get { return values[(int)MolConstCompData.MolConstIndex.RADIUS]; } set { values[(int)MolConstCompData.MolConstIndex.RADIUS] = value; } }
+        public double VDWV { get { return values[(int)MolConstCompData.MolConstIndex.VDWV]; } set { values[(int)MolConstCompData.MolConstIndex.VDWV] = value; } }
+        public double VDWA { get { return values[(int)MolConstCompData.MolConstIndex.VDWA]; } set { values[(int)MolConstCompData.MolConstIndex.VDWA] = value; } }
+        public double DIELECTRIC { get { return values[(int)MolConstCompData.MolConstIndex.DIELECTRIC]; } set { values[(int)MolConstCompData.MolConstIndex.DIELECTRIC] = value; } }
+        public double GFORMATION { get { return values[(int)HeatFormnCompData.HeatFormnIndex.GFORMATION]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.GFORMATION] = value; } }
+        public double HFORMATION { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HFORMATION]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HFORMATION] = value; } }
+        public double HCOMBUST { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HCOMBUST]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HCOMBUST] = value; } }
+        public double HFUSIONNMP { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HFUSIONNMP] = value; } }
+        public double HVAPNBP { get { return values[(int)HeatFormnCompData.HeatFormnIndex.HVAPNBP]; } set { values[(int)HeatFormnCompData.HeatFormnIndex.HVAPNBP] = value; } }
+        public double ACENTRIC { get { return values[(int)OtherPropCompData.OtherPropIndex.ACENTRIC]; } set { values[(int)OtherPropCompData.OtherPropIndex.ACENTRIC] = value; } }
+        public double DIPOLE { get { return values[(int)OtherPropCompData.OtherPropIndex.DIPOLE]; } set { values[(int)OtherPropCompData.OtherPropIndex.DIPOLE] = value; } }
+        public double PARACHOR { get { return values[(int)e_fixedPropIndex.PARACHOR]; } set { values[(int)e_fixedPropIndex.PARACHOR] = value; } }
+        public double SOLUPARA { get { return values[(int)OtherPropCompData.OtherPropIndex.SOLUPARA]; } set { values[(int)OtherPropCompData.OtherPropIndex.SOLUPARA] = value; } }
+        public double AUTOIGNITION { get { return values[(int)OtherPropCompData.OtherPropIndex.AUTOIGNITION]; } set { values[(int)OtherPropCompData.OtherPropIndex.AUTOIGNITION] = value; } }
+        public double FLASHPOINT { get { return values[(int)OtherPropCompData.OtherPropIndex.FLASHPOINT]; } set { values[(int)OtherPropCompData.OtherPropIndex.FLASHPOINT] = value; } }
+        public double LOFLAMM { get { return values[(int)OtherPropCompData.OtherPropIndex.LOFLAMM]; } set { values[(int)OtherPropCompData.OtherPropIndex.LOFLAMM] = value; } }
+        public double HIFLAMM { get { return values[(int)OtherPropCompData.OtherPropIndex.HIFLAMM]; } set { values[(int)OtherPropCompData.OtherPropIndex.HIFLAMM] = value; } }
+        public double TTP { get { return values[(int)OtherPropCompData.OtherPropIndex.TTP]; } set { values[(int)OtherPropCompData.OtherPropIndex.TTP] = value; } }
+        public double PTP { get { return values[(int)OtherPropCompData.OtherPropIndex.PTP]; } set { values[(int)OtherPropCompData.OtherPropIndex.PTP] = value; } }
 
         public enum e_fixedPropIndex
         {

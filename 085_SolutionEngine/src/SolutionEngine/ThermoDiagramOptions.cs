@@ -2,14 +2,17 @@ using System;
 
 namespace SolutionEngine.SolutionEngine
 {
-    /// <summary>The basis of a thermo diagram's compositions and flows.</summary>
+    /// <summary>
+    /// The basis of a thermo diagram's compositions and flows. Mass comes first: the heat curve keeps
+    /// its flows with the composition basis's at index 0 (HeatCurves.ReportProperties).
+    /// </summary>
     public enum Basis
     {
         NotSet = -1,
+        Mass,
         Mole,
         Molar = Mole,
         Moles = Mole,
-        Mass,
     }
 
     /// <summary>What a BVLE diagram holds constant.</summary>
@@ -60,5 +63,24 @@ namespace SolutionEngine.SolutionEngine
         LLETieline = LLETielines,
         Both = Azeotropes | LLETielines,
         ResidualCurves = 4,
+    }
+
+    /// <summary>How many heat curves are drawn: one from the start to the end pressure, or several isobaric ones.</summary>
+    public enum CardinalityType
+    {
+        Single,
+        MultipleIsobaric,
+        Isobaric = MultipleIsobaric,
+    }
+
+    /// <summary>
+    /// How a heat curve's points are spaced: at equal temperature steps, or at equal enthalpy steps
+    /// between the enthalpies of the start and end temperature and pressure.
+    /// </summary>
+    public enum IntervalSpecificationType
+    {
+        EqualTemperature,
+        EqualEnthalpy,
+        ByTemperatureAndPressure = EqualEnthalpy,
     }
 }
