@@ -12,9 +12,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
-using SimCentral.Server.SimulationBuilding.Engineering.ReplaceableModel;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Modes;
 
 namespace NewCode
 {

@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
@@ -18,7 +17,6 @@ using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Engineering.Helpers;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 
 

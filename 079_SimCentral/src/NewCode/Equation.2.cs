@@ -7,7 +7,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Ixvoto.Math.ParseTreeVisitors;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.FunctionalUtilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;

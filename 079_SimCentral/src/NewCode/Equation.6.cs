@@ -8,7 +8,6 @@ using Ixvoto.Math.Parser;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Logging;
-using SimCentral.Server.Configuration;
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Interfaces;

@@ -1,7 +1,5 @@
-using Ixvoto.Math.Vectorized.Linq;
 using Ixvoto.RuleEngine;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Collections;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
 using Newtonsoft.Json;

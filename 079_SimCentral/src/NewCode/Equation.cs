@@ -7,8 +7,6 @@ using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Exceptions;
-using SimCentral.Server.Shared.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;

@@ -10,24 +10,13 @@ namespace NewCode
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
     using SimCentral.Server.LibraryManagement.Interfaces;
-    using SimCentral.Server.LibraryManagement.Interfaces.NodeLogic;
     using SimCentral.Server.Solver.Interfaces;
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
     using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
-    using SimCentral.Server.SimulationBuilding.Engineering.Records;
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using SimCentral.Server.SimulationBuilding.Interfaces.IOState;
-    using SimCentral.Server.LibraryManagement.Engineering.Models.NodeLogic;
-    using SimCentral.Server.SimulationBuilding.Engineering.Models.Blocks;
-    using SimCentral.Server.SimulationBuilding.Engineering.OptimizationBuilder;
-    using SimCentral.Server.LibraryManagement.Engineering.Simulations.Optimization;
-    using SimCentral.Server.SimulationBuilding.Engineering.SolverBuilder;
-    using SimCentral.Server.LibraryManagement.Engineering.Models.Blocks;
-    using SimCentral.Server.SimulationBuilding.Engineering.Models.NodeLogic;
-    using SimCentral.Server.LibraryManagement.ConfigurationStorage.FlatFile;
 
     #pragma warning disable 1591
 

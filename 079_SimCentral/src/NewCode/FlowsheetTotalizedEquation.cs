@@ -9,14 +9,11 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
-using SimCentral.Server.LibraryManagement.Engineering.Globals;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.EquationManager;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SolutionEngine;
-using SolutionEngine.MathExecutor;
 using static Ixvoto.Utilities.StringUtilities;
 using static NextGenServices.Contract.ISimSessionService.Messages.SimulationMode;
 

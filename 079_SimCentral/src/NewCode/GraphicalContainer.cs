@@ -5,14 +5,12 @@ using System.Linq;
 
 using NextGenServices.Contract.ISimSessionService.Messages;
 
-using Ixvoto.SimCentral.SimObject.ModelInstance;
 
 using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Interfaces;
 
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
-using SimCentral.Server.SimulationBuilding.Engineering.ModelInstances;
 
 using SimCentral.Server.SimulationBuilding.Interfaces;
 

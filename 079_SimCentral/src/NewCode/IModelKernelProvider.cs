@@ -1,6 +1,5 @@
 namespace NewCode
 {
-    using SimCentral.Server.SimulationBuilding.Engineering.Repository;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 

@@ -1,7 +1,6 @@
 namespace NewCode
 {
     using System.Collections.Generic;
-    using SimCentral.Server.SimulationBuilding.Engineering.Instantiators;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
 
     /// <summary>

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Shared.ExtensionMethods;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;

@@ -9,7 +9,6 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Memoization;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;

@@ -7,8 +7,6 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Containers;
-using SimCentral.Utilities.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;

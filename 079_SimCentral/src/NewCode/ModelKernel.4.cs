@@ -6,25 +6,14 @@ using NextGenServices.Contract.ISimSessionService;
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SimCentral.HistorianProvider.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Connections;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Repository.Interfaces.BusinessDigitalTwinRepository.Simulation;
-using SimCentral.Server.Repository.Interfaces.BusinessDigitalTwinRepository.Snapshot;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Attributes;
-using SimCentral.Server.SimulationBuilding.Constants;
-using SimCentral.Server.SimulationBuilding.Engineering.Configure;
-using SimCentral.Server.SimulationBuilding.Engineering.Routing;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Exceptions;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Models;
 using SimCentral.Server.SimulationBuilding.Operations;
-using SimCentral.Server.SimulationBuilding.SimulationEvents;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.SimCentralSynchronization;
 
 
 namespace NewCode {

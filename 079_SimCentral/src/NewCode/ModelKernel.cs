@@ -1,8 +1,5 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Newtonsoft.Json.Linq;
-using NoOpCode;
-using NoOpCode.Properties;
-using SimCentral.Server.Engineering.IGraphicalApp;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
@@ -19,10 +16,8 @@ using System.Xml;
 using System.Xml.Linq;
 using IExternalEquation = SimCentral.Server.ExternalEquation.Interfaces.IExternalEquation;
 using OutputVariable = SimCentral.Server.SimulationBuilding.Engineering.Variables.OutputVariable;
-using NoOpCode.EasyProfiler;
 using System.Text.RegularExpressions;
 using Ixvoto.Utilities;
-using Repository.Shared;
 
 namespace NewCode
 {

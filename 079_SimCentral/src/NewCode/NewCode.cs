@@ -4,16 +4,13 @@ using System.Linq;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Authoring;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Authoring;
 
 
 namespace NewCode
 {
-    using SimCentral.Server.SimulationBuilding.Serializer;
     using LmGraphicalContainer = SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer;
 
     public static class PortSvc

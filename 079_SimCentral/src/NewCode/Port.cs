@@ -23,7 +23,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Engineering.Warnings;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
 using System.Xml.Linq;

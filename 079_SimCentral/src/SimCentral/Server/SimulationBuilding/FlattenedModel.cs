@@ -12,7 +12,6 @@ namespace SimCentral.Server.SimulationBuilding
     using Ixvoto.Math;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Errors;
-    using Ixvoto.Utilities.StandardExtensionMethods;
     using Ixvoto.Utilities.Utilities;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;

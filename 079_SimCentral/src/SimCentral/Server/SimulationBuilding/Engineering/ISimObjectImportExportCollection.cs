@@ -4,7 +4,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
-    using SimCentral.Server.SimulationBuilding.Engineering.Repository;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 

@@ -1,5 +1,4 @@
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Telemetry;
 using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;

@@ -1,5 +1,4 @@
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,23 +5,18 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.EquationRepository.DataAccess;
-using SimCentral.Server.ExternalEquation.Interfaces.BlackBox;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.SimulationBuilding.Engineering.Logs;
 using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Data;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Shared.SimObject;
-using SimCentral.Server.SimulationBuilding.Managers.ServerAdapter;
 using SimCentral.Server.Solver.Interfaces;
 using SolutionEngine;
-using SimCentral.Server.SimulationBuilding.Interfaces.HelperInterfaces;
 using Ixvoto.RuleEngine;
 using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities;
@@ -29,9 +24,6 @@ using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.Saving;
 using NewCode;
 using SimCentral.Server.SimulationBuilding.Engineering.Model;
-using SimCentral.Server.SimulationBuilding.Engineering.Model.Port;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.ConnectionModel;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.ConnectionModel.Connection;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using SimCentral.Server.LibraryManagement;
-using SimCentral.Server.LibraryManagement.Elements;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using Ixvoto.Utilities.Utilities;

@@ -7,7 +7,6 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Logging;
-using SimCentral.Server.LibraryManagement.Interfaces.ScriptObjects.DataModel;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;

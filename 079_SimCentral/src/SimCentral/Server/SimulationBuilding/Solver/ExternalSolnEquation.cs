@@ -7,7 +7,6 @@ using Ixvoto.Utilities.Errors;
 using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Simulations;
 
 namespace SimCentral.Server.SimulationBuilding.Solver
 {

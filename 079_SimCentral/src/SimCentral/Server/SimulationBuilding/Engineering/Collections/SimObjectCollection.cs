@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
-using SimCentral.Server.LibraryManagement.Interfaces.FunctionTypes;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 

@@ -11,7 +11,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Exceptions;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
 
 #nullable enable
@@ -20,12 +19,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
 {
     using Ixvoto.Math.Graph;
     using Ixvoto.Utilities;
-    using Ixvoto.Utilities.Collections.Generic;
 
     using SimCentral.Server.SimulationBuilding.Engineering.Parser;
     using SimCentral.Server.SimulationBuilding.Engineering.Variables;
     using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
-    using SimCentral.Server.SimulationBuilding.Interfaces.Connections;
 
     /// <summary>
     /// Connection.

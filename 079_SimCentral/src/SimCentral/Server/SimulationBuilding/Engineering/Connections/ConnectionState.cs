@@ -4,7 +4,6 @@ using Ixvoto.Utilities.Logging;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Extentions;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
 using System;

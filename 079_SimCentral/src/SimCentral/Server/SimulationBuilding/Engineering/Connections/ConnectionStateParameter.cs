@@ -2,12 +2,10 @@ using SimCentral.Server.Shared;
 using System;
 using System.Linq;
 using SimCentral.Server.SimulationBuilding.Engineering.Collections;
-using SimCentral.Server.SimulationBuilding.Engineering.Units;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SolutionEngine;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Execution;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
 {

@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using Ixvoto.Utilities.Logging;
 
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Extensions;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Engineering.Diagnostics;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;

@@ -8,7 +8,6 @@ using System.Globalization;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.CopyPaste
 {
-    using CopyCommon;
 
     using NewCode;
 

@@ -6,7 +6,6 @@ using Ixvoto.Utilities.Errors;
 using NewCode;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.ThermoPackages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.Solver.Interfaces;

@@ -18,7 +18,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Resources;
 
-using SimCentral.Server.LibraryManagement.Interfaces.Engineering.Visitors;
 using SimCentral.Server.Shared;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations

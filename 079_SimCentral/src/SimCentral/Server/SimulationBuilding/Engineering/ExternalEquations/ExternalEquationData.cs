@@ -1,6 +1,5 @@
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Extra;
 using System.Diagnostics.CodeAnalysis;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations

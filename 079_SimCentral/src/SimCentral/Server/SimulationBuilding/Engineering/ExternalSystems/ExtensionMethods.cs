@@ -1,12 +1,10 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
-using NextGenServices.BaseTypes.Search;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Extra;
 using System;
 using System.Collections;
 using System.Collections.Generic;

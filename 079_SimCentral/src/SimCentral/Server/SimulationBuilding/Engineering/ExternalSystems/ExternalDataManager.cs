@@ -7,7 +7,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
     using System.IO;
     using System.Linq;
 
-    using CsvHelper;
 
     using global::Ixvoto.Utilities;
     using global::Ixvoto.Utilities.DependencyContainer;

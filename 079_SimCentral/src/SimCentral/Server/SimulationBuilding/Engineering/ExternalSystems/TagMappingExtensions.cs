@@ -1,6 +1,5 @@
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Extra;
 using System.Globalization;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems

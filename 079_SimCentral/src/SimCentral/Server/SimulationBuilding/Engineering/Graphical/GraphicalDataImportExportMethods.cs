@@ -12,17 +12,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     using Ixvoto.Utilities.Utilities;
     using LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;
-    using SimCentral.Server.SimulationBuilding.Engineering.Attributes;
     using SimCentral.Server.SimulationBuilding.Engineering.Equations;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
     using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-    using SimCentral.Server.SimulationBuilding.Engineering.Plots;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder;
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Engineering.Variables;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using SolutionMethods.Managers.SolutionVariables;
     using static SimCentral.Server.SimulationBuilding.Engineering.Simulations.EngSimulationState;
 
     public static class GraphicalDataImportExportMethods

@@ -10,7 +10,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using Ixvoto.Utilities;
-using SimCentral.Server.Common;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 {

@@ -1,5 +1,4 @@
 using NewCode;
-using NewCode.Simulation;
 using System.Linq;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities.Logging;

@@ -10,19 +10,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Ixvoto.Math.Graph;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
-    using NextGenRepository.IO;
     using SimCentral.Server.Shared;
     using SimCentral.Server.Solver.Interfaces;
     using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-    using SimCentral.Server.SimulationBuilding.Engineering.Conversions;
     using SimCentral.Server.SimulationBuilding.Engineering.Equations;
     using SimCentral.Server.SimulationBuilding.Engineering.Errors;
     using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-    using SimCentral.Server.SimulationBuilding.Engineering.LegacyDTO;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-    using SimCentral.Server.SimulationBuilding.Engineering.Solver;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using Utilities.Extensions;
 
     public abstract partial class ModelBase : GraphicalContainer, IErrorReport, IIntModelBase, IModelBase, IModelInstance, ISimObject, IDataExtension, IGraphicalContainer, IModelType
     {

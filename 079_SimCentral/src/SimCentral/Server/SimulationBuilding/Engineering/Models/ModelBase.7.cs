@@ -12,26 +12,18 @@ using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.LibraryManagement;
-using SimCentral.Server.LibraryManagement.Engineering.Equipment;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Collections;
-using SimCentral.Server.SimulationBuilding.Engineering.Equation;
-using SimCentral.Server.SimulationBuilding.Engineering.Equation.ExternalEquationType;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Engineering.Logic;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Engineering.Solver;
-using SimCentral.Server.SimulationBuilding.Engineering.Streams;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Equipment.EquipmentInitialization;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
-using SimCentral.Server.SimulationBuilding.Engineering.Materials;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
 

@@ -1,10 +1,5 @@
 #region Using directives
 
-using SimCentral.Server.AppLogger.Checkpoint;
-using SimCentral.Server.SimulationBuilding.Engineering.Annotations;
-using SimCentral.Server.SimulationBuilding.Engineering.Calibrations;
-using SimCentral.Server.SimulationBuilding.Engineering.Procedures;
-using SimCentral.Server.SimulationBuilding.Engineering.Documentation;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,44 +8,30 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
-using SimCentral.Server.SimulationBuilding.Engineering.Ports;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using Ixvoto.Math;
-using Ixvoto.Math.Collections;
 using Ixvoto.Math.Graph;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
-using SimCentral.Server.LibraryManagement.Engineering.Ports;
 using SimCentral.Server.LibraryManagement.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Ixvoto.Math.ExceptionHandling;
-using Ixvoto.Math.Numerics;
 using Ixvoto.Utilities.Logging;
-using Ixvoto.Utilities.SerializationObjects;
 using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using Ixvoto.Time.Expressions;
 using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering;
 using LmModelBase = SimCentral.Server.LibraryManagement.Engineering.Models.LmModelBase;
 using SimControls = SimCentral.Server.LibraryManagement.Engineering.SimControls;
 using System.Xml.Linq;
-using Ixvoto.Utilities.SerializationObjects.Xml.ReadOnly;
 using SimCentral.Server.SimulationBuilding.Resources;
 using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Engineering.CustomMessages;
-using SimCentral.Server.SimulationBuilding.Engineering.CustomMessages;
-using SimCentral.Server.SimulationBuilding.Engineering.IoDevices;
-using SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalComponents;
-using SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalComponents.PropertyGridEditors;
-using SimCentral.Server.SolverInterfaces;
 using NPOI.SS.Formula;
-using SimCentral.Server.IConfig.NuGet.Interfaces;
 #endregion
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models

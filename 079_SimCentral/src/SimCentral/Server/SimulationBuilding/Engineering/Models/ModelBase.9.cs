@@ -6,12 +6,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using System.Linq;
     using System.Text;
     using Graphical;
-    using Ixvoto.Exceptions;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Utilities;
     using LibraryManagement.Engineering.Models;
     using LibraryManagement.Interfaces;
-    using Repository.Interfaces.ModelManagement.Modules.Models;
     using SimCentral.Server.LibraryManagement;
     using Shared;
     using SimulationBuilding.Interfaces;

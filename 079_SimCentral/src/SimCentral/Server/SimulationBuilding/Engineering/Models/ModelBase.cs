@@ -3,13 +3,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Ixvoto.RuleEngine;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
-    using Ixvoto.Utilities.Extensions;
     using MoreLinq;
     using SimCentral.Server.HistorianProvider.Interfaces;
     using SimCentral.Server.LibraryManagement.Engineering.Curves;
     using SimCentral.Server.LibraryManagement.Engineering.Fluids;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
-    using SimCentral.Server.LibraryManagement.Exceptions;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Repository.Interfaces;
     using SimCentral.Server.Shared;

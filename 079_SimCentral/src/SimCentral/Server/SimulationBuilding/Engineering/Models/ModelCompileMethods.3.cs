@@ -5,21 +5,12 @@ using System.Linq;
 
 using Ixvoto.Math;
 using Ixvoto.Utilities;
-using SimCentral.Server.ExternalEquation.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Connectors;
 using SimCentral.Server.LibraryManagement.Engineering.Curves;
-using SimCentral.Server.LibraryManagement.Engineering.DataStore;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
-using SimCentral.Server.LibraryManagement.Engineering.Lookups;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Structure;
-using SimCentral.Server.LibraryManagement.Engineering.Users;
-using SimCentral.Server.LibraryManagement.Mapping.Csv;
 using SimCentral.Server.SimulationBuilding.Engineering.Collections;
-using SimCentral.Server.SimulationBuilding.Engineering.Curves;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
-using SimCentral.Server.SimulationBuilding.Engineering.QueryResults;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
@@ -28,26 +19,12 @@ using SolutionEngine;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-using SimCentral.Server.SimulationBuilding.Engineering.HistorianInterface;
-using SimCentral.Server.SimulationBuilding.Engineering.SolverInterface;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.Primitives;
-using SimCentral.Server.SimulationBuilding.Engineering.StandardImplementation.Events;
-using SimCentral.Server.SimulationBuilding.Engineering.StandardImplementation.Utilities;
-using SimCentral.Server.SimulationBuilding.Engineering.StandardImplementation.Visitors;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
-using SimCentral.Server.SimulationBuilding.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 
-using SimCentral.Server.LibraryManagement.Engineering.Expressions.Tokens;
-using SimCentral.Server.SimulationBuilding.Engineering.Expressions.Visitors;
-using SimCentral.Server.SimulationBuilding.Engineering.StandardImplementation.Expressions.Visitors;
-using SimCentral.Server.LibraryManagement.Engineering.Expressions.Tokens.FunctionTokens;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 using SimCentral.Server.LibraryManagement.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Engineering.Utilities.ExpressionParsers;
-using SimCentral.Server.SimulationBuilding.Engineering.QueryResults.TreeStructureQueryResults;
-using SimCentral.Server.LibraryManagement.Engineering.Strategies;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -10,7 +10,6 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Conditions;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.Optimizers;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering;
 

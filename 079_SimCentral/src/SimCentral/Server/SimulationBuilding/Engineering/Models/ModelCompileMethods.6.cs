@@ -4,30 +4,23 @@ using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Shapes;
 using SimCentral.Server.LibraryManagement.Engineering.Variables;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Engineering.Compile;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.GraphicUnitOperations;
-using SimCentral.Server.SimulationBuilding.Engineering.Shapes;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Simulations.Mode;
 using SimCentral.Server.SimulationBuilding.Solver;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using SimCentral.Server.SimulationBuilding.Simulations.ExecutionWork;
-using SimCentral.Server.SimulationBuilding.Simulations.Timing;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -10,7 +10,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Equations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.LibraryManagement.Engineering.Graphical;
-    using SimCentral.Server.LibraryManagement.Engineering.GraphicalObjects;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using LibraryManagement.Engineering.Equations;
     using LibraryManagement.Engineering.Fluids;

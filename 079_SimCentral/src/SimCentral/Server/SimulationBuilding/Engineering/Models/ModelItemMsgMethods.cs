@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.Shared.Constants;
 using SimCentral.Server.SimulationBuilding.Engineering.Exceptions;
-using SimCentral.Server.SimulationBuilding.Engineering.Extensions;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.Repository;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;

@@ -9,7 +9,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
-using SimCentral.Server.SimulationBuilding.Interfaces.Parameters;
 using static SimCentral.Server.SimulationBuilding.Renders.ModelUpdateMethods;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models;

@@ -1,6 +1,5 @@
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Parameters;
 using System.Globalization;
 using System.Linq;
 using static SimCentral.Server.SimulationBuilding.Interfaces.ModelPropertyIDs;

@@ -12,7 +12,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Ixvoto.Utilities.Utilities.Extensions;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Parameters;
-    using Repositories.ScenarioRepositories;
     using Scenarios;
     using Shared;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
@@ -26,7 +25,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimObject = Shared.SimObject;
     using System.Collections.Concurrent;
 
-    using Datasheets;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using System.Diagnostics.CodeAnalysis;
     using SimCentral.Server.SimulationBuilding.Operations;

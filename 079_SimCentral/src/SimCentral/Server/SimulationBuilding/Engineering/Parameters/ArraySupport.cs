@@ -1,7 +1,6 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 {
     using Ixvoto.Utilities.Logging;
-    using Ixvoto.Utilities.Support;
     using SimCentral.Server.LibraryManagement.Engineering.Fluids;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Ixvoto.Math.Graph;
-using Ixvoto.Math.Integrator;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using JetBrains.Annotations;

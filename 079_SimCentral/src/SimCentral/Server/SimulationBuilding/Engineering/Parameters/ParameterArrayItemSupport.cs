@@ -1,13 +1,9 @@
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
-using SimCentral.Server.LibraryManagement.Engineering.ValueContainers;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.LibraryManagement.Tracking;
-using SimCentral.Server.LibraryManagement.Visitors;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.ValueContainers;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;

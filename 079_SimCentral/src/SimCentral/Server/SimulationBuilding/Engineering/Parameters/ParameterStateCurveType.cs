@@ -11,7 +11,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 	using SimCentral.Server.LibraryManagement.Shared;
 	using Entities = SimCentral.Server.LibraryManagement.Engineering.Parameters;
 	using ILibraryManagementParameterState = SimCentral.Server.LibraryManagement.Interfaces.ILmParameterState;
-	using SimCentral.Server.LibraryManagement.Interfaces.Objects;
 	using SimCentral.Server.Solver.Interfaces;
 
 	/// <summary>

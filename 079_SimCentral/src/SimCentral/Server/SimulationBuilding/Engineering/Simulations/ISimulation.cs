@@ -22,7 +22,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.SimulationBuilding.UndoEngine;
 using SolutionEngine.SolutionEngine;
 using NewCode;
 

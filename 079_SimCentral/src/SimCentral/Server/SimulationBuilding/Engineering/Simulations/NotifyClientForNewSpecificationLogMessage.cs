@@ -1,5 +1,4 @@
 using System;
-using SimCentral.Server.Solver.Interfaces.General;
 
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations

@@ -8,7 +8,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Threading.Tasks;
-    using Evaluators;
     using global::SimCentral.Logging.Interfaces;
     using global::SimCentral.Server.Configuration.NuGet.Interfaces;
     using global::SimCentral.Server.ExternalEquation.Interfaces;
@@ -31,14 +30,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using Ixvoto.RuleEngine.Rules;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
-    using Ixvoto.Utilities.Parsing;
     using Ixvoto.Utilities.Saving;
     using JetBrains.Annotations;
     using Models;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Newtonsoft.Json;
     using Parameters;
-    using Replay;
     using Snapshots;
     using SolutionEngine;
     using Visitors;

@@ -11,7 +11,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
-    using Ixvoto.Utilities.Extensions;
     using Ixvoto.Utilities.Logging;
 
     /// <summary>

@@ -8,9 +8,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using System.Threading;
     using System.Threading.Tasks;
 
-    using Extensions.MathUtility;
     using Historian;
-    using Historian.Storage.SqLite;
     using Ramp;
     using Scenarios;
     using Solver.Interfaces;
@@ -20,7 +18,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using IConfig.NuGet.ASB.Entities.V1.Data;
 
     using Interfaces;
-    using Interfaces.DataExchange;
 
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
@@ -28,13 +25,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
     using JetBrains.Annotations;
 
-    using LibraryManagement.Enumerations;
 
     using NextGenServices.Contract.ISimSessionService.Messages;
 
     using NewCode;
 
-    using SimCentral.ExternalInterfaces.DataExchange;
 
     using Repository.Interfaces;
 

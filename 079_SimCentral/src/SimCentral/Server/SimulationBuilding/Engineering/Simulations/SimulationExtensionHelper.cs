@@ -4,7 +4,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.Shared;
 
-    using Ixvoto.Utilities.Extensions;
 
     public static class SimulationExtensionHelper
     {

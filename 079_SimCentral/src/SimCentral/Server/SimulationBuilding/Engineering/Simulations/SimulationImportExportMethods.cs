@@ -17,7 +17,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using Ixvoto.Utilities.Tasks;
     using Ixvoto.Utilities.Utilities;
     using Interfaces;
-    using Interfaces.Constants;
     using LibraryManagement.Engineering;
     using ExternalSystems = Engineering.ExternalSystems;
     using Engineering.Historian;

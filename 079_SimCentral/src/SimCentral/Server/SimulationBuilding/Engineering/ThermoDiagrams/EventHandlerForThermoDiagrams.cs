@@ -9,7 +9,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     using SimCentral.Server.LibraryManagement.Engineering.Models;
 
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using SimCentral.Server.SimulationBuilding.NewCode;
 
     /// <summary>
     /// This <see cref="IModelEventHandler"/> keeps the thermo diagrams of the

@@ -12,8 +12,6 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimSci.SimCentral.Interfaces;
 using SolutionEngine;
 using SolutionEngine.Factory;
-using SolutionEngine.Interfaces;
-using SolutionEngine.Interfaces.Curve;
 using SolutionEngine.SolutionEngine;
 using System;
 using System.Collections.Generic;

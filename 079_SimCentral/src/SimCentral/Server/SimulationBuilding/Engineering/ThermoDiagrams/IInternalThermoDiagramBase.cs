@@ -7,10 +7,8 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Shared.Plot2D;
-using SimCentral.Server.SimCalculator.Operations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.ParameterSets;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using static SimCentral.Server.LibraryManagement.Engineering.Models.VariableTypeNames;
 

@@ -1,7 +1,6 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
     using Ixvoto.Utilities;
-    using Ixvoto.Utilities.Extensions;
     using Ixvoto.Utilities.Logging;
     using Ixvoto.Utilities.Resources;
     using NewCode;

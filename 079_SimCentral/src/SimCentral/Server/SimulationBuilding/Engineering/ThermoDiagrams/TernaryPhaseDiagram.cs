@@ -1,14 +1,11 @@
 using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Dto;
 using SimCentral.Server.Shared.Plot2D;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.FluidProperties;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.TernaryDiagrams;
-using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.TernaryDiagrams.CanvasRendering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimSci.SimCentral.Interfaces;
 using SolutionEngine;

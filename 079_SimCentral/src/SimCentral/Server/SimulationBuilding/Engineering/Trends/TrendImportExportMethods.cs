@@ -15,7 +15,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.DataImportExport;
 using NewCode;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {

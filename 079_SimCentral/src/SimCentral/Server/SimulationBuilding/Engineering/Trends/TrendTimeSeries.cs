@@ -13,7 +13,6 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Shared;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
     /// <summary>

@@ -1,7 +1,6 @@
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Engineering.Analysis;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Variables {

@@ -10,7 +10,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 	using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 	using SimCentral.Server.SimulationBuilding.Interfaces;
 	using SimCentral.Server.Shared;
-	using SimCentral.Server.Shared.LibraryManagement;
 	using SimCentral.Server.Solver.Interfaces;
 
 	public static class VariableLoadMethods

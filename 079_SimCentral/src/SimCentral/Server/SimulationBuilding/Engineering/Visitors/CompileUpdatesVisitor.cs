@@ -1,31 +1,22 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SharedItems;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixvoto.Infrastructure;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Base;
 using SimCentral.Server.SimulationBuilding.Engineering.Collections;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
-using SimCentral.Server.SimulationBuilding.Engineering.Extensions;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Engineering.Databinding.Resetting;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-using SimCentral.Server.SimulationBuilding.Engineering.Bookmarks;
-using SimCentral.Server.SimulationBuilding.Engineering.Constraints;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.Databinding.Resetting;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using LmEquation = SimCentral.Server.LibraryManagement.Engineering.Equations.LmEquation;
 using EquationTemplate = SimCentral.Server.LibraryManagement.Engineering.Equations.EquationTemplate;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Constraints;
 
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors

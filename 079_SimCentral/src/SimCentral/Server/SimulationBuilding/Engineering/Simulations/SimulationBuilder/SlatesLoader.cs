@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
-using SimCentral.Server.SimulationBuilding.Interfaces.Engineering.Tables;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {

@@ -14,17 +14,10 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.Solver.Interfaces.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.HistorizationBlocks;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.UnitModel;
-using SimCentral.Server.SimulationBuilding.Engineering.Objects;
-using SimCentral.Server.SimulationBuilding.Engineering.PropertyPackages;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
-using SimCentral.Server.SimulationBuilding.Engineering.Units;
-using SimCentral.Server.SimulationBuilding.Engineering.VarSets;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 
