@@ -12,6 +12,13 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// Tells whether one curve is solved or an isobaric set of curves.
         /// </summary>
         Single,
-        MultipleIsobaric
+        MultipleIsobaric,
+
+        /// <summary>One curve at the given temperatures (the heat curve's name for Single).</summary>
+        Temperature = Single,
+
+        /// <summary>A set of isobaric curves (the heat curve's names for MultipleIsobaric).</summary>
+        Isobaric = MultipleIsobaric,
+        Pressure = MultipleIsobaric
     }
 }

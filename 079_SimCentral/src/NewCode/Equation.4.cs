@@ -16,6 +16,7 @@ namespace NewCode
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.Solver.Interfaces;
     using LibraryManagement = SimCentral.Server.LibraryManagement;
+    using Ixvoto.WWTG.Objects;
 
     /// <summary>
     /// Engineering equations that are built from library templates.

@@ -13,6 +13,7 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using System.Globalization;
+using Ixvoto.WWTG.Objects;
 
 namespace NewCode
 {

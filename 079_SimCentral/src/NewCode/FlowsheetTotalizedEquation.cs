@@ -16,6 +16,7 @@ using SimCentral.Server.Solver.Interfaces;
 using SolutionEngine;
 using static Ixvoto.Utilities.StringUtilities;
 using static NextGenServices.Contract.ISimSessionService.Messages.SimulationMode;
+using Ixvoto.WWTG.Objects;
 
 namespace NewCode
 {

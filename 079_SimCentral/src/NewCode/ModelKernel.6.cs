@@ -22,7 +22,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
+using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 using Ixvoto.Utilities.DependencyContainer;
 using NewCode.Parameters;
 

@@ -42,6 +42,7 @@ using PortDirection = Ixvoto.RuleEngine.PortDirection;
 using PropagationReason = SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport.PropagationReason;
 using StringUtilities = Ixvoto.Utilities.StringUtilities;
 using Unit = Ixvoto.Types.Unit;
+using Ixvoto.Utilities.DependencyContainer;
 
 namespace NewCode
 {

@@ -9,6 +9,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 
 using Ixvoto.Math;
 using Ixvoto.Math.ParseTreeVisitors;
+using Ixvoto.WWTG.Objects;
 
 namespace NewCode
 {

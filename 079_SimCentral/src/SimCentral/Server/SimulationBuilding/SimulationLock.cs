@@ -1,4 +1,4 @@
-using Ixvoto.Utilities.Tasks.TimedLock;
+using static Ixvoto.Utilities.Tasks.TimedLock;
 using Ixvoto.Utilities.Logging;
 using System;
 using System.Threading;

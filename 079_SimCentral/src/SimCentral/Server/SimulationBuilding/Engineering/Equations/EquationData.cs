@@ -16,6 +16,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
     using SimCentral.Server.Solver.Interfaces;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SolutionEngine.Factory;
+    using Ixvoto.WWTG.Objects;
 
     /// <summary>
     /// Defines the <see cref="EquationData" />

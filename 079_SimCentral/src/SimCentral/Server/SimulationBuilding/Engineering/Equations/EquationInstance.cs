@@ -28,6 +28,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Shared;
 using SolutionEngine.Factory;
 using EquationTemplate = SimCentral.Server.LibraryManagement.Engineering.Equations.EquationTemplate;
+using Ixvoto.WWTG.Objects;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
 {

@@ -8,6 +8,7 @@ using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using Ixvoto.WWTG.Objects;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
 {

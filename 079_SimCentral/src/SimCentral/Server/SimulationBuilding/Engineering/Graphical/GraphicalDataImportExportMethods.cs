@@ -8,7 +8,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     using System.Xml.Linq;
     using System.Xml.XPath;
     using Ixvoto.Utilities;
-    using Ixvoto.Utilities.Constants;
+    using static Ixvoto.Utilities.Constants;
     using Ixvoto.Utilities.Utilities;
     using LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;

@@ -9,7 +9,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Graphical;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Utilities;
-    using Ixvoto.Utilities.Utilities.Extensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Parameters;
     using Scenarios;

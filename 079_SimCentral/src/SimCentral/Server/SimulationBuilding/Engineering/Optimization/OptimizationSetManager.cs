@@ -13,6 +13,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.Resources;
+using SimCentral.Server.Shared;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization
 {

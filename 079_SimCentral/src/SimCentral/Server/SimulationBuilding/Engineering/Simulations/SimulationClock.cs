@@ -9,7 +9,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Tasks;
-using Ixvoto.Utilities.Logging.Stopwatches;
+using static Ixvoto.Utilities.Logging.Stopwatches;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 {

@@ -39,7 +39,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// Default constant specification for binary diagram.
         /// </summary>
-        public const SolutionEngine.CalculateAtConstant CalculateAtConstant = SolutionEngine.CalculateAtConstant.Pressure;
+        public const SolutionEngine.SolutionEngine.CalculateAtConstant CalculateAtConstant = SolutionEngine.SolutionEngine.CalculateAtConstant.Pressure;
 
         /// <summary>
         /// The name of the thermo diagram log
@@ -109,7 +109,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// The Default Basis for the constructor.
         /// </summary>
-        public const SolutionEngine.Basis DefaultBasis = SolutionEngine.Basis.Molar;
+        public const SolutionEngine.SolutionEngine.Basis DefaultBasis = SolutionEngine.SolutionEngine.Basis.Molar;
 
         #endregion
 
@@ -142,12 +142,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// To choose the types of result to generate.
         /// </summary>
-        private SolutionEngine.ReportOptions reportOptions;
+        private SolutionEngine.SolutionEngine.ReportOptions reportOptions;
 
         /// <summary>
         /// Whether the BVLE is calculated at a constant temperature or pressure.
         /// </summary>
-        private SolutionEngine.CalculateAtConstant calculateAt;
+        private SolutionEngine.SolutionEngine.CalculateAtConstant calculateAt;
 
         /// <summary>
         /// IsVLLE
@@ -186,7 +186,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
             // This assignment goes through the property, which increments Revision only if
             // Complete differs from the field's default.
-            ReportOption = SolutionEngine.ReportOptions.Complete;
+            ReportOption = SolutionEngine.SolutionEngine.ReportOptions.Complete;
         }
 
         #region IThermoDiagram implementation
@@ -276,7 +276,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// Gets or sets the composition basis
         /// </summary>
-        public override SolutionEngine.Basis CompositionBasis
+        public override SolutionEngine.SolutionEngine.Basis CompositionBasis
         {
             get => compositionBasis;
             set
@@ -355,7 +355,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// Gets or sets the CALCULATE_AT constant
         /// </summary>
         /// <returns>the calculate at constant</returns>
-        public SolutionEngine.CalculateAtConstant CalculateAt
+        public SolutionEngine.SolutionEngine.CalculateAtConstant CalculateAt
         {
             get => calculateAt;
             set
@@ -406,7 +406,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             {
                 // Input is accepted only when a fluid type is set and the diagram is fixed at
                 // temperature. Anything else is dropped without a Revision change.
-                if (FluidType != null && CalculateAt == SolutionEngine.CalculateAtConstant.Temperature)
+                if (FluidType != null && CalculateAt == SolutionEngine.SolutionEngine.CalculateAtConstant.Temperature)
                 {
                     constantTemperature = value;
                     TemperatureIsSetByUser = true;
@@ -458,7 +458,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             {
                 // Input is accepted only when a fluid type is set and the diagram is fixed at
                 // pressure. Anything else is dropped without a Revision change.
-                if ((FluidType != null) && (CalculateAt == SolutionEngine.CalculateAtConstant.Pressure))
+                if ((FluidType != null) && (CalculateAt == SolutionEngine.SolutionEngine.CalculateAtConstant.Pressure))
                 {
                     constantPressure = value;
                     PressureIsSetByUser = true;
@@ -479,7 +479,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// Gets or sets the report option
         /// </summary>
         /// <returns>the report option</returns>
-        public SolutionEngine.ReportOptions ReportOption
+        public SolutionEngine.SolutionEngine.ReportOptions ReportOption
         {
             get => reportOptions;
             set
@@ -612,7 +612,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 // Only the value for the active constant is written. ConstantPressure or
                 // ConstantTemperature falls back to the fluid type's own parameter when the user
                 // has not entered one.
-                diagramSpecification.Add(CalculateAt.Equals(SolutionEngine.CalculateAtConstant.Pressure) ? new XElement(FixedSpecValue, ConstantPressure) : new XElement(FixedSpecValue, ConstantTemperature));
+                diagramSpecification.Add(CalculateAt.Equals(SolutionEngine.SolutionEngine.CalculateAtConstant.Pressure) ? new XElement(FixedSpecValue, ConstantPressure) : new XElement(FixedSpecValue, ConstantTemperature));
                 if (fluidTypeMethodDisplayItemDictionary["Phases"].TextValue == "Vapor/Liquid1/Liquid2 (VLLE)")
                 {
                     diagramSpecification.Add(new XElement(PhaseXml, "VLLE"));
@@ -754,12 +754,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             // fluid's Activity equilibrium item is enabled.
             if (FluidType.EquilibriumMethodDisplayItemDictionary.TryGetSimObject("Activity", out IFluidDisplayItem activity))
             {
-                justCalcTemp = CalculateAt == SolutionEngine.CalculateAtConstant.Temperature && activity.Visibility == FluidDisplayItemConditionVisibilityType.Enabled;
+                justCalcTemp = CalculateAt == SolutionEngine.SolutionEngine.CalculateAtConstant.Temperature && activity.Visibility == FluidDisplayItemConditionVisibilityType.Enabled;
             }
 
             var xx = MassCompTitles(comp1, out string xLiquidTitle, out string xVaporTitle);
 
-            if (CalculateAt == SolutionEngine.CalculateAtConstant.Temperature)
+            if (CalculateAt == SolutionEngine.SolutionEngine.CalculateAtConstant.Temperature)
             {
                 plotTitle = "P-x-y";
                 xTitle = "Pressure";
@@ -911,12 +911,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
             if (FluidType.EquilibriumMethodDisplayItemDictionary.TryGetSimObject("Activity", out IFluidDisplayItem activity))
             {
-                justCalcTemp = CalculateAt == SolutionEngine.CalculateAtConstant.Temperature && activity.Visibility == FluidDisplayItemConditionVisibilityType.Enabled;
+                justCalcTemp = CalculateAt == SolutionEngine.SolutionEngine.CalculateAtConstant.Temperature && activity.Visibility == FluidDisplayItemConditionVisibilityType.Enabled;
             }
 
             var xx = MassCompTitles(comp1, out string xLiquidTitle, out string xVaporTitle);
 
-            if (CalculateAt == SolutionEngine.CalculateAtConstant.Temperature)
+            if (CalculateAt == SolutionEngine.SolutionEngine.CalculateAtConstant.Temperature)
             {
                 plotTitle1 = "P-x-y";
                 plotTitle2 = "P-x1-x2";
@@ -986,7 +986,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             xLTitle = "Liquid Mass Composition of " + comp;
             xVLTitle = "Vapor Mass Composition of " + comp;
             // Any basis other than Molar gets the mass titles set above.
-            if (compositionBasis == SolutionEngine.Basis.Molar)
+            if (compositionBasis == SolutionEngine.SolutionEngine.Basis.Molar)
             {
                 xx = "Molar Composition of " + comp;
                 xLTitle = "Liquid Molar Composition of " + comp;

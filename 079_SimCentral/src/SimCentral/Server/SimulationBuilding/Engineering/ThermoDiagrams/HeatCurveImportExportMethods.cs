@@ -188,11 +188,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 				{
 					// Flags are OR-ed onto the current value. Flags the curve already has are
 					// never cleared by a missing element.
-					heatCurve.ReportOption = heatCurve.ReportOption | SolutionEngine.ReportOptions.DisplayPhase;
+					heatCurve.ReportOption = heatCurve.ReportOption | SolutionEngine.SolutionEngine.ReportOptions.DisplayPhase;
 				}
 				if (xmlSpecElement.Element(ns + HeatCurveXmlTags.Transport) != null)
 				{
-					heatCurve.ReportOption = heatCurve.ReportOption | SolutionEngine.ReportOptions.DisplayTransport;
+					heatCurve.ReportOption = heatCurve.ReportOption | SolutionEngine.SolutionEngine.ReportOptions.DisplayTransport;
 				}
 			}
 		}
@@ -316,7 +316,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 			}
 
 			// Mole Basis
-			if (heatCurve.CompositionBasis != SolutionEngine.Basis.NotSet)
+			if (heatCurve.CompositionBasis != SolutionEngine.SolutionEngine.Basis.NotSet)
 			{
 				xmlSpecElement.Add(new XElement(ns + "CompositionBasis",
 					heatCurve.CompositionBasis.ToString()));
@@ -403,16 +403,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 		private static void AssembleReportOption(IHeatCurve heatCurve, XNamespace ns, XElement xmlSpecElement)
 		{
 			// ReportOptions
-			if (heatCurve.ReportOption != SolutionEngine.ReportOptions.None)
+			if (heatCurve.ReportOption != SolutionEngine.SolutionEngine.ReportOptions.None)
 			{
 				var reportOptionsElement = new XElement(ns + HeatCurveXmlTags.ReportOptions);
 
-				if (heatCurve.ReportOption.HasFlag(SolutionEngine.ReportOptions.DisplayPhase))
+				if (heatCurve.ReportOption.HasFlag(SolutionEngine.SolutionEngine.ReportOptions.DisplayPhase))
 				{
 					reportOptionsElement.Add(new XElement(ns + HeatCurveXmlTags.Phase));
 				}
 
-				if (heatCurve.ReportOption.HasFlag(SolutionEngine.ReportOptions.DisplayTransport))
+				if (heatCurve.ReportOption.HasFlag(SolutionEngine.SolutionEngine.ReportOptions.DisplayTransport))
 				{
 					reportOptionsElement.Add(new XElement(ns + HeatCurveXmlTags.Transport));
 				}
@@ -454,7 +454,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 			var moleBasis = (string?)specElement.Element(ns + "CompositionBasis");
 			// Text that does not parse as a Basis is ignored and the current basis is kept. The
 			// same holds for the configuration basis and the interval spacing below.
-			if (moleBasis != null && Enum.TryParse<SolutionEngine.Basis>(moleBasis, out var basis))
+			if (moleBasis != null && Enum.TryParse<SolutionEngine.SolutionEngine.Basis>(moleBasis, out var basis))
 			{
 				heatCurve.CompositionBasis = basis;
 			}

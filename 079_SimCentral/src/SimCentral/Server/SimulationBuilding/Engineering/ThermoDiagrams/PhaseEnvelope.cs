@@ -19,6 +19,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     using System.Linq;
     using System.Runtime.Serialization;
     using System.Xml.Linq;
+    using SolutionEngine.SolutionEngine;
 
     /// <summary>
     /// A thermo diagram.

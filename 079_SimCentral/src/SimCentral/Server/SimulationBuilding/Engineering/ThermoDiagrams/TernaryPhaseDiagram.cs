@@ -16,7 +16,7 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
-using static SolutionEngine.SolutionEngine;
+using SolutionEngine.SolutionEngine;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {

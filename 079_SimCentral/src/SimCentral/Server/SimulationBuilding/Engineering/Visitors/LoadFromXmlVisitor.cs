@@ -21,6 +21,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
+using JetBrains.Annotations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors {
     /// <summary>
