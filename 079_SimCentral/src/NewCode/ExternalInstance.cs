@@ -47,7 +47,7 @@ namespace NewCode
 
         public bool MappingVariableNeedUpdates { get; set; }
 
-		private LibraryManagement.Interfaces.ILmExternalDllInterface type;
+		private SimCentral.Server.LibraryManagement.Interfaces.ILmExternalDllInterface type;
 
 		private ModelKernel owner;
 

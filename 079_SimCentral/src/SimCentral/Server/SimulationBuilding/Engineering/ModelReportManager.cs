@@ -11,6 +11,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Ixvoto.Utilities.Telemetry;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering
 {

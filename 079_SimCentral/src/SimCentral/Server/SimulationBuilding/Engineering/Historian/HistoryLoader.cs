@@ -18,7 +18,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
     /// Loads the history collections from the simulation XML, then makes sure the Fast, Medium and
     /// Slow sets exist with consistent time windows.
     /// </summary>
-    public class HistoryLoader : SimulationBuilder.ILoader
+    public class HistoryLoader : Simulations.SimulationBuilder.ILoader
     {
         #region Fields
 

@@ -24,6 +24,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SolutionEngine.SolutionEngine;
 using NewCode;
+using SimCentral.Server.SimulationBuilding.UndoEngine;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 {

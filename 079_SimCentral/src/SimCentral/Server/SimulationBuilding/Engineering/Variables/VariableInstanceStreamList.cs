@@ -6,6 +6,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using SimCentral.Server.SimulationBuilding.UndoEngine;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 {

@@ -1,6 +1,6 @@
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
-using LibraryManagement.Interfaces;
+using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;

@@ -1,0 +1,37 @@
+namespace SimCentral.Server.SimulationBuilding.Engineering
+{
+    /// <summary>
+    /// The outcome of parsing or running one scenario command. A state that is also a solver error
+    /// state has that state's value, so that LeafErrorState hands it on to the solver's error flags;
+    /// the others clear them.
+    /// </summary>
+    public enum ScenarioEngineErrorsState
+    {
+        NoError = 0,
+        NoErrors = NoError,
+
+        /// <summary>The solve that the command ran failed (the solver's Unsolvable).</summary>
+        SolverError = 128,
+
+        /// <summary>A command's expression or arguments are wrong.</summary>
+        Error = 256,
+
+        /// <summary>The command itself or the number of its arguments is wrong.</summary>
+        InvalidCommandError = 512,
+
+        /// <summary>The flowsheet object (variable, parameter, snapshot, scenario) the command names does not exist.</summary>
+        MissingFlowsheetSimulationObject = 1024,
+
+        /// <summary>The command ran but did not do what it asked (value, mode or snapshot not as requested).</summary>
+        SemanticTestError = 2048,
+
+        /// <summary>A variable of the command is not usable there (an array, or not found).</summary>
+        VariableError = 4096,
+
+        /// <summary>The command's input is wrong (marks the command's input error).</summary>
+        InputError = 8192,
+
+        /// <summary>The solution the command reached has errors (marks the command's input error).</summary>
+        SolutionError = 16384,
+    }
+}

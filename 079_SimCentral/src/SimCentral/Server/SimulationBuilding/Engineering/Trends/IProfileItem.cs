@@ -1,0 +1,9 @@
+namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
+{
+    /// <summary>
+    /// One item of a profile: an array variable plotted against another (ProfileItem).
+    /// </summary>
+    public interface IProfileItem
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SimCentral.Server.SimulationBuilding.Search
+{
+    /// <summary>
+    /// Searches a simulation's variables and parameters (SearchManager, kept as the simulation's extension).
+    /// </summary>
+    public interface ISearchManager
+    {
+    }
+}
