@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Ixvoto.Utilities.Logging;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Ixvoto.RuleEngine;
 using Ixvoto.Utilities.Logging;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Interfaces;

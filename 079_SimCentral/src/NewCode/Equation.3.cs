@@ -4,7 +4,6 @@ using Ixvoto.Utilities;
 
 using Newtonsoft.Json;
 
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Interfaces;

@@ -16,9 +16,7 @@ using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
-using ErrorDescriptor = SimCentral.Server.SimulationBuilding.Interfaces.ErrorDescriptor;
 using ErrorHelper = SimCentral.Server.SimulationBuilding.Engineering.Errors.ErrorHelper;
-using ISimulation = SimCentral.Server.SimulationBuilding.Interfaces.ISimulation;
 using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
 
 namespace NewCode

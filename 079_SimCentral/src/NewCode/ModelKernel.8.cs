@@ -7,18 +7,15 @@ using SimCentral.Server.LibraryManagement.Engineering.Parser;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Resources;
-using Equation = SimCentral.Server.SimulationBuilding.Models.Equation;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Exceptions;
-using static SimCentral.Server.SimulationBuilding.Engineering.Simulation;
 using System.Linq.Expressions;
 using SimCentral.Server.IConfig.NuGet;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Concurrent;
 using SimCentral.Server.HistorianProvider.Interfaces;
-using static SimCentral.Server.Solver.AdepUtilities.AdepFieldApplication.AdepOperationUtility;
 using MoreLinq;
 
 namespace NewCode

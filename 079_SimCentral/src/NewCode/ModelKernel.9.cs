@@ -20,7 +20,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using static Ixvoto.Utilities.Utilities.Extensions;
-using VariableState = SimCentral.Server.LibraryManagement.Engineering.VariableState;
 
 namespace NewCode
 {

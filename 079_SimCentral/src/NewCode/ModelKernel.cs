@@ -14,8 +14,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
-using IExternalEquation = SimCentral.Server.ExternalEquation.Interfaces.IExternalEquation;
-using OutputVariable = SimCentral.Server.SimulationBuilding.Engineering.Variables.OutputVariable;
 using System.Text.RegularExpressions;
 using Ixvoto.Utilities;
 

@@ -8,7 +8,6 @@ using Ixvoto.RuleEngine;
 using Ixvoto.Utilities;
 using MoreLinq.Extensions;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using SimCentral.Server.IConfig;
 using SimCentral.Server.LibraryManagement;
@@ -38,10 +37,8 @@ using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGra
 using IGraphicalObject = SimCentral.Server.LibraryManagement.Interfaces.IGraphicalObject;
 using LmGraphicalContainer = SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer;
 using Parameter = SimCentral.Server.SimulationBuilding.Engineering.Parameters.Parameter;
-using PortDirection = Ixvoto.RuleEngine.PortDirection;
 using PropagationReason = SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport.PropagationReason;
 using StringUtilities = Ixvoto.Utilities.StringUtilities;
-using Unit = Ixvoto.Types.Unit;
 using Ixvoto.Utilities.DependencyContainer;
 
 namespace NewCode

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
 using Ixvoto.Math.Parser;
 using Ixvoto.Utilities.Errors;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 

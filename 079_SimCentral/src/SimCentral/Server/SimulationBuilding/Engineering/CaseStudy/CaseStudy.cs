@@ -3,7 +3,6 @@ using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
 using NewCode;
 using Newtonsoft.Json;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Shared.Plot2D;

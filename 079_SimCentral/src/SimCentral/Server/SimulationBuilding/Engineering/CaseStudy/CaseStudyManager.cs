@@ -100,7 +100,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             caseStudy.Revision++;
         }
 
-        public void Update(long caseStudyId, IConfig.ASB.Entities.V1.Data.PropertyCollection propertyCollection)
+        public void Update(long caseStudyId, IConfig.NuGet.ASB.Entities.V1.Data.PropertyCollection propertyCollection)
         {
             var caseStudy = this.caseStudies.FirstOrDefault(s => s.ObjectId == caseStudyId);
             if(caseStudy == null)
@@ -111,7 +111,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             UpdateCaseStudy(propertyCollection, caseStudy);
             caseStudy.Revision++;
         }
-        private void UpdateCaseStudy(IConfig.ASB.Entities.V1.Data.PropertyCollection propertyCollection, ICaseStudy caseStudy)
+        private void UpdateCaseStudy(IConfig.NuGet.ASB.Entities.V1.Data.PropertyCollection propertyCollection, ICaseStudy caseStudy)
         {
             foreach (var property in propertyCollection)
             {
@@ -140,7 +140,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             }
         }
 
-        private void UpdateCaseStudyRunState(ICaseStudy caseStudy, IConfig.ASB.Entities.V1.Data.Property property)
+        private void UpdateCaseStudyRunState(ICaseStudy caseStudy, IConfig.NuGet.ASB.Entities.V1.Data.Property property)
         {
             // Enum.Parse throws when the value is not a CaseStudyRunState name. RunState values
             // other than Run and Stopped are ignored.
@@ -171,7 +171,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             }
         }
 
-        private void UpdateCaseStudyName(ICaseStudy caseStudy, IConfig.ASB.Entities.V1.Data.Property property)
+        private void UpdateCaseStudyName(ICaseStudy caseStudy, IConfig.NuGet.ASB.Entities.V1.Data.Property property)
         {
             // Validation runs before the rename is logged and applied, so a rejected name leaves
             // the old one unchanged.
@@ -181,7 +181,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
         }
 
 
-        public void Update(long caseStudyId, long variableParameterDataId, IConfig.ASB.Entities.V1.Data.PropertyCollection propertyCollection)
+        public void Update(long caseStudyId, long variableParameterDataId, IConfig.NuGet.ASB.Entities.V1.Data.PropertyCollection propertyCollection)
         {
             var caseStudy = this.CaseStudies.FirstOrDefault(s => s.ObjectId == caseStudyId);
             if (caseStudy == null)
@@ -227,7 +227,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             }
         }
 
-        private void UpdateVariableParameterData(IEnumerable<IConfig.ASB.Entities.V1.Data.Property> propertyCollection, ICaseStudyVariableParameterData caseStudyVariableParameterData, ICaseStudy caseStudy)
+        private void UpdateVariableParameterData(IEnumerable<IConfig.NuGet.ASB.Entities.V1.Data.Property> propertyCollection, ICaseStudyVariableParameterData caseStudyVariableParameterData, ICaseStudy caseStudy)
         {
             foreach (var property in propertyCollection)
             {

@@ -7,7 +7,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Utilities = SimCentral.Server.Shared.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
 {

@@ -20,7 +20,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Engineering.Variables;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using static SimCentral.Server.SimulationBuilding.Engineering.Simulations.EngSimulationState;
 
     public static class GraphicalDataImportExportMethods
     {

@@ -4,7 +4,6 @@ using System.Globalization;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities;
-using PropertyTypes=SimCentral.Server.Shared.PropertyTypes;
 using SimCentral.Server.LibraryManagement.Interfaces;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Model

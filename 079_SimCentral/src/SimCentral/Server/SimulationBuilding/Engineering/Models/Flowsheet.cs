@@ -1869,7 +1869,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="missing">The missing.</param>
         /// <param name="solnEquation">The soln equation.</param>
-        public override string GetEquationParserErrorMessage(HashSet<string> missing, Solver.Interfaces.ISolnEquation solnEquation)
+        public override string GetEquationParserErrorMessage(HashSet<string> missing, SimCentral.Server.Solver.Interfaces.ISolnEquation solnEquation)
         {
             if (solnEquation.DerNamesInEquation != null && solnEquation.DerNamesInEquation.Count > 0)
             {
@@ -1946,7 +1946,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             return result;
         }
 
-        private FlattenedModel MakeIncrementalFlattenedModel(Solver.Interfaces.IAnalyzable parentFlattenedModel)
+        private FlattenedModel MakeIncrementalFlattenedModel(SimCentral.Server.Solver.Interfaces.IAnalyzable parentFlattenedModel)
         {
             // The incremental model numbers its equations and variables after the parent's current
             // counts, so the two ranges do not overlap.

@@ -1,7 +1,7 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {
     using Interfaces;
-    using SimCentral.Server.LibraryManagement.Interfaces.AbstractSyntaxTree;using SimCentral.Server.SimulationBuilding.Engineering.Connections;
+    using SimCentral.Server.SimulationBuilding.Engineering.Connections;
     using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
     using SimCentral.Server.Shared;
     using System;

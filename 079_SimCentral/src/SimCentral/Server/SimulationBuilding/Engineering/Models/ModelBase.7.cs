@@ -10,7 +10,6 @@ using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;

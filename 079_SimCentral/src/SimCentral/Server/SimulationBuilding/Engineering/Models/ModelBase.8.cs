@@ -26,7 +26,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering;
 using LmModelBase = SimCentral.Server.LibraryManagement.Engineering.Models.LmModelBase;
-using SimControls = SimCentral.Server.LibraryManagement.Engineering.SimControls;
 using System.Xml.Linq;
 using SimCentral.Server.SimulationBuilding.Resources;
 using Newtonsoft.Json;

@@ -21,7 +21,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Simulations;
-    using Solver.Interfaces;
+    using SimCentral.Server.Solver.Interfaces;
     #endregion
 
     /// <summary>

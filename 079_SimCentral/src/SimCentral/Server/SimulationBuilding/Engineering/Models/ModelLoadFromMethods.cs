@@ -9,7 +9,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
-using static SimCentral.Server.SimulationBuilding.Renders.ModelUpdateMethods;
+using static SimCentral.Server.SimulationBuilding.Engineering.Models.ModelUpdateMethods;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models;
 /// <summary>

@@ -2,7 +2,6 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using System.Globalization;
 using System.Linq;
-using static SimCentral.Server.SimulationBuilding.Interfaces.ModelPropertyIDs;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models;
 

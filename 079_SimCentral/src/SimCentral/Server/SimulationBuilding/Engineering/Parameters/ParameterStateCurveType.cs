@@ -7,7 +7,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 	using Ixvoto.Utilities;
 	using System.Xml.Linq;
 	using SimCentral.Server.LibraryManagement.Interfaces;
-	using ILibraryManagementConditionExpression = SimCentral.Server.Shared.IConditionExpression;
 	using SimCentral.Server.LibraryManagement.Shared;
 	using Entities = SimCentral.Server.LibraryManagement.Engineering.Parameters;
 	using ILibraryManagementParameterState = SimCentral.Server.LibraryManagement.Interfaces.ILmParameterState;

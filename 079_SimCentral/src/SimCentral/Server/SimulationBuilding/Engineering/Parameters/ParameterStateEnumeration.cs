@@ -10,7 +10,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
     using LibraryManagementParameters = SimCentral.Server.LibraryManagement.Engineering.Parameters;
     using SimCentralShared = SimCentral.Server.Shared;
     using SimCentralSolverInterfaces = SimCentral.Server.Solver.Interfaces;
-    using SimCentralSolverShared = SimCentral.Server.SimulationBuilding.Engineering.Solver.Shared;
     using SimulationBuildingInterfaces = SimCentral.Server.SimulationBuilding.Interfaces;
     using SolutionEngine = SolutionEngine.Factory.SolutionEngineFactory;
 

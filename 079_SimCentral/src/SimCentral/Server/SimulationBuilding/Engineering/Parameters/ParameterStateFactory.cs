@@ -6,7 +6,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
     using Ixvoto.Utilities.Logging;
     using LibraryManagementInterfaces = SimCentral.Server.LibraryManagement.Interfaces;
     using LibraryManagementParameters = SimCentral.Server.LibraryManagement.Engineering.Parameters;
-    using LibraryManagementShared = SimCentral.Server.LibraryManagement.Engineering.Shared;
     using SimulationBuildingInterfaces = SimCentral.Server.SimulationBuilding.Interfaces;
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using Historian;
     using Ramp;
     using Scenarios;
-    using Solver.Interfaces;
+    using SimCentral.Server.Solver.Interfaces;
     using SolveWorkflow;
     using Trends;
 
@@ -31,7 +31,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using NewCode;
 
 
-    using Repository.Interfaces;
+    using SimCentral.Server.Repository.Interfaces;
 
     using Shared;
 

@@ -10,7 +10,6 @@ using SimCentral.Server.Shared.Plot2D;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using static SimCentral.Server.LibraryManagement.Engineering.Models.VariableTypeNames;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {

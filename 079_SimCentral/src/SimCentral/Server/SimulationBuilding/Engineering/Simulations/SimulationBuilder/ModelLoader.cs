@@ -15,7 +15,6 @@ using System.Xml.XPath;
 using ValueTupleList = System.Collections.Generic.List<System.ValueTuple<SimCentral.Server.SimulationBuilding.Interfaces.IModelBase, System.Collections.Generic.List<System.Xml.Linq.XElement>, System.Collections.Generic.List<System.Xml.Linq.XElement>
     , System.Collections.Generic.List<System.Xml.Linq.XElement>>>;
 using XMLParameterVariableList = System.Collections.Generic.List<System.Xml.Linq.XElement>;
-using static SimCentral.Server.Shared.StringEnums;
 using NewCode;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
