@@ -6,9 +6,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// </summary>
     public interface ISimObjectInConditionExpressions
     {
-        bool IsValidPseudoAttributeForEquation(string pseudoAttributeName);
-
-        string GetValidationErrorMessage();
 
         bool TestEqual(string expression, string obj);
 

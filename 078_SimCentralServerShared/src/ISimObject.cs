@@ -46,8 +46,6 @@ namespace SimCentral.Server.Shared
 
         int SourceRevision { get; set; }
 
-        string ErrorHistory { get; }
-
         ISimObject Owner { get; }
 
         PrimaryKey PrimaryKey { get; }
@@ -66,17 +64,9 @@ namespace SimCentral.Server.Shared
 
         long GetNextObjectCount();
 
-        void SetNeedsSolveAnalyzeForTopObject(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired);
-
         void SetNeedsSolveAnalyze(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired);
 
-        void ClearPrimaryKeyCache();
-
         void ClearReference();
-
-        void AddErrorMessage(string message);
-
-        bool StopIntegratingTopObject();
 
         bool StopIntegrating();
 
@@ -98,11 +88,7 @@ namespace SimCentral.Server.Shared
 
         ISimObject GetChildByHandle(long handle);
 
-        List<ISimObject> GetChildrenByName(string childName);
-
         ISimObject GetChildByName(string childName);
-
-        ISimObject GetChildBySubmodelName(string childName);
 
         bool TryGetChildBySubmodelName(string childName, out ISimObject child);
 
@@ -117,8 +103,6 @@ namespace SimCentral.Server.Shared
         long[] FindOwners();
 
         bool RemoveReference(string referenceName);
-
-        T GetDescendent<T>(string path) where T : class, ISimObject;
 
         bool HasItemTypeMismatch(string inputItemType);
     }

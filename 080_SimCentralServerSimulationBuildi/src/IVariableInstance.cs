@@ -254,5 +254,19 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         void UpdateIsSpecifiedInMode(SimulationMode simulationMode, bool isSpecifiedInMode, string arrayIndexName = null, ISimulationInternal sim = null);
 
         ISimulationInternal GetSimulation();
+
+        // The sim object helpers a variable instance offers beside ISimObject (VariableInstance and
+        // SystemVariableInstance implement them explicitly).
+        void SetNeedsSolveAnalyzeForTopObject(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired);
+
+        T GetDescendent<T>(string path) where T : class, ISimObject;
+
+        void ClearPrimaryKeyCache();
+
+        void AddErrorMessage(string message);
+
+        bool StopIntegratingTopObject();
+
+        string ErrorHistory { get; }
     }
 }
