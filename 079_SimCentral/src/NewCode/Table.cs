@@ -20,7 +20,7 @@ namespace NewCode
   /// Excel/JSON export.
   /// </summary>
   [DebuggerDisplay("{Name} Table")]
-  public class Table : ICanvasGraphicalObject, ISimObject, ITable
+  public partial class Table : ICanvasGraphicalObject, ISimObject, ITable
   {
     protected readonly ISimObject owner; //owner is Flowsheet
     public Dictionary<string, double> DoublesDictionary { get; } = new Dictionary<string, double>();
