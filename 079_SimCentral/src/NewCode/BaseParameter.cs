@@ -10,6 +10,7 @@ using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace NewCode
 {

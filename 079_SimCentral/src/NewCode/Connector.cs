@@ -18,6 +18,9 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 
 

@@ -19,6 +19,7 @@ using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.Shared;
 using SolutionEngine;
 using SimSci.SimCentral.Interfaces;
+using ExternalDllInterface = SimCentral.Server.LibraryManagement.Engineering.ExternalEquations.ExternalDllInterface;
 
 namespace NewCode
 {

@@ -21,6 +21,7 @@ using static Ixvoto.Utilities.StringUtilities;
 using static SimCentral.Server.LibraryManagement.Shared.SimObjectHelperMethods;
 using static Ixvoto.Utilities.CollectionUtilities;
 using ZaldeLinDllLoadException = Ixvoto.Utilities.ZaldeLinDllLoadException;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace NewCode
 {

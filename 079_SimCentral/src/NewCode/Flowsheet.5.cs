@@ -23,6 +23,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimSci.SimCentral.Interfaces;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
 namespace NewCode
 {

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace NewCode
 {

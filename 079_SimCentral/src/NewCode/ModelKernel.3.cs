@@ -17,6 +17,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using NewCode;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace NewCode {
     public partial class ModelKernel : IIntModelBase

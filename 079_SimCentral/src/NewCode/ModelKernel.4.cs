@@ -14,6 +14,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Operations;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 
 namespace NewCode {

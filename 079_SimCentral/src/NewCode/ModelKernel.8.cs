@@ -17,6 +17,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Collections.Concurrent;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using MoreLinq;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
 namespace NewCode
 {

@@ -30,6 +30,9 @@ using System.IO.Compression;
 using SolutionEngine;
 using SolutionEngine.Factory;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 #endregion
 
 namespace NewCode

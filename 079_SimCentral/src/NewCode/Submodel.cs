@@ -40,6 +40,8 @@ using Parameter = SimCentral.Server.SimulationBuilding.Engineering.Parameters.Pa
 using PropagationReason = SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport.PropagationReason;
 using StringUtilities = Ixvoto.Utilities.StringUtilities;
 using Ixvoto.Utilities.DependencyContainer;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace NewCode
 {

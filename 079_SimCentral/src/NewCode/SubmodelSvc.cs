@@ -11,6 +11,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace NewCode
 {

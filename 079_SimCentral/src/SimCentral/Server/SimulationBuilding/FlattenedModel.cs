@@ -22,6 +22,7 @@ namespace SimCentral.Server.SimulationBuilding
     using SolutionEngine;
 
     using Logging = Ixvoto.Utilities.Logging;
+    using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
     using ModelVariable = global::NewCode.Variable;
 
     /// <summary>

@@ -53,6 +53,8 @@ using SimCentral.Server.SimulationBuilding.Repository;
 
 using LibraryItemMsgVisitor = SimCentral.Server.LibraryManagement.Engineering.Visitors.AssembleChildItemMsgVisitor;
 using Simulation = NewCode.Simulation;
+using ModelKernel = NewCode.ModelKernel;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace SimCentral.Server.SimulationBuilding.Managers
 {

@@ -19,6 +19,7 @@ using SolutionEngine.SolutionEngine;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
 {

@@ -20,6 +20,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Engineering.Variables;
     using SimCentral.Server.SimulationBuilding.Interfaces;
+    using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
     public static class GraphicalDataImportExportMethods
     {

@@ -44,6 +44,7 @@ using SimSci.SimCentral.Interfaces;
 using SolutionEngine.Solvers;
 using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 using IVariableData = SimCentral.Server.SimulationBuilding.Interfaces.IVariableData;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

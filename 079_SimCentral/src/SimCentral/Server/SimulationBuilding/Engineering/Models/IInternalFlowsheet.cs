@@ -13,6 +13,8 @@ using Newtonsoft.Json;
 using System;
 using JetBrains.Annotations;
 using NewCode;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -31,6 +31,7 @@ using SimCentral.Server.SimulationBuilding.Resources;
 using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Engineering.CustomMessages;
 using NPOI.SS.Formula;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 #endregion
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models

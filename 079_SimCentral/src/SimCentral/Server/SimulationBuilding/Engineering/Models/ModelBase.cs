@@ -26,6 +26,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
+    using IModelType = SimCentral.Server.SimulationBuilding.Interfaces.IModelType;
+    using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
     /// <summary>
     /// The model which holds instance of other different item....Parameters, variables, Submodels etc

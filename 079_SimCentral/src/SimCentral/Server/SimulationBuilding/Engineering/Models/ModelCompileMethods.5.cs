@@ -12,6 +12,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering;
+using AbstractCondition = SimCentral.Server.SimulationBuilding.Engineering.Conditions.AbstractCondition;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

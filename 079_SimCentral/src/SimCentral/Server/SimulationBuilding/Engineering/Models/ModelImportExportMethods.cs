@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using ModelKernel = NewCode.ModelKernel;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using ITable = SimCentral.Server.SimulationBuilding.Interfaces.ITable;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
 {

@@ -12,6 +12,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities;
+using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 {

@@ -22,6 +22,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
 using JetBrains.Annotations;
+using SubmodelsXmlInfo = SimCentral.Server.SimulationBuilding.Engineering.Models.SubmodelsXmlInfo;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors {
     /// <summary>

@@ -16,6 +16,7 @@ using ValueTupleList = System.Collections.Generic.List<System.ValueTuple<SimCent
     , System.Collections.Generic.List<System.Xml.Linq.XElement>>>;
 using XMLParameterVariableList = System.Collections.Generic.List<System.Xml.Linq.XElement>;
 using NewCode;
+using ModelKernel = NewCode.ModelKernel;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {

@@ -17,6 +17,7 @@ using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
 using ServiceProvider = Ixvoto.Utilities.DependencyContainer.ServiceProvider;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow
 {

@@ -11,6 +11,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Ternar
     using SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram;
 
     using SolutionEngine.SolutionEngine;
+    using PlotSeries = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotSeries;
+    using PlotPoint = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotPoint;
+    using PlotData = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotData;
 
     /// <summary>
     /// Turns ternary calculation results into one ternary PlotData holding azeotrope markers and
