@@ -12,6 +12,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using Resources = SimCentral.Server.SimulationBuilding.Resources;
+using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 
 namespace NewCode {
   /// <summary>

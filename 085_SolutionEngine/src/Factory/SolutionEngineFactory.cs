@@ -7,7 +7,7 @@ namespace SolutionEngine.Factory
     /// Makes the solver's variables and equation sets for the models that hand their values and
     /// equations to the solution engine (the library's variables and parameters).
     /// </summary>
-    public class SolutionEngineFactory
+    public class SolutionEngineFactory : ISolutionEngineFactory
     {
         public static SolutionEngineFactory Instance { get; } = new SolutionEngineFactory();
 

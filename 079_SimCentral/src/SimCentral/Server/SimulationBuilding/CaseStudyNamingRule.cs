@@ -1,6 +1,7 @@
 #region using directives
 
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using SimCentral.Server.SimulationBuilding.Engineering;
 
 #endregion using directives
 

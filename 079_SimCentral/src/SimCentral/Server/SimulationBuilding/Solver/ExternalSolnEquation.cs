@@ -6,6 +6,7 @@ using Ixvoto.Math.Parser;
 using Ixvoto.Utilities.Errors;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using NewCode;
 
 namespace SimCentral.Server.SimulationBuilding.Solver
 {

@@ -19,6 +19,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SolutionEngine;
     using SolutionEngine.SolutionEngine;
+    using ModelKernel = SimCentral.Server.LibraryManagement.Engineering.Models.ModelKernel;
 
     public abstract partial class ModelBase : GraphicalContainer, IErrorReport, IIntModelBase
     {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using SimCentral.Server.SimulationBuilding.Interfaces;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
 {

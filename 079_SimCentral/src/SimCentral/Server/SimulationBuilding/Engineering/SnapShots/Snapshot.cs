@@ -4,6 +4,7 @@ using System.IO;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
 {

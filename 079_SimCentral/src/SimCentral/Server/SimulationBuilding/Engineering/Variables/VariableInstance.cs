@@ -17,6 +17,7 @@ using Ixvoto.Math;
 using Ixvoto.Math.Graph;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Ixvoto.Utilities.Errors;
+using SimCentral.Server.SimulationBuilding.Engineering.Model;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 {
