@@ -477,6 +477,22 @@ namespace NewCode
             Arr.Element[0].Item1 = (TV)Convert.ChangeType(value, typeof(TV), CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Takes the values of another parameter of the same value type (a global it tracks), element
+        /// by element; a parameter of another type is left alone.
+        /// </summary>
+        public override void CopyValue(ITrackable target)
+        {
+            if (target is BaseParameter<TV> source && source.Arr.Element != null && Arr.Element != null)
+            {
+                int count = Math.Min(source.Arr.Element.Length, Arr.Element.Length);
+                for (int i = 0; i < count; i++)
+                {
+                    Arr.Element[i].Item1 = source.Arr.Element[i].Item1;
+                }
+            }
+        }
+
         public override void UpdateInstanceValueFromExternal(object paramValue, ISimulationInternal simulation)
         {
             foreach (var param in BreadthFirstParameters(simulation))

@@ -10,6 +10,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities.Logging;
+using Ixvoto.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Print
 {
@@ -156,6 +157,14 @@ namespace SimCentral.Server.SimulationBuilding.Print
         }
 
         #endregion
+
+        /// <summary>
+        /// A flowsheet keeps one set of print settings; they are not copied.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
+        }
     }
 
     /// <summary>

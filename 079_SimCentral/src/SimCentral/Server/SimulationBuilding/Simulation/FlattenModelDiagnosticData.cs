@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 
-namespace SimCentral.Server.SimulationBuilding.Simulation
+namespace NewCode
 {
     public class FlattenModelDiagnosticData
     {

@@ -669,5 +669,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
         }
 
         #endregion IErrorReport Impl
+
+        /// <summary>
+        /// A copy runs the same external equation set (DLL interface) under the new owner.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            return new External((IModelBase)parent, newName, this.externalDllInterfaceInfo);
+        }
     }
 }

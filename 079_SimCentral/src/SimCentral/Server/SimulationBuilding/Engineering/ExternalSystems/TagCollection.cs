@@ -664,5 +664,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
         }
 
         #endregion Helper methods
+
+        /// <summary>
+        /// A tag collection is made and filled through its external data manager; it is not copied.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
+        }
     }
 }

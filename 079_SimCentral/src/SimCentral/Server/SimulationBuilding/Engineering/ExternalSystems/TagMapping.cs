@@ -7,6 +7,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using Ixvoto.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
 {
@@ -610,6 +611,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
             TagLastGoodValue = lastGoodValue;
             TagMinimumValue = minValue;
             TagMaximumValue = maxValue;
+        }
+
+        /// <summary>
+        /// A tag mapping is made through its tag collection; it is not copied.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
         }
     }
 }

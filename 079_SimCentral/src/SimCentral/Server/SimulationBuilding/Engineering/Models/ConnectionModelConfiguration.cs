@@ -113,6 +113,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
         }
 
+        /// <summary>
+        /// A copy configures the same port with the same connection models.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            var copy = new ConnectionModelConfiguration(parent, newName, ItemType)
+            {
+                PortName = this.PortName,
+                ConfiguredModel = this.ConfiguredModel,
+            };
+            copy.models.AddRange(this.models);
+            return copy;
+        }
     }
-
 }

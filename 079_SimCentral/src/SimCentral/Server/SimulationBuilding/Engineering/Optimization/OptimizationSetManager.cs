@@ -14,6 +14,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.Shared;
+using Ixvoto.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization
 {
@@ -499,6 +500,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization
             }
 
             return testSetName;
+        }
+
+        /// <summary>
+        /// A simulation keeps one optimization set manager; it is not copied (its sets are).
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
         }
     }
 }

@@ -192,5 +192,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
         {
             TableManager.GenerateTableJsonString(this);
         }
+
+        /// <summary>
+        /// A copy shows the same variables, parameters and models, laid out the same way.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            var copy = new Table((IFlowsheet)parent, newName, this, ItemType)
+            {
+                LayVariablesParametersAsRows = this.LayVariablesParametersAsRows,
+            };
+            copy.TableVariableParameters.AddRange(this.TableVariableParameters);
+            copy.TableModels.AddRange(this.TableModels);
+            return copy;
+        }
     }
 }

@@ -450,5 +450,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                 }
             }
         }
+
+        /// <summary>
+        /// A copy refers to the same variable under the new profile item.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            return new ProfileVariableItem((IProfileItem)parent, this.CachedReferenceName);
+        }
     }
 }
