@@ -651,7 +651,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// </summary>
         /// <param name="model">ISimObject for connectionModel</param>
         /// <param name="gName">graphicalName of the connector representing Port Parameter</param>
-        (IPortConnector, IPortConnector) GetSISOConnectorsToBeHandled(ISimObject model, string gName);
+        (IPortConnector inConnector, IPortConnector outConnector) GetSISOConnectorsToBeHandled(ISimObject model, string gName);
 
         /// <summary>
         /// Call model instance RenameFlowsheetVarParam of the variableOrParameter owner

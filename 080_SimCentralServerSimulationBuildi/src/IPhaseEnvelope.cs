@@ -68,13 +68,13 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
       /// <summary>
       /// Value of each component by name, and whether the user entered it.
       /// </summary>
-      IReadOnlyDictionary<string, (double val, bool isUserSpecified)> FluidComponentDictionary { get; }
+      IReadOnlyDictionary<string, (double Value, bool FixedValue)> FluidComponentDictionary { get; }
 
       /// <summary>
       /// Same contents as a list of pairs, serialized under the name FluidComponentDictionary.
       /// </summary>
       [JsonProperty("FluidComponentDictionary")]
-      IReadOnlyList<KeyValuePair<string, (double, bool)>> FluidComponentDictionaryAsArray { get; }
+      IReadOnlyList<KeyValuePair<string, (double Value, bool FixedValue)>> FluidComponentDictionaryAsArray { get; }
 
       /// <summary>
       /// Generate the tedia properties serialized into a stream.  Changes to the configuration

@@ -11,6 +11,7 @@ using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using Ixvoto.Utilities;
 
 namespace NewCode
 {
@@ -139,6 +140,9 @@ namespace NewCode
         public virtual string Formula
         {
             get { return this.type.Formula; }
+
+            // An equation takes its formula from its equation type; the type is edited instead.
+            set { throw new NotSupportedException(StringUtilities.FormatWith("The formula of {0} comes from its equation type.", this.Name)); }
         }
 
         internal Dictionary<string, VariableXHandle> VerticalInfo

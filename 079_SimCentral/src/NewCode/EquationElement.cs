@@ -264,7 +264,7 @@ namespace NewCode
         public void SetFormulaToAvoidDuplicateString(string formula) =>
             throw new NotSupportedException();
 
-        public IList<(long variabledisplaySizeObjectId, int variabledisplaySizeIndex)> VarIdsAndIndexes { get; set; }
+        public IList<(long VarId, int VarIndex)> VarIdsAndIndexes { get; set; }
 
         public Dictionary<string, (string value, bool isArray)> SetVariablesMap => throw new NotImplementedException();
 

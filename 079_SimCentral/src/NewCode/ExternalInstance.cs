@@ -731,7 +731,7 @@ namespace NewCode
             throw new NotImplementedException();
         }
 
-        public (long mapVarId, int localIndex) GetVariableObjectId(int index)
+        public (long VariableId, int VariableIndex) GetVariableObjectId(int index)
         {
             if (ExternalIndexVariableObjectIdMap.TryGetValue(index, out var tuple))
             {

@@ -406,7 +406,7 @@ namespace NewCode
         /// Returns either data or an error message, never both; element is set only when the name
         /// carries a subscript.
         /// </summary>
-        public (IVariableData, string element, string error) FindVariableData(string flattenName)
+        public (IVariableData variableInstance, string variableDataName, string remainderName) FindVariableData(string flattenName)
         {
             // A dotted name must resolve to a model for the part before the last dot, e.g. "M1.T"
             // requires model "M1".

@@ -174,16 +174,6 @@ namespace NewCode
                 model.GetRollupOfCustomMessages(ref custErrorStringBuilder, ref custWarningStringBuilder);
             }
         }
-        /// <summary>
-        ///  The model out of range bade service representing this model.
-        /// </summary>
-        public IOutOfRangeBadgeSvc OutOfRangeBadgeSvc { get; }
-
-        /// <summary>
-        ///  The input required bade service representing this model.
-        /// </summary>
-        public IInputRequiredBadgeSvc InputRequiredBadgeSvc { get; }
-
         public string GetModelNotSolvedToolTip(string errorLevel, ISimulationInternal simulation)
         {
             // The container being an IFlowsheet decides whether the search below is limited to

@@ -23,10 +23,6 @@ namespace NewCode
             new GlobalVariableConnectionHandler()
         };
 
-        private Variable GetVariable(int i)
-        {
-            return this.Variables.A[i];
-        }
         /// <summary>
         /// Records an undo entry for the connector end attached to this port. Anything that isn't
         /// an IPortConnector is ignored, and only one end (FromPort first) is ever tracked per

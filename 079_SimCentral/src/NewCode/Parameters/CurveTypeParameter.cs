@@ -12,6 +12,7 @@ namespace NewCode.Parameters {
     using SimCentral.Server.Shared;
     using Ixvoto.Utilities;
     using SimCentral.Server.Repository.Interfaces;
+    using Simulation = NewCode.Simulation;
 
     /// <summary>
     /// Parameter whose string value names a curve type; keeps the resolved curve type, its

@@ -28,6 +28,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
+using JetBrains.Annotations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 {

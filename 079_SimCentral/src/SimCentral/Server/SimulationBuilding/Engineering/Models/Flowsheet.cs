@@ -3149,7 +3149,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="flattenName"></param>
         /// <returns></returns>
-        public (IVariableData, string elementName, string error) FindVariableData(string flattenName)
+        public (IVariableData variableInstance, string variableDataName, string remainderName) FindVariableData(string flattenName)
         {
             var (baseVariableName, elementName) = GetBaseAndElementName(flattenName);
             ISimObject model = this;
@@ -4486,7 +4486,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             throw new NotImplementedException();
         }
-        public (bool setData, bool requiresStateUpdate) SetVariableValue(string[] varNames, double[] varValues, string[] unitNames = null)
+        public (bool foundAtLeastOneVariableWritable, bool wasAbleToSetValue) SetVariableValue(string[] varNames, double[] varValues, string[] unitNames = null)
         {
             throw new NotImplementedException();
         }
@@ -4496,7 +4496,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             throw new NotImplementedException();
         }
 
-        public (IPortConnector, IPortConnector) GetSISOConnectorsToBeHandled(ISimObject model, string gName)
+        public (IPortConnector inConnector, IPortConnector outConnector) GetSISOConnectorsToBeHandled(ISimObject model, string gName)
         {
             throw new NotImplementedException();
         }

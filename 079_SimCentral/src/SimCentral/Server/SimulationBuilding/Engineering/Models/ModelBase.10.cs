@@ -27,7 +27,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// That is 7 with Min/Max/VarType, 8 when the Specified column is added, and 4 or 5 without
         /// Min/Max. A mismatch either drops a column or fails at format time.
         /// </summary>
-        static string FormatWithVarTypeValueSolvedStatusWithError([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IVariableData variableElement, IModelInstanceReportStructureOptions options)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithVarTypeValueSolvedStatusWithError(string fmt, string shortName, IVariableData variableElement, IModelInstanceReportStructureOptions options)
         {
             ModelInstanceReportOptions reportOptions = options.ModelInstanceReportOptions;
             // The flag names here must stay the same two flags that
@@ -97,7 +98,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// Four arguments for a four-slot format. The second column holds the VarType attribute
         /// rather than a value.
         /// </summary>
-        static string FormatWithVarTypeAndSolveStatus([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IVariableData variableElement)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithVarTypeAndSolveStatus(string fmt, string shortName, IVariableData variableElement)
         {
             return fmt.FormatWith(
                 shortName,
@@ -107,7 +109,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2208:InstantiateArgumentExceptionsCorrectly", Justification = "will never happen")]
-        static string FormatWithSolvedStatus([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IParameterInstance param)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithSolvedStatus(string fmt, string shortName, IParameterInstance param)
         {
             // GetSolvedStatusAndErrorMsg always yields NotEvaluated with an empty message, so
             // every parameter row shows that status.
@@ -122,7 +125,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2208:InstantiateArgumentExceptionsCorrectly", Justification = "will never happen")]
-        static string FormatWithSolvedStatusErrorMessage([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IParameterInstance param, IModelInstanceReportStructureOptions options)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithSolvedStatusErrorMessage(string fmt, string shortName, IParameterInstance param, IModelInstanceReportStructureOptions options)
         {
             ModelInstanceReportOptions reportOptions = options.ModelInstanceReportOptions;
             var (solvedStatusReason, solvedStatusErrorMessage) = GetSolvedStatusAndErrorMsg(param);

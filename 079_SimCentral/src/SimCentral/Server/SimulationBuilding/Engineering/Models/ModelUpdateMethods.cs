@@ -28,7 +28,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using System.Diagnostics.CodeAnalysis;
     using SimCentral.Server.SimulationBuilding.Operations;
-    using static SimCentral.Server.Shared.SimObject.ItemTypesExtension;
 
     /// <summary>
     /// Provides helpful methods for updating a model in response to

@@ -195,7 +195,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             set => throw new System.NotImplementedException();
         }
 
-        public (IFluidType Value, bool IsNewValue) NewFluidTypeBeingApplied
+        public (IFluidType fluidType, bool isType) NewFluidTypeBeingApplied
         {
             get => throw new System.NotImplementedException();
             set => throw new System.NotImplementedException();

@@ -1067,6 +1067,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         #endregion
 
         /// <inheritdoc/>
-        public override IReadOnlyDictionary<string, (double molecularWeight, bool isWater)> FluidComponentDictionary { get; }
+        public override IReadOnlyDictionary<string, (double Value, bool FixedValue)> FluidComponentDictionary { get; }
     }
 }

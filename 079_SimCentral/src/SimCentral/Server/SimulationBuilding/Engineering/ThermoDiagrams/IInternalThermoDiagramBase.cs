@@ -42,7 +42,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// Maps each component to its fraction and a read-only flag.
         /// </summary>
-        IReadOnlyDictionary<string, (double fraction, bool readOnly)> FluidComponentDictionary { get; }
+        IReadOnlyDictionary<string, (double Value, bool FixedValue)> FluidComponentDictionary { get; }
         [JsonProperty]
         Basis CompositionBasis { get; set; }
         /// <summary>

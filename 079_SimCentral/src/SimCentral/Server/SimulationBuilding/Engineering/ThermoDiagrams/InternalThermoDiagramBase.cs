@@ -58,7 +58,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         
         public abstract IFluidType FluidType { get; }
         
-        public abstract IReadOnlyDictionary<string, (double composition, bool MolarFracBasis)>
+        public abstract IReadOnlyDictionary<string, (double Value, bool FixedValue)>
             FluidComponentDictionary { get; }
 
         private readonly List<ICurveResult> curveResults = new List<ICurveResult>();

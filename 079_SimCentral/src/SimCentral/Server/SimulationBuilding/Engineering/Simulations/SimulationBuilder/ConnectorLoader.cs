@@ -60,7 +60,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         /// element type, expected namespace is http://ZaldeLin.Com/NextGenSim/Schema2.0.</param>
         /// <param name="overrideParamVarValue">Information for overriding param var value</param>
         /// <param name="simLoadContext">The load context containing UOM preferences and extended data</param>
-        public IModelBase CreateConnector(int sessionId, Engineering.Models.IInternalFlowsheet mainFlowsheet, XElement connectorElement, List<(IModelBase parent, List<XElement> overridenProps, List<XElement> loadSpecificParameters, List<XElement> graphicalProps)> overrideParamVarValue, ISimLoadContext simLoadContext)
+        public IModelBase CreateConnector(int sessionId, Engineering.Models.IInternalFlowsheet mainFlowsheet, XElement connectorElement, List<(IModelBase model, List<XElement> filteredParameterList, List<XElement> filteredVariableList, List<XElement> filteredSelectedVariableList)> overrideParamVarValue, ISimLoadContext simLoadContext)
         {
             // The explicit string cast of a null XElement yields null, so a missing Name or
             // Description gives null instead of an exception.
