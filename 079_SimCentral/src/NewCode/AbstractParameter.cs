@@ -950,6 +950,13 @@ namespace NewCode
             get => throw new NotImplementedException();
         }
 
+        /// <summary>The fluid type the parameter's elements follow, as the parameter's interface hands it out.</summary>
+        IFluidType IParameterInstance.CurrentFluidType
+        {
+            get => CurrentFluidType;
+            set => CurrentFluidType = (FluidType)value;
+        }
+
         /// <summary>
         /// Method to get the value of a target Array Element
         /// </summary>

@@ -444,6 +444,9 @@ namespace NewCode
 			throw new NotImplementedException();
 		}
 
+		/// <summary>The fluid type by name, as the model's interface hands it out.</summary>
+		IFluidType IModelBase.FindFluidType(string fluidTypeName) => FindFluidType(fluidTypeName);
+
 		public long[] FindOwners()
 		{
 			throw new NotImplementedException();

@@ -762,6 +762,9 @@ namespace NewCode
             throw new NotImplementedException();
         }
 
+        /// <summary>The fluid type by name, as the model's interface hands it out.</summary>
+        IFluidType IModelBase.FindFluidType(string fluidTypeName) => FindFluidType(fluidTypeName);
+
         public ILmReadOnlySimObjectDictionary<IGroup> GetGroupsFromModelType()
         {
             return sourceType?.GroupsDictionary;

@@ -724,6 +724,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             return this.FindFluidType(fluidTypeName, false);
         }
 
+        /// <summary>The fluid type by name, as the model's interface hands it out.</summary>
+        IFluidType IModelBase.FindFluidType(string fluidTypeName) => FindFluidType(fluidTypeName);
+
         public FluidType FindFluidType(string fluidTypeName, bool considerOriginalKey)
         {
             if (string.IsNullOrEmpty(fluidTypeName))

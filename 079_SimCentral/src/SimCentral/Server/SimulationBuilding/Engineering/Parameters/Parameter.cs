@@ -138,6 +138,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             set { arraySupport.CurrentFluidType = value; }
         }
 
+        /// <summary>The fluid type the parameter's elements follow, as the parameter's interface hands it out.</summary>
+        IFluidType IParameterInstance.CurrentFluidType
+        {
+            get => CurrentFluidType;
+            set => CurrentFluidType = (SimCentral.Server.LibraryManagement.Engineering.Fluids.FluidType)value;
+        }
+
         public bool IsGlobal => template?.IsGlobal == true;
 
         public bool IsTrackingGlobal
