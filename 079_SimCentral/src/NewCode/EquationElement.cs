@@ -14,7 +14,7 @@ namespace NewCode
     /// throw or return fixed values. The solver fills and reads Residual, Derivative, Incidence and
     /// Index, while names and formulas are built by the owner.
     /// </summary>
-    public class EquationElement : ISolnEquationElement
+    public class EquationElement : ISolnEquationElement, ISolnEquation
     {
         private readonly IEquation owner;
         private readonly ushort arrayIndex;

@@ -54,7 +54,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     /// </summary>
     [DebuggerDisplay("{Name} Flowsheet")]
     [Obsolete("Flowsheet has been replaced by NewCode.Flowsheet")]
-    public class Flowsheet : ModelBase, IInternalFlowsheet
+    public class Flowsheet : ModelBase, IInternalFlowsheet, ISolverSettings
     {
         /// <summary>
         /// This member namespace is used while deserializing

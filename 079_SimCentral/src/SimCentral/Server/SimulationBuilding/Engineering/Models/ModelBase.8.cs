@@ -724,9 +724,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
     #region IModelInstance Members
 
-    IModelInstance IModelInstance.AddModelInstance(string name, LmModelBase source)
+    IModelInstance IModelInstance.AddModelInstance(string name, ILmModelBase source)
     {
-      return AddModelInstance(name, source);
+      return AddModelInstance(name, (LmModelBase)source);
     }
 
     /// <summary>

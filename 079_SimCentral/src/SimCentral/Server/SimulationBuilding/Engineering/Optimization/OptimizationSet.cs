@@ -31,7 +31,7 @@ using SolutionEngine.Solvers;
 namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
 
     [DebuggerDisplay("{Name} OptimizationSet")]
-    internal partial class OptimizationSet : SimObject, IInternalOptimizationSet {
+    internal partial class OptimizationSet : SimObject, IInternalOptimizationSet, IOptimizationSetData {
 
         public new const string NamePrefix = "Optimization";
 
