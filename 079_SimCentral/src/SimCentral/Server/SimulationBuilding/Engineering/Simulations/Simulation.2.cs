@@ -156,9 +156,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Puts the simulation back to its default snapshot, when it has one.</summary>
         public void ApplyDefaultSnapshot()
         {
-            throw new System.NotImplementedException();
+            Snapshots.Snapshot snapshot = this.FindSnapshot(this.PersistenceSnapshotName);
+            snapshot?.RevertSnapshot(true, true, true);
         }
 
         public object MainSimSync { get; }

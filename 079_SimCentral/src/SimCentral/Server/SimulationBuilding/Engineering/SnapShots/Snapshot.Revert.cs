@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
 {
@@ -11,6 +12,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
         // phase 2: the record is taken and applied through the simulation's variables and
         // parameters (ISimulation.FlowsheetVariables/FlowsheetParameters), written once the
         // variable layer binds.
+        public void Take(ISimulation simulation)
+        {
+            throw new NotImplementedException("phase 2");
+        }
+
         public void RevertSnapshot(bool isInvariantDataIncluded = true, bool isNotInvariantParameterIncluded = false, bool isRevertibleParameterIncluded = false)
         {
             throw new NotImplementedException("phase 2");
