@@ -16,7 +16,11 @@ namespace NewCode
         protected Simulation(string name, ISimulationManager simManager, IUomManager uomManager)
             : base(name, simManager, uomManager)
         {
+            this.mainFlowsheet = new Flowsheet(this, MainFlowsheetName);
         }
+
+        /// <summary>The name of every simulation's main flowsheet (keys such as "Sim1.Main.Pump1").</summary>
+        public const string MainFlowsheetName = "Main";
 
         /// <summary>
         /// Creates a new, empty simulation (its main flowsheet is added by the template or the loader).

@@ -88,6 +88,14 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 
         Task<Saved> SaveSimulation(ISimulation simulation);
 
+        Task<Saved> SaveAsync(ISimulation simulation, bool isPersistSnapshot);
+
+        void SaveXmlDocument(System.Xml.Linq.XDocument xDocForSave, string name, ISimulationProperties properties);
+
+        void DeleteSimulation(int sessionId, string name);
+
+        bool IsSimulationOpenedInAnotherSession(int sessionId, string name);
+
         Task<Saved> MoveSimulation(int sessionId, string oldName, string newName);
 
         void ValidateForExistingSimName(string newName);

@@ -79,6 +79,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             this.globalsContainer = new Lazy<NewCode.GlobalsContainer>(() => new NewCode.GlobalsContainer(this));
             this.varsChangedSinceLastRun = new Lazy<VariablesChangedSinceLastRun>(() => new VariablesChangedSinceLastRun(this));
             this.ScenarioCommandParser = new ScenarioCommandParser(this);
+
+            // The simulation's own library ("Models") comes first among its libraries: it holds the
+            // simulation-specific model types, the main flowsheet's among them.
+            this.AddLibrary(new Library(this, SimulationLibraryName));
         }
 
         public override ISimObject CopyItem(ISimObject parent, string newName)
