@@ -8,10 +8,10 @@ namespace SimCentral.Server.Shared
     {
         string Group { get; set; }
 
-        int ModelGroupSequenceId { get; set; }
+        int ModelGroupSequenceId { get; }
 
-        string ModelGroupDescription { get; set; }
+        string ModelGroupDescription { get; }
 
-        bool GroupIsExpandedByDefault { get; set; }
+        bool GroupIsExpandedByDefault { get; }
     }
 }

@@ -1353,5 +1353,7 @@ namespace NewCode
 				target[key] = value;
 			}
 		}
+
+	    IModelInstance IModelInstance.AddModelInstance(string name, ILmModelBase source) => this.AddModelInstance(name, (LmModelBase)source);
 	}
 }

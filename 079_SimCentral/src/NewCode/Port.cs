@@ -1882,5 +1882,7 @@ namespace NewCode
             }
             go.Revision++;
         }
+
+        IModelInstance IModelInstance.AddModelInstance(string name, ILmModelBase source) => this.AddModelInstance(name, (LmModelBase)source);
     }
 }

@@ -1581,5 +1581,29 @@ namespace NewCode {
     public bool GetElementIsSetByUser(string componentName) {
       throw new NotImplementedException();
     }
+
+      public bool GetSpecificationFromTypeInCurrentMode() {
+        return this.GetSpecificationFromTypeInCurrentMode(((ISimulationInternal)this.modelKernel.GetSimulation()).CurrentSimulationMode);
+      }
+
+      /// <summary>A kernel variable is one-dimensional: the first index picks the element, a second index other than 0 reads NaN.</summary>
+      public double GetValue(int index1, int index2) {
+        return index2 == 0 ? this.GetValue(index1) : double.NaN;
+      }
+
+      public bool TryGetArrayElementValue(string componentName, out object value) {
+        double element = double.NaN;
+        bool found = this.TryGetArrayElementValue(componentName, ref element);
+        value = element;
+        return found;
+      }
+
+      public void UpdateIsSpecifiedByUserInMode(SimulationMode simulationMode, bool value) {
+        this.UpdateIsSpecifiedByUserInMode(simulationMode, value, null);
+      }
+
+      public void UpdateIsSpecifiedInMode(SimulationMode simulationMode, bool isSpecifiedInMode) {
+        this.UpdateIsSpecifiedInMode(simulationMode, isSpecifiedInMode, null, null);
+      }
   }
 }

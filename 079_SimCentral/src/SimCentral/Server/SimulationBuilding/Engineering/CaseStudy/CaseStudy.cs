@@ -1010,5 +1010,30 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 
             return string.Empty;
         }
+
+        public void ChildInputOutOfRangeErrorChanged(bool hasError)
+        {
+            errorState.ChildInputOutOfRangeErrorChanged(hasError);
+        }
+
+        public void ChildCorrOutOfRangeErrorChanged(bool hasError)
+        {
+            errorState.ChildCorrOutOfRangeErrorChanged(hasError);
+        }
+
+        public void ChildSpecificationErrorChanged(bool hasError)
+        {
+            errorState.ChildSpecificationErrorChanged(hasError);
+        }
+
+        public void ChildInputErrorChanged(bool hasError)
+        {
+            errorState.ChildInputErrorChanged(hasError);
+        }
+
+        public void ChildSolverErrorChanged(bool hasError)
+        {
+            errorState.ChildSolverErrorChanged(hasError);
+        }
     }
 }

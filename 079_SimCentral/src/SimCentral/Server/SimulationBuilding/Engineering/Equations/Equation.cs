@@ -129,5 +129,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         }
 
         public abstract void AssembleIntoXml(XNamespace ns, XContainer xmlElement);
+
+        /// <summary>
+        /// Legacy equations keep no solution equation elements (the kernel's equations do); there is
+        /// nothing to drop.
+        /// </summary>
+        public virtual void InvalidateSolnEquationElements()
+        {
+        }
     }
 }

@@ -246,6 +246,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         /// Cast fails if the top object is not a simulation implementing ISimulationInternal.
         /// </summary>
         public SimulationMode CurrentSimulationMode => ((ISimulationInternal) (Simulations.ISimulation) TopObject).CurrentSimulationMode;
+
+        public void GetAndSetFlowsheetEquationStatus()
+        {
+            throw new NotImplementedException("This class is not supposed to be used in New perf code base");
+        }
     }
 
     public class VariableArrayInfo

@@ -677,5 +677,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
         {
             return new External((IModelBase)parent, newName, this.externalDllInterfaceInfo);
         }
+
+        /// <summary>
+        /// Makes the external equation set from its DLL when it has not been made yet (before a flatten).
+        /// </summary>
+        public void EnsureExternalEquationsAreCreated()
+        {
+            if (externalEquationSetContainer == null)
+            {
+                CreateExternalEquationSet();
+            }
+        }
     }
 }

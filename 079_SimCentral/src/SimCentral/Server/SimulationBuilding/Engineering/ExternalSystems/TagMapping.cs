@@ -620,5 +620,24 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
         {
             throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
         }
+
+        /// <summary>The name of the mapped variable or parameter (its reference's).</summary>
+        public string CachedReferenceName
+        {
+            get => variableReference?.CachedReferenceName;
+            set
+            {
+                if (variableReference != null)
+                {
+                    variableReference.CachedReferenceName = value;
+                }
+            }
+        }
+
+        /// <summary>Follows a rename of the mapped variable's model or name.</summary>
+        public void Rename(string oldName, string newName, bool isConnector)
+        {
+            variableReference?.Rename(oldName, newName, isConnector);
+        }
     }
 }

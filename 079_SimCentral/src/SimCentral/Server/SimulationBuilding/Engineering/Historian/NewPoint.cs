@@ -59,5 +59,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
 			}
 			return varOrParamValue;
 		}
+
+	    /// <summary>The point's name, as the historian shows it.</summary>
+	    public string OriginalFullName => this.ObjectName;
+
+	    /// <summary>A live point has no two-dimensional data, so indexed reads return NaN (as element points do).</summary>
+	    public double GetValue(int index1, int index2)
+	    {
+	        return double.NaN;
+	    }
 	}
 }

@@ -4525,5 +4525,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             throw new NotImplementedException();
         }
+
+        public IShape AddShape(ShapeType shapeType, GraphicalProperties position)
+        {
+            throw new NotImplementedException("This class is not supposed to be used in New perf code base");
+        }
     }
 }

@@ -509,5 +509,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization
         {
             throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
         }
+
+        public void ChildInputOutOfRangeErrorChanged(bool hasError)
+        {
+            errorState.ChildInputOutOfRangeErrorChanged(hasError);
+        }
+
+        public void ChildCorrOutOfRangeErrorChanged(bool hasError)
+        {
+            errorState.ChildCorrOutOfRangeErrorChanged(hasError);
+        }
+
+        public void ChildSpecificationErrorChanged(bool hasError)
+        {
+            errorState.ChildSpecificationErrorChanged(hasError);
+        }
     }
 }

@@ -581,5 +581,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 		public int GetIntValue() { throw new ArgumentException("Parameter must be a integer"); }
 
 		#endregion
+
+	    // Only equality is defined for these values; ordering and boolean tests are not (as for the library's parameter states).
+	    public bool TestGreaterThan(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestGreaterThanOrEqual(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestLessThan(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestLessThanOrEqual(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestBoolean(string expression) => throw new NotSupportedException();
 	}
 }

@@ -944,5 +944,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             // An enumeration has no integer form, so this always throws.
             throw new ArgumentException("Parameter must be a integer");
         }
+
+        // Only equality is defined for these values; ordering and boolean tests are not (as for the library's parameter states).
+        public bool TestGreaterThan(string expression, string obj) => throw new NotSupportedException();
+
+        public bool TestGreaterThanOrEqual(string expression, string obj) => throw new NotSupportedException();
+
+        public bool TestLessThan(string expression, string obj) => throw new NotSupportedException();
+
+        public bool TestLessThanOrEqual(string expression, string obj) => throw new NotSupportedException();
+
+        public bool TestBoolean(string expression) => throw new NotSupportedException();
+
+        /// <summary>An enumeration's value is its choice, the same wherever the model stands.</summary>
+        public string GetLocalValue() => System.Convert.ToString(this.InstanceValue, System.Globalization.CultureInfo.InvariantCulture);
     }
 }

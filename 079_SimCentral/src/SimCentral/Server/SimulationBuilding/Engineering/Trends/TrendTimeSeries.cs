@@ -252,5 +252,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
             ReferenceHelper.CacheReferenceObjectId(sim, varParamName, this, true);
         }
         #endregion
+
+        public void ClearCachedReferenceObjectId()
+        {
+            ReferencedObjectId = 0;
+        }
     }
 }

@@ -1088,5 +1088,26 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
       }
 
       public IReadOnlyList<bool> IsSpecifiedOverriddenForAllModes => isSpecifiedOverridden;
+
+       // A variable's value is real: it has no boolean or integer reading (as the library's real parameter states).
+       public bool TestEqual(string expression, bool obj)
+       {
+          throw new ArgumentException("Variable must be real");
+       }
+
+       public bool TestNotEqual(string expression, bool obj)
+       {
+          throw new ArgumentException("Variable must be real");
+       }
+
+       public bool TestBoolean(string expression)
+       {
+          throw new ArgumentException("Variable must be real");
+       }
+
+       public int GetIntValue()
+       {
+          throw new ArgumentException("Variable must be a integer");
+       }
    }
 }
