@@ -77,14 +77,6 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
       IReadOnlyList<KeyValuePair<string, (double Value, bool FixedValue)>> FluidComponentDictionaryAsArray { get; }
 
       /// <summary>
-      /// Generate the tedia properties serialized into a stream.  Changes to the configuration
-      /// editor don't involve a compile, but the communication must happen live during an edit. 
-      /// The stream is transported via Lua into the UI (either .Net or TypeScript).
-      /// </summary>
-      /// <returns></returns>
-      Stream GenerateDatFormat();
-
-      /// <summary>
       /// Updates the RootPinch stream name
       /// </summary>
       /// <param name="oldName"></param>

@@ -20,11 +20,6 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         void RemoveVariableFromSet(long variableObjectID, SimulationMode simulationMode, bool isScalar, int arrayIndex);
 
         /// <summary>
-        /// Opens a set so that later spec changes are gathered into it until CloseSpecificationSet.
-        /// </summary>
-        void StartSpecificationSet();
-
-        /// <summary>
         /// Takes the mode as a string, unlike the other members, which take SimulationMode.
         /// </summary>
         void LoadSpecificationSet(int name, string mode, SpecSetStatus setStatus);

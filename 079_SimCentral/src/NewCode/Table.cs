@@ -321,6 +321,47 @@ namespace NewCode
     {
       return DoublesDictionary.TryGetValue(key, out value);
     }
+
+          /// <summary> A table keeps no separate raw geometry: its doubles are the raw values. </summary>
+          public Dictionary<string, double> DoublesDictionaryRaw => DoublesDictionary;
+
+          public Point StartPoint { get; set; }
+
+          public Point EndPoint { get; set; }
+
+          public void SetGraphicalPositionSize(Dictionary<string, double> doubles, Dictionary<string, string> strings)
+          {
+            if (doubles != null)
+            {
+              foreach (var pair in doubles)
+              {
+                SetDValue(pair.Key, pair.Value);
+              }
+            }
+
+            if (strings != null)
+            {
+              foreach (var pair in strings)
+              {
+                SetSValue(pair.Key, pair.Value);
+              }
+            }
+          }
+
+          public void UpdateStartAndEndPoints(IReadOnlyDictionary<string, double> myDoubles)
+          {
+            if (myDoubles.TryGetValue("StartPointPositionX", out var startX) |
+                myDoubles.TryGetValue("StartPointPositionY", out var startY))
+            {
+              StartPoint = new Point { X = startX, Y = startY };
+            }
+
+            if (myDoubles.TryGetValue("EndPointPositionX", out var endX) |
+                myDoubles.TryGetValue("EndPointPositionY", out var endY))
+            {
+              EndPoint = new Point { X = endX, Y = endY };
+            }
+          }
   }
 
 }

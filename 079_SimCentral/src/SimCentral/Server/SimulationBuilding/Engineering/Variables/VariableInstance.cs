@@ -2025,6 +2025,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             return true;
         }
 
+        public bool GetElementIsSetByUser(string componentName)
+        {
+            var arrayElement = this.GetArrayElement(componentName);
+            return arrayElement != null && arrayElement.IsSetByUser;
+        }
+
         public bool TryGetArrayElementValue(string componentName, ref double value)
         {
             var arrayElement = this.GetArrayElement(componentName);
