@@ -29,6 +29,15 @@ namespace SolutionEngine.Factory
             return new SolnVariable(name, value, minValue, maxValue);
         }
 
+        /// <summary>
+        /// Analyses the flattened equation system into its blocks (over-, under-specified and solvable);
+        /// an optimisation run also needs the full square block.
+        /// </summary>
+        public IAnalyzer GetAnalyzer(IAnalyzable analyzable, bool calculateFullSquareBlock)
+        {
+            return new EquationAnalyzer(analyzable, calculateFullSquareBlock);
+        }
+
         public ISolnEquations GetSolnEquations()
         {
             return new SolnEquations();

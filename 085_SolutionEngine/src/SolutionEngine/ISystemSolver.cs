@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SimCentral.Server.Solver.Interfaces;
 
 namespace SolutionEngine.SolutionEngine
@@ -17,5 +18,10 @@ namespace SolutionEngine.SolutionEngine
         void SetProcessErrors(bool value);
 
         bool IsVariableFixedInThisContext(int variableGlobalIndex);
+
+        /// <summary>
+        /// Replaces the solvers of the blocks an incremental analysis changed, keeping the others.
+        /// </summary>
+        void UpdateSystemSolver(IAnalyzable fullFlattenedModel, IEnumerable<IModelBlock> incrementalBlocks);
     }
 }

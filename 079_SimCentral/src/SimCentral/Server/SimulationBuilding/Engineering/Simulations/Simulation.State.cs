@@ -152,7 +152,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public IUndoRedoService UndoRedoService => this.SimulationUndoRedo as IUndoRedoService;
 
-        public ISolverSettings SolverSettings => (ISolverSettings)this.MainFlowsheet;
+        /// <summary>The solver, diagnostic, optimisation and dynamic settings models of the main flowsheet (SolverSettingsManager keeps them in step).</summary>
+        public ISolverSettings SolverSettings { get; } = new NewCode.SolverSettings();
 
         public ISimulationLock SimulationLock => this.simulationLock;
 
