@@ -104,6 +104,23 @@ namespace SimCentral.Server.Repository.Tests
         }
 
         [Fact]
+        public void DiscardingChangesPutsBackTheVersionStashedAtOpenEvenAfterAMove()
+        {
+            var versions = ServiceProvider.Instance.GetService<IVersionManager>();
+            repository.Save(Simulation("Plant"), "Plant");
+            versions.StashSimulation("Plant");
+            repository.Save(Simulation("Plant", "three pumps"), "Plant");
+            repository.Rename("Plant", "Unit");
+            versions.RenameSimulation("Plant", "Unit");
+
+            versions.RevertSimulation("Unit");
+
+            Assert.Equal(new[] { "Unit", "two pumps" }, new[] { repository.Load("Unit").Root.Element(Ns + "Name").Value, repository.Load("Unit").Root.Element(Ns + "Description").Value });
+            Assert.False(versions.HasStash("Unit") || versions.HasStash("Plant"));
+            Assert.Equal(new[] { "Unit" }, Listed());
+        }
+
+        [Fact]
         public void NewSimulationNamesSkipSavedOnesAndReuseDeletedOnes()
         {
             Assert.Equal("Sim 1", repository.GetNextSimName());

@@ -52,6 +52,9 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 
         ISimulation OpenSimulationAsync(int sessionId, string name);
 
+        /// <summary>Opens the simulation for the session and waits until it is ready (solved).</summary>
+        ISimulation OpenSimulation(int sessionId, string name);
+
         bool HasSimulation(string name);
 
         ISimulation FindSimulation(string simName);
