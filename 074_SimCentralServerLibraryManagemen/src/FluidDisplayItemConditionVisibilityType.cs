@@ -15,5 +15,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         None,
         Normal,
         Visible,
+        Enabled = Enable
     }
 }

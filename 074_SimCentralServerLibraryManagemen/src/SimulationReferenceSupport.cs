@@ -73,6 +73,16 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             Create = Add,
             Changed = Update,
             ObjectUpdate = Update,
+            ObjectAdded = Add,
+            ObjectDeleted = Delete,
+            ObjectRenamed = Rename,
+            ObjectUpdated = Update,
+            SimulationRenamed = UpdateSimulationName,
+            ElevatedGroupFluidTypeUpdated,
+            ReferenceUpdated,
+            ExpressionUpdated,
+            ScenarioUpdated,
+            FluidTypeRemove
         }
         public enum PropagationTarget
         {
@@ -119,6 +129,15 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             Simulation,
             UserVariable,
             Variable,
+            ModelTypePortType = ModelTypePort,
+            ModelTypeSubmodelType = ModelTypeSubmodel,
+            ModelTypeModelType = ModelType,
+            ModelTypeFluidType = FluidType,
+            ModelTypeCurveType = CurveType,
+            ModelTypePortInstance = PortType,
+            ModelTypeExternalDllInterface = ModelTypeExternal,
+            ElevatedGroupFluidType = FluidTypeComponent,
+            ScenarioDefinitions
         }
 
         /// <summary>

@@ -14,6 +14,8 @@ namespace SimCentral.Server.Shared
         {
             Version1,
             Version2,
+            V1 = Version1,
+            V2 = Version2
         }
 
         public const string Schema1Text = "http://ZaldeLin.Com/NextGenSim/Schema1.0.0";

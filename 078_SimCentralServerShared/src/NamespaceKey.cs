@@ -250,6 +250,16 @@ namespace SimCentral.Server.Shared
          Model = Sim,
          TopObjectModel = Sim,
          UomSlate = Uom,
+         SimModel = Sim,
+         Instance = Sim,
+         Solution = Sim,
+         Flowsheet = Sim,
+         ModelFamily = Lib,
+
+         // Namespaces of a simulation's own items.
+         Attribute = Ext + 1,
+         Equation,
+         GroupMember,
       }
       #endregion
 

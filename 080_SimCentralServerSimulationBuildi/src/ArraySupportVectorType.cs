@@ -1,7 +1,9 @@
 namespace SimCentral.Server.SimulationBuilding.Interfaces
 {
     /// <summary>
-    /// Tells how a support-vector value is read, as a scalar or as an index into a vector.
+    /// Tells how a support-vector value is read, as a scalar or as an index into a vector. The simulation's
+    /// variables, parameters and equations give the same kinds other names (Integer; Component, Fluid; Stream,
+    /// Port; None, NotAnArray), joined here, and use further kinds of their own.
     /// </summary>
     public enum ArraySupportVectorType
     {
@@ -20,6 +22,43 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// <summary>
         /// Value in support vector represents indexed vector iteration based on stream name (e.g. Hot_Feed)
         /// </summary>
-        VectorBasedOnStreams
+        VectorBasedOnStreams,
+        None = Scalar,
+        NotAnArray = Scalar,
+        NotApplicable = Scalar,
+        Integer = VectorBasedOnInteger,
+        Component = VectorBasedOnComponent,
+        Fluid = VectorBasedOnComponent,
+        FluidType = VectorBasedOnComponent,
+        VectorBasedOnVectorFluid = VectorBasedOnComponent,
+        Stream = VectorBasedOnStreams,
+        StreamArray = VectorBasedOnStreams,
+        StreamList = VectorBasedOnStreams,
+        VectorStreamList = VectorBasedOnStreams,
+        StreamVariable = VectorBasedOnStreams,
+        Port = VectorBasedOnStreams,
+        PortArray = VectorBasedOnStreams,
+        Vector,
+        Matrix,
+        Special,
+        CompositionVector,
+        ScalarVector,
+        VariantVector,
+        ContainerEquation,
+        VariableHavingContainerizedVariable,
+        VariableHavingIteratorVariable,
+        BasicVariable,
+        ControlVolume,
+        Phase,
+        General,
+        Encompassing,
+        EncompassedByFluid,
+        UserDefinedBasedOnName,
+        PropertyArray,
+        DoubleVector,
+        StringVector,
+        ArrayVariable,
+        SpeciesArray,
+        VariableArrayElements
     }
 }

@@ -12,6 +12,12 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         Completed,
         Success,
         Stopped,
-        FailedToRun
+        FailedToRun,
+        Run,
+        Stopping,
+        RunAllConverged,
+        RanSomeConverged,
+        ParameterError,
+        RuleError
     }
 }

@@ -10,6 +10,14 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         Henry,
         Solvents,
         All,
-        NotSet
+        NotSet,
+        Solutes,
+        NonVolatileTab,
+        SolidTab = Solids,
+        IonTab = Ions,
+        HenrysSolutes = Henry,
+        SolventTab = Solvents,
+        Fluids = All,
+        None = NotSet
     }
 }

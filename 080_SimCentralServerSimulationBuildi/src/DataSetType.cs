@@ -7,6 +7,12 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     {
         Fast = 1,
         Medium = 2,
-        Slow = 3
+        Slow = 3,
+        DynamicDataSet = Fast,
+        ThresholdDataSet = Medium,
+        StaticDataSet = Slow,
+        Latest = Fast,
+        LastResetPoint = Medium,
+        AutoprintLog = Slow
     }
 }

@@ -6,6 +6,16 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     public enum DirectionType
     {
         In,
-        Out
+        Out,
+        None,
+        Input = In,
+        Inlet = In,
+        FromOutsideToInside = In,
+        PORTACCEPTTYPE = In,
+        Output = Out,
+        Outlet = Out,
+        FromInsideToOutside = Out,
+        PORTPROVIDETYPE = Out,
+        Source = Out
     }
 }

@@ -6,6 +6,10 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     public enum HistorySnapshotVariablesOption
     {
         TrendedVariables,
-        TrendedAndFavoriteVariables
+        TrendedAndFavoriteVariables,
+        DoNotWriteVariables,
+        HistorySnapshotOnlyVisibleVariables,
+        OnlyTrendedVariables = TrendedVariables,
+        OnlyIfInTrend = TrendedVariables
     }
 }

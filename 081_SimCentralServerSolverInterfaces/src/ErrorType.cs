@@ -2,7 +2,8 @@ namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
     /// Classifies block and equation outcomes. Warning and Skipped are separate from failure codes. The
-    /// names the solver uses for the same outcome (Error, Unsolvable, ...) stand for one value each.
+    /// names the solver and the simulation's equations use for the same outcome (Error, Unsolvable, SolverError,
+    /// Specification/SpecificationError, ...) stand for one value each.
     /// </summary>
     public enum ErrorType
     {
@@ -24,5 +25,32 @@ namespace SimCentral.Server.Solver.Interfaces
         Unsolvable = NotSquare,
         EquationStructureError = FormulaOrder,
         EquationBoundsWarning = Warning,
+        Parser = ParserError,
+        Structural = EquationStructureError,
+        SolverError = NotSolved,
+        Solver = NotSolved,
+        Equation = EquationError,
+        SolvedWithWarning = Warning,
+        Specification = 10,
+        SpecificationError = Specification,
+        Spec = Specification,
+        MissingIOError = 11,
+        MissingVariableError = 12,
+        MissingVariable = MissingVariableError,
+        StaleError = 13,
+        Stale = StaleError,
+        InputOutOfBound = 14,
+        NoSolutionFoundWarning = 15,
+        SolvedWithErrors = 16,
+        SetupError = 17,
+        KeyError = 18,
+        TemplateError = 19,
+        ExpressionError = 20,
+        LpFailure = 21,
+        Incompatibility = 22,
+        IncorrectEntryFromUser = 23,
+        DataSetInInactiveMode = 24,
+        Inactive = DataSetInInactiveMode,
+        Unknown = 25,
     }
 }

@@ -15,6 +15,17 @@ namespace SimCentral.Server.Solver.Interfaces
         ParserError = 16,
         SettingsError = 32,
         DependencyError = 64,
-        Unsolvable = 128
+        Unsolvable = 128,
+        Ok = None,
+        ChildNoError = None,
+        FormulaParsingError = ParserError,
+        SolverError = EvalError,
+        UnderOrOverSpecified = Unsolvable,
+        ChildInputError = 256,
+        ChildReadOnlyError = 512,
+        CorrOutOfRangeError = 1024,
+        HasOptimizationVarInfo = 2048,
+        HasOptimizationVarWarning = 4096,
+        IsObsolete = 8192
     }
 }

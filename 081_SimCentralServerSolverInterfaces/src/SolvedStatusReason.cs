@@ -1,7 +1,10 @@
 namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
-    /// Why a variable has its solved state.
+    /// Why a variable has its solved state. The solver (SolnVariable, blocks), the flattened model and the
+    /// simulation's variables name some outcomes differently; each such outcome is one value (a solved or
+    /// unproblematic variable, one not solved or stale, one whose structure offers it to be fixed or freed,
+    /// one that hit a bound).
     /// </summary>
     public enum SolvedStatusReason
     {
@@ -9,15 +12,42 @@ namespace SimCentral.Server.Solver.Interfaces
         Uninitialized,
         NotSolved,
         Solved,
-        CorrectlySpecified,
-        OverSpecified,
+        CorrectlySpecified = Solved,
+        OverSpecified = Solved + 1,
         UnderSpecified,
         Singular,
-        NoUniqueSolution,
         Unfeasible,
+        NoUniqueSolution = Unfeasible,
         HitMinBound,
-        Fail,
-        Stale,
-        UserDefined
+        Fail = NotSolved,
+        Stale = NotSolved,
+        UserDefined = HitMinBound + 1,
+        None = Solved,
+        Success = Solved,
+        Successful = Solved,
+        Unknown = DoNotKnow,
+        Undefined = DoNotKnow,
+        Failed = NotSolved,
+        VariablesNotSolved = NotSolved,
+        Unsolvable = Unfeasible,
+        FixableFreeable = Unfeasible,
+        WarningOutOfRange = HitMinBound,
+        WarningClosestValidSolution = UserDefined + 1,
+        WarningOverridden,
+        ErrorInvalidEquation,
+        IsOrphan,
+        Orphan = IsOrphan,
+        InfeasiblePath,
+        OverspecifiedOrStale,
+        OverUnderSolved,
+        ObjectIsNotEnabled,
+        InActive,
+        Known,
+        Initialized,
+        NotAnalyzed,
+        NotEvaluated,
+        NotUsedInSolution,
+        ChildError,
+        SolverInformation
     }
 }

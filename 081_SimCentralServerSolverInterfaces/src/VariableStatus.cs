@@ -7,6 +7,9 @@ namespace SimCentral.Server.Solver.Interfaces
     {
         Free = 0,
         Fixed,
-        Parameter
+        Parameter,
+        Specified = Fixed,
+        EquationFixed,
+        Bound
     }
 }

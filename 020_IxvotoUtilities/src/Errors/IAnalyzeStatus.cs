@@ -12,7 +12,10 @@ namespace Ixvoto.Utilities.Errors
         Stale,
         StaleError,
         InputError,
-        SolverError
+        SolverError,
+        Error,
+        Warning,
+        RunStale
     }
 
     public enum ModelErrorType
@@ -68,6 +71,11 @@ namespace Ixvoto.Utilities.Errors
         Model,
         Submodel,
         Warning,
+        SolverError,
+        SolvedWithWarning,
+        ParameterError,
+        OutOfRangeError,
+        CorrelationWarning
     }
 
     public enum OptimizationSetErrorType
@@ -103,7 +111,12 @@ namespace Ixvoto.Utilities.Errors
         /// <summary>
         /// The solver error
         /// </summary>
-        SolverError
+        SolverError,
+        Error,
+        Warning,
+        RunError,
+        RunWarning,
+        RunStale
     }
 
     /// <summary>

@@ -45,7 +45,8 @@ namespace Ixvoto.Utilities.Tasks
         public enum OnTimeoutStrategy
         {
             ThrowLockTimeoutException,
-            LogAndRetry
+            LogAndRetry,
+            Fail = ThrowLockTimeoutException
         }
 
         /// <summary>

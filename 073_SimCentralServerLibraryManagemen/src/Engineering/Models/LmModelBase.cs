@@ -38,6 +38,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             None,
             Single,
             Multiple,
+            SinglePort = Single,
+            Indexed = Multiple
         }
 
         private readonly SimulationReferenceSupport simulationReferenceSupport = new SimulationReferenceSupport();

@@ -48,5 +48,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
         /// Correlation object out of range.
         /// </summary>
         CorrOutOfRangeError = 64,
+        Ok = 0
     }
 }
