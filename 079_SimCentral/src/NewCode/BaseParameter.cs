@@ -11,6 +11,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
 using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace NewCode
 {

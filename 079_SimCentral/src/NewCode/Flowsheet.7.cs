@@ -15,6 +15,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
 namespace NewCode
 {

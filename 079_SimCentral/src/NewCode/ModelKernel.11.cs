@@ -20,6 +20,7 @@ namespace NewCode
     using SimCentral.Server.Repository.Interfaces;
 
     using Ixvoto.Utilities.Utilities;
+    using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
     /// <summary>
     /// This class controls the behavior of the an instance model (i.e. SimModel) at runtime.

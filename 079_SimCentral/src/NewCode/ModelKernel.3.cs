@@ -18,6 +18,7 @@ using System.Xml.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using NewCode;
 using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace NewCode {
     public partial class ModelKernel : IIntModelBase

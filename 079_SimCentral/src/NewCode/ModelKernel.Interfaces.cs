@@ -13,6 +13,7 @@ namespace NewCode
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
     using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+    using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
     /// <summary>
     /// The model members a kernel takes from the model it belongs to (its container: the flowsheet,

@@ -42,6 +42,7 @@ using StringUtilities = Ixvoto.Utilities.StringUtilities;
 using Ixvoto.Utilities.DependencyContainer;
 using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 namespace NewCode
 {

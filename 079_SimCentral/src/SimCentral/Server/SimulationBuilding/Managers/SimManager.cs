@@ -55,6 +55,7 @@ using LibraryItemMsgVisitor = SimCentral.Server.LibraryManagement.Engineering.Vi
 using Simulation = NewCode.Simulation;
 using ModelKernel = NewCode.ModelKernel;
 using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Managers
 {

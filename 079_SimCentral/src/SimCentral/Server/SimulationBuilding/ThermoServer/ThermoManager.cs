@@ -1,5 +1,6 @@
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
+using ExternalDllInterface = SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations.ExternalDllInterface;
 
 namespace SimCentral.Server.SimulationBuilding.ThermoServer
 {

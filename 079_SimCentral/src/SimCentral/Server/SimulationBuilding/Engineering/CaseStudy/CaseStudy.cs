@@ -29,6 +29,7 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
 using JetBrains.Annotations;
+using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 {

@@ -12,6 +12,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
 {

@@ -10,6 +10,8 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.Solver.Interfaces;
 using SimSci.SimCentral.Interfaces;
+using Simulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 {

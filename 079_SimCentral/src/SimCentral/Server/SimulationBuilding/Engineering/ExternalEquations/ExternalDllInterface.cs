@@ -19,6 +19,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Resources;
 
 using SimCentral.Server.Shared;
+using LoadFromXmlVisitor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.LoadFromXmlVisitor;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
 {

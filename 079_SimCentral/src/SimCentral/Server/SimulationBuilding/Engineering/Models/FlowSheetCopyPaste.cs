@@ -17,6 +17,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBui
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using ModelKernel = NewCode.ModelKernel;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -23,6 +23,10 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
+using SystemVariableRecorder = SimCentral.Server.SimulationBuilding.Engineering.Parameters.SystemVariableRecorder;
+using ModelKernel = SimCentral.Server.LibraryManagement.Engineering.Models.ModelKernel;
+using FlowsheetEquation = SimCentral.Server.SimulationBuilding.Engineering.Equations.FlowsheetEquation;
+using Equation = SimCentral.Server.SimulationBuilding.Engineering.Equations.Equation;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -32,6 +32,7 @@ using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Engineering.CustomMessages;
 using NPOI.SS.Formula;
 using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using ParameterStateNull = SimCentral.Server.SimulationBuilding.Engineering.Parameters.ParameterStateNull;
 #endregion
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models

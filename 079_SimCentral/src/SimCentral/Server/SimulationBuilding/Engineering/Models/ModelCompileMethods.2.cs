@@ -17,6 +17,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
     using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
     using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
+    using AbstractCondition = SimCentral.Server.SimulationBuilding.Engineering.Conditions.AbstractCondition;
 
     /// <summary>
     /// ModelCompileMethods class

@@ -20,6 +20,7 @@ using SimCentral.Server.SimulationBuilding.Solver;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EquationFactory = SimCentral.Server.SimulationBuilding.Engineering.Equations.EquationFactory;
 
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models

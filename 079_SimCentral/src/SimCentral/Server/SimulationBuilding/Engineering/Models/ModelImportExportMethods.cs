@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ModelKernel = NewCode.ModelKernel;
+using GraphicalContainer = NewCode.GraphicalContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

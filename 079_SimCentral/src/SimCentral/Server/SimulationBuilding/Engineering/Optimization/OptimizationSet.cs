@@ -27,6 +27,7 @@ using SolutionEngine;
 using SolutionEngine.Factory;
 using SolutionEngine.SolutionEngine;
 using SolutionEngine.Solvers;
+using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
 

@@ -11,6 +11,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters {
     
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding.Interfaces;
+    using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
     
     /// <summary>
     /// Defines the <see cref="ParameterStateModelType"/> class, which is the state object for parameters

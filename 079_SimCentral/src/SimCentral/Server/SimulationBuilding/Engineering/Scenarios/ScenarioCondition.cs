@@ -9,6 +9,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
     using System;
     using System.Collections.Generic;
     using System.Linq.Expressions;
+    using Tag = Ixvoto.Math.Parser.Tag;
 
     /// <summary>
     /// Checks a scenario trigger expression against simulation variables and keeps the compiled

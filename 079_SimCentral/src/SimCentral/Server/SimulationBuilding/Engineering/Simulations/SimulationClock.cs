@@ -10,6 +10,7 @@ using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Tasks;
 using static Ixvoto.Utilities.Logging.Stopwatches;
+using Index = Ixvoto.Utilities.Logging.Stopwatches.Index;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 {

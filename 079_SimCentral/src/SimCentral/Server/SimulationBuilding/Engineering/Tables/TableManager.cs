@@ -20,6 +20,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
   using System.Globalization;
   using System.Linq;
   using System.Text.RegularExpressions;
+  using VariableData = NewCode.VariableData;
+  using Flowsheet = NewCode.Flowsheet;
 
   /// <summary>The Table manager class.</summary>
   [Export(typeof(ITableManager))]

@@ -10,6 +10,7 @@ using SolutionEngine.SolutionEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Simulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {

@@ -20,6 +20,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     using System.Runtime.Serialization;
     using System.Xml.Linq;
     using SolutionEngine.SolutionEngine;
+    using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
 
     /// <summary>
     /// A thermo diagram.

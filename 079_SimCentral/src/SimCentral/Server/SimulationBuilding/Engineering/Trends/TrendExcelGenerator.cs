@@ -16,6 +16,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Historian;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
+using CT_TextBody = NPOI.OpenXmlFormats.Dml.Chart.CT_TextBody;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
 {

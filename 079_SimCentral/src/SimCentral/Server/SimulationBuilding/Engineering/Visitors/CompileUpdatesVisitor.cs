@@ -17,6 +17,8 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using LmEquation = SimCentral.Server.LibraryManagement.Engineering.Equations.LmEquation;
 using EquationTemplate = SimCentral.Server.LibraryManagement.Engineering.Equations.EquationTemplate;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
+using ModelUpdateMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelUpdateMethods;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors

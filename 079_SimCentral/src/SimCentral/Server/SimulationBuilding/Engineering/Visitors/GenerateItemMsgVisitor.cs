@@ -18,6 +18,12 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using VariableUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.VariableUnitOfWorkProcessor;
+using SimObjectUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.SimObjectUnitOfWorkProcessor;
+using ParameterUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ParameterUnitOfWorkProcessor;
+using ModelItemMsgMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelItemMsgMethods;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using EquationUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.EquationUnitOfWorkProcessor;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 {

@@ -20,6 +20,13 @@ using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
+using VariableUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.VariableUnitOfWorkProcessor;
+using SimObjectUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.SimObjectUnitOfWorkProcessor;
+using ParameterUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ParameterUnitOfWorkProcessor;
+using ModelLoadFromMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelLoadFromMethods;
+using ExternalUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ExternalUnitOfWorkProcessor;
+using EquationUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.EquationUnitOfWorkProcessor;
+using ConnectionUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ConnectionUnitOfWorkProcessor;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 {

@@ -10,6 +10,10 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using Ixvoto.Utilities;
 using SimCentral.Server.Shared;
+using ModelUpdateMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelUpdateMethods;
+using ModelEquationMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelEquationMethods;
+using ModelConnectionMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelConnectionMethods;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 {

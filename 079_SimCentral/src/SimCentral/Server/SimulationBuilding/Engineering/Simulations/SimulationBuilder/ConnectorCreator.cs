@@ -2,6 +2,7 @@ using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {

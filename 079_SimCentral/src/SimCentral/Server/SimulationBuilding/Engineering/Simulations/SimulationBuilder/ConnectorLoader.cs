@@ -7,6 +7,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using NewCode;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {

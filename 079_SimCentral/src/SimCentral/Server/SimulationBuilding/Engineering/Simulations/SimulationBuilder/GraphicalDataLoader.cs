@@ -5,6 +5,7 @@ using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using GraphicalContainer = NewCode.GraphicalContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {

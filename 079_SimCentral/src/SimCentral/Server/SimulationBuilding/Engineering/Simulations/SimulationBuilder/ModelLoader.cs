@@ -17,6 +17,7 @@ using ValueTupleList = System.Collections.Generic.List<System.ValueTuple<SimCent
 using XMLParameterVariableList = System.Collections.Generic.List<System.Xml.Linq.XElement>;
 using NewCode;
 using ModelKernel = NewCode.ModelKernel;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {

@@ -14,6 +14,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Ternar
     using PlotSeries = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotSeries;
     using PlotPoint = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotPoint;
     using PlotData = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotData;
+    using PlotConfiguration = SimCentral.Server.SimulationBuilding.Interfaces.TernaryDiagram.PlotConfiguration;
 
     /// <summary>
     /// Turns ternary calculation results into one ternary PlotData holding azeotrope markers and
