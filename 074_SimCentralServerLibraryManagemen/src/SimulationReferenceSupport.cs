@@ -78,7 +78,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             ObjectRenamed = Rename,
             ObjectUpdated = Update,
             SimulationRenamed = UpdateSimulationName,
-            ElevatedGroupFluidTypeUpdated,
+            ElevatedGroupFluidTypeUpdated = UpdateCurve + 1,
             ReferenceUpdated,
             ExpressionUpdated,
             ScenarioUpdated,
@@ -137,7 +137,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             ModelTypePortInstance = PortType,
             ModelTypeExternalDllInterface = ModelTypeExternal,
             ElevatedGroupFluidType = FluidTypeComponent,
-            ScenarioDefinitions
+            ScenarioDefinitions = Variable + 1
         }
 
         /// <summary>

@@ -39,6 +39,12 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
 
         IErrorState ErrorState { get; }
 
+        /// <summary>The state shared with the connected variables (the older variable classes keep it in VariableState).</summary>
+        SimCentral.Server.SimulationBuilding.Engineering.Variables.IVariableState VariableState { get; set; }
+
+        /// <summary>A fresh state for this variable alone (taken when it is disconnected from the others).</summary>
+        SimCentral.Server.SimulationBuilding.Engineering.Variables.IVariableState GetNewVariableState(bool reuseSolverName = false);
+
         bool IsFixedIndeterministic { get; }
 
         string TooltipValueOutOfRange { get; }

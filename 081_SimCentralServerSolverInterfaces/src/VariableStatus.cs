@@ -9,7 +9,7 @@ namespace SimCentral.Server.Solver.Interfaces
         Fixed,
         Parameter,
         Specified = Fixed,
-        EquationFixed,
+        EquationFixed = Parameter + 1,
         Bound
     }
 }

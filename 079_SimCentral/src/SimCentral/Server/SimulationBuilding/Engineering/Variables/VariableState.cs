@@ -83,6 +83,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             IsTrackingDefault = true;
         }
 
+        void IVariableState.InitializeFromVariableTemplate(IVariableTemplate source) => InitializeFromVariableTemplate((VariableTemplate)source);
+
         public void InitializeFromVariableTemplate(VariableTemplate source)
         {
             // The limits and flags are copied first, and range checks run only at the end once the
