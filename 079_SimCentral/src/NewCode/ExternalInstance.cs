@@ -532,7 +532,7 @@ namespace NewCode
                 if (knownAndFixedVarIndexes != null &&
                     !Ixvoto.Utilities.CollectionUtilities.HasSameItemsAnyOrder(knownAndFixedVarIndexes, possibleKnownAndFixed))
                 {
-                    WriteLine(FormatWith("{0} UNUSUAL: CanSolve({1}) wants to change this.knownAndFixedVarIndexes:",
+                    WriteLine(Ixvoto.Utilities.StringUtilities.FormatWith("{0} UNUSUAL: CanSolve({1}) wants to change this.knownAndFixedVarIndexes:",
                         Id, string.Join(", ", knownVariables)));
                     return false;
                 }
@@ -706,7 +706,7 @@ namespace NewCode
                 }
                 catch (Exception e)
                 {
-                    SolverErrorMessage = FormatWith("Error: Exception while trying to solve External Equations. Message: {0}", e.Message);
+                    SolverErrorMessage = Ixvoto.Utilities.StringUtilities.FormatWith("Error: Exception while trying to solve External Equations. Message: {0}", e.Message);
                     // AlreadySolved is left unchanged after an exception, so a later call tries to
                     // solve again.
                     return false;
@@ -770,7 +770,7 @@ namespace NewCode
             catch (Exception ex)
             {
                 severity = Severity.Fatal;
-                WriteLine(FormatWith("Initialize failed for block {0}.  Message is: {1}",
+                WriteLine(Ixvoto.Utilities.StringUtilities.FormatWith("Initialize failed for block {0}.  Message is: {1}",
                     Name, ex.Message));
             }
             finally
@@ -831,7 +831,7 @@ namespace NewCode
             sb.AppendLine(CultureInfo.InvariantCulture, string.Format("Initialization of EES {0} " +
                                                                        "with {1} known values.  ||Change|| = {2:G4}", modelFullName, knownAndFixed.Count, totalChange));
 
-            sb.AppendLine(FormatWith("{0},{1},{2},{3},{4},{5}",
+            sb.AppendLine(Ixvoto.Utilities.StringUtilities.FormatWith("{0},{1},{2},{3},{4},{5}",
                                 string.Empty, "Name", "Before", "After", "|delta|", "Known"));
 
             for (int ndx = 0; ndx < ExternalEquationSet.VariableCount; ndx++)
@@ -841,7 +841,7 @@ namespace NewCode
 
                 var wasKnown = knownAndFixed.Contains(ndx) ? "Known" : string.Empty;
 
-                sb.AppendLine(FormatWith("{0},{1},{2},{3},{4},{5}",
+                sb.AppendLine(Ixvoto.Utilities.StringUtilities.FormatWith("{0},{1},{2},{3},{4},{5}",
                     ndx, ExternalEquationSet.VariableNames[ndx], previousInMainModel, currentInExternalModel,
                     Math.Abs(currentInExternalModel - previousInMainModel), wasKnown));
             }

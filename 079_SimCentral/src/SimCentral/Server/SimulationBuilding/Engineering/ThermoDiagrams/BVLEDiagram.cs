@@ -21,6 +21,7 @@ using System.Xml.Linq;
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
     using SolutionEngine;
+    using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 
     /// <summary>
     /// A Binary Vapor Liquid equilibrium diagram for a compositional fluid.

@@ -25,6 +25,7 @@ using static SimCentral.Server.Shared.ISimObject;
 using static SimCentral.Server.Shared.UomConverter;
 using SimCentral.Server.Solver.Interfaces;
 using System.ComponentModel;
+using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {

@@ -21,6 +21,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     using System.Xml.Linq;
     using SolutionEngine.SolutionEngine;
     using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
+    using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 
     /// <summary>
     /// A thermo diagram.

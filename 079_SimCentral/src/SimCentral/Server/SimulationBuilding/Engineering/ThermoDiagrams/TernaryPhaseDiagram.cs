@@ -17,6 +17,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
 using SolutionEngine.SolutionEngine;
+using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {

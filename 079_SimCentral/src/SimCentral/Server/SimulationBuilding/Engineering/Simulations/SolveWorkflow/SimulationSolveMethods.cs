@@ -21,6 +21,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using Flowsheet = NewCode.Flowsheet;
+using Ixvoto.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow
 {
