@@ -186,7 +186,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
                 // A set with no variables gets a container with no variable map, so that its
                 // parameters can still be exchanged.
                 externalEquationSetContainer = new ExternalEquationSetContainer(
-                                    SimCentral.Server.SimulationBuilding.Interfaces.SimObjectExtension.FlattenName(ownerModel), this.Name,
+                                    SimCentral.Server.SimulationBuilding.Engineering.SimObjectExtension.FlattenName(ownerModel), this.Name,
                                     externalEqnSet, null  );
             }
             

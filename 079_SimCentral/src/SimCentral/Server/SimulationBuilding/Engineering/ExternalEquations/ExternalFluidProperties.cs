@@ -422,7 +422,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
           externalClass.CreateEquationSetType(String.Empty, parameters, out IExternalEquationSetType est);
           if (est == null)
           {
-            externalClass.GetErrorInformation(ref errMsg);
+            externalClass.GetErrorInformation(out errMsg);
           }
         }
         catch (Ixvoto.Utilities.ZaldeLinDllLoadException dllException)

@@ -45,6 +45,7 @@ using SolutionEngine.Solvers;
 using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 using IVariableData = SimCentral.Server.SimulationBuilding.Interfaces.IVariableData;
 using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

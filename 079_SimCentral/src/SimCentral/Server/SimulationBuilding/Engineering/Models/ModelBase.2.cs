@@ -19,7 +19,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SolutionEngine;
     using SolutionEngine.SolutionEngine;
-    using ModelKernel = SimCentral.Server.LibraryManagement.Engineering.Models.ModelKernel;
+    using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
 
     public abstract partial class ModelBase : GraphicalContainer, IErrorReport, IIntModelBase
     {

@@ -24,7 +24,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
 using SystemVariableRecorder = SimCentral.Server.SimulationBuilding.Engineering.Parameters.SystemVariableRecorder;
-using ModelKernel = SimCentral.Server.LibraryManagement.Engineering.Models.ModelKernel;
+using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
 using FlowsheetEquation = SimCentral.Server.SimulationBuilding.Engineering.Equations.FlowsheetEquation;
 using Equation = SimCentral.Server.SimulationBuilding.Engineering.Equations.Equation;
 

@@ -28,6 +28,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using System.Threading.Tasks;
     using IModelType = SimCentral.Server.SimulationBuilding.Interfaces.IModelType;
     using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+    using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
 
     /// <summary>
     /// The model which holds instance of other different item....Parameters, variables, Submodels etc
