@@ -10,6 +10,19 @@ namespace Ixvoto.Utilities
     /// </summary>
     public static class Constants
     {
+        // Keys of a model's entries in an item message (Bools and Strings), as the clients name them.
+        public const String AllowEquations = "AllowEquations";
+        public const String AllowExternals = "AllowExternals";
+        public const String AllowVariables = "AllowVariables";
+        public const String AllowSubmodels = "AllowSubmodels";
+        public const String AllowPorts = "AllowPorts";
+        public const String AllowLineStyles = "AllowLineStyles";
+        public const String IsValidAsSubmodel = "IsValidAsSubmodel";
+        public const String IsHiddenModel = "IsHiddenModel";
+        public const String ExtensionModel = "ExtensionModel";
+        public const String Implementation = "Implementation";
+        public const String ParentCanvas = GraphicalSimObject.DefaultName;
+
         public static class GraphicalSimObject
         {
             /// <summary>

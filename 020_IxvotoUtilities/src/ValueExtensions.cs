@@ -20,5 +20,13 @@ namespace Ixvoto.Utilities
         {
             return value.StartsWith(prefix, StringComparison.Ordinal) ? value.Substring(prefix.Length) : value;
         }
+
+        /// <summary>
+        /// Within the bounds, both included.
+        /// </summary>
+        public static bool IsBetween(this double value, double lower, double upper)
+        {
+            return value >= lower && value <= upper;
+        }
     }
 }

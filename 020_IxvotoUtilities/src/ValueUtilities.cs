@@ -18,7 +18,7 @@ namespace Ixvoto.Utilities
         /// = 100, new must move by more than 1.0000001e-6. The absolute term keeps comparisons
         /// against zero from flagging tiny noise.
         /// </summary>
-        public static Boolean ValuesDiffer(double newValue, double oldValue)
+        public static Boolean ValuesDiffer(this double newValue, double oldValue)
         {
             return Math.Abs(newValue - oldValue) > RelativeTolerance * Math.Abs(oldValue) + AbsoluteTolerance;
         }

@@ -64,6 +64,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
         string Dimension { get; set; }
 
+        /// <summary>
+        /// A parameter without a dimension is a scalar.
+        /// </summary>
+        bool Scalar { get; }
+
         string Group { get; set; }
 
         bool IsFavorite { get; set; }

@@ -199,6 +199,7 @@ namespace SimCentral.Server.Shared
             CaseStudyData = CaseStudy,
             ltTable = Table,
             ConnectionModelConfiguration = ConnectionModel,
+            CanvasGraphicalObject = GraphicalFlowsheet,
 
             // Attributes some constructors combine with |. They count on from 1024, so any
             // combination of them stays at 1024 or above and never reads as an item type.

@@ -42,6 +42,11 @@ namespace SimCentral.Server.Shared
 
       public TextRule GetModelComponentDeclarationNamingRule() => IdentifierRule;
 
+      public TextRule GetModelInstanceNameRule() => IdentifierRule;
+
+      // Trends, profiles, tables and thermo diagrams are simulation children, named like the other collections.
+      public TextRule GetSimReferenceObjectNameRule() => NameRule;
+
       // A fluid component's name is one level of a dotted path.
       public TextRule GetComponentNameRule() => ComponentNameRule;
 

@@ -12,6 +12,7 @@ namespace SimCentral.Server.Shared
         private readonly List<ISimObject> removedItems = new List<ISimObject>();
         private readonly Dictionary<long, ISimObject> dirtyItems = new Dictionary<long, ISimObject>();
         private readonly List<ISimObject> owners = new List<ISimObject>();
+        private readonly Dictionary<string, List<ISimObject>> references = new Dictionary<string, List<ISimObject>>();
 
         /// <summary>The items added, in the order they were added.</summary>
         public IReadOnlyList<ISimObject> AddedItems => addedItems;
@@ -62,6 +63,28 @@ namespace SimCentral.Server.Shared
                 dirtyItems.Add(item.ObjectId, item);
                 AddOwner(item);
             }
+        }
+
+        /// <summary>
+        /// The changed variable references, by the name of the variable or parameter they show.
+        /// </summary>
+        public IReadOnlyDictionary<string, List<ISimObject>> References => references;
+
+        public void CreateEntryIfNotExistForVariableReference(string name)
+        {
+            if (!references.ContainsKey(name))
+            {
+                references.Add(name, new List<ISimObject>());
+            }
+        }
+
+        /// <summary>
+        /// Records a changed reference under the name it shows; it is sent like any changed item.
+        /// </summary>
+        public void AddReference(ISimObject reference, string name)
+        {
+            references[name].Add(reference);
+            AddDirtySimObject(reference);
         }
 
         private void AddOwner(ISimObject item)

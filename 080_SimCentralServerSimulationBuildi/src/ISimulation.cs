@@ -141,7 +141,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
 
         void OnUpdateSolveMode(SolveSufficiencyEnabled solveMode);
 
-        void SetNeedsSolveAnalyzeForTopObject(bool analyzeRequired, bool solveRequired, bool validateFlowsheetEquationsRequired);
+        void SetNeedsSolveAnalyzeForTopObject(bool analyzeRequired = true, bool solveRequired = true, bool validateFlowsheetEquationsRequired = true);
 
         bool NoConnectionModelTemplateValidation { get; set; }
 

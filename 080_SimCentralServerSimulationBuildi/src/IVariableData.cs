@@ -77,5 +77,10 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool HasInputError( IVariableInstance refVarInstance );
 
         void SetSpecSetInMode( SimulationMode simulationMode, int specSet );
+
+        /// <summary>
+        /// Per simulation mode, whether the user overrode the specification (fixed or free) in that mode.
+        /// </summary>
+        IReadOnlyList<bool> IsSpecifiedOverriddenForAllModes { get; }
     }
 }

@@ -13,7 +13,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     /// <summary>
     /// A variable of a model instance of a simulation (scalar or array), with its value, units, specification and solved state; <c>VariableInstance</c> implements it.
     /// </summary>
-    public interface IVariableInstance : ISimObject
+    public interface IVariableInstance : ISimObject, IGroupable
     {
         string FluidTypeError { get; }
 
@@ -260,6 +260,11 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         void UpdateIsSpecifiedInMode(SimulationMode simulationMode, bool isSpecifiedInMode, string arrayIndexName = null, ISimulationInternal sim = null);
 
         ISimulationInternal GetSimulation();
+
+        /// <summary>
+        /// The variable's type among the simulation's variable types (validated against them).
+        /// </summary>
+        VariableType ValidateAndGetVarType();
 
         // The sim object helpers a variable instance offers beside ISimObject (VariableInstance and
         // SystemVariableInstance implement them explicitly).

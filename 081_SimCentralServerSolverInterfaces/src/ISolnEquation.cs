@@ -61,7 +61,7 @@ namespace SimCentral.Server.Solver.Interfaces
 
         bool IsPruned { get; set; }
 
-        bool HasStructuralError { get; }
+        bool HasStructuralError { get; set; }
 
         ErrorType EquationErrorType { get; }
 

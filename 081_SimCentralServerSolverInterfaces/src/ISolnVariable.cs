@@ -38,5 +38,10 @@ namespace SimCentral.Server.Solver.Interfaces
         string ParameterEnumValue { get; set; }
 
         void SetValueAndRestoreDefaultTracking(double newValue);
+
+        /// <summary>
+        /// The solver's message on the variable (its tooltip); empty when it has none.
+        /// </summary>
+        string ErrorMessage { get; }
     }
 }

@@ -25,5 +25,9 @@ namespace Ixvoto.RuleEngine.RulesFramework {
 		TextRule GetModelComponentDeclarationNamingRule();
 
 		TextRule GetComponentNameRule();
+
+		TextRule GetModelInstanceNameRule();
+
+		TextRule GetSimReferenceObjectNameRule();
 	}
 }

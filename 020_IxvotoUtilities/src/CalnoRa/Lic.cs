@@ -43,6 +43,8 @@ namespace CalnoRa
             REL_CWATER = PROD_ID_COOLING_WATER_LIBRARY,
             REL_FLARE = PROD_ID_FLARE_LIBRARY,
             REL_ENG = PROD_ID_PROCESS_LIBRARY,
+            None = PORD_ID_NONE,
+            eInvalid = INVALID,
         }
     }
 }

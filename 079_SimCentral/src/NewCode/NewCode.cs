@@ -447,5 +447,10 @@ namespace NewCode
             ++Count;
             return ref A[index];
         }
+
+        /// <summary>
+        /// The item at the index, by reference (as A[i]).
+        /// </summary>
+        public ref T this[int i] => ref A[i];
     }
 }

@@ -11,6 +11,8 @@ namespace SolutionEngine.SolutionEngine
     {
         IModelBlockCollection SubBlocksToSolve { get; }
 
+        IModelBlockCollection AllModels { get; }
+
         BlockId LastFailedBlockId { get; }
 
         ISolver GetSolver(int modelIndex);

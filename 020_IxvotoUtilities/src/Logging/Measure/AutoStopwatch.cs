@@ -28,6 +28,15 @@ namespace Ixvoto.Utilities.Logging.Measure
         {
             return Block(method == null ? description : description + "." + method);
         }
+
+        /// <summary>
+        /// As <see cref="Block(string, string)"/>; the shared stopwatch (one of Stopwatches.Sws) also runs
+        /// for the block while the category is on.
+        /// </summary>
+        public AutoStopwatch Block(Stopwatch shared, string description, string method)
+        {
+            return new AutoStopwatch(isOn() ? category : null, method == null ? description : description + "." + method, shared);
+        }
     }
 
     /// <summary>
@@ -42,12 +51,15 @@ namespace Ixvoto.Utilities.Logging.Measure
         private readonly string category;
         private readonly string label;
         private readonly Stopwatch stopwatch = Stopwatch.StartNew();
+        private readonly Stopwatch shared;
         private bool disposed;
 
-        public AutoStopwatch(string category, string label)
+        public AutoStopwatch(string category, string label, Stopwatch shared = null)
         {
             this.category = category;
             this.label = label;
+            this.shared = category != null ? shared : null;
+            this.shared?.Start();
             if (category != null)
             {
                 LogUtilities.WriteLine(FormatStartMeasurement(DateTime.Now, Environment.CurrentManagedThreadId, depth, category + ": " + label));
@@ -64,6 +76,7 @@ namespace Ixvoto.Utilities.Logging.Measure
 
             disposed = true;
             stopwatch.Stop();
+            shared?.Stop();
             if (category != null)
             {
                 depth--;

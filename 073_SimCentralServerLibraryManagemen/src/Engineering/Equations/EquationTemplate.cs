@@ -109,6 +109,16 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
         public bool IsSubsetSpecified => false;
 
         /// <summary>
+        /// The formula reads properties of the fluid (parameters named with a pseudo attribute).
+        /// </summary>
+        public bool HasFluidProperties => ParameterNamesWithPseudoAttribute.Count > 0;
+
+        /// <summary>
+        /// A scalar equation (no iterator, no container variables) that names elements of array variables.
+        /// </summary>
+        public bool ComponentsReferredInScalarExpression => IsScalar && ContainerArrayVariableNames.Count == 0 && Variables.Any(v => !v.IsScalar);
+
+        /// <summary>
         /// Checks the formula under the equation's name.
         /// </summary>
         public void Initialize(string name)

@@ -925,6 +925,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             }
         }
 
+        /// <summary>
+        /// The parameter is read by this model's own expressions (see UpdateCollectionOfParametersRequiringRecompile),
+        /// so a change of its value recompiles the model.
+        /// </summary>
+        public bool DoesParameterRequiresRecompile(string name) => TryGetParameter(name, out var parameter) && parameter.ReferencedByList.ContainsKey(ObjectId);
+
         public void SetupConditionsReferencedByPorts()
         {
             foreach (var port in PortTemplateDictionary)

@@ -202,6 +202,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             set => arraySupport.SetAndValidateDimension(this, value ?? string.Empty);
         }
 
+        public bool Scalar => string.IsNullOrEmpty(Dimension);
+
         public string ValidateAndGetDimensionChoices() => arraySupport.ValidateAndGetDimensionChoices((ILmModelBaseTransitional)Owner, this);
 
         public string Group { get; set; }

@@ -16,7 +16,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
         /// Returns null when either the library named by the key's first name or the object within
         /// it cannot be found.
         /// </summary>
-        public static ISimObject GetLibraryObject(NameKey nameKey)
+        public static ISimObject GetLibraryObject(this NameKey nameKey)
         {
             var library = LibManager.FetchLibrary(nameKey.FirstName);
             if (library == null)

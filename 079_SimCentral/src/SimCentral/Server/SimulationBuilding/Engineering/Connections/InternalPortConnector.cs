@@ -410,8 +410,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
                 // is still bumped so observers see the change.
                 if (multiPortSubmodelsCreated)
                 {
-                    this.SetFromPort(connectionFromRelativeKey, false, doNotMarkAsSimModified: false);
-                    this.SetToPort(connectionToRelativeKey, false, doNotMarkAsSimModified: false);
+                    this.SetFromPort(connectionFromRelativeKey, false, updateConnectionCount: false);
+                    this.SetToPort(connectionToRelativeKey, false, updateConnectionCount: false);
 
                     // Counts are updated only after a successful Connect, so a failed connection
                     // leaves port counts untouched.
@@ -546,7 +546,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
                         // time.
                         if ((!instance.alreadyConnected && instance.Connect(false, false)))
                         {
-                            ModelCompileMethods.UpdateConnectionCountOnSubmodelsPortsBasedOnPortConnection(instance.FromPort, instance.ToPort, underConstruction: true);
+                            ModelCompileMethods.UpdateConnectionCountOnSubmodelsPortsBasedOnPortConnection(instance.FromPort, instance.ToPort, noCompilation: true);
                         }
                     }
                 }
@@ -830,7 +830,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
             }
             else
             {
-                var toPortIndex = ParameterDictionary.ComputeValueFromLambdaExpression(
+                var toPortIndex = Parser.ParameterDictionary.ComputeValueFromLambdaExpression(
                     templateState.ConnectionToIteratorTokenLambdaExpression, owner, iterator);
 
                 var relativePath = Connection.GenerateRelativePathIndexingIntoArrayOfSubmodels
@@ -861,7 +861,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
             }
             else
             {
-                var fromPortIndex = ParameterDictionary.ComputeValueFromLambdaExpression(
+                var fromPortIndex = Parser.ParameterDictionary.ComputeValueFromLambdaExpression(
                     templateState.ConnectionFromIteratorTokenLambdaExpression, owner, iterator);
 
                 var relativePath = Connection.GenerateRelativePathIndexingIntoArrayOfSubmodels
@@ -954,7 +954,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
         static int ComputeValueFromLambdaExpression(Func<IDictionary<string, ISimObjectInConditionExpressions>,
                                                       int> function, ModelBase owner)
         {
-            var dictionary = ParameterDictionary.DictionaryOfIntegerParametersInOwnerModel(owner);
+            var dictionary = Parser.ParameterDictionary.DictionaryOfIntegerParametersInOwnerModel(owner);
 
             var evaluatedTreeQuad = function.Invoke(dictionary);
 

@@ -24,7 +24,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         /// <param name="ns">The ns<see cref="XNamespace"/></param>
         /// <param name="elements">The elements<see cref="XElement[]"/></param>
         /// <returns>The <see cref="XElement"/></returns>
-        public static XElement AssembleSimulationXmlMsg(ISimObject simObj, XNamespace ns, params XElement[] elements)
+        public static XElement AssembleSimulationXmlMsg(this ISimObject simObj, XNamespace ns, params XElement[] elements)
         {
             if (simObj is IEquation equation)
             {

@@ -42,7 +42,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
             Vector,
             Horizontal,
             Vertical,
-            HorizontalAndVertical
+            HorizontalAndVertical,
+            None = Scalar,
         }
 
         private readonly ConcurrentDictionary<string, EquationData> equationDataDictionary = new ConcurrentDictionary<string, EquationData>();

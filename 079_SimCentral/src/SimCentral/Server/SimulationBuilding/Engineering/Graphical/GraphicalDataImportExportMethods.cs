@@ -21,6 +21,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     using SimCentral.Server.SimulationBuilding.Engineering.Variables;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+    using VariableWrapper = NewCode.VariableWrapper;
 
     public static class GraphicalDataImportExportMethods
     {
@@ -1762,7 +1763,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
                 string name = type + "_Content";
                 // Unlike the container overload, this one does not resolve the owner flowsheet
                 // separately, because LoadGraphicDataProperties already does it.
-                Shape shape = ((GraphicalContainer)((IModelInstance)model).GraphicalContainer).AddShape(model, null, name);
+                Shape shape = ((NewCode.GraphicalContainer)((IModelInstance)model).GraphicalContainer).AddShape(model, null, name);
                 LoadGraphicDataProperties(shape, type, ns, shapeXElement);
                 return shape;
             }

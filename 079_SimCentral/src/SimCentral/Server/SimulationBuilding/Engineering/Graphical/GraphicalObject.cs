@@ -581,6 +581,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
             }
         }
 
+        /// <summary>The position, rotation and size, kept among the doubles under their own names.</summary>
+        public double X { get => GetDValue(nameof(X)); set => SetDValue(nameof(X), value); }
+        public double Y { get => GetDValue(nameof(Y)); set => SetDValue(nameof(Y), value); }
+        public double Z { get => GetDValue(nameof(Z)); set => SetDValue(nameof(Z), value); }
+        public double Rotation { get => GetDValue(nameof(Rotation)); set => SetDValue(nameof(Rotation), value); }
+        public double Height { get => GetDValue(nameof(Height)); set => SetDValue(nameof(Height), value); }
+        public double Width { get => GetDValue(nameof(Width)); set => SetDValue(nameof(Width), value); }
+
         /// <summary>
         /// Add IntermediatePoint in connectorIntermediatePoints.
         /// </summary>

@@ -19,7 +19,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     /// Diagram label that refers to a simulation variable or parameter by name and keeps the
     /// display unit and the width the label needs.
     /// </summary>
-    public class VariableReference : GraphicalObject, IVariableReference
+    public class VariableReference : GraphicalObject, IVariableReference, IReference
     {
         private readonly ReferenceOwner referenceOwner;
         public VariableReference(ISimObject owner, string name) : base(owner, name, ItemTypes.ExpressionParameter | ItemTypes.Variable)

@@ -1167,7 +1167,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 // The value is written only when it differs from the current value. The
                 // set-by-user flag is taken from the variable of the same old name in the main
                 // flowsheet, and is false when there is none.
-                if (v.GetValue(arrayIndex).ValuesDiffer(value))
+                if (((VariableWrapper)v).GetValue(arrayIndex).ValuesDiffer(value))
                 {
                     var vv = context.Simulation.MainFlowsheet.FindVariable(newVariableName);
 
@@ -1181,7 +1181,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             // Replaces the pasted-object list with everything in the name map, which includes the
             // models and the connectors. Anything added to PastedSimObjects earlier is discarded.
-            context.PastedSimObjects = context.NameMap.Select(item => item.Value).ToList();
+            context.PastedSimObjects = context.NameMap.Select(item => (ISimObject)item.Value).ToList();
         }
 
         /// <summary>

@@ -1955,7 +1955,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var incrementalFlattenedModel = new FlattenedModel(parentFlattenedModel.Logger,
                 (ISimulation) Owner, true)
             {
-                StartingEquationNumberIncremental = ((Solver.Interfaces.IModelNameTable)parentFlattenedModel).GetEquationCount(),
+                StartingEquationNumberIncremental = ((global::SimCentral.Server.Solver.Interfaces.IModelNameTable)parentFlattenedModel).GetEquationCount(),
                 StartingVariableNumberIncremental = parentFlattenedModel.VariableCount
             };
 
@@ -2004,7 +2004,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     : AnalyzeAndSolveStatus.Failed;
             s.SimulationDynamic.AddPointsFromModel(i);
 
-            Task<Saved> savePropsTask = s.Save(autoSave: false);
+            Task<Saved> savePropsTask = s.Save(false);
 
             swTotalTime.Stop();
             LogUtilities.WriteLine(StringUtilities.FormatWith("Total Time in AnalyzeAndSolveResult: {0} ms", swTotalTime.ElapsedMilliseconds));
@@ -2976,7 +2976,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             }
             var analyzeAndSolveStatus =
                 SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(simulation, request, false);
-            Task<Saved> savePropsTask = simulation.Save(autoSave: true);
+            Task<Saved> savePropsTask = simulation.Save(true);
             return new AnalyzeAndSolveResult
             {
                 AnalyzeAndSolveStatus = analyzeAndSolveStatus,
@@ -3402,7 +3402,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             {
                 portConnector = connector;
                 connectorName = connector.Name;
-                return AnalyzeAndSolveResult.CompletedTask.With(GetSimulation().Save(autoSave: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(GetSimulation().Save(false));
             }
 
             portConnector = connector;
@@ -3439,7 +3439,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 sim.AnalyzeAndSolve(new WorkInProgress(), activeSufficiencyMode, connector)
                     ? AnalyzeAndSolveStatus.Success
                     : AnalyzeAndSolveStatus.Failed;
-            Task<Saved> savePropsTask = sim.Save(autoSave: false);
+            Task<Saved> savePropsTask = sim.Save(false);
             // This flag is reset after every port-connection solve.
             sim.NoConnectionModelTemplateValidation = false;
 

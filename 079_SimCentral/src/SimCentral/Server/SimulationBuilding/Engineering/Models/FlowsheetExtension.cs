@@ -37,7 +37,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 string result;
                 // A read-only lock is enough because copying only reads the selected objects into
                 // XML and never changes the flowsheet.
-                using (new SimulationBuilder.RequiredSimLocker(simulation, readOnly: true))
+                using (new Simulations.SimulationBuilder.RequiredSimLocker(simulation, isReadLock: true))
                 {
                     result = ModelCopyPasteMethods.CopySimObjectsToXml(flowsheet, simObjectKeys);
                 }

@@ -714,8 +714,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             {
                 // A port model is read only when its port is set. A missing side prints as "NULL"
                 // with a count of 0 and a "?" marker.
-                PortInstance fromPortInst = v.Item2.FromPort != null ? v.Item2.FromPortModel : null;
-                PortInstance toPortInst = v.Item2.ToPort != null ? v.Item2.ToPortModel : null;
+                PortInstance fromPortInst = v.Item2.FromPort != null ? v.Item2.FromPortModel as PortInstance : null;
+                PortInstance toPortInst = v.Item2.ToPort != null ? v.Item2.ToPortModel as PortInstance : null;
                 string access = string.Empty;
                 string countInfo = string.Empty;
                 string fromMS = "?";

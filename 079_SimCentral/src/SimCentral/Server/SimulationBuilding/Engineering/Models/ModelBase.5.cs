@@ -22,6 +22,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.Solver.Interfaces;
+    using ExpansionType = SimCentral.Server.SimulationBuilding.Engineering.Equations.EquationInstance.EquationExpansionType;
 
     public abstract partial class ModelBase : GraphicalContainer, IErrorReport
     {

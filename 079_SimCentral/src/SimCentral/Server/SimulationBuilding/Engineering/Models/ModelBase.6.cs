@@ -314,7 +314,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // ModelInstanceContainer children.
             if (!string.IsNullOrEmpty(submodelTemplate.ModelTypeParameter) && (submodelImplType == ModelImplementationType.ModelInstanceModel || submodelImplType == ModelImplementationType.ModelInstanceContainer))
             {
-                var modelTemplate = this.ModelCompileMethods.ResolveModelTypeParamToModelTemplate(this, submodelTemplate.ModelTypeParameter, out var hasParameterFound, out var isParameterDataTypeStringWithoutAnyValue);
+                var modelTemplate = ModelCompileMethods.ResolveModelTypeParamToModelTemplate(this, submodelTemplate.ModelTypeParameter, out var hasParameterFound, out var isParameterDataTypeStringWithoutAnyValue);
                 if (hasParameterFound)
                 {
                     if (modelTemplate != null)

@@ -793,7 +793,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             if (ModelTypePrimaryKey != null && ((NamespaceKey)ModelTypePrimaryKey).keyNamespace == NamespaceKey.KeyNamespace.Model)
             {
                 modelTypeObject = (LmModelBase) ModelCompileMethods.GetModelTypeSource(this,
-                    addLibraryReferenceFluidTypes: true);
+                    true);
             }
             ValidateSubmodelsAndPorts();
 

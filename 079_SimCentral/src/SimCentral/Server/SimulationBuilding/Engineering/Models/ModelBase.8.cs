@@ -345,7 +345,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
       // custom messages therefore ends with empty strings, never stale text.
       ResetCustomMessages();
 
-      if (SourceModelType == null || SourceModelType.CustomMessageTypeDictionary.Count == 0)
+      if (SourceModelType == null || ((LmModelBase)SourceModelType).CustomMessageTypeDictionary.Count == 0)
       {
         return;
       }
@@ -389,7 +389,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
     private IOrderedEnumerable<CustomMessageType> SourceModelTypeCustomMessagesBySequenceId()
     {
-      return SourceModelType.CustomMessageTypeDictionary.OrderBy(c => ((SimObject)c).SequenceId);
+      return ((LmModelBase)SourceModelType).CustomMessageTypeDictionary.OrderBy(c => ((SimObject)c).SequenceId);
     }
 
     private void ValidateCustomMessagesModelInstances()

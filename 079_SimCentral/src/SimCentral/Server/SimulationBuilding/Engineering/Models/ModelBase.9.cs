@@ -336,7 +336,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var sb = new StringBuilder();
 
             this.ModelInstanceReportHeader(header, sb);
-            this.SimulationSpecError(sb, simulation);
+            SimulationSpecError(sb, simulation);
 
             var modelInstanceOptions = options.ModelInstanceReportOptions;
             var showModelTooltip = modelInstanceOptions.HasFlag(ModelInstanceReportOptions.ShowModelToolTip);

@@ -299,7 +299,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             this.CanvasBackgroundColor = source.CanvasBackgroundColor;
             // Port line styling and connection count are copied only when both this model and the
             // source are ports. Otherwise the defaults stay: empty strings and zero.
-            if (this.IsPort(this.implementation) && source.IsPort())
+            if (IsPort(this.implementation) && source.IsPort())
             {
                 this.portLineColor = source.PortLineColor;
                 this.portLineStyle = source.PortLineStyle;
@@ -357,7 +357,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
         private void SetPortValues(ModelBase source)
         {
-            if (this.IsPort(this.implementation) && source.IsPort())
+            if (IsPort(this.implementation) && source.IsPort())
             {
                 this.portLineColor = source.PortLineColor;
                 this.portLineStyle = source.PortLineStyle;
@@ -404,7 +404,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// <param name="owner">ModelInstance</param>
         /// <param name="name">Name of the model</param>
         /// <param name="implemenation">Value can't be Undefined</param>
-        protected ModelBase(ModelBase owner, string name, ModelImplementationType implementationType)
+        protected ModelBase(ISimObject owner, string name, ModelImplementationType implementationType)
             : base(owner, name, SimObject.ItemTypes.Model)
         {
             this.modelDataExtension = new DataExtension();

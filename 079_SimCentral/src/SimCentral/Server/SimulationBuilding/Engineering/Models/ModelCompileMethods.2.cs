@@ -752,8 +752,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     childModel.OriginalSubmodelLastName,
                     childModel,
                     type,
-                    isUserCreatedModel: false,
-                    isAtomicModel: true);
+                    false,
+                    true);
                 model.AddSimObject(submodel);
             }
             else

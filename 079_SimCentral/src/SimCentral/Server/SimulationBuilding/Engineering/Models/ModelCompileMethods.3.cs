@@ -404,7 +404,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     // is marked dirty for the following steps.
                     object parameterValue = connectionFrom.InstanceValue;
                     RelativeKeyGraph graph = connectionTo.MainFlowsheet().RelativeKeyGraph;
-                    ISimObject simObject = graph.Find(newToKey);
+                    ISimObject simObject = graph.Find(newToKey)?.Value.SimObject;
                     if (simObject == null) {
                         connection.ConnectionTo = newToKey;
                         connection.AddSimObjectsToConnectionGraph(connection.ConnectionFrom, connection.ConnectionTo);

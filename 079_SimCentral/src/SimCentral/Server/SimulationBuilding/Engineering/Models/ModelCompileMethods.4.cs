@@ -224,7 +224,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             }
         }
 
-        public static ISimObject GetModelTypeSource(ISimObject model, bool addToSimTypes = true)
+        public static ISimObject GetModelTypeSource(this ISimObject model, bool addToSimTypes = true)
         {
             ModelBase modelBase = null;
             NameKey modelTypeKey;
@@ -650,8 +650,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // && binds tighter than ||. A child is deleted when its last name is absent from
             // checkConditionResult, when its item type differs (port connections excepted), or
             // when its condition name differs, even for port connections. System-created objects
-            // and objects matched by IsSystemCreatedOrPedroAddedSimObject are never deleted here.
-            return model.Children.Where(o => !IsSystemCreatedOrPedroAddedSimObject(o) &&
+            // and objects matched by IsSystemCreatedOrPridezaAddedSimObject are never deleted here.
+            return model.Children.Where(o => !IsSystemCreatedOrPridezaAddedSimObject(o) &&
                                         (!checkConditionResult.TryGetValue(o.OriginalSubmodelLastName, out var valueInSource)
                                          || (!IsPortConnection(valueInSource) && valueInSource.ItemType != o.ItemType || valueInSource.ConditionName != o.ConditionName))
                                        );

@@ -21,6 +21,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EquationFactory = SimCentral.Server.SimulationBuilding.Engineering.Equations.EquationFactory;
+using SystemVariableRecorder = SimCentral.Server.SimulationBuilding.Engineering.Parameters.SystemVariableRecorder;
 
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
@@ -129,7 +130,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// I.E a model (using the syntax of BuildingBlocks) where one of the SimObject 
         /// element in the model contains definition of 'Condition'
         /// </summary>
-        public static bool TestSimObjectCondition(ModelBase model, string conditionName, Dictionary<string, bool> cache = null)
+        public static bool TestSimObjectCondition(this ModelBase model, string conditionName, Dictionary<string, bool> cache = null)
         {
             // An empty or null condition name always evaluates to true and is never written into
             // the cache.
@@ -210,8 +211,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     originalSubmodelLastName,
                     childModel,
                     targetImplementation,
-                    orContainer: true,
-                    referenceModel: sourceChildModel);
+                    true,
+                    sourceChildModel);
 
                 model.AddSimObject(modelInstance);
 
@@ -598,7 +599,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 }
                 else if (isReplaceableModelRef) // replaceable model has a default value
                 {
-                    var containingModel = GetModelTypeSource(model, fromModel: true);
+                    var containingModel = (LmModelBase)GetModelTypeSource(model, true);
                     var name = child.Name;
                     // The default template is stored under the child name followed by its
                     // condition name. For example, a child "Pump" with condition "Wet" is looked

@@ -349,7 +349,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // this was there just to save performance for regular solaris runs
             foreach (IModelBase iMB in modelsRequiringEqnRecompile)
             {
-                IEnumerable<EquationInstance> eqsToRebind = iMB.GetEquations();
+                IEnumerable<EquationInstance> eqsToRebind = iMB.GetEquations().OfType<EquationInstance>();
                 foreach (EquationInstance eq in eqsToRebind)
                 {
                     // Only equations whose solver equation reports a structural error are rebuilt;

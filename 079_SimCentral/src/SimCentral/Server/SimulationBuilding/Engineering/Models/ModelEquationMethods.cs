@@ -4,6 +4,7 @@ using System.Linq;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Ixvoto.Utilities;
+using Ixvoto.Utilities.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ModelKernel = NewCode.ModelKernel;
-using GraphicalContainer = NewCode.GraphicalContainer;
+using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {
@@ -209,7 +209,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         }
         private static void AddConnectorNameStartingNumber(XNamespace ns, IPortConnector model, XElement assembleXmlMsg)
         {
-            if (model.FromPortModel?.SourceModelType is { } sourceModel)
+            if ((model.FromPortModel as IModelBase)?.SourceModelType is { } sourceModel)
             {
                 AddNameStartingNumber(ns, sourceModel, assembleXmlMsg);
             }
@@ -795,7 +795,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         public static string GetUniqueName(ISimulation sim, IModelBase owner, string oldName, int nameStatingNumber)
         {
-            ModelKernel flowsheet = ((Flowsheet)sim.MainFlowsheet).Model;
+            ModelKernel flowsheet = ((NewCode.Flowsheet)sim.MainFlowsheet).Model;
 
             if (!flowsheet.TryGetChildByName(oldName, out _))
             {

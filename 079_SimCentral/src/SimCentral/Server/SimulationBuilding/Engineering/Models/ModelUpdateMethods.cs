@@ -23,6 +23,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using ISimSessionMessages = NextGenServices.Contract.ISimSessionService.Messages;
     using SolutionEngine.Factory;
     using SimObject = Shared.SimObject;
+    using ItemTypes = SimCentral.Server.Shared.SimObject.ItemTypes;
+    using Helper = SimCentral.Server.SimulationBuilding.Engineering.Utilities.Helper;
     using System.Collections.Concurrent;
 
     using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -1300,7 +1302,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// xref: callers: lme-59cuv references in UpdateConnector, UpdateConnectorLocationGeometry
         ///       and lme-41ydy references in the model graphical canvas containers.
         /// </remarks>
-        public static void UpdateConnectorParentCanvasGraphicalData(IPortConnector model)
+        public static void UpdateConnectorParentCanvasGraphicalData(this IPortConnector model)
         {
             var specified = model.FromPortModel != null;
             var owner = model.FromPortModel;
@@ -1335,7 +1337,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="model">The model.</param>
         /// <param name="position">The position of the connector.</param>
-        public static void UpdateConnectorPosition(IPortConnector model, GraphicalProperties position)
+        public static void UpdateConnectorPosition(this IPortConnector model, GraphicalProperties position)
         {
             // A null position leaves the canvas unchanged.
             if (position == null)
@@ -1388,7 +1390,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="parentCanvas">ParentCanvas</param>
         /// <param name="ownerFlowsheetId">FlowsheetId</param>
-        public static void SetOwnerGraphicalFlowsheetId(ICanvasGraphicalObject parentCanvas, string ownerFlowsheetId)
+        public static void SetOwnerGraphicalFlowsheetId(this ICanvasGraphicalObject parentCanvas, string ownerFlowsheetId)
         {
             // A non-numeric id is ignored. Zero removes the key. Any other value, including a
             // negative one, is stored or overwrites the existing value.
@@ -1455,7 +1457,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// xref: callers: lme-41ydy references in the connector port positioning, and updating graphical data
         ///       and lme-40kud references in modelobject update for Connected Pipe.
         /// </remarks>
-        public static ICanvasGraphicalObject GetOrCreateParentCanvas(IGraphicalContainer model)
+        public static ICanvasGraphicalObject GetOrCreateParentCanvas(this IGraphicalContainer model)
         {
             // The parent canvas is created on first use and reused afterwards under the fixed key.
             if (!model.GraphicalObjectsDictionary.TryGetValue(Constants.ParentCanvas, out ICanvasGraphicalObject canvas))

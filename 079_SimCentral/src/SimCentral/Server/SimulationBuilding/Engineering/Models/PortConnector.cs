@@ -143,7 +143,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // Top.
             var message = new Dictionary<string, double>();
             ParseEndPositions(message, doubleProperties);
-            ((IFlowsheet)Owner).SetPortConnectorPositions(Name, "ParentCanvas", message);
+            ((IFlowsheet)Owner).SetPortConnectorPositions(Name, "ParentCanvas", message, string.Empty, string.Empty);
         }
         
         /// <summary>
@@ -343,7 +343,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 // dropped.
                 if (value == null)
                 {
-                    ModelConnectorMethods.RemoveConnectorChildren(connectorModel: this);
+                    ModelConnectorMethods.RemoveConnectorChildren(portConnector: this);
                 }
             }
             // When updateConnectorName is false, this assignment is the only effect.
@@ -354,7 +354,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 // renames through the false path do not mark the flowsheet dirty.
                 Revision++;
                 UpdateConnectorName(isAdd: true, isToPort: false);
-                SetNeedsSolveAnalyzeForTopObject(parentChanged: true, needsFlowsheetUpdate: true, setChildrenDirty: false);
+                SetNeedsSolveAnalyzeForTopObject(true, true, false);
             }
 
         }
@@ -405,13 +405,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // of there is no value to relative key, means we need to NULL out any previously connected things
             if (value == null)
             { 
-                ModelConnectorMethods.RemoveConnectorChildren(connectorModel: this);
+                ModelConnectorMethods.RemoveConnectorChildren(portConnector: this);
             }
 
             Revision++;
             // set connector name for port
             UpdateConnectorName(isAdd: true, isToPort: false);
-            SetNeedsSolveAnalyzeForTopObject(parentChanged: true, needsFlowsheetUpdate: true, setChildrenDirty: false);
+            SetNeedsSolveAnalyzeForTopObject(true, true, false);
         }
 
         /// <summary>
@@ -432,7 +432,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 UpdateConnectorName(isAdd: false, isToPort: true);
                 if (value == null)
                 {
-                    ModelConnectorMethods.RemoveConnectorChildren(connectorModel: this);
+                    ModelConnectorMethods.RemoveConnectorChildren(portConnector: this);
                 }
 
                 if (updateConnectionCount)
@@ -445,7 +445,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             {
                 Revision++;
                 UpdateConnectorName(isAdd: true, isToPort: true);
-                SetNeedsSolveAnalyzeForTopObject(parentChanged: true, needsFlowsheetUpdate: true, setChildrenDirty: false);
+                SetNeedsSolveAnalyzeForTopObject(true, true, false);
             }
         }
 
@@ -461,7 +461,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             }
             if (value == null)
             {
-                ModelConnectorMethods.RemoveConnectorChildren(connectorModel: this);
+                ModelConnectorMethods.RemoveConnectorChildren(portConnector: this);
             }
 
             UpdateConnectionCount(value, this.toPort);
@@ -470,7 +470,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             Revision++;
             // set connector name for port
             UpdateConnectorName(isAdd: true, isToPort: true);
-            SetNeedsSolveAnalyzeForTopObject(parentChanged: true, needsFlowsheetUpdate: true, setChildrenDirty: false);
+            SetNeedsSolveAnalyzeForTopObject(true, true, false);
         }
 
         /// <summary>
@@ -851,7 +851,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 PrimaryKeyDictionary.RemoveItem(item);
             }
 
-            ConnectionDictionary.Clear();
+            ((SimObjectDictionary<Connection>)ConnectionDictionary).Clear();
             alreadyConnected = false;
         }
 

@@ -262,6 +262,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         }
 
         /// <summary>
+        ///     The port's dotted path from the simulation down (Flowsheet.Model.Port).
+        /// </summary>
+        public string TagName => OriginalFullName;
+
+        /// <summary>
         ///     For single port ConnectorName is set at the connect time.
         ///     For multiport element ConnectorName is set at port creation time.
         /// </summary>

@@ -341,7 +341,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         /// <param name="isFlowsheetParameter">Is Flowsheet Parameter or not.</param>
         /// <returns>XML element.</returns>
         public static XElement AssembleParameterXmlMsg(
-            IInternalParameterInstance parameterInstance,
+            this IInternalParameterInstance parameterInstance,
             IModelBase model,
             bool isSubmodel,
             XNamespace ns,

@@ -233,6 +233,33 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             return this.libraries.All(l => l.PrimaryKey.FullName.StartsWith(primaryKey.FullName, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>Records an instance of a library model (or config) type; the type's library is then in use.</summary>
+        public void AddInstanceObjectId(string libraryName, long typeId, long objectId)
+        {
+            AddInstance(this.ModelTypesInSimulation, libraryName, typeId, objectId);
+        }
+
+        /// <summary>Records an instance that uses a library fluid type; the fluid's library is then in use.</summary>
+        public void AddFluidInstanceId(string libraryName, long fluidTypeObjectId, long objectId)
+        {
+            AddInstance(this.FluidTypesInSimulation, libraryName, fluidTypeObjectId, objectId);
+        }
+
+        private void AddInstance(Dictionary<long, HashSet<long>> instancesOfType, string libraryName, long typeId, long objectId)
+        {
+            if (!instancesOfType.TryGetValue(typeId, out HashSet<long> instances))
+            {
+                instances = new HashSet<long>();
+                instancesOfType.Add(typeId, instances);
+            }
+
+            instances.Add(objectId);
+            if (!string.IsNullOrEmpty(libraryName))
+            {
+                this.LibrariesInUse.Add(libraryName);
+            }
+        }
+
         public void RemoveInstanceObjectId(long typeId, long objectId)
         {
             if (this.ModelTypesInSimulation.TryGetValue(typeId, out HashSet<long> instances))

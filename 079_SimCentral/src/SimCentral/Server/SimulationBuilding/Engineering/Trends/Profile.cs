@@ -275,5 +275,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                     return double.NaN;
             }
         }
+
+        /// <summary>Set when the profile is shown through a profile reference (as for a trend).</summary>
+        public bool IsReference { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         /// null.
         /// </summary>
         public static XElement AssembleSimulationXmlMsg(
-            ref Variable variable,
+            this ref Variable variable,
             XNamespace ns,
             ISimulationInternal sim,
             int arrayIndex,
