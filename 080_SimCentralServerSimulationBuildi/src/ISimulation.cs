@@ -22,7 +22,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// Each variable key maps to its owning object and an array index, so one object can hold
         /// several keyed array elements.
         /// </summary>
-        Dictionary<long, (ISimObject simObject, int arrayIndex)> PrimaryKeyVariableDictionary { get; }
+        Dictionary<long, (ISimObject simObject, int index)> PrimaryKeyVariableDictionary { get; }
         Dictionary<long, IParameterInstance> PrimaryKeyParameterDictionary { get; }
         Dictionary<long, IEquation> PrimaryKeyEquationDictionary { get; }
         Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; }

@@ -11,7 +11,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     /// <summary>
     /// An element (one expanded instance) of an equation of the solver.
     /// </summary>
-    public interface ISolnEquationElement
+    public interface ISolnEquationElement : ISolnEquation
     {
         string ErrorMessage { get; }
 

@@ -61,7 +61,7 @@ namespace SimCentral.Server.Solver.Interfaces
 
         bool IsPruned { get; set; }
 
-        bool HasStructuralError { get; }
+        bool HasStructuralError { get; set; }
 
         ErrorType EquationErrorType { get; }
 
@@ -90,5 +90,25 @@ namespace SimCentral.Server.Solver.Interfaces
         void ClearUnderivableVariables();
 
         void AddUnderivableVariable(string variableName);
+
+        IReadOnlyDictionary<int, long> VariableObjectIdMap { get; }
+
+        HashSet<string> OriginalVarNamesInEquation { get; }
+
+        Dictionary<string, (string, bool)> SetVariablesMap { get; }
+
+        Ixvoto.Math.Parser.SetInfo SetInfo { get; }
+
+        Action<SolutionEngineErrorState> ErrorStateChangedCallback { get; set; }
+
+        int PrefixLength { get; }
+
+        string AddPrefix(string v);
+
+        string GetFormula(object simulation);
+
+        void PreDelete();
+
+        void SetFormulaToAvoidDuplicateString(string formula);
     }
 }

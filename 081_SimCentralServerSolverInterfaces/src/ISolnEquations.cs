@@ -10,5 +10,7 @@ namespace SimCentral.Server.Solver.Interfaces
         List<ISolnEquation> Equations { get; }
 
         void SetSolvedStatus(ErrorType errorType, string message);
+
+        void ClearAllErrors();
     }
 }

@@ -38,5 +38,15 @@ namespace SimCentral.Server.Solver.Interfaces
         string ParameterEnumValue { get; set; }
 
         void SetValueAndRestoreDefaultTracking(double newValue);
+
+        string ErrorMessage { get; }
+
+        int Index { get; set; }
+
+        double MinValue { get; set; }
+
+        double MaxValue { get; set; }
+
+        void SetSolvedStatus(SolvedStatusReason solvedStatusReason, string tooltip);
     }
 }

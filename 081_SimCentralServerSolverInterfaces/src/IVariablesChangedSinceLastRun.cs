@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
@@ -10,5 +12,13 @@ namespace SimCentral.Server.Solver.Interfaces
         /// changed variables.
         /// </summary>
         bool NeedsFullSolve { get; set; }
+
+        IList<(int, double)> ChangedValues { get; }
+
+        bool IsHomotopyAllowed { get; }
+
+        void Add(int flattenIndex, double originalValue);
+
+        void Clear();
     }
 }

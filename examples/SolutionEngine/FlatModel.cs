@@ -290,6 +290,14 @@ namespace SolutionEngine.Example
         private sealed class ChangedVariables : IVariablesChangedSinceLastRun
         {
             public bool NeedsFullSolve { get; set; }
+
+            public IList<(int, double)> ChangedValues { get; } = new List<(int, double)>();
+
+            public bool IsHomotopyAllowed => !NeedsFullSolve && ChangedValues.Count == 1;
+
+            public void Add(int flattenIndex, double originalValue) => ChangedValues.Add((flattenIndex, originalValue));
+
+            public void Clear() => ChangedValues.Clear();
         }
 
         private sealed class TextLog : ISolutionLog

@@ -25,7 +25,7 @@ namespace Ixvoto.Utilities.Utilities
         /// last '.'. An empty list gives an empty string, or the header alone when
         /// ifNotEmptyReturnUntouchedIfNull is set; a null list throws when errorIfNull is set.
         /// </summary>
-        public static string ListSummary(this IEnumerable<int> indexes, Func<int, string> getName, int maxValuesToPrint, string header = "",
+        public static string ListSummary(this IEnumerable<int> indexes, Func<int, string> getName, int maxValuesToPrint = -1, string header = "",
             bool shorten = false, bool errorIfNull = true, bool ifNotEmptyReturnUntouchedIfNull = true)
         {
             if (indexes == null && errorIfNull)

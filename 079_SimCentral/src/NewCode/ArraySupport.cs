@@ -57,6 +57,16 @@ namespace NewCode
         /// The structure holds the fluid Solvent.
         /// </summary>
         FluidSolvents,
+
+        // Further compositional kinds the parameters and variables test for.
+        Component,
+        StreamComponent,
+        StreamState,
+        StateComponent,
+        FluidComponent,
+        FluidFluid,
+        FluidFluidComponent,
+        FluidPress,
     }
 
     /// <summary>

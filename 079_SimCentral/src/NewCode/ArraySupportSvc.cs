@@ -329,3 +329,21 @@ namespace NewCode
         }
     }
 }
+
+namespace NewCode
+{
+    /// <summary>
+    /// The ArraySupportSvc operations called on the array itself (port.Arr.Size()).
+    /// </summary>
+    public static class ArraySupportExtensions
+    {
+        public static int Size<T>(this ref ArraySupport<T> arr) => ArraySupportSvc<T>.Size(ref arr);
+
+        public static bool ResizeElement<T>(this ref ArraySupport<T> arr, int newSize, ref int oldSize,
+            IReadOnlyList<(int sourceIndex, int destIndex)> indexesToUpdate = null) =>
+            ArraySupportSvc<T>.ResizeElement(ref arr, newSize, ref oldSize, indexesToUpdate);
+
+        public static string GetElementNameOfArrSupp<T>(this ref ArraySupport<T> arr, string pName, int index = -1) =>
+            ArraySupportSvc<T>.GetElementNameOfArrSupp(ref arr, pName, index);
+    }
+}

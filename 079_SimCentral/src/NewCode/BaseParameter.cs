@@ -521,7 +521,7 @@ namespace NewCode
                     if (param != null)
                     {
                         object val = null;
-                        external.ExternalEquationSet.GetParameterValue(i, ref val);
+                        external.ExternalEquationSet.GetParameterValue(i, out val);
                         // Only values that differ are pushed, which limits how far changes travel
                         // through connected parameters.
                         if (!param.InstanceValue.Equals(val))

@@ -621,12 +621,12 @@ namespace NewCode
             oldConditionValues = null;
             foreach (var arg in template.ArgumentList)
             {
-                switch (arg.Type)
+                switch (arg.argumentType)
                 {
                     case ArgumentType.Parameter:
                         // MODE resolves to the simulation's mode parameter only when the model
                         // defines no MODE parameter of its own.
-                        if (template.HasSystemModeParameterExpression && arg.Name.Equals("MODE", StringComparison.OrdinalIgnoreCase) &&
+                        if (template.HasSystemModeParameterExpression && arg.symbol.Equals("MODE", StringComparison.OrdinalIgnoreCase) &&
                             model.SourceModelType.ParameterDictionary.TryGetSimObject("MODE", out IParameter _) == false)
                         {
                             if (sim == null)
@@ -644,18 +644,18 @@ namespace NewCode
                         {
                             // A parameter argument whose index is beyond the model's parameter
                             // list is left out of the map.
-                            if (arg.LocalIndex < model.Parameters.Count)
+                            if (arg.index < model.Parameters.Count)
                             {
-                                variableDictionary.Add(arg.Name, model.Parameters[arg.LocalIndex]);
+                                variableDictionary.Add(arg.symbol, model.Parameters[arg.index]);
                             }
                         }
                         break;
 
                     case ArgumentType.Variable:
-                        var varIndex = model.GetVariableIndex(model.SourceModelType.VariableDictionary[(int)arg.LocalIndex][0].OriginalSubmodelLastName);
+                        var varIndex = model.GetVariableIndex(model.SourceModelType.VariableDictionary[(int)arg.index][0].OriginalSubmodelLastName);
                         if (varIndex != -1)
                         {
-                            variableDictionary.Add(arg.Name, new VariableWrapper(model, varIndex));
+                            variableDictionary.Add(arg.symbol, new VariableWrapper(model, varIndex));
                         }
                         break;
 
@@ -668,17 +668,17 @@ namespace NewCode
                         // A port argument is written as "port.member", and only the text before
                         // the first dot is matched. A name without a dot makes IndexOf return -1,
                         // so Substring throws.
-                        var port = model.Ports.FirstOrDefault((p) => p.Name.Equals(arg.Name.Substring(0, arg.Name.IndexOf('.')), StringComparison.OrdinalIgnoreCase));
+                        var port = model.Ports.FirstOrDefault((p) => p.Name.Equals(arg.symbol.Substring(0, arg.symbol.IndexOf('.')), StringComparison.OrdinalIgnoreCase));
                         if (port == null)
                         {
                             return null;
                         }
 
-                        variableDictionary.Add(arg.Name, port);
+                        variableDictionary.Add(arg.symbol, port);
                         break;
 
                     case ArgumentType.Condition:
-                        var conditionInstance = model.Conditions[(int)arg.LocalIndex];
+                        var conditionInstance = model.Conditions[(int)arg.index];
                         if (oldConditionValues == null)
                         {
                             oldConditionValues = new List<(IConditionInstance, bool)>();
@@ -689,7 +689,7 @@ namespace NewCode
                             sim = (Simulation)ownerModel.GetSimulation();
                         }
                         conditionInstance.EvaluateCondition(model, sim as Simulation);
-                        variableDictionary.Add(arg.Name, conditionInstance);
+                        variableDictionary.Add(arg.symbol, conditionInstance);
                         break;
                 }
             }

@@ -28,7 +28,7 @@ namespace NewCode
         #region Equation Resolution Functions
 
 
-        private void ConvertEquationToResidualExpression(Expression<Func<double[], bool>> eqnExpression, EquationElement element, ExpansionType[] expansionTypes)
+        private void ConvertEquationToResidualExpression(Expression<Func<double[], bool>> eqnExpression, EquationElement element = null, ExpansionType[] expansionTypes = null)
         {
             var foundInCache = true;
 
@@ -403,28 +403,28 @@ namespace NewCode
                         ? GetVarIdsAndIndexes(varIdsAndIndexes, hVarName.Key)
                         : varIdsAndIndexes[hVarName.Key];
 
-                    if (simulation.PrimaryKeyVariableDictionary.TryGetValue(varIdAndIndex.varId, out var iVarHandle))
+                    if (simulation.PrimaryKeyVariableDictionary.TryGetValue(varIdAndIndex.VarId, out var iVarHandle))
                     {
-                        var model = (ModelKernel)iVarHandle.varModel;
+                        var model = (ModelKernel)iVarHandle.simObject;
 
                         
                         // A fixed index for this variable overrides the element's own path index,
                         // but only when the iterator is not part of the variable name.
                         if (FixVariableIndex != null)
                         {
-                            var fixIndexExists = FixVariableIndex.FirstOrDefault(e => e.equationIndex == hVarName.Key);
-                            if (fixIndexExists.equationIndex == hVarName.Key && IteratorIsNotPartOfVariable(varName))
+                            var fixIndexExists = FixVariableIndex.FirstOrDefault(e => e.variableIndex == hVarName.Key);
+                            if (fixIndexExists.variableIndex == hVarName.Key && IteratorIsNotPartOfVariable(varName))
                             {
                                 // Variables owned by another model are prefixed with that model's
                                 // name; the owner's own variables are not.
                                 argumentArray[stringArrayPos] = (!ReferenceEquals(model, owner) ? model.Name + "." : string.Empty) +
-                                                                VariableSvc.GetElementName(ref model.Variables.A[iVarHandle.varIndex], model, fixIndexExists.containerIndex);
+                                                                VariableSvc.GetElementName(ref model.Variables.A[iVarHandle.index], model, fixIndexExists.elementIndex);
                                 continue;
                             }
                         }   
-                        argumentArray[stringArrayPos] = (!ReferenceEquals(model, owner) ? model.Name + "." : string.Empty) + VariableSvc.GetElementName(ref model.Variables.A[iVarHandle.varIndex], model, varIdAndIndex.pathIndex);
+                        argumentArray[stringArrayPos] = (!ReferenceEquals(model, owner) ? model.Name + "." : string.Empty) + VariableSvc.GetElementName(ref model.Variables.A[iVarHandle.index], model, varIdAndIndex.VarIndex);
                     }
-                    else if (simulation.PrimaryKeyParameterDictionary.TryGetValue(varIdAndIndex.varId, out var iPHandle))
+                    else if (simulation.PrimaryKeyParameterDictionary.TryGetValue(varIdAndIndex.VarId, out var iPHandle))
                     {
                         var model = (ModelKernel)iPHandle.Owner;
                         argumentArray[stringArrayPos] = (!ReferenceEquals(model, owner) ? model.Name + "." : string.Empty) + iPHandle.Name;
@@ -435,10 +435,10 @@ namespace NewCode
                     // Without elements, array-container variables are shown as "Model.Variable";
                     // all others keep the raw name from the map.
                     if (simulation.PrimaryKeyVariableDictionary.TryGetValue(variableObjectIdMap[stringArrayPos],
-                        out var iVarHandle) && (((ModelKernel)iVarHandle.varModel).container.IsArray()))
+                        out var iVarHandle) && (((ModelKernel)iVarHandle.simObject).container.IsArray()))
                     {
-                        var model = (ModelKernel) iVarHandle.varModel;
-                        argumentArray[stringArrayPos] = model.Name + "." + model.Variables.A[iVarHandle.varIndex].Name;
+                        var model = (ModelKernel) iVarHandle.simObject;
+                        argumentArray[stringArrayPos] = model.Name + "." + model.Variables.A[iVarHandle.index].Name;
                     }
                     else
                         argumentArray[stringArrayPos] = varName;
@@ -470,7 +470,7 @@ namespace NewCode
             return false;
         }
 
-        private static (long varId, int pathIndex) GetVarIdsAndIndexes(IList<(long varId, int pathIndex)> varIdsAndIndexes, int key)
+        private static (long VarId, int VarIndex) GetVarIdsAndIndexes(IList<(long VarId, int VarIndex)> varIdsAndIndexes, int key)
         {
             // A key past the number of distinct ids returns the default (0, 0) pair.
             var varIndexPair = new ValueTuple<long, int>();
@@ -480,7 +480,7 @@ namespace NewCode
             foreach (var varIndexPair1 in varIdsAndIndexes)
             {
                 // Only count numeric IDs as once since their a dup.
-                if (last != varIndexPair1.varId)
+                if (last != varIndexPair1.VarId)
                 {
                     if (key == refCount)
                     {
@@ -488,7 +488,7 @@ namespace NewCode
                         break;
                     }
 
-                    last = varIndexPair1.varId;
+                    last = varIndexPair1.VarId;
                     refCount++;
                 }
             }

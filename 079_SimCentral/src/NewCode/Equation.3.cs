@@ -887,7 +887,7 @@ namespace NewCode
             FixVariableIndex?.Clear();
         }
 
-        private string RemoveIteratorIndex(string variableName, bool isRemoveIteratorOnlyFromTheSubmodelName)
+        private string RemoveIteratorIndex(string variableName, bool isRemoveIteratorOnlyFromTheSubmodelName = false)
         {
             // Iterator removal applies only when the equation type has both compiled iterator code
             // and an iterator value for this exact name; any other name is returned unchanged.

@@ -861,7 +861,7 @@ namespace NewCode
             bool hadPseudoParam = true;
             // fluidTypeParameter stays null if no parameter matched, and reading its FluidType
             // then throws.
-            fluidTypeComponentInfo = this.GetFluidTypeComponentInfo(fluidTypeParameter.FluidType, varName, (Simulation)simulation);
+            fluidTypeComponentInfo = GetFluidTypeComponentInfo(fluidTypeParameter.FluidType, varName, (Simulation)simulation);
             
             if (fluidTypeComponentInfo != null)
             {

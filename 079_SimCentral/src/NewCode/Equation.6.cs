@@ -158,7 +158,7 @@ namespace NewCode
                 if (v.Contains('[')) //For arrays tearvars are stored in formatA[i,j]
                 {
                     tvName = v.Substring(0, v.IndexOf('['));
-                    SimObjectNameParser.ExtractNameAndSubscript(v, out tvName, out nameWithSubscript);
+                    SimObjectNameParser.ExtractNameAndSubscript(v, out tvName, ref nameWithSubscript);
                 }
                 // The length check comes first because string.Compare with a count would also
                 // accept a longer tear name that starts with the same letters.
@@ -233,7 +233,7 @@ namespace NewCode
                 var span = FixVariableIndex.Find(e => e.Item1 == key);
                 if (span.Item1 == key)
                     FixVariableIndex.Remove(span);
-                if (v.Arr.IndexType != VariableIndexType.NoIndex)
+                if (v.Arr.IndexType != ArrayIndexType.None)
                 {
                     if (sub == -1)
                     {
@@ -591,7 +591,7 @@ namespace NewCode
         }
 
         public int[] Incidence { get; set; }
-        public List<(short, short)> FixVariableIndex { get; private set; }
+        public List<(short variableIndex, short elementIndex)> FixVariableIndex { get; private set; }
 
         public Dictionary<string, (string, bool)> SetVariablesMap
         {

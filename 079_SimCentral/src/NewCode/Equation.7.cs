@@ -537,7 +537,7 @@ namespace NewCode
 				for (var i = 0; i < kvp.Key; i++)
 				{
 					var varId = element.VarIdsAndIndexes[i].Item1;
-					this.UpdateIndexPartOfSolnElementVarIdsAndIndexes(simulation, element, commonIndexName, i, varId);
+					UpdateIndexPartOfSolnElementVarIdsAndIndexes(simulation, element, commonIndexName, i, varId);
 				}
 			}
 		}

@@ -34,6 +34,8 @@ namespace NewCode
             Scalar = 0,
             Vertical = 1,
             Horizontal = 2,
+            Table = 3,
+            Common = Scalar,
         }
 
         private static object thermoLock = new object();

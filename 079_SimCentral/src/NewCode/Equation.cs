@@ -396,7 +396,7 @@ namespace NewCode
 
             // The solved status and missing variables are cleared only after the template error
             // check, so an early return leaves the error state set above in place.
-            this.SetSolvedStatus();
+            this.SetSolvedStatus(ErrorType.NoError, string.Empty);
             this.missingVariables = null;
 
             // SolnEquationInfo should not contain updated proto values so equations are updated here

@@ -266,7 +266,7 @@ namespace NewCode
 
         public IList<(long VarId, int VarIndex)> VarIdsAndIndexes { get; set; }
 
-        public Dictionary<string, (string value, bool isArray)> SetVariablesMap => throw new NotImplementedException();
+        public Dictionary<string, (string, bool)> SetVariablesMap => throw new NotImplementedException();
 
         /// <summary>
         /// Appends the element's index name to the owner's flattened name, e.g. "E1" with index

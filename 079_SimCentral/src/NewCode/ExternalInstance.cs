@@ -22,6 +22,7 @@ using static SimCentral.Server.LibraryManagement.Shared.SimObjectHelperMethods;
 using static Ixvoto.Utilities.CollectionUtilities;
 using ZaldeLinDllLoadException = Ixvoto.Utilities.ZaldeLinDllLoadException;
 using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+using ExternalSolnEquation = SimCentral.Server.SimulationBuilding.Solver.ExternalSolnEquation;
 
 namespace NewCode
 {
@@ -308,9 +309,8 @@ namespace NewCode
                 eqnno++;
                 var eqnObj = new ExternalSolnEquation(this, equationName, eqnno);
 
-                // vars is passed by ref, so the external set may reuse or replace the buffer on
-                // each iteration.
-                externalEquationSet.GetVariableIncidence(eqnno, ref vars);
+                // The external set hands back a new incidence array for each equation.
+                externalEquationSet.GetVariableIncidence(eqnno, out vars);
 
                 // for each var, also store the id and index associated with it
                 eqnObj.VarIdsAndIndexes = new List<(long varId, int)>(vars.Length);
@@ -450,7 +450,7 @@ namespace NewCode
 
                 if (mainParamInstance != null)
                 {
-                    ExternalEquationSet.GetParameterValue(pidx, ref epv);
+                    ExternalEquationSet.GetParameterValue(pidx, out epv);
                     // The owner's parameter is written only when the value differs.
                     if (!mainParamInstance.InstanceValue.Equals(epv))
                     {

@@ -20,7 +20,7 @@ namespace NewCode
     /// </content>
     public partial class Flowsheet
     {
-        private (IPortConnector, IPortConnector) GetInAndOutStreamConnectors(ModelKernel modelKernel)
+        private (IPortConnector inConnector, IPortConnector outConnector) GetInAndOutStreamConnectors(ModelKernel modelKernel)
         {
             IPortConnector inStreamConnector = null;
             IPortConnector outStreamConnector = null;
@@ -289,7 +289,7 @@ namespace NewCode
             if (Simulation.HasUnlicensedModel)
             {
                 // Iterate over the nested models -- distinct based on their model name
-                var nestedLicensedModels = string.Join(@",", NewCode.Simulation.GetUnlicensedChildren(this).Select(v => v.ModelType).Distinct(StringComparer.OrdinalIgnoreCase));
+                var nestedLicensedModels = string.Join(@",", NewCode.Simulation.GetUnlicensedChildren(this).Select(v => v.Path).Distinct(StringComparer.OrdinalIgnoreCase));
                 // The unlicensed notice is put in front of any tooltip already built, so it is
                 // reported even when nothing else failed.
                 toolTip = $"Cannot solve because one or more unlicensed libraries are used: [{nestedLicensedModels}]. Simulation changes will not be saved.  {toolTip}";

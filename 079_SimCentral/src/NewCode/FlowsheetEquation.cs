@@ -212,10 +212,10 @@ namespace NewCode
                         {
                             // && binds tighter than ||, so the upper-bound test runs whether or
                             // not the statement number matched.
-                            var predicate = FixVariableIndex.Find(s => s.stmtNumber == vMap.Key);
-                            if (predicate.stmtNumber == vMap.Key && predicate.varIndex < 0 ||
+                            var predicate = FixVariableIndex.Find(s => s.variableIndex == vMap.Key);
+                            if (predicate.variableIndex == vMap.Key && predicate.elementIndex < 0 ||
                                 variableXHandles[0].model.Variables[variableXHandles[0].varIndex].ArraySize - 1 <
-                                predicate.varIndex)
+                                predicate.elementIndex)
                             {
                                 errorMessages.Add(vMap.Value);
                             }

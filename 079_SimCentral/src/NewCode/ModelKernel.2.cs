@@ -413,7 +413,7 @@ namespace NewCode
         /// Resolves the path without recording connection references. The bool is the array flag of
         /// the last submodel matched in the path.
         /// </summary>
-        public (List<VariableXHandle>, bool) FindVariablesForEquation(string variableName, List<int> preParsedPos)
+        public (List<VariableXHandle> Variables, bool IsSubmodelIterator) FindVariablesForEquation(string variableName, List<int> preParsedPos)
         {
             List<VariableXHandle> res = new List<VariableXHandle>();
             ModelKernel m = this;

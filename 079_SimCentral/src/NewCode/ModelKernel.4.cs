@@ -233,7 +233,7 @@ namespace NewCode {
             if (args != null && args.Count == 1)
             {
                 var arg = args[0];
-                if (Parameters[arg.i16Index] is IntegerParameter ip)
+                if (Parameters[arg.argumentParameterIndex] is IntegerParameter ip)
                 {
                     return !ip.IsScalar && ip.Arr.Element != null;
                 }
@@ -254,7 +254,7 @@ namespace NewCode {
             if (args != null && args.Count == 1)
             {
                 var arg = args[0];
-                if (Parameters[arg.i16Index] is IntegerParameter ip)
+                if (Parameters[arg.argumentParameterIndex] is IntegerParameter ip)
                 {
                     return !ip.IsScalar && ip.Arr.Element != null;
                 }

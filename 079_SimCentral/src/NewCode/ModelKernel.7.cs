@@ -344,8 +344,8 @@ namespace NewCode
         /// </summary>
         private static void PopulateConnectedVariableReferences(ref Variable fromVariable, ref Variable toVariable)
         {
-            fromVariable.AddReference((toVariable.ObjectId, false));
-            toVariable.AddReference((fromVariable.ObjectId, true));
+            VariableSvc.AddReference(ref fromVariable, (toVariable.ObjectId, false));
+            VariableSvc.AddReference(ref toVariable, (fromVariable.ObjectId, true));
         }
 
         /// <summary>
@@ -452,8 +452,8 @@ namespace NewCode
         {
             // References are dropped first, so the group walk below no longer crosses the removed
             // link.
-            fromVariable.RemoveReference(toVariable.ObjectId);
-            toVariable.RemoveReference(fromVariable.ObjectId);
+            VariableSvc.RemoveReference(ref fromVariable, toVariable.ObjectId);
+            VariableSvc.RemoveReference(ref toVariable, fromVariable.ObjectId);
             // Clear specification and solver errors - in case the error state isn't recalculated in subsequent steps
             VariableSvc.ClearSpecSolverErrors(fromVariable, sim);
             VariableSvc.ClearSpecSolverErrors(toVariable, sim);

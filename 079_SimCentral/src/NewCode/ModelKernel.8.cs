@@ -631,7 +631,7 @@ namespace NewCode
                 }  else if (paramIndex != -1 || paramIndexName != null) {
                     // paramIndex is accepted only when this connection is already one of the
                     // port's connection sources.
-                    if(portHandle.Port.Arr.Element != null && paramIndex != -1 && paramIndex < portHandle.Port.Arr.Element.Length && portHandle.Port.ConnectionSources!=null && portHandle.Port.ConnectionSources.Any(cs=> cs.connection==c)) {
+                    if(portHandle.Port.Arr.Element != null && paramIndex != -1 && paramIndex < portHandle.Port.Arr.Element.Length && portHandle.Port.ConnectionSources!=null && portHandle.Port.ConnectionSources.Any(cs=> cs.connectionType==c)) {
                         relevantParameterInstance = portHandle.Port.Arr.Element[paramIndex];
                     } else if(portHandle.Port.Arr.Element != null && paramIndexName != null) {
                         paramIndex = ArraySupportSvc<ModelKernel>.GetArrayIndexBasedOnDisplayIndexName(ref portHandle.Port.Arr,paramIndexName);

@@ -767,7 +767,7 @@ namespace NewCode
 			}
 
 			//Get and Add parent full name if any error state exists
-			string parentName = this.GetFullName(modelKernel);
+			string parentName = GetFullName(modelKernel);
 			// SortedDictionary.Add throws when the same full name is added twice.
 			errorReport.Add(parentName, errorState);
 

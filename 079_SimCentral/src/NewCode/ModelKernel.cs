@@ -965,9 +965,9 @@ namespace NewCode
                     // The ref binds to the array slot itself, so the assemble calls below work on
                     // the stored struct rather than a copy.
                     ref Variable variable = ref Variables.A[ix];
-                    // Only variables whose unit of measure has UseTheValue set are written. If
+                    // Only variables whose unit of measure was set by the user are written. If
                     // none qualify, an empty Variables element is still added to the parent.
-                    if (variable.UnitsOfMeasure.UseTheValue)
+                    if (variable.IsUomSetByUser)
                     {
                         XElement vElement = new XElement(ns + variable.ItemTypeString);
 

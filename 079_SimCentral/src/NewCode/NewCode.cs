@@ -51,7 +51,7 @@ namespace NewCode
                 }
                 else
                 {
-                    var arrayIndexType = dimension.ParseArrayIndexType(out var param);
+                    var arrayIndexType = FluidComponentsHelper.ParseArrayIndexType(dimension, out var param);
                     if (arrayIndexType != ArrayIndexType.None)
                     {
                         var fluidType = (m.FindParameters(param)[0].Param as FluidTypeParameter)?.FluidType;

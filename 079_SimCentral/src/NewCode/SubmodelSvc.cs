@@ -78,7 +78,7 @@ namespace NewCode
       if (indexOfDot == -1)
       {
         var arraySize = 0;
-        if (dimension.IsInteger(ref arraySize))
+        if (Common.IsInteger(dimension, ref arraySize))
         {
           d.Arr.IndexType = ArrayIndexType.Integer;
           d.Resize(s, m, arraySize);
@@ -105,7 +105,7 @@ namespace NewCode
       else  // Another type of array.
       {
         string pName;
-        var type = dimension.ParseArrayIndexType(out pName);
+        var type = FluidComponentsHelper.ParseArrayIndexType(dimension, out pName);
         if (type != ArrayIndexType.None)  // Array dimension setup by model parameter names (.Components, .Phases...etc).
         {
           // Indexing [0] throws when no parameter carries this name; a parameter that is not a

@@ -257,14 +257,14 @@ namespace NewCode
 					{
 						continue;
 					}
-					var mk = (ModelKernel)variableDictionaryValue.ownerSimObject;
+					var mk = (ModelKernel)variableDictionaryValue.simObject;
 					// An index beyond the model's variable count means the owning model is being
 					// torn down, so the whole merge stops and MergedSpecification is not updated.
-					if (mk.VariableCount <= variableDictionaryValue.propertyIndex)
+					if (mk.VariableCount <= variableDictionaryValue.index)
 					{
 						return; // model is being deleted
 					}
-					ref var connectedVariable = ref mk.Variables.A[variableDictionaryValue.propertyIndex];
+					ref var connectedVariable = ref mk.Variables.A[variableDictionaryValue.index];
 					specification.Process = specification.Process || connectedVariable.Declaration.Process;
 					specification.FluidFlow = specification.FluidFlow || connectedVariable.Declaration.FluidFlow;
 					specification.Dynamic = specification.Dynamic || connectedVariable.Declaration.Dynamics;
@@ -341,8 +341,8 @@ namespace NewCode
 					if ((a != objectIdOfThisVar) && ((ISimulationInternal)sim).PrimaryKeyVariableDictionary.TryGetValue(a,
 						out var variableDictionaryValue))
 					{
-						//item1: ownerSimObject, item2: propertyIndex
-						ref var connectedVar = ref ((ModelKernel)variableDictionaryValue.ownerSimObject).Variables.A[variableDictionaryValue.propertyIndex];
+						//item1: simObject, item2: index
+						ref var connectedVar = ref ((ModelKernel)variableDictionaryValue.simObject).Variables.A[variableDictionaryValue.index];
 						if (!string.IsNullOrEmpty(connectedVar.Declaration.FluidTypeLinkVariable))
 						{
 							return true;
@@ -395,7 +395,7 @@ namespace NewCode
 						out var variableDictionaryValue))
 					{
 						//item1: ownerSimObject, item2:propertyIndex
-						ref var connectedVariable = ref ((ModelKernel)variableDictionaryValue.ownerSimObject).Variables.A[variableDictionaryValue.propertyIndex];
+						ref var connectedVariable = ref ((ModelKernel)variableDictionaryValue.simObject).Variables.A[variableDictionaryValue.index];
 						connectedVariable.SetIsSpecifiedOvDir(index, simMode, false);
 					}
 				}
@@ -718,6 +718,12 @@ namespace NewCode
 		{
 			var subtype = state?.Arr ?? Arr;
 			return ArraySupportSvc<VariableData>.GetElementComponentNameOfArrSupp(subtype, index, getOrderedComponentName);
+		}
+
+		public readonly int GetArrayIndexBasedOnDisplayIndexName(string displayIndexName)
+		{
+			var subtype = state?.Arr ?? Arr;
+			return ArraySupportSvc<VariableData>.GetArrayIndexBasedOnDisplayIndexName(ref subtype, displayIndexName);
 		}
 
 		public readonly ILmReadOnlySimObjectDictionary<IFluidComponent> GetElementComponentNames()

@@ -1146,7 +1146,7 @@ namespace NewCode
                 {
                     // The element count comes from the components that fit the index type, for
                     // example solids only for FluidSolids.
-                    var newSize = GetFluidComponents(fluidType, indexType).Count;
+                    var newSize = fluidType.GetFluidComponents(indexType).Count;
                     if (variable.State != null)
                     {
                         variable.State.Arr.IndexType = indexType;
@@ -1528,7 +1528,7 @@ namespace NewCode
                             // The count differs, so only the components for this index type are
                             // used, and only when they match the array size exactly.
                             var fluidComponentsToLink =
-                                GetFluidComponents(fluidTypeLink, GetArrayIndexType(ref variable));
+                                fluidTypeLink.GetFluidComponents(GetArrayIndexType(ref variable));
 
                             if (fluidComponentsToLink.Count == variable.ArraySize)
                             {
@@ -1733,6 +1733,26 @@ namespace NewCode
             d.RemoveVariableFromConnectionRef(varObjectId);
         }
 
+        public static int Size(ref Variable d)
+        {
+            var arr = d.State?.Arr ?? d.Arr;
+            return ArraySupportSvc<VariableData>.Size(ref arr);
+        }
+
+        /// <summary>
+        /// The variable's display name for one element (e.g. "T[2]", "x[H2O]"); -1 gives the plain name.
+        /// </summary>
+        public static string GetElementName(ref Variable d, ModelKernel m, int index)
+        {
+            var arr = d.State?.Arr ?? d.Arr;
+            return ArraySupportSvc<VariableData>.GetElementNameOfArrSupp(ref arr, d.Name, index);
+        }
+
+        public static int GetElementIndexBasedOnDisplayName(ref Variable d, string displayIndexName)
+        {
+            return d.GetArrayIndexBasedOnDisplayIndexName(displayIndexName);
+        }
+
         public static ArrayIndexType GetArrayIndexType(ref Variable d)
         {
             return d.State == null ? d.Arr.IndexType : d.State.Arr.IndexType;
@@ -1880,13 +1900,13 @@ namespace NewCode
             foreach (var varIndex in assignedVariables)
             {
                 var indexPair = sim.SolnSimulation.Analyzable.VariableIndexIdMap[varIndex];
-                var variableBlob = sim.PrimaryKeyVariableDictionary[indexPair.id];
+                var variableBlob = sim.PrimaryKeyVariableDictionary[indexPair.VariableId];
                 ref var varRef = ref ((ModelKernel)variableBlob.simObject).Variables.A[variableBlob.index];
                 // Variables that are already stale are not counted or written again.
                 if (varRef.SolvedStatus != SolvedStatusReason.OverspecifiedOrStale)
                 {
                     staleVarsSetCount++;
-                    varRef.SetSolvedStatus(SolvedStatusReason.OverspecifiedOrStale, "This variable is not solved.", sim, indexPair.index);
+                    varRef.SetSolvedStatus(SolvedStatusReason.OverspecifiedOrStale, "This variable is not solved.", sim, indexPair.VariableFlatIndex);
                 }
             }
             return staleVarsSetCount;

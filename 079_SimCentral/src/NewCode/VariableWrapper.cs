@@ -1075,8 +1075,8 @@ namespace NewCode {
     }
 
     public bool IsSpecified {
-      get => this.modelKernel.Variables.A[this.VarIndex].IsSpecified;
-      set => this.modelKernel.Variables.A[this.VarIndex].IsSpecified = value;
+      get => this.IsSpecifiedInMode(this.GetSimulation().CurrentSimulationMode);
+      set => this.UpdateIsSpecifiedInMode(this.GetSimulation().CurrentSimulationMode, value);
     }
 
     public bool IsFixedIndeterministic {

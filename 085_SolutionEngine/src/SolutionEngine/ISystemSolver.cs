@@ -23,5 +23,7 @@ namespace SolutionEngine.SolutionEngine
         /// Replaces the solvers of the blocks an incremental analysis changed, keeping the others.
         /// </summary>
         void UpdateSystemSolver(IAnalyzable fullFlattenedModel, IEnumerable<IModelBlock> incrementalBlocks);
+
+        IModelBlockCollection AllModels { get; }
     }
 }

@@ -30,7 +30,26 @@ namespace SolutionEngine.SolutionEngine {
 			{ ErrorType.NotSquare, SolutionEngineErrorState.SettingsError },
 			{ ErrorType.NotSolved, SolutionEngineErrorState.EvalError },
 			{ ErrorType.ParentOfNotSolvedChild, SolutionEngineErrorState.DependencyError },
-			{ ErrorType.Warning, SolutionEngineErrorState.Warning }
+			{ ErrorType.Warning, SolutionEngineErrorState.Warning },
+			{ ErrorType.Syntax, SolutionEngineErrorState.ParserError },
+			{ ErrorType.Semantic, SolutionEngineErrorState.ParserError },
+			{ ErrorType.Skipped, SolutionEngineErrorState.NoError },
+			{ ErrorType.Specification, SolutionEngineErrorState.SettingsError },
+			{ ErrorType.MissingIOError, SolutionEngineErrorState.SettingsError },
+			{ ErrorType.MissingVariableError, SolutionEngineErrorState.ParserError },
+			{ ErrorType.StaleError, SolutionEngineErrorState.Stale },
+			{ ErrorType.InputOutOfBound, SolutionEngineErrorState.Warning },
+			{ ErrorType.NoSolutionFoundWarning, SolutionEngineErrorState.Warning },
+			{ ErrorType.SolvedWithErrors, SolutionEngineErrorState.EvalError },
+			{ ErrorType.SetupError, SolutionEngineErrorState.SettingsError },
+			{ ErrorType.KeyError, SolutionEngineErrorState.SettingsError },
+			{ ErrorType.TemplateError, SolutionEngineErrorState.ParserError },
+			{ ErrorType.ExpressionError, SolutionEngineErrorState.ParserError },
+			{ ErrorType.LpFailure, SolutionEngineErrorState.EvalError },
+			{ ErrorType.Incompatibility, SolutionEngineErrorState.SettingsError },
+			{ ErrorType.IncorrectEntryFromUser, SolutionEngineErrorState.SettingsError },
+			{ ErrorType.DataSetInInactiveMode, SolutionEngineErrorState.NoError },
+			{ ErrorType.Unknown, SolutionEngineErrorState.EvalError }
 		};
 
 		/// <summary>

@@ -106,7 +106,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
 
         public bool IsDifferentSets => false;
 
-        public bool IsSubsetSpecified => false;
+        public bool IsSubsetSpecified => SolnEquation?.SetVariablesMap?.Count > 0;
 
         /// <summary>
         /// Checks the formula under the equation's name.
@@ -175,5 +175,24 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
             base.Accept(visitor);
             (visitor as ILmSimObjectVisitor)?.VisitEquationTemplate(this);
         }
+
+        /// <summary>The elements named in the formula's set (x[a, "b"]), quotes removed; null when it has no set.</summary>
+        public IReadOnlyList<string> ElementsInSet => SolnEquation?.SetInfo?.ElementsInSet?.Select(e => e.Trim('"')).ToList();
+
+        public bool IsSetComplementaryUsed => SolnEquation?.SetInfo?.IsSetComplementaryUsed ?? false;
+
+        /// <summary>The set's elements that name a parameter of the owning model; their values stand in the set.</summary>
+        public IReadOnlyList<string> ParameterNamesUsedInSet => SolnEquation?.SetInfo?.ParameterNamesInSet?.Where(n => GetParameterIndex(n) >= 0).ToList();
+
+        /// <summary>The positions, in the owning model's parameters, of ParameterNamesUsedInSet.</summary>
+        public IReadOnlyList<int> ParameterIndexesForElementsInSet => ParameterNamesUsedInSet?.Select(GetParameterIndex).ToList();
+
+        public IReadOnlyDictionary<string, Tuple<Expression<Func<IDictionary<string, ISimObjectInConditionExpressions>, int, int>>, Func<IDictionary<string, ISimObjectInConditionExpressions>, int, int>>> VariableExpansionInfo => VariableIteratorExpressionCompiledCode;
+
+        public int FindIndexOfElementInTheSet(string elementName) =>
+            ElementsInSet?.ToList().FindIndex(e => e.Equals(elementName, StringComparison.OrdinalIgnoreCase)) ?? -1;
+
+        private int GetParameterIndex(string name) =>
+            (Owner as Models.LmModelBase)?.ParameterDictionary.Select(p => p.Name).ToList().FindIndex(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? -1;
     }
 }

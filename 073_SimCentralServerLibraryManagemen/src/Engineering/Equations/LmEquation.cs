@@ -88,7 +88,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
 
         public IEnumerable<IVariable> Derivatives => derivatives;
 
-        public HashSet<int> FunctionsUsedInSet { get; } = new HashSet<int>();
+        public HashSet<int> FunctionsUsedInSet => SolnEquation?.SetInfo?.FunctionsUsedInSet ?? new HashSet<int>();
 
         /// <summary>
         /// The names of the model's parameters the formula uses.

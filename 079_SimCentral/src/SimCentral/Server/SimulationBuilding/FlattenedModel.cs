@@ -1086,7 +1086,7 @@ namespace SimCentral.Server.SimulationBuilding
                 }
             }
 
-            ((Solver.Interfaces.IClosedFormSolvableEquationSet)external.ExternalEquationSetContainer)?.ResetKnownAndFixedVarIndexes();
+            ((IClosedFormSolvableEquationSet)external.ExternalEquationSetContainer)?.ResetKnownAndFixedVarIndexes();
 
             return true;
         }

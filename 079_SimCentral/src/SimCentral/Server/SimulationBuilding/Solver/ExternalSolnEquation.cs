@@ -222,7 +222,7 @@ namespace SimCentral.Server.SimulationBuilding.Solver
 
         public IList<(long VarId, int VarIndex)> VarIdsAndIndexes { get; set; }
 
-        public Dictionary<string, (string derName, bool isTotalized)> SetVariablesMap => throw new NotImplementedException();
+        public Dictionary<string, (string, bool)> SetVariablesMap => throw new NotImplementedException();
 
         public bool IsPruned { get; set; }
 
