@@ -77,5 +77,14 @@ namespace Ixvoto.Utilities
         {
             return label + System.Environment.NewLine + string.Join(System.Environment.NewLine, items.Select(item => "  " + item));
         }
+
+        /// <summary>
+        /// Splits an entry into key and value (foreach (var (key, value) in dictionary)), which net48's KeyValuePair lacks.
+        /// </summary>
+        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> entry, out TKey key, out TValue value)
+        {
+            key = entry.Key;
+            value = entry.Value;
+        }
     }
 }

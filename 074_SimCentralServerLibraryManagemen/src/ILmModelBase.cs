@@ -131,9 +131,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         IParameter AddParameter(string name);
 
-        void AddReferencedBy(long simId, long modelInstanceId, short index);
+        void AddReferencedBy(long simId, long modelInstanceId, short index = -1);
 
-        void RemoveReferencedBy(long simId, long modelInstanceId, short index);
+        void RemoveReferencedBy(long simId, long modelInstanceId, short index = -1);
 
         void UpdateReference(SimulationReferenceSupport.PropagationReason reason, SimulationReferenceSupport.PropagationTarget targetType, long objectId = -1);
 
@@ -212,5 +212,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         T FindTypeInLibrary<T>(string typeName) where T : class;
 
         bool HaveSimObjects();
+
+        bool HaveParameter(string name);
+
+        bool TryGetCondition(string name, out IAbstractCondition abstractCondition);
+
+        IVariable AddSystemVariable(string name, string varType);
+
+        bool HasCurveParameter { get; }
     }
 }

@@ -10,7 +10,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// fluid, curve or model type) and the value, bounds and units that the state of that type
     /// keeps.
     /// </summary>
-    public interface IParameter : ILmCommonForVariableParameter, ISimObjectInConditionExpressions
+    public interface IParameter : ILmCommonForVariableParameter, ISimObjectInConditionExpressions, IGroupable
     {
         LmModelImplementationType Implementation { get; }
 
@@ -115,5 +115,12 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         void UpdateBadgeColor();
 
         void UpdateError();
+
+        bool Scalar { get; }
+
+        bool IsInvariant { get; }
+
+        /// <summary>The references as they stood when ReservedOldReferencedBy was called.</summary>
+        IReadOnlyDictionary<long, ReferenceByType> OldReferencedByList { get; }
     }
 }

@@ -12,6 +12,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
         void AddReferencedBy(long simId, long modelInstanceId, short paramIndex);
 
-        void RemoveReferencedBy(long simId, long modelInstanceId, short paramIndex);
+        void RemoveReferencedBy(long simId, long modelInstanceId, short paramIndex = -1);
     }
 }

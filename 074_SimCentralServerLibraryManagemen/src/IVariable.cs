@@ -11,7 +11,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// specification (fixed or calculated) in each simulation mode, its dimension, and one data
     /// entry per element.
     /// </summary>
-    public interface IVariable : ILmCommonForVariableParameter
+    public interface IVariable : ILmCommonForVariableParameter, ILmArraySupport, IGroupable
     {
         VariableImplementationType Implementation { get; }
 
@@ -146,5 +146,12 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         void SetErrorStatusOnOwner();
 
         void UpdateSolverVariableNames();
+
+        /// <summary>The specifications before the last change of the type, per mode.</summary>
+        bool PreviousProcess { get; }
+
+        bool PreviousFluidFlow { get; }
+
+        bool PreviousDynamics { get; }
     }
 }

@@ -146,5 +146,17 @@ namespace SimCentral.Server.LibraryManagement.Engineering
                 owner.RemoveChild(connection);
             }
         }
+
+        /// <summary>
+        /// The group of the owning model that this variable or parameter names (IGroupable.Group), or null.
+        /// </summary>
+        private IGroup ModelGroup => this is IGroupable groupable && !string.IsNullOrEmpty(groupable.Group) &&
+                                     Owner is ILmModelBase model && model.GroupsDictionary.TryGetSimObject(groupable.Group, out var group) ? group : null;
+
+        public int ModelGroupSequenceId => ModelGroup?.SequenceId ?? 0;
+
+        public string ModelGroupDescription => ModelGroup?.Description;
+
+        public bool GroupIsExpandedByDefault => ModelGroup?.IsExpandedByDefault ?? false;
     }
 }

@@ -13,6 +13,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using LmModelBase = SimCentral.Server.LibraryManagement.Engineering.Models.LmModelBase;
 
 namespace NewCode
 {
@@ -310,7 +311,7 @@ namespace NewCode
                     // unchanged.
                     if (paramData.tracksDefaultModel)
                     {
-                        currentModel.Parameters[i].UpdateInstanceValue(paramData.value, tracksDefaultModel: paramData.tracksDefaultModel, Sim: sim, ownerModel: currentModel);
+                        currentModel.Parameters[i].UpdateInstanceValue(paramData.value, false, paramData.tracksDefaultModel, null, sim, currentModel);
                     }
                 }
             }
@@ -352,7 +353,7 @@ namespace NewCode
                                 // VariableDictionary list wins. For example, if the new type is at
                                 // index 0 and the current type is at index 1, the slot switches to
                                 // the new type.
-                                var varList = ownerModelKernel.SourceModelType.VariableDictionary[modelVarType.Name];
+                                var varList = ((LmModelBase)ownerModelKernel.SourceModelType).VariableDictionary[modelVarType.Name];
                                 var currentVarIndex = varList.IndexOf(modelVarType);
                                 var comparedVarIndex = varList.IndexOf(varType);
                                 if (currentVarIndex < comparedVarIndex)
@@ -461,7 +462,7 @@ namespace NewCode
 
                 // With only one alternative for the name, nothing can take over, so the variable
                 // is deleted.
-                var variablesType = ownerModelKernel.SourceModelType.VariableDictionary[type.Name];
+                var variablesType = ((LmModelBase)ownerModelKernel.SourceModelType).VariableDictionary[type.Name];
                 if (variablesType.Count > 1)
                 {
                     foreach (var variableType in variablesType)
@@ -652,7 +653,7 @@ namespace NewCode
                         break;
 
                     case ArgumentType.Variable:
-                        var varIndex = model.GetVariableIndex(model.SourceModelType.VariableDictionary[(int)arg.index][0].OriginalSubmodelLastName);
+                        var varIndex = model.GetVariableIndex(((LmModelBase)model.SourceModelType).VariableDictionary[(int)arg.index][0].OriginalSubmodelLastName);
                         if (varIndex != -1)
                         {
                             variableDictionary.Add(arg.symbol, new VariableWrapper(model, varIndex));

@@ -20,7 +20,7 @@ namespace NewCode
                 {
                     if (simulation.PrimaryKeyVariableDictionary.TryGetValue(objectId, out var entry) && entry.simObject is ModelKernel kernel)
                     {
-                        yield return Tuple.Create((IVariableInstance)new VariableWrapper(kernel, entry.arrayIndex), kernel.Variables.A[entry.arrayIndex].Name);
+                        yield return Tuple.Create((IVariableInstance)new VariableWrapper(kernel, entry.index), kernel.Variables.A[entry.index].Name);
                     }
                 }
             }

@@ -33,7 +33,7 @@ namespace NewCode
         {
             // Read once before solving, because solving is expected to change this flag.
             var needToSolve = this.Simulation.GetNeedsSolving();
-            var result = this.Simulation.AnalyzeAndSolveEntireSimulationStatus(
+            var result = SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(this.Simulation,
                 needToSolve ? AnalyzeAndSolveRequest.Solve : AnalyzeAndSolveRequest.Analyze);
             var savedTask = this.Simulation.Save(true);
             return new AnalyzeAndSolveResult { AnalyzeAndSolveStatus = result, SavedTask = savedTask };

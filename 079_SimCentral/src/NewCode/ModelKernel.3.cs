@@ -59,8 +59,8 @@ namespace NewCode {
             {
                 // The capacity is sized for every library external, although only those whose
                 // condition evaluates true are added.
-                ExternalInstances = new List<IExternal>(SourceModelType.ExternalDllInterfaceDictionary.Count);
-                foreach (ExternalDllInterface ed in SourceModelType.ExternalDllInterfaceDictionary)
+                ExternalInstances = new List<IExternal>(((LmModelBase)SourceModelType).ExternalDllInterfaceDictionary.Count);
+                foreach (ExternalDllInterface ed in ((LmModelBase)SourceModelType).ExternalDllInterfaceDictionary)
                 {
                     // An external whose condition is false for this simulation is skipped entirely
                     // rather than created and disabled.
@@ -119,7 +119,7 @@ namespace NewCode {
                     // Values are kept only when asked for, when the submodel has an element, and
                     // when more than one library template shares this submodel's original last
                     // name, so that a replacement submodel can take them over.
-                    if (retainedVariableParameterValue && subModel.Arr.Element != null && SourceModelType.ModelTemplateDictionary.Where(e => e.OriginalSubmodelLastName == subModel.Name).Count() > 1)
+                    if (retainedVariableParameterValue && subModel.Arr.Element != null && ((LmModelBase)SourceModelType).ModelTemplateDictionary.Where(e => e.OriginalSubmodelLastName == subModel.Name).Count() > 1)
                     {
                         Dictionary<string, (object, bool)> replaceableModelvalue = new Dictionary<string, (object, bool)>();
                         ModelKernel mk = subModel.Arr.Element[0];
@@ -390,9 +390,9 @@ namespace NewCode {
             }
             else
             {
-                for (int i = 0; i < SourceModelType.ModelTemplateDictionary.Count; i++)
+                for (int i = 0; i < ((LmModelBase)SourceModelType).ModelTemplateDictionary.Count; i++)
                 {
-                    IModelType submodelType = (IModelType)SourceModelType.ModelTemplateDictionary[i];
+                    IModelType submodelType = (IModelType)((LmModelBase)SourceModelType).ModelTemplateDictionary[i];
 
                     // Templates whose condition is false are not instantiated and do not count
                     // toward SubmodelCount.
@@ -484,11 +484,11 @@ namespace NewCode {
             }
             else
             {
-                Ports = new List<Port>(SourceModelType.PortTemplateDictionary.Count);
+                Ports = new List<Port>(((LmModelBase)SourceModelType).PortTemplateDictionary.Count);
 
-                for (int i = 0; i < SourceModelType.PortTemplateDictionary.Count; i++)
+                for (int i = 0; i < ((LmModelBase)SourceModelType).PortTemplateDictionary.Count; i++)
                 {
-                    IPortType portType = (IPortType)SourceModelType.PortTemplateDictionary[i];
+                    IPortType portType = (IPortType)((LmModelBase)SourceModelType).PortTemplateDictionary[i];
 
                     // Ports whose condition is false are left out and not counted.
                     if (EvaluationCondition(portType.ConditionName, sim))

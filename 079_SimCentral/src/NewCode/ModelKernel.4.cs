@@ -644,7 +644,7 @@ namespace NewCode {
                     // tracking its default, the current values are kept on the parent so a
                     // replacing type can take them. Scalars are stored under an empty component
                     // name, and vectors under each component name.
-                    if (parent.SourceModelType.VariableDictionary[(variableType).Name].Count > 1  && !v.IsTrackingDefault) 
+                    if (((LmModelBase)parent.SourceModelType).VariableDictionary[(variableType).Name].Count > 1  && !v.IsTrackingDefault) 
                     {
                         parent.ReplaceableVariableValue ??= new();
 

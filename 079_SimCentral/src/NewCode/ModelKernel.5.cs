@@ -671,7 +671,7 @@ namespace NewCode
             // messages ends with empty strings rather than stale text.
             ResetCustomMessages();
 
-            if (SourceModelType == null || SourceModelType.CustomMessageTypeDictionary.Count == 0)
+            if (SourceModelType == null || ((LmModelBase)SourceModelType).CustomMessageTypeDictionary.Count == 0)
             {
                 return;
             }
@@ -732,7 +732,7 @@ namespace NewCode
 
         private IOrderedEnumerable<CustomMessageType> SourceModelTypeCustomMessagesBySequenceId()
         {
-            return SourceModelType.CustomMessageTypeDictionary.OrderBy(c => c.SequenceId);
+            return ((LmModelBase)SourceModelType).CustomMessageTypeDictionary.OrderBy(c => c.SequenceId);
         }
 
         private void RemoveNewLineInCustomMessages()

@@ -92,7 +92,7 @@ namespace NewCode
                     CreatePortConnector(c, sim, usingModelTypeName, portConnector, fromPort[0].Port.Arr.Element[0], null, cName);
                     numConnectionsMade++;
                 }
-                else if (Equals(c.Owner, sim.MainFlowsheet.Type))
+                else if (Equals(c.Owner, sim.Flowsheet.Type))
                 {
                     // The last element of the from array is used as the from end.
                     ModelKernel addedElement = fromPort[0].Port.Arr.Element.Last();
@@ -108,7 +108,7 @@ namespace NewCode
                     CreatePortConnector(c, sim, usingModelTypeName, portConnector, null, toPort[0].Port.Arr.Element[0], cName);
                     numConnectionsMade++;
                 }
-                else if (Equals(c.Owner, sim.MainFlowsheet.Type))
+                else if (Equals(c.Owner, sim.Flowsheet.Type))
                 {
                     // A new to element is named after the existing connector's stream when one is
                     // passed in, otherwise after the connection.
@@ -671,7 +671,7 @@ namespace NewCode
                 streamName = ArraySupportSvc<ModelKernel>.GetElementComponentNameOfArrSupp(portHandle.Port.Arr, relevantParameterInstance.Index, false);
 
                 // cName is indexed only for a boundary from port outside the main flowsheet.
-                if(IsBoundaryFromPort(c) && !Equals(c.Owner, sim.MainFlowsheet.Type))
+                if(IsBoundaryFromPort(c) && !Equals(c.Owner, sim.Flowsheet.Type))
                     cName = c.Name + "[" + streamName+ "]";
             }
             return false;

@@ -195,7 +195,7 @@ namespace NewCode
 			else if (!mToSubModel.IsModelReference())
 			{
 				// Reset ModelType to original
-				var mTemplate = ((IModelBase)mToSubModel.Owner).SourceModelType.ModelTemplateDictionary[mToSubModel.Name];
+				var mTemplate = ((LmModelBase)((IModelBase)mToSubModel.Owner).SourceModelType).ModelTemplateDictionary[mToSubModel.Name];
 				var newModelType = sim.FindModelType(mTemplate.ModelType);
 
 				mToSubModel.SetModelTypeSource(sim, newModelType); // type of the submodel template
@@ -388,7 +388,7 @@ namespace NewCode
 			if (((Simulation)simulation).CheckIfAnalyzeIsRequiredDueToFlowsheetEquations() || isProcessingRequest)
 			{
 				((ISimulationInternal)simulation).SetNeedsSolveAnalyzeForTopObject(true, true, false);
-				simulation.AnalyzeAndSolve(isEvent: false, flowsheet: simulation.MainFlowsheet);
+				simulation.AnalyzeAndSolve(null, false, simulation.MainFlowsheet);
 			}
 			else
 			{

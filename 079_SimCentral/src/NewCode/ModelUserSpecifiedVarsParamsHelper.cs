@@ -102,12 +102,12 @@ namespace NewCode
 
 			// Submodels and ports are recorded too, so restore must also recurse into both to find
 			// every key.
-			foreach (var submodel in modelKernel.GetModels())
+			foreach (ModelKernel submodel in modelKernel.GetModels())
 			{
 				RecordVariableValuesSetByUserFromModel(sim, submodel);
 			}
 
-			foreach (var port in modelKernel.GetPorts())
+			foreach (ModelKernel port in modelKernel.GetPorts())
 			{
 				RecordVariableValuesSetByUserFromModel(sim, port);
 			}
@@ -193,12 +193,12 @@ namespace NewCode
 				}
 			}
 
-			foreach (var model in modelKernel.GetModels())
+			foreach (ModelKernel model in modelKernel.GetModels())
 			{
 				this.UpdateVariableValuesSetByUserFromModel(sim, model);
 			}
 
-			foreach (var port in modelKernel.GetPorts())
+			foreach (ModelKernel port in modelKernel.GetPorts())
 			{
 				this.UpdateVariableValuesSetByUserFromModel(sim, port);
 			}
@@ -244,7 +244,7 @@ namespace NewCode
                 }
             }
 
-            foreach (var submodel in modelKernel.GetModels())
+            foreach (ModelKernel submodel in modelKernel.GetModels())
             {
                 RecordParameterValuesSetByUserFromModel(submodel);
             }
@@ -286,14 +286,12 @@ namespace NewCode
                             // afterwards.
                             var behavesMetaDataReadOnly = abstractParameter.IsReadOnly;
                             abstractParameter.IsReadOnly = false;
-                            // storeMostRecentValue is false so the restore is not stored as the
-                            // parameter's most recent value.
-                            parameter.UpdateInstanceValue(value, storeMostRecentValue: false, isSolvingParameter: true, arrayKey: elementName, sim, (IModelInstance)parameter.Owner);
+                            parameter.UpdateInstanceValue(value, false, true, elementName, sim, (IModelInstance)parameter.Owner);
                             abstractParameter.IsReadOnly = behavesMetaDataReadOnly;
                         }
                         else
                         {
-                            parameter.UpdateInstanceValue(value, storeMostRecentValue: false, isSolvingParameter: true, arrayKey: elementName, sim, (IModelInstance)parameter.Owner);
+                            parameter.UpdateInstanceValue(value, false, true, elementName, sim, (IModelInstance)parameter.Owner);
                         }
                     }
 
@@ -306,7 +304,7 @@ namespace NewCode
                 }
             }
 
-            foreach (var submodel in modelKernel.GetModels())
+            foreach (ModelKernel submodel in modelKernel.GetModels())
             {
                 UpdateParameterValuesSetByUserFromModel(sim, submodel, includeOverrideOfReadOnlyFluids);
             }

@@ -388,6 +388,9 @@ namespace NewCode
         public int Count;
         // ReSharper restore InconsistentNaming
 
+        /// <summary>The item at i, by reference, so that writes land in the stored struct.</summary>
+        public ref T this[int i] => ref A[i];
+
         public RArray(int capacity)
         {
             // A capacity of zero leaves A null. It is allocated on the first Add.

@@ -3,6 +3,7 @@ namespace NewCode
     using SimCentral.Server.LibraryManagement.Shared.Uom;
     using SimCentral.Server.SimulationBuilding.Managers;
     using System.Collections.Generic;
+    using System.Linq;
     using SimCentral.Server.Shared;
     using IParameterInstance = SimCentral.Server.SimulationBuilding.Interfaces.IParameterInstance;
     using IEquation = SimCentral.Server.SimulationBuilding.Interfaces.IEquation;
@@ -32,6 +33,30 @@ namespace NewCode
         public new Dictionary<long, IEquation> PrimaryKeyEquationDictionary { get; } = new Dictionary<long, IEquation>();
 
         public new Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; } = new Dictionary<long, IExternal>();
+
+        /// <summary>The main flowsheet, as the model kernel works on it.</summary>
+        public Flowsheet Flowsheet => (Flowsheet)this.mainFlowsheet;
+
+        /// <summary>Fluid-type property values (e.g. component molecular weights) by "FluidType.Property", read once from the external fluid library.</summary>
+        public Dictionary<string, Dictionary<string, double>> FluidPropertiesData { get; } = new Dictionary<string, Dictionary<string, double>>();
+
+        /// <summary>The value an integer parameter had before its last change, by the parameter's object id.</summary>
+        public Dictionary<long, int> IntegerParameterPreviousValues { get; } = new Dictionary<long, int>();
+
+        /// <summary>A type (fluid, curve, ...) held by this simulation, by its name under the simulation.</summary>
+        public T FindTypeInLibrary<T>(string typeName) where T : class
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return null;
+            }
+
+            var key = new PrimaryKey(NamespaceKey.KeyNamespace.Sim, typeName.Split(NameKey.PrimaryKeyDelimiterChar));
+            return this.PrimaryKeyDictionary.TryGetValueFromName(key, out var simObject) ? simObject as T : null;
+        }
+
+        /// <summary>Flowsheet equations name models in their formulas, so renaming a model needs a new analysis when there are any.</summary>
+        public bool CheckIfAnalyzeIsRequiredDueToFlowsheetEquations() => this.Flowsheet.Model.Equations?.Any(e => e is FlowsheetEquation) == true;
 
         /// <summary>The name of every simulation's main flowsheet (keys such as "Sim1.Main.Pump1").</summary>
         public const string MainFlowsheetName = "Main";

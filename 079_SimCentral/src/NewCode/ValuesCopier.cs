@@ -51,7 +51,7 @@ namespace NewCode
             {
                 if (sourceVariable.IsSpecifiedInMode(simulationMode))
                 {
-                    variable.UpdateValue(sourceVariable.Value, isSetByUser, simulationMode, isResettingToDefault: false);
+                    variable.UpdateValue(sourceVariable.Value, isSetByUser, simulationMode);
                 }
             }
             else
@@ -165,7 +165,7 @@ namespace NewCode
                     {
                         // Only user-set source parameters are copied. With duplicate names the
                         // last matching source wins.
-                        targetParamInstance.UpdateInstanceValue(sourceParamInstance.InstanceValue, false, sourceParamInstance.IsSetByUser, sim: sim, modelInstance: targetModel);
+                        targetParamInstance.UpdateInstanceValue(sourceParamInstance.InstanceValue, false, sourceParamInstance.IsSetByUser, sim: sim, model: targetModel);
                     }
                 }
             }

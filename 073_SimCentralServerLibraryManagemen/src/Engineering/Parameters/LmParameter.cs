@@ -315,10 +315,22 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
         public void RemoveReferencedBy(long objectId) => referencedBy.Remove(objectId);
 
+        /// <summary>
+        /// Keeps the references as they stand before a change, so that the objects that referred
+        /// to this parameter can be told once the change has propagated.
+        /// </summary>
         public void ReservedOldReferencedBy()
         {
-            arraySupport.InitOldReferencedBy(this);
+            oldReferencedBy = new Dictionary<long, ReferenceByType>(referencedBy);
         }
+
+        public IReadOnlyDictionary<long, ReferenceByType> OldReferencedByList => oldReferencedBy ?? referencedBy;
+
+        private Dictionary<long, ReferenceByType> oldReferencedBy;
+
+        public bool Scalar => arraySupport.Scalar;
+
+        public bool IsInvariant => InvariantType == InvariantType.Invariant || InvariantType == InvariantType.Revertible;
 
         #endregion
 

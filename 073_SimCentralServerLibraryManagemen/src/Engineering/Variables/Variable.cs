@@ -293,20 +293,38 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         public bool Process
         {
             get => process;
-            set => process = value;
+            set
+            {
+                PreviousProcess = process;
+                process = value;
+            }
         }
+
+        public bool PreviousProcess { get; private set; }
 
         public bool FluidFlow
         {
             get => fluidFlow;
-            set => fluidFlow = value;
+            set
+            {
+                PreviousFluidFlow = fluidFlow;
+                fluidFlow = value;
+            }
         }
+
+        public bool PreviousFluidFlow { get; private set; }
 
         public bool Dynamics
         {
             get => dynamics;
-            set => dynamics = value;
+            set
+            {
+                PreviousDynamics = dynamics;
+                dynamics = value;
+            }
         }
+
+        public bool PreviousDynamics { get; private set; }
 
         public VariableSpecificationLockOptions ProcessSpecificationLocked { get; set; }
 

@@ -19,6 +19,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
     public enum AnalyzeAndSolveRequest 
     {
         AnalyzeOnly,
-        AnalyzeThenSolve
+        AnalyzeThenSolve,
+        Analyze = AnalyzeOnly,
+        NoAnalyzeNoSolve = AnalyzeOnly,
+        Solve = AnalyzeThenSolve,
+        AnalyzeAndSolve = AnalyzeThenSolve,
     }
 }
