@@ -52,5 +52,7 @@ namespace SimCentral.Server.Solver.Interfaces
         DataSetInInactiveMode = 24,
         Inactive = DataSetInInactiveMode,
         Unknown = 25,
+        Clear = NoError,
+        Disabled = DataSetInInactiveMode,
     }
 }

@@ -14,6 +14,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using LmModelBase = SimCentral.Server.LibraryManagement.Engineering.Models.LmModelBase;
+using ModeParameter = SimCentral.Server.SimulationBuilding.Engineering.Parameters.ModeParameter;
 
 namespace NewCode
 {

@@ -43,7 +43,7 @@ namespace NewCode
             // OnModelDelete is raised.
             if (!KeepReferencedModel)
             {
-                referencedModelInstance?.Owner?.DeleteSubmodel(simulation, referencedModelInstance?.container?.Type, false); // find owning model then calls DeleteModel
+                ((ModelKernel)referencedModelInstance?.Owner)?.DeleteSubmodel(simulation, ((Submodel)referencedModelInstance?.container)?.Type, false); // find owning model then calls DeleteModel
             
                 foreach (var eh in ModelHelpers.ModelEventHandlers)
                 {

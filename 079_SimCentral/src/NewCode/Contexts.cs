@@ -44,7 +44,7 @@ namespace NewCode {
     public struct PortXHandle {
         public ModelKernel Model;
         public Port Port;
-        public static PortXHandle Create(ModelKernel m, Port port) => new PortXHandle() { Model = m, Port = port };
+        public static PortXHandle Create(ModelKernel m, Port port = null) => new PortXHandle() { Model = m, Port = port };
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ namespace NewCode
             modelName.ThrowIfStringNullOrEmptyArgument(nameof(modelName), "");
             graphicalObjectName.ThrowIfStringNullOrEmptyArgument(nameof(graphicalObjectName), "");
 
-            return FindModel(modelName).AddModelReference(graphicalObjectName, graphicalProperties);
+            return ((ModelKernel)FindModel(modelName)).AddModelReference(graphicalObjectName, graphicalProperties);
         }
 
         public IModelInstance AddModelInstance(string mt, GraphicalProperties graphicalProperties,
@@ -225,7 +225,7 @@ namespace NewCode
                     }
                     else
                     {
-                        varValues[i] = searchedVariable.GetValue(0);
+                        varValues[i] = searchedVariable.Value;
                     }
                     if (unitNames != null && !string.IsNullOrEmpty(unitNames[i]))
                     {

@@ -126,7 +126,7 @@ namespace NewCode
 
             // Connections are captured while the old kernel still holds them; after the disconnect
             // below they are gone and could not be restored.
-            IList<(string, string, IPortConnector)> portConnections = CollectPortConnections(oldModelKernel, newModelKernel, newModelType);
+            IList<(string, string, IPortConnector)> portConnections = GetReconnectInfoAndDeleteSubmodelInNewType(oldModelKernel, newModelKernel, newModelType);
 
             // The old type source is restored before the old kernel is disconnected and deleted,
             // so teardown runs against the type that built it; the new type is set again straight
@@ -141,7 +141,7 @@ namespace NewCode
             modelKernels[0] = newModelKernel;
 
             ChangeTheCanvasGraphicalObjectBasedOnModelType(modelTypeName, modelInstance, newModelType, graphicalProperties, graphicalStrings, newModelKernel);
-            RestorePortConnections(modelInstance, portConnections);
+            RestoreSystemVariablesFromNewModelType(modelInstance, portConnections);
             InvokeModelInstantiationHandlers(modelInstance);
 
             userSpecifiedValuesHelper.UpdateParameterValuesSetByUserFromModel(Simulation, newModelKernel, false);
@@ -535,12 +535,12 @@ namespace NewCode
                 }
                 else if (simObject is ModelKernel modelKernel)
                 {
-                    DeleteModelKernel(modelKernel, ((Submodel)modelKernel.container).Type, ref needsParseScenariosAndSetNeedsSolveAnalyze);
+                    DeleteSubmodelInNewType(modelKernel, ((Submodel)modelKernel.container).Type, ref needsParseScenariosAndSetNeedsSolveAnalyze);
                     HandleModelDelete(modelKernel);
                 }
                 else if (simObject is Submodel submodel)
                 {
-                    DeleteSubmodel(modelData, simObject, submodel, ref needsParseScenariosAndSetNeedsSolveAnalyze);
+                    DeleteModelWithMissingTypeInNewModelType(modelData, simObject, submodel, ref needsParseScenariosAndSetNeedsSolveAnalyze);
                 }
             }
 

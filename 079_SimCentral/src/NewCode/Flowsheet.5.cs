@@ -371,7 +371,7 @@ namespace NewCode
 				refModel.Revision++;
 				// The graphical object and both end ports must be read before the connector is
 				// deleted, since deleting removes the source of that data.
-				var sourceConnectionModelGo = GetConnectorGraphicalObjectAndPorts(out var portFrom, out var portTo, portConnector);
+				var sourceConnectionModelGo = GetParentCanvasOfThePortConnector(out var portFrom, out var portTo, portConnector);
 				// This is set so that deleting the connection model leaves the referenced model in
 				// place for reuse below.
 				model.KeepReferencedModel = true;
@@ -628,7 +628,7 @@ namespace NewCode
 			return res;
 		}
 
-		private static void AddReferenceNamesToNamesCollection(HashSet<string> names, GraphicalContainer gco)
+		private static void AddReferenceNamesToNamesCollection(HashSet<string> names, SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer gco)
 		{
 			if (gco is Trend trend)
 			{

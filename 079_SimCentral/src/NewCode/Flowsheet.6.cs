@@ -183,7 +183,7 @@ namespace NewCode
 			}
 			for (int i = 0; i < this.VariableCount; i++)
 			{
-				yield return this.GetVariableInstance(i);
+				yield return this.InstantiateIndexVariable(i);
 			}
 			yield break;
 		}
@@ -542,7 +542,7 @@ namespace NewCode
 				IParameterInstance parameterInstance = (IParameterInstance)variableOrParameter;
 				// A pending top-level parameter is dropped from the pending list only when it has
 				// no remaining connections.
-				if (this.IsTopLevelParameterPendingProcessing(parameterInstance) && this.CheckParameterConnections(this.Simulation, parameterInstance.LmParameterType) == ModelKernel.CheckParameterConnectionResult.NoConnections)
+				if (this.IsTopLevelParameterPendingProcessing(parameterInstance) && this.CheckParameterConnections(this.Simulation, parameterInstance.LmParameterType) == 0)
 				{
 					this.RemoveFromTopLevelParameterPendingProcessing(parameterInstance.Name);
 				}
@@ -685,7 +685,7 @@ namespace NewCode
 			this.Simulation.SolnSimulation.NeedsFlattening = true;
 			this.Simulation.SolnSimulation.NeedsAnalyzing = true;
 			this.Simulation.SolnSimulation.NeedsSolving = true;
-			return StartNew<AnalyzeAndSolveResult>(() => this.AnalyzeAndSolveAndSaveEntire());
+			return StartNew(() => this.AnalyzeAndSolveAndSaveEntire());
 		}
 	}
 }

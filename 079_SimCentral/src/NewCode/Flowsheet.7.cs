@@ -395,7 +395,7 @@ namespace NewCode
                 }
 
                 // Copies the old connector's parent-canvas geometry onto the new connection.
-                SetPortConnectorPositions(processName, "ParentCanvas", cgo.DoublesDictionary);
+                SetPortConnectorPositions(processName, "ParentCanvas", cgo.DoublesDictionary, null, null);
                 ++connectorDeleted.Revision;
             }
         }
@@ -445,7 +445,7 @@ namespace NewCode
 	        return ret;
         }
 
-        private void DeleteSubmodelInNewType(ModelKernel kernel, ILmModelBase submodelType, ref ModelTypeChangeContext context)
+        private void DeleteSubmodelInNewType(ModelKernel kernel, ILmModelBase submodelType, ref bool needsParseScenariosAndSetNeedsSolveAnalyze)
         {
             // Dynamics are notified and connectors detached before the submodel is deleted, while
             // the kernel is still attached.
@@ -454,11 +454,11 @@ namespace NewCode
             Model.DeleteSubmodel(Simulation, submodelType);
             submodels.Remove(kernel.Name);
             // Tells the caller that scenarios must be reparsed and solve analysis redone.
-            context.needsParseScenariosAndSetNeedsSolveAnalyze = true;
+            needsParseScenariosAndSetNeedsSolveAnalyze = true;
         }
 
         private void DeleteModelWithMissingTypeInNewModelType(SimObjectData model, ISimObject simObject,
-                                                              Submodel subModel, ref ModelTypeChangeContext context)
+                                                              Submodel subModel, ref bool needsParseScenariosAndSetNeedsSolveAnalyze)
         {
             // If the model has a graphical object here, only its connectors are detached and the
             // graphic is dropped. Otherwise the whole submodel is deleted.
@@ -489,7 +489,7 @@ namespace NewCode
             else
             {
                 var kernel = ((Submodel)simObject).Arr.Element[0];
-                DeleteSubmodelInNewType(kernel, ((Submodel)simObject).Type, ref context);
+                DeleteSubmodelInNewType(kernel, ((Submodel)simObject).Type, ref needsParseScenariosAndSetNeedsSolveAnalyze);
                 HandleModelDelete(kernel);
             }
         }

@@ -115,8 +115,8 @@ namespace NewCode
             if (connector != null && connector.FromPortModel != null && connector.ToPortModel != null)
             {
                 var instances = new List<IModelBase>();
-                var fromPort = connector.FromPortModel;
-                var toPort = connector.ToPortModel;
+                var fromPort = (IModelBase)connector.FromPortModel;
+                var toPort = (IModelBase)connector.ToPortModel;
                 AddMatchingConnectorInstances(fromPort, toPort, instances);
                 return instances;
             }
@@ -137,7 +137,7 @@ namespace NewCode
                 // Connection models that bridge hidden models are left out, so only ordinary
                 // connectors between the same pair of model types, ignoring case, are returned;
                 // the named connector itself is included.
-                if (connector.FromPortModel != null && connector.ToPortModel != null && connector.FromPortModel.ModelType.Equals(fromPort.ModelType, StringComparison.OrdinalIgnoreCase) && connector.ToPortModel.ModelType.Equals(toPort.ModelType, StringComparison.OrdinalIgnoreCase) && !(connector is IConnectionModel)) {
+                if (connector.FromPortModel != null && connector.ToPortModel != null && ((IModelBase)connector.FromPortModel).ModelType.Equals(fromPort.ModelType, StringComparison.OrdinalIgnoreCase) && ((IModelBase)connector.ToPortModel).ModelType.Equals(toPort.ModelType, StringComparison.OrdinalIgnoreCase) && !(connector is IConnectionModel)) {
                     instances.Add(connector);
                 }
             }
@@ -312,10 +312,10 @@ namespace NewCode
             else if (Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.On)
                 switch (errorLevel)
                 {
-                    case nameof(ModelType.Flowsheet):
+                    case "Flowsheet":
                         toolTip = StringResources.TooltipStaleFlowsheet;
                         break;
-                    case nameof(ModelType.Simulation):
+                    case "Simulation":
                         toolTip = StringResources.TooltipStaleSimulation;
                         break;
                 }

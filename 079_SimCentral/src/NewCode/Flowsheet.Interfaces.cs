@@ -18,6 +18,8 @@ namespace NewCode
     using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
     using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
     using RelativeKeyGraph = SimCentral.Server.SimulationBuilding.Engineering.Models.RelativeKeyGraph;
+    using ExternalEquationSetTypeError = SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations.ExternalEquationSetTypeError;
+    using Severity = SimSci.SimCentral.Interfaces.Severity;
 
     /// <summary>
     /// The flowsheet members answered from its kernel (Model), its own graphics, its simulation's key
@@ -283,7 +285,7 @@ namespace NewCode
             var connector = this.Model.Connectors?.FirstOrDefault(c => string.Equals(c.Name, modelName, StringComparison.OrdinalIgnoreCase));
             if (connector != null)
             {
-                this.DisconnectPortConnection(connector, portName, portValue);
+                this.DisconnectPortConnection(connector, portName, portValue, true);
             }
         }
 

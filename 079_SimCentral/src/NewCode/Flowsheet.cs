@@ -73,7 +73,7 @@ namespace NewCode
 
             // Since we won't be running a solve on this "trivial" model, we need to mark its Exercised flag so that
             // QueryValues doesn't run a solve.
-            Model.Variables.A[0].SetSolvedStatus(SolvedStatusReason.NotSolved, string.Empty, sim);
+            Model.Variables.A[0].SetSolvedStatus(SolvedStatusReason.NotSolved, string.Empty, sim, 0);
             // This subscribes to a static event, so the event keeps a reference to this flowsheet
             // for as long as the subscription stays in place.
             SimCentral.Server.LibraryManagement.Engineering.ExternalEquations.ExternalDllLifetimeManager.ExternalEqnSetTypeErrored += OnExternalEqnSetTypeErrored;
@@ -608,7 +608,7 @@ namespace NewCode
         private readonly Dictionary<string, SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations.ExternalEquationSetTypeError> externalEquationSetTypeErrors = new Dictionary<string, SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations.ExternalEquationSetTypeError>();
         private readonly Dictionary<string, HashSet<long>> externalSimObjectsMap = new Dictionary<string, HashSet<long>>();
         private readonly Dictionary<string, IIntModelBase> submodels = new Dictionary<string, IIntModelBase>(StringComparer.OrdinalIgnoreCase);
-        private readonly List<GraphicalContainer> graphicalContainerObjects = new List<GraphicalContainer>();
+        private readonly List<SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer> graphicalContainerObjects = new List<SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer>();
         private readonly IDataExtension flowSheetDataExtension = new DataExtension();
 
         public string Name { get { return this.name; } set { this.name = SimObject.SanitizeString(value); } }

@@ -192,7 +192,7 @@ namespace NewCode
 					if (category == "GD") {
 						// A missing graphical object is created on demand. If it still cannot be
 						// obtained, that entry is skipped.
-						ICanvasGraphicalObject graphicalObject = instance.GetGraphicalObject (graphicalObjectName) ?? instance.AddGraphicalObject(graphicalObjectName);
+						ICanvasGraphicalObject graphicalObject = ((IGraphicalContainer)instance).GetGraphicalObject (graphicalObjectName) ?? ((IGraphicalContainer)instance).AddGraphicalObject(graphicalObjectName);
 
 						if (graphicalObject == null) { continue; }
 

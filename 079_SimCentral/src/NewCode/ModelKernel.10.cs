@@ -143,7 +143,7 @@ namespace NewCode
                 sb.AppendLine();
                 sb.AppendLine("=========  Model Error Messages (one of these will be the tooltip) ================");
 
-                var errors = this.ModelErrorList(GetSimulation());
+                var errors = ConvertErrorStateToErrorInfo.ModelErrorList(this, GetSimulation());
                 // An empty list gets an explicit line, so an empty tooltip is reported rather than
                 // shown as a blank section.
                 if (errors.Count > 0)

@@ -938,6 +938,30 @@ namespace NewCode
             return null;
         }
 
+        /// <summary>
+        /// Instantiates the variables of the library model type: for each name, the first of its
+        /// declarations whose condition holds (one without a condition always does).
+        /// </summary>
+        public void InstantiateVariablesFromType(Simulation sim)
+        {
+            TotalVariableCount = 0;
+            Variables = new RArray<Variable>(0);
+            if (SourceModelType == null)
+            {
+                return;
+            }
+
+            var declarations = ((LmModelBase)SourceModelType).VariableDictionary.GetListEnumerator();
+            while (declarations.MoveNext())
+            {
+                var varType = declarations.Current.FirstOrDefault(v => EvaluationCondition(v.ConditionName, sim));
+                if (varType != null)
+                {
+                    AddVariableToArray(varType, ref Variables, VariableCount, sim);
+                }
+            }
+        }
+
         public void AddVariable(Simulation sim, IVariable varType)
         {
             // While condition processing is ignored, no variable is added and the revision stays

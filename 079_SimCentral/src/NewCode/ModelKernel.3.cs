@@ -325,7 +325,7 @@ namespace NewCode {
                     // The result of the lookup is not checked, so a connector that is not found is
                     // passed on as null.
                     sim.PrimaryKeyDictionary.TryGetValueFromHandle(connectorId, out ISimObject connector);
-                    TrackConnector(sim, port, connector);
+                    TrackConnectorForPort(sim, port, connector);
                 }
             }
         }

@@ -78,7 +78,7 @@ namespace NewCode {
                                         
                                         // Elements found on the from side are passed with fromPort
                                         // false. The to side below passes true.
-                                        container.ProcessConnection(c, sim,  portContainer, fromPort: false, indexString: index);
+                                        container.ProcessConnection(c, sim,  portContainer, fromPort: false, paramIndexName: index);
                                         
                                         // Processing can delete the whole port array. Once it is
                                         // null, the rest of its elements are not visited.
@@ -110,7 +110,7 @@ namespace NewCode {
                                         var portContainer = p.Arr.Element[pIndex];
                                         var index = p.Arr.IndexInfo.E3[pIndex];
                                         
-                                        container.ProcessConnection(c, sim,  portContainer, fromPort: true, indexString: index);
+                                        container.ProcessConnection(c, sim,  portContainer, fromPort: true, paramIndexName: index);
                                         
                                         // If the array was deleted, stop here, as on the from
                                         // side.
@@ -182,7 +182,7 @@ namespace NewCode {
                                 int count = 0;
                                 foreach (var p in fromPorts[0].Port.Arr.Element)
                                 {
-                                    ProcessConnection(connection, sim, p, fromPort: false, fromIndex: count++);
+                                    ProcessConnection(connection, sim, p, fromPort: false, paramIndex: count++);
                                 }
                             }
                             else
@@ -206,7 +206,7 @@ namespace NewCode {
                                 int count = 0;
                                 foreach (var p in toPorts[0].Port.Arr.Element)
                                 {
-                                    ProcessConnection(connection, sim, p, fromPort: true, fromIndex: count++);
+                                    ProcessConnection(connection, sim, p, fromPort: true, paramIndex: count++);
                                 }
                             }
                             else

@@ -246,7 +246,7 @@ namespace NewCode
                     PopulateConnectedVariableReferences(ref fromVariable, ref toVariable);
                     var fromVariableGroup = fromVariable.ConnectedVariableGroup;
                     var toVariableGroup = toVariable.ConnectedVariableGroup;
-                    VariableSvc.MergeState(sim, fromVariableGroup, toVariableGroup, ref fromVariable, ref toVariable);
+                    VariableSvc.MergeState(sim, fromVariableGroup, toVariableGroup, ref fromVariable, ref toVariable, false);
 
                     // The handles are reused as cursors. varIndex is rewritten on each pass so
                     // PopulateConnectedVariableGroups resolves the current pair. A short cast
@@ -651,7 +651,7 @@ namespace NewCode
             var connectionFrom = connectionType.ConnectionFrom.RelativePath;
             var connectionFromDim = connectionType.ConnectionFromSplitPos;
             var isConnectionToAncestor = connectionType is LmConnectionToAncestor;
-            UpdateFromToPathIfAnExpressionIsUsed(connectionType, sim, ref connectionTo, ref connectionToDim, ref connectionFrom, ref connectionFromDim);
+            UpdateFromToPathIfAnExpressionIsUsed(connectionType, sim, ref connectionTo, ref connectionToDim, ref connectionFrom, ref connectionFromDim, false);
             var count = 0;
             var toParamHandlers = FindParameters(connectionTo, connectionToDim, this, connectionType);
             var fromParamHandlers = isConnectionToAncestor ? FindParametersFromAncestors(connectionFrom, connectionFromDim, this, connectionType) :

@@ -113,7 +113,7 @@ namespace NewCode
                     // A new to element is named after the existing connector's stream when one is
                     // passed in, otherwise after the connection.
                     string streamName = portConnector != null ? portConnector.StreamName : cName;
-                    ModelKernel addedElement = PortSvc.AddPortElement(toPort[0].Port, sim, toPort[0].Model, streamName);
+                    ModelKernel addedElement = PortSvc.AddPortElement(toPort[0].Port, sim, toPort[0].Model, streamName, false);
                     CreatePortConnector(c, sim, usingModelTypeName, portConnector, null, addedElement, cName);
                     numConnectionsMade++;
                 }
@@ -303,7 +303,7 @@ namespace NewCode
                                 PortSvc.RemovePortElement((Port)((ModelKernel)connector.ToPortModel).container, sim, ((ModelKernel)connector.ToPortModel).Index);
                                 RemovePortConnectionInner(sim, (ModelKernel)connector.FromPortModel, (ModelKernel)connector.ToPortModel);
                                 if (toVariableHandle.model!=null) {
-                                    PortSvc.AddPortElement((Port)toVariableHandle.model.container, sim, toVariableHandle.model, streamName);
+                                    PortSvc.AddPortElement((Port)toVariableHandle.model.container, sim, toVariableHandle.model, streamName, false);
                                     ((Port)toVariableHandle.model.container).IncrementConnectionCount(sim, toVariableHandle.model.Name);
                                 }
                             }
@@ -504,7 +504,7 @@ namespace NewCode
                         if (index == -1)
                         {
                             //Add new port since no element was matched
-                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                         } else
                         {
                             relevantParameterInstance = portHandle.Port.Arr.Element[index];
@@ -523,7 +523,7 @@ namespace NewCode
                 else if (c.ConnectionToType==null || (!c.ConnectionError && !IsBoundaryToPort(c) && (IsFromPortSingle(c) || !IsBoundaryFromPort(c)) || ((fromVariableModelKernel!=null) && IsBoundaryFromPort(c) && !IsFromPortSingle(c))))
                 {
                     //->only if the to port is not array port ( and the from port is array if it is just add elements)
-                    relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                    relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                 }  else if (paramIndex != -1 || paramIndexName != null ) {
                     // paramIndex is used only when it lies inside the element array, and it then
                     // renames the stream and connector after that element.
@@ -540,10 +540,10 @@ namespace NewCode
                             //Therefore also update sName and cName
                             cName = c.Name + "[" + sName + "]";
                         } else {
-                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                         }
                     } else {
-                        relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                        relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                     }
                 } else {
                     // Nothing can be chosen now, so the port records this connection to update
@@ -608,7 +608,7 @@ namespace NewCode
                         if (index == -1)
                         {
                             //Add new port since no element was matched
-                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, streamName);
+                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, streamName, true);
                         }
                         else
                         {

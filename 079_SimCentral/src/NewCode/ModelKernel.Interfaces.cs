@@ -31,6 +31,26 @@ namespace NewCode
 
         public ICanvasGraphicalObject AddGraphicalObject(IGraphicalContainer owner, string name) => this.ContainerGraphics.AddGraphicalObject(owner, name);
 
+        /// <summary>
+        /// Adds a second graphic of the model (a reference on the canvas), copied from its graphic of
+        /// the given name and placed at the given position; returns the new graphic's name.
+        /// </summary>
+        public string AddModelReference(string graphicalObjectName, GraphicalProperties position)
+        {
+            if (!this.GraphicalObjectsDictionary.TryGetValue(graphicalObjectName, out var copiedGraphicalObject))
+            {
+                throw new KeyNotFoundException(nameof(graphicalObjectName));
+            }
+
+            var referenceName = this.UniqueName("Graphic");
+            var reference = (ICanvasGraphicalObject)copiedGraphicalObject.CopyItem(this, referenceName);
+            SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalObject.SetGraphicalObjectData(position, reference, 0, 0);
+            this.GraphicalObjectsDictionary.Add(referenceName, reference);
+            this.Revision++;
+            reference.Revision++;
+            return reference.Name;
+        }
+
         public bool RemoveGraphicalObject(string name) => this.ContainerGraphics.RemoveGraphicalObject(name);
 
         public void LoadGraphicData() => this.ContainerGraphics.LoadGraphicData();
@@ -55,7 +75,7 @@ namespace NewCode
 
         public void LoadIcon()
         {
-            GraphicalContainer.SelectIcon(this, (Simulation)this.KernelSimulation);
+            NewCode.GraphicalContainer.SelectIcon(this, (Simulation)this.KernelSimulation);
         }
 
         /// <summary>The text of the model's dynamic connection errors for its tool tip (none when the model has none).</summary>

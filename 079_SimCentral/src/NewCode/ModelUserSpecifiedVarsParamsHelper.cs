@@ -145,7 +145,7 @@ namespace NewCode
 						// applied on top of the restored value.
 						if (variableValues.TryGetValue(fullName, out Tuple<bool, double> savedValue))
 						{
-							variable.SetValue(savedValue.Item2, savedValue.Item1, sim.CurrentSimulationMode, elementIndex);
+							VariableSvc.SetValue(ref variable, savedValue.Item2, savedValue.Item1, sim.CurrentSimulationMode, elementIndex);
 							setValue = true;
 						}
 

@@ -810,7 +810,7 @@ namespace NewCode
                 string fluidStateName = stingAssociatedWithtype.Substring(indexOfFirstDot + 1);
                 fluid = modelTypeParameterFluid.FluidType;
                 if (fluid != null) {
-                    resolvedType = ModelCompileMethods.ResolveModeltypeForModelAssociatedWithFluidTypeIncludingFallbackToSubmodelsFluidState(fluid, fluidStateName);
+                    resolvedType = SimCentral.Server.LibraryManagement.Engineering.Models.ModelCompileMethods.ResolveModeltypeForModelAssociatedWithFluidTypeIncludingFallbackToSubmodelsFluidState(fluid, fluidStateName);
                     // The library name is the text before the first dot of the new value, so the
                     // value must contain a dot.
                     sim.LibrariesInUse.Add(newModelTypeValue.Substring(0, newModelTypeValue.IndexOf('.')));   // Select library name without namespace from new model type.
@@ -852,7 +852,7 @@ namespace NewCode
             if (string.IsNullOrEmpty(newModelTypeValue)) {
                 SetModelTypeSource(sim, null);
                 GraphicalContainer = new GraphicalContainer();
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
             } else if (modelTypeParameter is FluidTypeParameter) {
                 UpdateModelTypeBasedOnFluidTypeParameter(sim, m, oldArrayElements, resolvedType, fluid);
             } else {
@@ -900,14 +900,14 @@ namespace NewCode
                 GraphicalContainer = new GraphicalContainer(this, (LmGraphicalContainer)SourceModelType);
                 // The array is built from the new type before the connections, the equations and
                 // the restored values, because each of those steps works on the new elements.
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
                 m.UpdateRelatedConnection(sim, connectionSources, Type);
                 UpdateRelatedEquation(sim, Arr.Element is { Length: > 0 } ? Arr.Element[0] : null);
                 RestoreUserOverrideValues(sim, oldArrayElements);
             } else {
                 ModelTypeDeleted = true;
                 GraphicalContainer = new GraphicalContainer();
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
             }
         }
 
@@ -936,14 +936,14 @@ namespace NewCode
                 // fluid or from a declared model type.
                 ModelTypeDeleted = !((resolvedType != null) && ((fluid != null) || (Type.ModelType != null)));
                 GraphicalContainer = new GraphicalContainer(this, (LmGraphicalContainer)SourceModelType);
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
                 m.UpdateRelatedConnection(sim, connectionSources, Type);
                 UpdateRelatedEquation(sim, Arr.Element is { Length: > 0 } ? Arr.Element[0] : null);
                 RestoreUserOverrideValues(sim, oldArrayElements);
             } else {
                 ModelTypeDeleted = true;
                 GraphicalContainer = new GraphicalContainer();
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
             }
         }
 
@@ -1765,7 +1765,7 @@ namespace NewCode
                         SetModelTypeSource(simulation, modelType);
                         ChangeTheCanvasGraphicalObjectBasedOnModelType(this, modelType, graphicalProperties, strings);
                         ModelTypeDeleted = false;
-                        _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, parentModel, simulation);
+                        SubmodelSvc.SetupArrayInfo(this, Type.Dimension, parentModel, simulation);
 
                         // After the values are restored, update the UOM based on the stored value in IParameter.
                         foreach (ModelKernel element in Arr.Element) {
@@ -1897,8 +1897,8 @@ namespace NewCode
                 // connector must exist, or the code below throws.
                 var connector = (ConnectorModel)((Flowsheet)simulation.MainFlowsheet).GetConnectors().OfType<IConnectionModel>().FirstOrDefault(c => c.ReferencedModelInstance.Equals(modelKernel));
 
-                string fromName = connector.FromPort?.RelativePath;
-                string toName = connector.ToPort?.RelativePath;
+                string fromName = ((IPortConnector)connector).FromPort?.RelativePath;
+                string toName = ((IPortConnector)connector).ToPort?.RelativePath;
 
                 var doubles = connector.GetGraphicalDoubles();
                 var strings = connector.GetGraphicalStrings();

@@ -155,7 +155,7 @@ namespace NewCode
     /// are skipped, so the expression sees fewer entries than paramNames holds.
     /// </summary>
     public static ParameterDictionary BuildParameterDictionaryForDimExpression(ModelKernel m, ISimulation s,
-      List<string> paramNames, bool setupReference)
+      List<string> paramNames, bool setupReference = false)
     {
       var parameterDictionary = new ParameterDictionary(paramNames.Count);
       foreach (var paramName in paramNames)
@@ -216,7 +216,7 @@ namespace NewCode
         // We need to rename if we're using a replaceable type.
         if (modelType.Name[0] == '_')
         {
-          modelType.Name = modelKernel.GetUniqueName(modelReference);
+          modelType.Name = modelKernel.GetUniqueName(modelReference, null);
         }
         submodel.SetType(modelKernel, sim, modelReference, submodel.Type.Dimension, graphicalProperties);
 
@@ -256,7 +256,7 @@ namespace NewCode
     {
 
       submodel.SetModelTypeSource(sim, srcModelType);
-      submodel.GraphicalContainer = string.IsNullOrEmpty (graphicalProperties?.Name) ? new GraphicalContainer (submodel, srcModelType, graphicalProperties) : new GraphicalContainer (submodel, srcModelType, graphicalProperties.Name, graphicalProperties);
+      submodel.GraphicalContainer = string.IsNullOrEmpty (graphicalProperties?.Name) ? new GraphicalContainer (submodel, srcModelType as SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer, graphicalProperties) : new GraphicalContainer (submodel, srcModelType as SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer, graphicalProperties.Name, graphicalProperties);
       submodel.ModelTypeDeleted = false;
       SetupArrayInfo(submodel, dimension, modelKernel, sim);
     }

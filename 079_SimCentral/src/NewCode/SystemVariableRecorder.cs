@@ -25,7 +25,7 @@ namespace NewCode
                     // The counter goes up before use, so equation names start at ΣTotal1 and are
                     // never reused.
                     var eqnNumberUserdInTheNewEqnName = ++sim.MainFlowsheet.CounterForSysEqns;
-                    systemEqn = sim.MainFlowsheet.AddSystemEquation("ΣTotal" + eqnNumberUserdInTheNewEqnName, newVarName, table: string.Empty, templateVariable: variable);
+                    systemEqn = sim.MainFlowsheet.AddSystemEquation("ΣTotal" + eqnNumberUserdInTheNewEqnName, newVarName, formula: string.Empty, totalizedVarType: variable);
                     ((Flowsheet)sim.MainFlowsheet).InvalidateEqnsSetWithTotalizationFn(newVarName);
                 }
                 

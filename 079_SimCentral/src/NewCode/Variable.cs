@@ -1373,14 +1373,14 @@ namespace NewCode
 			InvokeVariableEventHandlersBeforeResize(sim, m);
 			if (index < 0)
 			{
-				VariableSvc.Resize(ref this, sim, m, newArrayIndexes.Count);
+				VariableSvc.Resize(ref this, sim, m, newArrayIndexes.Count, null);
 			}
 			else
 			{
 				// The old array must be captured before Resize replaces Arr.Element, or the shift
 				// below would copy from the resized array.
 				var oldArray = Arr.Element;
-				VariableSvc.Resize(ref this, sim, m, newArrayIndexes.Count);
+				VariableSvc.Resize(ref this, sim, m, newArrayIndexes.Count, null);
 				if (oldArray != null)
 				{
 					// Elements from index onward are shifted down by one from the old array, so
@@ -1489,7 +1489,7 @@ namespace NewCode
 				if (!IsSpecifiedInMode(sim.CurrentSimulationMode) && Arr.IndexType == ArrayIndexType.Fluid)
 				{
 					// Reset H to 0
-					GetArrayElement(latestUpdatedSize - 1).SetValue(0, ref this, sim.CurrentSimulationMode);
+					GetArrayElement(latestUpdatedSize - 1).SetValue(0, ref this, sim.CurrentSimulationMode, false);
 				}
 			}
 			UpdateRelatedEquation(sim, m);

@@ -1742,7 +1742,7 @@ namespace NewCode
         /// <summary>
         /// The variable's display name for one element (e.g. "T[2]", "x[H2O]"); -1 gives the plain name.
         /// </summary>
-        public static string GetElementName(ref Variable d, ModelKernel m, int index)
+        public static string GetElementName(this ref Variable d, ModelKernel m, int index = -1)
         {
             var arr = d.State?.Arr ?? d.Arr;
             return ArraySupportSvc<VariableData>.GetElementNameOfArrSupp(ref arr, d.Name, index);
@@ -1893,7 +1893,7 @@ namespace NewCode
             {
                 // Block statuses are reset before their variables are marked, so the blocks solve
                 // again.
-                sim.SolnSimulation.AnalyzerResults.Solvable[blockIndex].ResetStatus();
+                sim.SolnSimulation.AnalyzerResults.Solvable[blockIndex].ResetStatus(false);
             }
 
             var assignedVariables = sim.SolnSimulation.AnalyzerResults.Solvable.GetAssignedVariablesFromBlocks(dependentBlocks);

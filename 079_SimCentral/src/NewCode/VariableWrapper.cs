@@ -13,6 +13,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using Resources = SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
+using Ixvoto.Utilities.Utilities;
 
 namespace NewCode {
   /// <summary>
@@ -645,8 +646,8 @@ namespace NewCode {
     }
 
     public void NotifyFavoriteStateChanged() {
-      // Skipped silently when the simulation is not an ISimulationInternal.
-      ISimulationInternal simulation = this.modelKernel.GetSimulation() as ISimulationInternal;
+      // Skipped silently when the kernel has no simulation.
+      ISimulation simulation = this.modelKernel.GetSimulation();
       simulation?.SimulationDynamic.ActOnVariablesFavoriteStateChanged(this, this.IsFavorite);
     }
 
@@ -695,7 +696,15 @@ namespace NewCode {
 
     public bool IsInvariant {
       get => this.modelKernel.Variables.A[this.VarIndex].IsInvariant;
-      set => this.modelKernel.Variables.A[this.VarIndex].IsInvariant = value;
+      set {
+        // Set where the getter reads it: the connected group's shared state, else the declaration.
+        ref var variable = ref this.modelKernel.Variables.A[this.VarIndex];
+        if (variable.State != null) {
+          variable.State.IsInvariant = value;
+        } else {
+          variable.LmVariableType.IsInvariant = value;
+        }
+      }
     }
 
     public bool IsFlowSheetVariable() {
@@ -753,7 +762,10 @@ namespace NewCode {
 
     public double DefaultValue {
       get => this.modelKernel.Variables.A[this.VarIndex].DefaultValue;
-      set => this.modelKernel.Variables.A[this.VarIndex].DefaultValue = value;
+      set {
+        ref var variable = ref this.modelKernel.Variables.A[this.VarIndex];
+        variable.SetDefaultValue(0, value, variable.GetIsTrackingDefault(0), variable.GetIsSetByUser(0));
+      }
     }
 
     public string DimensionError => throw new NotImplementedException();
@@ -1367,7 +1379,7 @@ namespace NewCode {
     }
 
     public void ChangeVariable(string elementName) {
-      this.GetSimulation()?.UpdateSimulationSolutionForChangeVariable(this, "Value", elementName);
+      this.modelKernel.GetSimulation()?.UpdateSimulationSolutionForChangeVariable(this, "Value", elementName);
     }
 
     public bool IsElementAvailable(string elementName) {
@@ -1428,7 +1440,7 @@ namespace NewCode {
 
     public string Description {
       get => this.modelKernel.Variables.A[this.VarIndex].Description; 
-      set => this.modelKernel.Variables.A[this.VarIndex].Description = value;
+      set => this.modelKernel.Variables.A[this.VarIndex].LmVariableType.Description = value;
     }
 
     public long SourceObjectId {

@@ -19,7 +19,7 @@ namespace NewCode
         public FluidTypeParameter(Simulation s, ModelKernel m, IParameter parameterType) : base(s, m, parameterType)
         {
             var fluidTypeName = parameterType.InstanceValue as string;
-            this.SetFluidType(s, m, Resolve(this, fluidTypeName, s));
+            this.SetFluidType(Resolve(this, fluidTypeName, s), s, m);
             this.CheckForMissingFluidTypeAndUpdateLibUsage(s, m, fluidTypeName);
         }
 
@@ -31,7 +31,7 @@ namespace NewCode
             string oldName = this.Arr.Element?[arrayIndex].Item1;
             v ??= string.Empty;
 
-            this.SetFluidType(simulation, modelKernel, Resolve(this, v, simulation));
+            this.SetFluidType(Resolve(this, v, simulation), simulation, modelKernel);
             if (!string.IsNullOrEmpty(oldName))
             {
                 RemoveMissingFluidType(oldName, modelKernel);
@@ -52,7 +52,7 @@ namespace NewCode
             IFluidType resolved = Resolve(this, name, sim);
             if (!ReferenceEquals(resolved, this.fluidType))
             {
-                this.SetFluidType(sim, modelKernel, resolved);
+                this.SetFluidType(resolved, sim, modelKernel);
                 this.ProcessOnFluidTypeChange();
             }
 
@@ -83,7 +83,7 @@ namespace NewCode
         /// <summary>
         /// Moves the referenced-by registration from the old fluid type to the new one.
         /// </summary>
-        private void SetFluidType(Simulation simulation, ModelKernel modelKernel, IFluidType newFluidType)
+        internal void SetFluidType(IFluidType newFluidType, Simulation simulation, ModelKernel modelKernel)
         {
             if (ReferenceEquals(newFluidType, this.fluidType))
             {

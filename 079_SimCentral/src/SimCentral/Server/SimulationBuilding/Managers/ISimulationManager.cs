@@ -19,7 +19,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
     /// The server's simulations: creating, opening, finding, saving and closing them for the sessions
     /// that hold them, and applying units of work to them (SimManager).
     /// </summary>
-    public interface ISimulationManager
+    public interface ISimulationManager : SimCentral.Server.Shared.IServerManagers
     {
         /// <summary>The open simulations, each with the sessions that hold it.</summary>
         IList<Tuple<ISimulationInternal, IList<int>>> Simulations { get; set; }

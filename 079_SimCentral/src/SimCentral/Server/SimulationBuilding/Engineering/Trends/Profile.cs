@@ -275,5 +275,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                     return double.NaN;
             }
         }
+
+        /// <summary>
+        /// Takes the profile off its flowsheet and drops its own and its references' primary keys.
+        /// </summary>
+        public static void RemoveProfile(Profile profile)
+        {
+            var flowsheet = (NewCode.Flowsheet)profile.Owner;
+            var sim = flowsheet.Simulation;
+            flowsheet.RemoveFromGraphicalContainerCollection(profile);
+            foreach (var profileReference in profile.ProfileReferenceList)
+            {
+                sim.PrimaryKeyDictionary.RemoveItem(profileReference);
+            }
+            sim.PrimaryKeyDictionary.RemoveItem(profile);
+        }
     }
 }
