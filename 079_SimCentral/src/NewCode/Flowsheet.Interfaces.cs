@@ -291,29 +291,44 @@ namespace NewCode
 
         #endregion
 
-        #region Model conversion (phase 2)
+        #region Model conversion
 
-        // phase 2: hiding, showing, making and removing connection models by name change connectors
-        // into models and back; they are written with the connector and port layer once it binds.
+        // The conversions by name go through the conversions by id: the names are looked up among
+        // the flowsheet's children and the converted objects are reported by name.
         public Task<AnalyzeAndSolveResult> HideModelByName(IList<string> modelNames, IHintedSnapshot snapshot, out IList<string> convertedModels, out IList<string> modelsInSeries, out ModelConversionError modelConversionError)
         {
-            throw new NotImplementedException("phase 2");
+            var task = this.HideModelById(this.GetChildIds(modelNames), snapshot, out var convertedIds, out modelsInSeries, out modelConversionError);
+            convertedModels = this.GetNames(convertedIds);
+            return task;
         }
 
         public Task<AnalyzeAndSolveResult> ShowModelByName(IList<string> modelNames, IHintedSnapshot snapshot, out IList<string> convertedModels)
         {
-            throw new NotImplementedException("phase 2");
+            var task = this.ShowModelById(this.GetChildIds(modelNames), snapshot, out var convertedIds);
+            convertedModels = this.GetNames(convertedIds);
+            return task;
         }
 
         public Task<AnalyzeAndSolveResult> MakeModelByName(IList<string> connectorNames, string connectionModelTypeName, ISnapshot snapshot, out IList<string> convertedConnectionModels)
         {
-            throw new NotImplementedException("phase 2");
+            var task = this.MakeModelById(this.GetChildIds(connectorNames), connectionModelTypeName, snapshot, out var convertedIds);
+            convertedConnectionModels = this.GetNames(convertedIds);
+            return task;
         }
 
+        /// <summary>An entry may carry a ";model" suffix; only the connector name before it is used.</summary>
         public Task<AnalyzeAndSolveResult> RemoveModelByName(IList<string> modelNames, ISnapshot snapshot, out IList<string> convertedConnectors)
         {
-            throw new NotImplementedException("phase 2");
+            var task = this.RemoveModelById(this.GetChildIds(modelNames?.Select(n => n.Split(';')[0])), snapshot, out var convertedIds);
+            convertedConnectors = this.GetNames(convertedIds);
+            return task;
         }
+
+        private IList<long> GetChildIds(IEnumerable<string> names) =>
+            (names ?? Enumerable.Empty<string>()).Select(n => this.TryGetChildByName(n, out var child) ? child.ObjectId : -1).Where(id => id != -1).ToList();
+
+        private IList<string> GetNames(IEnumerable<long> ids) =>
+            ids.Select(id => this.Simulation.PrimaryKeyDictionary.TryGetValueFromHandle(id, out ISimObject simObject) ? simObject.Name : null).Where(n => n != null).ToList();
 
         #endregion
 
