@@ -43,5 +43,13 @@ namespace SimCentral.Server.Solver.Interfaces
         /// The solver's message on the variable (its tooltip); empty when it has none.
         /// </summary>
         string ErrorMessage { get; }
+
+        int Index { get; set; }
+
+        double MinValue { get; set; }
+
+        double MaxValue { get; set; }
+
+        void SetSolvedStatus(SolvedStatusReason solvedStatusReason, string tooltip);
     }
 }

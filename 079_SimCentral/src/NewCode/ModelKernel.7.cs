@@ -246,7 +246,7 @@ namespace NewCode
                     PopulateConnectedVariableReferences(ref fromVariable, ref toVariable);
                     var fromVariableGroup = fromVariable.ConnectedVariableGroup;
                     var toVariableGroup = toVariable.ConnectedVariableGroup;
-                    VariableSvc.MergeState(sim, fromVariableGroup, toVariableGroup, ref fromVariable, ref toVariable);
+                    VariableSvc.MergeState(sim, fromVariableGroup, toVariableGroup, ref fromVariable, ref toVariable, false);
 
                     // The handles are reused as cursors. varIndex is rewritten on each pass so
                     // PopulateConnectedVariableGroups resolves the current pair. A short cast
@@ -344,8 +344,8 @@ namespace NewCode
         /// </summary>
         private static void PopulateConnectedVariableReferences(ref Variable fromVariable, ref Variable toVariable)
         {
-            fromVariable.AddReference((toVariable.ObjectId, false));
-            toVariable.AddReference((fromVariable.ObjectId, true));
+            VariableSvc.AddReference(ref fromVariable, (toVariable.ObjectId, false));
+            VariableSvc.AddReference(ref toVariable, (fromVariable.ObjectId, true));
         }
 
         /// <summary>
@@ -452,8 +452,8 @@ namespace NewCode
         {
             // References are dropped first, so the group walk below no longer crosses the removed
             // link.
-            fromVariable.RemoveReference(toVariable.ObjectId);
-            toVariable.RemoveReference(fromVariable.ObjectId);
+            VariableSvc.RemoveReference(ref fromVariable, toVariable.ObjectId);
+            VariableSvc.RemoveReference(ref toVariable, fromVariable.ObjectId);
             // Clear specification and solver errors - in case the error state isn't recalculated in subsequent steps
             VariableSvc.ClearSpecSolverErrors(fromVariable, sim);
             VariableSvc.ClearSpecSolverErrors(toVariable, sim);
@@ -651,7 +651,7 @@ namespace NewCode
             var connectionFrom = connectionType.ConnectionFrom.RelativePath;
             var connectionFromDim = connectionType.ConnectionFromSplitPos;
             var isConnectionToAncestor = connectionType is LmConnectionToAncestor;
-            UpdateFromToPathIfAnExpressionIsUsed(connectionType, sim, ref connectionTo, ref connectionToDim, ref connectionFrom, ref connectionFromDim);
+            UpdateFromToPathIfAnExpressionIsUsed(connectionType, sim, ref connectionTo, ref connectionToDim, ref connectionFrom, ref connectionFromDim, false);
             var count = 0;
             var toParamHandlers = FindParameters(connectionTo, connectionToDim, this, connectionType);
             var fromParamHandlers = isConnectionToAncestor ? FindParametersFromAncestors(connectionFrom, connectionFromDim, this, connectionType) :

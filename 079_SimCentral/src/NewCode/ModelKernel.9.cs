@@ -195,7 +195,7 @@ namespace NewCode
 			else if (!mToSubModel.IsModelReference())
 			{
 				// Reset ModelType to original
-				var mTemplate = ((IModelBase)mToSubModel.Owner).SourceModelType.ModelTemplateDictionary[mToSubModel.Name];
+				var mTemplate = ((LmModelBase)((IModelBase)mToSubModel.Owner).SourceModelType).ModelTemplateDictionary[mToSubModel.Name];
 				var newModelType = sim.FindModelType(mTemplate.ModelType);
 
 				mToSubModel.SetModelTypeSource(sim, newModelType); // type of the submodel template
@@ -388,7 +388,7 @@ namespace NewCode
 			if (((Simulation)simulation).CheckIfAnalyzeIsRequiredDueToFlowsheetEquations() || isProcessingRequest)
 			{
 				((ISimulationInternal)simulation).SetNeedsSolveAnalyzeForTopObject(true, true, false);
-				simulation.AnalyzeAndSolve(isEvent: false, flowsheet: simulation.MainFlowsheet);
+				simulation.AnalyzeAndSolve(null, false, simulation.MainFlowsheet);
 			}
 			else
 			{
@@ -767,7 +767,7 @@ namespace NewCode
 			}
 
 			//Get and Add parent full name if any error state exists
-			string parentName = this.GetFullName(modelKernel);
+			string parentName = GetFullName(modelKernel);
 			// SortedDictionary.Add throws when the same full name is added twice.
 			errorReport.Add(parentName, errorState);
 

@@ -51,7 +51,7 @@ namespace NewCode
                 }
                 else
                 {
-                    var arrayIndexType = dimension.ParseArrayIndexType(out var param);
+                    var arrayIndexType = FluidComponentsHelper.ParseArrayIndexType(dimension, out var param);
                     if (arrayIndexType != ArrayIndexType.None)
                     {
                         var fluidType = (m.FindParameters(param)[0].Param as FluidTypeParameter)?.FluidType;
@@ -387,6 +387,9 @@ namespace NewCode
         public T[] A;
         public int Count;
         // ReSharper restore InconsistentNaming
+
+        /// <summary>The item at i, by reference, so that writes land in the stored struct.</summary>
+        public ref T this[int i] => ref A[i];
 
         public RArray(int capacity)
         {

@@ -278,5 +278,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
 
         /// <summary>Set when the profile is shown through a profile reference (as for a trend).</summary>
         public bool IsReference { get; set; }
+
+        /// <summary>
+        /// Takes the profile off its flowsheet and drops its own and its references' primary keys.
+        /// </summary>
+        public static void RemoveProfile(Profile profile)
+        {
+            var flowsheet = (NewCode.Flowsheet)profile.Owner;
+            var sim = flowsheet.Simulation;
+            flowsheet.RemoveFromGraphicalContainerCollection(profile);
+            foreach (var profileReference in profile.ProfileReferenceList)
+            {
+                sim.PrimaryKeyDictionary.RemoveItem(profileReference);
+            }
+            sim.PrimaryKeyDictionary.RemoveItem(profile);
+        }
     }
 }
