@@ -51,7 +51,7 @@ namespace Ixvoto.Utilities
             return SafeConvertType(value, default(T));
         }
 
-        public static T SafeConvertType<T>(object value, T defaultValue)
+        public static T SafeConvertType<T>(this object value, T defaultValue)
         {
             try
             {

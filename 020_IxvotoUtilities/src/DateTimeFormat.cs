@@ -25,7 +25,7 @@ namespace Ixvoto.Utilities
         /// </summary>
         /// <param name="time">Time value</param>
         /// <returns>Formatted time</returns>
-        public static string FormatTime(double time)
+        public static string FormatTime(this double time)
         {
             // Rounds to hundredths of a second: 90061.257 gives 9006126 hundredths, shown as "1
             // 01:01:01.26". Negative input cannot go through the ulong cast and produce a

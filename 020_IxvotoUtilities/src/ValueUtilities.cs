@@ -18,9 +18,17 @@ namespace Ixvoto.Utilities
         /// = 100, new must move by more than 1.0000001e-6. The absolute term keeps comparisons
         /// against zero from flagging tiny noise.
         /// </summary>
-        public static Boolean ValuesDiffer(double newValue, double oldValue)
+        public static Boolean ValuesDiffer(this double newValue, double oldValue)
         {
             return Math.Abs(newValue - oldValue) > RelativeTolerance * Math.Abs(oldValue) + AbsoluteTolerance;
+        }
+
+        /// <summary>
+        /// True when the value lies between the bounds, both included.
+        /// </summary>
+        public static bool IsInRange(this double value, double minValue, double maxValue)
+        {
+            return value >= minValue && value <= maxValue;
         }
     }
 }

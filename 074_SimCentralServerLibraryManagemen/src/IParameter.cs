@@ -115,5 +115,13 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         void UpdateBadgeColor();
 
         void UpdateError();
+
+        int ModelGroupSequenceId { get; }
+
+        string ModelGroupDescription { get; }
+
+        bool GroupIsExpandedByDefault { get; }
+
+        ILmParameterState State { get; }
     }
 }

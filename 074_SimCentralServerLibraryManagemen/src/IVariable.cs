@@ -11,7 +11,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// specification (fixed or calculated) in each simulation mode, its dimension, and one data
     /// entry per element.
     /// </summary>
-    public interface IVariable : ILmCommonForVariableParameter
+    public interface IVariable : ILmCommonForVariableParameter, ILmArraySupport
     {
         VariableImplementationType Implementation { get; }
 
@@ -146,5 +146,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         void SetErrorStatusOnOwner();
 
         void UpdateSolverVariableNames();
+
+        int ModelGroupSequenceId { get; }
+
+        string ModelGroupDescription { get; }
+
+        bool GroupIsExpandedByDefault { get; }
     }
 }

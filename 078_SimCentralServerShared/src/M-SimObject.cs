@@ -651,7 +651,7 @@ namespace SimCentral.Server.Shared
             }
         }
 
-        public void SetNeedsSolveAnalyzeForTopObject(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired)
+        public void SetNeedsSolveAnalyzeForTopObject(bool solveRequired = true, bool analyzeRequired = true, bool validateFlowsheetEquationsRequired = true)
         {
             TopObject?.SetNeedsSolveAnalyze(solveRequired, analyzeRequired, validateFlowsheetEquationsRequired);
         }

@@ -18,6 +18,8 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         HenrysSolutes = Henry,
         SolventTab = Solvents,
         Fluids = All,
-        None = NotSet
+        None = NotSet,
+        Components = All,
+        Solvent = Solvents
     }
 }

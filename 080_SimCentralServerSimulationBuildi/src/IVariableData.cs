@@ -12,7 +12,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     /// <summary>
     /// One value of a variable (the scalar, or one element of an array variable) with its specification and solved state.
     /// </summary>
-    public interface IVariableData
+    public interface IVariableData : ISolnVariableSlim
     {
         IVariableInstance Owner { get; }
 
@@ -77,5 +77,43 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool HasInputError( IVariableInstance refVarInstance );
 
         void SetSpecSetInMode( SimulationMode simulationMode, int specSet );
+
+        void UpdateValue( double value, bool isSetByUser, SimulationMode simulationMode );
+
+        void ClearValue();
+
+        void AcceptCurrentValue();
+
+        void SolverSetValue( double newValue );
+
+        int SpecSet { get; }
+
+        void UpdateSpecSet( int specSetName );
+
+        bool IsSpecifiedOverridden { get; }
+
+        int GetSpecSetInMode( SimulationMode simulationMode );
+
+        void ClearSpecifiedOverriddenFlag( SimulationMode simulationMode );
+
+        void ManageVariablesWithSpecChange( bool isSpecified );
+
+        void UpdateMode( SimulationMode mode );
+
+        void UpdateSolverVariableName();
+
+        void ValidateInputError();
+
+        void ResetInputError();
+
+        void ResetSpecificationError();
+
+        void ResetInputOutOfRangeError();
+
+        double GetFluidComposition( double currentValue );
+
+        int LoadFrom( ItemMsg item );
+
+        void PreDelete();
     }
 }

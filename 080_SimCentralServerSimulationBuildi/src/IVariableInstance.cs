@@ -13,7 +13,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     /// <summary>
     /// A variable of a model instance of a simulation (scalar or array), with its value, units, specification and solved state; <c>VariableInstance</c> implements it.
     /// </summary>
-    public interface IVariableInstance : ISimObject
+    public interface IVariableInstance : ISimObject, IValueContainerInstance, ITrackable, IGroupable, ISolnVariableSlim
     {
         string FluidTypeError { get; }
 
@@ -263,7 +263,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
 
         // The sim object helpers a variable instance offers beside ISimObject (VariableInstance and
         // SystemVariableInstance implement them explicitly).
-        void SetNeedsSolveAnalyzeForTopObject(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired);
+        void SetNeedsSolveAnalyzeForTopObject(bool solveRequired = true, bool analyzeRequired = true, bool validateFlowsheetEquationsRequired = true);
 
         T GetDescendent<T>(string path) where T : class, ISimObject;
 
@@ -274,5 +274,13 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool StopIntegratingTopObject();
 
         string ErrorHistory { get; }
+
+        IVariableData this[int index] { get; }
+
+        IVariableData this[string elementName] { get; }
+
+        bool IsInvariantInternal { get; }
+
+        void ValidateInputError();
     }
 }

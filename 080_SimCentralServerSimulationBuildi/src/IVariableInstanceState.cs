@@ -23,5 +23,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         void ValidateAndResizeArray();
 
         ArraySupportVectorType VariableVectorType { get; }
+
+        IVariableData this[int index] { get; }
+
+        IVariableData this[string elementName] { get; }
     }
 }

@@ -12,7 +12,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
     /// The state a variable instance shares with the variables connected to it (VariableState): value, limits,
     /// specification, solved status, its array elements and the graph of connected variables.
     /// </summary>
-    public interface IVariableState
+    public interface IVariableState : IErrorReport
     {
         void AddVarData(IVariableData component);
 
@@ -183,5 +183,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         IVariableInstance VariableStateOwner { get; }
 
         ArraySupportVectorType VariableVectorType { get; }
+
+        IVariableData this[int index] { get; }
+
+        IVariableData this[string elementName] { get; }
     }
 }

@@ -5,7 +5,7 @@ namespace SimCentral.Server.Solver.Interfaces
     /// </summary>
     public interface ISolnVariableData
     {
-        bool IsSpecified { get; }
+        bool IsSpecified { get; set; }
 
         double Value { get; }
 

@@ -138,7 +138,7 @@ namespace Ixvoto.Math.Graph
             return result;
         }
 
-        public static string ToStringWithBothAdjacencyList<T>(IVertex<T> vertex)
+        public static string ToStringWithBothAdjacencyList<T>(this IVertex<T> vertex)
         {
             var outStrings = vertex.OutAdjacencyList.Select(v => v.Value);
             var outAdjacencyListString = string.Join(System.Environment.NewLine, outStrings);

@@ -1,5 +1,6 @@
 namespace SimCentral.Server.LibraryManagement.Engineering
 {
+    using System.Linq;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;
@@ -145,6 +146,14 @@ namespace SimCentral.Server.LibraryManagement.Engineering
             {
                 owner.RemoveChild(connection);
             }
+        }
+
+        /// <summary>
+        /// The group of the owning model type that the given group name stands for, or null.
+        /// </summary>
+        protected IGroup FindModelGroup(string group)
+        {
+            return group == null ? null : (Owner as ILmModelBase)?.GroupsDictionary?.FirstOrDefault(g => string.Equals(g.Name, group, System.StringComparison.OrdinalIgnoreCase));
         }
     }
 }

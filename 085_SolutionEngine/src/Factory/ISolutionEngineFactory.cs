@@ -1,3 +1,5 @@
+using SimCentral.Server.Solver.Interfaces;
+
 namespace SolutionEngine.Factory
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace SolutionEngine.Factory
     /// </summary>
     public interface ISolutionEngineFactory
     {
+        ISolnVariable GetSolnVariable(string name, double value, double minValue, double maxValue, ISolnVariableData solnVarData);
+
+        ISolnEquation GetSolnEquation(string prefix, string name, string formula, bool preservedCase);
+
+        ISolnEquation GetSolnEquation(string prefix, string name, ISolnEquation solnEquation);
     }
 }

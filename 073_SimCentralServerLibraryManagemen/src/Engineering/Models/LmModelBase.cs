@@ -925,6 +925,16 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             }
         }
 
+        /// <summary>
+        /// True when the named parameter is referenced in full (it sizes vectors or arrays), so a
+        /// change to it needs the model recompiled.
+        /// </summary>
+        public bool DoesParameterRequiresRecompile(string parameterName)
+        {
+            return TryGetParameter(parameterName, out var parameter)
+                && parameter.ReferencedByList.Values.Any(type => type == ReferenceByType.FullReference);
+        }
+
         public void SetupConditionsReferencedByPorts()
         {
             foreach (var port in PortTemplateDictionary)

@@ -206,6 +206,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
         public string Group { get; set; }
 
+        public int ModelGroupSequenceId => FindModelGroup(Group)?.SequenceId ?? 0;
+
+        public string ModelGroupDescription => FindModelGroup(Group)?.Description;
+
+        public bool GroupIsExpandedByDefault => FindModelGroup(Group)?.IsExpandedByDefault ?? false;
+
         public bool IsFavorite { get; set; }
 
         public bool IsFavoriteOverridden { get; set; }

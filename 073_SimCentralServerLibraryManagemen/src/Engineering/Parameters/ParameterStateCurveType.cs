@@ -29,7 +29,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             NumberOfParameters = 1,
             Scaled = 2,
             InstanceValue = 3,
-            None = 4
+            None = 4,
+            NumberOfDependentVariables = NumberOfDependents,
+            IsScaled = Scaled,
+            SimObjectType = InstanceValue
         }
 
         private const string NumberOfDependentsMustBeAnInteger = "NumberOfDependents must be an integer";

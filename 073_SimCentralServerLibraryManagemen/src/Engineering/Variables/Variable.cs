@@ -4,6 +4,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
+    using Ixvoto.Utilities.Errors;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Engineering.Visitors;
@@ -17,7 +18,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
     /// (fixed or calculated) for each simulation mode, an optional dimension, and one data entry
     /// per element, each with its solver variable.
     /// </summary>
-    public abstract class Variable : LmCommonForVariableParameter, IVariable, ILmArraySupport
+    public abstract class Variable : LmCommonForVariableParameter, IVariable, ILmArraySupport, IAnalyzeStatus
     {
         private readonly List<ILmVariableData> variableDataList = new List<ILmVariableData>();
 
@@ -398,13 +399,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             set => arraySupport.ParameterNames = value;
         }
 
-        string ILmArraySupport.DimensionError
+        public string DimensionError
         {
             get => arraySupport.DimensionError;
             set => arraySupport.DimensionError = value;
         }
 
-        string ILmArraySupport.FluidTypeError
+        public string FluidTypeError
         {
             get => arraySupport.FluidTypeError;
             set => arraySupport.FluidTypeError = value;
@@ -423,6 +424,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         #region Display and grouping
 
         public string Group { get; set; }
+
+        public int ModelGroupSequenceId => FindModelGroup(Group)?.SequenceId ?? 0;
+
+        public string ModelGroupDescription => FindModelGroup(Group)?.Description;
+
+        public bool GroupIsExpandedByDefault => FindModelGroup(Group)?.IsExpandedByDefault ?? false;
 
         public bool IsFavorite { get; set; }
 
@@ -490,6 +497,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         {
             (Owner as LmModelBase)?.SetNeedsSolveAnalyzeForTopObject();
         }
+
+        public string GetObjectDescription() => Description;
+
+        public string GetOwnerName() => Owner?.Name;
 
         #endregion
 

@@ -15,6 +15,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         VT_BSTR,
         VT_I4,
         VT_I8,
+        String = VT_BSTR,
     }
 
     /// <summary>
@@ -52,6 +53,36 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         public string GetString()
         {
             return Convert.ToString(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public double GetDouble()
+        {
+            return Convert.ToDouble(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public bool GetBoolean()
+        {
+            return Convert.ToBoolean(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public int GetInt()
+        {
+            return Convert.ToInt32(this.itemField, CultureInfo.InvariantCulture);
+        }
+
+        public int GetInteger()
+        {
+            return GetInt();
+        }
+
+        public bool IsNonNegativeInteger()
+        {
+            return uint.TryParse(GetString(), NumberStyles.None, CultureInfo.InvariantCulture, out _);
+        }
+
+        public uint GetNonNegativeInteger()
+        {
+            return uint.Parse(GetString(), NumberStyles.None, CultureInfo.InvariantCulture);
         }
     }
 }

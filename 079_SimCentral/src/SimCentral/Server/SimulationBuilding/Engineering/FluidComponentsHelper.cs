@@ -350,7 +350,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
         /// <param name="fluidTypeInstance">The fluid type component.</param>
         /// <param name="componentSetType">The index position based on which ordered fluid component list is returned.</param>
         /// <returns>ordered fluid component.</returns>
-        internal static IOrderedEnumerable<IFluidComponent> GetOrderedFluidComponentNames(IFluidType fluidTypeInstance, SimulationBuilding.Interfaces.ComponentSetType componentSetType)
+        internal static IOrderedEnumerable<IFluidComponent> GetOrderedFluidComponentNames(this IFluidType fluidTypeInstance, SimulationBuilding.Interfaces.ComponentSetType componentSetType)
         {
             switch (componentSetType)
             {

@@ -75,7 +75,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                     if (param?.ParameterDataType == ParameterDataType.String)
                     {
                         var constText = param.InstanceValue as string;
-                        this.CurrentFluidType = model.FindFluidType(constText);
+                        this.CurrentFluidType = (SimCentral.Server.LibraryManagement.Engineering.Fluids.FluidType)model.FindFluidType(constText);
                         return true;
                     }
                 }

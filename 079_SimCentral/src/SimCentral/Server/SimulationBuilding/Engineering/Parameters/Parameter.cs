@@ -30,7 +30,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 {
     [DebuggerDisplay("{Name}={InstanceValue} Parameter")]
     [Obsolete("Parameter design is deprecated in perf, replace with usage of NewCode.AbstractParameter")]
-    public class Parameter : SimObject, IInternalParameterInstance, ISimObjectInConditionExpressions
+    public class Parameter : SimObject, IInternalParameterInstance, ISimObjectInConditionExpressions, IErrorReport
     {
         /* 
          * const name="MODE", enumerates available modes.
@@ -100,7 +100,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             arraySupport.Dimension = source.Dimension;
             IsChangeRequired = source.IsChangeRequired;
 
-            ParameterStateFactory.StateFactory(this, source.state, source.Dimension);
+            ParameterStateFactory.StateFactory(this, source.State, source.Dimension);
 
             State.BadgeColor = "Transparent";
             CanUpdateBadgeColor = false;
@@ -1111,7 +1111,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 {
                     case ParameterDataType.Integer:
                     case ParameterDataType.Real:
-                        State.CompileUpdates(sourceParameter.state);
+                        State.CompileUpdates(sourceParameter.State);
                         State.UpdateBadgeColor();
                         Revision++;
                         return;
@@ -1125,7 +1125,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 // list itself changed, since the old choice may no longer exist.
                 if (!ParameterEnumValues.Equals(sourceParameter.ParameterEnumValues, StringComparison.Ordinal))
                 {
-                    State.CompileUpdates(sourceParameter.state);
+                    State.CompileUpdates(sourceParameter.State);
                     State.SetInstanceValue(sourceParameter.DefaultValue);
                 }
                 return;
@@ -1137,7 +1137,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 
             foreach (var pElement in ArrayElements)
             {
-                pElement.CompileUpdates(sourceParameter.state);
+                pElement.CompileUpdates(sourceParameter.State);
             }
 
             ApplyDisplayUnitsForFlowsheetParameters(Owner, ParameterType, ParameterDataType);
@@ -2314,7 +2314,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             }
             else
             {
-                ParameterStateFactory.StateFactory(this, template.state, Dimension);
+                ParameterStateFactory.StateFactory(this, template.State, Dimension);
                 SyncParamType();
             }
         }
@@ -2342,7 +2342,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 
         internal void StreamListChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ArraySupport.StreamListChanged(this, e, parameterDataType, null, template?.state);
+            ArraySupport.StreamListChanged(this, e, parameterDataType, null, template?.State);
         }
 
         internal void SyncParamType()

@@ -3,6 +3,7 @@ using System.Xml.Linq;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering.Model;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 

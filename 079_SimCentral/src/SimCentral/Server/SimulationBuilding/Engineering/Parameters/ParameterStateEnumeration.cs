@@ -1,6 +1,7 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 {
     using System;
+    using SimCentral.Server.SimulationBuilding.Engineering.Model;
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;

@@ -16,6 +16,7 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
+using SimCentral.Server.SimulationBuilding.Engineering.Model;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 

@@ -4,6 +4,7 @@ using Ixvoto.Utilities;
 using Ixvoto.RuleEngine;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement;
+using SimCentral.Server.SimulationBuilding.Engineering.Model;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.Shared;

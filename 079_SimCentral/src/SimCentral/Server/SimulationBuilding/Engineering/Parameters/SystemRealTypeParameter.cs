@@ -16,7 +16,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             {
                 // Bounds are inclusive: with MinValue 0 and MaxValue 100, "100" is accepted and
                 // "100.5" ignored.
-                if (newValue >= this.MinValue && newValue <= this.MaxValue)
+                if (newValue >= Convert.ToDouble(this.MinValue) && newValue <= Convert.ToDouble(this.MaxValue))
                     base.UpdateInstanceValue(value, sim, model);
             }
         }

@@ -16,5 +16,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         double MinDefaultInternal { get; }
 
         double MaxDefaultInternal { get; }
+
+        Simulations.Simulation Simulation { get; }
     }
 }

@@ -368,6 +368,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
       }
 
 
+      public double MinValue { get => owner.MinValue; set => owner.MinValue = value; }
+
+      public double MaxValue { get => owner.MaxValue; set => owner.MaxValue = value; }
+
+      public void UpdateValue( double newValue, bool isSetByUser, SimulationMode simulationMode )
+      {
+         Value = newValue;
+         IsSetByUser = isSetByUser;
+      }
+
       public void ClearValue()
       {
          IsTrackingDefault = true;
