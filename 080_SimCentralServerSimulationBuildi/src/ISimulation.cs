@@ -96,7 +96,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// isPersistSnapshot says whether snapshot data is saved along with the simulation.
         /// </summary>
         [MustUseReturnValue]
-        Task<Saved> Save(bool isPersistSnapshot);
+        Task<Saved> Save(bool isPersistSnapshot = true);
 
         IExperimentalFeatures ExperimentalFeatures { get; }
 

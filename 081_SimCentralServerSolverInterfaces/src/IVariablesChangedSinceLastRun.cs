@@ -10,5 +10,16 @@ namespace SimCentral.Server.Solver.Interfaces
         /// changed variables.
         /// </summary>
         bool NeedsFullSolve { get; set; }
+
+        /// <summary>
+        /// The changed variables' flattened indexes with their values before the change.
+        /// </summary>
+        System.Collections.Generic.IList<(int, double)> ChangedValues { get; }
+
+        bool IsHomotopyAllowed { get; }
+
+        void Add(int flattenIndex, double originalValue);
+
+        void Clear();
     }
 }

@@ -65,7 +65,7 @@ namespace Ixvoto.Utilities.Logging
             public const int SparseMatrixFactorBacksolve = 8;
 
             /// <summary>
-            /// Slot 9 has no name, and slots 49 to 54 are allocated but unnamed, so it is safe to
+            /// Slot 9 has no name, and slots 51 to 54 are allocated but unnamed, so it is safe to
             /// add new names there.
             /// </summary>
             public const int DenseMatrixFactorBacksolve = 10;
@@ -114,10 +114,12 @@ namespace Ixvoto.Utilities.Logging
             public const int DepthFirstSearch = 46;
             public const int IsStuckCheck = 47;
             public const int Pruning = 48;
+            public const int AllDynamicResultsProcessed = 49;
+            public const int OptimizerPruneSetup = 50;
 
             /// <summary>
             /// This is the array length, not the highest index. Named slots currently run from 0 to
-            /// 48.
+            /// 50.
             /// </summary>
             private const int NumberOfStopwatches = 55;
 
@@ -211,6 +213,8 @@ namespace Ixvoto.Utilities.Logging
                 Sws[DepthFirstSearch].Reset();
                 Sws[IsStuckCheck].Reset();
                 Sws[Pruning].Reset();
+                Sws[AllDynamicResultsProcessed].Reset();
+                Sws[OptimizerPruneSetup].Reset();
             }
 
             // Instance returns the singleton instance

@@ -23,7 +23,7 @@ namespace Ixvoto.Utilities.Utilities
 		public string WatchFolder { get; private set; }
 		public IReadOnlyList<string> Extensions { get; private set; }
 
-		public void Initialize(Action onChangeAction, string watchFolder, string[] extensions)
+		public void Initialize(Action onChangeAction, string watchFolder, params string[] extensions)
 		{
 			this.WatchFolder = watchFolder;
 			this.Extensions = extensions;

@@ -244,7 +244,7 @@ namespace SolutionEngine.SolutionEngine
 		/// <param name="GetIterationsFromNode">A function that returns the number of iterations a block solver took during its last solve.</param>
 		/// <param name="lastFailedBlockId">The block that failed last, if any.</param>
 		/// <returns>The report, or an empty string if none is requested.</returns>
-		public static string MakeBlockPathContextReport(IModelBlockCollection blocks, bool isSolved, Func<int, int> GetIterationsFromNode, BlockId lastFailedBlockId)
+		public static string MakeBlockPathContextReport(IModelBlockCollection blocks, bool isSolved, Func<int, int> GetIterationsFromNode = null, BlockId lastFailedBlockId = null)
 		{
 			if (blocks.IsNullOrEmpty())
 			{

@@ -221,7 +221,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
       public static IVariableInstance GetVariableInstance(this ISimulation simulation, long objectId)
       {
          // Returns null when the id has no primary-key entry rather than throwing.
-         if (!simulation.PrimaryKeyVariableDictionary.TryGetValue(objectId, out var result))
+         if (!simulation.PrimaryKeyVariableDictionary.TryGetValue(objectId, out (ISimObject Variable, int Index) result))
          {
             return null;
          }

@@ -5,5 +5,6 @@ namespace SimCentral.Server.SimulationBuilding.Managers
     /// </summary>
     public interface IThermoChangeHandler
     {
+        void RefreshOnThermoDataChange(ISimulationManager simulationManager);
     }
 }

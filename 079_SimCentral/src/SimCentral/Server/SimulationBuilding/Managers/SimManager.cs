@@ -16,6 +16,7 @@ using System.Xml.XPath;
 
 using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Saving;
@@ -881,7 +882,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 		/// <returns>The registered simulation sessions.</returns>
 		public IReadOnlyCollection<ISimSessionInternal> GetSimSessions()
 		{
-			return simSessions.Values.AsReadOnly();
+			return simSessions.Values.ToList().AsReadOnly();
 		}
 
         /// <summary>
@@ -1158,7 +1159,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 					simulation = FindSimulation(name); // find sim with case ignored
 					if (simulation == null)
 					{
-						using (Measure.Block("Load Simulation"))
+						using (LogUtilities.DiagTimeReport.Measure.Block("Load Simulation"))
 						{
 							LibManager.InitLibrariesTask?.Wait(); // if the application startup hasn't checked out the System Library, we need to wait before we can open a sim
 							simulation = Load(sessionId, name);
@@ -1180,7 +1181,7 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 			AnalyzeAndSolveResult LocalSolve(object state)
 			{
 				AnalyzeAndSolveStatus? status = default;
-                using (Measure.Block("Load Simulation - Solve"))
+                using (LogUtilities.DiagTimeReport.Measure.Block("Load Simulation - Solve"))
 				{
 					var sim = (ISimulation)state;
 				    try

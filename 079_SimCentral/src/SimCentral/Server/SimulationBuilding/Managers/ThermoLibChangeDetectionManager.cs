@@ -46,8 +46,8 @@ namespace SimCentral.Server.SimulationBuilding.Managers
             [NotNull] IMessageBus messageBus,
             [ImportMany] IEnumerable<IThermoChangeHandler> thermoChangeHandlers)
         {
-            Extensions.ThrowIfNullArgument(messageBus, nameof(messageBus));
-            Extensions.ThrowIfNullArgument(thermoChangeHandlers, nameof(thermoChangeHandlers));
+            Ixvoto.Utilities.Utilities.Extensions.ThrowIfNullArgument(messageBus, nameof(messageBus));
+            Ixvoto.Utilities.Utilities.Extensions.ThrowIfNullArgument(thermoChangeHandlers, nameof(thermoChangeHandlers));
 
             this.messageBus = messageBus;
             this.thermoChangeHandlers = thermoChangeHandlers.ToList();

@@ -458,6 +458,15 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
         }
 
         /// <summary>
+        /// Runs the optimizer until it finishes or a stop is requested (RequestStop, or the solve
+        /// cancelled through the simulation's solving token); hands back the optimizer's status.
+        /// </summary>
+        private int OptimizerSolve(ISimulation simulation, IOptimizer optimizer) {
+            var solvingActivityToken = SimulationActivitiesHelper.SimulationActivities(simulation).SolvingActivityToken;
+            return optimizer.Solve(() => RunState == OptimizationSetRunState.RequestStop || solvingActivityToken?.IsCancellationRequested == true);
+        }
+
+        /// <summary>
         /// Runs the optimization.
         /// </summary>
         /// <returns>Task&lt;AnalyzeAndSolveResult&gt;.</returns>
@@ -546,7 +555,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
                     modelBlock.ResetStatus(false);
 
                     // Get the objective function start value from the flattened variable
-                    simulation.PrimaryKeyVariableDictionary.TryGetValue(objectiveFunction.ReferencedObjectId, out var idxReference);
+                    simulation.PrimaryKeyVariableDictionary.TryGetValue(objectiveFunction.ReferencedObjectId, out (ISimObject Owner, int Index) idxReference);
                     // The starting objective value is captured before the optimizer runs, so the
                     // final state can compare against it and decide whether the objective moved in
                     // the goal direction.
@@ -756,7 +765,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
                 var (analyzableID, analyzableIndex) = analyzable.VariableIndexIdMap[index];
 
                 // Variables with no primary-key entry in the sim are skipped without any notice.
-                if (simulation.PrimaryKeyVariableDictionary.TryGetValue(analyzableID, out var idxReference))
+                if (simulation.PrimaryKeyVariableDictionary.TryGetValue(analyzableID, out (ISimObject Owner, int Index) idxReference))
                 {
                     // Set the value.
                     ref var variable = ref ((ModelKernel) idxReference.Owner).GetVariable(idxReference.Index);
@@ -986,7 +995,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
                 }
                 else {
                     // Populate solver data.
-                    if (!simulation.PrimaryKeyVariableDictionary.TryGetValue(opVar.ReferencedObjectId, out var idxReference)) {
+                    if (!simulation.PrimaryKeyVariableDictionary.TryGetValue(opVar.ReferencedObjectId, out (ISimObject Owner, int Index) idxReference)) {
                         // A variable missing from the dictionary still takes a slot. That slot
                         // keeps default values because the fields below are never set.
                         count++;

@@ -21,7 +21,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             }
 
             simulationActivities = simulation?.SimulationActivities() as SimulationActivities;
-            simulationActivities?.SetSimulationActivities(increaseCompilingBy: +1);
+            simulationActivities?.SetSimulationActivities(compilingIncrement: +1);
         }
 
         public void Dispose()
@@ -34,7 +34,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             // Heartbeat is bumped on every dispose, so watchers can see that compile activity
             // changed.
             simulationActivities.Heartbeat++;
-            simulationActivities.SetSimulationActivities(increaseCompilingBy: -1);
+            simulationActivities.SetSimulationActivities(compilingIncrement: -1);
         }
     }
 }

@@ -33,8 +33,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// <summary>
         /// Changes are gathered into the WorkInProgress passed in, not applied on their own.
         /// </summary>
-        void UpdateParameterDisplayUnit(string variableType, string unit, WorkInProgress updates);
-        void UpdateVariableRefsDisplayUnit(string variableType, string unit, WorkInProgress updates);
+        void UpdateParameterDisplayUnit(string variableType, string unit, WorkInProgress updates = null);
+        void UpdateVariableRefsDisplayUnit(string variableType, string unit, WorkInProgress updates = null);
         void UpdateParametersDisplayUnit(IList<Parameter> parameters);
         void UpdateVariablesDisplayUnit(IList<IVariableInstance> variables);
         /// <summary>

@@ -14,6 +14,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
     using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
     using SimCentral.Server.SimulationBuilding.Interfaces;
+    using SimCentral.Server.SimulationBuilding.Repository;
 
     /// <summary>
     /// The simulation's life with its manager and repository: its main flowsheet, saving (now or
@@ -63,9 +64,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public List<IVariableInstance> FlowsheetVariables => this.mainFlowsheet?.VariablesRecursive.ToList() ?? new List<IVariableInstance>();
 
-        /// <summary>The flowsheet's externals whose parameters can be set from outside (their DLL maps parameters).</summary>
+        /// <summary>The flowsheet's externals whose parameters can be set from outside (their equation set names them).</summary>
         public List<ExternalEquations.External> FlowsheetExternalsWithSettableParameters =>
-            this.FlowsheetModelsRecursive.SelectMany(m => m.Externals).OfType<ExternalEquations.External>().Where(e => e.ExternalDllInterfaceInfo?.MappedParameters?.Any() == true).ToList();
+            this.FlowsheetModelsRecursive.SelectMany(m => m.Externals).OfType<ExternalEquations.External>().Where(e => e.ExternalEquationSetContainer?.ExternalParameterNames != null).ToList();
 
         /// <summary>Adds the model and its submodels, depth first, to the list.</summary>
         public void GetModelRecursive(List<ModelBase> modelList, ModelBase model)
@@ -123,7 +124,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         }
 
         /// <summary>Saves the simulation through its manager (its default snapshot taken first when asked).</summary>
-        public Task<Saved> Save(bool isPersistSnapshot)
+        public Task<Saved> Save(bool isPersistSnapshot = true)
         {
             return this.SimManager.SaveAsync(this, isPersistSnapshot);
         }
@@ -225,7 +226,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
             this.NewName = null;
             this.ClearPrimaryKeyCache();
-            foreach (Library library in this.libraries)
+            foreach (Library library in this.libraries.Values)
             {
                 library.ClearPrimaryKeyCache();
             }
@@ -233,7 +234,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public void ClearUndoRedoStacks()
         {
-            this.UndoRedoService?.Clear();
+            this.UndoRedoService?.PreDeleteUndoRedoStack();
         }
 
         #endregion
@@ -250,7 +251,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
             foreach (Scenario scenario in this.scenarios)
             {
-                this.ScenarioCommandParser?.Parse(scenario, canStopRecordingIfRunning);
+                scenario.Parse(canStopRecordingIfRunning);
             }
         }
 

@@ -18,6 +18,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// <summary>The owner name of the slates the units repository keeps (not the simulation's own).</summary>
         private static readonly string DefaultUomSlate = NamespaceKey.NamespacePrefix.Uom;
 
+        private const string DefaultSlate = "Default";
+
         private string currentSlateName;
 
         public event EventHandler<NotifyCollectionChangedEventArgs> UomSlateChanged;
@@ -214,7 +216,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         }
 
         /// <summary>Shows the parameters of the given variable type in the given unit, unless the user chose their unit.</summary>
-        public void UpdateParameterDisplayUnit(string variableType, string unit, WorkInProgress updates)
+        public void UpdateParameterDisplayUnit(string variableType, string unit, WorkInProgress updates = null)
         {
             foreach (IParameterInstance parameter in this.MainFlowsheet.ParametersRecursive.Where(p => string.Equals(p.ParameterType, variableType, StringComparison.OrdinalIgnoreCase) && !p.IsUomSetByUser))
             {
@@ -243,9 +245,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             this.UomSlateChanged?.Invoke(this, args);
         }
 
+        /// <summary>
+        /// The simulation's variables of the given variable type whose units follow the slate (no
+        /// unit of their own is set).
+        /// </summary>
+        private IEnumerable<IVariableInstance> GetUomTrackingVariablesOfType(string variableType)
+        {
+            return this.MainFlowsheet.VariablesRecursive.Where(v => v.VarType == variableType && !v.UnitsOfMeasure.UseTheValue);
+        }
+
         private static SlateMsg ToSlateMsg(Slate slate, string owner)
         {
-            return new SlateMsg
+            var msg = new SlateMsg
             {
                 Name = slate.Name,
                 Description = slate.Description,
@@ -253,8 +264,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 SlateType = slate.SlateType,
                 Category = slate.Category,
                 Owner = owner,
-                VariableTypes = new Dictionary<string, string>(slate.VariableTypes),
             };
+            foreach (var variableType in slate.VariableTypes)
+            {
+                msg.VariableTypes[variableType.Key] = variableType.Value;
+            }
+
+            return msg;
         }
     }
 }

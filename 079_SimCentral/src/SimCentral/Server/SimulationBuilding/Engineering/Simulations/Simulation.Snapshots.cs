@@ -3,6 +3,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Ixvoto.RuleEngine;
     using Ixvoto.Utilities;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.Shared;
@@ -139,6 +140,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
             ISnapshot snapshot = snapshotForReset ?? this.FindSnapshot(this.PersistenceSnapshotName);
             snapshot?.ResetSnapshot(true);
+        }
+
+        /// <summary>
+        /// The automatic snapshots' names ("Auto Pro", "Auto FF", "Auto Dyn") are kept for them: no
+        /// other snapshot is given one.
+        /// </summary>
+        private void ValidateAutoSnapNameRules(string newName, Snapshot oldSnapshot)
+        {
+            if (AutoSnapshotNames.Contains(newName) && oldSnapshot?.IsAutoSnapshot != true)
+            {
+                throw new RulesValidationException("'{0}' is reserved for an automatic snapshot".FormatWith(newName));
+            }
         }
 
         /// <summary>Takes an automatic snapshot of the simulation in its current mode.</summary>

@@ -39,7 +39,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         private readonly Collection<Scenario> scenarios = new Collection<Scenario>();
         private readonly Collection<Slate> slates = new Collection<Slate>();
         private readonly Collection<ConnectionModelConfiguration> connectionModels = new Collection<ConnectionModelConfiguration>();
-        private readonly List<Library> libraries = new List<Library>();
+        private readonly Dictionary<string, Library> libraries = new Dictionary<string, Library>(StringComparer.OrdinalIgnoreCase);
         private readonly SimulationLock simulationLock = new SimulationLock();
         private readonly Lazy<SimulationDynamic> simulationDynamic;
         private readonly Lazy<HistoryConfigurations> historyConfigurations;
@@ -129,7 +129,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public Collection<ConnectionModelConfiguration> ConnectionModels => this.connectionModels;
 
-        public IEnumerable<Library> Libraries => this.libraries;
+        public IEnumerable<Library> Libraries => this.libraries.Values;
 
         public ISimulationDynamic SimulationDynamic => this.simulationDynamic.Value;
 
@@ -193,7 +193,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public Library GetLibrary(string libraryName)
         {
-            return this.libraries.FirstOrDefault(l => string.Equals(l.Name, libraryName, StringComparison.OrdinalIgnoreCase));
+            return libraryName != null && this.libraries.TryGetValue(libraryName, out Library library) ? library : null;
         }
 
         public ILibrary FetchLibrary(string libraryName) => this.GetLibrary(libraryName);
@@ -207,7 +207,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 return existing;
             }
 
-            this.libraries.Add(library);
+            this.libraries.Add(library.Name, library);
             this.LibrariesInUse.Add(library.Name);
             this.AssociatedLibraryNames.Add(library.Name);
             return library;
@@ -221,7 +221,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 return false;
             }
 
-            this.libraries.Remove(library);
+            this.libraries.Remove(library.Name);
             this.LibrariesInUse.Remove(libName);
             this.AssociatedLibraryNames.Remove(libName);
             return true;
@@ -230,7 +230,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// <summary>Whether every library the simulation uses belongs to the given library namespace.</summary>
         public bool IsAllLibrariesChildOf(PrimaryKey primaryKey)
         {
-            return this.libraries.All(l => l.PrimaryKey.FullName.StartsWith(primaryKey.FullName, StringComparison.OrdinalIgnoreCase));
+            return this.libraries.Values.All(l => l.PrimaryKey.FullName.StartsWith(primaryKey.FullName, StringComparison.OrdinalIgnoreCase));
         }
 
         public void RemoveInstanceObjectId(long typeId, long objectId)
@@ -359,7 +359,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public long StepCount { get; set; }
 
-        public Task<AnalyzeAndSolveResult> Ready { get; set; } = Task.FromResult<AnalyzeAndSolveResult>(null);
+        public Task<AnalyzeAndSolveResult> Ready { get; set; } = Task.FromResult(default(AnalyzeAndSolveResult));
 
         public CancellationTokenSource ReadyCancellationTokenSource { get; set; }
 

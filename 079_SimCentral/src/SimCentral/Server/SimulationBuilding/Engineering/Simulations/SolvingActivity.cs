@@ -16,14 +16,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         {
             this.simulationActivities = simulationActivities;
             // Counts this solve in; Dispose counts it out, so always use it in a using block.
-            this.simulationActivities.SetSimulationActivities(isSolving: 1);
+            this.simulationActivities.SetSimulationActivities(solverIncrement: 1);
         }
 
         public void Dispose()
         {
             // The heartbeat is advanced before the solving count drops.
             this.simulationActivities.Heartbeat++;
-            this.simulationActivities.SetSimulationActivities(isSolving: -1);
+            this.simulationActivities.SetSimulationActivities(solverIncrement: -1);
         }
     }
 }

@@ -95,7 +95,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
         /// <summary>
         /// Keeps the given CSV rows (a loaded snapshot's data) in the temporary file.
         /// </summary>
-        public void CreateData(string csvData)
+        public void WriteCacheDataToTempFile(string csvData)
         {
             this.WriteTempFile(csvData ?? string.Empty);
         }

@@ -102,7 +102,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             }
 
             // Non-PortConnector connectors skip the port lookup and always connect.
-            portConnector.Connect(connectThermodynamically: true, bindUnduplicatedModels: false);
+            portConnector.Connect(true, false);
         }
         private readonly ISimObjectLocator simObjectLocator;
         private const string PrimaryKeyDelimiterString = ".";

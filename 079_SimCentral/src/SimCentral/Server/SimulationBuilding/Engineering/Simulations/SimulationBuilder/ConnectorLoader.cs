@@ -75,7 +75,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             // connector is then created without a model instead of failing.
             if (usingModelElement != null && ModelLoader != null)
             {
-                model = ModelLoader.CreateModelsFromXml(sessionId, mainFlowsheet.TopObject, mainFlowsheet, usingModelElement, overrideParamVarValue, simLoadContext);
+                model = ModelLoader.CreateModelsFromXml(sessionId, (ISimulation)mainFlowsheet.TopObject, mainFlowsheet, usingModelElement, overrideParamVarValue, simLoadContext);
 
                 // The expected structure created is wrapping the created model in the Submodel after creating a connector model using CSV files.
                 // so the below changes revert that behaviour when using Json as input.
@@ -99,7 +99,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             LoadPorts(mainFlowsheet, connector, connectorElement);
             connector.Connect(false, false);
             CreateModelGraphicalData(connector, connectorElement);
-            return connector;
+            return (IModelBase)connector;
         }
 
         #region "Graphical Object Loading"

@@ -30,7 +30,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             // looping stops at trailing whitespace or when GetItem returns true.
             for (int pos = 0; !text.IsWhiteSpace();)
             {
-                if (SpanIteration.GetItem(text, ref pos, out ReadOnlySpan<char> line, "\n".AsSpan()))
+                if (SpanIteration.GetItem(text, out pos, out ReadOnlySpan<char> line, "\n".AsSpan()))
                 {
                     break;
                 }
@@ -62,7 +62,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             {
                 double temp = Double.NaN;
                 // An empty or blank field becomes NaN, so a row like "1,,3" gives 1, NaN, 3.
-                if (!SpanIteration.GetItem(csvDataRecord, ref pos, out ReadOnlySpan<char> item, ",".AsSpan()) && !item.IsWhiteSpace())
+                if (!SpanIteration.GetItem(csvDataRecord, out pos, out ReadOnlySpan<char> item, ",".AsSpan()) && !item.IsWhiteSpace())
                 {
                     // Invariant culture keeps "." as the decimal point whatever the server locale
                     // is.

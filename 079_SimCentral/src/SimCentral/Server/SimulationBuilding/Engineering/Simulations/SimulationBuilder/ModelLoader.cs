@@ -83,7 +83,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             var modelTypeName = GetModelType(mainFlowsheet, modelElement, out string version);
             GraphicalProperties iconInfo = GraphicalDataImportExportMethods.CreateGraphicalProperties(OuterXml.Schema.Namespace, modelElement);
 
-            IModelBase modelInstance = mainFlowsheet.AddModelInstance(modelTypeName.FullName, iconInfo, modelInstanceName, true);
+            IModelBase modelInstance = (IModelBase)mainFlowsheet.AddModelInstance(modelTypeName.FullName, iconInfo, modelInstanceName, true);
             modelInstance.Description = (string)modelElement.XPathSelectElement(DescriptionPath, Namespaces);
 
             graphicalDataLoader.LoadIcons(modelInstance, modelElement);
@@ -277,7 +277,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
                 // parameter instead of being added as a new flowsheet parameter.
                 if (paramName.Equals(simulation.Dt.Name, StringComparison.OrdinalIgnoreCase))
                 {
-                    param = simulation.Dt;
+                    param = (IInternalParameterInstance)simulation.Dt;
                     targetOwner = ((NewCode.Flowsheet)fs).Model;
                 }
                 else

@@ -37,9 +37,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
       var name = (string)tableElement.XPathSelectElement(NamePath, Namespaces);
       // The saved name may collide with an existing table, so a unique name is derived before the
       // table is added.
-      var tableName = ModelImportExportMethods.GetUniqueName(flowsheet.Owner as ISimulation, flowsheet, name);
+      var tableName = ModelImportExportMethods.GetUniqueName(flowsheet.Owner as ISimulation, flowsheet, name, 1);
 
-      var table = flowsheet.AddTable(tableName);
+      var table = flowsheet.AddTable(tableName, null);
 
       //Load Title
       var titleElement = tableElement.XPathSelectElement(TableTitle, Namespaces);

@@ -37,7 +37,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             // twice does not add a duplicate.
             Trend trend = (this.trendCreator.CreateTrend(mainFlowsheet, modelXElement));
             if (!mainFlowsheet.HaveSimObject(trend.Name))
-                mainFlowsheet.AddToGraphicalContainerCollection(trend);
+                ((Models.IInternalFlowsheet)mainFlowsheet).AddToGraphicalContainerCollection(trend);
             return (trend);
         }
 

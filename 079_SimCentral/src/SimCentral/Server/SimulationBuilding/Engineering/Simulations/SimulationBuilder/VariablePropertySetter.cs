@@ -100,7 +100,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         public void SetSpecificationSet(IVariableInstance variable, string mode, int value) {
             // The simulation is taken from the variable's owner, not from CurrentSimulation, so
             // this works even when CurrentSimulation has not been set.
-            var simulation = variable.Owner.GetSimulation();
+            var simulation = variable.GetSimulation();
 
             // A non-empty mode must exactly match a SimulationMode member name, otherwise
             // Enum.Parse throws.
@@ -116,7 +116,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
                 var specSetManager = (SpecSetManager)(simulation.MainFlowsheet.GetSpecSetManager());
                 var size = variable.ArraySize;
                 for (int i = 0; i < size; i ++)
-                    specSetManager.LoadSpecSetForArrayVariables(variable.VariableRef, value, simulationMode, i);
+                    specSetManager.LoadSpecSetForArrayVariables(((NewCode.VariableWrapper)variable).VariableRef, value, simulationMode, i);
             }
         }
     }

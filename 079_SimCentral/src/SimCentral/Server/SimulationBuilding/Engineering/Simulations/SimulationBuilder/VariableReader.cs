@@ -11,6 +11,8 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
+using VariableSvc = NewCode.VariableSvc;
+using VariableWrapper = NewCode.VariableWrapper;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder {
     /// Reader for model variables
@@ -343,7 +345,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         }
 
         private static void LoadSpecificationSet(IVariableInstance variable, string mode, int value) {
-            var simulation = variable.Owner.GetSimulation();
+            var simulation = variable.GetSimulation();
 
             // The mode is passed on as text; an empty mode becomes the current mode's enum name.
             var simulationMode = string.IsNullOrEmpty(mode) ? simulation.CurrentSimulationMode.ToString() : mode;
@@ -417,7 +419,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             // Only the presence of the element counts; its content is ignored and the override is
             // always set to true.
             if (null != trackingGlobalOffProperty) {
-                variableInstance.Owner.GetSimulation().GlobalsContainer.OverrideIsTrackingGlobalOff(variableInstance, true);
+                variableInstance.GetSimulation().GlobalsContainer.OverrideIsTrackingGlobalOff(variableInstance, true);
             }
         }
 

@@ -53,7 +53,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
             // handler runs.
             if (simulation.HasUnlicensedModel)
             {
-                simulation.MainFlowsheet.ErrorState.ChildSolverErrorChanged(true);
+                ((IErrorReport)simulation.MainFlowsheet.ErrorState).ChildSolverErrorChanged(true);
                 return false;
             }
 

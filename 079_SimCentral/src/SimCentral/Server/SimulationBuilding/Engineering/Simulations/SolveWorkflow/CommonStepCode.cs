@@ -49,7 +49,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
 
         public static void CopyDataFromFlattenedModelToSim(ISimulation simulation, IModelBlockCollection blocks)
         {
-            using (LogUtilities.DiagSolver.RunStopwatch(Stopwatches.CopyDataFromFlatModelToSim))
+            using (LogUtilities.DiagSolver.RunStopwatch(Stopwatches.Index.CopyDataFromFlattenedModelToSim))
             {
                 // Only variables assigned to blocks are copied, so values and status are written
                 // for the variables the blocks cover, not for the whole flattened model.

@@ -389,7 +389,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
                 : ((solnSimulation.Analyzable == null) ? new FlattenedModel(simulation.GetSolutionLogger(),simulation, false) : ((FlattenedModel)solnSimulation.Analyzable).ReUse());
         }
         [ExcludeFromCodeCoverage]
-        public static void ReportSimulationStats(ISimulation sim, FlattenedModel flattenedModel)
+        public static void ReportSimulationStats(ISimulation sim, FlattenedModel flattenedModel = null)
         {
             if (!ServiceProvider.GetService<IExperimentalFeatures>(ServiceProvider.Instance).IsExperimentalFeatureOn("ReportSimulationStats"))
                 return;

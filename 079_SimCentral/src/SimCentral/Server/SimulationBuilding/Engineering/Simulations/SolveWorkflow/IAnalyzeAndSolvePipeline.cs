@@ -19,6 +19,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
     public enum AnalyzeAndSolveRequest 
     {
         AnalyzeOnly,
-        AnalyzeThenSolve
+        AnalyzeThenSolve,
+        Analyze = AnalyzeOnly,
+        No = AnalyzeOnly,
+        None = AnalyzeOnly,
+        NoAnalyzeNoSolve = AnalyzeOnly,
+        Solve = AnalyzeThenSolve,
+        Yes = AnalyzeThenSolve,
+        AnalyzeAndSolve = AnalyzeThenSolve
     }
 }

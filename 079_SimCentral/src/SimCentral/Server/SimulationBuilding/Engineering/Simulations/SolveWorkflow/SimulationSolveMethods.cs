@@ -22,6 +22,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using Flowsheet = NewCode.Flowsheet;
 using Ixvoto.Utilities;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow
 {
@@ -59,7 +60,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
         }
 
         public  static bool AnalyzeAndSolveEntireSimulation(
-            ISimulation simulation,
+            this ISimulation simulation,
             AnalyzeAndSolveRequest requestType,
             bool resetSnap = false
         )
@@ -180,7 +181,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
             foreach (var item in simulation.SolnSimulation.Analyzable.VariableIdIndexMap)
             {
                 // Variables whose id is not in the primary key dictionary are skipped.
-                if (((ISimulationInternal)simulation).PrimaryKeyVariableDictionary.TryGetValue(item.Key, out var variableElementMapItem))
+                if (((ISimulationInternal)simulation).PrimaryKeyVariableDictionary.TryGetValue(item.Key, out (ISimObject iSimObject, int iSimObjectVariableElementIndex) variableElementMapItem))
                 {
                     ((ModelKernel)variableElementMapItem.iSimObject).GetVariable(variableElementMapItem.iSimObjectVariableElementIndex).ClearSolveError(simulation);
                 }
