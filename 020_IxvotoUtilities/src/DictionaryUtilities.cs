@@ -43,6 +43,17 @@ namespace Ixvoto.Utilities
         /// <summary>
         /// Adds the key and value as Dictionary.Add does: a key already present throws ArgumentException.
         /// </summary>
+        /// <summary>
+        /// Adds every pair of the other dictionary; a key already present takes the new value.
+        /// </summary>
+        public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IReadOnlyDictionary<TKey, TValue> items)
+        {
+            foreach (var item in items)
+            {
+                dictionary[item.Key] = item.Value;
+            }
+        }
+
         public static void Add<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             if (!dictionary.TryAdd(key, value))

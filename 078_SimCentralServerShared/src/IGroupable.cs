@@ -4,7 +4,7 @@ namespace SimCentral.Server.Shared
     /// A variable or parameter shown in a group of its model (the client's property grids group
     /// by it).
     /// </summary>
-    public interface IGroupable
+    public interface IGroupable : ISimObject
     {
         string Group { get; set; }
 

@@ -18,7 +18,7 @@ namespace SimCentral.Server.Shared
         /// <param name="simObjectName"></param>
         /// <param name="targetSimObjectName"></param>
         /// <param name="possibleSubscriptName"></param>
-        public static void ExtractNameAndSubscript(string simObjectName, out string targetSimObjectName, ref string possibleSubscriptName)
+        public static void ExtractNameAndSubscript(this string simObjectName, out string targetSimObjectName, ref string possibleSubscriptName)
         {
             // LastIndexOf is used, so in "a[1][2]" only the final "[2]" counts as the subscript.
             // Without brackets innerLength is at most zero, and the whole name becomes the target.
@@ -226,7 +226,7 @@ namespace SimCentral.Server.Shared
         /// <param name="flowSheetName"></param>
         /// <param name="arrayElementName"></param>
         /// <returns></returns>
-        public static string GetArrayElementAndVarParamName(string simObjectName, string simulationName, string flowSheetName, out string arrayElementName)
+        public static string GetArrayElementAndVarParamName(this string simObjectName, string simulationName, string flowSheetName, out string arrayElementName)
         {
             string exp;
             string returnExp;

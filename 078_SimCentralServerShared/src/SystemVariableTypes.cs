@@ -284,5 +284,14 @@ namespace SimCentral.Server.Shared
 
             return result;
         }
+
+        /// <summary>
+        /// The chart axis a plotted item is drawn against: left or right.
+        /// </summary>
+        public enum AxisEnum
+        {
+            L,
+            R
+        }
     }
 }

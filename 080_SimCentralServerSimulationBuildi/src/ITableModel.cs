@@ -3,7 +3,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     /// <summary>
     /// A model row of a table (its instance report): its name and its id.
     /// </summary>
-    public interface ITableModel
+    public interface ITableModel : ITableItem
     {
         long ObjectId { get; }
 

@@ -90,5 +90,6 @@ namespace Ixvoto.Math.Parser
         public const int TOTALIZE = (int)Tags.TOTALIZE;
         public const int TEAR = (int)Tags.TEAR;
         public const int SELECT = (int)Tags.Select;
+        public const int Identifier = (int)Tags.Id;
     }
 }

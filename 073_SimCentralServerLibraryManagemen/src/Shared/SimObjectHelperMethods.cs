@@ -29,7 +29,7 @@ namespace SimCentral.Server.LibraryManagement.Shared
 		/// The <typeparamref name="T"/> or null if not found.
 		/// </returns>
 		/// <exception cref="ArgumentNullException">If the <paramref name="simObject"/> is null.</exception>
-		public static T FindLibrarySimObjectTypeFromRelativePath<T>(ISimObject simObject, string relativePath, ISimObject topObject = null)
+		public static T FindLibrarySimObjectTypeFromRelativePath<T>(this ISimObject simObject, string relativePath, ISimObject topObject = null)
 			where T : class, ISimObject
 		{
 			// A null simObject throws, but an empty or null path only returns null.

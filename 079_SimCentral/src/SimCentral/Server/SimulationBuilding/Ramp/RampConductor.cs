@@ -143,8 +143,8 @@ namespace SimCentral.Server.SimulationBuilding.Ramp
                 else if (rampVariableDef.CanRampVariable(juxtaposedSimTime, timeStep))
                 {
                     var value = GetValue(timeStep, rampVariableDef, variableInstance, arrayIndexName);
-                    variableInstance.UpdateValue(value, updateUnit: true,
-                        mode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics,
+                    variableInstance.UpdateValue(value, isSetByUser: true,
+                        simulationMode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics,
                         arrayIndexName: arrayIndexName);
                     // ChangeVariable follows the value update so that the change is propagated for
                     // the same index.
@@ -235,7 +235,7 @@ namespace SimCentral.Server.SimulationBuilding.Ramp
                     var rampUpdatedValue = rampValue.Value;
                     // The stored values are written back in dynamic mode, and the flattened model
                     // is updated only when an analyzable model exists.
-                    variableInstance.UpdateValue(rampUpdatedValue, updateUnit: true, mode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics, arrayIndexName: arrayIndexName);
+                    variableInstance.UpdateValue(rampUpdatedValue, isSetByUser: true, simulationMode: NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics, arrayIndexName: arrayIndexName);
                     if (simulationObject.SolnSimulation.Analyzable != null)
                     {
                         simulationObject.UpdateFlattenedModelForVariableChange(variableInstance,

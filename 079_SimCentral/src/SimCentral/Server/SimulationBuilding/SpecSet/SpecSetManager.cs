@@ -50,13 +50,13 @@ public class SpecSetManager : ISpecSetManager
 
         if (!string.IsNullOrEmpty(arrayIndexName))
         {
-            var arrayElement = specData.GetArrayElement(arrayIndexName);
+            var arrayElement = ((VariableWrapper)specData).GetArrayElement(arrayIndexName);
             arrayIndex = arrayElement.Index;
             isSpecifiedOverridden = arrayElement.IsSpecifiedOverriddenInMode(simulation.CurrentSimulationMode);
         }
         else
         {
-            isSpecifiedOverridden = specData.IsSpecifiedOverriddenInMode(simulation.CurrentSimulationMode);
+            isSpecifiedOverridden = ((VariableWrapper)specData).IsSpecifiedOverriddenInMode(simulation.CurrentSimulationMode);
         }
 
         if (isSpecifiedOverridden)
@@ -74,8 +74,8 @@ public class SpecSetManager : ISpecSetManager
         // True when no set of the current mode is OPEN, including when the mode has no sets at
         // all; in that case a fresh ID is created, otherwise the variable joins the open set.
         var isCurrentSpecSetOpen = SpecificationSets[simulation.CurrentSimulationMode].All(a => a.Value != SpecSetStatus.OPEN);
-        var objectId = specData.ObjectId;
-        ref var variable = ref specData.VariableRef;
+        var objectId = ((VariableWrapper)specData).ObjectId;
+        ref var variable = ref ((VariableWrapper)specData).VariableRef;
         // Only the exact (objectId, arrayIndex) key counts, so specifying element 2 of an array
         // whose element 1 is already in a set still proceeds.
         if (CheckIfVariableExists(objectId, arrayIndex)) //already specified
@@ -97,7 +97,7 @@ public class SpecSetManager : ISpecSetManager
 
         // Variables with a Known solved status, or with an object ID of zero or less, are never
         // recorded and leave the set statuses untouched.
-        if (specData.SolvedStatus != SolvedStatusReason.Known && objectId > 0)
+        if (((VariableWrapper)specData).SolvedStatus != SolvedStatusReason.Known && objectId > 0)
         {
             AddSpecSetForID(objectId, specID, simulation.CurrentSimulationMode, arrayIndex);
             if (!variable.IsScalar)
@@ -226,7 +226,7 @@ public class SpecSetManager : ISpecSetManager
     /// <summary> SHOULD ONLY BE CALLED BY SpecChange </summary>
     private void RemoveSpecSet(ISpecSet specData, int arrayIndex)
     {
-        var variableObjectID = specData.ObjectId;
+        var variableObjectID = ((VariableWrapper)specData).ObjectId;
         var specSetsOfCurrentMode = VariableSpecificationInfo[simulation.CurrentSimulationMode];
         var specSetInMode = SpecificationSets[simulation.CurrentSimulationMode];
 
@@ -287,7 +287,7 @@ public class SpecSetManager : ISpecSetManager
                 // that its set changed.
                 if (simulation.PrimaryKeyVariableDictionary.TryGetValue(specSet.ObjectId, out var variableRef))
                 {
-                    variableRef.Item1.GetVariable(variableRef.Item2).Revision++;
+                    ((ModelKernel)variableRef.Item1).GetVariable(variableRef.Item2).Revision++;
                 }
             }
         }
@@ -356,7 +356,7 @@ public class SpecSetManager : ISpecSetManager
             {
                 var arrayIndex = variableSpecInfo.Key.ArrayIndex;
 
-                ref var variable = ref variableRef.Item1.GetVariable(variableRef.Item2);
+                ref var variable = ref ((ModelKernel)variableRef.Item1).GetVariable(variableRef.Item2);
                 // A scalar key, or the whole-array key, is dropped when the variable itself is no
                 // longer specified or overridden in the current mode.
                 if ((variable.IsScalar || arrayIndex < 0) &&
@@ -449,7 +449,7 @@ public class SpecSetManager : ISpecSetManager
         {
             if (simulation.PrimaryKeyVariableDictionary.TryGetValue(variableInSet.Key.ObjectId, out var variableRef))
             {
-                var kernel = variableRef.Item1;
+                var kernel = (ModelKernel)variableRef.Item1;
                 ref var variable = ref kernel.GetVariable(variableRef.Item2);
 
                 // For an array, only element keys produce names; the whole-array key (index -1) is
@@ -516,7 +516,7 @@ public class SpecSetManager : ISpecSetManager
         {
             if (simulation.PrimaryKeyVariableDictionary.TryGetValue(variableId, out var variableRef))
             {
-                ref var variable = ref variableRef.Item1.GetVariable(variableRef.Item2);
+                ref var variable = ref ((ModelKernel)variableRef.Item1).GetVariable(variableRef.Item2);
                 variable.Revision++;
             }
         }

@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering.Models;
+
 namespace SimCentral.Server.SimulationBuilding.UnitOfWorkStrategies
 {
     /// <summary>
@@ -5,5 +10,8 @@ namespace SimCentral.Server.SimulationBuilding.UnitOfWorkStrategies
     /// </summary>
     public interface IUnitOfWorkItemTypeStrategy
     {
+        bool IsAnalyzeAndSolveRequired(ItemMsg dirtyItemMsg);
+
+        bool ProcessDirtyItem(List<ModelBase> flowsheetModels, WorkInProgress work, UnitOfWorkMsg unitOfWork);
     }
 }

@@ -372,7 +372,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             {
                 // The rename result is discarded. Every entry is still marked changed, even if it
                 // does not refer to the renamed model.
-                _ = variableParam.Rename(oldName, newName, false);
+                variableParam.Rename(oldName, newName, false);
                 ++variableParam.Revision;
                 IsConfigurationChanged = true;
             }

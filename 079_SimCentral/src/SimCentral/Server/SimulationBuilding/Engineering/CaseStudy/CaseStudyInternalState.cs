@@ -8,7 +8,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
     /// </summary>
     public class CaseStudyInternalState
     {
-        public CaseStudyInternalState (CaseStudyRunState runState, string runErrorMessage, bool isSolverError)
+        public CaseStudyInternalState (CaseStudyRunState runState, string runErrorMessage, bool isSolverError = false)
         {
             RunState = runState;
             RunErrorMessage = runErrorMessage;

@@ -103,8 +103,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CopyPaste
             // selected.
             if (copiedModels.Count > 0)
             {
-                // The flowsheet's owner is taken to be the simulation; setGuid is passed as true.
-                ModelImportExportMethods.AssembleSelectedModels(Ns, flowsheet, copiedElement, signalModelCel, setGuid: true, simulation: (ISimulationInternal) ((ISimObject) flowsheet).Owner);
+                // The flowsheet's owner is taken to be the simulation; the models are marked as copied.
+                ModelImportExportMethods.AssembleSelectedModels(Ns, flowsheet, copiedElement, signalModelCel, isCopied: true, sim: (ISimulationInternal) ((ISimObject) flowsheet).Owner);
                 ModelSnapshot.TakeSnapshot(copiedModels, copiedElement);
                 ModelImportExportMethods.AssembleSelectedConnectors(Ns, copiedElement, copiedModels, (ISimulationInternal) ((ISimObject) flowsheet).Owner);
             }

@@ -145,7 +145,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
                 string key = varData.Key;
                 EquationData value = varData.Value;
                 // Each copied element is rebound to this instance, with index -1.
-                var eqData = new EquationData(this, eqnIndex: -1, equationData: value); // copy constructor
+                var eqData = new EquationData(this, index: -1, source: value); // copy constructor
                 AddEquationData(key, eqData);
             }
         }

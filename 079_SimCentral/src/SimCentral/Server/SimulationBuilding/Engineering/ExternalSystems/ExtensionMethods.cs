@@ -199,7 +199,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
 			}
 		}
 
-        public static string GetVariableParameterType(IValueContainerInstance varParam)
+        public static string GetVariableParameterType(this IValueContainerInstance varParam)
         {
             var paramType = string.Empty;
             if (varParam is IVariableInstance varInst)
@@ -219,7 +219,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
         /// neither a variable nor a parameter, or when an array element is missing. The out
         /// parameter that does not match the container's kind is set to null.
         /// </summary>
-        public static double GetVariableParameterValue(IValueContainerInstance varParam, string indexName, string tagMappingVarParamUOM, out IVariableInstance varInstance, out IParameterInstance paramInstance)
+        public static double GetVariableParameterValue(this IValueContainerInstance varParam, string indexName, string tagMappingVarParamUOM, out IVariableInstance varInstance, out IParameterInstance paramInstance)
         {
             var targetUOM = string.IsNullOrEmpty(tagMappingVarParamUOM) ? varParam.DisplayUnits : tagMappingVarParamUOM;
             

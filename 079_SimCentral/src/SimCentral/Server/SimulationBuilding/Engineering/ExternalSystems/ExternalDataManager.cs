@@ -8,6 +8,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
     using System.Linq;
 
 
+    using global::CsvHelper;
     using global::Ixvoto.Utilities;
     using global::Ixvoto.Utilities.DependencyContainer;
     using global::Ixvoto.Utilities.Env;

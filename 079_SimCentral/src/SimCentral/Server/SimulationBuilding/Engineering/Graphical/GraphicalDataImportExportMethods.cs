@@ -1769,5 +1769,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
 
             return null;
         }
+
+        /// <summary>
+        /// The names of the graphical data elements of the simulation file.
+        /// </summary>
+        public enum ElementNames
+        {
+            GraphicData,
+            Label
+        }
     }
 }

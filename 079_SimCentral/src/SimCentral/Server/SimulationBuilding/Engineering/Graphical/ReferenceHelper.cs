@@ -98,7 +98,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
         ///   ParameterInstance          when a unit input/output parameter has been set. (See InputOutputParameter)
         ///   null                       when no output parameter or variable has been set.
         /// </summary>
-        public static ISimObject GetReferenceObject(IReference reference)
+        public static ISimObject GetReferenceObject(this IReference reference)
         {
             var sim = reference.TopObject as ISimulation;
             ISimObject refObj = null;

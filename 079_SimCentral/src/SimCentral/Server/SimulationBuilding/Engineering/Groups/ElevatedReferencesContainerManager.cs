@@ -66,12 +66,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		private static void UpdateElevatedReference(IModelInstance model, in Variable variable)
 		{
 			//11030 finding top model
-			var topModel = model.FindTopModel();
+			var topModel = ((ModelKernel)model).FindTopModel();
 			// When the changed model is itself the top model, nothing is elevated; only variables
 			// of nested submodels get a reference in the top model's container.
 			if (IsModelNeedElevation(topModel) && topModel != model)
 			{
-				SimObjectDictionary<IElevatedReference> elevatedReferences = topModel.container.GetElevatedReferenceContainer();
+				SimObjectDictionary<IElevatedReference> elevatedReferences = ((ModelKernel)topModel).container.GetElevatedReferenceContainer();
 				// A non-empty group means the variable should be elevated; an empty group means it
 				// has been turned off, and any existing reference is dropped.
 				if (!string.IsNullOrEmpty(variable.Group))
@@ -198,8 +198,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		{
 			// The submodel's full dotted path is the prefix that identifies its references,
 			// including those of its descendants.
-			var subModuleFullName = removedSubmodel.GetSubmodelFullName();  // SD-7803
-			var elevatedReferences = modelInstance.container.GetElevatedReferenceContainer();
+			var subModuleFullName = ((ModelKernel)removedSubmodel).GetSubmodelFullName();  // SD-7803
+			var elevatedReferences = ((ModelKernel)modelInstance).container.GetElevatedReferenceContainer();
 			// The last dot segment is cut off before the prefix test, so "A.B.x" matches submodel
 			// "A.B". The match is a case-insensitive prefix, so "A.B" also matches "A.BC".
 			var storedReferencesForRemovedModel = elevatedReferences.Where(a => a.CachedReferenceName.Substring(0, a.CachedReferenceName.LastIndexOf('.')).StartsWith(subModuleFullName, StringComparison.OrdinalIgnoreCase)).ToArray();
@@ -216,7 +216,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		/// <returns></returns>
 		public static bool IsModelNeedElevation(IModelInstance model)
 		{
-			return model.Owner.container is IFlowsheet;
+			return ((ModelKernel)model.Owner).container is IFlowsheet;
 		}
 
 		/// <summary>
@@ -227,13 +227,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		private static void AddVariableParameterReferencesFromSubmodel(IModelInstance model, IModelInstance submodelWithGroup)
 		{
 			//Skip, array submodel reference will be added from top array model.
-			ModelKernel groupModel = submodelWithGroup;
+			ModelKernel groupModel = (ModelKernel)submodelWithGroup;
 			// Array element submodels are skipped; their references are added through the top
 			// array model, and adding them here would duplicate them.
 			if (groupModel.IsSubmodelAnArrayOfArrayElement())
 				return;
 
-			SimObjectDictionary<IElevatedReference> elevatedReferences = model.container.GetElevatedReferenceContainer();
+			SimObjectDictionary<IElevatedReference> elevatedReferences = ((ModelKernel)model).container.GetElevatedReferenceContainer();
 			//using linq to order the parameters by declareorder
 			IEnumerable<IInternalParameterInstance> orderedParameters = groupModel.Parameters.Where(a => !string.IsNullOrEmpty(a.Group) && a.IsScalar).OrderBy(a => a.SequenceId);
 			foreach (IInternalParameterInstance parameter in orderedParameters)
@@ -339,7 +339,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		{
 			// Only submodels whose model type declares at least one group are visited; a null
 			// group list counts as having no groups.
-			return model.DeepFirstBrowseOnlySubmodels.Where(a => a.GetGroupsFromModelType()?.Any() ?? false);
+			return ((ModelKernel)model).DeepFirstBrowseOnlySubmodels.Where(a => ((ModelKernel)a).GetGroupsFromModelType()?.Any() ?? false);
 		}
 		public void AddElevatedReferenceOnVariableAdded(IModelInstance modelInstance, in Variable variable)
 		{
@@ -359,12 +359,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		public void RemoveElevatedReferenceForRemovedVariable(IModelInstance modelInstance, long variableObjectId)
 		{
 			//11030 finding top model
-			var topModel = modelInstance.FindTopModel();
+			var topModel = ((ModelKernel)modelInstance).FindTopModel();
 			// This uses the same top-model rule as adding, so a variable removed from the top
 			// model itself never has a reference to remove.
 			if (IsModelNeedElevation(topModel) && topModel != modelInstance)
 			{
-				SimObjectDictionary<IElevatedReference> elevatedReferences = topModel.container.GetElevatedReferenceContainer();
+				SimObjectDictionary<IElevatedReference> elevatedReferences = ((ModelKernel)topModel).container.GetElevatedReferenceContainer();
 				RemoveElevatedReference(variableObjectId, elevatedReferences);
 			}
 		}

@@ -31,14 +31,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 		{
 			// References are stored on the flowsheet-level model, so submodel changes are routed
 			// to the top model and not to the model that raised the event.
-			var topModelInstance = modelInstance.FindTopModel();
+			var topModelInstance = ((ModelKernel)modelInstance).FindTopModel();
 			containerManager.ForEach(a => a.AddModelToReferenceContainer(topModelInstance, insertedSubmodels));
 		   
 		}
 
 		public void OnRemoveSubmodels(IModelInstance modelInstance, params IModelInstance[] removedSubmodels)
 		{
-			var topModelInstance = modelInstance.FindTopModel();
+			var topModelInstance = ((ModelKernel)modelInstance).FindTopModel();
 			containerManager.ForEach(a => a.RemoveModelFromReferenceContainer(topModelInstance, removedSubmodels));
 		}
 
@@ -76,7 +76,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 
 		public void OnVariableAdded(IModelInstance modelInstance, int variableIndex)
 		{
-			ModelKernel model = modelInstance;
+			ModelKernel model = (ModelKernel)modelInstance;
 			// The variable is read by ref at the given index, so that index has to be valid in the
 			// model's Variables array at the time of the event.
 			ref Variable variable = ref model.Variables.A[variableIndex];

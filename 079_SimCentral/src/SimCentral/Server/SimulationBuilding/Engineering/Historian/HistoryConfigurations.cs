@@ -29,7 +29,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
 
         public IHistoryConfiguration this[string name] => this.configuration[name];
 
-        public IList<IHistoryConfiguration> AllValues => this.configuration.AllValues.ToList();
+        public IList<IHistoryConfiguration> AllValues => this.configuration.AllValues.ToList<IHistoryConfiguration>();
 
         public bool Any()
         {

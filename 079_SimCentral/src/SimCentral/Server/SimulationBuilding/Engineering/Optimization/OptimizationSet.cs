@@ -1120,11 +1120,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
         public void UpdateOnModelRename(string oldName, string newName)
         {
 
-            objectiveFunction?.Rename(oldName, newName);
+            objectiveFunction?.Rename(oldName, newName, false);
 
             foreach (var variableData in OptimizationVariables)
             {
-                variableData.Rename(oldName, newName);
+                variableData.Rename(oldName, newName, false);
                 ++variableData.Revision;
             }
             ++Revision;

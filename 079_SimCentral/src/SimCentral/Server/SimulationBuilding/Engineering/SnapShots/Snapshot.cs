@@ -17,7 +17,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
     /// </summary>
     public partial class Snapshot : SimObject, ISnapshot
     {
-        private readonly List<SnapshotTagCollection> tagCollections = new List<SnapshotTagCollection>();
+        private readonly List<ISnapshotTagCollection> tagCollections = new List<ISnapshotTagCollection>();
         private Dictionary<string, int> names;
         private List<string> values;
         private List<bool> isParameterIdentifiers;
@@ -93,7 +93,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
         public List<int> SpecSetIdentifiers => this.specSetIdentifiers;
 
         /// <summary>The tag collections (historian readings) recorded with the snapshot.</summary>
-        public IReadOnlyList<ISnapshotTagCollection> TagCollection => this.tagCollections;
+        public IList<ISnapshotTagCollection> TagCollections => this.tagCollections;
 
         /// <summary>The file the snapshot's CSV rows are kept in while the simulation is open.</summary>
         public string TempFileName => this.tempFileName;

@@ -202,9 +202,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
             {
                 LayVariablesParametersAsRows = this.LayVariablesParametersAsRows,
             };
-            copy.TableVariableParameters.AddRange(this.TableVariableParameters);
-            copy.TableModels.AddRange(this.TableModels);
+            ((List<ITableVariableParameter>)copy.TableVariableParameters).AddRange(this.TableVariableParameters);
+            ((List<ITableModel>)copy.TableModels).AddRange(this.TableModels);
             return copy;
         }
+
+        /// <summary>The simulation the table's flowsheet belongs to.</summary>
+        public Simulations.ISimulation Simulation => (Simulations.ISimulation)this.TopObject;
     }
 }

@@ -98,13 +98,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
     /// xSSFBlue color.
     /// </summary>
 
-    private static readonly XSSFColor xSSFBlueColor = new XSSFColor(new byte[] { 0, 0, 255 }, null);
+    private static readonly XSSFColor xSSFBlueColor = new XSSFColor(new byte[] { 0, 0, 255 });
 
     /// <summary>
     /// Header foreground color.
     /// </summary>
 
-    private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 }, null);
+    private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 });
 
     #endregion Private readonly members
 

@@ -17,7 +17,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     abstract class BaseThermoDiagram : IThermoDiagram
     {
         protected ISimulation Sim;
-        protected IModelInstance FluidState;
+        protected IModelBase FluidState;
 
         public abstract string ErrorMessage { get; }
 
@@ -132,18 +132,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 return;
             }
 
-            Sim = new Simulation("Sim", new SimulationBuilding.Managers.SimManager(), null);
+            Sim = NewCode.Simulation.CreateInstance("Sim", new SimulationBuilding.Managers.SimManager(), null);
             Sim.LibrariesInUse.Add(fluid.Owner.Name);
 
             // copy fluid type to Simulation library
             if (!modelType.IsTopObjectLibraryNameSpace)
             {
                 var modelCopy = CopySimObjectToSimulationLibrary(modelType);
-                FluidState = Sim.MainFlowsheet.AddModelInstance(modelCopy.PrimaryKey.FullName, new GraphicalProperties(), canUpdate: false);
+                FluidState = (IModelBase)Sim.MainFlowsheet.AddModelInstance(modelCopy.PrimaryKey.FullName, new GraphicalProperties(), isSimulationImport: true);
             }
             else
             {
-                FluidState = Sim.MainFlowsheet.AddModelInstance(modelType.PrimaryKey.FullName, new GraphicalProperties(), canUpdate: false);
+                FluidState = (IModelBase)Sim.MainFlowsheet.AddModelInstance(modelType.PrimaryKey.FullName, new GraphicalProperties(), isSimulationImport: true);
             }
         }
 

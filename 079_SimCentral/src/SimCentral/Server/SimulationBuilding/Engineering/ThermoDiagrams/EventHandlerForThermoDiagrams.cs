@@ -9,6 +9,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
     using SimCentral.Server.LibraryManagement.Engineering.Models;
 
     using SimCentral.Server.SimulationBuilding.Interfaces;
+    using Flowsheet = NewCode.Flowsheet;
+    using Submodel = NewCode.Submodel;
 
     /// <summary>
     /// This <see cref="IModelEventHandler"/> keeps the thermo diagrams of the

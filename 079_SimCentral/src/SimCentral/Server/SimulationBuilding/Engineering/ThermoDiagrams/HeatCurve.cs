@@ -1172,7 +1172,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 {
                     if (curveResult.Metadata != null && curveResult.Metadata.ContainsKey("SkipFromPlot")) { continue; }
                     var pressureValue = curveResult.PropertyItems[0].Attributes["Isobaric"];
-                    var dblValue = Convert.ToDouble(pressureValue, CultureInfo.InvariantCulture);
+                    var dblValue = System.Convert.ToDouble(pressureValue, CultureInfo.InvariantCulture);
                     // The isobar is converted to display units and rounded to 4 decimals for the
                     // title only. XProperty and YProperty keep the raw attribute text as a suffix.
                     dblValue = Math.Round(Convert(pressureUnits, pressureUnitsInternal, dblValue, curveResult.PropertyItems[0].Attributes[VarType]), 4);

@@ -12,7 +12,7 @@ using System.Xml.Linq;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
-	using SolutionEngine = global::SolutionEngine.SolutionEngine;
+	using SolutionEngine = global::SolutionEngine;
 
 	/// <summary>
 	/// Methods to import / Export specific xml for a HeatCurve.
@@ -367,7 +367,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 			}
 
 			// FluidReportType
-			if (heatCurve.FluidReportType != SolutionEngine.FluidReportType.NotSet)
+			if (heatCurve.FluidReportType != SolutionEngine.SolutionEngine.FluidReportType.NotSet)
 			{
 				xmlSpecElement.Add(new XElement(ns + HeatCurveXmlTags.FluidReportType,
 					heatCurve.FluidReportType.ToString()));

@@ -244,7 +244,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
         private void ResetToBeforeAddingAdditionalVariablesAndEquations(Dictionary<string, int> variableMap)
         {
-            var mainFlowsheet = Sim.MainFlowsheet.Model;
+            var mainFlowsheet = ((NewCode.Flowsheet)Sim.MainFlowsheet).Model;
             var lambdaVal = mainFlowsheet.GetFirstOrDefaultVariable("lambda");
             var variablePress1 = mainFlowsheet.GetFirstOrDefaultVariable("P1");
             var variablePress2 = mainFlowsheet.GetFirstOrDefaultVariable("P2");
@@ -288,7 +288,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             Sim.MainFlowsheet.ChangeVariable(variablePress, "IsSetByUser");
 
             //temporarily unfix the enthalpy and solve the model
-            var enthalpy = FluidState.Arr.Element[0].GetFirstOrDefaultVariable("H");
+            var enthalpy = ((NewCode.Submodel)FluidState).Arr.Element[0].GetFirstOrDefaultVariable("H");
 
             // The enthalpy variable is read after each solve, so it holds the start state value
             // here and the end state value below.

@@ -195,8 +195,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                             // is indexed by enumeration order, so the dictionary order has to
                             // match the component order that Mw was read in.
                             newCompositionDictionary.Add(component.Key, this.compositionBasis == Basis.Mass
-                                                                        ? (component.Value.Value * this.Mw[i++], component.Value.FixedValue)
-                                                                        : (component.Value.Value / this.Mw[i++], component.Value.FixedValue));
+                                                                        ? (component.Value.composition * this.Mw[i++], component.Value.MolarFracBasis)
+                                                                        : (component.Value.composition / this.Mw[i++], component.Value.MolarFracBasis));
                         }
 
                         this.fluidComposition = newCompositionDictionary;
@@ -259,7 +259,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             var newCompositionDictionary = new Dictionary<string, (double Value, bool FixedValue)>();
             foreach (var composition in this.fluidComposition)
             {
-                newCompositionDictionary.Add(composition.Key, (composition.Value.Value, status));
+                newCompositionDictionary.Add(composition.Key, (composition.Value.composition, status));
             }
 
             this.fluidComposition = newCompositionDictionary;
@@ -510,7 +510,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 {
                     // The indexer throws if this fluid component is missing from fluidComposition;
                     // the two sets are assumed to share names.
-                    if (this.fluidComposition[fluidComponent.Name].Value > 0)
+                    if (this.fluidComposition[fluidComponent.Name].composition > 0)
                     {
                         var message = $"Warning: Polar component {fluidComponent.Name} is present in the Phase Envelope {this.Name} feed composition. A combination of polar and non-polar components might result in a misleading or incorrect phase envelope. It is recommended to set these components to zero.";
                         LogUtilities.LogWarning(message);

@@ -390,7 +390,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                                     {
                                         Color = "#DC7300",
                                         Name = "Binary Azeotrope",
-                                        Marker = MarkerType.LargeFill
+                                        Marker = MarkerType.LargeFill.ToString()
                                     };
 
                                     if (curveResult.PropertyItems[0].Attributes.ContainsKey("SinglePoint.Ternary Azeotrope"))
@@ -399,7 +399,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                                         {
                                             Color = "#32B4CD",
                                             Name = "Ternary Azeotrope",
-                                            Marker = MarkerType.LargeFill
+                                            Marker = MarkerType.LargeFill.ToString()
                                         };
                                     }
                                 }
@@ -432,7 +432,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                                     {
                                         Color = "#1A76D9",
                                         Name = string.Format(CultureInfo.InvariantCulture, "{0}\nT: {1} {2}, P: {3} {4}", "Tie Line", Math.Round(xValue, 3), TemperatureUom, Math.Round(yValue, 3), PressureUom),
-                                        Marker = MarkerType.SmallFill
+                                        Marker = MarkerType.SmallFill.ToString()
                                     };
                                 }
 

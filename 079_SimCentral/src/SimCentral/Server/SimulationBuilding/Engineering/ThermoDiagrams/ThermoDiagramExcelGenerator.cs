@@ -50,12 +50,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// A static instance of Color to set the foreground color property to Thermo style.
         /// </summary>
-        private static readonly XSSFColor thermoStyleForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 }, null);
+        private static readonly XSSFColor thermoStyleForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 });
 
         /// <summary>
         /// A static instance of Color to set the foreground color property to values background style.
         /// </summary>
-        private static readonly XSSFColor valuesBackgroundStyleForegroundColor = new XSSFColor(new byte[] { 242, 242, 242 }, null);
+        private static readonly XSSFColor valuesBackgroundStyleForegroundColor = new XSSFColor(new byte[] { 242, 242, 242 });
 
         /// <summary> A header columns array used to apply auto size used in Excel.</summary>
         private static readonly int[] HeaderFontColumns = new int[] { -1 };
@@ -477,7 +477,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             var color = plotDataDefinition.Color.StartsWith('#') ? ColorTranslator.FromHtml(plotDataDefinition.Color) : Color.FromName(plotDataDefinition.Color);
             style.SetFont(font);
             // The bytes are passed in ARGB order, with alpha included.
-            style.SetFillForegroundColor(new XSSFColor(new byte[] { color.A, color.R, color.G, color.B }, null));
+            style.SetFillForegroundColor(new XSSFColor(new byte[] { color.A, color.R, color.G, color.B }));
 
             return style;
         }

@@ -30,10 +30,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
             // Label
             var labelXElement = new XElement(ns + nameof(GraphicalDataImportExportMethods.ElementNames.Label));
-            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, nameof(thermoDiagram.Margin), "Margin");
-            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, nameof(thermoDiagram.HorizontalAlignment), "HorizontalAlignment");
-            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, nameof(thermoDiagram.VerticalAlignment), "VerticalAlignment");
-            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, nameof(thermoDiagram.Offset), "Offset");
+            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, "Margin", "Margin");
+            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, "HorizontalAlignment", "HorizontalAlignment");
+            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, "VerticalAlignment", "VerticalAlignment");
+            GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, "Offset", "Offset");
 
             // The label is appended to graphicalDataElement after that element may already have
             // been attached to the diagram element, so an empty GraphicData stays omitted even
@@ -76,11 +76,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 // 32, so a diagram saved without layout still gets a usable size.
                 var layoutGraphicData = new System.Collections.Generic.Dictionary<string, double>();
 
-                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, nameof(thermoDiagram.X), layoutGraphicData, 0, true);
-                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, nameof(thermoDiagram.Y), layoutGraphicData, 0, true);
-                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, nameof(thermoDiagram.Rotation), layoutGraphicData, 0, true);
-                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, nameof(thermoDiagram.Height), layoutGraphicData, 32, true);
-                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, nameof(thermoDiagram.Width), layoutGraphicData, 32, true);
+                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, "X", layoutGraphicData, 0, true);
+                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, "Y", layoutGraphicData, 0, true);
+                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, "Rotation", layoutGraphicData, 0, true);
+                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, "Height", layoutGraphicData, 32, true);
+                GraphicalDataImportExportMethods.LoadGraphicDoubles(ns, gdGraphicData, "Width", layoutGraphicData, 32, true);
 
                 // The doubles are applied before and independently of the label, so an absent
                 // Label element leaves the label properties unchanged rather than blanking them.
@@ -90,10 +90,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 var labelGraphicData = gdGraphicData.Element(ns + nameof(GraphicalDataImportExportMethods.ElementNames.Label));
                 if (labelGraphicData != null)
                 {
-                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, nameof(thermoDiagram.Margin), gdGraphicDataStrings, string.Empty, "Margin");
-                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, nameof(thermoDiagram.VerticalAlignment), gdGraphicDataStrings, string.Empty, "VerticalAlignment");
-                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, nameof(thermoDiagram.HorizontalAlignment), gdGraphicDataStrings, string.Empty, "HorizontalAlignment");
-                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, nameof(thermoDiagram.Offset), gdGraphicDataStrings, string.Empty, "Offset");
+                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, "Margin", gdGraphicDataStrings, string.Empty, "Margin");
+                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, "VerticalAlignment", gdGraphicDataStrings, string.Empty, "VerticalAlignment");
+                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, "HorizontalAlignment", gdGraphicDataStrings, string.Empty, "HorizontalAlignment");
+                    GraphicalDataImportExportMethods.LoadGraphicStrings(ns, labelGraphicData, "Offset", gdGraphicDataStrings, string.Empty, "Offset");
 
                     thermoDiagram.UpdateStrings(gdGraphicDataStrings);
                 }

@@ -138,7 +138,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
         {
             foreach (ItemMsg removed in work.RemovedItems.Where(i => i.ItemType == ProfileItemType))
             {
-                var item = this.ProfileItems.FirstOrDefault(p => p.PrimaryKey.FullName.Equals(removed.Key, StringComparison.OrdinalIgnoreCase) || p.Name.Equals(removed.Key, StringComparison.OrdinalIgnoreCase));
+                var item = this.ProfileItems.FirstOrDefault(p => p.PrimaryKey.FullName.Equals(removed.Name, StringComparison.OrdinalIgnoreCase) || p.Name.Equals(removed.Name, StringComparison.OrdinalIgnoreCase));
                 if (item != null)
                 {
                     this.ProfileItems.Remove(item);

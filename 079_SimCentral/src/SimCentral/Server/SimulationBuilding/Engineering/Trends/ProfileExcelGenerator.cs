@@ -317,7 +317,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                     {
                         if (isXAxisVariableSpecified)
                         {
-                            valueDataPoint = UomConverter.Convert(convertFromDisplayUnits, convertFromUnits, valueSeries[j], convertFromVarType, displayUnitsMandatory: true, slateName: simulation.CurrentSlateName, systemConfigurationSlates: simulation.Slates);
+                            valueDataPoint = UomConverter.Convert(convertFromDisplayUnits, convertFromUnits, valueSeries[j], convertFromVarType, hardConvert: true, slateName: simulation.CurrentSlateName, localSlates: simulation.Slates);
                         }
 
                         if (profile.ProfileItems[iVariable].Axis.Equals(SystemVariableTypes.AxisEnum.L.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -334,7 +334,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                         // Y values are always converted from the item's internal unit to its
                         // display units. The chart axis minimums therefore use the same units as
                         // the table cells.
-                        valueDataPoint = UomConverter.Convert(convertToDisplayUnits, convertToVarInternalUnit, valueSeries[j], convertToVarType, displayUnitsMandatory: true, slateName: simulation.CurrentSlateName, systemConfigurationSlates: simulation.Slates);
+                        valueDataPoint = UomConverter.Convert(convertToDisplayUnits, convertToVarInternalUnit, valueSeries[j], convertToVarType, hardConvert: true, slateName: simulation.CurrentSlateName, localSlates: simulation.Slates);
 
                         // The collected values are the converted ones, so the chart minimums match
                         // what is written to the sheet.
@@ -492,8 +492,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             return (displayUnits, internalUnit, varType);
         }
 
-        private static readonly XSSFColor xSSFBlackColor = new XSSFColor(new byte[] { 0, 0, 0 }, null);
-        private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 }, null);
+        private static readonly XSSFColor xSSFBlackColor = new XSSFColor(new byte[] { 0, 0, 0 });
+        private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 });
 
         /// <summary>
         /// This is a base style for all the value cells that don't necessarily require a  

@@ -193,6 +193,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             ReferenceHelper.CacheReferenceObjectId(sim, varParamName, this, true);
         }
 
+        public void ClearCachedReferenceObjectId()
+        {
+            ReferencedObjectId = 0;
+        }
+
         /// <summary>
         /// Profile Item's CachedReferenceName (varParamName) is in format "reactor[0].Ca"
         /// where "reactor[0]" is element 0 of a submodel

@@ -53,7 +53,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             TimeInterval = 30;
 
             if (TopObject is ISimulation sim)
-                ExcelTimeInterval = sim.Dt.InstanceValue;
+                ExcelTimeInterval = System.Convert.ToDouble(sim.Dt.InstanceValue, System.Globalization.CultureInfo.InvariantCulture);
         }
 
          /// <summary>

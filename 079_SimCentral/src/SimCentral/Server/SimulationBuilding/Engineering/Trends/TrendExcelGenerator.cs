@@ -555,8 +555,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             return headerStyle;
         }
 
-        private static readonly XSSFColor xSSFBlueColor = new XSSFColor(new byte[] { 0, 0, 255 }, null);
-        private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 }, null);
+        private static readonly XSSFColor xSSFBlueColor = new XSSFColor(new byte[] { 0, 0, 255 });
+        private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 });
 
         private static void SetBorderStyle(XSSFCellStyle backgroundStyle)
         {

@@ -113,7 +113,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Utilities
         /// Sets every tracked column's width from its longest remembered text. Columns listed in
         /// headerFontColumns are measured with the 14-point header font.
         /// </summary>
-        internal void ApplyColumnSize(int[] headerFontColumns)
+        internal void ApplyColumnSize(params int[] headerFontColumns)
         {
             var bufferSpace = 1;
             var defaultWidth = DefaultCoumnWidth + bufferSpace;

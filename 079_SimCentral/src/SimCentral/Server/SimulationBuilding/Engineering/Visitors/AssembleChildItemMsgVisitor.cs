@@ -56,7 +56,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 					? string.Join(".", model.Owner.Name, model.Name)
 					: GenerateNameKey(model);
 
-				emptyUnitMsg.Namespace = NamespaceKey.KeyNamespace.Attribute + NamespaceKey.NamespaceDelimiter;
+				emptyUnitMsg.Namespace = NamespaceKey.KeyNamespace.Attribute.ToString() + NamespaceKey.NamespaceDelimiter;
 				emptyUnitMsg.NameKey = nameKey;
 			}
 			else if (simObject is ISimulation) // For ISimulation we has its namespace and nameKey like this.

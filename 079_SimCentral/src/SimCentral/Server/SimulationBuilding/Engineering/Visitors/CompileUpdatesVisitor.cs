@@ -551,7 +551,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                 connector = null;
                 return false;
             }
-            MainFlowsheet mainFlowsheet = simulation.MainFlowsheet;
+            var mainFlowsheet = simulation.MainFlowsheet;
 
             connector = ((ISimObject)mainFlowsheet).GetChildByName(childName) as PortConnector;
             // A connector found by name but without a From port is treated as not found, so

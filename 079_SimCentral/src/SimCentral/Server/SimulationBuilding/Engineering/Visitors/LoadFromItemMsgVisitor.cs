@@ -247,7 +247,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
             if (Enum.TryParse(strMode, true, out SimulationMode newMode))
             {
                 simulation.CurrentSimulationMode = newMode;
-                simulation.MainFlowsheet.UpdateMode(newMode);
+                simulation.MainFlowsheet.UpdateMode(newMode, null);
                 this.updateCount++;
                 // The mode is recorded in upper case with the invariant culture, which keeps
                 // undo/redo entries stable across locales.
@@ -508,7 +508,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                         case "GD":
                             // A graphical object missing for that name is created, so the first
                             // value sent for a new name creates the object.
-                            IGraphicalObject go = trendReference.GetGraphicalObject(keyMagic2) ?? trendReference.AddGraphicalObject(keyMagic2);
+                            ICanvasGraphicalObject go = trendReference.GetGraphicalObject(keyMagic2) ?? trendReference.AddGraphicalObject(keyMagic2);
                             go.SetDValue(keyMagic3, value);
                             break;
                     }
@@ -532,7 +532,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                     switch (keyMagic1)
                     {
                         case "GD":
-                            IGraphicalObject go = trend.GetGraphicalObject(keyMagic2) ?? trend.AddGraphicalObject(keyMagic2);
+                            ICanvasGraphicalObject go = trend.GetGraphicalObject(keyMagic2) ?? trend.AddGraphicalObject(keyMagic2);
                             go.SetDValue(keyMagic3, value);
                             break;
                     }

@@ -933,7 +933,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors {
                     mb = model1.AddModel(null, newCreatedModelType, xmlImplementation);
                     mb.SubmodelName = submodel.SubName;
                 } else {
-                    mb = Models.ModelFactory.CreateModel(model1.Owner, identifyName, model1.Implementation);
+                    mb = Models.ModelFactory.CreateModel(model1.Owner, identifyName, model1.Implementation, null);
                     mb.SubmodelName = submodel.SubName;
                     model1.AddSimObject(mb);
                 }

@@ -100,7 +100,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         public void SetSpecificationSet(IVariableInstance variable, string mode, int value) {
             // The simulation is taken from the variable's owner, not from CurrentSimulation, so
             // this works even when CurrentSimulation has not been set.
-            var simulation = variable.GetSimulation();
+            var simulation = (ISimulation)variable.GetSimulation();
 
             // A non-empty mode must exactly match a SimulationMode member name, otherwise
             // Enum.Parse throws.

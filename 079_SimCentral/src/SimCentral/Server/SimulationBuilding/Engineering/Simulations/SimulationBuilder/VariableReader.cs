@@ -345,11 +345,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         }
 
         private static void LoadSpecificationSet(IVariableInstance variable, string mode, int value) {
-            var simulation = variable.GetSimulation();
+            var simulation = (ISimulation)variable.GetSimulation();
 
             // The mode is passed on as text; an empty mode becomes the current mode's enum name.
             var simulationMode = string.IsNullOrEmpty(mode) ? simulation.CurrentSimulationMode.ToString() : mode;
-            simulation.MainFlowsheet.GetSpecSetManager().LoadSpecificationSet(value, simulationMode);
+            simulation.MainFlowsheet.GetSpecSetManager().LoadSpecificationSet(value, simulationMode, SpecSetStatus.LOADED);
         }
 
         private static void ReadDescription(XElement variableElement, IVariableInstance variable) {

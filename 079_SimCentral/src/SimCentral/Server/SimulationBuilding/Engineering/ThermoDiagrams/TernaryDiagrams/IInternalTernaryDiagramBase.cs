@@ -3,7 +3,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Ternar
     /// <summary>
     /// A ternary diagram as its data generator reads it (InternalTernaryDiagramBase).
     /// </summary>
-    public interface IInternalTernaryDiagramBase
+    public interface IInternalTernaryDiagramBase : IInternalThermoDiagramBase
     {
+        string FirstComponentStr { get; }
+
+        string SecondComponentStr { get; }
+
+        string ThirdComponentStr { get; }
+
+        string TemperatureUom { get; }
     }
 }

@@ -107,7 +107,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkPr
             }
 
             // String updates are applied only when OwnerFlowsheetId is present in the message.
-            if (message.Strings != null && (message.Strings.HasKeyWithName("OwnerFlowsheetId")))
+            if (message.Strings != null && (message.Strings.ContainsKey("OwnerFlowsheetId")))
             {
                ((FlowsheetEquation)equation).UpdateStrings(message.Strings);
             }
