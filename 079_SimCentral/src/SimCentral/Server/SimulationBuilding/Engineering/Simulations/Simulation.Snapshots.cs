@@ -69,7 +69,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 snapshot.Description = description;
             }
 
-            snapshot.Take(this);
+            snapshot.TakeSnapshot();
             this.Snapshots.Add(snapshot);
             return snapshot;
         }
@@ -122,7 +122,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
             snapshot.IsSolved = this.IsSolved;
             snapshot.SimulationMode = this.CurrentSimulationMode;
-            snapshot.Take(this);
+            snapshot.TakeSnapshot();
             this.SetDefaultSnapshot(name);
             return snapshot;
         }
@@ -162,7 +162,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 IsAutoSnapshot = true,
                 IsSolved = this.IsSolved,
             };
-            snapshot.Take(this);
+            snapshot.TakeSnapshot();
             this.Snapshots.Add(snapshot);
         }
 
