@@ -22,5 +22,13 @@ namespace Ixvoto.Utilities
         {
             return Math.Abs(newValue - oldValue) > RelativeTolerance * Math.Abs(oldValue) + AbsoluteTolerance;
         }
+
+        /// <summary>
+        /// True when the value lies between the bounds, both included.
+        /// </summary>
+        public static bool IsInRange(this double value, double minValue, double maxValue)
+        {
+            return value >= minValue && value <= maxValue;
+        }
     }
 }

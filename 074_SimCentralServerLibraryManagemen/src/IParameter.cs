@@ -121,11 +121,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
         void UpdateError();
 
-        bool Scalar { get; }
-
         bool IsInvariant { get; }
 
         /// <summary>The references as they stood when ReservedOldReferencedBy was called.</summary>
         IReadOnlyDictionary<long, ReferenceByType> OldReferencedByList { get; }
+
+        ILmParameterState State { get; }
     }
 }

@@ -1,5 +1,6 @@
 namespace SimCentral.Server.LibraryManagement.Engineering
 {
+    using System.Linq;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;

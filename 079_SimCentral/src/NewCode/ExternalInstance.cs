@@ -1012,7 +1012,7 @@ namespace NewCode
 					{
 						var sim = ((ModelKernel) ((IParameterInstance) levelUpInstance).Owner).GetSimulation();
 						configObject =
-							FindLibrarySimObjectTypeFromRelativePath<ICurveType>(levelUpInstance,
+							SimCentral.Server.LibraryManagement.Shared.SimObjectHelperMethods.FindLibrarySimObjectTypeFromRelativePath<ICurveType>(levelUpInstance,
 								((IParameterInstance) levelUpInstance).InstanceValue as string, sim);
 						break;
 					}

@@ -451,9 +451,5 @@ namespace NewCode
             return ref A[index];
         }
 
-        /// <summary>
-        /// The item at the index, by reference (as A[i]).
-        /// </summary>
-        public ref T this[int i] => ref A[i];
     }
 }

@@ -189,6 +189,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
         /// <summary>The elements named in the formula's set (x[a, "b"]), quotes removed; null when it has no set.</summary>
         public IReadOnlyList<string> ElementsInSet => SolnEquation?.SetInfo?.ElementsInSet?.Select(e => e.Trim('"')).ToList();
 
+        /// <summary>The formula names a set (x[a, "b"]) with no element in it.</summary>
+        public bool HasSetNotationError => SolnEquation?.SetInfo != null && !(SolnEquation.SetInfo.ElementsInSet?.Count > 0);
+
+        /// <summary>The formula names a set, and the set has elements.</summary>
+        public bool IsValidSetNotationUsed => SolnEquation?.SetInfo != null && !HasSetNotationError;
+
         public bool IsSetComplementaryUsed => SolnEquation?.SetInfo?.IsSetComplementaryUsed ?? false;
 
         /// <summary>The set's elements that name a parameter of the owning model; their values stand in the set.</summary>

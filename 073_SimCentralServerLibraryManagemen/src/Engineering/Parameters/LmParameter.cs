@@ -202,8 +202,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             set => arraySupport.SetAndValidateDimension(this, value ?? string.Empty);
         }
 
-        public bool Scalar => string.IsNullOrEmpty(Dimension);
-
         public string ValidateAndGetDimensionChoices() => arraySupport.ValidateAndGetDimensionChoices((ILmModelBaseTransitional)Owner, this);
 
         public string Group { get; set; }

@@ -33,6 +33,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             Dependents = NumberOfDependents,
             NumArgs = NumberOfParameters,
             ArgumentTypes = InstanceValue,
+            NumberOfDependentVariables = NumberOfDependents,
+            IsScaled = Scaled,
+            SimObjectType = InstanceValue
         }
 
         private const string NumberOfDependentsMustBeAnInteger = "NumberOfDependents must be an integer";

@@ -1770,5 +1770,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
 
             return null;
         }
+
+        /// <summary>
+        /// The names of the graphical data elements of the simulation file.
+        /// </summary>
+        public enum ElementNames
+        {
+            GraphicData,
+            Label
+        }
     }
 }

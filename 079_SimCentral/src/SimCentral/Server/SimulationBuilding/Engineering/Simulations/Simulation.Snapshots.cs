@@ -3,6 +3,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Ixvoto.RuleEngine;
     using Ixvoto.Utilities;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.Shared;
@@ -68,7 +69,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 snapshot.Description = description;
             }
 
-            snapshot.Take(this);
+            snapshot.TakeSnapshot();
             this.Snapshots.Add(snapshot);
             return snapshot;
         }
@@ -121,7 +122,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
             snapshot.IsSolved = this.IsSolved;
             snapshot.SimulationMode = this.CurrentSimulationMode;
-            snapshot.Take(this);
+            snapshot.TakeSnapshot();
             this.SetDefaultSnapshot(name);
             return snapshot;
         }
@@ -141,6 +142,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             snapshot?.ResetSnapshot(true);
         }
 
+        /// <summary>
+        /// The automatic snapshots' names ("Auto Pro", "Auto FF", "Auto Dyn") are kept for them: no
+        /// other snapshot is given one.
+        /// </summary>
+        private void ValidateAutoSnapNameRules(string newName, Snapshot oldSnapshot)
+        {
+            if (AutoSnapshotNames.Contains(newName) && oldSnapshot?.IsAutoSnapshot != true)
+            {
+                throw new RulesValidationException("'{0}' is reserved for an automatic snapshot".FormatWith(newName));
+            }
+        }
+
         /// <summary>Takes an automatic snapshot of the simulation in its current mode.</summary>
         public void CreateAutoSnapshotForSimulation()
         {
@@ -149,7 +162,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 IsAutoSnapshot = true,
                 IsSolved = this.IsSolved,
             };
-            snapshot.Take(this);
+            snapshot.TakeSnapshot();
             this.Snapshots.Add(snapshot);
         }
 

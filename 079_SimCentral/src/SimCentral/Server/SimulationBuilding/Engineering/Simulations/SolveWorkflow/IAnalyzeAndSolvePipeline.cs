@@ -21,8 +21,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
         AnalyzeOnly,
         AnalyzeThenSolve,
         Analyze = AnalyzeOnly,
+        No = AnalyzeOnly,
+        None = AnalyzeOnly,
         NoAnalyzeNoSolve = AnalyzeOnly,
         Solve = AnalyzeThenSolve,
-        AnalyzeAndSolve = AnalyzeThenSolve,
+        Yes = AnalyzeThenSolve,
+        AnalyzeAndSolve = AnalyzeThenSolve
     }
 }
