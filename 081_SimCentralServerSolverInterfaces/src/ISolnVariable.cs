@@ -38,5 +38,18 @@ namespace SimCentral.Server.Solver.Interfaces
         string ParameterEnumValue { get; set; }
 
         void SetValueAndRestoreDefaultTracking(double newValue);
+
+        /// <summary>
+        /// The solver's message on the variable (its tooltip); empty when it has none.
+        /// </summary>
+        string ErrorMessage { get; }
+
+        int Index { get; set; }
+
+        double MinValue { get; set; }
+
+        double MaxValue { get; set; }
+
+        void SetSolvedStatus(SolvedStatusReason solvedStatusReason, string tooltip);
     }
 }

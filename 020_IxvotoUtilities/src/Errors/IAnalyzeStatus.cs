@@ -13,6 +13,7 @@ namespace Ixvoto.Utilities.Errors
         StaleError,
         InputError,
         SolverError,
+        RunStale,
 
         VariableParamInformation,
 
@@ -88,6 +89,12 @@ namespace Ixvoto.Utilities.Errors
         FailedToRunError,
         CheckSolveError,
 
+        SolverError,
+        SolvedWithWarning,
+        ParameterError,
+        OutOfRangeError,
+        CorrelationWarning,
+
         // The client's names for these errors.
         None = NoError,
         Valid = NoError,
@@ -137,6 +144,11 @@ namespace Ixvoto.Utilities.Errors
         /// The solver error
         /// </summary>
         SolverError,
+        Error,
+        Warning,
+        RunError,
+        RunWarning,
+        RunStale,
 
         // The client's names for these errors.
         Parser = ObjectiveFunctionError,

@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
@@ -18,8 +17,10 @@ using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Engineering.Helpers;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 
 
@@ -442,6 +443,9 @@ namespace NewCode
 		{
 			throw new NotImplementedException();
 		}
+
+		/// <summary>The fluid type by name, as the model's interface hands it out.</summary>
+		IFluidType IModelBase.FindFluidType(string fluidTypeName) => FindFluidType(fluidTypeName);
 
 		public long[] FindOwners()
 		{
@@ -1349,5 +1353,7 @@ namespace NewCode
 				target[key] = value;
 			}
 		}
+
+	    IModelInstance IModelInstance.AddModelInstance(string name, ILmModelBase source) => this.AddModelInstance(name, (LmModelBase)source);
 	}
 }

@@ -4,7 +4,6 @@ using Ixvoto.Utilities;
 
 using Newtonsoft.Json;
 
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Interfaces;
@@ -888,7 +887,7 @@ namespace NewCode
             FixVariableIndex?.Clear();
         }
 
-        private string RemoveIteratorIndex(string variableName, bool isRemoveIteratorOnlyFromTheSubmodelName)
+        private string RemoveIteratorIndex(string variableName, bool isRemoveIteratorOnlyFromTheSubmodelName = false)
         {
             // Iterator removal applies only when the equation type has both compiled iterator code
             // and an iterator value for this exact name; any other name is returned unchanged.

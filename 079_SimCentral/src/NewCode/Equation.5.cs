@@ -13,6 +13,7 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using System.Globalization;
+using Ixvoto.WWTG.Objects;
 
 namespace NewCode
 {
@@ -860,7 +861,7 @@ namespace NewCode
             bool hadPseudoParam = true;
             // fluidTypeParameter stays null if no parameter matched, and reading its FluidType
             // then throws.
-            fluidTypeComponentInfo = this.GetFluidTypeComponentInfo(fluidTypeParameter.FluidType, varName, (Simulation)simulation);
+            fluidTypeComponentInfo = GetFluidTypeComponentInfo(fluidTypeParameter.FluidType, varName, (Simulation)simulation);
             
             if (fluidTypeComponentInfo != null)
             {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Reporting.Table;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
-using SimCentral.Server.SimulationBuilding.Engineering.VariableParameter;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Shared;
@@ -408,7 +406,7 @@ namespace NewCode
         /// Returns either data or an error message, never both; element is set only when the name
         /// carries a subscript.
         /// </summary>
-        public (IVariableData, string element, string error) FindVariableData(string flattenName)
+        public (IVariableData variableInstance, string variableDataName, string remainderName) FindVariableData(string flattenName)
         {
             // A dotted name must resolve to a model for the part before the last dot, e.g. "M1.T"
             // requires model "M1".

@@ -9,7 +9,6 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Memoization;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -21,6 +20,7 @@ namespace NewCode
     using SimCentral.Server.Repository.Interfaces;
 
     using Ixvoto.Utilities.Utilities;
+    using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
     /// <summary>
     /// This class controls the behavior of the an instance model (i.e. SimModel) at runtime.

@@ -7,8 +7,6 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Containers;
-using SimCentral.Utilities.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -415,7 +413,7 @@ namespace NewCode
         /// Resolves the path without recording connection references. The bool is the array flag of
         /// the last submodel matched in the path.
         /// </summary>
-        public (List<VariableXHandle>, bool) FindVariablesForEquation(string variableName, List<int> preParsedPos)
+        public (List<VariableXHandle> Variables, bool IsSubmodelIterator) FindVariablesForEquation(string variableName, List<int> preParsedPos)
         {
             List<VariableXHandle> res = new List<VariableXHandle>();
             ModelKernel m = this;
@@ -938,6 +936,30 @@ namespace NewCode
                 return Conditions[idx];
             }
             return null;
+        }
+
+        /// <summary>
+        /// Instantiates the variables of the library model type: for each name, the first of its
+        /// declarations whose condition holds (one without a condition always does).
+        /// </summary>
+        public void InstantiateVariablesFromType(Simulation sim)
+        {
+            TotalVariableCount = 0;
+            Variables = new RArray<Variable>(0);
+            if (SourceModelType == null)
+            {
+                return;
+            }
+
+            var declarations = ((LmModelBase)SourceModelType).VariableDictionary.GetListEnumerator();
+            while (declarations.MoveNext())
+            {
+                var varType = declarations.Current.FirstOrDefault(v => EvaluationCondition(v.ConditionName, sim));
+                if (varType != null)
+                {
+                    AddVariableToArray(varType, ref Variables, VariableCount, sim);
+                }
+            }
         }
 
         public void AddVariable(Simulation sim, IVariable varType)

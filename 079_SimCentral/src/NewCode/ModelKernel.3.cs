@@ -1,22 +1,14 @@
 using Ixvoto.RuleEngine;
-using Ixvoto.Utilities.Collections;
 using MoreLinq;
 using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Properties;
-using SimCentral.Server.LibraryManagement.Engineering.Repositories;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.RuleEngine;
-using SimCentral.Server.SimulationBuilding.ExpressionFunction;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.RuleEngine;
-using SimCentral.Server.SimulationBuilding.ModelException;
-using SimCentral.Server.SimulationBuilding.Properties;
 using SimCentral.Server.SimulationBuilding.Repository;
 using System;
 using System.Collections.Generic;
@@ -25,6 +17,8 @@ using System.Linq;
 using System.Xml.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using NewCode;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace NewCode {
     public partial class ModelKernel : IIntModelBase
@@ -65,8 +59,8 @@ namespace NewCode {
             {
                 // The capacity is sized for every library external, although only those whose
                 // condition evaluates true are added.
-                ExternalInstances = new List<IExternal>(SourceModelType.ExternalDllInterfaceDictionary.Count);
-                foreach (ExternalDllInterface ed in SourceModelType.ExternalDllInterfaceDictionary)
+                ExternalInstances = new List<IExternal>(((LmModelBase)SourceModelType).ExternalDllInterfaceDictionary.Count);
+                foreach (ExternalDllInterface ed in ((LmModelBase)SourceModelType).ExternalDllInterfaceDictionary)
                 {
                     // An external whose condition is false for this simulation is skipped entirely
                     // rather than created and disabled.
@@ -125,7 +119,7 @@ namespace NewCode {
                     // Values are kept only when asked for, when the submodel has an element, and
                     // when more than one library template shares this submodel's original last
                     // name, so that a replacement submodel can take them over.
-                    if (retainedVariableParameterValue && subModel.Arr.Element != null && SourceModelType.ModelTemplateDictionary.Where(e => e.OriginalSubmodelLastName == subModel.Name).Count() > 1)
+                    if (retainedVariableParameterValue && subModel.Arr.Element != null && ((LmModelBase)SourceModelType).ModelTemplateDictionary.Where(e => e.OriginalSubmodelLastName == subModel.Name).Count() > 1)
                     {
                         Dictionary<string, (object, bool)> replaceableModelvalue = new Dictionary<string, (object, bool)>();
                         ModelKernel mk = subModel.Arr.Element[0];
@@ -331,7 +325,7 @@ namespace NewCode {
                     // The result of the lookup is not checked, so a connector that is not found is
                     // passed on as null.
                     sim.PrimaryKeyDictionary.TryGetValueFromHandle(connectorId, out ISimObject connector);
-                    TrackConnector(sim, port, connector);
+                    TrackConnectorForPort(sim, port, connector);
                 }
             }
         }
@@ -396,9 +390,9 @@ namespace NewCode {
             }
             else
             {
-                for (int i = 0; i < SourceModelType.ModelTemplateDictionary.Count; i++)
+                for (int i = 0; i < ((LmModelBase)SourceModelType).ModelTemplateDictionary.Count; i++)
                 {
-                    IModelType submodelType = (IModelType)SourceModelType.ModelTemplateDictionary[i];
+                    IModelType submodelType = (IModelType)((LmModelBase)SourceModelType).ModelTemplateDictionary[i];
 
                     // Templates whose condition is false are not instantiated and do not count
                     // toward SubmodelCount.
@@ -490,11 +484,11 @@ namespace NewCode {
             }
             else
             {
-                Ports = new List<Port>(SourceModelType.PortTemplateDictionary.Count);
+                Ports = new List<Port>(((LmModelBase)SourceModelType).PortTemplateDictionary.Count);
 
-                for (int i = 0; i < SourceModelType.PortTemplateDictionary.Count; i++)
+                for (int i = 0; i < ((LmModelBase)SourceModelType).PortTemplateDictionary.Count; i++)
                 {
-                    IPortType portType = (IPortType)SourceModelType.PortTemplateDictionary[i];
+                    IPortType portType = (IPortType)((LmModelBase)SourceModelType).PortTemplateDictionary[i];
 
                     // Ports whose condition is false are left out and not counted.
                     if (EvaluationCondition(portType.ConditionName, sim))

@@ -9,42 +9,21 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Connections;
-using SimCentral.Server.LibraryManagement.Engineering.Dimensions;
-using SimCentral.Server.LibraryManagement.Engineering.FluidPackages;
-using SimCentral.Server.LibraryManagement.Engineering.ModelTypes;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
-using SimCentral.Server.LibraryManagement.Engineering.Types;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.LibraryManagement.Utility;
-using SimCentral.Server.Solver.Engineering.Equations;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-using SimCentral.Server.SimulationBuilding.Engineering.Container;
-using SimCentral.Server.SimulationBuilding.Engineering.Container.ModelSupport;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.ParameterValue;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Types;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Simulations;
-using SimCentral.Server.SimulationBuilding.SimIntegration;
-using SimCentral.Server.SimulationBuilding.Utilities;
-using SimCentral.Server.LibraryManagement.Engineering.Parameters.Metadata;
-using SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
-using SimCentral.Server.SimulationBuilding.Models.ModelCodegen.CodegenSupport;
-using SimCentral.Server.LibraryManagement.Engineering.Parser.NodeClass;
+using static SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport;
 using Ixvoto.Utilities.DependencyContainer;
-using SimCentral.Server.LibraryManagement.Engineering.Logger;
-using SimCentral.Server.LibraryManagement.Engineering.Circuits;
-using SimCentral.Server.SimulationBuilding.Models.Math;
-using SimCentral.Server.SimulationBuilding.Utilities.Validation;
-using SimCentral.Server.SimulationBuilding.Engineering.Graphics;
 using NewCode.Parameters;
 
 
@@ -195,16 +174,6 @@ namespace NewCode
                 model.GetRollupOfCustomMessages(ref custErrorStringBuilder, ref custWarningStringBuilder);
             }
         }
-        /// <summary>
-        ///  The model out of range bade service representing this model.
-        /// </summary>
-        public IOutOfRangeBadgeSvc OutOfRangeBadgeSvc { get; }
-
-        /// <summary>
-        ///  The input required bade service representing this model.
-        /// </summary>
-        public IInputRequiredBadgeSvc InputRequiredBadgeSvc { get; }
-
         public string GetModelNotSolvedToolTip(string errorLevel, ISimulationInternal simulation)
         {
             // The container being an IFlowsheet decides whether the search below is limited to

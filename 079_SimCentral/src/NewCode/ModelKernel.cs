@@ -1,8 +1,5 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Newtonsoft.Json.Linq;
-using NoOpCode;
-using NoOpCode.Properties;
-using SimCentral.Server.Engineering.IGraphicalApp;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
@@ -17,12 +14,8 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
-using IExternalEquation = SimCentral.Server.ExternalEquation.Interfaces.IExternalEquation;
-using OutputVariable = SimCentral.Server.SimulationBuilding.Engineering.Variables.OutputVariable;
-using NoOpCode.EasyProfiler;
 using System.Text.RegularExpressions;
 using Ixvoto.Utilities;
-using Repository.Shared;
 
 namespace NewCode
 {
@@ -972,9 +965,9 @@ namespace NewCode
                     // The ref binds to the array slot itself, so the assemble calls below work on
                     // the stored struct rather than a copy.
                     ref Variable variable = ref Variables.A[ix];
-                    // Only variables whose unit of measure has UseTheValue set are written. If
+                    // Only variables whose unit of measure was set by the user are written. If
                     // none qualify, an empty Variables element is still added to the parent.
-                    if (variable.UnitsOfMeasure.UseTheValue)
+                    if (variable.IsUomSetByUser)
                     {
                         XElement vElement = new XElement(ns + variable.ItemTypeString);
 

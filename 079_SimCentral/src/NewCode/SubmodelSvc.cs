@@ -11,6 +11,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace NewCode
 {
@@ -77,7 +78,7 @@ namespace NewCode
       if (indexOfDot == -1)
       {
         var arraySize = 0;
-        if (dimension.IsInteger(ref arraySize))
+        if (Common.IsInteger(dimension, ref arraySize))
         {
           d.Arr.IndexType = ArrayIndexType.Integer;
           d.Resize(s, m, arraySize);
@@ -104,7 +105,7 @@ namespace NewCode
       else  // Another type of array.
       {
         string pName;
-        var type = dimension.ParseArrayIndexType(out pName);
+        var type = FluidComponentsHelper.ParseArrayIndexType(dimension, out pName);
         if (type != ArrayIndexType.None)  // Array dimension setup by model parameter names (.Components, .Phases...etc).
         {
           // Indexing [0] throws when no parameter carries this name; a parameter that is not a
@@ -154,7 +155,7 @@ namespace NewCode
     /// are skipped, so the expression sees fewer entries than paramNames holds.
     /// </summary>
     public static ParameterDictionary BuildParameterDictionaryForDimExpression(ModelKernel m, ISimulation s,
-      List<string> paramNames, bool setupReference)
+      List<string> paramNames, bool setupReference = false)
     {
       var parameterDictionary = new ParameterDictionary(paramNames.Count);
       foreach (var paramName in paramNames)
@@ -215,7 +216,7 @@ namespace NewCode
         // We need to rename if we're using a replaceable type.
         if (modelType.Name[0] == '_')
         {
-          modelType.Name = modelKernel.GetUniqueName(modelReference);
+          modelType.Name = modelKernel.GetUniqueName(modelReference, null);
         }
         submodel.SetType(modelKernel, sim, modelReference, submodel.Type.Dimension, graphicalProperties);
 
@@ -255,7 +256,7 @@ namespace NewCode
     {
 
       submodel.SetModelTypeSource(sim, srcModelType);
-      submodel.GraphicalContainer = string.IsNullOrEmpty (graphicalProperties?.Name) ? new GraphicalContainer (submodel, srcModelType, graphicalProperties) : new GraphicalContainer (submodel, srcModelType, graphicalProperties.Name, graphicalProperties);
+      submodel.GraphicalContainer = string.IsNullOrEmpty (graphicalProperties?.Name) ? new GraphicalContainer (submodel, srcModelType as SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer, graphicalProperties) : new GraphicalContainer (submodel, srcModelType as SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer, graphicalProperties.Name, graphicalProperties);
       submodel.ModelTypeDeleted = false;
       SetupArrayInfo(submodel, dimension, modelKernel, sim);
     }

@@ -12,7 +12,6 @@ namespace SimCentral.Server.SimulationBuilding
     using Ixvoto.Math;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Errors;
-    using Ixvoto.Utilities.StandardExtensionMethods;
     using Ixvoto.Utilities.Utilities;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;
@@ -23,6 +22,7 @@ namespace SimCentral.Server.SimulationBuilding
     using SolutionEngine;
 
     using Logging = Ixvoto.Utilities.Logging;
+    using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
     using ModelVariable = global::NewCode.Variable;
 
     /// <summary>
@@ -1086,7 +1086,7 @@ namespace SimCentral.Server.SimulationBuilding
                 }
             }
 
-            ((Solver.Interfaces.IClosedFormSolvableEquationSet)external.ExternalEquationSetContainer)?.ResetKnownAndFixedVarIndexes();
+            ((IClosedFormSolvableEquationSet)external.ExternalEquationSetContainer)?.ResetKnownAndFixedVarIndexes();
 
             return true;
         }

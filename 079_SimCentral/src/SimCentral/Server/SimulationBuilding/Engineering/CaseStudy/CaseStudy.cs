@@ -3,18 +3,14 @@ using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
 using NewCode;
 using Newtonsoft.Json;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Contracts;
 using SimCentral.Server.Shared.Plot2D;
 using SimCentral.Server.SimulationBuilding.Engineering.Collections;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Engineering.HistorianProvider;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Solver;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SolutionEngine;
@@ -32,6 +28,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
+using JetBrains.Annotations;
+using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 {
@@ -374,7 +372,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             {
                 // The rename result is discarded. Every entry is still marked changed, even if it
                 // does not refer to the renamed model.
-                _ = variableParam.Rename(oldName, newName, false);
+                variableParam.Rename(oldName, newName, false);
                 ++variableParam.Revision;
                 IsConfigurationChanged = true;
             }
@@ -1012,6 +1010,31 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             }
 
             return string.Empty;
+        }
+
+        public void ChildInputOutOfRangeErrorChanged(bool hasError)
+        {
+            errorState.ChildInputOutOfRangeErrorChanged(hasError);
+        }
+
+        public void ChildCorrOutOfRangeErrorChanged(bool hasError)
+        {
+            errorState.ChildCorrOutOfRangeErrorChanged(hasError);
+        }
+
+        public void ChildSpecificationErrorChanged(bool hasError)
+        {
+            errorState.ChildSpecificationErrorChanged(hasError);
+        }
+
+        public void ChildInputErrorChanged(bool hasError)
+        {
+            errorState.ChildInputErrorChanged(hasError);
+        }
+
+        public void ChildSolverErrorChanged(bool hasError)
+        {
+            errorState.ChildSolverErrorChanged(hasError);
         }
     }
 }

@@ -6,11 +6,12 @@ using Ixvoto.Utilities.Errors;
 using NewCode;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.ThermoPackages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.Solver.Interfaces;
 using SimSci.SimCentral.Interfaces;
+using Simulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 {

@@ -7,8 +7,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
     using System.IO;
     using System.Linq;
 
-    using CsvHelper;
 
+    using global::CsvHelper;
     using global::Ixvoto.Utilities;
     using global::Ixvoto.Utilities.DependencyContainer;
     using global::Ixvoto.Utilities.Env;

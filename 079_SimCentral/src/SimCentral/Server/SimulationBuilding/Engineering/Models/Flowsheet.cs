@@ -10,39 +10,29 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using Ixvoto.Math.ParseTreeVisitors;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Constants;
+using static Ixvoto.Utilities.Constants;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
 using Ixvoto.Utilities.Saving;
-using Ixvoto.Utilities.Saving.Persistent;
 using Ixvoto.Utilities.Tasks;
 using Ixvoto.Utilities.Utilities;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using JetBrains.Annotations;
 using MoreLinq.Extensions;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
-using SimCentral.Server.LibraryManagement.Engineering.Identifiers;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
-using SimCentral.Server.Repository.Interfaces.Persisters;
-using SimCentral.Server.Repository.Interfaces.SelectionDefinitions;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Engineering.ScenariosManagement;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Dynamics;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Dynamics.Engine;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder.ArrayExpander;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder.FluidMinimization.Virtualization;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder.FluidMinimization.Virtualization.Diagnostic;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow;
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams;
 using SimCentral.Server.SimulationBuilding.Engineering.Tables;
@@ -54,6 +44,8 @@ using SimSci.SimCentral.Interfaces;
 using SolutionEngine.Solvers;
 using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 using IVariableData = SimCentral.Server.SimulationBuilding.Interfaces.IVariableData;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {
@@ -63,7 +55,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     /// </summary>
     [DebuggerDisplay("{Name} Flowsheet")]
     [Obsolete("Flowsheet has been replaced by NewCode.Flowsheet")]
-    public class Flowsheet : ModelBase, IInternalFlowsheet
+    public class Flowsheet : ModelBase, IInternalFlowsheet, ISolverSettings
     {
         /// <summary>
         /// This member namespace is used while deserializing
@@ -1879,7 +1871,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="missing">The missing.</param>
         /// <param name="solnEquation">The soln equation.</param>
-        public override string GetEquationParserErrorMessage(HashSet<string> missing, Solver.Interfaces.ISolnEquation solnEquation)
+        public override string GetEquationParserErrorMessage(HashSet<string> missing, SimCentral.Server.Solver.Interfaces.ISolnEquation solnEquation)
         {
             if (solnEquation.DerNamesInEquation != null && solnEquation.DerNamesInEquation.Count > 0)
             {
@@ -1956,14 +1948,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             return result;
         }
 
-        private FlattenedModel MakeIncrementalFlattenedModel(Solver.Interfaces.IAnalyzable parentFlattenedModel)
+        private FlattenedModel MakeIncrementalFlattenedModel(SimCentral.Server.Solver.Interfaces.IAnalyzable parentFlattenedModel)
         {
             // The incremental model numbers its equations and variables after the parent's current
             // counts, so the two ranges do not overlap.
             var incrementalFlattenedModel = new FlattenedModel(parentFlattenedModel.Logger,
                 (ISimulation) Owner, true)
             {
-                StartingEquationNumberIncremental = ((Solver.Interfaces.IModelNameTable)parentFlattenedModel).GetEquationCount(),
+                StartingEquationNumberIncremental = ((global::SimCentral.Server.Solver.Interfaces.IModelNameTable)parentFlattenedModel).GetEquationCount(),
                 StartingVariableNumberIncremental = parentFlattenedModel.VariableCount
             };
 
@@ -2012,7 +2004,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     : AnalyzeAndSolveStatus.Failed;
             s.SimulationDynamic.AddPointsFromModel(i);
 
-            Task<Saved> savePropsTask = s.Save(autoSave: false);
+            Task<Saved> savePropsTask = s.Save(false);
 
             swTotalTime.Stop();
             LogUtilities.WriteLine(StringUtilities.FormatWith("Total Time in AnalyzeAndSolveResult: {0} ms", swTotalTime.ElapsedMilliseconds));
@@ -2984,7 +2976,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             }
             var analyzeAndSolveStatus =
                 SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(simulation, request, false);
-            Task<Saved> savePropsTask = simulation.Save(autoSave: true);
+            Task<Saved> savePropsTask = simulation.Save(true);
             return new AnalyzeAndSolveResult
             {
                 AnalyzeAndSolveStatus = analyzeAndSolveStatus,
@@ -3158,7 +3150,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="flattenName"></param>
         /// <returns></returns>
-        public (IVariableData, string elementName, string error) FindVariableData(string flattenName)
+        public (IVariableData variableInstance, string variableDataName, string remainderName) FindVariableData(string flattenName)
         {
             var (baseVariableName, elementName) = GetBaseAndElementName(flattenName);
             ISimObject model = this;
@@ -3410,7 +3402,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             {
                 portConnector = connector;
                 connectorName = connector.Name;
-                return AnalyzeAndSolveResult.CompletedTask.With(GetSimulation().Save(autoSave: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(GetSimulation().Save(false));
             }
 
             portConnector = connector;
@@ -3447,7 +3439,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 sim.AnalyzeAndSolve(new WorkInProgress(), activeSufficiencyMode, connector)
                     ? AnalyzeAndSolveStatus.Success
                     : AnalyzeAndSolveStatus.Failed;
-            Task<Saved> savePropsTask = sim.Save(autoSave: false);
+            Task<Saved> savePropsTask = sim.Save(false);
             // This flag is reset after every port-connection solve.
             sim.NoConnectionModelTemplateValidation = false;
 
@@ -4495,7 +4487,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             throw new NotImplementedException();
         }
-        public (bool setData, bool requiresStateUpdate) SetVariableValue(string[] varNames, double[] varValues, string[] unitNames = null)
+        public (bool foundAtLeastOneVariableWritable, bool wasAbleToSetValue) SetVariableValue(string[] varNames, double[] varValues, string[] unitNames = null)
         {
             throw new NotImplementedException();
         }
@@ -4505,7 +4497,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             throw new NotImplementedException();
         }
 
-        public (IPortConnector, IPortConnector) GetSISOConnectorsToBeHandled(ISimObject model, string gName)
+        public (IPortConnector inConnector, IPortConnector outConnector) GetSISOConnectorsToBeHandled(ISimObject model, string gName)
         {
             throw new NotImplementedException();
         }
@@ -4533,6 +4525,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         public void RestorePortStartEndPointAfterReconnect(IPortConnector connectorRetained, IPortConnector connectorDeleted, bool isTheDownStreamRetained)
         {
             throw new NotImplementedException();
+        }
+
+        public IShape AddShape(ShapeType shapeType, GraphicalProperties position)
+        {
+            throw new NotImplementedException("This class is not supposed to be used in New perf code base");
         }
     }
 }

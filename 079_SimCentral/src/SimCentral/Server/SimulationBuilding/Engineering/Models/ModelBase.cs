@@ -3,13 +3,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Ixvoto.RuleEngine;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
-    using Ixvoto.Utilities.Extensions;
     using MoreLinq;
     using SimCentral.Server.HistorianProvider.Interfaces;
     using SimCentral.Server.LibraryManagement.Engineering.Curves;
     using SimCentral.Server.LibraryManagement.Engineering.Fluids;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
-    using SimCentral.Server.LibraryManagement.Exceptions;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Repository.Interfaces;
     using SimCentral.Server.Shared;
@@ -28,6 +26,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
+    using IModelType = SimCentral.Server.SimulationBuilding.Interfaces.IModelType;
+    using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+    using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
 
     /// <summary>
     /// The model which holds instance of other different item....Parameters, variables, Submodels etc
@@ -298,7 +299,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             this.CanvasBackgroundColor = source.CanvasBackgroundColor;
             // Port line styling and connection count are copied only when both this model and the
             // source are ports. Otherwise the defaults stay: empty strings and zero.
-            if (this.IsPort(this.implementation) && source.IsPort())
+            if (IsPort(this.implementation) && source.IsPort())
             {
                 this.portLineColor = source.PortLineColor;
                 this.portLineStyle = source.PortLineStyle;
@@ -356,7 +357,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
         private void SetPortValues(ModelBase source)
         {
-            if (this.IsPort(this.implementation) && source.IsPort())
+            if (IsPort(this.implementation) && source.IsPort())
             {
                 this.portLineColor = source.PortLineColor;
                 this.portLineStyle = source.PortLineStyle;
@@ -403,7 +404,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// <param name="owner">ModelInstance</param>
         /// <param name="name">Name of the model</param>
         /// <param name="implemenation">Value can't be Undefined</param>
-        protected ModelBase(ModelBase owner, string name, ModelImplementationType implementationType)
+        protected ModelBase(ISimObject owner, string name, ModelImplementationType implementationType)
             : base(owner, name, SimObject.ItemTypes.Model)
         {
             this.modelDataExtension = new DataExtension();

@@ -10,7 +10,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Equations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.LibraryManagement.Engineering.Graphical;
-    using SimCentral.Server.LibraryManagement.Engineering.GraphicalObjects;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using LibraryManagement.Engineering.Equations;
     using LibraryManagement.Engineering.Fluids;
@@ -22,7 +21,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Simulations;
-    using Solver.Interfaces;
+    using SimCentral.Server.Solver.Interfaces;
     #endregion
 
     /// <summary>

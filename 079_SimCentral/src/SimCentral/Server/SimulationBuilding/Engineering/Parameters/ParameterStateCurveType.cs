@@ -1,17 +1,16 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 {
 	using System;
+	using SimCentral.Server.SimulationBuilding.Engineering.Model;
 	using System.Linq;
 	using SimCentral.Server.Shared;
 	using SimCentral.Server.SimulationBuilding.Interfaces;
 	using Ixvoto.Utilities;
 	using System.Xml.Linq;
 	using SimCentral.Server.LibraryManagement.Interfaces;
-	using ILibraryManagementConditionExpression = SimCentral.Server.Shared.IConditionExpression;
 	using SimCentral.Server.LibraryManagement.Shared;
 	using Entities = SimCentral.Server.LibraryManagement.Engineering.Parameters;
 	using ILibraryManagementParameterState = SimCentral.Server.LibraryManagement.Interfaces.ILmParameterState;
-	using SimCentral.Server.LibraryManagement.Interfaces.Objects;
 	using SimCentral.Server.Solver.Interfaces;
 
 	/// <summary>
@@ -583,5 +582,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 		public int GetIntValue() { throw new ArgumentException("Parameter must be a integer"); }
 
 		#endregion
+
+	    // Only equality is defined for these values; ordering and boolean tests are not (as for the library's parameter states).
+	    public bool TestGreaterThan(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestGreaterThanOrEqual(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestLessThan(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestLessThanOrEqual(string expression, string obj) => throw new NotSupportedException();
+
+	    public bool TestBoolean(string expression) => throw new NotSupportedException();
 	}
 }

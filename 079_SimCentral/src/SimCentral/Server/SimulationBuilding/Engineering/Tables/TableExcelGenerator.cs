@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using ITable = SimCentral.Server.SimulationBuilding.Interfaces.ITable;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
 {
@@ -97,13 +98,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
     /// xSSFBlue color.
     /// </summary>
 
-    private static readonly XSSFColor xSSFBlueColor = new XSSFColor(new byte[] { 0, 0, 255 }, null);
+    private static readonly XSSFColor xSSFBlueColor = new XSSFColor(new byte[] { 0, 0, 255 });
 
     /// <summary>
     /// Header foreground color.
     /// </summary>
 
-    private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 }, null);
+    private static readonly XSSFColor xSSFHeaderForegroundColor = new XSSFColor(new byte[] { 15, 118, 199 });
 
     #endregion Private readonly members
 

@@ -7,12 +7,9 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Shared.Plot2D;
-using SimCentral.Server.SimCalculator.Operations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.ParameterSets;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using static SimCentral.Server.LibraryManagement.Engineering.Models.VariableTypeNames;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
@@ -45,7 +42,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <summary>
         /// Maps each component to its fraction and a read-only flag.
         /// </summary>
-        IReadOnlyDictionary<string, (double fraction, bool readOnly)> FluidComponentDictionary { get; }
+        IReadOnlyDictionary<string, (double Value, bool FixedValue)> FluidComponentDictionary { get; }
         [JsonProperty]
         Basis CompositionBasis { get; set; }
         /// <summary>

@@ -1,14 +1,11 @@
 using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Dto;
 using SimCentral.Server.Shared.Plot2D;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.FluidProperties;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.TernaryDiagrams;
-using SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.TernaryDiagrams.CanvasRendering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimSci.SimCentral.Interfaces;
 using SolutionEngine;
@@ -19,7 +16,8 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Linq;
-using static SolutionEngine.SolutionEngine;
+using SolutionEngine.SolutionEngine;
+using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
@@ -392,7 +390,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                                     {
                                         Color = "#DC7300",
                                         Name = "Binary Azeotrope",
-                                        Marker = MarkerType.LargeFill
+                                        Marker = MarkerType.LargeFill.ToString()
                                     };
 
                                     if (curveResult.PropertyItems[0].Attributes.ContainsKey("SinglePoint.Ternary Azeotrope"))
@@ -401,7 +399,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                                         {
                                             Color = "#32B4CD",
                                             Name = "Ternary Azeotrope",
-                                            Marker = MarkerType.LargeFill
+                                            Marker = MarkerType.LargeFill.ToString()
                                         };
                                     }
                                 }
@@ -434,7 +432,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                                     {
                                         Color = "#1A76D9",
                                         Name = string.Format(CultureInfo.InvariantCulture, "{0}\nT: {1} {2}, P: {3} {4}", "Tie Line", Math.Round(xValue, 3), TemperatureUom, Math.Round(yValue, 3), PressureUom),
-                                        Marker = MarkerType.SmallFill
+                                        Marker = MarkerType.SmallFill.ToString()
                                     };
                                 }
 

@@ -193,6 +193,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             ReferenceHelper.CacheReferenceObjectId(sim, varParamName, this, true);
         }
 
+        public void ClearCachedReferenceObjectId()
+        {
+            ReferencedObjectId = 0;
+        }
+
         /// <summary>
         /// Profile Item's CachedReferenceName (varParamName) is in format "reactor[0].Ca"
         /// where "reactor[0]" is element 0 of a submodel
@@ -449,6 +454,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// A copy refers to the same variable under the new profile item.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            return new ProfileVariableItem((IProfileItem)parent, this.CachedReferenceName);
         }
     }
 }

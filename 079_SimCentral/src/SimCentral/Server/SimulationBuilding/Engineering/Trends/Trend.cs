@@ -7,16 +7,16 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using NewCode;
-using SimCentral.DataSource;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Reports;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
 {
@@ -53,7 +53,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             TimeInterval = 30;
 
             if (TopObject is ISimulation sim)
-                ExcelTimeInterval = sim.Dt.InstanceValue;
+                ExcelTimeInterval = System.Convert.ToDouble(sim.Dt.InstanceValue, System.Globalization.CultureInfo.InvariantCulture);
         }
 
          /// <summary>

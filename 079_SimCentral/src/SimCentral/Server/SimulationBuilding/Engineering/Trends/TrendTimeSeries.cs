@@ -13,7 +13,6 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Shared;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
     /// <summary>
@@ -253,5 +252,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
             ReferenceHelper.CacheReferenceObjectId(sim, varParamName, this, true);
         }
         #endregion
+
+        public void ClearCachedReferenceObjectId()
+        {
+            ReferencedObjectId = 0;
+        }
     }
 }

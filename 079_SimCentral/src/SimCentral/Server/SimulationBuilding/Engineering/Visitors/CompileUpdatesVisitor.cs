@@ -1,31 +1,24 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SharedItems;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixvoto.Infrastructure;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Base;
 using SimCentral.Server.SimulationBuilding.Engineering.Collections;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
-using SimCentral.Server.SimulationBuilding.Engineering.Extensions;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Engineering.Databinding.Resetting;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-using SimCentral.Server.SimulationBuilding.Engineering.Bookmarks;
-using SimCentral.Server.SimulationBuilding.Engineering.Constraints;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.Databinding.Resetting;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using LmEquation = SimCentral.Server.LibraryManagement.Engineering.Equations.LmEquation;
 using EquationTemplate = SimCentral.Server.LibraryManagement.Engineering.Equations.EquationTemplate;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Constraints;
+using ModelUpdateMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelUpdateMethods;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
@@ -558,7 +551,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                 connector = null;
                 return false;
             }
-            MainFlowsheet mainFlowsheet = simulation.MainFlowsheet;
+            var mainFlowsheet = simulation.MainFlowsheet;
 
             connector = ((ISimObject)mainFlowsheet).GetChildByName(childName) as PortConnector;
             // A connector found by name but without a From port is treated as not found, so

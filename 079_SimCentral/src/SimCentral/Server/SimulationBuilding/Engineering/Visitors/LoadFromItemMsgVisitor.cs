@@ -16,11 +16,17 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Optimization;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Streams;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
+using VariableUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.VariableUnitOfWorkProcessor;
+using SimObjectUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.SimObjectUnitOfWorkProcessor;
+using ParameterUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ParameterUnitOfWorkProcessor;
+using ModelLoadFromMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelLoadFromMethods;
+using ExternalUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ExternalUnitOfWorkProcessor;
+using EquationUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.EquationUnitOfWorkProcessor;
+using ConnectionUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ConnectionUnitOfWorkProcessor;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 {
@@ -241,7 +247,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
             if (Enum.TryParse(strMode, true, out SimulationMode newMode))
             {
                 simulation.CurrentSimulationMode = newMode;
-                simulation.MainFlowsheet.UpdateMode(newMode);
+                simulation.MainFlowsheet.UpdateMode(newMode, null);
                 this.updateCount++;
                 // The mode is recorded in upper case with the invariant culture, which keeps
                 // undo/redo entries stable across locales.
@@ -502,7 +508,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                         case "GD":
                             // A graphical object missing for that name is created, so the first
                             // value sent for a new name creates the object.
-                            IGraphicalObject go = trendReference.GetGraphicalObject(keyMagic2) ?? trendReference.AddGraphicalObject(keyMagic2);
+                            ICanvasGraphicalObject go = trendReference.GetGraphicalObject(keyMagic2) ?? trendReference.AddGraphicalObject(keyMagic2);
                             go.SetDValue(keyMagic3, value);
                             break;
                     }
@@ -526,7 +532,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                     switch (keyMagic1)
                     {
                         case "GD":
-                            IGraphicalObject go = trend.GetGraphicalObject(keyMagic2) ?? trend.AddGraphicalObject(keyMagic2);
+                            ICanvasGraphicalObject go = trend.GetGraphicalObject(keyMagic2) ?? trend.AddGraphicalObject(keyMagic2);
                             go.SetDValue(keyMagic3, value);
                             break;
                     }

@@ -21,6 +21,8 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
+using JetBrains.Annotations;
+using SubmodelsXmlInfo = SimCentral.Server.SimulationBuilding.Engineering.Models.SubmodelsXmlInfo;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors {
     /// <summary>
@@ -931,7 +933,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors {
                     mb = model1.AddModel(null, newCreatedModelType, xmlImplementation);
                     mb.SubmodelName = submodel.SubName;
                 } else {
-                    mb = Models.ModelFactory.CreateModel(model1.Owner, identifyName, model1.Implementation);
+                    mb = Models.ModelFactory.CreateModel(model1.Owner, identifyName, model1.Implementation, null);
                     mb.SubmodelName = submodel.SubName;
                     model1.AddSimObject(mb);
                 }

@@ -17,6 +17,7 @@ using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Logging.Measure;
 using ServiceProvider = Ixvoto.Utilities.DependencyContainer.ServiceProvider;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow
 {
@@ -388,7 +389,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
                 : ((solnSimulation.Analyzable == null) ? new FlattenedModel(simulation.GetSolutionLogger(),simulation, false) : ((FlattenedModel)solnSimulation.Analyzable).ReUse());
         }
         [ExcludeFromCodeCoverage]
-        public static void ReportSimulationStats(ISimulation sim, FlattenedModel flattenedModel)
+        public static void ReportSimulationStats(ISimulation sim, FlattenedModel flattenedModel = null)
         {
             if (!ServiceProvider.GetService<IExperimentalFeatures>(ServiceProvider.Instance).IsExperimentalFeatureOn("ReportSimulationStats"))
                 return;
