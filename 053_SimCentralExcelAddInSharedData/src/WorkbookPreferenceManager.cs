@@ -53,6 +53,10 @@ namespace SimCentral.ExcelAddIn.SharedData
 
         void RemoveWorkbook(string name);
 
+        void OnSimulationChanged(string workbookName);
+
+        event EventHandler<DefaultSimulationChangedEventArgs> SimulationChanged;
+
         event EventHandler<UniqueIdentifierChangedEventArgs> UomSlateUniqueIdentifierChanged;
 
         event EventHandler<UniqueIdentifierChangedEventArgs> UniqueIdentifierChanged;

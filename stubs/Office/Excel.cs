@@ -70,6 +70,11 @@ namespace Microsoft.Office.Interop.Excel
 
         public XlMousePointer Cursor { get; set; }
 
+        /// <summary>
+        /// The handle of Excel's main window: none here.
+        /// </summary>
+        public int Hwnd => 0;
+
         public bool Interactive { get; set; }
 
         public object StatusBar { get; set; }
@@ -92,7 +97,7 @@ namespace Microsoft.Office.Interop.Excel
         public void Activate(Workbook workbook)
         {
             ActiveWorkbook = workbook;
-            WorkbookActivate?.Invoke(workbook);
+            Raise(WorkbookActivate, handler => handler(workbook));
         }
 
         /// <summary>
@@ -101,8 +106,27 @@ namespace Microsoft.Office.Interop.Excel
         public bool RightClick(Range target)
         {
             var cancel = false;
-            SheetBeforeRightClick?.Invoke(target.Worksheet, target, ref cancel);
+            Raise(SheetBeforeRightClick, handler => handler(target.Worksheet, target, ref cancel));
             return cancel;
+        }
+
+        /// <summary>
+        /// Calls each handler of the event; as Excel does with its add-ins' handlers, one that
+        /// fails does not stop Excel or the other handlers (its failure is traced).
+        /// </summary>
+        private static void Raise<T>(T handlers, Action<T> call) where T : Delegate
+        {
+            foreach (T handler in handlers?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception exception)
+                {
+                    System.Diagnostics.Trace.TraceWarning("An add-in's {0} handler failed: {1}", typeof(T).Name, exception);
+                }
+            }
         }
 
         /// <summary>

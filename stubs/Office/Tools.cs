@@ -2,7 +2,7 @@
 // Microsoft.Office.Tools.Excel): the factory that the add-in's generated Globals class hands out
 // (Globals.Factory, with the ribbon factory) and the base of its ThisAddIn class, which the host
 // starts and shuts down. The host's part is Start and Stop, which raise the add-in's Startup
-// and Shutdown events.
+// and Shutdown events; the ribbons the add-in makes (CreateRibbonObjects) are made at Start.
 using System;
 using Microsoft.Office.Tools.Ribbon;
 
@@ -42,10 +42,21 @@ namespace Microsoft.Office.Tools
         public event EventHandler Shutdown;
 
         /// <summary>
-        /// Excel has loaded the add-in.
+        /// The ribbons the add-in made when it was loaded, for the host to load and click.
+        /// </summary>
+        public Microsoft.Office.Tools.Ribbon.RibbonBase[] Ribbons { get; private set; } = new Microsoft.Office.Tools.Ribbon.RibbonBase[0];
+
+        /// <summary>
+        /// The add-in's ribbons, made once when Excel loads the add-in.
+        /// </summary>
+        protected virtual Microsoft.Office.Tools.Ribbon.RibbonBase[] CreateRibbonObjects() => new Microsoft.Office.Tools.Ribbon.RibbonBase[0];
+
+        /// <summary>
+        /// Excel has loaded the add-in: it makes the add-in's ribbons, then raises Startup.
         /// </summary>
         public void Start()
         {
+            Ribbons = CreateRibbonObjects();
             Startup?.Invoke(this, EventArgs.Empty);
         }
 

@@ -17,7 +17,7 @@ using Microsoft.Office.Tools.Ribbon;
 using SimCentral.ExcelAddIn.ExtensionMethods;
 using SimCentral.ExcelAddIn.Helpers;
 using SimCentral.ExcelAddIn.Presenter;
-using SimCentral.ExcelAddIn.Presenter.ScenarioPresenters;
+
 using SimCentral.ExcelAddIn.Properties;
 using SimCentral.ExcelAddIn.Resources;
 using SimCentral.ExcelAddIn.ServiceProxy;

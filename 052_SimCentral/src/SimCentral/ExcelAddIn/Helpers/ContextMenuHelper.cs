@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Ixvoto.Utilities.Logging;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
-using SimCentral.ExcelAddIn.ConvertImage;
+using static SimCentral.ExcelAddIn.ConvertImage;
 
 namespace SimCentral.ExcelAddIn.Helpers
 {
@@ -12,7 +12,7 @@ namespace SimCentral.ExcelAddIn.Helpers
     /// Keeps a single "Variable Properties" button on Excel's "Cell" context menu, rebuilt each
     /// time a workbook is activated or the menu opens.
     /// </summary>
-    public class ContextMenuHelper
+    public partial class ContextMenuHelper
     {
         public readonly Lazy<ImageInfo> NextGenIco;
 

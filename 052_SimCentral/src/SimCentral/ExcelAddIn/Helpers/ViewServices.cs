@@ -19,7 +19,7 @@ using MessageBoxImage = System.Windows.MessageBoxImage;
 
 namespace SimCentral.ExcelAddIn.Helpers
 {
-    public class ViewServices : IViewServices
+    public partial class ViewServices : IViewServices
     {
         /// <summary>
         /// At most one connection error box every five minutes. lastReporting starts at its default
@@ -96,7 +96,7 @@ namespace SimCentral.ExcelAddIn.Helpers
 
         internal static string ConstructConnectionErrorMessage(Exception ex)
         {
-            return Resources.ModuleConnectionErrorMsg;
+            return Properties.Resources.ModuleConnectionErrorMsg;
         }
 
         /// <summary>
@@ -111,17 +111,17 @@ namespace SimCentral.ExcelAddIn.Helpers
             }
             catch (ServiceNotFoundException ex)
             {
-                LogUtilities.LogWarning(Resources.ConnectionErrorMessage + Environment.NewLine + ex);
+                LogUtilities.LogWarning(Properties.Resources.ConnectionErrorMessage + Environment.NewLine + ex);
 
                 if (NeedReporting())
-                    msgbox.Invoke(ConstructConnectionErrorMessage(ex), Resources.ConnectionErrorCaption);
+                    msgbox.Invoke(ConstructConnectionErrorMessage(ex), Properties.Resources.ConnectionErrorCaption);
             }
             catch (Exception ex)
             {
-                LogUtilities.LogWarning(Resources.ConnectionErrorMessage + Environment.NewLine + ex);
+                LogUtilities.LogWarning(Properties.Resources.ConnectionErrorMessage + Environment.NewLine + ex);
 
                 if (NeedReporting())
-                    msgbox.Invoke(ConstructConnectionErrorMessage(ex), Resources.ConnectionErrorCaption);
+                    msgbox.Invoke(ConstructConnectionErrorMessage(ex), Properties.Resources.ConnectionErrorCaption);
             }
         }
         public bool NeedReporting()

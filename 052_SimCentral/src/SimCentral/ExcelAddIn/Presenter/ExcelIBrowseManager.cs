@@ -9,7 +9,7 @@ namespace SimCentral.ExcelAddIn.Presenter
     using Ixvoto.Utilities.IBrowse;
     using Ixvoto.Utilities.Tasks;
 
-    using SimCentral.Client.IDataAndIBrowse.NuGet.Util;
+
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
@@ -50,7 +50,7 @@ namespace SimCentral.ExcelAddIn.Presenter
         {
             // The monitor comes back already browsed and filtered by GetIBrowseData; the entity
             // collection it also returns is not needed here.
-            var iBrowseData = this.GetIBrowseData(simulation, IBrowseMonitors.DataConfig);
+            var iBrowseData = this.GetIBrowseData(simulation, IBrowseMonitors.SimulationHierarchyInExcel);
             var viewModelMonitor = iBrowseData.Key;
             // This attaches the change handler and starts the monitor, so scenario updates reach
             // the simulation only after this call.

@@ -6,9 +6,9 @@ namespace SimCentral.ExcelAddIn.Presenter
     using System.ServiceModel;
     using System.Windows.Threading;
 
-    using ISimSessionService;
 
-    using Ixvoto.Utilities.ExtensionMethods;
+
+
     using Ixvoto.Utilities.Logging;
 
     using Microsoft.Office.Interop.Excel;

@@ -16,7 +16,7 @@ using SimCentral.ExcelAddIn.View;
 using Microsoft.Office.Tools.Ribbon;
 using SimCentral.ExcelAddIn.Helpers;
 using System.Threading.Tasks;
-using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using System.Collections.Generic;
 
 namespace SimCentral.ExcelAddIn.Presenter

@@ -1,0 +1,9 @@
+using SimCentral.ExcelAddIn.SharedData.DataModel;
+
+namespace SimCentral.ExcelAddIn.Presenter
+{
+    public interface IExcelIBrowseManager
+    {
+        void SetupMonitorForSimulationInExcel(Simulation simulation);
+    }
+}
