@@ -65,4 +65,32 @@ namespace SimCentral.Client.Test.API
         {
         }
     }
+
+    /// <summary>
+    /// Marks a manager method that runs as a task the script awaits.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ExportTaskAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// The help text of a manager method; like the other export attributes it only annotates the
+    /// source.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ExportHelpAttribute : Attribute
+    {
+        public ExportHelpAttribute(string helpText)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Help texts of the tag collection manager's methods.
+    /// </summary>
+    public static class ApiMethodTagCollectionHelp
+    {
+        public const string UpdateModelVariableValueHelp = "Update the values of the variables and parameters of models mapped in a tag collection";
+    }
 }

@@ -98,8 +98,9 @@ namespace SimCentral.Client.Test.API
             clientDataAccess.Connect();
 
             var compositionContainer = ServiceProvider.GetService<CompositionContainer>(ServiceProvider.Instance);
-            // ToDictionary throws if two exported helpers share the same concrete type.
-            typeToInstanceMapper = compositionContainer.GetExportedValues<IHelper>().ToDictionary(helper => helper.GetType());
+            // A manager whose parts each carry [ExportManager] is exported once per part, as the same
+            // shared instance: it is registered once.
+            typeToInstanceMapper = compositionContainer.GetExportedValues<IHelper>().Distinct().ToDictionary(helper => helper.GetType());
 
            EnsureReady();
         }
@@ -212,6 +213,17 @@ namespace SimCentral.Client.Test.API
             Instance = new Lazy<SystemHelper>(() => new SystemHelper());
 
             return Task.FromResult<object>(false);
+        }
+
+        /// <summary>
+        /// The one argument a manager method takes, holding the call's options (the global options
+        /// updated from those given) as apiOptions; the caller adds its parameters to it.
+        /// </summary>
+        public dynamic UpdateApiOptions(object apiOptions)
+        {
+            dynamic input = new System.Dynamic.ExpandoObject();
+            input.apiOptions = ApiOptionsSupport.Filter(apiOptions);
+            return input;
         }
 
         public T GeHelper<T>() where T : IHelper

@@ -76,5 +76,12 @@ namespace SimCentral.Scripting.Interface
     /// attributeValues is expected to match attributes one to one, in the same order.
     /// </summary>
     Task<bool> UpdateTempDependentOverride(string libName, string fluidName, string propertyName, string componentName, string[] attributes, object[] attributeValues, object timeOut = null);
+
+    Task<object> GetLib(string libName, int timeOut = 0);
+
+    /// <summary>
+    /// UpdateFluidMethodData for one parameter of the fluid (modelName), answered as one bool.
+    /// </summary>
+    Task<bool> UpdateFluidParameter(string libName, string modelName, string parameterName, string parameterValue, int timeOut = 0);
   }
 }

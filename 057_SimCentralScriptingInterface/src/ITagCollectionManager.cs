@@ -83,6 +83,8 @@ namespace SimCentral.Scripting.Interface
 
     Task<bool> SetScreenedValue(string simulationName, string tagCollectionName, string tagMappingData, object apiOptions = null);
 
+    Task<bool> DeleteHistoryAsync(string simulationName, string tagCollectionName, string startDateTime, object apiOptions = null);
+
     Task<string[]> GetScreenedValue(string simulationName, string tagCollectionName, string[] tagNames, object apiOptions = null);
 
     Task<bool> SetLastGoodValue(string simulationName, string tagCollectionName, string tagMappingData, object apiOptions = null);

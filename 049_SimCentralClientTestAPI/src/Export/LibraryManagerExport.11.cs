@@ -58,5 +58,35 @@ namespace SimCentral.Client.Test.API.Export
 				throw new InvalidOperationException(returnObject);
 			}
 		}
+		public async Task<bool> ReplaceFluid(string libName, string oldFluidName, string newFluidName, int timeOut)
+		{
+			DiagSupport.LastApiMethodMessage = "Scripting: ReplaceFluid";
+			Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
+			dynamic invokeArg = new ExpandoObject();
+			invokeArg.libName = libName;
+			invokeArg.oldFluidName = oldFluidName;
+			invokeArg.newFluidName = newFluidName;
+			invokeArg.timeOut = timeOut;
+			dynamic returnObject = await SystemHelper.Instance.Value.GeHelper<LibraryManager>().ReplaceFluid(invokeArg);
+			string text;
+			try
+			{
+				if ((text = (returnObject as string)) != null && text.StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase))
+				{
+					throw new InvalidOperationException(text);
+				}
+				if (text != null && text.StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase))
+				{
+					throw new TimeoutException(text);
+				}
+				// The unboxing cast needs a real bool; a string reply that has neither prefix
+				// reaches the catch below.
+				return (bool)returnObject;
+			}
+			catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (returnObject is string)
+			{
+				throw new InvalidOperationException(returnObject);
+			}
+		}
 	}
 }

@@ -76,5 +76,57 @@ namespace SimCentral.Client.Test.API.Export
             return result;
         }
 
+        ///
+        /// The information stored in LibraryManagerExport is generated from method SimCentral.Client.Test.API.Manager.LibraryManager.UpdatePropertyRequestParameter
+        ///
+        public async System.Threading.Tasks.Task<object> UpdatePropertyRequestParameter(string libName = null, string fluidName = null, object componentName = null, string parameterName = null, object parameterValue = null, int timeOut = 0, dynamic apiOptions = null)
+        {
+            // The message is set before the call, so it still names this API if the call below
+            // fails.
+            global::SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: " + "UpdatePropertyRequestParameter";
+            global::Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo(global::SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage);
+
+            // Build a dynamic parameter object to pass requested values.
+            dynamic parameters = new System.Dynamic.ExpandoObject();
+
+            // Copy supplied parameters to dynamic parameters object.
+            parameters.libName = libName;
+            parameters.fluidName = fluidName;
+            parameters.componentName = componentName;
+            parameters.parameterName = parameterName;
+            parameters.parameterValue = parameterValue;
+            // The timeout is always sent, even when the script omits it, in which case it is sent
+            // as 0.
+            parameters.timeOut = timeOut;
+            parameters.apiOptions = apiOptions;
+            dynamic result = null;
+            try
+            {
+			    // Call UpdatePropertyRequestParameter method server side
+                result = await SystemHelper.Instance.Value.GeHelper<global::SimCentral.Client.Test.API.Manager.LibraryManager>().UpdatePropertyRequestParameter(parameters);
+            }
+            catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException ex) when (result is string)
+            {
+                throw new InvalidOperationException(result);
+            }
+            // Was a special error string returned?
+            if( result is string )
+            {
+                // If so, convert to an exception.
+                string msg = result as string;
+                // A string reply that starts with this marker, in any letter case, becomes an
+                // InvalidOperationException carrying the full text. Other strings are returned as
+                // ordinary results.
+                if( msg.StartsWith( "$EXCEPTION", StringComparison.CurrentCultureIgnoreCase ) )
+                    throw new InvalidOperationException( msg );
+                // A timeout reply becomes a TimeoutException so callers can tell it apart from a
+                // failure.
+                if( msg.StartsWith( "$TIMEOUT", StringComparison.CurrentCultureIgnoreCase ) )
+                    throw new System.TimeoutException( msg );
+            }
+            // Return the result.
+            return result;
+        }
+
     }
 }

@@ -38,6 +38,31 @@ namespace SimCentral.Client.Test.API.Export
         } // UpdateComponentData
 
 
+        public async System.Threading.Tasks.Task<bool> CopyCutSetFluid( string libName, string fluidName, string assayName, string cutSetName, int timeOut = 0)
+        {
+            dynamic scm = new System.Dynamic.ExpandoObject();
+            scm.libName = libName;
+            scm.fluidName = fluidName;
+            scm.assayName = assayName;
+            scm.cutSetName = cutSetName;
+            scm.timeOut = (timeOut == 0) ? SystemHelper.Instance.Value.ApiOptions.Timeout : timeOut;
+            dynamic result = null;
+
+            try
+            {
+                result = await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().CopyCutSetFluid(scm);
+
+                if (result as string != null)
+                {
+                    if ((result as string).StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase)) throw new System.InvalidOperationException(result as string);
+                    if ((result as string).StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase)) throw new System.TimeoutException(result as string);
+                }
+            }
+            catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (result is string) { throw new InvalidOperationException(result); };
+
+            return (bool)result;
+        } // CopyCutSetFluid
+
 
   } // LibraryManagerExport
 }

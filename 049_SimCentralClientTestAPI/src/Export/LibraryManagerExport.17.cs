@@ -64,6 +64,42 @@ namespace SimCentral.Client.Test.API.Export
                 throw new InvalidOperationException(result);
             }
         }
+        /// <summary>
+        /// Returns true or false from the manager's reply; marker replies raise
+        /// InvalidOperationException or TimeoutException.
+        /// </summary>
+        public async System.Threading.Tasks.Task<bool> TrueDensityFinder(string libName, string fluidName, string propertyName, string componentName, string[] attributes, object[] attributeValues, object timeOut)
+        {
+            DiagSupport.LastApiMethodMessage = "Scripting: TrueDensityFinder";
+            LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
+
+            dynamic result = null;
+            try
+            {
+                result = await SystemHelper.Instance.Value.GeHelper<Test.API.Manager.LibraryManager>().TrueDensityFinder(libName, fluidName, propertyName, componentName, attributes, attributeValues, timeOut);
+                var resultString = result as string;
+                if (resultString != null)
+                {
+                    if (resultString.StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase))
+                    {
+                        throw new InvalidOperationException(resultString);
+                    }
+                    if (resultString.StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase))
+                    {
+                        throw new TimeoutException(resultString);
+                    }
+                }
+
+                // The dynamic return is converted to bool at run time; a string reply that is not
+                // a marker fails that conversion with RuntimeBinderException, which is rethrown
+                // below carrying the reply text.
+                return result;
+            }
+            catch (RuntimeBinderException) when (result is string)
+            {
+                throw new InvalidOperationException(result);
+            }
+        }
         #endregion // Asynchronous
     }
 }

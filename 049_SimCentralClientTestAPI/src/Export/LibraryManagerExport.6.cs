@@ -60,5 +60,12 @@ namespace SimCentral.Client.Test.API.Export
             }
         }
 
+        async Task<dynamic> ILibraryManager.GetLib(string libName, Int32 timeOut)
+        {
+            DiagSupport.LastApiMethodMessage = "Scripting: GetLib";
+            LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage); dynamic pp = new ExpandoObject();
+            pp.libName = libName;
+            return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetLib(pp);
+        }
     }
 }

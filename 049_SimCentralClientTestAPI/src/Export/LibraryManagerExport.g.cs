@@ -40,6 +40,53 @@ namespace SimCentral.Client.Test.API.Export
                 throw new System.InvalidOperationException(result);
             }
         }
+        public async System.Threading.Tasks.Task<object> SetSimulationParameterOverride(string libName, string fluidName, string parameterName, string parameterValue, object apiOptions = null)
+        {
+            SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: SetSimulationParameterOverride";
+            Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo(SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage);
+            dynamic apiOptionsToSend = SystemHelper.Instance.Value.UpdateApiOptions(apiOptions);
+            if(null != libName)
+            {
+                apiOptionsToSend.libName = libName;
+            }
+            if(null != fluidName)
+            {
+                apiOptionsToSend.fluidName = fluidName;
+            }
+            if(null != parameterName)
+            {
+                apiOptionsToSend.parameterName = parameterName;
+            }
+            if(null != parameterValue)
+            {
+                apiOptionsToSend.parameterValue = parameterValue;
+            }
+            dynamic result = null;
+            try
+            {
+                var response = (await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().SetSimulationParameterOverride(apiOptionsToSend))
+                    ;
+
+                if (response is string)
+                {
+                    string responseString = (string)response;
+                    if (responseString.StartsWith("$EXCEPTION", System.StringComparison.CurrentCultureIgnoreCase))
+                    {
+                        throw new System.InvalidOperationException(responseString);
+                    }
+                    if (responseString.StartsWith("$TIMEOUT", System.StringComparison.CurrentCultureIgnoreCase))
+                    {
+                        throw new System.TimeoutException(responseString);
+                    }
+                }
+                result = response;
+            }
+            catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (result is string)
+            {
+                throw new System.InvalidOperationException(result);
+            }
+            return result;
+        }
     }
 }
 #pragma warning restore

@@ -95,5 +95,28 @@ namespace SimCentral.Client.Test.API.Export
                 throw new System.InvalidOperationException(response);
             }
         }
+        /// <summary>
+        /// Search tag mappings
+        /// </summary>
+        /// <param name="simulationName">Name of the simulation</param>
+        /// <param name="tagCollectionName">Tag Collection name</param>
+        /// <param name="tagNames">Array of tags to search for</param>
+        /// <param name="apiOptions">Where results are placed</param>
+        /// <returns>Task object</returns>
+        public async Task<string[]> Search(string simulationName, string tagCollectionName, string[] tagNames, dynamic apiOptions)
+        {
+			dynamic response = null;
+            dynamic options = new System.Dynamic.ExpandoObject();
+            DiagSupport.LastApiMethodMessage = "Scripting: Search";
+            Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
+
+            options.simulationName = simulationName;
+            options.tagCollectionName = tagCollectionName;
+            options.tagNames = tagNames;
+            options.apiOptions = apiOptions;
+            // Call original function
+			response = await SystemHelper.Instance.Value.GeHelper<Manager.TagCollectionManager>().Search(options);
+			return response;
+        }
     }
 }

@@ -58,5 +58,45 @@ namespace SimCentral.Client.Test.API.Export
             }
         }
 
+        public async Task<Boolean> SetAnalogTagParamHigh(string simulationName, string tagCollectionName, string systemName, object apiOptions)
+        {
+            SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: SetAnalogTagParamHigh";
+            LogUtilities.DiagScripting.LogInfo(SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage);
+
+            dynamic callingClass = new ExpandoObject();
+            callingClass.simulationName = simulationName;
+            callingClass.tagCollectionName = tagCollectionName;
+            callingClass.systemName = systemName;
+            callingClass.apiOptions = apiOptions;
+
+            var rawResult = await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.TagCollectionManager>().SetAnalogTagParamHigh(callingClass);
+            object o = rawResult;
+            string s = o as string;
+            if (null != s)
+            {
+                if (s.StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase))
+                {
+                    throw new InvalidOperationException(s);
+                }
+                else if (s.StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase))
+                {
+                    throw new TimeoutException(s);
+                }
+            }
+
+            try
+            {
+                // The cast binds at run time because rawResult is dynamic; a reply that is not a
+                // bool throws RuntimeBinderException, which is turned into
+                // InvalidOperationException carrying the reply text when the reply is a string.
+                return (bool)rawResult;
+            }
+            catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException)
+            {
+                if (o is string)
+                    throw new InvalidOperationException((string)o);
+                throw;
+            }
+        }
     }
 }

@@ -47,5 +47,40 @@ namespace SimCentral.Client.Test.API.Export
       }
     }
 
+    public async System.Threading.Tasks.Task<bool> ImportTagMappingData(
+      string simulationName,
+      string tagCollectionName,
+      string tagMappingData,
+      dynamic apiOptions)
+    {
+      SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: ImportTagMappingData";
+      Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo(SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage);
+      dynamic skipResult = new System.Dynamic.ExpandoObject();
+      ((dynamic) skipResult).simulationName = simulationName;
+      ((dynamic) skipResult).tagCollectionName = tagCollectionName;
+      ((dynamic) skipResult).tagMappingData = tagMappingData;
+      ((dynamic) skipResult).apiOptions = apiOptions;
+      // Same pattern as SetInsertCurrentDateTime: the reply must be a bool or a marked error
+      // string.
+      dynamic result = null;
+      try
+      {
+        dynamic obj = SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.TagCollectionManager>().ImportTagMappingData(skipResult);
+        result = await obj;
+        if ((object) result is string str)
+        {
+          if (str.StartsWith("$EXCEPTION", System.StringComparison.CurrentCultureIgnoreCase))
+            throw new System.InvalidOperationException(str);
+          if (str.StartsWith("$TIMEOUT", System.StringComparison.CurrentCultureIgnoreCase))
+            throw new System.TimeoutException(str);
+        }
+        bool flag = result;
+        return flag;
+      }
+      catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (result is string)
+      {
+        throw new System.InvalidOperationException(result);
+      }
+    }
   }
 }

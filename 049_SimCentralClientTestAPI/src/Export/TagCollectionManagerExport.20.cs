@@ -48,5 +48,35 @@ namespace SimCentral.Client.Test.API.Export {
 				throw new InvalidOperationException(result);
 			}
 		}
+		/// <summary>
+		/// Same pattern as SetScreenedValue, with startDateTime passed through as a string without
+		/// being parsed.
+		/// </summary>
+		async System.Threading.Tasks.Task<System.Boolean> SimCentral.Scripting.Interface.ITagCollectionManager.DeleteHistoryAsync(System.String simulationName, System.String tagCollectionName, System.String startDateTime, dynamic apiOptions) {
+			DiagSupport.LastApiMethodMessage = "Scripting: DeleteHistoryAsync";
+			LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
+			dynamic request = new System.Dynamic.ExpandoObject();
+			request.simulationName = simulationName;
+			request.tagCollectionName = tagCollectionName;
+			request.startDateTime = startDateTime;
+			request.apiOptions = apiOptions;
+			
+			dynamic result = null;
+			try {
+				var pending = SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.TagCollectionManager>().DeleteHistoryAsync(request);
+				result = await pending;
+				if (result is string message) {
+					if (message.StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase)) {
+						throw new InvalidOperationException(message);
+					}
+					if (message.StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase)) {
+						throw new TimeoutException(message);
+					}
+				}
+				return result;
+			} catch (RuntimeBinderException) when (result is string) {
+				throw new InvalidOperationException(result);
+			}
+		}
 	}
 }

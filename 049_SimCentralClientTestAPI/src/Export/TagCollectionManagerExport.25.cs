@@ -59,5 +59,53 @@ namespace SimCentral.Client.Test.API.Export
             }
         }
 
+        /// <summary>
+        /// Extensions backed by classes.
+        /// </summary>
+        /// <param name="simulationName">Name of the simulation instance.</param>
+        /// <param name="tagCollectionName">Name of the tag collection.</param>
+        /// <param name="tagFullName">Name of the tag.</param>
+        /// <param name="apiOptions">The debug capture setup.</param>
+        /// <returns>Update acknowledge bool.</returns>
+        /// <exception cref="InvalidOperationException"></exception>
+        /// <exception cref="TimeoutException"></exception>
+        public async System.Threading.Tasks.Task<bool> WaitForRemoteIORequestProcessed(string simulationName, string tagCollectionName, string tagFullName, object apiOptions)
+        {
+            DiagSupport.LastApiMethodMessage = "Scripting: WaitForRemoteIORequestProcessed";
+            LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
+            // The manager receives the arguments as one dynamic object whose member names must
+            // match what it reads.
+            dynamic args = new System.Dynamic.ExpandoObject();
+            args.simulationName = simulationName;
+            args.tagCollectionName = tagCollectionName;
+            args.tagFullName = tagFullName;
+            args.apiOptions = apiOptions;
+            // Declared outside the try so the catch filter can still inspect the reply.
+            dynamic result = null;
+            try
+            {
+                result = await SystemHelper.Instance.Value.GeHelper<TagCollectionManager>().WaitForRemoteIORequestProcessed(args);
+                if (result is string)
+                {
+                    // Replies beginning with "$EXCEPTION" or "$TIMEOUT" mark failure, matched
+                    // case-insensitively under the current culture.
+                    if (((string)(result)).StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase))
+                        throw new InvalidOperationException(result);
+                    if (((string)(result)).StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase))
+                        throw new TimeoutException(result);
+                }
+                else
+                    return result;
+            }
+            catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (result is string)
+            {
+                // A string reply that could not bind to bool is raised with the reply text as the
+                // message.
+                throw new InvalidOperationException(result);
+            }
+
+            // Reached only for a string reply carrying neither prefix.
+            return result;
+        }
     }
 }

@@ -69,5 +69,34 @@ namespace SimCentral.Client.Test.API.Export
         }
 
 
+        [DebuggerStepThrough]
+        async Task<bool> ITagCollectionManager.CreateTagCollection( string simulationName, string tagCollectionName, string tagCollectionDescription, dynamic apiOptions )
+        {
+            SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage = "Scripting: CreateTagCollection";
+            Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo( SimCentral.Scripting.Interface.DiagSupport.LastApiMethodMessage );
+            dynamic first = new ExpandoObject();
+            first.simulationName = simulationName;
+            first.tagCollectionName = tagCollectionName;
+            first.tagCollectionDescription = tagCollectionDescription;
+            first.apiOptions = apiOptions;
+            dynamic second = null;
+            try
+            {
+                second = await ( ( dynamic )SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.TagCollectionManager>().CreateTagCollection( first ) );
+                string helperResult = second as string;
+                if ( helperResult != null )
+                {
+                    if ( helperResult.StartsWith( "$EXCEPTION", StringComparison.CurrentCultureIgnoreCase ) )
+                        throw new InvalidOperationException( helperResult );
+                    if ( helperResult.StartsWith( "$TIMEOUT", StringComparison.CurrentCultureIgnoreCase ) )
+                        throw new TimeoutException( helperResult );
+                }
+                return second;
+            }
+            catch ( Microsoft.CSharp.RuntimeBinder.RuntimeBinderException ) when ( second is string )
+            {
+                throw new InvalidOperationException( second );
+            }
+        }
     }
 }

@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("Library")]
     public partial class LibraryManager : IHelper
     {
         /// <summary>

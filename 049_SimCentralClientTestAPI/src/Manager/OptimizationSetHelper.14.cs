@@ -9,6 +9,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Helper to retrieve the optimization sets of a simulation
     /// </summary>
+    [ExportManager("OptimizationSet")]
     public partial class OptimizationSetHelper : IHelper
     {
         /// <summary>

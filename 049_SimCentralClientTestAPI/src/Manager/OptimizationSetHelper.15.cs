@@ -8,6 +8,7 @@ using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager {
+    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper {
         /// <summary>
         /// Entry point for the "OptimizationSet" manager export; input is dynamic, so missing

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
 

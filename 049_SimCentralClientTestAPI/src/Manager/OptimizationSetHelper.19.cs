@@ -14,6 +14,7 @@ using System.ComponentModel.Composition.Hosting;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
         /// <summary>

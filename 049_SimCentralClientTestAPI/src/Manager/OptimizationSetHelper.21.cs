@@ -6,6 +6,7 @@ using SimCentral.Client.Utilities;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
         /// <summary>

@@ -8,6 +8,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Performs Optimization Set related actions
     /// </summary>
+    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
         #region PUBLIC METHODS

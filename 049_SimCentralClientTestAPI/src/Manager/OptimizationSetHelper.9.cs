@@ -11,6 +11,8 @@ using System.Threading.Tasks;
 namespace SimCentral.Client.Test.API.Manager
 {
 
+    [ExportManager("OptimizationSet", "")]
+
     public partial class OptimizationSetHelper : IHelper
     {
 

@@ -19,6 +19,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// API interface for managing simulations
     /// </summary>
+    [ExportManager("Simulation", "The SimulationManager object is used to manage simulations and their model instances.\r\n" +
+                                 "For instance, you can use it to import, open and close simulations.")]
 
     public partial class SimulationManager : IHelper
 

@@ -13,6 +13,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// Simulation manager class
     /// </summary>
     /// 
+    [ExportManager("Simulation", @"The SimulationManager object is used to manage simulations and their model instances.
+For instance, you can use it to import, open and close simulations.")]
     public partial class SimulationManager : IHelper
     {
         /// <summary>

@@ -11,6 +11,7 @@ namespace SimCentral.Client.Test.API.Manager
   /// <summary>
   /// Manager implementation for TagCollection.
   /// </summary>
+  [ExportManager("TagCollection")]
   public partial class TagCollectionManager : IHelper
   {
     [Export]

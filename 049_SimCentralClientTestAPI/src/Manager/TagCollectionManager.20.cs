@@ -12,6 +12,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Tag collection manager
     /// </summary>
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

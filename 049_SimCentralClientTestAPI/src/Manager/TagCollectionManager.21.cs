@@ -9,6 +9,7 @@ using LocationName = SimCentral.Client.DataServices.SimulationObjects.LocationNa
 using SimCentral.Client.DataServices.Interfaces;
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

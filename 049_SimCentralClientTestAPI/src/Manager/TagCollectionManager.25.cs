@@ -9,6 +9,7 @@ using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

@@ -7,6 +7,7 @@ using Ixvoto.Utilities;
 namespace SimCentral.Client.Test.API.Manager
 {
     #region ********************* Tag Collection ********************* 
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

@@ -12,6 +12,7 @@ using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("TagCollection","")]
     public partial class TagCollectionManager : IHelper
     {
         public async Task<object> ReadTagCollection(dynamic input)

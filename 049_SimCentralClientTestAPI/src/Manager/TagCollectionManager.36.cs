@@ -13,6 +13,7 @@ using static SimCentral.Client.Test.API.Utilities.HelperUtilities;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("TagCollection")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

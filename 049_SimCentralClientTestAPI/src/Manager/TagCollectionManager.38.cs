@@ -10,6 +10,7 @@ namespace SimCentral.Client.Test.API.Manager
 	/// <summary>
 	/// C# Script for invoking SimCentral API implementations on tag collections.
 	/// </summary>
+	[ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
 		/// <summary>

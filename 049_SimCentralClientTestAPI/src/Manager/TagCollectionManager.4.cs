@@ -13,6 +13,8 @@ using SimCentral.Scripting.Interface;
 namespace SimCentral.Client.Test.API.Manager
 {
 
+    [ExportManager("TagCollection", "")]
+
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

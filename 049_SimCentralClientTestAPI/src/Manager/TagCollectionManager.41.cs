@@ -7,6 +7,7 @@ using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         async Task<object> InvokeManager(object input)

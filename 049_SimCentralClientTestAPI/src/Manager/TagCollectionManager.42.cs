@@ -8,6 +8,7 @@ using System.Threading;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager: IHelper
     {
         /// <summary>

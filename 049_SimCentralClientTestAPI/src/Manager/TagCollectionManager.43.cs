@@ -7,6 +7,7 @@ using Ixvoto.Utilities; using System.Threading.Tasks;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager {
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper {
         /// <summary>
         /// Takes a dynamic input object; simulationName, tagCollectionName and

@@ -12,6 +12,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// Exported under the "TagCollection" manager name; callers reach these methods through that
     /// name, so renaming it breaks lookup.
     /// </summary>
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         #region Methods

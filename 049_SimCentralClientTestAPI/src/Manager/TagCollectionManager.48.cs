@@ -10,6 +10,7 @@ using Ixvoto.Utilities;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+	[ExportManager("TagCollection", "")]
 	public partial class TagCollectionManager : IHelper
 	{
 		/// <summary>

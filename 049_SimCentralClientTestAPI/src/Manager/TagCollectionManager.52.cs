@@ -8,8 +8,10 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// TagCollectionManager Class
     /// </summary>
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
+        [ExportTask, ExportHelp(ApiMethodTagCollectionHelp.UpdateModelVariableValueHelp)]
         public async Task<object> UpdateModelVariableValue(dynamic input)
         {
             string simulationName = (string)input.simulationName;

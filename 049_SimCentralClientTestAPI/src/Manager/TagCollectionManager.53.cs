@@ -5,6 +5,7 @@ using Ixvoto.Utilities;
 using SimCentral.Scripting.Interface;
 namespace SimCentral.Client.Test.API.Manager  
 {
+	[ExportManager("TagCollection")]    
 	public partial class TagCollectionManager : IHelper
 	{
 		/// <summary>

@@ -16,7 +16,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response;
             var simulationName = (string) input.simulationName;
             var tagCollectionName = (string)input.tagCollectionName;
-            var modelVariableData = (string)input.modelVariableData;
+            var modelVariableData = (string)input.modelVariableParameterData;
             // Timeout is read with .Value, so the options returned by Filter must carry a timeout
             // or the call throws before the request is sent.
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);

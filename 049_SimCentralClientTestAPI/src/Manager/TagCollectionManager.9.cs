@@ -17,6 +17,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// tag collection client manager
     /// </summary>
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         #region IHelper
