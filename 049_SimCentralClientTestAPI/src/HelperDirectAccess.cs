@@ -6,6 +6,7 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using Newtonsoft.Json;
+using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API
 {
@@ -41,6 +42,26 @@ namespace SimCentral.Client.Test.API
             // or empty reply string leads to an exception or a null result, not to a status.
             var response = JsonConvert.DeserializeObject<Response>(requestString);
             return response;
+        }
+
+        /// <summary>
+        /// Runs a method of the optimization set manager (interfaceName) on its direct-access path,
+        /// the manager's {methodName}_DirectAccess, with the call's input; with useClientAccess it
+        /// runs as the client-access paths do, bounded by the options' timeout.
+        /// </summary>
+        public static Task<object> GetOptimizationAccessProxyForMethod(string interfaceName, string methodName, dynamic input, IClientDataAccess clientDataAccess, bool useClientAccess)
+        {
+            var helper = SystemHelper.Instance.Value.GeHelper<Manager.OptimizationSetHelper>();
+            var method = typeof(Manager.OptimizationSetHelper).GetMethod(methodName + "_DirectAccess")
+                ?? throw new MissingMethodException(interfaceName, methodName);
+            Func<Task<object>> run = () => (Task<object>)method.Invoke(helper, new object[] { input });
+            if (!useClientAccess)
+            {
+                return run();
+            }
+
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
+            return Waiter.ExecuteTask(() => run().Result, apiOptions.Timeout.Value);
         }
 
         public static async Task<Response> Execute(string interfaceName, string methodName, object[] param, IClientDataAccess clientDataAccess, int timeOut)

@@ -290,6 +290,23 @@ namespace SimCentral.Client.DataConnector.Model.Model
     }
 
     /// <summary>
+    /// AlwaysUseCurrentDateTime as the test API sets it on the client side: setting it sends the
+    /// change to the server and waits for its reply.
+    /// </summary>
+    public bool InsertCurrentDateTime
+    {
+      get
+      {
+        return this.AlwaysUseCurrentDateTime;
+      }
+
+      set
+      {
+        this.Update(Constants.AlwaysUseCurrentDateTime, value).Wait();
+      }
+    }
+
+    /// <summary>
     /// Gets or sets the tag search string.
     /// </summary>
     public string TagSearchString { get; set; }

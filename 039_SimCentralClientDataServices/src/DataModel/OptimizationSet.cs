@@ -70,6 +70,10 @@ namespace SimCentral.Client.DataServices.DataModel
             Improved = 128,
             FailedToOptimize = 256,
 
+            // A request that the variables go back to their default values (the test API's
+            // RaiseRestoreDefaultOptimization); after the server's flags (512 to 2048).
+            RestoreDefaultValueRequested = 4096,
+
             // The test API's names (049): a run under way, a run that has optimized.
             InProgress = Running,
             Completed = Optimized,

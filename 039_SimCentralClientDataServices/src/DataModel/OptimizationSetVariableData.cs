@@ -35,6 +35,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private string varType;
         private string displayUnits;
         private object serverValue;
+        private bool draftChange;
 
         // No Validation is available for this changes i.e. lowerBound < upperBound.
         private double? lowerBound;
@@ -140,6 +141,32 @@ namespace SimCentral.Client.DataServices.DataModel
                 this.SetProperty(ref this.isActive, value);
             }
         }
+
+        /// <summary>
+        /// Whether the variable carries a change the server has not applied yet.
+        /// </summary>
+        [MarshalKey]
+        public bool DraftChange
+        {
+            get
+            {
+                return this.draftChange;
+            }
+
+            set
+            {
+                this.SetProperty(ref this.draftChange, value);
+            }
+        }
+
+        /// <summary>
+        /// The referenced variable's name, or the primary key while nothing is referenced.
+        /// </summary>
+        public string DisplayName => this.ReferenceObject?.Name ?? this.VariablePrimaryKey;
+
+        public object Value => this.ServerValue;
+
+        public string DefaultValue => this.ReferenceObject?.DefaultValue;
 
         [MarshalKey]
         public string VariablePrimaryKey

@@ -99,6 +99,11 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         /// <param name="name">simulation source item</param>
         /// <returns>DataItem</returns>
+        /// <summary>
+        /// The object of the given name (GetSimObject), null when there is none.
+        /// </summary>
+        public T this[string name] => this.GetSimObject(name);
+
         public virtual T GetSimObject(string name)
         {
             // Ordinal, case-insensitive match, so "Feed" and "FEED" find the same object; the

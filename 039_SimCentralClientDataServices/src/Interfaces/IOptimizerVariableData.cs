@@ -26,6 +26,18 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <value>The primary key for the variable this optimizer variable data refers to.</value>
         string VariablePrimaryKey { get; }
 
+        /// <summary>Gets a value indicating whether the variable carries a change the server has not applied yet.</summary>
+        bool DraftChange { get; }
+
+        /// <summary>Gets the name the variable is shown under.</summary>
+        string DisplayName { get; }
+
+        /// <summary>Gets the referenced variable's value.</summary>
+        object Value { get; }
+
+        /// <summary>Gets the referenced variable's default value.</summary>
+        string DefaultValue { get; }
+
         /// <summary>Gets the status of the variable for this optimizer variable data.</summary>
         /// <value>The status of the variable for this optimizer variable data.</value>
         VariableStatusType VariableStatus { get; }

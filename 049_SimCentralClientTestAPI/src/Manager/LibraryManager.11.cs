@@ -51,7 +51,7 @@ namespace SimCentral.Client.Test.API.Manager {
         result = new bool[componentNames.Length];
       }
 
-      Func<object> action = () => UpdateComponentDataDirectAccess(timeOut, input).Result;
+      Func<object> action = () => SimulationManager.DataConnector.Library.UpdateComponentData(libName, fluidName, componentNames, parameterName, parameterValues);
       // The call fails if it does not finish within timeOut.
       return await Waiter.ExecuteTask(action, timeOut, string.Format(CultureInfo.InvariantCulture, "could not update parameter {0} in {1}", parameterName, fluidName));
     }

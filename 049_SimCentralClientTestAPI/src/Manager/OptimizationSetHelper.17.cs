@@ -13,6 +13,44 @@ namespace SimCentral.Client.Test.API.Manager
     [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
+        /// <summary>
+        /// Runs the optimizer for the named simulation and optimization set. When
+        /// shouldDirectAccess returns true, the call goes through Waiter.ExecuteTask with the
+        /// option timeout; otherwise it is awaited with no time limit.
+        /// </summary>
+        public async Task<object> RunOptimizerAPI(dynamic input)
+        {
+            string simulationName = input.simulationName;
+            string optimizationSetName = input.optimizationSetName;
+            // Options are filtered from the whole input here, while
+            // GetOptimizerVariablesWithReferenceObjectData filters input.apiOptions.
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input);
+
+            if ((shouldDirectAccess(apiOptions.UseClientAccess, false)))
+            {
+                return await Waiter.ExecuteTask(() =>
+                {
+                    return RunOptimization_DirectAccess(input).Result;
+
+                }, apiOptions.Timeout.Value).ConfigureAwait(false);
+
+            }
+            else
+            {
+                return await RunOptimization_DirectAccess(input).ConfigureAwait(false);
+            }
+        }
+
+        /// <summary>
+        /// Whether a method runs its direct-access path: unless UseClientAccess names it (the
+        /// caller), or, with no UseClientAccess given, unless client access is the default.
+        /// </summary>
+        private static bool shouldDirectAccess(string useClientAccess, bool clientAccessByDefault, [System.Runtime.CompilerServices.CallerMemberName] string methodName = null)
+        {
+            return string.IsNullOrEmpty(useClientAccess)
+                ? !clientAccessByDefault
+                : !StringUtilities.Contains(useClientAccess, methodName, StringComparison.OrdinalIgnoreCase);
+        }
 
         public async Task<object> GetOptimizerVariablesWithReferenceObjectData(dynamic input)
         {

@@ -59,7 +59,15 @@ namespace SimCentral.Client.Test.API.Manager
         {
             // Passes false as the second argument to the overload defined elsewhere in this
             // partial class.
-            return await GetOptimizerVariables_DirectAccess(input);
+            return await GetOptimizerVariables(input, false);
+        }
+
+        /// <summary>
+        /// The optimizer variables, with their referenced objects' data or without.
+        /// </summary>
+        private Task<object> GetOptimizerVariables(object input, bool withReferenceObjectData)
+        {
+            return withReferenceObjectData ? GetOptimizerVariablesWithReferenceObjectData(input) : GetOptimizerVariables_DirectAccess(input);
         }
 
         /// <summary>

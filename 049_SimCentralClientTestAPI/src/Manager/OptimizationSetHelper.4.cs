@@ -76,7 +76,17 @@ namespace SimCentral.Client.Test.API.Manager
                                   "[[[examplefile]]]\r\n")]
         public async Task<object> CreateOptimizerVariables(Object input)
         {
-            return await CreateOptimizerVariables_DirectAccess(input);
+            // The export methods run through the client-side helper when the Api.ClientAside file
+            // exists; otherwise they call the session service directly through the matching
+            // _DirectAccess method.
+            if (File.Exists(Api.ClientAside))
+            {
+                return await HelperUsingClientAside.Execute(input);
+            }
+            else
+            {
+                return await CreateOptimizerVariables_DirectAccess(input);
+            }
         }
 
         public async Task<object> CreateOptimizerVariables_DirectAccess(Object input)
@@ -100,9 +110,16 @@ namespace SimCentral.Client.Test.API.Manager
                                   "[[[examplefile]]]\r\n")]
         public async Task<object> UpdateOptimizerVariableName(Object input)
         {
-            // The direct-access path renames the variable, even though the export text
-            // describes a change to the active state.
-            return await UpdateOptimizerVariableName_DirectAccess(input);
+            if (File.Exists(Api.ClientAside))
+            {
+                return await HelperUsingClientAside.Execute(input);
+            }
+            else
+            {
+                // The direct-access path renames the variable, even though the export text
+                // describes a change to the active state.
+                return await UpdateOptimizerVariableName_DirectAccess(input);
+            }
         }
         #endregion Export Methods
     }

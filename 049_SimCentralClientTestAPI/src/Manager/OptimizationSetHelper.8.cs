@@ -1,6 +1,7 @@
 namespace SimCentral.Client.Test.API.Manager
 {
     using SimCentral.Client.DataServices.Interfaces;
+    using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
     using System;
     using System.Linq;
     using SimCentral.Scripting.Interface;

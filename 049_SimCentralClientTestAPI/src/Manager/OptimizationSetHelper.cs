@@ -201,7 +201,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Unlike the other calls, this one hands the raw dynamic input to the proxy, which
             // reads the arguments and options itself. The result shape follows the declared return
             // type, an array of name and description pairs.
-            return GetOptimizationSetList_DirectAccess(input);
+            return HelperDirectAccess.GetOptimizationAccessProxyForMethod("IOptimizationSetManager", "GetOptimizationSetList", input, this.clientDataAccess, false);
         }
 
 

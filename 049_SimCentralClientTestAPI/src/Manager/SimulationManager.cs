@@ -421,7 +421,9 @@ For instance, you can use it to import, open and close simulations.")]
             var apiOptions = input.apiOptions;
 
             // A timeout of 180000 ms (3 minutes) is used when apiOptions does not supply one.
-            int timeout = ApiOptionsSupport.Filter(apiOptions).Timeout ?? 180000;
+            int timeout = Extensions.GetTimeout(apiOptions, 180000);
+
+            var (offLine, shouldUnblock) = this.GetOfflineSettings((object)apiOptions);
 
             Func<object> func = () =>
             {

@@ -1,5 +1,9 @@
+using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using SimCentral.Client.DataConnector.Model.Model;
+using SimCentral.Client.DataServices.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace SimCentral.Client.Test.API.Manager
@@ -46,6 +50,17 @@ namespace SimCentral.Client.Test.API.Manager
         {
             Response response = await this.RequestAsync("WaitForRemoteIORequestProcessed", input, (string)input.simulationName, (string)input.tagCollectionName, (string)input.tagFullName);
             return response.State == StatusMsg.State.Success;
+        }
+    
+        /// <summary>
+        /// The tag collections of an open simulation on the client's model (the client-side path
+        /// of SetInsertCurrentDateTime).
+        /// </summary>
+        private ISimulationTagCollections GetSimulationElement(string simulationName)
+        {
+            ISimulation simulation = clientDataModel.OpenSims.FirstOrDefault(s => string.Equals(s.Name, simulationName, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("simulation doesn't exists", nameof(simulationName));
+            return simulation.GetSimulationTagCollections();
         }
     }
 }

@@ -39,5 +39,10 @@ namespace SimCentral.Client.DataServices.Interfaces
         ObservableCollection<ITagMapping> TagMappings { get; }
 
         ObservableRangeCollection<ITag> Tags { get; }
+
+        /// <summary>
+        /// AlwaysUseCurrentDateTime; setting it sends the change to the server.
+        /// </summary>
+        bool InsertCurrentDateTime { get; set; }
     }
 }
