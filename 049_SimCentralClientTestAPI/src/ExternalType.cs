@@ -134,6 +134,10 @@ namespace SimCentral.Client.Test.API
             public string quality;
             public string tagValue;
             public string varValue;
+            public string TagFullName;
+            public string ModelVariableName;
+            public object ModelVariableValue;
+            public string Category;
 
             public TagMapping()
             {

@@ -18,7 +18,7 @@ namespace SimCentral.Client.Test.API
 
         bool SetValue(ISimulation simulation, string simObj, object value, string unit, bool isParam);
 
-        bool SetValues(ISimulation simulation, string[] simObj, object[] values, string[] unit, bool isParam);
+        bool SetValues(ISimulation simulation, string[] simObj, object[] values, string[] unit, bool isParam = false);
 
         bool GetVariableSpec(ISimulation simulation, string variable);
 

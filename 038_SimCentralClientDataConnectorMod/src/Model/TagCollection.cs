@@ -3,6 +3,7 @@ namespace SimCentral.Client.DataConnector.Model.Model
   using System;
   using System.Collections.ObjectModel;
   using System.Globalization;
+  using System.Linq;
   using System.Threading.Tasks;
   using DataConnector.Model.DataAccess;
   using DataServices.DataAccess;
@@ -765,6 +766,12 @@ namespace SimCentral.Client.DataConnector.Model.Model
     /// Creates the tag mapping.
     /// </summary>
     /// <returns>The task to indicate the tag mapping status</returns>
+    public async Task<bool> Clear()
+    {
+      bool[] deleted = await Task.WhenAll(this.TagMappings.ToList().Select(tagMapping => tagMapping.RequestDelete()));
+      return deleted.All(d => d);
+    }
+
     public Task<bool> CreateTagMapping()
     {
       // The -1 argument is passed through unchanged; the overload below passes a tag full name in

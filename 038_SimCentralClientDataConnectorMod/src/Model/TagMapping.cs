@@ -7,6 +7,7 @@ namespace SimCentral.Client.DataConnector.Model.Model
     using Newtonsoft.Json;
     using SimCentral.Client.DataConnector.Model.Resources;
     using SimCentral.Client.DataServices;
+    using SimCentral.Client.DataServices.DataAccess;
     using SimCentral.Client.DataServices.DataMarshaling;
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.DataModel.Abstract;
@@ -595,6 +596,24 @@ namespace SimCentral.Client.DataConnector.Model.Model
         /// The unit of the mapped tag.
         /// </summary>
         public string UOM => this.Tag?.UOM;
+
+        public string TagName => this.Tag?.Name;
+
+        /// <summary>
+        /// A value written to the mapping goes to the tag's value.
+        /// </summary>
+        public string Key => "TagValue";
+
+        public object Value => this.ServerValue;
+
+        public string Category => this.ReferencesType;
+
+        public TagMappingHistoryData HistoryData => new TagMappingHistoryData(this);
+
+        public Task<bool> SetValue(string value, IClientDataAccess clientDataAccess)
+        {
+            return this.Update(this.Key, value);
+        }
 
         /// <summary>
         /// The unit of the mapped tag's PI point.

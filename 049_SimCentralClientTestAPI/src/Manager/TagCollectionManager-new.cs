@@ -18,12 +18,12 @@ namespace SimCentral.Client.Test.API.Manager
         /// match wins if names differ only by case. Throws ArgumentException when either is
         /// missing.
         /// </summary>
-        public ITagCollection GetTagCollection(string simulationName, string tagCollectionName, out ISimulation sim)
+        public ITagCollection GetTagCollectionOfSimulation(string simulationName, string tagCollectionName, out ISimulation sim)
         {
             sim = clientDataModel.OpenSims.FirstOrDefault(sim => string.Equals(sim.Name, simulationName, StringComparison.OrdinalIgnoreCase));
             if (sim == null) throw new ArgumentException("simulation doesn't exists", simulationName);
 
-            var tagCollections = sim.GetTagCollections();
+            var tagCollections = sim.GetSimulationTagCollections();
             var tagCollection = tagCollections.TagCollections.FirstOrDefault(d => string.Equals(d.Name, tagCollectionName, StringComparison.OrdinalIgnoreCase));
             if (tagCollection == null) throw new ArgumentException("tagCollection doesn't exists", tagCollectionName);
             return tagCollection;

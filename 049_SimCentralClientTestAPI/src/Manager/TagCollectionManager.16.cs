@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using static SimCentral.Client.Test.API.ExternalType;
 
 namespace SimCentral.Client.Test.API.Manager
 {

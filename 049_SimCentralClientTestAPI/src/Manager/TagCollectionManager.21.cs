@@ -5,7 +5,6 @@ using SimCentral.Client.DataConnector.Model.Model;
 using System.Globalization;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Scripting.Interface;
-using LocationName = SimCentral.Client.DataServices.SimulationObjects.LocationName;
 using SimCentral.Client.DataServices.Interfaces;
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -4,6 +4,7 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataConnector.Model.DataAccess;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.Utilities;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel;
@@ -44,5 +45,28 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// AlwaysUseCurrentDateTime; setting it sends the change to the server.
         /// </summary>
         bool InsertCurrentDateTime { get; set; }
+
+        TimeSelection TimeSelection { get; }
+
+        Task ScreenTags(IClientDataAccess clientDataAccess);
+
+        void SetTags(IClientDataAccess clientDataAccess);
+
+        void UpdateLastGoodTags(IClientDataAccess clientDataAccess);
+
+        Task ReadTags(IDispatcherInvoke dispatcher);
+
+        Task GetTags(IDispatcherInvoke dispatcher);
+
+        void WriteTags(IDispatcherInvoke dispatcher);
+
+        Task<bool> CreateTagMapping();
+
+        Task<bool> CreateTagMapping(string tagFullName);
+
+        /// <summary>
+        /// Deletes the collection's tag mappings on the server.
+        /// </summary>
+        Task<bool> Clear();
     }
 }

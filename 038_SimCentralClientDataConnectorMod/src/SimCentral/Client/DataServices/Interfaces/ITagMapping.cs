@@ -11,6 +11,7 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices;
+using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using System.Collections.Generic;
@@ -23,6 +24,40 @@ namespace SimCentral.Client.DataServices.Interfaces
     {
 
         TagMappingStatus Status { get; set; }
+
+        string VariablePrimaryKey { get; }
+
+        double? TagScreenedValue { get; }
+
+        double? TagLastGoodValue { get; }
+
+        string TagIfBadQuality { get; }
+
+        string TagMinOutOfRange { get; }
+
+        string TagMaxOutOfRange { get; }
+
+        double? TagMinimumValue { get; }
+
+        double? TagMaximumValue { get; }
+
+        /// <summary>The mapped tag's name.</summary>
+        string TagName { get; }
+
+        /// <summary>The property a value written to the mapping goes to.</summary>
+        string Key { get; }
+
+        /// <summary>The mapped variable's or parameter's value.</summary>
+        object Value { get; }
+
+        /// <summary>What the mapping references (a variable or a parameter).</summary>
+        string Category { get; }
+
+        /// <summary>The mapped tag's history as the historian holds it.</summary>
+        TagMappingHistoryData HistoryData { get; }
+
+        /// <summary>Writes a value to the mapped tag.</summary>
+        Task<bool> SetValue(string value, IClientDataAccess clientDataAccess);
 
         ITag Tag { get; }
     }
