@@ -1,12 +1,11 @@
 namespace SimCentral.Client.Test.API.Export
 {
 	
-	[System.CodeDom.Compiler.GeneratedCode("Exporter", "1")]
-	public class OptimizationSetManagerExport
+	public partial class OptimizationSetManagerExport
 		: SimCentral.Scripting.Interface.IOptimizationSetManager,
 			SimCentral.Scripting.Interface.IAutomationManager
 	{
-		public async System.Threading.Tasks.Task<bool> CreateOptimizationSet(
+		async System.Threading.Tasks.Task<bool> SimCentral.Scripting.Interface.IOptimizationSetManager.CreateOptimizationSet(
 			string simulationName,
 			string optimizationSetName,
 			string optimizationSetDescription,

@@ -18,7 +18,7 @@ public partial class OptimizationSetManagerExport : IOptimizationSetManager, IAu
 	/// Scripting entry point: logs the call, packs the arguments into an ExpandoObject and awaits
 	/// the helper, turning "$EXCEPTION" or "$TIMEOUT" string results into exceptions.
 	/// </summary>
-	public async Task<bool> StopOptimization(string simulationName, string optimizationSetName, dynamic apiOptions = null)
+	async Task<bool> IOptimizationSetManager.StopOptimization(string simulationName, string optimizationSetName, dynamic apiOptions = null)
 	{
 		// Set before the call so the last attempted API method is recorded even if the helper
 		// throws.

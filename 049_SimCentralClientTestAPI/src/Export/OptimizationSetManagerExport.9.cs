@@ -30,7 +30,7 @@ public partial class OptimizationSetManagerExport : SimCentral.Scripting.Interfa
     /// <param name="upperBound">The new upper bound of the variable</param>
     /// <param name="apiOptions">Optional parameter to be used for custom API implementation</param>
     /// <returns>Returns true if succesful, throws an exception on any error</returns>
-    public async System.Threading.Tasks.Task<bool> UpdateOptimizerVariableBounds(string simulationName, string optimizationSetName, string optimizationVariableName, object lowerBound, object upperBound, object apiOptions)
+    async System.Threading.Tasks.Task<bool> SimCentral.Scripting.Interface.IOptimizationSetManager.UpdateOptimizerVariableBounds(string simulationName, string optimizationSetName, string optimizationVariableName, object lowerBound, object upperBound, object apiOptions)
     {
         // Recorded before the helper call so that diagnostics name this method even if the call
         // below throws or never returns.

@@ -10,7 +10,7 @@ namespace SimCentral.Client.Test.API.Export
 {
     public partial class SnapshotManagerExport : ISnapshotManager, IAutomationManager
     {
-        public async Task<bool> CreateSnapshotWithHistory(string simulationName, int timeOut = 0)
+        async Task<bool> ISnapshotManager.CreateSnapshotWithHistory(string simulationName, int timeOut = 0)
         {
             // The last API message is set before logging so diagnostics can tell which scripting
             // call was in progress if it fails.
@@ -54,7 +54,7 @@ namespace SimCentral.Client.Test.API.Export
             }
         }
 
-        public async Task<bool> DeleteSnapshot(string simulationName, string snapshotName, int timeOut = 0)
+        async Task<bool> ISnapshotManager.DeleteSnapshot(string simulationName, string snapshotName, int timeOut = 0)
         {
             DiagSupport.LastApiMethodMessage = "Scripting: DeleteSnapshot";
             LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);

@@ -972,6 +972,36 @@ namespace SimCentral.Client.Test.API.Manager
         }
 
         /// <summary>
+        /// Overwrites the named snapshots (names separated by commas) with the simulation's
+        /// current state, without history.
+        /// </summary>
+        [ExportMethod("Update snapshots with the current state")]
+        [MethodParameter("simulationName: string", @"simulationName ")]
+        [MethodParameter("snapshotsForUpdate: string", @"names of the snapshots, separated by commas")]
+        [MethodParameter("timeOut: number", @"timeout in ms")]
+        [MethodReturn("boolean", @"return if every snapshot is overwritten.")]
+        public async Task<System.Object> UpdateSnapshot(dynamic input)
+        {
+            var simulationName = (string)input.simulationName;
+            var snapshotsForUpdate = (string)input.snapshotsForUpdate;
+            int timeout = (int)input.timeOut;
+            Func<System.Object> function = () =>
+            {
+                var simulation = this.clientDataModel.OpenSims.FirstOrDefault(sim => string.Equals(sim.Name, simulationName, StringComparison.OrdinalIgnoreCase));
+                if (simulation == null)
+                    throw new System.ArgumentException("simulation doesn't exists", @"simulationName");
+
+                var snapshots = snapshotsForUpdate.Split(',').Select(name => name.Trim()).Where(name => name.Length > 0)
+                    .Select(name => simulation.Snapshots.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase))
+                        ?? throw new System.ArgumentException("snapshot doesn't exists", @"snapshotsForUpdate"))
+                    .ToList();
+                return snapshots.All(snapshot => snapshot.OverWriteSnapshot(false).Result);
+            };
+
+            return await Waiter.ExecuteTask(function, timeout, null);
+        }
+
+        /// <summary>
         /// Create snapshot with history 
         /// </summary>
         /// <param name="simulationName">simulation name</param>
