@@ -4,14 +4,14 @@ namespace SimCentral.Server.Shared
     /// A variable or parameter shown in a group of its model (the client's property grids group
     /// by it).
     /// </summary>
-    public interface IGroupable
+    public interface IGroupable : ISimObject
     {
         string Group { get; set; }
 
-        int ModelGroupSequenceId { get; set; }
+        int ModelGroupSequenceId { get; }
 
-        string ModelGroupDescription { get; set; }
+        string ModelGroupDescription { get; }
 
-        bool GroupIsExpandedByDefault { get; set; }
+        bool GroupIsExpandedByDefault { get; }
     }
 }

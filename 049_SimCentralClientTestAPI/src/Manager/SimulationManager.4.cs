@@ -10,6 +10,7 @@ using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using DynamicsMode = SimCentral.Client.DataServices.Interfaces.DynamicsMode;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -8,7 +8,6 @@ using Ixvoto.Math.Parser;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Logging;
-using SimCentral.Server.Configuration;
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Interfaces;
@@ -17,9 +16,7 @@ using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
-using ErrorDescriptor = SimCentral.Server.SimulationBuilding.Interfaces.ErrorDescriptor;
 using ErrorHelper = SimCentral.Server.SimulationBuilding.Engineering.Errors.ErrorHelper;
-using ISimulation = SimCentral.Server.SimulationBuilding.Interfaces.ISimulation;
 using StringResources = SimCentral.Server.SimulationBuilding.Resources.StringResources;
 
 namespace NewCode
@@ -161,7 +158,7 @@ namespace NewCode
                 if (v.Contains('[')) //For arrays tearvars are stored in formatA[i,j]
                 {
                     tvName = v.Substring(0, v.IndexOf('['));
-                    SimObjectNameParser.ExtractNameAndSubscript(v, out tvName, out nameWithSubscript);
+                    SimObjectNameParser.ExtractNameAndSubscript(v, out tvName, ref nameWithSubscript);
                 }
                 // The length check comes first because string.Compare with a count would also
                 // accept a longer tear name that starts with the same letters.
@@ -236,7 +233,7 @@ namespace NewCode
                 var span = FixVariableIndex.Find(e => e.Item1 == key);
                 if (span.Item1 == key)
                     FixVariableIndex.Remove(span);
-                if (v.Arr.IndexType != VariableIndexType.NoIndex)
+                if (v.Arr.IndexType != ArrayIndexType.None)
                 {
                     if (sub == -1)
                     {
@@ -594,7 +591,7 @@ namespace NewCode
         }
 
         public int[] Incidence { get; set; }
-        public List<(short, short)> FixVariableIndex { get; private set; }
+        public List<(short variableIndex, short elementIndex)> FixVariableIndex { get; private set; }
 
         public Dictionary<string, (string, bool)> SetVariablesMap
         {

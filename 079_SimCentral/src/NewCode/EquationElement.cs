@@ -14,7 +14,7 @@ namespace NewCode
     /// throw or return fixed values. The solver fills and reads Residual, Derivative, Incidence and
     /// Index, while names and formulas are built by the owner.
     /// </summary>
-    public class EquationElement : ISolnEquationElement
+    public class EquationElement : ISolnEquationElement, ISolnEquation
     {
         private readonly IEquation owner;
         private readonly ushort arrayIndex;
@@ -264,9 +264,9 @@ namespace NewCode
         public void SetFormulaToAvoidDuplicateString(string formula) =>
             throw new NotSupportedException();
 
-        public IList<(long variabledisplaySizeObjectId, int variabledisplaySizeIndex)> VarIdsAndIndexes { get; set; }
+        public IList<(long VarId, int VarIndex)> VarIdsAndIndexes { get; set; }
 
-        public Dictionary<string, (string value, bool isArray)> SetVariablesMap => throw new NotImplementedException();
+        public Dictionary<string, (string, bool)> SetVariablesMap => throw new NotImplementedException();
 
         /// <summary>
         /// Appends the element's index name to the owner's flattened name, e.g. "E1" with index

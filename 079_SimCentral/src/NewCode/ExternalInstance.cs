@@ -21,6 +21,8 @@ using static Ixvoto.Utilities.StringUtilities;
 using static SimCentral.Server.LibraryManagement.Shared.SimObjectHelperMethods;
 using static Ixvoto.Utilities.CollectionUtilities;
 using ZaldeLinDllLoadException = Ixvoto.Utilities.ZaldeLinDllLoadException;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+using ExternalSolnEquation = SimCentral.Server.SimulationBuilding.Solver.ExternalSolnEquation;
 
 namespace NewCode
 {
@@ -47,7 +49,7 @@ namespace NewCode
 
         public bool MappingVariableNeedUpdates { get; set; }
 
-		private LibraryManagement.Interfaces.ILmExternalDllInterface type;
+		private SimCentral.Server.LibraryManagement.Interfaces.ILmExternalDllInterface type;
 
 		private ModelKernel owner;
 
@@ -307,9 +309,8 @@ namespace NewCode
                 eqnno++;
                 var eqnObj = new ExternalSolnEquation(this, equationName, eqnno);
 
-                // vars is passed by ref, so the external set may reuse or replace the buffer on
-                // each iteration.
-                externalEquationSet.GetVariableIncidence(eqnno, ref vars);
+                // The external set hands back a new incidence array for each equation.
+                externalEquationSet.GetVariableIncidence(eqnno, out vars);
 
                 // for each var, also store the id and index associated with it
                 eqnObj.VarIdsAndIndexes = new List<(long varId, int)>(vars.Length);
@@ -449,7 +450,7 @@ namespace NewCode
 
                 if (mainParamInstance != null)
                 {
-                    ExternalEquationSet.GetParameterValue(pidx, ref epv);
+                    ExternalEquationSet.GetParameterValue(pidx, out epv);
                     // The owner's parameter is written only when the value differs.
                     if (!mainParamInstance.InstanceValue.Equals(epv))
                     {
@@ -531,7 +532,7 @@ namespace NewCode
                 if (knownAndFixedVarIndexes != null &&
                     !Ixvoto.Utilities.CollectionUtilities.HasSameItemsAnyOrder(knownAndFixedVarIndexes, possibleKnownAndFixed))
                 {
-                    WriteLine(FormatWith("{0} UNUSUAL: CanSolve({1}) wants to change this.knownAndFixedVarIndexes:",
+                    WriteLine(Ixvoto.Utilities.StringUtilities.FormatWith("{0} UNUSUAL: CanSolve({1}) wants to change this.knownAndFixedVarIndexes:",
                         Id, string.Join(", ", knownVariables)));
                     return false;
                 }
@@ -705,7 +706,7 @@ namespace NewCode
                 }
                 catch (Exception e)
                 {
-                    SolverErrorMessage = FormatWith("Error: Exception while trying to solve External Equations. Message: {0}", e.Message);
+                    SolverErrorMessage = Ixvoto.Utilities.StringUtilities.FormatWith("Error: Exception while trying to solve External Equations. Message: {0}", e.Message);
                     // AlreadySolved is left unchanged after an exception, so a later call tries to
                     // solve again.
                     return false;
@@ -730,7 +731,7 @@ namespace NewCode
             throw new NotImplementedException();
         }
 
-        public (long mapVarId, int localIndex) GetVariableObjectId(int index)
+        public (long VariableId, int VariableIndex) GetVariableObjectId(int index)
         {
             if (ExternalIndexVariableObjectIdMap.TryGetValue(index, out var tuple))
             {
@@ -769,7 +770,7 @@ namespace NewCode
             catch (Exception ex)
             {
                 severity = Severity.Fatal;
-                WriteLine(FormatWith("Initialize failed for block {0}.  Message is: {1}",
+                WriteLine(Ixvoto.Utilities.StringUtilities.FormatWith("Initialize failed for block {0}.  Message is: {1}",
                     Name, ex.Message));
             }
             finally
@@ -830,7 +831,7 @@ namespace NewCode
             sb.AppendLine(CultureInfo.InvariantCulture, string.Format("Initialization of EES {0} " +
                                                                        "with {1} known values.  ||Change|| = {2:G4}", modelFullName, knownAndFixed.Count, totalChange));
 
-            sb.AppendLine(FormatWith("{0},{1},{2},{3},{4},{5}",
+            sb.AppendLine(Ixvoto.Utilities.StringUtilities.FormatWith("{0},{1},{2},{3},{4},{5}",
                                 string.Empty, "Name", "Before", "After", "|delta|", "Known"));
 
             for (int ndx = 0; ndx < ExternalEquationSet.VariableCount; ndx++)
@@ -840,7 +841,7 @@ namespace NewCode
 
                 var wasKnown = knownAndFixed.Contains(ndx) ? "Known" : string.Empty;
 
-                sb.AppendLine(FormatWith("{0},{1},{2},{3},{4},{5}",
+                sb.AppendLine(Ixvoto.Utilities.StringUtilities.FormatWith("{0},{1},{2},{3},{4},{5}",
                     ndx, ExternalEquationSet.VariableNames[ndx], previousInMainModel, currentInExternalModel,
                     Math.Abs(currentInExternalModel - previousInMainModel), wasKnown));
             }
@@ -1011,7 +1012,7 @@ namespace NewCode
 					{
 						var sim = ((ModelKernel) ((IParameterInstance) levelUpInstance).Owner).GetSimulation();
 						configObject =
-							FindLibrarySimObjectTypeFromRelativePath<ICurveType>(levelUpInstance,
+							SimCentral.Server.LibraryManagement.Shared.SimObjectHelperMethods.FindLibrarySimObjectTypeFromRelativePath<ICurveType>(levelUpInstance,
 								((IParameterInstance) levelUpInstance).InstanceValue as string, sim);
 						break;
 					}

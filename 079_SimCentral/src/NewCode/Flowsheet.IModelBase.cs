@@ -7,9 +7,7 @@ using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.EnergyTransfer;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.VariablesAndTunings;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimSci.SimCentral.Interfaces;
@@ -22,7 +20,7 @@ namespace NewCode
     /// </content>
     public partial class Flowsheet
     {
-        private (IPortConnector, IPortConnector) GetInAndOutStreamConnectors(ModelKernel modelKernel)
+        private (IPortConnector inConnector, IPortConnector outConnector) GetInAndOutStreamConnectors(ModelKernel modelKernel)
         {
             IPortConnector inStreamConnector = null;
             IPortConnector outStreamConnector = null;
@@ -117,8 +115,8 @@ namespace NewCode
             if (connector != null && connector.FromPortModel != null && connector.ToPortModel != null)
             {
                 var instances = new List<IModelBase>();
-                var fromPort = connector.FromPortModel;
-                var toPort = connector.ToPortModel;
+                var fromPort = (IModelBase)connector.FromPortModel;
+                var toPort = (IModelBase)connector.ToPortModel;
                 AddMatchingConnectorInstances(fromPort, toPort, instances);
                 return instances;
             }
@@ -139,7 +137,7 @@ namespace NewCode
                 // Connection models that bridge hidden models are left out, so only ordinary
                 // connectors between the same pair of model types, ignoring case, are returned;
                 // the named connector itself is included.
-                if (connector.FromPortModel != null && connector.ToPortModel != null && connector.FromPortModel.ModelType.Equals(fromPort.ModelType, StringComparison.OrdinalIgnoreCase) && connector.ToPortModel.ModelType.Equals(toPort.ModelType, StringComparison.OrdinalIgnoreCase) && !(connector is IConnectionModel)) {
+                if (connector.FromPortModel != null && connector.ToPortModel != null && ((IModelBase)connector.FromPortModel).ModelType.Equals(fromPort.ModelType, StringComparison.OrdinalIgnoreCase) && ((IModelBase)connector.ToPortModel).ModelType.Equals(toPort.ModelType, StringComparison.OrdinalIgnoreCase) && !(connector is IConnectionModel)) {
                     instances.Add(connector);
                 }
             }
@@ -291,7 +289,7 @@ namespace NewCode
             if (Simulation.HasUnlicensedModel)
             {
                 // Iterate over the nested models -- distinct based on their model name
-                var nestedLicensedModels = string.Join(@",", NewCode.Simulation.GetUnlicensedChildren(this).Select(v => v.ModelType).Distinct(StringComparer.OrdinalIgnoreCase));
+                var nestedLicensedModels = string.Join(@",", NewCode.Simulation.GetUnlicensedChildren(this).Select(v => v.Path).Distinct(StringComparer.OrdinalIgnoreCase));
                 // The unlicensed notice is put in front of any tooltip already built, so it is
                 // reported even when nothing else failed.
                 toolTip = $"Cannot solve because one or more unlicensed libraries are used: [{nestedLicensedModels}]. Simulation changes will not be saved.  {toolTip}";
@@ -314,10 +312,10 @@ namespace NewCode
             else if (Simulation.SolveSufficiencyMode == SolveSufficiencyEnabled.On)
                 switch (errorLevel)
                 {
-                    case nameof(ModelType.Flowsheet):
+                    case "Flowsheet":
                         toolTip = StringResources.TooltipStaleFlowsheet;
                         break;
-                    case nameof(ModelType.Simulation):
+                    case "Simulation":
                         toolTip = StringResources.TooltipStaleSimulation;
                         break;
                 }

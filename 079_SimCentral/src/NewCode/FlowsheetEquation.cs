@@ -9,14 +9,11 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
-using SimCentral.Server.LibraryManagement.Engineering.Globals;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.EquationManager;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SolutionEngine;
-using SolutionEngine.MathExecutor;
 using static Ixvoto.Utilities.StringUtilities;
 using static NextGenServices.Contract.ISimSessionService.Messages.SimulationMode;
 using static SimCentral.Server.Solver.Interfaces.ErrorType;
@@ -215,10 +212,10 @@ namespace NewCode
                         {
                             // && binds tighter than ||, so the upper-bound test runs whether or
                             // not the statement number matched.
-                            var predicate = FixVariableIndex.Find(s => s.stmtNumber == vMap.Key);
-                            if (predicate.stmtNumber == vMap.Key && predicate.varIndex < 0 ||
+                            var predicate = FixVariableIndex.Find(s => s.variableIndex == vMap.Key);
+                            if (predicate.variableIndex == vMap.Key && predicate.elementIndex < 0 ||
                                 variableXHandles[0].model.Variables[variableXHandles[0].varIndex].ArraySize - 1 <
-                                predicate.varIndex)
+                                predicate.elementIndex)
                             {
                                 errorMessages.Add(vMap.Value);
                             }

@@ -5,14 +5,12 @@ using System.Linq;
 
 using NextGenServices.Contract.ISimSessionService.Messages;
 
-using Ixvoto.SimCentral.SimObject.ModelInstance;
 
 using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Interfaces;
 
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
-using SimCentral.Server.SimulationBuilding.Engineering.ModelInstances;
 
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
@@ -194,7 +192,7 @@ namespace NewCode
 					if (category == "GD") {
 						// A missing graphical object is created on demand. If it still cannot be
 						// obtained, that entry is skipped.
-						ICanvasGraphicalObject graphicalObject = instance.GetGraphicalObject (graphicalObjectName) ?? instance.AddGraphicalObject(graphicalObjectName);
+						ICanvasGraphicalObject graphicalObject = ((IGraphicalContainer)instance).GetGraphicalObject (graphicalObjectName) ?? ((IGraphicalContainer)instance).AddGraphicalObject(graphicalObjectName);
 
 						if (graphicalObject == null) { continue; }
 

@@ -6,25 +6,15 @@ using NextGenServices.Contract.ISimSessionService;
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SimCentral.HistorianProvider.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Connections;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Repository.Interfaces.BusinessDigitalTwinRepository.Simulation;
-using SimCentral.Server.Repository.Interfaces.BusinessDigitalTwinRepository.Snapshot;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Attributes;
-using SimCentral.Server.SimulationBuilding.Constants;
-using SimCentral.Server.SimulationBuilding.Engineering.Configure;
-using SimCentral.Server.SimulationBuilding.Engineering.Routing;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Exceptions;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Models;
 using SimCentral.Server.SimulationBuilding.Operations;
-using SimCentral.Server.SimulationBuilding.SimulationEvents;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.SimCentralSynchronization;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 
 namespace NewCode {
@@ -88,7 +78,7 @@ namespace NewCode {
                                         
                                         // Elements found on the from side are passed with fromPort
                                         // false. The to side below passes true.
-                                        container.ProcessConnection(c, sim,  portContainer, fromPort: false, indexString: index);
+                                        container.ProcessConnection(c, sim,  portContainer, fromPort: false, paramIndexName: index);
                                         
                                         // Processing can delete the whole port array. Once it is
                                         // null, the rest of its elements are not visited.
@@ -120,7 +110,7 @@ namespace NewCode {
                                         var portContainer = p.Arr.Element[pIndex];
                                         var index = p.Arr.IndexInfo.E3[pIndex];
                                         
-                                        container.ProcessConnection(c, sim,  portContainer, fromPort: true, indexString: index);
+                                        container.ProcessConnection(c, sim,  portContainer, fromPort: true, paramIndexName: index);
                                         
                                         // If the array was deleted, stop here, as on the from
                                         // side.
@@ -192,7 +182,7 @@ namespace NewCode {
                                 int count = 0;
                                 foreach (var p in fromPorts[0].Port.Arr.Element)
                                 {
-                                    ProcessConnection(connection, sim, p, fromPort: false, fromIndex: count++);
+                                    ProcessConnection(connection, sim, p, fromPort: false, paramIndex: count++);
                                 }
                             }
                             else
@@ -216,7 +206,7 @@ namespace NewCode {
                                 int count = 0;
                                 foreach (var p in toPorts[0].Port.Arr.Element)
                                 {
-                                    ProcessConnection(connection, sim, p, fromPort: true, fromIndex: count++);
+                                    ProcessConnection(connection, sim, p, fromPort: true, paramIndex: count++);
                                 }
                             }
                             else
@@ -243,7 +233,7 @@ namespace NewCode {
             if (args != null && args.Count == 1)
             {
                 var arg = args[0];
-                if (Parameters[arg.i16Index] is IntegerParameter ip)
+                if (Parameters[arg.argumentParameterIndex] is IntegerParameter ip)
                 {
                     return !ip.IsScalar && ip.Arr.Element != null;
                 }
@@ -264,7 +254,7 @@ namespace NewCode {
             if (args != null && args.Count == 1)
             {
                 var arg = args[0];
-                if (Parameters[arg.i16Index] is IntegerParameter ip)
+                if (Parameters[arg.argumentParameterIndex] is IntegerParameter ip)
                 {
                     return !ip.IsScalar && ip.Arr.Element != null;
                 }
@@ -654,7 +644,7 @@ namespace NewCode {
                     // tracking its default, the current values are kept on the parent so a
                     // replacing type can take them. Scalars are stored under an empty component
                     // name, and vectors under each component name.
-                    if (parent.SourceModelType.VariableDictionary[(variableType).Name].Count > 1  && !v.IsTrackingDefault) 
+                    if (((LmModelBase)parent.SourceModelType).VariableDictionary[(variableType).Name].Count > 1  && !v.IsTrackingDefault) 
                     {
                         parent.ReplaceableVariableValue ??= new();
 

@@ -2,40 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Server.LibraryManagement.Engineering;
-using SimCentral.Server.LibraryManagement.Engineering.Expressions;
-using SimCentral.Server.LibraryManagement.Engineering.Expressions.Logical;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Models.Handles;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Engineering.Components;
 using SimCentral.Server.SimulationBuilding.Resources;
-using Equation = SimCentral.Server.SimulationBuilding.Models.Equation;
-using SimCentral.Server.LibraryManagement.Interfaces.LMExpression;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Exceptions;
-using SimCentral.Server.SimulationBuilding.Engineering.Expressions.ValidationResults;
-using SimCentral.Server.SimulationBuilding.Engineering.Expressions.Logical.MatchExpressions;
-using SimCentral.Server.SimulationBuilding.Engineering.InputParameterProcessors;
-using SimCentral.Server.LibraryManagement.Engineering.Expressions.Arithmetic;
-using SimCentral.Server.SimulationBuilding.Engineering.Expressions.MatchExpressions.Logical;
-using SimCentral.Server.SimulationBuilding.Engineering.Expressions.MatchExpressions.Connection;
-using SimCentral.Server.LibraryManagement.Engineering.Interfaces;
-using static SimCentral.Server.SimulationBuilding.Engineering.Simulation;
-using SimCentral.Server.SimulationBuilding.Engineering.Expressions.CieExpressions;
-using SimCentral.Server.LibraryManagement.Engineering.TypeEngine;
 using System.Linq.Expressions;
-using SimCentral.Server.LibraryManagement.Engineering.SequenceArgs;
 using SimCentral.Server.IConfig.NuGet;
 using System.Diagnostics.CodeAnalysis;
-using SimCentral.Server.Shared.Extensions;
 using System.Collections.Concurrent;
 using SimCentral.Server.HistorianProvider.Interfaces;
-using static SimCentral.Server.Solver.AdepUtilities.AdepFieldApplication.AdepOperationUtility;
 using MoreLinq;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
 namespace NewCode
 {
@@ -110,7 +92,7 @@ namespace NewCode
                     CreatePortConnector(c, sim, usingModelTypeName, portConnector, fromPort[0].Port.Arr.Element[0], null, cName);
                     numConnectionsMade++;
                 }
-                else if (Equals(c.Owner, sim.MainFlowsheet.Type))
+                else if (Equals(c.Owner, sim.Flowsheet.Type))
                 {
                     // The last element of the from array is used as the from end.
                     ModelKernel addedElement = fromPort[0].Port.Arr.Element.Last();
@@ -126,12 +108,12 @@ namespace NewCode
                     CreatePortConnector(c, sim, usingModelTypeName, portConnector, null, toPort[0].Port.Arr.Element[0], cName);
                     numConnectionsMade++;
                 }
-                else if (Equals(c.Owner, sim.MainFlowsheet.Type))
+                else if (Equals(c.Owner, sim.Flowsheet.Type))
                 {
                     // A new to element is named after the existing connector's stream when one is
                     // passed in, otherwise after the connection.
                     string streamName = portConnector != null ? portConnector.StreamName : cName;
-                    ModelKernel addedElement = PortSvc.AddPortElement(toPort[0].Port, sim, toPort[0].Model, streamName);
+                    ModelKernel addedElement = PortSvc.AddPortElement(toPort[0].Port, sim, toPort[0].Model, streamName, false);
                     CreatePortConnector(c, sim, usingModelTypeName, portConnector, null, addedElement, cName);
                     numConnectionsMade++;
                 }
@@ -321,7 +303,7 @@ namespace NewCode
                                 PortSvc.RemovePortElement((Port)((ModelKernel)connector.ToPortModel).container, sim, ((ModelKernel)connector.ToPortModel).Index);
                                 RemovePortConnectionInner(sim, (ModelKernel)connector.FromPortModel, (ModelKernel)connector.ToPortModel);
                                 if (toVariableHandle.model!=null) {
-                                    PortSvc.AddPortElement((Port)toVariableHandle.model.container, sim, toVariableHandle.model, streamName);
+                                    PortSvc.AddPortElement((Port)toVariableHandle.model.container, sim, toVariableHandle.model, streamName, false);
                                     ((Port)toVariableHandle.model.container).IncrementConnectionCount(sim, toVariableHandle.model.Name);
                                 }
                             }
@@ -522,7 +504,7 @@ namespace NewCode
                         if (index == -1)
                         {
                             //Add new port since no element was matched
-                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                         } else
                         {
                             relevantParameterInstance = portHandle.Port.Arr.Element[index];
@@ -541,7 +523,7 @@ namespace NewCode
                 else if (c.ConnectionToType==null || (!c.ConnectionError && !IsBoundaryToPort(c) && (IsFromPortSingle(c) || !IsBoundaryFromPort(c)) || ((fromVariableModelKernel!=null) && IsBoundaryFromPort(c) && !IsFromPortSingle(c))))
                 {
                     //->only if the to port is not array port ( and the from port is array if it is just add elements)
-                    relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                    relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                 }  else if (paramIndex != -1 || paramIndexName != null ) {
                     // paramIndex is used only when it lies inside the element array, and it then
                     // renames the stream and connector after that element.
@@ -558,10 +540,10 @@ namespace NewCode
                             //Therefore also update sName and cName
                             cName = c.Name + "[" + sName + "]";
                         } else {
-                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                         }
                     } else {
-                        relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName);
+                        relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, sName, false);
                     }
                 } else {
                     // Nothing can be chosen now, so the port records this connection to update
@@ -626,7 +608,7 @@ namespace NewCode
                         if (index == -1)
                         {
                             //Add new port since no element was matched
-                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, streamName);
+                            relevantParameterInstance = PortSvc.AddPortElement(portHandle.Port, sim, portHandle.Model, streamName, true);
                         }
                         else
                         {
@@ -649,7 +631,7 @@ namespace NewCode
                 }  else if (paramIndex != -1 || paramIndexName != null) {
                     // paramIndex is accepted only when this connection is already one of the
                     // port's connection sources.
-                    if(portHandle.Port.Arr.Element != null && paramIndex != -1 && paramIndex < portHandle.Port.Arr.Element.Length && portHandle.Port.ConnectionSources!=null && portHandle.Port.ConnectionSources.Any(cs=> cs.connection==c)) {
+                    if(portHandle.Port.Arr.Element != null && paramIndex != -1 && paramIndex < portHandle.Port.Arr.Element.Length && portHandle.Port.ConnectionSources!=null && portHandle.Port.ConnectionSources.Any(cs=> cs.connectionType==c)) {
                         relevantParameterInstance = portHandle.Port.Arr.Element[paramIndex];
                     } else if(portHandle.Port.Arr.Element != null && paramIndexName != null) {
                         paramIndex = ArraySupportSvc<ModelKernel>.GetArrayIndexBasedOnDisplayIndexName(ref portHandle.Port.Arr,paramIndexName);
@@ -689,7 +671,7 @@ namespace NewCode
                 streamName = ArraySupportSvc<ModelKernel>.GetElementComponentNameOfArrSupp(portHandle.Port.Arr, relevantParameterInstance.Index, false);
 
                 // cName is indexed only for a boundary from port outside the main flowsheet.
-                if(IsBoundaryFromPort(c) && !Equals(c.Owner, sim.MainFlowsheet.Type))
+                if(IsBoundaryFromPort(c) && !Equals(c.Owner, sim.Flowsheet.Type))
                     cName = c.Name + "[" + streamName+ "]";
             }
             return false;

@@ -1,23 +1,14 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.Language;
-using Ixvoto.Utilities.SatMath;
 using Ixvoto.Utilities.Utilities;
-using Ixvoto.Utilities.Variables;
 using MoreLinq.Extensions;
-using NewCode.ModelSolving.EquationSet;
-using NewCode.Persistence;
 using Newtonsoft.Json;
 using SimCentral.Server.LibraryManagement.Engineering.Connections;
-using SimCentral.Server.LibraryManagement.Engineering.ExternalEquationIo;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
-using SimCentral.Server.LibraryManagement.Engineering.Parameters.PrimitivePortTypeV2Namespace;
 using SimCentral.Server.LibraryManagement.Engineering.Variables;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.DataStructure;
-using SimCentral.Server.SimulationBuilding.Engineering.IO;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -29,7 +20,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using static Ixvoto.Utilities.Utilities.Extensions;
-using VariableState = SimCentral.Server.LibraryManagement.Engineering.VariableState;
 
 namespace NewCode
 {
@@ -205,7 +195,7 @@ namespace NewCode
 			else if (!mToSubModel.IsModelReference())
 			{
 				// Reset ModelType to original
-				var mTemplate = ((IModelBase)mToSubModel.Owner).SourceModelType.ModelTemplateDictionary[mToSubModel.Name];
+				var mTemplate = ((LmModelBase)((IModelBase)mToSubModel.Owner).SourceModelType).ModelTemplateDictionary[mToSubModel.Name];
 				var newModelType = sim.FindModelType(mTemplate.ModelType);
 
 				mToSubModel.SetModelTypeSource(sim, newModelType); // type of the submodel template
@@ -398,7 +388,7 @@ namespace NewCode
 			if (((Simulation)simulation).CheckIfAnalyzeIsRequiredDueToFlowsheetEquations() || isProcessingRequest)
 			{
 				((ISimulationInternal)simulation).SetNeedsSolveAnalyzeForTopObject(true, true, false);
-				simulation.AnalyzeAndSolve(isEvent: false, flowsheet: simulation.MainFlowsheet);
+				simulation.AnalyzeAndSolve(null, false, simulation.MainFlowsheet);
 			}
 			else
 			{
@@ -777,7 +767,7 @@ namespace NewCode
 			}
 
 			//Get and Add parent full name if any error state exists
-			string parentName = this.GetFullName(modelKernel);
+			string parentName = GetFullName(modelKernel);
 			// SortedDictionary.Add throws when the same full name is added twice.
 			errorReport.Add(parentName, errorState);
 

@@ -4,16 +4,13 @@ using System.Linq;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Authoring;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Authoring;
 
 
 namespace NewCode
 {
-    using SimCentral.Server.SimulationBuilding.Serializer;
     using LmGraphicalContainer = SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer;
 
     public static class PortSvc
@@ -54,7 +51,7 @@ namespace NewCode
                 }
                 else
                 {
-                    var arrayIndexType = dimension.ParseArrayIndexType(out var param);
+                    var arrayIndexType = FluidComponentsHelper.ParseArrayIndexType(dimension, out var param);
                     if (arrayIndexType != ArrayIndexType.None)
                     {
                         var fluidType = (m.FindParameters(param)[0].Param as FluidTypeParameter)?.FluidType;
@@ -391,6 +388,9 @@ namespace NewCode
         public int Count;
         // ReSharper restore InconsistentNaming
 
+        /// <summary>The item at i, by reference, so that writes land in the stored struct.</summary>
+        public ref T this[int i] => ref A[i];
+
         public RArray(int capacity)
         {
             // A capacity of zero leaves A null. It is allocated on the first Add.
@@ -450,5 +450,6 @@ namespace NewCode
             ++Count;
             return ref A[index];
         }
+
     }
 }

@@ -23,7 +23,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
-using SimCentral.Server.SimulationBuilding.Engineering.Warnings;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
 using System.Xml.Linq;
@@ -31,6 +30,9 @@ using System.IO.Compression;
 using SolutionEngine;
 using SolutionEngine.Factory;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 #endregion
 
 namespace NewCode
@@ -759,6 +761,9 @@ namespace NewCode
         {
             throw new NotImplementedException();
         }
+
+        /// <summary>The fluid type by name, as the model's interface hands it out.</summary>
+        IFluidType IModelBase.FindFluidType(string fluidTypeName) => FindFluidType(fluidTypeName);
 
         public ILmReadOnlySimObjectDictionary<IGroup> GetGroupsFromModelType()
         {
@@ -1877,5 +1882,7 @@ namespace NewCode
             }
             go.Revision++;
         }
+
+        IModelInstance IModelInstance.AddModelInstance(string name, ILmModelBase source) => this.AddModelInstance(name, (LmModelBase)source);
     }
 }

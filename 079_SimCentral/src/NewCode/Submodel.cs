@@ -4,13 +4,10 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using Ixvoto.Mathematics;
 using Ixvoto.RuleEngine;
 using Ixvoto.Utilities;
 using MoreLinq.Extensions;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ExternalEquation.Interfaces;
-using SimCentral.Server.ExternalEquation.Interfaces.ExecutorConfiguration;
 using SimCentral.Server.HistorianProvider.Interfaces;
 using SimCentral.Server.IConfig;
 using SimCentral.Server.LibraryManagement;
@@ -21,15 +18,11 @@ using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
-using SimCentral.Server.Repository.Shared;
-using SimCentral.Server.Repository.Shared.Design;
-using SimCentral.Server.Repository.Shared.Simulations;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-using SimCentral.Server.SimulationBuilding.Engineering.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
@@ -37,8 +30,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Shared;
-using SimCentral.Server.SolverAccess;
 using SolutionEngine;
 using SolutionEngine.Factory;
 using System.Collections.Concurrent;
@@ -46,10 +37,12 @@ using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGra
 using IGraphicalObject = SimCentral.Server.LibraryManagement.Interfaces.IGraphicalObject;
 using LmGraphicalContainer = SimCentral.Server.LibraryManagement.Engineering.Graphical.GraphicalContainer;
 using Parameter = SimCentral.Server.SimulationBuilding.Engineering.Parameters.Parameter;
-using PortDirection = Ixvoto.RuleEngine.PortDirection;
 using PropagationReason = SimCentral.Server.LibraryManagement.Interfaces.SimulationReferenceSupport.PropagationReason;
 using StringUtilities = Ixvoto.Utilities.StringUtilities;
-using Unit = Ixvoto.Types.Unit;
+using Ixvoto.Utilities.DependencyContainer;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 namespace NewCode
 {
@@ -817,7 +810,7 @@ namespace NewCode
                 string fluidStateName = stingAssociatedWithtype.Substring(indexOfFirstDot + 1);
                 fluid = modelTypeParameterFluid.FluidType;
                 if (fluid != null) {
-                    resolvedType = ModelCompileMethods.ResolveModeltypeForModelAssociatedWithFluidTypeIncludingFallbackToSubmodelsFluidState(fluid, fluidStateName);
+                    resolvedType = SimCentral.Server.LibraryManagement.Engineering.Models.ModelCompileMethods.ResolveModeltypeForModelAssociatedWithFluidTypeIncludingFallbackToSubmodelsFluidState(fluid, fluidStateName);
                     // The library name is the text before the first dot of the new value, so the
                     // value must contain a dot.
                     sim.LibrariesInUse.Add(newModelTypeValue.Substring(0, newModelTypeValue.IndexOf('.')));   // Select library name without namespace from new model type.
@@ -859,7 +852,7 @@ namespace NewCode
             if (string.IsNullOrEmpty(newModelTypeValue)) {
                 SetModelTypeSource(sim, null);
                 GraphicalContainer = new GraphicalContainer();
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
             } else if (modelTypeParameter is FluidTypeParameter) {
                 UpdateModelTypeBasedOnFluidTypeParameter(sim, m, oldArrayElements, resolvedType, fluid);
             } else {
@@ -907,14 +900,14 @@ namespace NewCode
                 GraphicalContainer = new GraphicalContainer(this, (LmGraphicalContainer)SourceModelType);
                 // The array is built from the new type before the connections, the equations and
                 // the restored values, because each of those steps works on the new elements.
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
                 m.UpdateRelatedConnection(sim, connectionSources, Type);
                 UpdateRelatedEquation(sim, Arr.Element is { Length: > 0 } ? Arr.Element[0] : null);
                 RestoreUserOverrideValues(sim, oldArrayElements);
             } else {
                 ModelTypeDeleted = true;
                 GraphicalContainer = new GraphicalContainer();
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
             }
         }
 
@@ -943,14 +936,14 @@ namespace NewCode
                 // fluid or from a declared model type.
                 ModelTypeDeleted = !((resolvedType != null) && ((fluid != null) || (Type.ModelType != null)));
                 GraphicalContainer = new GraphicalContainer(this, (LmGraphicalContainer)SourceModelType);
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
                 m.UpdateRelatedConnection(sim, connectionSources, Type);
                 UpdateRelatedEquation(sim, Arr.Element is { Length: > 0 } ? Arr.Element[0] : null);
                 RestoreUserOverrideValues(sim, oldArrayElements);
             } else {
                 ModelTypeDeleted = true;
                 GraphicalContainer = new GraphicalContainer();
-                _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
+                SubmodelSvc.SetupArrayInfo(this, Type.Dimension, m, sim);
             }
         }
 
@@ -1772,7 +1765,7 @@ namespace NewCode
                         SetModelTypeSource(simulation, modelType);
                         ChangeTheCanvasGraphicalObjectBasedOnModelType(this, modelType, graphicalProperties, strings);
                         ModelTypeDeleted = false;
-                        _ = SubmodelSvc.SetupArrayInfo(this, Type.Dimension, parentModel, simulation);
+                        SubmodelSvc.SetupArrayInfo(this, Type.Dimension, parentModel, simulation);
 
                         // After the values are restored, update the UOM based on the stored value in IParameter.
                         foreach (ModelKernel element in Arr.Element) {
@@ -1904,8 +1897,8 @@ namespace NewCode
                 // connector must exist, or the code below throws.
                 var connector = (ConnectorModel)((Flowsheet)simulation.MainFlowsheet).GetConnectors().OfType<IConnectionModel>().FirstOrDefault(c => c.ReferencedModelInstance.Equals(modelKernel));
 
-                string fromName = connector.FromPort?.RelativePath;
-                string toName = connector.ToPort?.RelativePath;
+                string fromName = ((IPortConnector)connector).FromPort?.RelativePath;
+                string toName = ((IPortConnector)connector).ToPort?.RelativePath;
 
                 var doubles = connector.GetGraphicalDoubles();
                 var strings = connector.GetGraphicalStrings();

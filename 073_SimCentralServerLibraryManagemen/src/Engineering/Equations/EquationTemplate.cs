@@ -106,7 +106,17 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
 
         public bool IsDifferentSets => false;
 
-        public bool IsSubsetSpecified => false;
+        public bool IsSubsetSpecified => SolnEquation?.SetVariablesMap?.Count > 0;
+
+        /// <summary>
+        /// The formula reads properties of the fluid (parameters named with a pseudo attribute).
+        /// </summary>
+        public bool HasFluidProperties => ParameterNamesWithPseudoAttribute.Count > 0;
+
+        /// <summary>
+        /// A scalar equation (no iterator, no container variables) that names elements of array variables.
+        /// </summary>
+        public bool ComponentsReferredInScalarExpression => IsScalar && ContainerArrayVariableNames.Count == 0 && Variables.Any(v => !v.IsScalar);
 
         /// <summary>
         /// Checks the formula under the equation's name.
@@ -175,5 +185,30 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
             base.Accept(visitor);
             (visitor as ILmSimObjectVisitor)?.VisitEquationTemplate(this);
         }
+
+        /// <summary>The elements named in the formula's set (x[a, "b"]), quotes removed; null when it has no set.</summary>
+        public IReadOnlyList<string> ElementsInSet => SolnEquation?.SetInfo?.ElementsInSet?.Select(e => e.Trim('"')).ToList();
+
+        /// <summary>The formula names a set (x[a, "b"]) with no element in it.</summary>
+        public bool HasSetNotationError => SolnEquation?.SetInfo != null && !(SolnEquation.SetInfo.ElementsInSet?.Count > 0);
+
+        /// <summary>The formula names a set, and the set has elements.</summary>
+        public bool IsValidSetNotationUsed => SolnEquation?.SetInfo != null && !HasSetNotationError;
+
+        public bool IsSetComplementaryUsed => SolnEquation?.SetInfo?.IsSetComplementaryUsed ?? false;
+
+        /// <summary>The set's elements that name a parameter of the owning model; their values stand in the set.</summary>
+        public IReadOnlyList<string> ParameterNamesUsedInSet => SolnEquation?.SetInfo?.ParameterNamesInSet?.Where(n => GetParameterIndex(n) >= 0).ToList();
+
+        /// <summary>The positions, in the owning model's parameters, of ParameterNamesUsedInSet.</summary>
+        public IReadOnlyList<int> ParameterIndexesForElementsInSet => ParameterNamesUsedInSet?.Select(GetParameterIndex).ToList();
+
+        public IReadOnlyDictionary<string, Tuple<Expression<Func<IDictionary<string, ISimObjectInConditionExpressions>, int, int>>, Func<IDictionary<string, ISimObjectInConditionExpressions>, int, int>>> VariableExpansionInfo => VariableIteratorExpressionCompiledCode;
+
+        public int FindIndexOfElementInTheSet(string elementName) =>
+            ElementsInSet?.ToList().FindIndex(e => e.Equals(elementName, StringComparison.OrdinalIgnoreCase)) ?? -1;
+
+        private int GetParameterIndex(string name) =>
+            (Owner as Models.LmModelBase)?.ParameterDictionary.Select(p => p.Name).ToList().FindIndex(n => n.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? -1;
     }
 }

@@ -4,6 +4,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
+    using Ixvoto.Utilities.Errors;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Engineering.Visitors;
@@ -17,7 +18,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
     /// (fixed or calculated) for each simulation mode, an optional dimension, and one data entry
     /// per element, each with its solver variable.
     /// </summary>
-    public abstract class Variable : LmCommonForVariableParameter, IVariable, ILmArraySupport, IGroupable
+    public abstract class Variable : LmCommonForVariableParameter, IVariable, ILmArraySupport, IGroupable, IAnalyzeStatus
     {
         private readonly List<ILmVariableData> variableDataList = new List<ILmVariableData>();
 
@@ -293,20 +294,38 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         public bool Process
         {
             get => process;
-            set => process = value;
+            set
+            {
+                PreviousProcess = process;
+                process = value;
+            }
         }
+
+        public bool PreviousProcess { get; private set; }
 
         public bool FluidFlow
         {
             get => fluidFlow;
-            set => fluidFlow = value;
+            set
+            {
+                PreviousFluidFlow = fluidFlow;
+                fluidFlow = value;
+            }
         }
+
+        public bool PreviousFluidFlow { get; private set; }
 
         public bool Dynamics
         {
             get => dynamics;
-            set => dynamics = value;
+            set
+            {
+                PreviousDynamics = dynamics;
+                dynamics = value;
+            }
         }
+
+        public bool PreviousDynamics { get; private set; }
 
         public VariableSpecificationLockOptions ProcessSpecificationLocked { get; set; }
 
@@ -398,13 +417,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             set => arraySupport.ParameterNames = value;
         }
 
-        string ILmArraySupport.DimensionError
+        public string DimensionError
         {
             get => arraySupport.DimensionError;
             set => arraySupport.DimensionError = value;
         }
 
-        string ILmArraySupport.FluidTypeError
+        public string FluidTypeError
         {
             get => arraySupport.FluidTypeError;
             set => arraySupport.FluidTypeError = value;
@@ -490,6 +509,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         {
             (Owner as LmModelBase)?.SetNeedsSolveAnalyzeForTopObject();
         }
+
+        public string GetObjectDescription() => Description;
+
+        public string GetOwnerName() => Owner?.Name;
 
         #endregion
 

@@ -1,5 +1,4 @@
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Telemetry;
 using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
@@ -12,6 +11,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Ixvoto.Utilities.Telemetry;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering
 {

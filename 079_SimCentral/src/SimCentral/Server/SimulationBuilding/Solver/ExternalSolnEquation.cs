@@ -4,10 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
 using Ixvoto.Math.Parser;
 using Ixvoto.Utilities.Errors;
-using SimCentral.Server.ExternalEquation.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Simulations;
+using NewCode;
 
 namespace SimCentral.Server.SimulationBuilding.Solver
 {
@@ -223,7 +222,7 @@ namespace SimCentral.Server.SimulationBuilding.Solver
 
         public IList<(long VarId, int VarIndex)> VarIdsAndIndexes { get; set; }
 
-        public Dictionary<string, (string derName, bool isTotalized)> SetVariablesMap => throw new NotImplementedException();
+        public Dictionary<string, (string, bool)> SetVariablesMap => throw new NotImplementedException();
 
         public bool IsPruned { get; set; }
 

@@ -79,11 +79,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Conditions
                         // The lookup result is not checked, so an unresolved variable is added as
                         // null and only fails when the expression reads it; only the first entry
                         // for the key is used.
-                        ownerModelBase.VariableDictionary.TryGetSimObject(ownerModelBase.SourceModelType.VariableDictionary[key][0].OriginalSubmodelLastName, out IVariableInstance variable);
+                        ownerModelBase.VariableDictionary.TryGetSimObject(((LibraryManagement.Engineering.Models.LmModelBase)ownerModelBase.SourceModelType).VariableDictionary[key][0].OriginalSubmodelLastName, out IVariableInstance variable);
                         parameterDictionary.Add(name, (ISimObjectInConditionExpressions)variable);
                         break;
                     case LibraryManagement.Interfaces.ArgumentType.Port:
-                        if (ownerModelBase.PortInstanceDictionary.TryGetSimObject(ownerModelBase.SourceModelType.PortTemplateDictionary[key].OriginalSubmodelLastName, out Models.ModelBase port))
+                        if (ownerModelBase.PortInstanceDictionary.TryGetSimObject(((LibraryManagement.Engineering.Models.LmModelBase)ownerModelBase.SourceModelType).PortTemplateDictionary[key].OriginalSubmodelLastName, out Models.ModelBase port))
                         {
                             // The double cast through object lets a port model be stored when the
                             // compiler cannot prove it implements the interface; a port without it

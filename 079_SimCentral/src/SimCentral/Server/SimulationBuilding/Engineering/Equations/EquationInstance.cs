@@ -14,24 +14,21 @@ using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
-using SimCentral.Server.LibraryManagement.Engineering.Streams;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.Solver.Solver;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
-using SimCentral.Server.SimulationBuilding.Engineering.Queries;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Totalizers;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Shared;
 using SolutionEngine.Factory;
 using EquationTemplate = SimCentral.Server.LibraryManagement.Engineering.Equations.EquationTemplate;
+using Ixvoto.WWTG.Objects;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
 {
@@ -45,7 +42,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
             Vector,
             Horizontal,
             Vertical,
-            HorizontalAndVertical
+            HorizontalAndVertical,
+            None = Scalar,
         }
 
         private readonly ConcurrentDictionary<string, EquationData> equationDataDictionary = new ConcurrentDictionary<string, EquationData>();
@@ -148,7 +146,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
                 string key = varData.Key;
                 EquationData value = varData.Value;
                 // Each copied element is rebound to this instance, with index -1.
-                var eqData = new EquationData(this, eqnIndex: -1, equationData: value); // copy constructor
+                var eqData = new EquationData(this, index: -1, source: value); // copy constructor
                 AddEquationData(key, eqData);
             }
         }

@@ -8,6 +8,7 @@ using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using Ixvoto.WWTG.Objects;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
 {
@@ -245,6 +246,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         /// Cast fails if the top object is not a simulation implementing ISimulationInternal.
         /// </summary>
         public SimulationMode CurrentSimulationMode => ((ISimulationInternal) (Simulations.ISimulation) TopObject).CurrentSimulationMode;
+
+        public void GetAndSetFlowsheetEquationStatus()
+        {
+            throw new NotImplementedException("This class is not supposed to be used in New perf code base");
+        }
     }
 
     public class VariableArrayInfo

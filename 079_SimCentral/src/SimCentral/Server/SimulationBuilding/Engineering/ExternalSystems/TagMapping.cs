@@ -7,7 +7,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Utilities = SimCentral.Server.Shared.Utilities;
+using Ixvoto.Utilities;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
 {
@@ -611,6 +611,33 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
             TagLastGoodValue = lastGoodValue;
             TagMinimumValue = minValue;
             TagMaximumValue = maxValue;
+        }
+
+        /// <summary>
+        /// A tag mapping is made through its tag collection; it is not copied.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            throw new NotSupportedException(StringUtilities.FormatWith("{0} '{1}' cannot be copied.", ItemTypeString ?? ItemType.ToString(), Name));
+        }
+
+        /// <summary>The name of the mapped variable or parameter (its reference's).</summary>
+        public string CachedReferenceName
+        {
+            get => variableReference?.CachedReferenceName;
+            set
+            {
+                if (variableReference != null)
+                {
+                    variableReference.CachedReferenceName = value;
+                }
+            }
+        }
+
+        /// <summary>Follows a rename of the mapped variable's model or name.</summary>
+        public void Rename(string oldName, string newName, bool isConnector)
+        {
+            variableReference?.Rename(oldName, newName, isConnector);
         }
     }
 }

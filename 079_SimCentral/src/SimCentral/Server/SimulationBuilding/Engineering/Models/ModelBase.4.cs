@@ -1,10 +1,7 @@
-using Ixvoto.Contracts;
-using Ixvoto.Math.SymbolicEngine.Storage;
 using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using NewCode;
-using SimCentral.Server.LibraryManagement.Constants;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.Repository.Interfaces;
@@ -18,9 +15,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.DataHistory;
-using SimCentral.Server.SimulationBuilding.Interfaces.Factories;
-using SimCentral.Server.SimulationBuilding.Interfaces.Lifecycle;
 using SimCentral.Server.Solver.Interfaces;
 using SolutionEngine;
 using System;
@@ -28,6 +22,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using GraphicalContainer = SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer;
+using SystemVariableRecorder = SimCentral.Server.SimulationBuilding.Engineering.Parameters.SystemVariableRecorder;
+using ModelKernel = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelBaseKernel;
+using FlowsheetEquation = SimCentral.Server.SimulationBuilding.Engineering.Equations.FlowsheetEquation;
+using Equation = SimCentral.Server.SimulationBuilding.Engineering.Equations.Equation;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {

@@ -22,6 +22,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.Solver.Interfaces;
+    using ExpansionType = SimCentral.Server.SimulationBuilding.Engineering.Equations.EquationInstance.EquationExpansionType;
 
     public abstract partial class ModelBase : GraphicalContainer, IErrorReport
     {
@@ -723,6 +724,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             return this.FindFluidType(fluidTypeName, false);
         }
+
+        /// <summary>The fluid type by name, as the model's interface hands it out.</summary>
+        IFluidType IModelBase.FindFluidType(string fluidTypeName) => FindFluidType(fluidTypeName);
 
         public FluidType FindFluidType(string fluidTypeName, bool considerOriginalKey)
         {

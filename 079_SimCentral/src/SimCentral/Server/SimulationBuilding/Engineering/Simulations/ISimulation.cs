@@ -22,9 +22,9 @@ using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.SimulationBuilding.UndoEngine;
 using SolutionEngine.SolutionEngine;
 using NewCode;
+using SimCentral.Server.SimulationBuilding.UndoEngine;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 {

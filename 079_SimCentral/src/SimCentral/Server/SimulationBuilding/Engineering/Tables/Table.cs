@@ -192,5 +192,22 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
         {
             TableManager.GenerateTableJsonString(this);
         }
+
+        /// <summary>
+        /// A copy shows the same variables, parameters and models, laid out the same way.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            var copy = new Table((IFlowsheet)parent, newName, this, ItemType)
+            {
+                LayVariablesParametersAsRows = this.LayVariablesParametersAsRows,
+            };
+            ((List<ITableVariableParameter>)copy.TableVariableParameters).AddRange(this.TableVariableParameters);
+            ((List<ITableModel>)copy.TableModels).AddRange(this.TableModels);
+            return copy;
+        }
+
+        /// <summary>The simulation the table's flowsheet belongs to.</summary>
+        public Simulations.ISimulation Simulation => (Simulations.ISimulation)this.TopObject;
     }
 }

@@ -12,8 +12,6 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimSci.SimCentral.Interfaces;
 using SolutionEngine;
 using SolutionEngine.Factory;
-using SolutionEngine.Interfaces;
-using SolutionEngine.Interfaces.Curve;
 using SolutionEngine.SolutionEngine;
 using System;
 using System.Collections.Generic;
@@ -27,6 +25,7 @@ using static SimCentral.Server.Shared.ISimObject;
 using static SimCentral.Server.Shared.UomConverter;
 using SimCentral.Server.Solver.Interfaces;
 using System.ComponentModel;
+using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
@@ -1173,7 +1172,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 {
                     if (curveResult.Metadata != null && curveResult.Metadata.ContainsKey("SkipFromPlot")) { continue; }
                     var pressureValue = curveResult.PropertyItems[0].Attributes["Isobaric"];
-                    var dblValue = Convert.ToDouble(pressureValue, CultureInfo.InvariantCulture);
+                    var dblValue = System.Convert.ToDouble(pressureValue, CultureInfo.InvariantCulture);
                     // The isobar is converted to display units and rounded to 4 decimals for the
                     // title only. XProperty and YProperty keep the raw attribute text as a suffix.
                     dblValue = Math.Round(Convert(pressureUnits, pressureUnitsInternal, dblValue, curveResult.PropertyItems[0].Attributes[VarType]), 4);

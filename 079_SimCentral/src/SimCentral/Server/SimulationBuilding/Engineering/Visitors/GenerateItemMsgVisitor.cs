@@ -4,27 +4,26 @@ using System.Globalization;
 using System.Linq;
 using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.LibraryManagement.Engineering.FluidComponents;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.OptimizationSets;
-using SimCentral.Server.LibraryManagement.Engineering.Ports;
 using SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkProcessors;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Shared.Repository;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Notes;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.PhysicalProperties;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Streams;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using VariableUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.VariableUnitOfWorkProcessor;
+using SimObjectUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.SimObjectUnitOfWorkProcessor;
+using ParameterUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.ParameterUnitOfWorkProcessor;
+using ModelItemMsgMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelItemMsgMethods;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
+using EquationUnitOfWorkProcessor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkProcessors.EquationUnitOfWorkProcessor;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 {
