@@ -44,7 +44,7 @@ namespace SimCentral.Client.Test.API
             this.systemloadLocks[1] = new ManualResetEventSlim(initialState: false); // Sim
         }
 
-        public override void OnCallbackUnitOfWork(Messages.UnitOfWorkMsg work)
+        public override void OnCallbackUnitOfWork(SimSessionService.UnitOfWorkMsg work)
         {
             base.OnCallbackUnitOfWork(work);
 
@@ -66,7 +66,7 @@ namespace SimCentral.Client.Test.API
         }
 
         // Handle fetches of basic client side objects, like simulations and libraries
-        public override void OnFetchUnitOfWork(Messages.UnitOfWorkMsg work)
+        public override void OnFetchUnitOfWork(SimSessionService.UnitOfWorkMsg work)
         {
             base.OnFetchUnitOfWork(work);
 
@@ -98,7 +98,7 @@ namespace SimCentral.Client.Test.API
             this.SignalBlockedCallback(executionException: null);
         }
 
-        public override ISimulation OnImportSim(Messages.ImportSimulationMsg msg)
+        public override ISimulation OnImportSim(SimSessionService.ImportSimulationMsg msg)
         {
             var simulation = base.OnImportSim(msg);
 

@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataConnector.Model;
+using SimCentral.Client.DataServices.Commands;
+using SimCentral.Client.DataServices.Connector;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;

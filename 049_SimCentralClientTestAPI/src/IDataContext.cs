@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Exceptions;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common;

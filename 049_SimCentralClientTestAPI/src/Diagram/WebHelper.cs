@@ -17,11 +17,28 @@ namespace SimCentral.Client.Test.API.Diagram
     using Ixvoto.Utilities.Logging;
     using SimCentral.Client.DataServices;
     using SimCentral.Client.DataServices.Interfaces;
+    using SimCentral.Client.DataServices.RunTime;
+    using SimCentral.Client.DataServices.RunTime.Core;
+    using SimCentral.Client.Diagrams.Controls;
+    using SimCentral.Client.Diagrams.UiModel;
+    using SimCentral.Client.Diagrams.UiModel.Contracts;
+    using SimCentral.Client.Diagrams.UiModel.Graphs;
+    using SimCentral.Client.Diagrams.UiModel.Simulation;
+    using SimCentral.Client.Diagrams.UiModel.SimObject;
+    using SimCentral.Client.Diagrams.ViewModel.Graphs;
+    using SimCentral.Client.Diagrams.ViewModel.Simulation;
     using SimCentral.Client.DataServices;
     using SimCentral.Client.DataServices.Interfaces;
+    using SimCentral.Client.DataServices.RunTime;
+    using SimCentral.Client.DataServices.RunTime.Core;
     using SimCentral.Client.IDataAndIBrowse.Wrapper;
     using SimCentral.Client.Utilities;
+    using SimCentral.Core.QueryResults;
     using SimCentral.Scripting.Interface;
+    using SimCentral.UIModel.FindAndReplaceServices;
+    using SimCentral.UIModel;
+    using SimCentral.UIModel.Simulation;
+    using SimCentral.UIModel.SimObject;
 
     /// <summary>
     /// Extension helpers that shape model data for web use.

@@ -9,6 +9,7 @@ using Ixvoto.Utilities.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Scripting.Interface;
+using ServiceProxy.SimSessionService;
 using SimCentral.Client.Test.API.Manager;
 
 namespace SimCentral.Client.Test.API.Export

@@ -10,6 +10,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.Test.API.Diagram;
+using SimCentral.Client.Utilities.Proxy;
+using SimCentral.ClientHost;
+using SimCentral.Interop;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Export

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 
 using SimCentral.Client.Test.API.Manager;
+using ManagerWrapper;
 
 using System.Collections.Generic;
 using System.Threading.Tasks;

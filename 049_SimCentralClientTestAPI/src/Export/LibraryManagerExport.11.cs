@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Test.API.Utilities;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,9 @@
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices;
+using SimCentral.Client.Test.API.Adapter;
+using SimCentral.Client.Test.API.Clients;
+using SimCentral.Client.Test.API.Entity;
+using SimCentral.Client.Test.API.Helper;
 using SimCentral.Client.Test.API.Manager;
 using SimCentral.Scripting.Interface;
 using System;

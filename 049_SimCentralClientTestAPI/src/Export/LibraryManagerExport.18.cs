@@ -4,7 +4,9 @@ namespace SimCentral.Client.Test.API.Export
     using System.Threading.Tasks;
     using System.Dynamic;
     using Ixvoto.Utilities.Logging;
+    using SimCentral.Client.DataServices.Core;
     using SimCentral.Client.Test.API.Manager;
+    using SimCentral.Client.Test.Script;
     using SimCentral.Scripting.Interface;
 
     public partial class LibraryManagerExport : ILibraryManager, IAutomationManager

@@ -1,7 +1,10 @@
 namespace SimCentral.Client.Test.API.Export
 {
+    using Ixvoto.Common.ExceptionHandling;
+    using Ixvoto.Utilities.Data;
     using Ixvoto.Utilities.Logging;
     using Newtonsoft.Json.Linq;
+    using SimCentral.Client.Test.API.ScriptProxy;
     using SimCentral.Scripting.Interface;
     using System;
     using System.Dynamic;

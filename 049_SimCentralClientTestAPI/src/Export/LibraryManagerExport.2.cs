@@ -2,6 +2,7 @@ using System;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.Test.API;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Test.API.Interface;
 using SimCentral.Scripting.Interface;
 namespace SimCentral.Client.Test.API.Export
 {

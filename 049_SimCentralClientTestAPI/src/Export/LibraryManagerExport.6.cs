@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Threading.Tasks;
+using SimCentral.Client.Test.API.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Scripting.Interface;
 

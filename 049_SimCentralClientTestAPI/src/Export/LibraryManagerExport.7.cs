@@ -1,5 +1,6 @@
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Utilities.Models;
 using SimCentral.Scripting.Interface;
 using System;
 using System.CodeDom.Compiler;

@@ -1,6 +1,7 @@
 #pragma warning disable
 
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Interface;
 using System;
 using SimCentral.Scripting.Interface;
 using System.Dynamic;

@@ -3,8 +3,11 @@ namespace SimCentral.Client.Test.API.Export
     using System;
     using System.Threading.Tasks;
     using Newtonsoft.Json;
+    using NextGenServices.Interface;
     using NextGenServices.Proxy.ISimSessionService;
+    using NextGenServices.SimSessionService.Model;
     using SimCentral.Client.Utilities;
+    using SimCentral.Client.Utilities.Exceptions;
     using SimCentral.Scripting.Interface;
 
     /// <summary>

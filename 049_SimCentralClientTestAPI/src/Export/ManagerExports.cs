@@ -1,3 +1,4 @@
+using ManagerWrapper;
 using System.Threading.Tasks;
 using SimCentral.Client.Test.API.Manager;
 

@@ -1,5 +1,6 @@
 namespace SimCentral.Client.Test.API.Export
 {
+    using SimCentral.Automation.API;
     using SimCentral.Scripting.Interface;
     using System;
     using SimCentral.Client.Test.API.Manager;

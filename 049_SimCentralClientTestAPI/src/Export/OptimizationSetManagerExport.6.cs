@@ -5,10 +5,13 @@ using System.Dynamic;
 using System.Threading.Tasks;
 using System.Windows;
 
+using Ixvoto.OpenLiveData;
 using Ixvoto.Utilities.Logging;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.OpenLiveData.WPF;
 using SimCentral.Scripting.Interface;
+using SimCentral.Utils;
 
 namespace SimCentral.Client.Test.API.Export
 {

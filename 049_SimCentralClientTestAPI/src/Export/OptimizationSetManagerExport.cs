@@ -1,4 +1,5 @@
 using System;
+using SimCentral.Client.Test.API.ProxyService;
 #pragma warning disable
 namespace SimCentral.Client.Test.API.Export
 {

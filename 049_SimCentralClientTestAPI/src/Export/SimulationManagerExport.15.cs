@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using System.CodeDom.Compiler;
 
 using Microsoft.CSharp.RuntimeBinder;
+using SimCentral.Metadata;
+using SimCentral.NGS.Model;
 using SimCentral.Scripting.Interface;
 using SimCentral.Client.Test.API.Manager;
 using Ixvoto.Utilities.Logging;

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.Services;
 using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Export

@@ -1,6 +1,9 @@
 using Ixvoto.Utilities.Logging;
 using Microsoft.CSharp.RuntimeBinder;
+using SimCentral.Client.CPEntityProvider.Controller;
+using SimCentral.Client.DataConnector.Manager;
 using SimCentral.Client.DataConnector.Model;
+using SimCentral.Client.Test.API.DataConnector.Controller;
 using SimCentral.Client.Test.API.Manager;
 using SimCentral.Scripting.Interface;
 using System;

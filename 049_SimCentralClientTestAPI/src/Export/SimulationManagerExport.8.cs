@@ -1,4 +1,6 @@
+using SimCentral.Client.CommonServices.LogEvents;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Test.API.Model.TestResults;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
@@ -9,6 +11,7 @@ using Ixvoto.Utilities.Logging;
 
 using NextGenServices.Proxy.ISimSessionService;
 
+using SimCentral.Utility;
 
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;

@@ -2,8 +2,10 @@
 
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
+using SimCentral.Client.DataAndBrowse;
 using SimCentral.Client.Test.API.Manager;
 using SimCentral.Scripting.Interface;
+using SimCentral.UtilitiesClientRelated;
 using Ixvoto.Utilities.Logging;
 using System;
 using System.Dynamic;

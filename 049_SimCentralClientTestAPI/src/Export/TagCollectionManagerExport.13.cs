@@ -3,6 +3,7 @@ namespace SimCentral.Client.Test.API.Export
     using System;
     using SimCentral.Scripting.Interface;
     using System.Threading.Tasks;
+    using SimCentral.Client.DataModel;
     using SimCentral.Client.DataServices;
     using System.Dynamic;
     using Newtonsoft.Json;

@@ -3,6 +3,7 @@ using System.ComponentModel.Design;
 using System.Dynamic;
 using System.Threading.Tasks;
 using System.IO.Compression;
+using Ixvoto.Wrapper.Services.ISimProfileDataService.Model;
 
 
 using SimCentral.Scripting.Interface;

@@ -5,7 +5,21 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Test.API.Utilities;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.Configuration;
+using SimCentral.Scripting.Interface.Extensions;
+using SimCentral.Scripting.Interface.Json;
+using SimCentral.Scripting.Interface.Options;
+using SimCentral.Scripting.Interface.Options.Tag;
+using SimCentral.Scripting.Interface.Session;
+using SimCentral.Scripting.Interface.TagCollection;
+using SimCentral.Scripting.Interface.TagManagement;
+using SimCentral.Scripting.Interface.TagManagement.Responses;
+using SimCentral.Scripting.Interface.Tags;
+using SimCentral.Scripting.Interface.Trends;
+using SimCentral.Scripting.Interface.Trendspace;
+using SimCentral.Scripting.Interface.Utilities;
 
 namespace SimCentral.Client.Test.API.Export {
 	public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager {

@@ -6,6 +6,7 @@ using System.Dynamic;
 using System.Threading.Tasks;
 using Microsoft.CSharp.RuntimeBinder;
 using SimCentral.Client.Test.API.Manager;
+using SimCentral.Client.Test.API.Support;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Export

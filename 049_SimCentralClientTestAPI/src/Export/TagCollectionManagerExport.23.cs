@@ -6,9 +6,14 @@ namespace SimCentral.Client.Test.API.Export
     using System.Threading.Tasks;
     using Ixvoto.Utilities.Logging;
     using Newtonsoft.Json;
+    using NextGenServices.Common;
+    using NextGenServices.Common.TypeSupport;
+    using NextGenServices.Scripting.Interface;
     using SimCentral.Client.Test.API.Manager;
     using SimCentral.Client.Utilities;
+    using SimCentral.Client.Utilities.ErrorSupport;
     using SimCentral.Scripting.Interface;
+    using SimCentral.Scripting.Proxy;
 
     public partial class TagCollectionManagerExport : ITagCollectionManager, IAutomationManager
     {

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.Test.API.Export
 {
     using Ixvoto.Utilities.Logging;
+    using IOGlobalsExport;
     using Newtonsoft.Json;
     using SimCentral.Client.Test.API.Manager;
     using SimCentral.Scripting.Interface;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.DataServices;
+using SimCentral.Client.Utilities.Utils;
 using SimCentral.Scripting.Interface;
 using System.Diagnostics;
 namespace SimCentral.Client.Test.API.Export

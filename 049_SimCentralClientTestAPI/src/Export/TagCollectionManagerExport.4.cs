@@ -13,7 +13,9 @@ namespace SimCentral.Client.Test.API.Export
     
     using SimCentral.Scripting.Interface;
     
+    using SimCentral.BaseTypes;
     using SimCentral.Client.Test.API.Manager;
+    using SimCentral.BaseTypes.Scripting;
     
     using BaseType = System.Object;
     

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.Manager;
 
 namespace SimCentral.Client.Test.API.Export
 {

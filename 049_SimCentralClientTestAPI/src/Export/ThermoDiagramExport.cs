@@ -1,5 +1,8 @@
 #pragma warning disable
 
+using SimCentralClientAPI;
+using SimCentralEngineAPI;
+using SimCentralWebApi;
 using SimCentral.Client.Test.API;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;

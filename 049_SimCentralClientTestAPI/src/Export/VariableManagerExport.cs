@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 
 using Ixvoto.Utilities.Logging;
 using SimCentral.Client.Utilities;
+using SimCentral.Client.DataServices.DataConnector;
+using SimCentral.Client.DataServices.DataConnector.VariableLookup;
+using SimCentral.Client.Test.API.Infrastructure;
 using SimCentral.Client.Test.API.Manager;
 using SimCentral.Scripting.Interface;
 

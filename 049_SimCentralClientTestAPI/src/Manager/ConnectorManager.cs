@@ -5,6 +5,7 @@ using JetBrains.Annotations;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.Test.API.Utilities;
 using SimCentral.Scripting.Interface;
 using System.Linq;
 using Ixvoto.Utilities.Utilities;

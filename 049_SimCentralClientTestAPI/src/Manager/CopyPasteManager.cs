@@ -10,6 +10,8 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Utilities.ClientConstants;
+using SimCentral.Client.DataServices.Utilities;
 
 namespace SimCentral.Client.Test.API.Manager
 {

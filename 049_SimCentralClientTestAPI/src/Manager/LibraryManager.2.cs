@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using ScriptingInterface;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.Test.API.Manager

@@ -156,7 +156,7 @@ namespace SimCentral.Client.Test.API.Manager
                 // The assay and cut set travel as a JSON string under the "ProcessAssay" key of a
                 // dirty item typed and named after the fluid, so the server treats the fluid
                 // itself as the changed object.
-                var toAdd = new Messages.ItemMsg()
+                var toAdd = new SimSessionService.ItemMsg()
                 {
                     ItemType = fluidType.EOType,
                     Name = fluidType.Name,
@@ -168,7 +168,7 @@ namespace SimCentral.Client.Test.API.Manager
                                 
                 // This replaces whatever dirty items CreateUowMsg put on the request, so only the
                 // assay-processing item is sent.
-                req.DirtyItems = new Messages.ItemMsg[] { toAdd };
+                req.DirtyItems = new SimSessionService.ItemMsg[] { toAdd };
 
                 // The blocking wait on the server update is acceptable here because this delegate
                 // runs inside Waiter.ExecuteTask, which bounds it by the caller's timeout rather

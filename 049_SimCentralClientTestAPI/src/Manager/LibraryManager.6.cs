@@ -4,6 +4,7 @@ namespace SimCentral.Client.Test.API.Manager
 	using System.ComponentModel.Composition;
 	using System.Globalization;
 	using SimCentral.Client.DataServices.Interfaces;
+	using ExportMethods;
 	using Ixvoto.Utilities;
 	using System.Linq;
 	using Newtonsoft.Json;

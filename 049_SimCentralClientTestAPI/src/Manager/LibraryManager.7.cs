@@ -1,5 +1,7 @@
 using System;
+using SimCentral.Services;
 using SimCentral.Scripting.Interface;
+using NextGenServices.Proxy.ISimSessionServiceReference;
 using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.Interfaces;
 using NextGenServices.Proxy.ISimSessionService;
+using SimCentral.Client.Utilities.Serialization;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Ixvoto.Utilities;
+using SimCentral.Client.Test.API.Utilities;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager

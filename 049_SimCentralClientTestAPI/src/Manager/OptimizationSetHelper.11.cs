@@ -3,10 +3,20 @@ using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.Utilities;
+using Ixvoto.Scripting;
+using SimCentral.Client.Editors.SimulationEditor;
+using NextGenServices.SimCentralAPIs;
+using SimCentral.Client.APIs.ModelAnalyzationAPIs;
+using Ixvoto.Models;
 using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model;
 using Ixvoto.Utilities;
 using SimCentral.Scripting.Interface;
+using SimCentral.Client.Optimization;
+using RtdbDataService;
+using SimCentral.Client.Test.API.Attributes;
+using SimCentral.Client.Test.API.Enum;
+using SimCentral.Client.Test.API.Request;
 
 namespace SimCentral.Client.Test.API.Manager
 {

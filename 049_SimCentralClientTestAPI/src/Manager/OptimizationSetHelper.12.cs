@@ -4,6 +4,8 @@ using System.Dynamic;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixvoto.Utilities;
+using SimCentral.Client.Datasets;
+using SimCentral.Client.Test.API.Manager.Optimization;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager

@@ -4,6 +4,8 @@ namespace SimCentral.Client.Test.API.Manager
     using System.Threading.Tasks;
 
     using Ixvoto.Utilities;
+    using SimCentral.Client.IDataAndIBrowse.NuGet.ExporterAttribute;
+    using SimCentral.Client.Test.API.Core;
     using SimCentral.Scripting.Interface;
 
     [ExportManager("OptimizationSet", "")]

@@ -1,5 +1,9 @@
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
+using SimCentral.Client.DataServices.Client;
+using SimCentral.Client.DataServices.Utilities;
+using SimCentral.Client.DataServices.Utilities.EventSupport;
+using SimCentral.Client.Test.API.Comparer;
 using SimCentral.Scripting;
 using SimCentral.Scripting.Interface;
 using System;

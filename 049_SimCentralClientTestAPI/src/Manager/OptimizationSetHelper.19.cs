@@ -9,7 +9,9 @@ using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices;
 using NextGenServices.Proxy;
+using SimCentral.Client.Utilities.AppSettings;
 using System.ComponentModel.Composition.Hosting;
+using SimCentral.Client.Core;
 
 
 namespace SimCentral.Client.Test.API.Manager

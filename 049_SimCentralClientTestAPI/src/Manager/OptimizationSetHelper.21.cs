@@ -1,7 +1,9 @@
 using System;
 using System.Threading.Tasks;
+using SimCentral.Client.Test.API.Utility;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
+using SimCentral.Utilities;
 using SimCentral.Client.Utilities;
 
 namespace SimCentral.Client.Test.API.Manager

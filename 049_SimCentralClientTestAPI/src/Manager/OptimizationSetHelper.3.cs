@@ -2,6 +2,7 @@ namespace SimCentral.Client.Test.API.Manager
 {
     using NextGenServices.Proxy.ISimSessionService;
     using Newtonsoft.Json;
+    using SimCentral.Client.DataServices.DataAccess.Results;
     using SimCentral.Scripting.Interface;
     using System;
     using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("IOptimizationSetManager", "UpdateOptimizationSet", param, clientDataAccess, timeout);
             // Only an OK state counts as success; any other state yields false rather than an
             // exception.
-            return response.State == Messages.StatusMsg.State.OK;
+            return response.State == SimSessionService.StatusMsg.State.OK;
         }
 
         /// <summary>
@@ -84,7 +85,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] param = new object[] { simulationName, optimizationSetName };
             Response response = await HelperDirectAccess.Execute("IOptimizationSetManager", "GetOptimizerVariables", param, clientDataAccess, timeout);
 
-            if (response.State == Messages.StatusMsg.State.OK && !string.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.OK && !string.IsNullOrEmpty(response.Value))
             {
                 // The payload is read as a list of string-keyed dictionaries, so every key indexed
                 // below must be present in each entry; a missing key throws KeyNotFoundException.

@@ -3,6 +3,8 @@ using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.Test.API.Properties;
+using SimCentral.Client.Utilities.Core;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
@@ -32,7 +34,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("IOptimizationSetManager", "GetOptimizerVariables", parameters, clientDataAccess, timeout);
 
             //Process the result
-            if (result.State == Messages.StatusMsg.State.Completed && !string.IsNullOrEmpty(result.Value))
+            if (result.State == SimSessionService.StatusMsg.State.Completed && !string.IsNullOrEmpty(result.Value))
             {
                 // Each element of the returned JSON array becomes a dictionary. Looking up a
                 // missing key throws KeyNotFoundException, so every key read below must be present
@@ -103,7 +105,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("IOptimizationSetManager", "CreateOptimizerVariable", parameters, clientDataAccess, timeout);
 
             //Process the result
-            return (result.State == Messages.StatusMsg.State.Completed) == true ? true : false;
+            return (result.State == SimSessionService.StatusMsg.State.Completed) == true ? true : false;
         }
 
         [ExportMethod("Change the active state of a variable within an optimization set for a specific simulation"), MethodParameter("simulationName: string", "simulation name "), MethodParameter("optimizationSetName: string", "optimization set name"), MethodParameter("optimizationVariableName: string", "optimization variable name that needs to be updated"), MethodParameter("variable: string", "variable id new value"), MethodParameter("apiOptions: any", "Object with following optional fields: Timeout (for the operation to complete)"), MethodReturn("boolean", "true of the state was changed"), MethodExample("\r\n" +

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using SimCentral.Client.DataServices.DataAccess;
 using System.ComponentModel.Composition;
 using SimCentral.Scripting.Interface;
+using SimCentralClient.Common.Helpers;
 using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -40,7 +41,7 @@ namespace SimCentral.Client.Test.API.Manager
             var response = await HelperDirectAccess.Execute("IOptimizationSetManager", "UpdateOptimizerVariableName", paramsArray, clientDataAccess, timeout);
             // Any state other than Completed, including a timeout, yields false rather than an
             // exception.
-            return response.State == Messages.StatusMsg.State.Completed;
+            return response.State == SimSessionService.StatusMsg.State.Completed;
         }
 
         [ExportMethod("Change the active state of a variable within an optimization set for a specific simulation")]
@@ -84,7 +85,7 @@ namespace SimCentral.Client.Test.API.Manager
             // The argument order here matches the name update, with isActive in place of the new
             // name. The service resolves the target by simulation, set and variable name.
             var response = await HelperDirectAccess.Execute("IOptimizationSetManager", "UpdateOptimizerVariableActiveState", paramsArray, clientDataAccess, timeout);
-            return response.State == Messages.StatusMsg.State.Completed;
+            return response.State == SimSessionService.StatusMsg.State.Completed;
         }
 
         [ExportMethod("Change the lower bound and/or upper bound of a variable within an optimization set for a specific simulation")]

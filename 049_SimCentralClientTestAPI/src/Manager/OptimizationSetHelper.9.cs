@@ -3,6 +3,7 @@ using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Services;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;

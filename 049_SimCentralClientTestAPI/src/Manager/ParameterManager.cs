@@ -486,7 +486,7 @@ namespace SimCentral.Client.Test.API.Manager
                 // Success needs both a Success state and a value that is not "False", ignoring
                 // case. Any other value, including null or empty, counts as true once the state is
                 // Success.
-                return (result.State == Messages.StatusMsg.State.Success) && (!string.Equals(result.Value, bool.FalseString, StringComparison.OrdinalIgnoreCase));
+                return (result.State == SimSessionService.StatusMsg.State.Success) && (!string.Equals(result.Value, bool.FalseString, StringComparison.OrdinalIgnoreCase));
             }
         }
 
@@ -670,7 +670,7 @@ namespace SimCentral.Client.Test.API.Manager
                 // parameter, unit.
                 Response result = await HelperDirectAccess.Execute("IParameterManager", "ReadParameterValue", new object[] { simulationName, parameter, unitName }, clientDataAccess, timeOut);
 
-                if (result.State == Messages.StatusMsg.State.Success)
+                if (result.State == SimSessionService.StatusMsg.State.Success)
                 {
                     string valueObj = result.Value;
                     double value;

@@ -134,7 +134,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("IScenarioManager", nameof(RunScenario), param, clientDataAccess, timeout);
             // Success needs both a Success state and a returned value equal to "True"; any other
             // reply yields false.
-            return result.State == Messages.StatusMsg.State.Success && result.Value == bool.TrueString;
+            return result.State == SimSessionService.StatusMsg.State.Success && result.Value == bool.TrueString;
         }
 
 
@@ -192,7 +192,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             object[] param = new object[] { simulationName, scenarioName };
             Response result = await HelperDirectAccess.Execute("IScenarioManager", nameof(StopScenario), param, clientDataAccess, timeout);
-            return result.State == Messages.StatusMsg.State.Success && result.Value == bool.TrueString;
+            return result.State == SimSessionService.StatusMsg.State.Success && result.Value == bool.TrueString;
         }
 
 
@@ -236,7 +236,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // On failure the caller gets false instead of an array, so callers have to check the
             // type of the result.
-            return result.State == Messages.StatusMsg.State.Success ? JsonConvert.DeserializeObject<ExternalType.ScenarioStatus[]>(result.Value) : (object)false;
+            return result.State == SimSessionService.StatusMsg.State.Success ? JsonConvert.DeserializeObject<ExternalType.ScenarioStatus[]>(result.Value) : (object)false;
         }
 
 
@@ -287,7 +287,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("IScenarioManager", nameof(GetScenarioStatus), param, clientDataAccess, timeout);
 
             // A failed call yields false instead of a ScenarioStatus object.
-            return result.State == Messages.StatusMsg.State.Success ? JsonConvert.DeserializeObject<ExternalType.ScenarioStatus>(result.Value) : (object)false;
+            return result.State == SimSessionService.StatusMsg.State.Success ? JsonConvert.DeserializeObject<ExternalType.ScenarioStatus>(result.Value) : (object)false;
         }
 
 

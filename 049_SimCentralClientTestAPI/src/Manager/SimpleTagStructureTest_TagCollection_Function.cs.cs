@@ -1,3 +1,4 @@
+using SimCentral.Client.Utility;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;

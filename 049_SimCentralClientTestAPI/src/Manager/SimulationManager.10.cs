@@ -1,9 +1,15 @@
+using SimCentral.Api.Common;
 
 
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.Events;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.IO;
+using SimCentral.Client.DataServices.UnitOfWork.ClientServer.SignalR.UnitOfWorkClient;
+using SimCentral.Client.DataServices.UnitOfWork.ClientServer.SignalR.UnitOfWorkServer;
+using SimCentral.Client.DataServices.UnitOfWork.DirectAccess;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
 using NextGenServices.Proxy.ISimSessionService;

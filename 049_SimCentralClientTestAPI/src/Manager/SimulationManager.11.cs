@@ -5,7 +5,16 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Modules.Directing;
+using SimCentral.Client.Modules.Simulation;
+using SimCentral.Client.Modules.Synchronization;
+using SimCentral.Client.Test.API.Cast;
+using SimCentral.Client.Utilities.Services;
+using SimCentral.Data.Interface;
+using SimCentral.ProjectServices.Interface;
 using SimCentral.Scripting.Interface;
+using SimCentral.Services.Interface;
+using SimCentral.Simulation.Model;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -28,7 +28,7 @@ namespace SimCentral.Client.Test.API.Manager
             var response = await HelperDirectAccess.Execute(objectName, methodName, new string[] { simulationName, action }, clientDataAccess, timeout);
             // Returns null when the call fails or when the service answers with the text of false;
             // any other value must be a JSON string array, or deserialization throws.
-            return response.State == Messages.StatusMsg.State.ACTION_SUCCESS && response.Value != false.ToString() ? JsonConvert.DeserializeObject<string[]>(response.Value) : null;
+            return response.State == SimSessionService.StatusMsg.State.ACTION_SUCCESS && response.Value != false.ToString() ? JsonConvert.DeserializeObject<string[]>(response.Value) : null;
         }
 
         [ExportMethod("Export simulation")]

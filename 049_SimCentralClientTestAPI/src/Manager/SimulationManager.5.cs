@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using SimCentral.Client.DataServices.DataAccess.Rest.Model;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Test.API.Helpers;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;

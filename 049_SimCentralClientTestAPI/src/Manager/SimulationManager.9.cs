@@ -7,9 +7,13 @@ using SimCentral.Client.Utilities;
 using static SimCentral.Client.Test.API.ExternalType;
 using System.Dynamic;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.DataConnector.Wrapper;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using IODemoModels;
 using SimCentral.Scripting.Interface;
+using SimCentral.PythonSupport.Interface;
+using SimCentral.Client.DataServices.Core;
 using SimCentral.Client.DataServices.DataAccess;
 using DSS = NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
 

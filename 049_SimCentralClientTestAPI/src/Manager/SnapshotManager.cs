@@ -4,9 +4,12 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.Enum;
 using SimCentral.Client.DataServices.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Extensions;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.Attribute;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -954,7 +957,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 // The review is posted as the "Simulation.SnapshotReview" extension against the
                 // model's ActiveSimulation. .Result blocks until the reply arrives.
-                Messages.ItemMsg msg = ExtensibilityHelper.PostExtensionUoW(this.clientDataAccess, "Simulation.SnapshotReview", this.clientDataModel.ActiveSimulation, reviewInput, null, null, null).Result;
+                SimSessionService.ItemMsg msg = ExtensibilityHelper.PostExtensionUoW(this.clientDataAccess, "Simulation.SnapshotReview", this.clientDataModel.ActiveSimulation, reviewInput, null, null, null).Result;
 
                 string result;
                 // A missing CsvReview entry or an empty CSV both come back as null.

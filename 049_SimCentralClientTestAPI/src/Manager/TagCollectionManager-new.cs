@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using SimCentral.Client.DataConnector.Model.DataHandling;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel.Abstract;

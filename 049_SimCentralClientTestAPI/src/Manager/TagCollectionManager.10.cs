@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Threading.Tasks;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.Models;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
 using Newtonsoft.Json;

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Threading.Tasks;
+using SimCentral.Client.DataConnector.Model.POCO;
 
 namespace SimCentral.Client.Test.API.Manager
 {

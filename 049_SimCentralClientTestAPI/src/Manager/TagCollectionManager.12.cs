@@ -2,6 +2,7 @@ using Microsoft.CSharp.RuntimeBinder;
 using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.Server.Utilities;
 using SimCentral.Scripting.Interface;
 using System;
 using System.ComponentModel.Composition;
@@ -32,7 +33,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTagValue", parameters, clientDataAccess, timeout);
             // Null, not an empty array, is returned both on a non-OK state and on an OK state with
             // an empty payload, so callers cannot tell "no values" from a failed call.
-            if (response.State == Messages.StatusMsg.State.OK && !string.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.OK && !string.IsNullOrEmpty(response.Value))
                 return (string[])JsonConvert.DeserializeObject<string[]>(response.Value);
             else
                 return null;
@@ -68,7 +69,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTagQuality", parameters, clientDataAccess, timeout);
             // The same null-on-failure or empty rule as GetTagValue applies, so an unknown tag
             // collection and an empty result look alike.
-            if (response.State == Messages.StatusMsg.State.OK&& !string.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.OK&& !string.IsNullOrEmpty(response.Value))
                 return (string[])JsonConvert.DeserializeObject<string[]>(response.Value);
             else
                 return null;
@@ -104,7 +105,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetBadQualityOptions", parameters, clientDataAccess, timeout);
             // The result reflects only the call state; whether every tag in the mapping was
             // accepted is not checked here.
-            return (response.State == Messages.StatusMsg.State.OK);
+            return (response.State == SimSessionService.StatusMsg.State.OK);
         }
 
         [ExportMethod("Get BadQualityOption of the tag collection.")]

@@ -50,7 +50,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // True only when the remote state is Executed. Any other state, however it came about,
             // gives false, and no error detail is passed back.
-            return response.State == Messages.StatusMsg.State.Executed;
+            return response.State == SimSessionService.StatusMsg.State.Executed;
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace SimCentral.Client.Test.API.Manager
                clientDataAccess,
                timeout);
 
-            return response.State == Messages.StatusMsg.State.Executed;
+            return response.State == SimSessionService.StatusMsg.State.Executed;
         }
 
 
@@ -108,7 +108,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Null covers both a non-Executed state and an Executed state with a null or empty
             // payload, so callers cannot tell "failed" from "nothing returned". A non-empty
             // payload must be a JSON array of strings, or deserialization throws.
-            return responseValue.State == Messages.StatusMsg.State.Executed && !string.IsNullOrEmpty(responseValue.Value)
+            return responseValue.State == SimSessionService.StatusMsg.State.Executed && !string.IsNullOrEmpty(responseValue.Value)
                 ? Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(responseValue.Value)
                 : null;
         }
@@ -127,7 +127,7 @@ namespace SimCentral.Client.Test.API.Manager
             var parameters = new object[] { simulationName, tagCollectionName, tagNames };
             Response responseValue = await HelperDirectAccess.Execute("ITagCollectionManager", "GetLastGoodValue", parameters, clientDataAccess, timeout);
 
-            return responseValue.State == Messages.StatusMsg.State.Executed && !string.IsNullOrEmpty(responseValue.Value)
+            return responseValue.State == SimSessionService.StatusMsg.State.Executed && !string.IsNullOrEmpty(responseValue.Value)
                 ? Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(responseValue.Value)
                 : null;
         }

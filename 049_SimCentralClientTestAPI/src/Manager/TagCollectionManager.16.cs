@@ -1,6 +1,9 @@
 using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.Interfaces;
+using SimCentral.Client.Test.API.Base;
+using SimCentral.Scripting.Interface.Wrapper.IDataAndIBrowse;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,10 @@ using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataConnector.Service;
+using SimCentral.Client.DataConnector.Connector;
 using SimCentral.Client.DataConnector.Model;
+using SimCentral.Client.DataConnector.Local.Factory.IDataAndIBrowse;
 using SimCentral.Scripting.Interface;
 using SimCentral.Client.DataConnector.Model.Model;
 using Newtonsoft.Json;

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService;
+using SimCentral.Client.DataServices.Configuration;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;
@@ -44,7 +45,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = result;
 
             // Since the ResultStatus has a json serializable we can either transform it here as a dynamic as the script
-            if (response.State == Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
             {
                 // GetTagCollection returns one JSON object, so it is read as a flat string map
                 // rather than a list.
@@ -90,7 +91,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // responseFS is checked for null too, because the file-system read may yield no
             // response at all.
-            if (responseFS != null && responseFS.State == Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(responseFS.Value))
+            if (responseFS != null && responseFS.State == SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(responseFS.Value))
             {
                 IList<Dictionary<string, object>> responseLines = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(responseFS.Value);
                 foreach (var responseLine in responseLines)
@@ -151,7 +152,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = result;
 
             // Since the ResultStatus has a json serializable we can either transform it here as a dynamic as the script
-            if (response.State == Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
             {
                 // Each line is expected to carry TagFullName, TagName, TagValue, TimeStamp and
                 // TagQuality. A missing key throws from the indexer.
@@ -202,7 +203,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             Response responseFS = await this.GetTagCollections_FileSystemAccess(input);
 
-            if (responseFS != null && responseFS.State == Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(responseFS.Value))
+            if (responseFS != null && responseFS.State == SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(responseFS.Value))
             {
                 IList<Dictionary<string, object>> responseLines = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(responseFS.Value);
                 // The array is sized to the number of lines and filled in order by counter. The
@@ -257,7 +258,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = result;
 
             // Since the ResultStatus has a json serializable we can either transform it here as a dynamic as the script
-            if (response.State == Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
             {
                 // Each line must carry Name, Description, Provider, Server and
                 // TagCollectionCheckStatus, or the indexer throws.
@@ -306,7 +307,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             Response responseFS = await this.GetTagCollection_FileSystemAccess(input);
 
-            if (responseFS != null && responseFS.State == Messages.StatusMsg.State.Success && !string.IsNullOrEmpty(responseFS.Value))
+            if (responseFS != null && responseFS.State == SimSessionService.StatusMsg.State.Success && !string.IsNullOrEmpty(responseFS.Value))
             {
                 // The response is a single JSON object, not a list. Every key read below must be
                 // present, or the indexer throws KeyNotFoundException.

@@ -1,4 +1,5 @@
 using System;
+using SimCentral.Client.DataConnector.Model.WebClient;
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Client.DataConnector.Model.Model;

@@ -1,9 +1,14 @@
+using SimCentral.Client.Test.API.Storable;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
+using Ixvoto.Simulation.DataConnector.Model.Utilities;
 using SimCentral.Client.DataConnector.Model.Model;
 using System.Globalization;
 using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.SimulationObjects;
+using SimCentral.Logger.Client.Attributes;
+using Ixvoto.Logger.Client.Attributes;
 using SimCentral.Scripting.Interface;
 using SimCentral.Client.DataServices.Interfaces;
 namespace SimCentral.Client.Test.API.Manager

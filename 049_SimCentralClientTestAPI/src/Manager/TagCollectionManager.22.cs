@@ -1,4 +1,5 @@
 using Ixvoto.Utilities;
+using SimCentral.Client.Utilities.Common;
 using SimCentral.Scripting.Interface;
 using SimCentral.Client.IDataAndIBrowse.Wrapper;
 using System;

@@ -8,11 +8,14 @@ using Result = SimulationAPI::SimCentral.Scripting.TagCollections.Result;
 using ResultExtended = SimulationAPI::SimCentral.Scripting.TagCollections.ResultExtended;
 using ValueResult = SimulationAPI::SimCentral.Scripting.Tags.ValueResult;
 using ValueResultExtended = SimulationAPI::SimCentral.Scripting.Tags.ValueResultExtended;
+using SimCentral.Scripting.TagCollections;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Tags;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.Interfaces;
 using static SimCentral.Client.Test.API.Manager.HelperClass;
 using System.Threading;
+using SimCentral.Client.DataServices.Connection;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -1,9 +1,12 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
+using DataAndIBrowse.NuGet;
+using Ixvoto.Data;
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model;
+using SimCentral.Client.Test.API.Extensions;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager

@@ -2,6 +2,11 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.DataModel;
+using SimCentral.Client.DataModel;
+using SimCentral.Client.DataModel.Wrapper;
+using SimCentral.Client.DataConnector.Wrapper;
+using SimCentral.Scripting.Interface.Utilities;
 using Ixvoto.Utilities;
 
 namespace SimCentral.Client.Test.API.Manager

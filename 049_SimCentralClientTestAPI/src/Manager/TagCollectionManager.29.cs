@@ -7,6 +7,7 @@ using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
 
 using Ixvoto.Utilities;
+using SimCentral.Client.Test.API.ObjectModel;
 using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;
 using Newtonsoft.Json.Linq;

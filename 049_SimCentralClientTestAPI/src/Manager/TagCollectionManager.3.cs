@@ -25,7 +25,7 @@ namespace SimCentral.Client.Test.API.Manager
                 clientDataAccess, timeout);
             // Any state other than Finished_Ok, or an empty payload, yields null, so callers must
             // check for null.
-            if ((response.State == Messages.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
+            if ((response.State == SimSessionService.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
             {
                 // The indexers throw KeyNotFoundException if the payload lacks "Name" or
                 // "Description".
@@ -70,7 +70,7 @@ namespace SimCentral.Client.Test.API.Manager
                 errorMessage = string.Empty,
                 tags = Array.Empty<ExternalType.Tag>()
             };
-            if ((response.State == Messages.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
+            if ((response.State == SimSessionService.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
             {
                 var r = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(response.Value);
                 // Status arrives as a JSON number, so it is converted to int and cast to the enum
@@ -120,7 +120,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] parameters = new object[] { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "CheckTags", parameters,
                 clientDataAccess, timeout);
-            if ((response.State == Messages.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
+            if ((response.State == SimSessionService.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
             {
                 var readResult = JsonConvert.DeserializeObject<Ixvoto.Utilities.Utilities.HistorianQueryResult>(response.Value);
                 return new ExternalType.StatusMessage
@@ -151,7 +151,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] parameters = new object[] { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "CheckTags", parameters,
                 clientDataAccess, timeout);
-            if ((response.State == Messages.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
+            if ((response.State == SimSessionService.StatusMsg.State.Finished_Ok) && (false == String.IsNullOrEmpty(response.Value)))
             {
                 var checkResult = JsonConvert.DeserializeObject<Ixvoto.Utilities.Utilities.HistorianQueryResult>(response.Value);
                 return new ExternalType.StatusMessage

@@ -2,6 +2,7 @@ namespace SimCentral.Client.Test.API.Manager
 {
     using System.Threading.Tasks;
     using Ixvoto.Utilities;
+    using Ixvoto.Utilities.CollectionUtilities;
     using SimCentral.Scripting.Interface;
 
     /// <summary> A tag collection manager. </summary>

@@ -1,4 +1,5 @@
 using Ixvoto.Utilities;
+using SimCentral.Client.Utilities.Helper;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Dynamic;

@@ -2,7 +2,12 @@ using System;
 using System.ComponentModel.Composition;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixvoto.Mosaic.DataServices;
+using Ixvoto.Mosaic.Server;
+using Ixvoto.Managers;
+using Ixvoto.ProcessData;
 using Ixvoto.Utilities;
+using Ixvoto.IDataAndIBrowse;
 
 
 namespace SimCentral.Client.Test.API.Manager

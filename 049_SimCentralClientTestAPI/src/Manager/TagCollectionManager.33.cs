@@ -2,6 +2,7 @@ using Ixvoto.Utilities;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SimCentral.Client.DataConnector.Client;
 using SimCentral.Client.DataConnector.Model;
 using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;

@@ -1,5 +1,7 @@
 using Ixvoto.Utilities;
 using Newtonsoft.Json.Linq;
+using SimCentral.Client.DataConnector.Model.PageTypes;
+using SimCentral.DataConnector.Interface.Interfaces;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Threading.Tasks;

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model;
 using SimCentral.Client.DataServices;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.Client;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;

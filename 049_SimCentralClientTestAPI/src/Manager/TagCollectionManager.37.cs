@@ -1,5 +1,6 @@
 using System;
 using Ixvoto.Utilities;
+using SimCentral.Client.Utilities.Interface;
 using SimCentral.Client.IDataAndIBrowse.NuGet;
 using SimCentral.Scripting.Interface;
 using System.Threading.Tasks;

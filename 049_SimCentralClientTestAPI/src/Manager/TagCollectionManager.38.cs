@@ -1,5 +1,6 @@
 using Ixvoto.Utilities;
 using Newtonsoft.Json;
+using SimCentral.Client.ApiHub;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;

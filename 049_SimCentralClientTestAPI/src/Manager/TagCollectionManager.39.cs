@@ -1,3 +1,7 @@
+using Ixvoto.Scripting.TagCollectionInteractive;
+using Ixvoto.Scripting.TagSupportInteractive;
+using SimCentral.Scripting.Interactive;
+using SimCentral.Scripting.Interactive.ApiControl;
 using System;
 using System.Dynamic;
 using System.Linq.Dynamic;
@@ -7,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
+using SimCentral.Client.DataConnector.Client.Rest.Model;
 using System.Diagnostics.CodeAnalysis;
 using TagsCollection = System.Collections.Generic.SortedDictionary<string, object>;
 

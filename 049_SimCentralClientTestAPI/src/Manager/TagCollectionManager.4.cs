@@ -38,7 +38,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "CheckAllTagsCollections", refParam, clientDataAccess, timeout);
             // Both a failed state and an empty payload return null rather than an empty array, so
             // callers must handle null.
-            if (response.State == Messages.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value))
+            if (response.State == SimSessionService.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value))
             {
                 IList<Dictionary<String, object>> result = JsonConvert.DeserializeObject<IList<Dictionary<String, object>>>(response.Value);
                 // The array is sized from the deserialized list, and ii fills it in order, so
@@ -90,7 +90,7 @@ namespace SimCentral.Client.Test.API.Manager
             //HelperDirectAccess only accepts ISimSession and ISimProject
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "PreviewTags", refParam, clientDataAccess, timeout);
-            if (response.State != Messages.StatusMsg.State.Success)
+            if (response.State != SimSessionService.StatusMsg.State.Success)
             {
                 return null;
             }
@@ -112,7 +112,7 @@ namespace SimCentral.Client.Test.API.Manager
             //HelperDirectAccess only accepts ISimSession and ISimProject
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "PreviewTags", refParam, clientDataAccess, timeout);
-            if (response.State != Messages.StatusMsg.State.Success)
+            if (response.State != SimSessionService.StatusMsg.State.Success)
             {
                 return null;
             }
@@ -142,7 +142,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Success with a non-empty payload returns the object under "result" as deserialized,
             // not necessarily a bool; a payload without "result" throws KeyNotFoundException, and
             // any other outcome returns false.
-            return (response.State == Messages.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
+            return (response.State == SimSessionService.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
         }
 
 
@@ -162,7 +162,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "ScreenTags", refParam, clientDataAccess, timeout);
             // Same result rule as ScreenTags: the "result" value on a non-empty success, otherwise
             // false.
-            return (response.State == Messages.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
+            return (response.State == SimSessionService.StatusMsg.State.Success && !String.IsNullOrEmpty(response.Value)) ? JsonConvert.DeserializeObject<Dictionary<String, object>>(response.Value)["result"] : false;
         }
 
 
@@ -186,7 +186,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "UpdateLastGoodValues", refParam, clientDataAccess, timeout);
             // Only the response state matters here; any payload in response.Value is ignored.
-            return response.State == Messages.StatusMsg.State.Success ;
+            return response.State == SimSessionService.StatusMsg.State.Success ;
         }
 
 
@@ -201,7 +201,7 @@ namespace SimCentral.Client.Test.API.Manager
             int timeout = apiOptions.Timeout.Value;
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "UpdateLastGoodValues", refParam, clientDataAccess, timeout);
-            return response.State == Messages.StatusMsg.State.Success;
+            return response.State == SimSessionService.StatusMsg.State.Success;
         }
 
 
@@ -226,7 +226,7 @@ namespace SimCentral.Client.Test.API.Manager
             // method receives them in.
             object[] refParam = { simulationName, tagCollectionName };
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "ReadTags", refParam, clientDataAccess, timeout);
-            if (response.State != Messages.StatusMsg.State.Success)
+            if (response.State != SimSessionService.StatusMsg.State.Success)
             {
                 return null;
             }

@@ -4,6 +4,7 @@ using System.Threading;
 
 using Ixvoto.Utilities; using System.Threading.Tasks;
 
+using SimCentral.Client.Test.Utility;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager {

@@ -13,7 +13,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// name, so renaming it breaks lookup.
     /// </summary>
     [ExportManager("TagCollection", "")]
-    public partial class TagCollectionManager : IHelper
+    public class TagCollectionManager : IHelper
     {
         #region Methods
 

@@ -1,4 +1,5 @@
 using SimCentral.Client.DataServices;
+using SimCentral.Client.Scripting.Common;
 using SimCentral.Client.Utilities;
 using SimCentral.Scripting.Interface;
 using System;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Ixvoto.Utilities;
+using SimCentral.Logger;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -2,6 +2,7 @@ namespace SimCentral.Client.Test.API.Manager
 {
     using Ixvoto.Utilities;
     using SimCentral.Scripting.Interface;
+    using SimCentral.Sim.DataConnector.Nuget.Wrapper;
     using System;
     using System.Collections.Concurrent;
     using System.ComponentModel.Composition;

@@ -1,8 +1,13 @@
 using System.Threading.Tasks;
+using Database.IO.File.Helper;
 using Ixvoto.Utilities;
+using Ixvoto.Utilities.Telemetry;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataConnector.Model;
+using SimCentral.Client.Entities.Model.Edges;
+using SimCentral.Client.Entities.Model.Import;
 using SimCentral.Scripting.Interface;
+using SimCentral.Diagnostics;
 using System;
 using System.ComponentModel.Composition;
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using SimCentral.Client.DataServices.DataAccess;
 using Ixvoto.Utilities;
 using SimCentral.Scripting.Interface;
+using NextGenServices.DomainModel.BaseClasses;
 using Newtonsoft.Json.Linq;
 
 namespace SimCentral.Client.Test.API.Manager

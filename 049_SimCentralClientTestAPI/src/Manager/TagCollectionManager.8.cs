@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.Utilities.ScriptRunner.CustomMarketObj;
+using SimCentral.Client.Utilities.ScriptRunner.Marshal;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager
@@ -26,7 +28,7 @@ namespace SimCentral.Client.Test.API.Manager
             Task<Response> task = HelperDirectAccess.Execute("ITagCollectionManager", "UpdateModelVariableValue", new object[] { simulationName, tagCollectionName, modelVariableData }, clientDataAccess, (int)apiOptions.Timeout.Value);
             response = await task;
 
-            return response.State == Messages.StatusMsg.State.Completed;
+            return response.State == SimSessionService.StatusMsg.State.Completed;
         }
 
         [ExportMethod("Add tag by tag full name from tags search result")]
@@ -56,7 +58,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // Any state other than Completed, including a timeout, comes back as false, so callers
             // get a boolean rather than an exception for a failed request.
-            return response.State == Messages.StatusMsg.State.Completed;
+            return response.State == SimSessionService.StatusMsg.State.Completed;
         }
 
         [ExportMethod("Creates an empty tag mapping and then update it\'s tag full name")]
@@ -85,7 +87,7 @@ namespace SimCentral.Client.Test.API.Manager
             Task<Response> task = HelperDirectAccess.Execute("ITagCollectionManager", "CreateTagMapping", new object[] { simulationName, tagCollectionName, null, tagFullName }, clientDataAccess, (int)apiOptions.Timeout.Value);
             response = await task;
 
-            return response.State == Messages.StatusMsg.State.Completed;
+            return response.State == SimSessionService.StatusMsg.State.Completed;
         }
 
     }

@@ -1,3 +1,4 @@
+using SimCentral.Client.ApiHub.Interface;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Threading.Tasks;

@@ -83,7 +83,7 @@ namespace SimCentral.Client.Test.API.Manager
             // The direct-access call reports failure either through a non-Completed state or by
             // returning the text "False" as its value; either case yields null rather than an
             // exception, so callers must treat null as a failed read.
-            if (response.State == Messages.StatusMsg.State.Completed && response.Value != bool.FalseString)
+            if (response.State == SimSessionService.StatusMsg.State.Completed && response.Value != bool.FalseString)
             {
                 double[] result = JsonConvert.DeserializeObject<double[]>(response.Value);
                 // The reply is always a JSON array of doubles; a single-name request returns only
@@ -309,7 +309,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             ParseSetInputParams(input, out string[] stringVarNames, out object[] objectVarValues, out string[] stringUnitNames);
             Response response = await HelperDirectAccess.Execute(nameof(IVariableManager), nameof(SetVariableValue), new object[] { simName, stringVarNames, objectVarValues, stringUnitNames }, clientDataAccess, timeOut);
-            return response.State == Messages.StatusMsg.State.Completed;
+            return response.State == SimSessionService.StatusMsg.State.Completed;
         }
 
         #endregion
