@@ -147,6 +147,14 @@ namespace SimCentral.Client.Test.API
         }
 
         /// <summary>
+        /// ConvertTo for callers that do not ask whether the input was an array.
+        /// </summary>
+        internal static T[] ConvertTo<T>(dynamic items)
+        {
+            return ConvertTo<T>(items, out bool _);
+        }
+
+        /// <summary>
         /// This is to get around a bug in IronPython where enumerables are passed back into IronPython as COM objects
         ///     (Which do not work well with most operations, including indexing.)
         /// </summary>

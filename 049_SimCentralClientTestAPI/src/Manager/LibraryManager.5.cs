@@ -29,9 +29,9 @@ namespace SimCentral.Client.Test.API.Manager
 			{
 				input.libName,
 				input.fluidName,
-				SystemHelper.ConvertTo<string>(input.componentName, out bool _),
+				SystemHelper.ConvertTo<string>(input.componentName),
 				input.parameterName,
-				SystemHelper.ConvertTo<string>(input.parameterValue, out bool _)
+				SystemHelper.ConvertTo<string>(input.parameterValue)
 			};
 
 			Response response = await HelperDirectAccess.Execute("ILibraryManager", "UpdateComponentData", parameters, clientDataModel.ClientDataAccess, timeOut).ConfigureAwait(false);

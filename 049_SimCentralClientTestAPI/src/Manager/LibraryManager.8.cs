@@ -58,7 +58,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // The library, fluid, first two components, parameter names, method, value and timeout
             // come from the same reader in both update methods.
-            GetFirstTwoParameters(input, out libName, out fluidName, out firstComponent, out secondComponent,
+            this.GetFirstTwoParameters(input, out libName, out fluidName, out firstComponent, out secondComponent,
                 out interactionParName, out methodName, out value, out timeout);
 
             // A null value skips conversion, so null reaches the inputs unchanged.
@@ -139,7 +139,7 @@ namespace SimCentral.Client.Test.API.Manager
             int timeout;
             bool converted = false;
 
-            GetFirstTwoParameters(input, out libName, out fluidName, out firstComponent, out secondComponent,
+            this.GetFirstTwoParameters(input, out libName, out fluidName, out firstComponent, out secondComponent,
                 out interactionParName, out methodName, out value, out timeout);
             // The third component is not filled by the shared parameter reader, so it is taken
             // straight from input and passed on unconverted as a dynamic.

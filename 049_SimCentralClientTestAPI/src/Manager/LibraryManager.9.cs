@@ -76,7 +76,7 @@ namespace SimCentral.Client.Test.API.Manager
         /// Reads the fields shared by the interaction parameter updates from loosely typed script
         /// input.
         /// </summary>
-        private static void GetFirstTwoParameters(dynamic input, out string libName, out string fluidName, out string firstComponent, out string secondComponent, out dynamic interactionParameterName, out string methodName, out dynamic values, out int timeout)
+        private void GetFirstTwoParameters(dynamic input, out string libName, out string fluidName, out string firstComponent, out string secondComponent, out dynamic interactionParameterName, out string methodName, out dynamic values, out int timeout)
         {
             libName = (string)input.libName;
             fluidName = (string)input.fluidName;

@@ -76,7 +76,7 @@ namespace SimCentral.Client.Test.API.Manager
             }
         }
 
-        private static bool SetScriptingOptions(string simulationName, IClientDataAccess clientDataAccess, int timeOut)
+        private bool SetScriptingOptions(string simulationName, IClientDataAccess clientDataAccess, int timeOut)
         {
             // The option values are sent as strings produced by ToString on each configured value.
             var scriptingOptions = new Dictionary<string, string>()

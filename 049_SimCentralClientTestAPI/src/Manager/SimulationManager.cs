@@ -131,7 +131,7 @@ For instance, you can use it to import, open and close simulations.")]
                         this.commonTasksUtil.SetSimulationErrorStatus(sim);
 
                         // Set scripting options
-                        SetScriptingOptions(sim.Name,
+                        this.SetScriptingOptions(sim.Name,
                             this.clientDataAccess, timeout); 
 
                         // Start evaluating the sim if flowsheeting status is on
@@ -238,7 +238,7 @@ For instance, you can use it to import, open and close simulations.")]
                                 commonTasksUtil.SetSimulationErrorStatus(openSim);
 
                                 // Set scripting options
-                                SetScriptingOptions(simulationName,
+                                this.SetScriptingOptions(simulationName,
                                     clientDataAccess, timeout); 
 
                                 // Start evaluating the sim if flowsheeting status is on
