@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SimCentral.Server.ApplicationServices.UoWProcessor.Strategies.ApplyUnitOfWorkStrategies.VariableReference;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.ApplicationServices.UoWProcessor.Strategies.ApplyUnitOfWorkStrategies.Model;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;

@@ -4,7 +4,6 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
 	using NextGenServices.Contract.ISimSessionService.Messages;
 	using JetBrains.Annotations;
 	using SimCentral.Server.Shared;
-	using SimCentral.Server.SimulationBuilding.Core;
 	using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 	using SimCentral.Server.SimulationBuilding.Interfaces;
 

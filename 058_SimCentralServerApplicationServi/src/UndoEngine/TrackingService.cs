@@ -14,7 +14,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
     using SimCentral.Server.ApplicationServices.UoWProcessor;
     using SimCentral.Server.ApplicationServices.UndoEngine.Assemblers;
     using SimCentral.Server.Shared;
-    using SimCentral.Server.Shared.SimObject;
+    using static SimCentral.Server.Shared.SimObject;
     using SimCentral.Server.SimulationBuilding.Engineering;
     using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;

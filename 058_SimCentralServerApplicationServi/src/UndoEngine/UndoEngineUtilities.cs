@@ -9,7 +9,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Contract.ISimSessionService;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using NewCode;
 using System.Globalization;
 using System.ComponentModel.Composition;

@@ -1,5 +1,3 @@
-using SimCentral.Server.Shared.Connectors;
-using SimCentral.Server.Shared.Utilities;
 using System;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor

@@ -8,12 +8,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding;
-    using SimCentral.Server.SimulationBuilding.Actions;
-    using SimCentral.Server.SimulationBuilding.Engineering.Graphics;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
-    using SimCentral.Server.SimulationBuilding.Engineering.RunManagement;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-    using SimCentral.Server.SimulationBuilding.Engineering.Systems;
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 

@@ -1,6 +1,5 @@
 namespace SimCentral.Server.ApplicationServices.UoWProcessor
 {
-    using SimCentral.Server.SimulationBuilding.Engineering.Graphics;
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 
     /// <summary>

@@ -12,14 +12,12 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
-using SimCentral.Server.SimulationBuilding.Factories;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Shared;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor
 {
-    using NextGenServices.Contract.ISimSessionService.Messages.Item;
 
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 

@@ -7,7 +7,6 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     using JetBrains.Annotations;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using UpdateUoWProcessor = ApplicationServices.UpdateUoWProcessor;
 
     public class UowReferencedLibrariesParser : IUowSimulationMessageParser
     {

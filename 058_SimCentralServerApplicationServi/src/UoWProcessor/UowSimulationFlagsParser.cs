@@ -6,15 +6,14 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     using JetBrains.Annotations;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
-    using SimCentral.Server.SimulationBuilding.Engineering.RunManagement;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Managers;
 
     public class UowSimulationFlagsParser : IUowSimulationMessageParser
     {
-        public ApplicationServices.UpdateUoWProcessor.MessageType MessageType
+        public UpdateUoWProcessor.MessageType MessageType
         {
-            get { return ApplicationServices.UpdateUoWProcessor.MessageType.ProcessSimulationFlags; }
+            get { return UpdateUoWProcessor.MessageType.ProcessSimulationFlags; }
         }
 
         /// <summary>

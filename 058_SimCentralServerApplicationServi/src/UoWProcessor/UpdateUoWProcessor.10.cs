@@ -13,7 +13,6 @@ using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Historian;
-using SimCentral.Server.SimulationBuilding.Engineering.Librarian;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;

@@ -14,17 +14,12 @@ using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Diagnostics;
-using SimCentral.Server.SimulationBuilding.BlockDelegates;
-using SimCentral.Server.SimulationBuilding.BlockDelegates.PayLoadAnalysisForSimpleSI;
-using SimCentral.Server.SimulationBuilding.BlockDelegates.PayLoadAnalysisForSimpleSISO;
-using SimCentral.Server.SimulationBuilding.Configuration;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
-using SimCentral.Server.SimulationBuilding.Extensions;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 namespace SimCentral.Server.ApplicationServices.UoWProcessor
 {
     /// <summary>
@@ -498,7 +493,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             return unitOfWorkMsg;
         }
 
-        internal static IParameterInstance FindParameter(ChangeParameterData changeParameterData, ISimulation simulation, out IModelBase modelInstance)
+        internal static IParameterInstance DeterminePrimaryKeyDictionary(ChangeParameterData changeParameterData, ISimulation simulation, out IModelBase modelInstance)
         {
             var parameter = ((ISimulationInternal)simulation).MainIFlowsheet.FindParameter(changeParameterData.ParameterFlattenName);
 

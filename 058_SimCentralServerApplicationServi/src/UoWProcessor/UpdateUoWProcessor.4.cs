@@ -1,9 +1,3 @@
-using SimCentral.Server.ApplicationServices.Extensions;
-using Ixvoto.RuleEngine.Implementations.Commands;
-using Ixvoto.RuleEngine.Interfaces;
-using Ixvoto.RuleEngine.Interfaces.Commands;
-using Ixvoto.RuleEngine.Interfaces.TokenEvaluations.RuleNodes;
-using Ixvoto.RuleEngine.Visitors;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Saving;
 using System;
@@ -12,12 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.RuleEngine.Implementations;
-using Ixvoto.RuleEngine.Implementations.TokenEvaluations;
-using Ixvoto.RuleEngine.Implementations.TokenEvaluations.RuleNodes;
-using Ixvoto.RuleEngine.Implementations.TokenEvaluations.ValueItems;
-using Ixvoto.RuleEngine.Interfaces.Commands.Material;
-using Ixvoto.RuleEngine.Interfaces.TokenEvaluations.ValueItems;
 using JetBrains.Annotations;
 using MoreLinq.Extensions;
 using NextGenServices.Contract.ISimSessionService.Messages;
@@ -26,16 +14,12 @@ using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
-using SimCentral.Server.RuleEngine.Modelica;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Templates;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using static SimCentral.Server.LibraryManagement.Interfaces.ITemplateCatalog;
-using Connector = SimCentral.Server.SimulationBuilding.Engineering.Containers.Connector;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor
 {
@@ -316,7 +300,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         }
 
         private static ITagCollection GetMatchingTagCollection(ExternalTagMappingData externalTagMappingData,
-            Engineering.Simulations.ISimulation simulation)
+            SimulationBuilding.Engineering.Simulations.ISimulation simulation)
         {
             // The first collection whose name matches, ignoring case, is used.
             return simulation.ExternalDataManager.TagCollections.FirstOrDefault(b => b.Name.Equals(externalTagMappingData.TagCollectionName, StringComparison.OrdinalIgnoreCase));

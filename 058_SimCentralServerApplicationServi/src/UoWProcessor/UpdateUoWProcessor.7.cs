@@ -19,9 +19,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     
     using NextGenServices.Contract.ISimSessionService.Messages;
     
-    using SimCentral.Server.ApplicationServices.EventTracker;
     using SimCentral.Server.ApplicationServices.Filters;
-    using SimCentral.Server.ApplicationServices.Filters.GlobalFilters;
     using SimCentral.Server.ApplicationServices.UserRole;
     using SimCentral.Server.LibraryManagement.Engineering;
     using SimCentral.Server.LibraryManagement.Engineering.Utilities;
@@ -31,7 +29,6 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     using SimCentral.Server.Repository.Interfaces;
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-    using SimCentral.Server.SimulationBuilding.EquationSolver;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.SimulationBuilding.Managers;
     using SimCentral.Server.SimulationBuilding.UnitOfWorkStrategies;

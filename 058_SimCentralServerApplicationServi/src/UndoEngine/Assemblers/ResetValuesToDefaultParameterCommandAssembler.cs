@@ -4,16 +4,12 @@ using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Covariance;
-using SimCentral.Server.SimulationBuilding.CustomDynamicProperties;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
-using SimCentral.Server.SimulationBuilding.Engineering.Units;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities;
-using SimCentral.Server.SimulationBuilding.Engineering.NotifyCollection;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 
 namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers

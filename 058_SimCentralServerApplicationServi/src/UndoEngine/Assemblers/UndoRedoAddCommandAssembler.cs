@@ -2,8 +2,6 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Engineering.Knowledge;
-using SimCentral.Server.SimulationBuilding.Initializers;
 
 namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 {

@@ -12,8 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
-using SimCentral.Server.SimulationBuilding.Kernel.Extensions;
-using SimCentral.Server.SimulationBuilding.RuleEngine.ValueSetSpecifications.Spatial;
 using ModelGraphicalInfoDictionary = System.Collections.Generic.Dictionary<string, NextGenServices.Contract.ISimSessionService.Messages.ItemMsg>;
 
 namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers

@@ -1,6 +1,5 @@
 using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ApplicationServices.UndoEngine.Commands;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;

@@ -1,4 +1,3 @@
-using SimCentral.Server.ApplicationServices.UndoEngine.Commands;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;

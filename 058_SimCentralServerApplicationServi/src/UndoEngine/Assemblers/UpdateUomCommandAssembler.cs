@@ -1,7 +1,6 @@
 namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 {
     using System.Linq;
-    using Ixvoto.RuleEngine.CommandFramework;
     using Ixvoto.Utilities;
     using NewCode;
     using NextGenServices.Contract.ISimSessionService.Messages;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Resources.Jupiter;
 using Ixvoto.Utilities.Saving;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Repository;

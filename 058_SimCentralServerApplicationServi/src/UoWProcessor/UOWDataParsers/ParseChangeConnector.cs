@@ -3,9 +3,7 @@ using SimCentral.Server.Repository;
 using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Ixvoto.Utilities.UtilityClasses;
 using Ixvoto.Utilities.Resources;
-using Ixvoto.Utilities.Resources.Jupiter;
 
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers

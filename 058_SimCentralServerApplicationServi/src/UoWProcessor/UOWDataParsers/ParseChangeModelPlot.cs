@@ -5,10 +5,7 @@ using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities.Resources;
-using Ixvoto.Utilities.Resources.Jupiter;
-using Ixvoto.Utilities.UtilityClasses;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.UnitOfWorkProcessor;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers
 {

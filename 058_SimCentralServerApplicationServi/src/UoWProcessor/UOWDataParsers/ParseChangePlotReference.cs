@@ -3,7 +3,6 @@ using SimCentral.Server.Repository;
 using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Ixvoto.Utilities.UtilityClasses;
 using Ixvoto.Utilities;
 
 

@@ -4,9 +4,7 @@ using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Ixvoto.Utilities.Resources;
-using Ixvoto.Utilities.UtilityClasses;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.UnitOfWorkProcessor;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers
 {

@@ -3,8 +3,6 @@ using SimCentral.Server.Repository;
 using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Ixvoto.Utilities.Resources;
-using Ixvoto.Utilities.Resources.Jupiter;
-using Ixvoto.Utilities.UtilityClasses;
 using Ixvoto.Utilities;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using SimCentral.Server.Repository;
 using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using Ixvoto.Utilities.UtilityClasses;
 using Ixvoto.Utilities;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers

@@ -1,0 +1,3 @@
+// The undo commands of UndoEngine name their assembler interface, IUndoRedoCommandAssembler, which
+// stands in UndoEngine.Assemblers.
+global using SimCentral.Server.ApplicationServices.UndoEngine.Assemblers;
