@@ -12,5 +12,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
         SpecificGravity = Gravity,
         WatsonKFactor = WatsonK,
+        American = Gravity,
     };
 }

@@ -82,7 +82,8 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             ReferenceUpdated,
             ExpressionUpdated,
             ScenarioUpdated,
-            FluidTypeRemove
+            FluidTypeRemove,
+            ReferenceableChanged = ReferenceUpdated
         }
         public enum PropagationTarget
         {
@@ -137,7 +138,9 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             ModelTypePortInstance = PortType,
             ModelTypeExternalDllInterface = ModelTypeExternal,
             ElevatedGroupFluidType = FluidTypeComponent,
-            ScenarioDefinitions = Variable + 1
+            ScenarioDefinitions = Variable + 1,
+            // The copy and paste of fluid data propagates to the library that holds the fluid.
+            Library = ScenarioDefinitions + 1
         }
 
         /// <summary>

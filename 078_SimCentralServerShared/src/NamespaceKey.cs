@@ -255,6 +255,8 @@ namespace SimCentral.Server.Shared
          Solution = Sim,
          Flowsheet = Sim,
          ModelFamily = Lib,
+         LIBRARY = Lib,
+         SIMULATION = Sim,
 
          // Namespaces of a simulation's own items.
          Attribute = Ext + 1,

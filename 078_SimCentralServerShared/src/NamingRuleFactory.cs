@@ -50,6 +50,8 @@ namespace SimCentral.Server.Shared
       // A fluid component's name is one level of a dotted path.
       public TextRule GetComponentNameRule() => ComponentNameRule;
 
+      public TextRule GetFilterNameRule() => NameRule;
+
       private static IValidationError DisallowInvalidFileNameCharacters(InputText text)
       {
          int index = (text.Input ?? string.Empty).IndexOfAny(InvalidCharacters);

@@ -34,7 +34,7 @@ namespace SimCentral.Server.Shared
       /// Never returns false; a failure is reported only by throwing RulesValidationException with
       /// the rule's message.
       /// </summary>
-      public static bool ValidateNameRule( TextRule rule, string input )
+      public static bool ValidateNameRule( this TextRule rule, string input )
       {
          var failMessage = GetValidateRuleMessage( rule, input );
          if( !string.IsNullOrWhiteSpace( failMessage ) )

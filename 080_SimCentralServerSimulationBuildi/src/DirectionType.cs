@@ -16,6 +16,8 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         Outlet = Out,
         FromInsideToOutside = Out,
         PORTPROVIDETYPE = Out,
-        Source = Out
+        Source = Out,
+        OutBoundPort = Out,
+        InBoundPort = In
     }
 }

@@ -48,6 +48,9 @@ namespace SimCentral.Server.Solver.Interfaces
         NotEvaluated,
         NotUsedInSolution,
         ChildError,
-        SolverInformation
+        SolverInformation,
+        // The names the undo engine uses when it resets stale values.
+        StaleValue = Stale,
+        UndefinedInitialReason = Uninitialized
     }
 }

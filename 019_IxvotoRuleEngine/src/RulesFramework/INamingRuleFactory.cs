@@ -29,5 +29,7 @@ namespace Ixvoto.RuleEngine.RulesFramework {
 		TextRule GetModelInstanceNameRule();
 
 		TextRule GetSimReferenceObjectNameRule();
+
+		TextRule GetFilterNameRule();
 	}
 }

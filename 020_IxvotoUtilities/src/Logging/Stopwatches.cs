@@ -116,6 +116,7 @@ namespace Ixvoto.Utilities.Logging
             public const int Pruning = 48;
             public const int AllDynamicResultsProcessed = 49;
             public const int OptimizerPruneSetup = 50;
+            public const int ScenarioTotalRun = 51;
 
             /// <summary>
             /// This is the array length, not the highest index. Named slots currently run from 0 to

@@ -74,7 +74,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor {
                 // Only simulation-scoped pastes lock the simulation and re-solve; other pastes
                 // just write the data.
                 if (UnitOfWorkMsg.ItemType == "Simulation") {
-                    using (new SimulationBuilder.RequiredSimLocker(simulation, false)) {
+                    using (new SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder.RequiredSimLocker(simulation, false)) {
                         PasteData(pasteData.SelectedSimObjectNames, pasteData.PastedValues);
                         // Runs while the simulation lock is held, so the save and solve see the
                         // pasted values before anyone else changes them.

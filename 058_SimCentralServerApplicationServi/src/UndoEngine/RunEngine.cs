@@ -23,6 +23,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Thermo.External.Interfaces;
+using static SimCentral.Server.ApplicationServices.UoWProcessor.UpdateUoWProcessor;
 
 #endregion
 

@@ -14,6 +14,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
+using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.UndoEngine;

@@ -3,6 +3,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition.Hosting;
+    using Ixvoto.Utilities.DependencyContainer;
     using System.Globalization;
     using System.Linq;
 
@@ -902,7 +903,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             {
                 var modelInstance = connectionModel.ReferencedModelInstance;
                 //Keep Name property as ItemMsg doesn't get namespace in its Namespace. for linked library case
-                itemMsg.Strings["UsingModelTypeName"] = modelInstance.ModelType;
+                itemMsg.Strings["UsingModelTypeName"] = modelInstance.ModelTypePrimaryKey.FullName;
                 itemMsg.Strings["HiddenModelName"] = modelInstance.Name;
             }
         }

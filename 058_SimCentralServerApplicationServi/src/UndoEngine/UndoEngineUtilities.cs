@@ -166,7 +166,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
         {
             // Only a Flowsheet parent is searched; any other object type returns null without a
             // lookup.
-            var simulation = parentSimObject as Flowsheet;
+            var simulation = parentSimObject as NewCode.Flowsheet;
 
             // Note that we are counting on given parent model within the tab control
             // is same as sim or model that contains children since simulator only 
@@ -863,6 +863,22 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             }
 
             return target;
+        }
+
+        /// <summary>
+        /// Whether the message values hold the key, or an element of it ("Value[2]"); no values hold none.
+        /// </summary>
+        public static bool HasArrayElementKey<T>(this Dictionary<string, T> values, string key)
+        {
+            return values != null && values.Keys.Any(k => k == key || k.StartsWith(key + "[", StringComparison.Ordinal));
+        }
+
+        /// <summary>
+        /// Whether the message values hold the key; no values hold none.
+        /// </summary>
+        public static bool HasKeyWithName<T>(this Dictionary<string, T> values, string key)
+        {
+            return values != null && values.ContainsKey(key);
         }
     }
 }

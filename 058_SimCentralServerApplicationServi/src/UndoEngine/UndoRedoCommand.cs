@@ -452,7 +452,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 if (nVariableReference == variableReferences.Count)
                 {
                     Simulation.IsUndoNotRequiredAnalyzeAndSolve = false;
-                    Simulation.SetNeedsSolveAnalyze(needsAnalyze: true, needsSimUpdate: true, needsGuiUpdate: true);
+                    Simulation.SetNeedsSolveAnalyze(true, true, true);
                 }
 
                 // Each group's task is combined into a single result.

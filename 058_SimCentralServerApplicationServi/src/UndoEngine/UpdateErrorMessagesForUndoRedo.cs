@@ -26,7 +26,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             // previous state do not carry over.
             simulation.MainFlowsheet.NumberOfUnderSpecifications = 0;
             simulation.MainFlowsheet.NumberOfOverSpecifications = 0;
-            ((ISolver)simulation.SolnSimulation.SystemSolver)?.PreSolve(doPreSolveSimulationCleanup: true, simulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics);
+            ((ISolver)simulation.SolnSimulation.SystemSolver)?.PreSolve(true, simulationMode == NextGenServices.Contract.ISimSessionService.Messages.SimulationMode.Dynamics);
 
             //// for Deletion, clear error messages as Variables might no longer be there
             if (simulation.SolnSimulation.Analyzable != null)

@@ -34,5 +34,11 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         /// </summary>
         public string Description { get; internal set; }
         public bool IsTrackingGlobalOff { get; internal set; }
+
+        /// <summary>The message keys of a parameter's units, type and bounds.</summary>
+        public const string ServerDisplayUnits = nameof(ServerDisplayUnits);
+        public const string ServerParameterType = nameof(ServerParameterType);
+        public const string ServerMinValue = nameof(ServerMinValue);
+        public const string ServerMaxValue = nameof(ServerMaxValue);
     }
 }

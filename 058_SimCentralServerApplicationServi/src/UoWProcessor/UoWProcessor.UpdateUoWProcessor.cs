@@ -95,7 +95,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 // The lookup key is built from the first submodel item's unique "Graphic" name, so
                 // every pass picks the same entry. No match leaves graphicalProperties null, and
                 // it is passed on as null.
-                GraphicalProperties graphicalProperties = addModelAndModelReferenceToSimulationData.ModelGraphicalProperties.FirstOrDefault(b =>  b.Name.Equals(instance.Submodel.Items[0].UniqueName("Graphic"), StringComparison.OrdinalIgnoreCase));
+                GraphicalProperties graphicalProperties = addModelAndModelReferenceToSimulationData.ModelGraphicalProperties.FirstOrDefault(b =>  b.Name.Equals(instance.GraphicalContainer.UniqueName("Graphic"), StringComparison.OrdinalIgnoreCase));
                 flowsheet.AddModelReference(name,"ParentCanvas",graphicalProperties);
           }
             if (item == null)
@@ -145,7 +145,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             TrackFlowsheet(simulation);
 
             TrendReference trendReference=TrendReference.AddTrendReference(simulationMainIFlowsheet, addTrendData.PlotName, addTrendData.GraphicalProperties);
-            SimManager.LogUserCommand(simulation, "add trend reference " + trendReference.Name + " of " + trendReference.Owner.Name);
+            SimManager.LogUserCommand((ISimulation)simulation, "add trend reference " + trendReference.Name + " of " + trendReference.Owner.Name);
             var saving = simulation.Save();
             work.NewItems[0].Name = trendReference.GetName();
             CommitTrackChanges(simulation);
@@ -159,7 +159,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             IFlowsheet simulationMainIFlowsheet = simulation.MainIFlowsheet;
             TrackFlowsheet(simulation);
 
-            Trend trend= Trend.AddTrend(simulationMainIFlowsheet);
+            Trend trend= Trend.AddTrend(simulationMainIFlowsheet, null);
             var saving = simulation.Save();
             work.NewItems[0].Name = trend.GetName();
             CommitTrackChanges(simulation);
@@ -175,7 +175,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             ISimulationInternal simulation = FindSimulation(addProfileData.SimulationName);
 
             ProfileReference profileReference=ProfileReference.AddProfileReference(simulation.MainIFlowsheet, addProfileData.PlotName, addProfileData.GraphicalProperties);
-            SimManager.LogUserCommand(simulation, "add profile reference " + profileReference.Name + " of " + profileReference.Owner.Name);
+            SimManager.LogUserCommand((ISimulation)simulation, "add profile reference " + profileReference.Name + " of " + profileReference.Owner.Name);
             var saving = simulation.Save();
             // Unlike trends, adding a profile reference tracks nothing for undo and does not name
             // the new work item.
@@ -555,7 +555,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     }
                     else if (value is ICanvasGraphicalObject)
                     {
-                        if (((ICanvasGraphicalObject)value).ItemType == SimConstantsCentralized.ItemType.Equation)
+                        if (((ICanvasGraphicalObject)value).ItemType == SimObject.ItemTypes.Equation)
                         {
                             needsSolving = true;
                             break;
@@ -575,6 +575,31 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             }
 
             return needsSolving;
+        }
+
+        /// <summary>
+        /// Deletes the message's items and models from the main flowsheet (tracked for undo), marks the
+        /// simulation for a new analyze and solve when a deleted object takes part in it, and saves.
+        /// </summary>
+        [MustUseReturnValue]
+        private Task<Saved> DeleteItemsInSimulation(DeleteModelInSimulationData deleteModelInSimulationData, bool saveSim, ISimulation simulation)
+        {
+            var simulationInternal = (ISimulationInternal)simulation;
+            var needsSolving = deleteModelInSimulationData.Models.Count > 0
+                || DeletedItemsNeedsSolving(deleteModelInSimulationData.Items, simulation);
+
+            TrackFlowsheet(simulationInternal);
+            DeleteItemsInSimulationDeleteItem(deleteModelInSimulationData, simulationInternal.MainIFlowsheet,
+                deleteModelInSimulationData.Items.Count, deleteModelInSimulationData.Models.Count);
+            if (needsSolving)
+            {
+                simulationInternal.SetNeedsSolveAnalyzeForTopObject(true, true, false);
+            }
+
+            simulation.Revision++;
+            GetSessionService().NotifyClients(simulationInternal, work);
+            CommitTrackChanges(simulationInternal);
+            return DeleteItemsInSimulationSave(saveSim, simulationInternal);
         }
 
         [MustUseReturnValue]

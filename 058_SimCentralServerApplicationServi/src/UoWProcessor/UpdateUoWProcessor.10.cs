@@ -38,7 +38,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             if (simulation != null)
             {
                 var trend =
-                    simulation.MainIFlowsheet.Trends.FirstOrDefault(
+                    ((NewCode.Flowsheet)simulation.MainIFlowsheet).Trends.FirstOrDefault(
                         b => b.ObjectId == trendTimeSeriesData.TrendObjectId);
 
                 // Tracking must begin before the trend changes so the undo snapshot holds the
@@ -83,7 +83,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             if (simulation != null)
             {
                 var trend =
-                    simulation.MainIFlowsheet.Trends.FirstOrDefault(
+                    ((NewCode.Flowsheet)simulation.MainIFlowsheet).Trends.FirstOrDefault(
                         b => b.ObjectId == trendTimeSeriesData.TrendObjectId);
 
                 if (this.canTrackUndoRedo)
@@ -187,7 +187,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             var simulation = this.simulationManager.FindSimulation(profileItemData.SimulationName);
             if (simulation != null)
             {
-                var profiles = simulation.MainIFlowsheet.Profiles;
+                var profiles = ((NewCode.Flowsheet)simulation.MainIFlowsheet).Profiles;
                 var profileItem = GetProfileItem(profileItemData.ProfileItemObjectId, profiles);
 
                 if (this.canTrackUndoRedo)
@@ -251,7 +251,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
         private static Profile GetProfile(long objectId, ISimulation simulation)
         {
-            return simulation.MainIFlowsheet.Profiles.FirstOrDefault(b => b.ObjectId == objectId);
+            return ((NewCode.Flowsheet)simulation.MainIFlowsheet).Profiles.FirstOrDefault(b => b.ObjectId == objectId);
         }
 
         #endregion
@@ -267,7 +267,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             if (simulation != null)
             {
                 ProfileItem profileItem = null;
-                var profiles = simulation.MainIFlowsheet.Profiles;
+                var profiles = ((NewCode.Flowsheet)simulation.MainIFlowsheet).Profiles;
 
                 // Only "Profile" and "ProfileItem" item types change anything; any other type
                 // still commits the undo tracking and saves.
@@ -319,7 +319,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             var simulation = this.simulationManager.FindSimulation(profileItemData.SimulationName);
             if (simulation != null)
             {
-                var profiles = simulation.MainIFlowsheet.Profiles;
+                var profiles = ((NewCode.Flowsheet)simulation.MainIFlowsheet).Profiles;
                 var profileItem = GetProfileItem(profileItemData.OwnerObjectId, profiles);
 
                 if (this.canTrackUndoRedo)
@@ -372,7 +372,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
                 if (renameGraphicalContainerObject)
                 {
-                    flowsheet.RenameGraphicalContainerObject(currentName, newName);
+                    ((NewCode.Flowsheet)flowsheet).RenameGraphicalContainerObject(currentName, newName);
                 }
                 else
                 {
@@ -555,7 +555,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                            simulation.SimManager.TrackedTaskFactory.StartNew(
                                () =>
                                {
-                                   AnalyzeAndSolveStatus analyzeAndSolveStatus = this.TurnSosOnEmmOffAnalyzeAndSolve(simulation, isEMM_OnBefore);
+                                   AnalyzeAndSolveStatus analyzeAndSolveStatus = TurnSosOnEmmOffAnalyzeAndSolve(simulation, isEMM_OnBefore);
                                    return new AnalyzeAndSolveResult
                                    {
                                        AnalyzeAndSolveStatus = analyzeAndSolveStatus,

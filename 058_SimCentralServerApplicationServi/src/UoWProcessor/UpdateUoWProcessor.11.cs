@@ -440,7 +440,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
             if (!prevExtendedManualMode)
             {
-                ((ISimulationInternal)simulation).UpdateExtendedManualModeToAvoidMutipleAnalyzeSolve(extendedManualMode: true);
+                ((ISimulationInternal)simulation).UpdateExtendedManualModeToAvoidMutipleAnalyzeSolve(true);
             }
 
             return (prevSolveSufficiency, prevExtendedManualMode);

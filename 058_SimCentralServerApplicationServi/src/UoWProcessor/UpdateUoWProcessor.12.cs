@@ -70,7 +70,10 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             AddGraphicalObject,
             Description,
             AddModelAndModelReferences,
-            ConnectionModelConfiguration,                 
+            ConnectionModelConfiguration,
+            // The names the new-item decoder gives a trend plot and a trend plot by reference.
+            AddPlot = AddTrend,
+            AddProfilePlot = AddTrendReference,
         }
         #endregion Declarations
     }

@@ -312,7 +312,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // connectorName and connectorModel are passed by ref, and the values written back are
             // used for the positions and returned to the caller.
             var task = this.simulationManager.ConnectTwoModelsAsync(this.sessionId, connectTwoModelsData.SimulationName, connectTwoModelsData.FromPort, connectTwoModelsData.ToPort, ref connectorName, connectTwoModelsData.UsingModelTypeName, ref connectorModel);
-            SetConnectorProperties(connectTwoModelsData, connectorName, simulation.MainIFlowsheet, connectTwoModelsData.FromReference, connectTwoModelsData.ToReference, connectorModel);
+            SetConnectorProperties(connectTwoModelsData, connectorName, simulation.MainIFlowsheet, connectTwoModelsData.FromReference, connectTwoModelsData.ToReference, (IModelBase)connectorModel);
 
             return task;
         }
@@ -343,7 +343,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // inside the call when solveAndSaveSim is true, because the save happens below
             // instead.
             portConnector = this.simulationManager.ConnectTwoModels(this.sessionId, connectTwoModelsData.SimulationName, connectTwoModelsData.FromPort, connectTwoModelsData.ToPort, ref connectorName, connectTwoModelsData.UsingModelTypeName, connectTwoModelsData.HiddenModelName, !solveAndSaveSim);
-            SetConnectorProperties(connectTwoModelsData, connectorName, simulation.MainIFlowsheet, connectTwoModelsData.FromReference, connectTwoModelsData.ToReference, portConnector);
+            SetConnectorProperties(connectTwoModelsData, connectorName, simulation.MainIFlowsheet, connectTwoModelsData.FromReference, connectTwoModelsData.ToReference, (IModelBase)portConnector);
 
             // Graphical information is copied from the first new item, or else from the first
             // dirty item. Other items in the payload are not used here.

@@ -192,7 +192,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         {
             if (canTrackUndoRedo)
             {
-                if (simulation is Engineering.Simulations.ISimulation s)
+                if (simulation is SimulationBuilding.Engineering.Simulations.ISimulation s)
                 {
                     s.SimulationUndoRedo.Track(work, plotReferenceObject);
                 }
@@ -216,7 +216,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             plotReferenceObject.Revision++;
             if (canTrackUndoRedo)
             {
-                (simulation as Engineering.Simulations.ISimulation)?.SimulationUndoRedo.CommitTrackChanges();
+                (simulation as SimulationBuilding.Engineering.Simulations.ISimulation)?.SimulationUndoRedo.CommitTrackChanges();
             }
             // The save is passed false, so no default snapshot is persisted for a styling-only
             // change.
@@ -313,7 +313,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             if (simulation != null)
             {
                 // The cast throws if the simulation found is not an Engineering ISimulation.
-                SimManager.LogUserCommand((Engineering.Simulations.ISimulation)simulation, "change model type for " + changeModelTypeData.ModelInstanceName + " " + changeModelTypeData.ModelTypeName, false);
+                SimManager.LogUserCommand((SimulationBuilding.Engineering.Simulations.ISimulation)simulation, "change model type for " + changeModelTypeData.ModelInstanceName + " " + changeModelTypeData.ModelTypeName, false);
                 simulation.MainIFlowsheet.ChangeModelType(changeModelTypeData.ModelInstanceName, changeModelTypeData.ModelTypeName);
                 // The undo and redo stacks are cleared, because earlier steps were recorded
                 // against the old model type and can no longer be replayed.
@@ -652,6 +652,44 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Ends a tracked change of a graphical object's attributes: clients are told, the revisions
+        /// raised, the undo step committed and the simulation saved.
+        /// </summary>
+        [MustUseReturnValue]
+        private Task<Saved> GraphicalAttributeTrackSave(ISimulationInternal simulation, ISimObject graphObject)
+        {
+            GetSessionService().NotifyClients(simulation, work);
+            simulation.Revision++;
+            graphObject.Revision++;
+            CommitTrackChanges(simulation);
+            return simulation.Save(true);
+        }
+
+        /// <summary>
+        /// Applies a trend's changed attributes: the X axis position, the title and legend text and the
+        /// legends shown.
+        /// </summary>
+        private static void SetTrendAttributes(ChangeTrendGraphicalAttributeData changeTrendGraphicalAttributeData, IPlot trendInstance)
+        {
+            if (changeTrendGraphicalAttributeData.DoubleProperties.Count > 0)
+            {
+                trendInstance.SetXAxisPosition(changeTrendGraphicalAttributeData.DoubleProperties);
+            }
+
+            if (changeTrendGraphicalAttributeData.StringProperties.Count > 0)
+            {
+                trendInstance.SetTitleLegendConfiguration(changeTrendGraphicalAttributeData.StringProperties);
+            }
+
+            if (changeTrendGraphicalAttributeData.BoolProperties.Count > 0)
+            {
+                trendInstance.SetShowLegends(changeTrendGraphicalAttributeData.BoolProperties);
+            }
+
+            trendInstance.Revision++;
         }
     }
 }

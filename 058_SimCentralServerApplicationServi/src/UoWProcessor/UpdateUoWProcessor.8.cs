@@ -396,7 +396,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                         this.UpdateParameterFlattenName(changeParameterData, nameKeyPart, simulation.MainFlowsheet.Name);
 
                         // array index
-                        if (this.ParseParameterValue(dirtyItemMsg.Strings, out string parameterIndex, out string dirtyValueString))
+                        if (ParseParameterValue(dirtyItemMsg.Strings, out string parameterIndex, out string dirtyValueString))
                         {
                             changeParameterData.ArrayIndexName = parameterIndex;
                             // An empty value string is sent as null, not as "".

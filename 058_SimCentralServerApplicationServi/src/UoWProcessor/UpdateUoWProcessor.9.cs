@@ -5,6 +5,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     using System.Linq;
     using System.Threading.Tasks;
     using NewCode;
+    using ModelKernel = NewCode.ModelKernel;
+    using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
@@ -112,7 +114,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         /// </summary>
         private Task<Seq.Saved> SolveSaveAndTrackAction(ISimulation simulation, Task<Seq.Saved> result)
         {
-            simulation.SetNeedsSolveAnalyzeForTopObject(topObject: true, needsSolve: true, needsRedo: false);
+            simulation.SetNeedsSolveAnalyzeForTopObject(true, true, false);
             simulation.AnalyzeAndSolve(new WorkInProgress());
             result = result.With(simulation.Save(true));
 
@@ -270,7 +272,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
             flowsheet.Revision += 1;
             
-            sim.SetNeedsSolveAnalyzeForTopObject(topObject: true, needsSolve: true, needsRedo: false);
+            sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
             sim.AnalyzeAndSolve(new WorkInProgress(), modelToSolve: flowsheet);
             sim.Save();
             CommitTrackChanges(sim);
@@ -330,7 +332,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // Solving, saving and committing happen only when at least one change was applied.
             if (isEquationChanged)
             {
-                sim.SetNeedsSolveAnalyzeForTopObject(topObject: true, needsSolve: true, needsRedo: false);
+                sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
                 sim.AnalyzeAndSolve(new WorkInProgress(), modelToSolve: flowsheet);
                 sim.Save();
                 CommitTrackChanges(sim);

@@ -255,7 +255,8 @@ namespace SolutionEngine.SolutionEngine
             /// <summary>
             /// The off
             /// </summary>
-            Off
+            Off,
+            Disabled = Off
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NewCode;
+using ModelKernel = NewCode.ModelKernel;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering;

@@ -27,6 +27,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
         Changeset TrackBeforeChanges(ISimulation simulation);
         void TrackBeforeUndo(Changeset changeset, ISimulation simulation);
+        void PreDelete();
     }
 
     /// <summary>
@@ -34,6 +35,12 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
     /// </summary>
     public abstract class UndoRedoAssembler : IUndoRedoCommandAssembler
     {         
+        /// <summary>The graphical object of an item on its flowsheet's canvas.</summary>
+        protected const string ParentCanvasKey = "ParentCanvas";
+
+        /// <summary>The prefix of a unit of work's graphical keys ("GD:ParentCanvas:X").</summary>
+        protected const string GraphicalDataPrefix = "GD:";
+
         protected UndoRedoAssembler(ISimObject parentObject, UnitOfWorkMsg uow)
         {
             // The unit of work itself is not checked here; subclasses that need it check it.
@@ -165,7 +172,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
             // Remove then Add replaces any earlier entry with the same name without throwing.
             changeset.ModelGraphicalInformation[modelName].Remove(graphicalObject.Name);
-            changeset.ModelGraphicalInformation[modelName].Add(graphicalObject.Name, graphicalObject.GenerateItemMsg());
+            changeset.ModelGraphicalInformation[modelName].Add(graphicalObject.Name, ((GraphicalObject)graphicalObject).AssembleItemMsg2());
         }
 
         protected static void RecordReference(ItemMsg dirtyItem, IPortConnector connector)

@@ -1,3 +1,4 @@
+using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;

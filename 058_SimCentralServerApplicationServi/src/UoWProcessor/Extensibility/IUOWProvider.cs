@@ -16,4 +16,12 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility
 
         IBaseSimulationData ParseRemovedItem(UnitOfWorkMsg work);
     }
+
+    /// <summary>
+    /// A provider that also applies the graphical attribute changes of its item type.
+    /// </summary>
+    public interface IUOWChangeGraphicalAttributes
+    {
+        void ChangeGraphicalAttributes(IFlowsheet flowsheet, ChangeGraphicalAttributeData changeGraphicalAttributeData);
+    }
 }

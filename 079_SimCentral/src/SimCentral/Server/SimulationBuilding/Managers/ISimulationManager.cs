@@ -116,5 +116,8 @@ namespace SimCentral.Server.SimulationBuilding.Managers
         IPortConnector ConnectTwoModels(int sessionId, string simulationName, string fromPort, string toPort, ref string connectorName, string usingModelTypeName, string hiddenModelName, bool dotNotSolve = false);
 
         Task<AnalyzeAndSolveResult> ConnectTwoModelsAsync(int sessionId, string simulationName, string fromPort, string toPort, ref string connectorName, string usingModelTypeName, ref IPortConnector portConnector);
+
+        /// <summary>The repository the simulations are kept in.</summary>
+        ISimulationRepository SimulationRepository { get; }
     }
 }

@@ -249,5 +249,108 @@ namespace SimCentral.Server.SimulationBuilding.Resources
         public static string UniqueNameElevatedRefNamePrefix => ResourceManager.GetString(nameof(UniqueNameElevatedRefNamePrefix));
 
         public static string VariableNotSolvedErrorMessage => ResourceManager.GetString(nameof(VariableNotSolvedErrorMessage));
+    
+
+        public static string Calculated => ResourceManager.GetString(nameof(Calculated));
+
+        public static string Specified => ResourceManager.GetString(nameof(Specified));
+
+        public static string TooltipAdd => ResourceManager.GetString(nameof(TooltipAdd));
+
+        public static string TooltipAppyTags => ResourceManager.GetString(nameof(TooltipAppyTags));
+
+        public static string TooltipChangeDescription => ResourceManager.GetString(nameof(TooltipChangeDescription));
+
+        public static string TooltipChangeSpecification => ResourceManager.GetString(nameof(TooltipChangeSpecification));
+
+        public static string TooltipChangeTrackingGlobalOff => ResourceManager.GetString(nameof(TooltipChangeTrackingGlobalOff));
+
+        public static string TooltipChangeUom => ResourceManager.GetString(nameof(TooltipChangeUom));
+
+        public static string TooltipChangeValue => ResourceManager.GetString(nameof(TooltipChangeValue));
+
+        public static string TooltipConfigChangeEqn => ResourceManager.GetString(nameof(TooltipConfigChangeEqn));
+
+        public static string TooltipConfigChangeMultipleEqn => ResourceManager.GetString(nameof(TooltipConfigChangeMultipleEqn));
+
+        public static string TooltipConfigChangeMultipleVarRef => ResourceManager.GetString(nameof(TooltipConfigChangeMultipleVarRef));
+
+        public static string TooltipConfigChangeVarRef => ResourceManager.GetString(nameof(TooltipConfigChangeVarRef));
+
+        public static string TooltipConnect => ResourceManager.GetString(nameof(TooltipConnect));
+
+        public static string TooltipDelete => ResourceManager.GetString(nameof(TooltipDelete));
+
+        public static string TooltipDeleteMultipleSimObjects => ResourceManager.GetString(nameof(TooltipDeleteMultipleSimObjects));
+
+        public static string TooltipDeleteMultipleSimulatSimObjects => ResourceManager.GetString(nameof(TooltipDeleteMultipleSimulatSimObjects));
+
+        public static string TooltipDirectionArrowForConnector => ResourceManager.GetString(nameof(TooltipDirectionArrowForConnector));
+
+        public static string TooltipDirectionArrowForMultipleConnectors => ResourceManager.GetString(nameof(TooltipDirectionArrowForMultipleConnectors));
+
+        public static string TooltipDisconnect => ResourceManager.GetString(nameof(TooltipDisconnect));
+
+        public static string TooltipFlowsheetEquationModeChange => ResourceManager.GetString(nameof(TooltipFlowsheetEquationModeChange));
+
+        public static string TooltipFormulaChangeEqn => ResourceManager.GetString(nameof(TooltipFormulaChangeEqn));
+
+        public static string TooltipHideModelChange => ResourceManager.GetString(nameof(TooltipHideModelChange));
+
+        public static string TooltipHideMultipleModelChange => ResourceManager.GetString(nameof(TooltipHideMultipleModelChange));
+
+        public static string TooltipLayoutChange => ResourceManager.GetString(nameof(TooltipLayoutChange));
+
+        public static string TooltipMakeModelChange => ResourceManager.GetString(nameof(TooltipMakeModelChange));
+
+        public static string TooltipMakeMultipleModelChange => ResourceManager.GetString(nameof(TooltipMakeMultipleModelChange));
+
+        public static string TooltipModeChange => ResourceManager.GetString(nameof(TooltipModeChange));
+
+        public static string TooltipModelReference => ResourceManager.GetString(nameof(TooltipModelReference));
+
+        public static string TooltipMoveObjectsBetweenFlowsheets => ResourceManager.GetString(nameof(TooltipMoveObjectsBetweenFlowsheets));
+
+        public static string TooltipMultipleFlowsheetEquationModeChange => ResourceManager.GetString(nameof(TooltipMultipleFlowsheetEquationModeChange));
+
+        public static string TooltipObstacleChange => ResourceManager.GetString(nameof(TooltipObstacleChange));
+
+        public static string TooltipObstacleChangeForMultipleModel => ResourceManager.GetString(nameof(TooltipObstacleChangeForMultipleModel));
+
+        public static string TooltipPasteValues => ResourceManager.GetString(nameof(TooltipPasteValues));
+
+        public static string TooltipPositionChange => ResourceManager.GetString(nameof(TooltipPositionChange));
+
+        public static string TooltipPositionChangeForMultipleConnectors => ResourceManager.GetString(nameof(TooltipPositionChangeForMultipleConnectors));
+
+        public static string TooltipPositionChangeForMultipleModels => ResourceManager.GetString(nameof(TooltipPositionChangeForMultipleModels));
+
+        public static string TooltipPositionChangeMultipleSimObjects => ResourceManager.GetString(nameof(TooltipPositionChangeMultipleSimObjects));
+
+        public static string TooltipPositionChangeMultipleSimulationSimObjects => ResourceManager.GetString(nameof(TooltipPositionChangeMultipleSimulationSimObjects));
+
+        public static string TooltipProfileReference => ResourceManager.GetString(nameof(TooltipProfileReference));
+
+        public static string TooltipRemoveModelChange => ResourceManager.GetString(nameof(TooltipRemoveModelChange));
+
+        public static string TooltipRemoveMultipleModelChange => ResourceManager.GetString(nameof(TooltipRemoveMultipleModelChange));
+
+        public static string TooltipRename => ResourceManager.GetString(nameof(TooltipRename));
+
+        public static string TooltipResetToDefault => ResourceManager.GetString(nameof(TooltipResetToDefault));
+
+        public static string TooltipRoutingChange => ResourceManager.GetString(nameof(TooltipRoutingChange));
+
+        public static string TooltipRoutingChangeMultipleConnectors => ResourceManager.GetString(nameof(TooltipRoutingChangeMultipleConnectors));
+
+        public static string TooltipRunOptimizationSet => ResourceManager.GetString(nameof(TooltipRunOptimizationSet));
+
+        public static string TooltipShowModelChange => ResourceManager.GetString(nameof(TooltipShowModelChange));
+
+        public static string TooltipShowMultipleModelChange => ResourceManager.GetString(nameof(TooltipShowMultipleModelChange));
+
+        public static string TooltipTrendReference => ResourceManager.GetString(nameof(TooltipTrendReference));
+
+        public static string TooltipUpdateTableItemValues => ResourceManager.GetString(nameof(TooltipUpdateTableItemValues));
     }
 }

@@ -5,5 +5,7 @@ namespace SimCentral.Server.SimulationBuilding.Search
     /// </summary>
     public interface ISearchManager
     {
+        /// <summary>Offers the current query again, as the search suggests it after a change.</summary>
+        void SuggestQuery();
     }
 }

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
@@ -37,5 +38,12 @@ namespace SimCentral.Server.SimulationBuilding.UndoEngine
         IHintedSnapshot HintedSnapshot { get; }
 
         IScenarioRunEngineMediator RunEngineMediator { get; }
+
+        IActionStack UndoStack { get; }
+
+        IActionStack RedoStack { get; }
+
+        /// <summary>The simulation's scenarios in the given run state.</summary>
+        System.Collections.Generic.IEnumerable<Scenario> Get(ScenarioRunState scenarioRunState);
     }
 }

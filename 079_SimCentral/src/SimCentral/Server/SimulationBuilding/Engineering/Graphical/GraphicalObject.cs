@@ -721,5 +721,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
 
             instance.SetSValue("OwnerFlowsheetId", properties.OwnerFlowsheetId);
         }
+
+        /// <summary>The item message keys of the name and formula display flags.</summary>
+        public const string IsNameHidden = nameof(IsNameHidden);
+        public const string IsFormulaHidden = nameof(IsFormulaHidden);
     }
 }

@@ -257,7 +257,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
         Stopped = 64,
         RecordingRequested = 96,
         StopRecordingRequested = 128,
-        Recording = 160
+        Recording = 160,
+        // The names the application services' run and record engines use.
+        Idle = NeverRun,
+        Stopping = StopRequested,
+        Completed = Ran,
+        RecordRequested = RecordingRequested,
+        Paused = StopRecordingRequested,
+        ParserError = 256
     }
 
     /// <summary>

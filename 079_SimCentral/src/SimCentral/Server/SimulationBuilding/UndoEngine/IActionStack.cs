@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.UndoEngine;
 
-namespace SimCentral.Server.ApplicationServices.UndoEngine
+namespace SimCentral.Server.SimulationBuilding.UndoEngine
 {
     /// <summary>
     /// Whether a command is being undone or redone.
@@ -15,7 +14,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
     }
 
     /// <summary>
-    /// An undo or redo stack of commands (ActionStack).
+    /// An undo or redo stack of commands (the application services' ActionStack).
     /// </summary>
     public interface IActionStack : IEnumerable<IUndoRedoCommand>
     {
