@@ -1,27 +1,20 @@
 using JetBrains.Annotations;
 using NewCode;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ApplicationServices.SharedEngine;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UserRole;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.Physical;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.AnalysisTasks;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Define;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimCentral.Server.SimulationBuilding.UndoEngine;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Extensions.IEnumerable;
-using Ixvoto.Utilities.Extensions.IEnumerableExtensions;
-using Ixvoto.Utilities.Extensions.StringExtensions;
 using SolutionEngine.SolutionEngine;
 using System;
 using System.Collections.Generic;
@@ -459,7 +452,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 if (nVariableReference == variableReferences.Count)
                 {
                     Simulation.IsUndoNotRequiredAnalyzeAndSolve = false;
-                    Simulation.SetNeedsSolveAnalyze(needsAnalyze: true, needsSimUpdate: true, needsGuiUpdate: true);
+                    Simulation.SetNeedsSolveAnalyze(true, true, true);
                 }
 
                 // Each group's task is combined into a single result.

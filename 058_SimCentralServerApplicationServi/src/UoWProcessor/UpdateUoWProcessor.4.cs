@@ -1,9 +1,3 @@
-using SimCentral.Server.ApplicationServices.Extensions;
-using Ixvoto.RuleEngine.Implementations.Commands;
-using Ixvoto.RuleEngine.Interfaces;
-using Ixvoto.RuleEngine.Interfaces.Commands;
-using Ixvoto.RuleEngine.Interfaces.TokenEvaluations.RuleNodes;
-using Ixvoto.RuleEngine.Visitors;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Saving;
 using System;
@@ -12,12 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.RuleEngine.Implementations;
-using Ixvoto.RuleEngine.Implementations.TokenEvaluations;
-using Ixvoto.RuleEngine.Implementations.TokenEvaluations.RuleNodes;
-using Ixvoto.RuleEngine.Implementations.TokenEvaluations.ValueItems;
-using Ixvoto.RuleEngine.Interfaces.Commands.Material;
-using Ixvoto.RuleEngine.Interfaces.TokenEvaluations.ValueItems;
 using JetBrains.Annotations;
 using MoreLinq.Extensions;
 using NextGenServices.Contract.ISimSessionService.Messages;
@@ -26,16 +14,12 @@ using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Repository.Interfaces;
-using SimCentral.Server.RuleEngine.Modelica;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-using SimCentral.Server.SimulationBuilding.Engineering.Templates;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using static SimCentral.Server.LibraryManagement.Interfaces.ITemplateCatalog;
-using Connector = SimCentral.Server.SimulationBuilding.Engineering.Containers.Connector;
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor
 {
@@ -208,7 +192,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         {
             if (canTrackUndoRedo)
             {
-                if (simulation is Engineering.Simulations.ISimulation s)
+                if (simulation is SimulationBuilding.Engineering.Simulations.ISimulation s)
                 {
                     s.SimulationUndoRedo.Track(work, plotReferenceObject);
                 }
@@ -232,7 +216,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             plotReferenceObject.Revision++;
             if (canTrackUndoRedo)
             {
-                (simulation as Engineering.Simulations.ISimulation)?.SimulationUndoRedo.CommitTrackChanges();
+                (simulation as SimulationBuilding.Engineering.Simulations.ISimulation)?.SimulationUndoRedo.CommitTrackChanges();
             }
             // The save is passed false, so no default snapshot is persisted for a styling-only
             // change.
@@ -316,7 +300,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         }
 
         private static ITagCollection GetMatchingTagCollection(ExternalTagMappingData externalTagMappingData,
-            Engineering.Simulations.ISimulation simulation)
+            SimulationBuilding.Engineering.Simulations.ISimulation simulation)
         {
             // The first collection whose name matches, ignoring case, is used.
             return simulation.ExternalDataManager.TagCollections.FirstOrDefault(b => b.Name.Equals(externalTagMappingData.TagCollectionName, StringComparison.OrdinalIgnoreCase));
@@ -329,7 +313,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             if (simulation != null)
             {
                 // The cast throws if the simulation found is not an Engineering ISimulation.
-                SimManager.LogUserCommand((Engineering.Simulations.ISimulation)simulation, "change model type for " + changeModelTypeData.ModelInstanceName + " " + changeModelTypeData.ModelTypeName, false);
+                SimManager.LogUserCommand((SimulationBuilding.Engineering.Simulations.ISimulation)simulation, "change model type for " + changeModelTypeData.ModelInstanceName + " " + changeModelTypeData.ModelTypeName, false);
                 simulation.MainIFlowsheet.ChangeModelType(changeModelTypeData.ModelInstanceName, changeModelTypeData.ModelTypeName);
                 // The undo and redo stacks are cleared, because earlier steps were recorded
                 // against the old model type and can no longer be replayed.
@@ -668,6 +652,44 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Ends a tracked change of a graphical object's attributes: clients are told, the revisions
+        /// raised, the undo step committed and the simulation saved.
+        /// </summary>
+        [MustUseReturnValue]
+        private Task<Saved> GraphicalAttributeTrackSave(ISimulationInternal simulation, ISimObject graphObject)
+        {
+            GetSessionService().NotifyClients(simulation, work);
+            simulation.Revision++;
+            graphObject.Revision++;
+            CommitTrackChanges(simulation);
+            return simulation.Save(true);
+        }
+
+        /// <summary>
+        /// Applies a trend's changed attributes: the X axis position, the title and legend text and the
+        /// legends shown.
+        /// </summary>
+        private static void SetTrendAttributes(ChangeTrendGraphicalAttributeData changeTrendGraphicalAttributeData, IPlot trendInstance)
+        {
+            if (changeTrendGraphicalAttributeData.DoubleProperties.Count > 0)
+            {
+                trendInstance.SetXAxisPosition(changeTrendGraphicalAttributeData.DoubleProperties);
+            }
+
+            if (changeTrendGraphicalAttributeData.StringProperties.Count > 0)
+            {
+                trendInstance.SetTitleLegendConfiguration(changeTrendGraphicalAttributeData.StringProperties);
+            }
+
+            if (changeTrendGraphicalAttributeData.BoolProperties.Count > 0)
+            {
+                trendInstance.SetShowLegends(changeTrendGraphicalAttributeData.BoolProperties);
+            }
+
+            trendInstance.Revision++;
         }
     }
 }

@@ -5,28 +5,23 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
     using System.Linq;
     using System.Threading.Tasks;
     using NewCode;
+    using ModelKernel = NewCode.ModelKernel;
+    using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
     using NextGenServices.Contract.ISimSessionService.Messages;
-    using SimCentral.Frames;
-    using SimCentral.Server.ApplicationServices.Dto;
-    using SimCentral.Server.Dto.Interfaces;
-    using SimCentral.Server.LibraryManagement.Engineering.FlowsheetInserts;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.Repository.Interfaces;
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
-    using SimCentral.Server.SimulationBuilding.Engineering.ObjectModel.Math;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
     using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.SimulationBuilding.Managers;
-    using SimCentral.Server.SimulationBuilding.ProcessTypes;
     using SolutionEngine;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
-    using Ixvoto.Utilities.ModelViewAndController;
     using Ixvoto.Utilities.Saving;
     using JetBrains.Annotations;
     using Seq = Ixvoto.Utilities.Saving;
@@ -119,7 +114,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         /// </summary>
         private Task<Seq.Saved> SolveSaveAndTrackAction(ISimulation simulation, Task<Seq.Saved> result)
         {
-            simulation.SetNeedsSolveAnalyzeForTopObject(topObject: true, needsSolve: true, needsRedo: false);
+            simulation.SetNeedsSolveAnalyzeForTopObject(true, true, false);
             simulation.AnalyzeAndSolve(new WorkInProgress());
             result = result.With(simulation.Save(true));
 
@@ -277,7 +272,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
             flowsheet.Revision += 1;
             
-            sim.SetNeedsSolveAnalyzeForTopObject(topObject: true, needsSolve: true, needsRedo: false);
+            sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
             sim.AnalyzeAndSolve(new WorkInProgress(), modelToSolve: flowsheet);
             sim.Save();
             CommitTrackChanges(sim);
@@ -337,7 +332,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // Solving, saving and committing happen only when at least one change was applied.
             if (isEquationChanged)
             {
-                sim.SetNeedsSolveAnalyzeForTopObject(topObject: true, needsSolve: true, needsRedo: false);
+                sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
                 sim.AnalyzeAndSolve(new WorkInProgress(), modelToSolve: flowsheet);
                 sim.Save();
                 CommitTrackChanges(sim);
