@@ -51,7 +51,6 @@ namespace SimCentral.Server.Migration.ModuleServices
       public void TriggerPPDXImport(string ikcFileName, string ikcText)
       {
          string libraryFolder = this.repositoryEnvironment.ThermoUserLibsDirectory;
-         Directory.CreateDirectory(libraryFolder);
          RunOnFile(Path.GetFileName(ikcFileName), ikcText, (inputFile, console) => ImportPPDXFile.Import(inputFile, libraryFolder, console));
       }
 
