@@ -25,7 +25,7 @@ namespace SimCentral.Client.ObveRo.Builder
             ns = new XmlNamespaceManager(new NameTable());
             // Every XPath query in this class uses the "x" prefix, so it must match the file's
             // default namespace.
-            ns.AddNamespace("x", "http://SimSci.Com/NextGenSim/Schema2.0.0");
+            ns.AddNamespace("x", "http://ZaldeLin.Com/NextGenSim/Schema2.0.0");
 
             // The whole file is loaded once here; a missing or malformed file makes the
             // constructor throw.

@@ -106,7 +106,7 @@ namespace SimCentral.Client.ObveRo.ViewModel
 
         public IMelnovoNotification SelectedObject { get; set; }
 
-        [DependsOn(nameof(PlantArea))]
+        [DependsOn(nameof(IObveRoInfo.PlantArea))]
         public IEnumerable<IMelnovoNotification> Objects
         {
             get
@@ -130,7 +130,7 @@ namespace SimCentral.Client.ObveRo.ViewModel
             }
         }
 
-        [DependsOn(nameof(PlantArea))]
+        [DependsOn(nameof(IObveRoInfo.PlantArea))]
         public bool CasesAvailable => Objects.Any();
 
         private void NotifyCaseChanged(object sender, EventArgs e)

@@ -19,5 +19,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// The test API's name (049) for <see cref="None"/>.
         /// </summary>
         NONE = None,
+
+        OutOfMemoryWhileExporting = TooLarge,
     }
 }
