@@ -1,0 +1,137 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.Env;
+using Moq;
+using Newtonsoft.Json.Linq;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IUIServices.Connect;
+using SimCentral.Client.ObveRo.Builder;
+using SimCentral.Client.ObveRo.Service;
+using Xunit;
+
+namespace SimCentral.Client.ObveRo.Tests
+{
+    public class ObveRoTests : IDisposable
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "obvero-" + Guid.NewGuid().ToString("N"));
+
+        public ObveRoTests() => Directory.CreateDirectory(folder);
+
+        public void Dispose() => Directory.Delete(folder, true);
+
+        private static SimCentralDataSource NewDataSource() => new SimCentralDataSource(new SVGHelper(), new SystemEnvironment());
+
+        [Fact]
+        public async Task ASnapshotOfTheSimulationBecomesTablesOfItsModelsAndStreams()
+        {
+            foreach (var file in new[] { "Plant.simx", "process.libx", "VariableTypes.xml" })
+            {
+                File.Copy(Path.Combine(DataFolder, file), Path.Combine(folder, file));
+            }
+
+            var (code, data) = await NewDataSource().GetTableData(new InputData { SimulationName = "Plant", SnapshotName = "Base" }, folder);
+
+            Assert.Equal(ReturnCode.E_Success, code);
+            // A model's row: its values, its feeds and products, the unit of its variable from the library's type.
+            var valve = data.Tables["process.Valve"].Rows.Cast<DataRow>().Single();
+            Assert.Equal("V1", valve["Name"]);
+            Assert.Equal("50", valve["DP"]);
+            Assert.Equal("300", valve["In.P"]);
+            Assert.Equal(new[] { "S1" }, (string[])valve["Feeds"]);
+            Assert.Equal(new[] { "S2" }, (string[])valve["Products"]);
+            Assert.Equal("kPa", data.Tables["process.Valve"].Columns["DP"].ExtendedProperties["UOM"]);
+            // The stream with a fluid type: its details, bulk flow and component values; S2 has none.
+            var stream = data.Tables["process.Stream"].Rows.Cast<DataRow>().Single();
+            Assert.Equal(("S1", "F1.Out", "V1.In", "300", "350"), ((string)stream["Name"], (string)stream["Connected From"], (string)stream["Connected To"], (string)stream["Pressure"], (string)stream["Temperature"]));
+            Assert.Equal("2.5", data.Tables["process.Material Flow Bulk"].Rows.Cast<DataRow>().Single()["Mass Flow"]);
+            var component = data.Tables["process.Bulk Component"].Rows.Cast<DataRow>().Single();
+            Assert.Equal(("H2O", "1"), ((string)component["Component"], (string)component["Molar Composition"]));
+            Assert.True(File.Exists(Path.Combine(folder, "SVG", "Plant.svg")));
+
+            var (schemaCode, schema) = await NewDataSource().GetTableSchema("Plant", folder);
+            Assert.Equal(ReturnCode.E_Success, schemaCode);
+            Assert.Contains("DP", schema.Tables["process.Valve"].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Contains("Temperature", schema.Tables["process.Stream"].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        }
+
+        [Fact]
+        public async Task AMissingSimulationIsReportedAndGivesNoData()
+        {
+            var (code, data) = await NewDataSource().GetTableData(new InputData { SimulationName = "Nowhere", SnapshotName = "Base" }, folder);
+
+            Assert.Equal(ReturnCode.E_File_Not_Found, code);
+            Assert.DoesNotContain(data.Tables.Cast<DataTable>(), t => t.Rows.Count > 0);
+        }
+
+        [Fact]
+        public async Task NotifyPostsTheSnapshotsDataSchemaSvgAndAMemoNamingThemToTheService()
+        {
+            string store = Path.Combine(folder, "service");
+            var preferences = new MelnovoAddinPreferences { PrivateServiceLocation = store, APSDataSource = "Plant_Area" };
+            var connection = new MelnovoConnectionManager(preferences, Mock.Of<IAVEVAConnect>());
+            connection.ConnectDisconnect();
+
+            // The client's side of the export: the simulation and its library files, the variable types
+            // the server's extension answers, the variables' summary.
+            var simulation = new Mock<ISimulation>();
+            simulation.SetupGet(s => s.Name).Returns("Plant");
+            simulation.Setup(s => s.CreateUowMsg()).Returns(() => new UnitOfWorkMsg());
+            simulation.Setup(s => s.Export(It.IsAny<string>())).Returns<string>(path =>
+            {
+                File.Copy(Path.Combine(DataFolder, "Plant.simx"), path);
+                return Task.FromResult(ExportError.None);
+            });
+            var library = new Mock<ILibrary>();
+            library.SetupGet(l => l.Name).Returns("process");
+            var libraries = new Mock<ILibraryManager>();
+            libraries.SetupGet(l => l.Libraries).Returns(new ObservableCollection<ILibrary> { library.Object });
+            libraries.Setup(l => l.ExportLibrary("process", It.IsAny<string>())).Returns<string, string>((name, path) =>
+            {
+                File.Copy(Path.Combine(DataFolder, "process.libx"), path);
+                return Task.CompletedTask;
+            });
+            var longOperation = new Mock<IUOWLongOperation>();
+            longOperation.Setup(o => o.CreateLongOperationTask()).Returns(() => (1L, Task.FromResult(new ItemMsg
+            {
+                Strings = new System.Collections.Generic.Dictionary<string, string> { { "VariableTypes", File.ReadAllText(Path.Combine(DataFolder, "VariableTypes.xml")) } },
+            })));
+            var access = new Mock<IClientDataAccess>();
+            access.SetupGet(a => a.UOWLongOperation).Returns(longOperation.Object);
+            access.Setup(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>())).Returns(Task.CompletedTask);
+            access.Setup(a => a.ExportSimObject(It.IsAny<string>(), "Simulation", 0, "Simulation", It.IsAny<System.Collections.Generic.Dictionary<string, string>>()))
+                .Returns(() => Task.FromResult<Stream>(new MemoryStream(Encoding.UTF8.GetBytes(
+                    "{\"model\":[{\"name\":\"V1\",\"lists\":{\"variable\":[{\"name\":\"DP\",\"vartype\":\"Pressure\",\"internalunit\":\"bar\"}]}}]}"))));
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.LibraryManager).Returns(libraries.Object);
+            model.SetupGet(m => m.ClientDataAccess).Returns(access.Object);
+            var snapshot = Mock.Of<ISnapshot>(s => s.Name == "Base" && s.Description == "design case");
+
+            var writer = new MelnovoIntegrationWriter(model.Object, preferences, new SystemEnvironment(), connection, NewDataSource());
+            string result = await writer.Notify(simulation.Object, snapshot);
+
+            Assert.Equal(string.Empty, result);
+            string topic = Path.Combine(store, "Plant_Area");
+            var memo = JObject.Parse(File.ReadAllText(Directory.GetFiles(topic, "*.memo.json").Single()));
+            Assert.Equal(("Plant", "Base", "design case"), ((string)memo["SimulationName"], (string)memo["SimCaseOrSnapShotName"], (string)memo["Message"]));
+            var posted = new DataSet();
+            posted.ReadXml(Path.Combine(topic, (string)memo["DataAckId"] + ".xml"));
+            Assert.Equal("Plant.Base.Data", posted.DataSetName);
+            Assert.Equal("50", posted.Tables["process.Valve"].Rows[0]["DP"]);
+            // The unit comes from the variables' summary the export wrote.
+            Assert.Equal("bar", posted.Tables["process.Valve"].Columns["DP"].ExtendedProperties["UOM"]);
+            Assert.True(File.Exists(Path.Combine(topic, (string)memo["SchemaAckId"] + ".xml")));
+            var svg = new DataSet();
+            svg.ReadXml(Path.Combine(topic, (string)memo["SVGAckId"] + ".xml"));
+            Assert.Contains("<svg", (string)svg.Tables[0].Rows[0]["Data"]);
+        }
+    }
+}
