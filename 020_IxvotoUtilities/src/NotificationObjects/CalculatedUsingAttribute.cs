@@ -9,7 +9,7 @@ namespace Ixvoto.Utilities.NotificationObjects
     /// GetCalculatedPropertiesMapping and GetCalculatedMethodsMapping.
     /// </summary>
     [MeansImplicitUse, CLSCompliant(false)]
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true)]
     public sealed class CalculatedUsingAttribute : Attribute, IRelatedPropertiesAttribute
     {
         public IReadOnlyList<string> Properties { get; }

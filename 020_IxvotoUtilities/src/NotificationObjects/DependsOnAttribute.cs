@@ -9,7 +9,7 @@ namespace Ixvoto.Utilities.NotificationObjects
     /// them notifies or invokes the marked member.
     /// </summary>
     [MeansImplicitUse, CLSCompliant(false)]
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = true)]
     public sealed class DependsOnAttribute : Attribute, IRelatedPropertiesAttribute
     {
         public IReadOnlyList<string> Properties { get; }

@@ -23,11 +23,8 @@ namespace Ixvoto.Utilities.NotificationObjects
 			var result = new Dictionary<string, List<string>>();
 			foreach (PropertyInfo pi in typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty))
             {
-                // Only the first matching attribute counts; inherited attributes are included.
-                var dependsOnAttribute = (IRelatedPropertiesAttribute)pi.GetCustomAttributes(attributeType, true).FirstOrDefault();
-                if (dependsOnAttribute == null) continue;
-
-                foreach (var property in dependsOnAttribute.Properties)
+                // Every matching attribute counts (a member may carry several); inherited attributes are included.
+                foreach (var property in pi.GetCustomAttributes(attributeType, true).Cast<IRelatedPropertiesAttribute>().SelectMany(a => a.Properties))
                 {
                     List<string> dependents;
                     // A source named by several dependents collects all of them, in reflection
@@ -53,8 +50,8 @@ namespace Ixvoto.Utilities.NotificationObjects
             // is ignored.
             foreach (MethodInfo methodInfo in typeof(T).GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                var dependsOnAttribute = (IRelatedPropertiesAttribute)methodInfo.GetCustomAttributes(attributeType, true).FirstOrDefault();
-                if (dependsOnAttribute == null) continue;
+                var dependsOnAttributes = methodInfo.GetCustomAttributes(attributeType, true).Cast<IRelatedPropertiesAttribute>().ToList();
+                if (dependsOnAttributes.Count == 0) continue;
                 // Mapped methods are invoked with no arguments, so any parameter makes them
                 // impossible to call and fails the mapping build.
                 if (methodInfo.GetParameters().Length != 0)
@@ -64,7 +61,7 @@ namespace Ixvoto.Utilities.NotificationObjects
                         typeof (T).FullName));
                 }
 
-                foreach (var property in dependsOnAttribute.Properties)
+                foreach (var property in dependsOnAttributes.SelectMany(a => a.Properties))
                 {
                     List<MethodInfo> dependents;
                     if (!result.TryGetValue(property, out dependents))

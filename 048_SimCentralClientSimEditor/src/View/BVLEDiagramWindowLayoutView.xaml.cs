@@ -4,7 +4,6 @@ namespace SimCentral.Client.SimEditor.View
 	using System.Diagnostics.CodeAnalysis;
 	using System.Windows;
 	using SimCentral.Client.SimEditor.Interfaces;
-	using SimCentral.Client.SimEditor.Properties;
 	using Infragistics.Windows.DockManager;
 	using Ixvoto.Utilities;
 	using SimCentral.Client.IUIServices;

@@ -1,7 +1,5 @@
 using Infragistics.Windows.Controls;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.ViewModel.Commands;
-using Ixvoto.Utilities.ViewModel.Commands.Behaviors;
 using Ixvoto.Utilities.View;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared;
@@ -10,11 +8,6 @@ using SimCentral.Client.SimEditor.Helpers;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.ViewModel;
 using SimCentral.Client.SimEditor.ViewModel.Service;
-using SimCentral.Client.SimEditor.ViewModel.Service.BoundaryConditions;
-using SimCentral.Client.SimEditor.ViewModel.Service.CommandViewModels;
-using SimCentral.Client.SimEditor.ViewModel.Service.Commands;
-using SimCentral.Client.SimEditor.ViewModel.Service.Converters;
-using SimCentral.Client.UserExperience.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -35,10 +28,7 @@ using DataTemplate = System.Windows.DataTemplate;
 using Syncfusion.UI.Xaml;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Media3D;
-using Infragistics.Collections;
 using Image = System.Windows.Controls.Image;
-using SimCentral.Client.SimEditor.ViewModel.Service.FileOperations;
-using SimCentral.Client.SimEditor.ViewModel.Service.Commands.Unstable;
 
 namespace SimCentral.Client.SimEditor.View
 {

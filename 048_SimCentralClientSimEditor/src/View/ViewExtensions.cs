@@ -7,7 +7,6 @@ using Microsoft.Xaml.Behaviors;
 using Syncfusion.UI.Xaml.Diagram;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
-using SimCentral.Client.ViewModel.ThermoDiagrams;
 using CommandManager = Syncfusion.UI.Xaml.Diagram.CommandManager;
 using EventTrigger = Microsoft.Xaml.Behaviors.EventTrigger;
 using TriggerBase = Microsoft.Xaml.Behaviors.TriggerBase;

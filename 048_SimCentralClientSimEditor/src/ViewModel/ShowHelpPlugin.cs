@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
 using SimCentral.Client.SimEditor.Interfaces;
-using SimCentral.Client.SimEditor.UpdateMgrs;
 using SimCentral.Client.SimEditor.View;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.IUIServices;

@@ -2,7 +2,7 @@
 
 using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.NotificationObjects;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;

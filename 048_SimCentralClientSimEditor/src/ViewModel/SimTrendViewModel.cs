@@ -15,7 +15,6 @@ using Ixvoto.Utilities.Utilities;
 
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataModel.Shared;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.SimEditor.Interfaces;

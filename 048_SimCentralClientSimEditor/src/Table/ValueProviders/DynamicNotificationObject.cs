@@ -11,7 +11,7 @@ namespace SimCentral.Client.SimEditor.Table.ValueProviders
 
     using JetBrains.Annotations;
 
-    using Ixvoto.Utilities.Utilities.Extensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
 
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;

@@ -13,7 +13,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.NotificationObjects;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using Ixvoto.Utilities.ViewModel;
 using Ixvoto.Utilities.ViewModel.Async;
 using SimCentral.Client.DataServices;

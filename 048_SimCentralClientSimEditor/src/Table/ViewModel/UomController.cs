@@ -8,7 +8,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.SimEditor.Table.Interfaces;
 using SimCentral.Client.Utilities;
-using SimCentral.Client.Utilities.Abstract;
 
 namespace SimCentral.Client.SimEditor.Table.ViewModel
 {

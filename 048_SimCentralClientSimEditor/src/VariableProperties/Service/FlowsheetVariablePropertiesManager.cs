@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Services;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.Shared.Interfaces;
@@ -13,7 +12,6 @@ using SimCentral.Client.SimEditor.ViewModel;
 using System.Linq;
 using SimCentral.Client.Shared.Helpers;
 using System.Windows.Controls;
-using Ixvoto.Utilities.AutomationHelpers;
 using System;
 using SimCentral.Client.SimEditor.Helpers;
 using SimCentral.Client.Utilities;

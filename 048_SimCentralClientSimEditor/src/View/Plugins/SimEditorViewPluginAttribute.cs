@@ -16,11 +16,11 @@ namespace SimCentral.Client.SimEditor.View.Plugins
         /// The column and row give the plugin's grid position; viewModelPlugin pairs the view with
         /// its view model type.
         /// </summary>
-        public SimEditorViewPluginAttribute(int column, int row, Type viewModelPlugin) : base("SimEditorViewPlugin", typeof(System.Windows.FrameworkElement))
+        public SimEditorViewPluginAttribute(int index, int row, Type pluginType = null) : base("SimEditorViewPlugin", typeof(System.Windows.FrameworkElement))
         {
-            Column = column;
+            Column = index;
             Row = row;
-            ViewModelPlugin = viewModelPlugin;
+            ViewModelPlugin = pluginType;
         }
 
         public int Column { get; private set; }

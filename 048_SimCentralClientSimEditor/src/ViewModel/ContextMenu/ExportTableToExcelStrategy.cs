@@ -14,7 +14,7 @@ using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.View;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Utilities;
-using SimCentral.Client.DataServices.DataModel.Scenario;
+using static SimCentral.Client.DataServices.DataModel.Scenario;
 
 namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
 {

@@ -9,7 +9,6 @@ using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
-using SimCentral.Client.Shared.Plugins.Editor;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.View;
 

@@ -7,7 +7,6 @@ using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
-using SimCentral.Client.Shared.Plugins.Editor;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.View;
 

@@ -4,7 +4,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Windows.Input;
 
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using Ixvoto.Utilities.ViewModel;
 
 using SimCentral.Client.ViewModel.Interfaces;

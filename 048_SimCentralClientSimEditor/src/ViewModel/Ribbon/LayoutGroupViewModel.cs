@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using Ixvoto.Utilities.Messaging;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;

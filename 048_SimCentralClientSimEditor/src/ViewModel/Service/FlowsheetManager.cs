@@ -11,7 +11,6 @@ using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.View;
 using SimCentral.Client.SimEditor.ViewModel.ContextMenu;
-using SimCentral.Client.SimEditor.ViewModel.ViewModelLogic;
 
 namespace SimCentral.Client.SimEditor.ViewModel.Service
 {

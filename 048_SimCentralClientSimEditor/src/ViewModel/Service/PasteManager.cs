@@ -8,7 +8,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices;
-using SimCentral.Client.DataServices.Extensions;
+using static SimCentral.Client.DataServices.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Helpers;

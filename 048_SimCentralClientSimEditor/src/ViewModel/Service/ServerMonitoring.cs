@@ -6,7 +6,6 @@ using Syncfusion.UI.Xaml.Diagram;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
-using SimCentral.Client.SimEditor.ServerCommunication;
 using SimCentral.Client.SimEditor.View;
 using SimCentral.Client.SimEditor.ViewModel.Service.Monitoring;
 

@@ -2,7 +2,6 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
-using Ixvoto.Utilities.ViewModel.Enums;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
@@ -25,8 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Infragistics.Windows.Editors;
-using SimCentral.Client.DataServices.DataModel.Simulation;
-using SimCentral.Client.DataServices.DataModel.Canvas;
+using static SimCentral.Client.DataServices.DataModel.Simulation;
 
 namespace SimCentral.Client.SimEditor.ViewModel.Service
 {

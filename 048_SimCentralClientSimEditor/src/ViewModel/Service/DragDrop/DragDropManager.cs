@@ -190,7 +190,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
                     break;
                 }
 
-                isSucceed = dragDropHandler.DragOver(itemType, data, formatType, (NodeViewModel)args.Source, target, out dragDropEffect);
+                isSucceed = dragDropHandler.DragOver(itemType, data, formatType, (NodeViewModel)args.Source, target, ref dragDropEffect);
             }
 
             if (isSucceed)

@@ -13,8 +13,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Errors;
     using Ixvoto.Utilities.Utilities;
-    using IO.Niche;
-    using Properties;
 
     /// <summary>
     /// Class to handle the dropping of FIFO model onto a Model Connector

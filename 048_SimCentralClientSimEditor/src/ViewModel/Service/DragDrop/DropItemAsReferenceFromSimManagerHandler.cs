@@ -11,7 +11,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Utilities;
-    using IO.Niche;
     using Shared.Helpers;
     using View;
 

@@ -10,7 +10,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.SimEditor.ViewModel.Service.DragDrop;
     using SimCentral.Client.SimEditor.ViewModel.Service.DragDrop.DragDropInstantiator;
-    using SimCentral.Client.SimEditor.ViewModel.Service.WidgetManager;
     using Syncfusion.UI.Xaml.Diagram; // For Syncfusion.UI.Xaml.Diagram.
 
     /// <summary>

@@ -15,7 +15,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IUIServices;
     using SimCentral.Client.SimEditor.ViewModel.Service.DragDrop;
-    using SimCentral.Client.SimEditor.ViewModel.Service.WidgetManager;
     using Syncfusion.UI.Xaml.Diagram; // For Syncfusion.UI.Xaml.Diagram
 
     /// <summary>

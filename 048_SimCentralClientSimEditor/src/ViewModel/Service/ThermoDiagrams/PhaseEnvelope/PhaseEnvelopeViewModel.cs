@@ -8,7 +8,6 @@ using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.ThermoDiagrams;
-using SimCentral.Client.DataServices.DataModel.Streams;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;

@@ -9,7 +9,6 @@ using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataModel.IData;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.ThermoDiagrams;
 using SimCentral.Client.DataServices.Helpers;

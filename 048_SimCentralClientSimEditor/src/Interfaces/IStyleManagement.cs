@@ -1,0 +1,19 @@
+namespace SimCentral.Client.SimEditor.Interfaces
+{
+    /// <summary>
+    /// The styles the ribbon's style group applies to a selected canvas item (<c>StyleManager</c> hands them to
+    /// each selected item that has it); the style manager plug-in applies the fill to the canvas itself.
+    /// </summary>
+    public interface IStyleManagement
+    {
+        void FillColor(string appliedSelectedColor);
+
+        void ApplyFontStyle(string styleType, string selectedFontStyle);
+
+        void ApplyBorderStyle(string selectedBorderStyle);
+
+        void ApplyBorderColor(string selectedBorderColor);
+
+        void ApplyBorderThickness(string borderThickness);
+    }
+}
