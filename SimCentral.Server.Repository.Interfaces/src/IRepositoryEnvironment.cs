@@ -18,5 +18,7 @@ namespace SimCentral.Server.Repository.Interfaces
         string ThermoUserLibsDirectory { get; }
 
         string CustomTypeDirectory { get; }
+
+        string SimulationTemplateDirectory { get; }
     }
 }

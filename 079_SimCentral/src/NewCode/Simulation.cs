@@ -14,7 +14,7 @@ namespace NewCode
     /// the simulation of Engineering.Simulations, made through <see cref="CreateInstance"/> so that
     /// every simulation the manager holds is one.
     /// </summary>
-    public partial class Simulation : SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation, SimCentral.Server.SimulationBuilding.Interfaces.ISimulationInternal
+    public partial class Simulation : SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation, SimCentral.Server.SimulationBuilding.Interfaces.ISimulationInternal, SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation
     {
         /// <summary>
         /// Initializes a new simulation of the given name, held by the given manager.
@@ -33,6 +33,14 @@ namespace NewCode
         public new Dictionary<long, IEquation> PrimaryKeyEquationDictionary { get; } = new Dictionary<long, IEquation>();
 
         public new Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; } = new Dictionary<long, IExternal>();
+
+        /// <summary>The parameter whose change the user asked for, while it is being applied (null otherwise).</summary>
+        public new IParameterInstance ParameterThatIsBeingChangedByUser { get; set; }
+
+        public new bool HasUserInvokedChangeParameter => this.ParameterThatIsBeingChangedByUser != null;
+
+        /// <summary>The fluid type a fluid-type parameter change is applying, and whether it is a new type.</summary>
+        public new (SimCentral.Server.LibraryManagement.Interfaces.IFluidType fluidType, bool isType) NewFluidTypeBeingApplied { get; set; }
 
         /// <summary>The main flowsheet, as the model kernel works on it.</summary>
         public Flowsheet Flowsheet => (Flowsheet)this.mainFlowsheet;

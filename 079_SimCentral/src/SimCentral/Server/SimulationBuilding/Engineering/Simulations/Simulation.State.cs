@@ -81,8 +81,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             this.ScenarioCommandParser = new ScenarioCommandParser(this);
 
             // The simulation's own library ("Models") comes first among its libraries: it holds the
-            // simulation-specific model types, the main flowsheet's among them.
+            // simulation-specific model types, the main flowsheet's among them. It is no repository
+            // library, so not one of the associated libraries the file names.
             this.AddLibrary(new Library(this, SimulationLibraryName));
+            this.AssociatedLibraryNames.Remove(SimulationLibraryName);
         }
 
         public override ISimObject CopyItem(ISimObject parent, string newName)

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Ixvoto.Utilities.DependencyContainer;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.LibraryManagement.Engineering.Connections;
+using SimCentral.Server.LibraryManagement.Engineering.Models;
+using SimCentral.Server.LibraryManagement.Engineering.Variables;
+using SimCentral.Server.LibraryManagement.Engineering.Visitors;
+using SimCentral.Server.LibraryManagement.Managers;
+using SimCentral.Server.LibraryManagement.Repository;
+using SimCentral.Server.Repository;
+using SimCentral.Server.Repository.Interfaces;
+using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using SimCentral.Server.SimulationBuilding.Factory;
+using SimCentral.Server.SimulationBuilding.Managers;
+
+namespace SimCentral.Server.SimulationBuilding.Tests
+{
+    /// <summary>The session's channel to its clients (069's SimSession.Communication), recording what is sent.</summary>
+    public class RecordingCommunication : ICommunication
+    {
+        public List<WorkInProgress> Updates { get; } = new List<WorkInProgress>();
+
+        public void SendUpdate(WorkInProgress work) => Updates.Add(work);
+
+        public void SendDeltaUpdate(WorkInProgress work) => Updates.Add(work);
+
+        public void NotifyClients(object sender, UnitOfWorkMsg work)
+        {
+        }
+
+        public void NotifyClient(int sessionId, object sender, UnitOfWorkMsg work)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The server's parts as a session joins them (069 SimSession): MEF over the server assemblies, a repository
+    /// tree of its own with the standard library and the templates installed, the session's channel handed to the
+    /// simulation manager and the library helpers.
+    /// </summary>
+    public abstract class Session : IDisposable
+    {
+        protected const int SessionId = 1;
+
+        private readonly string root = Path.Combine(Path.GetTempPath(), "scsim-" + Guid.NewGuid().ToString("N"));
+
+        protected Session()
+        {
+            Environment.SetEnvironmentVariable("SIMCENTRAL_TEST_REPOSITORY", root);
+            MefBootstrap.TryInitialize(new[]
+            {
+                typeof(LibManager).Assembly, typeof(LibraryRepository).Assembly, typeof(IApplicationState).Assembly,
+                typeof(SimManager).Assembly, typeof(global::SolutionEngine.SolutionEngine.SystemSolver).Assembly,
+            });
+            var environment = ServiceProvider.Instance.GetService<IRepositoryEnvironment>();
+            foreach (var standard in LibManager.ResStdLibs.Values)
+            {
+                Install(standard.Path, environment.LibraryDirectory);
+            }
+
+            Install(@"SimulationTemplates\Process.xml", environment.SimulationTemplateDirectory);
+            Manager = ServiceProvider.Instance.GetService<ISimulationManager>();
+            var communication = new RecordingCommunication();
+            Manager.Communication = communication;
+            ConnectionStateVariable.SessionService = communication;
+            ModelCompileMethods.SessionService = communication;
+            ModelConnectionMethods.SessionService = communication;
+            ModelEquationMethods.SessionService = communication;
+            ModelUpdateMethods.SessionService = communication;
+            ModelValidateMethods.SessionService = communication;
+            LibraryFile.SessionService = communication;
+            SimObject.SessionService = communication;
+            LibManager.SessionService = communication;
+            CompileUpdatesVisitor.SessionService = communication;
+            VariableLoadMethods.SessionService = communication;
+            LibManager.ServerManaers = Manager;
+            LibManager.Reset();
+            LibManager.Initialize(SessionId);
+        }
+
+        protected ISimulationManager Manager { get; }
+
+        private static void Install(string shipped, string folder)
+        {
+            Directory.CreateDirectory(folder);
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, shipped.Replace('\\', Path.DirectorySeparatorChar));
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        }
+
+        /// <summary>A new simulation from the Process template, as the front end's commands create one.</summary>
+        protected static ISimulation NewSimulation() => SimulationBuildingFactory.CreateSimulation(SessionId, "ada", "Process");
+
+        public void Dispose()
+        {
+            ((SimManager)Manager).CloseSimulationManager(SessionId);
+            LibManager.Reset();
+            MefBootstrap.DisposeContainer();
+            SystemVariableTypes.Reset();
+            Directory.Delete(root, true);
+        }
+    }
+}
