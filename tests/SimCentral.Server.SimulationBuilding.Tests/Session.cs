@@ -15,6 +15,7 @@ using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Factory;
+using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 
 namespace SimCentral.Server.SimulationBuilding.Tests
@@ -37,6 +38,26 @@ namespace SimCentral.Server.SimulationBuilding.Tests
         }
     }
 
+    /// <summary>The client session (069's SimSession) as the test's own setup: behind the licence check.</summary>
+    public class LicensedSession : ISimSessionInternal
+    {
+        public int SessionId => Session.Id;
+
+        public SessionDetail GetSessionDetail() => default(SessionDetail);
+
+        public bool CheckOutBaseLicense(out string userMessage)
+        {
+            userMessage = string.Empty;
+            return true;
+        }
+
+        public string Ping(string p) => p;
+
+        public string Diagnostics(string options) => string.Empty;
+
+        public bool IsFeatureLicensedWithThrottle(CalnoRa.Lic.Id prodId, out string userMessage) => CheckOutBaseLicense(out userMessage);
+    }
+
     /// <summary>
     /// The server's parts as a session joins them (069 SimSession): MEF over the server assemblies, a repository
     /// tree of its own with the standard library and the templates installed, the session's channel handed to the
@@ -44,7 +65,9 @@ namespace SimCentral.Server.SimulationBuilding.Tests
     /// </summary>
     public abstract class Session : IDisposable
     {
-        protected const int SessionId = 1;
+        public const int Id = 1;
+
+        protected const int SessionId = Id;
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "scsim-" + Guid.NewGuid().ToString("N"));
 
@@ -66,6 +89,8 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Manager = ServiceProvider.Instance.GetService<ISimulationManager>();
             var communication = new RecordingCommunication();
             Manager.Communication = communication;
+            Manager.SimSession = new LicensedSession();
+            Manager.RegisterSimSession(SessionId, Manager.SimSession);
             ConnectionStateVariable.SessionService = communication;
             ModelCompileMethods.SessionService = communication;
             ModelConnectionMethods.SessionService = communication;
@@ -93,6 +118,23 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
         /// <summary>A new simulation from the Process template, as the front end's commands create one.</summary>
         protected static ISimulation NewSimulation() => SimulationBuildingFactory.CreateSimulation(SessionId, "ada", "Process");
+
+        /// <summary>Feed F1, valve V1 and product P1 of the process library, joined by streams as the front end's commands join them.</summary>
+        protected IPortConnector[] BuildFeedValveProduct(ISimulation simulation)
+        {
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            foreach (var (type, name) in new[] { ("Feed", "F1"), ("Valve", "V1"), ("Product", "P1") })
+            {
+                flowsheet.AddModelInstance("Lib:process." + type, new GraphicalProperties(), SessionId, name);
+            }
+
+            string first = null, second = null;
+            return new[]
+            {
+                Manager.ConnectTwoModels(SessionId, simulation.Name, "F1.Out", "V1.In", ref first, "Lib:process.Stream", null, true),
+                Manager.ConnectTwoModels(SessionId, simulation.Name, "V1.Out", "P1.In", ref second, "Lib:process.Stream", null, true),
+            };
+        }
 
         public void Dispose()
         {

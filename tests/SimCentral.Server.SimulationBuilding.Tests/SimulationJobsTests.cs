@@ -17,5 +17,17 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Same(simulation, Manager.FindSimulation(simulation.Name));
             Assert.Equal("process.Stream", simulation.ConnectionModels.Single().ConfiguredModel);
         }
+
+        [Fact]
+        public void FeedValveAndProductFromTheLibraryAreConnected()
+        {
+            var simulation = NewSimulation();
+
+            var streams = BuildFeedValveProduct(simulation);
+
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            Assert.Equal(new[] { "F1", "P1", "V1" }, flowsheet.GetModels().Select(m => m.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "F1.Out>V1.In", "V1.Out>P1.In" }, streams.Select(s => s.FromPortRelativePath + ">" + s.ToPortRelativePath));
+        }
     }
 }

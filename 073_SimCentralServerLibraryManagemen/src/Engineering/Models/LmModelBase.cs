@@ -754,14 +754,14 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         public override bool TryGetChildBySubmodelName(string childName, out ISimObject child)
         {
-            child = GetChildBySubmodelName(childName);
-            return child != null;
+            child = Kernel.GetChildBySubmodelName(childName);
+            return child != null || base.TryGetChildByName(childName, out child);
         }
 
         public override bool TryGetChildByName(string childName, out ISimObject child)
         {
-            child = GetChildByName(childName);
-            return child != null;
+            child = Kernel.GetChildByName(childName);
+            return child != null || base.TryGetChildByName(childName, out child);
         }
 
         public override bool TryGetChildrenByName(string childName, out List<ISimObject> children)

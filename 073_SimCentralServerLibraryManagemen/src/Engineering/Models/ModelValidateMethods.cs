@@ -124,8 +124,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             var modelLevels = isModelConnection ? names.Length : names.Length - 1;
             for (var i = 0; i < modelLevels; i++)
             {
-                var child = current.GetChildBySubmodelName(names[i]) as ILmModelBase;
-                if (child == null)
+                if (!current.TryGetChildBySubmodelName(names[i], out var found) || !(found is ILmModelBase child))
                 {
                     break;
                 }
@@ -177,11 +176,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             var current = model;
             for (var i = 0; i < names.Length - 1 && i < 3; i++)
             {
-                var child = current.GetChildBySubmodelName(names[i]) as ILmModelBase;
-                if (child == null)
+                if (!current.TryGetChildBySubmodelName(names[i], out var found) || !(found is ILmModelBase child))
                 {
                     var type = current.ModelTypePrimaryKey == null ? null : current.FindTypeInLibrary<LmModelBase>(current.ModelTypePrimaryKey.FullName);
-                    return type?.GetChildBySubmodelName(names[i]) != null;
+                    return type != null && type.TryGetChildBySubmodelName(names[i], out _);
                 }
 
                 current = child;
