@@ -136,6 +136,19 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             };
         }
 
+        /// <summary>Fixes the variables (the client's IsFixed change) and sets their values, which solves the simulation.</summary>
+        protected static void Specify(ISimulation simulation, params (string name, double value)[] fixes)
+        {
+            var internalSimulation = (ISimulationInternal)simulation;
+            var flowsheet = internalSimulation.MainIFlowsheet;
+            foreach (var (name, _) in fixes)
+            {
+                flowsheet.FindVariable(name).UpdateIsSpecifiedInMode(internalSimulation.CurrentSimulationMode, true, null, internalSimulation);
+            }
+
+            flowsheet.SetVariableValue(fixes.Select(f => f.name).ToArray(), fixes.Select(f => f.value).ToArray());
+        }
+
         public void Dispose()
         {
             ((SimManager)Manager).CloseSimulationManager(SessionId);

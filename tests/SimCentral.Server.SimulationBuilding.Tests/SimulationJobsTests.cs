@@ -29,5 +29,17 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal(new[] { "F1", "P1", "V1" }, flowsheet.GetModels().Select(m => m.Name).OrderBy(n => n).ToArray());
             Assert.Equal(new[] { "F1.Out>V1.In", "V1.Out>P1.In" }, streams.Select(s => s.FromPortRelativePath + ">" + s.ToPortRelativePath));
         }
+
+        [Fact]
+        public void FixedVariablesAreSolvedForTheProduct()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            Assert.Equal(new[] { 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "P1.In.P", "P1.In.W" }));
+        }
     }
 }

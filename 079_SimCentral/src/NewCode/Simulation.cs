@@ -42,6 +42,17 @@ namespace NewCode
         /// <summary>The fluid type a fluid-type parameter change is applying, and whether it is a new type.</summary>
         public new (SimCentral.Server.LibraryManagement.Interfaces.IFluidType fluidType, bool isType) NewFluidTypeBeingApplied { get; set; }
 
+        /// <summary>
+        /// Checks the main flowsheet's own equations again against its variables (those in error, or every one with
+        /// checkValidEquations), and gives the ones checked.
+        /// </summary>
+        public new IList<IEquation> CheckFlowsheetEquations(bool checkValidEquations = false)
+        {
+            var checkedEquations = this.Flowsheet.Model.Equations?.OfType<FlowsheetEquation>().Where(e => checkValidEquations || e.EquationError).ToList() ?? new List<FlowsheetEquation>();
+            checkedEquations.ForEach(e => e.GetAndSetFlowsheetEquationStatus());
+            return checkedEquations.Cast<IEquation>().ToList();
+        }
+
         /// <summary>The main flowsheet, as the model kernel works on it.</summary>
         public Flowsheet Flowsheet => (Flowsheet)this.mainFlowsheet;
 
