@@ -41,5 +41,23 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
             Assert.Equal(new[] { 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "P1.In.P", "P1.In.W" }));
         }
+
+        [Fact]
+        public void SavedSimulationLoadsAgainWithItsValues()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+            var name = simulation.Name;
+
+            Manager.SaveSimulation(simulation).Wait();
+            Assert.True(Manager.CloseSimulation(SessionId, simulation));
+            var loaded = Manager.OpenSimulation(SessionId, name);
+
+            Assert.NotSame(simulation, loaded);
+            var flowsheet = ((ISimulationInternal)loaded).MainIFlowsheet;
+            Assert.Equal(new[] { 500.0, 100.0, 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "F1.Out.P", "V1.DP", "P1.In.P", "P1.In.W" }));
+            Assert.True(flowsheet.FindVariable("V1.DP").IsSpecified);
+        }
     }
 }

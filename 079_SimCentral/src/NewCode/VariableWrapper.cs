@@ -535,7 +535,10 @@ namespace NewCode {
     }
 
     public void SetSolvedStatusOnAllElements(SolvedStatusReason status) {
-      throw new NotImplementedException();
+      var variable = this.modelKernel.Variables.A[this.VarIndex];
+      for (int i = 0; i < (variable.GetVariableDataArray()?.Length ?? 0); i++) {
+        variable.SetSolvedStatus(status, string.Empty, (SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation)this.GetSimulation(), i);
+      }
     }
 
     public ISolnVariable SolverVariableByIndexName(string indexName) {

@@ -118,7 +118,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
             SimulationMode mode = this.Simulation.CurrentSimulationMode;
             foreach (IVariableInstance variable in this.Simulation.FlowsheetVariables.Where(v => !v.IsSpecifiedInMode(mode)))
             {
-                variable.SolvedStatus = SolvedStatusReason.Stale;
+                variable.SetSolvedStatusOnAllElements(SolvedStatusReason.Stale);
             }
         }
 
