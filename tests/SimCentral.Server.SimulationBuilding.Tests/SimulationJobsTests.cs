@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Xunit;
@@ -58,6 +61,24 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             var flowsheet = ((ISimulationInternal)loaded).MainIFlowsheet;
             Assert.Equal(new[] { 500.0, 100.0, 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "F1.Out.P", "V1.DP", "P1.In.P", "P1.In.W" }));
             Assert.True(flowsheet.FindVariable("V1.DP").IsSpecified);
+        }
+
+        [Fact]
+        public void RevertingToASnapshotPutsItsValuesBack()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+            var internalSimulation = (ISimulationInternal)simulation;
+
+            // The client's snapshot units of work: a new snapshot, later a revert to it.
+            var snapshot = (Snapshot)internalSimulation.CreateSnapshot(new UnitOfWorkMsg { NewItems = new[] { new ItemMsg { ItemType = "Snapshot", Name = "Before" } } }, false);
+            Specify(simulation, ("V1.DP", 250));
+            Assert.Equal(new[] { 250.0 }, internalSimulation.MainIFlowsheet.GetVariableValue(new[] { "P1.In.P" }));
+            var revert = new ItemMsg { Name = "Before", Bools = new Dictionary<string, bool> { ["IsRevert"] = true } };
+            snapshot.UpdateFromUnitOfWorkDirtyItems(ref revert).Wait();
+
+            Assert.Equal(new[] { 100.0, 400.0 }, internalSimulation.MainIFlowsheet.GetVariableValue(new[] { "V1.DP", "P1.In.P" }));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace NewCode
     using IParameterInstance = SimCentral.Server.SimulationBuilding.Interfaces.IParameterInstance;
     using IEquation = SimCentral.Server.SimulationBuilding.Interfaces.IEquation;
     using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+    using IVariableInstance = SimCentral.Server.SimulationBuilding.Interfaces.IVariableInstance;
 
     /// <summary>
     /// The simulation as the model kernel (ModelKernel, Submodel, the parameters and ports) works on it:
@@ -51,6 +52,17 @@ namespace NewCode
             var checkedEquations = this.Flowsheet.Model.Equations?.OfType<FlowsheetEquation>().Where(e => checkValidEquations || e.EquationError).ToList() ?? new List<FlowsheetEquation>();
             checkedEquations.ForEach(e => e.GetAndSetFlowsheetEquationStatus());
             return checkedEquations.Cast<IEquation>().ToList();
+        }
+
+        /// <summary>
+        /// A variable changed after the simulation was flattened: the flattened model holds the values it was made
+        /// with, so it is made, analysed and solved again.
+        /// </summary>
+        public new void UpdateFlattenedModelForVariableChange(IVariableInstance resolvedVariable, SimCentral.Server.Solver.Interfaces.IAnalyzable flattenedModel, string propertyName, string arrayIndexName = null)
+        {
+            this.SolnSimulation.NeedsFlattening = true;
+            this.SolnSimulation.NeedsAnalyzing = true;
+            this.SolnSimulation.NeedsSolving = true;
         }
 
         /// <summary>The main flowsheet, as the model kernel works on it.</summary>

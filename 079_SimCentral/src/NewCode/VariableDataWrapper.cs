@@ -243,7 +243,7 @@ namespace NewCode
         public void ResetInputOutOfRangeError() => throw new NotImplementedException();
         public void ResetSpecificationError() => throw new NotImplementedException();
         public void SnapshotSetValue(double doubleValue, bool isSetByUser, bool isTrackingDefault) => throw new NotImplementedException();
-        public void SolverSetValue(double newValue) => throw new NotImplementedException();
+        public void SolverSetValue(double newValue) => VariableSvc.SetValue(ref modelKernel.Variables.A[VarIndex], newValue, false, modelKernel.GetSimulation().CurrentSimulationMode, Index, true);
         public void UpdateMode(SimulationMode mode) => throw new NotImplementedException();
         public void UpdateSolverVariableName() => throw new NotImplementedException();
         public void ValidateInputError()
