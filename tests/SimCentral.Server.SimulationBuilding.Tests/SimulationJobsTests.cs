@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -79,6 +80,32 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             snapshot.UpdateFromUnitOfWorkDirtyItems(ref revert).Wait();
 
             Assert.Equal(new[] { 100.0, 400.0 }, internalSimulation.MainIFlowsheet.GetVariableValue(new[] { "V1.DP", "P1.In.P" }));
+        }
+
+        [Fact]
+        public void OverSpecifiedFlowsheetIsReported()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100), ("P1.In.P", 300));
+
+            Assert.True(simulation.MainFlowsheet.NumberOfOverSpecifications > 0);
+        }
+
+        [Fact]
+        public void OutletToOutletConnectionIsRefused()
+        {
+            var simulation = NewSimulation();
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            flowsheet.AddModelInstance("Lib:process.Feed", new GraphicalProperties(), SessionId, "F1");
+            flowsheet.AddModelInstance("Lib:process.Valve", new GraphicalProperties(), SessionId, "V1");
+            string name = null;
+
+            var stream = Manager.ConnectTwoModels(SessionId, simulation.Name, "F1.Out", "V1.Out", ref name, "Lib:process.Stream", null, true);
+
+            Assert.Equal("F1.Out", stream.FromPortRelativePath);
+            Assert.Null(stream.ToPortModel);
         }
     }
 }
