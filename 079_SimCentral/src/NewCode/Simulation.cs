@@ -8,13 +8,14 @@ namespace NewCode
     using IParameterInstance = SimCentral.Server.SimulationBuilding.Interfaces.IParameterInstance;
     using IEquation = SimCentral.Server.SimulationBuilding.Interfaces.IEquation;
     using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+    using IVariableInstance = SimCentral.Server.SimulationBuilding.Interfaces.IVariableInstance;
 
     /// <summary>
     /// The simulation as the model kernel (ModelKernel, Submodel, the parameters and ports) works on it:
     /// the simulation of Engineering.Simulations, made through <see cref="CreateInstance"/> so that
     /// every simulation the manager holds is one.
     /// </summary>
-    public partial class Simulation : SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation, SimCentral.Server.SimulationBuilding.Interfaces.ISimulationInternal
+    public partial class Simulation : SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation, SimCentral.Server.SimulationBuilding.Interfaces.ISimulationInternal, SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation
     {
         /// <summary>
         /// Initializes a new simulation of the given name, held by the given manager.
@@ -33,6 +34,36 @@ namespace NewCode
         public new Dictionary<long, IEquation> PrimaryKeyEquationDictionary { get; } = new Dictionary<long, IEquation>();
 
         public new Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; } = new Dictionary<long, IExternal>();
+
+        /// <summary>The parameter whose change the user asked for, while it is being applied (null otherwise).</summary>
+        public new IParameterInstance ParameterThatIsBeingChangedByUser { get; set; }
+
+        public new bool HasUserInvokedChangeParameter => this.ParameterThatIsBeingChangedByUser != null;
+
+        /// <summary>The fluid type a fluid-type parameter change is applying, and whether it is a new type.</summary>
+        public new (SimCentral.Server.LibraryManagement.Interfaces.IFluidType fluidType, bool isType) NewFluidTypeBeingApplied { get; set; }
+
+        /// <summary>
+        /// Checks the main flowsheet's own equations again against its variables (those in error, or every one with
+        /// checkValidEquations), and gives the ones checked.
+        /// </summary>
+        public new IList<IEquation> CheckFlowsheetEquations(bool checkValidEquations = false)
+        {
+            var checkedEquations = this.Flowsheet.Model.Equations?.OfType<FlowsheetEquation>().Where(e => checkValidEquations || e.EquationError).ToList() ?? new List<FlowsheetEquation>();
+            checkedEquations.ForEach(e => e.GetAndSetFlowsheetEquationStatus());
+            return checkedEquations.Cast<IEquation>().ToList();
+        }
+
+        /// <summary>
+        /// A variable changed after the simulation was flattened: the flattened model holds the values it was made
+        /// with, so it is made, analysed and solved again.
+        /// </summary>
+        public new void UpdateFlattenedModelForVariableChange(IVariableInstance resolvedVariable, SimCentral.Server.Solver.Interfaces.IAnalyzable flattenedModel, string propertyName, string arrayIndexName = null)
+        {
+            this.SolnSimulation.NeedsFlattening = true;
+            this.SolnSimulation.NeedsAnalyzing = true;
+            this.SolnSimulation.NeedsSolving = true;
+        }
 
         /// <summary>The main flowsheet, as the model kernel works on it.</summary>
         public Flowsheet Flowsheet => (Flowsheet)this.mainFlowsheet;
