@@ -1,0 +1,63 @@
+using System.Linq;
+using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using SimCentral.Server.SimulationBuilding.Interfaces;
+using Xunit;
+
+namespace SimCentral.Server.SimulationBuilding.Tests
+{
+    public class SimulationJobsTests : Session
+    {
+        [Fact]
+        public void SimulationIsCreatedFromTemplate()
+        {
+            var simulation = NewSimulation();
+
+            Assert.Equal("ada", simulation.Creator);
+            Assert.Equal(new[] { "process" }, ((ISimulationInternal)simulation).AssociatedLibraryNames.ToArray());
+            Assert.Same(simulation, Manager.FindSimulation(simulation.Name));
+            Assert.Equal("process.Stream", simulation.ConnectionModels.Single().ConfiguredModel);
+        }
+
+        [Fact]
+        public void FeedValveAndProductFromTheLibraryAreConnected()
+        {
+            var simulation = NewSimulation();
+
+            var streams = BuildFeedValveProduct(simulation);
+
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            Assert.Equal(new[] { "F1", "P1", "V1" }, flowsheet.GetModels().Select(m => m.Name).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "F1.Out>V1.In", "V1.Out>P1.In" }, streams.Select(s => s.FromPortRelativePath + ">" + s.ToPortRelativePath));
+        }
+
+        [Fact]
+        public void FixedVariablesAreSolvedForTheProduct()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            Assert.Equal(new[] { 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "P1.In.P", "P1.In.W" }));
+        }
+
+        [Fact]
+        public void SavedSimulationLoadsAgainWithItsValues()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+            var name = simulation.Name;
+
+            Manager.SaveSimulation(simulation).Wait();
+            Assert.True(Manager.CloseSimulation(SessionId, simulation));
+            var loaded = Manager.OpenSimulation(SessionId, name);
+
+            Assert.NotSame(simulation, loaded);
+            var flowsheet = ((ISimulationInternal)loaded).MainIFlowsheet;
+            Assert.Equal(new[] { 500.0, 100.0, 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "F1.Out.P", "V1.DP", "P1.In.P", "P1.In.W" }));
+            Assert.True(flowsheet.FindVariable("V1.DP").IsSpecified);
+        }
+    }
+}
