@@ -167,7 +167,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public void NotifyClient(ItemMsg itemMsg)
         {
-            throw new System.NotImplementedException();
+            this.SimManager.Communication.NotifyClients(this, SimulationExtensionHelper.CreateUnitOfWorkMsg(itemMsg));
         }
 
         public bool TryGetVariableOrParameterByName(string varParamName, out ISimObject simObject)
