@@ -135,5 +135,31 @@ namespace SimCentral.Server.ApplicationServices.Tests
 
             Assert.Equal(new[] { 75.0 }, Flowsheet.GetVariableValue(new[] { valve + ".DP" }));
         }
+
+        [Fact]
+        public void AnItemOfAnUnknownTypeDecodesAsUnknownAndLeavesTheFlowsheet()
+        {
+            var work = AddModelWork("Lib:process.Valve");
+            work.NewItems[0].ItemType = "Gadget";
+
+            Assert.Equal(MessageType.Unknown, Apply(work));
+
+            Assert.Empty(ModelNames());
+            Assert.False(undoRedo.IsUndoAvailable);
+        }
+
+        [Fact]
+        public void AChangeOnAModelThatIsNotThereLeavesTheSimulationAsItWas()
+        {
+            Apply(AddModelWork("Lib:process.Valve"));
+            var valve = Flowsheet.GetModels().Single().Name;
+            var before = Flowsheet.GetVariableValue(new[] { valve + ".DP" });
+
+            Assert.Equal(MessageType.ChangeVariable, Apply(ChangeVariableWork("X9", "DP", 0, 75)));
+
+            Assert.Equal(new[] { valve }, ModelNames());
+            Assert.Equal(before, Flowsheet.GetVariableValue(new[] { valve + ".DP" }));
+            Assert.Single(undoRedo.UndoStack);
+        }
     }
 }
