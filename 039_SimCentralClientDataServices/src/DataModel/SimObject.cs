@@ -100,7 +100,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         /// <summary>
         /// The object's key: its owner's key and its name, or its name in the simulation namespace
-        /// for an object without owner.
+        /// for an object without owner (the library namespace for a library).
         /// </summary>
         public PrimaryKey PrimaryKeyInfo
         {
@@ -683,7 +683,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             return this.Owner != null
                 ? new PrimaryKey(this.Owner.PrimaryKeyInfo, this.Name)
-                : new PrimaryKey(DataModel.PrimaryKey.KeyNamespace.Sim, this.Name);
+                : new PrimaryKey(this is Interfaces.ILibrary ? DataModel.PrimaryKey.KeyNamespace.Lib : DataModel.PrimaryKey.KeyNamespace.Sim, this.Name);
         }
     }
 }
