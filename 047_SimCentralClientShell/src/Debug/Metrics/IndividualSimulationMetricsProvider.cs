@@ -87,7 +87,7 @@ public class IndividualSimulationMetricsProvider : IMetricsProvider
     /// <returns>List of metrics.</returns>
     public async Task<IEnumerable<MetricDataModel>> GetServerSideMetrics( ISimulation simulation )
         {
-        NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg response = await ExtensibilityHelper.PostExtensionUoW( clientDataModel.ClientDataAccess, "Simulation.Metrics", simulation );
+        NextGenServices.Contract.ISimSessionService.Messages.ItemMsg response = await ExtensibilityHelper.PostExtensionUoW( clientDataModel.ClientDataAccess, "Simulation.Metrics", simulation );
 
         // A missing response, or one lacking a "Metrics" string, yields no server metrics rather
         // than an error.
