@@ -15,6 +15,14 @@ namespace Ixvoto.Utilities
         public const string DefaultSimCentralInstance = "default";
 
         /// <summary>
+        /// The SimCentral instance this process runs for.
+        /// </summary>
+        public static string GetSimCentralInstance()
+        {
+            return Environment.GetEnvironmentVariable(SimCentralInstance);
+        }
+
+        /// <summary>
         /// Gives each variable the programs read its default value in this process when it has none.
         /// </summary>
         public static void SetDefaultValuesIfUnspecified()
