@@ -416,5 +416,8 @@ namespace Ixvoto.Utilities
             public const Double DescriptionAdjustmentOffset = 1;
             public const Int32 DescriptionTextCutOffLimit = 30;
         }
+
+        /// <summary>The justification the code gives where it suppresses an analyzer message.</summary>
+        public const string SuppressionJustification = "Reviewed: the design is intended.";
     }
 }

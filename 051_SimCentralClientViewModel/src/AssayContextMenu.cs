@@ -6,6 +6,7 @@ using SimCentral.Client.ViewModel.ModelLibrary;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
+using Ixvoto.Utilities.ViewModel;
 
 
 namespace SimCentral.Client.ViewModel
@@ -18,6 +19,16 @@ namespace SimCentral.Client.ViewModel
     public class AssayContextMenu
     {
         private readonly Lazy<IClientDataModel> clientDataModel;
+
+        /// <summary>
+        /// The command creates a new assay type in the library it is given.
+        /// </summary>
+        [ImportingConstructor]
+        public AssayContextMenu(Lazy<IClientDataModel> clientDataModel)
+        {
+            this.clientDataModel = clientDataModel;
+            this.CreateAssayTypeCommand = new DelegateCommand<ILibrary>(lib => lib.CreateItemType("AssayType"), this.CanExecute);
+        }
 
         [CommandInformation(70, "CreateAssayContextMenu", typeof(ModelLibraryResources), Group = "Library")]
         public ICommand CreateAssayTypeCommand { get; private set; }

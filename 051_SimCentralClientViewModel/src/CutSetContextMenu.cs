@@ -6,6 +6,7 @@ using SimCentral.Client.ViewModel.ModelLibrary;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
+using Ixvoto.Utilities.ViewModel;
 
 namespace SimCentral.Client.ViewModel
 {
@@ -17,6 +18,16 @@ namespace SimCentral.Client.ViewModel
     public class CutSetContextMenu
     {
         private readonly Lazy<IClientDataModel> clientDataModel;
+
+        /// <summary>
+        /// The command creates a new cut-set type in the library it is given.
+        /// </summary>
+        [ImportingConstructor]
+        public CutSetContextMenu(Lazy<IClientDataModel> clientDataModel)
+        {
+            this.clientDataModel = clientDataModel;
+            this.CreateCutSetTypeCommand = new DelegateCommand<ILibrary>(lib => lib.CreateItemType("CutSetType"), this.CanExecute);
+        }
 
         [CommandInformation(60, "CreateCutSetContextMenu", typeof(ModelLibraryResources), Group = "Library")]
         public ICommand CreateCutSetTypeCommand { get; private set; }

@@ -13,7 +13,6 @@ using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.Interfaces;
 using SimCentral.Client.ViewModel.KeywordView;
 using SimCentral.Client.ViewModel.SimManager;
-using SimCentral.Client.ViewModel.SimManager.Explorer;
 
 namespace SimCentral.Client.ViewModel
 {

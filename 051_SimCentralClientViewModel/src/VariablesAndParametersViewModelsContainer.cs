@@ -11,7 +11,6 @@ using SimCentral.Client.ViewModel.Parameters;
 using SimCentral.Client.ViewModel.Variables;
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.Extensions;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;

@@ -12,7 +12,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// A variable of a model or equation, with its elements (one for a scalar, one per index or
     /// component for an array). Its attributes come from its item and browse entity.
     /// </summary>
-    public class Variable : SimObject, IInternalVariable
+    public partial class Variable : SimObject, IInternalVariable
     {
         private static readonly Marshaler VariableMarshaler = new Marshaler(typeof(Variable));
 

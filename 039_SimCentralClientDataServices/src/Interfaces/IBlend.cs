@@ -10,9 +10,15 @@ using System.Collections.Generic;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IBlend : ISimObject
+    public interface IBlend : ISimObject, IBlendBaseItem
     {
 
         SimObjectCollection<IBlendAssay> BlendAssays { get; }
+
+        string CutSetTypeStr { get; }
+
+        string Prefix { get; }
+
+        string BlendBasis { get; }
     }
 }

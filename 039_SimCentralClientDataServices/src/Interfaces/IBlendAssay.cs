@@ -1,6 +1,10 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IBlendAssay : IGraphicalContainer
+    public interface IBlendAssay : IGraphicalContainer, IBlendBaseItem
     {
+
+        string AssayTypeStr { get; }
+
+        double BlendRatio { get; }
     }
 }

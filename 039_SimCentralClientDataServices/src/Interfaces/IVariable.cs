@@ -48,5 +48,31 @@ namespace SimCentral.Client.DataServices.Interfaces
         Task<bool> VariableElementGuiSetValue(double value, string elementName, bool isSetByUser);
 
         Task<bool> VariableElementGuiSetValue(double value, int index, bool isSetByUser);
+
+        string ServerVarType { get; }
+
+        double DefaultValue { get; }
+
+        double GuiValue { get; }
+
+        string GuiDisplayUnits { get; set; }
+
+        string ServerDisplayUnits { get; }
+
+        string DefaultUnit { get; }
+
+        double MinValue { get; }
+
+        double MaxValue { get; }
+
+        bool IsInvariant { get; }
+
+        bool IsChangeRequired { get; }
+
+        bool IsTrackingGlobalOff { get; }
+
+        bool IsFlowsheetVariable { get; }
+
+        string ServerVarTooltip { get; }
     }
 }

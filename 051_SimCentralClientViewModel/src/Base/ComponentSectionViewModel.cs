@@ -14,13 +14,13 @@ using System.Windows.Input;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Utilities.Interfaces;
+
 using SimCentral.Client.ViewModel.FluidEditor;
 using SimCentral.Client.ViewModel.Interfaces;
 using System.Reflection;
 using System.Windows;
 using SimCentral.Client.ViewModel.FluidManager.Dialogs;
-using SimCentral.Client.ViewModel.FluidManager.FluidDesigner;
+
 using Ixvoto.Utilities.Logging;
 
 namespace SimCentral.Client.ViewModel.Base

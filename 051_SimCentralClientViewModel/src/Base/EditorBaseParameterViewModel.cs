@@ -11,7 +11,6 @@ using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.Helpers;
 using SimCentral.Client.ViewModel.Parameters;
-using SimCentral.Shared.Utility.Common.Extensions;
 
 namespace SimCentral.Client.ViewModel.Base
 {

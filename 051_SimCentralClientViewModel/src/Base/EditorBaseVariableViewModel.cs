@@ -11,7 +11,6 @@ using SimCentral.Client.ViewModel.ModelEditor;
 using System.Collections.ObjectModel;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.ViewModel.View;
 using SimCentral.Client.Shared.Helpers;
 using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;

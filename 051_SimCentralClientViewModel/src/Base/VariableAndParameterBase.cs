@@ -7,7 +7,6 @@ namespace SimCentral.Client.ViewModel.Base
     using Ixvoto.Utilities.Errors;
     using Ixvoto.Utilities.ViewModel;
 
-    using SimCentral.Client.Base;
     using SimCentral.Client.DataServices;
     using SimCentral.Client.DataServices.Interfaces;
 

@@ -12,6 +12,7 @@ using SimCentral.Client.Shared.Helpers;
 using System.Linq;
 using SimCentral.Client.ViewModel.ElevatedReference;
 using SimCentral.Client.ViewModel.Parameters;
+using ParameterViewModel = SimCentral.Client.ViewModel.SimManager.ParameterViewModel;
 
 namespace SimCentral.Client.ViewModel.Behaviors
 {

@@ -9,9 +9,9 @@ using SimCentral.Client.DataServices.DataModel;
 
 namespace SimCentral.Client.ViewModel.CaseStudy
 {
-    public class CaseStudyViewModel : EntityViewModel<DataServices.ICaseStudy>
+    public class CaseStudyViewModel : EntityViewModel<DataServices.Interfaces.ICaseStudy>
     {
-        public CaseStudyViewModel(DataServices.ICaseStudy caseStudy, IClientDataAccess clientDataAccess, IMonitoringService monitoringService)
+        public CaseStudyViewModel(DataServices.Interfaces.ICaseStudy caseStudy, IClientDataAccess clientDataAccess, IMonitoringService monitoringService)
             : base(caseStudy, clientDataAccess, monitoringService)
         {
         }

@@ -20,7 +20,6 @@ namespace SimCentral.Client.ViewModel.CurveEditor
     using SimCentral.Client.Shared.Helpers;
     using SimCentral.Client.ViewModel.Base;
     using SimCentral.Client.ViewModel.Utilities;
-    using SimCentral.Client.IDataAndIBrowse.Wrapper.ZaldeLinCoreWrapper;
 
     /// <summary>
     /// Provides a view-model for the curve type editor.

@@ -260,7 +260,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// <summary>
         /// Indicates whether the current Elevated Reference is orphan or not
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.IsOrphan))]
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.IsOrphan))]
         public bool IsOrphan
         {
             get { return ElevatedReference.IsOrphan; }
@@ -304,7 +304,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// <summary>
         /// Indicates whether the current variable is a required variable.
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.VariableEngType))]
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.VariableEngType))]
         public bool IsSpecifiedRequired
         {
             get
@@ -438,7 +438,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         [Ixvoto.Utilities.NotificationObjects.DependsOn(
             nameof(IDataReference.SolvedStatus),
             nameof(IDataReference.ServerFixed),
-            nameof(IDataReference.IsOrphan),
+            nameof(IElevatedReference.IsOrphan),
             nameof(IDataReference.IsError),
             nameof(IReferenceObject.IsSpecifiedOverridden),
             nameof(IReferenceObject.SpecificationLockInCurrentMode),
@@ -614,8 +614,8 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// <summary>
         /// BadgeColor
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.VariableEngType),
-            nameof(IDataReference.BadgeColor), nameof(IDataReference.ServerValue), nameof(IDataReference.IsValueConfirmationRequired),
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.VariableEngType),
+            nameof(IDataReference.BadgeColor), nameof(IDataReference.ServerValue), nameof(IReferenceObject.IsValueConfirmationRequired),
             nameof(IReferenceObject.IsValueOutOfRange), nameof(IReferenceObject.IsTrackingDefault), nameof(IReferenceObject.IsSetByUser))]
         public BadgeColor BadgeColor
         {
@@ -625,7 +625,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// <summary>
         /// Gets the Type of an error
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.ErrorList))]
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.ErrorList))]
         public override Ixvoto.Utilities.Errors.ModelErrorType ErrorType
         {
             get
@@ -644,22 +644,22 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// Tooltip for the badge - The tooltip for the badge provides more information about the badge's state or
         /// direction for the user will enable what they might want to do.
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.BadgeTooltip), nameof(IDataReference.IsSetByUser),
-            nameof(Fixed), nameof(IDataReference.IsValueConfirmationRequired), nameof(IDataReference.IsChangeRequired),
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.BadgeTooltip), nameof(IReferenceObject.IsSetByUser),
+            nameof(Fixed), nameof(IReferenceObject.IsValueConfirmationRequired), nameof(IReferenceObject.IsChangeRequired),
             nameof(IDataReference.SolvedStatus))]
         public string BadgeTooltip { get { return ElevatedReference.BadgeTooltip; } }
 
         /// <summary>
         /// isParameterReadOnly
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.VariableEngType),
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.VariableEngType),
             nameof(IReferenceObject.IsParameterReadOnly))]
         public bool IsParameterReadOnly { get { return ElevatedReference.VariableEngType == EngineeringType.String && referenceObject.IsParameterReadOnly; } }
 
         /// <summary>
         /// isParameterEnumerationType
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.VariableEngType),
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.VariableEngType),
             nameof(IReferenceObject.IsParameterEnumerationType))]
         public bool IsParameterEnumerationType { get { return ElevatedReference.VariableEngType == EngineeringType.String && referenceObject.IsParameterEnumerationType; } }
 
@@ -679,7 +679,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// <summary>
         /// isParameterModelType
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.VariableEngType),
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.VariableEngType),
                 nameof(IReferenceObject.IsParameterModelType))]
         public bool IsParameterModelType { get { return ElevatedReference.VariableEngType == EngineeringType.String && referenceObject.IsParameterModelType; } }
 
@@ -708,7 +708,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// Gets a value indicating whether this instance is of ParameterFluidType.
         /// </summary>
         [Ixvoto.Utilities.NotificationObjects.DependsOn(
-            nameof(IDataReference.VariableEngType),
+            nameof(IElevatedReference.VariableEngType),
             nameof(IReferenceObject.IsParameterFluidType))]
         public bool IsParameterFluidType
         { get { return ElevatedReference.VariableEngType == EngineeringType.String && referenceObject.IsParameterFluidType; } }
@@ -717,7 +717,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// Gets a value indicating whether this instance is of ParameterCurveType.
         /// </summary>
         [Ixvoto.Utilities.NotificationObjects.DependsOn(
-            nameof(IDataReference.VariableEngType),
+            nameof(IElevatedReference.VariableEngType),
             nameof(IReferenceObject.IsParameterCurveType))]
         public bool IsParameterCurveType
         { get { return ElevatedReference.VariableEngType == EngineeringType.String && referenceObject.IsParameterCurveType; } }
@@ -726,7 +726,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// Gets a value indicating whether this instance is of ParameterStringType.
         /// </summary>
         [Ixvoto.Utilities.NotificationObjects.DependsOn(
-            nameof(IDataReference.VariableEngType),
+            nameof(IElevatedReference.VariableEngType),
             nameof(IReferenceObject.IsParameterStringType))]
         public bool IsParameterStringType
         { get { return ElevatedReference.VariableEngType == EngineeringType.String && ElevatedReference.ReferenceObject.IsParameterStringType; } }
@@ -787,7 +787,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// <summary>
         /// Submodel group the array element belongs to
         /// </summary>
-        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IDataReference.ArraySubmodelGroupName))]
+        [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.ArraySubmodelGroupName))]
         public string ArraySubmodelGroupName
         {
             get { return ElevatedReference.ArraySubmodelGroupName; }

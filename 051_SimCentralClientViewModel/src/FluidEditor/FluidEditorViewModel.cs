@@ -15,7 +15,6 @@ using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Services.ConfigurationService;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.ViewModel.Base;

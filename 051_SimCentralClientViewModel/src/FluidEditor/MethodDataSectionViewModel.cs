@@ -12,10 +12,10 @@ using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.Factory;
 using SimCentral.Client.ViewModel.FluidEditor.Interfaces;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Constants;
+using static Ixvoto.Utilities.Constants;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ThermoData;
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 using Ixvoto.Utilities.ViewModel;
 
 namespace SimCentral.Client.ViewModel.FluidEditor

@@ -1,5 +1,5 @@
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Constants;
+using static Ixvoto.Utilities.Constants;
 using Ixvoto.Utilities.ThermoData;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
@@ -174,7 +174,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
       /// <summary>
       /// This method pass on row and column headers to controller so that it populates overview grid along with model.
       /// </summary>
-      public void PopulateOverviewGrid(Grid sender, System.Windows.ResourceDictionary resources)
+      public void PopulateOverviewGrid(System.Windows.Controls.Grid sender, System.Windows.ResourceDictionary resources)
       {
          // The controller is created again on each call. Only this latest controller keeps a
          // cell-click subscription that CleanUp removes.
@@ -408,7 +408,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
       /// <summary>
       /// Populate the BIP Grid for the active method.
       /// </summary>
-      public void PopulateBipComponentsGrid(Grid sender, System.Windows.ResourceDictionary resources)
+      public void PopulateBipComponentsGrid(System.Windows.Controls.Grid sender, System.Windows.ResourceDictionary resources)
       {
          // The controller is created only once for each tab. Later calls keep the existing grid
          // and DataContext.

@@ -18,8 +18,8 @@ using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.FluidEditor;
 using SimCentral.Client.ViewModel.FluidEditor.PureComponentData;
-using UnitOfWorkMsg = NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg;
-using ItemMsg = NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg;
+using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
+using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 #endregion
 
     /// <summary>

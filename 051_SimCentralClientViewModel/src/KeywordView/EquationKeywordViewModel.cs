@@ -11,6 +11,8 @@ using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.Interfaces;
 using SimCentral.Client.ViewModel.SimManager;
 using SimCentral.Client.ViewModel.Variables;
+using VariableElementViewModel = SimCentral.Client.ViewModel.Variables.VariableElementViewModel;
+using VariableViewModel = SimCentral.Client.ViewModel.Variables.VariableViewModel;
 
 using System;
 using System.Collections.Generic;

@@ -10,12 +10,9 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.ViewModel.Base;
-using SimCentral.Client.ViewModel.HelperSorting;
 using SimCentral.Client.ViewModel.Interfaces;
 using SimCentral.Client.ViewModel.Parameters;
 using SimCentral.Client.ViewModel.Variables;
-using SimCentral.Client.ViewModel.VariableView;
-using SimCentral.Client.ViewModel.ViewConfigurationItem;
 
 namespace SimCentral.Client.ViewModel.KeywordView
 {

@@ -5,7 +5,6 @@ using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.Helpers;
-using SimCentral.Client.ViewModel.Properties;
 using SimCentral.Client.IUIServices.UILayout;
 
 namespace SimCentral.Client.ViewModel.Logs

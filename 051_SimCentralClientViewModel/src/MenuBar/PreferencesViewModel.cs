@@ -14,13 +14,9 @@ namespace SimCentral.Client.ViewModel.MenuBar
    using SimCentral.Client.DataServices.DataModel;
    using SimCentral.Client.DataServices.Helpers;
    using SimCentral.Client.DataServices.Interfaces;
-   using SimCentral.Client.IDataAndIBrowse.Browse.Keyword;
    using SimCentral.Client.IUIServices.UILayout;
    using SimCentral.Client.Utilities;
-   using SimCentral.Client.ViewModel.NotificationObjects;
-   using SimCentral.Client.ViewModel.Payloads;
    using SimCentral.Client.ViewModel.Utilities;
-   using SimCentral.Client.ViewModel.MessageEvents;
    using SimCentral.Shared;
    using SimCentral.Client.ViewModel.Factory;
    using Ixvoto.Utilities.Telemetry;

@@ -12,7 +12,6 @@ using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.DataServices.Exceptions;
 using System.Globalization;
-using SimCentral.Client.DataServices.DataModel.Definitions;
 
 namespace SimCentral.Client.ViewModel.ModelLibrary
 {

@@ -22,18 +22,15 @@ using Infragistics.Windows.Editors;
 using Syncfusion.Windows.Diagram;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataAccess.ServerProxies;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.UILayout;
-using SimCentral.Client.IUIServices.Profile.UserBase;
 using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Controls;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Shared.Utilities;
 using SimCentral.Client.ViewModel.Base;
-using SimCentral.Client.ViewModel.Base.DataAndIBrowse;
 using SimCentral.Client.ViewModel.Factory;
 
 #endregion

@@ -1,9 +1,6 @@
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Utilities;
-using SimCentral.Client.Utilities.MVVM;
-using SimCentral.Client.Utilities.UI.Commands;
-using SimCentral.Client.Utilities.UI.DragDrop;
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel;

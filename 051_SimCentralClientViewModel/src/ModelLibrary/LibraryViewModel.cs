@@ -20,7 +20,6 @@ using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Shared.Controls;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.ViewModel.Factory;
-using SimCentral.Client.ViewModel.Messages;
 using Syncfusion.Windows.Diagram;
 
 namespace SimCentral.Client.ViewModel.ModelLibrary

@@ -7,11 +7,9 @@ using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.DataServices;
 using SimCentral.Client.Shared.Utilities;
 using Ixvoto.Utilities;
 using System.Windows.Media;
-using SimCentral.Client.Shared.Constants;
 using SimCentral.Client.Shared.Controls;
 // Syncfusion
 using Syncfusion.Windows.Diagram;

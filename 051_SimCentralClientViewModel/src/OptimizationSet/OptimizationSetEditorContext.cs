@@ -7,7 +7,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
     using Ixvoto.Utilities.NotificationObjects;
     using Ixvoto.Utilities.Utilities;
 
-    using SimCentral.Client.DataServices.DataModel.OptimizationSet;
+    using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.ViewModel.Helpers;
 

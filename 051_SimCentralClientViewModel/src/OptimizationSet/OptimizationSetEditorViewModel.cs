@@ -14,7 +14,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
     using Ixvoto.Utilities.ViewModel;
 
     using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-    using SimCentral.Client.DataServices.DataModel.OptimizationSet;
+    using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IUIServices.UILayout;
     using SimCentral.Client.ViewModel.Entity;

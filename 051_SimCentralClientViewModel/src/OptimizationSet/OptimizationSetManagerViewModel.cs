@@ -6,7 +6,7 @@ using System.Windows.Input;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 using SimCentral.Client.DataServices.DataModel.SimulationExtensions;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using Ixvoto.Utilities.NotificationObjects;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.ViewModel.Entity;

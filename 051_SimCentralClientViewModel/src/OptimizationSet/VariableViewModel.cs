@@ -193,7 +193,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
         /// <summary>
         /// Gets the default value
         /// </summary>
-        [DependsOn(nameof(IReferenceObject.ServerValue), nameof(IReferenceObject.ServerObjectDisplayUnits), nameof(IReferenceObject.ServerObjectInternalUnits))]
+        [DependsOn(nameof(IDataReference.ServerValue), nameof(IReferenceObject.ServerObjectDisplayUnits), nameof(IReferenceObject.ServerObjectInternalUnits))]
         [CalculatedUsing(new string[] { nameof(ReferenceObject) })]
         public string DefaultValue
         {

@@ -12,7 +12,6 @@ using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.ViewModel.Helpers;
-using SimCentral.Client.ViewModel.Library;
 
 namespace SimCentral.Client.ViewModel.Parameters
 {

@@ -7,15 +7,13 @@ using System.Linq;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.DataModel.Simulation;
+using static SimCentral.Client.DataServices.DataModel.Simulation;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.Helpers;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
-using SimCentral.Client.DataServices.DataModel.Modules;
-using SimCentral.Client.DataServices.MessageModel;
 
 namespace SimCentral.Client.ViewModel.Parameters
 {

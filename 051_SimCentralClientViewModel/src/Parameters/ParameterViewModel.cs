@@ -1,6 +1,5 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
-using Ixvoto.Utilities.Localization.Client;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
@@ -8,7 +7,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.Instances;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Localization.SimCentralError;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.ViewModel.Base;
@@ -687,14 +685,14 @@ namespace SimCentral.Client.ViewModel.Parameters
         /// <summary>
         /// Check if the parameter need to be changed
         /// </summary>
-        [DependsOn(nameof(IModelElement.IsChangeRequired))]
+        [DependsOn(nameof(IParameter.IsChangeRequired))]
         public bool IsChangeRequired => parameter.IsChangeRequired;
 
             
         /// <summary>
         /// Flag indicating that this alias is marked as a favorite.
         /// </summary>
-        [DependsOn(nameof(IModelElement.IsFavorite))]
+        [DependsOn(nameof(IParameter.IsFavorite))]
         public bool IsFavorite
         {
             get => parameter.IsFavorite;

@@ -19,7 +19,6 @@ using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.ViewModel.Base;
-using SimCentral.Client.ViewModel.PropertyInspector.N3WrapperConversion;
 
 namespace SimCentral.Client.ViewModel.PropertyInspector
 {

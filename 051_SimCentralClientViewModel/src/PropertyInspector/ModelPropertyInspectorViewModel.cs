@@ -8,7 +8,7 @@ using System.Linq;
 using System.Windows.Input;
 using Infragistics.Windows.DataPresenter;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Entities.BrowseFilters;
+using static Ixvoto.Utilities.Entities.BrowseFilters;
 using Ixvoto.Utilities.IBrowse;
 using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.NotificationObjects;

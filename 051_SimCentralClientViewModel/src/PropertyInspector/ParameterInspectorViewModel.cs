@@ -15,7 +15,6 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.Utilities;
     using SimCentral.Client.ViewModel.Parameters;
-    using SimCentral.Client.ViewModel.PropertyInspector.GridFilter;
 
     /// <summary>
     /// Handles the Parameter Inspector.
@@ -194,7 +193,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
         /// </summary>
         /// <param name="item">The data item.</param>
         /// <returns>Returns new view model instance.</returns>
-        protected override (long ObjectId, ParameterViewModel viewModel)? CreateViewModel(ISimObject item)
+        protected override (long, ParameterViewModel)? CreateViewModel(ISimObject item)
         {
             if (item is IParameter parameter)
             {

@@ -3,8 +3,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Utilities;
-using SimCentral.Client.ViewModel.Preferences;
-using SimCentral.Client.ViewModel.Shared;
 using SimCentral.Client.ViewModel.Variables;
 using System;
 using System.Collections.Generic;
@@ -170,7 +168,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             RemoveVariable(item, keepMonitoring: false);
         }
 
-        protected override (long key, VariableViewModel viewModel)? CreateViewModel(ISimObject item)
+        protected override (long, VariableViewModel)? CreateViewModel(ISimObject item)
         {
             if(!(item is IVariable variable && Model != null))
             {

@@ -81,8 +81,8 @@ namespace SimCentral.Client.ViewModel.Scenarios
 
             // This is a toggle: a scenario in Running is asked to Stop, and any other state,
             // including Record or Recording, is asked to Run.
-            var newRunState = selectedScenario.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Running ? DataServices.DataModel.Scenario.ScenarioRunState.Stop :
-                                                                                                                       DataServices.DataModel.Scenario.ScenarioRunState.Run;
+            var newRunState = selectedScenario.RunState == DataServices.Interfaces.ScenarioRunState.Running ? DataServices.Interfaces.ScenarioRunState.Stop :
+                                                                                                                       DataServices.Interfaces.ScenarioRunState.Run;
             // The change is requested through Update by property name rather than by setting
             // RunState directly; the states Running and Recording are only read here, never
             // written.
@@ -102,14 +102,14 @@ namespace SimCentral.Client.ViewModel.Scenarios
 
             // Record is the default request; both Record and Recording become StopRecord, so a
             // second press ends a recording even before it reaches Recording.
-            var newRecordState = DataServices.DataModel.Scenario.ScenarioRunState.Record;
-            if (selectedScenario.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Recording)
+            var newRecordState = DataServices.Interfaces.ScenarioRunState.Record;
+            if (selectedScenario.RunState == DataServices.Interfaces.ScenarioRunState.Recording)
             {
-                newRecordState = DataServices.DataModel.Scenario.ScenarioRunState.StopRecord;
+                newRecordState = DataServices.Interfaces.ScenarioRunState.StopRecord;
             }
-            else if (selectedScenario.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Record)
+            else if (selectedScenario.RunState == DataServices.Interfaces.ScenarioRunState.Record)
             {
-                newRecordState = DataServices.DataModel.Scenario.ScenarioRunState.StopRecord;
+                newRecordState = DataServices.Interfaces.ScenarioRunState.StopRecord;
             }
 
             selectedScenario.Update("RunState", newRecordState);

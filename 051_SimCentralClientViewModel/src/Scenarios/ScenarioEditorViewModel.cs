@@ -154,7 +154,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
             {
                 // Editing is blocked while the scenario is Running or being asked to Stop. Record
                 // states still allow editing here.
-                return this.Entity == null ? false : !((RunState == DataServices.DataModel.Scenario.ScenarioRunState.Running) || (RunState == DataServices.DataModel.Scenario.ScenarioRunState.Stop));
+                return this.Entity == null ? false : !((RunState == ScenarioRunState.Running) || (RunState == ScenarioRunState.Stop));
             }
         }
 
@@ -172,9 +172,9 @@ namespace SimCentral.Client.ViewModel.Scenarios
 
                 // Any recording phase disables Run, including StopRecord while a recording is
                 // still being finished.
-                if (this.Entity.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Recording
-                    || this.Entity.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Record
-                    || this.Entity.RunState == DataServices.DataModel.Scenario.ScenarioRunState.StopRecord)
+                if (this.Entity.RunState == ScenarioRunState.Recording
+                    || this.Entity.RunState == ScenarioRunState.Record
+                    || this.Entity.RunState == ScenarioRunState.StopRecord)
                 {
                     return false;
                 }
@@ -182,7 +182,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
                 // IC-95420 - Scenario listed in Scenario Editor as disavble still run.When the Dynamics mode is Static,
                 // Should not throw the alert saying that only one scenario is allowed as controls are in readonly mode.
                 return this.clientDataModel.ActiveSimulation.CurrentDynamicsMode == DynamicsMode.Static
-                            ? this.clientDataModel.ActiveSimulation.Scenarios.Any(item => item.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Running)
+                            ? this.clientDataModel.ActiveSimulation.Scenarios.Any(item => item.RunState == ScenarioRunState.Running)
                             : true;
             }
         }
@@ -229,7 +229,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
         /// Gets RunState of the current Scenario.
         /// </summary>
         [DependsOn("RunState")]
-        public DataServices.DataModel.Scenario.ScenarioRunState RunState
+        public ScenarioRunState RunState
         {
             get
             {
@@ -238,7 +238,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
                     return this.Entity.RunState;
                 }
 
-                return DataServices.DataModel.Scenario.ScenarioRunState.Undefined;
+                return ScenarioRunState.Undefined;
             }
         }
 
@@ -291,8 +291,8 @@ namespace SimCentral.Client.ViewModel.Scenarios
         {
             if (this.Entity != null)
             {
-                if(this.Entity.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Recording ||
-                    this.Entity.RunState == DataServices.DataModel.Scenario.ScenarioRunState.Record)
+                if(this.Entity.RunState == ScenarioRunState.Recording ||
+                    this.Entity.RunState == ScenarioRunState.Record)
                 {
                     // The toggle turns Record or Recording into StopRecord, so leaving the pane
                     // ends an active recording instead of leaving it running.

@@ -9,7 +9,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
     using Ixvoto.Utilities.ViewModel;
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-    using SimCentral.Client.DataServices.DataModel.Scenario;
+    using static SimCentral.Client.DataServices.DataModel.Scenario;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IUIServices;
     using SimCentral.Client.IUIServices.UILayout;

@@ -14,7 +14,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
     using SimCentral.Client.IUIServices.UILayout;
     using SimCentral.Client.ViewModel.Helpers;
 
-    using ScenarioRunState = SimCentral.Client.DataServices.DataModel.Scenario.ScenarioRunState;
+    using ScenarioRunState = SimCentral.Client.DataServices.Interfaces.ScenarioRunState;
 
     /// <summary>
     /// Definition of the ScenarioMenuBarViewModel Class.

@@ -10,7 +10,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.ViewModel.Entity;
 
-    using ScenarioRunState = SimCentral.Client.DataServices.DataModel.Scenario.ScenarioRunState;
+    using ScenarioRunState = SimCentral.Client.DataServices.Interfaces.ScenarioRunState;
 
     /// <summary>Definition of the ScenarioViewModel Class.</summary>
     public class ScenarioViewModel : EntityViewModel<IScenario>

@@ -13,7 +13,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.Utilities;
-using SimCentral.Client.Utilities.CommandRegistry;
 using SimCentral.Client.ViewModel.Interfaces;
 using DelegateCommand = Ixvoto.Utilities.ViewModel.DelegateCommand;
 

@@ -10,7 +10,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
-using SimCentral.Client.Services;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.ViewModel.Base;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
-using Ixvoto.Utilities.ViewModel.Utilities;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;

@@ -6,7 +6,6 @@ using SimCentral.Client.DataServices.DataModel.Abstract;
 using System.Linq;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Utilities;
-using Ixvoto.Utilities.ViewModel.Utilities;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.ViewModel.SimManager

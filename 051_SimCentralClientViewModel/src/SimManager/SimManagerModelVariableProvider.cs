@@ -7,7 +7,7 @@ namespace SimCentral.Client.ViewModel.SimManager
     using System.ComponentModel;
     using System.Linq;
 
-    using Ixvoto.Utilities.Utilities.Extensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
     using Ixvoto.Utilities.ViewModel;
 
     using SimCentral.Client.DataServices.DataModel;

@@ -20,14 +20,12 @@ using SimCentral.Client.ViewModel.Interfaces;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Logging;
-using Ixvoto.Utilities.Logging.LogUtilities;
+using static Ixvoto.Utilities.Logging.LogUtilities;
 using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-using SimCentral.Client.IUIServices.Filter;
 using SimCentral.Client.ViewModel.Services;
-using SimCentral.Client.ViewModel.Services.PaneManager;
 using SimCentral.Client.ViewModel.Helpers;
 
 namespace SimCentral.Client.ViewModel.SimManager

@@ -15,7 +15,6 @@ using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Resources;
 using SimCentral.Client.Shared.Utilities;
 using SimCentral.Client.ViewModel.Base;
 

@@ -9,12 +9,10 @@ using System.Windows;
 using System.Windows.Threading;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Shared.Logging;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.ViewModel.Helpers;
 using SimCentral.Client.ViewModel.Interfaces;
-using Infragistics.Windows.Themes;
 using Infragistics.Windows.DockManager;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
@@ -22,7 +20,6 @@ using Ixvoto.Utilities.ViewModel.Async;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices.DataModel.SimulationExtensions;
 using Syncfusion.Linq;
-using Ixvoto.Utilities.Vectors;
 
 
 namespace SimCentral.Client.ViewModel.SnapShots

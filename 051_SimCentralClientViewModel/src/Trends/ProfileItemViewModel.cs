@@ -193,7 +193,7 @@ namespace SimCentral.Client.ViewModel.Trends
 
         public IPlotPointSeries PlotPointSeries => ProfileItem as IPlotPointSeries;
 
-        [DependsOn(nameof(Label), nameof(Name))]
+        [DependsOn(nameof(IProfileItem.Label), nameof(Name))]
         public string Name
         {
             get
@@ -202,7 +202,7 @@ namespace SimCentral.Client.ViewModel.Trends
             }
         }
 
-        [DependsOn(nameof(Label), nameof(Name))]
+        [DependsOn(nameof(IProfileItem.Label), nameof(Name))]
         public string NameInLegend
         {
             get
@@ -211,7 +211,7 @@ namespace SimCentral.Client.ViewModel.Trends
             }
         }
 
-        [DependsOn(nameof(DisplayUnits), nameof(SimObjectDisplayUnits), nameof(IsUnitsSetByUser))]
+        [DependsOn(nameof(IProfileItem.DisplayUnits), nameof(IProfileItem.SimObjectDisplayUnits), nameof(IProfileItem.IsUnitsSetByUser))]
         public string SelectedUnitName
         {
             get
@@ -221,7 +221,7 @@ namespace SimCentral.Client.ViewModel.Trends
             }
         }
 
-        [DependsOn(nameof(XAxisLabelDisplayUnits), nameof(XAxisLabelSimObjectDisplayUnits), nameof(IsXAxisLabelUnitsSetByUser))]
+        [DependsOn(nameof(IProfileItem.XAxisLabelDisplayUnits), nameof(IProfileItem.XAxisLabelSimObjectDisplayUnits), nameof(IProfileItem.IsXAxisLabelUnitsSetByUser))]
         public string SelectedXUnitName
         {
             get
@@ -261,7 +261,7 @@ namespace SimCentral.Client.ViewModel.Trends
             }
         }
 
-        [DependsOn(nameof(Label), nameof(DisplayUnits), nameof(SimObjectDisplayUnits), nameof(IsUnitsSetByUser))]
+        [DependsOn(nameof(IProfileItem.Label), nameof(IProfileItem.DisplayUnits), nameof(IProfileItem.SimObjectDisplayUnits), nameof(IProfileItem.IsUnitsSetByUser))]
         public string AxisTitle
         {
             get

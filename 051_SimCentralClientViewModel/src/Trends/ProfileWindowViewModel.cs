@@ -1,4 +1,3 @@
-using Ixvoto.Exceptions;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.NotificationObjects;

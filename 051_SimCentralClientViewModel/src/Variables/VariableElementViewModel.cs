@@ -137,7 +137,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The full model path.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner))]
+        [DependsOn(nameof(VariableElement.Owner))]
         public string FullModelPath => this.VariableElement.Owner.GetCompleteModelPath();
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The model type.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner))]
+        [DependsOn(nameof(VariableElement.Owner))]
         public string ModelType => this.VariableElement.Owner.GetModelType();
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a value indicating whether this is not editable
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.Editable))]
+        [DependsOn(nameof(VariableElement.Owner.Editable))]
         public bool IsReadOnly => !this.VariableElement.Owner.Editable;
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         ///   <c>true</c> if this instance is owner invariant; otherwise, <c>false</c>.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner.IsInvariant))]
+        [DependsOn(nameof(VariableElement.Owner.IsInvariant))]
         public bool IsOwnerInvariant => this.VariableElement.Owner.IsInvariant;
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The ModelPath.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner.IsCompList), nameof(this.VariableElement.Name), nameof(this.VariableElement.Index), nameof(this.VariableElement.PrimaryKey))]
+        [DependsOn(nameof(VariableElement.Owner.IsCompList), nameof(VariableElement.Name), nameof(VariableElement.Index), nameof(VariableElement.PrimaryKey))]
         public string PrimaryKey
         {
             get
@@ -199,7 +199,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The original ModelPath.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner.IsCompList), nameof(this.VariableElement.Name), nameof(this.VariableElement.Index), nameof(this.VariableElement.Owner.PrimaryKeyInfo))]
+        [DependsOn(nameof(VariableElement.Owner.IsCompList), nameof(VariableElement.Name), nameof(VariableElement.Index), nameof(VariableElement.Owner.PrimaryKeyInfo))]
         public string OriginalPrimaryKey
         {
             get
@@ -216,7 +216,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// When default unit exist insert that as first item.
         /// Otherwise, return only the original unit info.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.DefaultUnit), nameof(this.VariableElement.Owner.ServerVarType))]
+        [DependsOn(nameof(VariableElement.Owner.DefaultUnit), nameof(VariableElement.Owner.ServerVarType))]
         public override ObservableCollection<string> Units
         {
             get
@@ -231,19 +231,19 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a value indicating whether to show unit combo box.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.DefaultUnit), nameof(this.VariableElement.Owner.ServerVarType))]
+        [DependsOn(nameof(VariableElement.Owner.DefaultUnit), nameof(VariableElement.Owner.ServerVarType))]
         public bool CanShowUnits => this.units.Count > 0;
 
         /// <summary>
         /// Gets a value indicating whether this is fixed or free.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.CanShowFixed))]
+        [DependsOn(nameof(VariableElement.CanShowFixed))]
         public bool CanShowFixed => this.VariableElement.CanShowFixed;
 
         /// <summary>
         /// Gets or sets the display units information of variable if any of the logic requires.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.ServerDisplayUnits))]
+        [DependsOn(nameof(VariableElement.Owner.ServerDisplayUnits))]
         public override string DisplayUnits
         {
             get
@@ -272,13 +272,13 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets the array index.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Index))]
+        [DependsOn(nameof(VariableElement.Index))]
         public int Index => this.VariableElement.Index;
 
         /// <summary>
         /// Gets the description of the variable.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.Description))]
+        [DependsOn(nameof(VariableElement.Owner.Description))]
         public string Description
         {
             get
@@ -309,19 +309,19 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a value indicating whether this is change required.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.IsChangeRequired))]
+        [DependsOn(nameof(VariableElement.Owner.IsChangeRequired))]
         public bool IsChangeRequired => this.VariableElement.Owner.IsChangeRequired;
 
         /// <summary>
         /// Gets the type of the variable.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.ServerVarType))]
+        [DependsOn(nameof(VariableElement.Owner.ServerVarType))]
         public string VarType => this.VariableElement.Owner.ServerVarType;
 
         /// <summary>
         /// Gets the DefaultValue to send it to Detail Specification value field when user selects the 'Apply Default' context menu option on right click in grid.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.GuiDisplayUnits), nameof(this.VariableElement.Owner.InternalUnit), nameof(this.VariableElement.Owner.GuiVarType), nameof(this.VariableElement.Owner.DefaultValue))]
+        [DependsOn(nameof(VariableElement.Owner.GuiDisplayUnits), nameof(VariableElement.Owner.InternalUnit), nameof(VariableElement.Owner.GuiVarType), nameof(VariableElement.Owner.DefaultValue))]
         public double DefaultValue
         {
             get
@@ -333,7 +333,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets or sets the min value of the variable.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.GuiDisplayUnits), nameof(this.VariableElement.Owner.InternalUnit), nameof(this.VariableElement.Owner.GuiVarType), nameof(this.VariableElement.Owner.MinValue))]
+        [DependsOn(nameof(VariableElement.Owner.GuiDisplayUnits), nameof(VariableElement.Owner.InternalUnit), nameof(VariableElement.Owner.GuiVarType), nameof(VariableElement.Owner.MinValue))]
         public double? MinValue
         {
             get
@@ -355,7 +355,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets or sets the max value of the variable.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.GuiDisplayUnits), nameof(this.VariableElement.Owner.InternalUnit), nameof(this.VariableElement.Owner.GuiVarType), nameof(this.VariableElement.Owner.MaxValue))]
+        [DependsOn(nameof(VariableElement.Owner.GuiDisplayUnits), nameof(VariableElement.Owner.InternalUnit), nameof(VariableElement.Owner.GuiVarType), nameof(VariableElement.Owner.MaxValue))]
         public double? MaxValue
         {
             get
@@ -377,7 +377,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Get or Set value of the variable based on different conversion factors.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.GuiDisplayUnits), nameof(this.VariableElement.Owner.InternalUnit), nameof(this.VariableElement.Owner.GuiVarType), nameof(this.VariableElement.Owner.GuiValue))]
+        [DependsOn(nameof(VariableElement.Owner.GuiDisplayUnits), nameof(VariableElement.Owner.InternalUnit), nameof(VariableElement.Owner.GuiVarType), nameof(VariableElement.Owner.GuiValue))]
         public string Value
         {
             get
@@ -429,7 +429,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets or sets a value indicating whether this variable is SetByUser and updating the findings properties.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsSetByUser))]
+        [DependsOn(nameof(VariableElement.IsSetByUser))]
         public bool IsSetByUser
         {
             get
@@ -461,7 +461,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The badge color.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.BadgeColor))]
+        [DependsOn(nameof(VariableElement.BadgeColor))]
         public BadgeColor BadgeColor => this.VariableElement.BadgeColor;
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The fixed free tool tip.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.BadgeTooltip))]
+        [DependsOn(nameof(VariableElement.BadgeTooltip))]
         public string BadgeTooltip => this.VariableElement.BadgeTooltip;
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         ///   <c>true</c> if fixed; <c>false</c> if free.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Fixed))]
+        [DependsOn(nameof(VariableElement.Fixed))]
         public bool Fixed
         {
             get
@@ -508,7 +508,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The Solved status of the variable.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Fixed), nameof(this.VariableElement.SolvedStatus))]
+        [DependsOn(nameof(VariableElement.Fixed), nameof(VariableElement.SolvedStatus))]
         public string SolvedStatus
         {
             get
@@ -538,7 +538,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         ///   <c>true</c> if orphan; otherwise, <c>false</c>.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.IsOrphan))]
+        [DependsOn(nameof(VariableElement.IsOrphan))]
         public bool IsOrphan => this.VariableElement.IsOrphan;
 
         /// <summary>
@@ -547,7 +547,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// Thre Owner model name.
         /// </value>
-        [DependsOn(nameof(this.Name))]
+        [DependsOn(nameof(Name))]
         public string ModelName
         {
             get
@@ -564,7 +564,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The variable fixfree tool tip.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.ServerFixFreeToolTip))]
+        [DependsOn(nameof(VariableElement.ServerFixFreeToolTip))]
         public string ServerFixFreeToolTip => this.VariableElement.ServerFixFreeToolTip;
 
         /// <summary>
@@ -573,7 +573,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         ///   <c>true</c> if ServerError is true; otherwise, <c>false</c>.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.ServerError))]
+        [DependsOn(nameof(VariableElement.ServerError))]
         public bool IsError => this.VariableElement.ServerError;
 
         /// <summary>
@@ -582,7 +582,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// True or False.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.SolvedStatus))]
+        [DependsOn(nameof(VariableElement.SolvedStatus))]
         public bool IsNotSolved
         {
             get
@@ -601,19 +601,19 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a value indicating whether this variable can be able to set as fix
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Fixable))]
+        [DependsOn(nameof(VariableElement.Fixable))]
         public bool Fixable => this.VariableElement.Fixable;
 
         /// <summary>
         /// Gets a value indicating whether this variable can be able to set as free
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Freeable))]
+        [DependsOn(nameof(VariableElement.Freeable))]
         public bool Freeable => this.VariableElement.Freeable;
 
         /// <summary>
         /// Gets a value indicating whether this is CompList
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.IsCompList))]
+        [DependsOn(nameof(VariableElement.Owner.IsCompList))]
         public bool IsSpecifiedRequired => this.VariableElement.Owner.IsCompList;
 
         /// <summary>
@@ -624,7 +624,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a reference to the model's element instance
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner))]
+        [DependsOn(nameof(VariableElement.Owner))]
         public IModelElement AssociatedModelElement => this.VariableElement.Owner;
 
         /// <summary>
@@ -635,37 +635,37 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a value indicating whether specification value is overridden or not.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsSpecifiedOverridden))]
+        [DependsOn(nameof(VariableElement.IsSpecifiedOverridden))]
         public bool IsSpecifiedOverridden => this.VariableElement.IsSpecifiedOverridden;
 
         /// <summary>
         /// Gets a value indicating whether this variable is locked or not.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.SpecificationLockInCurrentMode))]
+        [DependsOn(nameof(VariableElement.Owner.SpecificationLockInCurrentMode))]
         public CommonConstants.SpecificationLockOptions SpecificationLockInCurrentMode => this.VariableElement.Owner.SpecificationLockInCurrentMode;
 
         /// <summary>
         /// Gets a value indicating whether this variable element is IsSpecificationLockedAsLastOneInArray
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsSpecificationLockedAsLastOneInArray))]
+        [DependsOn(nameof(VariableElement.IsSpecificationLockedAsLastOneInArray))]
         public bool IsSpecificationLockedAsLastOneInArray => this.VariableElement.IsSpecificationLockedAsLastOneInArray;
 
         /// <summary>
         /// Gets a value indicating whether the value is tracking the default.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsTrackingDefault))]
+        [DependsOn(nameof(VariableElement.IsTrackingDefault))]
         public bool IsTrackingDefault => this.VariableElement.IsTrackingDefault;
 
         /// <summary>
         /// Gets a value indicating whether to track global condition or not.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsTrackingGlobal))]
+        [DependsOn(nameof(VariableElement.IsTrackingGlobal))]
         public bool IsTrackingGlobal => this.VariableElement.IsTrackingGlobal;
 
         /// <summary>
         /// Gets a value indicating whether this instance is tracking global on or off.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.IsTrackingGlobalOff))]
+        [DependsOn(nameof(VariableElement.Owner.IsTrackingGlobalOff))]
         public bool IsTrackingGlobalOn
         {
             get
@@ -706,19 +706,19 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets a value indicating whether value is out of range which is set by the user
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsValueOutOfRange))]
+        [DependsOn(nameof(VariableElement.IsValueOutOfRange))]
         public bool IsValueOutOfRange => this.VariableElement.IsValueOutOfRange;
 
         /// <summary>
         /// Gets a value indicating whether this instance is value confirmation required.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.IsValueConfirmationRequired))]
+        [DependsOn(nameof(VariableElement.IsValueConfirmationRequired))]
         public bool IsValueConfirmationRequired => this.VariableElement.IsValueConfirmationRequired;
 
         /// <summary>
         /// Gets a value indicating whether this is variable from main flowsheet
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.IsFlowsheetVariable))]
+        [DependsOn(nameof(VariableElement.Owner.IsFlowsheetVariable))]
         public bool IsFlowsheetVariable => this.VariableElement.Owner.IsFlowsheetVariable;
 
         /// <summary>
@@ -813,7 +813,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         ///   <c>true</c> if this instance is connector variable; otherwise, <c>false</c>.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner.IsConnectorVariable))]
+        [DependsOn(nameof(VariableElement.Owner.IsConnectorVariable))]
         public bool IsConnectorVariable => this.VariableElement.Owner.IsConnectorVariable;
 
         /// <summary>
@@ -822,7 +822,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The trend variable name.
         /// </value>
-        [DependsOn(nameof(this.Name), nameof(this.VariableElement.VariableElementName))]
+        [DependsOn(nameof(Name), nameof(VariableElement.VariableElementName))]
         public string TrendVariableName => string.Format(CultureInfo.InvariantCulture, "{0}.{1}", this.VariableElement.Owner.Name, this.VariableElement.VariableElementName);
 
         /// <summary>
@@ -839,7 +839,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The type of the state derivative variable.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.Owner.VarTypeAttribute))]
+        [DependsOn(nameof(VariableElement.Owner.VarTypeAttribute))]
         public string StateDerivativeVarType => this.VariableElement.Owner.VarTypeAttribute;
 
         /// <summary>
@@ -848,7 +848,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <value>
         /// The variable element error type.
         /// </value>
-        [DependsOn(nameof(this.VariableElement.IsValueOutOfRange), nameof(this.VariableElement.IsValueConfirmationRequired))]
+        [DependsOn(nameof(VariableElement.IsValueOutOfRange), nameof(VariableElement.IsValueConfirmationRequired))]
         public override ModelErrorType ErrorType
         {
             get
@@ -871,13 +871,13 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets the required badge tool tip.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.Owner.IsInvariant))]
+        [DependsOn(nameof(VariableElement.Owner.IsInvariant))]
         public string RequiredBadgeToolTip => (this.VariableElement.Owner.IsInvariant ? StringResources.RequiredBadgeToolTipForInvariant : StringResources.RequiredBadgeToolTip) + Environment.NewLine + StringResources.ShiftClickToConfirm;
 
         /// <summary>
         /// Gets the range badge tool tip.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.ErrorList))]
+        [DependsOn(nameof(VariableElement.ErrorList))]
         public string RangeBadgeToolTip
         {
             get
@@ -939,7 +939,7 @@ namespace SimCentral.Client.ViewModel.Variables
         /// <summary>
         /// Gets the name of the spec set to display in the variable grid's Current Spec Set column.
         /// </summary>
-        [DependsOn(nameof(this.VariableElement.SpecSet), nameof(this.VariableElement.IsSpecifiedOverridden))]
+        [DependsOn(nameof(VariableElement.SpecSet), nameof(VariableElement.IsSpecifiedOverridden))]
         public string SpecSetName
         {
             get

@@ -21,7 +21,7 @@ namespace SimCentral.Client.ViewModel.Variables
         {
         }
 
-        [DependsOn(nameof(BadgeTooltip), nameof(ServerVarTooltip))]
+        [DependsOn(nameof(BadgeTooltip), nameof(IVariable.ServerVarTooltip))]
         public override string BadgeTooltip
         {
             get

@@ -841,4 +841,54 @@ namespace Infragistics.Windows.DataPresenter.Events
         /// <summary>The sort now in force, or null when the records are not sorted.</summary>
         public FieldSortDescription SortDescription { get; }
     }
+    /// <summary>A cell entering or leaving edit mode.</summary>
+    public class EditModeEventArgs : RoutedEventArgs
+    {
+        public EditModeEventArgs(Cell cell)
+        {
+            Cell = cell;
+        }
+
+        public Cell Cell { get; }
+
+        /// <summary>The value editor the cell is edited in (null when it is not one).</summary>
+        public ValueEditor Editor { get; internal set; }
+    }
+
+    public class EditModeStartedEventArgs : EditModeEventArgs
+    {
+        public EditModeStartedEventArgs(Cell cell) : base(cell)
+        {
+        }
+    }
+
+    public class EditModeEndedEventArgs : EditModeEventArgs
+    {
+        public EditModeEndedEventArgs(Cell cell, bool changesAccepted) : base(cell)
+        {
+            ChangesAccepted = changesAccepted;
+        }
+
+        /// <summary>Whether the edited value was kept (false when the edit was cancelled).</summary>
+        public bool ChangesAccepted { get; }
+    }
+
+    /// <summary>Raised before the selected cells are copied; the handler may cancel the copy.</summary>
+    public class ClipboardCopyingEventArgs : RoutedEventArgs
+    {
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>A copy or paste that failed; whether the grid tells the user.</summary>
+    public class ClipboardOperationErrorEventArgs : RoutedEventArgs
+    {
+        public ClipboardOperationErrorEventArgs(string message)
+        {
+            Message = message;
+        }
+
+        public string Message { get; }
+
+        public bool DisplayErrorMessage { get; set; } = true;
+    }
 }

@@ -199,3 +199,28 @@ namespace Infragistics.Windows.Ribbon
     {
     }
 }
+
+namespace Infragistics.Windows.Controls.Events
+{
+    using System.Windows.Input;
+
+    /// <summary>A routed event that its handler may cancel.</summary>
+    public class CancelableRoutedEventArgs : RoutedEventArgs
+    {
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>A control's command about to run (the handler may cancel it).</summary>
+    public class ExecutingCommandEventArgs : CancelableRoutedEventArgs
+    {
+        public ExecutingCommandEventArgs(RoutedCommand command, object parameter)
+        {
+            Command = command;
+            Parameter = parameter;
+        }
+
+        public RoutedCommand Command { get; }
+
+        public object Parameter { get; }
+    }
+}

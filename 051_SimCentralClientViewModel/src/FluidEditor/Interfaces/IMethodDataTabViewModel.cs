@@ -39,7 +39,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Interfaces
         /// <summary>
         /// Each result pairs one string[] from components with its BinaryInteractionOverview.
         /// </summary>
-        IEnumerable<(string[], BinaryInteractionOverview)> GetOverviewDataSource(IEnumerable<string[]> components);
+        IEnumerable<(string[] Entry, BinaryInteractionOverview OverrideIcon)> GetOverviewDataSource(IEnumerable<string[]> components);
 
         void UpdateOverviewGridData(BinaryInteractionOverview[,] overviewData, SimObjectCollection<IFluidComponent> componentDefinitions);
 

@@ -9,7 +9,6 @@ using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.FluidEditor.Cells;
 using SimCentral.Client.ViewModel.FluidEditor.Interfaces;
-using SimCentral.ClientResources.StringResources;
 
 namespace SimCentral.Client.ViewModel.FluidEditor.MethodDataOverview
 {

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
 
-using Ixvoto.Utilities.Utilities.Extensions;
+using static Ixvoto.Utilities.Utilities.Extensions;
 
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;

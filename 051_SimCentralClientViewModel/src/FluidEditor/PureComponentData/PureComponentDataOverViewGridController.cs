@@ -3,7 +3,6 @@ using Ixvoto.Utilities.View.Syncfusion;
 using Infragistics.Windows.Editors;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IUIServices.Interfaces.FluidDialogs;
 using SimCentral.Client.ViewModel.FluidEditor.Cells;
 using SimCentral.Client.ViewModel.Grid;
 using SimCentral.Client.ViewModel.Helpers;
@@ -48,7 +47,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 		/// <param name="dataGrid">Grid</param>
 		/// <param name="resources">Resourcedictionary</param>
 		/// <param name="tabViewModel">PureComponentTabViewModel</param>
-		public PureComponentDataOverViewGridController(Grid dataGrid, IDictionary resources, IPureComponentDataTabViewModel tabViewModel) : base(dataGrid, resources)
+		public PureComponentDataOverViewGridController(System.Windows.Controls.Grid dataGrid, IDictionary resources, IPureComponentDataTabViewModel tabViewModel) : base(dataGrid, resources)
 		{
 			dataGrid.ThrowIfNullArgument("dataGrid");
 			resources.ThrowIfNullArgument("resources");

@@ -9,7 +9,6 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
 using JetBrains.Annotations;
-using NextGenServices.Utils.SimCommunicationUtilities;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;

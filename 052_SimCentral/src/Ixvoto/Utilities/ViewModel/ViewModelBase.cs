@@ -6,7 +6,7 @@ using Ixvoto.Utilities.Special;
 
 namespace Ixvoto.Utilities.ViewModel
 {
-    public abstract class IxvotoViewModelBase : NotificationObject, IDataErrorInfo
+    public abstract partial class IxvotoViewModelBase : NotificationObjectMapper, IDataErrorInfo
     {
         protected IxvotoViewModelBase() : this(ViewModelInstanceCounterSingleton)
         {

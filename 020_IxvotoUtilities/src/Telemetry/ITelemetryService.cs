@@ -1,0 +1,6 @@
+namespace Ixvoto.Utilities.Telemetry
+{
+    public interface ITelemetryService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ixvoto.Utilities.Utilities
+{
+    public static class Helper
+    {
+    }
+}

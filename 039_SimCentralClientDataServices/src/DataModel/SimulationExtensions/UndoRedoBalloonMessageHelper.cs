@@ -1,0 +1,6 @@
+namespace SimCentral.Client.DataServices.DataModel.SimulationExtensions
+{
+    public static class UndoRedoBalloonMessageHelper
+    {
+    }
+}

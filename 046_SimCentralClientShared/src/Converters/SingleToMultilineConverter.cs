@@ -1,0 +1,6 @@
+namespace SimCentral.Client.Shared.Converters
+{
+    public class SingleToMultilineConverter
+    {
+    }
+}

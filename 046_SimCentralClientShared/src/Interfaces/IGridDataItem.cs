@@ -1,0 +1,6 @@
+namespace SimCentral.Client.Shared.Interfaces
+{
+    public interface IGridDataItem
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.CaseStudy
+{
+    public interface ICaseStudyEditorContext
+    {
+    }
+}

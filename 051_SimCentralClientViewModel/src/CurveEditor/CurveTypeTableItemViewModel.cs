@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.CurveEditor
+{
+    public class CurveTypeTableItemViewModel
+    {
+    }
+}

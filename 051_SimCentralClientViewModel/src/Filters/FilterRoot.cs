@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.Filters
+{
+    public class FilterRoot
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.FluidEditor
+{
+    public class BlendSectionViewModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.FluidManager.Dialogs
+{
+    public class ComponentBrowserFilterManager
+    {
+    }
+}

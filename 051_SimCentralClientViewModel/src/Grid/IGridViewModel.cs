@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.Grid
+{
+    public interface IGridViewModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.Logs
+{
+    public interface ILogEditorState
+    {
+    }
+}

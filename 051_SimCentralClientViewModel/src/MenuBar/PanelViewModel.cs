@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.MenuBar
+{
+    public class PanelViewModel
+    {
+    }
+}

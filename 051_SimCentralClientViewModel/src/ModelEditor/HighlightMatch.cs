@@ -1,0 +1,8 @@
+namespace SimCentral.Client.ViewModel.ModelEditor
+{
+    public enum HighlightMatch
+    {
+        Next,
+        Previous
+    }
+}

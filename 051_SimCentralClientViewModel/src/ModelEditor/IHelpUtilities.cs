@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.ModelEditor
+{
+    public interface IHelpUtilities
+    {
+    }
+}

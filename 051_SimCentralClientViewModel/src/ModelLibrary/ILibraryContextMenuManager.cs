@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.ModelLibrary
+{
+    public interface ILibraryContextMenuManager
+    {
+    }
+}

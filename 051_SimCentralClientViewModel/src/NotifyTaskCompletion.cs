@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel
+{
+    public class NotifyTaskCompletion<TResult>
+    {
+    }
+}

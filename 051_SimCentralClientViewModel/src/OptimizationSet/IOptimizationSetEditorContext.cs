@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.OptimizationSet
+{
+    public interface IOptimizationSetEditorContext
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.PortEditor
+{
+    public class BorderStyleMarshalingConverter
+    {
+    }
+}

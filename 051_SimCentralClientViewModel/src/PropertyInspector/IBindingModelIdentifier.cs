@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.PropertyInspector
+{
+    public interface IBindingModelIdentifier
+    {
+    }
+}

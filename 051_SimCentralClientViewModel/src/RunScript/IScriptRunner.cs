@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.RunScript
+{
+    public interface IScriptRunner
+    {
+    }
+}

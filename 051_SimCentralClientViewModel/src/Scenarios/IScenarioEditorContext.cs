@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.Scenarios
+{
+    public interface IScenarioEditorContext
+    {
+    }
+}

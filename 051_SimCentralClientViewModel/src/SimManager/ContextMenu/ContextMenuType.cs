@@ -1,0 +1,9 @@
+namespace SimCentral.Client.ViewModel.SimManager.ContextMenu
+{
+    public enum ContextMenuType
+    {
+        SimManager,
+        Model,
+        Connector
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.SimManager
+{
+    public interface ISimManagerViewModel
+    {
+    }
+}

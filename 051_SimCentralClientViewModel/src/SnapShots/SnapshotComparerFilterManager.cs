@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.SnapShots
+{
+    public class SnapshotComparerFilterManager
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.ThermoDiagrams
+{
+    public class ChartController
+    {
+    }
+}

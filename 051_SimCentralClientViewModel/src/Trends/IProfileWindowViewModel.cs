@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.Trends
+{
+    public interface IProfileWindowViewModel
+    {
+    }
+}

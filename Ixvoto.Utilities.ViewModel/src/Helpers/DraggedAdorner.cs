@@ -1,0 +1,6 @@
+namespace Ixvoto.Utilities.ViewModel.Helpers
+{
+    public class DraggedAdorner
+    {
+    }
+}

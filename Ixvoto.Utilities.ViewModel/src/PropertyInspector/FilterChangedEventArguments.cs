@@ -1,0 +1,6 @@
+namespace Ixvoto.Utilities.ViewModel.PropertyInspector
+{
+    public class FilterChangedEventArguments
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.Utilities
+{
+    public interface IApplicationEnvironment
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SimCentral.Client.ViewModel.Interfaces
+{
+    public interface IMainLayoutViewModel
+    {
+    }
+}
