@@ -2,5 +2,7 @@ namespace Ixvoto.Utilities.ViewModel
 {
     public interface ISimulationManagerSelectedItem
     {
+
+        object GetBindedObject();
     }
 }

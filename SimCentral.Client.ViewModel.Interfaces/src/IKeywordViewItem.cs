@@ -2,5 +2,7 @@ namespace SimCentral.Client.ViewModel.Interfaces
 {
     public interface IKeywordViewItem
     {
+
+        void SimManagerItemSelectChangeEventHandler(object simObject);
     }
 }

@@ -88,8 +88,30 @@ namespace Ixvoto.Utilities.Errors
         FailedToRunError,
         CheckSolveError,
 
+        // Errors the client's views tell apart (model links, connectors whose port's library was
+        // deleted, equations, parameters and variables).
+        Tracking,
+        PrimaryKeyNotFound,
+        NotLinked,
+        OrphanChild,
+        Unknown,
+        ConnectorFromPortLibraryDeleted,
+        ConnectorToPortLibraryDeleted,
+        SecondConnectorFromPortLibraryDeleted,
+        SecondConnectorToPortLibraryDeleted,
+        Syntax,
+        RangeError,
+        EmptyParameter,
+        ErrorWithVariable,
+        RequiredNotSet,
+        OutOfRange,
+        SourceSubmodel,
+
         // The client's names for these errors.
         None = NoError,
+        INPUT = InputError,
+        INPUT_WARNING = InputWarning,
+        NOT_SOLVED = NotSolved,
         Valid = NoError,
         Info = Information,
         InputWarn = InputWarning,

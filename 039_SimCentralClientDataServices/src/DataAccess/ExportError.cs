@@ -13,6 +13,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// <summary>
         /// Export simulation is too large.
         /// </summary>
-        TooLarge
+        TooLarge,
+        ExportFailedLargeSimulation = TooLarge
     }
 }

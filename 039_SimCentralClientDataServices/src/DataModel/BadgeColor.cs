@@ -26,6 +26,16 @@ namespace SimCentral.Client.DataServices.DataModel
         [Description("Value is out of range.")]
         Yellow,
         [Description("Tracking global.")]
-        LightBlue
+        LightBlue,
+        BlinkingBlue,
+        ChangeState,
+        Error,
+        Orange,
+        RangeError,
+        Required,
+        SetByUser,
+        TrackDefault,
+        White,
+        None = Transparent
     }
 }

@@ -18,6 +18,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// InvalidData is the only value without a Description attribute.
         /// </summary>
-        InvalidData
+        InvalidData,
+        Blank
     }
 }

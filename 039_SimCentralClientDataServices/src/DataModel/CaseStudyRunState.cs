@@ -14,5 +14,10 @@ namespace SimCentral.Client.DataServices.DataModel
         Success,        //-- after completed, convergence returned 'success'
         Stopped,        //-- after completed, convergence returned 'stopped' (might be due to terminate-by)
         FailedToRun,
+        Run,
+        Update,
+        DeActivate,
+        Edit,
+        DynamicSimParamError
     }
 }

@@ -7,6 +7,8 @@ namespace SimCentral.Client.DataServices.DataModel
     {
         Indeterminate,
         InProgress,
-        Done
+        Done,
+        Building,
+        Resetting
     }
 }

@@ -53,6 +53,8 @@ namespace SimCentral.Client.DataServices.DataModel
             None = 0,
             Warning = 1,
             Error = 2,
+            ParserError = 3,
+            StaleError = 4
         }
 
         /// <summary>
@@ -68,7 +70,11 @@ namespace SimCentral.Client.DataServices.DataModel
             Optimized = 32,
             Stopped = 64,
             Improved = 128,
-            FailedToOptimize = 256
+            FailedToOptimize = 256,
+            Start = 512,
+            Starting = 1024,
+            Stop = 2048,
+            Stopping = 4096
         }
 
         public ObjectiveFunctionGoal ObjectiveGoal

@@ -304,6 +304,7 @@ namespace SimCentral.Client.DataServices.DataModel
 			/// A "Component" namespace that contains the registered components.
 			/// </summary>
 			Comp,
+			Simulation = Sim
 		}
 		#endregion
 

@@ -29,7 +29,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// "SimulationError" value carries the solution status. Commands go to the server as strings
     /// of the simulation's item ("Mode", "Solve", "SetSlate", "UndoRedo", ...).
     /// </summary>
-    public class Simulation : SimObject, ISimulation, IInternalSimulation
+    public class Simulation : SimObject, ISimulation, IInternalSimulation, ISimulationInformation
     {
         private static readonly Marshaler SimulationMarshaler = new Marshaler(typeof(Simulation));
 

@@ -6,6 +6,7 @@ namespace SimCentral.Client.DataServices.DataModel
     public enum TemperatureCutTypes
     {
         NumberOfCuts,
-        TemperatureIncrement
+        TemperatureIncrement,
+        Number = NumberOfCuts
     }
 }

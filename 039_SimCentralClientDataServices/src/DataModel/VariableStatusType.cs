@@ -7,6 +7,8 @@ namespace SimCentral.Client.DataServices.DataModel
     {
         None,
         Warning,
-        Error
+        Error,
+        ParserError,
+        StaleError
     }
 }

@@ -26,7 +26,8 @@ namespace SimCentral.Client.DataServices.Filters
             Parameter, // Scope contains Only Parameter
             Variable, // Scope contains Only Variable
             Equation, // Scope contains Only Equation
-            Trend // Scope contains Only Trend
+            Trend, // Scope contains Only Trend
+            Library
         }
 
         /// <summary>

@@ -141,6 +141,7 @@ namespace SimCentral.Client.DataServices.Helpers
             DashDot = 2,
             DashDotDot = 3,
             Dot = 4,
+            Dashed = Dash
         }
 
         public enum Canvas
@@ -296,7 +297,8 @@ namespace SimCentral.Client.DataServices.Helpers
             Dynamics,
             [Description("Fluid Flow")]
             FluidFlow,
-            Dynamic = Dynamics
+            Dynamic = Dynamics,
+            Ghost
         }
 
         public enum SolveSufficiencyEnabled
@@ -313,7 +315,13 @@ namespace SimCentral.Client.DataServices.Helpers
             UnderOrOverspecified = 3,
             Orphan = 4,
             NoUniqueSolution = 5,
-            FailedToSolve = 6
+            FailedToSolve = 6,
+            None = 7,
+            NotApplicable = 8,
+            Unsolved = 9,
+            Assembly = 10,
+            StrongTear = 11,
+            Both = 12
         }
 
         public enum SpecificationLockOptions

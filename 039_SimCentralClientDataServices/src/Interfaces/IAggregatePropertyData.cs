@@ -13,5 +13,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         IReadOnlyList<IPropertyDefinition> PropertyList { get; }
 
         string Group { get; }
+
+        IReadOnlyList<IAttributeDefinition> CompDataTableFormat { get; }
     }
 }

@@ -20,5 +20,9 @@ namespace SimCentral.Client.DataServices.Interfaces
         string Prefix { get; }
 
         string BlendBasis { get; }
+
+        System.Threading.Tasks.Task<bool> CreateBlendAssay();
+
+        System.Threading.Tasks.Task<bool> ProcessBlendAssays();
     }
 }

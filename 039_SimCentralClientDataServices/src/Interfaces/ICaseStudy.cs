@@ -20,5 +20,25 @@ namespace SimCentral.Client.DataServices.Interfaces
         CaseStudyRunState RunState { get; set; }
 
         SimObjectCollection<ICaseStudyVarParamData> VariableParameters { get; }
+
+        Task<bool> AddCaseStudyVariableParameter();
+
+        string AxisScalingMode { get; set; }
+
+        TableAggregateData CaseStudyAggregateData { get; set; }
+
+        string ChartTitle { get; set; }
+
+        string ErrorMessage { get; set; }
+
+        bool IsParserError { get; set; }
+
+        bool IsStaleError { get; set; }
+
+        JArray PlotData { get; set; }
+
+        string Snapshot { get; set; }
+
+        VariableStatusType VariableParamsError { get; set; }
     }
 }

@@ -81,5 +81,19 @@ namespace SimCentral.Client.DataServices.Interfaces
         CommonConstants.SimulationMode SimulationMode { get; set; }
 
         string KeywordType { get; set; }
+
+        bool ActivateSimulationTemplate { get; set; }
+
+        List<IUomSlate> GetSlatesByOwner(string owner);
+
+        ObservableCollection<string> GetUnits(string varType);
+
+        bool IsAllLibraryAvailable { get; set; }
+
+        void ResetSimulationModes();
+
+        string SelectedLibraryName { get; set; }
+
+        void SetModeVisibility();
     }
 }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataModel;
 using Ixvoto.Utilities.ThermoData;
 
@@ -103,5 +104,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         bool HasModelsSectionWarning { get; }
         bool HasParametersSectionError { get; }
         bool HasParametersSectionWarning { get; }
+
+        JArray PlotData { get; set; }
     }
 }

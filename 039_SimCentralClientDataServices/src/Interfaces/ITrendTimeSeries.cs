@@ -34,5 +34,9 @@ namespace SimCentral.Client.DataServices.Interfaces
         void UpdateVariableKey(string newSimName);
 
         string VariablePrimaryKey { get; set; }
+
+        string VariableElement { get; }
+
+        string VariableName { get; }
     }
 }

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IUserPreferences
+    public interface IUserPreferences : System.ComponentModel.INotifyPropertyChanged
     {
 
         string DefaultSimulationTemplateName { get; set; }
@@ -20,5 +20,71 @@ namespace SimCentral.Client.DataServices.Interfaces
         double GlobalThresholdDisplayValue { get; set; }
 
         bool IsDataGridSetFocusDisabled { get; set; }
+
+        string BackgroundColor { get; set; }
+
+        string DefaultUomSlate { get; set; }
+
+        bool IsAlarmPanelChecked { get; set; }
+
+        bool IsBridgingChecked { get; set; }
+
+        bool IsDataValueBorderVisible { get; set; }
+
+        bool IsFromTheme { get; set; }
+
+        bool IsHelpViewEnabled { get; set; }
+
+        bool IsHomePageChecked { get; set; }
+
+        bool IsKeywordPaneVisible { get; set; }
+
+        bool IsKeywordViewChecked { get; set; }
+
+        bool IsLogChecked { get; set; }
+
+        bool IsMiniInspectorChecked { get; set; }
+
+        bool IsModelLibraryChecked { get; set; }
+
+        bool IsRequiredBadgesVisible { get; set; }
+
+        bool IsShowHideLibraryViewEnabled { get; set; }
+
+        bool IsShowingBalloonMessageChecked { get; set; }
+
+        bool IsSimulationManagerChecked { get; set; }
+
+        bool IsSimulationManagerPaneVisible { get; set; }
+
+        bool IsSnapshotExternalTagDataChecked { get; set; }
+
+        bool IsSnapshotLoadHistoryChecked { get; set; }
+
+        bool IsSnapshotRealParameterValuesChecked { get; set; }
+
+        bool IsSnapshotVariableCalculatedValuesChecked { get; set; }
+
+        bool IsSnapshotVariableSpecificationStatusChecked { get; set; }
+
+        bool IsSnapshotVariableSpecifiedValuesChecked { get; set; }
+
+        bool IsSnapshotVariableStateValuesChecked { get; set; }
+
+        bool IsStatusBarChecked { get; set; }
+
+        string SelectedScriptFileName { get; set; }
+
+        string SelectedTheme { get; set; }
+
+        bool ShowGridLines { get; set; }
+
+        bool ShowGuidelines { get; set; }
+
+        bool ShowRulers { get; set; }
+
+        bool ShowScriptConsoleWindow { get; set; }
+
+        bool SnapToGrid { get; set; }
     }
 }

@@ -76,6 +76,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         /// <summary>
         /// A model shown in the properties window.
         /// </summary>
-        ModelView = 33
+        ModelView = 33,
+
+        // The client's names: a variable whose value is a real number that can be fixed, and one
+        // whose value is text.
+        Fixed = GuaranteedReal,
+        String = Text
     }
 }

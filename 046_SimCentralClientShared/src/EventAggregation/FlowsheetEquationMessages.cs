@@ -7,7 +7,10 @@ namespace SimCentral.Client.Shared.EventAggregation
     {
         AddByName,
         AddByFormula,
-        Delete
+        Delete,
+        ShowHeader,
+        ShowNameAndFormula,
+        Collapse
     }
 
     /// <summary>

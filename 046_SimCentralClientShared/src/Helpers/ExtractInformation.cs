@@ -9,7 +9,16 @@ namespace SimCentral.Client.Shared.Helpers
         public enum Field
         {
             LibraryName,
-            FullModelName
+            FullModelName,
+
+            // The type's own name, after its library's (for "Lib:Process.Valve", "Valve").
+            ModelName,
+
+            // The client's names for these fields.
+            ClassName = ModelName,
+            TemplateName = ModelName,
+            Model = FullModelName,
+            Name = LibraryName
         }
 
         /// <summary>
@@ -36,6 +45,11 @@ namespace SimCentral.Client.Shared.Helpers
                 if (Field.FullModelName == informationType)
                 {
                     return fullModelName;
+                }
+
+                if (Field.ModelName == informationType)
+                {
+                    return fullModelName.Substring(fullModelName.IndexOf(PrimaryKey.PrimaryKeyDelimiterChar) + 1);
                 }
 
                 // LibraryName is the text after the namespace delimiter and before the first

@@ -2,5 +2,9 @@ namespace SimCentral.Client.Shared.Interfaces
 {
     public interface IGridDataItem
     {
+
+        void CleanUp();
+
+        string Name { get; }
     }
 }

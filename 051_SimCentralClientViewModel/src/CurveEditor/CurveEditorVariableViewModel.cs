@@ -34,7 +34,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
         /// </summary>
         public static IReadOnlyList<string> InterpolationTypeChoices => new List<string>
         {
-            nameof(SimCurveTypeInterpolationType.Spline)
+            nameof(InterpolationTypes.Spline)
         };
 
         [DependsOn(nameof(CurveTypeVariable.InterpolationType))]

@@ -97,7 +97,7 @@ namespace SimCentral.Client.ViewModel.HelpAbout
         {
             get
             {
-                string simCentralVersion = VersionInfoHelper.ProductVersion;
+                string simCentralVersion = VersionUtilities.ProductVersion;
 
                 // Appends the channel in parentheses only when one is set. For example, "1.0"
                 // becomes "1.0 (beta)".

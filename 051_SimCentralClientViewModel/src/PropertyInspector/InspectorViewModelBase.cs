@@ -250,7 +250,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 
 		protected virtual void OnPreferenceChanged(PreferencesChangedEventArguments args)
 		{
-			if (args.PropertyName.Equals(nameof(IClientPreferences.IsRequiredBadgesVisible)))
+			if (args.PropertyName.Equals(nameof(IUserPreferences.IsRequiredBadgesVisible)))
 			{
 				OnPropertyChanged(nameof(this.IsRequiredBadgesVisible));
 			}

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System;
+using static Ixvoto.Utilities.Entities.BrowseFilters;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     public interface IMonitoringService
@@ -25,5 +26,15 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType, bool includeSubModel);
 
         void UnsubscribeIBrowse(IModel model, IBrowseMonitors type);
+
+        void SetupEquationElementKeywordMonitor(IEquationElement equationElement);
+
+        void SetupEquationKeywordMonitor(ISimObject simObject);
+
+        void SetupIDataForModel(IModel model);
+
+        void SetupMonitorForMainFlowSheet(IFlowsheet flowsheet, Filter[] filters);
+
+        void UpdateMonitorIfRunning(IFlowsheet flowsheet, Filter filter, bool isEnabled);
     }
 }
