@@ -122,16 +122,16 @@ namespace SimCentral.Client.ViewModel
             // changes reach all of them, not only the one whose panel is shown.
             allViewModels = new List<IKeywordViewItem>
             {
-                simulationKeywordViewModel = new SimulationKeywordViewModel(clientDataModel),
-                variableKeywordViewModel = new VariableKeywordViewModel(clientDataModel, monitoringService),
-                parameterKeywordViewModel = new ParameterKeywordViewModel(clientDataModel, monitoringService),
-                parameterElementKeywordViewModel = new ParameterElementKeywordViewModel(clientDataModel, monitoringService),
-                variableElementKeywordViewModel = new VariableElementKeywordViewModel(clientDataModel, monitoringService),
-                variableArrayKeywordViewModel = new VariableArrayKeywordViewModel(clientDataModel, monitoringService),
-                equationKeywordViewModel = new EquationKeywordViewModel(clientDataModel, monitoringService),
-                trendKeywordViewModel = new TrendKeywordViewModel(clientDataModel, monitoringService),
-                modelKeywordViewModel = new ModelKeywordViewModel(clientDataModel, monitoringService),
-                equationElementKeywordViewModel=new EquationElementKeywordViewModel(clientDataModel, monitoringService)
+                (simulationKeywordViewModel = new SimulationKeywordViewModel(clientDataModel)),
+                (variableKeywordViewModel = new VariableKeywordViewModel(clientDataModel, monitoringService)),
+                (parameterKeywordViewModel = new ParameterKeywordViewModel(clientDataModel, monitoringService)),
+                (parameterElementKeywordViewModel = new ParameterElementKeywordViewModel(clientDataModel, monitoringService)),
+                (variableElementKeywordViewModel = new VariableElementKeywordViewModel(clientDataModel, monitoringService)),
+                (variableArrayKeywordViewModel = new VariableArrayKeywordViewModel(clientDataModel, monitoringService)),
+                (equationKeywordViewModel = new EquationKeywordViewModel(clientDataModel, monitoringService)),
+                (trendKeywordViewModel = new TrendKeywordViewModel(clientDataModel, monitoringService)),
+                (modelKeywordViewModel = new ModelKeywordViewModel(clientDataModel, monitoringService)),
+                (equationElementKeywordViewModel=new EquationElementKeywordViewModel(clientDataModel, monitoringService))
             };
             this.clientDataModel = clientDataModel;
         }

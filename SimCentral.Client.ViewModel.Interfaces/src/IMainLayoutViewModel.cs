@@ -1,6 +1,8 @@
 namespace SimCentral.Client.ViewModel.Interfaces
 {
-    public interface IMainLayoutViewModel
+    public interface IMainLayoutViewModel : System.ComponentModel.INotifyPropertyChanged
     {
+
+        ISimulationViewModel SelectedSimViewModel { get; set; }
     }
 }

@@ -13,5 +13,9 @@ namespace SimCentral.Client.DataServices.Interfaces
         double TargetPortLength { get; set; }
 
         string ToReference { get; set; }
+
+        string DirectionArrow { get; set; }
+
+        string Route { get; set; }
     }
 }

@@ -74,5 +74,115 @@ namespace SimCentral.Client.DataServices.Interfaces
         bool IsFlowsheetVariable { get; }
 
         string ServerVarTooltip { get; }
+
+        string ActualVariableKey { get; }
+
+        string ConditionName { get; set; }
+
+        bool ConnectToTopLevel { get; }
+
+        string Dimension { get; }
+
+        string DimensionChoices { get; }
+
+        CommonConstants.SpecificationLockOptions ProcessSpecificationLocked { get; }
+
+        CommonConstants.SpecificationLockOptions DynamicsSpecificationLocked { get; }
+
+        CommonConstants.SpecificationLockOptions FluidFlowSpecificationLocked { get; }
+
+        string FluidLinkVariableChoices { get; }
+
+        string FluidTypeLinkVariable { get; }
+
+        string FluidTypeLinkVariableMax { get; }
+
+        string FluidTypeLinkVariableMin { get; }
+
+        int? GuiPrecision { get; }
+
+        bool GuiIsSetByUser { get; set; }
+
+        string InvalidMinMaxTooltip { get; }
+
+        bool IsMinMaxInvalid { get; }
+
+        bool IsFavorite { get; }
+
+        bool IsFavoriteOverridden { get; }
+
+        bool IsFixedInDeterministic { get; }
+
+        bool IsGlobal { get; }
+
+        bool IsSpecifiedOverriddenDirectly { get; }
+
+        bool IsUomSetByUser { get; }
+
+        bool ServerProcess { get; }
+
+        bool ServerDynamics { get; }
+
+        bool ServerFluidFlow { get; }
+
+        string SolvedStatus { get; }
+
+        bool TotalizedVariable { get; }
+
+        bool VarTypeError { get; }
+
+        string VarTypeStatusToolTip { get; }
+
+        string Group { get; }
+
+        IGroup GroupObject { get; }
+
+        BadgeColor BadgeColor { get; }
+
+        string BadgeTooltip { get; }
+
+        IErrorInfoCollection ErrorList { get; }
+
+        bool IsSetByUser { get; }
+
+        bool IsTrackingDefault { get; }
+
+        bool IsValueConfirmationRequired { get; }
+
+        bool IsValueOutOfRange { get; }
+
+        bool IsOrphan { get; }
+
+        bool IsSpecifiedOverridden { get; }
+
+        int SpecSet { get; }
+
+        bool ServerFixed { get; }
+
+        bool ServerError { get; }
+
+        string ServerFixFreeToolTip { get; }
+
+        object ServerValue { get; }
+
+        System.Collections.ObjectModel.ObservableCollection<string> Units { get; }
+
+        IVariableType GetVariableType();
+
+        void AcceptCurrentValue();
+
+        Task<bool> GuiSetValue(double value);
+
+        Task<bool> GuiSetMinValue(double value);
+
+        Task<bool> GuiSetMaxValue(double value);
+
+        Task<bool> GuiSetDefaultValue(double value);
+
+        Task<bool> GuiSetArraySize(int size);
+
+        Task<bool> VariableElementSetFixed(bool value, string elementName);
+
+        Task<bool> VariableElementSetFixed(bool value, int index);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 
@@ -34,5 +35,69 @@ namespace SimCentral.Client.Shared.Helpers
             var fullName = itemInfo?.Split(Separator)[0];
             return !string.IsNullOrEmpty(fullName) && flowsheet != null && new PrimaryKey(fullName).IsParent(flowsheet.PrimaryKeyInfo);
         }
+            /// <summary>The kind a dragged scalar (one value) is given.</summary>
+        public const string ScalarKind = "scalar";
+
+        /// <summary>The kind a dragged array variable is given.</summary>
+        public const string VectorKind = "vector";
+
+        /// <summary>The kind a dragged parameter is given.</summary>
+        public const string ParameterKind = "parameter";
+
+        /// <summary>The kind a dragged plot is given (the third part is then the plot's name).</summary>
+        public const string PlotKind = "plot";
+
+        /// <summary>The text a dragged variable carries: its key, scalar or vector, and its value.</summary>
+        public static string GetVariableDragContent(IVariable variable, string originalPrimaryKey, string value)
+        {
+            return Join(originalPrimaryKey, variable.IsScalar ? ScalarKind : VectorKind, value);
+        }
+
+        /// <summary>The text a dragged elevated reference carries (a scalar).</summary>
+        public static string GetElevatedReferenceDragContent(IElevatedReference reference, string originalPrimaryKey, string value)
+        {
+            return Join(originalPrimaryKey, ScalarKind, value);
+        }
+
+        /// <summary>The text a dragged element of an array variable or parameter carries: "key[element]", scalar, its units.</summary>
+        public static string GetArrayElementDragContent(ISimObject owner, string elementName, string units)
+        {
+            return Join($"{owner.PrimaryKey}[{elementName}]", ScalarKind, units);
+        }
+
+        /// <summary>The text a dragged parameter carries: its key, parameter, its value.</summary>
+        public static string GetParameterDragContent(IParameter parameter)
+        {
+            return Join(parameter.PrimaryKey, ParameterKind, Convert.ToString(parameter.Value, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>The text a dragged plot carries: its key, plot, its name.</summary>
+        public static string GetPlotDragContent(IPlot plot)
+        {
+            return Join(plot.PrimaryKey, PlotKind, plot.Name);
+        }
+
+        /// <summary>A dragged plot's key and name, or null when the text is not a plot's.</summary>
+        public static (string plotKey, string plotName)? ParsePlotInfo(string dragItemInfo)
+        {
+            var info = ParseInfo(dragItemInfo);
+            return info != null && info.Value.type == PlotKind ? (info.Value.owningModelInfo, info.Value.value) : ((string, string)?)null;
+        }
+
+        /// <summary>A dragged variable's key, kind and value, or null for a parameter, a plot or other text.</summary>
+        public static (string, string, string)? ParseVariableInfoExceptParameter(string dragItemInfo)
+        {
+            var info = ParseInfo(dragItemInfo);
+            return info == null || info.Value.type == ParameterKind || info.Value.type == PlotKind ? ((string, string, string)?)null : info;
+        }
+
+        /// <summary>Whether the key names an object of the entity's simulation.</summary>
+        public static bool AreInSameSimulation(string key, ISimObject entity)
+        {
+            return !string.IsNullOrEmpty(key) && entity != null &&
+                   string.Equals(new PrimaryKey(key).FirstName, entity.SimName, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static string Join(string key, string kind, string value) => $"{key}{Separator}{kind}{Separator}{value}";
     }
 }

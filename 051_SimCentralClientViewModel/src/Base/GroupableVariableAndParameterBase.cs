@@ -1,5 +1,6 @@
 namespace SimCentral.Client.ViewModel.Base
 {
+    using System.ComponentModel;
     using Ixvoto.Utilities.NotificationObjects;
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.Interfaces;
@@ -30,5 +31,16 @@ namespace SimCentral.Client.ViewModel.Base
 
         /// <summary>The group the row belongs to, or null.</summary>
         protected abstract IGroup GroupObject { get; }
+
+        /// <summary>
+        /// Handles a change of the row's group (its description, place or expansion): the group
+        /// columns are raised again.
+        /// </summary>
+        protected void GroupPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            this.OnPropertyChanged(nameof(this.ModelGroupSequenceId));
+            this.OnPropertyChanged(nameof(this.ModelGroupDescription));
+            this.OnPropertyChanged(nameof(this.GroupIsExpandedByDefault));
+        }
     }
 }

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.ViewModel.CaseStudy
 {
-    public interface ICaseStudyEditorContext
+    public interface ICaseStudyEditorContext : System.ComponentModel.INotifyPropertyChanged
     {
     }
 }

@@ -33,5 +33,9 @@ namespace SimCentral.Client.ViewModel.Grid
         string PasteHeader { get; }
 
         string PasteTooltip { get; }
+
+        bool IsHighlighted { get; }
+
+        string Value { get; set; }
     }
 }

@@ -1,6 +1,18 @@
 namespace SimCentral.Client.ViewModel.OptimizationSet
 {
-    public interface IOptimizationSetEditorContext
+    using System;
+    using System.Collections;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IOptimizationSetEditorContext : System.ComponentModel.INotifyPropertyChanged
     {
+
+        IOptimizationSet ActiveOptimizationSet { get; set; }
+
+        IOptimizationSet SelectedOptimizationSetForOptimizing { get; set; }
+
+        void UpdateSelectedOptimizationSetForOptimizing(IOptimizationSet optimizationSet);
     }
 }

@@ -1,6 +1,16 @@
 namespace SimCentral.Client.ViewModel.Scenarios
 {
-    public interface IScenarioEditorContext
+    using System;
+    using System.Collections;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using SimCentral.Client.DataServices.Interfaces;
+
+    public interface IScenarioEditorContext : System.ComponentModel.INotifyPropertyChanged
     {
+
+        IScenario ActiveScenario { get; set; }
+
+        IScenario SelectedScenarioForRunning { get; set; }
     }
 }

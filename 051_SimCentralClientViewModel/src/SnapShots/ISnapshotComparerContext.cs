@@ -1,6 +1,6 @@
 namespace SimCentral.Client.ViewModel.SnapShots
 {
-    public interface ISnapshotComparerContext
+    public interface ISnapshotComparerContext : System.ComponentModel.INotifyPropertyChanged
     {
     }
 }
