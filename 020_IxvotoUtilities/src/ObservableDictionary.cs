@@ -47,6 +47,10 @@ namespace Ixvoto.Utilities
 
         public bool TryGetValue(TKey key, out TValue value) => this.items.TryGetValue(key, out value);
 
+        public bool ContainsKey(TKey key) => this.items.ContainsKey(key);
+
+        public ICollection<TKey> Keys => this.items.Keys;
+
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() => this.items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();

@@ -1,5 +1,6 @@
 namespace SimCentral.Client.ViewModel
 {
+    using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.ViewModel.Base;
 
@@ -23,7 +24,25 @@ namespace SimCentral.Client.ViewModel
         /// <summary>The object that owns the edited one (the model or port template).</summary>
         public ISimObject Owner { get; }
 
+        /// <summary>The model that owns the edited object, or null.</summary>
+        public IModel ModelOwner => this.Owner as IModel;
+
         /// <summary>The simulation object the row edits.</summary>
         public virtual ISimObject RelatedSimObject => null;
+
+        /// <summary>
+        /// A type name as the editors show it: inside a simulation, a type of the simulation's own
+        /// library ("Sim1.Valve" in simulation Sim1) is shown without the library ("Valve").
+        /// </summary>
+        public static string TruncateLibraryName(PrimaryKey key, string typeName)
+        {
+            if (key == null || string.IsNullOrEmpty(typeName) || !key.InSimulationNamespace)
+            {
+                return typeName;
+            }
+
+            string prefix = key.FirstName + PrimaryKey.PrimaryKeyDelimiterChar;
+            return typeName.StartsWith(prefix, System.StringComparison.OrdinalIgnoreCase) ? typeName.Substring(prefix.Length) : typeName;
+        }
     }
 }

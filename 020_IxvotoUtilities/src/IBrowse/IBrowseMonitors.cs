@@ -47,6 +47,10 @@ namespace Ixvoto.Utilities.IBrowse
         OptimizationSetLockStatus,
         CaseStudyParameterEvaluationStatus,
         PhysicalPropRepositoryBanks,
-        MiniPropertyInspector
+        MiniPropertyInspector,
+        IBrowse,
+        InputElement,
+        ParameterSetValues,
+        Value
     }
 }

@@ -1013,7 +1013,7 @@ namespace SimCentral.Client.DataServices.DataModel
         public void MoveIconOnParentCanvas(
             string iconKey,
             Dictionary<string, double> graphicDoubles,
-            Dictionary<string, bool> graphicBools)
+            Dictionary<string, bool> graphicBools = null)
         {
             if (ServerFactory.ClientDataModel != null)
             {

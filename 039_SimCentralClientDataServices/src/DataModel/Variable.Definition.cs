@@ -206,23 +206,23 @@ namespace SimCentral.Client.DataServices.DataModel
             this.ScalarElement?.AcceptCurrentValue();
         }
 
-        /// <summary>Sets the value of a scalar variable (the user's value).</summary>
-        public Task<bool> GuiSetValue(double value)
+        /// <summary>Sets the value of a scalar variable (the user's value; none resets it).</summary>
+        public Task<bool> GuiSetValue(double? value)
         {
             return this.UpdateValueOnServer("Value", value, true);
         }
 
-        public Task<bool> GuiSetMinValue(double value)
+        public Task<bool> GuiSetMinValue(double? value)
         {
             return this.UpdateValueOnServer("MinValue", value);
         }
 
-        public Task<bool> GuiSetMaxValue(double value)
+        public Task<bool> GuiSetMaxValue(double? value)
         {
             return this.UpdateValueOnServer("MaxValue", value);
         }
 
-        public Task<bool> GuiSetDefaultValue(double value)
+        public Task<bool> GuiSetDefaultValue(double? value)
         {
             return this.UpdateValueOnServer("DefaultValue", value);
         }

@@ -84,8 +84,22 @@ namespace SimCentral.Client.DataServices.DataModel
         [MarshalKey]
         public string ServerVarType { get => this.serverVarType; set => this.SetProperty(ref this.serverVarType, value); }
 
-        /// <summary>The variable type the client converts the values' units by.</summary>
-        public string GuiVarType => this.ServerVarType;
+        /// <summary>
+        /// The variable type the client converts the values' units by; the type the user picks is
+        /// sent to the server.
+        /// </summary>
+        public string GuiVarType
+        {
+            get => this.ServerVarType;
+            set
+            {
+                if (this.ServerVarType != value)
+                {
+                    this.ServerVarType = value;
+                    this.UpdateValueOnServer("ServerVarType", value);
+                }
+            }
+        }
 
         [MarshalKey]
         public string InternalUnit { get => this.internalUnit; set => this.SetProperty(ref this.internalUnit, value); }

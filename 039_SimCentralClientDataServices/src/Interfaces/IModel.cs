@@ -492,7 +492,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         void MoveIconOnParentCanvas(
             string iconKey,
             Dictionary<string, double> graphicDoubles,
-            Dictionary<string, bool> graphicBools);
+            Dictionary<string, bool> graphicBools = null);
 
         /// <summary>
         /// Removes the flowsheet variables on model delete.

@@ -23,7 +23,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         CommonConstants.SpecificationLockOptions SpecificationLockInCurrentMode { get; set; }
 
-        string VarTypeAttribute { get; }
+        string VarTypeAttribute { get; set; }
 
         ObservableRangeCollection<VariableElement> VariableElements { get; }
 
@@ -33,7 +33,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         System.Collections.Generic.List<string> GetComponents { get; }
 
-        string GuiVarType { get; }
+        string GuiVarType { get; set; }
 
         string InternalUnit { get; set; }
 
@@ -67,7 +67,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsInvariant { get; }
 
-        bool IsChangeRequired { get; }
+        bool IsChangeRequired { get; set; }
 
         bool IsTrackingGlobalOff { get; }
 
@@ -79,9 +79,9 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         string ConditionName { get; set; }
 
-        bool ConnectToTopLevel { get; }
+        bool ConnectToTopLevel { get; set; }
 
-        string Dimension { get; }
+        string Dimension { get; set; }
 
         string DimensionChoices { get; }
 
@@ -119,19 +119,19 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsUomSetByUser { get; }
 
-        bool ServerProcess { get; }
+        bool ServerProcess { get; set; }
 
-        bool ServerDynamics { get; }
+        bool ServerDynamics { get; set; }
 
-        bool ServerFluidFlow { get; }
+        bool ServerFluidFlow { get; set; }
 
         string SolvedStatus { get; }
 
         bool TotalizedVariable { get; }
 
-        bool VarTypeError { get; }
+        bool VarTypeError { get; set; }
 
-        string VarTypeStatusToolTip { get; }
+        string VarTypeStatusToolTip { get; set; }
 
         string Group { get; }
 
@@ -171,13 +171,13 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         void AcceptCurrentValue();
 
-        Task<bool> GuiSetValue(double value);
+        Task<bool> GuiSetValue(double? value);
 
-        Task<bool> GuiSetMinValue(double value);
+        Task<bool> GuiSetMinValue(double? value);
 
-        Task<bool> GuiSetMaxValue(double value);
+        Task<bool> GuiSetMaxValue(double? value);
 
-        Task<bool> GuiSetDefaultValue(double value);
+        Task<bool> GuiSetDefaultValue(double? value);
 
         Task<bool> GuiSetArraySize(int size);
 

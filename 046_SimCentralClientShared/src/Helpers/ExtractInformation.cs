@@ -26,7 +26,7 @@ namespace SimCentral.Client.Shared.Helpers
         /// </summary>
         /// <param name="fullModelType"></param>
         /// <returns>String </returns>
-        public static string ExtractFields(string fullModelType, Field informationType)
+        public static string ExtractFields(this string fullModelType, Field informationType)
         {
             string result = string.Empty;
 

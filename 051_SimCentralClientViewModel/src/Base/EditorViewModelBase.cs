@@ -1,5 +1,6 @@
 namespace SimCentral.Client.ViewModel.Base
 {
+    using Ixvoto.Utilities.DependencyContainer;
     using System;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -17,6 +18,7 @@ namespace SimCentral.Client.ViewModel.Base
     public abstract class EditorViewModelBase : DataModelViewModelBase, IEditorViewModelBase
     {
         private ISequencible sequenceIdObject;
+        private object diagramControl;
 
         protected EditorViewModelBase(IClientDataModel clientDataModel)
             : base(clientDataModel)
@@ -50,8 +52,22 @@ namespace SimCentral.Client.ViewModel.Base
 
         public ObservableCollection<EditorBaseGroupViewModel> ModelEditorGroups { get; } = new ObservableCollection<EditorBaseGroupViewModel>();
 
-        /// <summary>The icon diagram of the editor's view.</summary>
-        public object DiagramControl { get; set; }
+        /// <summary>
+        /// The icon node of the editor's view (the diagram node the icon and its ports are shown
+        /// in); the icon editor puts the ports on it.
+        /// </summary>
+        public object DiagramControl
+        {
+            get => this.diagramControl;
+            set
+            {
+                this.diagramControl = value;
+                if (value is Syncfusion.Windows.Diagram.Node node && this.IconsEditor is IconsEditor iconsEditor)
+                {
+                    iconsEditor.SetIconNode(node);
+                }
+            }
+        }
 
         /// <summary>Whether the edited model may be hidden from the palette (models only).</summary>
         public bool ModelHideOption => this.Model != null;
@@ -131,6 +147,43 @@ namespace SimCentral.Client.ViewModel.Base
         {
         }
 
+        /// <summary>
+        /// Whether the user may change the type: it must be editable, and, when asked, the selected
+        /// role must allow editing libraries.
+        /// </summary>
+        protected bool IsEditable(ISimObject simObject, bool checkRole = false)
+        {
+            return simObject != null && simObject.Editable &&
+                   (!checkRole || (this.ClientDataModel?.SelectedRole?.CanEditLibrary ?? false));
+        }
+
+        /// <summary>Follows the selected role, whose right to edit libraries decides what the editor may change.</summary>
+        protected void RegisterRoleChangeEvents()
+        {
+            if (this.ClientDataModel == null)
+            {
+                return;
+            }
+
+            this.ClientDataModel.PropertyChanged -= this.ClientDataModelRolePropertyChanged;
+            this.ClientDataModel.PropertyChanged += this.ClientDataModelRolePropertyChanged;
+            this.SubscribeSelectedRole();
+        }
+
+        protected void UnregisterRoleChangeEvents()
+        {
+            if (this.ClientDataModel == null)
+            {
+                return;
+            }
+
+            this.ClientDataModel.PropertyChanged -= this.ClientDataModelRolePropertyChanged;
+            if (this.ClientDataModel.SelectedRole != null)
+            {
+                this.ClientDataModel.SelectedRole.PropertyChanged -= this.SelectedRolePropertyChanged;
+            }
+        }
+
         public EditorBaseParameterViewModel GetParameterViewModel(int row) => this.ModelEditorParameters.ElementAtOrDefault(row);
 
         public EditorBaseVariableViewModel GetVariableViewModel(int row) => this.ModelEditorVarModels.ElementAtOrDefault(row);
@@ -148,6 +201,32 @@ namespace SimCentral.Client.ViewModel.Base
             }
         }
 
+        private void SubscribeSelectedRole()
+        {
+            if (this.ClientDataModel.SelectedRole != null)
+            {
+                this.ClientDataModel.SelectedRole.PropertyChanged -= this.SelectedRolePropertyChanged;
+                this.ClientDataModel.SelectedRole.PropertyChanged += this.SelectedRolePropertyChanged;
+            }
+        }
+
+        private void ClientDataModelRolePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "SelectedRole")
+            {
+                this.SubscribeSelectedRole();
+                this.OnPropertyChanged("CanEditModelLibrary");
+            }
+        }
+
+        private void SelectedRolePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "CanEditLibrary")
+            {
+                this.OnPropertyChanged("CanEditModelLibrary");
+            }
+        }
+
         public override void CleanUp()
         {
             this.IconsEditor?.CleanUp();
@@ -156,20 +235,30 @@ namespace SimCentral.Client.ViewModel.Base
         }
 
         /// <summary>
-        /// The user picks an image file; it becomes the icon of the edited type.
+        /// The user picks a XAML file; its drawing becomes the icon shown of the edited type (sent
+        /// to the server and shown in the editor).
         /// </summary>
         private void SelectModelIcon(object parameter)
         {
-            if (this.FileDialogService == null || this.IconsEditor == null)
+            if (this.FileDialogService == null || this.IconsEditor == null || this.GraphicalTemplate == null)
             {
                 return;
             }
 
+            this.FileDialogService.FilterCriteria = "XAML files (*.xaml)|*.xaml";
             this.FileDialogService.OpenFile();
             string fileName = this.FileDialogService.FileName;
             if (!string.IsNullOrEmpty(fileName))
             {
-                this.IconsEditor.SetIconImage(fileName);
+                using (var xamlFile = System.IO.File.OpenRead(fileName))
+                {
+                    ModelEditorViewModelMethods.UpdateIcon(
+                        this.GraphicalTemplate,
+                        this.IconsEditor.IconViewModel,
+                        xamlFile,
+                        ServiceProvider.Instance.GetService<IDisplayMessageService>(),
+                        this.IconsEditor.IconKey == "Default" ? null : this.IconsEditor.IconKey);
+                }
             }
         }
     }

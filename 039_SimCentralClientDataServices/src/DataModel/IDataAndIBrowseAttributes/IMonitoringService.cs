@@ -23,9 +23,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         void GenericUnsubscribeMonitorForObject<T>(T containerObject, IBrowseMonitors browseMonitor) where T : IContainerObject;
 
-        bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType, bool includeSubModel);
+        bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType = IBrowseMonitors.Children, bool includeSubModel = false);
 
-        void UnsubscribeIBrowse(IModel model, IBrowseMonitors type);
+        void UnsubscribeIBrowse(IModel model, IBrowseMonitors type = IBrowseMonitors.Children);
 
         void SetupEquationElementKeywordMonitor(IEquationElement equationElement);
 

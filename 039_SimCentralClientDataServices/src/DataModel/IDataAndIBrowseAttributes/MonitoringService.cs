@@ -179,7 +179,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="dataType">Data type of monitor.</param>
         /// <param name="includeSubModel">if set to <c>true</c> include subflowsheets for the monitor.</param>
         /// <returns>Based on success of adding the subscription to the model.</returns>
-        public bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType, bool includeSubModel)
+        public bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType = IBrowseMonitors.Children, bool includeSubModel = false)
         {
             // Flowsheets are reported as subscribed without touching their counts; their children
             // monitor is handled by SetupMonitorForMainFlowSheet.
@@ -212,7 +212,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// </summary>
         /// <param name="model">The model.</param>
         /// <param name="type">The type.</param>
-        public void UnsubscribeIBrowse(IModel model, IBrowseMonitors type)
+        public void UnsubscribeIBrowse(IModel model, IBrowseMonitors type = IBrowseMonitors.Children)
         {
             // Flowsheets always release the Children monitor, matching
             // SetupMonitorForMainFlowSheet, whatever type is passed in.
