@@ -417,6 +417,11 @@ namespace Ixvoto.Utilities
             public const Int32 DescriptionTextCutOffLimit = 30;
         }
 
+        /// <summary>The keys of a component's pure-component data that say which of its fields may be edited.</summary>
+        public const string EditableAttributes = "EditableAttributes";
+
+        public const string IsEditable = "IsEditable";
+
         /// <summary>The justification the code gives where it suppresses an analyzer message.</summary>
         public const string SuppressionJustification = "Reviewed: the design is intended.";
     }

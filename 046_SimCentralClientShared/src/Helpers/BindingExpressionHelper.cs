@@ -50,7 +50,7 @@ namespace SimCentral.Client.Shared.Helpers
 		/// <param name="key">the pseudo identifier of the input object</param>
 		/// <param name="message">teh message</param>
 		/// <param name="forceUndo">flag to indicate whether to revert the validity error or not </param>
-		public static void ValidateText(string key, string message, bool forceUndo = false)
+		public static void ValidateText(this string key, string message, bool forceUndo = false)
 		{
 			if (inputObjectsMap.TryGetValue(key, out var dependencyObject))
 			{

@@ -16,7 +16,7 @@ namespace SimCentral.Client.Shared.Helpers
         /// <param name="fullName">Full name of the item</param>
         /// <param name="flowsheet">The flowsheet from where the drag/drop occurred</param>
         /// <returns>Returns the relative path, or an empty string if the item is not inside the flowsheet</returns>
-        public static string GetRelativePathToFlowsheet(string fullName, IFlowsheet flowsheet)
+        public static string GetRelativePathToFlowsheet(this string fullName, ISimObject flowsheet)
         {
             var primaryKey = new PrimaryKey(fullName);
 

@@ -434,7 +434,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
 
         protected void DataAccessErrorMessageReceived(string key, string message)
         {
-            BindingExpressionHelper.ValidateText(key, message, showMessage: false);
+            BindingExpressionHelper.ValidateText(key, message, false);
             // Unsubscribes after the first error message so one registration reacts only once.
             ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
         }

@@ -484,5 +484,11 @@ namespace SimCentral.Client.ViewModel.Parameters
             }
         }
         #endregion
+
+        /// <summary>Whether the text is a value the server takes for a parameter of the type (see <see cref="CanSendParameterValueToServer"/>).</summary>
+        public static bool CanSendToServer(this string value, string parameterType)
+        {
+            return CanSendParameterValueToServer(value, parameterType);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Ixvoto.Utilities;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.View.Syncfusion;
 using Infragistics.Windows.Editors;
