@@ -43,6 +43,17 @@ namespace Ixvoto.Utilities
         /// <summary>
         /// Adds the key and value as Dictionary.Add does: a key already present throws ArgumentException.
         /// </summary>
+        /// <summary>
+        /// Adds every pair of the other dictionary; a key already present takes the new value.
+        /// </summary>
+        public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IReadOnlyDictionary<TKey, TValue> items)
+        {
+            foreach (var item in items)
+            {
+                dictionary[item.Key] = item.Value;
+            }
+        }
+
         public static void Add<TKey, TValue>(this System.Collections.Concurrent.ConcurrentDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             if (!dictionary.TryAdd(key, value))
@@ -66,6 +77,17 @@ namespace Ixvoto.Utilities
         {
             return dictionary.FirstOrDefault(pair => string.Equals(pair.Key, key, System.StringComparison.OrdinalIgnoreCase)).Value;
         }
+
+        /// <summary>
+        /// Adds every entry of items; a key the dictionary already holds throws, as Add does.
+        /// </summary>
+        public static void Add<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IEnumerable<KeyValuePair<TKey, TValue>> items)
+        {
+            foreach (KeyValuePair<TKey, TValue> item in items)
+            {
+                dictionary.Add(item.Key, item.Value);
+            }
+        }
     }
 
     public static class EnumerableUtilities
@@ -76,6 +98,15 @@ namespace Ixvoto.Utilities
         public static string ToStringNewLineDelimited(string label, IEnumerable<string> items)
         {
             return label + System.Environment.NewLine + string.Join(System.Environment.NewLine, items.Select(item => "  " + item));
+        }
+
+        /// <summary>
+        /// Splits an entry into key and value (foreach (var (key, value) in dictionary)), which net48's KeyValuePair lacks.
+        /// </summary>
+        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> entry, out TKey key, out TValue value)
+        {
+            key = entry.Key;
+            value = entry.Value;
         }
     }
 }

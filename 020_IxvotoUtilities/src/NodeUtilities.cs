@@ -15,7 +15,7 @@ namespace Ixvoto.Utilities
         /// </summary>
         public static readonly IReadOnlyDictionary<string, string> LibraryItemTypeToServerActions = new Dictionary<string, string>
         {
-            { "Model", "ModelTemplate" },
+            { "Model", "MergeModel" },
             { "FluidType", "ChangeFluidType" },
             { "CurveType", "ChangeCurveType" },
         };

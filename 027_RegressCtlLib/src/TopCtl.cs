@@ -481,7 +481,7 @@ namespace RegressCtlLib
 									calcOptions.PropUnit = (string)correlation[4];
 								}
 							}
-							calcCtl.CalcOptionMode = (int)RegressCalcOptionMode.REGRESS_CASE;
+							calcCtl.CalcOptionMode = (int)e_CalcOptionMode.NORMAL;
 							calcOptions.isLoading = true;
 							calcCtl.loadData(calcOptions);
 							ctl = calcCtl;
@@ -1330,8 +1330,8 @@ namespace RegressCtlLib
 					}
 
 					// This is the folder part of the primary library path, up to the last
-					// backslash.
-					string	szDirName = primaryLibPath.Substring(0, primaryLibPath.LastIndexOf("\\"));
+					// backslash (or slash).
+					string	szDirName = primaryLibPath.Substring(0, primaryLibPath.LastIndexOfAny(new[] { '\\', '/' }));
 					rgDataAccessObj.OpenLibrary(primaryLibName, szDirName);
 					resultId = rgDataAccessObj.addNewCase(this.caseName);
 					if(resultId < 1)

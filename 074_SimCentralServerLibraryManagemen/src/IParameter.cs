@@ -10,7 +10,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// fluid, curve or model type) and the value, bounds and units that the state of that type
     /// keeps.
     /// </summary>
-    public interface IParameter : ILmCommonForVariableParameter, ISimObjectInConditionExpressions
+    public interface IParameter : ILmCommonForVariableParameter, ISimObjectInConditionExpressions, IGroupable
     {
         LmModelImplementationType Implementation { get; }
 
@@ -64,6 +64,11 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
         string Dimension { get; set; }
 
+        /// <summary>
+        /// A parameter without a dimension is a scalar.
+        /// </summary>
+        bool Scalar { get; }
+
         string Group { get; set; }
 
         bool IsFavorite { get; set; }
@@ -115,5 +120,12 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         void UpdateBadgeColor();
 
         void UpdateError();
+
+        bool IsInvariant { get; }
+
+        /// <summary>The references as they stood when ReservedOldReferencedBy was called.</summary>
+        IReadOnlyDictionary<long, ReferenceByType> OldReferencedByList { get; }
+
+        ILmParameterState State { get; }
     }
 }

@@ -22,7 +22,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// Each variable key maps to its owning object and an array index, so one object can hold
         /// several keyed array elements.
         /// </summary>
-        Dictionary<long, (ISimObject simObject, int arrayIndex)> PrimaryKeyVariableDictionary { get; }
+        Dictionary<long, (ISimObject simObject, int index)> PrimaryKeyVariableDictionary { get; }
         Dictionary<long, IParameterInstance> PrimaryKeyParameterDictionary { get; }
         Dictionary<long, IEquation> PrimaryKeyEquationDictionary { get; }
         Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; }
@@ -96,7 +96,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// isPersistSnapshot says whether snapshot data is saved along with the simulation.
         /// </summary>
         [MustUseReturnValue]
-        Task<Saved> Save(bool isPersistSnapshot);
+        Task<Saved> Save(bool isPersistSnapshot = true);
 
         IExperimentalFeatures ExperimentalFeatures { get; }
 
@@ -141,7 +141,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
 
         void OnUpdateSolveMode(SolveSufficiencyEnabled solveMode);
 
-        void SetNeedsSolveAnalyzeForTopObject(bool analyzeRequired, bool solveRequired, bool validateFlowsheetEquationsRequired);
+        void SetNeedsSolveAnalyzeForTopObject(bool analyzeRequired = true, bool solveRequired = true, bool validateFlowsheetEquationsRequired = true);
 
         bool NoConnectionModelTemplateValidation { get; set; }
 

@@ -13,7 +13,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
     /// <summary>
     /// A variable of a model instance of a simulation (scalar or array), with its value, units, specification and solved state; <c>VariableInstance</c> implements it.
     /// </summary>
-    public interface IVariableInstance : ISimObject
+    public interface IVariableInstance : ISimObject, IValueContainerInstance, ITrackable, IGroupable, ISolnVariableSlim
     {
         string FluidTypeError { get; }
 
@@ -38,6 +38,12 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool Freeable { get; }
 
         IErrorState ErrorState { get; }
+
+        /// <summary>The state shared with the connected variables (the older variable classes keep it in VariableState).</summary>
+        SimCentral.Server.SimulationBuilding.Engineering.Variables.IVariableState VariableState { get; set; }
+
+        /// <summary>A fresh state for this variable alone (taken when it is disconnected from the others).</summary>
+        SimCentral.Server.SimulationBuilding.Engineering.Variables.IVariableState GetNewVariableState(bool reuseSolverName = false);
 
         bool IsFixedIndeterministic { get; }
 
@@ -254,5 +260,32 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         void UpdateIsSpecifiedInMode(SimulationMode simulationMode, bool isSpecifiedInMode, string arrayIndexName = null, ISimulationInternal sim = null);
 
         ISimulationInternal GetSimulation();
+
+        /// <summary>
+        /// The variable's type among the simulation's variable types (validated against them).
+        /// </summary>
+        VariableType ValidateAndGetVarType();
+
+        // The sim object helpers a variable instance offers beside ISimObject (VariableInstance and
+        // SystemVariableInstance implement them explicitly).
+        void SetNeedsSolveAnalyzeForTopObject(bool solveRequired = true, bool analyzeRequired = true, bool validateFlowsheetEquationsRequired = true);
+
+        T GetDescendent<T>(string path) where T : class, ISimObject;
+
+        void ClearPrimaryKeyCache();
+
+        void AddErrorMessage(string message);
+
+        bool StopIntegratingTopObject();
+
+        string ErrorHistory { get; }
+
+        IVariableData this[int index] { get; }
+
+        IVariableData this[string elementName] { get; }
+
+        bool IsInvariantInternal { get; }
+
+        void ValidateInputError();
     }
 }

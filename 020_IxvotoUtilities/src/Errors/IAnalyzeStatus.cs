@@ -13,6 +13,7 @@ namespace Ixvoto.Utilities.Errors
         StaleError,
         InputError,
         SolverError,
+        RunStale,
 
         VariableParamInformation,
 
@@ -106,6 +107,11 @@ namespace Ixvoto.Utilities.Errors
         RequiredNotSet,
         OutOfRange,
         SourceSubmodel,
+        SolverError,
+        SolvedWithWarning,
+        ParameterError,
+        OutOfRangeError,
+        CorrelationWarning,
 
         // The client's names for these errors.
         None = NoError,
@@ -159,6 +165,11 @@ namespace Ixvoto.Utilities.Errors
         /// The solver error
         /// </summary>
         SolverError,
+        Error,
+        Warning,
+        RunError,
+        RunWarning,
+        RunStale,
 
         // The client's names for these errors.
         Parser = ObjectiveFunctionError,

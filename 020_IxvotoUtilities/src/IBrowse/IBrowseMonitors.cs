@@ -51,6 +51,9 @@ namespace Ixvoto.Utilities.IBrowse
         IBrowse,
         InputElement,
         ParameterSetValues,
-        Value
+        Value,
+
+        /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
+        Dynamic = SimulationChildren,
     }
 }

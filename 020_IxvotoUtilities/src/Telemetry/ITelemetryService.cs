@@ -1,10 +1,11 @@
 namespace Ixvoto.Utilities.Telemetry
 {
     /// <summary>
-    /// Records which views and features the user opens (the client's usage telemetry).
+    /// Usage telemetry the host may hand in (imported with AllowDefault: without one nothing is tracked).
     /// </summary>
     public interface ITelemetryService
     {
-        void TrackView(string name);
+        /// <summary>Records that a view (a report of the given type) was shown.</summary>
+        void TrackView(string viewName);
     }
 }

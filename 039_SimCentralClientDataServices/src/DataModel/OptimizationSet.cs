@@ -74,7 +74,11 @@ namespace SimCentral.Client.DataServices.DataModel
             Start = 512,
             Starting = 1024,
             Stop = 2048,
-            Stopping = 4096
+            Stopping = 4096,
+
+            // The test API's names (049): a run under way, a run that has optimized.
+            InProgress = Running,
+            Completed = Optimized,
         }
 
         public ObjectiveFunctionGoal ObjectiveGoal

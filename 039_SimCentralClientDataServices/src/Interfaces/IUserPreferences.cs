@@ -65,6 +65,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsSnapshotVariableCalculatedValuesChecked { get; set; }
 
+        bool IsInvariantDataChecked { get; set; }
+
         bool IsSnapshotVariableSpecificationStatusChecked { get; set; }
 
         bool IsSnapshotVariableSpecifiedValuesChecked { get; set; }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Test.API.Manager;
-using SimCentral.Client.Test.API.Utilities;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
@@ -56,36 +55,6 @@ namespace SimCentral.Client.Test.API.Export
 			{
 				// Because returnObject is dynamic, this resolves the constructor at run time with
 				// the reply string as the message.
-				throw new InvalidOperationException(returnObject);
-			}
-		}
-		public async Task<bool> ReplaceFluid(string libName, string oldFluidName, string newFluidName, int timeOut)
-		{
-			DiagSupport.LastApiMethodMessage = "Scripting: ReplaceFluid";
-			Ixvoto.Utilities.Logging.LogUtilities.DiagScripting.LogInfo(DiagSupport.LastApiMethodMessage);
-			dynamic invokeArg = new ExpandoObject();
-			invokeArg.libName = libName;
-			invokeArg.oldFluidName = oldFluidName;
-			invokeArg.newFluidName = newFluidName;
-			invokeArg.timeOut = timeOut;
-			dynamic returnObject = await SystemHelper.Instance.Value.GeHelper<LibraryManager>().ReplaceFluid(invokeArg);
-			string text;
-			try
-			{
-				if ((text = (returnObject as string)) != null && text.StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase))
-				{
-					throw new InvalidOperationException(text);
-				}
-				if (text != null && text.StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase))
-				{
-					throw new TimeoutException(text);
-				}
-				// The unboxing cast needs a real bool; a string reply that has neither prefix
-				// reaches the catch below.
-				return (bool)returnObject;
-			}
-			catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (returnObject is string)
-			{
 				throw new InvalidOperationException(returnObject);
 			}
 		}

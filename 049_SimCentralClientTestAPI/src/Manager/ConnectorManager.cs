@@ -5,11 +5,11 @@ using JetBrains.Annotations;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.Helpers;
-using SimCentral.Client.Test.API.Utilities;
 using SimCentral.Scripting.Interface;
 using System.Linq;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataModel.Abstract;
+using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager
 {
@@ -760,7 +760,7 @@ namespace SimCentral.Client.Test.API.Manager
                 graphicalInfo.Strings["UsingModelTypeName"] = usingModel;
             }
 
-            commonTasksUtil.WaitOnSolve(flowsheet.Sim, () => flowsheet.RequestCreate(graphicalInfo));
+            commonTasksUtil.WaitOnSolve(flowsheet.Sim, () => flowsheet.RequestCreate(graphicalInfo), true);
         }
 
         /// <summary>
@@ -800,7 +800,7 @@ namespace SimCentral.Client.Test.API.Manager
             }
 
             // No commands are sent with the create request.
-            IReadOnlyList<string> commands = new List<string>();
+            List<string> commands = new List<string>();
             IReadOnlyDictionary<string, string> linkItems = new Dictionary<string, string>
                 {
                     {"Dirty", dirtyItem},

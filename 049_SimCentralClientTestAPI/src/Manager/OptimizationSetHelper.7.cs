@@ -2,12 +2,13 @@ using Newtonsoft.Json;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
-using SimCentral.Client.DataServices.DataModel.OptimizationSet;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
 
 namespace SimCentral.Client.Test.API.Manager
 {

@@ -3,7 +3,6 @@ using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Services;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;
@@ -11,7 +10,6 @@ using System.Threading.Tasks;
 
 namespace SimCentral.Client.Test.API.Manager
 {
-    [ExportManager("OptimizationSet", "")]
 
     public partial class OptimizationSetHelper : IHelper
     {
@@ -174,7 +172,7 @@ namespace SimCentral.Client.Test.API.Manager
             var result = Waiter.WaitForExecutionThenResult(sim, optimizationSet.Copy, this.clientDataAccess);
 
             // Direct monitor of new created optimization set attribute
-            var variableSetBrowser = DependencyContainer.ServiceProvider.Instance.GetService<IMonitoringService>();
+            var variableSetBrowser = DependencyContainer.ServiceProvider.GetService<IMonitoringService>(DependencyContainer.ServiceProvider.Instance);
             // The copy is found by the name the copy operation gives it. For example, "Feed"
             // becomes "Feed - Copy", matched without regard to case. If two sets share that name,
             // the first one gets monitored.

@@ -1,13 +1,13 @@
 using Newtonsoft.Json;
-using SimCentral.Client.DataServices.DataAccess.Rest.Model;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
-using SimCentral.Client.DataServices.Helpers.CommonConstants;
 using SimCentral.Client.DataServices.Interfaces;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using SimCentral.Scripting.Interface;
+using SimCentral.Client.DataServices.Helpers;
 
 
 namespace SimCentral.Client.Test.API.Manager
@@ -40,7 +40,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 // The solve to steady state is requested by changing the "DynamicsSolveToSS" key
                 // on the simulation, sent as a unit of work.
-                var unitOfWork = ((Simulation)sim).GenerateUowChangeStringKeyValue("DynamicsSolveToSS", "value");
+                var unitOfWork = ((Simulation)sim).GenerateUowForPropertyChange("DynamicsSolveToSS", "value");
                 var result = HelperDirectAccess.ExecuteUOW(unitOfWork, nameof(ISimulationManager), nameof(SolveSteadyStateDynamics), clientDataAccess);
                 // Blocks inside the delegate; the whole delegate runs under the timeout given to
                 // Waiter.ExecuteTask.
@@ -55,7 +55,7 @@ namespace SimCentral.Client.Test.API.Manager
                     // Waits for the solve to finish before the state is read; true only when the
                     // reported state is COMPLETED.
                     Waiter.WaitForResult(clientDataAccess, sim);
-                    return result.Result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.COMPLETED;
+                    return result.Result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.COMPLETED;
                 }
 
                 return false;

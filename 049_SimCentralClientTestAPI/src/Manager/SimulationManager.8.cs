@@ -13,12 +13,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// Simulation manager class
     /// </summary>
     /// 
-    [ExportManager("Simulation", @"The SimulationManager object is used to manage simulations and their model instances.
-For instance, you can use it to import, open and close simulations.")]
-    public class SimulationManager : IHelper
+    public partial class SimulationManager : IHelper
     {
-        private readonly IClientDataAccess clientDataAccess;
-
         /// <summary>
         /// Query Batch - Internal
         /// </summary>
@@ -50,8 +46,7 @@ For instance, you can use it to import, open and close simulations.")]
                         PreserveReferencesHandling = PreserveReferencesHandling.All
                     }));
 
-                var res = HelperDirectAccess.ExportSimObject(
-                    clientDataAccess,
+                var res = clientDataAccess.ExportSimObject(
                     "/batchedparsed",
                     input.area,
                     0,
@@ -111,7 +106,7 @@ For instance, you can use it to import, open and close simulations.")]
 
                 // A null response or any state other than Success returns null instead of
                 // throwing, so callers must check for null.
-                if (response != null && response.State.Equals(NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.Success))
+                if (response != null && response.State.Equals(NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Success))
                 {
                     return JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Value);
                 }

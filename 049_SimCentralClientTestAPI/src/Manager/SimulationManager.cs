@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using Newtonsoft.Json.Linq;
-using Ixvoto.SimCentral.Scripting;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
@@ -20,14 +19,14 @@ namespace SimCentral.Client.Test.API.Manager
 {
     [ExportManager("Simulation", @"The SimulationManager object is used to manage simulations and their model instances.
 For instance, you can use it to import, open and close simulations.")]
-    public class SimulationManager : IHelper
+    public partial class SimulationManager : IHelper
     {
         #region Private Fields
         private readonly IClientDataModel clientDataModel;
         private readonly IClientDataAccess clientDataAccess;
         private readonly ICommonTasksUtil commonTasksUtil;
         private readonly IMonitoringService monitoringService;
-        private readonly ICommonClientClasses.IBlockableClientCallbacks clientCallBacks;
+        private readonly IBlockableClientCallbacks clientCallBacks;
 
         #endregion Private Fields
 
@@ -61,7 +60,7 @@ For instance, you can use it to import, open and close simulations.")]
             // The cast throws InvalidCastException unless the callbacks object implements
             // IBlockableClientCallbacks. It is read through clientDataModel.ClientDataAccess, not
             // through the injected clientDataAccess.
-            clientCallBacks = (ICommonClientClasses.IBlockableClientCallbacks)this.clientDataModel.ClientDataAccess.ClientCallbacks;
+            clientCallBacks = (IBlockableClientCallbacks)this.clientDataModel.ClientDataAccess.ClientCallbacks;
         }
 
         /// <summary>
@@ -131,7 +130,7 @@ For instance, you can use it to import, open and close simulations.")]
                         this.commonTasksUtil.SetSimulationErrorStatus(sim);
 
                         // Set scripting options
-                        this.SetScriptingOptions(sim.Name,
+                        SetScriptingOptions(sim.Name,
                             this.clientDataAccess, timeout); 
 
                         // Start evaluating the sim if flowsheeting status is on
@@ -238,7 +237,7 @@ For instance, you can use it to import, open and close simulations.")]
                                 commonTasksUtil.SetSimulationErrorStatus(openSim);
 
                                 // Set scripting options
-                                this.SetScriptingOptions(simulationName,
+                                SetScriptingOptions(simulationName,
                                     clientDataAccess, timeout); 
 
                                 // Start evaluating the sim if flowsheeting status is on
@@ -277,7 +276,7 @@ For instance, you can use it to import, open and close simulations.")]
             simulation.ThrowIfNullArgument(nameof(simulation));
             // Polls once per client tick until the status is Ready. There is no timeout here, so
             // callers bound the wait themselves with Task.Wait(timeout).
-            while (simulation.Status != SimStatus.Ready)
+            while (!simulation.IsReadyCompleted)
             {
                 await clientDataAccess.GetNextTickTask();
             }
@@ -422,9 +421,7 @@ For instance, you can use it to import, open and close simulations.")]
             var apiOptions = input.apiOptions;
 
             // A timeout of 180000 ms (3 minutes) is used when apiOptions does not supply one.
-            int timeout = Extensions.GetTimeout(apiOptions, 180000);
-
-            var (offLine, shouldUnblock) = this.GetOfflineSettings(apiOptions);
+            int timeout = ApiOptionsSupport.Filter(apiOptions).Timeout ?? 180000;
 
             Func<object> func = () =>
             {
@@ -451,10 +448,10 @@ For instance, you can use it to import, open and close simulations.")]
                 }
 
                 //Do the Undo/Redo
-                var undoRedo = sim.UndoRedoAsync(undo, redo).Result;
+                var undoRedo = sim.UndoRedoSimulation(undo).Result;
 
                 // wait for command completion
-                Waiter.WaitForBusy(clientDataAccess, sim);
+                Waiter.WaitForResult(clientDataAccess, sim);
 
                 // Returns null. Completion is signalled only by the wait above.
                 return (object)null;

@@ -1,4 +1,4 @@
-using ExternalType;
+using static SimCentral.Client.Test.API.ExternalType;
 using SimCentral.Scripting.Interface;
 using System;
 using SimCentral.Scripting;
@@ -17,14 +17,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// tag collection client manager
     /// </summary>
-    [ExportManager("TagCollection", "")]
-    public class TagCollectionManager : IHelper
+    public partial class TagCollectionManager : IHelper
     {
-        /// <summary>
-        /// Client data access
-        /// </summary>
-        private readonly IClientDataAccess clientDataAccess;
-
         #region IHelper
         [ExportMethod("updates a tag mapping with a variable or parameter")]
         [MethodParameter("simulationName: string", "simulationName")]
@@ -55,7 +49,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // Only an OK state counts as success; any other state returns false rather than
             // throwing.
-            return result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK;
+            return result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK;
         }
         #endregion
 
@@ -79,7 +73,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             // A failed call or an empty reply returns null, not an empty array, so callers must
             // check for null.
-            if (result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
+            if (result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
             {
                 // load the collection
                 var list = JsonConvert.DeserializeObject<IList<Dictionary<string, object>>>(result.Value);
@@ -94,7 +88,7 @@ namespace SimCentral.Client.Test.API.Manager
                     tagMappings[i] = new TagMapping()
                     {
                         tagMappingId = Convert.ToInt32(item["TagMappingId"], CultureInfo.InvariantCulture),
-                        status = ((Utilities.TagMappingStatus)Convert.ToInt32(item["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString(),
+                        status = ((Ixvoto.Utilities.Utilities.TagMappingStatus)Convert.ToInt32(item["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString(),
                         errorMessage = Convert.ToString(item["ErrorMessage"], CultureInfo.InvariantCulture),
                         tagName = Convert.ToString(item["TagFullName"], CultureInfo.InvariantCulture),
                         varName = Convert.ToString(item["VariablePrimaryKey"], CultureInfo.InvariantCulture),
@@ -122,7 +116,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTagMappings", p, clientDataAccess, timeout);
 
             // Same guard as GetTagMappings: anything but OK with a non-empty reply returns null.
-            if (result.State != NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK || string.IsNullOrEmpty(result.Value))
+            if (result.State != NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK || string.IsNullOrEmpty(result.Value))
             {
                 return null;
             }
@@ -137,7 +131,7 @@ namespace SimCentral.Client.Test.API.Manager
                 mapping.tagMappingId = Convert.ToInt32(row["TagMappingId"], CultureInfo.InvariantCulture);
                 // The integer is cast to the enum and named; a number with no matching member
                 // prints as its digits, e.g. 7 becomes "7".
-                mapping.status = ((Utilities.TagMappingStatus)Convert.ToInt32(row["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString();
+                mapping.status = ((Ixvoto.Utilities.Utilities.TagMappingStatus)Convert.ToInt32(row["TagMappingStatus"], CultureInfo.InvariantCulture)).ToString();
                 mapping.errorMessage = Convert.ToString(row["ErrorMessage"], CultureInfo.InvariantCulture);
                 mapping.tagName = Convert.ToString(row["TagFullName"], CultureInfo.InvariantCulture);
                 mapping.varName = Convert.ToString(row["VariablePrimaryKey"], CultureInfo.InvariantCulture);
@@ -171,18 +165,18 @@ namespace SimCentral.Client.Test.API.Manager
             // collection name.
             Response result = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTagMappingsValues", p, clientDataAccess, timeout);
 
-            if (result.State == NextGenServices.Proxy.ISimSessionService.SimSessionService.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
+            if (result.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.OK && !string.IsNullOrEmpty(result.Value))
             {
                 // load the collection
                 var list = JsonConvert.DeserializeObject<IList<Dictionary<string, object>>>(result.Value);
-                var tagMappingValues = new TagMappingValues[list.Count];
+                var tagMappingValues = new TagMapping[list.Count];
                 int i = 0;
                 foreach (var item in list)
                 {
-                    tagMappingValues[i] = new TagMappingValues()
+                    tagMappingValues[i] = new TagMapping()
                     {
                         tagMappingId = Convert.ToInt32(item["TagMappingId"], CultureInfo.InvariantCulture),
-                        quality = ((Utilities.TagMappingQuality)Convert.ToInt32(item["TagMappingQuality"], CultureInfo.InvariantCulture)).ToString(),
+                        quality = ((Ixvoto.Utilities.Utilities.Quality)Convert.ToInt32(item["TagMappingQuality"], CultureInfo.InvariantCulture)).ToString(),
                         tagName = Convert.ToString(item["TagFullName"], CultureInfo.InvariantCulture),
                         tagValue = Convert.ToString(item["TagValue"], CultureInfo.InvariantCulture),
                         varName = Convert.ToString(item["VariablePrimaryKey"], CultureInfo.InvariantCulture),

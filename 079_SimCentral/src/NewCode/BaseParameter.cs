@@ -10,6 +10,8 @@ using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
+using IModelType = SimCentral.Server.LibraryManagement.Engineering.Models.IModelType;
 
 namespace NewCode
 {
@@ -476,6 +478,22 @@ namespace NewCode
             Arr.Element[0].Item1 = (TV)Convert.ChangeType(value, typeof(TV), CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Takes the values of another parameter of the same value type (a global it tracks), element
+        /// by element; a parameter of another type is left alone.
+        /// </summary>
+        public override void CopyValue(ITrackable target)
+        {
+            if (target is BaseParameter<TV> source && source.Arr.Element != null && Arr.Element != null)
+            {
+                int count = Math.Min(source.Arr.Element.Length, Arr.Element.Length);
+                for (int i = 0; i < count; i++)
+                {
+                    Arr.Element[i].Item1 = source.Arr.Element[i].Item1;
+                }
+            }
+        }
+
         public override void UpdateInstanceValueFromExternal(object paramValue, ISimulationInternal simulation)
         {
             foreach (var param in BreadthFirstParameters(simulation))
@@ -503,7 +521,7 @@ namespace NewCode
                     if (param != null)
                     {
                         object val = null;
-                        external.ExternalEquationSet.GetParameterValue(i, ref val);
+                        external.ExternalEquationSet.GetParameterValue(i, out val);
                         // Only values that differ are pushed, which limits how far changes travel
                         // through connected parameters.
                         if (!param.InstanceValue.Equals(val))

@@ -1,7 +1,5 @@
-using Ixvoto.Math.Vectorized.Linq;
 using Ixvoto.RuleEngine;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Collections;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
 using Newtonsoft.Json;
@@ -36,6 +34,8 @@ namespace NewCode
             Scalar = 0,
             Vertical = 1,
             Horizontal = 2,
+            Table = 3,
+            Common = Scalar,
         }
 
         private static object thermoLock = new object();

@@ -7,12 +7,11 @@ using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Exceptions;
-using SimCentral.Server.Shared.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using Ixvoto.Utilities;
 
 namespace NewCode
 {
@@ -141,6 +140,9 @@ namespace NewCode
         public virtual string Formula
         {
             get { return this.type.Formula; }
+
+            // An equation takes its formula from its equation type; the type is edited instead.
+            set { throw new NotSupportedException(StringUtilities.FormatWith("The formula of {0} comes from its equation type.", this.Name)); }
         }
 
         internal Dictionary<string, VariableXHandle> VerticalInfo
@@ -394,7 +396,7 @@ namespace NewCode
 
             // The solved status and missing variables are cleared only after the template error
             // check, so an early return leaves the error state set above in place.
-            this.SetSolvedStatus();
+            this.SetSolvedStatus(ErrorType.NoError, string.Empty);
             this.missingVariables = null;
 
             // SolnEquationInfo should not contain updated proto values so equations are updated here

@@ -3,30 +3,27 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.Math.Geometry;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using MoreLinq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SimCentral.Server.Common.DataContract;
-using SimCentral.Server.IConfig.Interface;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Graphical;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Repository.Interface;
+using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.TreeView;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Resources;
 using SimSci.SimCentral.Interfaces;
+using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
 
 namespace NewCode
 {
@@ -374,7 +371,7 @@ namespace NewCode
 				refModel.Revision++;
 				// The graphical object and both end ports must be read before the connector is
 				// deleted, since deleting removes the source of that data.
-				var sourceConnectionModelGo = GetConnectorGraphicalObjectAndPorts(out var portFrom, out var portTo, portConnector);
+				var sourceConnectionModelGo = GetParentCanvasOfThePortConnector(out var portFrom, out var portTo, portConnector);
 				// This is set so that deleting the connection model leaves the referenced model in
 				// place for reuse below.
 				model.KeepReferencedModel = true;
@@ -631,7 +628,7 @@ namespace NewCode
 			return res;
 		}
 
-		private static void AddReferenceNamesToNamesCollection(HashSet<string> names, GraphicalContainer gco)
+		private static void AddReferenceNamesToNamesCollection(HashSet<string> names, SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer gco)
 		{
 			if (gco is Trend trend)
 			{

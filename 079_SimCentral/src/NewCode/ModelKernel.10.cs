@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.Shared.ExtensionMethods;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Errors;
@@ -144,7 +143,7 @@ namespace NewCode
                 sb.AppendLine();
                 sb.AppendLine("=========  Model Error Messages (one of these will be the tooltip) ================");
 
-                var errors = this.ModelErrorList(GetSimulation());
+                var errors = ConvertErrorStateToErrorInfo.ModelErrorList(this, GetSimulation());
                 // An empty list gets an explicit line, so an empty tooltip is reported rather than
                 // shown as a blank section.
                 if (errors.Count > 0)

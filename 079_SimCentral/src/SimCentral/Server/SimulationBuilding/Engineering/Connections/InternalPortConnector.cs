@@ -6,14 +6,13 @@ using System.Collections.Generic;
 using Ixvoto.Utilities.Logging;
 
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Extensions;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Engineering.Diagnostics;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parser;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
+using ModelCompileMethods = SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
 {
@@ -411,8 +410,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
                 // is still bumped so observers see the change.
                 if (multiPortSubmodelsCreated)
                 {
-                    this.SetFromPort(connectionFromRelativeKey, false, doNotMarkAsSimModified: false);
-                    this.SetToPort(connectionToRelativeKey, false, doNotMarkAsSimModified: false);
+                    this.SetFromPort(connectionFromRelativeKey, false, updateConnectionCount: false);
+                    this.SetToPort(connectionToRelativeKey, false, updateConnectionCount: false);
 
                     // Counts are updated only after a successful Connect, so a failed connection
                     // leaves port counts untouched.
@@ -547,7 +546,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
                         // time.
                         if ((!instance.alreadyConnected && instance.Connect(false, false)))
                         {
-                            ModelCompileMethods.UpdateConnectionCountOnSubmodelsPortsBasedOnPortConnection(instance.FromPort, instance.ToPort, underConstruction: true);
+                            ModelCompileMethods.UpdateConnectionCountOnSubmodelsPortsBasedOnPortConnection(instance.FromPort, instance.ToPort, noCompilation: true);
                         }
                     }
                 }
@@ -831,7 +830,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
             }
             else
             {
-                var toPortIndex = ParameterDictionary.ComputeValueFromLambdaExpression(
+                var toPortIndex = Parser.ParameterDictionary.ComputeValueFromLambdaExpression(
                     templateState.ConnectionToIteratorTokenLambdaExpression, owner, iterator);
 
                 var relativePath = Connection.GenerateRelativePathIndexingIntoArrayOfSubmodels
@@ -862,7 +861,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
             }
             else
             {
-                var fromPortIndex = ParameterDictionary.ComputeValueFromLambdaExpression(
+                var fromPortIndex = Parser.ParameterDictionary.ComputeValueFromLambdaExpression(
                     templateState.ConnectionFromIteratorTokenLambdaExpression, owner, iterator);
 
                 var relativePath = Connection.GenerateRelativePathIndexingIntoArrayOfSubmodels
@@ -955,7 +954,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
         static int ComputeValueFromLambdaExpression(Func<IDictionary<string, ISimObjectInConditionExpressions>,
                                                       int> function, ModelBase owner)
         {
-            var dictionary = ParameterDictionary.DictionaryOfIntegerParametersInOwnerModel(owner);
+            var dictionary = Parser.ParameterDictionary.DictionaryOfIntegerParametersInOwnerModel(owner);
 
             var evaluatedTreeQuad = function.Invoke(dictionary);
 

@@ -19,6 +19,7 @@ using SolutionEngine.SolutionEngine;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Utilities;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
 {
@@ -185,7 +186,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
                 // A set with no variables gets a container with no variable map, so that its
                 // parameters can still be exchanged.
                 externalEquationSetContainer = new ExternalEquationSetContainer(
-                                    SimCentral.Server.SimulationBuilding.Interfaces.SimObjectExtension.FlattenName(ownerModel), this.Name,
+                                    SimCentral.Server.SimulationBuilding.Engineering.SimObjectExtension.FlattenName(ownerModel), this.Name,
                                     externalEqnSet, null  );
             }
             
@@ -668,5 +669,24 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
         }
 
         #endregion IErrorReport Impl
+
+        /// <summary>
+        /// A copy runs the same external equation set (DLL interface) under the new owner.
+        /// </summary>
+        public override ISimObject CopyItem(ISimObject parent, string newName)
+        {
+            return new External((IModelBase)parent, newName, this.externalDllInterfaceInfo);
+        }
+
+        /// <summary>
+        /// Makes the external equation set from its DLL when it has not been made yet (before a flatten).
+        /// </summary>
+        public void EnsureExternalEquationsAreCreated()
+        {
+            if (externalEquationSetContainer == null)
+            {
+                CreateExternalEquationSet();
+            }
+        }
     }
 }

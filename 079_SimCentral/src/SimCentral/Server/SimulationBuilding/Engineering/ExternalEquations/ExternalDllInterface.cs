@@ -18,8 +18,8 @@ using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Resources;
 
-using SimCentral.Server.LibraryManagement.Interfaces.Engineering.Visitors;
 using SimCentral.Server.Shared;
+using LoadFromXmlVisitor = SimCentral.Server.SimulationBuilding.Engineering.Visitors.LoadFromXmlVisitor;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
 {

@@ -8,22 +8,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     using System.Xml.Linq;
     using System.Xml.XPath;
     using Ixvoto.Utilities;
-    using Ixvoto.Utilities.Constants;
+    using static Ixvoto.Utilities.Constants;
     using Ixvoto.Utilities.Utilities;
     using LibraryManagement.Interfaces;
     using SimCentral.Server.Shared;
-    using SimCentral.Server.SimulationBuilding.Engineering.Attributes;
     using SimCentral.Server.SimulationBuilding.Engineering.Equations;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
     using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-    using SimCentral.Server.SimulationBuilding.Engineering.Plots;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder;
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Engineering.Variables;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using SolutionMethods.Managers.SolutionVariables;
-    using static SimCentral.Server.SimulationBuilding.Engineering.Simulations.EngSimulationState;
+    using IGraphicalContainer = SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer;
+    using VariableWrapper = NewCode.VariableWrapper;
 
     public static class GraphicalDataImportExportMethods
     {
@@ -1765,12 +1763,21 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
                 string name = type + "_Content";
                 // Unlike the container overload, this one does not resolve the owner flowsheet
                 // separately, because LoadGraphicDataProperties already does it.
-                Shape shape = ((GraphicalContainer)((IModelInstance)model).GraphicalContainer).AddShape(model, null, name);
+                Shape shape = ((NewCode.GraphicalContainer)((IModelInstance)model).GraphicalContainer).AddShape(model, null, name);
                 LoadGraphicDataProperties(shape, type, ns, shapeXElement);
                 return shape;
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The names of the graphical data elements of the simulation file.
+        /// </summary>
+        public enum ElementNames
+        {
+            GraphicData,
+            Label
         }
     }
 }

@@ -10,19 +10,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Ixvoto.Math.Graph;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
-    using NextGenRepository.IO;
     using SimCentral.Server.Shared;
     using SimCentral.Server.Solver.Interfaces;
     using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-    using SimCentral.Server.SimulationBuilding.Engineering.Conversions;
     using SimCentral.Server.SimulationBuilding.Engineering.Equations;
     using SimCentral.Server.SimulationBuilding.Engineering.Errors;
     using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
-    using SimCentral.Server.SimulationBuilding.Engineering.LegacyDTO;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
-    using SimCentral.Server.SimulationBuilding.Engineering.Solver;
     using SimCentral.Server.SimulationBuilding.Interfaces;
-    using Utilities.Extensions;
 
     public abstract partial class ModelBase : GraphicalContainer, IErrorReport, IIntModelBase, IModelBase, IModelInstance, ISimObject, IDataExtension, IGraphicalContainer, IModelType
     {
@@ -32,7 +27,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// That is 7 with Min/Max/VarType, 8 when the Specified column is added, and 4 or 5 without
         /// Min/Max. A mismatch either drops a column or fails at format time.
         /// </summary>
-        static string FormatWithVarTypeValueSolvedStatusWithError([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IVariableData variableElement, IModelInstanceReportStructureOptions options)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithVarTypeValueSolvedStatusWithError(string fmt, string shortName, IVariableData variableElement, IModelInstanceReportStructureOptions options)
         {
             ModelInstanceReportOptions reportOptions = options.ModelInstanceReportOptions;
             // The flag names here must stay the same two flags that
@@ -102,7 +98,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// Four arguments for a four-slot format. The second column holds the VarType attribute
         /// rather than a value.
         /// </summary>
-        static string FormatWithVarTypeAndSolveStatus([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IVariableData variableElement)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithVarTypeAndSolveStatus(string fmt, string shortName, IVariableData variableElement)
         {
             return fmt.FormatWith(
                 shortName,
@@ -112,7 +109,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2208:InstantiateArgumentExceptionsCorrectly", Justification = "will never happen")]
-        static string FormatWithSolvedStatus([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IParameterInstance param)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithSolvedStatus(string fmt, string shortName, IParameterInstance param)
         {
             // GetSolvedStatusAndErrorMsg always yields NotEvaluated with an empty message, so
             // every parameter row shows that status.
@@ -127,7 +125,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2208:InstantiateArgumentExceptionsCorrectly", Justification = "will never happen")]
-        static string FormatWithSolvedStatusErrorMessage([JetBrains.Annotations.StringFormatMethod("fmt")] string fmt, string shortName, IParameterInstance param, IModelInstanceReportStructureOptions options)
+        [JetBrains.Annotations.StringFormatMethod("fmt")]
+        static string FormatWithSolvedStatusErrorMessage(string fmt, string shortName, IParameterInstance param, IModelInstanceReportStructureOptions options)
         {
             ModelInstanceReportOptions reportOptions = options.ModelInstanceReportOptions;
             var (solvedStatusReason, solvedStatusErrorMessage) = GetSolvedStatusAndErrorMsg(param);
@@ -715,8 +714,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             {
                 // A port model is read only when its port is set. A missing side prints as "NULL"
                 // with a count of 0 and a "?" marker.
-                PortInstance fromPortInst = v.Item2.FromPort != null ? v.Item2.FromPortModel : null;
-                PortInstance toPortInst = v.Item2.ToPort != null ? v.Item2.ToPortModel : null;
+                PortInstance fromPortInst = v.Item2.FromPort != null ? v.Item2.FromPortModel as PortInstance : null;
+                PortInstance toPortInst = v.Item2.ToPort != null ? v.Item2.ToPortModel as PortInstance : null;
                 string access = string.Empty;
                 string countInfo = string.Empty;
                 string fromMS = "?";

@@ -13,9 +13,7 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
 using SimCentral.Server.LibraryManagement.Engineering.Variables;
 using SimCentral.Server.LibraryManagement.Interfaces;
-using SimCentral.Server.LibraryManagement.Utilities;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Enum;
 using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
@@ -316,7 +314,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // ModelInstanceContainer children.
             if (!string.IsNullOrEmpty(submodelTemplate.ModelTypeParameter) && (submodelImplType == ModelImplementationType.ModelInstanceModel || submodelImplType == ModelImplementationType.ModelInstanceContainer))
             {
-                var modelTemplate = this.ModelCompileMethods.ResolveModelTypeParamToModelTemplate(this, submodelTemplate.ModelTypeParameter, out var hasParameterFound, out var isParameterDataTypeStringWithoutAnyValue);
+                var modelTemplate = ModelCompileMethods.ResolveModelTypeParamToModelTemplate(this, submodelTemplate.ModelTypeParameter, out var hasParameterFound, out var isParameterDataTypeStringWithoutAnyValue);
                 if (hasParameterFound)
                 {
                     if (modelTemplate != null)

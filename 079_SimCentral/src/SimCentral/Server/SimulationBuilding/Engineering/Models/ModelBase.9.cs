@@ -6,12 +6,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using System.Linq;
     using System.Text;
     using Graphical;
-    using Ixvoto.Exceptions;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Utilities;
     using LibraryManagement.Engineering.Models;
     using LibraryManagement.Interfaces;
-    using Repository.Interfaces.ModelManagement.Modules.Models;
     using SimCentral.Server.LibraryManagement;
     using Shared;
     using SimulationBuilding.Interfaces;
@@ -338,7 +336,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var sb = new StringBuilder();
 
             this.ModelInstanceReportHeader(header, sb);
-            this.SimulationSpecError(sb, simulation);
+            SimulationSpecError(sb, simulation);
 
             var modelInstanceOptions = options.ModelInstanceReportOptions;
             var showModelTooltip = modelInstanceOptions.HasFlag(ModelInstanceReportOptions.ShowModelToolTip);

@@ -3,25 +3,16 @@ using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Conditions;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Options;
 using SimCentral.Server.LibraryManagement.Engineering.Parameters;
-using SimCentral.Server.LibraryManagement.Engineering.Sources;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.LibraryManagement.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
-using SimCentral.Server.SimulationBuilding.Engineering.Ends;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.Instances;
-using SimCentral.Server.SimulationBuilding.Engineering.Options;
-using SimCentral.Server.SimulationBuilding.Engineering.PortSystem;
-using SimCentral.Server.SimulationBuilding.Engineering.Sources;
-using SimCentral.Server.SimulationBuilding.Engineering.Templates;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
-using SimCentral.Server.SimulationBuilding.Engineering.Units;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -233,7 +224,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             }
         }
 
-        public static ISimObject GetModelTypeSource(ISimObject model, bool addToSimTypes = true)
+        public static ISimObject GetModelTypeSource(this ISimObject model, bool addToSimTypes = true)
         {
             ModelBase modelBase = null;
             NameKey modelTypeKey;
@@ -659,8 +650,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // && binds tighter than ||. A child is deleted when its last name is absent from
             // checkConditionResult, when its item type differs (port connections excepted), or
             // when its condition name differs, even for port connections. System-created objects
-            // and objects matched by IsSystemCreatedOrPedroAddedSimObject are never deleted here.
-            return model.Children.Where(o => !IsSystemCreatedOrPedroAddedSimObject(o) &&
+            // and objects matched by IsSystemCreatedOrPridezaAddedSimObject are never deleted here.
+            return model.Children.Where(o => !IsSystemCreatedOrPridezaAddedSimObject(o) &&
                                         (!checkConditionResult.TryGetValue(o.OriginalSubmodelLastName, out var valueInSource)
                                          || (!IsPortConnection(valueInSource) && valueInSource.ItemType != o.ItemType || valueInSource.ConditionName != o.ConditionName))
                                        );

@@ -4,30 +4,25 @@ using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Engineering.ExternalEquations;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
-using SimCentral.Server.LibraryManagement.Engineering.Shapes;
 using SimCentral.Server.LibraryManagement.Engineering.Variables;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Engineering.Compile;
 using SimCentral.Server.SimulationBuilding.Engineering.Connections;
 using SimCentral.Server.SimulationBuilding.Engineering.Conditions;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.GraphicUnitOperations;
-using SimCentral.Server.SimulationBuilding.Engineering.Shapes;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Simulations.Mode;
 using SimCentral.Server.SimulationBuilding.Solver;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EquationFactory = SimCentral.Server.SimulationBuilding.Engineering.Equations.EquationFactory;
+using SystemVariableRecorder = SimCentral.Server.SimulationBuilding.Engineering.Parameters.SystemVariableRecorder;
 
-using SimCentral.Server.SimulationBuilding.Simulations.ExecutionWork;
-using SimCentral.Server.SimulationBuilding.Simulations.Timing;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 {
@@ -135,7 +130,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// I.E a model (using the syntax of BuildingBlocks) where one of the SimObject 
         /// element in the model contains definition of 'Condition'
         /// </summary>
-        public static bool TestSimObjectCondition(ModelBase model, string conditionName, Dictionary<string, bool> cache = null)
+        public static bool TestSimObjectCondition(this ModelBase model, string conditionName, Dictionary<string, bool> cache = null)
         {
             // An empty or null condition name always evaluates to true and is never written into
             // the cache.
@@ -216,8 +211,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     originalSubmodelLastName,
                     childModel,
                     targetImplementation,
-                    orContainer: true,
-                    referenceModel: sourceChildModel);
+                    true,
+                    sourceChildModel);
 
                 model.AddSimObject(modelInstance);
 
@@ -604,7 +599,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 }
                 else if (isReplaceableModelRef) // replaceable model has a default value
                 {
-                    var containingModel = GetModelTypeSource(model, fromModel: true);
+                    var containingModel = (LmModelBase)GetModelTypeSource(model, true);
                     var name = child.Name;
                     // The default template is stored under the child name followed by its
                     // condition name. For example, a child "Pump" with condition "Wet" is looked

@@ -1,9 +1,7 @@
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.Parameters;
 using System.Globalization;
 using System.Linq;
-using static SimCentral.Server.SimulationBuilding.Interfaces.ModelPropertyIDs;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Models;
 

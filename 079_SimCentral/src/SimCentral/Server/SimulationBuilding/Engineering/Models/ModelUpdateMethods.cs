@@ -9,10 +9,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using Graphical;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Utilities;
-    using Ixvoto.Utilities.Utilities.Extensions;
+    using static Ixvoto.Utilities.Utilities.Extensions;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Parameters;
-    using Repositories.ScenarioRepositories;
     using Scenarios;
     using Shared;
     using SimCentral.Server.LibraryManagement.Engineering.Models;
@@ -24,13 +23,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
     using ISimSessionMessages = NextGenServices.Contract.ISimSessionService.Messages;
     using SolutionEngine.Factory;
     using SimObject = Shared.SimObject;
+    using ItemTypes = SimCentral.Server.Shared.SimObject.ItemTypes;
+    using Helper = SimCentral.Server.SimulationBuilding.Engineering.Utilities.Helper;
     using System.Collections.Concurrent;
 
-    using Datasheets;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using System.Diagnostics.CodeAnalysis;
     using SimCentral.Server.SimulationBuilding.Operations;
-    using static SimCentral.Server.Shared.SimObject.ItemTypesExtension;
 
     /// <summary>
     /// Provides helpful methods for updating a model in response to
@@ -1303,7 +1302,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// xref: callers: lme-59cuv references in UpdateConnector, UpdateConnectorLocationGeometry
         ///       and lme-41ydy references in the model graphical canvas containers.
         /// </remarks>
-        public static void UpdateConnectorParentCanvasGraphicalData(IPortConnector model)
+        public static void UpdateConnectorParentCanvasGraphicalData(this IPortConnector model)
         {
             var specified = model.FromPortModel != null;
             var owner = model.FromPortModel;
@@ -1338,7 +1337,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="model">The model.</param>
         /// <param name="position">The position of the connector.</param>
-        public static void UpdateConnectorPosition(IPortConnector model, GraphicalProperties position)
+        public static void UpdateConnectorPosition(this IPortConnector model, GraphicalProperties position)
         {
             // A null position leaves the canvas unchanged.
             if (position == null)
@@ -1391,7 +1390,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// </summary>
         /// <param name="parentCanvas">ParentCanvas</param>
         /// <param name="ownerFlowsheetId">FlowsheetId</param>
-        public static void SetOwnerGraphicalFlowsheetId(ICanvasGraphicalObject parentCanvas, string ownerFlowsheetId)
+        public static void SetOwnerGraphicalFlowsheetId(this ICanvasGraphicalObject parentCanvas, string ownerFlowsheetId)
         {
             // A non-numeric id is ignored. Zero removes the key. Any other value, including a
             // negative one, is stored or overwrites the existing value.
@@ -1458,7 +1457,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// xref: callers: lme-41ydy references in the connector port positioning, and updating graphical data
         ///       and lme-40kud references in modelobject update for Connected Pipe.
         /// </remarks>
-        public static ICanvasGraphicalObject GetOrCreateParentCanvas(IGraphicalContainer model)
+        public static ICanvasGraphicalObject GetOrCreateParentCanvas(this IGraphicalContainer model)
         {
             // The parent canvas is created on first use and reused afterwards under the fixed key.
             if (!model.GraphicalObjectsDictionary.TryGetValue(Constants.ParentCanvas, out ICanvasGraphicalObject canvas))

@@ -1,7 +1,6 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 {
     using Ixvoto.Utilities.Logging;
-    using Ixvoto.Utilities.Support;
     using SimCentral.Server.LibraryManagement.Engineering.Fluids;
     using SimCentral.Server.LibraryManagement.Interfaces;
     using SimCentral.Server.SimulationBuilding.Engineering.Models;
@@ -76,7 +75,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                     if (param?.ParameterDataType == ParameterDataType.String)
                     {
                         var constText = param.InstanceValue as string;
-                        this.CurrentFluidType = model.FindFluidType(constText);
+                        this.CurrentFluidType = (SimCentral.Server.LibraryManagement.Engineering.Fluids.FluidType)model.FindFluidType(constText);
                         return true;
                     }
                 }

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Ixvoto.Math.Graph;
-using Ixvoto.Math.Integrator;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
 using JetBrains.Annotations;
@@ -25,12 +24,13 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 {
     [DebuggerDisplay("{Name}={InstanceValue} Parameter")]
     [Obsolete("Parameter design is deprecated in perf, replace with usage of NewCode.AbstractParameter")]
-    public class Parameter : SimObject, IInternalParameterInstance, ISimObjectInConditionExpressions
+    public class Parameter : SimObject, IInternalParameterInstance, ISimObjectInConditionExpressions, IErrorReport
     {
         /* 
          * const name="MODE", enumerates available modes.
@@ -100,7 +100,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             arraySupport.Dimension = source.Dimension;
             IsChangeRequired = source.IsChangeRequired;
 
-            ParameterStateFactory.StateFactory(this, source.state, source.Dimension);
+            ParameterStateFactory.StateFactory(this, source.State, source.Dimension);
 
             State.BadgeColor = "Transparent";
             CanUpdateBadgeColor = false;
@@ -136,6 +136,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             get { return arraySupport.CurrentFluidType; }
             set { arraySupport.CurrentFluidType = value; }
+        }
+
+        /// <summary>The fluid type the parameter's elements follow, as the parameter's interface hands it out.</summary>
+        IFluidType IParameterInstance.CurrentFluidType
+        {
+            get => CurrentFluidType;
+            set => CurrentFluidType = (SimCentral.Server.LibraryManagement.Engineering.Fluids.FluidType)value;
         }
 
         public bool IsGlobal => template?.IsGlobal == true;
@@ -1104,7 +1111,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 {
                     case ParameterDataType.Integer:
                     case ParameterDataType.Real:
-                        State.CompileUpdates(sourceParameter.state);
+                        State.CompileUpdates(sourceParameter.State);
                         State.UpdateBadgeColor();
                         Revision++;
                         return;
@@ -1118,7 +1125,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 // list itself changed, since the old choice may no longer exist.
                 if (!ParameterEnumValues.Equals(sourceParameter.ParameterEnumValues, StringComparison.Ordinal))
                 {
-                    State.CompileUpdates(sourceParameter.state);
+                    State.CompileUpdates(sourceParameter.State);
                     State.SetInstanceValue(sourceParameter.DefaultValue);
                 }
                 return;
@@ -1130,7 +1137,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 
             foreach (var pElement in ArrayElements)
             {
-                pElement.CompileUpdates(sourceParameter.state);
+                pElement.CompileUpdates(sourceParameter.State);
             }
 
             ApplyDisplayUnitsForFlowsheetParameters(Owner, ParameterType, ParameterDataType);
@@ -2307,7 +2314,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             }
             else
             {
-                ParameterStateFactory.StateFactory(this, template.state, Dimension);
+                ParameterStateFactory.StateFactory(this, template.State, Dimension);
                 SyncParamType();
             }
         }
@@ -2335,7 +2342,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
 
         internal void StreamListChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ArraySupport.StreamListChanged(this, e, parameterDataType, null, template?.state);
+            ArraySupport.StreamListChanged(this, e, parameterDataType, null, template?.State);
         }
 
         internal void SyncParamType()

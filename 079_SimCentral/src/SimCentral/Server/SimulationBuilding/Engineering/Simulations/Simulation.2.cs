@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using IExternal = SimCentral.Server.SimulationBuilding.Interfaces.IExternal;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 {
@@ -155,9 +156,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             throw new System.NotImplementedException();
         }
 
+        /// <summary>Puts the simulation back to its default snapshot, when it has one.</summary>
         public void ApplyDefaultSnapshot()
         {
-            throw new System.NotImplementedException();
+            Snapshots.Snapshot snapshot = this.FindSnapshot(this.PersistenceSnapshotName);
+            snapshot?.RevertSnapshot(true, true, true);
         }
 
         public object MainSimSync { get; }
@@ -194,7 +197,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             set => throw new System.NotImplementedException();
         }
 
-        public (IFluidType Value, bool IsNewValue) NewFluidTypeBeingApplied
+        public (IFluidType fluidType, bool isType) NewFluidTypeBeingApplied
         {
             get => throw new System.NotImplementedException();
             set => throw new System.NotImplementedException();

@@ -8,19 +8,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     using System.Threading;
     using System.Threading.Tasks;
 
-    using Extensions.MathUtility;
     using Historian;
-    using Historian.Storage.SqLite;
     using Ramp;
     using Scenarios;
-    using Solver.Interfaces;
+    using SimCentral.Server.Solver.Interfaces;
     using SolveWorkflow;
     using Trends;
 
     using IConfig.NuGet.ASB.Entities.V1.Data;
 
     using Interfaces;
-    using Interfaces.DataExchange;
 
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
@@ -28,15 +25,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
     using JetBrains.Annotations;
 
-    using LibraryManagement.Enumerations;
 
     using NextGenServices.Contract.ISimSessionService.Messages;
 
     using NewCode;
 
-    using SimCentral.ExternalInterfaces.DataExchange;
 
-    using Repository.Interfaces;
+    using SimCentral.Server.Repository.Interfaces;
 
     using Shared;
 

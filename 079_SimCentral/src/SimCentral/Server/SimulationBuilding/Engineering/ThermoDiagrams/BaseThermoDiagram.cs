@@ -3,7 +3,6 @@ using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Shared;
 using SimCentral.Server.Shared;
-using SimCentral.Server.SimulationBuilding.Engineering.Launcher;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Solver.Interfaces;
@@ -11,13 +10,14 @@ using SolutionEngine.SolutionEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Simulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulation;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 {
     abstract class BaseThermoDiagram : IThermoDiagram
     {
         protected ISimulation Sim;
-        protected IModelInstance FluidState;
+        protected IModelBase FluidState;
 
         public abstract string ErrorMessage { get; }
 
@@ -132,18 +132,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 return;
             }
 
-            Sim = new Simulation("Sim", new SimulationBuilding.Managers.SimManager(), null);
+            Sim = NewCode.Simulation.CreateInstance("Sim", new SimulationBuilding.Managers.SimManager(), null);
             Sim.LibrariesInUse.Add(fluid.Owner.Name);
 
             // copy fluid type to Simulation library
             if (!modelType.IsTopObjectLibraryNameSpace)
             {
                 var modelCopy = CopySimObjectToSimulationLibrary(modelType);
-                FluidState = Sim.MainFlowsheet.AddModelInstance(modelCopy.PrimaryKey.FullName, new GraphicalProperties(), canUpdate: false);
+                FluidState = (IModelBase)Sim.MainFlowsheet.AddModelInstance(modelCopy.PrimaryKey.FullName, new GraphicalProperties(), isSimulationImport: true);
             }
             else
             {
-                FluidState = Sim.MainFlowsheet.AddModelInstance(modelType.PrimaryKey.FullName, new GraphicalProperties(), canUpdate: false);
+                FluidState = (IModelBase)Sim.MainFlowsheet.AddModelInstance(modelType.PrimaryKey.FullName, new GraphicalProperties(), isSimulationImport: true);
             }
         }
 

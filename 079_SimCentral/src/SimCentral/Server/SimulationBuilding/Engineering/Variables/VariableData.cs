@@ -368,6 +368,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
       }
 
 
+      public double MinValue { get => owner.MinValue; set => owner.MinValue = value; }
+
+      public double MaxValue { get => owner.MaxValue; set => owner.MaxValue = value; }
+
+      public void UpdateValue( double newValue, bool isSetByUser, SimulationMode simulationMode )
+      {
+         Value = newValue;
+         IsSetByUser = isSetByUser;
+      }
+
       public void ClearValue()
       {
          IsTrackingDefault = true;
@@ -1088,5 +1098,26 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
       }
 
       public IReadOnlyList<bool> IsSpecifiedOverriddenForAllModes => isSpecifiedOverridden;
+
+       // A variable's value is real: it has no boolean or integer reading (as the library's real parameter states).
+       public bool TestEqual(string expression, bool obj)
+       {
+          throw new ArgumentException("Variable must be real");
+       }
+
+       public bool TestNotEqual(string expression, bool obj)
+       {
+          throw new ArgumentException("Variable must be real");
+       }
+
+       public bool TestBoolean(string expression)
+       {
+          throw new ArgumentException("Variable must be real");
+       }
+
+       public int GetIntValue()
+       {
+          throw new ArgumentException("Variable must be a integer");
+       }
    }
 }

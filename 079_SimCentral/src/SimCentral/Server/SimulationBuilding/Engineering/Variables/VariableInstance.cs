@@ -17,6 +17,7 @@ using Ixvoto.Math;
 using Ixvoto.Math.Graph;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using Ixvoto.Utilities.Errors;
+using SimCentral.Server.SimulationBuilding.Engineering.Model;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 {
@@ -2022,6 +2023,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
 
             value = arrayElement.Value;
             return true;
+        }
+
+        public bool GetElementIsSetByUser(string componentName)
+        {
+            var arrayElement = this.GetArrayElement(componentName);
+            return arrayElement != null && arrayElement.IsSetByUser;
         }
 
         public bool TryGetArrayElementValue(string componentName, ref double value)

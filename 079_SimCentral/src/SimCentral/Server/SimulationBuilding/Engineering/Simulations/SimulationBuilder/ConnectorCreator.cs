@@ -2,6 +2,7 @@ using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {
@@ -101,7 +102,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             }
 
             // Non-PortConnector connectors skip the port lookup and always connect.
-            portConnector.Connect(connectThermodynamically: true, bindUnduplicatedModels: false);
+            portConnector.Connect(true, false);
         }
         private readonly ISimObjectLocator simObjectLocator;
         private const string PrimaryKeyDelimiterString = ".";

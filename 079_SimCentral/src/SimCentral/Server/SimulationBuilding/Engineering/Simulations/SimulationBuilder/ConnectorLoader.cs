@@ -7,6 +7,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using NewCode;
+using Flowsheet = NewCode.Flowsheet;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder
 {
@@ -60,7 +61,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
         /// element type, expected namespace is http://ZaldeLin.Com/NextGenSim/Schema2.0.</param>
         /// <param name="overrideParamVarValue">Information for overriding param var value</param>
         /// <param name="simLoadContext">The load context containing UOM preferences and extended data</param>
-        public IModelBase CreateConnector(int sessionId, Engineering.Models.IInternalFlowsheet mainFlowsheet, XElement connectorElement, List<(IModelBase parent, List<XElement> overridenProps, List<XElement> loadSpecificParameters, List<XElement> graphicalProps)> overrideParamVarValue, ISimLoadContext simLoadContext)
+        public IModelBase CreateConnector(int sessionId, Engineering.Models.IInternalFlowsheet mainFlowsheet, XElement connectorElement, List<(IModelBase model, List<XElement> filteredParameterList, List<XElement> filteredVariableList, List<XElement> filteredSelectedVariableList)> overrideParamVarValue, ISimLoadContext simLoadContext)
         {
             // The explicit string cast of a null XElement yields null, so a missing Name or
             // Description gives null instead of an exception.
@@ -74,7 +75,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             // connector is then created without a model instead of failing.
             if (usingModelElement != null && ModelLoader != null)
             {
-                model = ModelLoader.CreateModelsFromXml(sessionId, mainFlowsheet.TopObject, mainFlowsheet, usingModelElement, overrideParamVarValue, simLoadContext);
+                model = ModelLoader.CreateModelsFromXml(sessionId, (ISimulation)mainFlowsheet.TopObject, mainFlowsheet, usingModelElement, overrideParamVarValue, simLoadContext);
 
                 // The expected structure created is wrapping the created model in the Submodel after creating a connector model using CSV files.
                 // so the below changes revert that behaviour when using Json as input.
@@ -98,7 +99,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             LoadPorts(mainFlowsheet, connector, connectorElement);
             connector.Connect(false, false);
             CreateModelGraphicalData(connector, connectorElement);
-            return connector;
+            return (IModelBase)connector;
         }
 
         #region "Graphical Object Loading"

@@ -14,19 +14,15 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
-using SimCentral.Server.Solver.Interfaces.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations;
-using SimCentral.Server.SimulationBuilding.Engineering.HistorizationBlocks;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Models.UnitModel;
-using SimCentral.Server.SimulationBuilding.Engineering.Objects;
-using SimCentral.Server.SimulationBuilding.Engineering.PropertyPackages;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
-using SimCentral.Server.SimulationBuilding.Engineering.Units;
-using SimCentral.Server.SimulationBuilding.Engineering.VarSets;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering;
+using Flowsheet = NewCode.Flowsheet;
+using Ixvoto.Utilities;
+using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
 
 namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWorkflow
 {
@@ -64,7 +60,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
         }
 
         public  static bool AnalyzeAndSolveEntireSimulation(
-            ISimulation simulation,
+            this ISimulation simulation,
             AnalyzeAndSolveRequest requestType,
             bool resetSnap = false
         )
@@ -185,7 +181,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
             foreach (var item in simulation.SolnSimulation.Analyzable.VariableIdIndexMap)
             {
                 // Variables whose id is not in the primary key dictionary are skipped.
-                if (((ISimulationInternal)simulation).PrimaryKeyVariableDictionary.TryGetValue(item.Key, out var variableElementMapItem))
+                if (((ISimulationInternal)simulation).PrimaryKeyVariableDictionary.TryGetValue(item.Key, out (ISimObject iSimObject, int iSimObjectVariableElementIndex) variableElementMapItem))
                 {
                     ((ModelKernel)variableElementMapItem.iSimObject).GetVariable(variableElementMapItem.iSimObjectVariableElementIndex).ClearSolveError(simulation);
                 }

@@ -5,7 +5,6 @@ using Ixvoto.Utilities.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Engineering.Equations;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
-using SimCentral.Server.SimulationBuilding.Engineering.Resources;
 using SimCentral.Server.SimulationBuilding.Engineering.Variables;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
@@ -108,7 +107,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkPr
             }
 
             // String updates are applied only when OwnerFlowsheetId is present in the message.
-            if (message.Strings != null && (message.Strings.HasKeyWithName("OwnerFlowsheetId")))
+            if (message.Strings != null && (message.Strings.ContainsKey("OwnerFlowsheetId")))
             {
                ((FlowsheetEquation)equation).UpdateStrings(message.Strings);
             }
