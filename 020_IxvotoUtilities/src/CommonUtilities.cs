@@ -63,14 +63,14 @@ namespace Ixvoto.Utilities
             }
         }
 
-        public static string ConvertType(double value)
+        public static string ConvertType(this double value)
         {
             // "R" gives a string that parses back to the same double, using a '.' decimal
             // separator.
             return value.ToString("R", CultureInfo.InvariantCulture);
         }
 
-        public static string ConvertType(double value, string decimalPlaces)
+        public static string ConvertType(this double value, string decimalPlaces)
         {
             return value.ToString(decimalPlaces, CultureInfo.InvariantCulture);
         }

@@ -14,7 +14,7 @@ namespace Ixvoto.Utilities.ViewModel
     {
         public virtual int SequenceId { get; set; }
 
-        public virtual ISequencible SequenceIdObject => null;
+        public virtual ISequencible SequenceIdObject { get; set; }
 
         /// <summary>The old names of the objects being renamed, by the rename's request id.</summary>
         protected Dictionary<string, string> RenamedSimObjects { get; } = new Dictionary<string, string>();

@@ -2,5 +2,6 @@ namespace SimCentral.Client.ViewModel.Interfaces
 {
     public interface ISimulationViewModel
     {
+        DataServices.Interfaces.ISimulation RelatedSimulation { get; }
     }
 }

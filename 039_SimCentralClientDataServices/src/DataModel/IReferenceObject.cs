@@ -30,6 +30,11 @@ namespace SimCentral.Client.DataServices.DataModel
         [JsonProperty("InternalUnit")]
         string ServerObjectInternalUnits { get; }
 
+        /// <summary>The display unit under the name the server takes it by.</summary>
+        string ServerDisplayUnits { get; }
+
+        bool IsUomSetByUser { get; }
+
         string DefaultValue { get; }
 
         bool IsSpecifiedOverridden { get; }

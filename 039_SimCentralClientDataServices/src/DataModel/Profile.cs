@@ -22,6 +22,8 @@ namespace SimCentral.Client.DataServices.DataModel
         private static readonly Marshaler ProfileMarshaler = new Marshaler(typeof(Profile));
 
         private string tooltip;
+        private double yAxisMinValue;
+        private double yAxisMaxValue;
         private List<List<double>> profileData;
 
         public Profile(ISimObject owner, string name)
@@ -38,6 +40,24 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             get => this.tooltip;
             set => this.SetProperty(ref this.tooltip, value);
+        }
+
+        /// <summary>
+        /// The y range the server keeps for the profile (shown while an axis is flipped and no
+        /// item has an x variable yet).
+        /// </summary>
+        [MarshalKey]
+        public double YAxisMinValue
+        {
+            get => this.yAxisMinValue;
+            set => this.SetProperty(ref this.yAxisMinValue, value);
+        }
+
+        [MarshalKey]
+        public double YAxisMaxValue
+        {
+            get => this.yAxisMaxValue;
+            set => this.SetProperty(ref this.yAxisMaxValue, value);
         }
 
         public IProfileItem AddProfileItem(string name, string label, string axis)

@@ -46,6 +46,10 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public SimObjectCollection<IProfileVariableItem> VariableItems { get; } = new SimObjectCollection<IProfileVariableItem>();
 
+        public string XVariableItem => nameof(this.XVariableItem);
+
+        public string VariableItem => nameof(this.VariableItem);
+
         /// <summary>The series is named by its label (its name when it has none).</summary>
         public override string PlottableItemName => string.IsNullOrEmpty(this.Label) ? this.Name : this.Label;
 

@@ -36,6 +36,11 @@ namespace SimCentral.Client.DataServices.DataModel
         [JsonProperty("InternalUnit")]
         public string ServerObjectInternalUnits { get => this.Get<string>(); set => this.Set(value); }
 
+        [JsonIgnore]
+        public string ServerDisplayUnits => this.ServerObjectDisplayUnits;
+
+        public bool IsUomSetByUser { get => this.Get<bool>(); set => this.Set(value); }
+
         public string DefaultValue { get => this.Get<string>(); set => this.Set(value); }
 
         public bool IsSpecifiedOverridden { get => this.Get<bool>(); set => this.Set(value); }

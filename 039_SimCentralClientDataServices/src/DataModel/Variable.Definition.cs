@@ -29,7 +29,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private string fluidTypeLinkVariable;
         private string fluidTypeLinkVariableMax;
         private string fluidTypeLinkVariableMin;
-        private int? guiPrecision;
+        private string guiPrecision;
         private bool guiIsSetByUser;
         private string invalidMinMaxTooltip;
         private bool isMinMaxInvalid;
@@ -95,7 +95,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         /// <summary>The number of decimals the variable's values are shown with (null: the preference's).</summary>
         [MarshalKey]
-        public int? GuiPrecision { get => this.guiPrecision; set => this.SetProperty(ref this.guiPrecision, value); }
+        public string GuiPrecision { get => this.guiPrecision; set => this.SetProperty(ref this.guiPrecision, value); }
 
         /// <summary>Whether the user set the variable's value; setting it sends the change.</summary>
         public bool GuiIsSetByUser
@@ -189,7 +189,7 @@ namespace SimCentral.Client.DataServices.DataModel
         public string ServerFixFreeToolTip => this.ScalarElement?.ServerFixFreeToolTip;
 
         /// <summary>The value of a scalar variable as the server holds it.</summary>
-        public object ServerValue => this.ScalarElement?.GuiValue ?? this.GuiValue;
+        public double ServerValue => this.ScalarElement?.GuiValue ?? this.GuiValue;
 
         /// <summary>The units the variable's values may be shown in (those of its variable type).</summary>
         public System.Collections.ObjectModel.ObservableCollection<string> Units =>

@@ -1,7 +1,7 @@
 using SimCentral.Client.DataServices.DataModel;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ICaseStudyVarParamData : ISimObjectEntity, IDataReference
+    public interface ICaseStudyVarParamData : ISimObjectEntity, IDataReference, IDataPointsEntity
     {
 
         string AxisType { get; set; }

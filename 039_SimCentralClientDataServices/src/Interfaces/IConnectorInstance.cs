@@ -14,6 +14,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface IConnectorInstance : IModel
     {
+        ItemMsg GenerateItemMsgForConnectorPropertiesChange(IReadOnlyDictionary<string, string> graphicStrings);
+
 
         string FromPort { get; set; }
 

@@ -15,7 +15,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// A model parameter. The Server values come from the server, and the Gui values are the same
     /// data in display units.
     /// </summary>
-    public interface IParameter : IModelElement
+    public interface IParameter : IModelElement, IDataPointsEntity
     {
         /// <summary>
         /// The value of the variable expressed in the GUI unit.

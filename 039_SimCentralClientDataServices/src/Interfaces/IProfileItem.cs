@@ -47,6 +47,12 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// </summary>
         SimObjectCollection<IProfileVariableItem> VariableItems { get; }
 
+        // The item types a variable key is sent under (by these names): the profile's x variable
+        // and its y variables.
+        string XVariableItem { get; }
+
+        string VariableItem { get; }
+
         /// <summary>
         /// Sends uow message to create a new variable.
         /// </summary>

@@ -28,5 +28,17 @@ namespace SimCentral.Client.DataServices.Interfaces
         double TimeSpan { get; set; }
 
         ObservableCollection<ITrendTimeSeries> TrendTimeSeriesCollection { get; }
+
+        int Interval { get; set; }
+
+        string TimeDisplayUnit { get; set; }
+
+        double ExcelTimeInterval { get; set; }
+
+        void ClearTrendData();
+
+        void ResetTimeStamp();
+
+        bool CreateTrendTimeSeries(string newObjectType, string trendType, Dictionary<string, double> doubles, Dictionary<string, int> integers, Dictionary<string, string> strings);
     }
 }

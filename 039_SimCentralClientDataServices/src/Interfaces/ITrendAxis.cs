@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ITrendAxis
+    public interface ITrendAxis : System.ComponentModel.INotifyPropertyChanged
     {
 
         bool Auto { get; set; }
@@ -20,6 +20,16 @@ namespace SimCentral.Client.DataServices.Interfaces
         double Max { get; set; }
 
         double Min { get; set; }
+
+        string AxisTitle { get; set; }
+
+        void UpdateAuto(bool autoOptionStatus);
+
+        void UpdateMinValue(double minValue);
+
+        void UpdateMaxValue(double maxValue);
+
+        void UpdateFlipped(bool flipped);
 
         void ProcessEntity(IDataAndIBrowse.Wrapper.Browsing.EntityModel.EntityParser entity);
     }

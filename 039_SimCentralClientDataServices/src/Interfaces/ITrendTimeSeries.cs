@@ -23,6 +23,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         void PreDelete();
 
+        bool RequestDeleteItemFromCollection();
+
         long ReferenceKey { get; set; }
 
         string ReferencesType { get; set; }

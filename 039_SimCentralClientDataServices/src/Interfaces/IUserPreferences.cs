@@ -67,6 +67,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsInvariantDataChecked { get; set; }
 
+        bool IsLibraryModelSelectionChange { get; set; }
+
         bool IsSnapshotVariableSpecificationStatusChecked { get; set; }
 
         bool IsSnapshotVariableSpecifiedValuesChecked { get; set; }

@@ -12,7 +12,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// <summary>
     /// A variable of a model or equation.
     /// </summary>
-    public interface IVariable : IModelElement
+    public interface IVariable : IModelElement, IDataPointsEntity
     {
         bool IsCompList { get; }
 
@@ -53,7 +53,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         double DefaultValue { get; }
 
-        double GuiValue { get; }
+        double GuiValue { get; set; }
 
         string GuiDisplayUnits { get; set; }
 
@@ -99,13 +99,13 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         string FluidTypeLinkVariableMin { get; }
 
-        int? GuiPrecision { get; }
+        string GuiPrecision { get; set; }
 
         bool GuiIsSetByUser { get; set; }
 
         string InvalidMinMaxTooltip { get; }
 
-        bool IsMinMaxInvalid { get; }
+        bool IsMinMaxInvalid { get; set; }
 
         bool IsFavorite { get; }
 
@@ -163,7 +163,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         string ServerFixFreeToolTip { get; }
 
-        object ServerValue { get; }
+        double ServerValue { get; }
 
         System.Collections.ObjectModel.ObservableCollection<string> Units { get; }
 

@@ -10,6 +10,7 @@ using System.Windows.Input;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
+using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;

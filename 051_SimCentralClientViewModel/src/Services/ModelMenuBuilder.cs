@@ -112,7 +112,7 @@ namespace SimCentral.Client.ViewModel.Services
                     // library item's Children untouched. An item whose only children are filtered
                     // out is dropped entirely rather than shown empty.
                     var children = new ModelMenuItemViewModel(menuItem.ItemHeader);
-                    foreach (var childItem in menuItem.Children)
+                    foreach (ModelMenuItemViewModel childItem in menuItem.Children)
                     {
                         if (childItem.ItemClassification.Equals(classificationType, StringComparison.OrdinalIgnoreCase))
                         {
@@ -367,7 +367,7 @@ namespace SimCentral.Client.ViewModel.Services
         private static ModelMenuItemViewModel GetSubMenuItem(ModelMenuItemViewModel rootMenuItem, string subMenuHeader)
         {
             ModelMenuItemViewModel subMenuItem = null;
-            foreach (var childMenuItem in rootMenuItem.Children)
+            foreach (ModelMenuItemViewModel childMenuItem in rootMenuItem.Children)
             {
                 if (childMenuItem.ItemHeader.Equals(subMenuHeader, StringComparison.OrdinalIgnoreCase))
                 {

@@ -2,5 +2,8 @@ namespace SimCentral.Client.ViewModel.Trends
 {
     public interface IProfileAxisManager
     {
+        void SetYAxisBoundaries();
+
+        void SetXAxisBoundaries();
     }
 }

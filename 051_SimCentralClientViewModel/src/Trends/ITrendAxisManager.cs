@@ -2,5 +2,6 @@ namespace SimCentral.Client.ViewModel.Trends
 {
     public interface ITrendAxisManager
     {
+        void SetYAxisBoundaries(bool isSteadyMode);
     }
 }

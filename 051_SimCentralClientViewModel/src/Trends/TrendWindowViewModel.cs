@@ -1191,7 +1191,7 @@ namespace SimCentral.Client.ViewModel.Trends
         /// Gets a value whether export to excel button can be enabled or not.
         /// </summary>
         [DependsOn("IsScenarioRunning", "DynamicsMode", "AddedDataPoints", "ResetTimeStamp")]
-        public bool CanEnableExportToExcel => this.activeTrendSim.CurrentDynamicsMode != DynamicsMode.Steady && this.activeTrendSim.Scenarios.Any(item => item.RunState == Scenario.ScenarioRunState.Running) && this.Trend.TrendTimeSeriesCollection.Any(a => a.Data.Count > 0);
+        public bool CanEnableExportToExcel => this.activeTrendSim.CurrentDynamicsMode != DynamicsMode.Steady && this.activeTrendSim.Scenarios.Any(item => item.RunState == ScenarioRunState.Running) && this.Trend.TrendTimeSeriesCollection.Any(a => a.Data.Count > 0);
 
         /// <summary>
         /// Gets an error message for property.

@@ -24,7 +24,18 @@ namespace Syncfusion.Shared
 
 namespace Syncfusion.Linq
 {
-    internal static class NamespaceMarker
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>The one Syncfusion.Linq extension the client calls: an action on each item.</summary>
+    public static class EnumerableExtensions
     {
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
     }
 }
