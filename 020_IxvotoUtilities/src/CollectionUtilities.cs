@@ -7,15 +7,6 @@ namespace Ixvoto.Utilities
 {
     public static class CollectionUtilities
     {
-        /// <summary>Runs the action on each item, at once.</summary>
-        public static void ForEach<T>(this IEnumerable<T> collection, Action<T> action)
-        {
-            foreach (var item in collection)
-            {
-                action(item);
-            }
-        }
-
         /// <summary>
         /// Lazy: the action runs only as the result is enumerated, and runs again on each
         /// enumeration.
