@@ -54,8 +54,8 @@ namespace SimCentral.Client.ViewModel
 		/// <param name="displayMessageService">The display message service.</param>
 		public void Initialize(IClientDataModel clientDataModel, IDisplayMessageService displayMessageService)
 		{
-			ThrowIfNullArgument(clientDataModel, nameof(clientDataModel));
-			ThrowIfNullArgument(displayMessageService, nameof(displayMessageService));
+			clientDataModel.ThrowIfNullArgument(nameof(clientDataModel));
+			displayMessageService.ThrowIfNullArgument(nameof(displayMessageService));
 
 			this.clientDataModel = clientDataModel;
 			this.displayMessageService = displayMessageService;

@@ -9,6 +9,7 @@ namespace SimCentral.Client.ViewModel
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.ViewModel;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+    using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
     using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;

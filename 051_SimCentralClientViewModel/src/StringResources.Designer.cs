@@ -47,6 +47,18 @@ namespace SimCentral.Client.ViewModel {
             }
         }
         
+        public static string ExportFileFailureCaption {
+            get {
+                return ResourceManager.GetString("ExportFileFailureCaption", resourceCulture);
+            }
+        }
+        
+        public static string ExportLargeSimulationFailedErrorMessage {
+            get {
+                return ResourceManager.GetString("ExportLargeSimulationFailedErrorMessage", resourceCulture);
+            }
+        }
+        
         public static string AddCurveEditorCurveSetToolTip {
             get {
                 return ResourceManager.GetString("AddCurveEditorCurveSetToolTip", resourceCulture);

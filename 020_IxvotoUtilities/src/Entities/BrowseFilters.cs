@@ -8,6 +8,7 @@ namespace Ixvoto.Utilities.Entities
         public enum Filter
         {
             SpecifiedOverridden,
+            OverriddenSpecified = SpecifiedOverridden,
             Favorite,
         }
     }

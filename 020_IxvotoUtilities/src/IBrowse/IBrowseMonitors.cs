@@ -52,6 +52,7 @@ namespace Ixvoto.Utilities.IBrowse
         InputElement,
         ParameterSetValues,
         Value,
+        PropertyChanged,
 
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,

@@ -156,7 +156,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
-        public string UserFriendlyName => "Assay Type";
+        public override string UserFriendlyName => "Assay Type";
 
         public IReadOnlyDictionary<Type, object> DataExtensions => dataExtension.DataExtensions;
 

@@ -64,7 +64,7 @@ namespace SimCentral.Client.DataServices.DataModel
             set { SetProperty(ref isError, value, nameof(IsError)); }
         }
 
-        public string UserFriendlyName => "Curve";
+        public override string UserFriendlyName => "Curve";
 
         bool scaled;
         [MarshalKey]

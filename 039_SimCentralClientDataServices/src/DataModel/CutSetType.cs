@@ -130,7 +130,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <returns>
         /// Returns the user friendly name
         /// </returns>
-        public string UserFriendlyName
+        public override string UserFriendlyName
         {
             get
             {

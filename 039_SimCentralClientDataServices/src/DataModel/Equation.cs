@@ -110,6 +110,8 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// Gets a value indicating whether the equation has an error.
         /// </summary>
+        public bool IsError => Error;
+
         [MarshalKey]
         public bool Error
         {

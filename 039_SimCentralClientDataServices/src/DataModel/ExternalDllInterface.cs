@@ -83,6 +83,8 @@ namespace SimCentral.Client.DataServices.DataModel
 
         private bool error = false;
 
+        public bool IsError => Error;
+
         [MarshalKey]
         public bool Error
         {

@@ -49,6 +49,8 @@ namespace SimCentral.Client.DataServices.DataModel
         public override bool AllowRename { get { return false; } }
         public override bool AllowChangeDescription { get { return true; } }
 
+        public IEnumerable<IGraphicalObject> FlowsheetChildren => Children;
+
         public IEnumerable<IGraphicalObject> Children
         {
             get

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.DataServices.DataModel
@@ -8,6 +9,9 @@ namespace SimCentral.Client.DataServices.DataModel
   /// </summary>
   public static class FlowsheetExtensions
   {
+    /// <summary>The model's submodels (and their ports), all levels down, added to children.</summary>
+    public static IReadOnlyList<IModel> SubModelRecursive(this IModel model, List<IModel> children) => Model.SubModelRecursive(model, children);
+
     public static SimObjectCollection<IBVLEDiagram> GetBvleDiagrams(this IFlowsheet flowsheet) => flowsheet.GetSimObjectCollection<IBVLEDiagram>();
     public static SimObjectCollection<ITernaryPhaseDiagram> GetTernaryPhaseDiagrams(this IFlowsheet flowsheet) => flowsheet.GetSimObjectCollection<ITernaryPhaseDiagram>();
     public static SimObjectCollection<IHeatCurve> GetHeatCurves(this IFlowsheet flowsheet) => flowsheet.GetSimObjectCollection<IHeatCurve>();

@@ -275,7 +275,7 @@ namespace SimCentral.Client.DataServices.DataModel
       set => SetProperty(ref hasModelsSectionWarning, value);
     }
 
-    public string UserFriendlyName => "Fluid";
+    public override string UserFriendlyName => "Fluid";
 
     private string thermoTypeChoices;
     /// <summary>

@@ -14,6 +14,12 @@ namespace SimCentral.Client.DataServices.DataModel {
     /// Abstract class to wrap access to server graphical object containers.
     /// </summary>
     public abstract class GraphicalContainer : GraphicalObject, IGraphicalContainer {
+        /// <summary>The name of the kind of container shown to the user (its EO type unless a kind names itself).</summary>
+        public virtual string UserFriendlyName => EOType;
+
+        /// <summary>Whether the container reports an error (only one that provides errors can).</summary>
+        bool IGraphicalContainer.IsError => (this as IBasicErrorProvider)?.IsError ?? false;
+
         /// <summary>
         /// Child objects keyed by id and by name; the dirty-message handlers add children here on
         /// first mention.

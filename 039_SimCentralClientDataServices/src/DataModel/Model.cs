@@ -641,7 +641,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public bool IsError => Error;
 
-        public virtual string UserFriendlyName => "Model";
+        public override string UserFriendlyName => "Model";
 
         public string ErrorType
         {
@@ -910,9 +910,9 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public bool CreateObject(
             string objType,
-            string modelType,
-            Dictionary<string, double> graphicDoubles,
-            Dictionary<string, string> graphicStrings)
+            string modelType = null,
+            Dictionary<string, double> graphicDoubles = null,
+            Dictionary<string, string> graphicStrings = null)
         {
             var propagated = false;
             // Returns false and sends nothing when no client data model exists.

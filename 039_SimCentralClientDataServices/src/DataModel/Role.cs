@@ -29,7 +29,7 @@ namespace SimCentral.Client.DataServices.DataModel
             this.Name = name;
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
 
         /// <summary>Set by each view model that wraps the role.</summary>
         public string UniqueId { get; set; }

@@ -389,6 +389,17 @@ namespace SimCentral.Client.DataServices.DataModel
             return this.CreateUow(new[] { item });
         }
 
+        /// <summary>
+        /// A unit of work that sets one value of this object and marks whether the user set it.
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForPropertyChange<TV>(string key, TV value, bool isSetByUser)
+        {
+            var item = this.CreateItemMsg();
+            SetItemValue(item, key, value);
+            SetItemValue(item, "IsSetByUser", isSetByUser);
+            return this.CreateUow(new[] { item });
+        }
+
         public UnitOfWorkMsg GenerateUowForUpdate<TV>(string key, TV value) => this.GenerateUowForPropertyChange(key, value);
 
         /// <summary>

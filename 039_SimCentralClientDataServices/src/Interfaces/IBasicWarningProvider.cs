@@ -2,5 +2,6 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface IBasicWarningProvider
     {
+        bool HasTemplateWarning { get; }
     }
 }

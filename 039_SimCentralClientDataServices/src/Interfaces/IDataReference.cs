@@ -43,7 +43,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Values are passed as four dictionaries split by type, matching how the server message
         /// carries them; the task result reports success.
         /// </summary>
-        Task<bool> UpdateReferenceObject(IDictionary<string, string> strings, IDictionary<string, double> doubles, IDictionary<string, bool> bools, IDictionary<string, int> ints);
+        Task<bool> UpdateReferenceObject(IDictionary<string, string> strings, IDictionary<string, double> doubles, IDictionary<string, bool> bools, IDictionary<string, int> ints = null);
 
         string GetReferenceArrayElementName();
         #endregion

@@ -13,6 +13,8 @@ namespace SimCentral.Client.DataServices.Interfaces
     {
         string Formula { get; set; }
 
+        bool IsError { get; }
+
         string ErrorType { get; }
 
         string ToolTip { get; }

@@ -24,6 +24,9 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         IEnumerable<IGraphicalObject> Children { get; }
 
+        /// <summary>The children the simulation manager's tree shows (raised to make it rebuild).</summary>
+        IEnumerable<IGraphicalObject> FlowsheetChildren { get; }
+
         /// <summary>
         /// With isPartialMatch false only nodes whose name matches exactly are returned; otherwise
         /// partial matches are included.

@@ -25,6 +25,10 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool HideLibraryObject { get; set; }
 
+        string UserFriendlyName { get; }
+
+        bool IsError { get; }
+
         void ClearChildren();
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IUserPreferences : System.ComponentModel.INotifyPropertyChanged
+    public interface IUserPreferences : System.ComponentModel.INotifyPropertyChanged, IEditorSetting
     {
 
         string DefaultSimulationTemplateName { get; set; }

@@ -29,7 +29,7 @@ namespace SimCentral.Client.Shared.Helpers
 		/// binding expression to be invalid) dynamically
 		/// </summary>
 		/// <param name="control">the dependencyobject object</param>
-		public static void RegisterDependencyObject(Control control)
+		public static void RegisterDependencyObject(this Control control)
 		{
 			// Keyed by Uid, so controls without a distinct Uid share one entry and only the first
 			// registered is kept.
@@ -118,7 +118,7 @@ namespace SimCentral.Client.Shared.Helpers
 		///  </summary>
 		/// <param name="dependencyObject">the valuee editor</param>
 		/// <param name="dependencyProperty">the dependency property</param>
-		public static void ClearInvalid(DependencyObject dependencyObject, DependencyProperty dependencyProperty)
+		public static void ClearInvalid(this DependencyObject dependencyObject, DependencyProperty dependencyProperty)
 		{
 			if (dependencyObject is ValueEditor)
 			{

@@ -30,7 +30,7 @@ namespace SimCentral.Client.Shared.Helpers
         /// <summary>
         /// Whether the item (named by its full name, or by a drag's text) lies inside the flowsheet.
         /// </summary>
-        public static bool CanBeAccessFromFlowsheet(this string itemInfo, IFlowsheet flowsheet)
+        public static bool CanBeAccessFromFlowsheet(this string itemInfo, ISimObject flowsheet)
         {
             var fullName = itemInfo?.Split(Separator)[0];
             return !string.IsNullOrEmpty(fullName) && flowsheet != null && new PrimaryKey(fullName).IsParent(flowsheet.PrimaryKeyInfo);

@@ -261,7 +261,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
             {
                 if (Entity != null && Entity.Snapshot != value)
                 {
-                    SetServerProperty<string>(nameof(Entity.Snapshot), value);
+                    SetServerProperty(nameof(Entity.Snapshot), value);
                 }
             }
         }

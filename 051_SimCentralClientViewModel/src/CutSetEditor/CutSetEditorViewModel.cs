@@ -180,6 +180,13 @@ namespace SimCentral.Client.ViewModel.CutSetEditor
         /// <summary>
         /// Gets or sets the name prefix of cut set
         /// </summary>
+        /// <summary>The cut set type's name (set back locally when the server refuses a rename).</summary>
+        public string Name
+        {
+            get => this.CutSetType.Name;
+            set => this.CutSetType.Name = value;
+        }
+
         [DependsOn("NamePrefix")]
         public string NamePrefix
         {

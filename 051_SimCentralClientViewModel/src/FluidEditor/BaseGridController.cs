@@ -82,19 +82,19 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             ICellData cellData,
             Style style,
             string gridName,
-            bool isCopySupported,
-            bool isPasteSupported)
+            bool isCopySupported = false,
+            bool isPasteSupported = false)
         {
             var cellViewModel = new HeaderViewModel(
-                row: rowIndex,
-                column: columnIndex,
+                rowNumber: rowIndex,
+                columnNumber: columnIndex,
                 cellData: cellData,
                 gridName: gridName,
                 gridViewModel: GridViewModel,
                 isCopySupported: isCopySupported,
                 isPasteSupported: isPasteSupported);
 
-            var gridHeaderCell = new HeaderCellView(viewModel: cellViewModel)
+            var gridHeaderCell = new HeaderCellView(cellViewModel: cellViewModel)
             {
                 Style = style
             };
@@ -152,15 +152,15 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             bool isPasteSupported = true)
         {
             var viewModel = new ComboEditorCellViewModel(
-                displayRowIndex: displayRowIndex,
-                displayColumnIndex: displayColumnIndex,
+                rowNumber: displayRowIndex,
+                columnNumber: displayColumnIndex,
                 tooltip: tooltip,
                 gridName: gridName,
                 gridViewModel: GridViewModel,
-                selectedText: selectedText,
+                selectedValue: selectedText,
                 isPasteSupported: isPasteSupported);
 
-            var comboEditor = new ComboEditorCellView(viewModel: viewModel)
+            var comboEditor = new ComboEditorCellView(cellViewModel: viewModel)
             {
                 Style = style,
                 ItemsSource = itemSource
@@ -183,14 +183,14 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             bool isPasteSupported = true)
         {
             var viewModel = new CheckEditorCellViewModel(
-                displayRowIndex: displayRowIndex,
-                displayColumnIndex: displayColumnIndex,
+                rowNumber: displayRowIndex,
+                columnNumber: displayColumnIndex,
                 tooltip: tooltip,
                 gridName: gridName,
                 gridViewModel: GridViewModel,
                 isPasteSupported: isPasteSupported);
 
-            var checkBoxEditor = new CheckBoxCellView(viewModel: viewModel)
+            var checkBoxEditor = new CheckBoxCellView(cellViewModel: viewModel)
             {
                 Style = style,
                 IsChecked = isChecked
@@ -213,8 +213,8 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             bool isPasteSupported = true)
         {
             var datum = new CellViewModel(
-                displayRowIndex: displayRowIndex,
-                displayColumnIndex: displayColumnIndex,
+                rowNumber: displayRowIndex,
+                columnNumber: displayColumnIndex,
                 cellData: cellData,
                 gridName: gridName,
                 gridViewModel: GridViewModel,
@@ -225,7 +225,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
                 datum.UpdateValidationParamRuleType(validationType);
             }
 
-            var editor = new CellView(viewModel: datum)
+            var editor = new CellView(cellViewModel: datum)
             {
                 Style = style
             };
@@ -435,7 +435,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             }
 
             GridViewModel.RowHeaderViewModels.Clear();
-            GridViewModel.SetHeaderSelection(headerViewModels: Array.Empty<IGridHeaderViewModel>());
+            GridViewModel.SetHeaderSelection(headerList: Array.Empty<IGridHeaderViewModel>());
 
             DataGrid.ColumnDefinitions.Clear();
             DataGrid.RowDefinitions.Clear();
@@ -614,7 +614,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             // never selected at the same time.
             GridViewModel.SelectedValueCell = null;
             var headerViewModels = new List<IGridHeaderViewModel> { cellViewModel };
-            GridViewModel.SetHeaderSelection(headerViewModels: headerViewModels);
+            GridViewModel.SetHeaderSelection(headerList: headerViewModels);
         }
 
         private void HeaderOnGotFocus(object sender, KeyboardFocusChangedEventArgs e)
@@ -628,7 +628,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             // Keyboard focus reselects only when the header is not already part of the selection.
             // Without this check, focus arriving after a shift-click or drag would collapse a
             // multi-selection to one header.
-            if (!GridViewModel.SelectedItems.Contains(item: cellViewModel))
+            if (!GridViewModel.SelectedItems.Contains(cellViewModel))
             {
                 SetSingleHeaderSelection(cellViewModel: cellViewModel);
             }
@@ -659,13 +659,13 @@ namespace SimCentral.Client.ViewModel.FluidEditor
             // removes them.
             var headerViewModels = new List<IGridHeaderViewModel> { cellViewModel };
 
-            if (GridViewModel.SelectedItems.Contains(item: cellViewModel))
+            if (GridViewModel.SelectedItems.Contains(cellViewModel))
             {
                 return;
             }
 
             headerViewModels.AddRange(collection: GridViewModel.SelectedItems);
-            GridViewModel.SetHeaderSelection(headerViewModels: headerViewModels);
+            GridViewModel.SetHeaderSelection(headerList: headerViewModels);
         }
 
         private void UnsubscribeHeaderCellEvents(IInputElement child)

@@ -97,7 +97,7 @@ namespace SimCentral.Client.ViewModel.Grid
          get { return selectedItems; }
       }
 
-      public IList<IGridHeaderViewModel> RowHeaderViewModels { get; private set; }
+      public List<IGridHeaderViewModel> RowHeaderViewModels { get; private set; }
 
       public IList<IGridHeaderViewModel> HighlightedHeaderViewModels { get; private set; }
 

@@ -20,7 +20,7 @@ namespace SimCentral.Client.ViewModel.Grid
 
         void ResetHeaderSelection();
 
-        IList<IGridHeaderViewModel> RowHeaderViewModels { get; }
+        List<IGridHeaderViewModel> RowHeaderViewModels { get; }
 
         string SelectedComponentsForPlot { get; set; }
 

@@ -39,7 +39,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
                     if (UpdateParameter(e, viewModel, row)) return;
                 }
             }
-            SimObjectGridEventHelper.EditModeEnded(sender, e);
+            base.EditModeEnded(sender, e);
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace SimCentral.Client.ViewModel.Helpers
         /// <param name="dataReference"></param>
         /// <param name="unit"></param>
         /// <returns></returns>
-        public static string GetConvertedValue(IDataReference dataReference, string unit)
+        public static string GetConvertedValue(this IDataReference dataReference, string unit)
         {
             dataReference.ThrowIfNullArgument(nameof(dataReference));
 

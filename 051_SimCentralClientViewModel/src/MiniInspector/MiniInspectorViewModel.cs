@@ -31,7 +31,7 @@ namespace SimCentral.Client.ViewModel.MiniInspector
         #region Constructors and Destructors
         public MiniInspectorViewModel(object parameter, IMonitoringService monitoringService)
         {
-            parameter.ThrowIfNullArgument(nameof(parameter), string.Empty);
+            parameter.ThrowIfNullArgument(nameof(parameter), message: string.Empty);
 
             this.monitoringService = monitoringService;
             this.state = new VariablesAndParametersViewModelsContainer(

@@ -615,7 +615,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
             {
                 foreach (var models in model.Children)
                 {
-                    if (Object.Equals(models.PrimaryKeyInfo, this.model.Owner.PrimaryKeyInfo))
+                    if (Object.Equals((models as ModelMenuItemViewModel)?.PrimaryKeyInfo, this.model.Owner.PrimaryKeyInfo))
                     {
                         model.Children.Remove(models);
                         break;

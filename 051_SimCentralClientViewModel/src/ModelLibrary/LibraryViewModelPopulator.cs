@@ -243,7 +243,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
                     paletteItem.ItemName = container.Name;
                     paletteItem.SetPaletteItemContent(container);
                     break;
-                case nameof(IContainerObject.Description):
+                case nameof(ISimObject.Description):
                     paletteItem.ToolTip = container.Description;
                     break;
             }

@@ -28,7 +28,7 @@ namespace SimCentral.Client.ViewModel.Parameters
     /// <summary>
     /// View model for a parameter and its parameter elements
     /// </summary>
-    public class ParameterViewModel : ParameterTypeBase, IGridDataItem
+    public class ParameterViewModel : ParameterTypeBase, IGridDataItem, PropertyInspector.IAssociatedModelElementProvider
     {
         /// <summary>
         /// The backing IParameter for this view model.
@@ -430,6 +430,15 @@ namespace SimCentral.Client.ViewModel.Parameters
         /// </summary>
         [DependsOn(nameof(IParameter.Name))]
         public string Name => parameter.Name;
+
+        private string modelTypeToolTip;
+
+        /// <summary>The full name of the model type a model-type parameter names (set when its value is read).</summary>
+        public string ModelTypeToolTip
+        {
+            get => modelTypeToolTip;
+            set => SetProperty(ref modelTypeToolTip, value);
+        }
 
         /// <summary>
         /// Gets the Model name on which the parameter is mapped

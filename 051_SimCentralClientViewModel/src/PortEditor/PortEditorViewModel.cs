@@ -360,7 +360,7 @@ namespace SimCentral.Client.ViewModel.PortEditor
 
         public string UniqueIdForName { get; }
 
-        public string LibraryName => ExtractFields(ModelType, Field.LibraryName);
+        public string LibraryName => ModelType.ExtractFields(Field.LibraryName);
         public string TypeDescription { get; set; }
 
         public IReorderService ReorderService

@@ -26,7 +26,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 	/// Provides common inspector implementations.
 	/// </summary>
 	public abstract class InspectorViewModelBase<T> : IxvotoViewModelBase, IBindingModelIdentifier
-		where T : VariableAndParameterBase
+		where T : VariableAndParameterBase, IAssociatedModelElementProvider
 	{
 		#region Constants and Readonly Variables
 

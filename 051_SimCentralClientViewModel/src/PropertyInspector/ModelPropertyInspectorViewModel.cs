@@ -14,6 +14,7 @@ using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
 using Ixvoto.Utilities.ViewModel.PropertyInspector;
+using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;

@@ -105,10 +105,10 @@ namespace SimCentral.Client.ViewModel.SnapshotReview
            await ClientDataModel.ClientDataAccess.SendExtensionUoW(
                "Simulation.SnapshotReview",
                ClientDataModel.ActiveSimulation,
-               stringArgumentsToPass: null,
-               doubleArgumentsToPass: null,
-               intArgumentsToPass: null,
-               boolArgumentsToPass: new Dictionary<string, bool> { { nameof(this.IsCsv), this.IsCsv } });
+               strings: null,
+               doubles: null,
+               ints: null,
+               booleans: new Dictionary<string, bool> { { nameof(this.IsCsv), this.IsCsv } });
         }
 
         /// <summary>
@@ -120,13 +120,13 @@ namespace SimCentral.Client.ViewModel.SnapshotReview
             await this.ClientDataModel.ClientDataAccess.SendExtensionUoW(
                 "Simulation.SnapshotReview",
                 this.ClientDataModel.ActiveSimulation,
-                stringArgumentsToPass: new Dictionary<string, string> 
+                strings: new Dictionary<string, string> 
                 { 
                     { "Snapshot", this.SelectedSnapshot.Name }
                 },
-                doubleArgumentsToPass: null,
-                intArgumentsToPass: null,
-                boolArgumentsToPass: new Dictionary<string, bool> { { nameof(this.IsCsv), this.IsCsv } });
+                doubles: null,
+                ints: null,
+                booleans: new Dictionary<string, bool> { { nameof(this.IsCsv), this.IsCsv } });
         }
     }
 

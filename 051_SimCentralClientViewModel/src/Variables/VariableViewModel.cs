@@ -33,7 +33,7 @@ namespace SimCentral.Client.ViewModel.Variables
     /// <summary>
     ///     The variable view model.
     /// </summary>
-    public class VariableViewModel : GroupableVariableAndParameterBase, IGridDataItem, IErrorSummary
+    public class VariableViewModel : GroupableVariableAndParameterBase, IGridDataItem, IErrorSummary, PropertyInspector.IAssociatedModelElementProvider
     {
         #region Fields
         private readonly ISimulation simulation;
@@ -74,10 +74,14 @@ namespace SimCentral.Client.ViewModel.Variables
         /// </summary>
         /// <param name="variable">The variable.</param>
         /// <param name="clientDataModel">The parameter data model.</param>
+        /// <summary>Whether the view the variable is shown in offers undo and redo of its edits (keyword listings do not).</summary>
+        public bool UndoRedoOperationsProvided { get; }
+
         public VariableViewModel(IVariable variable, IClientDataModel clientDataModel, IMonitoringService monitoringService,
-            bool isSpecifiedOverriddenFilterEnabled = false)
+            bool isSpecifiedOverriddenFilterEnabled = false, bool undoRedoOperationsProvided = true)
             : base(clientDataModel)
         {
+            this.UndoRedoOperationsProvided = undoRedoOperationsProvided;
             this.Variable = variable;
             this.simulation = variable.Sim;
             this.modelOwner = variable.Owner as IModel;

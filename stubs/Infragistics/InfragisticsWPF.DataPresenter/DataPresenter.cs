@@ -47,6 +47,12 @@ namespace Infragistics.Windows.DataPresenter
 
         public object Tag { get; set; }
 
+        /// <summary>What the record is: this stand-in makes data records only (no grouping).</summary>
+        public virtual RecordType RecordType => RecordType.DataRecord;
+
+        /// <summary>The outermost group the record is in (null: this stand-in does not group).</summary>
+        public GroupByRecord TopLevelGroup => null;
+
         public bool IsSelected
         {
             get => DataPresenter != null && DataPresenter.SelectedItems.Records.Contains(this);
@@ -114,15 +120,132 @@ namespace Infragistics.Windows.DataPresenter
 
     public class DataRecord : Record
     {
+        /// <summary>The index of the record's data item in the data source.</summary>
+        public int DataItemIndex => DataPresenter?.DataSource?.Cast<object>().TakeWhile(item => !Equals(item, DataItem)).Count() ?? -1;
+
+        /// <summary>The records the record belongs to.</summary>
+        public RecordCollection ParentCollection => DataPresenter?.Records;
     }
 
-    public class Field
+    public enum RecordType
+    {
+        DataRecord,
+        GroupByField,
+        GroupByFieldLayout
+    }
+
+    /// <summary>A group of records sharing a value (never made by this stand-in, which does not group).</summary>
+    public class GroupByRecord : Record
+    {
+        public override RecordType RecordType => RecordType.GroupByField;
+
+        public object Value { get; set; }
+
+        public bool IsExpanded { get; set; }
+    }
+
+    public class FieldItem
     {
         public string Name { get; set; }
+    }
 
+    public enum FieldLengthUnitType
+    {
+        Auto,
+        Pixel,
+        Star
+    }
+
+    public struct FieldLength
+    {
+        public FieldLength(double value, FieldLengthUnitType unitType)
+        {
+            Value = value;
+            UnitType = unitType;
+        }
+
+        public double Value { get; }
+
+        public FieldLengthUnitType UnitType { get; }
+    }
+
+    /// <summary>How a field's cells are edited.</summary>
+    public class FieldSettings
+    {
+        public Type EditAsType { get; set; }
+
+        public Type EditorType { get; set; }
+
+        public bool? AllowEdit { get; set; }
+
+        public Style EditorStyle { get; set; }
+    }
+
+    public class Field : FieldItem
+    {
         public object Label { get; set; }
 
         public int Index { get; internal set; }
+
+        /// <summary>The field layout the field is in.</summary>
+        public FieldLayout Owner { get; internal set; }
+
+        public object Tag { get; set; }
+
+        public Type DataType { get; set; } = typeof(object);
+
+        public object ToolTip { get; set; }
+
+        public TextAlignment? LabelTextAlignment { get; set; }
+
+        public HorizontalAlignment? HorizontalContentAlignment { get; set; }
+
+        public FieldLength? Width { get; set; }
+
+        /// <summary>The binding the field's cells read their value through (instead of the field's name).</summary>
+        public BindingBase AlternateBinding { get; set; }
+
+        public FieldSettings Settings { get; } = new FieldSettings();
+
+        /// <summary>Whether a paste leaves the field's cells alone.</summary>
+        public bool DisallowModificationViaClipboard { get; set; }
+
+        /// <summary>The editor the field's cells are edited in (a text editor unless the settings name one).</summary>
+        public Type EditorTypeResolved => Settings.EditorType ?? typeof(Infragistics.Windows.Editors.XamTextEditor);
+    }
+
+    /// <summary>The fields of a layout, by position and by name; each knows its layout and index.</summary>
+    public class FieldCollection : ObservableCollection<Field>
+    {
+        private readonly FieldLayout owner;
+
+        internal FieldCollection(FieldLayout owner)
+        {
+            this.owner = owner;
+        }
+
+        public Field this[string name] => this.FirstOrDefault(f => f.Name == name);
+
+        protected override void InsertItem(int index, Field item)
+        {
+            item.Owner = owner;
+            base.InsertItem(index, item);
+            Reindex();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            Reindex();
+        }
+
+        private void Reindex()
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                this[i].Index = i;
+            }
+        }
     }
 
     /// <summary>One cell: a record's value of a field.</summary>
@@ -137,6 +260,41 @@ namespace Infragistics.Windows.DataPresenter
         public DataRecord Record { get; }
 
         public Field Field { get; }
+
+        public DataPresenterBase DataPresenter => Record?.DataPresenter;
+
+        /// <summary>The record's value of the field (read from the data item's property of the field's name).</summary>
+        public object Value
+        {
+            get
+            {
+                var property = Record?.DataItem != null && Field?.Name != null ? TypeDescriptor.GetProperties(Record.DataItem)[Field.Name] : null;
+                return property?.GetValue(Record.DataItem);
+            }
+        }
+
+        /// <summary>The value as the field's data type (the value when it does not convert).</summary>
+        public object ConvertedValue
+        {
+            get
+            {
+                var value = Value;
+                var type = Nullable.GetUnderlyingType(Field?.DataType ?? typeof(object)) ?? Field?.DataType;
+                if (value == null || type == null || type.IsInstanceOfType(value))
+                {
+                    return value;
+                }
+
+                try
+                {
+                    return Convert.ChangeType(value, type, System.Globalization.CultureInfo.CurrentCulture);
+                }
+                catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException)
+                {
+                    return value;
+                }
+            }
+        }
 
         public bool IsSelected
         {
@@ -171,11 +329,23 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>The selected records and cells of a data presenter; enumerates the records, then the cells.</summary>
     public class SelectedItemHolder : IEnumerable
     {
-        public ObservableCollection<Record> Records { get; } = new ObservableCollection<Record>();
+        public SelectedRecordCollection Records { get; } = new SelectedRecordCollection();
 
         public ObservableCollection<Cell> Cells { get; } = new ObservableCollection<Cell>();
 
         public IEnumerator GetEnumerator() => Records.Cast<object>().Concat(Cells).GetEnumerator();
+    }
+
+    /// <summary>The selected records; AddRange selects several at once (those not yet selected).</summary>
+    public class SelectedRecordCollection : ObservableCollection<Record>
+    {
+        public void AddRange(IEnumerable<Record> records)
+        {
+            foreach (var record in records.Where(r => !Contains(r)).ToList())
+            {
+                Add(record);
+            }
+        }
     }
 
     /// <summary>The records of a data presenter, in the order of its source.</summary>
@@ -196,6 +366,13 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>A field layout: the fields its records are sorted by, outermost first.</summary>
     public class FieldLayout
     {
+        public FieldLayout()
+        {
+            Fields = new FieldCollection(this);
+        }
+
+        public FieldCollection Fields { get; }
+
         public ObservableCollection<FieldSortDescription> SortedFields { get; } = new ObservableCollection<FieldSortDescription>();
     }
 
@@ -230,6 +407,8 @@ namespace Infragistics.Windows.DataPresenter
         public static readonly RoutedCommand ToggleActiveRecordSelectionState = new RoutedCommand(nameof(ToggleActiveRecordSelectionState), typeof(DataPresenterCommands));
 
         public static readonly RoutedCommand DeleteSelectedDataRecords = new RoutedCommand(nameof(DeleteSelectedDataRecords), typeof(DataPresenterCommands));
+
+        public static readonly RoutedCommand Paste = new RoutedCommand(nameof(Paste), typeof(DataPresenterCommands));
     }
 
     /// <summary>The header of a field.</summary>
@@ -393,6 +572,12 @@ namespace Infragistics.Windows.DataPresenter
 
         public event EventHandler<SortingEventArgs> Sorting;
 
+        /// <summary>Raised before one of the <see cref="DataPresenterCommands"/> runs; a handler may cancel it.</summary>
+        public event EventHandler<Infragistics.Windows.Controls.Events.ExecutingCommandEventArgs> ExecutingCommand;
+
+        /// <summary>Raised when a paste cannot write its values.</summary>
+        public event EventHandler<ClipboardOperationErrorEventArgs> ClipboardOperationError;
+
         public event EventHandler<SortedEventArgs> Sorted;
 
         public IEnumerable DataSource { get => (IEnumerable)GetValue(DataSourceProperty); set => SetValue(DataSourceProperty, value); }
@@ -404,6 +589,15 @@ namespace Infragistics.Windows.DataPresenter
         public ObservableCollection<FieldLayout> FieldLayouts { get; } = new ObservableCollection<FieldLayout>();
 
         public FieldLayoutSettings FieldLayoutSettings { get; } = new FieldLayoutSettings();
+
+        public FieldLayout DefaultFieldLayout => FieldLayouts[0];
+
+        /// <summary>The grid's current cell (null when there is none).</summary>
+        public Cell ActiveCell => grid.CurrentCell.Column != null && grid.CurrentCell.Item != null && RecordFor(grid.CurrentCell.Item) is DataRecord record
+            ? new Cell(record, FieldOf(grid.CurrentCell.Column)) : null;
+
+        /// <summary>The records in the order they are shown (after sorting).</summary>
+        public IEnumerable<Record> ViewableRecords => grid.Items.Cast<object>().Select(RecordFor).Where(r => r != null).ToList();
 
         /// <summary>The active record; setting another one raises RecordActivated.</summary>
         public Record ActiveRecord
@@ -434,6 +628,18 @@ namespace Infragistics.Windows.DataPresenter
         /// <summary>Runs one of the <see cref="DataPresenterCommands"/>.</summary>
         public bool ExecuteCommand(RoutedCommand command)
         {
+            var executing = Sourced(new Infragistics.Windows.Controls.Events.ExecutingCommandEventArgs(command, null));
+            ExecutingCommand?.Invoke(this, executing);
+            if (executing.Cancel)
+            {
+                return false;
+            }
+
+            if (command == DataPresenterCommands.Paste)
+            {
+                return PasteFromClipboard();
+            }
+
             if (command == DataPresenterCommands.ToggleActiveRecordSelectionState)
             {
                 if (ActiveRecord == null)
@@ -477,7 +683,50 @@ namespace Infragistics.Windows.DataPresenter
 
         internal Record RecordFor(object item) => Records.FirstOrDefault(r => Equals(r.DataItem, item));
 
-        internal Field FieldOf(DataGridColumn column) => new Field { Name = column.SortMemberPath, Label = column.Header, Index = column.DisplayIndex };
+        internal Field FieldOf(DataGridColumn column) => DefaultFieldLayout.Fields[column.SortMemberPath] ?? new Field { Name = column.SortMemberPath, Label = column.Header, Index = column.DisplayIndex, Owner = DefaultFieldLayout };
+
+        private static readonly RoutedEvent PresenterEvent = EventManager.RegisterRoutedEvent("PresenterEvent", RoutingStrategy.Direct, typeof(RoutedEventHandler), typeof(DataPresenterBase));
+
+        /// <summary>Makes this presenter the source of event arguments raised outside WPF's routing.</summary>
+        private T Sourced<T>(T args) where T : RoutedEventArgs
+        {
+            args.RoutedEvent = PresenterEvent;
+            args.Source = this;
+            return args;
+        }
+
+        /// <summary>Writes the clipboard's tab-separated rows into the records from the active cell on, skipping fields that disallow it.</summary>
+        private bool PasteFromClipboard()
+        {
+            var start = ActiveCell;
+            var text = Clipboard.ContainsText() ? Clipboard.GetText() : null;
+            if (start == null || string.IsNullOrEmpty(text))
+            {
+                return false;
+            }
+
+            var columns = grid.Columns.OrderBy(c => c.DisplayIndex).Select(FieldOf).ToList();
+            var records = ViewableRecords.ToList();
+            int firstColumn = columns.FindIndex(f => f.Name == start.Field.Name), firstRow = records.IndexOf(start.Record);
+            var rows = text.TrimEnd('\r', '\n').Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+            bool failed = false;
+            for (int r = 0; r < rows.Length && firstRow + r < records.Count; r++)
+            {
+                var values = rows[r].Split('\t');
+                for (int c = 0; c < values.Length && firstColumn + c < columns.Count; c++)
+                {
+                    var field = columns[firstColumn + c];
+                    failed |= field.DisallowModificationViaClipboard || !records[firstRow + r].SetCellValue(field, values[c], true);
+                }
+            }
+
+            if (failed)
+            {
+                ClipboardOperationError?.Invoke(this, Sourced(new ClipboardOperationErrorEventArgs("The clipboard's values could not all be pasted.")));
+            }
+
+            return !failed;
+        }
 
         internal void RefreshSortPosition(Record record)
         {
@@ -527,7 +776,7 @@ namespace Infragistics.Windows.DataPresenter
                 sorted.Add(new FieldSortDescription { FieldName = e.Column.SortMemberPath, Direction = e.Column.SortDirection.Value });
             }
 
-            Sorted?.Invoke(this, new SortedEventArgs(sorted.FirstOrDefault()));
+            Sorted?.Invoke(this, Sourced(new SortedEventArgs(sorted.FirstOrDefault())));
         }
 
         private void ApplySort()
@@ -775,6 +1024,9 @@ namespace Infragistics.Windows.DataPresenter.Events
         }
 
         public Record Record { get; }
+
+        /// <summary>Whether the record is initialized again because its sort value changed (never: this stand-in initializes each record once).</summary>
+        public bool SortValueChanged => false;
     }
 
     public class RecordActivatedEventArgs : RoutedEventArgs
@@ -787,7 +1039,7 @@ namespace Infragistics.Windows.DataPresenter.Events
         public Record Record { get; }
     }
 
-    public class RecordsDeletingEventArgs : RoutedEventArgs
+    public class RecordsDeletingEventArgs : Infragistics.Windows.Controls.Events.CancelableRoutedEventArgs
     {
         public RecordsDeletingEventArgs(IList<DataRecord> records)
         {
@@ -798,8 +1050,6 @@ namespace Infragistics.Windows.DataPresenter.Events
 
         /// <summary>Whether the grid asks the user first; this stand-in never asks.</summary>
         public bool DisplayPromptMessage { get; set; } = true;
-
-        public bool Cancel { get; set; }
     }
 
     public class RecordsDeletedEventArgs : RoutedEventArgs
@@ -876,7 +1126,38 @@ namespace Infragistics.Windows.DataPresenter.Events
     /// <summary>Raised before the selected cells are copied; the handler may cancel the copy.</summary>
     public class ClipboardCopyingEventArgs : RoutedEventArgs
     {
+        public ClipboardCopyingEventArgs(IList<Field> fields, CellValueHolder[,] values)
+        {
+            Fields = fields;
+            Values = values;
+        }
+
         public bool Cancel { get; set; }
+
+        /// <summary>The copied fields, in the order of the values' columns.</summary>
+        public IList<Field> Fields { get; }
+
+        /// <summary>The copied values, by record and field.</summary>
+        public CellValueHolder[,] Values { get; }
+
+        public int RecordCount => Values.GetLength(0);
+
+        /// <summary>The column of the values the field was copied to (-1 when it was not copied).</summary>
+        public int GetSourceFieldIndex(Field field) => field == null ? -1 : Fields.ToList().FindIndex(f => f.Name == field.Name);
+    }
+
+    /// <summary>One copied value, and whether it is already the text to put on the clipboard.</summary>
+    public class CellValueHolder
+    {
+        public CellValueHolder(object value, bool isDisplayText)
+        {
+            Value = value;
+            IsDisplayText = isDisplayText;
+        }
+
+        public object Value { get; set; }
+
+        public bool IsDisplayText { get; set; }
     }
 
     /// <summary>A copy or paste that failed; whether the grid tells the user.</summary>

@@ -74,6 +74,9 @@ namespace Infragistics.Windows.Editors
             }
         }
 
+        /// <summary>The value the editor held when edit mode started.</summary>
+        public object OriginalValue { get; private set; }
+
         /// <summary>Enters edit mode unless a handler of EditModeStarting cancels.</summary>
         public bool StartEditMode()
         {
@@ -90,6 +93,7 @@ namespace Infragistics.Windows.Editors
             }
 
             isInEditMode = true;
+            OriginalValue = Value;
             OnEditModeStarted(new EditModeStartedEventArgs(this));
             return true;
         }
@@ -187,6 +191,19 @@ namespace Infragistics.Windows.Editors
         public void SelectAll()
         {
             (VisualChildrenCount > 0 ? GetVisualChild(0) as TextBox : null)?.SelectAll();
+        }
+
+        /// <summary>The selected part of the text (empty when nothing is selected).</summary>
+        public string SelectedText
+        {
+            get => (VisualChildrenCount > 0 ? GetVisualChild(0) as TextBox : null)?.SelectedText ?? string.Empty;
+            set
+            {
+                if (VisualChildrenCount > 0 && GetVisualChild(0) is TextBox box)
+                {
+                    box.SelectedText = value;
+                }
+            }
         }
     }
 

@@ -17,6 +17,27 @@ namespace Infragistics.Controls.Charts
         public double MinimumValue { get; set; } = double.NaN;
 
         public double MaximumValue { get; set; } = double.NaN;
+
+        public object Title { get; set; }
+
+        /// <summary>The range the chart last drew the axis with.</summary>
+        public double ActualMinimumValue { get; internal set; } = double.NaN;
+
+        public double ActualMaximumValue { get; internal set; } = double.NaN;
+
+        /// <summary>The canvas the axis is drawn over (sized to the chart).</summary>
+        public Canvas RootCanvas { get; } = new Canvas();
+    }
+
+    /// <summary>A point's data context in a chart: the item the point stands for.</summary>
+    public class DataContext
+    {
+        public object Item { get; set; }
+    }
+
+    /// <summary>The element a series shows one point with; its DataContext is the point's <see cref="DataContext"/>.</summary>
+    public class Marker : ContentControl
+    {
     }
 
     public class NumericXAxis : Axis
@@ -40,6 +61,11 @@ namespace Infragistics.Controls.Charts
         public string YMemberPath { get; set; }
 
         public Brush Brush { get; set; } = Brushes.SteelBlue;
+
+        public object Title { get; set; }
+
+        /// <summary>The canvas the series is drawn on; its first child is the plot area holding one marker per point.</summary>
+        public Canvas RootCanvas { get; } = new Canvas { Children = { new Canvas() } };
     }
 
     public class ScatterSeries : Series
@@ -67,6 +93,9 @@ namespace Infragistics.Controls.Charts
 
         public object Legend { get => GetValue(LegendProperty); set => SetValue(LegendProperty, value); }
 
+        /// <summary>The point under the crosshair, relative to the plot area (0..1 each way).</summary>
+        public Point CrosshairPoint { get; set; } = new Point(double.NaN, double.NaN);
+
         public AxisCollection Axes { get; } = new AxisCollection();
 
         public ObservableCollection<Series> Series { get; } = new ObservableCollection<Series>();
@@ -88,6 +117,18 @@ namespace Infragistics.Controls.Charts
                 var yAxis = Axes.OfType<NumericYAxis>().FirstOrDefault();
                 double minX = Range(xAxis?.MinimumValue, points.Min(p => p.X)), maxX = Range(xAxis?.MaximumValue, points.Max(p => p.X));
                 double minY = Range(yAxis?.MinimumValue, points.Min(p => p.Y)), maxY = Range(yAxis?.MaximumValue, points.Max(p => p.Y));
+                foreach (var axis in new Axis[] { xAxis, (series as ScatterSeries)?.XAxis }.Where(a => a != null))
+                {
+                    axis.ActualMinimumValue = minX;
+                    axis.ActualMaximumValue = maxX;
+                }
+
+                foreach (var axis in new Axis[] { yAxis, (series as ScatterSeries)?.YAxis }.Where(a => a != null))
+                {
+                    axis.ActualMinimumValue = minY;
+                    axis.ActualMaximumValue = maxY;
+                }
+
                 var pen = new Pen(series.Brush, 1.5);
                 Point? last = null;
                 foreach (var point in points)
@@ -105,12 +146,48 @@ namespace Infragistics.Controls.Charts
             }
         }
 
+        protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            var position = e.GetPosition(this);
+            CrosshairPoint = new Point(position.X / ActualWidth, position.Y / ActualHeight);
+        }
+
         private static double Range(double? axisValue, double dataValue) => axisValue.HasValue && !double.IsNaN(axisValue.Value) ? axisValue.Value : dataValue;
 
         private static double Read(object item, string path)
         {
             var value = path == null ? null : item?.GetType().GetProperty(path)?.GetValue(item);
             return value == null ? double.NaN : Convert.ToDouble(value);
+        }
+    }
+}
+
+
+namespace Infragistics.Windows
+{
+    /// <summary>Visual tree helpers.</summary>
+    public static class Utilities
+    {
+        /// <summary>The first descendant of the element of the given type (or a type derived from it when allowSubclass).</summary>
+        public static DependencyObject GetDescendantFromType(DependencyObject element, Type type, bool allowSubclass)
+        {
+            for (int i = 0; element != null && i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                var child = VisualTreeHelper.GetChild(element, i);
+                if (child.GetType() == type || (allowSubclass && type.IsInstanceOfType(child)))
+                {
+                    return child;
+                }
+
+                var found = GetDescendantFromType(child, type, allowSubclass);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
         }
     }
 }

@@ -58,7 +58,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.MethodDataOverview
             for (int row = 0; row <= this.nonHSoluteComponents.Count; row++)
             {
                 // Initializes a grid row
-                this.AddRow(isFirstRow: row == 0);
+                this.AddRow(isHeaderRow: row == 0);
                 // Display column 0 holds the row headers; display column c shows
                 // hSoluteComponents[c - 1].
                 for (int column = 0; column <= this.hSoluteComponents.Count; column++)
@@ -298,7 +298,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.MethodDataOverview
                 this.RefreshHenryComponentInfo();
                 // Count is the new display row, because display row 0 is the column header row.
                 int rowIndex = this.nonHSoluteComponents.Count;
-                this.AddRow(isFirstRow: false);
+                this.AddRow(isHeaderRow: false);
                 this.AddHeader(rowIndex, 0, this.nonHSoluteComponents[rowIndex - 1]?.Name, (Style)this.ResourceDictionary["OverviewGridRowHeaderStyle"]);
                 BinaryInteractionOverview[,] henryOverview = this.GetOverviewData();
 
