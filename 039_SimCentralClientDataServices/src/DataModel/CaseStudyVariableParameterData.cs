@@ -26,6 +26,8 @@ namespace SimCentral.Client.DataServices.DataModel
     /// </summary>
     public class CaseStudyVariableParameterData : SimObjectEntity, ICaseStudyVarParamData
     {
+        ICaseStudy ICaseStudyVarParamData.Owner => (ICaseStudy)this.Owner;
+
         private string varType;
         private VariableStatusType variableStatus;
         private string errorMessage;

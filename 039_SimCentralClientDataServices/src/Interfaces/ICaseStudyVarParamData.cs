@@ -3,6 +3,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface ICaseStudyVarParamData : ISimObjectEntity, IDataReference, IDataPointsEntity
     {
+        /// <summary>The case study the variable or parameter belongs to.</summary>
+        new ICaseStudy Owner { get; }
 
         string AxisType { get; set; }
 

@@ -11,6 +11,9 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// </summary>
     public interface ICutSetType : IGraphicalContainer, ITextProperties, IBasicErrorProvider, IDataExtension
     {
+        /// <summary>Whether the object has an error (one member for the container and error provider views).</summary>
+        new bool IsError { get; }
+
         string TemperatureUnit { get; }
         TemperatureCutTypes TemperatureCutType { get; }
         double InitialTemperature { get; }

@@ -18,6 +18,9 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// </summary>
     public interface IFluidType : IFluidComponentBase, IDataExtension, IThermoDiagramBase, IBasicErrorProvider, IBasicWarningProvider
     {
+        /// <summary>Whether the object has an error (one member for the container and error provider views).</summary>
+        new bool IsError { get; }
+
         string ThermoTypeChoices { get; set; }
 
         bool MethodDataVisibility { get; }

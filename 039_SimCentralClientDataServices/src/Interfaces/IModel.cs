@@ -15,6 +15,9 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// </summary>
     public interface IModel : IGraphicalContainer, IGraphicalObject, IFlippable, IDataExtension, IBasicErrorProvider
     {
+        /// <summary>Whether the object has an error (one member for the container and error provider views).</summary>
+        new bool IsError { get; }
+
         /// <summary>
         /// The user-specified prefix that the server should use when naming instances of the model
         /// </summary>

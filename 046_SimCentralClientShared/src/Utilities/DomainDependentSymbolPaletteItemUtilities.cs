@@ -30,7 +30,7 @@ namespace SimCentral.Client.Shared.Utilities
             return (ISimObject)symbolPaletteItem.Tag;
         }
 
-        public static ISimObject GetSimObject(System.Windows.DragEventArgs e)
+        public static ISimObject GetSimObject(this System.Windows.DragEventArgs e)
         {
             return GetSimObject(SymbolPaletteItemUtilities.GetSymbolPaletteItem(e));
         }

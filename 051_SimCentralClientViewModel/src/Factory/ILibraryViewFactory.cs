@@ -12,7 +12,7 @@ namespace SimCentral.Client.ViewModel.Factory
     /// </summary>
     public interface ILibraryViewFactory
     {
-        ILibraryView CreateLibraryView(string headerText, SymbolPalette symbolPalette, LibraryViewModel libraryViewModel);
+        ILibraryView CreateLibraryView(string headerText, SymbolPalette symbolPalette, LibraryViewModel libraryViewModel = null);
 
         /// <summary>
         /// Method data and thermo data tabs share IMethodDataTabView and IMethodDataTabViewModel.

@@ -170,7 +170,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 
                 if (border is not null)
                 {
-                    var grid = VisualTreeHelper.GetChild(border, 0) as Grid;
+                    var grid = VisualTreeHelper.GetChild(border, 0) as System.Windows.Controls.Grid;
 
                     if (grid is null)
                     {

@@ -268,7 +268,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
          }
       }
 
-      public static Boolean CanCopy(ISimObject source)
+      public static Boolean CanCopy(this ISimObject source)
       {
          // These are the only kinds of object that drag-over and drop accept for copying into the
          // library.
