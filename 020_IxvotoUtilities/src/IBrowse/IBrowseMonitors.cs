@@ -48,6 +48,11 @@ namespace Ixvoto.Utilities.IBrowse
         CaseStudyParameterEvaluationStatus,
         PhysicalPropRepositoryBanks,
         MiniPropertyInspector,
+        IBrowse,
+        InputElement,
+        ParameterSetValues,
+        Value,
+        PropertyChanged,
 
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,

@@ -14,6 +14,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// Export simulation is too large.
         /// </summary>
         TooLarge,
+        ExportFailedLargeSimulation = TooLarge,
 
         /// <summary>
         /// The test API's name (049) for <see cref="None"/>.

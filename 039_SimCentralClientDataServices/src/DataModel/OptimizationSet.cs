@@ -53,6 +53,8 @@ namespace SimCentral.Client.DataServices.DataModel
             None = 0,
             Warning = 1,
             Error = 2,
+            ParserError = 3,
+            StaleError = 4
         }
 
         /// <summary>
@@ -69,6 +71,10 @@ namespace SimCentral.Client.DataServices.DataModel
             Stopped = 64,
             Improved = 128,
             FailedToOptimize = 256,
+            Start = 512,
+            Starting = 1024,
+            Stop = 2048,
+            Stopping = 4096,
 
             // A request that the variables go back to their default values (the test API's
             // RaiseRestoreDefaultOptimization); after the server's flags (512 to 2048).

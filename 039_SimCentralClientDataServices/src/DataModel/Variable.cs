@@ -12,7 +12,7 @@ namespace SimCentral.Client.DataServices.DataModel
     /// A variable of a model or equation, with its elements (one for a scalar, one per index or
     /// component for an array). Its attributes come from its item and browse entity.
     /// </summary>
-    public class Variable : SimObject, IInternalVariable
+    public partial class Variable : SimObject, IInternalVariable
     {
         private static readonly Marshaler VariableMarshaler = new Marshaler(typeof(Variable));
 
@@ -84,8 +84,22 @@ namespace SimCentral.Client.DataServices.DataModel
         [MarshalKey]
         public string ServerVarType { get => this.serverVarType; set => this.SetProperty(ref this.serverVarType, value); }
 
-        /// <summary>The variable type the client converts the values' units by.</summary>
-        public string GuiVarType => this.ServerVarType;
+        /// <summary>
+        /// The variable type the client converts the values' units by; the type the user picks is
+        /// sent to the server.
+        /// </summary>
+        public string GuiVarType
+        {
+            get => this.ServerVarType;
+            set
+            {
+                if (this.ServerVarType != value)
+                {
+                    this.ServerVarType = value;
+                    this.UpdateValueOnServer("ServerVarType", value);
+                }
+            }
+        }
 
         [MarshalKey]
         public string InternalUnit { get => this.internalUnit; set => this.SetProperty(ref this.internalUnit, value); }

@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataModel;
 using Ixvoto.Utilities.ThermoData;
 
@@ -17,6 +18,9 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// </summary>
     public interface IFluidType : IFluidComponentBase, IDataExtension, IThermoDiagramBase, IBasicErrorProvider, IBasicWarningProvider
     {
+        /// <summary>Whether the object has an error (one member for the container and error provider views).</summary>
+        new bool IsError { get; }
+
         string ThermoTypeChoices { get; set; }
 
         bool MethodDataVisibility { get; }
@@ -103,5 +107,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         bool HasModelsSectionWarning { get; }
         bool HasParametersSectionError { get; }
         bool HasParametersSectionWarning { get; }
+
+        JArray PlotData { get; set; }
     }
 }

@@ -23,6 +23,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         void PreDelete();
 
+        bool RequestDeleteItemFromCollection();
+
         long ReferenceKey { get; set; }
 
         string ReferencesType { get; set; }
@@ -34,5 +36,9 @@ namespace SimCentral.Client.DataServices.Interfaces
         void UpdateVariableKey(string newSimName);
 
         string VariablePrimaryKey { get; set; }
+
+        string VariableElement { get; }
+
+        string VariableName { get; }
     }
 }

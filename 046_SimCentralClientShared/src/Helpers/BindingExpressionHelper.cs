@@ -29,7 +29,7 @@ namespace SimCentral.Client.Shared.Helpers
 		/// binding expression to be invalid) dynamically
 		/// </summary>
 		/// <param name="control">the dependencyobject object</param>
-		public static void RegisterDependencyObject(Control control)
+		public static void RegisterDependencyObject(this Control control)
 		{
 			// Keyed by Uid, so controls without a distinct Uid share one entry and only the first
 			// registered is kept.
@@ -50,7 +50,7 @@ namespace SimCentral.Client.Shared.Helpers
 		/// <param name="key">the pseudo identifier of the input object</param>
 		/// <param name="message">teh message</param>
 		/// <param name="forceUndo">flag to indicate whether to revert the validity error or not </param>
-		public static void ValidateText(string key, string message, bool forceUndo = false)
+		public static void ValidateText(this string key, string message, bool forceUndo = false)
 		{
 			if (inputObjectsMap.TryGetValue(key, out var dependencyObject))
 			{
@@ -118,7 +118,7 @@ namespace SimCentral.Client.Shared.Helpers
 		///  </summary>
 		/// <param name="dependencyObject">the valuee editor</param>
 		/// <param name="dependencyProperty">the dependency property</param>
-		public static void ClearInvalid(DependencyObject dependencyObject, DependencyProperty dependencyProperty)
+		public static void ClearInvalid(this DependencyObject dependencyObject, DependencyProperty dependencyProperty)
 		{
 			if (dependencyObject is ValueEditor)
 			{

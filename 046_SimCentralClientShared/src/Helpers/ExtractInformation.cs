@@ -9,7 +9,16 @@ namespace SimCentral.Client.Shared.Helpers
         public enum Field
         {
             LibraryName,
-            FullModelName
+            FullModelName,
+
+            // The type's own name, after its library's (for "Lib:Process.Valve", "Valve").
+            ModelName,
+
+            // The client's names for these fields.
+            ClassName = ModelName,
+            TemplateName = ModelName,
+            Model = FullModelName,
+            Name = LibraryName
         }
 
         /// <summary>
@@ -17,7 +26,7 @@ namespace SimCentral.Client.Shared.Helpers
         /// </summary>
         /// <param name="fullModelType"></param>
         /// <returns>String </returns>
-        public static string ExtractFields(string fullModelType, Field informationType)
+        public static string ExtractFields(this string fullModelType, Field informationType)
         {
             string result = string.Empty;
 
@@ -36,6 +45,11 @@ namespace SimCentral.Client.Shared.Helpers
                 if (Field.FullModelName == informationType)
                 {
                     return fullModelName;
+                }
+
+                if (Field.ModelName == informationType)
+                {
+                    return fullModelName.Substring(fullModelName.IndexOf(PrimaryKey.PrimaryKeyDelimiterChar) + 1);
                 }
 
                 // LibraryName is the text after the namespace delimiter and before the first

@@ -7,11 +7,9 @@ using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.DataServices;
 using SimCentral.Client.Shared.Utilities;
 using Ixvoto.Utilities;
 using System.Windows.Media;
-using SimCentral.Client.Shared.Constants;
 using SimCentral.Client.Shared.Controls;
 // Syncfusion
 using Syncfusion.Windows.Diagram;
@@ -270,7 +268,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
          }
       }
 
-      public static Boolean CanCopy(ISimObject source)
+      public static Boolean CanCopy(this ISimObject source)
       {
          // These are the only kinds of object that drag-over and drop accept for copying into the
          // library.

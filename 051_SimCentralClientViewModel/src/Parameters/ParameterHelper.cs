@@ -12,7 +12,6 @@ using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.ViewModel.Helpers;
-using SimCentral.Client.ViewModel.Library;
 
 namespace SimCentral.Client.ViewModel.Parameters
 {
@@ -485,5 +484,11 @@ namespace SimCentral.Client.ViewModel.Parameters
             }
         }
         #endregion
+
+        /// <summary>Whether the text is a value the server takes for a parameter of the type (see <see cref="CanSendParameterValueToServer"/>).</summary>
+        public static bool CanSendToServer(this string value, string parameterType)
+        {
+            return CanSendParameterValueToServer(value, parameterType);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
-using Ixvoto.Utilities.Localization.Client;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
@@ -8,7 +7,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.DataModel.Instances;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.Localization.SimCentralError;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.ViewModel.Base;
@@ -30,7 +28,7 @@ namespace SimCentral.Client.ViewModel.Parameters
     /// <summary>
     /// View model for a parameter and its parameter elements
     /// </summary>
-    public class ParameterViewModel : ParameterTypeBase, IGridDataItem
+    public class ParameterViewModel : ParameterTypeBase, IGridDataItem, PropertyInspector.IAssociatedModelElementProvider
     {
         /// <summary>
         /// The backing IParameter for this view model.
@@ -433,6 +431,15 @@ namespace SimCentral.Client.ViewModel.Parameters
         [DependsOn(nameof(IParameter.Name))]
         public string Name => parameter.Name;
 
+        private string modelTypeToolTip;
+
+        /// <summary>The full name of the model type a model-type parameter names (set when its value is read).</summary>
+        public string ModelTypeToolTip
+        {
+            get => modelTypeToolTip;
+            set => SetProperty(ref modelTypeToolTip, value);
+        }
+
         /// <summary>
         /// Gets the Model name on which the parameter is mapped
         /// </summary>
@@ -687,14 +694,14 @@ namespace SimCentral.Client.ViewModel.Parameters
         /// <summary>
         /// Check if the parameter need to be changed
         /// </summary>
-        [DependsOn(nameof(IModelElement.IsChangeRequired))]
+        [DependsOn(nameof(IParameter.IsChangeRequired))]
         public bool IsChangeRequired => parameter.IsChangeRequired;
 
             
         /// <summary>
         /// Flag indicating that this alias is marked as a favorite.
         /// </summary>
-        [DependsOn(nameof(IModelElement.IsFavorite))]
+        [DependsOn(nameof(IParameter.IsFavorite))]
         public bool IsFavorite
         {
             get => parameter.IsFavorite;

@@ -17,10 +17,6 @@ using SimCentral.Client.DataServices.DataModel.Declarations;
 using SimCentral.Client.DataServices.DataModel.Templates;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.ModelDefinition;
-using SimCentral.Client.DataServices.ServerNotificationObjects;
-using SimCentral.Client.IUIServices.Dialog;
-using SimCentral.Client.Shared.Entities;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.Interfaces;
@@ -364,7 +360,7 @@ namespace SimCentral.Client.ViewModel.PortEditor
 
         public string UniqueIdForName { get; }
 
-        public string LibraryName => ExtractFields(ModelType, Field.LibraryName);
+        public string LibraryName => ModelType.ExtractFields(Field.LibraryName);
         public string TypeDescription { get; set; }
 
         public IReorderService ReorderService

@@ -19,7 +19,6 @@ using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.Utilities;
 using SimCentral.Client.ViewModel.Base;
-using SimCentral.Client.ViewModel.PropertyInspector.N3WrapperConversion;
 
 namespace SimCentral.Client.ViewModel.PropertyInspector
 {
@@ -27,7 +26,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 	/// Provides common inspector implementations.
 	/// </summary>
 	public abstract class InspectorViewModelBase<T> : IxvotoViewModelBase, IBindingModelIdentifier
-		where T : VariableAndParameterBase
+		where T : VariableAndParameterBase, IAssociatedModelElementProvider
 	{
 		#region Constants and Readonly Variables
 
@@ -251,7 +250,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 
 		protected virtual void OnPreferenceChanged(PreferencesChangedEventArguments args)
 		{
-			if (args.PropertyName.Equals(nameof(IClientPreferences.IsRequiredBadgesVisible)))
+			if (args.PropertyName.Equals(nameof(IUserPreferences.IsRequiredBadgesVisible)))
 			{
 				OnPropertyChanged(nameof(this.IsRequiredBadgesVisible));
 			}

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System;
+using static Ixvoto.Utilities.Entities.BrowseFilters;
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     public interface IMonitoringService
@@ -22,8 +23,18 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         void GenericUnsubscribeMonitorForObject<T>(T containerObject, IBrowseMonitors browseMonitor) where T : IContainerObject;
 
-        bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType, bool includeSubModel);
+        bool SetupMonitorForModel(IModel model, IBrowseMonitors dataType = IBrowseMonitors.Children, bool includeSubModel = false);
 
-        void UnsubscribeIBrowse(IModel model, IBrowseMonitors type);
+        void UnsubscribeIBrowse(IModel model, IBrowseMonitors type = IBrowseMonitors.Children);
+
+        void SetupEquationElementKeywordMonitor(IEquationElement equationElement);
+
+        void SetupEquationKeywordMonitor(ISimObject simObject);
+
+        void SetupIDataForModel(IModel model);
+
+        void SetupMonitorForMainFlowSheet(IFlowsheet flowsheet, Filter[] filters);
+
+        void UpdateMonitorIfRunning(IFlowsheet flowsheet, Filter filter, bool isEnabled);
     }
 }

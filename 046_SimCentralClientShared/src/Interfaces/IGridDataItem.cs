@@ -1,0 +1,10 @@
+namespace SimCentral.Client.Shared.Interfaces
+{
+    public interface IGridDataItem
+    {
+
+        void CleanUp();
+
+        string Name { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SimCentral.Client.ViewModel.Trends
+{
+    public interface IProfileAxisManager
+    {
+        void SetYAxisBoundaries();
+
+        void SetXAxisBoundaries();
+    }
+}

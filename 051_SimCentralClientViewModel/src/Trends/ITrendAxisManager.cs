@@ -1,0 +1,7 @@
+namespace SimCentral.Client.ViewModel.Trends
+{
+    public interface ITrendAxisManager
+    {
+        void SetYAxisBoundaries(bool isSteadyMode);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ixvoto.Utilities.ViewModel
+{
+    public interface ISimulationManagerSelectedItem
+    {
+
+        object GetBindedObject();
+    }
+}

@@ -1,0 +1,8 @@
+namespace SimCentral.Client.ViewModel.Interfaces
+{
+    public interface IKeywordViewItem
+    {
+
+        void SimManagerItemSelectChangeEventHandler(object simObject);
+    }
+}

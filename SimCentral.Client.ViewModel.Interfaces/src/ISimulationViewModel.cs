@@ -1,0 +1,7 @@
+namespace SimCentral.Client.ViewModel.Interfaces
+{
+    public interface ISimulationViewModel
+    {
+        DataServices.Interfaces.ISimulation RelatedSimulation { get; }
+    }
+}
