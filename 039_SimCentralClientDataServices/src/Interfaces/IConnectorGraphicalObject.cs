@@ -13,5 +13,23 @@ namespace SimCentral.Client.DataServices.Interfaces
         double TargetPortLength { get; set; }
 
         string ToReference { get; set; }
+
+        string DirectionArrow { get; set; }
+
+        string Route { get; set; }
+
+        double SourcePortLength { get; set; }
+
+        double StartPointPositionX { get; set; }
+
+        double StartPointPositionY { get; set; }
+
+        double EndPointPositionX { get; set; }
+
+        double EndPointPositionY { get; set; }
+
+        GraphicalConnectorProperties ConnectorProperties { get; }
+
+        void RemovePortLength(string key);
     }
 }

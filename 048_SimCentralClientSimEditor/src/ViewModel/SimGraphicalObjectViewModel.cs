@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
@@ -25,7 +26,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         private object parentGroup;
         private Point pivot = new Point(0.5, 0.5);
         private object annotations;
-        private object ports;
+        private IEnumerable<IPort> ports;
         private Geometry shape;
         private NodeConstraints constraints = NodeConstraints.Rotatable;
         private AnnotationConstraints annotationConstraints = AnnotationConstraints.Select | AnnotationConstraints.Draggable;
@@ -150,7 +151,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
             set => SetProperty(ref annotations, value);
         }
 
-        public object Ports
+        public IEnumerable<IPort> Ports
         {
             get => ports;
             set => SetProperty(ref ports, value);

@@ -55,7 +55,7 @@ namespace Syncfusion.UI.Xaml.Diagram
 
         object Annotations { get; set; }
 
-        object Ports { get; set; }
+        IEnumerable<IPort> Ports { get; set; }
     }
 
     public interface INodeInfo : IGroupableInfo
@@ -80,9 +80,9 @@ namespace Syncfusion.UI.Xaml.Diagram
 
         object TargetNode { get; set; }
 
-        object SourcePort { get; set; }
+        IPort SourcePort { get; set; }
 
-        object TargetPort { get; set; }
+        IPort TargetPort { get; set; }
 
         Point SourcePoint { get; set; }
 
@@ -254,7 +254,7 @@ namespace Syncfusion.UI.Xaml.Diagram
         private Point pivot = new Point(0.5, 0.5);
         private Flip flip;
         private object annotations;
-        private object ports;
+        private IEnumerable<IPort> ports;
         private object content;
         private NodeConstraints constraints = NodeConstraints.Rotatable;
 
@@ -283,7 +283,7 @@ namespace Syncfusion.UI.Xaml.Diagram
 
         public object Annotations { get => annotations; set => Set(ref annotations, value); }
 
-        public object Ports { get => ports; set => Set(ref ports, value); }
+        public IEnumerable<IPort> Ports { get => ports; set => Set(ref ports, value); }
 
         public object Content { get => content; set => Set(ref content, value); }
 
