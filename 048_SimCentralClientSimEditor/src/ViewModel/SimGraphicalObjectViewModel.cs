@@ -59,7 +59,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
 
         #region INode
 
-        public object ID
+        public virtual object ID
         {
             get => GraphicalObject.Name;
             set { }

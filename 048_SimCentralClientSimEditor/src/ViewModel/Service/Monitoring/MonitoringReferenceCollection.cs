@@ -146,11 +146,11 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Monitoring
             {
                 if (FilterCollection(graphicalObject))
                 {
-                    ServerMonitoringContext.AddNodes(CreateNode(graphicalObject));
+                    ServerMonitoringContext.AddNodes(new[] { CreateNode(graphicalObject) });
                 }
                 else
                 {
-                    ServerMonitoringContext.RemoveNodes(graphicalObject);
+                    ServerMonitoringContext.RemoveNodes(new[] { graphicalObject });
                 }
             }
         }
