@@ -27,7 +27,8 @@ namespace SimCentral.Client.SimEditor.ViewModel
         private Point pivot = new Point(0.5, 0.5);
         private object annotations;
         private IEnumerable<IPort> ports;
-        private Geometry shape;
+        // Held untyped so that the node loads where WPF's drawing types are not at hand.
+        private object shape;
         private NodeConstraints constraints = NodeConstraints.Rotatable;
         private AnnotationConstraints annotationConstraints = AnnotationConstraints.Select | AnnotationConstraints.Draggable;
 
@@ -173,7 +174,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// </summary>
         public Geometry Shape
         {
-            get => shape;
+            get => (Geometry)shape;
             set => SetProperty(ref shape, value);
         }
 
