@@ -17,5 +17,19 @@ namespace SimCentral.Client.DataServices.Interfaces
         string DirectionArrow { get; set; }
 
         string Route { get; set; }
+
+        double SourcePortLength { get; set; }
+
+        double StartPointPositionX { get; set; }
+
+        double StartPointPositionY { get; set; }
+
+        double EndPointPositionX { get; set; }
+
+        double EndPointPositionY { get; set; }
+
+        GraphicalConnectorProperties ConnectorProperties { get; }
+
+        void RemovePortLength(string key);
     }
 }
