@@ -107,5 +107,22 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal("F1.Out", stream.FromPortRelativePath);
             Assert.Null(stream.ToPortModel);
         }
+
+        [Fact]
+        public void CopiedModelIsPastedAsANewModel()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
+            var valve = flowsheet.GetModels().Single(m => m.Name == "V1");
+
+            var copied = flowsheet.Copy(new[] { ((ISimObject)valve).PrimaryKey.FullName });
+            var pasted = flowsheet.Paste(SessionId, copied, new GraphicalProperties());
+
+            var model = (IModelBase)pasted.Single();
+            Assert.NotEqual("V1", model.Name);
+            Assert.Equal(((IModelInstance)valve).ModelTypePrimaryKey.FullName, ((IModelInstance)model).ModelTypePrimaryKey.FullName);
+            Assert.Equal(4, flowsheet.GetModels().Count());
+        }
     }
 }

@@ -709,8 +709,8 @@ namespace NewCode
         public long ObjectId { get; }
 
         public long ObjectKey { get { throw new NotImplementedException();  } }
-        public PrimaryKey PrimaryKey { get { throw new NotImplementedException();  } }
-        public ISimObject TopObject { get { throw new NotImplementedException(); } }
+        public PrimaryKey PrimaryKey => SimObjectKernel.PrimaryKey(this);
+        public ISimObject TopObject => SimObjectKernel.TopObject(this);
         public string OriginalSubmodelLastName { get { return container.Name; } set { throw new NotImplementedException();  } }
 
         public string OriginalFullName

@@ -60,7 +60,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// <summary>
         /// This member namespace is used while deserializing
         /// </summary>
-        public static readonly XNamespace XNamespaceZaldeLin = "http://schemas.example/NextGenSim/Schema2.0.0";
+        public static readonly XNamespace XNamespaceZaldeLin = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
         /// <summary>The flow sheet copy paste.</summary>
         private IFlowSheetCopyPaste flowSheetCopyPaste;

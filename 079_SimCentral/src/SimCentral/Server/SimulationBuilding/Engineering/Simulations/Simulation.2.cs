@@ -98,9 +98,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         }
 
         /// <summary>
-        /// This always returns null; variable lookups go through PrimaryKeyDictionary.
+        /// Built on each call from the model kernels in PrimaryKeyDictionary.
         /// </summary>
-        public Dictionary<long, (ISimObject, int)> PrimaryKeyVariableDictionary { get { return null; } }
+        public Dictionary<long, (ISimObject, int)> PrimaryKeyVariableDictionary
+        {
+            get
+            {
+                // Each variable's id to its model kernel and index, from the kernels the key dictionary holds.
+                var variables = new Dictionary<long, (ISimObject, int)>();
+                foreach (NewCode.ModelKernel kernel in PrimaryKeyDictionary.GetAllObjectOfType<NewCode.ModelKernel>())
+                    for (int i = 0; i < kernel.Variables.Count; i++)
+                        variables[kernel.Variables.A[i].ObjectId] = (kernel, i);
+                return variables;
+            }
+        }
 
         public ILmModelBase FindModelType(string templatePath)
         {
@@ -250,6 +261,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 maxIterations = timeoutMs / 1000;
                 waitPerIterationMs = timeoutMs / 60;
             }
+        }
+
+        /// <summary>The simulation hands out its main flowsheet by name: the first step of a key's walk (Sim:&lt;simulation&gt;.Main.&lt;model&gt;).</summary>
+        public override bool TryGetChildByName(string childName, out ISimObject child)
+        {
+            child = MainFlowsheet as ISimObject;
+            return (child != null && child.Name.Equals(childName, StringComparison.OrdinalIgnoreCase)) || base.TryGetChildByName(childName, out child);
         }
     }
 }
