@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
+using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
@@ -123,6 +125,36 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.NotEqual("V1", model.Name);
             Assert.Equal(((IModelInstance)valve).ModelTypePrimaryKey.FullName, ((IModelInstance)model).ModelTypePrimaryKey.FullName);
             Assert.Equal(4, flowsheet.GetModels().Count());
+        }
+
+        [Fact]
+        public void CaseStudyRunsACaseForEachStep()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+            var manager = ((ISimulationInternal)simulation).CaseStudyManager;
+
+            // The client's case study edits: a new study, V1.DP varied from 100 to 300 in two steps, P1.In.P observed, then run.
+            manager.Add();
+            var study = manager.CaseStudies.Single();
+            manager.AddCaseStudyVariableParameterData(study.ObjectId, simulation.Name + ".Main.V1.DP");
+            manager.AddCaseStudyVariableParameterData(study.ObjectId, simulation.Name + ".Main.P1.In.P");
+            manager.Update(study.ObjectId, study.VariableParameters[0].ObjectId, Properties(("IsManipulated", true), ("Minimum", 100.0), ("Maximum", 300.0), ("Steps", 2)));
+            manager.Update(study.ObjectId, Properties(("RunState", "Run")));
+
+            Assert.Equal(new double?[] { 400, 300, 200 }, study.CaseStudySamples.Select(c => c.VariableParamsKeyValues[study.VariableParameters[1]]));
+        }
+
+        private static PropertyCollection Properties(params (string name, object value)[] values)
+        {
+            var properties = new PropertyCollection();
+            foreach (var (name, value) in values)
+            {
+                properties.Add(new Property { Name = name, Value = new Value { Item = value } });
+            }
+
+            return properties;
         }
     }
 }

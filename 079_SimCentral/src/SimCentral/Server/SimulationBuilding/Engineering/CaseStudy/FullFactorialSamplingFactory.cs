@@ -1,10 +1,12 @@
 namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 {
+    using System.ComponentModel.Composition;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 
     /// <summary>
     /// The simple sample genertaor factory
     /// </summary>
+    [Export(typeof(ICaseSamplingFactory))]
     public class FullFactorialSamplingFactory : ICaseSamplingFactory
     {
         /// <summary>

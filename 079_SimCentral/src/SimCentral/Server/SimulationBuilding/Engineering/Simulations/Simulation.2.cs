@@ -183,7 +183,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public bool TryGetVariableOrParameterByName(string varParamName, out ISimObject simObject)
         {
-            throw new System.NotImplementedException();
+            // The name is walked from the simulation down (e.g. "Sim 1.Main.V1.DP"); only a variable or a parameter counts.
+            if (PrimaryKeyDictionary.TryGetValueFromName(new NameKey(varParamName), out simObject) && (simObject is IVariableInstance || simObject is IParameterInstance))
+                return true;
+            simObject = null;
+            return false;
         }
 
         public Task RefreshForSimModeChange()
