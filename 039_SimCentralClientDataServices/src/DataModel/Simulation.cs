@@ -533,7 +533,7 @@ namespace SimCentral.Client.DataServices.DataModel
             var snapshot = this.LastSavedOrRevertedSnapshotInCurrentSimulationMode;
             if (snapshot != null)
             {
-                this.UpdateSnapshots(new[] { snapshot }, "Revert", true);
+                this.UpdateSnapshots(new[] { snapshot }, "IsRevert", true);
             }
         }
 
