@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using Ixvoto.IDMF;
-using Ixvoto.Common.AuditLog;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
-using SimCentral.FrontEnd.Support;
-using SimCentral.ModelCommon;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
@@ -15,8 +11,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Factory;
 using SimCentral.Server.SimulationBuilding.Managers;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Utilities.Data;
-using SimCentral.LibraryManagement.ObjectGraph;
 using SimCentral.Thermo.External.Interfaces;
 
 namespace SimCentral.Server.FrontEnd

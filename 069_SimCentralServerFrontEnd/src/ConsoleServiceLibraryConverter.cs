@@ -1,31 +1,22 @@
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
-using NextGenServices.Contract.ISimSessionService.MsgContracts;
 using SimCentral.Server.ApplicationServices;
 using SimCentral.Server.LibraryManagement;
-using SimCentral.Server.LibraryManagement.LibraryConverter;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Factory;
-using SimCentral.Factory;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.SimulationBuilding.Interfaces.Factory;
 using System.ServiceModel;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using ApplicationLoader.Shared.MessageDataModel;
-using IConfig.Managers;
+using SimCentral.Server.LibraryManagement.LibraryConverter;
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Exceptions;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.FrontEnd;
-using SimCentral.LibraryManagement.ObjectGraph;
 using Ixvoto.Math;
-using SimCentral.Server.LibraryManagement.Engineering.Controller;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
-using SimCentral.Utilities.Data;
 
 namespace SimCentral.Server.FrontEnd
 {

@@ -35,7 +35,6 @@ namespace SimCentral.Server.FrontEnd
     using SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers;
     using SimCentral.Server.FrontEnd.Entities;
     using SimCentral.Server.FrontEnd.Entities.ExternalSystems;
-    using SimCentral.Server.FrontEnd.Entities.Model;
     using SimCentral.Server.FrontEnd.Entities.OptimizationSet;
     using SimCentral.Server.FrontEnd.Entities.Scenario;
     using SimCentral.Server.FrontEnd.Entities.ThermoDiagrams;

@@ -100,4 +100,51 @@ namespace Ixvoto.Utilities.Tracked
             AppSettingsManager.PerformanceCounters.SetCounterRawValue(counterName, Count);
         }
     }
+
+    /// <summary>
+    /// A dictionary whose count is published as the performance counter of the same name.
+    /// </summary>
+    public class MonitoredDictionary<TKey, TValue> : System.Collections.Generic.Dictionary<TKey, TValue>
+    {
+        private readonly string counterName;
+
+        public MonitoredDictionary(string counterName)
+        {
+            this.counterName = counterName;
+        }
+
+        public new TValue this[TKey key]
+        {
+            get => base[key];
+            set
+            {
+                base[key] = value;
+                Publish();
+            }
+        }
+
+        public new void Add(TKey key, TValue value)
+        {
+            base.Add(key, value);
+            Publish();
+        }
+
+        public new bool Remove(TKey key)
+        {
+            var removed = base.Remove(key);
+            Publish();
+            return removed;
+        }
+
+        public new void Clear()
+        {
+            base.Clear();
+            Publish();
+        }
+
+        private void Publish()
+        {
+            AppSettingsManager.PerformanceCounters.SetCounterRawValue(counterName, Count);
+        }
+    }
 }

@@ -10,7 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Env;
-using Ixvoto.Utilities.JsonUtil;
+using static Ixvoto.Utilities.JsonUtil;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Memory;
 using Ixvoto.Utilities.Tasks;

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.Logging;
-using Ixvoto.Utilities.Logging.LogUtilities;
+using static Ixvoto.Utilities.Logging.LogUtilities;
 using Ixvoto.Utilities.Logging.Measure;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Interfaces;

@@ -1,7 +1,6 @@
 using System.IO;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
-using SimCentral.Server.LibraryManagement.Engineering.Libraries;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;

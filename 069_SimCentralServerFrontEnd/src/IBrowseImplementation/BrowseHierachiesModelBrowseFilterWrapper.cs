@@ -1,4 +1,4 @@
-using System;using System.Collections.Generic;using System.Linq;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.IBrowseHelpers.IBrowseHierachies.V3;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3;using SimCentral.Server.SimulationBuilding.Interfaces;using SimCentral.Server.Shared;using SimCentral.Server.SimulationBuilding.Factory;using SimCentral.Server.SimulationBuilding;
+using System;using System.Collections.Generic;using System.Linq;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3;using SimCentral.Server.SimulationBuilding.Interfaces;using SimCentral.Server.Shared;using SimCentral.Server.SimulationBuilding;
 
 
 

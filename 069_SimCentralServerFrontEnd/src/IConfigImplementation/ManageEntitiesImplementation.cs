@@ -672,5 +672,49 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
         }
 
         #endregion
+
+        #region Operations this server does not offer
+
+        // The IConfig operations below (cancel, summary, check-in/out, import/export of entities) are not offered by
+        // the simulation server: each reports a failed result naming the operation, with no operation started.
+
+        public override V3.Data.ArchestrAResult CancelOperation(string securityToken, Guid operationId, string locale) => NotOffered(nameof(this.CancelOperation));
+
+        public override V3.Data.ArchestrAResult GetOperationSummary(Guid operationId, string locale, out OperationSummary status) => NotOffered(nameof(this.GetOperationSummary), out status);
+
+        public override V3.Data.ArchestrAResult CheckOutEntities(string securityToken, CheckOutEntityDataCollection entityData, string locale, out Guid operationId) => NotOffered(nameof(this.CheckOutEntities), out operationId);
+
+        public override V3.Data.ArchestrAResult UndoCheckOutEntities(string securityToken, UndoCheckOutEntityDataCollection entityData, string locale, out Guid operationId) => NotOffered(nameof(this.UndoCheckOutEntities), out operationId);
+
+        public override V3.Data.ArchestrAResult CheckInEntities(string securityToken, CheckInEntityDataCollection entityData, string locale, out Guid operationId) => NotOffered(nameof(this.CheckInEntities), out operationId);
+
+        public override V3.Data.ArchestrAResult ImportEntities(string securityToken, StringCollection importFilePaths, NamedValueCollection options, string locale, out Guid operationId) => NotOffered(nameof(this.ImportEntities), out operationId);
+
+        public override V3.Data.ArchestrAResult ExportEntities(string securityToken, ExportEntityDataCollection exportData, string exportFilePath, NamedValueCollection options, string locale, out Guid operationId) => NotOffered(nameof(this.ExportEntities), out operationId);
+
+        public override V3.Data.ArchestrAResult GetCheckOutEntitiesDetail(Guid operationId, string locale, out CheckOutEntityStatus status) => NotOffered(nameof(this.GetCheckOutEntitiesDetail), out status);
+
+        public override V3.Data.ArchestrAResult GetUndoCheckOutEntitiesDetail(Guid operationId, string locale, out UndoCheckOutEntityStatus status) => NotOffered(nameof(this.GetUndoCheckOutEntitiesDetail), out status);
+
+        public override V3.Data.ArchestrAResult GetCheckInEntitiesDetail(Guid operationId, string locale, out CheckInEntityStatus status) => NotOffered(nameof(this.GetCheckInEntitiesDetail), out status);
+
+        public override V3.Data.ArchestrAResult GetImportEntitiesDetail(Guid operationId, string locale, out ImportEntityStatus status) => NotOffered(nameof(this.GetImportEntitiesDetail), out status);
+
+        public override V3.Data.ArchestrAResult GetExportEntitiesDetail(Guid operationId, string locale, out ExportEntityStatus status) => NotOffered(nameof(this.GetExportEntitiesDetail), out status);
+
+        private static V3.Data.ArchestrAResult NotOffered<T>(string operation, out T value)
+        {
+            value = default;
+            return NotOffered(operation);
+        }
+
+        private static V3.Data.ArchestrAResult NotOffered(string operation)
+        {
+            var result = V3.Data.ArchestrAResult.Create(null);
+            result.AddErrorMessage("The operation '{0}' is not offered by this server.", operation);
+            return result;
+        }
+
+        #endregion
     }
 }

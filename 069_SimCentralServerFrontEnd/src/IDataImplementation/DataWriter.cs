@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using Newtonsoft.Json.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.FrontEnd.Commands.Utilities;
-using SimCentral.Server.FrontEnd.IDataImplementation.Strategies;
 using SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
@@ -17,8 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.Utilities.IData.Strategies;
-using SimCentral.Server.FrontEnd.IDataImplementation.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
 namespace SimCentral.Server.FrontEnd.IDataImplementation

@@ -3,7 +3,6 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.ValueItems;
 using SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities;

@@ -837,6 +837,15 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             // Do nothing, as no action is required
         }
 
+        /// <summary>
+        /// The service announces no optional capabilities; the client's are accepted as they are.
+        /// </summary>
+        public ArchestrAResult ExchangeCapabilities(string clientCapabilities, out string serviceCapabilities)
+        {
+            serviceCapabilities = string.Empty;
+            return ResultFactory.MakeGoodResult();
+        }
+
 
         /*
         * Private methods

@@ -8,6 +8,9 @@ using static CalnoRa.Lic;
 // ReSharper disable once CheckNamespace 
 namespace SimCentral.Server.FrontEnd.Licensing
 {
+    // Exported for LicInstanceRegistrationShared, which takes it only when the TestLicenseServer setting is present.
+    [System.ComponentModel.Composition.Export(typeof(IFakeLicensingSubsystem))]
+    [System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.Shared)]
     public class FakeLicensingSubsystem : IFakeLicensingSubsystem, ILicensingSubsystem
     {
         #region Additional state variables
@@ -332,7 +335,7 @@ namespace SimCentral.Server.FrontEnd.Licensing
         {
             return isLaaS;
         }
-        public (string Type, string CertificateData) GetSecurityType()
+        public (string securityType, string err) GetSecurityType()
         {
             return ("fake", string.Empty);
         }

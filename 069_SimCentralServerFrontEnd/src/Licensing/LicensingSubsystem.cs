@@ -1,4 +1,4 @@
-using Ixvoto.Utilities;
+﻿using Ixvoto.Utilities;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.Logging;
 using CalnoRa;
@@ -757,6 +757,8 @@ namespace SimCentral.Server.FrontEnd.Licensing
             Unlicensed = 0,
             Licensed = 1,
             LicenseBeingChecked = 2,
+            // The state before any check (a new status) and after a refusal or check-in: a check-out runs again.
+            NotLicensed = Unlicensed,
         }
     }
 }

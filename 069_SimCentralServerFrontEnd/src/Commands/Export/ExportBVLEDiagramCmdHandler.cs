@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Engineering.Flowsheets;
 using JetBrains.Annotations;
 
 #endregion

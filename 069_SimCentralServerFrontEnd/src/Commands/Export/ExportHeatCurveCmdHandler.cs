@@ -1,7 +1,6 @@
 #region Using directives
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using SimCentral.Server.SimulationBuilding.Engineering.Flowsheets;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;

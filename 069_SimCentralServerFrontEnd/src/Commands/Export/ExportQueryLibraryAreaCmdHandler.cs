@@ -10,6 +10,7 @@ using JetBrains.Annotations;
 using Newtonsoft.Json;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Scripting.Interface;
+using ISimulationManager = SimCentral.Server.SimulationBuilding.Managers.ISimulationManager;
 using SimCentral.Server.FrontEnd.Entities.DataQuery;
 using SimCentral.Server.SimulationBuilding.Managers;
 using QueryEntry = SimCentral.Scripting.Interface.QueryEntry;

@@ -4,7 +4,6 @@ namespace SimCentral.Server.FrontEnd.Commands.Import
     using System.ComponentModel.Composition;
     using System.Linq;
 
-    using SimCentral.Server.SimulationBuilding.Engineering.Flowsheets;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.SimulationBuilding.Managers;

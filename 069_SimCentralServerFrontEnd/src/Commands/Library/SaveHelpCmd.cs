@@ -9,7 +9,6 @@ using Ixvoto.Utilities.Saving;
 using JetBrains.Annotations;
 using NextGenServices.Contract.ISimSessionService.Messages;
 
-using SimCentral.Server.IConfig.NuGet.ASB.Interactions;
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.LibraryManagement.Repository;

@@ -16,7 +16,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Factory;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.Utils.Messages;
 using SimCentral.Server.SimulationBuilding.Managers;
 
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers

@@ -35,10 +35,10 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
         /// stopIntegrating asks the caller to stop integration of the target before the handler
         /// runs.
         /// </summary>
-        public DirectAccessMethodAttribute(bool stopIntegrating, UndoRedoWorkFlow undoRedoWorkFlow)
+        public DirectAccessMethodAttribute(bool stopIntegrating, UndoRedoWorkFlow undoRedo)
         {
             this.StopIntegrating = stopIntegrating;
-            this.UndoRedo = undoRedoWorkFlow;
+            this.UndoRedo = undoRedo;
         }
 
         public bool StopIntegrating { get; }

@@ -3,7 +3,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.Saving;
 using SimCentral.Server.ApplicationServices.SimulationSession;
-using SimCentral.Server.FrontEnd.Dto;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Response = SimCentral.Server.ApplicationServices.SimulationSession.Response;
 

@@ -10,16 +10,12 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
-using SimCentral.Server.LibraryManagement.Engineering.Fugacities;
-using SimCentral.Server.LibraryManagement.Engineering.Reactions;
-using SimCentral.Server.LibraryManagement.Engineering.SolidAssets;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Factory;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.Utils.Messages;
 using SimCentral.Server.SimulationBuilding.Managers;
 
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers

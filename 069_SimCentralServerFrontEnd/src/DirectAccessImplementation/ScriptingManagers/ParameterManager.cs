@@ -13,7 +13,6 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
     using NewCode;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using SimCentral.Server.FrontEnd.DirectAccessImplementation;
-    using SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingMethods;
     using SimCentral.Server.Shared;
     using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;

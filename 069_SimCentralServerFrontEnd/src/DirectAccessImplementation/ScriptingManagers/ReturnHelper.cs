@@ -2,7 +2,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
 {
     using System.Threading.Tasks;
     using NextGenServices.Contract.ISimSessionService.Messages;
-    using NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
+    using static NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
     using SimCentral.Server.FrontEnd.DirectAccessImplementation;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 

@@ -18,9 +18,7 @@ using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.DTO;
-using SimCentral.Server.Shared.Interfaces;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using ISimulation = SimCentral.Server.SimulationBuilding.Engineering.Simulations.ISimulation;
 
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers

@@ -7,9 +7,9 @@ using Ixvoto.Utilities.Logging;
 using JetBrains.Annotations;
 
 using SimCentral.Scripting.Interface;
+using ISimulationManager = SimCentral.Server.SimulationBuilding.Managers.ISimulationManager;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Interfaces;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Managers;

@@ -4,7 +4,6 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Scripting.Interface;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding;
-using SimCentral.Server.SimulationBuilding.Engineering.Maps;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
@@ -14,6 +13,7 @@ using SimCentral.Server.Solver.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VariableData = NewCode.VariableData;
 
 namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 {

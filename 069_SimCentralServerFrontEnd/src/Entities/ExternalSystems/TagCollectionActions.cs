@@ -7,7 +7,7 @@ using Ixvoto.Utilities.Utilities;
 using SimCentral.Server.FrontEnd.Commands;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;

@@ -6,14 +6,13 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using Ixvoto.Utilities.IBrowse;
-using NextGenServices.Contract.SimSessionService.DataObject;
 using SimCentral.Server.FrontEnd.IBrowseImplementation;
 using SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 

@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers;
 using SimCentral.Server.Repository.Interfaces;
-using SimCentral.Server.SimulationBuilding.Engineering.FlowsheetVariables.BasicFlowsheetVariables;
-using SimCentral.Server.SimulationBuilding.Engineering.FlowsheetVariables.FVUtils;
-using SimCentral.Server.SimulationBuilding.Engineering.Quality;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
@@ -13,8 +10,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems {
 	/// TagCollectionManager implements the IDirectAccessManager interface to access
 	/// SimCentral TagCollection Engineering entity(s).
 	/// </summary>
-	[Export(typeof(IDirectAccessManager))]
-	[PartCreationPolicy(CreationPolicy.Shared)]
+	// Exported once, with its policy, where TagCollectionManager.cs declares the class.
 	public partial class TagCollectionManager : SimulationBasedDirectAccessManagerDeprecated {
 
 		/// <summary>

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 
 using SimCentral.Scripting.Interface;
 using SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers;
-using SimCentral.Server.FrontEnd.Entities.Manager.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder;

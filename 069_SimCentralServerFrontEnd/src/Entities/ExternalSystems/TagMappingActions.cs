@@ -9,7 +9,7 @@ using SimCentral.Server.FrontEnd.Commands;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
@@ -97,6 +97,12 @@ public class TagMappingActions : IEntityActions
         }
 
         return AnalyzeAndSolveResult.CompletedTask;
+    }
+
+    public Task<AnalyzeAndSolveResult> DuplicateEntity(DuplicateEntityDataCollection duplicateEntityDataCollection)
+    {
+        // These entities cannot be duplicated, as tag collections cannot.
+        throw new System.NotSupportedException();
     }
 
     public Task<AnalyzeAndSolveResult> UpdateEntity(int sessionId, Entity updatedEntity)

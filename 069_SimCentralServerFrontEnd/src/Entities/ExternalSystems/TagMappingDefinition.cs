@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 
 using SimCentral.Server.FrontEnd.References;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Interfaces;

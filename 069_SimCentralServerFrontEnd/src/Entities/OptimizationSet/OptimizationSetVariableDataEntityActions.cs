@@ -9,7 +9,7 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
     using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.SimulationBuilding.Managers;
-    using SimCentral.Server.Shared.SimObject;
+    using static SimCentral.Server.Shared.SimObject;
 
     /// <summary>
     /// Handle Optimization Variable Entity actions

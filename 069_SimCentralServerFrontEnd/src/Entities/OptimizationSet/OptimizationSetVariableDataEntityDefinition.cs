@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using SimCentral.Server.FrontEnd.References;
-using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Definitions;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 
 namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
 {

@@ -6,6 +6,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 {
     public abstract partial class PlotReferenceEntityDefinition : IGraphicalEntitySerializer
     {
+        public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
+
         /// <summary>
         /// Shared base for plot reference entities; derived types supply only the item type and
         /// browse name.

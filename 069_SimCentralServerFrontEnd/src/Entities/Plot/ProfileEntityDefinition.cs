@@ -14,6 +14,13 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
     public partial class ProfileEntityDefinition : IGraphicalEntitySerializer
     {
         /// <summary>
+        /// Default size on the canvas, the size of a trend icon.
+        /// </summary>
+        private static readonly (double width, double height) DefaultSize = (36, 32);
+
+        public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
+
+        /// <summary>
         /// Serializes Profile objects for the browse front end, together with their editable
         /// properties.
         /// </summary>

@@ -26,6 +26,13 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TrendEntityDefinition : IGraphicalEntitySerializer, IEntitySerializer, IEntityDefinition
     {
+        /// <summary>
+        /// Default size on the canvas, the size of a trend icon.
+        /// </summary>
+        private static readonly (double width, double height) DefaultSize = (36, 32);
+
+        public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
+
         /// <inheritdoc />
         public SimObject.ItemTypes RelatedType => ItemTypes.TrendNew;
 

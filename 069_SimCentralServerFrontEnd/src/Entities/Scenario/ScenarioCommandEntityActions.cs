@@ -7,10 +7,9 @@ using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Exceptions;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
-using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Exception;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.FrontEnd.Commands;
 
 namespace SimCentral.Server.FrontEnd.Entities.Scenario
@@ -128,6 +127,12 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
+        }
+
+        public Task<AnalyzeAndSolveResult> DuplicateEntity(DuplicateEntityDataCollection duplicateEntityDataCollection)
+        {
+            // These entities cannot be duplicated, as tag collections cannot.
+            throw new System.NotSupportedException();
         }
 
         /// <summary>

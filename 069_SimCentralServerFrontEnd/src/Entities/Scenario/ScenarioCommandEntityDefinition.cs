@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
-using SimCentral.Server.Shared.SimObject;
-using SimCentral.Server.SimulationBuilding.Engineering.Scenarios.Converters;
+using static SimCentral.Server.Shared.SimObject;
 
 namespace SimCentral.Server.FrontEnd.Entities.Scenario
 {

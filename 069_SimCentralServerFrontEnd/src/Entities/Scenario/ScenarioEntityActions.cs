@@ -9,12 +9,11 @@ using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Exceptions;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
-using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Exception;
 using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.FrontEnd.Commands;
 
 namespace SimCentral.Server.FrontEnd.Entities.Scenario

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Newtonsoft.Json;
-using SimCentral.Server.FrontEnd.Entities.Base;
-using SimCentral.Server.FrontEnd.Services;
-using SimCentral.Server.SimulationBuilding.Engineering.SimulationBuilder;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
 
@@ -14,6 +11,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Shape
     [Export(typeof(IEntityDefinition))]
     public class ShapeEntityDefinition : IGraphicalEntitySerializer
     {
+        public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
+
         /// <summary>
         /// The default size is 70 by 70, given as a width and height pair.
         /// </summary>

@@ -4,8 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using SimCentral.Server.FrontEnd.Entities.Base;
-using SimCentral.Server.FrontEnd.Services;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.Shared;
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using Ixvoto.NextGen.FrontEndServices.PlatformWrappers.Extensibility;
 using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Telemetry;
 using NextGenServices.Contract.ISimSessionService.Messages;
@@ -9,13 +8,10 @@ using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering;
-using SimCentral.Server.SimulationBuilding.Engineering.SimulationBuilder;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.UIDefinition;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.Shared.Settings;
 
 namespace SimCentral.Server.FrontEnd.Entities.SimulationReport
 {

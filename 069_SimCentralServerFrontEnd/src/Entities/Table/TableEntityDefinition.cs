@@ -1,7 +1,6 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
-using SimCentral.Server.SimulationBuilding.Engineering.GraphicalDesignerObjects;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -19,6 +18,13 @@ namespace SimCentral.Server.FrontEnd.Entities.Table
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TableEntityDefinition : IEntityDefinition, IGraphicalEntitySerializer
     {
+        /// <summary>
+        /// Default size on the canvas, the size the client gives a new table.
+        /// </summary>
+        private static readonly (double width, double height) DefaultSize = (49, 52);
+
+        public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
+
         /// <summary>
         /// Default size of a new Table in the Graphical Designer.
         /// </summary>

@@ -2,7 +2,6 @@ using Ixvoto.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Scripting.Interface;
-using SimCentral.Server.FrontEnd.Entities.JsonConverters;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
 using SimCentral.Server.Repository.Interfaces;

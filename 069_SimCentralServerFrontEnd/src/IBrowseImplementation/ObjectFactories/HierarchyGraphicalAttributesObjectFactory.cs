@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using NewCode;
 using SimCentral.Server.FrontEnd.Entities;
-using SimCentral.Server.FrontEnd.Ole;
 using SimCentral.Server.FrontEnd.References;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
@@ -12,7 +11,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Misc;
 using SimCentral.Server.Solver.Interfaces;
 using System;
 using System.Collections.Generic;

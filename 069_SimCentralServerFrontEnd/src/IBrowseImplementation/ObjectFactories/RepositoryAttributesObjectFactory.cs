@@ -1,7 +1,6 @@
 using Ixvoto.Utilities;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.LibraryManagement.Shared.Uom;
-using SimCentral.Server.Repository.Interfaces.UOMDB;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using ValueCollection = SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ValueCollection;
 

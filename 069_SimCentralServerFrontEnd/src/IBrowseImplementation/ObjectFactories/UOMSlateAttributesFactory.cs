@@ -1,9 +1,7 @@
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
-using SimCentral.Server.LibraryManagement.Interfaces.Uom;
-using SimCentral.Server.LibraryManagement.Interfaces.Uom.Data;
 
 using Ixvoto.Utilities;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.Shared;
 using ValueCollection = SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ValueCollection;

@@ -27,5 +27,8 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
       // The value is true when no simulation with that name is found.
       return VariantFactory.MakeVariantValue(simulationFinderByNameFunc(simName) == null);
     }
+
+    // The object is a simulation name, which has no object type.
+    public string GetObjectType(Variant simObject) => throw new NotSupportedException("SimLoadStatusStrategyV2 doesn't support GetObjectType method");
   }
 }

@@ -28,5 +28,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
       // made.
       return VariantFactory.MakeVariantValue(simulation.SimulationUndoRedo.RunEngineMediator.Tick);
     }
+
+    public string GetObjectType(ISimObject simObject) => simObject?.ItemTypeString;
   }
 }

@@ -3,7 +3,6 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
   using Ixvoto.Utilities.DependencyContainer;
   using SimCentral.Server.LibraryManagement.Shared.Uom;
   using SimCentral.Server.Shared;
-  using SimCentral.Server.Shared.Extensions;
   using System;
   using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 {
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common;
-    using SimCentral.Server.FrontEnd.IDataImplementation.TrendStrategies;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 
     /// <summary>

@@ -3,7 +3,6 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common;
     using SimCentral.Server.Shared;
-    using SimCentral.Server.SimulationBuilding.Engineering.SimCalc;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 
     /// <summary>

@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using Shared = NextGenServices.Contract.ISimSessionService.Messages.Shared;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.SimulationBuilding.Print;
+using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 
 namespace SimCentral.Server.FrontEnd.Entities.Print.UOW
 {

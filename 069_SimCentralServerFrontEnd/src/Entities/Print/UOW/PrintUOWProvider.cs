@@ -1,6 +1,5 @@
 using System;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using Shared = NextGenServices.Contract.ISimSessionService.Messages.Shared;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using System.ComponentModel.Composition;

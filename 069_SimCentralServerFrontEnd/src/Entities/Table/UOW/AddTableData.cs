@@ -1,6 +1,5 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Settings;
 
 namespace SimCentral.Server.FrontEnd.Entities.Table.UOW
 {

@@ -1,9 +1,6 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ApplicationServices;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
-using SimCentral.Server.SimulationBuilding.Abstract;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Settings;
-using SimCentral.Server.SimulationBuilding.Extensions;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using System;
 using System.ComponentModel.Composition;

@@ -1,6 +1,5 @@
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
-using SimCentral.Server.SimulationBuilding.Engineering.Simulations.Settings;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ namespace SimCentral.Server.FrontEnd.Entities.ThermoDiagrams.UOW
 
 	using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
 	using SimCentral.Server.LibraryManagement.Interfaces;
-	using SimCentral.Server.SimulationBuilding.CaptureApi;
 	using SimCentral.Server.SimulationBuilding.Interfaces;
 
 	using static SimCentral.Server.ApplicationServices.UoWProcessor.UpdateUoWProcessor;

@@ -1,6 +1,6 @@
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
