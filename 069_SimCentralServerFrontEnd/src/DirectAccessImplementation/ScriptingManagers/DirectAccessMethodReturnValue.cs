@@ -2,9 +2,8 @@ using System.ComponentModel.Composition;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.Saving;
-using SimCentral.Server.ApplicationServices.SimulationSession;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Response = SimCentral.Server.ApplicationServices.SimulationSession.Response;
+using Response = SimCentral.Server.FrontEnd.DirectAccessImplementation.Response;
 
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers
 {

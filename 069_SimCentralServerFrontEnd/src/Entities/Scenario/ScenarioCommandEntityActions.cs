@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Server.ApplicationServices.UndoEngine;
-using SimCentral.Server.ApplicationServices.UoWProcessor.Exceptions;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.SimulationBuilding.Interfaces;

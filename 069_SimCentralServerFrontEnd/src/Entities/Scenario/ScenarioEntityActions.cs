@@ -6,7 +6,6 @@ using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Utilities;
 using JetBrains.Annotations;
 using SimCentral.Server.ApplicationServices.UndoEngine;
-using SimCentral.Server.ApplicationServices.UoWProcessor.Exceptions;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;

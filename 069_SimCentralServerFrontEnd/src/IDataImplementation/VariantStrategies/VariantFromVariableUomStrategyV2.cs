@@ -2,7 +2,6 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 {
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
-    using SimCentral.Server.ApplicationServices.CoreServices.ResourceManager;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common;
     using SimCentral.Server.LibraryManagement.Shared.Uom;

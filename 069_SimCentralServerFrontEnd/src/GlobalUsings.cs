@@ -1,0 +1,2 @@
+// The front end names 020's container namespace as "DependencyContainer.ServiceProvider".
+global using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
