@@ -33,7 +33,7 @@ namespace SimCentral.Server.FrontEnd.Licensing
     /// The test licence server's set-up, which <see cref="LicInstanceRegistrationShared"/> calls when the
     /// <c>TestLicenseServer</c> setting is present.
     /// </summary>
-    public interface IFakeLicensingSubsystem
+    public interface IFakeLicensingSubsystem : ILicensingSubsystem
     {
         void ConfigureServer(
             Dictionary<Lic.Id, int> licenseStore = null,

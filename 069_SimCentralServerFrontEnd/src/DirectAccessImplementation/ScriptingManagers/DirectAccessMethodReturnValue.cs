@@ -11,11 +11,11 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
     /// A default instance leaves response and saveActivity null, and awaiting that null
     /// saveActivity throws.
     /// </summary>
-    public record struct DirectAccessMethodReturnValue(Response response, AnalyzeAndSolveStatus? analyzeAndSolve,
+    public record struct DirectAccessMethodReturnValue(Response response, AnalyzeAndSolveStatus? analyzeAndSolveStatus,
         Task<Saved> saveActivity)
     {
         public Response response { get; set; } = response;
-        public AnalyzeAndSolveStatus? analyzeAndSolve { get; set; } = analyzeAndSolve;
+        public AnalyzeAndSolveStatus? analyzeAndSolve { get; set; } = analyzeAndSolveStatus;
 
         /// <summary>
         /// Equality compares this Task by reference, so values are equal only when they share one
