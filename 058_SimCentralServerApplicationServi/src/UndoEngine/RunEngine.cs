@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.RuleEngine.Context;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Saving;
@@ -16,17 +15,15 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering;
-using SimCentral.Server.SimulationBuilding.Engineering.CapeOpen;
-using SimCentral.Server.SimulationBuilding.Engineering.CapeOpen.Thermodynamics;
 using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Utilities;
-using SimCentral.Server.SimulationBuilding.IO;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Thermo.External.Interfaces;
+using static SimCentral.Server.ApplicationServices.UoWProcessor.UpdateUoWProcessor;
 
 #endregion
 

@@ -8,18 +8,10 @@ using Ixvoto.Utilities.Saving;
 using JetBrains.Annotations;
 using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ApplicationServices.Definitions;
-using SimCentral.Server.ApplicationServices.Graphics;
-using SimCentral.Server.Library.Definitions;
-using SimCentral.Server.Library.Definitions.Items;
-using SimCentral.Server.LibraryManagement.Interfaces.Library;
-using SimCentral.Server.LibraryManagement.Items;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.Design;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding;
-using SimCentral.Server.SimulationBuilding.ApplicationServices;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SolutionEngine;
@@ -459,7 +451,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
                         // The spec set manager is told after the specification flag is changed so
                         // it sees the new state.
-                        sim?.MainIFlowsheet.GetSpecSetManager().SpecChange(variable, changeVariableData.ArrayIndexName);
+                        sim?.MainIFlowsheet.GetSpecSetManager().SpecChange(variable.VarData as ISpecSet, changeVariableData.ArrayIndexName);
 
                         if (experimentalFeatures?.IsExperimentalFeatureOn("Search") == true)
                         {

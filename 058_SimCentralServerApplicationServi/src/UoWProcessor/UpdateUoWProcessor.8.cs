@@ -15,14 +15,11 @@ using NewCode;
 using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
-using SimCentral.Server.LibraryManagement.Interfaces.Structures;
 using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Interfaces.References;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.SimulationBuilding.Serializer;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Thermo.External.Interfaces;
 using SimCentral.Server.Shared;
@@ -399,7 +396,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                         this.UpdateParameterFlattenName(changeParameterData, nameKeyPart, simulation.MainFlowsheet.Name);
 
                         // array index
-                        if (this.ParseParameterValue(dirtyItemMsg.Strings, out string parameterIndex, out string dirtyValueString))
+                        if (ParseParameterValue(dirtyItemMsg.Strings, out string parameterIndex, out string dirtyValueString))
                         {
                             changeParameterData.ArrayIndexName = parameterIndex;
                             // An empty value string is sent as null, not as "".
