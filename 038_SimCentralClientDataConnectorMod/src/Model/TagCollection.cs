@@ -3,6 +3,7 @@ namespace SimCentral.Client.DataConnector.Model.Model
   using System;
   using System.Collections.ObjectModel;
   using System.Globalization;
+  using System.Linq;
   using System.Threading.Tasks;
   using DataConnector.Model.DataAccess;
   using DataServices.DataAccess;
@@ -286,6 +287,23 @@ namespace SimCentral.Client.DataConnector.Model.Model
       set
       {
         this.SetProperty(ref this.alwaysUseCurrentDateTime, value);
+      }
+    }
+
+    /// <summary>
+    /// AlwaysUseCurrentDateTime as the test API sets it on the client side: setting it sends the
+    /// change to the server and waits for its reply.
+    /// </summary>
+    public bool InsertCurrentDateTime
+    {
+      get
+      {
+        return this.AlwaysUseCurrentDateTime;
+      }
+
+      set
+      {
+        this.Update(Constants.AlwaysUseCurrentDateTime, value).Wait();
       }
     }
 
@@ -748,6 +766,12 @@ namespace SimCentral.Client.DataConnector.Model.Model
     /// Creates the tag mapping.
     /// </summary>
     /// <returns>The task to indicate the tag mapping status</returns>
+    public async Task<bool> Clear()
+    {
+      bool[] deleted = await Task.WhenAll(this.TagMappings.ToList().Select(tagMapping => tagMapping.RequestDelete()));
+      return deleted.All(d => d);
+    }
+
     public Task<bool> CreateTagMapping()
     {
       // The -1 argument is passed through unchanged; the overload below passes a tag full name in

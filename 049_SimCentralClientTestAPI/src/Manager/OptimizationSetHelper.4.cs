@@ -3,6 +3,8 @@ using NextGenServices.Proxy.ISimSessionService;
 using Newtonsoft.Json;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.Test.API.Properties;
+using SimCentral.Client.Utilities.Core;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Collections.Generic;
@@ -32,7 +34,7 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("IOptimizationSetManager", "GetOptimizerVariables", parameters, clientDataAccess, timeout);
 
             //Process the result
-            if (result.State == Messages.StatusMsg.State.Completed && !string.IsNullOrEmpty(result.Value))
+            if (result.State == SimSessionService.StatusMsg.State.Completed && !string.IsNullOrEmpty(result.Value))
             {
                 // Each element of the returned JSON array becomes a dictionary. Looking up a
                 // missing key throws KeyNotFoundException, so every key read below must be present
@@ -76,7 +78,17 @@ namespace SimCentral.Client.Test.API.Manager
                                   "[[[examplefile]]]\r\n")]
         public async Task<object> CreateOptimizerVariables(Object input)
         {
-            return await CreateOptimizerVariables_DirectAccess(input);
+            // The export methods run through the client-side helper when the Api.ClientAside file
+            // exists; otherwise they call the session service directly through the matching
+            // _DirectAccess method.
+            if (File.Exists(Api.ClientAside))
+            {
+                return await HelperUsingClientAside.Execute(input);
+            }
+            else
+            {
+                return await CreateOptimizerVariables_DirectAccess(input);
+            }
         }
 
         public async Task<object> CreateOptimizerVariables_DirectAccess(Object input)
@@ -93,16 +105,23 @@ namespace SimCentral.Client.Test.API.Manager
             Response result = await HelperDirectAccess.Execute("IOptimizationSetManager", "CreateOptimizerVariable", parameters, clientDataAccess, timeout);
 
             //Process the result
-            return (result.State == Messages.StatusMsg.State.Completed) == true ? true : false;
+            return (result.State == SimSessionService.StatusMsg.State.Completed) == true ? true : false;
         }
 
         [ExportMethod("Change the active state of a variable within an optimization set for a specific simulation"), MethodParameter("simulationName: string", "simulation name "), MethodParameter("optimizationSetName: string", "optimization set name"), MethodParameter("optimizationVariableName: string", "optimization variable name that needs to be updated"), MethodParameter("variable: string", "variable id new value"), MethodParameter("apiOptions: any", "Object with following optional fields: Timeout (for the operation to complete)"), MethodReturn("boolean", "true of the state was changed"), MethodExample("\r\n" +
                                   "[[[examplefile]]]\r\n")]
         public async Task<object> UpdateOptimizerVariableName(Object input)
         {
-            // The direct-access path renames the variable, even though the export text
-            // describes a change to the active state.
-            return await UpdateOptimizerVariableName_DirectAccess(input);
+            if (File.Exists(Api.ClientAside))
+            {
+                return await HelperUsingClientAside.Execute(input);
+            }
+            else
+            {
+                // The direct-access path renames the variable, even though the export text
+                // describes a change to the active state.
+                return await UpdateOptimizerVariableName_DirectAccess(input);
+            }
         }
         #endregion Export Methods
     }

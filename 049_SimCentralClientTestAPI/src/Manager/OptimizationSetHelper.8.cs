@@ -1,6 +1,7 @@
 namespace SimCentral.Client.Test.API.Manager
 {
     using SimCentral.Client.DataServices.Interfaces;
+    using static SimCentral.Client.DataServices.DataModel.OptimizationSet;
     using System;
     using System.Linq;
     using SimCentral.Scripting.Interface;
@@ -8,6 +9,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Performs Optimization Set related actions
     /// </summary>
+    [ExportManager("OptimizationSet", "")]
     public partial class OptimizationSetHelper : IHelper
     {
         #region PUBLIC METHODS

@@ -3,6 +3,7 @@ using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Services;
 using SimCentral.Scripting.Interface;
 using System;
 using System.Linq;
@@ -10,6 +11,8 @@ using System.Threading.Tasks;
 
 namespace SimCentral.Client.Test.API.Manager
 {
+
+    [ExportManager("OptimizationSet", "")]
 
     public partial class OptimizationSetHelper : IHelper
     {

@@ -1,9 +1,15 @@
+using SimCentral.Api.Common;
 
 
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.Events;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.IO;
+using SimCentral.Client.DataServices.UnitOfWork.ClientServer.SignalR.UnitOfWorkClient;
+using SimCentral.Client.DataServices.UnitOfWork.ClientServer.SignalR.UnitOfWorkServer;
+using SimCentral.Client.DataServices.UnitOfWork.DirectAccess;
 using SimCentral.Scripting.Interface;
 using Ixvoto.Utilities;
 using NextGenServices.Proxy.ISimSessionService;
@@ -19,6 +25,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// API interface for managing simulations
     /// </summary>
+    [ExportManager("Simulation", "The SimulationManager object is used to manage simulations and their model instances.\r\n" +
+                                 "For instance, you can use it to import, open and close simulations.")]
 
     public partial class SimulationManager : IHelper
 

@@ -5,6 +5,7 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using Newtonsoft.Json.Linq;
+using Ixvoto.SimCentral.Scripting;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
@@ -130,7 +131,7 @@ For instance, you can use it to import, open and close simulations.")]
                         this.commonTasksUtil.SetSimulationErrorStatus(sim);
 
                         // Set scripting options
-                        SetScriptingOptions(sim.Name,
+                        this.SetScriptingOptions(sim.Name,
                             this.clientDataAccess, timeout); 
 
                         // Start evaluating the sim if flowsheeting status is on
@@ -237,7 +238,7 @@ For instance, you can use it to import, open and close simulations.")]
                                 commonTasksUtil.SetSimulationErrorStatus(openSim);
 
                                 // Set scripting options
-                                SetScriptingOptions(simulationName,
+                                this.SetScriptingOptions(simulationName,
                                     clientDataAccess, timeout); 
 
                                 // Start evaluating the sim if flowsheeting status is on
@@ -421,7 +422,9 @@ For instance, you can use it to import, open and close simulations.")]
             var apiOptions = input.apiOptions;
 
             // A timeout of 180000 ms (3 minutes) is used when apiOptions does not supply one.
-            int timeout = ApiOptionsSupport.Filter(apiOptions).Timeout ?? 180000;
+            int timeout = Extensions.GetTimeout(apiOptions, 180000);
+
+            var (offLine, shouldUnblock) = this.GetOfflineSettings((object)apiOptions);
 
             Func<object> func = () =>
             {

@@ -4,9 +4,12 @@ using NextGenServices.Proxy.ISimSessionService;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.Enum;
 using SimCentral.Client.DataServices.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Extensions;
 using SimCentral.Scripting.Interface;
+using SimCentral.Scripting.Interface.Attribute;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -954,7 +957,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 // The review is posted as the "Simulation.SnapshotReview" extension against the
                 // model's ActiveSimulation. .Result blocks until the reply arrives.
-                Messages.ItemMsg msg = ExtensibilityHelper.PostExtensionUoW(this.clientDataAccess, "Simulation.SnapshotReview", this.clientDataModel.ActiveSimulation, reviewInput, null, null, null).Result;
+                SimSessionService.ItemMsg msg = ExtensibilityHelper.PostExtensionUoW(this.clientDataAccess, "Simulation.SnapshotReview", this.clientDataModel.ActiveSimulation, reviewInput, null, null, null).Result;
 
                 string result;
                 // A missing CsvReview entry or an empty CSV both come back as null.
@@ -969,6 +972,36 @@ namespace SimCentral.Client.Test.API.Manager
 
             var returnObj = await Waiter.ExecuteTask(function, timeout, null);
             return returnObj;
+        }
+
+        /// <summary>
+        /// Overwrites the named snapshots (names separated by commas) with the simulation's
+        /// current state, without history.
+        /// </summary>
+        [ExportMethod("Update snapshots with the current state")]
+        [MethodParameter("simulationName: string", @"simulationName ")]
+        [MethodParameter("snapshotsForUpdate: string", @"names of the snapshots, separated by commas")]
+        [MethodParameter("timeOut: number", @"timeout in ms")]
+        [MethodReturn("boolean", @"return if every snapshot is overwritten.")]
+        public async Task<System.Object> UpdateSnapshot(dynamic input)
+        {
+            var simulationName = (string)input.simulationName;
+            var snapshotsForUpdate = (string)input.snapshotsForUpdate;
+            int timeout = (int)input.timeOut;
+            Func<System.Object> function = () =>
+            {
+                var simulation = this.clientDataModel.OpenSims.FirstOrDefault(sim => string.Equals(sim.Name, simulationName, StringComparison.OrdinalIgnoreCase));
+                if (simulation == null)
+                    throw new System.ArgumentException("simulation doesn't exists", @"simulationName");
+
+                var snapshots = snapshotsForUpdate.Split(',').Select(name => name.Trim()).Where(name => name.Length > 0)
+                    .Select(name => simulation.Snapshots.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase))
+                        ?? throw new System.ArgumentException("snapshot doesn't exists", @"snapshotsForUpdate"))
+                    .ToList();
+                return snapshots.All(snapshot => snapshot.OverWriteSnapshot(false).Result);
+            };
+
+            return await Waiter.ExecuteTask(function, timeout, null);
         }
 
         /// <summary>

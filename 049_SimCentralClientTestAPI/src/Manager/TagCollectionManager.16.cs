@@ -1,16 +1,21 @@
 using Newtonsoft.Json;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.Interfaces;
+using SimCentral.Client.Test.API.Base;
+using SimCentral.Scripting.Interface.Wrapper.IDataAndIBrowse;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using static SimCentral.Client.Test.API.ExternalType;
 
 namespace SimCentral.Client.Test.API.Manager
 {
   /// <summary>
   /// Manager implementation for TagCollection.
   /// </summary>
+  [ExportManager("TagCollection")]
   public partial class TagCollectionManager : IHelper
   {
     [Export]

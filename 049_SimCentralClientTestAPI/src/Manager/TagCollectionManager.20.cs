@@ -1,4 +1,5 @@
 using System;
+using SimCentral.Client.DataConnector.Model.WebClient;
 using System.Collections.Generic;
 using System.Linq;
 using SimCentral.Client.DataConnector.Model.Model;
@@ -12,6 +13,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// <summary>
     /// Tag collection manager
     /// </summary>
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper
     {
         /// <summary>

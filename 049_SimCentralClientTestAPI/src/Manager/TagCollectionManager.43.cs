@@ -4,9 +4,11 @@ using System.Threading;
 
 using Ixvoto.Utilities; using System.Threading.Tasks;
 
+using SimCentral.Client.Test.Utility;
 using SimCentral.Scripting.Interface;
 
 namespace SimCentral.Client.Test.API.Manager {
+    [ExportManager("TagCollection", "")]
     public partial class TagCollectionManager : IHelper {
         /// <summary>
         /// Takes a dynamic input object; simulationName, tagCollectionName and
@@ -26,7 +28,7 @@ namespace SimCentral.Client.Test.API.Manager {
             // Client access is used only when UseClientAccess names this method, compared
             // case-insensitively; every other case goes through direct access.
             if (StringUtilities.Contains(apiOptions.UseClientAccess, "SetInsertCurrentDateTime", StringComparison.OrdinalIgnoreCase)) {
-                return await Waiter.ExecuteTask(() => SetInsertCurrentDateTime_DirectAccess(input).Result, timeOut, null);
+                return await Waiter.ExecuteTask(() => GetSimulationElement(simulationName).TagCollections[tagCollectionName].InsertCurrentDateTime = insertCurrentDateTime, timeOut, null);
             } else {
                 return await SetInsertCurrentDateTime_DirectAccess(input);
             }

@@ -12,7 +12,8 @@ namespace SimCentral.Client.Test.API.Manager
     /// Exported under the "TagCollection" manager name; callers reach these methods through that
     /// name, so renaming it breaks lookup.
     /// </summary>
-    public partial class TagCollectionManager : IHelper
+    [ExportManager("TagCollection", "")]
+    public class TagCollectionManager : IHelper
     {
         #region Methods
 
