@@ -51,6 +51,17 @@ namespace SimCentral.Server.Shared
             /// "Online / Runtime"
             /// </summary>
             PROD_ID_ONLINE_RUNTIME = 3009,
+
+            // The base licences of the server's licensing (LicBase, LicFeature); the same numbers
+            // stand in CalnoRa.Lic.Id.
+            CloudPackage = 3020,
+            Base = 3021,
+            Standard = 3022,
+            Academic = 3023,
+            EnterpriseBarracuda = 3024,
+
+            None = PORD_ID_NONE,
+            Unknown = PORD_ID_NONE,
         }
 
         /// <summary>
@@ -74,6 +85,10 @@ namespace SimCentral.Server.Shared
             /// UI Connection allowed
             /// </summary>
             SupportsUiConnection = 2,
+
+            // The names the server's licensing uses.
+            Scripting = SupportsScriptingConnection,
+            FrontEnd = SupportsUiConnection,
         }
 
         /// <summary>

@@ -46,7 +46,23 @@ namespace CalnoRa
             None = PORD_ID_NONE,
             eInvalid = INVALID,
             // The client's name for the model-writing licence.
-            EditAppServer = PROD_ID_MODEL_WRITING_MODULE
+            EditAppServer = PROD_ID_MODEL_WRITING_MODULE,
+            Invalid = INVALID,
+
+            // The base licences of the server's licensing (the numbers of SimCentral.Server.Shared.BaseLicense.Id).
+            CloudPackage = 3020,
+            Base = 3021,
+            Standard = 3022,
+            Academic = 3023,
+            EnterpriseBarracuda = 3024,
+
+            // Features the server's licensing checks out on their own or through a base licence.
+            MsgBase = 3030,
+            MsgFail = 3031,
+            MsgIdle = 3032,
+            MsgIntp = 3033,
+            AssaySim = 3034,
+            DesktopUnifiedAdminPriv = 3035
         }
     }
 }

@@ -32,5 +32,13 @@ namespace Ixvoto.Utilities.DependencyContainer
             initializable.With(parameter);
             return service;
         }
+
+        /// <summary>
+        /// The service of type T from <see cref="Instance"/>.
+        /// </summary>
+        public static T GetService<T>() where T : class
+        {
+            return Instance.GetService<T>();
+        }
     }
 }
