@@ -35,5 +35,25 @@ namespace Ixvoto.Utilities
 
             return new DeflateStream(input, CompressionMode.Decompress);
         }
+
+        /// <summary>
+        /// Decompresses the input (from its start, when it can seek) into a new stream, positioned
+        /// at its start; the input stays open.
+        /// </summary>
+        public static void Decompress(Stream input, out MemoryStream decompressed)
+        {
+            if (input.CanSeek)
+            {
+                input.Position = 0;
+            }
+
+            decompressed = new MemoryStream();
+            using (var deflate = new DeflateStream(input, CompressionMode.Decompress, true))
+            {
+                deflate.CopyTo(decompressed);
+            }
+
+            decompressed.Position = 0;
+        }
     }
 }

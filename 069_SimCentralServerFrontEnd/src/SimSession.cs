@@ -15,6 +15,7 @@ namespace SimCentral.Server.FrontEnd
     using Ixvoto.Math;
     using Ixvoto.RuleEngine;
     using Ixvoto.Utilities;
+    using Ixvoto.Utilities.Tracked;
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Logging;
     using Ixvoto.Utilities.Special;
@@ -74,10 +75,10 @@ namespace SimCentral.Server.FrontEnd
         /// </summary>
         private static readonly Dictionary<string, SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.IDirectAccessManager> DirectAccessManagers =
             new Dictionary<string, SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.IDirectAccessManager>{
-                { "ISimulationManager", new SimCentral.Server.FrontEnd.Entities.Simulation.SimulationManager() }
+                { "ISimulationManager", new SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.SimulationManager() }
                 , { "ITagCollectionManager", new TagCollectionManager() }
                 , { "IOptimizationSetManager", new OptimizationSetManager() }
-                , { "IModelManager", new ModelManager() }
+                , { "IModelManager", new SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.ModelManager() }
                 , { "IFlowsheetManager", new FlowsheetManager() }
                 , { "ILibraryManager", new LibraryManager() }
                 , { "IScenarioManager", new ScenarioManager() }

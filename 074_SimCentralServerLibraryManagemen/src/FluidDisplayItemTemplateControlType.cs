@@ -41,5 +41,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
         RADIO = RadioButton,
         ModelType = Model,
+        OffOn = OnOffSwitch,
     }
 }

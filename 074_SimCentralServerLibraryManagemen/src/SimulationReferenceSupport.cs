@@ -78,6 +78,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             ObjectRenamed = Rename,
             ObjectUpdated = Update,
             SimulationRenamed = UpdateSimulationName,
+            NameChange = Rename,
             ElevatedGroupFluidTypeUpdated = UpdateCurve + 1,
             ReferenceUpdated,
             ExpressionUpdated,
@@ -140,7 +141,8 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
             ElevatedGroupFluidType = FluidTypeComponent,
             ScenarioDefinitions = Variable + 1,
             // The copy and paste of fluid data propagates to the library that holds the fluid.
-            Library = ScenarioDefinitions + 1
+            Library = ScenarioDefinitions + 1,
+            Self = Itself,
         }
 
         /// <summary>

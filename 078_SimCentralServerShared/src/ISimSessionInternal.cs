@@ -16,5 +16,7 @@ namespace SimCentral.Server.Shared
         string Diagnostics(string options);
 
         bool IsFeatureLicensedWithThrottle(CalnoRa.Lic.Id prodId, out string userMessage);
+
+        bool IsFeatureLicensed(CalnoRa.Lic.Id prodId, out string userMessage);
     }
 }

@@ -95,5 +95,21 @@ namespace SimCentral.Server.Shared
                 owners.Add(owner);
             }
         }
-    }
+    
+        /// <summary>
+        /// The changed items of simObject's simulation that go in simObject's message: those it owns
+        /// (an item without owner counts as its own owner, as in <see cref="Owners"/>). flattenName is
+        /// simObject's flattened name; isSimulation says simObject is the simulation itself.
+        /// </summary>
+        public IEnumerable<ISimObject> FindRelatedDirtySimObjectsInTheSameSimulation(ISimObject simObject, string flattenName, bool isSimulation)
+        {
+            foreach (var item in dirtyItems.Values)
+            {
+                if (item.TopObject == simObject.TopObject && ((item.Owner ?? item) == simObject || (isSimulation && item == simObject)))
+                {
+                    yield return item;
+                }
+            }
+        }
+}
 }

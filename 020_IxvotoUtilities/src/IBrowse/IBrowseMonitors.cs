@@ -51,5 +51,6 @@ namespace Ixvoto.Utilities.IBrowse
 
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,
+        AllInformationServerMonitors = TagCollectionQuery,
     }
 }

@@ -180,5 +180,7 @@ namespace Ixvoto.Utilities.Logging
         public static void WriteError<T>(string format, T argument) => WriteError(string.Format(CultureInfo.InvariantCulture, format, argument));
 
         public static void WriteDebug(string format, params object[] arguments) => WriteDebug(string.Format(CultureInfo.InvariantCulture, format, arguments));
+
+        public static void LogError<T>(string format, T arg) => LogError(format, new object[] { arg });
     }
 }

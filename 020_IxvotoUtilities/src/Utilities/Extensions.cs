@@ -150,7 +150,7 @@ namespace Ixvoto.Utilities.Utilities
         /// Throws ArgumentNullException for parameterName when value is null (called on the
         /// object that checks its argument).
         /// </summary>
-        public static void ThrowIfNullArgument<T>(this object owner, T value, string parameterName)
+        public static void ThrowIfNullArgument(this object owner, object value, string parameterName)
         {
             value.ThrowIfNullArgument(parameterName);
         }

@@ -35,8 +35,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
         /// </summary>
         public static BrowseFilterElement Parse(BrowseFilter browseFilter, string filterName)
         {
-            var hierachiesTypeFilter = browseFilter.Filters.FirstOrDefault(f => f.AppliesTo == FilterType.RequireAll
-                                                                                && f.Type == ElementType.NameValue
+            var hierachiesTypeFilter = browseFilter.Filters.FirstOrDefault(f => f.AppliesTo == FilterType.Entity
+                                                                                && f.Type == ElementType.Attribute
                                                                                 && !string.IsNullOrWhiteSpace(f.Name)
                                                                                 && f.Name.Equals(filterName, StringComparison.OrdinalIgnoreCase)
                                                                                 && f.FilterValue != null

@@ -40,7 +40,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
 		{
 			var simObjects = new List<ISimObject>();
 
-			var filterValue = filterElement.FilterValue.FirstOrDefault(v => v.Operator == BrowseFilterOperator.Primary);
+			var filterValue = filterElement.FilterValue.FirstOrDefault(v => v.Operator == BrowseFilterOperator.Equal);
 			// With no primary filter value, or an empty one, the result is empty rather than every
 			// child.
 			if (filterValue != null && filterValue.Value != null && filterValue.Value.Count > 0)

@@ -263,7 +263,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
                 {
                     Id = key,
                     Name = this.relationshipIdsMap[key],
-                    Type = ArchestraRelationshipType.AggregatesRelationship
+                    Type = ArchestraRelationshipType.Hierarchical
                 }).ToList())
                 {
                     relationships.Add(archestraRelationshipId);
@@ -622,7 +622,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
 
             BrowseFilterValue snapshotFilterValue =
                 BrowseHierachiesFilterInfoParser.Parse(activeBrowseFilter).FilterValue
-                .FirstOrDefault(v => v.Operator == BrowseFilterOperator.EqualTo);
+                .FirstOrDefault(v => v.Operator == BrowseFilterOperator.Equal);
             return snapshotFilterValue == null || snapshotFilterValue.Value == null || snapshotFilterValue.Value.Count <= 0 || BrowseHierachiesFilterInfoParser.ReadFilterValue(snapshotFilterValue).Contains("Snapshot");
         }
         /// <summary>
@@ -810,7 +810,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
                 return (string.Empty, Array.Empty<ISimObject>());
             }
 
-            var operatorType = BrowseFilterOperator.EqualTo;
+            var operatorType = BrowseFilterOperator.Equal;
             var graphicType = BrowseHierachiesFilterInfoParser.ReadFilterValue(filterElement, operatorType, 0);
             var objectList = new List<ISimObject>();
 

@@ -88,6 +88,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
         internal static Lazy<HierarchyGraphicalAttributesObjectFactory> HierarchicalGraphicalAttributesObjectFactory = new Lazy<HierarchyGraphicalAttributesObjectFactory>(() => new HierarchyGraphicalAttributesObjectFactory());
 
         /// <summary>
+        /// With the query mapper and entity providers the server's MEF container exports.
+        /// </summary>
+        public SimulationFilterInfo()
+            : this(DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>().GetExportedValue<IObjectQueryMapper>(),
+                DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>().GetExportedValues<IEntityProvider<ISimulation>>().ToArray())
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="SimulationFilterInfo"/> class.
         /// </summary>
         [ImportingConstructor]
@@ -1607,7 +1616,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
                         if (node.Item1 is IModelBase)
                         {
                             ////  add graphical objects in allObjects
-                            allObjects.AddRange(GetGraphicalObjects(((IGraphicalContainer)modelBase).GraphicalObjectsDictionary));
+                            allObjects.AddRange(GetGraphicalObjects(((SimCentral.Server.SimulationBuilding.Interfaces.IGraphicalContainer)modelBase).GraphicalObjectsDictionary));
                         }
                     }
                 }
@@ -1621,7 +1630,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
         /// <param name="allObjects">The allObjects<see cref="List{ISimObject}"/>.</param>
         private static void BuildPortEntities(ISimulation simulation, List<ISimObject> allObjects)
         {
-            foreach (var simPort in (simulation as ISimObject).PrimaryKeyDictionary.GetAllObjectOfType<NewCode.Port>())
+            foreach (NewCode.Port simPort in (simulation as ISimObject).PrimaryKeyDictionary.GetAllObjectOfType<NewCode.Port>())
             {
                 // A multiple port is added itself and then each array element. A single port adds
                 // only element 0, which must exist.

@@ -30,7 +30,7 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
         {
             // Checking here makes a missing actions object fail at construction, before any
             // command is built.
-            Utilities.Extensions.ThrowIfNullArgument(actions, nameof(actions));
+            Ixvoto.Utilities.Utilities.Extensions.ThrowIfNullArgument(actions, nameof(actions));
 
             // One EntityCommand builds duplicate, create and delete commands that share this name
             // and actions object.

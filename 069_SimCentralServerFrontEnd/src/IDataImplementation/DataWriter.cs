@@ -52,10 +52,9 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     /// <param name="items">The items.</param>
     /// <param name="values">The values.</param>
     /// <param name="itemRegistryField">The item registry field.</param>
-    public Task WriteValues(uint writeHandle, ItemIdentityCollection items, WriteValueCollection values, IItemRegistryV2 itemRegistryField)
+    public Task<Task<Saved>> WriteValues(uint writeHandle, ItemIdentityCollection items, WriteValueCollection values, IItemRegistryV2 itemRegistryField)
     {
-      // The outer task only wraps the inner one; callers that await the returned Task see the
-      // queued start, not completion of the save tasks.
+      // The outer task only wraps the inner one; the caller unwraps it to wait for the save.
       Task<Task<Saved>> writeTask = new Task<Task<Saved>>(() =>
       {
         return ExecuteWrite(writeHandle, items, values, itemRegistryField);

@@ -813,7 +813,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             // The result is always Success with an empty status, whatever the write later does.
             // Callers that need the outcome have to await the returned Saved task, which the
             // MustUseReturnValue attribute points out.
-            archestrAResult = ResultFactory.MakeResult(ArchestrAError.Success, 0);
+            archestrAResult = ResultFactory.MakeResult(EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.Success));
 
             return dataWriterTask;
         }

@@ -1,3 +1,4 @@
+using Ixvoto.Utilities.DependencyContainer;
 using System;
 using IDataFramework.Factory;
 using IDataFramework.Implementation;

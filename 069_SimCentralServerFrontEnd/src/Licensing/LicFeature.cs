@@ -4,6 +4,7 @@ namespace SimCentral.Server.FrontEnd.Licensing
 {
     using System;
     using System.ComponentModel.Composition;
+    using Ixvoto.Utilities;
     using Ixvoto.Utilities.Logging;
     using SimCentral.Server.Shared;
     using CalnoRa;

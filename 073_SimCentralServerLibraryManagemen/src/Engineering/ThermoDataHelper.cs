@@ -15,5 +15,21 @@ namespace SimCentral.Server.LibraryManagement.Engineering
         public void Dispose()
         {
         }
+
+        /// <summary>
+        /// The thermo data kept for a fluid type (as its extension); out of date once the fluid type
+        /// has changed since.
+        /// </summary>
+        public sealed class FluidTypeCache
+        {
+            private readonly int revision;
+
+            public FluidTypeCache(IFluidType fluidType)
+            {
+                revision = fluidType.Revision;
+            }
+
+            public bool IsOutDated(IFluidType fluidType) => fluidType.Revision != revision;
+        }
     }
 }

@@ -67,7 +67,8 @@ namespace SimCentral.Server.LibraryManagement.Managers
 		{
 			Ctor,
 			Open,
-			Closed
+			Closed,
+			Ready = Open
 		};
 
 		private static State state;

@@ -43,7 +43,7 @@ namespace SimCentral.Server.LibraryManagement.Repository
 
         void Persist(Library library);
 
-        void Update(int session, string command);
+        void Update(int session, string command = null);
 
         void AssembleLibrary(NameKey nameKey, List<ItemMsg> cleanItems, UnitOfWorkMsg work);
 

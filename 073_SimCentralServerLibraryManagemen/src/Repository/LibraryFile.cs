@@ -720,7 +720,7 @@ namespace SimCentral.Server.LibraryManagement.Repository
         ///     unauthorized.
         /// </exception>
 
-        public void Update(int session, string command)
+        public void Update(int session, string command = null)
         {
             recordLock.EnterWriteLock();
             try

@@ -2,7 +2,6 @@ namespace SimCentral.Server.Migration.UOW
 {
    using System.Linq;
    using Ixvoto.Utilities.Logging;
-   using Ixvoto.Utilities.Messages;
    using Ixvoto.Utilities.Saving;
    using Ixvoto.Utilities.Utilities;
    using NextGenServices.Contract.ISimSessionService.Messages;

@@ -2,6 +2,7 @@ namespace SimCentral.Server.FrontEnd.Commands.CopyPaste
 {
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Shared;
+    using SimulationBuilding.Engineering.Simulations;
     using SimulationBuilding.Engineering.Simulations.SimulationBuilder;
     using SimulationBuilding.Interfaces;
 

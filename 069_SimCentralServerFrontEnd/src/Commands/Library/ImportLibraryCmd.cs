@@ -133,7 +133,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
             }
 
             // A null task counts as already saved.
-            return result ?? Task.FromResult(Saved.Already);
+            return result ?? System.Threading.Tasks.Task.FromResult(Saved.Already);
         }
 
         [JetBrains.Annotations.MustUseReturnValue]
@@ -159,7 +159,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
             Communication.NotifyClients(null, file.Library.UnitOfWorkMsgForCreate); // Workorder925:  Inform user about new library imported
             this.ResultMsg = new ImportLibraryMsg { Name = file.Library.Name, ImportStatus = ImportLibraryMsg.ImpStatus.FileImported };
 
-            return result ?? Task.FromResult(Saved.Already);
+            return result ?? System.Threading.Tasks.Task.FromResult(Saved.Already);
         }
 
         /// <summary>

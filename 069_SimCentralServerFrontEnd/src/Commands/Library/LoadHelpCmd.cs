@@ -58,7 +58,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
         /// <param name="response">The response.</param>
         protected override void ExecuteTask(out IResponse response)
         {
-            var lib = this.SimSession.FindLibrary(this.libraryName);
+            var lib = SimSession.FindLibrary(this.libraryName);
             var help = new HelpRepository();
             var help1 = new HelpFile(help);
             // A null result from Load would throw on the next line.

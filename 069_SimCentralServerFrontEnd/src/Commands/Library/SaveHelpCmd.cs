@@ -113,7 +113,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
         [MustUseReturnValue]
         public Task<Saved> Persist(LibraryManagement.Engineering.Library library)
         {
-            Task<Saved> result = Task.FromResult(Saved.SaveHasError);
+            Task<Saved> result = System.Threading.Tasks.Task.FromResult(Saved.SaveHasError);
             // The library name is split on ':' and '.', so "Sim:X" gives ["Sim", "X"]. Index 1
             // must exist for non-Sim names, or the lookup below throws.
             string[] libNames = libraryName.Split(new[]{':','.'});
@@ -134,7 +134,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Library
                 if (libFile != null)
                 {
                     libFile.Persist(library);
-                    result = Task.FromResult(Saved.SaveSuccessful);
+                    result = System.Threading.Tasks.Task.FromResult(Saved.SaveSuccessful);
                 }
             }
 

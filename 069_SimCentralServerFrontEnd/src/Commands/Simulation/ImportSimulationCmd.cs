@@ -216,7 +216,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
 
         private string ValidateSimulationImportName(string importSimName, ISimulationPropertiesRepository metaDataRepo)
         {
-            AggregateValidationError validationOutcome =
+            Ixvoto.RuleEngine.ValidationResult validationOutcome =
                 DependencyContainer.ServiceProvider.GetService<INamingRuleFactory>().GetSimulationNameRule()
                     .Validate(importSimName);
             if (!validationOutcome.IsValid)

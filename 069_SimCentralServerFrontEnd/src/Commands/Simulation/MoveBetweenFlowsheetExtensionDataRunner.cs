@@ -164,7 +164,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                     if (parseData.SelectedItemIds.Contains(connectorId.ToString(CultureInfo.InvariantCulture)) ||
                         selection.Exists(a => a.graphicalContainer.ObjectId == connectorId))
                         continue;
-                    var connector = ((Flowsheet)simulation.MainFlowsheet).FindConnectorById(connectorId);
+                    var connector = ((NewCode.Flowsheet)simulation.MainFlowsheet).FindConnectorById(connectorId);
                     if (connector == null)
                         continue;
                     var aGraphicsObject = ((IModelInstance)connector).GraphicalContainer.FirstCanvasGraphicalObject();
@@ -295,7 +295,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                     int index = reference.LastIndexOf('@');
                     var connReference = reference.Substring(0, index);
                     var referencedVal = index + 1 == reference.Length ? string.Empty : reference.Substring(index + 1);
-                    foreach (Connector conn in ((Flowsheet)simulation.MainFlowsheet).Model.Connectors)
+                    foreach (Connector conn in ((NewCode.Flowsheet)simulation.MainFlowsheet).Model.Connectors)
                     {
                         // Every connector whose name matches is updated, not just the first one.
                         if (GetConnectorName(conn).Equals(connReference.Substring(0, connReference.LastIndexOf('.')), StringComparison.OrdinalIgnoreCase))

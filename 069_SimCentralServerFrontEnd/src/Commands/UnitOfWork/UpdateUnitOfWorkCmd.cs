@@ -128,7 +128,7 @@ namespace SimCentral.Server.FrontEnd.Commands.UnitOfWork
                 // name the update is applying.
                 StashSimulationOnRename();
 
-                if (messageType == UpdateUoWProcessor.MessageType.Add)
+                if (messageType == UpdateUoWProcessor.MessageType.AddModelOrPortToSimulation)
                 {
                     var addModelToSimulationData = parseData as AddModelToSimulationData;
                     // A parse result that is not AddModelToSimulationData gives a null simulation
@@ -169,7 +169,7 @@ namespace SimCentral.Server.FrontEnd.Commands.UnitOfWork
 
                 // With no name in the message or on the first dirty library item, the notice is
                 // raised with no library.
-                Library library = string.IsNullOrEmpty(commandName)
+                SimCentral.Server.LibraryManagement.Engineering.Library library = string.IsNullOrEmpty(commandName)
                     ? null
                     : LibManager.FetchLibrary(new PrimaryKey(Work.Namespace, commandName).FirstName);
 

@@ -91,7 +91,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                     var sim = simulationManager.FindSimulation(simName);
 
                     saved = simulationManager.UpdateSimulationAfterLibraryChange(wip,
-                        uowMsg, (ISimulationInternal)sim, cleanRefDB: true);
+                        uowMsg, (ISimulationInternal)sim);
                 }
                 else
                 {
@@ -99,8 +99,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                         session.SessionId,
                         wip,
                         uowMsg,
-                        cleanAllRefDB: false,
-                        clearUndoRedoStacks: true);
+                        isLibraryRename: false);
                 }
                 
                 if (simObject is FluidType fluidType)
@@ -148,7 +147,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             ApiValidator.ValidateForString(request.Parameters[2], out var formula, "formula");
             try
             {
-                using (new SimulationBuilder.RequiredSimLocker(simulation, shouldConsiderAsModification: true))
+                using (new SimulationBuilder.RequiredSimLocker(simulation, isReadLock: false))
                 {
                     //remember initial revision
                     var initialSimulationRevision = simulation.Revision;

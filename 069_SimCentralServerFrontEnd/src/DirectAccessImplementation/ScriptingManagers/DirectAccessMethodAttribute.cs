@@ -103,7 +103,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
 
                     if (method.GetParameters()[2].ParameterType != typeof(ILibrary))
                     {
-                        throw new ArgumentException("Should be ILibrary type", nameof(Library));
+                        throw new ArgumentException("Should be ILibrary type", nameof(ILibrary));
                     }
 
                     if (method.GetParameters()[3].ParameterType != typeof(ISimulationManager))

@@ -1,3 +1,4 @@
+using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Saving;

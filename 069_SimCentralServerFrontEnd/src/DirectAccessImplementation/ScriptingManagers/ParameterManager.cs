@@ -18,6 +18,8 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using static DirectAccessMethodAttribute;
+    using static NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
+    using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 
     /// <summary>
     /// Exported as a shared MEF part, so one instance serves every request; the handlers keep no
@@ -153,7 +155,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             }
 
             // Read-only lock: reading must not block on or take part in write ordering.
-            using (var locker = new SimulationBuilder.RequiredSimLocker((ISimulationInternal)sim, readOnly: true))
+            using (var locker = new SimulationBuilder.RequiredSimLocker((ISimulationInternal)sim, isReadLock: true))
             {
                 try
                 {

@@ -1,6 +1,7 @@
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers
 {
     using System.Threading.Tasks;
+    using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using static NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
     using SimCentral.Server.FrontEnd.DirectAccessImplementation;
@@ -26,7 +27,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
 
         public static DirectAccessMethodReturnValue AsModificationChange(Response response, (AnalyzeAndSolveStatus analyzeAndSolveStatus, Task<Ixvoto.Utilities.Saving.Saved> saveResult) solveAndSave)
         {
-            return new DirectAccessMethodReturnValue(response: response, analyzeAndSolveStatus: solveAndSave.analyzeAndSolveStatus, saveResult: solveAndSave.saveResult);
+            return new DirectAccessMethodReturnValue(response: response, analyzeAndSolveStatus: solveAndSave.analyzeAndSolveStatus, saveActivity: solveAndSave.saveResult);
         }
     }
 }

@@ -13,6 +13,8 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using static DirectAccessMethodAttribute;
+    using static NextGenServices.Contract.ISimSessionService.Messages.StatusMsg;
+    using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 
     /// <summary>
     /// Also exported as a shared MEF part; its handlers keep no per-request state.
@@ -57,11 +59,11 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             var result = ((IFlowsheet)sim.MainFlowsheet).SetVariableValue(varNames, varValues, unitNames);
             // Success means at least one variable changed, so a partly failed batch still counts
             // as success and is saved.
-            var success = result.isAnyVariableUpdated;
+            var success = result.Item1;
             if (success)
             {
                 // Reports Attempted only when the flowsheet says the change requires a solve.
-                var solveStatus = result.needsToBeSolved
+                var solveStatus = result.Item2
                 ? AnalyzeAndSolveStatus.Attempted
                 : AnalyzeAndSolveStatus.NotAttempted;
 
@@ -94,7 +96,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                 ApiValidator.ValidateForStringArray(request.Parameters[2], out unitNames);
             }
 
-            using (var locker = new SimulationBuilder.RequiredSimLocker((ISimulationInternal)sim, readOnly: true))
+            using (var locker = new SimulationBuilder.RequiredSimLocker((ISimulationInternal)sim, isReadLock: true))
             {
                 // The result is returned as a JSON string in the response payload.
                 return Task.FromResult(ReturnHelper.AsSuccessfulReadOnlyRequest(JsonConvert.SerializeObject(((IFlowsheet)sim.MainFlowsheet).GetVariableValue(varNames, unitNames))));

@@ -230,7 +230,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 Tags = tags
             };
             string serialized = util.GetJsonString(searchTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -250,7 +250,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 Systems = systems
             };
             string serialized = util.GetJsonString(systemsSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -287,7 +287,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(checkTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -328,7 +328,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(readTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -364,7 +364,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(getTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -400,7 +400,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(writeTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 

@@ -43,7 +43,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             var simObjectString = new JsonUtil().GetJsonString(simObject);
             attributes.Add(new Value
             {
-                DataType = ValueDataType.JTokenType,
+                DataType = ValueDataType.TypeString,
                 Item = simObjectString
             });
             return attributes;

@@ -25,7 +25,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             });
             attributes.Add(new Value
             {
-                DataType = ValueDataType.JTokenType,
+                DataType = ValueDataType.TypeString,
                 Item = simObjectString
             });
             return attributes;
@@ -46,7 +46,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             });
             attributes.Add(new Value
             {
-                DataType = ValueDataType.JTokenType,
+                DataType = ValueDataType.TypeString,
                 Item = simObjectString
             });
             return attributes;

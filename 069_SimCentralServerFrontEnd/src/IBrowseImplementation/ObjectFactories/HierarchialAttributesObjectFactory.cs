@@ -39,6 +39,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
     {
         private readonly Dictionary<SimObject.ItemTypes, IEntitySerializer> serializers;
 
+
+        /// <summary>
+        /// With the entity serializers the server's MEF container exports.
+        /// </summary>
+        public HierarchialAttributesObjectFactory()
+            : this(DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>().GetExportedValues<IEntitySerializer>("Entity").ToArray())
+        {
+        }
+
         [ImportingConstructor]
         public HierarchialAttributesObjectFactory([ImportMany("Entity")] IEntitySerializer[] serializerList)
         {
@@ -101,7 +110,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
             // The result always holds exactly one string Value with the JSON text, whichever
             // branch produced it.
-            attributes.Add(new Value { DataType = ValueDataType.String, Item = attrString });
+            attributes.Add(new Value { DataType = ValueDataType.TypeString, Item = attrString });
 
             return attributes;
         }
@@ -119,7 +128,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             var attributes = new { CalcMode = "Flowsheet", SimObjectKey = mainFlowsheet.ObjectId, IsLazyLoading = isLazyLoading };
 
             string jsonValue = jsonUtil.GetJsonString(attributes);
-            valueCollection.Add(new Value { DataType = ValueDataType.String, Item = jsonValue });
+            valueCollection.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonValue });
 
             // The key is formatted with the invariant culture so the same flowsheet yields the
             // same key text on every server locale.
@@ -146,7 +155,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
             string jsonValue = jsonUtil.GetJsonString(stringValue);
 
-            valueCollection.Add(new Value { DataType = ValueDataType.String, Item = jsonValue });
+            valueCollection.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonValue });
 
             return valueCollection;
         }
@@ -170,7 +179,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
             string jsonValue = jsonUtil.GetJsonString(stringValue);
 
-            valueCollection.Add(new Value { DataType = ValueDataType.String, Item = jsonValue });
+            valueCollection.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonValue });
 
             return valueCollection;
         }
@@ -208,7 +217,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             };
 
             string jsonValue = jsonUtil.GetJsonString(stringValue);
-            valueCollection.Add(new Value { DataType = ValueDataType.String, Item = jsonValue });
+            valueCollection.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonValue });
 
             return valueCollection;
         }
@@ -583,7 +592,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             };
 
             string jsonValue = jsonUtil.GetJsonString(stringValue);
-            valueCollection.Add(new Value { DataType = ValueDataType.String, Item = jsonValue });
+            valueCollection.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonValue });
 
             return valueCollection;
         }

@@ -36,6 +36,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         /// simulation id.
         /// </summary>
         readonly Dictionary<long, int> variableListLastSize = new Dictionary<long, int>();
+
+        /// <summary>
+        /// With the graphical serializers the server's MEF container exports.
+        /// </summary>
+        public HierarchyGraphicalAttributesObjectFactory()
+            : this(DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>().GetExportedValues<IGraphicalEntitySerializer>().ToArray())
+        {
+        }
+
         [ImportingConstructor]
         public HierarchyGraphicalAttributesObjectFactory([ImportMany]
         IGraphicalEntitySerializer[] serializerList)
@@ -103,14 +112,14 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
         static void AttributeValuesAdd(ValueCollection attributeValues, string jsonString)
         {
-            attributeValues.Add(new Value { DataType = ValueDataType.String, Item = jsonString});
+            attributeValues.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonString});
         }
 
         public ValueCollection GetAttributes(VariableReference variableReference, object referenceObject, string variableType)
         {
             var strData = jsonUtil.GetJsonString(GetVariableReferenceAttributes(variableReference, referenceObject, variableType));
             var result = new ValueCollection();
-            result.Add(new Value { DataType = ValueDataType.String, Item = strData });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = strData });
             return result;
         }
 
@@ -458,7 +467,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             var info = new EntityInfo
             {
                 UniqueKey = simulation.ObjectId.ToString(CultureInfo.InvariantCulture),
-                ValueCollection = new ValueCollection { new Value { DataType = ValueDataType.String, Item = result } },
+                ValueCollection = new ValueCollection { new Value { DataType = ValueDataType.TypeString, Item = result } },
                 Revision = simulation.FlowsheetVarsRevId
             };
             return info;

@@ -63,7 +63,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 variableSpecificAttribute = jsonUtil.GetJsonString(this.GetAttributesForVariable(simObject, optionalOwner));
             }
 
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = variableSpecificAttribute });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = variableSpecificAttribute });
 
             return attributes;
         }

@@ -27,7 +27,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             var attributes = new ValueCollection();
             // ItemType is fixed to "SimulationTemplate" because a template carries no item type of
             // its own.
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = jsonUtil.GetJsonString(new
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = jsonUtil.GetJsonString(new
             {
                 ItemType = "SimulationTemplate",
                 Id = simulationTemplate.Id,
@@ -75,7 +75,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
             });
             var attributes = new ValueCollection();
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = attributeJsonString });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = attributeJsonString });
             return attributes;
         }
         /// <summary>

@@ -20,6 +20,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
     public class SimulationAttributeObjectFactory : AttributesObjectFactoryBase
     {
         readonly Dictionary<ItemTypes, IEntitySerializer> serializers;
+
+        /// <summary>
+        /// With the simulation serializers the server's MEF container exports.
+        /// </summary>
+        public SimulationAttributeObjectFactory()
+            : this(DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>().GetExportedValues<IEntitySerializer>("Simulation").ToArray())
+        {
+        }
+
         [ImportingConstructor]
         public SimulationAttributeObjectFactory([ImportMany("Simulation")]IEntitySerializer[] serializerList)
         {
@@ -38,7 +47,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             {
                 objectSpecificAttributes = jsonUtil.GetJsonString(serializer.GetJson(simObject));
             }
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = objectSpecificAttributes });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = objectSpecificAttributes });
             return attributes;
         }
     }

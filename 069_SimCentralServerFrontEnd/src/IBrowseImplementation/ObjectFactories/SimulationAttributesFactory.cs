@@ -17,7 +17,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             // Only the object's id is sent, under the key SimulationId; the simulation parameter
             // is not used.
             var simulationSpecificAttriBute = jsonUtil.GetJsonString(new { SimulationId = simObject.ObjectId });
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = simulationSpecificAttriBute });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = simulationSpecificAttriBute });
 
             return attributes;
         }

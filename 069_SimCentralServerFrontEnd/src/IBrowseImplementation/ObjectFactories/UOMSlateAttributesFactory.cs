@@ -30,7 +30,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                     break;
             }
 
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = uomSlateSpecificAttributes });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = uomSlateSpecificAttributes });
             return attributes;
         }
 

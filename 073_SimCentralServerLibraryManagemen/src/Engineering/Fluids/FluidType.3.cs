@@ -442,7 +442,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         /// <param name="plotAllComp">provides a parameter to the method to prevent plotting all the components in the fluid package</param>
         /// <returns>List of temperature dependent data of given properties for each component.</returns>
         public IReadOnlyList<TemperatureDependentData> GetTemperatureDependentProperty(IEnumerable<string> compNames, Enum propertyValue, IThermoData thermoDataInterface,
-            bool plotAllComp, IList<string> plotComponent)
+            bool plotAllComp = false, IList<string> plotComponent = null)
         {
             var temperatureDependentDataList = new List<TemperatureDependentData>();
             var propertyName = (CorrProperty)propertyValue;

@@ -119,5 +119,9 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 
         /// <summary>The repository the simulations are kept in.</summary>
         ISimulationRepository SimulationRepository { get; }
+
+        bool CloseSimulationManager(int sessionId);
+
+        Task<Saved> CompileAndAnalyzeAllSims(int sessionId, WorkInProgress work, string libName);
     }
 }
