@@ -24,5 +24,21 @@ namespace Ixvoto.Utilities
                 Environment.SetEnvironmentVariable(SimCentralInstance, DefaultSimCentralInstance);
             }
         }
+
+        /// <summary>
+        /// The SimCentral instance this process runs in.
+        /// </summary>
+        public static string GetSimCentralInstance() => Environment.GetEnvironmentVariable(SimCentralInstance) ?? DefaultSimCentralInstance;
+
+        /// <summary>
+        /// The server's ServerAutoShutdownOnDisconnectWhenNoSimsOpen setting as the simulation manager
+        /// reads it ("yes" when unset).
+        /// </summary>
+        public static string GetAutoShutdownWhenNoSimsOpenToggle() => System.Configuration.ConfigurationManager.AppSettings["ServerAutoShutdownOnDisconnectWhenNoSimsOpen"] ?? "yes";
+
+        /// <summary>
+        /// The AutoImportPreference setting (empty when unset).
+        /// </summary>
+        public static string GetAutoImportPreference() => System.Configuration.ConfigurationManager.AppSettings["AutoImportPreference"] ?? string.Empty;
     }
 }

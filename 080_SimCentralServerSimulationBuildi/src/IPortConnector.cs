@@ -7,7 +7,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
    /// A connection between two ports; FromPort and ToPort are keys relative to the owning model,
    /// and Connect wires them up.
    /// </summary>
-   public interface IPortConnector : IModelInstance, ISimObject, IDataExtension
+   public interface IPortConnector : IModelInstance, ISimObject, IDataExtension, IModelBase
    {
       /// <summary>
       /// Gets the path from to the port starting with the model instance it belongs to.

@@ -5,7 +5,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
    /// <summary>
    /// Visible port on outside of model
    /// </summary>
-   public interface IPortInstance
+   public interface IPortInstance : IModelBase
    {
       /// <summary>
       /// Object id of the port.

@@ -287,5 +287,17 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool IsInvariantInternal { get; }
 
         void ValidateInputError();
+
+        VariableSpecificationLockOptions GetSpecificationLockInCurrentMode(SimulationMode simulationMode);
+
+        bool GetSpecificationFromTypeInCurrentMode(SimulationMode simulationMode);
+
+        bool GetIsFixedIndeterministic(SimulationMode simulationMode);
+
+        SolvedStatusReason GetSolvedStatus(string elementName);
+
+        bool GetIsSpecificationWrong(string elementName);
+
+        IReadOnlyList<ErrorInfo<ModelErrorType>> GetVariableErrors(string elementName);
     }
 }

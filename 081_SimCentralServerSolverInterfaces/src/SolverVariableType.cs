@@ -12,5 +12,10 @@ namespace SimCentral.Server.Solver.Interfaces
         Differential,
         Algebraic,
         Undefined,
+
+        // The names the browse attributes give the plain (unmarked) variable, shown as no type.
+        Regular = None,
+        V = None,
+        Invalid = None,
     }
 }

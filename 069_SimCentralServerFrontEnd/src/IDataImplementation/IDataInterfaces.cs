@@ -91,7 +91,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     [CLSCompliant(false)]
     public interface IDataWriter
     {
-        Task WriteValues(uint writeHandle, ItemIdentityCollection items, WriteValueCollection values, IItemRegistryV2 itemRegistryField);
+        Task<Task<Saved>> WriteValues(uint writeHandle, ItemIdentityCollection items, WriteValueCollection values, IItemRegistryV2 itemRegistryField);
 
         ItemStatusCollection ReadStatus(uint writeHandle);
     }

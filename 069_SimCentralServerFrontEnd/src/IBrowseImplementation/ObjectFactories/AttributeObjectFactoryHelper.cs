@@ -41,7 +41,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         /// Returns the port or model icon, preferring the "Default" entry of the "Icons" graphical
         /// object and falling back to the model's own default icon.
         /// </summary>
-        internal static string ExtractIconForGraphicalObject(IModelBase modelBase)
+        internal static string ExtractIconForGraphicalObject(this IModelBase modelBase)
         {
             if (modelBase is Submodel submodel)
             {
@@ -69,7 +69,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         /// Copies every graphical object except "Icons", which travels separately as PortIcon;
         /// returns null rather than an empty dictionary when there are none.
         /// </summary>
-        internal static object GetGraphicalObjects(Dictionary<string, ICanvasGraphicalObject> graphicalObjectsDictionary)
+        internal static object GetGraphicalObjects(this Dictionary<string, ICanvasGraphicalObject> graphicalObjectsDictionary)
         {
             if (graphicalObjectsDictionary == null) return null;
             var trimmedDict = new Dictionary<string, object>();

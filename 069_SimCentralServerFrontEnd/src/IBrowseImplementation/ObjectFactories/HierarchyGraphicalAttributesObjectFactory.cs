@@ -659,7 +659,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             return models;
         }
 
-        private static object GetSubModelAttributes(IModelBase model)
+        internal static object GetSubModelAttributes(IModelBase model)
         {
             if (model == null)
             {

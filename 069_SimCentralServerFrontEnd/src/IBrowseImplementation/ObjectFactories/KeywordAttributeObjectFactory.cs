@@ -5,6 +5,7 @@ using Ixvoto.Utilities;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.Shared;
 using static SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories.HierarchyGraphicalAttributesObjectFactory;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;

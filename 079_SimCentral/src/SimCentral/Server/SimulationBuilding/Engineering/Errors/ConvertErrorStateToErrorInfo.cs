@@ -17,7 +17,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 {
 	public static class ConvertErrorStateToErrorInfo
 	{
-		public static List<ErrorInfo<ModelErrorType>> ModelErrorList(IModelBase modelBase, ISimulation simulation)
+		public static List<ErrorInfo<ModelErrorType>> ModelErrorList(this IModelBase modelBase, ISimulation simulation)
 		{
 			var errorList = new List<ErrorInfo<ModelErrorType>>();
 
@@ -363,7 +363,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 			return errorList;
 		}
 	
-		public static List<ErrorInfo<ModelErrorType>> ParameterErrorList(IInternalParameterInstance parameterInstance)
+		public static List<ErrorInfo<ModelErrorType>> ParameterErrorList(this IInternalParameterInstance parameterInstance)
 		{
 			List<ErrorInfo<ModelErrorType>> errorList = new List<ErrorInfo<ModelErrorType>>();
 			// Only the exact strings "Red" and "Yellow" produce an entry. Any other colour, or

@@ -329,6 +329,40 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             }
         }
 
+        /// <summary>
+        /// The state keeps whether the variable is fixed indeterministically for the simulation's
+        /// current mode, the mode its callers give.
+        /// </summary>
+        public bool GetIsFixedIndeterministic(SimulationMode simulationMode) => this.IsFixedIndeterministic;
+
+        /// <summary>
+        /// The named element of an array variable; null for a scalar, a missing name or element.
+        /// </summary>
+        private IVariableData ElementOrNull(string elementName) =>
+            this.IsScalar || string.IsNullOrEmpty(elementName) || !this.ContainsElement(elementName) ? null : this.GetArrayElement(elementName);
+
+        /// <summary>
+        /// The solved status of the named element (of the variable when there is no such element).
+        /// </summary>
+        public SolvedStatusReason GetSolvedStatus(string elementName) => this.ElementOrNull(elementName)?.SolvedStatus ?? this.SolvedStatus;
+
+        /// <summary>
+        /// Whether the named element's specification is wrong (the variable's when there is no such element).
+        /// </summary>
+        public bool GetIsSpecificationWrong(string elementName) => this.ElementOrNull(elementName)?.IsSpecificationWrong ?? this.IsSpecificationWrong;
+
+        /// <summary>
+        /// The errors of the named element (of the variable when there is no such element), from its
+        /// error state, with the variable's tooltip as their message.
+        /// </summary>
+        public IReadOnlyList<ErrorInfo<ModelErrorType>> GetVariableErrors(string elementName)
+        {
+            var errorState = this.ElementOrNull(elementName)?.ErrorState ?? this.ErrorState;
+            return errorState == null
+                ? new List<ErrorInfo<ModelErrorType>>()
+                : Errors.ConvertErrorStateToErrorInfo.AddVariableErrors(errorState, this.ToolTip, errorState.HasInputError || errorState.HasParserError);
+        }
+
         public string TooltipValueOutOfRange
         {
             get
@@ -1905,14 +1939,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             }
         }
 
-        public VariableSpecificationLockOptions GetSpecificationLockInCurrentMode()
+        public VariableSpecificationLockOptions GetSpecificationLockInCurrentMode() => this.GetSpecificationLockInCurrentMode(this.variableState.GetCurrentSimulationMode());
+
+        /// <summary>
+        /// How the variable's type locks its specification in the given mode.
+        /// </summary>
+        public VariableSpecificationLockOptions GetSpecificationLockInCurrentMode(SimulationMode simulationMode)
         {
             if (this.Declaration == null)
             {
                 return VariableSpecificationLockOptions.None;
             }
 
-            switch (this.variableState.GetCurrentSimulationMode())
+            switch (simulationMode)
             {
                 case SimulationMode.Process:
                     return this.Declaration.ProcessSpecificationLocked;
@@ -1933,14 +1972,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
             return (Owner.Owner.ItemTypeString == "Simulation");
         }
 
-        public bool GetSpecificationFromTypeInCurrentMode()
+        public bool GetSpecificationFromTypeInCurrentMode() => this.GetSpecificationFromTypeInCurrentMode(this.variableState.GetCurrentSimulationMode());
+
+        /// <summary>
+        /// Whether the variable's type specifies it in the given mode.
+        /// </summary>
+        public bool GetSpecificationFromTypeInCurrentMode(SimulationMode simulationMode)
         {
             if (this.Declaration == null)
             {
                 return false;
             }
 
-            switch (this.variableState.GetCurrentSimulationMode())
+            switch (simulationMode)
             {
                 case SimulationMode.Process:
                     return this.Declaration.Process;
