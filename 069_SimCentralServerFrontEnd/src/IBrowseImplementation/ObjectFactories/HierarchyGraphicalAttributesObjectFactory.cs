@@ -182,7 +182,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
             GetPortName(connector.ToPort, ref toName);
             GetPortName(connector.FromPort, ref fromName);
-            IModelBase usingModelBase = usingModelInstance;
+            IModelBase usingModelBase = (IModelBase)usingModelInstance;
 
             return GetConnectionModelAttributes(simObject, connector, objectKey, fromName, toName, usingModelBase);
         }
@@ -368,7 +368,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 ElementCount = (arraySize > 0) ? arraySize : 0,
                 DefaultSpecSetValue = (variable is ISystemVariable)
                                 ? int.MinValue
-                                : ModelExtensionHelper.GetSpecSetManager(simulation.MainFlowsheet).GetSpecSetForVariable(variable.ObjectId, simulation.CurrentSimulationMode, selectedMode, variable.IsScalar),
+                                : SimCentral.Server.SimulationBuilding.ModelExtensionHelper.GetSpecSetManager(simulation.MainFlowsheet).GetSpecSetForVariable(variable.ObjectId, simulation.CurrentSimulationMode, selectedMode, variable.IsScalar),
                 HasInputError = variable.HasInputError()
             };
         }

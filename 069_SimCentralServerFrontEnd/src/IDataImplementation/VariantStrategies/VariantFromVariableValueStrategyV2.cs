@@ -66,7 +66,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         /// <returns>the value of specified index from Simulation Instance.</returns>
         protected static double GetValue(IVariableInstance simObject, ItemDescriptionV2 itemDescription)
         {
-            return simObject.GetValue(itemDescription.ArrayElementName);
+            return System.Convert.ToDouble(simObject.GetValue(itemDescription.ArrayElementName), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         {
             if (value != null && value.Count > 0)
             {
-                return VariantFactory.MakeVariantValue(value.GetBytes());
+                return VariantFactory.MakeVariantValue(ObjectSerializerDeserializer.GetBytes(value));
             }
 
             // A missing or empty collection is still sent, as an empty byte array, so a trend with

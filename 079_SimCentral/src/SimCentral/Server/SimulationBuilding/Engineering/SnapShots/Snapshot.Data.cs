@@ -193,5 +193,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
                 this.AddRow(fields[0], fields[1], Flag(2), Flag(3), Flag(4), Flag(5), specSet);
             }
         }
+
+        /// <summary>
+        /// The value recorded for a variable or parameter (for an array element, its row
+        /// "name[element]"); null when the snapshot has no such row.
+        /// </summary>
+        public object GetValue(string objectFullName, string arrayElementName)
+        {
+            this.LoadContentFromFormatedData();
+            var name = string.IsNullOrEmpty(arrayElementName) ? objectFullName : objectFullName + "[" + arrayElementName + "]";
+            return this.names.TryGetValue(name, out int index) ? this.values[index] : null;
+        }
     }
 }
