@@ -287,5 +287,7 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         bool IsInvariantInternal { get; }
 
         void ValidateInputError();
+
+        VariableSpecificationLockOptions GetSpecificationLockInCurrentMode();
     }
 }

@@ -48,6 +48,10 @@ namespace Ixvoto.Utilities.IBrowse
         CaseStudyParameterEvaluationStatus,
         PhysicalPropRepositoryBanks,
         MiniPropertyInspector,
+        CaseStudy,
+        Optimization,
+        Scenario,
+        TagCollectionManager,
 
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,

@@ -18,10 +18,9 @@ namespace Ixvoto.Utilities.IData
         private static readonly Lazy<IDictionary<string, SupportedKeywords>> SupportedKeywordDictionary =
             new Lazy<IDictionary<string, SupportedKeywords>>(() =>
             {
-                // Keys are the enum member names, compared case-sensitively. ToDictionary would
-                // throw on duplicate names coming from aliased values that share a name.
-                var supportedKeywordMap = ((SupportedKeywords[])Enum.GetValues(typeof(SupportedKeywords)))
-                .ToDictionary(el => el.ToString());
+                // Keys are the enum member names, compared case-sensitively; an alias is a key of its own.
+                var supportedKeywordMap = Enum.GetNames(typeof(SupportedKeywords))
+                .ToDictionary(name => name, name => (SupportedKeywords)Enum.Parse(typeof(SupportedKeywords), name));
 
                 return supportedKeywordMap;
             });

@@ -38,6 +38,14 @@ namespace Ixvoto.Utilities.IData
         MODELDESC,
         ISTRACKINGGLOBALOFF,
         ISTYPESUPPRESSED,
-        SIMULATIONREADYISCOMPLETED
+        SIMULATIONREADYISCOMPLETED,
+
+        // The names the front end's V2 variant strategies (069) register their keywords under.
+        Errors = ERRORLIST,
+        Error = ERROR,
+        KEYWORD_RUNSTATE = RUNSTATE,
+        ProfileProperty = VALUEPROFILE,
+        TrendDataPointsProperty = VALUETS,
+        TrendDataProfileProperty = HISTORYVALUE
     }
 }

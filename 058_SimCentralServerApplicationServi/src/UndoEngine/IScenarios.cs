@@ -19,5 +19,15 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
         void RecordStep(BaseSimulationData simulationData, UpdateUoWProcessor.MessageType messageType);
 
         Task<AnalyzeAndSolveResult> ProcessScenarioRunStateChange(int sessionId, ScenarioRunState scenarioRunState, IScenario scenario);
+
+        void Update(long scenarioId, SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data.PropertyCollection propertyCollection);
+
+        void AddCommand(long scenarioId, int sequenceId);
+
+        void Update(long scenarioId, long commandId, SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data.PropertyCollection propertyCollection);
+
+        Scenario Get(long scenarioId);
+
+        void Delete(long scenarioId, long commandId);
     }
 }

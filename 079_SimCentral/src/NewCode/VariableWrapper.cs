@@ -1617,5 +1617,9 @@ namespace NewCode {
       public void UpdateIsSpecifiedInMode(SimulationMode simulationMode, bool isSpecifiedInMode) {
         this.UpdateIsSpecifiedInMode(simulationMode, isSpecifiedInMode, null, null);
       }
+
+      public VariableSpecificationLockOptions GetSpecificationLockInCurrentMode() {
+        return this.GetSpecificationLockInCurrentMode(((ISimulationInternal)this.modelKernel.GetSimulation()).CurrentSimulationMode);
+      }
   }
 }

@@ -62,7 +62,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
                 // Object ids are not renumbered on save, so ids already sent to clients stay
                 // valid.
                 return AnalyzeAndSolveResult.CompletedTask
-                    .With(simulation.Save(updateObjectIds: false));
+                    .With(simulation.Save(false));
             }
 
             // With no simulation found, nothing changes and an already completed result is
@@ -89,7 +89,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
                 simulation.CaseStudyManager.Delete(caseStudyId);
 
                 return AnalyzeAndSolveResult.CompletedTask
-                    .With(simulation.Save(updateObjectIds: false));
+                    .With(simulation.Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -126,7 +126,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 
                 // Ids are kept as they are on save so ids known to clients stay valid.
                 return AnalyzeAndSolveResult.CompletedTask
-                    .With(simulation.Save(updateObjectIds: false));
+                    .With(simulation.Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -170,7 +170,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
                 simulation.CaseStudyManager.Update(id, updatedEntity.Properties);
 
                 return AnalyzeAndSolveResult.CompletedTask
-                    .With(simulation.Save(updateObjectIds: false));
+                    .With(simulation.Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;

@@ -71,7 +71,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 
                     // Ids are not renumbered on save, so ids known to clients stay valid.
                     return AnalyzeAndSolveResult.CompletedTask
-                        .With(simulation.Save(updateObjectIds: false));
+                        .With(simulation.Save(false));
                 }
             }
 
@@ -104,7 +104,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
                     simulation.CaseStudyManager.DeleteCaseStudyVariableParameterData(caseStudyId, variableParameterId);
 
                     return AnalyzeAndSolveResult.CompletedTask
-                        .With(simulation.Save(updateObjectIds: false));
+                        .With(simulation.Save(false));
                 }
             }
 
@@ -155,7 +155,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
             simulation.CaseStudyManager.Update(caseStudyId, vpId, updatedEntity.Properties);
 
             return AnalyzeAndSolveResult.CompletedTask
-                .With(simulation.Save(updateObjectIds: false));
+                .With(simulation.Save(false));
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 
         private static Variant GetValue(ItemDescriptionV2 itemDescription, ICaseStudyVariableParameterData caseStudyVariableParameterData)
         {
-            var errorInfo = caseStudyVariableParameterData.CaseStudyVariableParameterDataError();
+            var errorInfo = ConvertErrorStateToErrorInfo.CaseStudyVariableParameterDataError(caseStudyVariableParameterData);
             // Returns null when the error has not changed since the value last sent for this item,
             // so an unchanged error produces no new variant.
             if (!VariantComparer.IsLastValueChanged(itemDescription, errorInfo))

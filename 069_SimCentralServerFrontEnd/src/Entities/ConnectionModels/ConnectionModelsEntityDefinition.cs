@@ -46,7 +46,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ConnectionModels
         {
             return new List<string>
             {
-                nameof(ModelConfigurationBase.Name),
+                nameof(ConnectionModelConfiguration.Name),
                 nameof(ConnectionModelConfiguration.PortName),
                 nameof(ConnectionModelConfiguration.ConfiguredModel)
             };

@@ -160,7 +160,7 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 			var subModelFullName = string.Empty;
 			// A flowsheet takes no submodel part, so any flowsheet resolves to
 			// "simulation.mainflowsheet".
-			if (!(model is Flowsheet))
+			if (!(model is IFlowsheet))
 				subModelFullName = model.GetSubmodelFullName();
 			// An empty submodel name adds no trailing dot.
 			if (!string.IsNullOrEmpty(subModelFullName))
@@ -492,10 +492,10 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 						ret.usingvalue = !variable.IsTrackingDefault;
 						break;
 					case "specificationlockincurrentmode":
-						ret.specificationlockincurrentmode = variable.GetSpecificationLockInCurrentMode(simulation.CurrentSimulationMode).ToString();
+						ret.specificationlockincurrentmode = variable.GetSpecificationLockInCurrentMode().ToString();
 						break;
 					case "specificationfromtypeincurrentmode":
-						ret.specificationfromtypeincurrentmode = variable.GetSpecificationFromTypeInCurrentMode(simulation.CurrentSimulationMode);
+						ret.specificationfromtypeincurrentmode = variable.GetSpecificationFromTypeInCurrentMode();
 						break;
 					case "isminmaxinvalided":
 						ret.isminmaxinvalided = variable.IsMinMaxInvalid;
@@ -823,7 +823,7 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 		/// <param name="fields">Collection of fields that is passed into the api from __fields__</param>
 		/// <param name="type">The Type to look for all possible properties</param>
 		/// <returns>collection of fields</returns>
-		public static IList<string> FilterFieldsForType(IList<string> fields, Type type)
+		public static IList<string> FilterFieldsForType(this IList<string> fields, Type type)
 		{
 			// "*" expands only when it is the sole entry. Mixed with other names it is passed
 			// through and matches no field. The list must not be null.

@@ -317,7 +317,7 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
                     {
                         // Map turns a column position within the group into its column name,
                         // giving keys such as "constants.<column>".
-                        string key = constantsDot + constantType.Map(counter).ToLowerInvariant();
+                        string key = constantsDot + ConstantPropertyMapper.Map(constantType, counter).ToLowerInvariant();
 
                         // A header is written only when columnheaders was requested and the key
                         // passes the filter. Repeated keys overwrite, so the last component's

@@ -91,7 +91,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
 
                     // The save runs only after the change, so the stored simulation includes the
                     // new command.
-                    return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                    return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
                 }
             }
 
@@ -122,7 +122,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
 
                 // Saving happens on every delete for a found simulation, even when the ids were
                 // -1.
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -162,7 +162,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // The full property list, ids included, is handed to the engine.
             undoEngine.Update(scenarioId, commandId, updatedEntity.Properties);
 
-            return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+            return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
         }
 
         /// <summary>

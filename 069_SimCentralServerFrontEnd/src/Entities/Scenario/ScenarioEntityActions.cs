@@ -79,7 +79,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 // itself.
                 en.Add();
 
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -107,7 +107,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 // that value is still passed to Delete.
                 en.Delete(deleteEntityDataCollection.GetScenarioId());
 
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -134,7 +134,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 // The copy source is the original entity of the last collection entry.
                 en.CopyItem(duplicateEntityDataCollection.GetScenarioId());
 
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -174,7 +174,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // The run-state result is combined with the save, so callers see both the solve status
             // and the save outcome.
             return result.With(
-                ((ISimulationInternal)sim).Save(Catalog: false));
+                ((ISimulationInternal)sim).Save(false));
         }
 
 

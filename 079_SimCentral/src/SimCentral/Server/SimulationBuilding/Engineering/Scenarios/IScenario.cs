@@ -264,7 +264,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
         Completed = Ran,
         RecordRequested = RecordingRequested,
         Paused = StopRecordingRequested,
-        ParserError = 256
+        ParserError = 256,
+        // The names the front end's scenario actions use: a stop request (handled first), a run
+        // request, and the state read when an update carries none (no change).
+        StopScenario = StopRequested,
+        IsBackingUp = StopRequested,
+        ExecuteScenario = RunRequested,
+        Detailed = NeverRun
     }
 
     /// <summary>
