@@ -12,7 +12,7 @@ namespace Ixvoto.Utilities.IData
     public static class VariantStrategyUtilities
     {
         /// <returns>tooltip string provided by errorInfo</returns>
-        public static string GetErrorDetails<T>(IErrorInfo<T> errorInfo)
+        public static string GetErrorDetails<T>(this IErrorInfo<T> errorInfo)
         {
             // A null input gives an empty string rather than the JSON text "null".
             if (errorInfo == null)
@@ -30,7 +30,7 @@ namespace Ixvoto.Utilities.IData
         }
 
         /// <returns>list of tooltip strings provided by all of the errorInfos</returns>
-        public static string GetErrorDetails<T>(IEnumerable<IErrorInfo<T>> errorInfos)
+        public static string GetErrorDetails<T>(this IEnumerable<IErrorInfo<T>> errorInfos)
         {
             if (errorInfos == null)
             {

@@ -8,6 +8,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
     using Ixvoto.Utilities.IBrowse;
     using SimCentral.Server.FrontEnd.IBrowseImplementation;
     using SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories;
+    using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;

@@ -110,7 +110,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Table.UOW
                     var row = changeTableData.UserName.Split(new char[] { '.' });
                     var oldName = row[0];
                     var newName = row[1];
-                    ((SimCentral.Server.SimulationBuilding.Engineering.Models.IInternalFlowsheet)((ISimulationInternal)simulation).MainIFlowsheet).RenameGraphicalObject(oldName: oldName, newName: newName);                    
+                    ((SimCentral.Server.SimulationBuilding.Engineering.Models.IInternalFlowsheet)((ISimulationInternal)simulation).MainIFlowsheet).RenameGraphicalObject(oldName, newName);                    
                     table.Revision++;
                 }                
                 var saving = ((ISimulationInternal)simulation).Save();                
@@ -131,7 +131,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Table.UOW
             simulation.SolnSimulation.NeedsFlattening = true;
             simulation.SolnSimulation.NeedsAnalyzing = true;           
             simulation.AnalyzeAndSolveSimulation();
-            return ((ISimulationInternal)simulation).Save(triggerSave: true);            
+            return ((ISimulationInternal)simulation).Save(true);            
         }
     }
 }

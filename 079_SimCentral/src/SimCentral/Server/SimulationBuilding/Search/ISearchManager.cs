@@ -7,5 +7,7 @@ namespace SimCentral.Server.SimulationBuilding.Search
     {
         /// <summary>Offers the current query again, as the search suggests it after a change.</summary>
         void SuggestQuery();
+
+        void UpdateQuery(string nameMatch, string modelMatch, string modelTypeMatch, string typeMatch, SpecMatch? specMatch);
     }
 }
