@@ -1,2 +1,4 @@
 // The front end names 020's container namespace as "DependencyContainer.ServiceProvider".
 global using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
+// The front end names 079's lock as "SimulationBuilder.RequiredSimLocker" beside a using of its parent namespace.
+global using SimulationBuilder = SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder;

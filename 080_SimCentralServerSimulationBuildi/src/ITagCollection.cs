@@ -321,5 +321,21 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// is mapped.
         /// </summary>
         IValueContainerInstance GetVariableParam(out string index);
+
+        /// <summary>The mapped tag's name, full name, PI point name and units, quality and value;
+        /// empty (or NaN, Uncertain) while no tag is mapped.</summary>
+        string TagName { get; }
+        string TagFullName { get; }
+        string PIPointName { get; }
+        string PIPointUOM { get; }
+        string UOM { get; }
+        Quality Quality { get; }
+        double TagValue { get; }
+
+        /// <summary>The mapped variable's primary key; empty while no variable is mapped.</summary>
+        string VariablePrimaryKey { get; }
+
+        /// <summary>TagIfBadQuality as its option.</summary>
+        TagIFQualityBadOptions TagIfBadQualitySetting { get; }
     }
 }

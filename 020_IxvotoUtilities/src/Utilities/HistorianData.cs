@@ -147,4 +147,13 @@ namespace Ixvoto.Utilities.Utilities
 
         public string ErrorMessage { get; set; }
     }
+    /// <summary>A tag mapping's action on a bad-quality value; a tag mapping's TagIfBadQuality
+    /// text with its spaces as underscores.</summary>
+    public enum TagIFQualityBadOptions
+    {
+        Use_Last_Good_Value,
+        Do_Nothing,
+        Report_Error,
+        Stop_Simulation,
+    }
 }

@@ -46,13 +46,30 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
         }
 
         /// <summary>
-        /// Saves only when the simulation revision has moved past the given one.
+        /// Saves only when the simulation revision has moved past the given one. With silentFail a
+        /// failed save is logged and reported as not saved instead of thrown.
         /// </summary>
-        public static Task<Saved> SaveSimulation(ISimulation sim, long revision, bool persistDefaultSnapshot)
+        public static Task<Saved> SaveSimulation(ISimulation sim, long revision, bool persistDefaultSnapshot = true, bool silentFail = false)
         {
             if (sim.Revision > revision)
             {
-                return sim.Save(persistDefaultSnapshot);
+                if (!silentFail)
+                {
+                    return sim.Save(persistDefaultSnapshot);
+                }
+                try
+                {
+                    return sim.Save(persistDefaultSnapshot).ContinueWith(t =>
+                    {
+                        if (t.IsFaulted) { LogUtilities.LogError(t.Exception); return Saved.No; }
+                        return t.Result;
+                    });
+                }
+                catch (Exception e)
+                {
+                    LogUtilities.LogError(e);
+                    return Task.FromResult(Saved.No);
+                }
             }
 
             return Task.FromResult(Saved.Yes);

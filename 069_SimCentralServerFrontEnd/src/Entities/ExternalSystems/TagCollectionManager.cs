@@ -199,7 +199,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 ++sim.Revision;
                 // Unlike the other setters, this path analyzes and solves the simulation before it
                 // saves, so values pushed back through SetTags are reflected in the solved model.
-                DirectAccessUtilMethods.AnalyzeSolveAndSaveSimulation(sim, false, oldRevision, saveRevision: true);
+                DirectAccessUtilMethods.AnalyzeSolveAndSaveSimulation(sim, false, oldRevision, true);
             }
 
             return new Response(StatusMsg.State.Success, OperationState.Success, null);
@@ -330,7 +330,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             using (new SimulationBuilder.RequiredSimLocker((ISimulationInternal)sim, writeLock: false))
             {
                 tagCollectionExists.ScreenTags();
-                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
+                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, true);
             }
 
             // The response is worked out from the collection after the lock is released and the
@@ -361,7 +361,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 tagCollectionExists.WriteTags();
                 // The write is followed by a save, but unlike SetTags the revision is not raised
                 // here and the model is not solved.
-                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
+                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, true);
             }
 
             return new Response(StatusMsg.State.Success, OperationState.Success, null);
@@ -455,7 +455,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 // The collection's own revision is raised, not the simulation's, before the save
                 // that takes the old simulation revision.
                 ++tagCollectionExists.Revision;
-                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
+                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, true);
             }
 
             return new Response(StatusMsg.State.Success, OperationState.Success, null);
@@ -498,7 +498,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             {
                 ((IInternalTagCollection)tagCollectionExists).AFRoot = afRoot;
                 ++tagCollectionExists.Revision;
-                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
+                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, true);
             }
 
             return new Response(StatusMsg.State.Success, OperationState.Success, null);
@@ -623,7 +623,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 }
 
                 // The save happens for every branch, including the branches that added nothing.
-                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, saveRevision: true);
+                DirectAccessUtilMethods.SaveSimulation(sim, oldRevision, true);
             }
 
             return new Response(StatusMsg.State.Success, OperationState.Success, null);

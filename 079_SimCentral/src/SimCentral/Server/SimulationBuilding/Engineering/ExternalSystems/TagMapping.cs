@@ -639,5 +639,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
         {
             variableReference?.Rename(oldName, newName, isConnector);
         }
+
+        public string TagName => this.GetTagName();
+        public string TagFullName => this.GetTagFullName();
+        public string PIPointName => this.GetPIPointName();
+        public string PIPointUOM => this.GetPIPointUOM();
+        public string UOM => this.GetTagUOM();
+        public Quality Quality => this.GetTagQuality();
+        public double TagValue => this.GetTagValue();
+        public string VariablePrimaryKey => this.GetVariablePrimaryKey();
+
+        /// <summary>An unknown text reads as the default, Use Last Good Value.</summary>
+        public TagIFQualityBadOptions TagIfBadQualitySetting =>
+            Enum.TryParse(TagIfBadQuality.Replace(' ', '_'), true, out TagIFQualityBadOptions option)
+                ? option : TagIFQualityBadOptions.Use_Last_Good_Value;
     }
 }

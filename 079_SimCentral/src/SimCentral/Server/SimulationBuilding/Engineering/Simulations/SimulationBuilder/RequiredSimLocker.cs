@@ -10,12 +10,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
 
         /// <summary>
         /// The lock is taken in the constructor and released in Dispose, so use this in a using
-        /// block and dispose exactly once.
+        /// block and dispose exactly once. Callers name the choice either way: writeLock: false or
+        /// readOnly: true takes the read lock as isReadLock: true does.
         /// </summary>
-        public RequiredSimLocker(ISimulationInternal sim, bool isReadLock = false)
+        public RequiredSimLocker(ISimulationInternal sim, bool isReadLock = false, bool? writeLock = null, bool? readOnly = null)
         {
             this.sim = sim;
-            this.isReadLock = isReadLock;
+            this.isReadLock = readOnly ?? (writeLock.HasValue ? !writeLock.Value : isReadLock);
 
             if (this.isReadLock)
             {
