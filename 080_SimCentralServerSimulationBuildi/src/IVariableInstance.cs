@@ -288,6 +288,8 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
 
         void ValidateInputError();
 
+        VariableSpecificationLockOptions GetSpecificationLockInCurrentMode();
+
         VariableSpecificationLockOptions GetSpecificationLockInCurrentMode(SimulationMode simulationMode);
 
         bool GetSpecificationFromTypeInCurrentMode(SimulationMode simulationMode);

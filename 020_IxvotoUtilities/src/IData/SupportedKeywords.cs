@@ -53,7 +53,7 @@ namespace Ixvoto.Utilities.IData
         HasErrors = ERROR,
         Badge = BADGE,
         ErrorList = ERRORLIST,
-        Errors = SIMULATIONERRORS,
+        Errors = ERRORLIST,
         ModelColor = CANVASBACKGROUNDCOLOR,
         TimeStampAndDataPointV2 = VALUETS,
         SolvedStatus = SOLVEDSTATUS,
@@ -74,6 +74,9 @@ namespace Ixvoto.Utilities.IData
         SimulationDesc = MODELDESC,
         IsTrackingOffDataPoint = ISTRACKINGGLOBALOFF,
         IsTypeSuppression = ISTYPESUPPRESSED,
-        ReadyIsCompleted = SIMULATIONREADYISCOMPLETED
+        ReadyIsCompleted = SIMULATIONREADYISCOMPLETED,
+        ProfileProperty = VALUEPROFILE,
+        TrendDataPointsProperty = VALUETS,
+        TrendDataProfileProperty = HISTORYVALUE
     }
 }

@@ -46,7 +46,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
             if (VariantComparer.IsLastValueChanged(itemDescription, errorInfo))
             {
                 // The variant carries the error details, not the error info object itself.
-                return VariantFactory.MakeVariantValue(GetErrorDetails(errorInfo));
+                return VariantFactory.MakeVariantValue(errorInfo.GetErrorDetails());
             }
 
             return null;
