@@ -1,3 +1,5 @@
+using SimCentral.Server.Shared;
+
 namespace SimCentral.Server.FrontEndServiceWrapper.Hosting
 {
     /// <summary>

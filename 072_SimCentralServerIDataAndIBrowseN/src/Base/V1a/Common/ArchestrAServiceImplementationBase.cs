@@ -44,7 +44,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common
         /// <summary>
         /// Keeping a connection alive needs nothing here: connections stay open until closed.
         /// </summary>
-        public void KeepAlive(KeepAliveRequest request)
+        public virtual void KeepAlive(KeepAliveRequest request)
         {
         }
     }

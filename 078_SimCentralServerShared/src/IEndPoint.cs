@@ -1,4 +1,4 @@
-namespace SimCentral.Server.FrontEndServiceWrapper.Hosting
+namespace SimCentral.Server.Shared
 {
     /// <summary>
     /// A service endpoint the server host opened (059's ServiceHostEndPoint): closed on a normal
