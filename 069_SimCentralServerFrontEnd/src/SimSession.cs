@@ -15,6 +15,7 @@ namespace SimCentral.Server.FrontEnd
     using Ixvoto.Math;
     using Ixvoto.RuleEngine;
     using Ixvoto.Utilities;
+    using Ixvoto.Utilities.Tracked;
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Logging;
     using Ixvoto.Utilities.Special;
@@ -35,7 +36,6 @@ namespace SimCentral.Server.FrontEnd
     using SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers;
     using SimCentral.Server.FrontEnd.Entities;
     using SimCentral.Server.FrontEnd.Entities.ExternalSystems;
-    using SimCentral.Server.FrontEnd.Entities.Model;
     using SimCentral.Server.FrontEnd.Entities.OptimizationSet;
     using SimCentral.Server.FrontEnd.Entities.Scenario;
     using SimCentral.Server.FrontEnd.Entities.ThermoDiagrams;
@@ -75,10 +75,10 @@ namespace SimCentral.Server.FrontEnd
         /// </summary>
         private static readonly Dictionary<string, SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.IDirectAccessManager> DirectAccessManagers =
             new Dictionary<string, SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.IDirectAccessManager>{
-                { "ISimulationManager", new SimCentral.Server.FrontEnd.Entities.Simulation.SimulationManager() }
+                { "ISimulationManager", new SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.SimulationManager() }
                 , { "ITagCollectionManager", new TagCollectionManager() }
                 , { "IOptimizationSetManager", new OptimizationSetManager() }
-                , { "IModelManager", new ModelManager() }
+                , { "IModelManager", new SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers.ModelManager() }
                 , { "IFlowsheetManager", new FlowsheetManager() }
                 , { "ILibraryManager", new LibraryManager() }
                 , { "IScenarioManager", new ScenarioManager() }

@@ -56,6 +56,8 @@ namespace SimCentral.Server.SimulationBuilding.Tests
         public string Diagnostics(string options) => string.Empty;
 
         public bool IsFeatureLicensedWithThrottle(CalnoRa.Lic.Id prodId, out string userMessage) => CheckOutBaseLicense(out userMessage);
+
+        public bool IsFeatureLicensed(CalnoRa.Lic.Id prodId, out string userMessage) => CheckOutBaseLicense(out userMessage);
     }
 
     /// <summary>

@@ -53,10 +53,15 @@ namespace Ixvoto.Utilities.IBrowse
         ParameterSetValues,
         Value,
         PropertyChanged,
+        CaseStudy,
+        Optimization,
+        Scenario,
+        TagCollectionManager,
 
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,
 
         DefaultFacetMonitor = SimulationExtensionData,
+        AllInformationServerMonitors = TagCollectionQuery,
     }
 }

@@ -1,4 +1,4 @@
-using System;using System.Collections.Generic;using System.Linq;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.IBrowseHelpers.IBrowseHierachies.V3;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3;using SimCentral.Server.SimulationBuilding.Interfaces;using SimCentral.Server.Shared;using SimCentral.Server.SimulationBuilding.Factory;using SimCentral.Server.SimulationBuilding;
+using System;using System.Collections.Generic;using System.Linq;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3;using SimCentral.Server.SimulationBuilding.Interfaces;using SimCentral.Server.Shared;using SimCentral.Server.SimulationBuilding;
 
 
 
@@ -40,7 +40,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
 		{
 			var simObjects = new List<ISimObject>();
 
-			var filterValue = filterElement.FilterValue.FirstOrDefault(v => v.Operator == BrowseFilterOperator.Primary);
+			var filterValue = filterElement.FilterValue.FirstOrDefault(v => v.Operator == BrowseFilterOperator.Equal);
 			// With no primary filter value, or an empty one, the result is empty rather than every
 			// child.
 			if (filterValue != null && filterValue.Value != null && filterValue.Value.Count > 0)

@@ -6,7 +6,6 @@ using JetBrains.Annotations;
 using Newtonsoft.Json.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.FrontEnd.Commands.Utilities;
-using SimCentral.Server.FrontEnd.IDataImplementation.Strategies;
 using SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
@@ -17,8 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.Utilities.IData.Strategies;
-using SimCentral.Server.FrontEnd.IDataImplementation.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
 namespace SimCentral.Server.FrontEnd.IDataImplementation
@@ -55,10 +52,9 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     /// <param name="items">The items.</param>
     /// <param name="values">The values.</param>
     /// <param name="itemRegistryField">The item registry field.</param>
-    public Task WriteValues(uint writeHandle, ItemIdentityCollection items, WriteValueCollection values, IItemRegistryV2 itemRegistryField)
+    public Task<Task<Saved>> WriteValues(uint writeHandle, ItemIdentityCollection items, WriteValueCollection values, IItemRegistryV2 itemRegistryField)
     {
-      // The outer task only wraps the inner one; callers that await the returned Task see the
-      // queued start, not completion of the save tasks.
+      // The outer task only wraps the inner one; the caller unwraps it to wait for the save.
       Task<Task<Saved>> writeTask = new Task<Task<Saved>>(() =>
       {
         return ExecuteWrite(writeHandle, items, values, itemRegistryField);

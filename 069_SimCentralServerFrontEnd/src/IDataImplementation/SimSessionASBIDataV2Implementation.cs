@@ -813,7 +813,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             // The result is always Success with an empty status, whatever the write later does.
             // Callers that need the outcome have to await the returned Saved task, which the
             // MustUseReturnValue attribute points out.
-            archestrAResult = ResultFactory.MakeResult(ArchestrAError.Success, 0);
+            archestrAResult = ResultFactory.MakeResult(EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.Success));
 
             return dataWriterTask;
         }
@@ -835,6 +835,15 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
         public void KeepAlive(KeepAliveRequest request)
         {
             // Do nothing, as no action is required
+        }
+
+        /// <summary>
+        /// The service announces no optional capabilities; the client's are accepted as they are.
+        /// </summary>
+        public ArchestrAResult ExchangeCapabilities(string clientCapabilities, out string serviceCapabilities)
+        {
+            serviceCapabilities = string.Empty;
+            return ResultFactory.MakeGoodResult();
         }
 
 

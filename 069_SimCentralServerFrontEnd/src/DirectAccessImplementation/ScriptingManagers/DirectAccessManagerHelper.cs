@@ -16,7 +16,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Factory;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.Utils.Messages;
 using SimCentral.Server.SimulationBuilding.Managers;
 
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers
@@ -47,13 +46,30 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
         }
 
         /// <summary>
-        /// Saves only when the simulation revision has moved past the given one.
+        /// Saves only when the simulation revision has moved past the given one. With silentFail a
+        /// failed save is logged and reported as not saved instead of thrown.
         /// </summary>
-        public static Task<Saved> SaveSimulation(ISimulation sim, long revision, bool persistDefaultSnapshot)
+        public static Task<Saved> SaveSimulation(ISimulation sim, long revision, bool persistDefaultSnapshot = true, bool silentFail = false)
         {
             if (sim.Revision > revision)
             {
-                return sim.Save(persistDefaultSnapshot);
+                if (!silentFail)
+                {
+                    return sim.Save(persistDefaultSnapshot);
+                }
+                try
+                {
+                    return sim.Save(persistDefaultSnapshot).ContinueWith(t =>
+                    {
+                        if (t.IsFaulted) { LogUtilities.LogError(t.Exception); return Saved.No; }
+                        return t.Result;
+                    });
+                }
+                catch (Exception e)
+                {
+                    LogUtilities.LogError(e);
+                    return Task.FromResult(Saved.No);
+                }
             }
 
             return Task.FromResult(Saved.Yes);
@@ -92,7 +108,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                     var sim = simulationManager.FindSimulation(simName);
 
                     saved = simulationManager.UpdateSimulationAfterLibraryChange(wip,
-                        uowMsg, (ISimulationInternal)sim, cleanRefDB: true);
+                        uowMsg, (ISimulationInternal)sim);
                 }
                 else
                 {
@@ -100,8 +116,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                         session.SessionId,
                         wip,
                         uowMsg,
-                        cleanAllRefDB: false,
-                        clearUndoRedoStacks: true);
+                        isLibraryRename: false);
                 }
                 
                 if (simObject is FluidType fluidType)
@@ -149,7 +164,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             ApiValidator.ValidateForString(request.Parameters[2], out var formula, "formula");
             try
             {
-                using (new SimulationBuilder.RequiredSimLocker(simulation, shouldConsiderAsModification: true))
+                using (new SimulationBuilder.RequiredSimLocker(simulation, isReadLock: false))
                 {
                     //remember initial revision
                     var initialSimulationRevision = simulation.Revision;

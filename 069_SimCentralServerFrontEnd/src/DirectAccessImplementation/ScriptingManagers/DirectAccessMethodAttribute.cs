@@ -35,10 +35,10 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
         /// stopIntegrating asks the caller to stop integration of the target before the handler
         /// runs.
         /// </summary>
-        public DirectAccessMethodAttribute(bool stopIntegrating, UndoRedoWorkFlow undoRedoWorkFlow)
+        public DirectAccessMethodAttribute(bool stopIntegrating, UndoRedoWorkFlow undoRedo)
         {
             this.StopIntegrating = stopIntegrating;
-            this.UndoRedo = undoRedoWorkFlow;
+            this.UndoRedo = undoRedo;
         }
 
         public bool StopIntegrating { get; }
@@ -103,7 +103,7 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
 
                     if (method.GetParameters()[2].ParameterType != typeof(ILibrary))
                     {
-                        throw new ArgumentException("Should be ILibrary type", nameof(Library));
+                        throw new ArgumentException("Should be ILibrary type", nameof(ILibrary));
                     }
 
                     if (method.GetParameters()[3].ParameterType != typeof(ISimulationManager))

@@ -2,10 +2,8 @@ using System.ComponentModel.Composition;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.Saving;
-using SimCentral.Server.ApplicationServices.SimulationSession;
-using SimCentral.Server.FrontEnd.Dto;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Response = SimCentral.Server.ApplicationServices.SimulationSession.Response;
+using Response = SimCentral.Server.FrontEnd.DirectAccessImplementation.Response;
 
 namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers
 {
@@ -13,11 +11,11 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
     /// A default instance leaves response and saveActivity null, and awaiting that null
     /// saveActivity throws.
     /// </summary>
-    public record struct DirectAccessMethodReturnValue(Response response, AnalyzeAndSolveStatus? analyzeAndSolve,
+    public record struct DirectAccessMethodReturnValue(Response response, AnalyzeAndSolveStatus? analyzeAndSolveStatus,
         Task<Saved> saveActivity)
     {
         public Response response { get; set; } = response;
-        public AnalyzeAndSolveStatus? analyzeAndSolve { get; set; } = analyzeAndSolve;
+        public AnalyzeAndSolveStatus? analyzeAndSolve { get; set; } = analyzeAndSolveStatus;
 
         /// <summary>
         /// Equality compares this Task by reference, so values are equal only when they share one

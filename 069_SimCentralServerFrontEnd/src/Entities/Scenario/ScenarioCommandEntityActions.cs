@@ -4,13 +4,11 @@ using System.Threading.Tasks;
 using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Server.ApplicationServices.UndoEngine;
-using SimCentral.Server.ApplicationServices.UoWProcessor.Exceptions;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
-using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Exception;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.FrontEnd.Commands;
 
 namespace SimCentral.Server.FrontEnd.Entities.Scenario
@@ -93,7 +91,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
 
                     // The save runs only after the change, so the stored simulation includes the
                     // new command.
-                    return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                    return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
                 }
             }
 
@@ -124,10 +122,16 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
 
                 // Saving happens on every delete for a found simulation, even when the ids were
                 // -1.
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
+        }
+
+        public Task<AnalyzeAndSolveResult> DuplicateEntity(DuplicateEntityDataCollection duplicateEntityDataCollection)
+        {
+            // These entities cannot be duplicated, as tag collections cannot.
+            throw new System.NotSupportedException();
         }
 
         /// <summary>
@@ -158,7 +162,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // The full property list, ids included, is handed to the engine.
             undoEngine.Update(scenarioId, commandId, updatedEntity.Properties);
 
-            return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+            return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
         }
 
         /// <summary>

@@ -6,15 +6,13 @@ using Ixvoto.Utilities.Saving;
 using Ixvoto.Utilities.Utilities;
 using JetBrains.Annotations;
 using SimCentral.Server.ApplicationServices.UndoEngine;
-using SimCentral.Server.ApplicationServices.UoWProcessor.Exceptions;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
-using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Exception;
 using SimCentral.Server.SimulationBuilding.Engineering.Scenarios;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.FrontEnd.Commands;
 
 namespace SimCentral.Server.FrontEnd.Entities.Scenario
@@ -81,7 +79,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 // itself.
                 en.Add();
 
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -109,7 +107,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 // that value is still passed to Delete.
                 en.Delete(deleteEntityDataCollection.GetScenarioId());
 
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -136,7 +134,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 // The copy source is the original entity of the last collection entry.
                 en.CopyItem(duplicateEntityDataCollection.GetScenarioId());
 
-                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(Catalog: false));
+                return AnalyzeAndSolveResult.CompletedTask.With(((ISimulationInternal)sim).Save(false));
             }
 
             return AnalyzeAndSolveResult.CompletedTask;
@@ -176,7 +174,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // The run-state result is combined with the save, so callers see both the solve status
             // and the save outcome.
             return result.With(
-                ((ISimulationInternal)sim).Save(Catalog: false));
+                ((ISimulationInternal)sim).Save(false));
         }
 
 

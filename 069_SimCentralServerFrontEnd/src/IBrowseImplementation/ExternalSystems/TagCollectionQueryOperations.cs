@@ -8,6 +8,7 @@ using SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
 using SimCentral.Server.Shared;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -229,7 +230,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 Tags = tags
             };
             string serialized = util.GetJsonString(searchTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -249,7 +250,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 Systems = systems
             };
             string serialized = util.GetJsonString(systemsSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -286,7 +287,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(checkTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -327,7 +328,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(readTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -363,7 +364,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(getTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 
@@ -399,7 +400,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ExternalSystems
                 })
             };
             string serialized = util.GetJsonString(writeTagsResultSerializable);
-            result.Add(new Value { DataType = ValueDataType.@string, Item = serialized });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = serialized });
             return result;
         }
 

@@ -2,7 +2,6 @@ using Ixvoto.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Scripting.Interface;
-using SimCentral.Server.FrontEnd.Entities.JsonConverters;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
 using SimCentral.Server.Repository.Interfaces;
@@ -44,7 +43,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             var simObjectString = new JsonUtil().GetJsonString(simObject);
             attributes.Add(new Value
             {
-                DataType = ValueDataType.JTokenType,
+                DataType = ValueDataType.TypeString,
                 Item = simObjectString
             });
             return attributes;

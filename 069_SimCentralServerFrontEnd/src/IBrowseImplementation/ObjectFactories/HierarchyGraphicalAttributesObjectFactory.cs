@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using NewCode;
 using SimCentral.Server.FrontEnd.Entities;
-using SimCentral.Server.FrontEnd.Ole;
 using SimCentral.Server.FrontEnd.References;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
@@ -12,7 +11,6 @@ using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using SimCentral.Server.SimulationBuilding.Misc;
 using SimCentral.Server.Solver.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -38,6 +36,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         /// simulation id.
         /// </summary>
         readonly Dictionary<long, int> variableListLastSize = new Dictionary<long, int>();
+
+        /// <summary>
+        /// With the graphical serializers the server's MEF container exports.
+        /// </summary>
+        public HierarchyGraphicalAttributesObjectFactory()
+            : this(DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>().GetExportedValues<IGraphicalEntitySerializer>().ToArray())
+        {
+        }
+
         [ImportingConstructor]
         public HierarchyGraphicalAttributesObjectFactory([ImportMany]
         IGraphicalEntitySerializer[] serializerList)
@@ -105,14 +112,14 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
         static void AttributeValuesAdd(ValueCollection attributeValues, string jsonString)
         {
-            attributeValues.Add(new Value { DataType = ValueDataType.String, Item = jsonString});
+            attributeValues.Add(new Value { DataType = ValueDataType.TypeString, Item = jsonString});
         }
 
         public ValueCollection GetAttributes(VariableReference variableReference, object referenceObject, string variableType)
         {
             var strData = jsonUtil.GetJsonString(GetVariableReferenceAttributes(variableReference, referenceObject, variableType));
             var result = new ValueCollection();
-            result.Add(new Value { DataType = ValueDataType.String, Item = strData });
+            result.Add(new Value { DataType = ValueDataType.TypeString, Item = strData });
             return result;
         }
 
@@ -175,7 +182,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
             GetPortName(connector.ToPort, ref toName);
             GetPortName(connector.FromPort, ref fromName);
-            IModelBase usingModelBase = usingModelInstance;
+            IModelBase usingModelBase = (IModelBase)usingModelInstance;
 
             return GetConnectionModelAttributes(simObject, connector, objectKey, fromName, toName, usingModelBase);
         }
@@ -361,7 +368,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 ElementCount = (arraySize > 0) ? arraySize : 0,
                 DefaultSpecSetValue = (variable is ISystemVariable)
                                 ? int.MinValue
-                                : ModelExtensionHelper.GetSpecSetManager(simulation.MainFlowsheet).GetSpecSetForVariable(variable.ObjectId, simulation.CurrentSimulationMode, selectedMode, variable.IsScalar),
+                                : SimCentral.Server.SimulationBuilding.ModelExtensionHelper.GetSpecSetManager(simulation.MainFlowsheet).GetSpecSetForVariable(variable.ObjectId, simulation.CurrentSimulationMode, selectedMode, variable.IsScalar),
                 HasInputError = variable.HasInputError()
             };
         }
@@ -460,7 +467,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             var info = new EntityInfo
             {
                 UniqueKey = simulation.ObjectId.ToString(CultureInfo.InvariantCulture),
-                ValueCollection = new ValueCollection { new Value { DataType = ValueDataType.String, Item = result } },
+                ValueCollection = new ValueCollection { new Value { DataType = ValueDataType.TypeString, Item = result } },
                 Revision = simulation.FlowsheetVarsRevId
             };
             return info;
@@ -652,7 +659,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             return models;
         }
 
-        private static object GetSubModelAttributes(IModelBase model)
+        internal static object GetSubModelAttributes(IModelBase model)
         {
             if (model == null)
             {

@@ -4,7 +4,8 @@ using System.Linq;
 using Ixvoto.Utilities;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.Shared;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories.HierarchyGraphicalAttributesObjectFactory;
 using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -63,7 +64,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 variableSpecificAttribute = jsonUtil.GetJsonString(this.GetAttributesForVariable(simObject, optionalOwner));
             }
 
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = variableSpecificAttribute });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = variableSpecificAttribute });
 
             return attributes;
         }

@@ -1,9 +1,7 @@
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
-using SimCentral.Server.LibraryManagement.Interfaces.Uom;
-using SimCentral.Server.LibraryManagement.Interfaces.Uom.Data;
 
 using Ixvoto.Utilities;
-using SimCentral.Server.Shared.SimObject;
+using static SimCentral.Server.Shared.SimObject;
 using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.Shared;
 using ValueCollection = SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts.ValueCollection;
@@ -32,7 +30,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                     break;
             }
 
-            attributes.Add(new Value() { DataType = ValueDataType.Json, Item = uomSlateSpecificAttributes });
+            attributes.Add(new Value() { DataType = ValueDataType.TypeString, Item = uomSlateSpecificAttributes });
             return attributes;
         }
 

@@ -3,7 +3,6 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common;
     using SimCentral.Server.Shared;
-    using SimCentral.Server.SimulationBuilding.Engineering.SimCalc;
     using SimCentral.Server.SimulationBuilding.Engineering.Trends;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 
@@ -67,7 +66,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         /// <returns>the value of specified index from Simulation Instance.</returns>
         protected static double GetValue(IVariableInstance simObject, ItemDescriptionV2 itemDescription)
         {
-            return simObject.GetValue(itemDescription.ArrayElementName);
+            return System.Convert.ToDouble(simObject.GetValue(itemDescription.ArrayElementName), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
