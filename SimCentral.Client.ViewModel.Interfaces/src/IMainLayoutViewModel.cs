@@ -2,6 +2,7 @@ namespace SimCentral.Client.ViewModel.Interfaces
 {
     public interface IMainLayoutViewModel : System.ComponentModel.INotifyPropertyChanged
     {
+        DataServices.Interfaces.IClientDataModel ClientDataModel { get; }
 
         ISimulationViewModel SelectedSimViewModel { get; set; }
     }
