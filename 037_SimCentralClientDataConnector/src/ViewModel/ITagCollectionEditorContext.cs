@@ -6,6 +6,6 @@ namespace SimCentral.Client.DataConnector.ViewModel {
         /// <summary>
         /// Gets or sets the ActiveTagCollection
         /// </summary>
-        SimCentral.Client.DataConnector.Model.Model.ITagCollection ActiveTagCollection { get; set; }
+        SimCentral.Client.DataServices.Interfaces.ITagCollection ActiveTagCollection { get; set; }
     }
 }
