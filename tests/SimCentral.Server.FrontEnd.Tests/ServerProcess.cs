@@ -1,0 +1,147 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Threading;
+using System.Xml.Linq;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+
+namespace SimCentral.Server.FrontEnd.Tests
+{
+    /// <summary>
+    /// The server program (059) started under Mono from a copy of its build output, with the
+    /// test's own configuration: free ports on 127.0.0.1, its own repository folder and, when a
+    /// licence is given, the test licence server setting that selects the fake licensing.
+    /// </summary>
+    internal sealed class ServerProcess : IDisposable
+    {
+        private readonly Process process;
+        private readonly string folder;
+
+        public ServerProcess(string testLicenseServer = null)
+        {
+            var output = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
+                "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
+            folder = Path.Combine(Path.GetTempPath(), "scserver-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(output, "*", SearchOption.AllDirectories).Where(f => !f.Contains(Path.DirectorySeparatorChar + "Logs" + Path.DirectorySeparatorChar)))
+            {
+                var target = Path.Combine(folder, file.Substring(output.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
+            var configFile = Path.Combine(folder, "SimCentral.Server.ConsoleServiceHost.exe.config");
+            var config = XDocument.Load(configFile);
+            var settings = config.Root.Element("appSettings");
+            void Set(string key, string value)
+            {
+                var element = settings.Elements("add").FirstOrDefault(e => (string)e.Attribute("key") == key);
+                if (element == null)
+                {
+                    settings.Add(element = new XElement("add", new XAttribute("key", key)));
+                }
+
+                element.SetAttributeValue("value", value);
+            }
+
+            SimSessionAddress = "net.tcp://127.0.0.1:" + FreePort() + "/SimSession";
+            Set("SimSessionBaseAddress", SimSessionAddress);
+            Set("IDataBaseAddress", "net.tcp://127.0.0.1:" + FreePort() + "/IData");
+            Set("IBrowseBaseAddress", "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse");
+            Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
+            Set("ServerShutdownEventName", "ScServerTest" + Guid.NewGuid().ToString("N"));
+            if (testLicenseServer != null)
+            {
+                Set("TestLicenseServer", testLicenseServer);
+            }
+
+            config.Save(configFile);
+
+            var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe prompt")
+            {
+                WorkingDirectory = folder,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            process = Process.Start(start);
+            process.OutputDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+
+            var port = new Uri(SimSessionAddress).Port;
+            var deadline = DateTime.UtcNow.AddSeconds(120);
+            while (!Listening(port))
+            {
+                if (process.HasExited || DateTime.UtcNow > deadline)
+                {
+                    throw new InvalidOperationException("The server did not start; its log: " + Log());
+                }
+
+                Thread.Sleep(500);
+            }
+        }
+
+        public string SimSessionAddress { get; }
+
+        public SimSessionClient Connect() =>
+            new SimSessionClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress(SimSessionAddress));
+
+        public string Log()
+        {
+            var log = Path.Combine(folder, "Logs", "SimCentral.Server.ConsoleServiceHost.log");
+            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                process.StandardInput.WriteLine();
+                if (!process.WaitForExit(20000))
+                {
+                    process.Kill();
+                }
+            }
+            catch (InvalidOperationException)
+            {
+            }
+
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static bool Listening(int port)
+        {
+            try
+            {
+                using (var client = new TcpClient())
+                {
+                    client.Connect(IPAddress.Loopback, port);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+    }
+}
