@@ -21,7 +21,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 
         public VariantFromCaseStudyStrategyV2()
         {
-            this.variantStrategies.Add(SupportedKeywords.Errors, new VariantFromCaseStudyErrorStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.ERRORLIST, new VariantFromCaseStudyErrorStrategyV2());
         }
 
         /// <summary>

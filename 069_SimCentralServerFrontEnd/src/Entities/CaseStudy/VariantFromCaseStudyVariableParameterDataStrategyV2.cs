@@ -19,7 +19,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 
         public VariantFromCaseStudyVariableParameterDataStrategyV2()
         {
-            variantStrategies.Add(SupportedKeywords.Error, new VariantFromCaseStudyVariableParameterDataErrorStrategyV2());
+            variantStrategies.Add(SupportedKeywords.ERROR, new VariantFromCaseStudyVariableParameterDataErrorStrategyV2());
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
     using static Ixvoto.Utilities.IData.SupportedKeywords;
 
     /// <summary>
-    /// Dispatches profile reads by the requested keyword; only ProfileProperty is supported.
+    /// Dispatches profile reads by the requested keyword; only VALUEPROFILE is supported.
     /// </summary>
     public class VariantFromProfileStrategyV2 : IVariantStrategyV2<ISimObject>
     {
@@ -31,7 +31,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 
         private void AddStrategies()
         {
-            variantStrategies.Add(ProfileProperty, new VariantFromProfileItemsDataStrategyV2());
+            variantStrategies.Add(VALUEPROFILE, new VariantFromProfileItemsDataStrategyV2());
         }
 
         /// <inheritdoc />

@@ -28,8 +28,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 
         private void AddStrategies()
         {
-            variantStrategies.Add(TrendDataPointsProperty, new VariantFromVariableValueTimeStampStrategyV2());
-            variantStrategies.Add(TrendDataProfileProperty, new VariantFromVariableValueTimeStampHistoryStrategyV2());
+            variantStrategies.Add(VALUETS, new VariantFromVariableValueTimeStampStrategyV2());
+            variantStrategies.Add(HISTORYVALUE, new VariantFromVariableValueTimeStampHistoryStrategyV2());
         }
 
         /// <inheritdoc />

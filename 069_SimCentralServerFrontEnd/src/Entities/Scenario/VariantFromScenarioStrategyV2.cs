@@ -22,7 +22,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
         public VariantFromScenarioStrategyV2()
         {
             // RunState is the only keyword supported; any other property reads as null.
-            variantStrategies.Add(SupportedKeywords.KEYWORD_RUNSTATE, new VariantFromScenarioRunStateStrategyV2());
+            variantStrategies.Add(SupportedKeywords.RUNSTATE, new VariantFromScenarioRunStateStrategyV2());
         }
 
         public Variant GetVariant(ISimObject simObject, ItemDescriptionV2 itemDescription, object lockValue)

@@ -18,7 +18,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 
         public VariantFromOptimizationStrategyV2()
         {
-            this.variantStrategies.Add(SupportedKeywords.Errors, new VariantFromOptimizationSetErrorStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.ERRORLIST, new VariantFromOptimizationSetErrorStrategyV2());
         }
 
         public Variant GetVariant(ISimObject simObject, ItemDescriptionV2 itemDescription, object lockValue)

@@ -72,8 +72,8 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         {
             uomVariantStrategies.Add(SupportedKeywords.DetailedNameV2, new VariantFromParameterBadgeStrategyV2());
             uomVariantStrategies.Add(SupportedKeywords.RtConnectionError, new VariantFromParameterErrorListStrategyV2());
-            uomVariantStrategies.Add(SupportedKeywords.ListOfAvailableUnits, new VariantFromParameterListOfUnitsStrategyV2());
-            uomVariantStrategies.Add(SupportedKeywords.UOMV2E, new VariantFromParameterUomStrategyV2(uomSlateNameFunc));
+            uomVariantStrategies.Add(SupportedKeywords.LISTOFUNITS, new VariantFromParameterListOfUnitsStrategyV2());
+            uomVariantStrategies.Add(SupportedKeywords.UOM, new VariantFromParameterUomStrategyV2(uomSlateNameFunc));
         }
 
         public VariantFromParameterStrategyV2() : this(null)
@@ -183,12 +183,12 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 
                 // Value reads require a strategy for every data type; a type not in the table
                 // throws KeyNotFoundException.
-                if (itemDescription.Property.Equals(SupportedKeywords.ValueV2))
+                if (itemDescription.Property.Equals(SupportedKeywords.VALUE))
                 {
                     ResetLastValue(paramDT, itemDescription);
                     variantValue = variantStrategies[paramDT].GetVariant(parameter, itemDescription, lockObject);
                 }
-                else if (itemDescription.Property.Equals(SupportedKeywords.TimeStampAndDataPointV2) && trendVariantStrategies.ContainsKey(paramDT))
+                else if (itemDescription.Property.Equals(SupportedKeywords.VALUETS) && trendVariantStrategies.ContainsKey(paramDT))
                 {
                     variantValue = trendVariantStrategies[paramDT].GetVariant(parameter, itemDescription, lockObject);
                 }

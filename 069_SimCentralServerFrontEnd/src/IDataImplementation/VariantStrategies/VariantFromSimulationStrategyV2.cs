@@ -31,22 +31,22 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         /// </summary>
         public VariantFromSimulationStrategyV2()
         {
-            variantSolnStrategies.Add(SupportedKeywords.HasErrors, new VariantFromModelErrorListStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.Revision, new VariantFromSimulationRevisionStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.Mode, new VariantFromSimulationModeStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.Errors, new VariantFromSimulationErrorsStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.ModelColor, new VariantFromModelColorStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.DynamicsMode, new VariantFromSimulationDynamicsModeStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.ERROR, new VariantFromModelErrorListStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.REVISION, new VariantFromSimulationRevisionStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.SIMULATIONMODE, new VariantFromSimulationModeStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.ERRORLIST, new VariantFromSimulationErrorsStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.CANVASBACKGROUNDCOLOR, new VariantFromModelColorStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.DYNAMICSMODECHANGE, new VariantFromSimulationDynamicsModeStrategyV2());
             variantSolnStrategies.Add(SupportedKeywords.DynamicRevert, new VariantFromSimulationDynamicRevertStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.SolveStatus, new VariantFromSimulationSolnStatusStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.SOLNSTATUS, new VariantFromSimulationSolnStatusStrategyV2());
             // IsSolved and SolveStatus use different strategies; only SolveStatus goes through the
             // kernel error flags in the solve status strategy.
             variantSolnStrategies.Add(SupportedKeywords.IsSolved, new SolveStatusDataPoint());
-            variantSolnStrategies.Add(SupportedKeywords.LicenseError, new VariantFromLicenseErrorStrategy());
-            variantSolnStrategies.Add(SupportedKeywords.SimulationActivities, new VariantFromSimulationActivitiesStrategy());
-            variantSolnStrategies.Add(SupportedKeywords.SimulationDesc, new VariantFromSimObjectDescStrategyV2());
-            variantSolnStrategies.Add(SupportedKeywords.IsTypeSuppression, new IsTypeSuppressionDataPoints());
-            variantSolnStrategies.Add(SupportedKeywords.ReadyIsCompleted, new VariantFromSimulationReadyIsCompletedStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.LICENSEERROR, new VariantFromLicenseErrorStrategy());
+            variantSolnStrategies.Add(SupportedKeywords.SIMULATIONACTIVITIES, new VariantFromSimulationActivitiesStrategy());
+            variantSolnStrategies.Add(SupportedKeywords.MODELDESC, new VariantFromSimObjectDescStrategyV2());
+            variantSolnStrategies.Add(SupportedKeywords.ISTYPESUPPRESSED, new IsTypeSuppressionDataPoints());
+            variantSolnStrategies.Add(SupportedKeywords.SIMULATIONREADYISCOMPLETED, new VariantFromSimulationReadyIsCompletedStrategyV2());
         }
 
 

@@ -25,10 +25,10 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 
         public VariantFromSnapshotStrategyV2()
         {
-            variantStrategies.Add(SupportedKeywords.SolveStatus, new VariantFromSnapshotSolnStatusStrategyV2());
-            variantStrategies.Add(SupportedKeywords.SnapValue, new VariantFromHistoryVariableValueStrategyV2());
-            variantStrategies.Add(SupportedKeywords.Mode, new VariantFromSnapshotModeStrategyV2());
-            variantStrategies.Add(SupportedKeywords.ObjectDesc, new VariantFromSimObjectDescStrategyV2());
+            variantStrategies.Add(SupportedKeywords.SOLNSTATUS, new VariantFromSnapshotSolnStatusStrategyV2());
+            variantStrategies.Add(SupportedKeywords.VALUE, new VariantFromHistoryVariableValueStrategyV2());
+            variantStrategies.Add(SupportedKeywords.SIMULATIONMODE, new VariantFromSnapshotModeStrategyV2());
+            variantStrategies.Add(SupportedKeywords.SNAPSHOTDESC, new VariantFromSimObjectDescStrategyV2());
         }
 
         /// <summary>

@@ -127,16 +127,16 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         /// </summary>
         private void AddStrategies()
         {
-            this.variantStrategies.Add(SupportedKeywords.Value, new VariantFromVariableValueStrategyV2());
-            this.variantStrategies.Add(SupportedKeywords.ErrorList, new VariantFromVariableErrorListStrategyV2());
-            this.variantStrategies.Add(SupportedKeywords.Badge, new VariantFromVariableBadgeStrategyV2());
-            this.variantStrategies.Add(SupportedKeywords.SolvedStatus, new VariantFromVariableSolvedStatusStrategyV2());
-            this.variantStrategies.Add(SupportedKeywords.FixableOrFreeable, new VariantFromVariableFixableOrFreeableStrategyV2());
-            this.variantStrategies.Add(SupportedKeywords.Specification, new VariantFromVariableSpecificationStrategyV2());
-            this.variantStrategies.Add(SupportedKeywords.SpecifiedOverridden, new VariantFromVariableSpecifiedOverriddenStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.VALUE, new VariantFromVariableValueStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.ERRORLIST, new VariantFromVariableErrorListStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.BADGE, new VariantFromVariableBadgeStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.SOLVEDSTATUS, new VariantFromVariableSolvedStatusStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.FIXABLEORFREEABLE, new VariantFromVariableFixableOrFreeableStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.SPECIFICATION, new VariantFromVariableSpecificationStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.ISSPECIFIEDOVERRIDDENDIRECTLY, new VariantFromVariableSpecifiedOverriddenStrategyV2());
             // Tracking-off data points are served by a strategy with a different naming pattern,
             // but it sits in the same variable keyword table.
-            this.variantStrategies.Add(SupportedKeywords.IsTrackingOffDataPoint, new VariableIsTrackingGlobalOffDataPoint());
+            this.variantStrategies.Add(SupportedKeywords.ISTRACKINGGLOBALOFF, new VariableIsTrackingGlobalOffDataPoint());
         }
 
         /// <summary>
@@ -145,10 +145,10 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         /// <param name="uomSlateNameFunc">UomSlateName Function.</param>
         private void AddUnitsStrategies(Func<string, UomSlate> uomSlateNameFunc)
         {
-            this.variantStrategies.Add(SupportedKeywords.ListOfVariableUnits, new VariantFromVariableListOfUnitsStrategyV2());
+            this.variantStrategies.Add(SupportedKeywords.LISTOFUNITS, new VariantFromVariableListOfUnitsStrategyV2());
             // The unit strategy gets the slate function passed to the constructor, which may be
             // null.
-            this.variantStrategies.Add(SupportedKeywords.UnitOfMeasure, new VariantFromVariableUomStrategyV2(uomSlateNameFunc));
+            this.variantStrategies.Add(SupportedKeywords.UOM, new VariantFromVariableUomStrategyV2(uomSlateNameFunc));
         }
         #endregion
     }
