@@ -1,14 +1,14 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using Ixvoto.RuleEngine.RulesFramework;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.ApplicationServices.CopyPasteProcessor;
 using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UserRole;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
 using SimCentral.Server.Repository.Interfaces;
-using SimCentral.Server.Repository.Interfaces.Resources;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -29,6 +29,7 @@ namespace SimCentral.Server.ApplicationServices.Tests
         private readonly SimulationUndoRedo undoRedo;
 
         public UnitOfWorkJobsTests()
+            : base(typeof(UpdateUoWProcessor).Assembly)
         {
             var created = NewSimulation();
             simulation = (ISimulationInternal)created;
@@ -40,32 +41,60 @@ namespace SimCentral.Server.ApplicationServices.Tests
         /// <summary>The front end's UpdateUnitOfWorkCmd: a processor for the message, decoded, then processed.</summary>
         private MessageType Apply(UnitOfWorkMsg work)
         {
-            var environment = ServiceProvider.Instance.GetService<IRepositoryEnvironment>();
-            var roles = new RoleManager(new RoleFile(environment, ServiceProvider.Instance.GetService<IRoleRepository>()), ServiceProvider.Instance.GetService<INamingRuleFactory>());
-            var processor = new UpdateUoWProcessor(work, Manager, ServiceProvider.Instance.GetService<ISimulationRepository>(), roles, SessionId, true);
+            var processor = new UpdateUoWProcessor(work, Manager, ServiceProvider.Instance.GetService<ISimulationRepository>(), Roles, SessionId, true);
             var messageType = processor.DecodeMessage(out var parseData);
             processor.ProcessUnitOfWork(parseData, messageType, false, true).Wait();
             return messageType;
         }
+
+        /// <summary>The session's role manager (069's SimSession takes it from the parts).</summary>
+        private static IRoleManager Roles => ServiceProvider.Instance.GetService<IRoleManager>();
+
+        /// <summary>The client flowsheet's unit of work (SimObject.CreateUowMsg) with a new item or a dirty item.</summary>
+        private UnitOfWorkMsg FlowsheetWork(ItemMsg newItem, ItemMsg dirtyItem = null) => new UnitOfWorkMsg
+        {
+            Namespace = NamespaceKey.NamespacePrefix.Sim,
+            NameKey = simulation.Name + "." + Flowsheet.Name,
+            TopObjectId = simulation.ObjectId,
+            ObjectId = Flowsheet.ObjectId,
+            ItemType = "Flowsheet",
+            NewItems = newItem == null ? null : new[] { newItem },
+            DirtyItems = dirtyItem == null ? null : new[] { dirtyItem },
+        };
 
         /// <summary>The client's flowsheet GenerateItemMessageForModelCreation: a new model item placed on the parent canvas.</summary>
         private UnitOfWorkMsg AddModelWork(string modelType)
         {
             var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }
                 .ToDictionary(k => "GD:ParentCanvas:" + k, k => k == "X" ? 120.0 : 50.0);
-            return new UnitOfWorkMsg
-            {
-                Namespace = NamespaceKey.NamespacePrefix.Sim,
-                NameKey = simulation.Name + "." + Flowsheet.Name,
-                TopObjectId = simulation.ObjectId,
-                ObjectId = Flowsheet.ObjectId,
-                ItemType = "Flowsheet",
-                NewItems = new[]
-                {
-                    new ItemMsg { ItemType = "Model", ModelType = modelType, ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } },
-                },
-            };
+            return FlowsheetWork(new ItemMsg { ItemType = "Model", ModelType = modelType, ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } });
         }
+
+        /// <summary>
+        /// The client's connector request (Flowsheet.RequestCreate of a "Model" that names both ports, as the test
+        /// API's ConnectorManager.AddConnector sends it on the main flowsheet).
+        /// </summary>
+        private UnitOfWorkMsg ConnectWork(string fromPort, string toPort) => FlowsheetWork(new ItemMsg
+        {
+            ItemType = "Model",
+            ObjectRevision = -1,
+            Doubles = new Dictionary<string, double>(),
+            Strings = new Dictionary<string, string> { { "FromPort", fromPort }, { "ToPort", toPort }, { "Implementation", "Connector" }, { "OwnerFlowsheetId", "0" }, { "LocalClientId", "c1" } },
+        });
+
+        /// <summary>The client's Flowsheet.CopyRecords and PasteRecords: the grid's strings on the flowsheet's dirty item.</summary>
+        private UnitOfWorkMsg RecordsWork(Dictionary<string, string> strings, Dictionary<string, bool> bools = null) =>
+            FlowsheetWork(null, new ItemMsg { Name = Flowsheet.Name, ObjectId = Flowsheet.ObjectId, ItemType = "Flowsheet", Strings = strings, Bools = bools });
+
+        private void AddModels(string type, params string[] names)
+        {
+            foreach (var name in names)
+            {
+                Flowsheet.AddModelInstance("Lib:process." + type, new GraphicalProperties(), SessionId, name);
+            }
+        }
+
+        private string[] Streams() => Flowsheet.GetConnectors().OfType<IPortConnector>().Select(s => s.FromPortRelativePath + ">" + s.ToPortRelativePath).ToArray();
 
         /// <summary>The client's variable value change (Variable.UpdateValue): the model's unit of work with the variable as its dirty item.</summary>
         private UnitOfWorkMsg ChangeVariableWork(string model, string variable, long variableId, double value) => new UnitOfWorkMsg
@@ -160,6 +189,101 @@ namespace SimCentral.Server.ApplicationServices.Tests
             Assert.Equal(new[] { valve }, ModelNames());
             Assert.Equal(before, Flowsheet.GetVariableValue(new[] { valve + ".DP" }));
             Assert.Single(undoRedo.UndoStack);
+        }
+
+        [Fact]
+        public void TwoModelsConnectedByTheClientAreJoinedByAStream()
+        {
+            AddModels("Feed", "F1");
+            AddModels("Valve", "V1");
+
+            Assert.Equal(MessageType.ConnectTwoModels, Apply(ConnectWork("F1.Out", "V1.In")));
+
+            Assert.Equal(new[] { "F1.Out>V1.In" }, Streams());
+        }
+
+        [Fact]
+        public void AConnectionIsUndoneAndRedone()
+        {
+            AddModels("Feed", "F1");
+            AddModels("Valve", "V1");
+            Apply(ConnectWork("F1.Out", "V1.In"));
+
+            UndoRedo("Undo");
+            Assert.Empty(Streams());
+
+            UndoRedo("Redo");
+            Assert.Equal(new[] { "F1.Out>V1.In" }, Streams());
+        }
+
+        [Fact]
+        public void AConnectionToAPortThatIsNotThereIsRefused()
+        {
+            AddModels("Feed", "F1");
+            AddModels("Valve", "V1");
+
+            Apply(ConnectWork("F1.Out", "V1.Nowhere"));
+
+            var stream = Flowsheet.GetConnectors().OfType<IPortConnector>().Single();
+            Assert.Equal("F1.Out", stream.FromPortRelativePath);
+            Assert.Null(stream.ToPortModel);
+        }
+
+        /// <summary>069's CopyRecordsCmd and PasteRecordsCmd: the session's copy/paste manager hands the grid's records to its processor.</summary>
+        [Fact]
+        public void VariableRecordsCopiedFromOneValveArePastedIntoAnother()
+        {
+            AddModels("Valve", "V1", "V2");
+            Flowsheet.SetVariableValue(new[] { "V1.DP" }, new[] { 75.0 });
+            var prefix = simulation.Name + "." + Flowsheet.Name + ".";
+            var manager = ServiceProvider.Instance.GetService<ICopyPasteManager>();
+
+            var copied = manager.GetCopiedData(RecordsWork(
+                new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V1.DP" }, { "CopyType", "MiniPI" } },
+                new Dictionary<string, bool> { { "CopyValuesOnly", true } }));
+            manager.PasteData(RecordsWork(new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V2.DP" }, { "PastedValuesCSV", copied["CSV"] }, { "GridType", "MiniPI" } }), simulation).Wait();
+
+            Assert.Equal(new[] { 75.0 }, Flowsheet.GetVariableValue(new[] { "V2.DP" }));
+        }
+
+        /// <summary>The client's role units of work (ClientDataAccess.CreateRole and RenameRole): the role namespace, no name key.</summary>
+        private static UnitOfWorkMsg RoleWork(ItemMsg newItem, ItemMsg dirtyItem = null) => new UnitOfWorkMsg
+        {
+            Namespace = "Role:",
+            ItemType = "UserRole",
+            NewItems = newItem == null ? null : new[] { newItem },
+            DirtyItems = dirtyItem == null ? null : new[] { dirtyItem },
+        };
+
+        private static UnitOfWorkMsg CreateRoleWork() => RoleWork(new ItemMsg { ItemType = "UserRole", Strings = new Dictionary<string, string>() });
+
+        private static string[] RoleNames() => Roles.UserRoles.Select(r => r.Name).ToArray();
+
+        /// <summary>A client creates a role, then lists the roles and gets the role by name as 069's ListRoleNamesCmd and GetRoleCmd read them.</summary>
+        [Fact]
+        public void ARoleCreatedByTheClientIsListedAndFetchedByName()
+        {
+            var work = CreateRoleWork();
+
+            Apply(work);
+
+            Assert.Equal(new[] { "No Role", "Role1" }, RoleNames());
+            var role = Roles.UserRoles.First(r => r.Name.Equals("role1", System.StringComparison.OrdinalIgnoreCase));
+            Assert.Equal("Custom", role.RoleType);
+            Assert.Equal("Role1", work.CleanItems.Single().Name);
+            Assert.True(File.Exists(Path.Combine(ServiceProvider.Instance.GetService<IRepositoryEnvironment>().CustomTypeDirectory, "CustomRoles")));
+        }
+
+        [Fact]
+        public void ANewRoleTakesTheNextFreeNameAndARenameToATakenNameIsRefused()
+        {
+            Apply(CreateRoleWork());
+            Apply(CreateRoleWork());
+            var rename = RoleWork(null, new ItemMsg { Name = "Role2", ItemType = "UserRole", Strings = new Dictionary<string, string> { { "Rename", "role1" }, { "ClientID", "c1" } } });
+
+            Assert.Contains("already exists", Record.Exception(() => Apply(rename)).GetBaseException().Message);
+
+            Assert.Equal(new[] { "No Role", "Role1", "Role2" }, RoleNames());
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Engineering.Connections;
@@ -63,7 +64,8 @@ namespace SimCentral.Server.SimulationBuilding.Tests
     /// <summary>
     /// The server's parts as a session joins them (069 SimSession): MEF over the server assemblies, a repository
     /// tree of its own with the standard library and the templates installed, the session's channel handed to the
-    /// simulation manager and the library helpers.
+    /// simulation manager and the library helpers. A test may add server assemblies to the parts (the server's
+    /// MefPartsAssemblies), such as 058's application services.
     /// </summary>
     public abstract class Session : IDisposable
     {
@@ -73,14 +75,14 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "scsim-" + Guid.NewGuid().ToString("N"));
 
-        protected Session()
+        protected Session(params Assembly[] parts)
         {
             Environment.SetEnvironmentVariable("SIMCENTRAL_TEST_REPOSITORY", root);
             MefBootstrap.TryInitialize(new[]
             {
                 typeof(LibManager).Assembly, typeof(LibraryRepository).Assembly, typeof(IApplicationState).Assembly,
                 typeof(SimManager).Assembly, typeof(global::SolutionEngine.SolutionEngine.SystemSolver).Assembly,
-            });
+            }.Concat(parts));
             var environment = ServiceProvider.Instance.GetService<IRepositoryEnvironment>();
             foreach (var standard in LibManager.ResStdLibs.Values)
             {
