@@ -25,6 +25,8 @@ namespace Ixvoto.Utilities
 
         public static string ToDescription(this Enum value) => value.StringValueOf();
 
+        public static string GetDescription(this Enum value) => value.StringValueOf();
+
         /// <summary>The member of the enum type whose description or name is the text; an unknown text throws.</summary>
         public static object EnumValueOf(this string text, Type enumType)
         {

@@ -35,6 +35,9 @@ namespace Ixvoto.Utilities.Utilities
 
         /// <summary>The client's name for a quality not set.</summary>
         Unknown = NotSet,
+
+        /// <summary>The client's name for a good but questionable quality.</summary>
+        Questionable = GoodQuestionable,
     }
 
     /// <summary>The kind of a historian tag's values.</summary>
@@ -62,6 +65,9 @@ namespace Ixvoto.Utilities.Utilities
 
         /// <summary>A search that succeeded and found no tag (the client's state).</summary>
         No_Tags_Found,
+
+        /// <summary>The client's name for no query made yet.</summary>
+        NotStarted = None,
     }
 
     /// <summary>Whether a tag collection's asset framework root was found.</summary>
@@ -70,6 +76,9 @@ namespace Ixvoto.Utilities.Utilities
         NotChecked,
         Success,
         Error,
+
+        /// <summary>The client's name for an AF root not checked (no tag collection to check it for).</summary>
+        Disabled = NotChecked,
     }
 
     /// <summary>The state of a tag mapping (a variable mapped to a historian tag) after a check.</summary>

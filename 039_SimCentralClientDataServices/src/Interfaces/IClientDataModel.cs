@@ -88,6 +88,9 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         ObservableCollection<string> GetUnits(string varType);
 
+        /// <summary>What a tag mapping can do with a bad-quality tag value (the mapping editor's choices).</summary>
+        IReadOnlyCollection<string> GetTagIfBadQualityList();
+
         bool IsAllLibraryAvailable { get; set; }
 
         void ResetSimulationModes();

@@ -33,6 +33,14 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         ExternalHistorianProviders Provider { get; set; }
 
+        string Server { get; }
+
+        /// <summary>Whether every tag mapping is included (null when some are and some are not).</summary>
+        bool? AllTagMappingsIncluded { get; }
+
+        /// <summary>The text the editor's tag search looks for; kept on the client only.</summary>
+        string TagSearchString { get; set; }
+
         HistorianQueryStatus Status { get; set; }
 
         TagMappingStatus TagCollectionCheckStatus { get; set; }
@@ -53,6 +61,13 @@ namespace SimCentral.Client.DataServices.Interfaces
         void SetTags(IClientDataAccess clientDataAccess);
 
         void UpdateLastGoodTags(IClientDataAccess clientDataAccess);
+
+        Task SearchTags(IDispatcherInvoke dispatcher, string contains);
+
+        /// <summary>Asks the server for the historian systems the collection can use (AvailableSystems).</summary>
+        Task GetSystems(IDispatcherInvoke dispatcher);
+
+        Task CheckTags(IDispatcherInvoke dispatcher);
 
         Task ReadTags(IDispatcherInvoke dispatcher);
 

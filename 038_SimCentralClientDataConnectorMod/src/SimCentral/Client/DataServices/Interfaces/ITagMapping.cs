@@ -27,6 +27,16 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         string VariablePrimaryKey { get; }
 
+        bool IsIncluded { get; }
+
+        /// <summary>The unit the mapped variable's value is shown in (empty for the variable's own).</summary>
+        string VarUOM { get; }
+
+        /// <summary>The names of the owning collection's tags.</summary>
+        IEnumerable<string> Tags { get; }
+
+        string ErrorMessage { get; }
+
         double? TagScreenedValue { get; }
 
         double? TagLastGoodValue { get; }
@@ -60,5 +70,26 @@ namespace SimCentral.Client.DataServices.Interfaces
         Task<bool> SetValue(string value, IClientDataAccess clientDataAccess);
 
         ITag Tag { get; }
+
+        // Edits of the mapping's tag side, each sent to the server as a change of the mapping.
+        void UpdateTagFullName(string tagFullName);
+
+        void UpdateQuality(Quality quality);
+
+        void UpdateTagValue(string tagValue);
+
+        void UpdateTagScreenedValue(double? screenedValue);
+
+        void UpdateTagLastGoodValue(double? lastGoodValue);
+
+        void UpdateTagMaximumValue(double? maximumValue);
+
+        void UpdateTagMinimumValue(double? minimumValue);
+
+        void UpdateTagIfBadQuality(string tagIfBadQualityValue);
+
+        void UpdateTagMinOutOfRange(string tagMinOutOfRangeValue);
+
+        void UpdateTagMaxOutOfRange(string tagMaxOutOfRangeValue);
     }
 }
