@@ -19,8 +19,10 @@ namespace SimCentral.Client.DesktopUI
         {
             MefBootstrap.InitializeMef();
             var container = ServiceProvider.GetService<CompositionContainer>(ServiceProvider.Instance);
-            // Dialogs the parts open are owned by the main window.
+            // Dialogs the parts open are owned by the main window; the connection's UI imports it
+            // by the name "RibbonWindow".
             container.ComposeExportedValue<Window>(this);
+            container.ComposeExportedValue<Window>("RibbonWindow", this);
 
             this.InitializeComponent();
 

@@ -21,6 +21,12 @@ namespace SimCentral.Client.Shared.License
 
 		string GetLicenseServerValue(string licenseType);
 		bool IsMelnovoALSSetup();
+
+		/// <summary>
+		/// Whether the licence is configured on this machine: the INI file, its server, and for ALS
+		/// the server list.
+		/// </summary>
+		bool IsConfigured();
 	}
 
 	/// <summary>

@@ -29,6 +29,23 @@ namespace SimCentral.Client.Shell.OnStartupServices
         private readonly IServiceProvider serviceProvider;
         private readonly IReadOnlyList<INotificationMessageFormatter> formaters;
 
+        [ImportingConstructor]
+        public NotificationMessageHandler(IMessageBus messageBus,
+            Lazy<IDisplayMessageService> displayMessageService,
+            Lazy<ISharedPaneManagerServices> paneManagerServices,
+            Lazy<IClientDataModel> clientDataModel,
+            IServiceProvider serviceProvider,
+            [ImportMany] IEnumerable<INotificationMessageFormatter> formaters)
+        {
+            this.messageBus = messageBus;
+            this.displayMessageService = displayMessageService;
+            this.paneManagerServices = paneManagerServices;
+            this.clientDataModel = clientDataModel;
+            this.serviceProvider = serviceProvider;
+            this.formaters = formaters.ToList();
+            messageBus.Subscribe<NotificationMessage>(ProcessNotificationMessage);
+        }
+
         internal void ProcessNotificationMessage(NotificationMessage notificationMessage)
         {
             // Notices are dropped unless their context is the simulation that is active at this

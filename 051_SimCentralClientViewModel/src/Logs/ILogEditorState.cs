@@ -1,6 +1,9 @@
+using SimCentral.Client.DataServices.Interfaces;
+
 namespace SimCentral.Client.ViewModel.Logs
 {
     public interface ILogEditorState
     {
+        ILog SelectedLog { get; set; }
     }
 }
