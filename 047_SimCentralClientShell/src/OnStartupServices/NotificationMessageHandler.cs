@@ -67,7 +67,7 @@ namespace SimCentral.Client.Shell.OnStartupServices
                 && withOkAction
                 && notificationMessage.OkAction.Type == "FocusOnLog")
             {
-                var logViewModel = (ViewModel.Logs.LogViewModel)paneManagerServices.Value.ShowPane("LogView");
+                var logViewModel = (Client.ViewModel.Logs.LogViewModel)paneManagerServices.Value.ShowPane("LogView");
                 // The log is found by name from the action's first parameter; when nothing
                 // matches, the selection becomes null.
                 logViewModel.LogEditorState.SelectedLog = simulation.GetSimulationLogCollection().LogCollection.FirstOrDefault(d => d.Name == notificationMessage.OkAction.Parameters[0]);

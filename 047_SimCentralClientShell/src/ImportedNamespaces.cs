@@ -1,0 +1,15 @@
+// Namespaces that files of this project import and of which they use nothing here: the shell's
+// documents view (Document, left out until 050 builds) and two that no assembly in the tree
+// declares (SimCentral.Client.WpfView, SimCentral.Client.DataServices.Event). Declared empty so
+// those usings stand.
+namespace SimCentral.Client.Shell.Document
+{
+}
+
+namespace SimCentral.Client.WpfView
+{
+}
+
+namespace SimCentral.Client.DataServices.Event
+{
+}
