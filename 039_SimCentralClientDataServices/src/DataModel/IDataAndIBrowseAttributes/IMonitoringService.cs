@@ -36,5 +36,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         void SetupMonitorForMainFlowSheet(IFlowsheet flowsheet, Filter[] filters);
 
         void UpdateMonitorIfRunning(IFlowsheet flowsheet, Filter filter, bool isEnabled);
+
+        void SetupMonitorForSimulationTemplates(SimulationTemplates simulationTemplates);
     }
 }
