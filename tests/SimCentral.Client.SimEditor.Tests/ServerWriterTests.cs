@@ -15,6 +15,7 @@ namespace SimCentral.Client.SimEditor.Tests
     /// The canvas's graphical changes reach the server through the editor's server writer, as one
     /// unit of work of the flowsheet in the form the server reads as a layout change.
     /// </summary>
+    [Collection("ServerFactory")]
     public class ServerWriterTests
     {
         private readonly TaskCompletionSource<UnitOfWorkMsg> sent = new TaskCompletionSource<UnitOfWorkMsg>();

@@ -10,7 +10,7 @@ namespace SimCentral.Client.DataServices.Interfaces
     /// The common base of canvas objects: size, rotation, offsets and typed key value storage
     /// synced to the server.
     /// </summary>
-    public interface IGraphicalObject : IGraphicalOperations, ISimObject, IGraphicalStyle, IFlippable, ITextProperties
+    public interface IGraphicalObject : IGraphicalOperations, ISimObject, IGraphicalStyle, IFlippable, ITextProperties, IGraphicalObjectInfo
     {
         double Width { get; set; }
         double Height { get; set; }

@@ -40,5 +40,10 @@ namespace SimCentral.Client.DataServices.Interfaces
         void ResetTimeStamp();
 
         bool CreateTrendTimeSeries(string newObjectType, string trendType, Dictionary<string, double> doubles, Dictionary<string, int> integers, Dictionary<string, string> strings);
+
+        /// <summary>
+        /// Adds a series of the variable to the trend; false when the trend already has it.
+        /// </summary>
+        bool AddTrendTimeSeries(string variablePrimaryKey);
     }
 }
