@@ -10,7 +10,9 @@ namespace SimCentral.Client.Shared.EventAggregation
         Delete,
         ShowHeader,
         ShowNameAndFormula,
-        Collapse
+        Collapse,
+        Add,
+        Update
     }
 
     /// <summary>
