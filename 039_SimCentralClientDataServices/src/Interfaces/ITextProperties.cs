@@ -7,5 +7,15 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// the object's size).
         /// </summary>
         string Offset { get; set; }
+
+        /// <summary>
+        /// Gets or sets the size of the object's text, in points as the server sends it.
+        /// </summary>
+        string ObjectFontSize { get; set; }
+
+        /// <summary>
+        /// Gets or sets the font family of the object's text.
+        /// </summary>
+        string ObjectFontFamily { get; set; }
     }
 }

@@ -14,5 +14,15 @@ namespace SimCentral.Client.DataServices.Interfaces
     {
 
         string PlacableName { get; }
+
+        /// <summary>
+        /// Gets the unit the reference shows its value in.
+        /// </summary>
+        string VarRefDisplayUnit { get; }
+
+        /// <summary>
+        /// Sends the reference's strings and doubles (styles, show options) to the server.
+        /// </summary>
+        bool UpdateVariableReference(Dictionary<string, string> strings, Dictionary<string, double> doubles);
     }
 }

@@ -30,13 +30,13 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             IMenuItem menuItem;
             if (menuCache == null || !menuCache.TryGetMenuItem(key, out menuItem))
             {
-                menuItem = new SimMenuItem();
+                menuItem = new MenuItem();
                 menuCache?.CacheMenuItem(key, menuItem);
             }
 
             menuItem.Content = header;
             menuItem.Command = command;
-            ((SimMenuItem)menuItem).InputGestureText = inputGestureText;
+            ((MenuItem)menuItem).InputGestureText = inputGestureText;
             return menuItem;
         }
 
@@ -73,9 +73,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     }
 
     /// <summary>A context-menu item of the canvas (a diagram menu item with check and shadow state).</summary>
-    public class SimMenuItem : DiagramMenuItem, IMenuItem
+    public class MenuItem : DiagramMenuItem, IMenuItem
     {
-        public SimMenuItem()
+        public MenuItem()
         {
             this.Items = new ObservableCollection<DiagramMenuItem>();
         }
