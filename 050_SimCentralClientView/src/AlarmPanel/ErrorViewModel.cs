@@ -1,11 +1,14 @@
 using System;
+using Ixvoto.Utilities;
 using Ixvoto.Utilities.NotificationObjects;
+using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Helpers;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
+using ErrorType = Ixvoto.Utilities.Errors.ModelErrorType;
 
 namespace SimCentral.Client.View.AlarmPanel
 {
@@ -61,7 +64,7 @@ namespace SimCentral.Client.View.AlarmPanel
         /// DependsOn is read through GetPropertiesMapping, so a Name change on the model is raised
         /// again as this row's Name.
         /// </summary>
-        [DependsOn(nameof(ContainerObject.Name))]
+        [DependsOn(nameof(IContainerObject.Name))]
         public string Name => this.Model.Name;
 
         [DependsOn(nameof(SimObject.ModelType))]
