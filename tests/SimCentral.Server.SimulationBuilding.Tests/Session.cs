@@ -73,7 +73,8 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "scsim-" + Guid.NewGuid().ToString("N"));
 
-        protected Session()
+        /// <param name="libraries">The test's own libraries (in Data/), installed beside the standard ones.</param>
+        protected Session(params string[] libraries)
         {
             Environment.SetEnvironmentVariable("SIMCENTRAL_TEST_REPOSITORY", root);
             MefBootstrap.TryInitialize(new[]
@@ -85,6 +86,11 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             foreach (var standard in LibManager.ResStdLibs.Values)
             {
                 Install(standard.Path, environment.LibraryDirectory);
+            }
+
+            foreach (var library in libraries)
+            {
+                Install(@"Data\" + library, environment.LibraryDirectory);
             }
 
             Install(@"SimulationTemplates\Process.xml", environment.SimulationTemplateDirectory);

@@ -14,6 +14,8 @@ namespace SimCentral.Server.LibraryManagement.Resources
 
         public static string InvalidConditionExpression => ResourceManager.GetString(nameof(InvalidConditionExpression));
 
+        public static string ConditionMissing => ResourceManager.GetString(nameof(ConditionMissing));
+
         public static string InvalidCustomMessageExpression => ResourceManager.GetString(nameof(InvalidCustomMessageExpression));
 
         public static string InvalidDimension => ResourceManager.GetString(nameof(InvalidDimension));

@@ -162,7 +162,7 @@ namespace SolutionEngine.SolutionEngine
             {
                 var known = group.SelectMany(b => b.KnownVariables).Except(group.SelectMany(b => b.AssignedVariables)).Distinct().ToList();
                 var first = group.First();
-                closedForm[group.Key] = group.Key.CanSolve(known, first.VariableNameToIndex, first.AllVariableStatuses);
+                closedForm[group.Key] = CanSolve(group.Key, known, first);
             }
 
             for (int i = 0; i < Blocks.Count; i++)
@@ -185,6 +185,23 @@ namespace SolutionEngine.SolutionEngine
             }
 
             MakeOrderedClosedFormVariables();
+        }
+
+        /// <summary>
+        /// Asks the set by the variables' object ids, the lookup the name table prefers; a set that keeps its
+        /// variables by name (085's ExternalEquationSetContainer) refuses that with NotSupportedException and is
+        /// asked by name.
+        /// </summary>
+        private static bool CanSolve(IClosedFormSolvableEquationSet set, List<int> known, IModelBlock first)
+        {
+            try
+            {
+                return set.CanSolve(known, first.VariableIdIndexMap, first.AllVariableStatuses);
+            }
+            catch (NotSupportedException)
+            {
+                return set.CanSolve(known, first.VariableNameToIndex, first.AllVariableStatuses);
+            }
         }
 
         public void MakeOrderedClosedFormVariables()

@@ -947,7 +947,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             }
         }
 
-        public string GetConditionMissingTooltip(string conditionName) => SimObjectExtension.GetConditionMissingTooltip(this, conditionName);
+        /// <summary>The tooltip of a child whose condition the model does not hold; null when it names none or the model holds it.</summary>
+        public string GetConditionMissingTooltip(string conditionName) =>
+            string.IsNullOrEmpty(conditionName) || TryGetCondition(conditionName, out _) ? null : string.Format(Resources.StringResources.ConditionMissing, conditionName);
 
         public void SetSourceReference(LmModelBase source)
         {
