@@ -29,6 +29,8 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             var solved = flowsheet.GetVariableValue(new[] { "B1.Rs", "B1.Bo" });
             Assert.Equal(state[3], solved[0], 6);
             Assert.Equal(BlackOilEquilibriumCalculations.CalcBo(fluid, state), solved[1], 6);
+            // The set's oil density in the plug-in's unit (kg/m3), the internal unit of the server's type.
+            Assert.Equal("Mass_Density", flowsheet.FindVariable("B1.Rhoo").VarType);
         }
     }
 }
