@@ -75,7 +75,23 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "scsim-" + Guid.NewGuid().ToString("N"));
 
+        protected Session()
+            : this(new Assembly[0], new string[0])
+        {
+        }
+
         protected Session(params Assembly[] parts)
+            : this(parts, new string[0])
+        {
+        }
+
+        protected Session(params string[] libraries)
+            : this(new Assembly[0], libraries)
+        {
+        }
+
+        /// <param name="libraries">The test's own libraries (in Data/), installed beside the standard ones.</param>
+        private Session(Assembly[] parts, string[] libraries)
         {
             Environment.SetEnvironmentVariable("SIMCENTRAL_TEST_REPOSITORY", root);
             MefBootstrap.TryInitialize(new[]
@@ -87,6 +103,11 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             foreach (var standard in LibManager.ResStdLibs.Values)
             {
                 Install(standard.Path, environment.LibraryDirectory);
+            }
+
+            foreach (var library in libraries)
+            {
+                Install(@"Data\" + library, environment.LibraryDirectory);
             }
 
             Install(@"SimulationTemplates\Process.xml", environment.SimulationTemplateDirectory);
