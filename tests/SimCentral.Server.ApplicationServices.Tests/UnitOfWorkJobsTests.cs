@@ -10,6 +10,7 @@ using SimCentral.Server.ApplicationServices.UserRole;
 using SimCentral.Server.LibraryManagement.Engineering.Utilities;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering.Models;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Tests;
@@ -227,6 +228,38 @@ namespace SimCentral.Server.ApplicationServices.Tests
             var stream = Flowsheet.GetConnectors().OfType<IPortConnector>().Single();
             Assert.Equal("F1.Out", stream.FromPortRelativePath);
             Assert.Null(stream.ToPortModel);
+        }
+
+        /// <summary>
+        /// 069's CopySimObjectCmd (the flowsheet's copy of the keys the client names) and PasteSimObjectCmd (the
+        /// client's Flowsheet.PasteSimObjects pasted, then tracked by the undo engine with the pasted objects as its
+        /// new items), then undone and redone.
+        /// </summary>
+        [Fact]
+        public void AModelCopiedAndPastedIsANewModelAndThePasteIsUndone()
+        {
+            AddModels("Valve", "V1");
+            var copied = ((IInternalFlowsheet)Flowsheet).CopySelectedItems(new[] { ((ISimObject)Flowsheet.GetChildByName("V1")).PrimaryKey.FullName });
+            var work = FlowsheetWork(new ItemMsg
+            {
+                ItemType = "Model",
+                ObjectRevision = -1,
+                Doubles = new Dictionary<string, double> { { "X", 40 }, { "Y", 40 } },
+                Strings = new Dictionary<string, string> { { "Paste", copied }, { "OwnerFlowsheetId", "0" } },
+            });
+            var source = new PasteSource { Data = copied, Position = new GraphicalProperties { X = 40, Y = 40, OwnerFlowsheetId = "0" } };
+
+            var pasted = Flowsheet.Paste(SessionId, source.Data, source.Position);
+            work.NewItems = pasted.Select(o => new ItemMsg { Name = o.Name, ObjectId = o.ObjectId, ItemType = o.ItemTypeString }).ToArray();
+            simulation.UndoRedoService.TrackCopyPaste(source, work, Flowsheet);
+            simulation.UndoRedoService.CommitTrackChanges();
+            Assert.Equal(2, ModelNames().Length);
+
+            UndoRedo("Undo");
+            Assert.Equal(new[] { "V1" }, ModelNames());
+
+            UndoRedo("Redo");
+            Assert.Equal(2, ModelNames().Length);
         }
 
         /// <summary>069's CopyRecordsCmd and PasteRecordsCmd: the session's copy/paste manager hands the grid's records to its processor.</summary>

@@ -1,5 +1,6 @@
 namespace SimCentral.Server.FrontEnd.Commands.CopyPaste
 {
+    using System.Linq;
     using NextGenServices.Contract.ISimSessionService.Messages;
     using Shared;
     using SimulationBuilding.Engineering.Simulations;
@@ -8,7 +9,7 @@ namespace SimCentral.Server.FrontEnd.Commands.CopyPaste
 
     /// <summary>
     /// Pastes the XML of the first new item's "Paste" (or "PasteReference") string into the
-    /// simulation at the item's X and Y, as one undoable step, then solves and saves.
+    /// simulation at the item's X and Y, as one undoable step (undone by removing the pasted objects), then solves and saves.
     /// </summary>
     public class PasteSimObjectCmd : Command
     {
@@ -39,8 +40,10 @@ namespace SimCentral.Server.FrontEnd.Commands.CopyPaste
             var flowsheet = simulation.MainIFlowsheet;
             using (new RequiredSimLocker(simulation, false))
             {
+                // The undo engine records the paste as the removal of the pasted objects (its new items).
+                var pasted = flowsheet.Paste(SessionDetail.SessionId, pasteSource.Data, pasteSource.Position);
+                work.NewItems = pasted.Select(o => new ItemMsg { Name = o.Name, ObjectId = o.ObjectId, ItemType = o.ItemTypeString }).ToArray();
                 simulation.UndoRedoService.TrackCopyPaste(pasteSource, work, flowsheet);
-                flowsheet.Paste(SessionDetail.SessionId, pasteSource.Data, pasteSource.Position);
                 simulation.UndoRedoService.CommitTrackChanges();
 
                 var sim = (ISimulation)simulation;
