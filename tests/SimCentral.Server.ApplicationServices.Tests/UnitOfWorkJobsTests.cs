@@ -51,14 +51,14 @@ namespace SimCentral.Server.ApplicationServices.Tests
         /// <summary>The session's role manager (069's SimSession takes it from the parts).</summary>
         private static IRoleManager Roles => ServiceProvider.Instance.GetService<IRoleManager>();
 
-        /// <summary>The client flowsheet's unit of work (SimObject.CreateUowMsg) with a new item or a dirty item.</summary>
+        /// <summary>The client flowsheet's unit of work (SimObject.CreateUowMsg; the client's flowsheet is a Model, its item type) with a new item or a dirty item.</summary>
         private UnitOfWorkMsg FlowsheetWork(ItemMsg newItem, ItemMsg dirtyItem = null) => new UnitOfWorkMsg
         {
             Namespace = NamespaceKey.NamespacePrefix.Sim,
             NameKey = simulation.Name + "." + Flowsheet.Name,
             TopObjectId = simulation.ObjectId,
             ObjectId = Flowsheet.ObjectId,
-            ItemType = "Flowsheet",
+            ItemType = "Model",
             NewItems = newItem == null ? null : new[] { newItem },
             DirtyItems = dirtyItem == null ? null : new[] { dirtyItem },
         };
@@ -85,7 +85,7 @@ namespace SimCentral.Server.ApplicationServices.Tests
 
         /// <summary>The client's Flowsheet.CopyRecords and PasteRecords: the grid's strings on the flowsheet's dirty item.</summary>
         private UnitOfWorkMsg RecordsWork(Dictionary<string, string> strings, Dictionary<string, bool> bools = null) =>
-            FlowsheetWork(null, new ItemMsg { Name = Flowsheet.Name, ObjectId = Flowsheet.ObjectId, ItemType = "Flowsheet", Strings = strings, Bools = bools });
+            FlowsheetWork(null, new ItemMsg { Name = Flowsheet.Name, ObjectId = Flowsheet.ObjectId, ItemType = "Model", Strings = strings, Bools = bools });
 
         private void AddModels(string type, params string[] names)
         {
