@@ -262,9 +262,12 @@ namespace SimCentral.Server.ApplicationServices.Tests
             Assert.Equal(2, ModelNames().Length);
         }
 
-        /// <summary>069's CopyRecordsCmd and PasteRecordsCmd: the session's copy/paste manager hands the grid's records to its processor.</summary>
+        /// <summary>
+        /// 069's CopyRecordsCmd and PasteRecordsCmd: the session's copy/paste manager hands the grid's records to its
+        /// processor; the paste is tracked by the undo engine as one step, then undone.
+        /// </summary>
         [Fact]
-        public void VariableRecordsCopiedFromOneValveArePastedIntoAnother()
+        public void VariableRecordsCopiedFromOneValveArePastedIntoAnotherAndThePasteIsUndone()
         {
             AddModels("Valve", "V1", "V2");
             Flowsheet.SetVariableValue(new[] { "V1.DP" }, new[] { 75.0 });
@@ -274,9 +277,15 @@ namespace SimCentral.Server.ApplicationServices.Tests
             var copied = manager.GetCopiedData(RecordsWork(
                 new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V1.DP" }, { "CopyType", "MiniPI" } },
                 new Dictionary<string, bool> { { "CopyValuesOnly", true } }));
-            manager.PasteData(RecordsWork(new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V2.DP" }, { "PastedValuesCSV", copied["CSV"] }, { "GridType", "MiniPI" } }), simulation).Wait();
-
+            var paste = RecordsWork(new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V2.DP" }, { "PastedValuesCSV", copied["CSV"] }, { "GridType", "MiniPI" } });
+            var before = Flowsheet.GetVariableValue(new[] { "V2.DP" });
+            simulation.UndoRedoService.TrackCopyPasteRecords(paste, Flowsheet);
+            manager.PasteData(paste, simulation).Wait();
+            simulation.UndoRedoService.CommitTrackChanges();
             Assert.Equal(new[] { 75.0 }, Flowsheet.GetVariableValue(new[] { "V2.DP" }));
+
+            UndoRedo("Undo");
+            Assert.Equal(before, Flowsheet.GetVariableValue(new[] { "V2.DP" }));
         }
 
         /// <summary>The client's role units of work (ClientDataAccess.CreateRole and RenameRole): the role namespace, no name key.</summary>

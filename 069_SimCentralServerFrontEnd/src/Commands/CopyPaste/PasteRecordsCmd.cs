@@ -7,7 +7,7 @@ namespace SimCentral.Server.FrontEnd.Commands.CopyPaste
 
     /// <summary>
     /// Pastes CSV values into grid records (the first dirty item's "GridType") through the
-    /// copy/paste manager.
+    /// copy/paste manager, as one undoable step.
     /// </summary>
     public class PasteRecordsCmd : Command
     {
@@ -24,7 +24,10 @@ namespace SimCentral.Server.FrontEnd.Commands.CopyPaste
         protected override void ExecuteTask(out IResponse response)
         {
             var manager = DependencyContainer.ServiceProvider.GetService<ICopyPasteManager>(DependencyContainer.ServiceProvider.Instance);
+            // Pasted values are one undoable step of the simulation (a library grid's paste has none).
+            simulation?.UndoRedoService.TrackCopyPasteRecords(work, simulation.MainIFlowsheet);
             FfTaskItems.AnalyzeAndSolveResultTask.Add(manager.PasteData(work, simulation));
+            simulation?.UndoRedoService.CommitTrackChanges();
             response = null;
         }
     }
