@@ -5,5 +5,23 @@ namespace SimCentral.Client.ViewModel.Interfaces
         DataServices.Interfaces.ISimulation RelatedSimulation { get; }
 
         Shared.Interfaces.ICanvasEditor CanvasTemplate { get; }
+
+        string Name { get; set; }
+
+        DataServices.Interfaces.ISimulation Model { get; }
+
+        bool IsSimReadOnly { get; set; }
+
+        Shared.Interfaces.ISimulationEditorViewModel MainFlowsheetViewModel { get; set; }
+
+        Shared.Interfaces.ISimulationEditorViewModel SelectedFlowsheetViewModel { get; set; }
+
+        void TogglePanning();
+
+        void ResetTogglePanning();
+
+        void CanvasFitToPage();
+
+        void CleanUp();
     }
 }

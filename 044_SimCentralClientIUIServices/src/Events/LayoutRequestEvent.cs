@@ -10,7 +10,15 @@ namespace SimCentral.Client.IUIServices.Events
         {
             SimCentralDefaultLayoutRequest, //Request for the SimCentral DefaultLayout
             DefaultLayoutRequest,           //Request for the Application's DefaultLayout.
-            SaveLayoutRequest               //Request to save the layout.
+            SaveLayoutRequest,              //Request to save the layout.
+
+            // The names the layout manager (047) and the layout ribbon group (048) give them.
+            RestoreDefaultLayout = SimCentralDefaultLayoutRequest,
+            Factory = SimCentralDefaultLayoutRequest,
+            RestoreAutoSaveLayout = DefaultLayoutRequest,
+            Restore = DefaultLayoutRequest,
+            PersistPreferences = SaveLayoutRequest,
+            Save = SaveLayoutRequest,
         }
 
         /// <summary>

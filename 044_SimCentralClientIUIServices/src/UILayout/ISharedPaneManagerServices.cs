@@ -50,5 +50,7 @@ namespace SimCentral.Client.IUIServices.UILayout
         void SettingLastActivatedLayout(string layoutFilePath);
 
         void UpdatePanesWhichDoesNotHaveRestoreLayoutInformation(string layoutFilePath);
+
+        void UpdateContentPaneLocationInDocManager(ContentPane contentPane);
     }
 }

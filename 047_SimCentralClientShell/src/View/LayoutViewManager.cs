@@ -180,7 +180,7 @@ namespace SimCentral.Client.Shell.View
             // This runs only when the path ends with a backslash and the default layout file name,
             // so a bare file name with no folder never matches.
             if (layoutFilePath.EndsWith(
-                @"\" + Resources.SimCentralDefaultLayoutFileName,
+                @"\" + Properties.Resources.SimCentralDefaultLayoutFileName,
                 StringComparison.Ordinal))
             {
                 var paneManager = this.paneManagerServices;
@@ -205,10 +205,10 @@ namespace SimCentral.Client.Shell.View
             // Only the dock layout files get the model editor correction. Other layout files keep
             // the editor visibility the load produced.
             if (layoutFilePath.EndsWith(
-                @"\" + Resources.DefaultDockLayoutFileName,
+                @"\" + Properties.Resources.DefaultDockLayoutFileName,
                 StringComparison.Ordinal)
                 || layoutFilePath.EndsWith(
-                @"\" + Resources.DockLayoutFileName,
+                @"\" + Properties.Resources.DockLayoutFileName,
                 StringComparison.Ordinal))
             {
                 // A model editor that was collapsed before the load is collapsed again if the
@@ -293,7 +293,7 @@ namespace SimCentral.Client.Shell.View
             {
                 this.displayMessageService.DisplayMessage(
                     exception.Message,
-                    Resources.SimCentral,
+                    Properties.Resources.SimCentral,
                     MessageBoxButton.OK,
                     MessageBoxImage.Information);
             }

@@ -3,14 +3,17 @@
 // initial location (undocked ones fill the middle; floating ones open in a window of their floating
 // size and location); a split pane stacks its panes, a tab group pane shows them as tabs; a content
 // pane is a headered content control that closes (Closing, then Closed) through its Close command
-// and is then hidden or taken out of its parent by its close action.
+// and is then hidden or taken out of its parent by its close action. Its layout is saved as XML of
+// its split and content panes and loaded back as the content panes' visibility.
 using System;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
+using System.Xml.Linq;
 using Infragistics.Windows.DockManager.Events;
 
 [assembly: XmlnsDefinition("http://infragistics.com/DockManager", "Infragistics.Windows.DockManager")]
@@ -95,6 +98,42 @@ namespace Infragistics.Windows.DockManager
         public static void SetFloatingLocation(DependencyObject element, Point? value) => element.SetValue(FloatingLocationProperty, value);
 
         public static Point? GetFloatingLocation(DependencyObject element) => (Point?)element.GetValue(FloatingLocationProperty);
+
+        /// <summary>
+        /// Saves the layout as XML (the element names the client's layout helpers read): each split
+        /// pane with its name and location, and its content panes with their names and visibility.
+        /// </summary>
+        public void SaveLayout(Stream stream)
+        {
+            new XElement("xamDockManager", new XElement("panes", Panes.Select(split =>
+                new XElement("splitPane",
+                    new XAttribute("name", split.Name ?? string.Empty),
+                    new XAttribute("location", split.PaneLocation),
+                    ContentPanes(split).Select(pane => new XElement("contentPane",
+                        new XAttribute("name", pane.Name ?? string.Empty),
+                        new XAttribute("visibility", pane.Visibility)))))))
+                .Save(stream);
+        }
+
+        /// <summary>Loads a saved layout: the content panes it names take their saved visibility.</summary>
+        public void LoadLayout(Stream stream)
+        {
+            var panes = Panes.SelectMany(ContentPanes).ToList();
+            foreach (var saved in XDocument.Load(stream).Descendants("contentPane"))
+            {
+                var pane = panes.FirstOrDefault(p => p.Name == (string)saved.Attribute("name"));
+                if (pane != null && Enum.TryParse((string)saved.Attribute("visibility"), out Visibility visibility))
+                {
+                    pane.Visibility = visibility;
+                }
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<ContentPane> ContentPanes(FrameworkElement element) =>
+            element is ContentPane pane ? new[] { pane }
+            : element is SplitPane split ? split.Panes.SelectMany(ContentPanes)
+            : element is TabGroupPane tabs ? tabs.Items.OfType<FrameworkElement>().SelectMany(ContentPanes)
+            : Enumerable.Empty<ContentPane>();
 
         private void Layout()
         {
