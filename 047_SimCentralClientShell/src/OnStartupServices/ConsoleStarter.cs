@@ -17,7 +17,7 @@ namespace SimCentral.Client.Shell.OnStartupServices
     using SimCentral.Client.ViewModel.Factory;
     using Resources;
     using Utilities;
-    using ViewModel.Utilities;
+    using Client.ViewModel.Utilities;
     using Ixvoto.Utilities.Utilities;
     using System.Windows;
     using Properties;
