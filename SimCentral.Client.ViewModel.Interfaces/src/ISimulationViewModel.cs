@@ -12,9 +12,9 @@ namespace SimCentral.Client.ViewModel.Interfaces
 
         bool IsSimReadOnly { get; set; }
 
-        Shared.Interfaces.ISimulationEditorViewModel MainFlowsheetViewModel { get; set; }
+        Shared.Interfaces.ISimulationEditorViewModel MainFlowsheetViewModel { get; }
 
-        Shared.Interfaces.ISimulationEditorViewModel SelectedFlowsheetViewModel { get; set; }
+        Shared.Interfaces.ISimulationEditorViewModel SelectedFlowsheetViewModel { get; }
 
         void TogglePanning();
 

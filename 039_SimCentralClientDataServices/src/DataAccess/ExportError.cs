@@ -15,6 +15,7 @@ namespace SimCentral.Client.DataServices.DataAccess
         /// </summary>
         TooLarge,
         ExportFailedLargeSimulation = TooLarge,
+        Size = TooLarge,
 
         /// <summary>
         /// The test API's name (049) for <see cref="None"/>.

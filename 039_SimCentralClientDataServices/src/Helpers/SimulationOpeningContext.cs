@@ -9,10 +9,10 @@ namespace SimCentral.Client.DataServices.Helpers
     {
         public SimulationOpeningContext(bool isNewSimulation)
         {
-            this.IsNewSimulation = isNewSimulation;
+            this.OpenedOnCreateAction = isNewSimulation;
         }
 
         /// <inheritdoc />
-        public bool IsNewSimulation { get; }
+        public bool OpenedOnCreateAction { get; }
     }
 }

@@ -5,6 +5,6 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// <summary>
         /// True when the simulation was created new in this session.
         /// </summary>
-        bool IsNewSimulation { get; }
+        bool OpenedOnCreateAction { get; }
     }
 }
