@@ -1,7 +1,7 @@
 // Namespaces that files of this project import and of which they use nothing here: the shell's
-// documents view (Document, left out until 050 builds) and two that no assembly in the tree
-// declares (SimCentral.Client.WpfView, SimCentral.Client.DataServices.Event). Declared empty so
-// those usings stand.
+// documents view (Document, left out until 050 builds) and three that no assembly in the tree
+// declares (SimCentral.Client.WpfView, SimCentral.Client.DataServices.Event and
+// SimCentral.Client.DataServices.DataModel.TreeBranchNodes). Declared empty so those usings stand.
 namespace SimCentral.Client.Shell.Document
 {
 }
@@ -11,5 +11,9 @@ namespace SimCentral.Client.WpfView
 }
 
 namespace SimCentral.Client.DataServices.Event
+{
+}
+
+namespace SimCentral.Client.DataServices.DataModel.TreeBranchNodes
 {
 }
