@@ -3,7 +3,7 @@
 // ribbon factory, with the members the Excel add-in (052) calls. Office draws no ribbon here: the
 // host's part is to load the ribbon and to click its buttons, open its menus and pick drop-down
 // items (PerformLoad, PerformClick, PerformItemsLoading, PerformSelect), which raise the events
-// the add-in handles.
+// the add-in handles. As in Office, a handler that fails is traced and does not stop the host.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -28,6 +28,24 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public class RibbonUIEventArgs : EventArgs
     {
+    }
+
+    internal static class RibbonEvents
+    {
+        public static void Raise(Delegate handlers, Action<Delegate> call)
+        {
+            foreach (var handler in handlers?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception exception)
+                {
+                    System.Diagnostics.Trace.TraceWarning("An add-in's ribbon handler failed: {0}", exception);
+                }
+            }
+        }
     }
 
     public class RibbonFactory
@@ -111,7 +129,7 @@ namespace Microsoft.Office.Tools.Ribbon
         {
             if (Enabled)
             {
-                Click?.Invoke(this, new RibbonControlEventArgs(this));
+                RibbonEvents.Raise(Click, h => ((RibbonControlEventHandler)h)(this, new RibbonControlEventArgs(this)));
             }
         }
     }
@@ -138,7 +156,7 @@ namespace Microsoft.Office.Tools.Ribbon
         /// </summary>
         public void PerformItemsLoading()
         {
-            ItemsLoading?.Invoke(this, new RibbonControlEventArgs(this));
+            RibbonEvents.Raise(ItemsLoading, h => ((RibbonControlEventHandler)h)(this, new RibbonControlEventArgs(this)));
         }
     }
 
@@ -170,9 +188,9 @@ namespace Microsoft.Office.Tools.Ribbon
                 return;
             }
 
-            ItemsLoading?.Invoke(this, new RibbonControlEventArgs(this));
+            RibbonEvents.Raise(ItemsLoading, h => ((RibbonControlEventHandler)h)(this, new RibbonControlEventArgs(this)));
             SelectedItem = item;
-            SelectionChanged?.Invoke(this, new RibbonControlEventArgs(this));
+            RibbonEvents.Raise(SelectionChanged, h => ((RibbonControlEventHandler)h)(this, new RibbonControlEventArgs(this)));
         }
     }
 
@@ -202,7 +220,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public void PerformLoad()
         {
-            Load?.Invoke(this, new RibbonUIEventArgs());
+            RibbonEvents.Raise(Load, h => ((RibbonUIEventHandler)h)(this, new RibbonUIEventArgs()));
         }
     }
 }

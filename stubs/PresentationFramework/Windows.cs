@@ -1,0 +1,89 @@
+// Stand-in for WPF's PresentationFramework (System.Windows), not available under Mono: the
+// application object with its resources, the window type the add-in's dialogs derive from, and the
+// message box, which writes its text to the console and answers with its default button.
+using System.Collections.ObjectModel;
+
+namespace System.Windows
+{
+    public enum ShutdownMode
+    {
+        OnLastWindowClose,
+        OnMainWindowClose,
+        OnExplicitShutdown,
+    }
+
+    public class ResourceDictionary
+    {
+        public Collection<ResourceDictionary> MergedDictionaries { get; } = new Collection<ResourceDictionary>();
+    }
+
+    /// <summary>
+    /// The process's WPF application: the first one made is Current.
+    /// </summary>
+    public class Application
+    {
+        public Application()
+        {
+            if (Current == null)
+            {
+                Current = this;
+            }
+        }
+
+        public static Application Current { get; private set; }
+
+        public ShutdownMode ShutdownMode { get; set; }
+
+        public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
+    }
+
+    /// <summary>
+    /// A top-level window; none is shown here.
+    /// </summary>
+    public class Window
+    {
+    }
+
+    /// <summary>
+    /// Writes the message to the console (no one is there to click) and answers with the default
+    /// button: OK, or Yes.
+    /// </summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            Console.WriteLine("[{0}] {1}: {2}", icon, caption, messageBoxText);
+            return button == MessageBoxButton.YesNo || button == MessageBoxButton.YesNoCancel ? MessageBoxResult.Yes : MessageBoxResult.OK;
+        }
+    }
+
+    public enum MessageBoxButton
+    {
+        OK = 0,
+        OKCancel = 1,
+        YesNoCancel = 3,
+        YesNo = 4,
+    }
+
+    public enum MessageBoxImage
+    {
+        None = 0,
+        Error = 16,
+        Hand = 16,
+        Stop = 16,
+        Question = 32,
+        Exclamation = 48,
+        Warning = 48,
+        Asterisk = 64,
+        Information = 64,
+    }
+
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Yes = 6,
+        No = 7,
+    }
+}
