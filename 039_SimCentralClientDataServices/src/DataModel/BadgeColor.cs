@@ -36,6 +36,7 @@ namespace SimCentral.Client.DataServices.DataModel
         SetByUser,
         TrackDefault,
         White,
+        Purple,
         None = Transparent
     }
 }

@@ -6,5 +6,7 @@ namespace SimCentral.Client.Shared.Interfaces
         void CleanUp();
 
         string Name { get; }
+
+        string FullName { get; }
     }
 }

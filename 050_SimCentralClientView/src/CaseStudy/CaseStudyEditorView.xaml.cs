@@ -8,6 +8,7 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.View.Resources;
+using CaseStudyResources = SimCentral.Client.View.Resources.CaseStudyResources;
 using SimCentral.Client.ViewModel.CaseStudy;
 using System;
 

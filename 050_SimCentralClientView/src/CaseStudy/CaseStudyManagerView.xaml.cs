@@ -11,6 +11,7 @@ namespace SimCentral.Client.View.CaseStudy
     using SimCentral.Client.IUIServices;
     using SimCentral.Client.IUIServices.UILayout;
     using SimCentral.Client.View.Resources;
+    using CaseStudyResources = SimCentral.Client.View.Resources.CaseStudyResources;
     using SimCentral.Client.ViewModel.CaseStudy;
     using DataGrid = System.Windows.Controls.DataGrid;
     using UserControl = System.Windows.Controls.UserControl;

@@ -5,6 +5,7 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.View.Resources;
+using OptimizationSetResources = SimCentral.Client.View.Resources.OptimizationSetResources;
 using SimCentral.Client.ViewModel;
 using SimCentral.Client.ViewModel.OptimizationSet;
 using Infragistics.Windows.DockManager;
@@ -13,11 +14,11 @@ using Ixvoto.Utilities.ViewModel;
 namespace SimCentral.Client.View.OptimizationSet
 {
     [ExportSimplePane(
-        id: "OptimizationSetEditorView",
-        headerResourceName: "OptimizationSetEditorHeader",
-        headerResourceType: typeof(OptimizationSetResources),
-        initialLocation: InitialPaneLocation.DockableFloating,
-        disableCaptionBarMaximize: false,
+        name: "OptimizationSetEditorView",
+        header: "OptimizationSetEditorHeader",
+        resourceType: typeof(OptimizationSetResources),
+        initialPaneLocation: InitialPaneLocation.DockableFloating,
+        useDefaults: false,
         X = 280,
         Y = 190,
         DefaultHeight = 500,

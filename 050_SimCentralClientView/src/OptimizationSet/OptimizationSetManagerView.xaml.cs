@@ -9,6 +9,7 @@ using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.View.Extensions;
 using SimCentral.Client.View.Resources;
+using OptimizationSetResources = SimCentral.Client.View.Resources.OptimizationSetResources;
 using SimCentral.Client.ViewModel.OptimizationSet;
 using Infragistics.Windows.DockManager;
 using Ixvoto.Utilities.ViewModel;
@@ -19,11 +20,11 @@ namespace SimCentral.Client.View.OptimizationSet
     /// Interaction logic for OptimizationSetManagerView.xaml
     /// </summary>
     [ExportSimplePane(
-       id: "OptimizationSetManagerView",
-       headerResourceName: "OptimizationSetManagerHeader",
-       headerResourceType: typeof(OptimizationSetResources),
-       initialLocation: InitialPaneLocation.DockableFloating,
-       disableCaptionBarMaximize: false,
+       name: "OptimizationSetManagerView",
+       header: "OptimizationSetManagerHeader",
+       resourceType: typeof(OptimizationSetResources),
+       initialPaneLocation: InitialPaneLocation.DockableFloating,
+       useDefaults: false,
        X = 254,
        Y = 178,
        DefaultHeight = 250,

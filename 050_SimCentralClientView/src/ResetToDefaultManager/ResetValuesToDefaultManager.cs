@@ -10,7 +10,6 @@ using Ixvoto.Utilities.ViewModel;
 
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.IUIServices.Snapshot;
 using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.View.CopyPaste;
 using SimCentral.Client.View.Resources;
