@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Helpers;
 
 namespace SimCentral.Client.View.Converters

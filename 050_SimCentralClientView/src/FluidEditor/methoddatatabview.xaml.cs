@@ -1,5 +1,5 @@
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.Constants;
+using static Ixvoto.Utilities.Constants;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.View.Converters;

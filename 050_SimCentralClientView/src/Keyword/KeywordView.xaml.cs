@@ -7,7 +7,7 @@ namespace SimCentral.Client.View.Keyword
     using Ixvoto.Utilities.DependencyContainer;
     using SimCentral.Client.IUIServices;
     using SimCentral.Client.ViewModel;
-    using SimCentral.Client.ViewModel.Keyword;
+    using SimCentral.Client.ViewModel.KeywordView;
 
     /// <summary>
     ///   Interaction logic for KeywordView.xaml.
