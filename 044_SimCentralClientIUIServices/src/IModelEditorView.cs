@@ -16,7 +16,7 @@ namespace SimCentral.Client.IUIServices
         /// <summary>
         /// Allows the editor to be disabled while its visibility is controlled separately.
         /// </summary>
-        bool IsEnabled { get; set; }
+        bool IsEnabled { set; }
 
         /// <summary>
         /// Binding context of the model editor.

@@ -1,4 +1,4 @@
-namespace SimCentral.Client.DataServices.Interfaces
+namespace Ixvoto.Utilities
 {
     using System;
 
