@@ -45,6 +45,10 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsMiniInspectorChecked { get; set; }
 
+        bool IsMiniInspectorGroupDisabled { get; set; }
+
+        bool IsMiniInspectorVirtualizationDisabled { get; set; }
+
         bool IsModelLibraryChecked { get; set; }
 
         bool IsRequiredBadgesVisible { get; set; }

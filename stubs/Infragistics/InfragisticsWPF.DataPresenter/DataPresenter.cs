@@ -135,7 +135,7 @@ namespace Infragistics.Windows.DataPresenter
     }
 
     /// <summary>A group of records sharing a value (never made by this stand-in, which does not group).</summary>
-    public class GroupByRecord : Record
+    public partial class GroupByRecord : Record
     {
         public override RecordType RecordType => RecordType.GroupByField;
 
@@ -946,7 +946,7 @@ namespace Infragistics.Windows.DataPresenter
         }
     }
 
-    public class XamDataGrid : DataPresenterBase
+    public partial class XamDataGrid : DataPresenterBase
     {
     }
 }

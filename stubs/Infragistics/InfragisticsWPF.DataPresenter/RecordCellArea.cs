@@ -1,6 +1,7 @@
 // Stand-in for Infragistics WPF's data grid (see DataPresenter.cs): the element that shows a data
-// record's cells, and the records a presenter has in view (all of its records: it does not
-// virtualize them away).
+// record's cells, the records a presenter has in view (all of its records: it does not
+// virtualize them away), a group record's child records (none: the stand-in makes no group
+// records) and the grid's record container generation mode (kept; the rows are WPF's DataGrid rows).
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
@@ -12,6 +13,16 @@ namespace Infragistics.Windows.DataPresenter
         public DataRecord Record { get; set; }
 
         public DataPresenterBase DataPresenter => Record?.DataPresenter;
+    }
+
+    public partial class GroupByRecord
+    {
+        public RecordCollection ChildRecords { get; } = new RecordCollection();
+    }
+
+    public partial class XamDataGrid
+    {
+        public Infragistics.Windows.Controls.ItemContainerGenerationMode RecordContainerGenerationMode { get; set; }
     }
 
     public static class RecordsInViewExtensions

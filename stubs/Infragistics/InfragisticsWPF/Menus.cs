@@ -1,7 +1,8 @@
 // Stand-in for Infragistics WPF's context menu (Infragistics.Controls.Menus, commercial, not served
 // here), over WPF's ContextMenu: the manager that ContextMenuService sets on an element opens its
 // XamContextMenu on a right click there, after raising Opening with the elements under the mouse
-// (the hit element and its visual ancestors); a handler that sets Cancel keeps it closed.
+// (the hit element and its visual ancestors); a handler that sets Cancel keeps it closed. Also the
+// generation modes of the virtualizing panels.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -85,5 +86,17 @@ namespace Infragistics.Controls.Menus
                 element.PreviewMouseRightButtonUp += (s, args) => GetManager(element)?.Open(element, args);
             }
         }
+    }
+}
+
+namespace Infragistics.Windows.Controls
+{
+    /// <summary>How a virtualizing Infragistics panel makes its item containers.</summary>
+    public enum ItemContainerGenerationMode
+    {
+        Virtualize,
+        Recycle,
+        PreLoad,
+        LazyLoad
     }
 }
