@@ -23,6 +23,7 @@ namespace SimCentral.Client.ViewModel.Grid
         PRM = 8,
         eNRTL = 9,
         PureComponentData = 10,
+        PureComponent = PureComponentData,
         Table = 11,
         SRK_Alpha = 12,
         SRKM_Alpha = 13,
