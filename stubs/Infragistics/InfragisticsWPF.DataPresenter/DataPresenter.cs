@@ -37,7 +37,7 @@ namespace Infragistics.Windows.Selection
 
 namespace Infragistics.Windows.DataPresenter
 {
-    public abstract class Record : ISelectableItem
+    public abstract partial class Record : ISelectableItem
     {
         public object DataItem { get; internal set; }
 
@@ -592,9 +592,15 @@ namespace Infragistics.Windows.DataPresenter
 
         public FieldLayout DefaultFieldLayout => FieldLayouts[0];
 
-        /// <summary>The grid's current cell (null when there is none).</summary>
-        public Cell ActiveCell => grid.CurrentCell.Column != null && grid.CurrentCell.Item != null && RecordFor(grid.CurrentCell.Item) is DataRecord record
-            ? new Cell(record, FieldOf(grid.CurrentCell.Column)) : null;
+        /// <summary>The grid's current cell (null when there is none; setting null clears it).</summary>
+        public Cell ActiveCell
+        {
+            get => grid.CurrentCell.Column != null && grid.CurrentCell.Item != null && RecordFor(grid.CurrentCell.Item) is DataRecord record
+                ? new Cell(record, FieldOf(grid.CurrentCell.Column)) : null;
+            set => grid.CurrentCell = value?.Record == null
+                ? new DataGridCellInfo()
+                : new DataGridCellInfo(value.Record.DataItem, grid.Columns.FirstOrDefault(c => FieldOf(c)?.Name == value.Field?.Name));
+        }
 
         /// <summary>The records in the order they are shown (after sorting).</summary>
         public IEnumerable<Record> ViewableRecords => grid.Items.Cast<object>().Select(RecordFor).Where(r => r != null).ToList();
