@@ -25,6 +25,16 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         public override ISequencible SequenceIdObject => this.Connection as ISequencible;
 
+        /// <summary>
+        /// Follows the connection's changes again (the editor view calls it when it is shown
+        /// again after a clean-up); a second call does not subscribe twice.
+        /// </summary>
+        public void AddConnectionTemplateListeners()
+        {
+            this.Connection.PropertyChanged -= this.ModelPropertyChanged;
+            this.Connection.PropertyChanged += this.ModelPropertyChanged;
+        }
+
         public override void CleanUp()
         {
             this.Connection.PropertyChanged -= this.ModelPropertyChanged;

@@ -25,6 +25,16 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         public override ISequencible SequenceIdObject => this.Equation as ISequencible;
 
+        /// <summary>
+        /// Follows the equation's changes again (the editor view calls it when it is shown
+        /// again after a clean-up); a second call does not subscribe twice.
+        /// </summary>
+        public void AddEquationTemplateListeners()
+        {
+            this.Equation.PropertyChanged -= this.ModelPropertyChanged;
+            this.Equation.PropertyChanged += this.ModelPropertyChanged;
+        }
+
         public override void CleanUp()
         {
             this.Equation.PropertyChanged -= this.ModelPropertyChanged;

@@ -25,6 +25,16 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         public override ISequencible SequenceIdObject => this.ExternalDllInterface as ISequencible;
 
+        /// <summary>
+        /// Follows the external DLL interface's changes again (the editor view calls it when it is shown
+        /// again after a clean-up); a second call does not subscribe twice.
+        /// </summary>
+        public void AddExternalTemplateListeners()
+        {
+            this.ExternalDllInterface.PropertyChanged -= this.ModelPropertyChanged;
+            this.ExternalDllInterface.PropertyChanged += this.ModelPropertyChanged;
+        }
+
         public override void CleanUp()
         {
             this.ExternalDllInterface.PropertyChanged -= this.ModelPropertyChanged;
