@@ -81,6 +81,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         // The client's names: a variable whose value is a real number that can be fixed, and one
         // whose value is text.
         Fixed = GuaranteedReal,
-        String = Text
+        String = Text,
+        // The properties window's name for no engineering type.
+        Undefined = None
     }
 }

@@ -14,7 +14,6 @@ namespace SimCentral.Client.View.ObjectProperties
     using Ixvoto.Utilities.DependencyContainer;
     using System.Windows.Threading;
     using SimCentral.Client.IUIServices.UILayout;
-    using Interfaces;
     using DataServices.Interfaces;
     using ViewModel.Variables;
     using Ixvoto.Utilities.View;
