@@ -152,6 +152,15 @@ namespace Microsoft.Xaml.Behaviors
         protected abstract void Invoke(object parameter);
     }
 
+    /// <summary>An action on elements of type T, run by its trigger.</summary>
+    public abstract class TriggerAction<T> : TriggerAction where T : DependencyObject
+    {
+        protected TriggerAction()
+            : base(typeof(T))
+        {
+        }
+    }
+
     public abstract class TriggerBase : AttachedObject
     {
         protected TriggerBase(Type associatedType)
