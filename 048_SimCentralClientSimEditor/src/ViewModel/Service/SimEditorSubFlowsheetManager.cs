@@ -131,7 +131,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         /// </summary>
         private void CheckRenameStatus(dynamic parameter)
         {
-            var menuItem = parameter as MenuItem;
+            var menuItem = parameter as System.Windows.Controls.MenuItem;
             if (menuItem != null)
             {
                 var contextMenu = menuItem.Parent as System.Windows.Controls.ContextMenu;
