@@ -5,3 +5,4 @@ global using SimSessionService = NextGenServices.Proxy.ISimSessionService.SimSes
 global using Messages = NextGenServices.Contract.ISimSessionService.Messages;
 global using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 global using DependencyContainer = Ixvoto.Utilities.DependencyContainer;
+global using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
