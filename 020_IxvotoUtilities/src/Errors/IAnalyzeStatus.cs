@@ -124,6 +124,7 @@ namespace Ixvoto.Utilities.Errors
         ThermoWarn = ThermoWarning,
         StaleModelError = Stale,
         FlowsheetDisconnectWarn = Disconnected,
+        HiddenModelNotFound = Disconnected,
         CustomMessageError = CustomError,
         CustomMessageWarning = CustomWarning,
         UnPropagatedFluidType = UnPropagatedFluidTypeError,

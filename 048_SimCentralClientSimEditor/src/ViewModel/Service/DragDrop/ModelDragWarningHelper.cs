@@ -18,6 +18,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
         /// <param name="library">The library.</param>
         /// <param name="simulation">The simulation.</param>
         /// <returns>The warning to show.</returns>
+        public static string GetModelWarningTooltipOnDrag(ISimObject library, ISimObject simulation)
+        {
+            // The drop handlers pass the dragged model's owner and the flowsheet's owner as they are.
+            return GetModelWarningTooltipOnDrag(library as ILibrary, simulation as ISimulation);
+        }
+
         public static string GetModelWarningTooltipOnDrag(ILibrary library, ISimulation simulation)
         {
             library.ThrowIfNullArgument("library");
