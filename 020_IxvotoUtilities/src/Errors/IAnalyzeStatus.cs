@@ -124,7 +124,6 @@ namespace Ixvoto.Utilities.Errors
         ThermoWarn = ThermoWarning,
         StaleModelError = Stale,
         FlowsheetDisconnectWarn = Disconnected,
-        HiddenModelNotFound = Disconnected,
         CustomMessageError = CustomError,
         CustomMessageWarning = CustomWarning,
         UnPropagatedFluidType = UnPropagatedFluidTypeError,

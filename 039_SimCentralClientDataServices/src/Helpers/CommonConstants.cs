@@ -302,12 +302,6 @@ namespace SimCentral.Client.DataServices.Helpers
 
             // The test API's name (049) for the mode whose solver runs on its own clock.
             Lab = Dynamics,
-
-            // The editor's names (048's drag warnings) for the process and fluid-flow modes.
-            [Description("Process")]
-            ProcessEditor = Process,
-            [Description("Fluid Flow")]
-            FluidEditor = FluidFlow,
         }
 
         public enum SolveSufficiencyEnabled

@@ -277,7 +277,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
             // A connection model is accepted only if its hidden model exists and has no "not
             // found" error for its own model type.
             return hiddenModel != null &&
-                   hiddenModel.ErrorList.FirstOrDefault(e => e.ErrorType == ModelErrorType.HiddenModelNotFound &&
+                   hiddenModel.ErrorList.FirstOrDefault(e => e.ErrorType == ModelErrorType.Disconnected &&
                    e.Tooltip.Contains(string.Format(CultureInfo.InvariantCulture, "Model type {0} not found", hiddenModel.ModelType))) == null;
         }
 

@@ -35,24 +35,24 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
 
             switch (currentSimulationMode)
             {
-                case CommonConstants.SimulationMode.ProcessEditor:
+                case CommonConstants.SimulationMode.Process:
                     if (library.ModelDragDropWarningModes.Process)
                     {
                         return ModelDragWarningHelper.GetTooltip(
                             library.ModelDragDropWarningModes.FluidFlow,
                             library.ModelDragDropWarningModes.Dynamics,
-                            CommonConstants.SimulationMode.FluidEditor.ToDescription(),
+                            CommonConstants.SimulationMode.FluidFlow.ToDescription(),
                             CommonConstants.SimulationMode.Dynamics.ToDescription());
                     }
 
                     return string.Empty;
-                case CommonConstants.SimulationMode.FluidEditor:
+                case CommonConstants.SimulationMode.FluidFlow:
                     if (library.ModelDragDropWarningModes.FluidFlow)
                     {
                         return ModelDragWarningHelper.GetTooltip(
                             library.ModelDragDropWarningModes.Process,
                             library.ModelDragDropWarningModes.Dynamics,
-                            CommonConstants.SimulationMode.ProcessEditor.ToDescription(),
+                            CommonConstants.SimulationMode.Process.ToDescription(),
                             CommonConstants.SimulationMode.Dynamics.ToDescription());
                     }
 
@@ -63,8 +63,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
                         return ModelDragWarningHelper.GetTooltip(
                             library.ModelDragDropWarningModes.Process,
                             library.ModelDragDropWarningModes.FluidFlow,
-                            CommonConstants.SimulationMode.ProcessEditor.ToDescription(),
-                            CommonConstants.SimulationMode.FluidEditor.ToDescription());
+                            CommonConstants.SimulationMode.Process.ToDescription(),
+                            CommonConstants.SimulationMode.FluidFlow.ToDescription());
                     }
 
                     return string.Empty;
