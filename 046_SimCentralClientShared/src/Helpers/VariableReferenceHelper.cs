@@ -29,7 +29,7 @@ namespace SimCentral.Client.Shared.Helpers
             return primaryKey.GetRelativePath(flowsheet.PrimaryKeyInfo);
         }
 
-        public static (string Name, string Value)? GetReferenceData(string dragItemInfo, IFlowsheet flowsheet)
+        public static (string owningModelInfo, string variable)? GetReferenceData(string dragItemInfo, IFlowsheet flowsheet)
         {
             // The flowsheet is checked before the drag data, so a null flowsheet throws even when
             // dragItemInfo is empty.

@@ -140,7 +140,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
 
             // The name is looked up among trends first, then profiles; if a trend and a profile
             // share a name, the trend wins.
-            IPlot plotToAdd = this.dragDropManager.Flowsheet.Trends.GetSimObject(name) ?? this.dragDropManager.Flowsheet.Profiles.GetSimObject(name);
+            IPlot plotToAdd = (IPlot)this.dragDropManager.Flowsheet.Trends.GetSimObject(name) ?? this.dragDropManager.Flowsheet.Profiles.GetSimObject(name);
             AssertUtilities.IsNotNull(plotToAdd);
             this.CreatePlotReference(plotToAdd, point);
         }
