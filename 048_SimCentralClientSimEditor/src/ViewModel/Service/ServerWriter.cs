@@ -43,14 +43,24 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
 
         public Task QueueModelForGraphicalChange(IGraphicalObject modifiedModel, string styleName, string styleValue)
         {
-            modifiedModel.GraphicStylePair[styleName] = styleValue;
+            // The style goes with this change only; a style the object holds under that name stays.
+            var styles = modifiedModel.GraphicStylePair;
+            var held = styles.TryGetValue(styleName, out var heldValue);
+            styles[styleName] = styleValue;
             try
             {
                 return Queue(modifiedModel, generator.GetItemMessages(modifiedModel));
             }
             finally
             {
-                modifiedModel.GraphicStylePair.Remove(styleName);
+                if (held)
+                {
+                    styles[styleName] = heldValue;
+                }
+                else
+                {
+                    styles.Remove(styleName);
+                }
             }
         }
 
