@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 
-namespace SimCentral.Client.SimEditor.View
+namespace SimCentral.Client.SimEditor
 {
 	/// <summary>
 	/// Marks a command property of a view model as run by the canvas on the given key gesture
