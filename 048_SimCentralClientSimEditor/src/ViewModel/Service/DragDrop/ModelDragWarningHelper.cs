@@ -18,6 +18,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
         /// <param name="library">The library.</param>
         /// <param name="simulation">The simulation.</param>
         /// <returns>The warning to show.</returns>
+        public static string GetModelWarningTooltipOnDrag(ISimObject library, ISimObject simulation)
+        {
+            // The drop handlers pass the dragged model's owner and the flowsheet's owner as they are.
+            return GetModelWarningTooltipOnDrag(library as ILibrary, simulation as ISimulation);
+        }
+
         public static string GetModelWarningTooltipOnDrag(ILibrary library, ISimulation simulation)
         {
             library.ThrowIfNullArgument("library");
@@ -29,24 +35,24 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
 
             switch (currentSimulationMode)
             {
-                case CommonConstants.SimulationMode.ProcessEditor:
+                case CommonConstants.SimulationMode.Process:
                     if (library.ModelDragDropWarningModes.Process)
                     {
                         return ModelDragWarningHelper.GetTooltip(
                             library.ModelDragDropWarningModes.FluidFlow,
                             library.ModelDragDropWarningModes.Dynamics,
-                            CommonConstants.SimulationMode.FluidEditor.ToDescription(),
+                            CommonConstants.SimulationMode.FluidFlow.ToDescription(),
                             CommonConstants.SimulationMode.Dynamics.ToDescription());
                     }
 
                     return string.Empty;
-                case CommonConstants.SimulationMode.FluidEditor:
+                case CommonConstants.SimulationMode.FluidFlow:
                     if (library.ModelDragDropWarningModes.FluidFlow)
                     {
                         return ModelDragWarningHelper.GetTooltip(
                             library.ModelDragDropWarningModes.Process,
                             library.ModelDragDropWarningModes.Dynamics,
-                            CommonConstants.SimulationMode.ProcessEditor.ToDescription(),
+                            CommonConstants.SimulationMode.Process.ToDescription(),
                             CommonConstants.SimulationMode.Dynamics.ToDescription());
                     }
 
@@ -57,8 +63,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
                         return ModelDragWarningHelper.GetTooltip(
                             library.ModelDragDropWarningModes.Process,
                             library.ModelDragDropWarningModes.FluidFlow,
-                            CommonConstants.SimulationMode.ProcessEditor.ToDescription(),
-                            CommonConstants.SimulationMode.FluidEditor.ToDescription());
+                            CommonConstants.SimulationMode.Process.ToDescription(),
+                            CommonConstants.SimulationMode.FluidFlow.ToDescription());
                     }
 
                     return string.Empty;
