@@ -47,13 +47,13 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         [DataMember] public object itemField { get; set; }
     }
 
-    [DataContract(Name="EntityHandle", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data")]
+    [DataContract(Name="EntityHandle", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data")]
     public partial class EntityHandle {
         [DataMember] public Value keyField { get; set; }
         [DataMember] public string namePathField { get; set; }
     }
 
-    [DataContract(Name="SourceHandle", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data")]
+    [DataContract(Name="SourceHandle", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data")]
     public partial class SourceHandle : EntityHandle {
         [DataMember] public ushort sourceIdField { get; set; }
     }

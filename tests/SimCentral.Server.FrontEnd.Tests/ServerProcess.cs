@@ -49,8 +49,10 @@ namespace SimCentral.Server.FrontEnd.Tests
 
             SimSessionAddress = "net.tcp://127.0.0.1:" + FreePort() + "/SimSession";
             Set("SimSessionBaseAddress", SimSessionAddress);
-            Set("IDataBaseAddress", "net.tcp://127.0.0.1:" + FreePort() + "/IData");
-            Set("IBrowseBaseAddress", "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse");
+            IDataAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IData";
+            Set("IDataBaseAddress", IDataAddress);
+            IBrowseAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse";
+            Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
             Set("ServerShutdownEventName", "ScServerTest" + Guid.NewGuid().ToString("N"));
             if (testLicenseServer != null)
@@ -86,6 +88,10 @@ namespace SimCentral.Server.FrontEnd.Tests
         }
 
         public string SimSessionAddress { get; }
+
+        public string IDataAddress { get; }
+
+        public string IBrowseAddress { get; }
 
         public SimSessionClient Connect() =>
             new SimSessionClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress(SimSessionAddress));

@@ -61,6 +61,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.unitsOfMeasureField = value; this.RaisePropertyChanged("UnitsOfMeasure"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -85,6 +86,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
         private string nameField;
         private string associationTypeNameField;
         private SourceHandle associateWithField;
+        [System.Runtime.Serialization.OptionalField] // the session proxy (024) sends no properties
         private PropertyCollection propertiesField;
 
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
@@ -115,6 +117,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.propertiesField = value; this.RaisePropertyChanged("Properties"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -145,6 +148,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.originalEntityField = value; this.RaisePropertyChanged("OriginalEntity"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -175,6 +179,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -213,6 +218,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.associateWithField = value; this.RaisePropertyChanged("AssociateWith"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -243,6 +249,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -273,6 +280,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -303,6 +311,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -333,6 +342,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.handleField = value; this.RaisePropertyChanged("Handle"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -403,6 +413,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -464,6 +475,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -525,6 +537,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -586,6 +599,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -647,6 +661,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -708,6 +723,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -769,6 +785,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -830,6 +847,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -891,6 +909,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data
             set { this.resultField = value; this.RaisePropertyChanged("Result"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)

@@ -37,6 +37,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
             set { this.namePathField = value; this.RaisePropertyChanged("NamePath"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -79,6 +80,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
             set { this.valueField = value; this.RaisePropertyChanged("Value"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -121,6 +123,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
             set { this.propertiesField = value; this.RaisePropertyChanged("Properties"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
@@ -155,6 +158,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
             set { this.entitiesField = value; this.RaisePropertyChanged("Entities"); }
         }
 
+        [field: System.NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
