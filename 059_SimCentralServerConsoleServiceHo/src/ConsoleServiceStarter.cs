@@ -17,6 +17,8 @@ namespace SimCentral.Server.ConsoleServiceHost
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Env;
     using Ixvoto.Utilities.Logging;
+    using SimCentral.PlatformAbstractions.Interfaces.Threading;
+    using SimCentral.PlatformAbstractions.Threading;
 
     /// <summary>
     /// Console entry point for the server; only one instance runs per shutdown event name, and the
@@ -57,7 +59,7 @@ namespace SimCentral.Server.ConsoleServiceHost
            // MainSetup can fall back to its built-in default name.
            serverShutdownEventName = serverShutdownEventNameFromConfig != null ? Environment.ExpandEnvironmentVariables(serverShutdownEventNameFromConfig) : null;
 
-            EventWaitHandle eventWaitHandle;
+            IEventWaitHandleWrapper eventWaitHandle;
             // True means another instance already owns the shutdown event, so this process returns
             // before logging or any endpoint is created.
             if (MainSetup(out eventWaitHandle))
@@ -164,7 +166,7 @@ namespace SimCentral.Server.ConsoleServiceHost
 
         // Determine if another instance of the server is running.
         // see #385936: if user sends kill signal to the Server, server will shutdown.
-        private static bool MainSetup(out EventWaitHandle eventWaitHandle)
+        private static bool MainSetup(out IEventWaitHandleWrapper eventWaitHandle)
         {
             // The event name is both the single-instance lock and the external shutdown signal, so
             // two servers using the same name cannot run together.
@@ -175,7 +177,7 @@ namespace SimCentral.Server.ConsoleServiceHost
             bool createNew;
             // Manual reset and initially unsignalled: the wait in WaitforShutdown blocks until
             // another process sets the named event, and stays released once set.
-            eventWaitHandle = new EventWaitHandle(
+            eventWaitHandle = new ThreadingFactory().CreateEventWaitHandle(
                 false,
                 EventResetMode.ManualReset,
                 serverShutdownEventName,
@@ -214,7 +216,7 @@ namespace SimCentral.Server.ConsoleServiceHost
 
         public static void RunServer(
             IReadOnlyList<IEndPoint> endPoints,
-            EventWaitHandle eventWaitHandle,
+            IEventWaitHandleWrapper eventWaitHandle,
             bool prompt)
         {
             // Must run before Gate completes so sessions waiting on it see converted libraries and
@@ -252,7 +254,7 @@ namespace SimCentral.Server.ConsoleServiceHost
         /// <summary>
         /// The handle is disposed after the signal, so it can be waited on only once.
         /// </summary>
-        private static void WaitforShutdown(EventWaitHandle eventWaitHandle)
+        private static void WaitforShutdown(IEventWaitHandleWrapper eventWaitHandle)
         {
             // wait for shutdown event
             using (eventWaitHandle)

@@ -21,7 +21,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         private readonly Process process;
         private readonly string folder;
 
-        public ServerProcess(string testLicenseServer = null)
+        public ServerProcess(string testLicenseServer = null, bool prompt = true)
         {
             var output = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
                 "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
@@ -54,7 +54,8 @@ namespace SimCentral.Server.FrontEnd.Tests
             IBrowseAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse";
             Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
-            Set("ServerShutdownEventName", "ScServerTest" + Guid.NewGuid().ToString("N"));
+            ShutdownEventName = "ScServerTest" + Guid.NewGuid().ToString("N");
+            Set("ServerShutdownEventName", ShutdownEventName);
             if (testLicenseServer != null)
             {
                 Set("TestLicenseServer", testLicenseServer);
@@ -62,7 +63,7 @@ namespace SimCentral.Server.FrontEnd.Tests
 
             config.Save(configFile);
 
-            var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe prompt")
+            var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe" + (prompt ? " prompt" : string.Empty))
             {
                 WorkingDirectory = folder,
                 UseShellExecute = false,
@@ -89,6 +90,10 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         public string SimSessionAddress { get; }
 
+        public string ShutdownEventName { get; }
+
+        public bool WaitForExit(int milliseconds) => process.WaitForExit(milliseconds);
+
         public string IDataAddress { get; }
 
         public string IBrowseAddress { get; }
@@ -106,7 +111,10 @@ namespace SimCentral.Server.FrontEnd.Tests
         {
             try
             {
-                process.StandardInput.WriteLine();
+                if (!process.HasExited)
+                {
+                    process.StandardInput.WriteLine();
+                }
                 if (!process.WaitForExit(20000))
                 {
                     process.Kill();

@@ -1,4 +1,5 @@
 using System.ServiceModel;
+using SimCentral.PlatformAbstractions.Threading;
 using Xunit;
 
 namespace SimCentral.Server.FrontEnd.Tests
@@ -50,6 +51,23 @@ namespace SimCentral.Server.FrontEnd.Tests
                 {
                     client.Abort();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Started without the prompt, the server serves until another process sets its shutdown
+        /// event (by name, as RtsServer's stop does), then closes its services and exits.
+        /// </summary>
+        [Fact]
+        public void The_shutdown_event_set_by_another_process_stops_the_server()
+        {
+            using (var server = new ServerProcess(prompt: false))
+            {
+                Assert.True(new ThreadingFactory().EventWaitHandleTryOpenExisting(server.ShutdownEventName, out var shutdown));
+                shutdown.Set();
+
+                Assert.True(server.WaitForExit(30000), server.Log());
+                Assert.Contains("leaving ISimSession.Close()", server.Log());
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
@@ -84,6 +85,33 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Equal(StatusMsg.State.Success, Finish(open).Status);
             var opened = client.GetSimHandle(open);
             Assert.Equal(created.Name, opened.Name);
+        }
+
+        /// <summary>039's flowsheet model creation: a new model item placed on the flowsheet's canvas.</summary>
+        private int AddModel(SimulationMsg simulation, string modelType, string name)
+        {
+            var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }.ToDictionary(k => "GD:ParentCanvas:" + k, k => 50.0);
+            var work = new UnitOfWorkMsg
+            {
+                Namespace = "Sim:",
+                NameKey = simulation.Name + "." + simulation.Fsmsg.Name,
+                TopObjectId = simulation.ObjectId,
+                ItemType = "Flowsheet",
+                NewItems = new[] { new ItemMsg { Name = name, ItemType = "Model", ModelType = modelType, ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } } },
+            };
+            return client.UpdateUnitOfWork(work);
+        }
+
+        [Fact]
+        public void A_unit_of_work_adds_a_model_to_the_flowsheet()
+        {
+            var simulation = CreateSimulation();
+
+            var handle = AddModel(simulation, "Lib:process.Valve", "V1");
+
+            var status = Finish(handle);
+            Assert.True(StatusMsg.State.Success == status.Status, status.History);
+            Assert.Equal(StatusMsg.State.Success, client.GetUnitOfWorkMsg(new[] { handle })[handle].CommandStatus.Status);
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
         protected override void ExecuteTask(out IResponse response)
         {
             ISimulation simulation = SimulationBuildingFactory.CreateSimulation(this.SessionDetail.SessionId, this.creator, this.templateId);
+            simulation.SimulationUndoRedo = new ApplicationServices.UndoEngine.SimulationUndoRedo(simulation);
             SimManager.LogUserCommand(simulation, "create simulation " + simulation.Name);
             response = CreateSimulationMsg(simulation);
         }

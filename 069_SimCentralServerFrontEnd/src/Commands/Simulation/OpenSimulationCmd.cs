@@ -132,6 +132,9 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
 
             if (simulation != null)
             {
+                // The session's edits are undone through the undo engine, attached as the browse helper's open does.
+                simulation.SimulationUndoRedo = simulation.SimulationUndoRedo ?? new ApplicationServices.UndoEngine.SimulationUndoRedo(simulation);
+
                 // The stash is refreshed only when no other session has the simulation open, so an
                 // existing stash is first dropped and then taken again from the current state.
                 if (!((ISimulationInternal)simulation).IsSimulationOpenedInAnotherSession(this.SessionDetail.SessionId))
