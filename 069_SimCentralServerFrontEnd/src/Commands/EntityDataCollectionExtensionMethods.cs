@@ -1,3 +1,4 @@
+using System.Linq;
 using SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Managers;
@@ -46,6 +47,35 @@ namespace SimCentral.Server.FrontEnd.Commands
             // For duplicates the simulation key is taken from the original entity of the first
             // entry, or -1 when empty.
             return collection.Count > 0 ? collection[0].OriginalEntity.Key.GetLong() : -1;
+        }
+
+        // The entity chain a client sends for an entity of a simulation (039's RequestCreateChildEntity,
+        // RequestDeleteEntity, RequestDuplicateEntity): the simulation first, then the entity, then a child.
+        // An id that is not there is -1.
+        public static long GetEntityId(this CreateEntityDataCollection collection)
+        {
+            return collection.Count > 1 ? collection[1].AssociateWith.Key.GetLong() : -1;
+        }
+
+        /// <summary>The key of the child to create: the association type name of the last entry.</summary>
+        public static string GetChildEntityKey(this CreateEntityDataCollection collection)
+        {
+            return collection.Count > 0 ? collection.Last().AssociationTypeName : null;
+        }
+
+        public static long GetEntityId(this DeleteEntityDataCollection collection)
+        {
+            return collection.Count > 1 ? collection[1].Handle.Key.GetLong() : -1;
+        }
+
+        public static long GetChildEntityId(this DeleteEntityDataCollection collection)
+        {
+            return collection.Count > 2 ? collection[2].Handle.Key.GetLong() : -1;
+        }
+
+        public static long GetEntityId(this DuplicateEntityDataCollection collection)
+        {
+            return collection.Count > 1 ? collection[collection.Count - 1].OriginalEntity.Key.GetLong() : -1;
         }
     }
 }
