@@ -21,7 +21,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         private readonly Process process;
         private readonly string folder;
 
-        public ServerProcess(string testLicenseServer = null)
+        public ServerProcess(string testLicenseServer = null, bool prompt = true)
         {
             var output = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
                 "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
@@ -49,10 +49,13 @@ namespace SimCentral.Server.FrontEnd.Tests
 
             SimSessionAddress = "net.tcp://127.0.0.1:" + FreePort() + "/SimSession";
             Set("SimSessionBaseAddress", SimSessionAddress);
-            Set("IDataBaseAddress", "net.tcp://127.0.0.1:" + FreePort() + "/IData");
-            Set("IBrowseBaseAddress", "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse");
+            IDataAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IData";
+            Set("IDataBaseAddress", IDataAddress);
+            IBrowseAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse";
+            Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
-            Set("ServerShutdownEventName", "ScServerTest" + Guid.NewGuid().ToString("N"));
+            ShutdownEventName = "ScServerTest" + Guid.NewGuid().ToString("N");
+            Set("ServerShutdownEventName", ShutdownEventName);
             if (testLicenseServer != null)
             {
                 Set("TestLicenseServer", testLicenseServer);
@@ -60,7 +63,7 @@ namespace SimCentral.Server.FrontEnd.Tests
 
             config.Save(configFile);
 
-            var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe prompt")
+            var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe" + (prompt ? " prompt" : string.Empty))
             {
                 WorkingDirectory = folder,
                 UseShellExecute = false,
@@ -87,6 +90,14 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         public string SimSessionAddress { get; }
 
+        public string ShutdownEventName { get; }
+
+        public bool WaitForExit(int milliseconds) => process.WaitForExit(milliseconds);
+
+        public string IDataAddress { get; }
+
+        public string IBrowseAddress { get; }
+
         public SimSessionClient Connect() =>
             new SimSessionClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress(SimSessionAddress));
 
@@ -100,7 +111,10 @@ namespace SimCentral.Server.FrontEnd.Tests
         {
             try
             {
-                process.StandardInput.WriteLine();
+                if (!process.HasExited)
+                {
+                    process.StandardInput.WriteLine();
+                }
                 if (!process.WaitForExit(20000))
                 {
                     process.Kill();
