@@ -67,6 +67,7 @@ namespace SimCentral.Client.DataServices.Tests
         public void TheServersSimulationModeIsTakenByNameNotByNumber(SimulationMode server, CommonConstants.SimulationMode client)
         {
             Assert.Equal(client, server.ToClient());
+            Assert.Equal(server.ToString(), client.ToServerName());
         }
 
         [Fact]

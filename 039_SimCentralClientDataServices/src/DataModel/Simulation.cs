@@ -335,7 +335,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task<bool> SwitchMode(CommonConstants.SimulationMode selectedMode)
         {
-            return this.UpdateValueOnServer("Mode", selectedMode.ToString());
+            return this.UpdateValueOnServer("Mode", selectedMode.ToServerName());
         }
 
         private bool SendCreate(UnitOfWorkMsg work)
@@ -708,7 +708,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task RequestUpdateSolveSufficient(CommonConstants.SolveSufficiencyEnabled selectedMode)
         {
-            return this.UpdateValueOnServer("SolveSufficiencyMode", selectedMode.ToString());
+            return this.UpdateValueOnServer("SolveSufficiencyMode", selectedMode.ToServerName());
         }
 
         public Task<bool> TriggerManualSolve()
