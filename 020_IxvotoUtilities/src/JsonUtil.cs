@@ -24,11 +24,14 @@ namespace Ixvoto.Utilities
             return GetJsonString(value, serializer);
         }
 
+        /// <summary>
+        /// With no serializer given (null), this one's own serializer writes the value.
+        /// </summary>
         public string GetJsonString(object value, JsonSerializer jsonSerializer)
         {
             using (var writer = new StringWriter(System.Globalization.CultureInfo.InvariantCulture))
             {
-                jsonSerializer.Serialize(writer, value);
+                (jsonSerializer ?? serializer).Serialize(writer, value);
                 return writer.ToString();
             }
         }

@@ -149,6 +149,14 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         [EnumMember] Unknown,
         [EnumMember] Failed,
         [EnumMember] Partial,
+        // The server's other states, which it reports while an operation runs.
+        [EnumMember] Success,
+        [EnumMember] Ready,
+        [EnumMember] Busy,
+        [EnumMember] Idle,
+        [EnumMember] Completed,
+        [EnumMember] ProductionHold,
+        [EnumMember] UnhandledException,
 
         // The client's names for these states.
         Initial = Pending,

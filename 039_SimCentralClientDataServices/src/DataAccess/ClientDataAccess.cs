@@ -181,6 +181,8 @@ namespace SimCentral.Client.DataServices.DataAccess
             this.serverCallback = serverCallback;
             this.fetchUnitOfWorkContainer = fetchUnitOfWorkContainer;
             SessionId = -1;
+            // The display timer polls on the creating (UI) thread; a client without a UI never starts it.
+            uiTimer = new DispatcherTimer();
             jsonUtil = new JsonUtil(null);
             // The model-writing licence answer is cached through CacheValue with the same 5000
             // argument used for each library entry.

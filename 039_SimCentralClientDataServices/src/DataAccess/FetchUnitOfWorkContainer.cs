@@ -194,15 +194,17 @@ namespace SimCentral.Client.DataServices.DataAccess
         }
 
         /// <summary>
-        /// Success and Error results are left untouched here. Every other state drops
-        /// its handle after it is handled.
+        /// Error results, and Success results without their unit of work, are left untouched here.
+        /// Every other state drops its handle after it is handled.
         /// </summary>
         private void ProcessReceivedMessage(KeyValuePair<int, UnitOfWorkWithStatusMessage> message)
         {
-            if (message.Value.CommandStatus.Status != StatusMsg.State.Success && message.Value.CommandStatus.Status != StatusMsg.State.Error)
+            // The server hands the fetched unit of work over once, with its Success status.
+            bool delivered = message.Value.CommandStatus.Status == StatusMsg.State.Success && message.Value.UnitOfWorkMessage != null;
+            if (delivered || (message.Value.CommandStatus.Status != StatusMsg.State.Success && message.Value.CommandStatus.Status != StatusMsg.State.Error))
             {
                 // A work item that is still processing is passed on to the message container.
-                if (message.Value.CommandStatus.Status == StatusMsg.State.Working)
+                if (delivered || message.Value.CommandStatus.Status == StatusMsg.State.Working)
                 {
                     messages.Add(message.Value.UnitOfWorkMessage);
                     LogUtilities.DiagBenchmarkNoisy.LogInfo("DiagBenchmarkNoisy - UnitOfWorkMessage - Add");

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseDatabankAttributes
+    // The monitors of one object type, as the class exports them to the monitoring service.
+    public interface IBrowseDatabankAttributes : IBrowseMonitorCollection<Interfaces.ILibraryComponentBankRepository>
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseTrendAttributes
+    // The monitors of one object type, as the class exports them to the monitoring service.
+    public interface IBrowseTrendAttributes : IBrowseMonitorCollection<Interfaces.ITrend>
     {
     }
 }

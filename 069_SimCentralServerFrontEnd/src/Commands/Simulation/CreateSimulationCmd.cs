@@ -27,6 +27,8 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
         protected override void ExecuteTask(out IResponse response)
         {
             ISimulation simulation = SimulationBuildingFactory.CreateSimulation(this.SessionDetail.SessionId, this.creator, this.templateId);
+            // The units of work on the new simulation track its changes, as on an opened one.
+            simulation.SimulationUndoRedo = new SimCentral.Server.ApplicationServices.UndoEngine.SimulationUndoRedo(simulation);
             SimManager.LogUserCommand(simulation, "create simulation " + simulation.Name);
             response = CreateSimulationMsg(simulation);
         }

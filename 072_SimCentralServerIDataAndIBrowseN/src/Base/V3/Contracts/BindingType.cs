@@ -7,8 +7,8 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
     /// <remarks/>
     [SerializableAttribute()]
     [GeneratedCodeAttribute("System.Xml", "4.0.30319.18033")]
-    [XmlTypeAttribute(Namespace = "urn:data.asb.lorderel:3")]
-    [XmlRootAttribute(Namespace = "urn:data.asb.lorderel:3", IsNullable = false)]
+    [XmlTypeAttribute(Namespace = "urn:data.asb.iom:3")]
+    [XmlRootAttribute(Namespace = "urn:data.asb.iom:3", IsNullable = false)]
     public enum BindingType
     {
         /// <remarks/>

@@ -7,7 +7,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
     /// <remarks/>
     [SerializableAttribute()]
     [GeneratedCodeAttribute("System.Xml", "4.0.30319.18033")]
-    [XmlTypeAttribute(Namespace = "urn:data.asb.lorderel:3")]
+    [XmlTypeAttribute(Namespace = "urn:data.asb.iom:3")]
     public enum CryptographicHashAlgorithm
     {
         /// <remarks/>

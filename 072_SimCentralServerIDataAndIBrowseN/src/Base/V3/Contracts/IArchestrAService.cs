@@ -4,10 +4,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
     using System.ServiceModel;
 
     /// <summary>
-    /// Definition of the urn:asb.lorderel:3 IArchestrAService contract. ArchestrA Service must implement this contract.
+    /// Definition of the urn:asb.iom:3 IArchestrAService contract. ArchestrA Service must implement this contract.
     /// </summary>
     [GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [ServiceContract(Namespace = "urn:asb.lorderel:3", ConfigurationName = "IArchestrAService")]
+    [ServiceContract(Namespace = "urn:asb.iom:3", ConfigurationName = "IArchestrAService")]
     public interface IArchestrAService
     {
         /// <summary>
@@ -15,7 +15,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// </summary>
         /// <param name="request">ConnectRequest</param>
         /// <returns>ConnectResponse</returns>
-        [OperationContract(Action = "urn:asb.lorderel:3/IArchestrAService/Connect", ReplyAction = "urn:asb.lorderel:3/IArchestrAService/ConnectResponse")]
+        [OperationContract(Action = "urn:asb.iom:3/IArchestrAService/Connect", ReplyAction = "urn:asb.iom:3/IArchestrAService/ConnectResponse")]
         [XmlSerializerFormat(SupportFaults = true)]
         ConnectResponse Connect(ConnectRequest request);
 
@@ -24,7 +24,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// </summary>
         /// <param name="request">AuthenticateMeRequest</param>
         /// <returns>AuthenticateMeResponse</returns>
-        [OperationContract(Action = "urn:asb.lorderel:3/IArchestrAService/AuthenticateMe", ReplyAction = "urn:asb.lorderel:3/IArchestrAService/AuthenticateMeResponse")]
+        [OperationContract(Action = "urn:asb.iom:3/IArchestrAService/AuthenticateMe", ReplyAction = "urn:asb.iom:3/IArchestrAService/AuthenticateMeResponse")]
         [XmlSerializerFormat(SupportFaults = true)]
         AuthenticateMeResponse AuthenticateMe(AuthenticateMeRequest request);
 
@@ -33,7 +33,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// </summary>
         /// <param name="request">RenewRequest</param>
         /// <returns>RenewResponse</returns>
-        [OperationContract(Action = "urn:asb.lorderel:3/IArchestrAService/Renew", ReplyAction = "urn:asb.lorderel:3/IArchestrAService/RenewResponse")]
+        [OperationContract(Action = "urn:asb.iom:3/IArchestrAService/Renew", ReplyAction = "urn:asb.iom:3/IArchestrAService/RenewResponse")]
         [XmlSerializerFormat(SupportFaults = true)]
         RenewResponse Renew(RenewRequest request);
 
@@ -42,7 +42,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// </summary>
         /// <param name="request">GetStatusItemsRequest</param>
         /// <returns>GetStatusItemsResponse</returns>
-        [OperationContract(Action = "urn:asb.lorderel:3/IArchestrAService/GetStatusItems", ReplyAction = "urn:asb.lorderel:3/IArchestrAService/GetStatusItemsResponse")]
+        [OperationContract(Action = "urn:asb.iom:3/IArchestrAService/GetStatusItems", ReplyAction = "urn:asb.iom:3/IArchestrAService/GetStatusItemsResponse")]
         [XmlSerializerFormat(SupportFaults = true)]
         GetStatusItemsResponse GetStatusItems(GetStatusItemsRequest request);
 
@@ -51,7 +51,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// </summary>
         /// <param name="request">GetStatusRequest</param>
         /// <returns>GetStatusResponse</returns>
-        [OperationContract(Action = "urn:asb.lorderel:3/IArchestrAService/GetStatus", ReplyAction = "urn:asb.lorderel:3/IArchestrAService/GetStatusResponse")]
+        [OperationContract(Action = "urn:asb.iom:3/IArchestrAService/GetStatus", ReplyAction = "urn:asb.iom:3/IArchestrAService/GetStatusResponse")]
         [XmlSerializerFormat(SupportFaults = true)]
         GetStatusResponse GetStatus(GetStatusRequest request);
 
@@ -59,7 +59,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// Chance to specify the configuration of authentication of the system.
         /// </summary>
         /// <param name="request">UpdateSystemAuthenticationConfigurationRequest</param>
-        [OperationContract(IsOneWay = true, Action = "urn:asb.lorderel:3/IArchestrAService/UpdateSystemAuthenticationConfiguration")]
+        [OperationContract(IsOneWay = true, Action = "urn:asb.iom:3/IArchestrAService/UpdateSystemAuthenticationConfiguration")]
         [XmlSerializerFormat(SupportFaults = true)]
         void UpdateSystemAuthenticationConfiguration(UpdateSystemAuthenticationConfigurationRequest request);
 
@@ -67,7 +67,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
         /// Chance to invalidate session
         /// </summary>
         /// <param name="request">DisconnectRequest</param>
-        [OperationContract(IsOneWay = true, Action="urn:asb.lorderel:3/IArchestrAService/Disconnect")]
+        [OperationContract(IsOneWay = true, Action="urn:asb.iom:3/IArchestrAService/Disconnect")]
         [XmlSerializerFormat(SupportFaults = true)]
         void Disconnect(DisconnectRequest request);
     }
