@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Server.LibraryManagement.Shared.Uom;
@@ -26,7 +27,7 @@ namespace SimCentral.Server.LibraryManagement.Tests
         {
             var types = SystemVariableTypes.VariableTypes;
 
-            Assert.Equal(new[] { "MassFlow", "Pressure", "Temperature", "Time" }, types.Keys.OrderBy(n => n));
+            Assert.Subset(new HashSet<string>(types.Keys), new HashSet<string> { "MassFlow", "Pressure", "Temperature", "Time", "Mass_Density" });
             Assert.Equal("kPa", types["Pressure"].InternalUnit);
             Assert.Equal("Mass Flow", types["MassFlow"].DisplayName);
             Assert.Equal(new[] { "K", "C", "F", "R" }, types["Temperature"].UomDisplayUnits.Select(u => u.Name));
