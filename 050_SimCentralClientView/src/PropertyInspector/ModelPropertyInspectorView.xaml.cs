@@ -19,7 +19,6 @@ using Ixvoto.Utilities.View;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
-using SimCentral.Client.Utilities.Enums;
 using SimCentral.Client.View.CopyPaste;
 using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.PropertyInspector;

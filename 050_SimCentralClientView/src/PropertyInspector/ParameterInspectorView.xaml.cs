@@ -13,7 +13,6 @@ using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.ViewModel.Base;
 using System.ComponentModel.Composition.Hosting;
 using SimCentral.Client.View.Extensions;
-using SimCentral.Client.Utilities.Extensions;
 using Infragistics.Windows.Editors;
 using SimCentral.Client.ViewModel.PropertyInspector;
 using SimCentral.Client.ViewModel.Variables;

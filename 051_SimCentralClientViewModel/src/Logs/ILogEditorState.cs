@@ -5,5 +5,9 @@ namespace SimCentral.Client.ViewModel.Logs
     public interface ILogEditorState
     {
         ILog SelectedLog { get; set; }
+
+        ISimulation Simulation { get; }
+
+        void CleanUp();
     }
 }

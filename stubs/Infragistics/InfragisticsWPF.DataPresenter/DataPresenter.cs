@@ -4,10 +4,12 @@
 // an active record (RecordActivated; the active cell raises CellActivated), a selection of records
 // and cells that follows the grid's rows (SelectedItemsChanged), the sort of its field layout
 // (SortedFields, Sorting and Sorted), cell edits (EditModeStarting, CellChanged), column moves
-// (FieldPositionChanged), and the commands that toggle the active record's selection and delete the
-// selected records from the source (RecordsDeleting, RecordsDeleted). Each cell is shown inside a
-// CellValuePresenter (InitializeCellValuePresenter). It has no grouping, record filtering or child
-// records: RecordExpanded and RecordFilterChanged are never raised.
+// (FieldPositionChanged), the commands that toggle the active record's selection and delete the
+// selected records from the source (RecordsDeleting, RecordsDeleted), and the record filters of its
+// first field layout (only the items passing them are shown; the first layout its XAML declares
+// takes the place of the grid's own empty one). Each cell is shown inside a
+// CellValuePresenter (InitializeCellValuePresenter). It has no grouping, filter row, child records
+// or cell measuring: RecordExpanded and RecordFilterChanged are never raised.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -125,6 +127,15 @@ namespace Infragistics.Windows.DataPresenter
 
         /// <summary>The records the record belongs to.</summary>
         public RecordCollection ParentCollection => DataPresenter?.Records;
+
+        /// <summary>The group the record is in (null: this stand-in does not group).</summary>
+        public GroupByRecord ParentRecord => null;
+
+        /// <summary>Whether the record was taken out of its presenter (its item deleted or gone from the source).</summary>
+        public bool IsDeleted { get; internal set; }
+
+        /// <summary>The record's value of the field (read from the data item's property of the field's name).</summary>
+        public object GetCellValue(Field field) => new Cell(this, field).Value;
     }
 
     public enum RecordType
@@ -142,6 +153,12 @@ namespace Infragistics.Windows.DataPresenter
         public object Value { get; set; }
 
         public bool IsExpanded { get; set; }
+
+        /// <summary>The group's caption.</summary>
+        public string Description { get; set; }
+
+        /// <summary>The field whose value the group's records share.</summary>
+        public Field GroupByField { get; set; }
     }
 
     public class FieldItem
@@ -158,6 +175,11 @@ namespace Infragistics.Windows.DataPresenter
 
     public struct FieldLength
     {
+        /// <summary>A width in pixels.</summary>
+        public FieldLength(double value) : this(value, FieldLengthUnitType.Pixel)
+        {
+        }
+
         public FieldLength(double value, FieldLengthUnitType unitType)
         {
             Value = value;
@@ -179,6 +201,8 @@ namespace Infragistics.Windows.DataPresenter
         public bool? AllowEdit { get; set; }
 
         public Style EditorStyle { get; set; }
+
+        public Style LabelPresenterStyle { get; set; }
     }
 
     public class Field : FieldItem
@@ -212,6 +236,25 @@ namespace Infragistics.Windows.DataPresenter
 
         /// <summary>The editor the field's cells are edited in (a text editor unless the settings name one).</summary>
         public Type EditorTypeResolved => Settings.EditorType ?? typeof(Infragistics.Windows.Editors.XamTextEditor);
+
+        /// <summary>The field's place among its layout's columns (kept: the stand-in's columns are the grid's own).</summary>
+        public int ActualPosition { get; set; }
+
+        /// <summary>The width of the field's cells: the pixel width set on the field (0 while none is; the stand-in does not measure cells).</summary>
+        public double CellWidthResolved => Width.HasValue && Width.Value.UnitType == FieldLengthUnitType.Pixel ? Width.Value.Value : 0d;
+
+        /// <summary>Sizes the field to its content: its width becomes Auto.</summary>
+        public void PerformAutoSize(FieldAutoSizeOptions options, FieldAutoSizeScope scope) => Width = new FieldLength(0d, FieldLengthUnitType.Auto);
+    }
+
+    public enum FieldAutoSizeOptions
+    {
+        All
+    }
+
+    public enum FieldAutoSizeScope
+    {
+        AllRecords
     }
 
     /// <summary>The fields of a layout, by position and by name; each knows its layout and index.</summary>
@@ -363,6 +406,44 @@ namespace Infragistics.Windows.DataPresenter
         public bool IsGroupBy { get; set; }
     }
 
+    /// <summary>The sorts of a layout, outermost first; by position and by field name.</summary>
+    public class FieldSortDescriptionCollection : ObservableCollection<FieldSortDescription>
+    {
+        public FieldSortDescription this[string fieldName] => this.FirstOrDefault(s => s.FieldName == fieldName);
+    }
+
+    /// <summary>
+    /// A grid's field layouts. The grid starts with an empty layout of its own; the first layout
+    /// added before the grid is initialized (from its XAML) takes that one's place.
+    /// </summary>
+    public class FieldLayoutCollection : ObservableCollection<FieldLayout>
+    {
+        private readonly DataPresenterBase owner;
+        private FieldLayout initial;
+
+        internal FieldLayoutCollection(DataPresenterBase owner)
+        {
+            this.owner = owner;
+            initial = new FieldLayout();
+            base.InsertItem(0, initial);
+            owner.FollowFirstLayout(initial);
+        }
+
+        protected override void InsertItem(int index, FieldLayout item)
+        {
+            if (initial != null && !owner.IsInitialized && Count == 1 && this[0] == initial && initial.Fields.Count == 0 && initial.SortedFields.Count == 0 && initial.RecordFilters.Count == 0)
+            {
+                initial = null;
+                SetItem(0, item);
+                owner.FollowFirstLayout(item);
+                return;
+            }
+
+            initial = null;
+            base.InsertItem(index, item);
+        }
+    }
+
     /// <summary>A field layout: the fields its records are sorted by, outermost first.</summary>
     public class FieldLayout
     {
@@ -373,7 +454,46 @@ namespace Infragistics.Windows.DataPresenter
 
         public FieldCollection Fields { get; }
 
-        public ObservableCollection<FieldSortDescription> SortedFields { get; } = new ObservableCollection<FieldSortDescription>();
+        public FieldSortDescriptionCollection SortedFields { get; } = new FieldSortDescriptionCollection();
+
+        /// <summary>The layout's name among the grid's layouts.</summary>
+        public object Key { get; set; }
+
+        /// <summary>The filters the layout's records must all pass (the grid shows only those that do).</summary>
+        public ObservableCollection<RecordFilter> RecordFilters { get; } = new ObservableCollection<RecordFilter>();
+    }
+
+    /// <summary>A filter on one field: the record's value of the field must meet the conditions.</summary>
+    public class RecordFilter
+    {
+        public string FieldName { get; set; }
+
+        public Field Field { get; set; }
+
+        public Infragistics.Windows.Controls.ConditionGroup Conditions { get; } = new Infragistics.Windows.Controls.ConditionGroup();
+
+        internal bool Matches(object dataItem)
+        {
+            var property = dataItem != null && FieldName != null ? TypeDescriptor.GetProperties(dataItem)[FieldName] : null;
+            return Conditions.IsMatch(property?.GetValue(dataItem), new Infragistics.Windows.Controls.ConditionEvaluationContext());
+        }
+    }
+
+    /// <summary>The element that shows a record (none for group records: this stand-in does not group).</summary>
+    public class RecordPresenter : Control
+    {
+        public static RecordPresenter FromRecord(Record record) => null;
+    }
+
+    /// <summary>The area the grouped fields' labels are dragged to (never made by this stand-in, which does not group).</summary>
+    public class GroupByAreaMulti : Control
+    {
+    }
+
+    public enum GroupByAreaLocation
+    {
+        AboveDataArea,
+        BelowDataArea
     }
 
     public enum AllowClipboardOperations
@@ -414,6 +534,7 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>The header of a field.</summary>
     public class LabelPresenter : ContentControl
     {
+        public Field Field { get; set; }
     }
 
     /// <summary>The element that shows one cell (inside the grid's cell).</summary>
@@ -485,8 +606,7 @@ namespace Infragistics.Windows.DataPresenter
         {
             grid = new PresenterGrid(this);
             AddVisualChild(grid);
-            FieldLayouts.Add(new FieldLayout());
-            FieldLayouts[0].SortedFields.CollectionChanged += (s, e) => ApplySort();
+            FieldLayouts = new FieldLayoutCollection(this);
             FieldLayoutSettings.Changed += (s, e) => grid.ClipboardCopyMode = FieldLayoutSettings.CopyFieldLabelsToClipboard ? DataGridClipboardCopyMode.IncludeHeader : DataGridClipboardCopyMode.ExcludeHeader;
             SelectedItems.Records.CollectionChanged += (s, e) => OnSelectedRecordsChanged();
             SelectedItems.Cells.CollectionChanged += (s, e) => SelectedItemsChanged?.Invoke(this, new SelectedItemsChangedEventArgs());
@@ -586,11 +706,17 @@ namespace Infragistics.Windows.DataPresenter
 
         public SelectedItemHolder SelectedItems { get; } = new SelectedItemHolder();
 
-        public ObservableCollection<FieldLayout> FieldLayouts { get; } = new ObservableCollection<FieldLayout>();
+        public FieldLayoutCollection FieldLayouts { get; }
+
+        /// <summary>Where the area of grouped fields' labels is (kept: this stand-in shows no such area).</summary>
+        public GroupByAreaLocation GroupByAreaLocation { get; set; }
 
         public FieldLayoutSettings FieldLayoutSettings { get; } = new FieldLayoutSettings();
 
         public FieldLayout DefaultFieldLayout => FieldLayouts[0];
+
+        /// <summary>The items of a grid given no DataSource (this stand-in shows its DataSource only).</summary>
+        public ObservableCollection<object> DataItems { get; } = new ObservableCollection<object>();
 
         /// <summary>The grid's current cell (null when there is none; setting null clears it).</summary>
         public Cell ActiveCell
@@ -799,6 +925,20 @@ namespace Infragistics.Windows.DataPresenter
             }
         }
 
+        /// <summary>Sorts and filters the records by the first layout's sorts and record filters.</summary>
+        internal void FollowFirstLayout(FieldLayout layout)
+        {
+            layout.SortedFields.CollectionChanged += (s, e) => { if (FieldLayouts.Count > 0 && FieldLayouts[0] == layout) ApplySort(); };
+            layout.RecordFilters.CollectionChanged += (s, e) => { if (FieldLayouts.Count > 0 && FieldLayouts[0] == layout) ApplyRecordFilters(); };
+        }
+
+        /// <summary>Shows only the items that pass every record filter of the first layout.</summary>
+        private void ApplyRecordFilters()
+        {
+            var filters = FieldLayouts[0].RecordFilters.ToList();
+            grid.Items.Filter = filters.Count == 0 ? (Predicate<object>)null : item => filters.All(filter => filter.Matches(item));
+        }
+
         private bool DeleteSelectedDataRecords()
         {
             var selected = SelectedItems.Records.OfType<DataRecord>().ToList();
@@ -918,6 +1058,11 @@ namespace Infragistics.Windows.DataPresenter
             }
 
             Records.Remove(record);
+            if (record is DataRecord dataRecord)
+            {
+                dataRecord.IsDeleted = true;
+            }
+
             Reindex();
         }
 
@@ -1069,6 +1214,7 @@ namespace Infragistics.Windows.DataPresenter.Events
 
     public class RecordFilterChangedEventArgs : RoutedEventArgs
     {
+        public RecordFilter RecordFilter { get; set; }
     }
 
     public class SelectedItemsChangedEventArgs : RoutedEventArgs
