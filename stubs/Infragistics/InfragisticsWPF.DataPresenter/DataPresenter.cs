@@ -436,6 +436,7 @@ namespace Infragistics.Windows.DataPresenter
                 initial = null;
                 SetItem(0, item);
                 owner.FollowFirstLayout(item);
+                owner.ApplyFirstLayout();
                 return;
             }
 
@@ -930,6 +931,13 @@ namespace Infragistics.Windows.DataPresenter
         {
             layout.SortedFields.CollectionChanged += (s, e) => { if (FieldLayouts.Count > 0 && FieldLayouts[0] == layout) ApplySort(); };
             layout.RecordFilters.CollectionChanged += (s, e) => { if (FieldLayouts.Count > 0 && FieldLayouts[0] == layout) ApplyRecordFilters(); };
+        }
+
+        /// <summary>Applies the first layout's sorts and record filters as they stand.</summary>
+        internal void ApplyFirstLayout()
+        {
+            ApplySort();
+            ApplyRecordFilters();
         }
 
         /// <summary>Shows only the items that pass every record filter of the first layout.</summary>
