@@ -63,11 +63,5 @@ namespace Ixvoto.Utilities.IBrowse
 
         DefaultFacetMonitor = SimulationExtensionData,
         AllInformationServerMonitors = TagCollectionQuery,
-
-        /// <summary>The log pane's name (050) for the monitor of a simulation's logs.</summary>
-        MonitorHistoryManager = Log,
-
-        /// <summary>The array expansion's name (050) for the monitor of a variable's or parameter's elements.</summary>
-        Attributes = ModelElements,
     }
 }

@@ -126,11 +126,11 @@ namespace SimCentral.Client.View.Behaviors
                 case VariableViewModel variableViewModel:
                     // Monitoring starts before the elements are inserted, so the element rows are
                     // added after the subscription is already in place.
-                    monitoringService.GenericSetupMonitorForObject(variableViewModel.Variable, IBrowseMonitors.Attributes);
+                    monitoringService.GenericSetupMonitorForObject(variableViewModel.Variable, IBrowseMonitors.ModelElements);
                     InsertAllVariableElements(variableViewModel);
                     break;
                 case ParameterViewModel parameterViewModel:
-                    monitoringService.GenericSetupMonitorForObject(parameterViewModel.Parameter, IBrowseMonitors.Attributes);
+                    monitoringService.GenericSetupMonitorForObject(parameterViewModel.Parameter, IBrowseMonitors.ModelElements);
                     InsertAllParameterElements(parameterViewModel);
                     break;
             }
@@ -177,7 +177,7 @@ namespace SimCentral.Client.View.Behaviors
                     // Elements are removed before the variable's monitoring subscription is
                     // dropped, the reverse of the order used on expand.
                     RemoveAllVariableElements(variableViewModel);
-                    monitoringService.GenericUnsubscribeMonitorForObject(variableViewModel.Variable, IBrowseMonitors.Attributes);
+                    monitoringService.GenericUnsubscribeMonitorForObject(variableViewModel.Variable, IBrowseMonitors.ModelElements);
                     break;
                 // Parameters get only their elements removed on collapse; the monitor set up on
                 // expand is not unsubscribed here.

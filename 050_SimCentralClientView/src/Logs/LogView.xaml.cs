@@ -105,7 +105,7 @@ namespace SimCentral.Client.View.Logs
 
             if (sim != null)
             {
-                this.monitoringService.GenericSetupMonitorForObject(sim, IBrowseMonitors.MonitorHistoryManager);
+                this.monitoringService.GenericSetupMonitorForObject(sim, IBrowseMonitors.Log);
                 this.viewModel.LogEditorState = LogCollectionContextHelper.GetLogEditorContext(sim);
             }
             else
@@ -151,7 +151,7 @@ namespace SimCentral.Client.View.Logs
             // this is harmless on first load and after a null simulation.
             if (this.viewModel.LogEditorState?.Simulation != null)
             {
-                this.monitoringService.GenericUnsubscribeMonitorForObject(this.viewModel.LogEditorState.Simulation, IBrowseMonitors.MonitorHistoryManager);
+                this.monitoringService.GenericUnsubscribeMonitorForObject(this.viewModel.LogEditorState.Simulation, IBrowseMonitors.Log);
             }
         }
 
