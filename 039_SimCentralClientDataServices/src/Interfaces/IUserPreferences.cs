@@ -41,6 +41,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsKeywordViewChecked { get; set; }
 
+        bool IsModelEditorChecked { get; set; }
+
         bool IsLogChecked { get; set; }
 
         bool IsMiniInspectorChecked { get; set; }

@@ -17,17 +17,17 @@ namespace SimCentral.Client.Shared.Utilities;
 
 public static class PaneManagerUtilities
 {
-    public static void ReplacePaneNameLayout(XContainer document, String oldPaneName, String newPaneName) => ReplaceNewPaneWithLastActivePaneInLayout(document, "contentPane", oldPaneName, newPaneName);
+    public static void ReplacePaneNameLayout(this XContainer document, String oldPaneName, String newPaneName) => ReplaceNewPaneWithLastActivePaneInLayout(document, "contentPane", oldPaneName, newPaneName);
 
-    public static void ReplaceSplitPaneNameLayout(XContainer document, String oldPaneName, String newPaneName) => ReplaceNewPaneWithLastActivePaneInLayout(document, "splitPane", oldPaneName, newPaneName);
+    public static void ReplaceSplitPaneNameLayout(this XContainer document, String oldPaneName, String newPaneName) => ReplaceNewPaneWithLastActivePaneInLayout(document, "splitPane", oldPaneName, newPaneName);
 
     public static void RemoveSplitPanesExceptThisPane(XContainer document, String panePrefix, String splitPaneName) => RemovePanesExceptThisPane(document, "splitPane", panePrefix, splitPaneName);
 
     public static void RemoveContentPanesExceptThisPane(XContainer document, String panePrefix, String splitPaneName) => RemovePanesExceptThisPane(document, "contentPane", panePrefix, splitPaneName);
 
-    public static String GetContentPaneName(String defaultPanePrefix, String modelPrimaryKey) => GetPaneName(defaultPanePrefix, modelPrimaryKey);
+    public static String GetContentPaneName(this String defaultPanePrefix, String modelPrimaryKey) => GetPaneName(defaultPanePrefix, modelPrimaryKey);
 
-    public static String GetSplitPaneName(String defaultSplitPanePrefix, String modelPrimaryKey) => GetPaneName(defaultSplitPanePrefix, modelPrimaryKey);
+    public static String GetSplitPaneName(this String defaultSplitPanePrefix, String modelPrimaryKey) => GetPaneName(defaultSplitPanePrefix, modelPrimaryKey);
 
     public static String GetPaneName(DataServices.Interfaces.ISimObject simObject)
     {
@@ -120,7 +120,7 @@ public static class PaneManagerUtilities
         }
     }
 
-    public static void MakeVisibleContainerPane(FrameworkElement contentPane)
+    public static void MakeVisibleContainerPane(this FrameworkElement contentPane)
     {
         var splitPane = GetParentSplitPane(contentPane);
 
@@ -154,7 +154,7 @@ public static class PaneManagerUtilities
     /// A floating pane under a docked layout records the pane in the shared default layout; a
     /// docked pane under a floating layout updates the given layout to Floating.
     /// </summary>
-    public static void SwitchingPaneWindow(ContentPane pane, IPersistenceLayout layout)
+    public static void SwitchingPaneWindow(this ContentPane pane, IPersistenceLayout layout)
     {
         AssertUtilities.IsNotNull(layout);
         if(layout.PaneWindowLocation is not PaneLocation.Floating && pane.PaneLocation == PaneLocation.Floating)
@@ -191,7 +191,7 @@ public static class PaneManagerUtilities
         return Convert.ToDateTime(lastActivatedTime, CultureInfo.InvariantCulture);
     }
 
-    public static void SetPaneLocationIntoDocManager(DependencyObject containerPane, IPersistenceLayout layout)
+    public static void SetPaneLocationIntoDocManager(this DependencyObject containerPane, IPersistenceLayout layout)
     {
         XamDockManager.SetFloatingLocation(containerPane, layout.LastFloatingLocation);
         if (!layout.IsDynamicSizedPane)

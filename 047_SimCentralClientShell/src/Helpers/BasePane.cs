@@ -33,7 +33,7 @@ namespace SimCentral.Client.Shell.Helpers
         protected readonly Collection<ContentPane> OpenPanes = new Collection<ContentPane>();
 
         protected readonly string LayoutPath = Path.Combine(
-            ViewModel.Utilities.ApplicationUtilities.SimCentralUserPreferenceFolderPath,
+            Client.ViewModel.Utilities.ApplicationUtilities.SimCentralUserPreferenceFolderPath,
             Resources.DockLayoutFileName);
 
         protected internal ContentPane LastActiveDockedPane;
@@ -131,9 +131,9 @@ namespace SimCentral.Client.Shell.Helpers
         {
             // The check and create use the preference folder, but the file is written under the
             // user preference folder path.
-            if (!Directory.Exists(ViewModel.Utilities.ApplicationUtilities.SimCentralPreferenceFolderPath))
+            if (!Directory.Exists(Client.ViewModel.Utilities.ApplicationUtilities.SimCentralPreferenceFolderPath))
             {
-                Directory.CreateDirectory(ViewModel.Utilities.ApplicationUtilities.SimCentralPreferenceFolderPath);
+                Directory.CreateDirectory(Client.ViewModel.Utilities.ApplicationUtilities.SimCentralPreferenceFolderPath);
             }
 
             // FileMode.Create truncates any existing layout file, so every save fully replaces it.
@@ -497,6 +497,20 @@ namespace SimCentral.Client.Shell.Helpers
         public virtual bool HasPane(ContentPane cPane)
         {
             return this.OpenPanes.Contains(cPane);
+        }
+
+        public abstract ISimObject GetSimObjectFromPane(ContentPane contentPane);
+
+        /// <summary>The open panes that show the object.</summary>
+        public virtual IReadOnlyCollection<ContentPane> GetPanesForSimObject(ISimObject simObject)
+        {
+            return this.OpenPanes.Where(pane => pane != null && Equals(this.GetSimObjectFromPane(pane), simObject)).ToList();
+        }
+
+        /// <summary>The open panes whose header is the name.</summary>
+        public virtual IReadOnlyCollection<ContentPane> GetPanesByName(string name)
+        {
+            return this.OpenPanes.Where(pane => pane != null && pane.Header?.ToString() == name).ToList();
         }
     }
 }

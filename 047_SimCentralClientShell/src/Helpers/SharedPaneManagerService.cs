@@ -16,7 +16,7 @@ using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Shared.Utilities;
-using SimCentral.Client.Shared.Utilities.DefaultLayouts;
+using static SimCentral.Client.Shared.Utilities.DefaultLayouts;
 using SimCentral.Client.Shell.Properties;
 using SimCentral.Client.ViewModel.ModelEditor;
 
@@ -323,6 +323,12 @@ namespace SimCentral.Client.Shell.Helpers
                 return;
             }
             this.AddSplitPaneIfNotExist(cPane, splitPane, paneWidth, paneHeight, paneLocation);
+        }
+
+        /// <summary>The layout helper of the pane manager holding the pane, else the given one.</summary>
+        private IPersistenceLayoutHelper GetLayoutHelperByPaneType(ContentPane cPane, IPersistenceLayoutHelper layoutHelper)
+        {
+            return this.Panes.Values.FirstOrDefault(pane => pane.HasPane(cPane))?.GetLayoutHelper() ?? layoutHelper;
         }
 
         private void AddSplitPaneIfNotExist(ContentPane cPane, SplitPane splitPane, double paneWidth, double paneHeight, Point? paneLocation)

@@ -14,7 +14,7 @@ namespace SimCentral.Client.ViewModel.Trends
     /// with the names of the items plotted on each (the axis titles), its y axis bounds and the
     /// monitoring of its values.
     /// </summary>
-    public abstract class PlotWindowViewModel : IxvotoViewModelBase, IDisposable
+    public abstract class PlotWindowViewModel : IxvotoViewModelBase, IPlotWindowViewModel
     {
         public const string Left = DataServices.DataModel.Plot.LeftAxis;
 

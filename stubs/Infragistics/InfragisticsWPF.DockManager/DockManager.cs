@@ -85,6 +85,11 @@ namespace Infragistics.Windows.DockManager
 
         public ObservableCollection<SplitPane> Panes { get; } = new ObservableCollection<SplitPane>();
 
+        /// <summary>The content pane that last took the keyboard focus.</summary>
+        public ContentPane ActivePane { get; private set; }
+
+        public event RoutedPropertyChangedEventHandler<ContentPane> ActivePaneChanged;
+
         public FloatingWindowCaptionSource FloatingWindowCaptionSource { get; set; }
 
         public static void SetInitialLocation(DependencyObject element, InitialPaneLocation? value) => element.SetValue(InitialLocationProperty, value);
@@ -126,6 +131,23 @@ namespace Infragistics.Windows.DockManager
                 {
                     pane.Visibility = visibility;
                 }
+            }
+        }
+
+        protected override void OnGotKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            var element = e.NewFocus as DependencyObject;
+            while (element != null && !(element is ContentPane))
+            {
+                element = System.Windows.Media.VisualTreeHelper.GetParent(element);
+            }
+
+            if (element is ContentPane pane && !ReferenceEquals(pane, ActivePane))
+            {
+                var old = ActivePane;
+                ActivePane = pane;
+                ActivePaneChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<ContentPane>(old, pane));
             }
         }
 
