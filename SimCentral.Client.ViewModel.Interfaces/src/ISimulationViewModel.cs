@@ -1,6 +1,6 @@
 namespace SimCentral.Client.ViewModel.Interfaces
 {
-    public interface ISimulationViewModel
+    public interface ISimulationViewModel : System.ComponentModel.INotifyPropertyChanged
     {
         DataServices.Interfaces.ISimulation RelatedSimulation { get; }
 

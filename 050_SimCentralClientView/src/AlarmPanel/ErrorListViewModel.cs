@@ -125,7 +125,7 @@ namespace SimCentral.Client.View.AlarmPanel
 
         private void MonitorFlowSheetCreation(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(ISimViewModelBase.MainFlowsheetViewModel))
+            if (e.PropertyName == nameof(ISimulationViewModel.MainFlowsheetViewModel))
             {
                 ((System.ComponentModel.INotifyPropertyChanged) sender).PropertyChanged -= this.MonitorFlowSheetCreation;
                 // Unhooks after the first creation so each sim raises Errors at most once through
