@@ -7,10 +7,9 @@ using SimCentral.Client.IUIServices;
 namespace SimCentral.Client.Shell.Base.View
 {
     /// <summary>
-    /// The client's message service (<see cref="IDisplayMessageService"/>): a message box owned by
-    /// the main window, when there is one; the closing callback runs once the box is closed. The
-    /// box has the standard buttons, so custom button captions are not shown and a short message
-    /// leads the text.
+    /// The client's message service (<see cref="IDisplayMessageService"/>): the client's message box
+    /// (<see cref="CustomMessageBox"/>) owned by the main window, when there is one; the closing
+    /// callback runs as the box closes. Custom button captions are not shown.
     /// </summary>
     [Export(typeof(IDisplayMessageService))]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -18,15 +17,12 @@ namespace SimCentral.Client.Shell.Base.View
     {
         public void DisplayMessage(string newMessage, string caption, string shortMessage, MessageBoxButton messageBoxButton, MessageBoxImage messageBoxImage, Action closingCallback)
         {
-            Show(WithShortMessage(newMessage, shortMessage), caption, messageBoxButton, messageBoxImage, MessageBoxResult.None);
-            closingCallback?.Invoke();
+            CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, shortMessage, messageBoxButton, messageBoxImage, closingCallback);
         }
 
         public MessageBoxResult DisplayMessage(string newMessage, string caption, MessageBoxButton messageBoxButton, MessageBoxImage messageBoxImage, MessageBoxResult defaultMessageBoxResult, Action closingCallback, string buttonYesCaption, string buttonNoCaption, string buttonCancelCaption)
         {
-            var result = Show(newMessage, caption, messageBoxButton, messageBoxImage, defaultMessageBoxResult);
-            closingCallback?.Invoke();
-            return result;
+            return CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, messageBoxButton, messageBoxImage, defaultMessageBoxResult, closingCallback);
         }
 
         public void DisplayMessage(string newMessage, string caption)
@@ -76,10 +72,7 @@ namespace SimCentral.Client.Shell.Base.View
 
         private static MessageBoxResult Show(string text, string caption, MessageBoxButton buttons, MessageBoxImage icon, MessageBoxResult defaultResult)
         {
-            var owner = Application.Current?.MainWindow;
-            return owner == null
-                ? MessageBox.Show(text, caption, buttons, icon, defaultResult)
-                : MessageBox.Show(owner, text, caption, buttons, icon, defaultResult);
+            return CustomMessageBox.Show(Application.Current?.MainWindow, text, caption, buttons, icon, defaultResult);
         }
     }
 }
