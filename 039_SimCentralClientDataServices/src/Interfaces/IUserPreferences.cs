@@ -43,6 +43,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsModelEditorChecked { get; set; }
 
+        string HelpMode { get; set; }
+
         bool IsLogChecked { get; set; }
 
         bool IsMiniInspectorChecked { get; set; }

@@ -68,7 +68,7 @@ namespace SimCentral.Client.Shell.Helpers {
 				var openPane = OpenPanes[ i ];
 				// Every open pane's DataContext must be an IBaseInspectorViewModel; any other
 				// DataContext throws here, and a null one throws when reading Model.
-				var objdataContext = ( (IBaseInspectorViewModel) openPane.DataContext ).Model;
+				ISimObject objdataContext = ( (IBaseInspectorViewModel) openPane.DataContext ).Model;
 				// Walks up the Owner chain, so a pane showing a child of simObject is returned
 				// too; a null Owner ends the walk.
 				while ( objdataContext != null ) {

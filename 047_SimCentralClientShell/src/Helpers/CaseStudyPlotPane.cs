@@ -8,8 +8,9 @@ namespace SimCentral.Client.Shell.Helpers
     using DataServices.DataModel.IDataAndIBrowseAttributes;
     using View;
     using ViewModel;
-    using ViewModel.CaseStudy;
+    using Client.ViewModel.CaseStudy;
     using ViewModel.Utilities;
+    using IUIServices;
     using IUIServices.UILayout;
     using Shared.Utilities;
     using Infragistics.Windows.DockManager;
