@@ -31,7 +31,7 @@ namespace SimCentral.Client.Shell.Tests
             {
                 var batch = new CompositionBatch();
                 batch.AddExportedValue(new Mock<IServiceProvider>().Object);
-                // Registered by 039's ServerFactory, and 047's SharedPaneManagerService (left out until 050 builds).
+                // Registered by 039's ServerFactory, and 047's SharedPaneManagerService (a WPF part).
                 batch.AddExportedValue(new Mock<IClientDataModel>().Object);
                 // (an export the handler takes lazily: its type names WPF parts Mono doesn't have)
                 var paneServices = typeof(ISharedPaneManagerServices);

@@ -51,8 +51,9 @@ namespace SimCentral.Client.View.Helpers
         }
 
         /// <summary>
-        /// The context takes the place of the kind's content pane activated last in the file; it
-        /// stays as it is when the file or such a pane is missing.
+        /// The context takes the place of the kind's content pane activated last in the file (of
+        /// those whose activation was recorded); it stays as it is when the file or such a pane is
+        /// missing.
         /// </summary>
         public void SettingLayout(string layoutPath)
         {
@@ -62,6 +63,7 @@ namespace SimCentral.Client.View.Helpers
             }
 
             var lastPane = this.GetPanes(XDocument.Load(layoutPath))
+                .Where(pane => pane.Attribute(LastActivatedTimeAttribute) != null)
                 .OrderByDescending(pane => PaneManagerUtilities.GetLastActiveDateTime(pane.Attribute(LastActivatedTimeAttribute)))
                 .FirstOrDefault();
             if (lastPane == null)
