@@ -41,6 +41,10 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsKeywordViewChecked { get; set; }
 
+        bool IsModelEditorChecked { get; set; }
+
+        string HelpMode { get; set; }
+
         bool IsLogChecked { get; set; }
 
         bool IsMiniInspectorChecked { get; set; }
