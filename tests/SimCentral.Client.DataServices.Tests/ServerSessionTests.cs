@@ -33,9 +33,9 @@ namespace SimCentral.Client.DataServices.Tests
 
                     access.CreateSim("ada", "Process");
 
-                    var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(), server);
+                    // The simulation's main flowsheet comes in a callback of its own, after the simulation.
+                    var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null), server);
                     Assert.Equal("Sim 1", simulation.Name);
-                    Assert.NotNull(simulation.MainFlowsheet);
                 }
                 finally
                 {
