@@ -15,7 +15,7 @@ namespace SimCentral.Client.DataServices.Tests
     public class ServerSessionTests
     {
         [Fact]
-        public void A_new_simulation_arrives_in_the_client_model_through_the_callbacks()
+        public void A_new_simulation_arrives_in_the_client_model_through_the_callbacks_and_the_client_disconnects()
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
@@ -36,6 +36,9 @@ namespace SimCentral.Client.DataServices.Tests
                     var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(), server);
                     Assert.Equal("Sim 1", simulation.Name);
                     Assert.NotNull(simulation.MainFlowsheet);
+
+                    // Dropping the connection deletes the open simulation's subscriptions.
+                    access.Disconnect();
                 }
                 finally
                 {

@@ -69,7 +69,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         public Simulation(string name, IClientDataModel clientDataModel)
-            : base(null, name, "Simulation")
+            : base(null, name, "Simulation", monitorType: typeof(ContainerMonitor))
         {
             this.clientDataModel = clientDataModel;
             this.HistoryConfigurations = new HistoryConfigurations(this);
