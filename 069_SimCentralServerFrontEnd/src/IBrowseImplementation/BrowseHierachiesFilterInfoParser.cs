@@ -14,10 +14,14 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
     internal static class BrowseHierachiesFilterInfoParser
     {
         /// <summary>
-        /// No assignment to this field appears here. ParseFilter dereferences it directly, so it
-        /// must be set before that method is called.
+        /// The providers of the filters that name no simulation, by the attribute the client's
+        /// filter names: the slate and template repository, and the databanks.
         /// </summary>
-        private static IDictionary<string, IFilterInfoProvider> filterInfoProviders;
+        private static IDictionary<string, IFilterInfoProvider> filterInfoProviders = new Dictionary<string, IFilterInfoProvider>(StringComparer.Ordinal)
+        {
+            { "SlateName", new RepositoryFilterInfoProvider() },
+            { "Databank", new Entities.Databanks.DatabankFilterInfoProvider() },
+        };
         /// <summary>
         /// Swappable factory, so the concrete SimulationFilterInfo created during parsing can be
         /// replaced.

@@ -1,20 +1,21 @@
 using System;
 using System.ServiceModel;
-using System.Xml;
 using SimCentral.Server.FrontEnd.IBrowseImplementation;
-using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
+using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Contracts;
+using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Common.Collections;
 
 namespace SimCentral.Server.FrontEndServiceWrapper.IBrowseImplementation
 {
     /// <summary>
     /// The browse service (IBrowseHierarchies, V3 messages) over the front end's browse: each
-    /// session gets its own front-end browse, and each request's fields go to it and its results
-    /// back into the response. The operations the front end has no counterpart for report so.
+    /// session gets its own front-end browse; the base checks each request's connection, hands its
+    /// fields here and signs the response. The operations the front end has no counterpart for
+    /// report so.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IgnoreExtensionDataObject = true)]
-    public class BrowseHierarchiesImplementation : ArchestrAServiceImplementationBase<IBrowseHierarchies, BrowseHierarchiesImplementation>, IBrowseHierarchies, IDisposable
+    public class BrowseHierarchiesImplementation : BrowseHierarchiesImplementationBase<BrowseHierarchiesImplementation>, IDisposable
     {
         private readonly ISimBrowse browse;
 
@@ -28,83 +29,63 @@ namespace SimCentral.Server.FrontEndServiceWrapper.IBrowseImplementation
             this.browse = browse;
         }
 
-        public GetRelationshipsResponse GetRelationships(GetRelationshipsRequest request)
+        public override ArchestrAResult GetRelationships(out ArchestraRelationshipCollection relationships) => this.browse.GetRelationships(out relationships);
+
+        public override ArchestrAResult Browse(ArchestraBrowseNode nodesToBrowse, ushort maxResult, bool fillUserData, bool allDescendents, out ArchestraBrowseResult browseResult)
+            => this.browse.Browse(nodesToBrowse, maxResult, fillUserData, allDescendents, out browseResult);
+
+        public override ArchestrAResult BrowseNext(ulong continuationPoint, ushort maxResult, out ArchestraBrowseResult browseResult)
+            => this.browse.BrowseNext(continuationPoint, maxResult, out browseResult);
+
+        public override ArchestrAResult GetNodeDetail(UInt64Collection nodeID, bool fillUserData, out ArchestrAEntityCollection entity)
+            => this.browse.GetNodeDetail(nodeID, fillUserData, out entity);
+
+        public override ArchestrAResult AddBrowseFilter(BrowseFilterCollection filters) => this.browse.AddBrowseFilter(filters);
+
+        public override ArchestrAResult DeleteBrowseFilter(BrowseFilterCollection filters) => this.browse.DeleteBrowseFilter(filters);
+
+        public override ArchestrAResult SelectBrowseFilter(BrowseFilter filter) => this.browse.SelectBrowseFilter(filter);
+
+        public override ArchestrAResult ActivateSession(string securityToken) => this.browse.ActivateSession(securityToken);
+
+        public override ArchestrAResult RegisterFilter(ref Guid filterId, SortPropertyCollection sortOrder, StringCollection propertiesToInclude, uint maxResults, TimeSpan suggestedPollInterval, FilterExpression filterCriteria, FilterExpression cursorCriteria, uint rowNumber)
+            => this.browse.RegisterFilter(ref filterId, sortOrder, propertiesToInclude, maxResults, suggestedPollInterval, filterCriteria, cursorCriteria, rowNumber, this.ConnectionId);
+
+        public override ArchestrAResult UnregisterFilter(Guid filterId) => this.browse.UnregisterFilter(filterId);
+
+        public override ArchestrAResult GetChangedNodes(Guid filterId, out bool isInitialResult, out uint indexOfFirstEntityWithinTotalResults, out uint totalEntityCount, out EntityInfoCollection added, out EntityInfoCollection updated, out StringCollection deleted)
+            => this.browse.GetChangedNodes(filterId, out isInitialResult, out indexOfFirstEntityWithinTotalResults, out totalEntityCount, out added, out updated, out deleted);
+
+        public override ArchestrAResult GetBrowseFilters(out BrowseFilterCollection filters)
         {
-            var result = this.browse.GetRelationships(out var relationships);
-            return new GetRelationshipsResponse { Result = result, Relationships = relationships };
+            filters = null;
+            return NotSupported(nameof(GetBrowseFilters));
         }
 
-        public BrowseResponse Browse(BrowseRequest request)
+        public override ArchestrAResult GetAttributeDetail(string attributeFullName, out ArchestrAAttribute attribute)
         {
-            var result = this.browse.Browse(request.NodesToBrowse, request.MaxResult, request.FillUserData, request.AllDescendents, out var browseResult);
-            return new BrowseResponse(result, browseResult);
+            attribute = null;
+            return NotSupported(nameof(GetAttributeDetail));
         }
 
-        public BrowseNextResponse BrowseNext(BrowseNextRequest request)
+        public override ArchestrAResult GetNodeDetailEx(ArchestraBrowseNodeCollection nodeUniqueID, bool fillUserData, out ArchestrAEntityCollection entity)
         {
-            var result = this.browse.BrowseNext(request.ContinuationPoint, request.MaxResult, out var browseResult);
-            return new BrowseNextResponse(result, browseResult);
+            entity = null;
+            return NotSupported(nameof(GetNodeDetailEx));
         }
 
-        public GetNodeDetailResponse GetNodeDetail(GetNodeDetailRequest request)
+        public override ArchestrAResult GetAutoCompleteList(string filter, int start, int count, SortOrder sort, out AutoCompleteInfoCollection autoCompleteList, out int totalCount)
         {
-            var result = this.browse.GetNodeDetail(request.NodeID, request.FillUserData, out var entity);
-            return new GetNodeDetailResponse { Result = result, Entity = entity };
+            autoCompleteList = null;
+            totalCount = 0;
+            return NotSupported(nameof(GetAutoCompleteList));
         }
 
-        public AddBrowseFilterResponse AddBrowseFilter(AddBrowseFilterRequest request) =>
-            new AddBrowseFilterResponse { Result = this.browse.AddBrowseFilter(request.Filters) };
-
-        public DeleteBrowseFilterResponse DeleteBrowseFilter(DeleteBrowseFilterRequest request) =>
-            new DeleteBrowseFilterResponse { Result = this.browse.DeleteBrowseFilter(request.Filters) };
-
-        public SelectBrowseFilterResponse SelectBrowseFilter(SelectBrowseFilterRequest request) =>
-            new SelectBrowseFilterResponse { Result = this.browse.SelectBrowseFilter(request.Filter) };
-
-        public ActivateSessionResponse ActivateSession(ActivateSessionRequest request) =>
-            new ActivateSessionResponse { Result = this.browse.ActivateSession(request.SecurityToken) };
-
-        public RegisterFilterResponse RegisterFilter(RegisterFilterRequest request)
+        public override ArchestrAResult GetTotalCount(Guid filterId, out uint totalCount)
         {
-            var filterId = request.FilterId;
-            var pollInterval = string.IsNullOrEmpty(request.SuggestedPollInterval) ? TimeSpan.Zero : XmlConvert.ToTimeSpan(request.SuggestedPollInterval);
-            var result = this.browse.RegisterFilter(ref filterId, request.SortOrder, request.PropertiesToInclude, request.MaxResults, pollInterval,
-                request.FilterCriteria, request.CursorCriteria, request.RowNumber, request.MessageInformation?.ConnectionId ?? Guid.Empty);
-            return new RegisterFilterResponse { Result = result, FilterId = filterId };
+            totalCount = 0;
+            return NotSupported(nameof(GetTotalCount));
         }
-
-        public UnregisterFilterResponse UnregisterFilter(UnregisterFilterRequest request) =>
-            new UnregisterFilterResponse { Result = this.browse.UnregisterFilter(request.FilterId), FilterId = request.FilterId };
-
-        public GetChangedNodesResponse GetChangedNodes(GetChangedNodesRequest request)
-        {
-            var result = this.browse.GetChangedNodes(request.FilterId, out var isInitialResult, out var indexOfFirst, out var totalCount, out var added, out var updated, out var deleted);
-            return new GetChangedNodesResponse
-            {
-                Result = result,
-                IsInitialResult = isInitialResult,
-                IndexOfFirstEntityWithinTotalResults = indexOfFirst,
-                TotalEntityCount = totalCount,
-                Added = added,
-                Updated = updated,
-                Deleted = deleted,
-            };
-        }
-
-        public GetBrowseFiltersResponse GetBrowseFilters(GetBrowseFiltersRequest request) =>
-            new GetBrowseFiltersResponse { Result = NotSupported(nameof(GetBrowseFilters)) };
-
-        public GetAttributeDetailResponse GetAttributeDetail(GetAttributeDetailRequest request) =>
-            new GetAttributeDetailResponse { Result = NotSupported(nameof(GetAttributeDetail)) };
-
-        public GetNodeDetailExResponse GetNodeDetailEx(GetNodeDetailExRequest request) =>
-            new GetNodeDetailExResponse { Result = NotSupported(nameof(GetNodeDetailEx)) };
-
-        public GetAutoCompleteListResponse GetAutoCompleteList(GetAutoCompleteListRequest request) =>
-            new GetAutoCompleteListResponse { Result = NotSupported(nameof(GetAutoCompleteList)) };
-
-        public GetTotalCountResponse GetTotalCount(GetTotalCountRequest request) =>
-            new GetTotalCountResponse { Result = NotSupported(nameof(GetTotalCount)), FilterId = request.FilterId };
 
         public void Dispose()
         {

@@ -32,15 +32,15 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contract
     }
 
     /// <summary>
-    /// A message on an open connection; Connection.Sign fills its headers.
+    /// A message on an open connection; Connection.Sign fills its information and signature.
     /// </summary>
     [MessageContract]
     public class ConnectedRequest : ServiceMessage
     {
-        [MessageHeader(Namespace = "urn:msg.asb.iom:3")]
+        [MessageBodyMember(Namespace = "urn:msg.asb.iom:3")]
         public MessageInformation MessageInformation;
 
-        [MessageHeader(Namespace = "urn:msg.asb.iom:3")]
+        [MessageBodyMember(Namespace = "urn:msg.asb.iom:3")]
         public MessageSignature MessageSignature;
     }
 

@@ -60,10 +60,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
     [MessageContract]
     public class ConnectedRequest : ServiceMessage
     {
-        [MessageHeader(Namespace = "urn:msg.asb.iom:3")]
+        [MessageBodyMember(Namespace = "urn:msg.asb.iom:3")]
         public MessageInformation MessageInformation;
 
-        [MessageHeader(Namespace = "urn:msg.asb.iom:3")]
+        [MessageBodyMember(Namespace = "urn:msg.asb.iom:3")]
         public MessageSignature MessageSignature;
     }
 
