@@ -1,24 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.ServiceModel;
 using System.Threading;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
-using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common;
-using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using Xunit;
 
 namespace SimCentral.Server.FrontEnd.Tests
 {
     /// <summary>
-    /// The browse (IBrowse) and runtime data (IData) services as the client reaches them: 043's
-    /// BrowseHierarchiesProxyWrapper with a Monitor, and IDataClientV2 over ASBDataProxyV2Wrapper,
-    /// on a simulation the session service created with a valve on its flowsheet.
+    /// The browse service (IBrowse) as the client reaches it: 043's BrowseHierarchiesProxyWrapper
+    /// with a Monitor, on a simulation the session service created with a valve on its flowsheet.
     /// </summary>
     public class BrowseAndDataTests : IClassFixture<LicensedServer>, IDisposable
     {
@@ -73,21 +67,22 @@ namespace SimCentral.Server.FrontEnd.Tests
             return simulation;
         }
 
+        /// <summary>039's browse monitor: the entities (name to key) of the simulation's model hierarchy.</summary>
+        private Dictionary<string, string> Browse(SimulationMsg simulation)
+        {
+            using (var browse = new BrowseHierarchiesProxyWrapper(fixture.Server.IBrowseAddress))
+            using (var monitor = new SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Monitor(browse, SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter.FilterExtensions.Make(simulation.Name, "ModelHierarchy"), Guid.NewGuid(), null) { BrowseWaitTime = 500 })
+            {
+                var entities = monitor.BrowseAsync().Result;
+                Assert.True(entities != null, fixture.Server.Log());
+                return entities.ToDictionary(e => { var parser = new EntityParser(); parser.Parse(e); return parser.GetPropertyValue<string>("Name"); }, e => e.UniqueKey);
+            }
+        }
+
         [Fact]
         public void Browsing_a_simulation_lists_its_models()
         {
-            var simulation = SimulationWithValve();
-            using (var browse = new BrowseHierarchiesProxyWrapper(fixture.Server.IBrowseAddress))
-            {
-                var filter = simulation.Name.Make("ModelHierarchy");
-                using (var monitor = new SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Monitor(browse, filter, Guid.NewGuid(), null) { BrowseWaitTime = 500 })
-                {
-                    var entities = monitor.BrowseAsync().Result;
-
-                    Assert.True(entities != null, fixture.Server.Log());
-                    Assert.Contains("V1", entities.Select(e => { var parser = new EntityParser(); parser.Parse(e); return parser.GetPropertyValue<string>("Name"); }));
-                }
-            }
+            Assert.Contains("V1", Browse(SimulationWithValve()).Keys);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Contrac
     /// the message on it.
     /// </summary>
     [Serializable]
-    [XmlType(Namespace = "http://asb.contracts.data/20111111")]
+    [XmlType(Namespace = "http://archestra.services.common.data/20111111")]
     public partial class ConnectionValidator
     {
         [XmlElement(Order = 0)]

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Numerics;
+using System.Security.Cryptography;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Properties;
@@ -33,9 +35,26 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common
             }
 
             Connections[request.ConnectionId] = new ConnectionState();
-            var response = new ConnectResponse(result, null, null, new Settings().DefaultConnectionLifetime);
+            var response = new ConnectResponse(result, new PublicKey { Data = NewPublicKey() }, null, new Settings().DefaultConnectionLifetime);
             Sign(response, request.ConnectionId);
             return response;
+        }
+
+        /// <summary>
+        /// The service's half of the key exchange the consumer's connection waits for: the
+        /// framework's Diffie-Hellman group raised to a new private key. The service encrypts
+        /// nothing on these connections, so the shared key is not kept here.
+        /// </summary>
+        private static byte[] NewPublicKey()
+        {
+            var configuration = new V3.Common.ASBFrameworkCryptographicConfigurationRepository().Default;
+            var privateKey = new byte[configuration.KeySize];
+            using (var random = RandomNumberGenerator.Create())
+            {
+                random.GetBytes(privateKey);
+            }
+
+            return BigInteger.ModPow(new BigInteger(configuration.Generator), BigInteger.Abs(new BigInteger(privateKey)), new BigInteger(configuration.Prime)).ToByteArray();
         }
 
         public static void AuthenticateMe(AuthenticateMeRequest request)

@@ -17,6 +17,8 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://asb.contracts.data/20111111")]
     public partial class PublicKey : object
     {
+        [System.Xml.Serialization.XmlElementAttribute(Order = 0, DataType = "base64Binary")]
+        public byte[] Data { get; set; }
     }
 
     [System.SerializableAttribute()]
