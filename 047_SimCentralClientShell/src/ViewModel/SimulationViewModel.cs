@@ -33,6 +33,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using UtilitiesStringResources = Ixvoto.Utilities.Resources.StringResources;
+using StringResources = SimCentral.Client.Shell.Resources.StringResources;
+using Helper = SimCentral.Client.DataServices.Helpers.Helper;
 
 namespace SimCentral.Client.Shell.ViewModel
 {

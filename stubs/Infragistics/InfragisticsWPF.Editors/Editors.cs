@@ -52,6 +52,9 @@ namespace Infragistics.Windows.Editors
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
 
+        /// <summary>The text the editor shows (its Text; the stand-in has no display formats).</summary>
+        public string DisplayText => Text;
+
         public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
 
         /// <summary>Whether the keyboard focus is in the editor.</summary>
