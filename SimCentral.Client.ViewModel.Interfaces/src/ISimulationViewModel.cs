@@ -1,6 +1,6 @@
 namespace SimCentral.Client.ViewModel.Interfaces
 {
-    public interface ISimulationViewModel : System.ComponentModel.INotifyPropertyChanged
+    public interface ISimulationViewModel : Base.IDataModelViewModelBase
     {
         DataServices.Interfaces.ISimulation RelatedSimulation { get; }
 

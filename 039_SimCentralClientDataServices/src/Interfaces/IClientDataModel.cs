@@ -40,7 +40,17 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         void DeleteOpenSlate(string slateName);
 
+        bool EnableCanvasLabel { get; set; }
+
+        bool IsGridLinesEnabled { get; set; }
+
+        bool IsGuidelinesEnabled { get; set; }
+
         bool IsPasteEnable { get; set; }
+
+        bool IsRulersEnabled { get; set; }
+
+        bool IsSnapToGridEnabled { get; set; }
 
         bool IsSimulationHasValidLibraries { get; set; }
 

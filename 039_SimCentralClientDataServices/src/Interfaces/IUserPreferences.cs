@@ -43,6 +43,10 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsModelEditorChecked { get; set; }
 
+        bool IsOutlineColorPickerEnabled { get; set; }
+
+        bool IsTextColorPickerEnabled { get; set; }
+
         string HelpMode { get; set; }
 
         bool IsLogChecked { get; set; }
