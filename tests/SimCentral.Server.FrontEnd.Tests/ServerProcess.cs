@@ -75,9 +75,10 @@ namespace SimCentral.Server.FrontEnd.Tests
             process.OutputDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
 
-            var port = new Uri(SimSessionAddress).Port;
+            // Ready when the three services listen and, with a prompt, the server says so (after its start-up work).
+            var ports = new[] { SimSessionAddress, IDataAddress, IBrowseAddress }.Select(a => new Uri(a).Port).ToList();
             var deadline = DateTime.UtcNow.AddSeconds(120);
-            while (!Listening(port))
+            while (!ports.All(Listening) || (prompt && !Log().Contains("Hit Enter to stop the service")))
             {
                 if (process.HasExited || DateTime.UtcNow > deadline)
                 {
