@@ -38,9 +38,10 @@ namespace SimCentral.Client.Test.API
         private static bool staticInitialized;
 
         /// <summary>
-        /// Replaced in Disconnect, so the next access builds and connects a fresh instance.
+        /// Replaced in Disconnect, so the next access builds and connects a fresh instance; a failed connect is not
+        /// kept either (PublicationOnly), so the next access tries again.
         /// </summary>
-        public static Lazy<SystemHelper> Instance { get; private set; } = new Lazy<SystemHelper>(() => new SystemHelper());
+        public static Lazy<SystemHelper> Instance { get; private set; } = new Lazy<SystemHelper>(() => new SystemHelper(), System.Threading.LazyThreadSafetyMode.PublicationOnly);
         /// <summary>
         /// Must be set before Instance is first read, because the constructor reads it once.
         /// </summary>
@@ -218,7 +219,7 @@ namespace SimCentral.Client.Test.API
             MefBootstrap.DisposeContainer();
 
             ServerFactory.Reset();
-            Instance = new Lazy<SystemHelper>(() => new SystemHelper());
+            Instance = new Lazy<SystemHelper>(() => new SystemHelper(), System.Threading.LazyThreadSafetyMode.PublicationOnly);
 
             return Task.FromResult<object>(false);
         }
