@@ -1,3 +1,4 @@
+using SimCentral.Client.View.CopyPaste;
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,3 +1,4 @@
+using SimCentral.Client.View.CopyPaste;
 using System;
 using Ixvoto.Utilities.ViewModel;
 using Syncfusion.UI.Xaml.Diagram;

@@ -1,4 +1,5 @@
 namespace SimCentral.Client.SimEditor.ViewModel.Service {
+    using SimCentral.Client.View.CopyPaste;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;

@@ -1,3 +1,4 @@
+using SimCentral.Client.View.CopyPaste;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using SimCentral.Client.View.CopyPaste;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel.Composition;

@@ -1,5 +1,6 @@
 namespace SimCentral.Client.SimEditor.ViewModel.Service
 {
+    using SimCentral.Client.View.CopyPaste;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -1,3 +1,4 @@
+using SimCentral.Client.View.CopyPaste;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.NotificationObjects;
