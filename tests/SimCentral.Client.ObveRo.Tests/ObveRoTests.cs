@@ -9,12 +9,16 @@ using Ixvoto.Utilities.Env;
 using Moq;
 using Newtonsoft.Json.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using MELNOVO.IntegrationService.DataAPI.SDK.Models;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices.Connect;
 using SimCentral.Client.ObveRo.Builder;
+using SimCentral.Client.IUIServices;
 using SimCentral.Client.ObveRo.Service;
+using SimCentral.Client.ObveRo.ViewModel;
+using SimCentral.Client.Utilities;
 using Xunit;
 
 namespace SimCentral.Client.ObveRo.Tests
@@ -132,6 +136,50 @@ namespace SimCentral.Client.ObveRo.Tests
             var svg = new DataSet();
             svg.ReadXml(Path.Combine(topic, (string)memo["SVGAckId"] + ".xml"));
             Assert.Contains("<svg", (string)svg.Tables[0].Rows[0]["Data"]);
+        }
+
+        [Fact]
+        public async Task ACasePublishedForTheSimulationIsListedAndReadIntoItsModelsThenAcknowledgedAndDeleted()
+        {
+            // The engineering side publishes a case for Plant that updates V1 (V2's row is not part of it).
+            string store = Path.Combine(folder, "service");
+            var publisher = new MELNOVO.IntegrationService.DataAPI.SDK.SimulationCommunicationChannel(store);
+            var data = new DataSet();
+            var valves = data.Tables.Add("process.Valve");
+            valves.Columns.Add("Name");
+            valves.Columns.Add("DP");
+            valves.Rows.Add("V1", "42.5");
+            valves.Rows.Add("V2", "7");
+            var ack = await publisher.PostSimCentralData("Engineering", "Plant", "Design", data, "", "", "Engineering", TimeSpan.FromHours(1));
+            await publisher.PostMemo("Engineering", new Acknowledgement { Context = "{\"SimulationName\":\"Plant\",\"SimCaseOrSnapShotName\":\"Design\",\"DataAckId\":\"" + ack.AcknowledgementId + "\",\"UpdatedModels\":[{\"Name\":\"V1\",\"Type\":\"Valve\"}]}" }, TimeSpan.FromHours(1));
+
+            var preferences = new MelnovoAddinPreferences { PrivateServiceLocation = store, EngineeringDataSource = "Engineering" };
+            var connection = new MelnovoConnectionManager(preferences, Mock.Of<IAVEVAConnect>());
+            var (dp1, dp2) = (new Mock<IVariable>(), new Mock<IVariable>());
+            var simulation = new Mock<ISimulation>();
+            simulation.SetupGet(s => s.SimName).Returns("Plant");
+            foreach (var (name, dp) in new[] { ("V1", dp1), ("V2", dp2) })
+            {
+                dp.SetupGet(v => v.Name).Returns("DP");
+                dp.Setup(v => v.GuiSetValue(It.IsAny<double?>())).ReturnsAsync(true);
+                var valve = Mock.Of<IModel>(m => m.Variables == new SimObjectCollection<IVariable> { dp.Object } && m.Parameters == new SimObjectCollection<IParameter>());
+                simulation.Setup(s => s.MainFlowsheet.FindModel(name)).Returns(valve);
+            }
+
+            var model = Mock.Of<IClientDataModel>(m => m.ActiveSimulation == simulation.Object);
+            var viewModel = new MELNOVOImportCasesViewModel(model, new MelnovoIntegrationReader(preferences, connection), Mock.Of<IDisplayMessageService>(), Mock.Of<IDispatcherInvoke>(),
+                new Lazy<MelnovoRibbonTabViewModel>(() => null), connection, preferences);
+            connection.ConnectDisconnect();
+
+            viewModel.SelectedObject = viewModel.Objects.Single();
+            Assert.Equal(("Design", "V1"), (viewModel.SelectedObject.CaseName, viewModel.SelectedObject.UpdatedModels.Single().Name));
+            await viewModel.MelnovoReadValuesCommand.ExecuteAsync(null);
+
+            dp1.Verify(v => v.GuiSetValue(42.5));
+            dp2.Verify(v => v.GuiSetValue(It.IsAny<double?>()), Times.Never());
+            Assert.False(connection.HasConnectionError);
+            Assert.Empty(connection.Notifications);
+            Assert.Empty(Directory.GetFiles(Path.Combine(store, "Engineering"), "*.memo.json"));
         }
     }
 }

@@ -2,8 +2,11 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.IO;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.NotificationObjects;
 using MELNOVO.IntegrationService.DataAPI.SDK;
+using MELNOVO.IntegrationService.DataAPI.SDK.Models.SimulationData;
 using SimCentral.Client.IUIServices.Connect;
 using SimCentral.Client.ObveRo.Model;
 using SimCentral.Client.ObveRo.Resources;
@@ -12,7 +15,8 @@ namespace SimCentral.Client.ObveRo.Service
 {
     /// <summary>
     /// Connects to the integration service at the private service location; through MELNOVO Connect, the
-    /// Connect solution token ("AIS") must be stored first. Connected, it hands out the service's channels.
+    /// Connect solution token ("AIS") must be stored first. Connected, it hands out the service's channels and
+    /// lists the cases published to the engineering data source as notifications.
     /// </summary>
     [Export(typeof(IMelnovoConnectionManager))]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -77,6 +81,27 @@ namespace SimCentral.Client.ObveRo.Service
             HasConnectionError = false;
             ConnectionErrorMessage = string.Empty;
             IsConnected = true;
+            if (!string.IsNullOrEmpty(preferences.EngineeringDataSource))
+            {
+                _ = LoadNotifications();
+            }
+        }
+
+        private async Task LoadNotifications()
+        {
+            try
+            {
+                var client = (IBaseClient<SimulationDataSource>)SimulationCommunicationChannel;
+                foreach (var memo in await client.GetMemos(preferences.EngineeringDataSource))
+                {
+                    Notifications.Add(new MelnovoNotification(client, memo));
+                }
+            }
+            catch (Exception ex)
+            {
+                SetConnectionFailure(ex.Message);
+                LogUtilities.LogError(ex);
+            }
         }
 
         public void SetConnectionFailure(string errorMessage)
