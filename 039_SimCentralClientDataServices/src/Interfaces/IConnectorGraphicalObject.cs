@@ -7,6 +7,7 @@ namespace SimCentral.Client.DataServices.Interfaces
 {
     public interface IConnectorGraphicalObject : IGraphicalObject
     {
+        GraphicalContainerInfo GraphicalContainerInfo { get; set; }
 
         string FromReference { get; set; }
 

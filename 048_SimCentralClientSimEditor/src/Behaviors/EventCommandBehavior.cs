@@ -1,5 +1,6 @@
 using System.Windows;
 using Microsoft.Xaml.Behaviors;
+using TriggerCollection = Microsoft.Xaml.Behaviors.TriggerCollection;
 using SimCentral.Client.SimEditor.View;
 
 namespace SimCentral.Client.SimEditor.Behaviors

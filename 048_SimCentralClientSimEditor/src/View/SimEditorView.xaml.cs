@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Xaml.Behaviors;
+using TriggerCollection = Microsoft.Xaml.Behaviors.TriggerCollection;
 using System.Windows.Media;
 using SimCentral.Client.SimEditor.View.Plugins;
 using Syncfusion.UI.Xaml.Diagram.Controls;

@@ -1,4 +1,3 @@
-using Newtonsoft.Json.Linq;
 using SimCentral.Client.Shared.Interfaces;
 using Syncfusion.UI.Xaml.Diagram;
 
@@ -7,16 +6,11 @@ namespace SimCentral.Client.SimEditor.ViewModel
     /// <summary>
     /// A node on the flowsheet canvas that shows a graphical object of the client model.
     /// </summary>
-    public interface ISimGraphicalObjectViewModel : INode, IBaseViewModel, IAutomationViewModel
+    public interface ISimGraphicalObjectViewModel : INode, IBaseViewModel, IBaseUiaObject
     {
         /// <summary>
         /// Gets the name the canvas shows and looks the node up by.
         /// </summary>
         string GraphicalObjectName { get; }
-
-        /// <summary>
-        /// Gets the node's status as the canvas reports it.
-        /// </summary>
-        JObject ItemStatus { get; }
     }
 }

@@ -1,5 +1,6 @@
 #region using
 
+using Ixvoto.Utilities;
 using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.NotificationObjects;
 using static Ixvoto.Utilities.Utilities.Extensions;
@@ -15,6 +16,7 @@ using SimCentral.Client.SimEditor.View;
 using SimCentral.Client.SimEditor.ViewModel.Service;
 using Syncfusion.UI.Xaml.Diagram;
 using Syncfusion.UI.Xaml.Diagram.Controls;
+using IGroup = Syncfusion.UI.Xaml.Diagram.IGroup;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -27,7 +27,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// </summary>
         public IPort AddDynamicPort(IPortInstance portInstance)
         {
-            var port = new SimConnectorPortViewModel(portInstance, node);
+            var port = new SimDynamicPortViewModel(portInstance, node);
             Add(port);
             return port;
         }

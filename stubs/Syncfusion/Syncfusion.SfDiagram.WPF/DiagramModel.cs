@@ -157,9 +157,10 @@ namespace Syncfusion.UI.Xaml.Diagram
 
         object Connectors { get; set; }
 
-        object SelectedItems { get; set; }
+        /// <summary>The selection (the diagram's SelectedItems, as the selector view model).</summary>
+        ISelector SelectedItems { get; }
 
-        object Info { get; }
+        IGraphInfo Info { get; }
 
         GraphConstraints Constraints { get; set; }
 
@@ -291,8 +292,20 @@ namespace Syncfusion.UI.Xaml.Diagram
     }
 
     /// <summary>The diagram's current selection.</summary>
-    public class SelectorViewModel : NodeViewModel
+    /// <summary>The selected nodes and connectors.</summary>
+    public interface ISelector
     {
+        IEnumerable Nodes { get; }
+
+        IEnumerable Connectors { get; }
+    }
+
+    public class SelectorViewModel : NodeViewModel, ISelector
+    {
+        IEnumerable ISelector.Nodes => Nodes as IEnumerable;
+
+        IEnumerable ISelector.Connectors => Connectors as IEnumerable;
+
         public SelectorViewModel()
         {
             Nodes = new ObservableCollection<object>();
@@ -373,7 +386,7 @@ namespace Syncfusion.UI.Xaml.Diagram
             return null;
         }
 
-        public double RenderInterval { get; set; }
+        public TimeSpan RenderInterval { get; set; }
     }
 
     public class PreviewSettings
@@ -401,6 +414,25 @@ namespace Syncfusion.UI.Xaml.Diagram
         public Thickness AutoScrollBorder { get; set; }
 
         public double MinZoom { get; set; } = 0.1;
+
+        public ScrollInfo ScrollInfo { get; set; }
+    }
+
+    /// <summary>The diagram's scroll state: its scroll viewer's offsets (the stand-in does not zoom).</summary>
+    public class ScrollInfo
+    {
+        private readonly System.Windows.Controls.ScrollViewer scrollViewer;
+
+        public ScrollInfo(System.Windows.Controls.ScrollViewer scrollViewer)
+        {
+            this.scrollViewer = scrollViewer;
+        }
+
+        public double CurrentZoom => 1;
+
+        public double HorizontalOffset => scrollViewer.HorizontalOffset;
+
+        public double VerticalOffset => scrollViewer.VerticalOffset;
     }
 
     public class PageSettings
@@ -500,12 +532,12 @@ namespace Syncfusion.UI.Xaml.Diagram
 
     public class MouseDownEventArgs : DiagramEventArgs
     {
-        public MouseEventArgs MouseEventArgs { get; set; }
+        public MouseButtonEventArgs MouseEventArgs { get; set; }
     }
 
     public class MouseUpEventArgs : DiagramEventArgs
     {
-        public MouseEventArgs MouseEventArgs { get; set; }
+        public MouseButtonEventArgs MouseEventArgs { get; set; }
     }
 
     public class ConnectorChangedEventArgs : EventArgs

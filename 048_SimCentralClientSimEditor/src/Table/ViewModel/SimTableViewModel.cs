@@ -6,6 +6,7 @@ using System.Reflection;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using Newtonsoft.Json.Linq;
+using Extensions = Ixvoto.Utilities.Utilities.Extensions;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
