@@ -38,7 +38,7 @@ namespace Ixvoto.Utilities.View
         /// The element itself when it is a T, else its nearest visual (or, out of the visual tree,
         /// logical) ancestor of type T; null when there is none.
         /// </summary>
-        public static T GetAncestorByType<T>(DependencyObject element) where T : DependencyObject
+        public static T GetAncestorByType<T>(this DependencyObject element) where T : DependencyObject
         {
             while (element != null && !(element is T))
             {

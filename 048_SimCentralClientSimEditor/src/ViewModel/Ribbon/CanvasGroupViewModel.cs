@@ -10,7 +10,6 @@ using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.ViewModel.Interfaces;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
-using SimCentral.Client.DataServices.ModelObjects.Traits;
 using SimCentral.Client.ViewModel.MenuBar;
 
 namespace SimCentral.Client.SimEditor.ViewModel.Ribbon

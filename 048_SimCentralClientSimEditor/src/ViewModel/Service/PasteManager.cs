@@ -9,7 +9,7 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices;
-using static SimCentral.Client.DataServices.Extensions;
+using SimCentral.Client.DataServices.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Helpers;

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.ViewModel;
-using static SimCentral.Client.DataServices.Extensions;
+using SimCentral.Client.DataServices.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared;
 using SimCentral.Client.SimEditor.Interfaces;

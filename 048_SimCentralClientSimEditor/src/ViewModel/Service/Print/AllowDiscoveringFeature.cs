@@ -5,7 +5,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
     /// <summary>
     /// Marks the feature name checked by ExportAndPrint through IExperimentalFeatures.
     /// </summary>
-    [SimCentralFeatureAttribute("Canvas+Export")]
+    [SimCentralFeature("Canvas+Export")]
     public class AllowDiscoveringFeature
     {
     }

@@ -18,6 +18,7 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Printing;
+using PageOrientation = Syncfusion.UI.Xaml.Diagram.PageOrientation;
 using System.ServiceProcess;
 using System.Threading;
 using System.Windows;
