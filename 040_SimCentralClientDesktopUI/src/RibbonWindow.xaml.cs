@@ -1,8 +1,12 @@
+using System;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Windows;
 using Infragistics.Windows.Ribbon;
 using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.Ribbon;
+using SimCentral.Client.Shell.Helpers;
 using SimCentral.Client.Shell.View;
 
 namespace SimCentral.Client.DesktopUI
@@ -15,6 +19,8 @@ namespace SimCentral.Client.DesktopUI
     /// </summary>
     public partial class RibbonWindow : XamRibbonWindow
     {
+        private readonly RibbonWindowHelper ribbonWindowHelper;
+
         public RibbonWindow()
         {
             MefBootstrap.InitializeMef();
@@ -26,8 +32,18 @@ namespace SimCentral.Client.DesktopUI
 
             this.InitializeComponent();
 
+            var mainLayoutView = new MainLayoutView();
+            this.MainLayoutHost.Content = mainLayoutView;
+            // The main layout has now exported what the start-up parts import (the client data
+            // services, its dock manager and dispatcher): the ones MEF could not build during
+            // InitializeMef are built now.
+            container.GetExportedValues<IDisposable>("OnStartup");
             this.Ribbon.PopulateExtensions(container);
-            this.MainLayoutHost.Content = new MainLayoutView();
+
+            // The canvas' pan tool is switched off when another pane becomes active.
+            this.ribbonWindowHelper = new RibbonWindowHelper(mainLayoutView);
+            ((IMainLayoutView)mainLayoutView).MainDockManager.ActivePaneChanged +=
+                (sender, e) => this.ribbonWindowHelper.ResetCanvasPan(e.NewValue?.Name);
         }
     }
 }

@@ -18,7 +18,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Ixvoto.Utilities.ChromePlatform.GeneratedMessages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.Shell.ViewModel;
@@ -27,24 +26,17 @@ using SimCentral.Client.Utilities;
 using SimCentral.Client.ViewModel;
 using System.ComponentModel.Composition;
 using System.Windows.Threading;
-using SimCentral.Client.DataServices.DataModel.Preferences;
-using SimCentral.Client.DataServices.DataModel.Preferences.UserPreferences;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.Events;
 using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Shell.ExceptionManagement;
-using SimCentral.Client.Shell.View.Interfaces;
-using SimCentral.Client.View.HelpView;
 using SimCentral.Client.View.ModelEditor;
 using SimCentral.Client.ViewModel.ModelEditor;
 using SimCentral.Client.ViewModel.Utilities;
 using Infragistics.Windows.Controls;
 using SimCentral.Client.Shell.Document;
-using SimCentral.Client.Log.View;
-using SimCentral.Client.Log.ViewModel;
 using SimCentral.Client.Shell.MenuBar;
-using SimCentral.Client.ViewModel.ApplicationMenu;
 using SimCentral.Client.Shell.Properties;
 using SimCentral.Client.Shell.Base.View;
 
@@ -350,7 +342,7 @@ namespace SimCentral.Client.Shell.View
         {
             // The cursor is refreshed only when the message queue length changes. Other property
             // changes are ignored.
-            if (e.PropertyName == nameof(ClientDataAccessBase.MsgQueueLen))
+            if (e.PropertyName == nameof(IClientDataAccess.MsgQueueLen))
             {
                 cursorHelper.Value.UpdateCursor(Dispatcher);
             }
@@ -394,7 +386,9 @@ namespace SimCentral.Client.Shell.View
         {
             return new ApplicationMenuView
             {
-                DataContext = new ApplicationMenuViewModel
+                DataContext = new ApplicationMenuViewModel(ServerFactory.ClientDataModel,
+                    ServiceProvider.GetService<IDisplayMessageService>(ServiceProvider.Instance),
+                    () => ServiceProvider.GetService<IDispatcherInvoke>(ServiceProvider.Instance))
                 {
                     IsMainMenuBar = false
                 },

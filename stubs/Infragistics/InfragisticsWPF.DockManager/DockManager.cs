@@ -92,6 +92,9 @@ namespace Infragistics.Windows.DockManager
 
         public FloatingWindowCaptionSource FloatingWindowCaptionSource { get; set; }
 
+        /// <summary>Whether a floating window may be maximized (the stand-in floats no windows).</summary>
+        public bool AllowMaximizeFloatingWindows { get; set; }
+
         public static void SetInitialLocation(DependencyObject element, InitialPaneLocation? value) => element.SetValue(InitialLocationProperty, value);
 
         public static InitialPaneLocation? GetInitialLocation(DependencyObject element) => (InitialPaneLocation?)element.GetValue(InitialLocationProperty);
