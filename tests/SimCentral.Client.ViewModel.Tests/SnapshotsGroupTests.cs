@@ -16,6 +16,7 @@ namespace SimCentral.Client.ViewModel.Tests
     /// simulation's units of work. (The pane services are not needed by these commands; their
     /// interface names WPF's PresentationFramework, which Mono lacks.)
     /// </summary>
+    [Collection("ServerFactory")]
     public class SnapshotsGroupTests
     {
         private readonly Mock<IClientDataModel> model = new Mock<IClientDataModel>();

@@ -21,5 +21,9 @@ namespace SimCentral.Client.DataServices.Interfaces
         SimObjectCollection<DistillationMolecularWeight> DistillationMolecularWeights { get; }
 
         SimObjectCollection<DistillationTemperature> DistillationTemperatures { get; }
+
+        TableAggregateData AssayPreviewTableAggregateData { get; set; }
+
+        JObject AssayPreviewPlotData { get; set; }
     }
 }

@@ -15,12 +15,12 @@ namespace SimCentral.Client.IUIServices.Ribbon
 
         /// <summary>
         /// The contract name is built from the tab name, so a group only appears on a tab whose
-        /// Name matches tabName exactly.
+        /// Name matches ribbonTabDescriptorId exactly.
         /// </summary>
-        public GroupExtensionAttribute(string tabName, int order)
-            : base(GetTabId(tabName), typeof(RibbonGroup))
+        public GroupExtensionAttribute(string ribbonTabDescriptorId, int priority)
+            : base(GetTabId(ribbonTabDescriptorId), typeof(RibbonGroup))
         {
-            this.Order = order;
+            this.Order = priority;
         }
 
         /// <summary>
