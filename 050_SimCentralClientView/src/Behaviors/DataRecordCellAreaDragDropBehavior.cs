@@ -9,7 +9,6 @@ namespace SimCentral.Client.View.Behaviors
     using SimCentral.Client.ViewModel.Variables;
     using Microsoft.Xaml.Behaviors;
     using Infragistics.Windows.DataPresenter;
-    using SimCentral.Client.View.Utilities;
     using System.Windows.Input;
     using System.Windows.Controls;
 

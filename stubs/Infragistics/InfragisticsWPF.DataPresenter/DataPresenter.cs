@@ -424,13 +424,14 @@ namespace Infragistics.Windows.DataPresenter
         internal FieldLayoutCollection(DataPresenterBase owner)
         {
             this.owner = owner;
-            initial = new FieldLayout();
+            initial = new FieldLayout { DataPresenter = owner };
             base.InsertItem(0, initial);
             owner.FollowFirstLayout(initial);
         }
 
         protected override void InsertItem(int index, FieldLayout item)
         {
+            item.DataPresenter = owner;
             if (initial != null && !owner.IsInitialized && Count == 1 && this[0] == initial && initial.Fields.Count == 0 && initial.SortedFields.Count == 0 && initial.RecordFilters.Count == 0)
             {
                 initial = null;
@@ -459,6 +460,9 @@ namespace Infragistics.Windows.DataPresenter
 
         /// <summary>The layout's name among the grid's layouts.</summary>
         public object Key { get; set; }
+
+        /// <summary>The grid whose layout this is.</summary>
+        public DataPresenterBase DataPresenter { get; internal set; }
 
         /// <summary>The filters the layout's records must all pass (the grid shows only those that do).</summary>
         public ObservableCollection<RecordFilter> RecordFilters { get; } = new ObservableCollection<RecordFilter>();

@@ -1,5 +1,5 @@
 // Stand-in for Infragistics WPF's data grid (see DataPresenter.cs): the element that shows a data
-// record's cells, the records a presenter has in view (all of its records: it does not
+// record's cells (with its record's field layout), the records a presenter has in view (all of its records: it does not
 // virtualize them away), a group record's child records (none: the stand-in makes no group
 // records), the grid's record container generation mode (kept; the rows are WPF's DataGrid rows),
 // and the expand/collapse events of records with children (never raised: the stand-in's records
@@ -15,6 +15,9 @@ namespace Infragistics.Windows.DataPresenter
         public DataRecord Record { get; set; }
 
         public DataPresenterBase DataPresenter => Record?.DataPresenter;
+
+        /// <summary>The layout of the record's cells (the stand-in's records all have their grid's first layout).</summary>
+        public FieldLayout FieldLayout => DataPresenter?.DefaultFieldLayout;
     }
 
     public abstract partial class Record
