@@ -27,8 +27,9 @@ namespace SimCentral.Client.ViewModel.CaseStudy
 
         private void EditorPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // The editor raises Entity when it edits another case study (and when its results change).
-            if (e.PropertyName == nameof(CaseStudyEditorViewModel.Entity) && this.editor.Entity != this.caseStudy)
+            // The editor raises Entity when it edits another case study (and when its results change), or
+            // all its properties (empty name) when it lets one go.
+            if ((string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(CaseStudyEditorViewModel.Entity)) && this.editor.Entity != this.caseStudy)
             {
                 this.SetCaseStudy(this.editor.Entity);
             }
