@@ -35,10 +35,39 @@ namespace Ixvoto.Utilities.View
         }
 
         /// <summary>
+        /// The element's first visual descendant of type T (depth first); null when there is none.
+        /// </summary>
+        public static T FindVisualChild<T>(this DependencyObject parent) where T : DependencyObject
+        {
+            foreach (var child in FindVisualChildren<T>(parent))
+            {
+                return child;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The element's first visual descendant of type T named <paramref name="childName"/>; null when there is none.
+        /// </summary>
+        public static T FindChild<T>(DependencyObject parent, string childName) where T : FrameworkElement
+        {
+            foreach (var child in FindVisualChildren<T>(parent))
+            {
+                if (child.Name == childName)
+                {
+                    return child;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// The element itself when it is a T, else its nearest visual (or, out of the visual tree,
         /// logical) ancestor of type T; null when there is none.
         /// </summary>
-        public static T GetAncestorByType<T>(DependencyObject element) where T : DependencyObject
+        public static T GetAncestorByType<T>(this DependencyObject element) where T : DependencyObject
         {
             while (element != null && !(element is T))
             {

@@ -5,5 +5,15 @@ namespace SimCentral.Client.ViewModel.Interfaces
         DataServices.Interfaces.IClientDataModel ClientDataModel { get; }
 
         ISimulationViewModel SelectedSimViewModel { get; set; }
+
+        Base.IDataModelViewModelBase SelectedViewModel { get; set; }
+
+        IUIServices.IDialogService DialogService { get; }
+
+        void AddSimulationViewModel(ISimulationViewModel simulationViewModel);
+
+        void RemoveSimulationViewModel(ISimulationViewModel simulationViewModel);
+
+        void ResetSimulationViewModels();
     }
 }

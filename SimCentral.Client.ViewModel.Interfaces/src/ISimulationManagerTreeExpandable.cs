@@ -2,5 +2,6 @@ namespace SimCentral.Client.ViewModel.Interfaces
 {
     public interface ISimulationManagerTreeExpandable
     {
+        bool IsExpanded { get; set; }
     }
 }

@@ -12,6 +12,10 @@ namespace SimCentral.Client.ViewModel.Interfaces
 
         bool IsSimReadOnly { get; set; }
 
+        bool IsItemSelected { get; set; }
+
+        Ixvoto.Utilities.ViewModel.DelegateCommand CloseCommand { get; }
+
         Shared.Interfaces.ISimulationEditorViewModel MainFlowsheetViewModel { get; }
 
         Shared.Interfaces.ISimulationEditorViewModel SelectedFlowsheetViewModel { get; }

@@ -87,3 +87,11 @@ namespace System.Windows
         No = 7,
     }
 }
+
+namespace System.Windows.Data
+{
+    /// <summary>A list of items and of collections shown as one (the simulation manager's menus hold one).</summary>
+    public class CompositeCollection : Collection<object>
+    {
+    }
+}

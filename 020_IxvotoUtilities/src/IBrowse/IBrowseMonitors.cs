@@ -58,6 +58,9 @@ namespace Ixvoto.Utilities.IBrowse
         Scenario,
         TagCollectionManager,
 
+        /// <summary>The simulation manager's monitor type of a flowsheet (never set up: it checks only for a running Value monitor).</summary>
+        Topology,
+
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,
 

@@ -47,6 +47,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsTextColorPickerEnabled { get; set; }
 
+        System.Windows.Media.Color? RibbonFillColor { get; set; }
+
         string HelpMode { get; set; }
 
         bool IsLogChecked { get; set; }

@@ -9,11 +9,9 @@ namespace SimCentral.Client.Shell.Document
     using Ixvoto.Utilities.ViewModel;
     using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Helpers;
-    using SimCentral.Client.IDataAndIBrowse.Wrapper.DataModel;
     using SimCentral.Client.Shared.Utilities;
     using SimCentral.Client.View.SimulationTemplate;
     using SimCentral.Client.ViewModel.Interfaces;
-    using SimCentral.Client.ViewModel.Property;
     using System;
     using System.Collections.Generic;
 

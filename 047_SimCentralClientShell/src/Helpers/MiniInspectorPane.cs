@@ -8,7 +8,6 @@ using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Shared.Helpers;
 using SimCentral.Client.Shared.Utilities;
-using SimCentral.Client.UIServices.UILayout;
 using SimCentral.Client.View.MiniInspector;
 using SimCentral.Client.ViewModel.MiniInspector;
 

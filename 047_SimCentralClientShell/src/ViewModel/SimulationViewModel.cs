@@ -1,5 +1,6 @@
 using Infragistics.Windows.Editors;
 using Ixvoto.Utilities;
+using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.View;
@@ -61,6 +62,39 @@ namespace SimCentral.Client.Shell.ViewModel
         private ObservableCollection<SimManagerModelViewModel> simManagerFlowsheetViewModels;
         private readonly Lazy<IDispatcherInvoke> dispatcherInvoke;
         #endregion
+
+        /// <summary>
+        /// The view model of an open simulation (its tab and its simulation manager node); its canvas is made
+        /// once the simulation's main flowsheet is there. Without <paramref name="dispatcherInvoke"/> the
+        /// composed dispatcher is used.
+        /// </summary>
+        public SimulationViewModel(ISimulation simulation, IClientDataModel clientDataModel, IDialogService dialogService,
+            ISimulationEditorFactory editorFactory, IMonitoringService monitoringService, ISimManagerViewModelFactory viewModelFactory,
+            IMessageBus messageBus, INavigationService navigationService, IDisplayMessageService displayMessageService,
+            ISharedPaneManagerServices sharedPaneManagerServices, Func<IDispatcherInvoke> dispatcherInvoke)
+            : base(clientDataModel)
+        {
+            RelatedSimulation = simulation;
+            DialogService = dialogService;
+            this.editorFactory = editorFactory;
+            this.monitoringService = monitoringService;
+            this.viewModelfactory = viewModelFactory;
+            this.messageBus = messageBus;
+            NavigationService = navigationService;
+            DisplayMessageService = displayMessageService;
+            this.sharedPaneManagerServices = sharedPaneManagerServices;
+            this.dispatcherInvoke = new Lazy<IDispatcherInvoke>(dispatcherInvoke ?? (() => ServiceProvider.GetService<IDispatcherInvoke>(ServiceProvider.Instance)));
+            SimManagerFlowsheetViewModels = new ObservableCollection<SimManagerModelViewModel>();
+            isSimReadOnly = true;
+
+            Initialize();
+            simulation.PropertyChanged += SimPropertyChanged;
+            simulation.SimulationDeleted += OnSimulationDeleted;
+            if (simulation.MainFlowsheet != null)
+            {
+                SimPropertyChanged(simulation, new PropertyChangedEventArgs("MainFlowsheet"));
+            }
+        }
 
         #region Public
 

@@ -12,6 +12,7 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 using Syncfusion.UI.Xaml.Diagram;
 

@@ -10,6 +10,7 @@ using Ixvoto.Utilities.NotificationObjects;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 using Syncfusion.UI.Xaml.Diagram;
 

@@ -1,6 +1,6 @@
 namespace SimCentral.Client.ViewModel.SimManager
 {
-    public interface ISimManagerExtension
+    public interface ISimManagerExtension : Ixvoto.Utilities.DependencyContainer.ISetContext<ISimManagerExtension, ISimManagerViewModel>
     {
     }
 }

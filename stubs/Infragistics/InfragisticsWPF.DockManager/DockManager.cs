@@ -225,6 +225,13 @@ namespace Infragistics.Windows.DockManager
 
         public ObservableCollection<FrameworkElement> Panes { get; } = new ObservableCollection<FrameworkElement>();
 
+        /// <summary>Vertical splitters: the panes side by side; horizontal: one above the other.</summary>
+        public Orientation SplitterOrientation
+        {
+            get => panel.Orientation == Orientation.Horizontal ? Orientation.Vertical : Orientation.Horizontal;
+            set => panel.Orientation = value == Orientation.Vertical ? Orientation.Horizontal : Orientation.Vertical;
+        }
+
         public PaneLocation PaneLocation { get; internal set; }
 
         /// <summary>Shows the pane in a window of its own, at its floating size and location.</summary>

@@ -12,8 +12,14 @@ using System.Windows.Media;
 
 namespace Infragistics.Controls.Charts
 {
-    public class Axis : FrameworkElement
+    public class Axis : FrameworkElement, System.ComponentModel.INotifyPropertyChanged
     {
+        private double actualMinimumValue = double.NaN;
+        private double actualMaximumValue = double.NaN;
+
+        /// <summary>Raised when the drawn range changes.</summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         public double MinimumValue { get; set; } = double.NaN;
 
         public double MaximumValue { get; set; } = double.NaN;
@@ -21,9 +27,26 @@ namespace Infragistics.Controls.Charts
         public object Title { get; set; }
 
         /// <summary>The range the chart last drew the axis with.</summary>
-        public double ActualMinimumValue { get; internal set; } = double.NaN;
+        public double ActualMinimumValue
+        {
+            get => actualMinimumValue;
+            internal set => Set(ref actualMinimumValue, value, nameof(ActualMinimumValue));
+        }
 
-        public double ActualMaximumValue { get; internal set; } = double.NaN;
+        public double ActualMaximumValue
+        {
+            get => actualMaximumValue;
+            internal set => Set(ref actualMaximumValue, value, nameof(ActualMaximumValue));
+        }
+
+        private void Set(ref double field, double value, string name)
+        {
+            if (!field.Equals(value))
+            {
+                field = value;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+            }
+        }
 
         /// <summary>The canvas the axis is drawn over (sized to the chart).</summary>
         public Canvas RootCanvas { get; } = new Canvas();
@@ -60,7 +83,7 @@ namespace Infragistics.Controls.Charts
 
         public string YMemberPath { get; set; }
 
-        public Brush Brush { get; set; } = Brushes.SteelBlue;
+        public Brush Brush { get; set; } = System.Windows.Media.Brushes.SteelBlue;
 
         public object Title { get; set; }
 
@@ -79,8 +102,24 @@ namespace Infragistics.Controls.Charts
     {
     }
 
+    /// <summary>A chart's base: the horizontal window shown, as fractions of the axis range (scale 1, position 0: all of it).</summary>
+    public class SeriesViewer : Control
+    {
+        public static readonly DependencyProperty WindowPositionHorizontalProperty = DependencyProperty.Register(
+            nameof(WindowPositionHorizontal), typeof(double), typeof(SeriesViewer),
+            new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsRender));
+
+        public static readonly DependencyProperty WindowScaleHorizontalProperty = DependencyProperty.Register(
+            nameof(WindowScaleHorizontal), typeof(double), typeof(SeriesViewer),
+            new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsRender));
+
+        public double WindowPositionHorizontal { get => (double)GetValue(WindowPositionHorizontalProperty); set => SetValue(WindowPositionHorizontalProperty, value); }
+
+        public double WindowScaleHorizontal { get => (double)GetValue(WindowScaleHorizontalProperty); set => SetValue(WindowScaleHorizontalProperty, value); }
+    }
+
     [ContentProperty(nameof(Series))]
-    public class XamDataChart : Control
+    public class XamDataChart : SeriesViewer
     {
         public static readonly DependencyProperty LegendProperty = DependencyProperty.Register(
             nameof(Legend), typeof(object), typeof(XamDataChart));
@@ -100,9 +139,22 @@ namespace Infragistics.Controls.Charts
 
         public ObservableCollection<Series> Series { get; } = new ObservableCollection<Series>();
 
+        /// <summary>The series' brushes, markers and outlines, in turn (kept, not drawn: each series draws with its own brush).</summary>
+        public BrushCollection Brushes { get; set; }
+
+        public BrushCollection MarkerBrushes { get; set; }
+
+        public BrushCollection Outlines { get; set; }
+
+        public BrushCollection MarkerOutlines { get; set; }
+
+        public Style CrosshairLineStyle { get; set; }
+
+        public Style ToolTipStyle { get; set; }
+
         protected override void OnRender(DrawingContext drawingContext)
         {
-            drawingContext.DrawRectangle(Background ?? Brushes.Transparent, null, new Rect(RenderSize));
+            drawingContext.DrawRectangle(Background ?? System.Windows.Media.Brushes.Transparent, null, new Rect(RenderSize));
             foreach (var series in Series)
             {
                 var points = (series.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
@@ -122,6 +174,12 @@ namespace Infragistics.Controls.Charts
                     axis.ActualMinimumValue = minX;
                     axis.ActualMaximumValue = maxX;
                 }
+
+                // Only the horizontal window is drawn.
+                double scale = Math.Min(Math.Max(WindowScaleHorizontal, 1e-6), 1), position = Math.Min(Math.Max(WindowPositionHorizontal, 0), 1 - scale);
+                double width = maxX - minX;
+                minX += position * width;
+                maxX = minX + scale * width;
 
                 foreach (var axis in new Axis[] { yAxis, (series as ScatterSeries)?.YAxis }.Where(a => a != null))
                 {
@@ -189,5 +247,36 @@ namespace Infragistics.Windows
 
             return null;
         }
+    }
+}
+
+namespace Infragistics
+{
+    using System.Windows.Media;
+
+    /// <summary>A chart's list of brushes.</summary>
+    public class BrushCollection : System.Collections.ObjectModel.ObservableCollection<Brush>
+    {
+    }
+}
+
+namespace Infragistics.Controls
+{
+    using System.Windows;
+
+    /// <summary>Which charts zoom and pan together: those with the same sync channel.</summary>
+    public class SyncSettings
+    {
+        public string SyncChannel { get; set; }
+    }
+
+    public static class SyncManager
+    {
+        public static readonly DependencyProperty SyncSettingsProperty = DependencyProperty.RegisterAttached(
+            "SyncSettings", typeof(SyncSettings), typeof(SyncManager));
+
+        public static SyncSettings GetSyncSettings(DependencyObject target) => (SyncSettings)target.GetValue(SyncSettingsProperty);
+
+        public static void SetSyncSettings(DependencyObject target, SyncSettings value) => target.SetValue(SyncSettingsProperty, value);
     }
 }

@@ -197,6 +197,8 @@ namespace Infragistics.Windows.Ribbon
 
     public class XamRibbonWindow : Window
     {
+        /// <summary>Closes the window (the application menu's close).</summary>
+        public static readonly System.Windows.Input.RoutedCommand CloseCommand = new System.Windows.Input.RoutedCommand("Close", typeof(XamRibbonWindow));
     }
 }
 

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
-using Infragistics.Controls.Grids;
 using Infragistics.Windows.DataPresenter;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.IBrowse;
@@ -15,7 +14,6 @@ using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
-using SimCentral.Client.DataServices.Messaging.ClientDataServicesMessages;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.Events;
@@ -33,6 +31,7 @@ using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.ViewModel;
 using System;
 using System.Collections.Generic;
+using AttributeIBrowseMonitors = Ixvoto.Utilities.IBrowse.IBrowseMonitors;
 
 namespace SimCentral.Client.Shell.SimManager.ViewModel
 {
