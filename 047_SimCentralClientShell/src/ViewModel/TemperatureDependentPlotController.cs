@@ -1,9 +1,7 @@
 using SimCentral.Client.ViewModel.ThermoDiagrams;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.View;
-using Infragistics.Windows.Helpers;
 using Infragistics.Controls.Charts;
-using SimCentral.Client.IDataAndIBrowse.Wrapper.VariableBrowsing;
 using Infragistics.Windows.Controls;
 
 namespace SimCentral.Client.Shell.ViewModel

@@ -7,9 +7,21 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
     /// </summary>
     public abstract class ThermoDiagram : SimObject, IThermoDiagram
     {
+        private Newtonsoft.Json.Linq.JArray plotData;
+
         protected ThermoDiagram(ISimObject owner, string name, string type)
             : base(owner, name, type)
         {
+        }
+
+        /// <summary>
+        /// The diagram's plot (the diagrams' views redraw on its change). Nothing fills it yet: the path of a
+        /// diagram's plot from the server is not in the tree.
+        /// </summary>
+        public Newtonsoft.Json.Linq.JArray PlotData
+        {
+            get { return plotData; }
+            set { SetProperty(ref plotData, value); }
         }
 
         /// <summary>
