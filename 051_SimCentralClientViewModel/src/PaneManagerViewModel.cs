@@ -12,8 +12,9 @@ namespace SimCentral.Client.ViewModel
 	/// window manager visual components from the visual representation of the windows themselves
 	/// </summary>
 	[Export]
+	[Export(typeof(IPaneManagerServices))]
 	[PartCreationPolicy(CreationPolicy.Shared)]
-	public class PaneManagerViewModel : IxvotoViewModelBase
+	public class PaneManagerViewModel : IxvotoViewModelBase, IPaneManagerServices
 	{
 		#region Class members
 
