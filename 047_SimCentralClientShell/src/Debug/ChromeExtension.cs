@@ -12,7 +12,6 @@ namespace SimCentral.Client.Shell.Debug
     using IUIServices.Ribbon;
     using SimCentral.Client.DataServices.DataAccess;
     using SimCentral.Client.DataServices.Interfaces;
-    using SimCentral.Client.IDataAndIBrowse.Wrapper.DataModel;
     using Utilities;
 
     /// <summary>
@@ -27,9 +26,9 @@ namespace SimCentral.Client.Shell.Debug
         public static Task EnableDisableTracing(IClientDataModel clientDataModel, ISimulation simulation, bool enabled)
         {
             return clientDataModel.ClientDataAccess.SendExtensionUoW(
-                name: "Simulation.ChromeExtension",
-                selectedModel: simulation,
-                bools: new Dictionary<string, bool>
+                extensionType: "Simulation.ChromeExtension",
+                relatedSimulation: simulation,
+                booleans: new Dictionary<string, bool>
                 {
                     { "EnableDisableTracing", enabled }
                 });
@@ -38,8 +37,8 @@ namespace SimCentral.Client.Shell.Debug
         public static Task EnableChromeTracer(IClientDataModel clientDataModel, ISimulation simulation, string diagnosticsSettings)
         {
             return clientDataModel.ClientDataAccess.SendExtensionUoW(
-                name: "Simulation.ChromeExtension",
-                selectedModel: simulation,
+                extensionType: "Simulation.ChromeExtension",
+                relatedSimulation: simulation,
                 strings: new Dictionary<string, string>
                 {
                     { "EnableChromeTracer", diagnosticsSettings }
@@ -52,8 +51,8 @@ namespace SimCentral.Client.Shell.Debug
         public static Task ResetTrace(IClientDataModel clientDataModel, ISimulation simulation)
         {
             return clientDataModel.ClientDataAccess.SendExtensionUoW(
-                name: "Simulation.ChromeExtension",
-                selectedModel: simulation,
+                extensionType: "Simulation.ChromeExtension",
+                relatedSimulation: simulation,
                 strings: new Dictionary<string, string>
                 {
                     { "ResetTrace", "ResetTrace" }
@@ -65,8 +64,8 @@ namespace SimCentral.Client.Shell.Debug
             // ConfigureAwait(false) lets the rest run off the UI thread, so callers must marshal
             // back before touching UI.
             var response = await clientDataModel.ClientDataAccess.PostExtensionUoW(
-                name: "Simulation.ChromeExtension",
-                selectedModel: simulation,
+                extensionType: "Simulation.ChromeExtension",
+                relatedSimulation: simulation,
                 strings: new Dictionary<string, string>
                 {
                     { "GetServerTrace", "GetServerTrace" }
@@ -79,8 +78,8 @@ namespace SimCentral.Client.Shell.Debug
         public static async Task WriteInstantEvent(IClientDataModel clientDataModel, ISimulation simulation, string instantEvent, long timestamp, string context)
         {
             await clientDataModel.ClientDataAccess.SendExtensionUoW(
-                name: "Simulation.ChromeExtension",
-                selectedModel: simulation,
+                extensionType: "Simulation.ChromeExtension",
+                relatedSimulation: simulation,
                 strings: new Dictionary<string, string>
                 {
                     { "WriteInstantEvent", "WriteInstantEvent" },

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Ixvoto.Utilities.ChromePlatform;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.NotificationObjects;

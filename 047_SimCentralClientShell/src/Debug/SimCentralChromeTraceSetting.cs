@@ -7,7 +7,7 @@ namespace SimCentral.Client.Shell.Debug
     /// Setting to check if environment variable is on
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class SimCentralChromeTraceSetting : SimCentralSetting
+    public sealed class SimCentralChromeTraceSettingAttribute : SimCentralSetting
     {
         /// <summary>
         /// Gets the flag value in Client Session
