@@ -34,6 +34,11 @@ namespace SimCentral.Client.IUIServices
         void SaveFile();
 
         /// <summary>
+        /// The SaveFileDialog on the UI thread; the task gives the file name chosen (empty when cancelled).
+        /// </summary>
+        System.Threading.Tasks.Task<string> BeginSaveFile();
+
+        /// <summary>
         /// When true, an existing file is deleted before it is overwritten.
         /// </summary>
         bool DeleteOnOverwrite { get; set; }
