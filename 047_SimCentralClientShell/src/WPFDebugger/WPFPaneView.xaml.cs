@@ -14,7 +14,7 @@ using WpfBindingErrors;
 namespace SimCentral.Client.Shell.WPFDebugger
 {
     [ExportSimplePane(
-        paneID: "WPFPane",
+        name: "WPFPane",
         initialPaneLocation: InitialPaneLocation.DockableFloating)]
     [SuppressMessage(
         "Microsoft.Maintainability",
