@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.ChromePlatform;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Client.DataServices.DataAccess;
 using Moq;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataModel;
@@ -65,6 +69,50 @@ namespace SimCentral.Client.Shell.Tests
             Assert.Equal(new[] { "Flowsheet", "Pump", "3", "2.5" }, Enumerable.Range(0, 4).Select(i => NodeName(i * 6)));
             Assert.Equal(new[] { 2, 1, 0, 0 }, Enumerable.Range(0, 4).Select(i => nodes[i * 6 + 4]));
             Assert.Equal(new[] { ("pump1", "Pump"), ("T", "2.5"), ("speed", "3") }, links);
+        }
+
+        /// <summary>
+        /// An instant event marked on the client's trace is combined with the server's trace in the folder, in time
+        /// order, into the file chosen; the client's trace then starts over.
+        /// </summary>
+        [Fact]
+        public async Task AnInstantEventIsCombinedWithTheServersTrace()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            File.WriteAllText(Path.Combine(folder, "server.chrometrace.json"), "[\n{\"name\":\"solve\",\"ph\":\"i\",\"ts\":1},");
+            var combined = Path.Combine(folder, "combined.json");
+            var access = new Mock<IClientDataAccess>();
+            access.Setup(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>())).Returns(Task.CompletedTask);
+            var simulation = new Mock<ISimulation>();
+            simulation.Setup(s => s.CreateUowMsg()).Returns(() => new UnitOfWorkMsg());
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.ClientDataAccess).Returns(access.Object);
+            model.SetupGet(m => m.ActiveSimulation).Returns(simulation.Object);
+            var files = new Mock<IFileDialogService>();
+            files.Setup(f => f.BeginSaveFile()).ReturnsAsync(combined);
+            var previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                ChromeTracer.SetChromeTracerLogFile("client.chrometrace.json");
+                var profiler = new ChromeProfilerViewModel(model.Object, new Mock<IDispatcherInvoke>().Object, files.Object)
+                {
+                    EnableChromeLogger = true,
+                    InstantEventInfo = "mark",
+                };
+                await profiler.InstantEvent();
+                await profiler.CombineTracesCommand.ExecuteAsync(null);
+            }
+            finally
+            {
+                ChromeTracer.IsEnabled = false;
+                Environment.CurrentDirectory = previous;
+            }
+
+            var events = JArray.Parse(File.ReadAllText(combined));
+            Assert.Equal(new[] { "solve", "mark", "Memory" }, events.Select(e => (string)e["name"]));
+            Assert.False(File.Exists(Path.Combine(folder, "client.chrometrace.json")));
+            access.Verify(a => a.UpdateUnitOfWork(It.Is<UnitOfWorkMsg>(u => u.DirtyItems[0].Strings != null && u.DirtyItems[0].Strings.ContainsKey("ResetTrace"))), Times.Once);
         }
 
         private static Mock<T> Model<T>(string modelType, string name) where T : class, IModel
