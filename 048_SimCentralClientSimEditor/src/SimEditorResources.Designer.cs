@@ -535,6 +535,51 @@ namespace SimCentral.Client.SimEditor {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to A0.
+        /// </summary>
+        public static string A0 {
+            get {
+                return ResourceManager.GetString("A0", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A1.
+        /// </summary>
+        public static string A1 {
+            get {
+                return ResourceManager.GetString("A1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A2.
+        /// </summary>
+        public static string A2 {
+            get {
+                return ResourceManager.GetString("A2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A3.
+        /// </summary>
+        public static string A3 {
+            get {
+                return ResourceManager.GetString("A3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A4.
+        /// </summary>
+        public static string A4 {
+            get {
+                return ResourceManager.GetString("A4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Letter.
         /// </summary>
         public static string Letter {

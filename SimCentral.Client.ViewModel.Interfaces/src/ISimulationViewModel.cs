@@ -16,6 +16,8 @@ namespace SimCentral.Client.ViewModel.Interfaces
 
         Shared.Interfaces.ISimulationEditorViewModel SelectedFlowsheetViewModel { get; }
 
+        Shared.Interfaces.ISimulationEditorViewModel ActiveFlowsheetViewModel { get; }
+
         void TogglePanning();
 
         void ResetTogglePanning();

@@ -471,7 +471,7 @@ namespace Syncfusion.UI.Xaml.Diagram
 
         public string FileName { get; set; }
 
-        public Rect ImageSize { get; set; }
+        public Size ImageSize { get; set; }
 
         public BitmapEncoder ExportBitmapEncoder { get; set; }
     }

@@ -7,13 +7,13 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
     /// </summary>
     public class PageInfo
     {
-        public PageInfo(int height, int width, PageMediaSizeName pageName, PaperSizeUnit paperSizeUnit, string userName)
+        public PageInfo(int height, int width, PageMediaSizeName pageName, PaperSizeUnit paperSizeUnits, string displayName)
         {
             this.Height = height;
             this.Width = width;
             this.PageName = pageName;
-            this.PaperSizeUnit = paperSizeUnit;
-            this.UserName = userName;
+            this.PaperSizeUnit = paperSizeUnits;
+            this.UserName = displayName;
         }
         public int Height { get; }
         public int Width { get; }
