@@ -58,7 +58,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             var menuCache = editor.GetPlugin<ISimEditorCacheMenu>();
             menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.Mode);
 
-            AddSubMenu(menuCache, SimEditorResources.ProcessMode, CommonConstants.SimulationMode.Static);
+            AddSubMenu(menuCache, SimEditorResources.ProcessMode, CommonConstants.SimulationMode.Process);
             AddSubMenu(menuCache, SimEditorResources.FluidFlowMode, CommonConstants.SimulationMode.FluidFlow);
             AddSubMenu(menuCache, SimEditorResources.DynamicsMode, CommonConstants.SimulationMode.Dynamic);
 
@@ -120,7 +120,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             // Any other mode value leaves the count at 0.
             switch (option)
             {
-                case CommonConstants.SimulationMode.Static:
+                case CommonConstants.SimulationMode.Process:
                     hiddenCount = SelectedFlowsheetEquations.Count(item => !item.IsActiveInProcessMode);
                     break;
                 case CommonConstants.SimulationMode.FluidFlow:
