@@ -18,6 +18,7 @@ using SimCentral.Client.SimEditor.View;
 using SimCentral.Client.ViewModel.SimManager;
 using Syncfusion.UI.Xaml.Diagram;
 using Syncfusion.UI.Xaml.Diagram.Controls;
+using IGroupable = Syncfusion.UI.Xaml.Diagram.IGroupable;
 
 namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
 {
@@ -169,7 +170,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         return;
       // The node is focused first, and then every other item is deselected, so that only the
       // reached node stays selected.
-      this.canvas.SelectAndFocus((object) node);
+      this.canvas.SelectAndFocus(node);
       // ToList takes a snapshot, because clearing IsSelected changes the set that GetSelectedItems
       // returns.
       foreach (IBaseViewModel itemToDeselect in this.editor.GetSelectedItems().ToList<IBaseViewModel>())

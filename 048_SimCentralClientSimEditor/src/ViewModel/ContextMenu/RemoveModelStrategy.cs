@@ -97,15 +97,15 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     private void RemoveModel(
       IEnumerable<IConnectorInstance> connectors)
     {
-      List<NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg> itemMsgList = new List<NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg>();
+      List<ItemMsg> itemMsgList = new List<ItemMsg>();
       foreach (IConnectorInstance connector in connectors)
       {
         IConnectionModel connectionModel = (IConnectionModel) connector;
-        NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg itemMsgWithString = UowUtilities.CreateItemMsgWithString((ISimObject) connectionModel, "ConnModel.Remove:Name", connectionModel.ConnModelName + ";" + connectionModel.Name);
+        ItemMsg itemMsgWithString = UowUtilities.CreateItemMsgWithString((ISimObject) connectionModel, "ConnModel.Remove:Name", connectionModel.ConnModelName + ";" + connectionModel.Name);
         itemMsgWithString.ModelType = ((ISimObject) ((IModel) connector).Resolve()).FullModelType;
         itemMsgList.Add(itemMsgWithString);
       }
-      NextGenServices.Proxy.ISimSessionService.SimSessionService.UnitOfWorkMsg uow = ((ISimObject) this.editor.Flowsheet).CreateUow((IEnumerable<NextGenServices.Proxy.ISimSessionService.SimSessionService.ItemMsg>) itemMsgList);
+      UnitOfWorkMsg uow = ((ISimObject) this.editor.Flowsheet).CreateUow((IEnumerable<ItemMsg>) itemMsgList);
       ((ISimObject) this.editor.Flowsheet).RequestServerUpdate(uow);
     }
   }

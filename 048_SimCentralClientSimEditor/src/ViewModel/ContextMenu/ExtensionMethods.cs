@@ -5,7 +5,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     /// <summary>
     /// The model type a model's full model type names, as the connection models list it.
     /// </summary>
-    internal static class ModelTypeExtensions
+    internal static class ExtensionMethods
     {
         /// <summary>
         /// For "Lib:Process.Valve" gives "Process.Valve", the same field that
