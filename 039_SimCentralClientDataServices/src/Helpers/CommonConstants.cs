@@ -17,6 +17,13 @@ namespace SimCentral.Client.DataServices.Helpers
         public const double ModelHeightAdjustment = 22.0;
 
         public const string TargetPortLength = "TargetPortLength";
+
+        // The show options of a variable reference or flowsheet equation, as its graphical object keeps them.
+        public const string IsNameHidden = "IsNameHidden";
+        public const string IsUnitsHidden = "IsUnitsHidden";
+        public const string ShowDescription = "ShowDescription";
+        public const string ShowSpecification = "ShowSpecification";
+        public const string IsFormulaHidden = "IsFormulaHidden";
         public const string SourcePortLength = "SourcePortLength";
 
         public const string DefaultMiniInspectorPaneName = "MiniInspector";

@@ -10,10 +10,8 @@ using System.Threading.Tasks;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IVariableReference : IGraphicalObject, IDataReference
+    public interface IVariableReference : IPlaceable, IDataReference
     {
-
-        string PlacableName { get; }
 
         /// <summary>
         /// Gets the unit the reference shows its value in.

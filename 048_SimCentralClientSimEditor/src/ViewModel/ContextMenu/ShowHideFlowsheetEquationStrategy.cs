@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.EventAggregation;
 using SimCentral.Client.Shared.Interfaces;
@@ -48,8 +49,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
 
             ISimEditorCacheMenu menuCache = this.editor.GetPlugin<ISimEditorCacheMenu>();
             menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.FlowsheetEquation, (ICommand)null);
-            AddSubMenu(menuCache, SimEditorResources.ShowName, FlowsheetEquationShowOptions.ShowName);
-            AddSubMenu(menuCache, SimEditorResources.ShowFormula, FlowsheetEquationShowOptions.ShowFormula);
+            AddSubMenu(menuCache, SimEditorResources.ShowName, FlowsheetEquationShowOptions.Name);
+            AddSubMenu(menuCache, SimEditorResources.ShowFormula, FlowsheetEquationShowOptions.Formula);
             ContextMenuUtility.BuildMenu(menuItems, MenuType.ModeGroup, this.editor.GetPlugins<IModeStrategy>());
             return new List<IMenuItem> { menuItems };
         }
@@ -85,12 +86,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             subMenu.CommandParameter = option;
 
             var hiddenCount = 0;
-            if (option == FlowsheetEquationShowOptions.ShowName)
+            if (option == FlowsheetEquationShowOptions.Name)
             {
                 hiddenCount = SelectedFlowsheetEquations.Count(item => item.IsNameHidden);
             }
 
-            if (option == FlowsheetEquationShowOptions.ShowFormula)
+            if (option == FlowsheetEquationShowOptions.Formula)
             {
                 hiddenCount = SelectedFlowsheetEquations.Count(item => item.IsFormulaHidden);
             }
@@ -118,7 +119,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             // Offsets must be computed before the configuration changes, because the item
             // adjustment methods measure the current layout.
             var offsetAdjustments = this.GetOffsetAdjustment(option, displayValue);
-            var configName = option == FlowsheetEquationShowOptions.ShowName ? CommonConstants.IsNameHidden : CommonConstants.IsFormulaHidden;
+            var configName = option == FlowsheetEquationShowOptions.Name ? CommonConstants.IsNameHidden : CommonConstants.IsFormulaHidden;
 
             this.editor.Flowsheet.UpdatePlaceableObjectConfiguration(placeables, offsetAdjustments, configName, displayValue);
         }
@@ -135,10 +136,10 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
                 var offset = new double[3];
                 switch (option)
                 {
-                    case FlowsheetEquationShowOptions.ShowName:
+                    case FlowsheetEquationShowOptions.Name:
                         offset = item.GetAdjustmentsForNameField(value);
                         break;
-                    case FlowsheetEquationShowOptions.ShowFormula:
+                    case FlowsheetEquationShowOptions.Formula:
                         offset = item.GetAdjustmentsForFormulaField(value);
                         break;
                     default:

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Ixvoto.Utilities.ViewModel;
+using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.Shared.Converters;
