@@ -18,7 +18,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
     /// on the server when the user edits it, and keeps its place (offset, margin, alignment) in the
     /// graphical object's label strings.
     /// </summary>
-    internal abstract class SimLabelViewModel : BaseBadgeAnnotationViewModel, INotifyPropertyChanged
+    internal abstract class SimLabelViewModel : SimCustomizableLabelViewModel, INotifyPropertyChanged
     {
         internal static readonly Point DefaultOffset = new Point(0.5, 1);
 
@@ -106,6 +106,18 @@ namespace SimCentral.Client.SimEditor.ViewModel
                 { "Margin", "0,0,0,0" },
                 { "HorizontalAlignment", nameof(HorizontalAlignment.Center) },
                 { "VerticalAlignment", nameof(VerticalAlignment.Top) }
+            });
+        }
+
+        /// <summary>
+        /// Keeps the place the label was dragged to, on the server.
+        /// </summary>
+        public override void UpdateLabelPositionOnDragDrop()
+        {
+            GraphicalObject.UpdateGraphicalProperties(new Dictionary<string, string>
+            {
+                { "Offset", Offset.ToString(CultureInfo.InvariantCulture) },
+                { "Margin", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", Margin.Left, Margin.Top, Margin.Right, Margin.Bottom) }
             });
         }
 

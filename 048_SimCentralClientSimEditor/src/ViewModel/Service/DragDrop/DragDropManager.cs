@@ -18,6 +18,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
     using SimCentral.Client.SimEditor.View;
     using Syncfusion.UI.Xaml.Diagram;
     using Syncfusion.UI.Xaml.Diagram.Controls;
+    using SimulationExtensions = SimCentral.Client.DataServices.DataModel.SimulationExtensions;
 
     /// <summary>Class that defines the <see cref="DragDropManager" />.</summary>
     [Export(typeof(ISimEditorPlugin))]
