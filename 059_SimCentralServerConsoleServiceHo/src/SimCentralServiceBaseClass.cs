@@ -9,6 +9,7 @@ namespace SimCentral.Server.ConsoleServiceHost
     using Ixvoto.Utilities.DependencyContainer;
     using Ixvoto.Utilities.Logging;
 
+    using SimCentral.Server.LibraryManagement.Managers;
     using SimCentral.Server.LibraryManagement.LibraryConverter;
 
     /// <summary>
@@ -67,7 +68,9 @@ namespace SimCentral.Server.ConsoleServiceHost
         }
 
         /// <summary>
-        /// Runs every library converter MEF exports (the shipped XML libraries into binary ones).
+        /// Runs every library converter MEF exports (the shipped XML libraries into binary ones),
+        /// then opens the repository's libraries, as the application startup does before a
+        /// simulation opens (SimManager waits for LibManager.InitLibrariesTask).
         /// </summary>
         protected static void ConvertSimCentralLibraries()
         {
@@ -76,6 +79,8 @@ namespace SimCentral.Server.ConsoleServiceHost
             {
                 converter.Convert();
             }
+
+            LibManager.InitializeAsync(0);
         }
     }
 }

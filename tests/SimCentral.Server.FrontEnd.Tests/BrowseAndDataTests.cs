@@ -1,18 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.ServiceModel;
 using System.Threading;
+using Ixvoto.Utilities.IData;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
+using DataType = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common.DataType;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using Xunit;
 
 namespace SimCentral.Server.FrontEnd.Tests
 {
     /// <summary>
-    /// The browse service (IBrowse) as the client reaches it: 043's BrowseHierarchiesProxyWrapper
-    /// with a Monitor, on a simulation the session service created with a valve on its flowsheet.
+    /// The browse service (IBrowse) and the runtime data service (IData) as the client reaches them:
+    /// 043's BrowseHierarchiesProxyWrapper with a Monitor, 043's IDataClientV2 over its
+    /// ASBDataProxyV2Wrapper, on a simulation the session service created with a valve on its flowsheet.
     /// </summary>
     public class BrowseAndDataTests : IClassFixture<LicensedServer>, IDisposable
     {
@@ -83,6 +91,54 @@ namespace SimCentral.Server.FrontEnd.Tests
         public void Browsing_a_simulation_lists_its_models()
         {
             Assert.Contains("V1", Browse(SimulationWithValve()).Keys);
+        }
+
+        /// <summary>043's data client on the server's IData service.</summary>
+        private IDataClientV2 DataClient() =>
+            new IDataClientV2(new ASBDataProxyV2Wrapper(new NetTcpBinding(SecurityMode.None), new EndpointAddress(fixture.Server.IDataAddress)));
+
+        /// <summary>A registered item's value as 049's IDataContext reads it; null when it has not changed since the last read.</summary>
+        private static double? Read(IDataClientV2 data, ulong[] ids)
+        {
+            var result = data.ReadItems(ids, out RuntimeValueCollection values);
+            Assert.True(result.Success, string.Join("; ", result.ErrorMessages ?? new StringCollection()));
+            return values[0].Value == null ? (double?)null : Convert.ToDouble(new VariantReader(values[0].Value).GetScalarValue(DataType.TypeDouble));
+        }
+
+        [Fact]
+        public void A_variable_is_written_and_read_back_through_the_data_service()
+        {
+            var simulation = SimulationWithValve();
+            var data = DataClient();
+            var ids = new ulong[1];
+            var registered = data.RegisterItems(new[] { ItemNames.BuildByName(simulation.ObjectId, "V1.DP", null, IDataKey.VALUE) }, ref ids);
+            Assert.True(registered.Success, string.Join("; ", registered.ErrorMessages ?? new StringCollection()) + fixture.Server.Log());
+            var before = Read(data, ids);
+            Assert.True(before.HasValue && before != 123.5);
+
+            Assert.True(data.WriteItems(ids, new WriteValueCollection { new WriteValue { Value = VariantFactory.MakeVariantValue("123.5") } }, 1).Success);
+
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (Read(data, ids) != 123.5)
+            {
+                Assert.True(DateTime.UtcNow < deadline, "the written value was not read back: " + fixture.Server.Log());
+                Thread.Sleep(200);
+            }
+        }
+
+        [Fact]
+        public void An_unknown_item_is_reported_in_its_registration_status()
+        {
+            var simulation = SimulationWithValve();
+            var ids = new ulong[2];
+            var status = new ItemStatus[2];
+
+            var registered = DataClient().RegisterItems(new[] { ItemNames.BuildByName(simulation.ObjectId, "V1.DP", null, IDataKey.VALUE), ItemNames.BuildByName(simulation.ObjectId, "V9.DP", null, IDataKey.VALUE) }, ref ids, ref status);
+
+            Assert.True(registered.Success);
+            Assert.Equal(0, status[0].ErrorCode);
+            Assert.NotEqual(0, status[1].ErrorCode);
+            Assert.Equal(0UL, ids[1]);
         }
     }
 }

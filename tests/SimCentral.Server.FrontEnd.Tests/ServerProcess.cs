@@ -54,6 +54,13 @@ namespace SimCentral.Server.FrontEnd.Tests
             IBrowseAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse";
             Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
+
+            // Installed as an installer would: the standard library's XML, which the server converts at start.
+            var library = Directory.CreateDirectory(Path.Combine(folder, "Repository", "Library")).FullName;
+            foreach (var file in Directory.GetFiles(Path.Combine(output, "DataFiles", "Product", "Library"), "*.libx"))
+            {
+                File.Copy(file, Path.Combine(library, Path.GetFileName(file)));
+            }
             ShutdownEventName = "ScServerTest" + Guid.NewGuid().ToString("N");
             Set("ServerShutdownEventName", ShutdownEventName);
             if (testLicenseServer != null)

@@ -1333,7 +1333,8 @@ namespace NewCode {
     }
 
     public object GetValue(string arrayIndex) {
-      throw new NotImplementedException();
+      // As a parameter reads: the named element of an array, else the value.
+      return this.IsScalar ? this.Value : this.GetArrayElementValue(arrayIndex);
     }
 
     public void UpdateBadgeColor() {

@@ -45,8 +45,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contr
         [System.Xml.Serialization.XmlElementAttribute(Order=3)]
         public string ContextName { get; set; }
 
+        // An id set is an id sent: the XmlSerializer writes Id only while IdSpecified is true.
         [System.Xml.Serialization.XmlElementAttribute(Order=4)]
-        public ulong Id { get; set; }
+        public ulong Id { get { return this.id; } set { this.id = value; this.IdSpecified = true; } }
+
+        private ulong id;
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public bool IdSpecified { get; set; }

@@ -130,11 +130,13 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
             set { this.contextNameField = value; this.RaisePropertyChanged("ContextName"); }
         }
 
+        // A value set is a value sent (here and in ErrorCode, ItemRegistration.Id): the XmlSerializer
+        // writes the element only while its Specified flag is true.
         [System.Xml.Serialization.XmlElementAttribute(Order=4)]
         public ulong Id
         {
             get { return this.idField; }
-            set { this.idField = value; this.RaisePropertyChanged("Id"); }
+            set { this.idField = value; this.idSpecifiedField = true; this.RaisePropertyChanged("Id"); }
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -184,7 +186,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ushort ErrorCode
         {
             get { return this.errorCodeField; }
-            set { this.errorCodeField = value; this.RaisePropertyChanged("ErrorCode"); }
+            set { this.errorCodeField = value; this.errorCodeSpecifiedField = true; this.RaisePropertyChanged("ErrorCode"); }
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -418,7 +420,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
         public ulong Id
         {
             get { return this.idField; }
-            set { this.idField = value; this.RaisePropertyChanged("Id"); }
+            set { this.idField = value; this.idSpecifiedField = true; this.RaisePropertyChanged("Id"); }
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]

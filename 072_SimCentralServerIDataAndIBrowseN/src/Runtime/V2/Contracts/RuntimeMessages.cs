@@ -50,9 +50,11 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     public partial class WriteUserRequest : ConnectedRequest
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute("Items")]
         public ItemIdentityCollection Items;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
+        [System.Xml.Serialization.XmlElementAttribute("Values")]
         public WriteValueCollection Values;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
@@ -87,9 +89,11 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     public partial class WriteVerifiedRequest : ConnectedRequest
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute("Items")]
         public ItemIdentityCollection Items;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
+        [System.Xml.Serialization.XmlElementAttribute("Values")]
         public WriteValueCollection Values;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
@@ -127,9 +131,11 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     public partial class WriteSecuredRequest : ConnectedRequest
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute("Items")]
         public ItemIdentityCollection Items;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
+        [System.Xml.Serialization.XmlElementAttribute("Values")]
         public WriteValueCollection Values;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]
@@ -578,10 +584,13 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     [System.ServiceModel.MessageContractAttribute(WrapperName="WriteBasicRequest", WrapperNamespace="urn:msg.data.asb.iom:2", IsWrapped=true)]
     public partial class WriteRequest : ConnectedRequest
     {
+        // The write messages carry their items and values as repeated elements, as the client's (042) send them.
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute("Items")]
         public ItemIdentityCollection Items;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
+        [System.Xml.Serialization.XmlElementAttribute("Values")]
         public WriteValueCollection Values;
 
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=3)]

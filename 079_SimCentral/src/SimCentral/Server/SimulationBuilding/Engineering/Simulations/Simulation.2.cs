@@ -228,7 +228,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public bool TryGetChild(NameKey nameKey, out ISimObject simObject)
         {
-            throw new System.NotImplementedException();
+            return PrimaryKeyDictionary.TryGetValueFromName(nameKey, out simObject);
         }
 
         public bool UpdateMissingTypes()
