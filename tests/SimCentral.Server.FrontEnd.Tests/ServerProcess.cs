@@ -21,7 +21,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         private readonly Process process;
         private readonly string folder;
 
-        public ServerProcess(string testLicenseServer = null, bool prompt = true)
+        public ServerProcess(string testLicenseServer = null, bool prompt = true, bool installLibraries = false)
         {
             var output = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
                 "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
@@ -54,6 +54,17 @@ namespace SimCentral.Server.FrontEnd.Tests
             IBrowseAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse";
             Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
+
+            // Installed as the product's setup does: the standard libraries in the repository's Libs.
+            if (installLibraries)
+            {
+                var libs = Directory.CreateDirectory(Path.Combine(folder, "Repository", "Libs")).FullName;
+                foreach (var library in Directory.GetFiles(Path.Combine(folder, "DataFiles", "Product", "Library"), "*.libx"))
+                {
+                    File.Copy(library, Path.Combine(libs, Path.GetFileName(library)));
+                }
+            }
+
             ShutdownEventName = "ScServerTest" + Guid.NewGuid().ToString("N");
             Set("ServerShutdownEventName", ShutdownEventName);
             if (testLicenseServer != null)

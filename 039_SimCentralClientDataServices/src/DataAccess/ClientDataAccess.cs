@@ -625,6 +625,8 @@ namespace SimCentral.Client.DataServices.DataAccess
                 proxy = null;
             }
 
+            backgroundTimerMutex?.ReleaseMutex();
+
             uiTimer.Stop();
             uiTimer.Tick -= this.DisplayThreadTimerTick;
 
@@ -706,6 +708,11 @@ namespace SimCentral.Client.DataServices.DataAccess
 
             LogUtilities.WriteLine("calling backgroundTimer.Dispose()");
             backgroundTimer?.Dispose();
+
+            // A tick already polling finishes first, and no other polls while the session is told
+            // to disconnect: the poll and DisconnectClient share the channel, whose replies Mono's
+            // WCF would otherwise mix. Disconnect releases it.
+            backgroundTimerMutex?.WaitOne();
         }
 
         private static void ProcessPostDisconnect()
@@ -1282,6 +1289,9 @@ namespace SimCentral.Client.DataServices.DataAccess
                     if (backgroundTimer != null)
                         backgroundTimer.Dispose();
 
+                    // As in Disconnect: no poll shares the channel with DisconnectClient.
+                    backgroundTimerMutex?.WaitOne();
+
                     if (uiTimer != null)
                     {
                         uiTimer.Stop();
@@ -1297,6 +1307,8 @@ namespace SimCentral.Client.DataServices.DataAccess
                         CloseSimSession(proxy as SimSessionServiceReferenceProxyObject);
                         proxy = null;
                     }
+
+                    backgroundTimerMutex?.ReleaseMutex();
                     // The flag is set only on the explicit Dispose path. SessionId goes back to
                     // -1, the same value that means not connected elsewhere.
                     disposed = true;

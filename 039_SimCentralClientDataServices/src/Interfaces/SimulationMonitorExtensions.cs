@@ -10,7 +10,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// </summary>
         public static void SetupMainFlowsheetMonitor(this IMonitoringService monitoringService, ISimulation simulation)
         {
-            monitoringService.GenericSetupMonitorForObject(simulation, IBrowseMonitors.ModelHierarchyMainFlowSheet);
+            monitoringService.SetupMonitorForMainFlowSheet(simulation.MainFlowsheet, new Ixvoto.Utilities.Entities.BrowseFilters.Filter[0]);
         }
     }
 }

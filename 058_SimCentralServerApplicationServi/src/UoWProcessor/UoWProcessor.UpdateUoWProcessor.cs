@@ -64,6 +64,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 GraphicalContainer.UpdateNewInstanceWithGraphicalInformation(item, modelInstance);
             }
 
+            // The clients get the new item with the name and graphics the model was given.
+            GetSessionService().NotifyClients(simulation, work);
             CommitTrackChanges(simulation);
             return analyzeAndSolveResult;
         }

@@ -172,9 +172,11 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// </summary>
         public static Filter BuildIBrowseFilterWithDependenceDataType(string simName, IBrowseMonitors dataType, long modelKey)
         {
-            var dependence = dataType == IBrowseMonitors.ModelElements ? IBrowseMonitors.Children : dataType;
-            var keyTerm = And(Term("ObjectKey", modelKey), Term("DependenceDataType", dependence.ToString()));
-            return Make("SimName", simName, dataType.ToString(), keyTerm);
+            // A flowsheet's elements are the server's model hierarchy (its models, ports and
+            // connectors, then their changes).
+            var serverType = dataType == IBrowseMonitors.ModelElements ? IBrowseMonitors.ModelHierarchy : dataType;
+            var keyTerm = And(Term("ObjectKey", modelKey), Term("DependenceDataType", serverType.ToString()));
+            return Make("SimName", simName, serverType.ToString(), keyTerm);
         }
 
         private static Filter Make(string simAttribute, string simName, string dataType, FilterEntity keyTerm)

@@ -40,6 +40,13 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel
             }
 
             this.simObject = JObject.Parse(jsonData);
+            // The server's simulation entities carry their item type as "ItemTypeString" (the
+            // property of the object they are made from); the handlers read it as "ItemType".
+            if (this.simObject["ItemType"] == null && this.simObject["ItemTypeString"] != null)
+            {
+                this.simObject["ItemType"] = this.simObject["ItemTypeString"];
+            }
+
             // Parsed is static, so every subscriber hears about every parser instance, and sender
             // tells them apart.
             Parsed?.Invoke(this, EventArgs.Empty);

@@ -13,7 +13,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ConnectionModels
     [Export(typeof(IEntityDefinition))]
     [Export("Entity", typeof(IEntitySerializer))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class ConnectionModelsEntityDefinition : IEntitySerializer
+    public class ConnectionModelsEntityDefinition : IEntitySerializer, IEntityDefinition
     {
         public SimObject.ItemTypes RelatedType => SimObject.ItemTypes.ConnectionModel;
         public string Name => "ConnectionModel";

@@ -4,7 +4,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 
 namespace SimCentral.Server.FrontEnd.Entities.Plot
 {
-    public abstract partial class PlotReferenceEntityDefinition : IGraphicalEntitySerializer
+    public abstract partial class PlotReferenceEntityDefinition : IGraphicalEntitySerializer, IEntityDefinition
     {
         public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
 

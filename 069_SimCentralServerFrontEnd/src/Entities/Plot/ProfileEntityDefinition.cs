@@ -11,7 +11,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
     [Export(typeof(IEntityDefinition))]
     [Export("Entity", typeof(IEntitySerializer))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public partial class ProfileEntityDefinition : IGraphicalEntitySerializer
+    public partial class ProfileEntityDefinition : IGraphicalEntitySerializer, IEntityDefinition
     {
         /// <summary>
         /// Default size on the canvas, the size of a trend icon.

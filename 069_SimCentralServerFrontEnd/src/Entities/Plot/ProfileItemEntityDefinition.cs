@@ -13,7 +13,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
     [Export("Entity", typeof(IEntitySerializer))]
     [Export(typeof(IEntityDefinition))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class ProfileItemEntityDefinition : IEntitySerializer
+    public class ProfileItemEntityDefinition : IEntitySerializer, IEntityDefinition
     {
         public SimObject.ItemTypes RelatedType => SimObject.ItemTypes.ProfileItem;
 

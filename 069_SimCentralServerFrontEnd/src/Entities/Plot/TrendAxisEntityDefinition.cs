@@ -13,7 +13,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
     [Export("Entity", typeof(IEntitySerializer))]
     [Export(typeof(IEntityDefinition))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TrendAxisEntityDefinition : IEntitySerializer
+    public class TrendAxisEntityDefinition : IEntitySerializer, IEntityDefinition
     {
         public SimObject.ItemTypes RelatedType => SimObject.ItemTypes.TrendAxis;
 

@@ -9,7 +9,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Shape
 {
     [Export(typeof(IGraphicalEntitySerializer)), PartCreationPolicy(CreationPolicy.Shared)]
     [Export(typeof(IEntityDefinition))]
-    public class ShapeEntityDefinition : IGraphicalEntitySerializer
+    public class ShapeEntityDefinition : IGraphicalEntitySerializer, IEntityDefinition
     {
         public ref readonly (double width, double height) GetDefaultSize() => ref DefaultSize;
 
