@@ -17,7 +17,9 @@ namespace SimCentral.Client.Auto.Tests
         [Fact]
         public async Task Connect_reaches_the_session_and_Disconnect_drops_it()
         {
-            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            // The standard library installed: connecting waits for the library list, which the server
+            // answers once its libraries are open.
+            using (var server = new ServerProcess(testLicenseServer: "3000", installLibraries: true))
             {
                 string configPath = Path.Combine(Path.GetDirectoryName(typeof(ScAutomation).Assembly.Location), "config.json");
                 string shipped = File.ReadAllText(configPath);

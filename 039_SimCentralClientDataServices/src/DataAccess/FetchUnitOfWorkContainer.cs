@@ -201,6 +201,13 @@ namespace SimCentral.Client.DataServices.DataAccess
         {
             // The server hands the fetched unit of work over once, with its Success status.
             bool delivered = message.Value.CommandStatus.Status == StatusMsg.State.Success && message.Value.UnitOfWorkMessage != null;
+            // A fetch the server has not finished (e.g. the library list while the libraries open)
+            // stays pending: its unit of work comes with the Success status of a later poll.
+            if (!delivered && message.Value.CommandStatus.Status is StatusMsg.State.Created or StatusMsg.State.Queued or StatusMsg.State.Working)
+            {
+                return;
+            }
+
             if (delivered || (message.Value.CommandStatus.Status != StatusMsg.State.Success && message.Value.CommandStatus.Status != StatusMsg.State.Error))
             {
                 // A work item that is still processing is passed on to the message container.
