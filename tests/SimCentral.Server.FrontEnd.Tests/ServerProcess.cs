@@ -61,6 +61,7 @@ namespace SimCentral.Server.FrontEnd.Tests
             {
                 File.Copy(file, Path.Combine(library, Path.GetFileName(file)));
             }
+
             ShutdownEventName = "ScServerTest" + Guid.NewGuid().ToString("N");
             Set("ServerShutdownEventName", ShutdownEventName);
             if (testLicenseServer != null)
