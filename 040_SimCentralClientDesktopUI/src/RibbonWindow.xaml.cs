@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Globalization;
 using System.Windows;
 using Infragistics.Windows.Ribbon;
 using Ixvoto.Utilities.DependencyContainer;
@@ -29,6 +30,8 @@ namespace SimCentral.Client.DesktopUI
             // by the name "RibbonWindow".
             container.ComposeExportedValue<Window>(this);
             container.ComposeExportedValue<Window>("RibbonWindow", this);
+            // The computer's culture, which the clipboard and the about box import.
+            container.ComposeExportedValue("ComputerCulture", CultureInfo.CurrentCulture);
 
             this.InitializeComponent();
 

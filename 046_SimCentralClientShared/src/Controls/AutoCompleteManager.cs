@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -29,8 +30,10 @@ namespace SimCentral.Client.Shared.Controls
         }
 
         /// <summary>
-        /// The one manager all auto-complete editors share.
+        /// The one manager all auto-complete editors share (and the variable references' monitor
+        /// imports).
         /// </summary>
+        [Export(typeof(IAutoCompleteManager))]
         public static AutoCompleteManager Instance { get; } = new AutoCompleteManager();
 
         public event EventHandler OnTextChanged;
