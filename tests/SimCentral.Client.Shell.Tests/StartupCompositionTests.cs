@@ -5,8 +5,12 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using Ixvoto.Utilities.Messaging;
 using Moq;
+using Ixvoto.Utilities.IBrowse;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
+using SimCentral.Client.IUIServices.Events;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Shell.Base.View;
 using SimCentral.Client.Shell.Helpers;
@@ -42,6 +46,29 @@ namespace SimCentral.Client.Shell.Tests
 
                 Assert.Contains(container.GetExportedValues<IDisposable>("OnStartup"), p => p is NotificationMessageHandler);
                 Assert.IsType<DisplayMessageService>(container.GetExportedValue<IDisplayMessageService>());
+            }
+        }
+
+        [Fact]
+        public void TheConnectedActionStartsWithTheDatabanksAndMonitorsThemOnConnect()
+        {
+            var catalog = new TypeCatalog(typeof(ActWhenClientConnected), typeof(LibraryComponentBankRepository), typeof(MessageBus));
+            using (var container = new CompositionContainer(catalog, true))
+            {
+                var monitoring = new Mock<IMonitoringService>();
+                var dataModel = new Mock<IClientDataModel>();
+                var services = new Mock<IServiceProvider>();
+                services.Setup(s => s.GetService(typeof(IClientDataModel))).Returns(dataModel.Object);
+                var batch = new CompositionBatch();
+                batch.AddExportedValue(services.Object);
+                batch.AddExportedValue(monitoring.Object);
+                container.Compose(batch);
+
+                Assert.Contains(container.GetExportedValues<IDisposable>("OnStartup"), p => p is ActWhenClientConnected);
+                container.GetExportedValue<IMessageBus>().Publish(new ClientConnectedEvent());
+
+                var databanks = container.GetExportedValue<ILibraryComponentBankRepository>();
+                monitoring.Verify(m => m.GenericSetupMonitorForObject(databanks, IBrowseMonitors.PhysicalPropRepositoryBanks));
             }
         }
     }
