@@ -23,25 +23,29 @@ namespace Ixvoto.Utilities
             get => this.items[key];
             set
             {
+                var replaced = this.items.TryGetValue(key, out var oldValue);
                 this.items[key] = value;
-                this.Changed();
+                var item = new KeyValuePair<TKey, TValue>(key, value);
+                this.Changed(replaced
+                    ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, item, new KeyValuePair<TKey, TValue>(key, oldValue))
+                    : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item));
             }
         }
 
         public void Add(TKey key, TValue value)
         {
             this.items.Add(key, value);
-            this.Changed();
+            this.Changed(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new KeyValuePair<TKey, TValue>(key, value)));
         }
 
         public bool Remove(TKey key)
         {
-            if (!this.items.Remove(key))
+            if (!this.items.TryGetValue(key, out var value) || !this.items.Remove(key))
             {
                 return false;
             }
 
-            this.Changed();
+            this.Changed(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, new KeyValuePair<TKey, TValue>(key, value)));
             return true;
         }
 
@@ -55,11 +59,13 @@ namespace Ixvoto.Utilities
 
         IEnumerator IEnumerable.GetEnumerator() => this.GetEnumerator();
 
-        private void Changed()
+        // The entry added, replaced or removed goes with the event (the component browser sets up
+        // the monitor of each databank added).
+        private void Changed(NotifyCollectionChangedEventArgs e)
         {
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(this.Count)));
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
-            this.CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            this.CollectionChanged?.Invoke(this, e);
         }
     }
 }
