@@ -1,5 +1,6 @@
 namespace SimCentral.Client.SimEditor.View
 {
+	using Ixvoto.Utilities.DependencyContainer;
 	using System.ComponentModel.Composition;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Windows;

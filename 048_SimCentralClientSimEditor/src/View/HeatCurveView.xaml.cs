@@ -1,5 +1,6 @@
 namespace SimCentral.Client.SimEditor.View
 {
+	using Ixvoto.Utilities.DependencyContainer;
 	using System;
 	using System.ComponentModel.Composition.Hosting;
 	using System.ComponentModel.Composition;

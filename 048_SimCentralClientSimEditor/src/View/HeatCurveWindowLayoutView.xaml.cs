@@ -1,6 +1,7 @@
 namespace SimCentral.Client.SimEditor.View
 {
 	using Ixvoto.Utilities;
+	using Ixvoto.Utilities.DependencyContainer;
 	using SimCentral.Client.ViewModel.ThermoDiagrams;
 	using SimCentral.Client.IUIServices;
 	using SimCentral.Client.IUIServices.UILayout;
