@@ -61,6 +61,9 @@ namespace Ixvoto.Utilities.IBrowse
         /// <summary>The simulation manager's monitor type of a flowsheet (never set up: it checks only for a running Value monitor).</summary>
         Topology,
 
+        /// <summary>The monitor the flowsheet tables' value providers (048) set up on an array variable or parameter.</summary>
+        InternalValueMonitor,
+
         /// <summary>The test API's name (049) for the monitor of a simulation's children.</summary>
         Dynamic = SimulationChildren,
 

@@ -116,7 +116,7 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
         /// <summary>
         /// The row follows the variable's SequenceId, so reordering variables moves the cell.
         /// </summary>
-        [DependsOn(nameof(SequenceId))]
+        [DependsOn(nameof(ITableVariableParameter.SequenceId))]
         public override int Row => variable.SequenceId;
 
         public override int Column => DefaultCellPosition;
@@ -140,7 +140,7 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
 
         [DependsOn(nameof(DataType))]
         public override string AutomationId => Unit;
-        [DependsOn(nameof(SequenceId))]
+        [DependsOn(nameof(ITableVariableParameter.SequenceId))]
         public override JObject ItemStatus => JObject.FromObject(new { row = Row, column = Column });
 
         public override void Dispose()
