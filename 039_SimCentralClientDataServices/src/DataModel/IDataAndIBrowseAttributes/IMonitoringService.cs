@@ -38,5 +38,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         void UpdateMonitorIfRunning(IFlowsheet flowsheet, Filter filter, bool isEnabled);
 
         void SetupMonitorForSimulationTemplates(SimulationTemplates simulationTemplates);
+
+        /// <summary>Monitors a repository or an open simulation's UoM slate.</summary>
+        void SetupMonitorForUomSlate(IUomSlate slate);
+
+        void UnsubscribeForUomSlate(IUomSlate openUomSlate);
     }
 }
