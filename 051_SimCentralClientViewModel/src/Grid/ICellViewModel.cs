@@ -5,14 +5,12 @@ namespace SimCentral.Client.ViewModel.Grid
     using System.ComponentModel;
     using System.Windows.Input;
     using SimCentral.Client.DataServices.Interfaces;
-    public interface ICellViewModel
+    public interface ICellViewModel : IDisposable
     {
 
         bool CanPaste { get; }
 
         int Column { get; }
-
-        void Dispose();
 
         bool IsPasteSupported { get; }
 
