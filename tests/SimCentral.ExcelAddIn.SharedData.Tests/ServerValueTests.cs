@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
+using SimCentral.Server.FrontEnd.Tests;
+using Xunit;
+
+namespace SimCentral.ExcelAddIn.SharedData.Tests
+{
+    /// <summary>
+    /// The worksheet's SCVALUE and SCSETVALUE through the add-in's SimulationDataContext, against the
+    /// server program (its own licence setup) with a simulation holding a valve V1.
+    /// </summary>
+    public sealed class ServerWithValve : IDisposable
+    {
+        internal ServerProcess Server { get; } = new ServerProcess(testLicenseServer: "3000");
+
+        internal string Simulation { get; set; }
+
+        public void Dispose() => Server.Dispose();
+    }
+
+    public sealed class ServerValueTests : IClassFixture<ServerWithValve>, IDisposable
+    {
+        private const string Workbook = "Book1";
+        private readonly ServerProcess server;
+        private readonly SimSessionClient client;
+        private readonly SimulationDataContext context;
+        private readonly string simulation;
+
+        public ServerValueTests(ServerWithValve fixture)
+        {
+            server = fixture.Server;
+            client = server.Connect();
+            simulation = fixture.Simulation = fixture.Simulation ?? SimulationWithValve();
+            var workbooks = new WorkbookPreferenceManager();
+            workbooks.AddWorkbook(Workbook);
+            context = new SimulationDataContext(workbooks, Workbook)
+            {
+                BrowseClient = new IBrowseHierarchiesClient(new BrowseHierarchiesProxyWrapper(server.IBrowseAddress)),
+                DataClient = new IDataClientV2(new ASBDataProxyV2Wrapper(new NetTcpBinding(SecurityMode.None), new EndpointAddress(server.IDataAddress))),
+                SimSessionService = client,
+            };
+        }
+
+        public void Dispose()
+        {
+            context.CleanUp();
+            client.Abort();
+        }
+
+        private void Finish(int handle)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            StatusMsg.State state;
+            while ((state = client.GetCmdStatus(handle).Status) == StatusMsg.State.Created || state == StatusMsg.State.Queued || state == StatusMsg.State.Working)
+            {
+                Assert.True(DateTime.UtcNow < deadline, "command " + handle + " did not finish");
+                Thread.Sleep(100);
+            }
+
+            Assert.Equal(StatusMsg.State.Success, state);
+        }
+
+        /// <summary>A new simulation with a valve V1, as the server's front-end tests make it.</summary>
+        private string SimulationWithValve()
+        {
+            var entities = new[]
+            {
+                new CreateEntityData { nameField = "Simulation", associationTypeNameField = "CreateSimulation" },
+                new CreateEntityData { nameField = "tester" },
+                new CreateEntityData { nameField = null },
+            };
+            var create = client.CreateEntities(out _, string.Empty, entities, "en-us").resultCodeField;
+            Finish(create);
+            var sim = client.GetSimHandle(create);
+            var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }.ToDictionary(k => "GD:ParentCanvas:" + k, k => 50.0);
+            Finish(client.UpdateUnitOfWork(new UnitOfWorkMsg
+            {
+                Namespace = "Sim:",
+                NameKey = sim.Name + "." + sim.Fsmsg.Name,
+                TopObjectId = sim.ObjectId,
+                ItemType = "Flowsheet",
+                NewItems = new[] { new ItemMsg { Name = "V1", ItemType = "Model", ModelType = "Lib:process.Valve", ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } } },
+            }));
+            return sim.Name;
+        }
+
+        private object ScValue(string model) => context.GetValue(Workbook, model, "DP", null, simulation, null, true);
+
+        [Fact]
+        public void A_variable_is_read_written_and_read_back_through_worksheet_formulas()
+        {
+            var before = ScValue("V1");
+            Assert.True(before is double value && !double.IsNaN(value) && value != 123.5, "SCVALUE gave " + before + server.Log());
+
+            var write = new ZaldeLinFormula { ItemKey = "SCSETVALUE", SimulationName = simulation, ModelName = "V1", VariableName = "DP", ItemValue = 123.5, DefaultUOMSlate = WorkbookPreference.DefaultSlate };
+            context.SetValue(new[] { write }, out _);
+
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (!Equals(ScValue("V1"), 123.5))
+            {
+                Assert.True(DateTime.UtcNow < deadline, "the written value was not read back: " + ScValue("V1"));
+                Thread.Sleep(200);
+            }
+        }
+
+        [Fact]
+        public void A_formula_naming_a_missing_variable_gives_no_number_in_its_cell()
+        {
+            Assert.False(double.IsNaN((double)ScValue("V1")));
+            Assert.Equal(double.NaN, ScValue("V9"));
+        }
+    }
+}
