@@ -111,6 +111,12 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
         }
 
         [Fact]
+        public void The_ribbons_refresh_lists_the_repositorys_unit_slates()
+        {
+            Assert.Equal(new[] { "English", "Metric", "SI" }, context.GetUomSlates().Values.OrderBy(n => n));
+        }
+
+        [Fact]
         public void A_formula_naming_a_missing_variable_gives_no_number_in_its_cell()
         {
             Assert.False(double.IsNaN((double)ScValue("V1")));
