@@ -100,9 +100,16 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
             Assert.True(before is double value && !double.IsNaN(value) && value != 123.5, "SCVALUE gave " + before + server.Log());
 
             var write = new ZaldeLinFormula { ItemKey = "SCSETVALUE", SimulationName = simulation, ModelName = "V1", VariableName = "DP", ItemValue = 123.5, DefaultUOMSlate = WorkbookPreference.DefaultSlate };
-            context.SetValue(new[] { write }, out _);
+            var handle = context.SetValue(new[] { write }, out _);
 
             var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (!context.GetWriteStatus(handle))
+            {
+                Assert.True(DateTime.UtcNow < deadline, "the write has no status");
+                Thread.Sleep(200);
+            }
+
+            Assert.Equal(123.5, write.ItemValue);
             while (!Equals(ScValue("V1"), 123.5))
             {
                 Assert.True(DateTime.UtcNow < deadline, "the written value was not read back: " + ScValue("V1"));

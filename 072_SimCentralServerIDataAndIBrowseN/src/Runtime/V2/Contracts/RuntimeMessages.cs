@@ -112,6 +112,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contra
     public partial class WriteVerifiedResponse : ConnectedResponse
     {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="urn:msg.data.asb.iom:2", Order=2)]
+        [System.Xml.Serialization.XmlElementAttribute("Status")]
         public ItemStatusCollection Status;
 
         public WriteVerifiedResponse()
