@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
-using System.Threading.Tasks;
 using NextGenServices.Contract.ISimSessionService.Messages;
 
 namespace NextGenServices.Contract.ISimSessionService
@@ -169,8 +168,10 @@ namespace NextGenServices.Contract.ISimSessionService
         [OperationContract]
         string Ping(string p);
 
+        // Synchronous on the wire (the same message as a Task-based operation): Mono's WCF does no
+        // Task-based operations.
         [OperationContract]
-        Task<string> RequestDirectAccess(string p);
+        string RequestDirectAccess(string p);
 
         [OperationContract]
         string Diagnostics(string options);

@@ -162,7 +162,11 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         [System.ServiceModel.OperationContractAttribute(Action="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/Ping", ReplyAction="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/PingResponse")]
         string Ping(string p);
         
-        [System.ServiceModel.OperationContractAttribute(Action="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/RequestDirectAccess", ReplyAction="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/RequestDirectAccessResponse")]
+        // RequestDirectAccess goes over the wire synchronously (the same message as the Task-based
+        // operation), since Mono's WCF does no Task-based operations; SimSessionClient runs it on a task.
+        [System.ServiceModel.OperationContractAttribute(Name="RequestDirectAccess", Action="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/RequestDirectAccess", ReplyAction="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/RequestDirectAccessResponse")]
+        string RequestDirectAccessOnWire(string p);
+
         System.Threading.Tasks.Task<string> RequestDirectAccess(string p);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/Diagnostics", ReplyAction="http://Ixvoto.com/ZaldeLin-Bravonor/NextGen-Sim/1.0.46.9/ISimSession/DiagnosticsResponse")]

@@ -201,8 +201,12 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
         }
         
         public async System.Threading.Tasks.Task<string> RequestDirectAccess(string p) {
-            string l = await base.Channel.RequestDirectAccess(p);
+            string l = await System.Threading.Tasks.Task.Run(() => base.Channel.RequestDirectAccessOnWire(p));
             return l;
+        }
+
+        public string RequestDirectAccessOnWire(string p) {
+            return base.Channel.RequestDirectAccessOnWire(p);
         }
 
         public string Diagnostics(string options) {

@@ -208,6 +208,11 @@ namespace SimCentral.Server.FrontEnd
         }
 
         /// <summary>
+        /// The service contract's (synchronous on the wire) form: waits for the answer.
+        /// </summary>
+        string ISimSession.RequestDirectAccess(string request) => this.RequestDirectAccess(request).GetAwaiter().GetResult();
+
+        /// <summary>
         /// <para>The number of simulation still in memory after a session is closed because there is
         /// still a reference to it by a client.</para>
         /// </summary>

@@ -114,6 +114,19 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Equal(StatusMsg.State.Success, client.GetUnitOfWorkMsg(new[] { handle })[handle].CommandStatus.Status);
         }
 
+        /// <summary>049's SimulationManager: the server's statistics through a direct-access JSON request.</summary>
+        [Fact]
+        public void A_direct_access_request_is_answered()
+        {
+            var request = "{\"InterfaceName\":\"ISimulationManager\",\"MethodName\":\"GetServerStatistics\",\"UowMsg\":null,\"Parameters\":[\"\"],\"Timeout\":30000}";
+
+            var answer = client.RequestDirectAccess(request);
+
+            Assert.True(answer.Wait(TimeSpan.FromSeconds(30)), "no answer");
+            Assert.StartsWith("{\"State\":" + (int)StatusMsg.State.Success + ",", answer.Result);
+            Assert.Contains("ClosedSimulationsStillInMemoryCount", answer.Result);
+        }
+
         [Fact]
         public void An_unknown_command_is_not_found()
         {

@@ -319,13 +319,12 @@ namespace SimCentral.Server.FrontEndServiceWrapper.ISimSessionImplementation
         }
 
         /// <summary>
-        /// ConfigureAwait(false) lets the continuation run off any synchronization context WCF
-        /// captured, so completing the call does not wait for that context to be free. The string
-        /// is returned unchanged.
+        /// The front end's answer, waited for: the operation is synchronous on the wire, since Mono's
+        /// WCF does no Task-based operations. The string is returned unchanged.
         /// </summary>
-        public async Task<string> RequestDirectAccess(string request)
+        public string RequestDirectAccess(string request)
         {
-            var s = await simSession.RequestDirectAccess(request).ConfigureAwait(continueOnCapturedContext: false);
+            var s = simSession.RequestDirectAccess(request);
             return s;
         }
 
