@@ -231,10 +231,10 @@ namespace SimCentral.Client.Test.API.Export
 		public async Task<string> CreateSim(String creator,String template,int timeOut=0)
         {
 			int inputSet =0;
-			if(!creator.Equals(null)){
+			if(creator != null){
 				inputSet+=1;
 			}
-			if(!template.Equals(null)){
+			if(template != null){
 				inputSet+=1;
 			}
 			if(timeOut!=null){
