@@ -217,7 +217,7 @@ namespace SimCentral.Client.Test.API
         {
             // dynamic lets whichever numeric type the data context returns convert to long on
             // return.
-            dynamic ret = this.dataContext.GetValue($"Sim::{simulation.ObjectId}.{simulation.ObjectId}:{IDataKey.SolutionChangedTicks}", DataType.Int);
+            dynamic ret = this.dataContext.GetValue($"Sim::{simulation.ObjectId}.{simulation.ObjectId}:{ItemNames.Keyword(IDataKey.SolutionChangedTicks)}", DataType.Int);
             return ret;
         }
 
