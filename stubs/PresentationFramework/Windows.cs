@@ -94,4 +94,12 @@ namespace System.Windows.Data
     public class CompositeCollection : Collection<object>
     {
     }
+
+    /// <summary>Turns several bound values into one (the data connector's mapping rows hold 046's display converter).</summary>
+    public interface IMultiValueConverter
+    {
+        object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture);
+
+        object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture);
+    }
 }

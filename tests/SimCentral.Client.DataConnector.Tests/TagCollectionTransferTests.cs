@@ -1,8 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Ixvoto.Utilities.Env;
+using Ixvoto.Utilities.Utilities;
 using Moq;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using UowServices = NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataConnector.ViewModel;
 using SimCentral.Client.DataServices.DataAccess;
@@ -17,9 +20,11 @@ namespace SimCentral.Client.DataConnector.Tests
     /// <summary>
     /// The tag collections of the active simulation as the data connector's panes share them: the
     /// editor context picks the collection the panes work on, and the transfer pane's commands
-    /// reach the server as that collection's units of work and historian queries. (The editor and
-    /// the manager don't load under Mono: their tag mapping rows and message boxes name WPF's
-    /// PresentationFramework, and so do the pane services, which these jobs don't use.)
+    /// reach the server as that collection's units of work and historian queries; the editor maps a
+    /// searched tag in it. (The editor's mapping rows, where a variable is named for the tag, don't
+    /// run under Mono: they subscribe through WindowsBase's PropertyChangedEventManager.AddHandler
+    /// overload, which Mono's WindowsBase lacks; the pane services and message boxes name WPF's
+    /// PresentationFramework, and these jobs don't use them.)
     /// </summary>
     public class TagCollectionTransferTests
     {
@@ -68,6 +73,28 @@ namespace SimCentral.Client.DataConnector.Tests
             Assert.Equal(("TagCollection", "TC2"), (item.ItemType, item.Name));
             Assert.True(item.Bools["ScreenTags"]);
             this.queries.Verify(q => q.ReadTags(It.IsAny<IDispatcherInvoke>(), picked));
+        }
+
+        [Fact]
+        public async Task TheEditorMapsASearchedTagInThePickedCollection()
+        {
+            UowServices.CreateEntityData[] created = null;
+            this.access.Setup(a => a.CreateEntities(It.IsAny<UowServices.CreateEntityData[]>()))
+                .Callback<UowServices.CreateEntityData[]>(c => created = c).Returns(Task.FromResult(true));
+            this.queries.Setup(q => q.GetSystems(It.IsAny<IDispatcherInvoke>(), It.IsAny<ITagCollection>())).Returns(Task.CompletedTask);
+            this.AddTagCollection("TC1", 11);
+            var picked = this.AddTagCollection("TC2", 12);
+            this.simulation.GetTagCollectionEditorContext().ActiveTagCollection = picked;
+
+            var editor = new TagCollectionEditorViewModel(Mock.Of<IDispatcherInvoke>(), this.model.Object, null,
+                Mock.Of<IMonitoringService>(), null, null, Mock.Of<ISystemEnvironment>());
+            editor.AddTagFromSearchResultCommand.Execute(new Tag { Name = "PV", FullName = "FIC101.PV" });
+            await editor.AddTagFromSearchResultTask;
+
+            Assert.Same(picked, editor.Entity);
+            Assert.Equal(new object[] { 7L, 12L }, created.Select(c => c.associateWithField.keyField.itemField));
+            Assert.All(created, c => Assert.Equal("TagMapping", c.nameField));
+            Assert.Equal("FIC101.PV", created.Last().associationTypeNameField);
         }
 
         [Fact]
