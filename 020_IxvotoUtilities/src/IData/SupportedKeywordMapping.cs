@@ -18,10 +18,10 @@ namespace Ixvoto.Utilities.IData
         private static readonly Lazy<IDictionary<string, SupportedKeywords>> SupportedKeywordDictionary =
             new Lazy<IDictionary<string, SupportedKeywords>>(() =>
             {
-                // Keys are the enum member names, compared case-sensitively; an alias maps to the
-                // value it names.
+                // Keys are the enum member names, compared ignoring case (the item-name mapper
+                // upper-cases the keyword it reads); an alias maps to the value it names.
                 var supportedKeywordMap = Enum.GetNames(typeof(SupportedKeywords))
-                .ToDictionary(name => name, name => (SupportedKeywords)Enum.Parse(typeof(SupportedKeywords), name));
+                .ToDictionary(name => name, name => (SupportedKeywords)Enum.Parse(typeof(SupportedKeywords), name), StringComparer.OrdinalIgnoreCase);
 
                 return supportedKeywordMap;
             });

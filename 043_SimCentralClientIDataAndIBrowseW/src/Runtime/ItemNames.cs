@@ -42,7 +42,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                 case IDataKey.SolvedStatusReason:
                     return SupportedKeywords.SOLVEDSTATUS;
                 case IDataKey.SolutionChangedTicks:
-                    return SupportedKeywords.SOLNUPDATED;
+                    return SupportedKeywords.IsSolved;
                 case IDataKey.Specification:
                 case IDataKey.SpecSet:
                 case IDataKey.SpecificationError:
