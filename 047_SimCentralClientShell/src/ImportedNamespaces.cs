@@ -1,11 +1,6 @@
-// Namespaces that files of this project import and of which they use nothing here: the shell's
-// documents view (Document, left out until 050 builds) and three that no assembly in the tree
-// declares (SimCentral.Client.WpfView, SimCentral.Client.DataServices.Event and
+// Namespaces that files of this project import and of which they use nothing here: three that no
+// assembly in the tree declares (SimCentral.Client.WpfView, SimCentral.Client.DataServices.Event and
 // SimCentral.Client.DataServices.DataModel.TreeBranchNodes). Declared empty so those usings stand.
-namespace SimCentral.Client.Shell.Document
-{
-}
-
 namespace SimCentral.Client.WpfView
 {
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -39,12 +40,7 @@ namespace Ixvoto.Utilities.View
         /// </summary>
         public static T FindVisualChild<T>(this DependencyObject parent) where T : DependencyObject
         {
-            foreach (var child in FindVisualChildren<T>(parent))
-            {
-                return child;
-            }
-
-            return null;
+            return FindVisualChildren<T>(parent).FirstOrDefault();
         }
 
         /// <summary>
@@ -52,15 +48,7 @@ namespace Ixvoto.Utilities.View
         /// </summary>
         public static T FindChild<T>(DependencyObject parent, string childName) where T : FrameworkElement
         {
-            foreach (var child in FindVisualChildren<T>(parent))
-            {
-                if (child.Name == childName)
-                {
-                    return child;
-                }
-            }
-
-            return null;
+            return FindVisualChildren<T>(parent).FirstOrDefault(child => child.Name == childName);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace SimCentral.Client.DataServices.Tests
     public class ServerSessionTests
     {
         [Fact]
-        public void A_new_simulation_arrives_in_the_client_model_through_the_callbacks_and_the_client_disconnects()
+        public void A_new_simulation_then_two_models_added_and_connected_through_the_client_model_arrive_through_the_callbacks()
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
@@ -32,42 +32,15 @@ namespace SimCentral.Client.DataServices.Tests
                 {
                     Assert.True(access.SessionId >= 0);
 
+                    // As the client does on loading: the library list (the server opens its libraries).
+                    access.ListLibraries();
+                    WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null, server);
                     access.CreateSim("ada", "Process");
 
                     // The simulation's main flowsheet comes in a callback of its own, after the simulation.
                     var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null), server);
                     Assert.Equal("Sim 1", simulation.Name);
-
-                    // Dropping the connection deletes the open simulation's subscriptions.
-                    access.Disconnect();
-                }
-                finally
-                {
-                    access.Dispose();
-                }
-            }
-        }
-
-        [Fact]
-        public void Two_models_added_and_connected_through_the_client_model_arrive_through_the_callbacks()
-        {
-            using (var server = new ServerProcess(testLicenseServer: "3000"))
-            {
-                Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
-                MefBootstrap.InitializeMef("SimCentral.Client.DataServices", string.Empty);
-                var access = ServerFactory.ClientDataAccess;
-                var model = ServerFactory.ClientDataModel;
-                access.IsUiLess = true;
-                access.Connect();
-                try
-                {
-                    // As the client does on loading: the library list (the server opens its libraries).
-                    access.ListLibraries();
-                    WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null, server);
-                    access.CreateSim("ada", "Process");
-                    var flowsheet = WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null), server).MainFlowsheet;
+                    var flowsheet = simulation.MainFlowsheet;
 
                     // As the flowsheet's editor does: its unit of work, which has the server send its changes.
                     access.FetchUnitOfWork(flowsheet);
@@ -90,6 +63,7 @@ namespace SimCentral.Client.DataServices.Tests
                     WaitFor(() => server.Log().Contains("add connection S1") ? flowsheet : null, server);
                     Assert.DoesNotContain("Error:", server.Log());
 
+                    // Dropping the connection deletes the open simulation's subscriptions.
                     access.Disconnect();
                 }
                 finally

@@ -16,16 +16,7 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
     /// The worksheet's SCVALUE and SCSETVALUE through the add-in's SimulationDataContext, against the
     /// server program (its own licence setup) with a simulation holding a valve V1.
     /// </summary>
-    public sealed class ServerWithValve : IDisposable
-    {
-        internal ServerProcess Server { get; } = new ServerProcess(testLicenseServer: "3000");
-
-        internal string Simulation { get; set; }
-
-        public void Dispose() => Server.Dispose();
-    }
-
-    public sealed class ServerValueTests : IClassFixture<ServerWithValve>, IDisposable
+    public sealed class ServerValueTests : IClassFixture<LicensedServer>, IDisposable
     {
         private const string Workbook = "Book1";
         private readonly ServerProcess server;
@@ -33,11 +24,14 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
         private readonly SimulationDataContext context;
         private readonly string simulation;
 
-        public ServerValueTests(ServerWithValve fixture)
+        /// <summary>The simulation with a valve V1 on the class's server, made by the first test.</summary>
+        private static string simulationWithValve;
+
+        public ServerValueTests(LicensedServer fixture)
         {
             server = fixture.Server;
             client = server.Connect();
-            simulation = fixture.Simulation = fixture.Simulation ?? SimulationWithValve();
+            simulation = simulationWithValve = simulationWithValve ?? client.SimulationWithValve(server).Name;
             var workbooks = new WorkbookPreferenceManager();
             workbooks.AddWorkbook(Workbook);
             context = new SimulationDataContext(workbooks, Workbook)
@@ -52,43 +46,6 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
         {
             context.CleanUp();
             client.Abort();
-        }
-
-        private void Finish(int handle)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(60);
-            StatusMsg.State state;
-            while ((state = client.GetCmdStatus(handle).Status) == StatusMsg.State.Created || state == StatusMsg.State.Queued || state == StatusMsg.State.Working)
-            {
-                Assert.True(DateTime.UtcNow < deadline, "command " + handle + " did not finish");
-                Thread.Sleep(100);
-            }
-
-            Assert.Equal(StatusMsg.State.Success, state);
-        }
-
-        /// <summary>A new simulation with a valve V1, as the server's front-end tests make it.</summary>
-        private string SimulationWithValve()
-        {
-            var entities = new[]
-            {
-                new CreateEntityData { nameField = "Simulation", associationTypeNameField = "CreateSimulation" },
-                new CreateEntityData { nameField = "tester" },
-                new CreateEntityData { nameField = null },
-            };
-            var create = client.CreateEntities(out _, string.Empty, entities, "en-us").resultCodeField;
-            Finish(create);
-            var sim = client.GetSimHandle(create);
-            var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }.ToDictionary(k => "GD:ParentCanvas:" + k, k => 50.0);
-            Finish(client.UpdateUnitOfWork(new UnitOfWorkMsg
-            {
-                Namespace = "Sim:",
-                NameKey = sim.Name + "." + sim.Fsmsg.Name,
-                TopObjectId = sim.ObjectId,
-                ItemType = "Flowsheet",
-                NewItems = new[] { new ItemMsg { Name = "V1", ItemType = "Model", ModelType = "Lib:process.Valve", ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } } },
-            }));
-            return sim.Name;
         }
 
         private object ScValue(string model) => context.GetValue(Workbook, model, "DP", null, simulation, null, true);

@@ -36,45 +36,6 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         public void Dispose() => client.Abort();
 
-        private StatusMsg.State Finish(int handle)
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(60);
-            StatusMsg.State state;
-            while ((state = client.GetCmdStatus(handle).Status) == StatusMsg.State.Created || state == StatusMsg.State.Queued || state == StatusMsg.State.Working)
-            {
-                Assert.True(DateTime.UtcNow < deadline, "command " + handle + " did not finish");
-                Thread.Sleep(100);
-            }
-
-            return state;
-        }
-
-        /// <summary>A new simulation (039's CreateEntitiesForSimulation) with a valve V1 added by a unit of work.</summary>
-        private SimulationMsg SimulationWithValve()
-        {
-            var entities = new[]
-            {
-                new CreateEntityData { nameField = "Simulation", associationTypeNameField = "CreateSimulation" },
-                new CreateEntityData { nameField = "tester" },
-                new CreateEntityData { nameField = null },
-            };
-            var create = client.CreateEntities(out _, string.Empty, entities, "en-us").resultCodeField;
-            Assert.Equal(StatusMsg.State.Success, Finish(create));
-            var simulation = client.GetSimHandle(create);
-
-            var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }.ToDictionary(k => "GD:ParentCanvas:" + k, k => 50.0);
-            var work = new UnitOfWorkMsg
-            {
-                Namespace = "Sim:",
-                NameKey = simulation.Name + "." + simulation.Fsmsg.Name,
-                TopObjectId = simulation.ObjectId,
-                ItemType = "Flowsheet",
-                NewItems = new[] { new ItemMsg { Name = "V1", ItemType = "Model", ModelType = "Lib:process.Valve", ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } } },
-            };
-            Assert.Equal(StatusMsg.State.Success, Finish(client.UpdateUnitOfWork(work)));
-            return simulation;
-        }
-
         /// <summary>039's browse monitor: the entities (name to key) of the simulation's model hierarchy.</summary>
         private Dictionary<string, string> Browse(SimulationMsg simulation)
         {
@@ -90,7 +51,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         [Fact]
         public void Browsing_a_simulation_lists_its_models()
         {
-            Assert.Contains("V1", Browse(SimulationWithValve()).Keys);
+            Assert.Contains("V1", Browse(client.SimulationWithValve(fixture.Server)).Keys);
         }
 
         /// <summary>043's data client on the server's IData service.</summary>
@@ -108,7 +69,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         [Fact]
         public void A_variable_is_written_and_read_back_through_the_data_service()
         {
-            var simulation = SimulationWithValve();
+            var simulation = client.SimulationWithValve(fixture.Server);
             var data = DataClient();
             var ids = new ulong[1];
             var registered = data.RegisterItems(new[] { ItemNames.BuildByName(simulation.ObjectId, "V1.DP", null, IDataKey.VALUE) }, ref ids);
@@ -129,7 +90,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         [Fact]
         public void An_unknown_item_is_reported_in_its_registration_status()
         {
-            var simulation = SimulationWithValve();
+            var simulation = client.SimulationWithValve(fixture.Server);
             var ids = new ulong[2];
             var status = new ItemStatus[2];
 

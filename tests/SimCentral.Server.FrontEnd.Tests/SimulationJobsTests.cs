@@ -9,19 +9,6 @@ using Xunit;
 
 namespace SimCentral.Server.FrontEnd.Tests
 {
-    /// <summary>One licensed server for the jobs of a test class (its start is slow).</summary>
-    public sealed class LicensedServer : IDisposable
-    {
-        public LicensedServer()
-        {
-            Server = new ServerProcess(testLicenseServer: "3000");
-        }
-
-        internal ServerProcess Server { get; }
-
-        public void Dispose() => Server.Dispose();
-    }
-
     /// <summary>
     /// The jobs a client runs on a simulation through 024's SimSessionClient, as 039's data access
     /// sends them: create, close and open, units of work, direct access.
@@ -40,76 +27,30 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         public void Dispose() => client.Abort();
 
-        /// <summary>039's CommandCollection: polls the command until it has finished.</summary>
-        private StatusMsg Finish(int handle)
-        {
-            var watch = Stopwatch.StartNew();
-            while (true)
-            {
-                var status = client.GetCmdStatus(handle);
-                if (status.Status != StatusMsg.State.Created && status.Status != StatusMsg.State.Queued && status.Status != StatusMsg.State.Working)
-                {
-                    return status;
-                }
-
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "command " + handle + " did not finish: " + fixture.Server.Log());
-                Thread.Sleep(100);
-            }
-        }
-
-        /// <summary>039's CreateEntitiesForSimulation: the command and its arguments as entities.</summary>
-        private SimulationMsg CreateSimulation()
-        {
-            var entities = new[]
-            {
-                new CreateEntityData { nameField = "Simulation", associationTypeNameField = "CreateSimulation" },
-                new CreateEntityData { nameField = "tester" },
-                new CreateEntityData { nameField = null },
-            };
-            var handle = client.CreateEntities(out _, string.Empty, entities, "en-us").resultCodeField;
-            Assert.Equal(StatusMsg.State.Success, Finish(handle).Status);
-            return client.GetSimHandle(handle);
-        }
-
         [Fact]
         public void A_created_simulation_is_closed_and_opened_again()
         {
-            var created = CreateSimulation();
+            var created = client.CreateSimulation(fixture.Server);
             Assert.False(string.IsNullOrEmpty(created.Name), fixture.Server.Log());
 
             var close = client.CloseSim(new SimulationMsg { ObjectId = created.ObjectId });
-            Assert.Equal(StatusMsg.State.Success, Finish(close).Status);
+            Assert.Equal(StatusMsg.State.Success, client.Finish(close, fixture.Server).Status);
             Assert.Equal(created.ObjectId.ToString(), client.ClearCloseSimHandle(close));
 
             var open = client.OpenEntityData(out _, string.Empty, new SourceHandle[0], new[] { created.Name }, EntityDataFormat.Json, "en-us").resultCodeField;
-            Assert.Equal(StatusMsg.State.Success, Finish(open).Status);
+            Assert.Equal(StatusMsg.State.Success, client.Finish(open, fixture.Server).Status);
             var opened = client.GetSimHandle(open);
             Assert.Equal(created.Name, opened.Name);
-        }
-
-        /// <summary>039's flowsheet model creation: a new model item placed on the flowsheet's canvas.</summary>
-        private int AddModel(SimulationMsg simulation, string modelType, string name)
-        {
-            var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }.ToDictionary(k => "GD:ParentCanvas:" + k, k => 50.0);
-            var work = new UnitOfWorkMsg
-            {
-                Namespace = "Sim:",
-                NameKey = simulation.Name + "." + simulation.Fsmsg.Name,
-                TopObjectId = simulation.ObjectId,
-                ItemType = "Flowsheet",
-                NewItems = new[] { new ItemMsg { Name = name, ItemType = "Model", ModelType = modelType, ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } } },
-            };
-            return client.UpdateUnitOfWork(work);
         }
 
         [Fact]
         public void A_unit_of_work_adds_a_model_to_the_flowsheet()
         {
-            var simulation = CreateSimulation();
+            var simulation = client.CreateSimulation(fixture.Server);
 
-            var handle = AddModel(simulation, "Lib:process.Valve", "V1");
+            var handle = client.AddModel(simulation, "Lib:process.Valve", "V1");
 
-            var status = Finish(handle);
+            var status = client.Finish(handle, fixture.Server);
             Assert.True(StatusMsg.State.Success == status.Status, status.History);
             Assert.Equal(StatusMsg.State.Success, client.GetUnitOfWorkMsg(new[] { handle })[handle].CommandStatus.Status);
         }

@@ -2,7 +2,6 @@ namespace SimCentral.Client.DataConnector.ViewModel
 {
     using System.Collections.ObjectModel;
     using System.ComponentModel;
-    using System.Threading.Tasks;
     using System.Windows.Input;
     using Ixvoto.Utilities.ViewModel;
     using SimCentral.Client.DataConnector.Model.Model;
@@ -33,10 +32,10 @@ namespace SimCentral.Client.DataConnector.ViewModel
             this.paneManagerService = paneManagerService;
             this.clientDataModel.PropertyChanged += this.ClientDataModelPropertyChanged;
 
-            this.ReadCommand = new DelegateCommand(() => this.Run(this.Entity.ReadTags(this.dispatcher)), this.HasTagMappings);
-            this.GetCommand = new DelegateCommand(() => this.Run(this.Entity.GetTags(this.dispatcher)), this.HasTagMappings);
+            this.ReadCommand = new DelegateCommand(() => this.Entity.ReadTags(this.dispatcher), this.HasTagMappings);
+            this.GetCommand = new DelegateCommand(() => this.Entity.GetTags(this.dispatcher), this.HasTagMappings);
             this.WriteCommand = new DelegateCommand(() => this.Entity.WriteTags(this.dispatcher), this.HasTagMappings);
-            this.ScreenCommand = new DelegateCommand(() => this.Run(this.Entity.ScreenTags(this.ClientDataAccess)), this.HasTagMappings);
+            this.ScreenCommand = new DelegateCommand(() => this.Entity.ScreenTags(this.ClientDataAccess), this.HasTagMappings);
             this.SetCommand = new DelegateCommand(() => this.Entity.SetTags(this.ClientDataAccess), this.HasTagMappings);
             this.UpdateLastGoodCommand = new DelegateCommand(() => this.Entity.UpdateLastGoodTags(this.ClientDataAccess), this.HasTagMappings);
 
@@ -54,11 +53,6 @@ namespace SimCentral.Client.DataConnector.ViewModel
         public ICommand SetCommand { get; }
 
         public ICommand UpdateLastGoodCommand { get; }
-
-        /// <summary>
-        /// The last read or get, for the caller to wait on.
-        /// </summary>
-        internal Task TransferTask { get; private set; }
 
         public ObservableCollection<ITagMapping> TagMappings => this.Entity?.TagMappings;
 
@@ -97,11 +91,6 @@ namespace SimCentral.Client.DataConnector.ViewModel
         }
 
         private bool HasTagMappings() => this.Entity != null && this.Entity.TagMappings.Count > 0;
-
-        private void Run(Task task)
-        {
-            this.TransferTask = task;
-        }
 
         private void ClientDataModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {

@@ -19,7 +19,7 @@ namespace SimCentral.Client.View.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is string text ? JToken.Parse(text) : null;
+            throw new NotSupportedException();
         }
     }
 }

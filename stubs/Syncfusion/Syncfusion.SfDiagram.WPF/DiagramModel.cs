@@ -291,7 +291,6 @@ namespace Syncfusion.UI.Xaml.Diagram
         public NodeConstraints Constraints { get => constraints; set => Set(ref constraints, value); }
     }
 
-    /// <summary>The diagram's current selection.</summary>
     /// <summary>The selected nodes and connectors.</summary>
     public interface ISelector
     {
@@ -300,6 +299,7 @@ namespace Syncfusion.UI.Xaml.Diagram
         IEnumerable Connectors { get; }
     }
 
+    /// <summary>The diagram's current selection.</summary>
     public class SelectorViewModel : NodeViewModel, ISelector
     {
         IEnumerable ISelector.Nodes => Nodes as IEnumerable;

@@ -9,7 +9,7 @@ namespace SimCentral.Client.Shell.Base.View
     /// <summary>
     /// The client's message service (<see cref="IDisplayMessageService"/>): the client's message box
     /// (<see cref="CustomMessageBox"/>) owned by the main window, when there is one; the closing
-    /// callback runs as the box closes. Custom button captions are not shown.
+    /// callback runs as the box closes.
     /// </summary>
     [Export(typeof(IDisplayMessageService))]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -22,7 +22,7 @@ namespace SimCentral.Client.Shell.Base.View
 
         public MessageBoxResult DisplayMessage(string newMessage, string caption, MessageBoxButton messageBoxButton, MessageBoxImage messageBoxImage, MessageBoxResult defaultMessageBoxResult, Action closingCallback, string buttonYesCaption, string buttonNoCaption, string buttonCancelCaption)
         {
-            return CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, messageBoxButton, messageBoxImage, defaultMessageBoxResult, closingCallback);
+            return CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, messageBoxButton, messageBoxImage, defaultMessageBoxResult, closingCallback, buttonYesCaption, buttonNoCaption, buttonCancelCaption);
         }
 
         public void DisplayMessage(string newMessage, string caption)
@@ -42,7 +42,7 @@ namespace SimCentral.Client.Shell.Base.View
 
         public void DisplayMessage(string newMessage, string caption, string shortMessage)
         {
-            DisplayMessage(WithShortMessage(newMessage, shortMessage), caption);
+            CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, shortMessage, MessageBoxButton.OK, MessageBoxImage.None, null);
         }
 
         public void DisplayMessage(string newMessage, string caption, MessageBoxButton messageBoxButton)
@@ -57,17 +57,12 @@ namespace SimCentral.Client.Shell.Base.View
 
         public MessageBoxResult DisplayMessage(string newMessage, string caption, MessageBoxButton messageBoxButton, MessageBoxImage messageBoxImage, string buttonOkCaption)
         {
-            return Show(newMessage, caption, messageBoxButton, messageBoxImage, MessageBoxResult.None);
+            return CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, messageBoxButton, messageBoxImage, buttonOkCaption);
         }
 
         public void DisplayServerErrorMessage(Dispatcher dispatcher, string message, string windowCaption, string btnCaption)
         {
             dispatcher.Invoke(() => Show(message, windowCaption, MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK));
-        }
-
-        private static string WithShortMessage(string message, string shortMessage)
-        {
-            return string.IsNullOrEmpty(shortMessage) ? message : shortMessage + Environment.NewLine + Environment.NewLine + message;
         }
 
         private static MessageBoxResult Show(string text, string caption, MessageBoxButton buttons, MessageBoxImage icon, MessageBoxResult defaultResult)

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Numerics;
-using System.Security.Cryptography;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Properties;
@@ -48,13 +46,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common
         private static byte[] NewPublicKey()
         {
             var configuration = new V3.Common.ASBFrameworkCryptographicConfigurationRepository().Default;
-            var privateKey = new byte[configuration.KeySize];
-            using (var random = RandomNumberGenerator.Create())
-            {
-                random.GetBytes(privateKey);
-            }
-
-            return BigInteger.ModPow(new BigInteger(configuration.Generator), BigInteger.Abs(new BigInteger(privateKey)), new BigInteger(configuration.Prime)).ToByteArray();
+            return V3.Common.Connection.CalculatePublicKey(V3.Common.Connection.GetPrivateKey(configuration.KeySize), configuration.Prime, configuration.Generator);
         }
 
         public static void AuthenticateMe(AuthenticateMeRequest request)

@@ -215,7 +215,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             localPublicKeyField = CalculatePublicKey(privateKeyField, cryptographicConfigurationField.Prime, cryptographicConfigurationField.Generator);
         }
 
-        private static byte[] GetPrivateKey(int length)
+        internal static byte[] GetPrivateKey(int length)
         {
             byte[] data = null;
             if (length > 0)
@@ -231,7 +231,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             }
             return data;
         }
-        private static byte[] CalculatePublicKey(byte[] privateKey, byte[] prime, byte[] generator)
+        internal static byte[] CalculatePublicKey(byte[] privateKey, byte[] prime, byte[] generator)
         {
             BigInteger bigPrime = new BigInteger(prime);
             BigInteger bigGenerator = new BigInteger(generator);

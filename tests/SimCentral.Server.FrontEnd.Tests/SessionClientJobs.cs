@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using Xunit;
+
+namespace SimCentral.Server.FrontEnd.Tests
+{
+    /// <summary>One licensed server for the jobs of a test class (its start is slow).</summary>
+    public sealed class LicensedServer : IDisposable
+    {
+        public LicensedServer()
+        {
+            Server = new ServerProcess(testLicenseServer: "3000");
+        }
+
+        internal ServerProcess Server { get; }
+
+        public void Dispose() => Server.Dispose();
+    }
+
+    /// <summary>The session jobs the tests start through 024's SimSessionClient, as 039's data access sends them.</summary>
+    internal static class SessionClientJobs
+    {
+        /// <summary>039's CommandCollection: polls the command until it has finished.</summary>
+        internal static StatusMsg Finish(this SimSessionClient client, int handle, ServerProcess server)
+        {
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                var status = client.GetCmdStatus(handle);
+                if (status.Status != StatusMsg.State.Created && status.Status != StatusMsg.State.Queued && status.Status != StatusMsg.State.Working)
+                {
+                    return status;
+                }
+
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "command " + handle + " did not finish: " + server.Log());
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>039's CreateEntitiesForSimulation: the command and its arguments as entities.</summary>
+        internal static SimulationMsg CreateSimulation(this SimSessionClient client, ServerProcess server)
+        {
+            var entities = new[]
+            {
+                new CreateEntityData { nameField = "Simulation", associationTypeNameField = "CreateSimulation" },
+                new CreateEntityData { nameField = "tester" },
+                new CreateEntityData { nameField = null },
+            };
+            var handle = client.CreateEntities(out _, string.Empty, entities, "en-us").resultCodeField;
+            Assert.Equal(StatusMsg.State.Success, client.Finish(handle, server).Status);
+            return client.GetSimHandle(handle);
+        }
+
+        /// <summary>039's flowsheet model creation: a new model item placed on the flowsheet's canvas.</summary>
+        internal static int AddModel(this SimSessionClient client, SimulationMsg simulation, string modelType, string name)
+        {
+            var doubles = new[] { "X", "Y", "Z", "Rotation", "Height", "Width", "InitialHeight", "InitialWidth" }.ToDictionary(k => "GD:ParentCanvas:" + k, k => 50.0);
+            var work = new UnitOfWorkMsg
+            {
+                Namespace = "Sim:",
+                NameKey = simulation.Name + "." + simulation.Fsmsg.Name,
+                TopObjectId = simulation.ObjectId,
+                ItemType = "Flowsheet",
+                NewItems = new[] { new ItemMsg { Name = name, ItemType = "Model", ModelType = modelType, ObjectRevision = -1, Doubles = doubles, Strings = new Dictionary<string, string> { { "LocalClientId", "c1" } } } },
+            };
+            return client.UpdateUnitOfWork(work);
+        }
+
+        /// <summary>A new simulation with a valve V1 added by a unit of work.</summary>
+        internal static SimulationMsg SimulationWithValve(this SimSessionClient client, ServerProcess server)
+        {
+            var simulation = client.CreateSimulation(server);
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.AddModel(simulation, "Lib:process.Valve", "V1"), server).Status);
+            return simulation;
+        }
+    }
+}
