@@ -1,6 +1,7 @@
 // Stand-in for WPF's PresentationCore command manager (System.Windows.Input), not available under
 // Mono: the client's commands hook their can-execute change to it and view models ask it to
-// re-query them.
+// re-query them; the type of a canvas's command bindings (ISimCanvas.CommandBindings), which the
+// editor's tests mock.
 namespace System.Windows.Input
 {
     public static class CommandManager
@@ -14,5 +15,12 @@ namespace System.Windows.Input
         {
             RequerySuggested?.Invoke(null, EventArgs.Empty);
         }
+    }
+
+    /// <summary>
+    /// An element's command bindings (nothing under Mono adds or reads them).
+    /// </summary>
+    public sealed class CommandBindingCollection
+    {
     }
 }
