@@ -3,6 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Threading;
+using System.Xml.Linq;
 using Ixvoto.Utilities.Messaging;
 using Moq;
 using Ixvoto.Utilities.IBrowse;
@@ -69,6 +74,65 @@ namespace SimCentral.Client.Shell.Tests
 
                 var databanks = container.GetExportedValue<ILibraryComponentBankRepository>();
                 monitoring.Verify(m => m.GenericSetupMonitorForObject(databanks, IBrowseMonitors.PhysicalPropRepositoryBanks));
+            }
+        }
+    
+        [Fact]
+        public void AServerErrorIsShownInTheConnectionWindowWithItsExitButton()
+        {
+            var ui = new Mock<IConnectionManagerUi>();
+            var services = new Mock<IServiceProvider>();
+            services.Setup(s => s.GetService(typeof(IConnectionManagerUi))).Returns(ui.Object);
+            using (var container = new CompositionContainer(new TypeCatalog(typeof(DisplayMessageService)), true))
+            {
+                container.ComposeExportedValue(services.Object);
+
+                container.GetExportedValue<IDisplayMessageService>().DisplayServerErrorMessage(Dispatcher.CurrentDispatcher, "Lost", "Connection Error", "Exit");
+
+                ui.Verify(u => u.ShowServerErrorMessage("Lost", "Connection Error", "Exit"), Times.Once);
+            }
+        }
+
+        /// <summary>
+        /// The parts of the assemblies the program composes (its app.config's MefPartsAssemblies;
+        /// the types Mono can load, which leaves out most WPF views): no import of one export finds
+        /// two in the catalog.
+        /// </summary>
+        [Fact]
+        public void NoSingleImportOfTheProgramsPartsHasTwoExports()
+        {
+            var names = (string)XDocument.Load("DesktopUI.config").Descendants("add")
+                .Single(a => (string)a.Attribute("key") == "MefPartsAssemblies").Attribute("value");
+            var types = new List<Type>();
+            foreach (var name in names.Split(';'))
+            {
+                try
+                {
+                    types.AddRange(Assembly.Load(name).GetTypes());
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types.AddRange(ex.Types.Where(t => t != null));
+                }
+            }
+
+            var catalog = new TypeCatalog(types.Where(IsLoadablePart));
+            var duplicates = catalog.Parts
+                .SelectMany(p => p.ImportDefinitions.Where(i => i.Cardinality == ImportCardinality.ExactlyOne))
+                .Where(i => catalog.GetExports(i).Count() > 1)
+                .Select(i => i.ContractName).Distinct();
+            Assert.Empty(duplicates);
+        }
+
+        private static bool IsLoadablePart(Type type)
+        {
+            try
+            {
+                return AttributedModelServices.CreatePartDefinition(type, null).ImportDefinitions.All(i => i != null);
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
     }

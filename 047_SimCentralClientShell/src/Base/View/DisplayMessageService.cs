@@ -2,19 +2,31 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Threading;
+using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.IUIServices;
+using SimCentral.Client.Shell.Helpers;
 
 namespace SimCentral.Client.Shell.Base.View
 {
     /// <summary>
     /// The client's message service (<see cref="IDisplayMessageService"/>): the client's message box
     /// (<see cref="CustomMessageBox"/>) owned by the main window, when there is one; the closing
-    /// callback runs as the box closes.
+    /// callback runs as the box closes. A server error goes to the connection's error window
+    /// (<see cref="IConnectionManagerUi"/>, looked up when the error comes: it is composed once the
+    /// main window and the client's data services are), whose "Exit" button closes the client.
     /// </summary>
     [Export(typeof(IDisplayMessageService))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public sealed class DisplayMessageService : IDisplayMessageService
     {
+        private readonly IServiceProvider serviceProvider;
+
+        [ImportingConstructor]
+        public DisplayMessageService(IServiceProvider serviceProvider)
+        {
+            this.serviceProvider = serviceProvider;
+        }
+
         public void DisplayMessage(string newMessage, string caption, string shortMessage, MessageBoxButton messageBoxButton, MessageBoxImage messageBoxImage, Action closingCallback)
         {
             CustomMessageBox.Show(Application.Current?.MainWindow, newMessage, caption, shortMessage, messageBoxButton, messageBoxImage, closingCallback);
@@ -62,7 +74,8 @@ namespace SimCentral.Client.Shell.Base.View
 
         public void DisplayServerErrorMessage(Dispatcher dispatcher, string message, string windowCaption, string btnCaption)
         {
-            dispatcher.Invoke(() => Show(message, windowCaption, MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK));
+            // The connection's window shows itself on the main window's dispatcher.
+            serviceProvider.GetService<IConnectionManagerUi>().ShowServerErrorMessage(message, windowCaption, btnCaption);
         }
 
         private static MessageBoxResult Show(string text, string caption, MessageBoxButton buttons, MessageBoxImage icon, MessageBoxResult defaultResult)
