@@ -128,7 +128,8 @@ namespace SimCentral.Client.Shell.Tests
         {
             try
             {
-                return AttributedModelServices.CreatePartDefinition(type, null).ImportDefinitions.All(i => i != null);
+                var definition = AttributedModelServices.CreatePartDefinition(type, null);
+                return definition.ImportDefinitions.All(i => i != null) && definition.ExportDefinitions.Any();
             }
             catch (Exception)
             {
