@@ -10,13 +10,17 @@ namespace SimCentral.Client.Shared.Utilities
     /// <summary>
     /// The connector info the editor sends to the server: a connector model ("Implementation"
     /// Connector) whose ends are the ports the diagram attached them to ("FromPort", "ToPort" as
-    /// "model.port"), or, for an end on no port, its position on the canvas (StartPointPosition,
-    /// EndPointPosition). Shared and stateless, as <see cref="DiagramNodeUtilities"/>.
+    /// "model.port"), or, for an end on no port, the server's placeholder ("&lt;FromPath&gt;",
+    /// "&lt;ToPath&gt;") and its position on the canvas (StartPointPosition, EndPointPosition).
+    /// Shared and stateless, as <see cref="DiagramNodeUtilities"/>.
     /// </summary>
     [System.ComponentModel.Composition.Export(typeof(IDiagramConnectorUtilities))]
     [System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.Shared)]
     public class DiagramConnectorUtilities : IDiagramConnectorUtilities
     {
+        private const string FreeSource = "<FromPath>";
+        private const string FreeTarget = "<ToPath>";
+
         public GraphicalContainerInfo GetConnectorInfo(IConnector connector)
         {
             if (connector == null)
@@ -26,32 +30,32 @@ namespace SimCentral.Client.Shared.Utilities
 
             var info = CreateInfo();
             info.Strings["Implementation"] = "Connector";
-            AddEnd(info, connector.SourcePort, connector.SourcePoint, "FromPort", "StartPointPosition");
-            AddEnd(info, connector.TargetPort, connector.TargetPoint, "ToPort", "EndPointPosition");
+            AddEnd(info, connector.SourcePort, connector.SourcePoint, "FromPort", FreeSource, "StartPointPosition");
+            AddEnd(info, connector.TargetPort, connector.TargetPoint, "ToPort", FreeTarget, "EndPointPosition");
             return info;
         }
 
         /// <summary>
-        /// The new target end, when it is on another port than the connector instance's.
+        /// The new target end (its port, or the placeholder of an end on no port), when it differs from the connector instance's.
         /// </summary>
         public GraphicalContainerInfo GetConnectorInfoForTargetChange(IConnector connector, IConnectorInstance connectorInstance)
         {
-            return connector == null ? null : GetEndChange(connector.TargetPort, connectorInstance?.ToPort, "ToPort");
+            return connector == null ? null : GetEndChange(connector.TargetPort, connectorInstance?.ToPort, "ToPort", FreeTarget);
         }
 
         /// <summary>
-        /// The new source end, when it is on another port than the connector instance's.
+        /// The new source end (its port, or the placeholder of an end on no port), when it differs from the connector instance's.
         /// </summary>
         public GraphicalContainerInfo GetConnectorInfoForSourceChange(IConnector connector, IConnectorInstance connectorInstance)
         {
-            return connector == null ? null : GetEndChange(connector.SourcePort, connectorInstance?.FromPort, "FromPort");
+            return connector == null ? null : GetEndChange(connector.SourcePort, connectorInstance?.FromPort, "FromPort", FreeSource);
         }
 
-        private static GraphicalContainerInfo GetEndChange(IPort port, string currentPort, string portKey)
+        private static GraphicalContainerInfo GetEndChange(IPort port, string currentPort, string portKey, string freePort)
         {
             var info = CreateInfo();
-            var newPort = port?.ID?.ToString() ?? string.Empty;
-            if (newPort != (currentPort ?? string.Empty))
+            var newPort = port?.ID?.ToString() ?? freePort;
+            if (newPort != currentPort)
             {
                 info.Strings[portKey] = newPort;
             }
@@ -59,13 +63,10 @@ namespace SimCentral.Client.Shared.Utilities
             return info;
         }
 
-        private static void AddEnd(GraphicalContainerInfo info, IPort port, Point point, string portKey, string positionKey)
+        private static void AddEnd(GraphicalContainerInfo info, IPort port, Point point, string portKey, string freePort, string positionKey)
         {
-            if (port?.ID != null)
-            {
-                info.Strings[portKey] = port.ID.ToString();
-            }
-            else
+            info.Strings[portKey] = port?.ID?.ToString() ?? freePort;
+            if (port?.ID == null)
             {
                 info.GraphicalDoubles[positionKey + "X"] = point.X;
                 info.GraphicalDoubles[positionKey + "Y"] = point.Y;
