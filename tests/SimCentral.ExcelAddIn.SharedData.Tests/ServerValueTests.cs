@@ -81,10 +81,17 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
         }
 
         [Fact]
-        public void A_formula_naming_a_missing_variable_gives_no_number_in_its_cell()
+        public void A_formula_naming_a_missing_variable_shows_the_error_in_its_cell()
         {
-            Assert.False(double.IsNaN((double)ScValue("V1")));
-            Assert.Equal(double.NaN, ScValue("V9"));
+            Assert.Equal(SimulationDataContext.ExcelError, ScValue("V9"));
+
+            // A refresh reads the sheet's formulas at once: the other cells keep their values.
+            var formulas = new[] { "V9", "V1" }.Select(model => new ZaldeLinFormula { ItemKey = "SCVALUE", SimulationName = simulation, ModelName = model, VariableName = "DP", DefaultUOMSlate = WorkbookPreference.DefaultSlate, IncludeInCache = true }).ToArray();
+            context.CreateBulkFormulaCache(formulas);
+            Assert.Equal(SimulationDataContext.ExcelError, ScValue("V9"));
+            var read = ScValue("V1");
+            Assert.True(read is double value && !double.IsNaN(value), "SCVALUE gave " + read);
+            Assert.All(formulas, f => Assert.True(f.IsFormulaCalculated));
         }
     }
 }

@@ -152,7 +152,21 @@ namespace SimCentral.ExcelAddIn.SharedData.ObjectBuilders
             this.itemIds = new ulong[serverItems.Count];
 
             // Register server items and obtain item handles
-            var register = this.idataClient.RegisterItems(serverItems.ToArray(), ref itemIds);
+            var statuses = new ItemStatus[serverItems.Count];
+            var register = this.idataClient.RegisterItems(serverItems.ToArray(), ref itemIds, ref statuses);
+
+            // An item the server doesn't know (an error code in its status, id 0) shows the error in
+            // its cell and is left out of the reads and writes, which go by position.
+            for (int i = serverItems.Count - 1; i >= 0; i--)
+            {
+                if (statuses[i] == null || statuses[i].ErrorCode == 0) continue;
+                var failed = this.itemNameMap[serverItems[i]];
+                failed.ItemValue = "#N/A";
+                failed.IsValid = false;
+                this.itemNameMap.Remove(serverItems[i]);
+                serverItems.RemoveAt(i);
+                this.itemIds = this.itemIds.Where((id, index) => index != i).ToArray();
+            }
 
             // if registration was successful we should have one itemId for each item in the objects
             for(int i = 0; i < serverItems.Count; i++)

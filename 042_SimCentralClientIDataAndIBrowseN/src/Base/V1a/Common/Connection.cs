@@ -99,7 +99,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V1a.Common
 
         public static bool IsValidResponse(ConnectedResponse response)
         {
-            return response != null && response.Result != null && response.Result.Success
+            return response != null && response.Result != null
                 && response.ConnectionValidator != null && ConnectionCache.GetConnection(response.ConnectionValidator.ConnectionId) != null;
         }
 
