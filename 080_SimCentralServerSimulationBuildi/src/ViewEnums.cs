@@ -9,6 +9,9 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         Model = TableModel,
         TableInstanceReport = TableModel,
         TableVariableParameter = 1,
+        // The item type a table's variable or parameter carries in its messages (its UoW provider's, and the client's
+        // rename, which is parsed by name).
+        TableVarParam = TableVariableParameter,
     }
 
     /// <summary>

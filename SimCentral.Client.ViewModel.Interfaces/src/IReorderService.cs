@@ -15,5 +15,7 @@ namespace SimCentral.Client.ViewModel.Interfaces
         List<IReorderServiceCollectionItem> GetSelectedItems(string parameter);
 
         void SetSelectedItems(string parameter, IEnumerable<IReorderServiceCollectionItem> value);
+
+        void ClearSelectedItems();
     }
 }

@@ -212,6 +212,15 @@ namespace SimCentral.Client.DataServices.DataModel
             return this.UpdateValueOnServer("Value", value, true);
         }
 
+        /// <summary>
+        /// Sets the value of a scalar variable as the table's cell does: the value entered (isSetByUser) or,
+        /// for an empty entry, its default value (isDefault, which the value itself already carries).
+        /// </summary>
+        public Task<bool> SetGuiValue(double value, bool isDefault, bool isSetByUser)
+        {
+            return this.UpdateValueOnServer("Value", value, isSetByUser);
+        }
+
         public Task<bool> GuiSetMinValue(double? value)
         {
             return this.UpdateValueOnServer("MinValue", value);

@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 using System;
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface ITableModel
+    public interface ITableModel : ITableItem
     {
 
         long ObjectId { get; set; }

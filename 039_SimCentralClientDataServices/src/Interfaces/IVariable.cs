@@ -173,6 +173,8 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         Task<bool> GuiSetValue(double? value);
 
+        Task<bool> SetGuiValue(double value, bool isDefault, bool isSetByUser);
+
         Task<bool> GuiSetMinValue(double? value);
 
         Task<bool> GuiSetMaxValue(double? value);

@@ -18,7 +18,11 @@ namespace SimCentral.Client.Shared.Helpers
             ClassName = ModelName,
             TemplateName = ModelName,
             Model = FullModelName,
-            Name = LibraryName
+            Name = LibraryName,
+            // The table's names: the type with its library (the "Populate type" menu) and the type alone (a
+            // model column's tooltip).
+            Type = FullModelName,
+            TypeOnly = ModelName
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace SimCentral.Client.ViewModel.Grid
     using System.Windows.Input;
     using SimCentral.Client.DataServices.Interfaces;
 
-    public interface IGridActionViewModel
+    public interface IGridActionViewModel : IDisposable
     {
 
         ICommand CopyCommand { get; }

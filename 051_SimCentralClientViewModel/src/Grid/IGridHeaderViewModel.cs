@@ -5,8 +5,12 @@ namespace SimCentral.Client.ViewModel.Grid
     using System.ComponentModel;
     using System.Windows.Input;
     using SimCentral.Client.DataServices.Interfaces;
-    public interface IGridHeaderViewModel
+    public interface IGridHeaderViewModel : Ixvoto.Utilities.ViewModel.IReorderServiceCollectionItem
     {
+        bool CanDelete { get; }
+
+        IGridItem TableItem { get; }
+
 
         bool CanCopy { get; }
 

@@ -87,7 +87,7 @@ namespace SimCentral.Client.SimEditor.Table.Cells
         /// </value>
         [DependsOn("SequenceId")]
         public override int Row
-        { get { return this.tableItem.ItemType.Equals(CommonConstants.TableItemType.ParameterVariable) ? this.SequenceId : 0; } }
+        { get { return this.tableItem.ItemType.Equals(CommonConstants.TableItemType.TableVarParam) ? this.SequenceId : 0; } }
 
         /// <summary>
         /// Gets the column in which this item is placed in
@@ -97,7 +97,7 @@ namespace SimCentral.Client.SimEditor.Table.Cells
         /// </value>
         [DependsOn("SequenceId")]
         public override int Column
-        { get { return this.tableItem.ItemType.Equals(CommonConstants.TableItemType.Model) ? this.SequenceId + 1 : 0; } }
+        { get { return this.tableItem.ItemType.Equals(CommonConstants.TableItemType.TableModel) ? this.SequenceId + 1 : 0; } }
 
         /// <summary>
         /// Gets the name of the table.
@@ -247,8 +247,8 @@ namespace SimCentral.Client.SimEditor.Table.Cells
         /// <param name="items">The strings.</param>
         private void SendUowToServer(Dictionary<string, string> items)
         {
-            List<SimSessionService.ItemMsg> messages = new List<SimSessionService.ItemMsg>();
-            SimSessionService.ItemMsg api = this.GenerateItemMsgForConfigurationChange(items);
+            List<ItemMsg> messages = new List<ItemMsg>();
+            ItemMsg api = this.GenerateItemMsgForConfigurationChange(items);
             messages.Add(api);
 
             // The rename is sent through the table's unit of work; the local name changes only
@@ -262,9 +262,9 @@ namespace SimCentral.Client.SimEditor.Table.Cells
         /// </summary>
         /// <param name="strings">The strings</param>
         /// <returns>Unit of work Message</returns>
-        private SimSessionService.ItemMsg GenerateItemMsgForConfigurationChange(IDictionary<string, string> strings)
+        private ItemMsg GenerateItemMsgForConfigurationChange(IDictionary<string, string> strings)
         {
-            SimSessionService.ItemMsg api = new SimSessionService.ItemMsg()
+            ItemMsg api = new ItemMsg()
             {
                 ObjectId = this.tableItem.ObjectId,
                 ItemType = this.tableItem.ItemType.ToString(),
@@ -332,11 +332,11 @@ namespace SimCentral.Client.SimEditor.Table.Cells
                 // name.
                 if (string.IsNullOrEmpty(this.Name))
                 {
-                    if (this.tableItem.ItemType.Equals(CommonConstants.TableItemType.Model))
+                    if (this.tableItem.ItemType.Equals(CommonConstants.TableItemType.TableModel))
                     {
                         return HeaderViewModel.EmptyModel;
                     }
-                    else if (this.tableItem.ItemType.Equals(CommonConstants.TableItemType.ParameterVariable))
+                    else if (this.tableItem.ItemType.Equals(CommonConstants.TableItemType.TableVarParam))
                     {
                         return HeaderViewModel.EmptyVariableParameter;
                     }

@@ -15,6 +15,8 @@ namespace SimCentral.Client.SimEditor.Table.Interfaces
         /// <summary>
         /// Gets or Sets Indicating whether the Add Delete options are available for the header.
         /// </summary>
+        string Name { get; set; }
+
         bool CanAdd { get; }
 
         /// <summary>

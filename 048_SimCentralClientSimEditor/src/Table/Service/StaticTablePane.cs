@@ -9,7 +9,6 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.IUIServices.UILayout;
-using SimCentral.Client.Shared.CustomEvents;
 using SimCentral.Client.Shared.Utilities;
 using SimCentral.Client.Shell.Helpers;
 using SimCentral.Client.SimEditor.Table.Interfaces;
@@ -19,7 +18,6 @@ using SimCentral.Client.Utilities;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.Utilities;
-using SimCentral.Client.DataServices.DataModel.Flowsheets;
 
 namespace SimCentral.Client.SimEditor.Table.Service
 {

@@ -185,7 +185,7 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
         public void SetSelectedItems(CommonConstants.TableItemType itemType, IEnumerable<IHeaderViewModel> selectedRecords)
         {
             selectedRecords.ThrowIfNullArgument(nameof(selectedRecords));
-            if (itemType == CommonConstants.TableItemType.Variable)
+            if (itemType == CommonConstants.TableItemType.TableModel)
             {
                 SelectedHeaderVariables = Array.Empty<IHeaderViewModel>();
                 // ToList takes a snapshot, so later changes to the caller's sequence do not change
