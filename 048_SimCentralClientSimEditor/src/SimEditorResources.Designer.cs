@@ -427,6 +427,24 @@ namespace SimCentral.Client.SimEditor {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to From File....
+        /// </summary>
+        public static string SelectIconFromFile {
+            get {
+                return ResourceManager.GetString("SelectIconFromFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to From Clipboard.
+        /// </summary>
+        public static string SelectIconFromClipboard {
+            get {
+                return ResourceManager.GetString("SelectIconFromClipboard", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Flowsheet Parameter.
         /// </summary>
         public static string FlowsheetParameter {

@@ -78,6 +78,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         /// </summary>
         ModelView = 33,
 
+        // The stream types the flowsheet's delete confirmation names.
+        GenStream = 34,
+        IndependentVector = 35,
+        MaterialStream = 36,
+
         // The client's names: a variable whose value is a real number that can be fixed, and one
         // whose value is text.
         Fixed = GuaranteedReal,

@@ -40,6 +40,27 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// </summary>
         public object Info { get; set; }
 
+        /// <summary>
+        /// Whether the port is shown as one a connection's end being moved may go to (on each node showing its model).
+        /// </summary>
+        public bool IsAvailableWhileConnectionChange { get; private set; }
+
+        /// <summary>
+        /// Shows the port as it is again, once a connection's end has been moved or a connector being drawn from it
+        /// is dropped.
+        /// </summary>
+        public void SetPortVisibility()
+        {
+            IsAvailableWhileConnectionChange = false;
+            OnPropertyChanged(nameof(IsAvailableWhileConnectionChange));
+        }
+
+        public void SetIsAvailableWhileConnectionChange()
+        {
+            IsAvailableWhileConnectionChange = true;
+            OnPropertyChanged(nameof(IsAvailableWhileConnectionChange));
+        }
+
         public object Node
         {
             get => node;

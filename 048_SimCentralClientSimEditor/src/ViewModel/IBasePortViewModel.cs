@@ -12,5 +12,9 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// Gets the model's port the view model shows.
         /// </summary>
         IPortInstance Port { get; }
+
+        void SetPortVisibility();
+
+        void SetIsAvailableWhileConnectionChange();
     }
 }

@@ -12,5 +12,10 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// Gets the model the node shows.
         /// </summary>
         IModel Model { get; }
+
+        /// <summary>
+        /// The model's port that a dock port of the node stands for, by the dock port's id ("Model.Port").
+        /// </summary>
+        IPortInstance GetDockPortInstance(object dockPortId);
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
@@ -28,6 +30,15 @@ namespace SimCentral.Client.SimEditor.ViewModel
         public IModel Model { get; }
 
         public override ISimObject SimObject => Model;
+
+        /// <summary>
+        /// The model's port that a dock port stands for: the dock port's id is the port's "Model.Port" name.
+        /// </summary>
+        public IPortInstance GetDockPortInstance(object dockPortId)
+        {
+            return Model.PortInstances.FirstOrDefault(port =>
+                $"{port.Owner?.Name}.{port.Name}".Equals(dockPortId?.ToString(), StringComparison.OrdinalIgnoreCase));
+        }
 
         public override string GraphicalObjectName => Model.Name;
 

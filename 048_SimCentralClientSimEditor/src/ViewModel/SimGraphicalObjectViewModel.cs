@@ -179,9 +179,12 @@ namespace SimCentral.Client.SimEditor.ViewModel
             set => SetProperty(ref shape, value);
         }
 
+        /// <summary>
+        /// The node's constraints, with the routing obstacle flag as the graphical object's obstacle setting gives it.
+        /// </summary>
         public NodeConstraints Constraints
         {
-            get => constraints;
+            get => GraphicalObject.IsObstacle ? constraints | ModelConstraints.Obstacle : constraints & ~ModelConstraints.Obstacle;
             set => SetProperty(ref constraints, value);
         }
 
@@ -256,6 +259,9 @@ namespace SimCentral.Client.SimEditor.ViewModel
                 case "FlipX":
                 case "FlipY":
                     OnPropertyChanged(nameof(Flip));
+                    break;
+                case "IsObstacle":
+                    OnPropertyChanged(nameof(Constraints));
                     break;
             }
         }

@@ -44,7 +44,7 @@ namespace Syncfusion.UI.Xaml.Diagram
     public enum PageOrientation { Portrait, Landscape }
     public enum ScrollLimit { None }
     [Flags]
-    public enum NodeConstraints { Rotatable = 1, WithInSwimlane = 2 }
+    public enum NodeConstraints { Rotatable = 1, WithInSwimlane = 2, RoutingObstacle = 4 }
 }
 
 namespace Syncfusion.Base.Diagram.Routing

@@ -10,7 +10,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     using System.Text;
     using System.Windows;
     using System.Windows.Media.Imaging;
-    using Misc;
     using SimCentral.Client.IUIServices;
     using SimCentral.Client.SimEditor.Interfaces;
     using SimCentral.Client.SimEditor.View;
@@ -69,6 +68,31 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         /// with encoders for *.PNG and *.JPG the result starts "All images
         /// (*.PNG;*.JPG)|*.PNG;*.JPG".
         /// </summary>
+        /// <summary>
+        /// A sub-flowsheet's node (alone in the selection) gets the icon menu: a picture file, or the clipboard's
+        /// image when it holds one.
+        /// </summary>
+        public IList<IMenuItem> GetMenuConfiguration(MenuType menuType)
+        {
+            if (menuType != MenuType.GraphicalFlowsheet || this.editor.GetSelectedItems().Count() != 1)
+            {
+                return null;
+            }
+
+            var cacheMenu = this.editor.GetPlugin<ISimEditorCacheMenu>();
+            var menuItem = ContextMenuUtility.GetMenuItem(cacheMenu, SimEditorResources.FlowsheetIcon, null, "SelectIcon");
+            ContextMenuUtility.ClearMenu(menuItem);
+            menuItem.AddMenuItem(ContextMenuUtility.GetMenuItem(cacheMenu, SimEditorResources.SelectIconFromFile,
+                new Ixvoto.Utilities.ViewModel.DelegateCommand(_ => this.SelectFlowsheetIconCommand())));
+            if (this.clipboardManager.ContainsImage())
+            {
+                menuItem.AddMenuItem(ContextMenuUtility.GetMenuItem(cacheMenu, SimEditorResources.SelectIconFromClipboard,
+                    new Ixvoto.Utilities.ViewModel.DelegateCommand(_ => this.SetFromClipBoard())));
+            }
+
+            return new List<IMenuItem> { menuItem };
+        }
+
         private static string GetImageFilterCriteria()
         {
             StringBuilder strExts = new StringBuilder();

@@ -1,5 +1,6 @@
 namespace SimCentral.Client.SimEditor.ViewModel.Service {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
@@ -188,7 +189,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service {
 
         private void ResetPortAvailability(INotifyPropertyChanged targetPort) {
             if (targetPort is IBasePortViewModel vm) {
-                var modelReferenceViewModels = attachedCanvas.Nodes.OfType<IModelReferenceViewModel>().Where(a => a.Model == (IModel)vm.Port.Owner);
+                var modelReferenceViewModels = ((IEnumerable)attachedCanvas.Nodes).OfType<IModelReferenceViewModel>().Where(a => a.Model == (IModel)vm.Port.Owner);
                 foreach (var modelReferenceViewModel in modelReferenceViewModels) {
                     // Each canvas node showing the same model has its own port view model for the
                     // same port, so each one is updated.
@@ -201,7 +202,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service {
 
         private void SetPortAvailableForConnection(INotifyPropertyChanged targetPort) {
             if (targetPort is IBasePortViewModel vm) {
-                var modelReferenceViewModels = attachedCanvas.Nodes.OfType<IModelReferenceViewModel>().Where(a =>
+                var modelReferenceViewModels = ((IEnumerable)attachedCanvas.Nodes).OfType<IModelReferenceViewModel>().Where(a =>
                     a.Model == (IModel)vm.Port.Owner);
                 foreach (var modelReferenceViewModel in modelReferenceViewModels) {
                     var port = (IBasePortViewModel)modelReferenceViewModel.Ports.FirstOrDefault(a => ((IBasePortViewModel)a).Port == vm.Port);
@@ -239,7 +240,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service {
             var dockportId = string.Empty;
             IModel dataModelOwner = null;
 
-            if (connector.SourcePort is ConnectorPortViewModel viewModel) {
+            if (connector.SourcePort is SimConnectorPortViewModel viewModel) {
                 dockportId = ((IDockPort)viewModel.Connector).ID.ToString();
                 dataModelOwner = ((IModelReferenceViewModel)((IDockPort)viewModel.Connector).Node).Model;
             }

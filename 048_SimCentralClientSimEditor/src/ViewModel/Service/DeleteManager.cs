@@ -126,7 +126,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             // Equations are only asked about when more than one item is selected; a lone equation
             // goes straight to deletion with no prompt.
             DeleteEquations(selectedItems);
-            DeleteFlowSheetModels(selectedItems, EngineeringType.Tables);
+            DeleteFlowSheetModels(selectedItems, EngineeringType.Table);
             DeleteFlowSheetModels(selectedItems, EngineeringType.HeatCurve);
             DeleteFlowSheetModels(selectedItems, EngineeringType.PhaseEnvelope);
             DeleteFlowSheetModels(selectedItems, EngineeringType.BVLEDiagram);
@@ -180,7 +180,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             foreach (var group in grouped)
             {
                 if (group.First() is IModelReferenceViewModel &&
-                    group.Count() != ((IModelReference)group.Key).GraphicalObjects.Count)
+                    group.Count() != ((IGraphicalContainer)group.Key).GraphicalObjects.Count)
                 {
                     foreach (var item in group.OfType<IModelReferenceViewModel>())
                     {
@@ -243,8 +243,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         /// <param name="selectedItems">The selected items.</param>
         private void HandleTrendOrProfileDelete(ICollection<ISimObject> selectedItems)
         {
-            var deletableItems = selectedItems.Where(item => item.EOType == nameof(this.editorViewModel.SimulationDataProvider.TrendReference) 
-            || item.EOType == nameof(this.editorViewModel.SimulationDataProvider.ProfileReference)).ToList();
+            var deletableItems = selectedItems.Where(item => item.EOType == nameof(EngineeringType.TrendReference) 
+            || item.EOType == nameof(EngineeringType.ProfileReference)).ToList();
 
             if (deletableItems.Count > 0)
             {
@@ -339,7 +339,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
 
             switch (type)
             {
-                case EngineeringType.Tables:
+                case EngineeringType.Table:
                     message = SimEditorResources.DeleteTableMessage;
                     caption = SimEditorResources.DeleteTableCaption;
                     break;
