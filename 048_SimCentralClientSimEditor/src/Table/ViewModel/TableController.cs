@@ -34,6 +34,8 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
         // kept with them, and disposed with the controller.
         private readonly Dictionary<long, UomCellView> uomViews = new Dictionary<long, UomCellView>();
         private ModelValueProvider valueProvider;
+        // The table laid out: the pane disposes the view model (which lets its table go) before the view lets it go.
+        private ITable table;
         private Grid cellGrid;
 
         public TableController(ITableViewModel viewModel, Grid grid, IMonitoringService monitoringService, IFlowsheet mainFlowsheet,
@@ -78,8 +80,9 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
                     grid.Children.Add(cellGrid);
                 }
 
-                viewModel.Table.TableModels.CollectionChanged += TableItemsCollectionChanged;
-                viewModel.Table.TableVariableParameters.CollectionChanged += TableItemsCollectionChanged;
+                table = viewModel.Table;
+                table.TableModels.CollectionChanged += TableItemsCollectionChanged;
+                table.TableVariableParameters.CollectionChanged += TableItemsCollectionChanged;
             }
 
             AutomationProperties.SetAutomationId(cellGrid, tableName ?? string.Empty);
@@ -94,19 +97,17 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
         private void LayoutCells()
         {
             ClearCells();
-            var table = viewModel.Table;
-            var canEdit = !viewModel.IsViewMode;
 
             foreach (var model in table.TableModels)
             {
-                var header = new HeaderViewModel(model, viewModel, true, canEdit);
+                var header = new HeaderViewModel(model, viewModel, true, true);
                 viewModel.TableModelCollection.Add(header);
                 AddCell(new TableHeaderCellView(header, valueProvider), header.Row, header.Column, header);
             }
 
             foreach (var variable in table.TableVariableParameters)
             {
-                var header = new HeaderViewModel(variable, viewModel, true, canEdit);
+                var header = new HeaderViewModel(variable, viewModel, true, true);
                 viewModel.TableVariableParamCollection.Add(header);
                 AddCell(new TableHeaderCellView(header, null), header.Row, header.Column, header);
 
@@ -190,8 +191,8 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
         {
             if (cellGrid != null)
             {
-                viewModel.Table.TableModels.CollectionChanged -= TableItemsCollectionChanged;
-                viewModel.Table.TableVariableParameters.CollectionChanged -= TableItemsCollectionChanged;
+                table.TableModels.CollectionChanged -= TableItemsCollectionChanged;
+                table.TableVariableParameters.CollectionChanged -= TableItemsCollectionChanged;
                 ClearCells();
                 foreach (var uomView in uomViews.Values)
                 {
