@@ -12,7 +12,7 @@ namespace Ixvoto.Utilities
         /// <summary>
         /// The member of T whose [Description] is the text, else the member of that name (any case).
         /// </summary>
-        public static T GetEnumValueFromDescription<T>(string description) where T : struct
+        public static T GetEnumValueFromDescription<T>(this string description) where T : struct
         {
             foreach (var field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
             {

@@ -6,5 +6,19 @@ namespace SimCentral.Client.DataServices.Interfaces
     {
 
         Ixvoto.Utilities.ObservableRangeCollection<string> FluidComponents { get; set; }
+
+        string FirstComponentStr { get; }
+
+        string SecondComponentStr { get; }
+
+        string ConstantTemperature { get; }
+
+        string ConstantPressure { get; }
+
+        CalculateAtConstant CalculateAt { get; }
+
+        int NumberOfCompositionIntervals { get; }
+
+        Basis CompositionBasis { get; }
     }
 }

@@ -26,6 +26,9 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         ObservableCollection<IVariableType> AllVariableTypes { get; }
 
+        /// <summary>The variable type of that name (its VarType), or null.</summary>
+        IVariableType GetVariableType(string varType);
+
         ISet<string> AvailableLibraries { get; }
 
         void ClearUnitOfWorkResults(int handle);

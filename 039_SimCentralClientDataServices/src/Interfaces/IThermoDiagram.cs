@@ -3,5 +3,18 @@ namespace SimCentral.Client.DataServices.Interfaces
     public interface IThermoDiagram : ISimObject, IThermoDiagramBase, IDataPointsEntity
     {
         void OnCleanupCalled();
+
+        /// <summary>The diagram's title.</summary>
+        string Title { get; }
+
+        /// <summary>The display unit of the diagram's temperatures.</summary>
+        string TemperatureUom { get; }
+
+        /// <summary>The display unit of the diagram's pressures.</summary>
+        string PressureUom { get; }
+
+        int NumberOfEvaluationPoints { get; }
+
+        ReportOptions ReportOption { get; }
     }
 }

@@ -7,7 +7,12 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
     /// </summary>
     public abstract class ThermoDiagram : SimObject, IThermoDiagram
     {
-        private Newtonsoft.Json.Linq.JArray plotData;
+        private Newtonsoft.Json.Linq.JArray plotData = new Newtonsoft.Json.Linq.JArray();
+        private string title;
+        private string temperatureUom;
+        private string pressureUom;
+        private int numberOfEvaluationPoints;
+        private ReportOptions reportOption;
 
         protected ThermoDiagram(ISimObject owner, string name, string type)
             : base(owner, name, type)
@@ -15,13 +20,46 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
         }
 
         /// <summary>
-        /// The diagram's plot (the diagrams' views redraw on its change). Nothing fills it yet: the path of a
-        /// diagram's plot from the server is not in the tree.
+        /// The diagram's plot (the diagrams' views redraw on its change), empty until one comes. Nothing fills
+        /// it yet: the path of a diagram's plot from the server is not in the tree.
         /// </summary>
         public Newtonsoft.Json.Linq.JArray PlotData
         {
             get { return plotData; }
             set { SetProperty(ref plotData, value); }
+        }
+
+        /// <summary>The diagram's title, as the server gives it.</summary>
+        public string Title
+        {
+            get { return title; }
+            set { SetProperty(ref title, value); }
+        }
+
+        /// <summary>The display unit of the diagram's temperatures, as the server gives it.</summary>
+        public string TemperatureUom
+        {
+            get { return temperatureUom; }
+            set { SetProperty(ref temperatureUom, value); }
+        }
+
+        /// <summary>The display unit of the diagram's pressures, as the server gives it.</summary>
+        public string PressureUom
+        {
+            get { return pressureUom; }
+            set { SetProperty(ref pressureUom, value); }
+        }
+
+        public int NumberOfEvaluationPoints
+        {
+            get { return numberOfEvaluationPoints; }
+            set { SetProperty(ref numberOfEvaluationPoints, value); }
+        }
+
+        public ReportOptions ReportOption
+        {
+            get { return reportOption; }
+            set { SetProperty(ref reportOption, value); }
         }
 
         /// <summary>

@@ -22,5 +22,35 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
             get { return fluidComponents; }
             set { SetProperty(ref fluidComponents, value); }
         }
+
+        private string fluidTypeStr;
+        private ConfigurationBasis configurationBasis;
+        private Basis compositionBasis;
+        private string compositionUom;
+
+        public string FluidTypeStr
+        {
+            get { return fluidTypeStr; }
+            set { SetProperty(ref fluidTypeStr, value); }
+        }
+
+        public ConfigurationBasis ConfigurationBasis
+        {
+            get { return configurationBasis; }
+            set { SetProperty(ref configurationBasis, value); }
+        }
+
+        public Basis CompositionBasis
+        {
+            get { return compositionBasis; }
+            set { SetProperty(ref compositionBasis, value); }
+        }
+
+        /// <summary>The display unit of the fluid's composition, as the server gives it.</summary>
+        public string CompositionUom
+        {
+            get { return compositionUom; }
+            set { SetProperty(ref compositionUom, value); }
+        }
     }
 }

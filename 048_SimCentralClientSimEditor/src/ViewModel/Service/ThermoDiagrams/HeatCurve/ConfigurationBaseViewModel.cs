@@ -5,6 +5,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
     using System.Globalization;
     using System.Windows.Controls;
 
+    using Client.DataServices;
     using Client.DataServices.DataAccess;
     using Client.DataServices.DataModel.IDataAndIBrowseAttributes;
     using Client.DataServices.Helpers;

@@ -23,7 +23,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.PhaseEnve
         protected override EngineeringType RelatedEngineeringType
         {
             // Ties this manager to phase envelope objects.
-            get { return EngineeringType.Information_PhaseEnvelope; }
+            get { return EngineeringType.PhaseEnvelope; }
         }
         /// <summary>
         /// Fetching key for pane instance

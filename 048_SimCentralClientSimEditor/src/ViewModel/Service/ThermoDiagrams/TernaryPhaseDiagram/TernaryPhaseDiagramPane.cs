@@ -148,7 +148,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.TernaryPh
         /// <summary>
         /// Allows SimEditor to decide on what SimObjects to pass to plugins
         /// </summary>
-        protected override EngineeringType RelatedEngineeringType => EngineeringType.TernaryDiagram;
+        protected override EngineeringType RelatedEngineeringType => EngineeringType.TernaryPhaseDiagram;
 
         /// <summary>
         /// Tells Studio to show the corresponding plugin when opening this type of SimObject

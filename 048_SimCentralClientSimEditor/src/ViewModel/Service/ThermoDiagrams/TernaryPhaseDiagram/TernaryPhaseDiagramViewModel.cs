@@ -351,7 +351,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.TernaryPh
                 // ConstantPressure comes back through CommonUtilities.ConvertType and is parsed
                 // here with the current culture, unlike the invariant parse used for stored
                 // values.
-                pressure = GlobalDisplayPrecisionConverter.GetDisplayValue(clientDataModel, true, double.Parse(pressure, CultureInfo.CurrentCulture));
+                pressure = (string)GlobalDisplayPrecisionConverter.GetDisplayValue(clientDataModel, true, double.Parse(pressure, CultureInfo.CurrentCulture));
             }
 
             // Example title: "A/B/C at 101.3 kPa"; the pressure part is empty when no constant
