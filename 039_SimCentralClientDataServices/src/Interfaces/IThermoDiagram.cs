@@ -1,6 +1,6 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    public interface IThermoDiagram : ISimObject, IThermoDiagramBase, IDataPointsEntity
+    public interface IThermoDiagram : IGraphicalObject, IThermoDiagramBase, IDataPointsEntity
     {
         void OnCleanupCalled();
 

@@ -3,9 +3,10 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
     using Interfaces;
 
     /// <summary>
-    /// A thermodynamic diagram of a flowsheet (binary or ternary phase diagram).
+    /// A thermodynamic diagram of a flowsheet (binary or ternary phase diagram), drawn on the flowsheet's
+    /// canvas as a graphical object of its own.
     /// </summary>
-    public abstract class ThermoDiagram : SimObject, IThermoDiagram
+    public abstract class ThermoDiagram : GraphicalObject, IThermoDiagram
     {
         private Newtonsoft.Json.Linq.JArray plotData = new Newtonsoft.Json.Linq.JArray();
         private string title;
