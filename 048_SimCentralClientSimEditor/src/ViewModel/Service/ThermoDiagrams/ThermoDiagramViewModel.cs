@@ -38,6 +38,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams
         public string Title => Entity?.Title;
 
         /// <summary>The chart's title: the diagram's, unless the diagram makes its own.</summary>
+        [DependsOn(nameof(IThermoDiagram.Title))]
         public virtual string ChartTitle => Title;
 
         public bool CanEdit { get; set; }
