@@ -3,11 +3,17 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
     using Interfaces;
 
     /// <summary>
-    /// A thermodynamic diagram of a flowsheet (binary or ternary phase diagram).
+    /// A thermodynamic diagram of a flowsheet (binary or ternary phase diagram), drawn on the flowsheet's
+    /// canvas as a graphical object of its own.
     /// </summary>
-    public abstract class ThermoDiagram : SimObject, IThermoDiagram
+    public abstract class ThermoDiagram : GraphicalObject, IThermoDiagram
     {
-        private Newtonsoft.Json.Linq.JArray plotData;
+        private Newtonsoft.Json.Linq.JArray plotData = new Newtonsoft.Json.Linq.JArray();
+        private string title;
+        private string temperatureUom;
+        private string pressureUom;
+        private int numberOfEvaluationPoints;
+        private ReportOptions reportOption;
 
         protected ThermoDiagram(ISimObject owner, string name, string type)
             : base(owner, name, type)
@@ -15,13 +21,46 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
         }
 
         /// <summary>
-        /// The diagram's plot (the diagrams' views redraw on its change). Nothing fills it yet: the path of a
-        /// diagram's plot from the server is not in the tree.
+        /// The diagram's plot (the diagrams' views redraw on its change), empty until one comes. Nothing fills
+        /// it yet: the path of a diagram's plot from the server is not in the tree.
         /// </summary>
         public Newtonsoft.Json.Linq.JArray PlotData
         {
             get { return plotData; }
             set { SetProperty(ref plotData, value); }
+        }
+
+        /// <summary>The diagram's title, as the server gives it.</summary>
+        public string Title
+        {
+            get { return title; }
+            set { SetProperty(ref title, value); }
+        }
+
+        /// <summary>The display unit of the diagram's temperatures, as the server gives it.</summary>
+        public string TemperatureUom
+        {
+            get { return temperatureUom; }
+            set { SetProperty(ref temperatureUom, value); }
+        }
+
+        /// <summary>The display unit of the diagram's pressures, as the server gives it.</summary>
+        public string PressureUom
+        {
+            get { return pressureUom; }
+            set { SetProperty(ref pressureUom, value); }
+        }
+
+        public int NumberOfEvaluationPoints
+        {
+            get { return numberOfEvaluationPoints; }
+            set { SetProperty(ref numberOfEvaluationPoints, value); }
+        }
+
+        public ReportOptions ReportOption
+        {
+            get { return reportOption; }
+            set { SetProperty(ref reportOption, value); }
         }
 
         /// <summary>
