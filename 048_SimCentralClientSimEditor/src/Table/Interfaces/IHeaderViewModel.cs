@@ -12,11 +12,11 @@ namespace SimCentral.Client.SimEditor.Table.Interfaces
     /// </summary>
     public interface IHeaderViewModel : IGridHeaderViewModel, ICellViewModel, IDisposable, IReorderServiceCollectionItem, INotifyPropertyChanged
     {
+        string Name { get; set; }
+
         /// <summary>
         /// Gets or Sets Indicating whether the Add Delete options are available for the header.
         /// </summary>
-        string Name { get; set; }
-
         bool CanAdd { get; }
 
         /// <summary>

@@ -70,15 +70,7 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
                 }
 
                 // The view's grid holds the configuration expander above the report: the cells go into its scroll viewer.
-                var scrollViewer = grid.FindName("ConfigureScrollViewer") as ScrollViewer;
-                if (scrollViewer != null)
-                {
-                    scrollViewer.Content = cellGrid;
-                }
-                else
-                {
-                    grid.Children.Add(cellGrid);
-                }
+                ((ScrollViewer)grid.FindName("ConfigureScrollViewer")).Content = cellGrid;
 
                 table = viewModel.Table;
                 table.TableModels.CollectionChanged += TableItemsCollectionChanged;

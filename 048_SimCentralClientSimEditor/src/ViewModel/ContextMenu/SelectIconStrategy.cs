@@ -63,12 +63,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         }
 
         /// <summary>
-        /// Builds a file-dialog filter: first an "All images" group joining every encoder's
-        /// extensions with ';', then one "description|extensions" pair per encoder. For example,
-        /// with encoders for *.PNG and *.JPG the result starts "All images
-        /// (*.PNG;*.JPG)|*.PNG;*.JPG".
-        /// </summary>
-        /// <summary>
         /// A sub-flowsheet's node (alone in the selection) gets the icon menu: a picture file, or the clipboard's
         /// image when it holds one.
         /// </summary>
@@ -93,6 +87,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             return new List<IMenuItem> { menuItem };
         }
 
+        /// <summary>
+        /// Builds a file-dialog filter: first an "All images" group joining every encoder's
+        /// extensions with ';', then one "description|extensions" pair per encoder. For example,
+        /// with encoders for *.PNG and *.JPG the result starts "All images
+        /// (*.PNG;*.JPG)|*.PNG;*.JPG".
+        /// </summary>
         private static string GetImageFilterCriteria()
         {
             StringBuilder strExts = new StringBuilder();
