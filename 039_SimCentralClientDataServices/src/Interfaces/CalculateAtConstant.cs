@@ -1,9 +1,9 @@
 namespace SimCentral.Client.DataServices.Interfaces
 {
-    /// <summary>What a binary phase diagram holds constant.</summary>
+    /// <summary>What a binary phase diagram holds constant, numbered as the server's (the editor sends the int).</summary>
     public enum CalculateAtConstant
     {
-        Temperature,
-        Pressure
+        Pressure,
+        Temperature
     }
 }

@@ -44,13 +44,16 @@ namespace SolutionEngine.SolutionEngine
         Cold,
     }
 
-    /// <summary>How a ternary diagram is calculated: at a given temperature, or at bubble point for a given pressure.</summary>
+    /// <summary>
+    /// How a ternary diagram is calculated: at a given temperature (and pressure), or at bubble point for a given
+    /// pressure. Pressure is the import/export's name of the default, ConstantT (it saves a temperature only then).
+    /// </summary>
     public enum TernaryCalculateAt
     {
         Temperature,
         ConstantT = Temperature,
         BubblePointT,
-        Pressure = BubblePointT,
+        Pressure = Temperature,
     }
 
     /// <summary>What a ternary diagram draws.</summary>
