@@ -14,7 +14,7 @@ namespace SimCentral.Server.FrontEnd.Tests
     {
         public LicensedServer()
         {
-            Server = new ServerProcess(testLicenseServer: "3000");
+            Server = new ServerProcess(testLicenseServer: "3000;3004");
         }
 
         internal ServerProcess Server { get; }
@@ -77,6 +77,29 @@ namespace SimCentral.Server.FrontEnd.Tests
             var simulation = client.CreateSimulation(server);
             Assert.Equal(StatusMsg.State.Success, client.Finish(client.AddModel(simulation, "Lib:process.Valve", "V1"), server).Status);
             return simulation;
+        }
+
+        /// <summary>039's variable edits: its Fixed change, then its value, each the owner's unit of work with the variable as its dirty item.</summary>
+        internal static void Specify(this SimSessionClient client, SimulationMsg simulation, string owner, string variable, double value, ServerProcess server)
+        {
+            foreach (var item in new[]
+            {
+                new ItemMsg { Name = variable, ItemType = "Variable", Bools = new Dictionary<string, bool> { { "Fixed", true } } },
+                new ItemMsg { Name = variable, ItemType = "Variable", Doubles = new Dictionary<string, double> { { "Value", value } }, Bools = new Dictionary<string, bool> { { "IsSetByUser", true } } },
+            })
+            {
+                var work = new UnitOfWorkMsg { Namespace = "Sim:", NameKey = simulation.Name + "." + simulation.Fsmsg.Name + "." + owner, TopObjectId = simulation.ObjectId, ItemType = "Model", DirtyItems = new[] { item } };
+                var status = client.Finish(client.UpdateUnitOfWork(work), server);
+                Assert.True(status.Status == StatusMsg.State.Success, status.History);
+            }
+        }
+
+        /// <summary>049's VariableManager.GetVariableValue through direct access: the values, as the answer's JSON gives them.</summary>
+        internal static string VariableValues(this SimSessionClient client, SimulationMsg simulation, params string[] names)
+        {
+            var answer = client.RequestDirectAccess("{\"InterfaceName\":\"IVariableManager\",\"MethodName\":\"GetVariableValue\",\"UowMsg\":null,\"Parameters\":[\"" + simulation.Name + "\",[\"" + string.Join("\",\"", names) + "\"],null],\"Timeout\":30000}");
+            Assert.True(answer.Wait(TimeSpan.FromSeconds(30)), "no answer");
+            return answer.Result;
         }
     }
 }

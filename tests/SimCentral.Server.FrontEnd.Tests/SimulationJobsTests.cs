@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using Xunit;
@@ -53,6 +54,35 @@ namespace SimCentral.Server.FrontEnd.Tests
             var status = client.Finish(handle, fixture.Server);
             Assert.True(StatusMsg.State.Success == status.Status, status.History);
             Assert.Equal(StatusMsg.State.Success, client.GetUnitOfWorkMsg(new[] { handle })[handle].CommandStatus.Status);
+        }
+
+        /// <summary>
+        /// The client fetches its simulation (039's Simulation: its item, flowsheet and libraries), then fixes and sets
+        /// a valve's inlet and pressure drop by units of work: the server solves at once, the simulation's new revision
+        /// reaches the client's poll, and the solved outlet pressure is read.
+        /// </summary>
+        [Fact]
+        public void A_specified_valve_is_solved_and_the_client_told()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Sim:" + simulation.Name }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
+            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
+            var fetched = client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems;
+            Assert.Equal(new[] { "Simulation", "Model", "Library" }, fetched.Select(i => i.ItemType));
+            var revision = fetched[0].ObjectRevision;
+
+            client.Specify(simulation, "V1.In", "P", 500, fixture.Server);
+            client.Specify(simulation, "V1.In", "W", 10, fixture.Server);
+            client.Specify(simulation, "V1", "DP", 100, fixture.Server);
+
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (!(client.CheckCallbackMsg()?.DirtyItems?.Any(i => i.ObjectId == simulation.ObjectId && i.ObjectRevision > revision) ?? false))
+            {
+                Assert.True(DateTime.UtcNow < deadline, "the simulation's update was not called back: " + fixture.Server.Log());
+                Thread.Sleep(100);
+            }
+
+            Assert.Contains("\"Value\":\"[400.0]\"", client.VariableValues(simulation, "V1.Out.P"));
         }
 
         /// <summary>049's SimulationManager: the server's statistics through a direct-access JSON request.</summary>

@@ -451,7 +451,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
                         // The spec set manager is told after the specification flag is changed so
                         // it sees the new state.
-                        sim?.MainIFlowsheet.GetSpecSetManager().SpecChange(variable.VarData as ISpecSet, changeVariableData.ArrayIndexName);
+                        sim?.MainIFlowsheet.GetSpecSetManager().SpecChange(variable as ISpecSet, changeVariableData.ArrayIndexName);
 
                         if (experimentalFeatures?.IsExperimentalFeatureOn("Search") == true)
                         {

@@ -89,6 +89,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             visitor.VisitSimulation(this);
         }
 
+        /// <summary>A simulation visitor visits the simulation as such, as a flowsheet visitor visits a flowsheet.</summary>
+        public override void Accept(ISimObjectBaseVisitor visitor)
+        {
+            base.Accept(visitor);
+            if (visitor is ISimObjectVisitor simObjectVisitor)
+            {
+                this.VisitSimulation(simObjectVisitor);
+            }
+        }
+
         #region Libraries by name
 
         /// <summary>Uses the named library of the library manager in the simulation (null when there is none).</summary>

@@ -302,18 +302,26 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             this.NotifyClient(GenerateItemMsgVisitorFor(this));
         }
 
-        /// <summary>A variable's value or specification changed: the flattened model takes it, or is rebuilt.</summary>
+        /// <summary>A variable's value or specification changed: the flattened model takes it, or is rebuilt, and the simulation is solved again.</summary>
         public void UpdateSimulationSolutionForChangeVariable(IVariableInstance variable, string propertyName, string arrayIndexName = null)
         {
             IAnalyzable flattened = this.SolnSimulation.Analyzable;
             if (flattened == null)
             {
                 this.SolnSimulation.NeedsFlattening = true;
-                return;
+            }
+            else
+            {
+                ((ISimulation)this).UpdateFlattenedModelForVariableChange(variable, flattened, propertyName, arrayIndexName);
             }
 
-            this.UpdateFlattenedModelForVariableChange(variable, flattened, propertyName, arrayIndexName);
             this.SolnSimulation.NeedsAnalyzing = true;
+
+            // The change is solved at once unless solve on sufficiency is off, as a rename's update of the solution is.
+            if (!this.SolnSimulation.SkipAnalyzeAndSolve)
+            {
+                SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(this, this.IsSolveOnSufficiencyDisabled || this.IsDynamicsRunning ? AnalyzeAndSolveRequest.AnalyzeOnly : AnalyzeAndSolveRequest.AnalyzeThenSolve);
+            }
         }
 
         /// <summary>Objects were removed or renamed: the simulation is flattened and analysed again.</summary>
