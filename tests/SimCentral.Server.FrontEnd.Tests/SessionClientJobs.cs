@@ -94,6 +94,15 @@ namespace SimCentral.Server.FrontEnd.Tests
             }
         }
 
+        /// <summary>039's Simulation.UndoRedoSimulation: the simulation's unit of work, its item naming the action.</summary>
+        internal static void UndoRedo(this SimSessionClient client, SimulationMsg simulation, string action, ServerProcess server)
+        {
+            var item = new ItemMsg { Name = simulation.Name, ObjectId = simulation.ObjectId, ItemType = "Simulation", Strings = new Dictionary<string, string> { { "UndoRedo", action } } };
+            var work = new UnitOfWorkMsg { Namespace = "Sim:", NameKey = simulation.Name, TopObjectId = simulation.ObjectId, ObjectId = simulation.ObjectId, ItemType = "Simulation", DirtyItems = new[] { item } };
+            var status = client.Finish(client.UpdateUndoRedo(work), server);
+            Assert.True(status.Status == StatusMsg.State.Success, status.History);
+        }
+
         /// <summary>049's VariableManager.GetVariableValue through direct access: the values, as the answer's JSON gives them.</summary>
         internal static string VariableValues(this SimSessionClient client, SimulationMsg simulation, params string[] names)
         {

@@ -85,6 +85,20 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Contains("\"Value\":\"[400.0]\"", client.VariableValues(simulation, "V1.Out.P"));
         }
 
+        [Fact]
+        public void A_value_set_by_the_client_is_undone_and_redone()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var before = client.VariableValues(simulation, "V1.DP");
+            client.Specify(simulation, "V1", "DP", 75, fixture.Server);
+
+            client.UndoRedo(simulation, "Undo", fixture.Server);
+            Assert.Equal(before, client.VariableValues(simulation, "V1.DP"));
+
+            client.UndoRedo(simulation, "Redo", fixture.Server);
+            Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V1.DP"));
+        }
+
         /// <summary>049's SimulationManager: the server's statistics through a direct-access JSON request.</summary>
         [Fact]
         public void A_direct_access_request_is_answered()

@@ -688,7 +688,13 @@ namespace NewCode {
     }
 
     public void SetSpecSetInMode(SimulationMode simulationMode, int specSet) {
-      throw new NotImplementedException();
+      // The counterpart of GetSpecSetInMode: the mode's spec set takes the variable, or (-1) lets it go.
+      var specSetManager = modelKernel.GetSimulation().GetSpecSetManager();
+      if (specSet < 0) {
+        specSetManager.RemoveVariableFromSet(this.ObjectId, simulationMode, this.IsScalar, -1);
+      } else {
+        specSetManager.AddSpecSetForID(this.ObjectId, specSet, simulationMode);
+      }
     }
 
     public bool IsSpecifiedOverridden => throw new NotImplementedException();
