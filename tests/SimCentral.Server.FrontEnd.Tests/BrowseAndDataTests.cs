@@ -63,7 +63,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         {
             var result = data.ReadItems(ids, out RuntimeValueCollection values);
             Assert.True(result.Success, string.Join("; ", result.ErrorMessages ?? new StringCollection()));
-            return values[0].Value == null ? (double?)null : Convert.ToDouble(new VariantReader(values[0].Value).GetScalarValue(DataType.TypeDouble));
+            return values[0]?.Value == null ? (double?)null : Convert.ToDouble(new VariantReader(values[0].Value).GetScalarValue(DataType.TypeDouble));
         }
 
         [Fact]

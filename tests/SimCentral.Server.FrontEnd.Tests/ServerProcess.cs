@@ -23,12 +23,10 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         public ServerProcess(string testLicenseServer = null, bool prompt = true)
         {
-            var output = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
-                "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
             folder = Path.Combine(Path.GetTempPath(), "scserver-" + Guid.NewGuid().ToString("N"));
-            foreach (var file in Directory.GetFiles(output, "*", SearchOption.AllDirectories).Where(f => !f.Contains(Path.DirectorySeparatorChar + "Logs" + Path.DirectorySeparatorChar)))
+            foreach (var file in Directory.GetFiles(Output, "*", SearchOption.AllDirectories).Where(f => !f.Contains(Path.DirectorySeparatorChar + "Logs" + Path.DirectorySeparatorChar)))
             {
-                var target = Path.Combine(folder, file.Substring(output.Length + 1));
+                var target = Path.Combine(folder, file.Substring(Output.Length + 1));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
@@ -57,7 +55,7 @@ namespace SimCentral.Server.FrontEnd.Tests
 
             // Installed as an installer would: the standard library's XML, which the server converts at start.
             var library = Directory.CreateDirectory(Path.Combine(folder, "Repository", "Library")).FullName;
-            foreach (var file in Directory.GetFiles(Path.Combine(output, "DataFiles", "Product", "Library"), "*.libx"))
+            foreach (var file in Directory.GetFiles(StandardLibraries, "*.libx"))
             {
                 File.Copy(file, Path.Combine(library, Path.GetFileName(file)));
             }
@@ -96,6 +94,13 @@ namespace SimCentral.Server.FrontEnd.Tests
                 Thread.Sleep(500);
             }
         }
+
+        /// <summary>The server program's build output.</summary>
+        internal static string Output { get; } = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
+            "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
+
+        /// <summary>The standard libraries the program ships (XML), which an installer puts in the repository.</summary>
+        internal static string StandardLibraries => Path.Combine(Output, "DataFiles", "Product", "Library");
 
         public string SimSessionAddress { get; }
 
