@@ -71,6 +71,7 @@ namespace NextGenServices.Proxy.ISimSessionService.SimSessionService {
     [DataContract(Name="DeleteEntityData", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data")]
     public partial class DeleteEntityData {
         [DataMember] public SourceHandle handleField { get; set; }
+        [DataMember] public SourceHandle associateWithField { get; set; }
     }
 
     [DataContract(Name="RenameEntityData", Namespace="http://schemas.datacontract.org/2004/07/SimCentral.Server.IConfig.NuGet.ASB.Config.V1.Data")]

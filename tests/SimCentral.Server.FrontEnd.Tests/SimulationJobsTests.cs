@@ -99,6 +99,34 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V1.DP"));
         }
 
+        /// <summary>039's simulation list: the simulation namespace's unit of work, one item per simulation.</summary>
+        private string[] Simulations()
+        {
+            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Sim:" }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
+            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
+            return client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems.Select(i => i.Name).ToArray();
+        }
+
+        private static SourceHandle Handle(object namePath) => new SourceHandle { namePathField = namePath.ToString() };
+
+        /// <summary>039's RenameEntitiesForSimulation and DeleteEntitiesForSimulation: the command, then its arguments, as entities.</summary>
+        [Fact]
+        public void A_simulation_is_renamed_and_deleted()
+        {
+            var simulation = client.CreateSimulation(fixture.Server);
+
+            var rename = client.RenameEntities(out _, string.Empty, new[] { "RenameSimulation", simulation.Name, "Tank farm", simulation.ObjectId.ToString(), "c1" }.Select(h => new RenameEntityData { handleField = Handle(h) }).ToArray(), "en-us").resultCodeField;
+            var renamed = client.Finish(rename, fixture.Server);
+            Assert.True(renamed.Status == StatusMsg.State.Success, renamed.History);
+            Assert.Contains("Tank farm", Simulations());
+            Assert.DoesNotContain(simulation.Name, Simulations());
+
+            var delete = client.DeleteEntities(out _, string.Empty, new[] { "DeleteSimulation", "Tank farm", simulation.ObjectId.ToString() }.Select(h => new DeleteEntityData { handleField = Handle(h) }).ToArray(), "en-us").resultCodeField;
+            var deleted = client.Finish(delete, fixture.Server);
+            Assert.True(deleted.Status == StatusMsg.State.Success, deleted.History);
+            Assert.DoesNotContain("Tank farm", Simulations());
+        }
+
         /// <summary>049's SimulationManager: the server's statistics through a direct-access JSON request.</summary>
         [Fact]
         public void A_direct_access_request_is_answered()
