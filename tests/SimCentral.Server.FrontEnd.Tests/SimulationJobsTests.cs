@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using Xunit;
@@ -53,6 +54,77 @@ namespace SimCentral.Server.FrontEnd.Tests
             var status = client.Finish(handle, fixture.Server);
             Assert.True(StatusMsg.State.Success == status.Status, status.History);
             Assert.Equal(StatusMsg.State.Success, client.GetUnitOfWorkMsg(new[] { handle })[handle].CommandStatus.Status);
+        }
+
+        /// <summary>
+        /// The client fetches its simulation (039's Simulation: its item, flowsheet and libraries), then fixes and sets
+        /// a valve's inlet and pressure drop by units of work: the server solves at once, the simulation's new revision
+        /// reaches the client's poll, and the solved outlet pressure is read.
+        /// </summary>
+        [Fact]
+        public void A_specified_valve_is_solved_and_the_client_told()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Sim:" + simulation.Name }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
+            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
+            var fetched = client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems;
+            Assert.Equal(new[] { "Simulation", "Model", "Library" }, fetched.Select(i => i.ItemType));
+            var revision = fetched[0].ObjectRevision;
+
+            client.Specify(simulation, "V1.In", "P", 500, fixture.Server);
+            client.Specify(simulation, "V1.In", "W", 10, fixture.Server);
+            client.Specify(simulation, "V1", "DP", 100, fixture.Server);
+
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (!(client.CheckCallbackMsg()?.DirtyItems?.Any(i => i.ObjectId == simulation.ObjectId && i.ObjectRevision > revision) ?? false))
+            {
+                Assert.True(DateTime.UtcNow < deadline, "the simulation's update was not called back: " + fixture.Server.Log());
+                Thread.Sleep(100);
+            }
+
+            Assert.Contains("\"Value\":\"[400.0]\"", client.VariableValues(simulation, "V1.Out.P"));
+        }
+
+        [Fact]
+        public void A_value_set_by_the_client_is_undone_and_redone()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var before = client.VariableValues(simulation, "V1.DP");
+            client.Specify(simulation, "V1", "DP", 75, fixture.Server);
+
+            client.UndoRedo(simulation, "Undo", fixture.Server);
+            Assert.Equal(before, client.VariableValues(simulation, "V1.DP"));
+
+            client.UndoRedo(simulation, "Redo", fixture.Server);
+            Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V1.DP"));
+        }
+
+        /// <summary>039's simulation list: the simulation namespace's unit of work, one item per simulation.</summary>
+        private string[] Simulations()
+        {
+            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Sim:" }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
+            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
+            return client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems.Select(i => i.Name).ToArray();
+        }
+
+        private static SourceHandle Handle(object namePath) => new SourceHandle { namePathField = namePath.ToString() };
+
+        /// <summary>039's RenameEntitiesForSimulation and DeleteEntitiesForSimulation: the command, then its arguments, as entities.</summary>
+        [Fact]
+        public void A_simulation_is_renamed_and_deleted()
+        {
+            var simulation = client.CreateSimulation(fixture.Server);
+
+            var rename = client.RenameEntities(out _, string.Empty, new[] { "RenameSimulation", simulation.Name, "Tank farm", simulation.ObjectId.ToString(), "c1" }.Select(h => new RenameEntityData { handleField = Handle(h) }).ToArray(), "en-us").resultCodeField;
+            var renamed = client.Finish(rename, fixture.Server);
+            Assert.True(renamed.Status == StatusMsg.State.Success, renamed.History);
+            Assert.Contains("Tank farm", Simulations());
+            Assert.DoesNotContain(simulation.Name, Simulations());
+
+            var delete = client.DeleteEntities(out _, string.Empty, new[] { "DeleteSimulation", "Tank farm", simulation.ObjectId.ToString() }.Select(h => new DeleteEntityData { handleField = Handle(h) }).ToArray(), "en-us").resultCodeField;
+            var deleted = client.Finish(delete, fixture.Server);
+            Assert.True(deleted.Status == StatusMsg.State.Success, deleted.History);
+            Assert.DoesNotContain("Tank farm", Simulations());
         }
 
         /// <summary>049's SimulationManager: the server's statistics through a direct-access JSON request.</summary>
