@@ -142,8 +142,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
         TypeModellingRuleMandatory = 126,
         TypeModellingRuleOptional = 127,
         
-        // The type of the time a subscription state carries (SetSubscriptionState).
-        VariantTime = 128,
+        // The type of the time a subscription state carries (SetSubscriptionState): an 8-byte
+        // duration, which the server reads as an Int64.
+        VariantTime = TypeDuration,
         
         /// <summary>
         /// 65535 is the largest ushort, so it can never clash with a real type.
