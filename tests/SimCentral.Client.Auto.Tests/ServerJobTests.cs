@@ -1,7 +1,9 @@
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Auto;
+using SimCentral.Scripting.Interface;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 
@@ -19,6 +21,27 @@ namespace SimCentral.Client.Auto.Tests
         {
             // The standard library installed: connecting waits for the library list, which the server
             // answers once its libraries are open.
+            await WithServer(sc =>
+            {
+                Assert.True(((ScAutomation)sc).SessionId >= 0);
+                return Task.CompletedTask;
+            });
+        }
+
+        [Fact]
+        public async Task CreateSim_makes_and_opens_a_blank_simulation()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string name = await simulations.CreateSim("tester", null, 120000);
+
+                Assert.Contains(name, await simulations.GetOpenSimulations());
+            });
+        }
+
+        private static async Task WithServer(Func<ISimCentral, Task> job)
+        {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
                 string configPath = Path.Combine(Path.GetDirectoryName(typeof(ScAutomation).Assembly.Location), "config.json");
@@ -30,10 +53,10 @@ namespace SimCentral.Client.Auto.Tests
                 File.WriteAllText(configPath, config.ToString());
                 try
                 {
-                    var sc = (ScAutomation)await ScAutomation.Connect();
+                    var sc = (ISimCentral)await ScAutomation.Connect();
                     try
                     {
-                        Assert.True(sc.SessionId >= 0);
+                        await job(sc);
                     }
                     finally
                     {

@@ -438,8 +438,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
                     if (Entities.Count == 0)
                     {
                         // Queued on the dispatcher so collection handlers run on the thread that
-                        // owns the UI.
-                        dispatcher.BeginInvoke((Action)(() =>
+                        // owns the UI (at normal priority; Mono's WindowsBase has only this overload).
+                        dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
                         {
                             Entities.RaiseCollectionChanged(
                                 new System.Collections.Specialized.NotifyCollectionChangedEventArgs(
