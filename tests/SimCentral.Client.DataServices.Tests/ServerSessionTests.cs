@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 
@@ -17,6 +20,41 @@ namespace SimCentral.Client.DataServices.Tests
     {
         [Fact]
         public void A_new_simulation_then_two_models_added_and_connected_through_the_client_model_arrive_through_the_callbacks()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                Assert.Equal("Sim 1", flowsheet.Sim.Name);
+                flowsheet.RequestCreate(ValveAt(50));
+                flowsheet.RequestCreate(ValveAt(250));
+                WaitFor(() => flowsheet.Submodels.Count == 2 ? flowsheet : null, server);
+                Assert.Equal(new[] { "Valve1", "Valve2" }, flowsheet.Submodels.Select(m => m.Name).OrderBy(n => n));
+
+                Assert.True(flowsheet.CreateConnector("Model", "Lib:process.Stream", new Dictionary<string, double>(), new Dictionary<string, string>(), "Valve1.Out", "Valve2.In"));
+                // The server joins them with a stream (its user command log names it).
+                WaitFor(() => server.Log().Contains("add connection S1") ? flowsheet : null, server);
+                Assert.DoesNotContain("Error:", server.Log());
+            });
+        }
+
+        [Fact]
+        public void The_main_flowsheets_browse_monitor_attaches_a_model_added_to_it_with_its_server_id()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                // As the simulation's view does when it opens.
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                flowsheet.RequestCreate(ValveAt(50));
+
+                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.ObjectId > 0), server);
+                Assert.Equal("Valve1", valve.Name);
+                Assert.Equal("Lib:process.Valve", valve.FullModelType);
+            });
+        }
+
+        /// <summary>Connects the client, creates a simulation and fetches its main flowsheet, as the client does on opening it.</summary>
+        private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
@@ -39,29 +77,12 @@ namespace SimCentral.Client.DataServices.Tests
 
                     // The simulation's main flowsheet comes in a callback of its own, after the simulation.
                     var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null), server);
-                    Assert.Equal("Sim 1", simulation.Name);
-                    var flowsheet = simulation.MainFlowsheet;
 
-                    // As the flowsheet's editor does: its unit of work, which has the server send its changes.
-                    access.FetchUnitOfWork(flowsheet);
-                    foreach (var x in new[] { 50.0, 250.0 })
-                    {
-                        flowsheet.RequestCreate(new GraphicalContainerInfo
-                        {
-                            FullName = "Lib:process.Valve",
-                            Type = "Model",
-                            GraphicalDoubles = new Dictionary<string, double> { { "X", x }, { "Y", 50 }, { "Z", 0 }, { "Rotation", 0 }, { "Width", 50 }, { "Height", 68 }, { "InitialWidth", 100 }, { "InitialHeight", 118 } },
-                            Strings = new Dictionary<string, string>(),
-                        });
-                    }
-
-                    WaitFor(() => flowsheet.Submodels.Count == 2 ? flowsheet : null, server);
-                    Assert.Equal(new[] { "Valve1", "Valve2" }, flowsheet.Submodels.Select(m => m.Name).OrderBy(n => n));
-
-                    Assert.True(flowsheet.CreateConnector("Model", "Lib:process.Stream", new Dictionary<string, double>(), new Dictionary<string, string>(), "Valve1.Out", "Valve2.In"));
-                    // The server joins them with a stream (its user command log names it).
-                    WaitFor(() => server.Log().Contains("add connection S1") ? flowsheet : null, server);
-                    Assert.DoesNotContain("Error:", server.Log());
+                    // Its unit of work, which has the server send its changes; fetched by its name, the flowsheet
+                    // learns its id, by which the server's browse entities name their owner.
+                    access.FetchUnitOfWork(simulation.MainFlowsheet);
+                    WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null, server);
+                    job(server, access, simulation.MainFlowsheet);
 
                     // Dropping the connection deletes the open simulation's subscriptions.
                     access.Disconnect();
@@ -69,9 +90,20 @@ namespace SimCentral.Client.DataServices.Tests
                 finally
                 {
                     access.Dispose();
+                    ServerFactory.Reset();
+                    MefBootstrap.DisposeContainer();
                 }
             }
         }
+
+        /// <summary>A valve of the standard library placed on the flowsheet, as its palette drop does.</summary>
+        private static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
+        {
+            FullName = "Lib:process.Valve",
+            Type = "Model",
+            GraphicalDoubles = new Dictionary<string, double> { { "X", x }, { "Y", 50 }, { "Z", 0 }, { "Rotation", 0 }, { "Width", 50 }, { "Height", 68 }, { "InitialWidth", 100 }, { "InitialHeight", 118 } },
+            Strings = new Dictionary<string, string>(),
+        };
 
         private static T WaitFor<T>(Func<T> value, ServerProcess server)
             where T : class

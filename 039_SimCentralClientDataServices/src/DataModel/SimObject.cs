@@ -170,6 +170,12 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public virtual void ProcessUnitOfWork(UnitOfWorkMsg work)
         {
+            // An object fetched by its name (it had no id yet) learns its id from the server's answer.
+            if (this.ObjectId == 0 && work.ObjectId > 0 && this.PrimaryKeyInfo.ExactMatchMessage(work))
+            {
+                this.ObjectId = work.ObjectId;
+            }
+
             if (work.CleanItems != null && work.CleanItems.Length > 0)
             {
                 this.ProcessUnitOfWorkCleanItems(work.CleanItems);

@@ -47,6 +47,12 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel
                 this.simObject["ItemType"] = this.simObject["ItemTypeString"];
             }
 
+            // Likewise their object's id as "SimObjectKey"; the handlers read it as "ObjectKey".
+            if (this.simObject["ObjectKey"] == null && this.simObject["SimObjectKey"] != null)
+            {
+                this.simObject["ObjectKey"] = this.simObject["SimObjectKey"];
+            }
+
             // Parsed is static, so every subscriber hears about every parser instance, and sender
             // tells them apart.
             Parsed?.Invoke(this, EventArgs.Empty);
