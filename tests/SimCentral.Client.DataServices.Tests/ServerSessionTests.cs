@@ -53,6 +53,19 @@ namespace SimCentral.Client.DataServices.Tests
             });
         }
 
+        [Fact]
+        public void The_repositorys_unit_slates_are_listed()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                // As the desktop client does once connected.
+                access.OnApplicationLoad();
+                var model = ServerFactory.ClientDataModel;
+                WaitFor(() => model.SlatesList.Count >= 3 ? model : null, server);
+                Assert.Equal(new[] { "English", "Metric", "SI" }, model.SlatesList.Select(s => s.Name).OrderBy(n => n));
+            });
+        }
+
         /// <summary>Connects the client, creates a simulation and fetches its main flowsheet, as the client does on opening it.</summary>
         private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {
