@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Ixvoto.Utilities.DependencyContainer;
@@ -63,6 +64,33 @@ namespace SimCentral.Client.DataServices.Tests
                 var model = ServerFactory.ClientDataModel;
                 WaitFor(() => model.SlatesList.Count >= 3 ? model : null, server);
                 Assert.Equal(new[] { "English", "Metric", "SI" }, model.SlatesList.Select(s => s.Name).OrderBy(n => n));
+            });
+        }
+
+        [Fact]
+        public void A_library_is_created_and_one_is_imported_from_a_file_once()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var libraries = ServerFactory.ClientDataModel.LibraryManager;
+                access.CreateLibrary(string.Empty);
+                WaitFor(() => libraries.Libraries.Count == 2 ? libraries : null, server);
+
+                // The library manager's import: a library file, named by the file.
+                var file = Path.Combine(Path.GetTempPath(), "Pumps" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".libx");
+                var standard = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48", "DataFiles", "Product", "Library", "process.libx");
+                File.WriteAllText(file, File.ReadAllText(standard).Replace("<Name>process</Name>", "<Name>" + Path.GetFileNameWithoutExtension(file) + "</Name>"));
+                try
+                {
+                    Assert.True(string.IsNullOrEmpty(libraries.ImportLibrary(file)));
+                    WaitFor(() => libraries.Libraries.FirstOrDefault(l => l.Name == Path.GetFileNameWithoutExtension(file)), server);
+                    // A library of that name is there now: the import is refused unless forced (the server offers a free name).
+                    Assert.False(string.IsNullOrEmpty(libraries.ImportLibrary(file)));
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
             });
         }
 

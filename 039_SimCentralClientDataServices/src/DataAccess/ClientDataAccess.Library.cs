@@ -37,7 +37,9 @@ namespace SimCentral.Client.DataServices.DataAccess
 
         /// <summary>
         /// Imports a library file's data. The server refuses to replace a library of the same name
-        /// unless the import is forced; the result is then that library's name, else empty.
+        /// unless the import is forced, and answers with a free library name; else it answers with
+        /// the import command's handle: once it has run, the libraries are fetched again, and the
+        /// result is empty.
         /// </summary>
         public string ImportLibrary(string libraryName, MemoryStream libDataStream, bool forceImport)
         {
@@ -49,7 +51,14 @@ namespace SimCentral.Client.DataServices.DataAccess
             try
             {
                 LogUtilities.LogInfo("Command: Import Library: {0}.", libraryName);
-                return proxy.CheckAndImportLibrary(libraryName, libDataStream, forceImport);
+                var result = proxy.CheckAndImportLibrary(libraryName, libDataStream, forceImport);
+                if (!int.TryParse(result, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var handle))
+                {
+                    return result;
+                }
+
+                AddCommand(handle, cmd => ListLibraries());
+                return string.Empty;
             }
             catch (CommunicationObjectFaultedException ex)
             {

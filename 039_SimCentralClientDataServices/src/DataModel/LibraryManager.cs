@@ -148,7 +148,8 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public string ImportLibrary(string importFileName, bool canForceImport = false)
         {
-            using (var stream = new MemoryStream(File.ReadAllBytes(importFileName)))
+            // Sent deflate-compressed, as a simulation's import is (the server decompresses it).
+            using (var stream = SimulationUtilities.GetImportStream(importFileName))
             {
                 return this.clientDataAccess.ImportLibrary(Path.GetFileNameWithoutExtension(importFileName), stream, canForceImport);
             }
