@@ -38,6 +38,19 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
+        public void Undo_takes_back_a_model_added_to_the_flowsheet()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                flowsheet.RequestCreate(ValveAt(50));
+                WaitFor(() => flowsheet.Submodels.Count == 1 ? flowsheet : null, server);
+
+                Assert.True(flowsheet.Sim.UndoRedoSimulation(true).Wait(60000));
+                WaitFor(() => flowsheet.Submodels.Count == 0 ? flowsheet : null, server);
+            });
+        }
+
+        [Fact]
         public void The_main_flowsheets_browse_monitor_attaches_a_model_added_to_it_with_its_server_id()
         {
             WithNewSimulation((server, access, flowsheet) =>
@@ -48,9 +61,10 @@ namespace SimCentral.Client.DataServices.Tests
                 monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
                 flowsheet.RequestCreate(ValveAt(50));
 
-                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.ObjectId > 0), server);
-                Assert.Equal("Valve1", valve.Name);
-                Assert.Equal("Lib:process.Valve", valve.FullModelType);
+                // The browse entity gives the model its type; it names the model by the id the callback gave it.
+                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
+                Assert.Same(valve, flowsheet.Submodels.Single());
+                Assert.True(valve.ObjectId > 0);
             });
         }
 

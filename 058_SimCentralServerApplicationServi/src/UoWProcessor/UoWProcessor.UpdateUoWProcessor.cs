@@ -56,15 +56,17 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             if (item == null)
             {
                 work.NewItems[0].Name = modelInstance.Name;
+                work.NewItems[0].ObjectId = modelInstance.ObjectId;
                 GraphicalContainer.UpdateNewInstanceWithGraphicalInformation(work.NewItems[0], modelInstance);
             }
             else
             {
                 item.Name = modelInstance.Name;
+                item.ObjectId = modelInstance.ObjectId;
                 GraphicalContainer.UpdateNewInstanceWithGraphicalInformation(item, modelInstance);
             }
 
-            // The clients get the new item with the name and graphics the model was given.
+            // The clients get the new item with the name, id and graphics the model was given.
             GetSessionService().NotifyClients(simulation, work);
             CommitTrackChanges(simulation);
             return analyzeAndSolveResult;
