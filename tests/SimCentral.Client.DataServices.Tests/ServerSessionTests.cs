@@ -51,7 +51,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void The_main_flowsheets_browse_monitor_attaches_a_model_added_to_it_with_its_server_id()
+        public void The_main_flowsheets_browse_monitor_attaches_an_added_model_by_its_server_id_and_the_models_own_monitor_its_variables()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
@@ -65,6 +65,10 @@ namespace SimCentral.Client.DataServices.Tests
                 var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
                 Assert.Same(valve, flowsheet.Submodels.Single());
                 Assert.True(valve.ObjectId > 0);
+
+                // As its property inspector does: the model's own monitor gives its variables.
+                Assert.True(monitoring.SetupMonitorForModel(valve));
+                Assert.True(WaitFor(() => valve.GetVariable("DP"), server).ObjectId > 0);
             });
         }
 

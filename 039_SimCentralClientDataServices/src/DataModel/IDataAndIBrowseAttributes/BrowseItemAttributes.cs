@@ -162,7 +162,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 keyTerm = And(keyTerm, Term("ElementName", elementName));
             }
 
-            return Make(withElement ? "FlatViewSimName" : "SimName", simName, dataType.ToString(), keyTerm);
+            var serverType = dataType == IBrowseMonitors.Children ? IBrowseMonitors.ModelHierarchy : dataType;
+            return Make(withElement ? "FlatViewSimName" : "SimName", simName, serverType.ToString(), keyTerm);
         }
 
         /// <summary>
