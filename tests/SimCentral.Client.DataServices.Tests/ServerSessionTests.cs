@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 
@@ -17,6 +21,99 @@ namespace SimCentral.Client.DataServices.Tests
     {
         [Fact]
         public void A_new_simulation_then_two_models_added_and_connected_through_the_client_model_arrive_through_the_callbacks()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                Assert.Equal("Sim 1", flowsheet.Sim.Name);
+                flowsheet.RequestCreate(ValveAt(50));
+                flowsheet.RequestCreate(ValveAt(250));
+                WaitFor(() => flowsheet.Submodels.Count == 2 ? flowsheet : null, server);
+                Assert.Equal(new[] { "Valve1", "Valve2" }, flowsheet.Submodels.Select(m => m.Name).OrderBy(n => n));
+
+                Assert.True(flowsheet.CreateConnector("Model", "Lib:process.Stream", new Dictionary<string, double>(), new Dictionary<string, string>(), "Valve1.Out", "Valve2.In"));
+                // The server joins them with a stream (its user command log names it).
+                WaitFor(() => server.Log().Contains("add connection S1") ? flowsheet : null, server);
+                Assert.DoesNotContain("Error:", server.Log());
+            });
+        }
+
+        [Fact]
+        public void Undo_takes_back_a_model_added_to_the_flowsheet()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                flowsheet.RequestCreate(ValveAt(50));
+                WaitFor(() => flowsheet.Submodels.Count == 1 ? flowsheet : null, server);
+
+                Assert.True(flowsheet.Sim.UndoRedoSimulation(true).Wait(60000));
+                WaitFor(() => flowsheet.Submodels.Count == 0 ? flowsheet : null, server);
+            });
+        }
+
+        [Fact]
+        public void The_main_flowsheets_browse_monitor_attaches_an_added_model_by_its_server_id_and_the_models_own_monitor_its_variables()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                // As the simulation's view does when it opens.
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                flowsheet.RequestCreate(ValveAt(50));
+
+                // The browse entity gives the model its type; it names the model by the id the callback gave it.
+                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
+                Assert.Same(valve, flowsheet.Submodels.Single());
+                Assert.True(valve.ObjectId > 0);
+
+                // As its property inspector does: the model's own monitor gives its variables.
+                Assert.True(monitoring.SetupMonitorForModel(valve));
+                Assert.True(WaitFor(() => valve.GetVariable("DP"), server).ObjectId > 0);
+            });
+        }
+
+        [Fact]
+        public void The_repositorys_unit_slates_are_listed()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                // As the desktop client does once connected.
+                access.OnApplicationLoad();
+                var model = ServerFactory.ClientDataModel;
+                WaitFor(() => model.SlatesList.Count >= 3 ? model : null, server);
+                Assert.Equal(new[] { "English", "Metric", "SI" }, model.SlatesList.Select(s => s.Name).OrderBy(n => n));
+            });
+        }
+
+        [Fact]
+        public void A_library_is_created_and_one_is_imported_from_a_file_once()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var libraries = ServerFactory.ClientDataModel.LibraryManager;
+                access.CreateLibrary(string.Empty);
+                WaitFor(() => libraries.Libraries.Count == 2 ? libraries : null, server);
+
+                // The library manager's import: a library file, named by the file.
+                var file = Path.Combine(Path.GetTempPath(), "Pumps" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".libx");
+                var standard = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48", "DataFiles", "Product", "Library", "process.libx");
+                File.WriteAllText(file, File.ReadAllText(standard).Replace("<Name>process</Name>", "<Name>" + Path.GetFileNameWithoutExtension(file) + "</Name>"));
+                try
+                {
+                    Assert.True(string.IsNullOrEmpty(libraries.ImportLibrary(file)));
+                    WaitFor(() => libraries.Libraries.FirstOrDefault(l => l.Name == Path.GetFileNameWithoutExtension(file)), server);
+                    // A library of that name is there now: the import is refused unless forced (the server offers a free name).
+                    Assert.False(string.IsNullOrEmpty(libraries.ImportLibrary(file)));
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
+            });
+        }
+
+        /// <summary>Connects the client, creates a simulation and fetches its main flowsheet, as the client does on opening it.</summary>
+        private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
@@ -39,29 +136,12 @@ namespace SimCentral.Client.DataServices.Tests
 
                     // The simulation's main flowsheet comes in a callback of its own, after the simulation.
                     var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null), server);
-                    Assert.Equal("Sim 1", simulation.Name);
-                    var flowsheet = simulation.MainFlowsheet;
 
-                    // As the flowsheet's editor does: its unit of work, which has the server send its changes.
-                    access.FetchUnitOfWork(flowsheet);
-                    foreach (var x in new[] { 50.0, 250.0 })
-                    {
-                        flowsheet.RequestCreate(new GraphicalContainerInfo
-                        {
-                            FullName = "Lib:process.Valve",
-                            Type = "Model",
-                            GraphicalDoubles = new Dictionary<string, double> { { "X", x }, { "Y", 50 }, { "Z", 0 }, { "Rotation", 0 }, { "Width", 50 }, { "Height", 68 }, { "InitialWidth", 100 }, { "InitialHeight", 118 } },
-                            Strings = new Dictionary<string, string>(),
-                        });
-                    }
-
-                    WaitFor(() => flowsheet.Submodels.Count == 2 ? flowsheet : null, server);
-                    Assert.Equal(new[] { "Valve1", "Valve2" }, flowsheet.Submodels.Select(m => m.Name).OrderBy(n => n));
-
-                    Assert.True(flowsheet.CreateConnector("Model", "Lib:process.Stream", new Dictionary<string, double>(), new Dictionary<string, string>(), "Valve1.Out", "Valve2.In"));
-                    // The server joins them with a stream (its user command log names it).
-                    WaitFor(() => server.Log().Contains("add connection S1") ? flowsheet : null, server);
-                    Assert.DoesNotContain("Error:", server.Log());
+                    // Its unit of work, which has the server send its changes; fetched by its name, the flowsheet
+                    // learns its id, by which the server's browse entities name their owner.
+                    access.FetchUnitOfWork(simulation.MainFlowsheet);
+                    WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null, server);
+                    job(server, access, simulation.MainFlowsheet);
 
                     // Dropping the connection deletes the open simulation's subscriptions.
                     access.Disconnect();
@@ -69,9 +149,20 @@ namespace SimCentral.Client.DataServices.Tests
                 finally
                 {
                     access.Dispose();
+                    ServerFactory.Reset();
+                    MefBootstrap.DisposeContainer();
                 }
             }
         }
+
+        /// <summary>A valve of the standard library placed on the flowsheet, as its palette drop does.</summary>
+        private static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
+        {
+            FullName = "Lib:process.Valve",
+            Type = "Model",
+            GraphicalDoubles = new Dictionary<string, double> { { "X", x }, { "Y", 50 }, { "Z", 0 }, { "Rotation", 0 }, { "Width", 50 }, { "Height", 68 }, { "InitialWidth", 100 }, { "InitialHeight", 118 } },
+            Strings = new Dictionary<string, string>(),
+        };
 
         private static T WaitFor<T>(Func<T> value, ServerProcess server)
             where T : class
