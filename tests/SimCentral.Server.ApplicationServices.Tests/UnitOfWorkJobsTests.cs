@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Server.ApplicationServices.CopyPasteProcessor;
 using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UserRole;
@@ -82,10 +81,6 @@ namespace SimCentral.Server.ApplicationServices.Tests
             Doubles = new Dictionary<string, double>(),
             Strings = new Dictionary<string, string> { { "FromPort", fromPort }, { "ToPort", toPort }, { "Implementation", "Connector" }, { "OwnerFlowsheetId", "0" }, { "LocalClientId", "c1" } },
         });
-
-        /// <summary>The client's Flowsheet.CopyRecords and PasteRecords: the grid's strings on the flowsheet's dirty item.</summary>
-        private UnitOfWorkMsg RecordsWork(Dictionary<string, string> strings, Dictionary<string, bool> bools = null) =>
-            FlowsheetWork(null, new ItemMsg { Name = Flowsheet.Name, ObjectId = Flowsheet.ObjectId, ItemType = "Model", Strings = strings, Bools = bools });
 
         private void AddModels(string type, params string[] names)
         {
@@ -228,64 +223,6 @@ namespace SimCentral.Server.ApplicationServices.Tests
             var stream = Flowsheet.GetConnectors().OfType<IPortConnector>().Single();
             Assert.Equal("F1.Out", stream.FromPortRelativePath);
             Assert.Null(stream.ToPortModel);
-        }
-
-        /// <summary>
-        /// 069's CopySimObjectCmd (the flowsheet's copy of the keys the client names) and PasteSimObjectCmd (the
-        /// client's Flowsheet.PasteSimObjects pasted, then tracked by the undo engine with the pasted objects as its
-        /// new items), then undone and redone.
-        /// </summary>
-        [Fact]
-        public void AModelCopiedAndPastedIsANewModelAndThePasteIsUndone()
-        {
-            AddModels("Valve", "V1");
-            var copied = ((IInternalFlowsheet)Flowsheet).CopySelectedItems(new[] { ((ISimObject)Flowsheet.GetChildByName("V1")).PrimaryKey.FullName });
-            var work = FlowsheetWork(new ItemMsg
-            {
-                ItemType = "Model",
-                ObjectRevision = -1,
-                Doubles = new Dictionary<string, double> { { "X", 40 }, { "Y", 40 } },
-                Strings = new Dictionary<string, string> { { "Paste", copied }, { "OwnerFlowsheetId", "0" } },
-            });
-            var source = new PasteSource { Data = copied, Position = new GraphicalProperties { X = 40, Y = 40, OwnerFlowsheetId = "0" } };
-
-            var pasted = Flowsheet.Paste(SessionId, source.Data, source.Position);
-            work.NewItems = pasted.Select(o => new ItemMsg { Name = o.Name, ObjectId = o.ObjectId, ItemType = o.ItemTypeString }).ToArray();
-            simulation.UndoRedoService.TrackCopyPaste(source, work, Flowsheet);
-            simulation.UndoRedoService.CommitTrackChanges();
-            Assert.Equal(2, ModelNames().Length);
-
-            UndoRedo("Undo");
-            Assert.Equal(new[] { "V1" }, ModelNames());
-
-            UndoRedo("Redo");
-            Assert.Equal(2, ModelNames().Length);
-        }
-
-        /// <summary>
-        /// 069's CopyRecordsCmd and PasteRecordsCmd: the session's copy/paste manager hands the grid's records to its
-        /// processor; the paste is tracked by the undo engine as one step, then undone.
-        /// </summary>
-        [Fact]
-        public void VariableRecordsCopiedFromOneValveArePastedIntoAnotherAndThePasteIsUndone()
-        {
-            AddModels("Valve", "V1", "V2");
-            Flowsheet.SetVariableValue(new[] { "V1.DP" }, new[] { 75.0 });
-            var prefix = simulation.Name + "." + Flowsheet.Name + ".";
-            var manager = ServiceProvider.Instance.GetService<ICopyPasteManager>();
-
-            var copied = manager.GetCopiedData(RecordsWork(
-                new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V1.DP" }, { "CopyType", "MiniPI" } },
-                new Dictionary<string, bool> { { "CopyValuesOnly", true } }));
-            var paste = RecordsWork(new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V2.DP" }, { "PastedValuesCSV", copied["CSV"] }, { "GridType", "MiniPI" } });
-            var before = Flowsheet.GetVariableValue(new[] { "V2.DP" });
-            simulation.UndoRedoService.TrackCopyPasteRecords(paste, Flowsheet);
-            manager.PasteData(paste, simulation).Wait();
-            simulation.UndoRedoService.CommitTrackChanges();
-            Assert.Equal(new[] { 75.0 }, Flowsheet.GetVariableValue(new[] { "V2.DP" }));
-
-            UndoRedo("Undo");
-            Assert.Equal(before, Flowsheet.GetVariableValue(new[] { "V2.DP" }));
         }
 
         /// <summary>The client's role units of work (ClientDataAccess.CreateRole and RenameRole): the role namespace, no name key.</summary>

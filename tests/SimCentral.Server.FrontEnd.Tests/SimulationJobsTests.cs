@@ -127,6 +127,55 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.DoesNotContain("Tank farm", Simulations());
         }
 
+        /// <summary>The client flowsheet's unit of work (039's Flowsheet.CreateUowMsg), with its items.</summary>
+        private static UnitOfWorkMsg FlowsheetWork(SimulationMsg simulation, ItemMsg[] dirtyItems = null, ItemMsg[] newItems = null) =>
+            new UnitOfWorkMsg { Namespace = "Sim:", NameKey = simulation.Name + "." + simulation.Fsmsg.Name, TopObjectId = simulation.ObjectId, ItemType = "Model", DirtyItems = dirtyItems, NewItems = newItems };
+
+        /// <summary>
+        /// 039's Flowsheet.CopySimObjects (the copied model's key) and PasteSimObjects (the paste position); the pasted
+        /// valve is a new model with the copied one's values, and the paste is undone.
+        /// </summary>
+        [Fact]
+        public void A_copied_model_is_pasted_and_the_paste_undone()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            client.Specify(simulation, "V1", "DP", 75, fixture.Server);
+            var copy = client.CopySimObject(FlowsheetWork(simulation, new[] { new ItemMsg { Name = simulation.Fsmsg.Name, ItemType = "Model", ObjectRevision = -1, Strings = new Dictionary<string, string> { { "Copy", "Sim:" + simulation.Name + "." + simulation.Fsmsg.Name + ".V1" } } } }));
+            Assert.Equal(StatusMsg.State.Success, client.Finish(copy, fixture.Server).Status);
+            client.GetCopySimObjectHandle(copy);
+
+            var paste = client.PasteSimObject(FlowsheetWork(simulation, newItems: new[] { new ItemMsg { ItemType = "Model", ObjectRevision = -1, Doubles = new Dictionary<string, double> { { "X", 40 }, { "Y", 40 } }, Strings = new Dictionary<string, string> { { "Paste", string.Empty }, { "OwnerFlowsheetId", "0" } } } }));
+            var pasted = client.Finish(paste, fixture.Server);
+            Assert.True(pasted.Status == StatusMsg.State.Success, pasted.History);
+            Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V2.DP"));
+
+            client.UndoRedo(simulation, "Undo", fixture.Server);
+            Assert.Contains("\"Value\":\"[\\\"NaN\\\"]\"", client.VariableValues(simulation, "V2.DP"));
+        }
+
+        /// <summary>
+        /// 039's Flowsheet.CopyRecords (the grid's selected variables, values only) and PasteRecords (the copied CSV
+        /// into another valve's variable).
+        /// </summary>
+        [Fact]
+        public void Variable_records_copied_from_one_valve_are_pasted_into_another()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.AddModel(simulation, "Lib:process.Valve", "V2"), fixture.Server).Status);
+            client.Specify(simulation, "V1", "DP", 75, fixture.Server);
+            var prefix = simulation.Name + "." + simulation.Fsmsg.Name + ".";
+            ItemMsg Records(Dictionary<string, string> strings, Dictionary<string, bool> bools = null) => new ItemMsg { Name = simulation.Fsmsg.Name, ItemType = "Model", Strings = strings, Bools = bools };
+
+            var copy = client.CopyRecords(FlowsheetWork(simulation, new[] { Records(new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V1.DP" }, { "CopyType", "MiniPI" } }, new Dictionary<string, bool> { { "CopyValuesOnly", true } }) }));
+            Assert.Equal(StatusMsg.State.Success, client.Finish(copy, fixture.Server).Status);
+            var csv = client.GetCopyRecordsMsg(copy).CopiedData["CSV"];
+            var paste = client.PasteRecords(FlowsheetWork(simulation, new[] { Records(new Dictionary<string, string> { { "SelectedSimObjectNames", prefix + "V2.DP" }, { "PastedValuesCSV", csv }, { "GridType", "MiniPI" } }) }));
+            var pasted = client.Finish(paste, fixture.Server);
+            Assert.True(pasted.Status == StatusMsg.State.Success, pasted.History);
+
+            Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V2.DP"));
+        }
+
         /// <summary>049's SimulationManager: the server's statistics through a direct-access JSON request.</summary>
         [Fact]
         public void A_direct_access_request_is_answered()
