@@ -12,9 +12,13 @@ namespace SimCentral.Server.FrontEnd.Tests
     /// <summary>One licensed server for the jobs of a test class (its start is slow).</summary>
     public sealed class LicensedServer : IDisposable
     {
+        /// <summary>
+        /// Two seats each of the base licence (3000) and the process library's (3004, without which its models are not
+        /// solved): a test's session may still hold its seats while the next test's session starts.
+        /// </summary>
         public LicensedServer()
         {
-            Server = new ServerProcess(testLicenseServer: "3000;3004");
+            Server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004");
         }
 
         internal ServerProcess Server { get; }
