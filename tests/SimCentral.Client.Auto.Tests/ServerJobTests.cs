@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Auto;
 using SimCentral.Scripting.Interface;
@@ -37,6 +38,17 @@ namespace SimCentral.Client.Auto.Tests
                 string name = await simulations.CreateSim("tester", null, 120000);
 
                 Assert.Contains(name, await simulations.GetOpenSimulations());
+            });
+        }
+
+        [Fact]
+        public async Task GetLibraries_lists_the_installed_standard_library()
+        {
+            await WithServer(async sc =>
+            {
+                object libraries = await sc.GetService<ILibraryManager>().GetLibraries();
+
+                Assert.Contains("\"name\":\"process\"", JsonConvert.SerializeObject(libraries));
             });
         }
 
