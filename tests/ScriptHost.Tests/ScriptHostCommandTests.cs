@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using Newtonsoft.Json.Linq;
+using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 
 namespace ScriptHost.Tests
@@ -90,6 +92,41 @@ namespace ScriptHost.Tests
             Assert.Equal(1, exitCode);
             Assert.Contains("bad.csx(2,12): error CS0103: The name 'missing' does not exist in the current context", error);
             Assert.Equal(string.Empty, output);
+        }
+
+        [Fact]
+        public void Run_file_script_creates_a_simulation_through_sc()
+        {
+            // The server program with the test's own licence setup; the config.json beside ScriptHost's
+            // automation (035) pointed at it.
+            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            {
+                string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json");
+                string shipped = File.ReadAllText(configPath);
+                JObject config = JObject.Parse(shipped);
+                config["server"]["SimSessionBaseAddress"] = server.SimSessionAddress;
+                config["server"]["IDataBaseAddress"] = server.IDataAddress;
+                config["server"]["IBrowseBaseAddress"] = server.IBrowseAddress;
+                File.WriteAllText(configPath, config.ToString());
+                try
+                {
+                    string script = WriteScript("sim.csx",
+                        "var sc = await GetSimCentral();\n" +
+                        "var simulations = sc.GetService<ISimulationManager>();\n" +
+                        "await simulations.CreateSim(\"script\", null, 120000);\n" +
+                        "WriteLine(\"open: \" + string.Join(\",\", await simulations.GetOpenSimulations()));\n" +
+                        "await sc.Disconnect();");
+
+                    var (exitCode, output, error) = Run(null, "run-file", script);
+
+                    Assert.True(exitCode == 0, error);
+                    Assert.Contains("open: Sim 1", output);
+                }
+                finally
+                {
+                    File.WriteAllText(configPath, shipped);
+                }
+            }
         }
 
         private string WriteScript(string name, string body)
