@@ -25,6 +25,18 @@ namespace SimCentral.Server.SimulationBuilding.Tests
         }
 
         [Fact]
+        public void FetchingTheSimulationBringsItsItemsAndItsMainFlowsheet()
+        {
+            var simulation = NewSimulation();
+            var items = new List<ItemMsg>();
+
+            Manager.FetchSimulation(new PrimaryKey("Sim:" + simulation.Name), items, new UnitOfWorkMsg());
+
+            Assert.Equal(simulation.Name, items[0].Name);
+            Assert.Contains(items, i => i.Name == "Main" && i.ObjectId == ((ISimulationInternal)simulation).MainIFlowsheet.ObjectId);
+        }
+
+        [Fact]
         public void FeedValveAndProductFromTheLibraryAreConnected()
         {
             var simulation = NewSimulation();

@@ -84,6 +84,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             return this.mainFlowsheet as ModelBase;
         }
 
+        public override void Accept(ISimObjectBaseVisitor visitor)
+        {
+            base.Accept(visitor);
+            VisitSimulation(visitor as ISimObjectVisitor);
+        }
+
         public void VisitSimulation(ISimObjectVisitor visitor)
         {
             visitor.VisitSimulation(this);
