@@ -149,8 +149,12 @@ namespace SimCentral.Server.FrontEnd.Commands.UnitOfWork
             ISimulationRepository localSimulationRepository, IRoleManager localRoleManager, int localSessionId,
             bool localUndoRedo)
         {
+            // The extensions' item providers and payload runners (exported by the server's parts and add-ins).
+            var parts = Ixvoto.Utilities.DependencyContainer.ServiceProvider.GetService<System.ComponentModel.Composition.Hosting.CompositionContainer>();
             return new UpdateUoWProcessor(unitOfWork, localSimulationManager,
-                    localSimulationRepository, localRoleManager, localSessionId, localUndoRedo);
+                    localSimulationRepository, localRoleManager, localSessionId, localUndoRedo,
+                    parts?.GetExportedValues<ApplicationServices.UoWProcessor.Extensibility.IUOWProvider>(),
+                    parts?.GetExports<ApplicationServices.UoWProcessor.Extensibility.IUOWPayloadRunner, ApplicationServices.UoWProcessor.Extensibility.IUOWPayloadRunnerMetadata>());
         }
 
         private void CheckRepositoryLibraryBeingModified(UpdateUoWProcessor updateUoWProcessor)
