@@ -52,9 +52,23 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task AddModel_adds_library_models_to_the_main_flowsheet()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
+                string valve = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+
+                Assert.Equal(new[] { "Feed1", "Valve1" }, new[] { feed, valve });
+            });
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
-            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
             {
                 string configPath = Path.Combine(Path.GetDirectoryName(typeof(ScAutomation).Assembly.Location), "config.json");
                 string shipped = File.ReadAllText(configPath);

@@ -229,7 +229,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public void ProcessDirtyItemMsg(ItemMsg itemMsg)
         {
-            if (itemMsg.ObjectRevision > 0 && this.ObjectId == 0)
+            if (itemMsg.ObjectId > 0 && this.ObjectId == 0)
             {
                 this.ObjectId = itemMsg.ObjectId;
             }

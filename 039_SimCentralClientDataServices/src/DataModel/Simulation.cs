@@ -303,7 +303,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 return;
             }
 
-            foreach (var item in items.Where(i => i.ItemType == "Flowsheet" && string.Equals(i.Name, this.MainFlowsheet.Name, StringComparison.OrdinalIgnoreCase)))
+            foreach (var item in items.Where(i => (i.ItemType == "Flowsheet" || i.ItemType == "Model") && string.Equals(i.Name, this.MainFlowsheet.Name, StringComparison.OrdinalIgnoreCase)))
             {
                 process(this.MainFlowsheet, item);
             }
