@@ -16,6 +16,13 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         VT_I4,
         VT_I8,
         String = VT_BSTR,
+
+        // The names the client's session proxy (024) sends its keys and values under (the data contract reads an enum by name).
+        TypeInt,
+        TypeLong,
+        TypeString,
+        TypeUnsignedInt,
+        TypeGuid,
     }
 
     /// <summary>
