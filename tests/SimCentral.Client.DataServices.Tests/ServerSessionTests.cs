@@ -113,7 +113,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         /// <summary>Connects the client, creates a simulation and fetches its main flowsheet, as the client does on opening it.</summary>
-        private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
+        internal static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
@@ -156,7 +156,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         /// <summary>A valve of the standard library placed on the flowsheet, as its palette drop does.</summary>
-        private static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
+        internal static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
         {
             FullName = "Lib:process.Valve",
             Type = "Model",
@@ -164,7 +164,7 @@ namespace SimCentral.Client.DataServices.Tests
             Strings = new Dictionary<string, string>(),
         };
 
-        private static T WaitFor<T>(Func<T> value, ServerProcess server)
+        internal static T WaitFor<T>(Func<T> value, ServerProcess server)
             where T : class
         {
             var deadline = DateTime.UtcNow.AddSeconds(60);

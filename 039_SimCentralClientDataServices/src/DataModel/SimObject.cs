@@ -287,7 +287,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #region Units of work to the server
 
-        public UnitOfWorkMsg CreateUowMsg() => CreateUowMsg(this);
+        public virtual UnitOfWorkMsg CreateUowMsg() => CreateUowMsg(this);
 
         /// <summary>
         /// An empty unit of work of the object: its key, ids, type and unit of work id.

@@ -183,6 +183,11 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
+        /// <summary>
+        /// The server reads a variable's change in its owner's unit of work, the variable being its dirty item.
+        /// </summary>
+        public override UnitOfWorkMsg CreateUowMsg() => this.Owner != null ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
+
         public virtual void SubscribeIDataPoints()
         {
         }
