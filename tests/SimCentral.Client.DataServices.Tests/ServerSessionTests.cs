@@ -17,7 +17,7 @@ namespace SimCentral.Client.DataServices.Tests
     /// The client data services against the server program (059), started by the test with its own licence
     /// setup; the client finds it at the addresses of its settings (App.config, from the test's variables).
     /// </summary>
-    public class ServerSessionTests
+    public partial class ServerSessionTests
     {
         [Fact]
         public void A_new_simulation_then_two_models_added_and_connected_through_the_client_model_arrive_through_the_callbacks()
@@ -113,7 +113,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         /// <summary>Connects the client, creates a simulation and fetches its main flowsheet, as the client does on opening it.</summary>
-        internal static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
+        private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             {
@@ -156,7 +156,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         /// <summary>A valve of the standard library placed on the flowsheet, as its palette drop does.</summary>
-        internal static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
+        private static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
         {
             FullName = "Lib:process.Valve",
             Type = "Model",
@@ -164,7 +164,7 @@ namespace SimCentral.Client.DataServices.Tests
             Strings = new Dictionary<string, string>(),
         };
 
-        internal static T WaitFor<T>(Func<T> value, ServerProcess server)
+        private static T WaitFor<T>(Func<T> value, ServerProcess server)
             where T : class
         {
             var deadline = DateTime.UtcNow.AddSeconds(60);

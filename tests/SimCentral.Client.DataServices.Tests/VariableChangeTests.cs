@@ -3,12 +3,14 @@ using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using Xunit;
-using static SimCentral.Client.DataServices.Tests.ServerSessionTests;
 
 namespace SimCentral.Client.DataServices.Tests
 {
-    /// <summary>A variable changed through the client's model against the server program, and its value read back.</summary>
-    public class VariableChangeTests
+    /// <summary>
+    /// A variable changed through the client's model against the server program, and its value read back (one class
+    /// with the other server jobs, which share the client's statics and so run one at a time).
+    /// </summary>
+    public partial class ServerSessionTests
     {
         [Fact]
         public void A_value_set_through_the_clients_variable_is_the_servers()
