@@ -17,7 +17,7 @@ namespace SimCentral.Client.DataServices.Tests
     /// The client data services against the server program (059), started by the test with its own licence
     /// setup; the client finds it at the addresses of its settings (App.config, from the test's variables).
     /// </summary>
-    public class ServerSessionTests
+    public partial class ServerSessionTests
     {
         [Fact]
         public void A_new_simulation_then_two_models_added_and_connected_through_the_client_model_arrive_through_the_callbacks()
