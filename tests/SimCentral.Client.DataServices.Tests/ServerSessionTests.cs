@@ -55,21 +55,27 @@ namespace SimCentral.Client.DataServices.Tests
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
-                // As the simulation's view does when it opens.
-                var monitoring = ServiceProvider.GetService<IMonitoringService>();
-                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
-                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
-                flowsheet.RequestCreate(ValveAt(50));
-
                 // The browse entity gives the model its type; it names the model by the id the callback gave it.
-                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
+                var valve = MonitoredValve(server, flowsheet);
                 Assert.Same(valve, flowsheet.Submodels.Single());
                 Assert.True(valve.ObjectId > 0);
-
-                // As its property inspector does: the model's own monitor gives its variables.
-                Assert.True(monitoring.SetupMonitorForModel(valve));
                 Assert.True(WaitFor(() => valve.GetVariable("DP"), server).ObjectId > 0);
             });
+        }
+
+        /// <summary>
+        /// A valve added through the flowsheet, monitored as the simulation's view (when it opens) and the valve's
+        /// property inspector (whose model monitor gives its variables) do.
+        /// </summary>
+        private IModel MonitoredValve(ServerProcess server, IFlowsheet flowsheet)
+        {
+            var monitoring = ServiceProvider.GetService<IMonitoringService>();
+            monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+            monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+            flowsheet.RequestCreate(ValveAt(50));
+            var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
+            Assert.True(monitoring.SetupMonitorForModel(valve));
+            return valve;
         }
 
         [Fact]

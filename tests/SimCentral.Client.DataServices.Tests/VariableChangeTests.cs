@@ -1,7 +1,4 @@
-using System.Linq;
-using Ixvoto.Utilities.DependencyContainer;
-using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Test.API;
 using Xunit;
 
 namespace SimCentral.Client.DataServices.Tests
@@ -17,21 +14,15 @@ namespace SimCentral.Client.DataServices.Tests
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
-                // As the simulation's view and the valve's property inspector do.
-                var monitoring = ServiceProvider.GetService<IMonitoringService>();
-                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
-                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
-                flowsheet.RequestCreate(ValveAt(50));
-                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
-                Assert.True(monitoring.SetupMonitorForModel(valve));
+                var valve = MonitoredValve(server, flowsheet);
                 var dp = WaitFor(() => valve.GetVariable("DP"), server);
 
                 // As the variable's cell does when the user enters a value.
                 Assert.True(dp.GuiSetValue(75).Wait(60000));
 
-                // Read back as 049's VariableManager.GetVariableValue does, through the client's direct access.
-                var request = "{\"InterfaceName\":\"IVariableManager\",\"MethodName\":\"GetVariableValue\",\"UowMsg\":null,\"Parameters\":[\"" + flowsheet.Sim.Name + "\",[\"Valve1.DP\"],null],\"Timeout\":30000}";
-                WaitFor(() => access.RequestDirectAccess(request).Result is var answer && answer.Contains("\"Value\":\"[75.0]\"") ? answer : null, server);
+                // Read back through the client's direct access, as 049's VariableManager.GetVariableValue does.
+                WaitFor(() => HelperDirectAccess.Execute("IVariableManager", "GetVariableValue", new object[] { flowsheet.Sim.Name, new[] { "Valve1.DP" }, null }, access, 30000).Result
+                    is var answer && answer.Value == "[75.0]" ? answer : null, server);
             });
         }
     }

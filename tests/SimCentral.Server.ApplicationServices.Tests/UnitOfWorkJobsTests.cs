@@ -50,8 +50,8 @@ namespace SimCentral.Server.ApplicationServices.Tests
         /// <summary>The session's role manager (069's SimSession takes it from the parts).</summary>
         private static IRoleManager Roles => ServiceProvider.Instance.GetService<IRoleManager>();
 
-        /// <summary>The client flowsheet's unit of work (SimObject.CreateUowMsg; the client's flowsheet is a Model, its item type) with a new item or a dirty item.</summary>
-        private UnitOfWorkMsg FlowsheetWork(ItemMsg newItem, ItemMsg dirtyItem = null) => new UnitOfWorkMsg
+        /// <summary>The client flowsheet's unit of work (SimObject.CreateUowMsg; the client's flowsheet is a Model, its item type) with a new item.</summary>
+        private UnitOfWorkMsg FlowsheetWork(ItemMsg newItem) => new UnitOfWorkMsg
         {
             Namespace = NamespaceKey.NamespacePrefix.Sim,
             NameKey = simulation.Name + "." + Flowsheet.Name,
@@ -59,7 +59,6 @@ namespace SimCentral.Server.ApplicationServices.Tests
             ObjectId = Flowsheet.ObjectId,
             ItemType = "Model",
             NewItems = newItem == null ? null : new[] { newItem },
-            DirtyItems = dirtyItem == null ? null : new[] { dirtyItem },
         };
 
         /// <summary>The client's flowsheet GenerateItemMessageForModelCreation: a new model item placed on the parent canvas.</summary>

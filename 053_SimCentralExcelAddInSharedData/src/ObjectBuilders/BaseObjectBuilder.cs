@@ -161,7 +161,7 @@ namespace SimCentral.ExcelAddIn.SharedData.ObjectBuilders
             {
                 if (statuses[i] == null || statuses[i].ErrorCode == 0) continue;
                 var failed = this.itemNameMap[serverItems[i]];
-                failed.ItemValue = "#N/A";
+                failed.ItemValue = SimulationDataContext.ExcelError;
                 failed.IsValid = false;
                 this.itemNameMap.Remove(serverItems[i]);
                 serverItems.RemoveAt(i);
