@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
@@ -171,17 +170,6 @@ namespace SimCentral.Client.DataServices.Tests
         };
 
         private static T WaitFor<T>(Func<T> value, ServerProcess server)
-            where T : class
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(60);
-            T result;
-            while ((result = value()) == null)
-            {
-                Assert.True(DateTime.UtcNow < deadline, "Nothing arrived; the server's log: " + server.Log());
-                Thread.Sleep(200);
-            }
-
-            return result;
-        }
+            where T : class => server.WaitFor(value);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Env;
@@ -54,7 +53,7 @@ namespace SimCentral.Client.Migration.Tests
         public ServerImportTests(ConnectedClient client)
         {
             server = client.Server;
-            WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? server : null);
+            server.WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? server : null);
         }
 
         public void Dispose()
@@ -86,7 +85,7 @@ namespace SimCentral.Client.Migration.Tests
             Assert.True(viewModel.ImportGenericXmlFlowsheetCommand.CanExecute(null));
             viewModel.ImportGenericXmlFlowsheetCommand.Execute(null);
 
-            WaitFor(() => ServerFactory.ClientDataModel.OpenSims.FirstOrDefault(s => s.Name == "Plant" && s.MainFlowsheet != null));
+            server.WaitFor(() => ServerFactory.ClientDataModel.OpenSims.FirstOrDefault(s => s.Name == "Plant" && s.MainFlowsheet != null));
             Assert.Contains("Import Simulation Plant", server.Log());
         }
 
@@ -94,7 +93,7 @@ namespace SimCentral.Client.Migration.Tests
         public void A_ppdx_file_sent_for_a_library_becomes_a_fluid_of_that_library_on_the_server()
         {
             ServerFactory.ClientDataAccess.CreateLibrary("Mine");
-            var library = WaitFor(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
+            var library = server.WaitFor(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
             string file = Path.Combine(folder, "sample.ikc");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "sample.ikc"), file);
             var reader = new MigrationSourceReader(new FileSystem(), new SystemEnvironment());
@@ -102,23 +101,9 @@ namespace SimCentral.Client.Migration.Tests
             new MigrationUOWSender(ServerFactory.ClientDataAccess).SendMigrationDataToServer(Path.GetFileName(file), reader.ConvertToString(file), library).Wait(60000);
             // The server's runner reads the file into its thermo user library and makes the fluid; the
             // fluid does not come back to this client's library (see the README), so the server's log tells.
-            WaitFor(() => server.Log().Contains("*** End PPDX Import") ? server : null);
+            server.WaitFor(() => server.Log().Contains("*** End PPDX Import") ? server : null);
             Assert.Contains("*** Creating user library 'sample'", server.Log());
             Assert.DoesNotContain("Fluid not created", server.Log());
-        }
-
-        private T WaitFor<T>(Func<T> value)
-            where T : class
-        {
-            var deadline = DateTime.UtcNow.AddSeconds(60);
-            T result;
-            while ((result = value()) == null)
-            {
-                Assert.True(DateTime.UtcNow < deadline, "Nothing arrived; the server's log: " + server.Log());
-                Thread.Sleep(200);
-            }
-
-            return result;
         }
     }
 }

@@ -121,6 +121,24 @@ namespace SimCentral.Server.FrontEnd.Tests
             return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
         }
 
+        /// <summary>Polls <paramref name="value"/> for up to a minute until it gives something.</summary>
+        public T WaitFor<T>(Func<T> value)
+            where T : class
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            T result;
+            while ((result = value()) == null)
+            {
+                if (DateTime.UtcNow >= deadline)
+                {
+                    throw new TimeoutException("Nothing arrived; the server's log: " + Log());
+                }
+                Thread.Sleep(200);
+            }
+
+            return result;
+        }
+
         public void Dispose()
         {
             try

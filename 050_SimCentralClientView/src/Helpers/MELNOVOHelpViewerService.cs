@@ -54,12 +54,12 @@ namespace SimCentral.Client.View.Helpers
             LaunchHelp(GetTopicId(simObject));
         }
 
-        internal static Uri GetHelpAddress(string context)
+        private static Uri GetHelpAddress(string context)
         {
             return new Uri(HelpFullHostName + HelpIndexFile + context);
         }
 
-        internal static string GetTopicId(ISimObject simObject)
+        private static string GetTopicId(ISimObject simObject)
         {
             var mapping = simObject?.GetType().GetCustomAttributes(typeof(HelpReferenceMappingAttribute), true)
                 .Cast<HelpReferenceMappingAttribute>().FirstOrDefault();
