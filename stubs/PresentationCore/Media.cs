@@ -10,6 +10,42 @@ namespace System.Windows
         LeftToRight,
         RightToLeft,
     }
+
+    // The canvas labels' text settings (the labels hold them; nothing draws them here).
+    public enum TextAlignment
+    {
+        Left,
+        Right,
+        Center,
+        Justify,
+    }
+
+    public enum TextTrimming
+    {
+        None,
+        CharacterEllipsis,
+        WordEllipsis,
+    }
+
+    public struct FontWeight
+    {
+    }
+
+    public struct FontStyle
+    {
+    }
+
+    public class TextDecorationCollection
+    {
+    }
+
+    /// <summary>How text wraps (the canvas labels hold theirs).</summary>
+    public enum TextWrapping
+    {
+        WrapWithOverflow,
+        NoWrap,
+        Wrap,
+    }
 }
 
 namespace System.Windows.Media
@@ -28,6 +64,10 @@ namespace System.Windows.Media
         {
             return new Color { A = a, R = r, G = g, B = b };
         }
+    }
+
+    public class FontFamily
+    {
     }
 
     public abstract class Brush

@@ -1,6 +1,7 @@
 // Stand-in for WPF's PresentationFramework (System.Windows), not available under Mono: the
 // application object with its resources, the window type the add-in's dialogs derive from, and the
-// message box, which writes its text to the console and answers with its default button.
+// message box, which writes its text to the console and answers with its default button; the
+// canvas labels' template, alignment and margin types.
 using System.Collections.ObjectModel;
 
 namespace System.Windows
@@ -35,6 +36,64 @@ namespace System.Windows
         public ShutdownMode ShutdownMode { get; set; }
 
         public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
+    }
+
+    /// <summary>
+    /// A template of data's look (the canvas labels hold theirs); nothing is drawn here.
+    /// </summary>
+    public class DataTemplate
+    {
+    }
+
+    public enum HorizontalAlignment
+    {
+        Left,
+        Center,
+        Right,
+        Stretch,
+    }
+
+    public enum VerticalAlignment
+    {
+        Top,
+        Center,
+        Bottom,
+        Stretch,
+    }
+
+    /// <summary>The widths of a frame's four sides (a canvas label's margin).</summary>
+    public struct Thickness : IEquatable<Thickness>
+    {
+        public Thickness(double uniformLength)
+            : this(uniformLength, uniformLength, uniformLength, uniformLength)
+        {
+        }
+
+        public Thickness(double left, double top, double right, double bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        public double Right { get; set; }
+
+        public double Bottom { get; set; }
+
+        public bool Equals(Thickness other) => Left == other.Left && Top == other.Top && Right == other.Right && Bottom == other.Bottom;
+
+        public override bool Equals(object obj) => obj is Thickness other && Equals(other);
+
+        public override int GetHashCode() => Left.GetHashCode() ^ Top.GetHashCode() ^ Right.GetHashCode() ^ Bottom.GetHashCode();
+
+        public static bool operator ==(Thickness t1, Thickness t2) => t1.Equals(t2);
+
+        public static bool operator !=(Thickness t1, Thickness t2) => !t1.Equals(t2);
     }
 
     /// <summary>

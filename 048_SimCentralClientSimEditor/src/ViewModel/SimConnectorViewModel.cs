@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -161,6 +162,12 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// Gets or sets what the diagram knows of the connector while it shows it.
         /// </summary>
         public object Info { get; set; }
+
+        /// <summary>
+        /// Gets the connector's labels: none, as nothing makes connector labels (the canvas's empty label
+        /// collection, which the reset menu reads).
+        /// </summary>
+        public ObservableCollection<IAnnotation> Annotations => SimEditorViewModel.EmptyAnnotations;
 
         public object SourceNode
         {

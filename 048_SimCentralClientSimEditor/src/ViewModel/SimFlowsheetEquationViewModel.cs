@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Ixvoto.Utilities.Errors;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 
@@ -39,7 +40,33 @@ namespace SimCentral.Client.SimEditor.ViewModel
 
         public override JObject ItemStatus => JObject.FromObject(new { FlowsheetEquation.Name, FlowsheetEquation.Formula, InputError });
 
-        public string Formula => FlowsheetEquation.Formula;
+        /// <summary>
+        /// Gets or sets the equation's name; a new, non-empty name renames the equation on the server (the
+        /// canvas's name editor, on the end of its edit).
+        /// </summary>
+        public string Name
+        {
+            get => FlowsheetEquation.Name;
+            set
+            {
+                if (string.IsNullOrWhiteSpace(value) || value == Name)
+                {
+                    return;
+                }
+
+                _ = UowUtilities.RequestChangeViaUnitOfWork(FlowsheetEquation, "Rename", value);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the formula; a set value is sent to the server, and the formula shows it once the
+        /// equation reports it.
+        /// </summary>
+        public string Formula
+        {
+            get => FlowsheetEquation.Formula;
+            set => FlowsheetEquation.UpdateValueOnServer(nameof(IEquation.Formula), value);
+        }
 
         public bool IsNameHidden => FlowsheetEquation.IsNameHidden;
 
@@ -75,6 +102,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
             switch (e.PropertyName)
             {
                 case nameof(IEquation.Formula):
+                case nameof(ISimObject.Name):
                 case nameof(IFlowsheetEquation.IsNameHidden):
                 case nameof(IFlowsheetEquation.IsFormulaHidden):
                 case nameof(IFlowsheetEquation.IsActiveInProcessMode):

@@ -26,7 +26,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         private bool isSelected;
         private object parentGroup;
         private Point pivot = new Point(0.5, 0.5);
-        private object annotations;
+        private ObservableCollection<IAnnotation> annotations;
         private IEnumerable<IPort> ports;
         // Held untyped so that the node loads where WPF's drawing types are not at hand.
         private object shape;
@@ -147,10 +147,19 @@ namespace SimCentral.Client.SimEditor.ViewModel
             }
         }
 
-        public object Annotations
+        /// <summary>
+        /// Gets or sets the node's labels (the reset menu reads them as the node's label view models).
+        /// </summary>
+        public ObservableCollection<IAnnotation> Annotations
         {
             get => annotations;
             set => SetProperty(ref annotations, value);
+        }
+
+        object INode.Annotations
+        {
+            get => Annotations;
+            set => Annotations = (ObservableCollection<IAnnotation>)value;
         }
 
         public IEnumerable<IPort> Ports

@@ -110,6 +110,15 @@ namespace SimCentral.Client.SimEditor.ViewModel
         }
 
         /// <summary>
+        /// Whether the label is out of the default place that <see cref="ResetPosition"/> puts it back in.
+        /// </summary>
+        public bool IsPositionChanged()
+        {
+            return Offset != DefaultOffset || Margin != new Thickness(0)
+                || HorizontalAlignment != HorizontalAlignment.Center || VerticalAlignment != VerticalAlignment.Top;
+        }
+
+        /// <summary>
         /// Keeps the place the label was dragged to, on the server.
         /// </summary>
         public override void UpdateLabelPositionOnDragDrop()

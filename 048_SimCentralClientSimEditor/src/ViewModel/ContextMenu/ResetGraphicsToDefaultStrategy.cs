@@ -6,7 +6,6 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     using Ixvoto.Utilities.Utilities;
     using SimCentral.Client.SimEditor.Interfaces;
     using SimCentral.Client.SimEditor.View;
-    using ViewModel.InstanceEditor.Factories;
     using SimCentral.Client.DataServices.DataModel.Instances;
     using Ixvoto.Utilities.ViewModel;
     using System.ComponentModel.Composition;
