@@ -132,7 +132,7 @@ namespace SimCentral.Client.Test.API
 
         public bool GetVariableSpec(ISimulation simulation, string variable)
         {
-            return (bool)this.dataContext.GetValue($"Sim::{simulation.ObjectId}.{variable}:{IDataKey.VariableToSpecify}", DataType.Bool);
+            return (bool)this.dataContext.GetValue($"Sim::{simulation.ObjectId}.{variable}:{ItemNames.Keyword(IDataKey.VariableToSpecify)}", DataType.Bool);
         }
 
         public bool SetVariableSpec(ISimulation simulation, string variable, bool spec)
@@ -140,7 +140,7 @@ namespace SimCentral.Client.Test.API
             bool writeStatus = false;
             var action = new Action(() =>
             {
-                writeStatus = this.dataContext.SetValue($"Sim::{simulation.ObjectId}.{variable}:{IDataKey.VariableToSpecify}", spec, DataType.Bool);
+                writeStatus = this.dataContext.SetValue($"Sim::{simulation.ObjectId}.{variable}:{ItemNames.Keyword(IDataKey.VariableToSpecify)}", spec, DataType.Bool);
             });
             // Counted as a recipe change, so Lab mode still waits for a new solution.
             this.WaitOnSolve(simulation, action, true);

@@ -66,6 +66,26 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task SetVariableValue_is_solved_and_read_back_through_the_variable_manager()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                var variables = sc.GetService<IVariableManager>();
+                string[] inputs = { valve + ".In.P", valve + ".In.W", valve + ".DP" };
+                foreach (string input in inputs)
+                {
+                    Assert.True(await variables.SetVariableSpecification(sim, input, true));
+                }
+
+                Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 }));
+
+                Assert.Equal(new[] { 500.0, 100, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".In.P", valve + ".DP", valve + ".Out.P" }));
+            });
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))

@@ -73,6 +73,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             this.clientDataModel = clientDataModel;
             this.HistoryConfigurations = new HistoryConfigurations(this);
+            this.AddExtension<IServerActivitiesIDataConsumer>(new ServerActivitiesIDataConsumer(this));
         }
 
         public event EventHandler SimulationDeleted;

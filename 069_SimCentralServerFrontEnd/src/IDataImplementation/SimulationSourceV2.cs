@@ -108,8 +108,8 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
         }
 
         /// <summary>
-        /// Writes a number into a variable (in the simulation's current mode, as set by the user);
-        /// other items can't be written.
+        /// Writes a number into a variable, or its specification flag (in the simulation's current
+        /// mode, as set by the user); other items can't be written.
         /// </summary>
         public ArchestrAResult Set(ulong dataSourceHandle, WriteValue value, ref ItemStatus response)
         {
@@ -119,8 +119,17 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
                 return ResultFactory.MakeResult(EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.NotSupported));
             }
 
+            var mode = ((ISimulationInternal)simulation).CurrentSimulationMode;
+            if (description.Property == Ixvoto.Utilities.IData.SupportedKeywords.SPECIFICATION)
+            {
+                // 049's SetVariableSpecification: the specification flag, sent as "True"/"False".
+                variable.UpdateIsSpecifiedInMode(mode, Convert.ToBoolean(new VariantReader(value.Value).GetAsBool(), System.Globalization.CultureInfo.InvariantCulture), description.ArrayElementName, (ISimulationInternal)simulation);
+                this.IncrementRevisionOfSimulation(simulation.ObjectId);
+                return ResultFactory.MakeGoodResult();
+            }
+
             var number = Convert.ToDouble(new VariantReader(value.Value).GetAsDouble(), System.Globalization.CultureInfo.InvariantCulture);
-            variable.UpdateValue(number, true, ((ISimulationInternal)simulation).CurrentSimulationMode, description.ArrayElementName);
+            variable.UpdateValue(number, true, mode, description.ArrayElementName);
             this.IncrementRevisionOfSimulation(simulation.ObjectId);
             return ResultFactory.MakeGoodResult();
         }

@@ -1,0 +1,45 @@
+using System.Globalization;
+using Ixvoto.Utilities.IData;
+using Newtonsoft.Json.Linq;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
+using VariantReader = SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common.VariantReader;
+
+namespace SimCentral.Client.DataServices.DataModel
+{
+    /// <summary>
+    /// A simulation's compiling and solving on the server (the simulation's extension that the test
+    /// API's waits, the debug pane and the exception log read): its IData item
+    /// <c>Sim::{id}.{id}:SIMULATIONACTIVITIES</c>, the server's JSON <c>{"Compiling":…,"Solving":…}</c>
+    /// (over 0 while in progress), read when asked. The server answers no value for an item unchanged
+    /// since its last read, which keeps the last values.
+    /// </summary>
+    public class ServerActivitiesIDataConsumer : IServerActivitiesIDataConsumer
+    {
+        private readonly Simulation simulation;
+        private JObject activities = new JObject();
+
+        public ServerActivitiesIDataConsumer(Simulation simulation)
+        {
+            this.simulation = simulation;
+        }
+
+        public double CompilingProgress => this.Read("Compiling");
+
+        public double SolvingProgress => this.Read("Solving");
+
+        private double Read(string activity)
+        {
+            var client = ServerFactory.ClientDataAccess.IDataClient;
+            var handles = new ulong[1];
+            var name = string.Format(CultureInfo.InvariantCulture, "Sim::{0}.{0}:{1}", this.simulation.ObjectId, SupportedKeywords.SIMULATIONACTIVITIES);
+            if (client.RegisterItems(new[] { name }, ref handles).Success && client.ReadItems(handles, out RuntimeValueCollection values).Success && values?[0]?.Value != null)
+            {
+                this.activities = JObject.Parse((string)new VariantReader(values[0].Value).GetAsString());
+            }
+
+            client.UnregisterItems(handles);
+            return (double?)this.activities[activity] ?? 0;
+        }
+    }
+}
