@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using Xunit;
@@ -58,6 +59,15 @@ namespace SimCentral.Server.FrontEnd.Tests
             var handle = client.CreateEntities(out _, string.Empty, entities, "en-us").resultCodeField;
             Assert.Equal(StatusMsg.State.Success, client.Finish(handle, server).Status);
             return client.GetSimHandle(handle);
+        }
+
+        /// <summary>039's FetchUnitOfWorkContainer: the unit of work of a key (a simulation, or an object by its name), with its items.</summary>
+        internal static ItemMsg[] Fetch(this SimSessionClient client, string key, ServerProcess server)
+        {
+            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { key }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
+            var status = client.Finish(fetch, server);
+            Assert.True(status.Status == StatusMsg.State.Success, status.History + server.Log());
+            return client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems;
         }
 
         /// <summary>039's flowsheet model creation: a new model item placed on the flowsheet's canvas.</summary>

@@ -65,9 +65,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         public void A_specified_valve_is_solved_and_the_client_told()
         {
             var simulation = client.SimulationWithValve(fixture.Server);
-            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Sim:" + simulation.Name }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
-            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
-            var fetched = client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems;
+            var fetched = client.Fetch("Sim:" + simulation.Name, fixture.Server);
             Assert.Equal(new[] { "Simulation", "Model", "Library" }, fetched.Select(i => i.ItemType));
             var revision = fetched[0].ObjectRevision;
 
@@ -97,6 +95,18 @@ namespace SimCentral.Server.FrontEnd.Tests
 
             client.UndoRedo(simulation, "Redo", fixture.Server);
             Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V1.DP"));
+        }
+
+        /// <summary>039's model fetch (as the property inspector's): a model by its name gives its ports and variables.</summary>
+        [Fact]
+        public void A_model_fetched_by_its_name_gives_its_ports_and_variables()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+
+            var items = client.Fetch("Sim:" + simulation.Name + "." + simulation.Fsmsg.Name + ".V1", fixture.Server);
+
+            Assert.Equal(new[] { "In", "Out" }, items.Where(i => i.ItemType == "Port").Select(i => i.Name));
+            Assert.Contains(items, i => i.Name == "DP" && i.ObjectId > 0);
         }
 
         /// <summary>039's simulation list: the simulation namespace's unit of work, one item per simulation.</summary>

@@ -688,7 +688,7 @@ namespace NewCode
 
         /// <summary>Should IGraphicalContainer.TopObject return a library Namespace (the conventional behavior)?</summary>
         public bool IsTopObjectLibraryNameSpace { get { throw new NotImplementedException();  } }
-        public string ConditionName { get { throw new NotImplementedException();  } set { throw new NotImplementedException();  } }
+        public string ConditionName { get { return container.ConditionName;  } set { throw new NotImplementedException();  } }
 
         public long GetNextObjectCount()
         {

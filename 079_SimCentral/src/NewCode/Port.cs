@@ -276,7 +276,7 @@ namespace NewCode
 
         public string ConditionName
         {
-            get => throw new NotImplementedException();
+            get => Type?.ConditionName;
             set => throw new NotImplementedException();
         }
 

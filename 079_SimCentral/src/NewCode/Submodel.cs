@@ -427,7 +427,7 @@ namespace NewCode
 
         public ISimObject TopObject
         {
-            get { return null; }
+            get { return SimObjectKernel.TopObject(this); }
         }
 
         public string OriginalSubmodelLastName

@@ -426,7 +426,7 @@ namespace NewCode {
     }
 
     public void Accept(ISimObjectBaseVisitor visitor) {
-      throw new NotImplementedException();
+      visitor.VisitSimObject(this);
     }
 
     public void UpdateMode(SimulationMode mode) {
@@ -864,7 +864,7 @@ namespace NewCode {
     public bool IsTopObjectLibraryNameSpace => throw new NotImplementedException();
 
     public string ConditionName {
-      get => throw new NotImplementedException();
+      get => this.modelKernel.Variables.A[this.VarIndex].Declaration?.ConditionName;
       set => throw new NotImplementedException();
     }
 
@@ -916,9 +916,7 @@ namespace NewCode {
     }
 
 
-    void ISimObject.Accept(ISimObjectBaseVisitor visitor) {
-      throw new NotImplementedException();
-    }
+    void ISimObject.Accept(ISimObjectBaseVisitor visitor) => this.Accept(visitor);
     #endregion
 
     public string OriginalSubmodelLastName {

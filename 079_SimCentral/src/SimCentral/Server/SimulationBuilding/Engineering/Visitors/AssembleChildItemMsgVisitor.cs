@@ -139,6 +139,17 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 			items.AddRange(graphicalContainer.GraphicalObjects.Select(GenerateItemMsgVisitor.GenerateItemMsg));
 		}
 
+		/// <summary>
+		/// A model (the simulation's submodels and model kernels hand themselves in here) gives its ports and variables.
+		/// </summary>
+		public override void VisitSimObject(ISimObject simObject)
+		{
+			if (simObject is IModelBase model)
+			{
+				items.AddRange(model.GetPorts().Cast<ISimObject>().Concat(model.GetVariables()).Select(GenerateItemMsgVisitor.GenerateItemMsg));
+			}
+		}
+
 		public override void VisitSimulation(ISimulation simulation)
 		{
 			var simulationItemMsg = CreateItemMessageForSimulation(simulation);
