@@ -293,11 +293,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
                     }
                 }
 
-                // Every pass starts from Structure.Reduced. UpdateObjectQueryStructure ignores
-                // changes unless overrideImmutability is set, so later non-override calls in this
-                // pass (for example the ChangedSpecs request in QueryFlowsheetHierarchy) have no
-                // effect.
-                this.objectQueryStructure = Structure.Reduced;
+                // Every pass starts from Structure.Default (a model's submodels, ports and
+                // connectors); a request for changed specifications narrows it to ChangedSpecs.
+                this.objectQueryStructure = Structure.Default;
 
                 // The first pass for a FilterId creates its cache entry and is reported as an
                 // initial result. That makes the graphics path send a full snapshot instead of a

@@ -241,7 +241,7 @@ namespace NewCode
 
         public IEnumerable<ICanvasGraphicalObject> GraphicalObjects => throw new NotImplementedException();
 
-        public ModelImplementationType Implementation => ModelImplementationType.ExtConnector;
+        public ModelImplementationType Implementation => ModelImplementationType.Port;
 
         public string ModelType => ModelTypePrimaryKey.FullName;
 

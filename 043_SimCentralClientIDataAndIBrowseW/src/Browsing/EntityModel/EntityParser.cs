@@ -53,6 +53,12 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel
                 this.simObject["ObjectKey"] = this.simObject["SimObjectKey"];
             }
 
+            // And a port among a model's children by "IsPort"; the handlers read it as "IsPortInstance".
+            if (this.simObject["IsPortInstance"] == null && this.simObject["IsPort"] != null)
+            {
+                this.simObject["IsPortInstance"] = this.simObject["IsPort"];
+            }
+
             // Parsed is static, so every subscriber hears about every parser instance, and sender
             // tells them apart.
             Parsed?.Invoke(this, EventArgs.Empty);

@@ -82,6 +82,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 switch (simObject.ItemType)
                 {
                     case SimObject.ItemTypes.Model:
+                    case SimObject.ItemTypes.Port:
                         // GetAttributesObjectForModel returns null for objects that are not
                         // IModelBase, and that null is serialized as the model's attribute text.
                         attrString = this.jsonUtil.GetJsonString(GetAttributesObjectForModel(simObject, simulation, optionalOwner));
