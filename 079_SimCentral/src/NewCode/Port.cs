@@ -241,7 +241,7 @@ namespace NewCode
 
         public IEnumerable<ICanvasGraphicalObject> GraphicalObjects => throw new NotImplementedException();
 
-        public ModelImplementationType Implementation => ModelImplementationType.ExtConnector;
+        public ModelImplementationType Implementation => ModelImplementationType.Port;
 
         public string ModelType => ModelTypePrimaryKey.FullName;
 
@@ -276,7 +276,7 @@ namespace NewCode
 
         public string ConditionName
         {
-            get => throw new NotImplementedException();
+            get => Type?.ConditionName;
             set => throw new NotImplementedException();
         }
 
