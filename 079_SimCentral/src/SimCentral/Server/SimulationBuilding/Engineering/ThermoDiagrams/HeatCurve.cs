@@ -1011,7 +1011,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 input.Add(new XElement(EndTemperature, EndingTemperature));
                 input.Add(new XElement(StartPressure, StartingPressure));
                 input.Add(new XElement(EndPressure, EndingPressure));
-                input.Add(new XElement(IntervalSpacingXml, IntervalSpacing));
+                input.Add(new XElement(IntervalSpacingXml, IntervalSpacing == IntervalSpacingType.Enthalpy ? "EqualEnthalpies" : "EqualTemperatures"));
                 input.Add(new XElement(MarginXml, MarginPercentage));
 
                 var displayItemDictionary = FluidType.MethodDisplayItemDictionary;
