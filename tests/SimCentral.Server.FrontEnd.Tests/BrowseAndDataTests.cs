@@ -88,6 +88,25 @@ namespace SimCentral.Server.FrontEnd.Tests
         }
 
         [Fact]
+        public void A_heat_curve_gives_its_plot_through_the_data_service()
+        {
+            // 048's heat curve drop: a new heat curve item in the flowsheet's unit of work (its name the flowsheet's, HC1).
+            var simulation = client.CreateSimulation(fixture.Server);
+            var doubles = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } };
+            var work = new UnitOfWorkMsg { Namespace = "Sim:", NameKey = simulation.Name + "." + simulation.Fsmsg.Name, TopObjectId = simulation.ObjectId, ItemType = "Flowsheet", NewItems = new[] { new ItemMsg { ItemType = "HeatCurve", ObjectRevision = -1, Doubles = doubles } } };
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.UpdateUnitOfWork(work), fixture.Server).Status);
+
+            // The client's diagram subscribes its value (039's ThermoDiagram): the JSON array of its charts, which
+            // 051's plot controller draws; empty here, where no fluid can be given it.
+            var data = DataClient();
+            var ids = new ulong[1];
+            var registered = data.RegisterItems(new[] { ItemNames.BuildByName(simulation.ObjectId, "HC1", null, IDataKey.VALUE) }, ref ids);
+            Assert.True(registered.Success, string.Join("; ", registered.ErrorMessages ?? new StringCollection()) + fixture.Server.Log());
+            Assert.True(data.ReadItems(ids, out RuntimeValueCollection values).Success);
+            Assert.Equal("[]", new VariantReader(values[0].Value).GetAsString());
+        }
+
+        [Fact]
         public void An_unknown_item_is_reported_in_its_registration_status()
         {
             var simulation = client.SimulationWithValve(fixture.Server);

@@ -10,6 +10,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     using SimCentral.Server.FrontEnd.Entities.CaseStudy;
     using SimCentral.Server.FrontEnd.Entities.Plot;
     using SimCentral.Server.FrontEnd.Entities.Scenario;
+    using SimCentral.Server.FrontEnd.Entities.ThermoDiagrams;
     using SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Common;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contracts;
@@ -44,6 +45,10 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
                 { SimObject.ItemTypes.Scenario, new VariantFromScenarioStrategyV2() },
                 { SimObject.ItemTypes.CaseStudy, new VariantFromCaseStudyStrategyV2() },
                 { SimObject.ItemTypes.CaseStudyVariableParameterData, new VariantFromCaseStudyVariableParameterDataStrategyV2() },
+                { SimObject.ItemTypes.HeatCurve, new VariantFromThermoDiagramStrategyV2() },
+                { SimObject.ItemTypes.PhaseEnvelope, new VariantFromThermoDiagramStrategyV2() },
+                { SimObject.ItemTypes.ThermoDiagram | SimObject.ItemTypes.BvleThermoDiagram | SimObject.ItemTypes.CompositionalPlot, new VariantFromThermoDiagramStrategyV2() },
+                { SimObject.ItemTypes.ThermoDiagram | SimObject.ItemTypes.TernaryPhaseDiagram, new VariantFromThermoDiagramStrategyV2() },
             };
 
         private readonly Func<string, ISimulation> findSimulationByName;

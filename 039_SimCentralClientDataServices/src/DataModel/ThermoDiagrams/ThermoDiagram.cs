@@ -1,6 +1,8 @@
 namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
 {
+    using IDataAndIBrowseAttributes;
     using Interfaces;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
     /// <summary>
     /// A thermodynamic diagram of a flowsheet (binary or ternary phase diagram), drawn on the flowsheet's
@@ -21,8 +23,8 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
         }
 
         /// <summary>
-        /// The diagram's plot (the diagrams' views redraw on its change), empty until one comes. Nothing fills
-        /// it yet: the path of a diagram's plot from the server is not in the tree.
+        /// The diagram's plot (the diagrams' views redraw on its change), empty until the server's first one
+        /// comes as the diagram's IData value (<see cref="ProcessIDataUpdate(RuntimeData{object})"/>).
         /// </summary>
         public Newtonsoft.Json.Linq.JArray PlotData
         {
@@ -64,11 +66,22 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
         }
 
         /// <summary>
-        /// Subscribes the diagram's computed values.
+        /// Subscribes the diagram's plot, which the server sends as its value, and asks for it at once.
         /// </summary>
         public virtual void SubscribeIDataPoints()
         {
-            this.Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataAndIBrowse.Wrapper.Runtime.IDataKey.VALUE);
+            this.Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.VALUE, preFetch: true);
+        }
+
+        /// <summary>
+        /// The server's plot of the diagram (the JSON array of its charts) becomes <see cref="PlotData"/>.
+        /// </summary>
+        public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
+        {
+            if (runtimeData.Value is string plot)
+            {
+                PlotData = Newtonsoft.Json.Linq.JArray.Parse(plot);
+            }
         }
 
         /// <summary>
