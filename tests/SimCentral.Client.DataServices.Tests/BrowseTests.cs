@@ -1,3 +1,7 @@
+using System.Linq;
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using Xunit;
 
 namespace SimCentral.Client.DataServices.Tests
@@ -6,12 +10,18 @@ namespace SimCentral.Client.DataServices.Tests
     public partial class ServerSessionTests
     {
         [Fact]
-        public void A_valves_ports_reach_the_client_model_through_its_browse_monitor()
+        public void A_valves_ports_reach_the_client_model_through_the_property_inspectors_browse_monitor()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
-                var valve = MonitoredValve(server, flowsheet);
-                // A port's variables come with it (the valve's monitor asks for the model with its submodels and ports).
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                flowsheet.RequestCreate(ValveAt(50));
+                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.ObjectId > 0), server);
+
+                // As the model's property inspector (051's ModelPropertyInspectorViewModel) does.
+                Assert.True(monitoring.SetupMonitorForModel(valve, IBrowseMonitors.IBrowse, true));
+
+                // A port comes with its variables.
                 Assert.True(WaitFor(() => valve.GetPortInstance("In")?.GetVariable("P"), server).ObjectId > 0);
                 Assert.NotNull(valve.GetPortInstance("Out"));
             });

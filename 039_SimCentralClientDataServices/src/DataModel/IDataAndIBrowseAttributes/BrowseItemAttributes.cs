@@ -162,7 +162,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 keyTerm = And(keyTerm, Term("ElementName", elementName));
             }
 
-            var serverType = dataType == IBrowseMonitors.Children ? IBrowseMonitors.ModelHierarchy : dataType;
+            // A model's own monitor and the property inspector's ask for the model's hierarchy (the server names neither).
+            var serverType = dataType == IBrowseMonitors.Children || dataType == IBrowseMonitors.IBrowse ? IBrowseMonitors.ModelHierarchy : dataType;
             return Make(withElement ? "FlatViewSimName" : "SimName", simName, serverType.ToString(), keyTerm);
         }
 
