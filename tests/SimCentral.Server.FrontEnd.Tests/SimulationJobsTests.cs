@@ -97,7 +97,7 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Contains("\"Value\":\"[75.0]\"", client.VariableValues(simulation, "V1.DP"));
         }
 
-        /// <summary>039's model fetch (as the property inspector's): a model by its name gives its ports and variables.</summary>
+        /// <summary>039's fetch of an object by its key (`FetchUnitOfWork(PrimaryKey)`): a model by its name gives its ports and variables.</summary>
         [Fact]
         public void A_model_fetched_by_its_name_gives_its_ports_and_variables()
         {
