@@ -170,10 +170,10 @@ namespace SimCentral.Client.DataServices.Tests
             Strings = new Dictionary<string, string>(),
         };
 
-        private static T WaitFor<T>(Func<T> value, ServerProcess server)
+        private static T WaitFor<T>(Func<T> value, ServerProcess server, int seconds = 60)
             where T : class
         {
-            var deadline = DateTime.UtcNow.AddSeconds(60);
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
             T result;
             while ((result = value()) == null)
             {

@@ -1,3 +1,5 @@
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.Test.API;
 using Xunit;
 
@@ -23,6 +25,21 @@ namespace SimCentral.Client.DataServices.Tests
                 // Read back through the client's direct access, as 049's VariableManager.GetVariableValue does.
                 WaitFor(() => HelperDirectAccess.Execute("IVariableManager", "GetVariableValue", new object[] { flowsheet.Sim.Name, new[] { "Valve1.DP" }, null }, access, 30000).Result
                     is var answer && answer.Value == "[75.0]" ? answer : null, server);
+            });
+        }
+
+        [Fact]
+        public void The_solved_value_comes_back_into_the_clients_variable_through_its_IData_subscription()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var valve = MonitoredValve(server, flowsheet);
+                var dp = WaitFor(() => valve.GetVariable("DP"), server);
+
+                // As the flowsheet's table does for a variable it shows (048's VariableValueProvider).
+                ServiceProvider.GetService<IMonitoringService>().GenericSubscribeIDataPoints(dp);
+                Assert.True(dp.GuiSetValue(75).Wait(60000));
+                WaitFor(() => dp.GuiValue == 75 ? dp : null, server, 180);
             });
         }
     }

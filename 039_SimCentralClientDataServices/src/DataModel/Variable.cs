@@ -1,11 +1,16 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
+    using System;
+    using System.Globalization;
     using System.Linq;
     using System.Threading.Tasks;
     using DataMarshaling;
     using Helpers;
+    using IDataAndIBrowseAttributes;
     using Interfaces;
     using Ixvoto.Utilities;
+    using Ixvoto.Utilities.IData;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
     using NextGenServices.Contract.ISimSessionService.Messages;
 
     /// <summary>
@@ -188,12 +193,43 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public override UnitOfWorkMsg CreateUowMsg() => this.Owner != null ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
 
+        /// <summary>
+        /// Subscribes a scalar variable's value (an array's values come through its elements, which
+        /// subscribe under their variable).
+        /// </summary>
         public virtual void SubscribeIDataPoints()
         {
+            if (this.IsScalar && this.Sim?.ContainerMonitoring.DataModelAttributes is IDataItemAttributes data)
+            {
+                data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.Value, preFetch: true);
+            }
         }
 
         public virtual void UnSubscribeIDataPoints()
         {
+            this.Sim?.ContainerMonitoring.DataModelAttributes?.UnsubscribeDeletedSimObjectItemsById(this.ObjectId, null, this);
+        }
+
+        /// <summary>
+        /// A runtime value: a scalar variable's own, or an element's (named by its element key).
+        /// </summary>
+        public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
+        {
+            base.ProcessIDataUpdate(runtimeData);
+            if (runtimeData?.Value == null || ItemNames.Keyword(runtimeData.AttributeKey) != SupportedKeywords.VALUE
+                || !double.TryParse(Convert.ToString(runtimeData.Value, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
+            {
+                return;
+            }
+
+            if (string.IsNullOrEmpty(runtimeData.ElementKey))
+            {
+                this.GuiValue = value;
+            }
+            else if (this.VariableElements.FirstOrDefault(e => e.Name == runtimeData.ElementKey) is VariableElement element)
+            {
+                element.GuiValue = value;
+            }
         }
 
         public override void ProcessDirtyItemMsgBooleans(ItemMsg itemMsg)

@@ -44,7 +44,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         {
             // The proxy exists from construction onward. Connect does nothing, so no separate step
             // is needed before the forwarding methods can be used.
-            var dataClient = new ASBIDataV2ChannelProxy(binding, endPointAddress);
+            var dataClient = new OneCallAtATimeIDataChannelProxy(binding, endPointAddress);
             dataClientProxy = new ASBIDataV2Proxy(dataClient);
             LogUtilities.LogInfo("iData proxy created.");
         }

@@ -75,7 +75,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
             ItemStatusCollection status;
             ItemRegistrationCollection registrations;
-            ArchestrAResult result = this.DataClientV2.AddMonitoredItems(this.SubscriptionId, items, false, out status, out registrations);
+            ArchestrAResult result = this.DataClientV2.AddMonitoredItems(this.SubscriptionId, items, true, out status, out registrations);
             for (int i = 0; registrations != null && i < registrations.Count && i < requests.Count; i++)
             {
                 requests[i].Id = registrations[i].Id;
@@ -271,7 +271,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                 return pending;
             }
 
-            this.DataClientV2.AddMonitoredItems(this.SubscriptionId, items, false, out _, out ItemRegistrationCollection registrations);
+            // The server gives each item its id (requireId), by which Publish hands back its values.
+            this.DataClientV2.AddMonitoredItems(this.SubscriptionId, items, true, out _, out ItemRegistrationCollection registrations);
             var registered = new List<RuntimeData<T>>();
             for (int i = 0; registrations != null && i < registrations.Count && i < pending.Count; i++)
             {

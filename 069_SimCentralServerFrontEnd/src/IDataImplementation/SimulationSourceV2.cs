@@ -16,6 +16,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common;
     using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
     using SimCentral.Server.Shared;
+    using SimCentral.Server.SimulationBuilding.Engineering;
     using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
     using SimCentral.Server.SimulationBuilding.Interfaces;
 
@@ -103,7 +104,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             var (description, simulation) = this.Item(dataSourceHandle);
             var simObject = description.ObjectReference;
             var value = SupportedVariantStrategies[simObject.ItemType]?.GetVariant(simObject, description, new VariantSourceInfo { Simulation = simulation });
-            runtimeValue = value == null ? null : new RuntimeValue { Value = value };
+            runtimeValue = new RuntimeValue { Value = value };
             return ResultFactory.MakeGoodResult();
         }
 
@@ -215,6 +216,12 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             if (description.ObjectId > 0 && simulation.PrimaryKeyDictionary.TryGetValueFromHandle(description.ObjectId, out ISimObject byId))
             {
                 return byId;
+            }
+
+            // A variable is known by its id through the simulation's variables (its item in a model).
+            if (description.ObjectId > 0 && simulation.GetVariableInstance(description.ObjectId) is ISimObject variable)
+            {
+                return variable;
             }
 
             if (string.IsNullOrEmpty(description.ObjectName))

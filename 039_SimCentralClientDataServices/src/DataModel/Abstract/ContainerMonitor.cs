@@ -7,7 +7,7 @@ namespace SimCentral.Client.DataServices.DataModel.Abstract
 
     /// <summary>
     /// The monitoring of a container (a simulation): its IBrowse monitors as for any object, plus
-    /// the simulation's IData subscription, made on first use for the simulation's object id and
+    /// the simulation's IData subscription, made and started on first use for the simulation's object id and
     /// deleted on the server when the simulation's connection is dropped.
     /// </summary>
     public class ContainerMonitor : MonitorOwner, IMoniteredContainer
@@ -49,9 +49,14 @@ namespace SimCentral.Client.DataServices.DataModel.Abstract
         /// </summary>
         public int PendingProcessingEntitiesCount => 0;
 
+        /// <summary>
+        /// Makes the simulation's IData subscription and starts publishing its values.
+        /// </summary>
         public void CreateSubscriptionForIData(long objectId)
         {
-            this.dataModelAttributes = new DataItemAttributes(objectId);
+            var data = new DataItemAttributes(objectId);
+            this.dataModelAttributes = data;
+            data.PublishStarts();
         }
 
         /// <summary>
