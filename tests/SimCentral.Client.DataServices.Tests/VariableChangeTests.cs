@@ -29,7 +29,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void The_solved_value_comes_back_into_the_clients_variable_through_its_IData_subscription()
+        public void The_servers_value_after_a_change_comes_back_into_the_clients_variable_through_its_IData_subscription()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
