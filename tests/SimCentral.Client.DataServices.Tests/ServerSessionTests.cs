@@ -169,7 +169,7 @@ namespace SimCentral.Client.DataServices.Tests
             Strings = new Dictionary<string, string>(),
         };
 
-        private static T WaitFor<T>(Func<T> value, ServerProcess server)
-            where T : class => server.WaitFor(value);
+        private static T WaitFor<T>(Func<T> value, ServerProcess server, int seconds = 60)
+            where T : class => server.WaitFor(value, seconds);
     }
 }

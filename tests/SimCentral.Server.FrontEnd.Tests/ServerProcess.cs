@@ -121,11 +121,11 @@ namespace SimCentral.Server.FrontEnd.Tests
             return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
         }
 
-        /// <summary>Polls <paramref name="value"/> for up to a minute until it gives something.</summary>
-        public T WaitFor<T>(Func<T> value)
+        /// <summary>Polls <paramref name="value"/> for up to <paramref name="seconds"/> until it gives something.</summary>
+        public T WaitFor<T>(Func<T> value, int seconds = 60)
             where T : class
         {
-            var deadline = DateTime.UtcNow.AddSeconds(60);
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
             T result;
             while ((result = value()) == null)
             {
