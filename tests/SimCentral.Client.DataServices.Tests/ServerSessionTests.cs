@@ -126,7 +126,7 @@ namespace SimCentral.Client.DataServices.Tests
                 Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
                 Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
                 Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
-                MefBootstrap.InitializeMef("SimCentral.Client.DataServices", string.Empty);
+                MefBootstrap.InitializeMef("SimCentral.Client.DataServices;SimCentral.Client.DataConnector.Model", string.Empty);
                 var access = ServerFactory.ClientDataAccess;
                 var model = ServerFactory.ClientDataModel;
                 access.IsUiLess = true;

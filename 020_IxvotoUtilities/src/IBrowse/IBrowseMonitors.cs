@@ -41,8 +41,6 @@ namespace Ixvoto.Utilities.IBrowse
         IData,
         Runtime,
         GenericEntity,
-        MonitorChildren,
-        MonitorProperties,
         Verifications,
         OptimizationSetLockStatus,
         CaseStudyParameterEvaluationStatus,
@@ -69,5 +67,12 @@ namespace Ixvoto.Utilities.IBrowse
 
         DefaultFacetMonitor = SimulationExtensionData,
         AllInformationServerMonitors = TagCollectionQuery,
+
+        /// <summary>
+        /// An object's children and its properties, monitored together as MonitorChildren | MonitorProperties
+        /// (038's tag collection): flags, so that the pair is a value of its own.
+        /// </summary>
+        MonitorChildren = 1 << 16,
+        MonitorProperties = 1 << 17,
     }
 }

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataConnector.Model.DataAccess
 {
-    public interface IBrowseTagCollectionAttributes
+    /// <summary>The handler of a simulation's tag collections, exported as the simulation browse monitor's handler of their type.</summary>
+    public interface IBrowseTagCollectionAttributes : SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes.IBrowseTypeAttributes<SimCentral.Client.DataServices.Interfaces.ISimulation>
     {
     }
 }

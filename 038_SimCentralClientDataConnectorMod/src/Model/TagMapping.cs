@@ -79,7 +79,8 @@ namespace SimCentral.Client.DataConnector.Model.Model
 
         public ITag Tag { get; private set; }
 
-        [MarshalKey]
+        // The server names the mapped variable's reference VariableReference.
+        [MarshalKey("VariableReference")]
         public string VariablePrimaryKey
         {
             // The primary key is held by the reference manager, not a field, so the

@@ -26,7 +26,7 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
         #region Data
 
         /// <summary>
-        /// Keyed by RelatedType.ToString(). The key is matched ordinally against
+        /// Keyed by each name of RelatedType. The key is matched ordinally against
         /// CreateEntityData.Name.
         /// </summary>
         private readonly Dictionary<string, EntityCommand> entityCommands;
@@ -108,11 +108,14 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
             // or source id overwrites the earlier one without error.
             foreach (var entity in entityActions)
             {
-                // Create requests are matched on the element's Name, so RelatedType.ToString()
-                // must produce exactly the string that clients send as Name.
-                string typeName = entity.RelatedType.ToString();
-                EntityCommand command = new EntityCommand(entity, typeName);
-                this.entityCommands[typeName] = command;
+                // Create requests are matched on the element's Name. An item type with other names
+                // (aliases) prints as any one of them, so the action is registered under each.
+                EntityCommand command = new EntityCommand(entity, entity.RelatedType.ToString());
+                foreach (string typeName in Enum.GetNames(typeof(SimObject.ItemTypes)).Where(n => Enum.Parse(typeof(SimObject.ItemTypes), n).Equals(entity.RelatedType)))
+                {
+                    this.entityCommands[typeName] = command;
+                }
+
                 this.entitySourceCommands[entity.RelatedSourceId] = command;
             }
         }

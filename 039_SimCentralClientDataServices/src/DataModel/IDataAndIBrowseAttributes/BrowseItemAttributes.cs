@@ -2,6 +2,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
     using System;
     using System.Collections.Generic;
+    using System.ComponentModel.Composition.Hosting;
     using System.Linq;
 
     using Ixvoto.Utilities;
@@ -52,7 +53,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             get
             {
                 return Get(ref simulationAttributes, () => new BrowseSimulationAttributes(
-                    Enumerable.Empty<Lazy<IBrowseTypeAttributes<ISimulation>, IBrowseTypeAttributesMetataData>>(),
+                    TypeHandlers<ISimulation>(),
                     ExperimentalFeatures(),
                     BrowseItemQueueManager));
             }
@@ -95,6 +96,18 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             }
 
             return field;
+        }
+
+        /// <summary>
+        /// The handlers of the other item types under a <typeparamref name="TParent"/> that the
+        /// parts export (BrowseTypeAttributes: the simulation's scenarios, logs, tag collections,
+        /// ...); none without a container.
+        /// </summary>
+        private static IEnumerable<Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>> TypeHandlers<TParent>() where TParent : class
+        {
+            var container = Ixvoto.Utilities.DependencyContainer.ServiceProvider.Instance?.GetService(typeof(CompositionContainer)) as CompositionContainer;
+            return container?.GetExports<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>()
+                ?? Enumerable.Empty<Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>>();
         }
 
         private static IExperimentalFeatures ExperimentalFeatures()
@@ -162,7 +175,17 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 keyTerm = And(keyTerm, Term("ElementName", elementName));
             }
 
-            var serverType = dataType == IBrowseMonitors.Children ? IBrowseMonitors.ModelHierarchy : dataType;
+            // The client's monitors that no server data type is named ask for the server's: a model's
+            // children are its ModelHierarchy, the simulation's its SimulationHierarchy (its tag
+            // collections, scenarios, history and slates), a tag collection's (038's monitor of its
+            // children and properties) its TagCollectionManager data (its mappings).
+            var serverType = dataType switch
+            {
+                IBrowseMonitors.Children => IBrowseMonitors.ModelHierarchy,
+                IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
+                IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
+                _ => dataType,
+            };
             return Make(withElement ? "FlatViewSimName" : "SimName", simName, serverType.ToString(), keyTerm);
         }
 

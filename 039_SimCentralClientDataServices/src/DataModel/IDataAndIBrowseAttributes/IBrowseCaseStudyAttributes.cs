@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseCaseStudyAttributes
+    /// <summary>The handler of a simulation's case studies, exported as the simulation browse monitor's handler of their type.</summary>
+    public interface IBrowseCaseStudyAttributes : IBrowseTypeAttributes<Interfaces.ISimulation>
     {
     }
 }

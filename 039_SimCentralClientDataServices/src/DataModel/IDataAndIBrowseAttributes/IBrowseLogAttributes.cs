@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseLogAttributes
+    /// <summary>The handler of a simulation's logs, exported as the simulation browse monitor's handler of their type.</summary>
+    public interface IBrowseLogAttributes : IBrowseTypeAttributes<Interfaces.ISimulation>
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    public interface IBrowseScenarioAttributes
+    /// <summary>The handler of a simulation's scenarios, exported as the simulation browse monitor's handler of their type.</summary>
+    public interface IBrowseScenarioAttributes : IBrowseTypeAttributes<Interfaces.ISimulationScenario>
     {
     }
 }

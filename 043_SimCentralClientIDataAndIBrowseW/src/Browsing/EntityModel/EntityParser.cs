@@ -47,6 +47,12 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel
                 this.simObject["ItemType"] = this.simObject["ItemTypeString"];
             }
 
+            // The simulation's own entity names its type "type".
+            if (this.simObject["ItemType"] == null && this.simObject["type"] != null)
+            {
+                this.simObject["ItemType"] = this.simObject["type"];
+            }
+
             // Likewise their object's id as "SimObjectKey"; the handlers read it as "ObjectKey".
             if (this.simObject["ObjectKey"] == null && this.simObject["SimObjectKey"] != null)
             {

@@ -106,8 +106,8 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems {
             // Member names in this anonymous object become the serialized property names, so
             // renaming one changes the saved and exchanged format.
             return new {
-                GetType = simObject.ItemTypeString,
-                ObjectId = simObject.HandleKey().Handle,
+                simObject.ItemTypeString,
+                ObjectKey = simObject.HandleKey().Handle,
                 tagCollection.Name,
                 tagCollection.Description,
                 Provider = tagCollection.Provider.ToString(),

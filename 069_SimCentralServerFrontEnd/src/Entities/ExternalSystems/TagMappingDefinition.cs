@@ -120,7 +120,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             {
                 tagMapping.Name,
                 tagMapping.ItemTypeString,
-                tagMapping.ObjectId,
+                ObjectKey = tagMapping.ObjectId,
                 EntityName = tagMapping.HandleKey().Handle,
                 tagMapping.SequenceId,
                 tagMapping.Status,

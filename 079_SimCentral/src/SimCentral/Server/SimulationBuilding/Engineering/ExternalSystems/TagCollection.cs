@@ -29,7 +29,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
         public const string NamePrefix = "Tag Collection";
 
         public TagCollection(IExternalDataManager owner, IServiceProvider serviceProvider, string name)
-            : this(owner, serviceProvider, name, ItemTypes.Editable | ItemTypes.Exportable | ItemTypes.Locked | ItemTypes.Named)
+            : this(owner, serviceProvider, name, ItemTypes.TagCollection)
         {
             StartDateTime = DateTime.Now.ToUniversalTime();
             // The default window is negative: it reaches 8 hours back from StartDateTime.

@@ -1,0 +1,36 @@
+using System.Linq;
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataConnector.Model.Model;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using Xunit;
+
+namespace SimCentral.Client.DataServices.Tests
+{
+    /// <summary>
+    /// A tag collection (038's model over the client data services) created through the client against the server
+    /// program, and a mapping added to it (one class with the other server jobs).
+    /// </summary>
+    public partial class ServerSessionTests
+    {
+        [Fact]
+        public void A_tag_collection_created_through_the_client_comes_back_with_its_mapping()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+
+                // As the external data manager's add, then its editor's add of a mapping row (037).
+                var tagCollections = flowsheet.Sim.GetSimulationTagCollections();
+                Assert.True(tagCollections.CreateTagCollection().Wait(60000));
+                var tagCollection = WaitFor(() => tagCollections.TagCollections.FirstOrDefault(), server);
+                using (new ScopedTagCollectionMonitoring(monitoring, tagCollection))
+                {
+                    Assert.True(tagCollection.CreateTagMapping().Wait(60000));
+                    Assert.Equal("TM 1", WaitFor(() => tagCollection.TagMappings.FirstOrDefault(), server).Name);
+                }
+            });
+        }
+    }
+}
