@@ -9,15 +9,17 @@ namespace SimCentral.Client.DataServices.Tests
 {
     /// <summary>
     /// A tag collection (038's model over the client data services) created through the client against the server
-    /// program, and a mapping added to it (one class with the other server jobs).
+    /// program, and a mapping in it given a simulation variable (one class with the other server jobs).
     /// </summary>
     public partial class ServerSessionTests
     {
         [Fact]
-        public void A_tag_collection_created_through_the_client_comes_back_with_its_mapping()
+        public void A_tag_collection_created_through_the_client_maps_a_variable()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
+                flowsheet.RequestCreate(ValveAt(50));
+                WaitFor(() => flowsheet.Submodels.FirstOrDefault(), server);
                 var monitoring = ServiceProvider.GetService<IMonitoringService>();
                 monitoring.SetupMonitorForSimulation(flowsheet.Sim);
 
@@ -28,7 +30,11 @@ namespace SimCentral.Client.DataServices.Tests
                 using (new ScopedTagCollectionMonitoring(monitoring, tagCollection))
                 {
                     Assert.True(tagCollection.CreateTagMapping().Wait(60000));
-                    Assert.Equal("TM 1", WaitFor(() => tagCollection.TagMappings.FirstOrDefault(), server).Name);
+                    var mapping = WaitFor(() => tagCollection.TagMappings.FirstOrDefault(), server);
+
+                    // As the mapping row does when the user names the variable.
+                    Assert.True(mapping.Update("VariablePrimaryKey", "Valve1.DP").Wait(60000));
+                    WaitFor(() => mapping.VariablePrimaryKey == "Valve1.DP" ? mapping : null, server);
                 }
             });
         }

@@ -79,8 +79,7 @@ namespace SimCentral.Client.DataConnector.Model.Model
 
         public ITag Tag { get; private set; }
 
-        // The server names the mapped variable's reference VariableReference.
-        [MarshalKey("VariableReference")]
+        [MarshalKey]
         public string VariablePrimaryKey
         {
             // The primary key is held by the reference manager, not a field, so the

@@ -106,7 +106,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems {
             // Member names in this anonymous object become the serialized property names, so
             // renaming one changes the saved and exchanged format.
             return new {
-                simObject.ItemTypeString,
+                ItemType = simObject.ItemTypeString,
                 ObjectKey = simObject.HandleKey().Handle,
                 tagCollection.Name,
                 tagCollection.Description,

@@ -106,7 +106,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
             string variableType = string.Empty;
 
-            // With no variable reference, VariableReference and VariableType are empty strings and
+            // With no variable reference, VariablePrimaryKey and VariableType are empty strings and
             // ReferenceObject is an empty object.
             var variableReference = tagMapping.VariableReference != null ? tagMapping.VariableReference.CachedReferenceName : string.Empty;
 
@@ -119,7 +119,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             return new
             {
                 tagMapping.Name,
-                tagMapping.ItemTypeString,
+                ItemType = tagMapping.ItemTypeString,
                 ObjectKey = tagMapping.ObjectId,
                 EntityName = tagMapping.HandleKey().Handle,
                 tagMapping.SequenceId,
@@ -140,7 +140,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 tagMapping.TagMaxOutOfRange,
                 tagMapping.TagIfBadQuality,
                 UOM = tagMapping.GetTagUOM(),
-                VariableReference = variableReference,
+                VariablePrimaryKey = variableReference,
                 tagMapping.VarUOM,
                 ReferenceObject = referenceObject,
                 VariableType = variableType

@@ -14,6 +14,9 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
     {
         private object itemField;
 
+        // The session client (024) sends an entity list in a typed slot of its own, its itemField left empty.
+        private EntityList itemFieldEntityList;
+
         [XmlElement("EntityList", typeof(EntityList), Order = 1)]
         [XmlElement("Json", typeof(string), Order = 1)]
         public object Item
@@ -28,7 +31,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data
         [XmlIgnore]
         public EntityList FieldEntityList
         {
-            get { return this.itemField as EntityList; }
+            get { return this.itemField as EntityList ?? this.itemFieldEntityList; }
             set { this.itemField = value; }
         }
     }
