@@ -1,0 +1,42 @@
+using System.Linq;
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataConnector.Model.Model;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using Xunit;
+
+namespace SimCentral.Client.DataServices.Tests
+{
+    /// <summary>
+    /// A tag collection (038's model over the client data services) created through the client against the server
+    /// program, and a mapping in it given a simulation variable (one class with the other server jobs).
+    /// </summary>
+    public partial class ServerSessionTests
+    {
+        [Fact]
+        public void A_tag_collection_created_through_the_client_maps_a_variable()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                flowsheet.RequestCreate(ValveAt(50));
+                WaitFor(() => flowsheet.Submodels.FirstOrDefault(), server);
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+
+                // As the external data manager's add, then its editor's add of a mapping row (037).
+                var tagCollections = flowsheet.Sim.GetSimulationTagCollections();
+                Assert.True(tagCollections.CreateTagCollection().Wait(60000));
+                var tagCollection = WaitFor(() => tagCollections.TagCollections.FirstOrDefault(), server);
+                using (new ScopedTagCollectionMonitoring(monitoring, tagCollection))
+                {
+                    Assert.True(tagCollection.CreateTagMapping().Wait(60000));
+                    var mapping = WaitFor(() => tagCollection.TagMappings.FirstOrDefault(), server);
+
+                    // As the mapping row does when the user names the variable.
+                    Assert.True(mapping.Update("VariablePrimaryKey", "Valve1.DP").Wait(60000));
+                    WaitFor(() => mapping.VariablePrimaryKey == "Valve1.DP" ? mapping : null, server);
+                }
+            });
+        }
+    }
+}
