@@ -86,6 +86,25 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task RevertSnapshot_brings_back_the_value_taken()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                var variables = sc.GetService<IVariableManager>();
+                var snapshots = sc.GetService<ISnapshotManager>();
+                await variables.SetVariableValue(sim, valve + ".DP", 100);
+                string snapshot = await snapshots.CreateSnapshot(sim, 60000);
+                await variables.SetVariableValue(sim, valve + ".DP", 250);
+
+                Assert.True(await snapshots.RevertSnapshot(sim, snapshot, 60000));
+
+                Assert.Equal(100.0, await variables.GetVariableValue(sim, valve + ".DP"));
+            });
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))

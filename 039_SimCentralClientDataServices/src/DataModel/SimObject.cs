@@ -306,7 +306,7 @@ namespace SimCentral.Client.DataServices.DataModel
             };
         }
 
-        public UnitOfWorkMsg CreateUow(IEnumerable<ItemMsg> dirtyItems)
+        public virtual UnitOfWorkMsg CreateUow(IEnumerable<ItemMsg> dirtyItems)
         {
             var work = this.CreateUowMsg();
             work.DirtyItems = dirtyItems.ToArray();

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.Helpers;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
+using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using static SimCentral.Client.DataServices.Helpers.CommonConstants;
@@ -145,6 +147,19 @@ namespace SimCentral.Client.DataServices.DataModel
         #endregion Overridden Methods
 
         #region Remote Methods
+
+        /// <summary>
+        /// A snapshot's changes go to the server as items of its simulation's unit of work, where the
+        /// server's snapshot actions read them (its own key under the simulation's).
+        /// </summary>
+        public override UnitOfWorkMsg CreateUowMsg() => CreateUowMsg(this.Owner);
+
+        /// <summary>
+        /// There an item with strings is a rename or a description, so an item of flags (revert,
+        /// overwrite, ...) carries none.
+        /// </summary>
+        public override UnitOfWorkMsg CreateUow(IEnumerable<ItemMsg> dirtyItems) =>
+            base.CreateUow(dirtyItems.Select(item => { item.Strings = item.Strings?.Count > 0 ? item.Strings : null; return item; }));
 
         public Task SendSpecialRevertToServer(Dictionary<string, bool> specialRevertFlags)
         {

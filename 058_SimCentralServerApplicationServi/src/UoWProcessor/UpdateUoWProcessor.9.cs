@@ -201,6 +201,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 var itemMsg = work.NewItems[0];
                 var snapshot = sim.CreateSnapshot(work, canTrackUndoRedo);
                 SimManager.LogUserCommand((ISimulation)sim, "create snapshot " + snapshot.Name, true);
+                // The clients are told of the new snapshot as its item (the client's simulation adds it).
+                work.NewItems = new[] { GenerateItemMsgVisitor.GenerateItemMsg(snapshot) };
+                ((IServerManagers)((ISimulation)sim).SimManager).Communication.NotifyClients(this, work);
                 saved = saved.With(sim.Save());
             }
             else if (work.RemovedItems != null)
