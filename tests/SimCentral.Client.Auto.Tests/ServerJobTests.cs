@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Auto;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.Test.API;
 using SimCentral.Scripting.Interface;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
@@ -102,6 +105,29 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await snapshots.RevertSnapshot(sim, snapshot, 60000));
 
                 Assert.Equal(100.0, await variables.GetVariableValue(sim, valve + ".DP"));
+            });
+        }
+
+        [Fact]
+        public async Task A_scenario_created_for_the_simulation_is_listed_run_and_its_status_read()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var scenarios = sc.GetService<IScenarioManager>();
+
+                // As the scenario manager pane's Add does.
+                ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).CreateScenario();
+                ExternalType.ScenarioStatus[] listed = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
+                {
+                    listed = (ExternalType.ScenarioStatus[])await scenarios.GetScenarios(sim);
+                }
+
+                string scenario = Assert.Single(listed).name;
+                Assert.True(await scenarios.RunScenario(sim, scenario));
+                // The server's run state Ran (its run engine's Completed), as its enum names it.
+                Assert.Matches("(Ran|Completed)$", ((ExternalType.ScenarioStatus)await scenarios.GetScenarioStatus(sim, scenario)).runStatus);
             });
         }
 

@@ -151,11 +151,9 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             // keeps that state.
             if (scenario.RunState != ScenarioRunState.Ran)
             {
-                // Both branches give ParserError unless there is no parser error and the state is
-                // Stopping, which becomes Ran; a normal finish with no error therefore also ends
-                // as ParserError.
+                // A run without a parser error has run (stopped by the user or not).
                 scenario.RunState = !scenario.ErrorState.HasParserError
-                    ? scenario.RunState == ScenarioRunState.Stopping ? ScenarioRunState.Ran : ScenarioRunState.ParserError
+                    ? ScenarioRunState.Ran
                     : ScenarioRunState.ParserError;
             }
         }

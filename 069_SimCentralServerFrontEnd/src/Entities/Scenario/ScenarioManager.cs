@@ -34,16 +34,17 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
         public static Task<DirectAccessMethodReturnValue> GetScenarios(ISimSessionInternal simSession, Request request,
             ISimulation simulation, CancellationToken cancellationToken)
         {
+            // Named as the test API's scenario status (049's ExternalType.ScenarioStatus) reads them.
             object getScenario(IScenario scenario) => new
             {
                 scenario.Name,
                 scenario.Description,
                 scenario.ErrorMessage,
-                scenario.ErrorState.HasStaleError,
-                scenario.ErrorState.HasParserError,
-                scenario.ErrorState.HasInputError,
-                scenario.ErrorState.HasSolverError,
-                RunState = scenario.RunState.ToString()
+                isStaleError = scenario.ErrorState.HasStaleError,
+                isParserError = scenario.ErrorState.HasParserError,
+                isInputError = scenario.ErrorState.HasInputError,
+                isSolverError = scenario.ErrorState.HasSolverError,
+                runStatus = scenario.RunState.ToString()
             };
 
             // The first parameter is always present; this request takes nothing beyond it, so any
@@ -60,16 +61,17 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
         public static Task<DirectAccessMethodReturnValue> GetScenarioStatus(ISimSessionInternal simSession, Request request,
             ISimulation simulation, CancellationToken cancellationToken)
         {
+            // Named as the test API's scenario status (049's ExternalType.ScenarioStatus) reads them.
             object getScenario(IScenario scenario) => new
             {
                 scenario.Name,
                 scenario.Description,
                 scenario.ErrorMessage,
-                scenario.ErrorState.HasStaleError,
-                scenario.ErrorState.HasParserError,
-                scenario.ErrorState.HasInputError,
-                scenario.ErrorState.HasSolverError,
-                RunState = scenario.RunState.ToString()
+                isStaleError = scenario.ErrorState.HasStaleError,
+                isParserError = scenario.ErrorState.HasParserError,
+                isInputError = scenario.ErrorState.HasInputError,
+                isSolverError = scenario.ErrorState.HasSolverError,
+                runStatus = scenario.RunState.ToString()
             };
 
             // Parameters[1] carries the scenario name; validation resolves it to the scenario or

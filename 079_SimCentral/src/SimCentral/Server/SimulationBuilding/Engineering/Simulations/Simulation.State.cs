@@ -125,7 +125,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public string LastRunScenario { get; set; }
 
-        public ScenarioRampMonitoring ScenarioRampMonitor { get; private set; }
+        /// <summary>Clears the ramps of the simulation's dynamics (its ramp conductor) when a scenario run starts or stops.</summary>
+        public ScenarioRampMonitoring ScenarioRampMonitor => this.scenarioRampMonitor ?? (this.scenarioRampMonitor = new ScenarioRampMonitoring(this.SimulationDynamic.RampConductor));
+
+        private ScenarioRampMonitoring scenarioRampMonitor;
 
         public Collection<Slate> Slates => this.slates;
 
