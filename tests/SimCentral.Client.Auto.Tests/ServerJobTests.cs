@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Auto;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.Test.API;
 using SimCentral.Scripting.Interface;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
@@ -83,6 +86,48 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 }));
 
                 Assert.Equal(new[] { 500.0, 100, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".In.P", valve + ".DP", valve + ".Out.P" }));
+            });
+        }
+
+        [Fact]
+        public async Task RevertSnapshot_brings_back_the_value_taken()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                var variables = sc.GetService<IVariableManager>();
+                var snapshots = sc.GetService<ISnapshotManager>();
+                await variables.SetVariableValue(sim, valve + ".DP", 100);
+                string snapshot = await snapshots.CreateSnapshot(sim, 60000);
+                await variables.SetVariableValue(sim, valve + ".DP", 250);
+
+                Assert.True(await snapshots.RevertSnapshot(sim, snapshot, 60000));
+
+                Assert.Equal(100.0, await variables.GetVariableValue(sim, valve + ".DP"));
+            });
+        }
+
+        [Fact]
+        public async Task A_scenario_created_for_the_simulation_is_listed_run_and_its_status_read()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var scenarios = sc.GetService<IScenarioManager>();
+
+                // As the scenario manager pane's Add does.
+                ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).CreateScenario();
+                ExternalType.ScenarioStatus[] listed = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
+                {
+                    listed = (ExternalType.ScenarioStatus[])await scenarios.GetScenarios(sim);
+                }
+
+                string scenario = Assert.Single(listed).name;
+                Assert.True(await scenarios.RunScenario(sim, scenario));
+                // The server's run state Ran (its run engine's Completed), as its enum names it.
+                Assert.Matches("(Ran|Completed)$", ((ExternalType.ScenarioStatus)await scenarios.GetScenarioStatus(sim, scenario)).runStatus);
             });
         }
 
