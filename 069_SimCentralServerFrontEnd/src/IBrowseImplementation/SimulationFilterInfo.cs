@@ -1338,6 +1338,11 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             {
                 yield return new SignalParamAndBases(getList, null);
             }
+
+            foreach (var getList in flowsheet.HeatCurves)
+            {
+                yield return new SignalParamAndBases(getList, null);
+            }
         }
 
         /// <summary>

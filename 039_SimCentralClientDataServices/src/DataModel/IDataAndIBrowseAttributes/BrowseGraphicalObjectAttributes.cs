@@ -11,7 +11,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     [BrowseTypeAttributes("GraphicalObject", typeof(IBrowseTypeAttributes<IFlowsheet>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseGraphicalObjectAttributes : IBrowseGraphicalObjectAttributes
+    public class BrowseGraphicalObjectAttributes : IBrowseGraphicalObjectAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         /// <summary>
         /// The on New Graphical Object Add.

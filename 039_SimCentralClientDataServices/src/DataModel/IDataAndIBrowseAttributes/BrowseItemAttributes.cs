@@ -76,7 +76,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             get
             {
                 return Get(ref modelAttributes, () => new BrowseModelAttributes(
-                    Enumerable.Empty<Lazy<IBrowseTypeAttributes<IFlowsheet>, IBrowseTypeAttributesMetataData>>(),
+                    TypeHandlers<IBrowseTypeAttributes<IFlowsheet>>(),
                     Enumerable.Empty<Lazy<IBrowseTypeAttributes<IModel>, IBrowseTypeAttributesMetataData>>(),
                     BrowseVariableAttributes,
                     BrowseItemQueueManager));
@@ -95,6 +95,29 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             }
 
             return field;
+        }
+
+        /// <summary>
+        /// The item type handlers the client's parts export for a parent (a flowsheet's heat curves, tables,
+        /// ...), made at once, so they outlast the container; none without a container (a test or a tool).
+        /// </summary>
+        private static IEnumerable<Lazy<T, IBrowseTypeAttributesMetataData>> TypeHandlers<T>()
+        {
+            try
+            {
+                var container = Ixvoto.Utilities.DependencyContainer.ServiceProvider.Instance?.GetService(typeof(System.ComponentModel.Composition.Hosting.CompositionContainer)) as System.ComponentModel.Composition.Hosting.CompositionContainer;
+                if (container != null)
+                {
+                    return container.GetExports<T, IBrowseTypeAttributesMetataData>()
+                        .Select(e => { var handler = e.Value; return new Lazy<T, IBrowseTypeAttributesMetataData>(() => handler, e.Metadata); })
+                        .ToList();
+                }
+            }
+            catch (InvalidOperationException)
+            {
+            }
+
+            return Enumerable.Empty<Lazy<T, IBrowseTypeAttributesMetataData>>();
         }
 
         private static IExperimentalFeatures ExperimentalFeatures()

@@ -19,7 +19,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     [ExportBrowseMonitorCollection(typeof(IProfile))]
     [BrowseTypeAttributes("Profile", typeof(IBrowseTypeAttributes<IFlowsheet>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseProfileAttributes : IBrowseProfileAttributes
+    public class BrowseProfileAttributes : IBrowseProfileAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         private readonly IBrowseItemQueueManager browseItemQueueManager;
 

@@ -10,7 +10,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [BrowseTypeAttributes("ProfileReference", typeof(IBrowseTypeAttributes<IFlowsheet>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseProfileReference : IBrowseProfileReferenceAttributes
+    public class BrowseProfileReference : IBrowseProfileReferenceAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         /// <summary>
         /// Add a new profile reference object to its parent tree.

@@ -12,7 +12,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [BrowseTypeAttributes("Shape", typeof(IBrowseTypeAttributes<IFlowsheet>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseShapeAttributes : IBrowseShapeAttributes
+    public class BrowseShapeAttributes : IBrowseShapeAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         /// <summary>
         /// Updates the object.

@@ -22,7 +22,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     [BrowseTypeAttributes( "Trend", typeof( IBrowseTypeAttributes<IFlowsheet> ) )]
     [PartCreationPolicy( CreationPolicy.Shared )]
     [ExportBrowseMonitorCollection( typeof( ITrend ) )]
-    public class BrowseTrendAttributes : IBrowseTrendAttributes
+    public class BrowseTrendAttributes : IBrowseTrendAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         /// <summary>
         /// Setups the monitor.

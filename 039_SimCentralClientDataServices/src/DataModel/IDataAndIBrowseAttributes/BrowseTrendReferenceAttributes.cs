@@ -13,7 +13,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [BrowseTypeAttributes( "TrendReference", typeof( IBrowseTypeAttributes<IFlowsheet> ) )]
     [PartCreationPolicy( CreationPolicy.Shared )]
-    public class BrowseTrendReferenceAttributes : IBrowseTrendReferenceAttributes
+    public class BrowseTrendReferenceAttributes : IBrowseTrendReferenceAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         /// <summary>
         /// Adds the object.

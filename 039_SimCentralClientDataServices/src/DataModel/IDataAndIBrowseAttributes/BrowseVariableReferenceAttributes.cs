@@ -14,7 +14,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [BrowseTypeAttributes("VariableReference", typeof(IBrowseTypeAttributes<IFlowsheet>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseVariableReferenceAttributes : IBrowseVariableReferenceAttributes
+    public class BrowseVariableReferenceAttributes : IBrowseVariableReferenceAttributes, IBrowseTypeAttributes<IFlowsheet>
     {
         public void AddObject(IFlowsheet parent, EntityParser entityParser)
         {
