@@ -77,7 +77,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             get
             {
                 return Get(ref modelAttributes, () => new BrowseModelAttributes(
-                    Enumerable.Empty<Lazy<IBrowseTypeAttributes<IFlowsheet>, IBrowseTypeAttributesMetataData>>(),
+                    TypeHandlers<IFlowsheet>(),
                     Enumerable.Empty<Lazy<IBrowseTypeAttributes<IModel>, IBrowseTypeAttributesMetataData>>(),
                     BrowseVariableAttributes,
                     BrowseItemQueueManager));
@@ -100,14 +100,26 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         /// <summary>
         /// The handlers of the other item types under a <typeparamref name="TParent"/> that the
-        /// parts export (BrowseTypeAttributes: the simulation's scenarios, logs, tag collections,
-        /// ...); none without a container.
+        /// parts export (BrowseTypeAttributes: the simulation's scenarios, logs, tag collections, a
+        /// flowsheet's heat curves, tables, ...), made at once, so they outlast the container; none
+        /// without a container (a tool) or with one already disposed.
         /// </summary>
         private static IEnumerable<Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>> TypeHandlers<TParent>() where TParent : class
         {
-            var container = Ixvoto.Utilities.DependencyContainer.ServiceProvider.Instance?.GetService(typeof(CompositionContainer)) as CompositionContainer;
-            return container?.GetExports<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>()
-                ?? Enumerable.Empty<Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>>();
+            try
+            {
+                if (Ixvoto.Utilities.DependencyContainer.ServiceProvider.Instance?.GetService(typeof(CompositionContainer)) is CompositionContainer container)
+                {
+                    return container.GetExports<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>()
+                        .Select(e => { var handler = e.Value; return new Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>(() => handler, e.Metadata); })
+                        .ToList();
+                }
+            }
+            catch (InvalidOperationException)
+            {
+            }
+
+            return Enumerable.Empty<Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>>();
         }
 
         private static IExperimentalFeatures ExperimentalFeatures()
