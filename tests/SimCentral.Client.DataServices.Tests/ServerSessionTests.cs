@@ -31,8 +31,9 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Equal(new[] { "Valve1", "Valve2" }, flowsheet.Submodels.Select(m => m.Name).OrderBy(n => n));
 
                 Assert.True(flowsheet.CreateConnector("Model", "Lib:process.Stream", new Dictionary<string, double>(), new Dictionary<string, string>(), "Valve1.Out", "Valve2.In"));
-                // The server joins them with a stream (its user command log names it).
-                WaitFor(() => server.Log().Contains("add connection S1") ? flowsheet : null, server);
+                // The server joins them, and the connector comes back to the flowsheet with its ends.
+                var connector = WaitFor(() => flowsheet.Connectors.FirstOrDefault(), server);
+                Assert.Equal(new[] { "Valve1.Out", "Valve2.In" }, new[] { connector.FromPort, connector.ToPort });
                 Assert.DoesNotContain("Error:", server.Log());
             });
         }

@@ -2201,7 +2201,33 @@ namespace SimCentral.Client.DataServices.DataModel
                 return;
             }
 
+            if (ProcessNewItemsForModelConnector(item))
+            {
+                return;
+            }
+
             ProcessNewItemsForModelModel(item);
+        }
+
+        /// <summary>
+        /// A connector the server made between two ports (its item names the implementation
+        /// "Connector" and the ports it joins) goes to Connectors, with its canvas object, as the
+        /// browse handler makes one.
+        /// </summary>
+        private bool ProcessNewItemsForModelConnector(Messages.ItemMsg item)
+        {
+            if (item.Strings == null || !item.Strings.TryGetValue("Implementation", out var implementation) || implementation != "Connector")
+            {
+                return false;
+            }
+
+            var connector = new ConnectorInstance(this, item.Name);
+            connector.GraphicalObjects.Add(new ConnectorGraphicalObject(connector, "ParentCanvas"));
+            connector.ProcessDirtyItemMsg(item);
+            connector.FromPort = item.Strings.TryGetValue("FromPort", out var fromPort) ? fromPort : null;
+            connector.ToPort = item.Strings.TryGetValue("ToPort", out var toPort) ? toPort : null;
+            Connectors.Add(connector);
+            return true;
         }
 
         private void ProcessNewItemsForModelModel(Messages.ItemMsg item)

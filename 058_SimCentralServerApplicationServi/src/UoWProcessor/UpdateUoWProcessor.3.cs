@@ -253,6 +253,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // Uses the connector name as resolved by the connect call, which may differ from the
             // name that was requested.
             this.UpdateConnectorName(connectTwoModelsData, connectorName);
+
+            // The clients get the connector with the name it was given, as they get an added model.
+            this.GetSessionService().NotifyClients(simulation, this.work);
             CommitTrackChanges(simulation);
             return task;
         }
