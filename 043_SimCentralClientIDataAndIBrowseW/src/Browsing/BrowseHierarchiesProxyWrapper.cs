@@ -2,6 +2,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
 {
     using System;
     using System.ServiceModel;
+    using System.ServiceModel.Channels;
     using Ixvoto.Utilities.Bindings;
     using Ixvoto.Utilities.Logging;
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common;
@@ -9,6 +10,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Common;
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
     /// <summary>
     /// The client's channel to the server's IBrowse service at an address (net.tcp, or net.pipe on
@@ -135,7 +137,21 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
         private BrowseHierarchiesChannelProxy CreateProxy()
         {
             var binding = new WcfBindings(this.endpointUrl.StartsWith("net.pipe", StringComparison.OrdinalIgnoreCase)).GetBinding();
-            return new BrowseHierarchiesChannelProxy(string.Empty, SharedKeySelectorType.SolutionName, binding, new EndpointAddress(this.endpointUrl));
+            return new OneCallAtATimeChannelProxy(binding, new EndpointAddress(this.endpointUrl));
+        }
+
+        /// <summary>
+        /// The browse channel proxy whose calls go one at a time (OneCallAtATime): every monitor
+        /// polls it from its own task.
+        /// </summary>
+        private sealed class OneCallAtATimeChannelProxy : BrowseHierarchiesChannelProxy
+        {
+            public OneCallAtATimeChannelProxy(Binding binding, EndpointAddress remoteAddress)
+                : base(string.Empty, SharedKeySelectorType.SolutionName, binding, remoteAddress)
+            {
+            }
+
+            protected override IBrowseHierarchies CreateChannel() => OneCallAtATime<IBrowseHierarchies>.Wrap(base.CreateChannel());
         }
     }
 }

@@ -12,8 +12,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
     /// <summary>
     /// The client's channel to the server's IData service. The client calls it from its
     /// subscriptions' polling and from the threads that read, write and subscribe; the calls go
-    /// over the channel one at a time, since Mono's WCF hands a reply to whichever call reads
-    /// first on a session channel.
+    /// over the channel one at a time (OneCallAtATime).
     /// </summary>
     internal sealed class OneCallAtATimeIDataChannelProxy : ASBIDataV2ChannelProxy
     {
@@ -24,38 +23,44 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
         protected override IASBIDataV2 CreateChannel()
         {
-            return (IASBIDataV2)new OneCallAtATime(base.CreateChannel()).GetTransparentProxy();
+            return OneCallAtATime<IASBIDataV2>.Wrap(base.CreateChannel());
+        }
+    }
+
+    /// <summary>
+    /// A channel whose calls go over it one at a time, since Mono's WCF hands a reply to whichever
+    /// call reads first on a session channel.
+    /// </summary>
+    internal sealed class OneCallAtATime<TChannel> : RealProxy, IRemotingTypeInfo
+    {
+        private readonly object channel;
+
+        private OneCallAtATime(TChannel channel)
+            : base(typeof(TChannel))
+        {
+            this.channel = channel;
         }
 
-        private sealed class OneCallAtATime : RealProxy, IRemotingTypeInfo
+        public string TypeName { get; set; }
+
+        public static TChannel Wrap(TChannel channel) => (TChannel)new OneCallAtATime<TChannel>(channel).GetTransparentProxy();
+
+        public bool CanCastTo(System.Type fromType, object o) => fromType.IsInstanceOfType(this.channel);
+
+        public override IMessage Invoke(IMessage msg)
         {
-            private readonly object channel;
-
-            public OneCallAtATime(IASBIDataV2 channel)
-                : base(typeof(IASBIDataV2))
+            var call = (IMethodCallMessage)msg;
+            var args = call.Args;
+            lock (this)
             {
-                this.channel = channel;
-            }
-
-            public string TypeName { get; set; }
-
-            public bool CanCastTo(System.Type fromType, object o) => fromType.IsInstanceOfType(this.channel);
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var args = call.Args;
-                lock (this)
+                try
                 {
-                    try
-                    {
-                        var result = call.MethodBase.Invoke(this.channel, args);
-                        return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        return new ReturnMessage(e.InnerException, call);
-                    }
+                    var result = call.MethodBase.Invoke(this.channel, args);
+                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                }
+                catch (TargetInvocationException e)
+                {
+                    return new ReturnMessage(e.InnerException, call);
                 }
             }
         }
