@@ -1,11 +1,8 @@
 namespace NextGenServices.Proxy.ISimSessionService
 {
-    using System.Reflection;
-    using System.Runtime.Remoting;
-    using System.Runtime.Remoting.Messaging;
-    using System.Runtime.Remoting.Proxies;
     using System.ServiceModel;
     using System.ServiceModel.Channels;
+    using Ixvoto.Utilities.Bindings;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 
     /// <summary>
@@ -24,40 +21,7 @@ namespace NextGenServices.Proxy.ISimSessionService
 
         protected override ISimSession CreateChannel()
         {
-            return (ISimSession)new OneCallAtATime(base.CreateChannel()).GetTransparentProxy();
-        }
-
-        private sealed class OneCallAtATime : RealProxy, IRemotingTypeInfo
-        {
-            private readonly object channel;
-
-            public OneCallAtATime(ISimSession channel)
-                : base(typeof(ISimSession))
-            {
-                this.channel = channel;
-            }
-
-            public string TypeName { get; set; }
-
-            public bool CanCastTo(System.Type fromType, object o) => fromType.IsInstanceOfType(channel);
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var args = call.Args;
-                lock (this)
-                {
-                    try
-                    {
-                        var result = call.MethodBase.Invoke(channel, args);
-                        return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        return new ReturnMessage(e.InnerException, call);
-                    }
-                }
-            }
+            return OneCallAtATime<ISimSession>.Wrap(base.CreateChannel());
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
@@ -9,27 +8,9 @@ using Xunit;
 
 namespace SimCentral.Client.DataServices.Tests
 {
-    /// <summary>A model's browse monitor against the server program (one class with the other server jobs).</summary>
+    /// <summary>A flowsheet's browse monitor against the server program (one class with the other server jobs).</summary>
     public partial class ServerSessionTests
     {
-        [Fact]
-        public void A_valves_ports_reach_the_client_model_through_the_property_inspectors_browse_monitor()
-        {
-            WithNewSimulation((server, access, flowsheet) =>
-            {
-                var monitoring = ServiceProvider.GetService<IMonitoringService>();
-                flowsheet.RequestCreate(ValveAt(50));
-                var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.ObjectId > 0), server);
-
-                // As the model's property inspector (051's ModelPropertyInspectorViewModel) does.
-                Assert.True(monitoring.SetupMonitorForModel(valve, IBrowseMonitors.IBrowse, true));
-
-                // A port comes with its variables.
-                Assert.True(WaitFor(() => valve.GetPortInstance("In")?.GetVariable("P"), server).ObjectId > 0);
-                Assert.NotNull(valve.GetPortInstance("Out"));
-            });
-        }
-
         [Fact]
         public void A_heat_curve_added_to_the_flowsheet_arrives_in_its_diagrams_with_its_key()
         {
@@ -42,7 +23,7 @@ namespace SimCentral.Client.DataServices.Tests
                 var doubles = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } };
                 access.UpdateUnitOfWork(((SimObject)flowsheet).GenerateUowForCreatingReference("HeatCurve", doubles, new Dictionary<string, string>(), null));
 
-                var heatCurve = WaitFor(() => flowsheet.GetHeatCurves().FirstOrDefault(), server);
+                var heatCurve = server.WaitFor(() => flowsheet.GetHeatCurves().FirstOrDefault());
                 Assert.True(heatCurve.ObjectId > 0);
                 Assert.Equal("HC1", heatCurve.Name);
                 // Its specification comes with it (the server's default number of points).

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
@@ -26,12 +27,12 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Equal("Sim 1", flowsheet.Sim.Name);
                 flowsheet.RequestCreate(ValveAt(50));
                 flowsheet.RequestCreate(ValveAt(250));
-                WaitFor(() => flowsheet.Submodels.Count == 2 ? flowsheet : null, server);
+                server.WaitFor(() => flowsheet.Submodels.Count == 2 ? flowsheet : null);
                 Assert.Equal(new[] { "Valve1", "Valve2" }, flowsheet.Submodels.Select(m => m.Name).OrderBy(n => n));
 
                 Assert.True(flowsheet.CreateConnector("Model", "Lib:process.Stream", new Dictionary<string, double>(), new Dictionary<string, string>(), "Valve1.Out", "Valve2.In"));
                 // The server joins them, and the connector comes back to the flowsheet with its ends.
-                var connector = WaitFor(() => flowsheet.Connectors.FirstOrDefault(), server);
+                var connector = server.WaitFor(() => flowsheet.Connectors.FirstOrDefault());
                 Assert.Equal(new[] { "Valve1.Out", "Valve2.In" }, new[] { connector.FromPort, connector.ToPort });
                 Assert.DoesNotContain("Error:", server.Log());
             });
@@ -43,15 +44,15 @@ namespace SimCentral.Client.DataServices.Tests
             WithNewSimulation((server, access, flowsheet) =>
             {
                 flowsheet.RequestCreate(ValveAt(50));
-                WaitFor(() => flowsheet.Submodels.Count == 1 ? flowsheet : null, server);
+                server.WaitFor(() => flowsheet.Submodels.Count == 1 ? flowsheet : null);
 
                 Assert.True(flowsheet.Sim.UndoRedoSimulation(true).Wait(60000));
-                WaitFor(() => flowsheet.Submodels.Count == 0 ? flowsheet : null, server);
+                server.WaitFor(() => flowsheet.Submodels.Count == 0 ? flowsheet : null);
             });
         }
 
         [Fact]
-        public void The_main_flowsheets_browse_monitor_attaches_an_added_model_by_its_server_id_and_the_models_own_monitor_its_variables()
+        public void The_main_flowsheets_browse_monitor_attaches_an_added_model_by_its_server_id_and_the_models_own_monitor_its_variables_and_ports()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
@@ -59,7 +60,10 @@ namespace SimCentral.Client.DataServices.Tests
                 var valve = MonitoredValve(server, flowsheet);
                 Assert.Same(valve, flowsheet.Submodels.Single());
                 Assert.True(valve.ObjectId > 0);
-                Assert.True(WaitFor(() => valve.GetVariable("DP"), server).ObjectId > 0);
+                Assert.True(server.WaitFor(() => valve.GetVariable("DP")).ObjectId > 0);
+                // A port comes with its variables.
+                Assert.True(server.WaitFor(() => valve.GetPortInstance("In")?.GetVariable("P")).ObjectId > 0);
+                Assert.NotNull(valve.GetPortInstance("Out"));
             });
         }
 
@@ -73,8 +77,9 @@ namespace SimCentral.Client.DataServices.Tests
             monitoring.SetupMonitorForSimulation(flowsheet.Sim);
             monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
             flowsheet.RequestCreate(ValveAt(50));
-            var valve = WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"), server);
-            Assert.True(monitoring.SetupMonitorForModel(valve));
+            var valve = server.WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"));
+            // As the model's property inspector (051's ModelPropertyInspectorViewModel) does.
+            Assert.True(monitoring.SetupMonitorForModel(valve, IBrowseMonitors.IBrowse, true));
             return valve;
         }
 
@@ -86,7 +91,7 @@ namespace SimCentral.Client.DataServices.Tests
                 // As the desktop client does once connected.
                 access.OnApplicationLoad();
                 var model = ServerFactory.ClientDataModel;
-                WaitFor(() => model.SlatesList.Count >= 3 ? model : null, server);
+                server.WaitFor(() => model.SlatesList.Count >= 3 ? model : null);
                 Assert.Equal(new[] { "English", "Metric", "SI" }, model.SlatesList.Select(s => s.Name).OrderBy(n => n));
             });
         }
@@ -98,7 +103,7 @@ namespace SimCentral.Client.DataServices.Tests
             {
                 var libraries = ServerFactory.ClientDataModel.LibraryManager;
                 access.CreateLibrary(string.Empty);
-                WaitFor(() => libraries.Libraries.Count == 2 ? libraries : null, server);
+                server.WaitFor(() => libraries.Libraries.Count == 2 ? libraries : null);
 
                 // The library manager's import: a library file, named by the file.
                 var file = Path.Combine(Path.GetTempPath(), "Pumps" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".libx");
@@ -107,7 +112,7 @@ namespace SimCentral.Client.DataServices.Tests
                 try
                 {
                     Assert.True(string.IsNullOrEmpty(libraries.ImportLibrary(file)));
-                    WaitFor(() => libraries.Libraries.FirstOrDefault(l => l.Name == Path.GetFileNameWithoutExtension(file)), server);
+                    server.WaitFor(() => libraries.Libraries.FirstOrDefault(l => l.Name == Path.GetFileNameWithoutExtension(file)));
                     // A library of that name is there now: the import is refused unless forced (the server offers a free name).
                     Assert.False(string.IsNullOrEmpty(libraries.ImportLibrary(file)));
                 }
@@ -137,16 +142,16 @@ namespace SimCentral.Client.DataServices.Tests
 
                     // As the client does on loading: the library list (the server opens its libraries).
                     access.ListLibraries();
-                    WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null, server);
+                    server.WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null);
                     access.CreateSim("ada", "Process");
 
                     // The simulation's main flowsheet comes in a callback of its own, after the simulation.
-                    var simulation = WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null), server);
+                    var simulation = server.WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null));
 
                     // Its unit of work, which has the server send its changes; fetched by its name, the flowsheet
                     // learns its id, by which the server's browse entities name their owner.
                     access.FetchUnitOfWork(simulation.MainFlowsheet);
-                    WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null, server);
+                    server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null);
                     job(server, access, simulation.MainFlowsheet);
 
                     // Dropping the connection deletes the open simulation's subscriptions.
@@ -170,7 +175,5 @@ namespace SimCentral.Client.DataServices.Tests
             Strings = new Dictionary<string, string>(),
         };
 
-        private static T WaitFor<T>(Func<T> value, ServerProcess server, int seconds = 60)
-            where T : class => server.WaitFor(value, seconds);
     }
 }

@@ -19,22 +19,22 @@ namespace SimCentral.Client.DataServices.Tests
             WithNewSimulation((server, access, flowsheet) =>
             {
                 flowsheet.RequestCreate(ValveAt(50));
-                WaitFor(() => flowsheet.Submodels.FirstOrDefault(), server);
+                server.WaitFor(() => flowsheet.Submodels.FirstOrDefault());
                 var monitoring = ServiceProvider.GetService<IMonitoringService>();
                 monitoring.SetupMonitorForSimulation(flowsheet.Sim);
 
                 // As the external data manager's add, then its editor's add of a mapping row (037).
                 var tagCollections = flowsheet.Sim.GetSimulationTagCollections();
                 Assert.True(tagCollections.CreateTagCollection().Wait(60000));
-                var tagCollection = WaitFor(() => tagCollections.TagCollections.FirstOrDefault(), server);
+                var tagCollection = server.WaitFor(() => tagCollections.TagCollections.FirstOrDefault());
                 using (new ScopedTagCollectionMonitoring(monitoring, tagCollection))
                 {
                     Assert.True(tagCollection.CreateTagMapping().Wait(60000));
-                    var mapping = WaitFor(() => tagCollection.TagMappings.FirstOrDefault(), server);
+                    var mapping = server.WaitFor(() => tagCollection.TagMappings.FirstOrDefault());
 
                     // As the mapping row does when the user names the variable.
                     Assert.True(mapping.Update("VariablePrimaryKey", "Valve1.DP").Wait(60000));
-                    WaitFor(() => mapping.VariablePrimaryKey == "Valve1.DP" ? mapping : null, server);
+                    server.WaitFor(() => mapping.VariablePrimaryKey == "Valve1.DP" ? mapping : null);
                 }
             });
         }

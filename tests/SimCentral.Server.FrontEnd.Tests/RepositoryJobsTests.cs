@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ixvoto.Utilities;
@@ -29,12 +28,8 @@ namespace SimCentral.Server.FrontEnd.Tests
         public void Dispose() => client.Abort();
 
         /// <summary>039's ListLibraries: the library namespace's unit of work, one item per library.</summary>
-        private string[] Libraries()
-        {
-            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Lib:" }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
-            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
-            return client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems.Select(i => i.Name).ToArray();
-        }
+        private string[] Libraries() =>
+            client.Fetch("Lib:", fixture.Server).Select(i => i.Name).ToArray();
 
         [Fact]
         public void Unit_slates_and_variable_types_are_listed()

@@ -110,12 +110,8 @@ namespace SimCentral.Server.FrontEnd.Tests
         }
 
         /// <summary>039's simulation list: the simulation namespace's unit of work, one item per simulation.</summary>
-        private string[] Simulations()
-        {
-            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { "Sim:" }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
-            Assert.Equal(StatusMsg.State.Success, client.Finish(fetch, fixture.Server).Status);
-            return client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems.Select(i => i.Name).ToArray();
-        }
+        private string[] Simulations() =>
+            client.Fetch("Sim:", fixture.Server).Select(i => i.Name).ToArray();
 
         private static SourceHandle Handle(object namePath) => new SourceHandle { namePathField = namePath.ToString() };
 

@@ -26,13 +26,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ThermoDiagrams
             }
 
             var plot = new JsonUtil().GetJsonString(diagram.GeneratePlotData());
-            if (plot.Equals(itemDescription.LastObjectValue))
-            {
-                return null;
-            }
-
-            itemDescription.LastObjectValue = plot;
-            return VariantFactory.MakeVariantValue(plot);
+            return VariantComparer.IsLastValueChanged(itemDescription, plot) ? VariantFactory.MakeVariantValue(plot) : null;
         }
 
         public string GetObjectType(ISimObject simObject) => simObject.ItemTypeString;
