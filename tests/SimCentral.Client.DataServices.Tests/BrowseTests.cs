@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
@@ -8,9 +9,27 @@ using Xunit;
 
 namespace SimCentral.Client.DataServices.Tests
 {
-    /// <summary>A flowsheet's browse monitor against the server program (one class with the other server jobs).</summary>
+    /// <summary>A model's browse monitor against the server program (one class with the other server jobs).</summary>
     public partial class ServerSessionTests
     {
+        [Fact]
+        public void A_valves_ports_reach_the_client_model_through_the_property_inspectors_browse_monitor()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                flowsheet.RequestCreate(ValveAt(50));
+                var valve = server.WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.ObjectId > 0));
+
+                // As the model's property inspector (051's ModelPropertyInspectorViewModel) does.
+                Assert.True(monitoring.SetupMonitorForModel(valve, IBrowseMonitors.IBrowse, true));
+
+                // A port comes with its variables.
+                Assert.True(server.WaitFor(() => valve.GetPortInstance("In")?.GetVariable("P")).ObjectId > 0);
+                Assert.NotNull(valve.GetPortInstance("Out"));
+            });
+        }
+
         [Fact]
         public void A_heat_curve_added_to_the_flowsheet_arrives_in_its_diagrams_with_its_key()
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
@@ -52,7 +51,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void The_main_flowsheets_browse_monitor_attaches_an_added_model_by_its_server_id_and_the_models_own_monitor_its_variables_and_ports()
+        public void The_main_flowsheets_browse_monitor_attaches_an_added_model_by_its_server_id_and_the_models_own_monitor_its_variables()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
@@ -61,9 +60,6 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Same(valve, flowsheet.Submodels.Single());
                 Assert.True(valve.ObjectId > 0);
                 Assert.True(server.WaitFor(() => valve.GetVariable("DP")).ObjectId > 0);
-                // A port comes with its variables.
-                Assert.True(server.WaitFor(() => valve.GetPortInstance("In")?.GetVariable("P")).ObjectId > 0);
-                Assert.NotNull(valve.GetPortInstance("Out"));
             });
         }
 
@@ -78,8 +74,7 @@ namespace SimCentral.Client.DataServices.Tests
             monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
             flowsheet.RequestCreate(ValveAt(50));
             var valve = server.WaitFor(() => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve"));
-            // As the model's property inspector (051's ModelPropertyInspectorViewModel) does.
-            Assert.True(monitoring.SetupMonitorForModel(valve, IBrowseMonitors.IBrowse, true));
+            Assert.True(monitoring.SetupMonitorForModel(valve));
             return valve;
         }
 
