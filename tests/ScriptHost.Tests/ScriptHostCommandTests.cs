@@ -95,11 +95,11 @@ namespace ScriptHost.Tests
         }
 
         [Fact]
-        public void Run_file_script_creates_a_simulation_through_sc()
+        public void Run_file_script_solves_a_valve_through_sc()
         {
-            // The server program with the test's own licence setup; the config.json beside ScriptHost's
-            // automation (035) pointed at it.
-            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            // The server program with the test's own licence setup (the process library needs 3004); the
+            // config.json beside ScriptHost's automation (035) pointed at it.
+            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
             {
                 string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json");
                 string shipped = File.ReadAllText(configPath);
@@ -110,17 +110,22 @@ namespace ScriptHost.Tests
                 File.WriteAllText(configPath, config.ToString());
                 try
                 {
-                    string script = WriteScript("sim.csx",
+                    string script = WriteScript("valve.csx",
                         "var sc = await GetSimCentral();\n" +
-                        "var simulations = sc.GetService<ISimulationManager>();\n" +
-                        "await simulations.CreateSim(\"script\", null, 120000);\n" +
-                        "WriteLine(\"open: \" + string.Join(\",\", await simulations.GetOpenSimulations()));\n" +
+                        "string sim = await sc.GetService<ISimulationManager>().CreateSim(\"script\", null, 120000);\n" +
+                        "string valve = await sc.GetService<IModelManager>().AddModel(sim, null, \"Lib:process.Valve\", 0, 0, 60000);\n" +
+                        "var variables = sc.GetService<IVariableManager>();\n" +
+                        "string[] inputs = { valve + \".In.P\", valve + \".In.W\", valve + \".DP\" };\n" +
+                        "foreach (string input in inputs)\n" +
+                        "    await variables.SetVariableSpecification(sim, input, true);\n" +
+                        "await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 });\n" +
+                        "WriteLine(valve + \".Out.P = \" + await variables.GetVariableValue(sim, valve + \".Out.P\"));\n" +
                         "await sc.Disconnect();");
 
                     var (exitCode, output, error) = Run(null, "run-file", script);
 
                     Assert.True(exitCode == 0, error);
-                    Assert.Contains("open: Sim 1", output);
+                    Assert.Contains("Valve1.Out.P = 400", output);
                 }
                 finally
                 {
@@ -155,7 +160,7 @@ namespace ScriptHost.Tests
             process.StandardInput.Close();
             var error = process.StandardError.ReadToEndAsync();
             string output = process.StandardOutput.ReadToEnd();
-            Assert.True(process.WaitForExit(120000), "ScriptHost did not exit");
+            Assert.True(process.WaitForExit(240000), "ScriptHost did not exit");
             return (process.ExitCode, output, error.Result);
         }
     }
