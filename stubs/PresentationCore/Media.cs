@@ -1,6 +1,6 @@
 // Stand-in for WPF's PresentationCore (System.Windows.Media), not available under Mono: the colour,
 // brush and text-measuring types the client's data services use (preferences' colours, the width
-// of a flowsheet equation's text).
+// of a flowsheet equation's text), and the colour read from its text (048's ribbon style options).
 using System.Globalization;
 
 namespace System.Windows
@@ -63,6 +63,27 @@ namespace System.Windows.Media
         public static Color FromArgb(byte a, byte r, byte g, byte b)
         {
             return new Color { A = a, R = r, G = g, B = b };
+        }
+    }
+
+    /// <summary>A colour from its text, in the hexadecimal forms "#AARRGGBB" and "#RRGGBB" (named colours are not
+    /// known here).</summary>
+    public sealed class ColorConverter
+    {
+        public static object ConvertFromString(string value)
+        {
+            if (value == null || value.Length != 7 && value.Length != 9 || value[0] != '#'
+                || !uint.TryParse(value.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var argb))
+            {
+                throw new FormatException("Token is not valid: " + value);
+            }
+
+            if (value.Length == 7)
+            {
+                argb |= 0xFF000000;
+            }
+
+            return Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb);
         }
     }
 

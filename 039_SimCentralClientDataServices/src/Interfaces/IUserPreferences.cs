@@ -43,11 +43,31 @@ namespace SimCentral.Client.DataServices.Interfaces
 
         bool IsModelEditorChecked { get; set; }
 
+        bool IsFillColorPickerEnabled { get; set; }
+
         bool IsOutlineColorPickerEnabled { get; set; }
 
         bool IsTextColorPickerEnabled { get; set; }
 
         System.Windows.Media.Color? RibbonFillColor { get; set; }
+
+        string RibbonBorderColor { get; set; }
+
+        int RibbonBorderStyle { get; set; }
+
+        string RibbonBorderThickness { get; set; }
+
+        string RibbonFontType { get; set; }
+
+        string RibbonFontSize { get; set; }
+
+        string RibbonFontColor { get; set; }
+
+        bool IsBoldChecked { get; set; }
+
+        bool IsItalicChecked { get; set; }
+
+        bool IsUnderlineChecked { get; set; }
 
         string HelpMode { get; set; }
 
