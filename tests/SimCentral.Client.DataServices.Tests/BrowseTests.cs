@@ -31,22 +31,38 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void A_heat_curve_added_to_the_flowsheet_arrives_in_its_diagrams_with_its_key()
+        public void The_thermo_diagrams_added_to_the_flowsheet_arrive_in_it_with_their_keys_and_settings_and_their_changes_follow()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
-                // As the simulation's view monitors its flowsheet; the heat curve's drop sends its item with its place.
+                // As the simulation's view monitors its flowsheet; a diagram's drop sends its item with its place.
                 var monitoring = ServiceProvider.GetService<IMonitoringService>();
                 monitoring.SetupMonitorForSimulation(flowsheet.Sim);
                 monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
                 var doubles = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } };
-                access.UpdateUnitOfWork(((SimObject)flowsheet).GenerateUowForCreatingReference("HeatCurve", doubles, new Dictionary<string, string>(), null));
+                foreach (var type in new[] { "HeatCurve", "PhaseEnvelope", "BVLEDiagram", "TernaryPhaseDiagram" })
+                {
+                    access.UpdateUnitOfWork(((SimObject)flowsheet).GenerateUowForCreatingReference(type, doubles, new Dictionary<string, string>(), null));
+                }
 
                 var heatCurve = server.WaitFor(() => flowsheet.GetHeatCurves().FirstOrDefault());
-                Assert.True(heatCurve.ObjectId > 0);
+                var envelope = server.WaitFor(() => flowsheet.GetPhaseEnvelopes().FirstOrDefault());
+                var bvle = server.WaitFor(() => flowsheet.GetBvleDiagrams().FirstOrDefault());
+                var ternary = server.WaitFor(() => flowsheet.GetTernaryPhaseDiagrams().FirstOrDefault());
+                Assert.All(new IThermoDiagram[] { heatCurve, envelope, bvle, ternary }, d => Assert.True(d.ObjectId > 0));
                 Assert.Equal("HC1", heatCurve.Name);
-                // Its specification comes with it (the server's default number of points).
+                // Their specifications come with them (the server's defaults; the ternary's is at a given temperature).
                 Assert.Equal(20, heatCurve.NumberOfEvaluationPoints);
+                Assert.Equal(20, bvle.NumberOfCompositionIntervals);
+                Assert.Equal(Basis.Mole, envelope.CompositionBasis);
+                Assert.NotEqual(TernaryCalculateAt.BubblePoint, ternary.CalculateAt);
+
+                // A setting changed as the diagrams' editors send it comes back into the diagram.
+                ((SimObject)envelope).UpdateValueOnServer("StreamConnectionName", "S1");
+                ((SimObject)bvle).UpdateValueOnServer("CalculateAt", (int)CalculateAtConstant.Temperature);
+                ((SimObject)ternary).UpdateValueOnServer("CalculateAt", (int)TernaryCalculateAt.BubblePoint);
+                server.WaitFor(() => envelope.StreamConnectionName == "S1" && bvle.CalculateAt == CalculateAtConstant.Temperature
+                    && ternary.CalculateAt == TernaryCalculateAt.BubblePoint ? flowsheet : null);
             });
         }
     }

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using Xunit;
 
@@ -58,6 +61,18 @@ namespace SimCentral.Client.DataServices.Tests
             Assert.Equal(2, parameter.ArraySize);
             Assert.True(parameter.IsCompList);
             Assert.Equal(new[] { "H2O", "CO2" }, parameter.GetComponents);
+        }
+
+        [Fact]
+        public void ANewHeatCurveFromTheBrowseTakesItsFluidsComponentsOnce()
+        {
+            var flowsheet = new Flowsheet(new Simulation("Sim1", 7, null), "Main");
+            var entity = new EntityParser();
+            entity.Parse("{ \"ItemType\": \"HeatCurve\", \"ObjectKey\": 5, \"Name\": \"HC1\", \"FluidComponents\": [ \"METHANE\", \"ETHANE\" ] }");
+
+            new BrowseHeatCurveAttributes().AddObject(flowsheet, entity);
+
+            Assert.Equal(new[] { "METHANE", "ETHANE" }, flowsheet.GetHeatCurves().Single().FluidComponents);
         }
 
         [Theory]

@@ -1339,7 +1339,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
                 yield return new SignalParamAndBases(getList, null);
             }
 
-            foreach (var getList in flowsheet.HeatCurves)
+            // Its thermo diagrams (their serializers are ThermoDiagramEntityDefinition's).
+            foreach (var getList in flowsheet.HeatCurves.Concat<ISimObject>(flowsheet.PhaseEnvelopes).Concat(flowsheet.BVLEDiagrams).Concat(flowsheet.TernaryPhaseDiagrams))
             {
                 yield return new SignalParamAndBases(getList, null);
             }

@@ -15,8 +15,11 @@ namespace SimCentral.Client.DataServices.DataModel.ThermoDiagrams
         private Ixvoto.Utilities.ObservableRangeCollection<string> fluidComponents = new Ixvoto.Utilities.ObservableRangeCollection<string>();
 
         /// <summary>
-        /// The components of the diagram's fluid, as the server reports them.
+        /// The components of the diagram's fluid, as the server reports them (its browse handler takes them from the
+        /// browse entity's <c>FluidComponents</c>; populating the diagram from the entity leaves them, else it added
+        /// them to those already taken).
         /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
         public Ixvoto.Utilities.ObservableRangeCollection<string> FluidComponents
         {
             get { return fluidComponents; }
