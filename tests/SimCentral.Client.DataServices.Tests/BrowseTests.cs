@@ -56,6 +56,7 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Equal(20, bvle.NumberOfCompositionIntervals);
                 Assert.Equal(Basis.Mole, envelope.CompositionBasis);
                 Assert.NotEqual(TernaryCalculateAt.BubblePoint, ternary.CalculateAt);
+                Assert.Equal(Basis.Mole, ternary.CompositionBasis);
 
                 // A setting changed as the diagrams' editors send it comes back into the diagram.
                 ((SimObject)envelope).UpdateValueOnServer("StreamConnectionName", "S1");

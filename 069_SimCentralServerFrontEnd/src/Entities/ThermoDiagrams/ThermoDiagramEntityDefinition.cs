@@ -13,19 +13,22 @@ namespace SimCentral.Server.FrontEnd.Entities.ThermoDiagrams
 {
     /// <summary>
     /// Serializes a flowsheet's thermo diagram for the browse front end: its item type (the client's name of it), key,
-    /// name, title and graphics, and the specification properties its interface <typeparamref name="T"/> marks for JSON,
-    /// under those names, which are the client diagram's; a fluid's composition (the heat curve's and phase envelope's
-    /// <c>FluidComponentDictionary</c>) as <c>FluidComponents</c>, its components' names, as the client reads them.
+    /// name, title and graphics, and the specification properties its interface <typeparamref name="T"/> marks for JSON
+    /// and its composition basis, under those names, which are the client diagram's; a fluid's composition (the heat
+    /// curve's and phase envelope's <c>FluidComponentDictionary</c>) as <c>FluidComponents</c>, its components' names,
+    /// as the client reads them.
     /// Its plot goes as its IData value (<see cref="VariantFromThermoDiagramStrategyV2"/>).
     /// </summary>
     public abstract class ThermoDiagramEntityDefinition<T> : IEntitySerializer, IEntityDefinition
         where T : ICanvasGraphicalObject, IInternalThermoDiagrams
     {
+        // The composition basis too, which the BVLE's and ternary's interfaces do not mark (their clients read it,
+        // the ternary's editor shows it).
         private static readonly PropertyInfo[] Marked = typeof(T).GetInterfaces().Concat(new[] { typeof(T) })
-            .SelectMany(t => t.GetProperties()).Where(p => p.IsDefined(typeof(JsonPropertyAttribute))).ToArray();
+            .SelectMany(t => t.GetProperties()).Where(p => p.IsDefined(typeof(JsonPropertyAttribute)) || p.Name == "CompositionBasis").ToArray();
 
         private static readonly PropertyInfo Composition =
-            Marked.FirstOrDefault(p => p.GetCustomAttribute<JsonPropertyAttribute>().PropertyName == "FluidComponentDictionary");
+            Marked.FirstOrDefault(p => p.GetCustomAttribute<JsonPropertyAttribute>()?.PropertyName == "FluidComponentDictionary");
 
         private static readonly PropertyInfo[] Specification = Marked.Where(p => p != Composition).ToArray();
 
