@@ -90,6 +90,33 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task AddConnectionModel_joins_a_feed_to_a_valve_and_the_valve_outlet_is_solved_from_the_feed()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
+                string valve = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+
+                string name = await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + ".Out", valve + ".In", null, 120000);
+                var connector = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Connectors.Single(c => c.Name == name);
+                Assert.Equal((feed + ".Out", valve + ".In"), (connector.FromPort, connector.ToPort));
+
+                var variables = sc.GetService<IVariableManager>();
+                string[] inputs = { feed + ".Out.P", feed + ".Out.W", valve + ".DP" };
+                foreach (string input in inputs)
+                {
+                    Assert.True(await variables.SetVariableSpecification(sim, input, true));
+                }
+
+                Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 }));
+
+                Assert.Equal(400.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
         public async Task RevertSnapshot_brings_back_the_value_taken()
         {
             await WithServer(async sc =>

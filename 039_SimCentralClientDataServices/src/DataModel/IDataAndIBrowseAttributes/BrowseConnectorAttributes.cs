@@ -12,7 +12,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
 	[BrowseTypeAttributes("Connector", typeof(IBrowseTypeAttributes<IModel>))]
 	[PartCreationPolicy(CreationPolicy.Shared)]
-	internal class BrowseConnectorAttributes : IBrowseConnectorAttributes
+	internal class BrowseConnectorAttributes : IBrowseConnectorAttributes, IBrowseTypeRangeAttributes<IModel>
 	{
 		/// <summary>
 		/// Connectors built by AddObject wait here until CommitAdd puts them into the model in one

@@ -11,7 +11,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 	[BrowseTypeAttributes("ElevatedReference", typeof(IBrowseTypeAttributes<IModel>))]
 	[PartCreationPolicy(CreationPolicy.Shared)]
 	internal class BrowseElevatedReferences :
-		IBrowseElevatedReferences
+		IBrowseElevatedReferences, IBrowseTypeAttributes<IModel>
 	{
 		public void AddObject(IModel parentModel, EntityParser entityParser)
 		{

@@ -11,7 +11,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 	[BrowseTypeAttributes("Equation", typeof(IBrowseTypeAttributes<IModel>))]
 	[PartCreationPolicy(CreationPolicy.Shared)]
 	public class BrowseEquationAttributes :
-		IBrowseEquationAttributes
+		IBrowseEquationAttributes, IBrowseTypeRangeAttributes<IModel>
 	{
 		/// <summary>
 		/// Equations made by AddObject wait here until CommitAdd adds them together; the list is

@@ -11,7 +11,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [BrowseTypeAttributes("Group", typeof (IBrowseTypeAttributes<IModel>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class BrowseGroupAttributes : IBrowseGroupAttributes
+    internal class BrowseGroupAttributes : IBrowseGroupAttributes, IBrowseTypeAttributes<IModel>
     {
         /// <summary>
         /// Method to add a new Group 

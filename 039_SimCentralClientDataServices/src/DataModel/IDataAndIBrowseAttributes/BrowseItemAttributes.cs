@@ -78,7 +78,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             {
                 return Get(ref modelAttributes, () => new BrowseModelAttributes(
                     TypeHandlers<IFlowsheet>(),
-                    Enumerable.Empty<Lazy<IBrowseTypeAttributes<IModel>, IBrowseTypeAttributesMetataData>>(),
+                    ReadAtFirstUse(TypeHandlers<IModel>),
                     BrowseVariableAttributes,
                     BrowseItemQueueManager));
             }
@@ -120,6 +120,19 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             }
 
             return Enumerable.Empty<Lazy<IBrowseTypeAttributes<TParent>, IBrowseTypeAttributesMetataData>>();
+        }
+
+        /// <summary>
+        /// The model's handlers (connectors, equations, groups, parameters, ...) are read when the
+        /// first browse item is looked up, not while the monitoring service that makes this is
+        /// being composed.
+        /// </summary>
+        private static IEnumerable<T> ReadAtFirstUse<T>(Func<IEnumerable<T>> read)
+        {
+            foreach (var item in read())
+            {
+                yield return item;
+            }
         }
 
         private static IExperimentalFeatures ExperimentalFeatures()

@@ -26,7 +26,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     /// </summary>
     [BrowseTypeAttributes("VariableList", typeof(IBrowseTypeAttributes<IModel>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseVariableListAttributes : IBrowseVariableListAttributes
+    public class BrowseVariableListAttributes : IBrowseVariableListAttributes, IBrowseTypeAttributes<IModel>
     {
         public void AddObject(IModel parent, EntityParser entityParser)
         {

@@ -83,6 +83,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 {
                     case SimObject.ItemTypes.Model:
                     case SimObject.ItemTypes.Port:
+                    case SimObject.ItemTypes.Connector:
                         // GetAttributesObjectForModel returns null for objects that are not
                         // IModelBase, and that null is serialized as the model's attribute text.
                         attrString = this.jsonUtil.GetJsonString(GetAttributesObjectForModel(simObject, simulation, optionalOwner));
@@ -243,9 +244,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             }
 
             long key = simObject.ObjectId;
-            // UserElement models are treated as connectors and cast to IPortConnector; a
-            // UserElement model that does not implement it makes the cast throw.
-            if (model.Implementation == ModelImplementationType.UserElement)
+            // UserElement and Connector models are treated as connectors and cast to IPortConnector;
+            // one that does not implement it makes the cast throw.
+            if (model.Implementation is ModelImplementationType.UserElement or ModelImplementationType.Connector)
             {
                 return GetAttributeObjectForConnector(simObject, key, (IPortConnector)model, simulation);
             }
@@ -331,8 +332,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 Name = simObject.Name,
                 Description = model.Description,
                 SequenceId = simObject.SequenceId,
-                FromPortName = NewCode.Port.GetConnectorPortName(simulation, ref model, "<FromPath>"),
-                ToPortName = NewCode.Port.GetConnectorPortName(simulation, ref model, "<ToPath>"),
+                From = NewCode.Port.GetConnectorPortName(simulation, ref model, "<FromPath>"),
+                To = NewCode.Port.GetConnectorPortName(simulation, ref model, "<ToPath>"),
                 Icon = AttributeObjectFactoryHelper.ExtractIconForGraphicalObject((IModelBase)model),
                 ModelPrimaryKey = model.Implementation.ToString()
             };
