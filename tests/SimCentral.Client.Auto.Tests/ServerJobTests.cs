@@ -99,7 +99,7 @@ namespace SimCentral.Client.Auto.Tests
                 string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
                 string valve = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
 
-                string name = await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + ".Out", valve + ".In", null, 120000);
+                string name = await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + ".Out", valve + ".In", "Lib:process.Stream", 120000);
                 var connector = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Connectors.Single(c => c.Name == name);
                 Assert.Equal((feed + ".Out", valve + ".In"), (connector.FromPort, connector.ToPort));
 
