@@ -95,7 +95,7 @@ namespace ScriptHost.Tests
         }
 
         [Fact]
-        public void Run_file_script_solves_a_valve_through_sc()
+        public void Run_file_script_connects_a_feed_to_a_valve_and_solves_it_through_sc()
         {
             // The server program with the test's own licence setup (the process library needs 3004); the
             // config.json beside ScriptHost's automation (035) pointed at it.
@@ -113,9 +113,12 @@ namespace ScriptHost.Tests
                     string script = WriteScript("valve.csx",
                         "var sc = await GetSimCentral();\n" +
                         "string sim = await sc.GetService<ISimulationManager>().CreateSim(\"script\", null, 120000);\n" +
-                        "string valve = await sc.GetService<IModelManager>().AddModel(sim, null, \"Lib:process.Valve\", 0, 0, 60000);\n" +
+                        "var models = sc.GetService<IModelManager>();\n" +
+                        "string feed = await models.AddModel(sim, null, \"Lib:process.Feed\", 0, 0, 60000);\n" +
+                        "string valve = await models.AddModel(sim, null, \"Lib:process.Valve\", 100, 0, 60000);\n" +
+                        "await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + \".Out\", valve + \".In\", \"Lib:process.Stream\", 120000);\n" +
                         "var variables = sc.GetService<IVariableManager>();\n" +
-                        "string[] inputs = { valve + \".In.P\", valve + \".In.W\", valve + \".DP\" };\n" +
+                        "string[] inputs = { feed + \".Out.P\", feed + \".Out.W\", valve + \".DP\" };\n" +
                         "foreach (string input in inputs)\n" +
                         "    await variables.SetVariableSpecification(sim, input, true);\n" +
                         "await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 });\n" +
