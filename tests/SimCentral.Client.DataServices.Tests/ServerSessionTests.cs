@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Ixvoto.Utilities.DependencyContainer;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
@@ -60,6 +63,35 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Same(valve, flowsheet.Submodels.Single());
                 Assert.True(valve.ObjectId > 0);
                 Assert.True(server.WaitFor(() => valve.GetVariable("DP")).ObjectId > 0);
+            });
+        }
+
+        [Fact]
+        public void A_model_added_through_the_client_is_one_model_whichever_of_its_unit_of_work_and_the_browse_monitor_brings_it_first()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                Func<IModel> browsed = () => flowsheet.Submodels.FirstOrDefault(m => m.FullModelType == "Lib:process.Valve");
+                // The browse monitor first, as on a busy client: the poll tick that hands on the server's units of work (it
+                // first tells the queue length; the browse and IData threads tell it too, and don't wait) waits for it.
+                var sent = false;
+                access.PropertyChanged += (_, _) =>
+                {
+                    if (sent && new StackTrace().ToString().Contains("BackgroundTimerTick"))
+                    {
+                        SpinWait.SpinUntil(() => browsed() != null, 120000);
+                    }
+                };
+
+                // The create the palette's drop sends (RequestCreate); its reply comes after the flowsheet's unit of work.
+                var create = new ItemMsg { ItemType = "Model", ModelType = "Lib:process.Valve", ObjectRevision = -1, Strings = new Dictionary<string, string>(), Doubles = ValveAt(50).GraphicalDoubles.ToDictionary(d => "GD:ParentCanvas:" + d.Key, d => d.Value) };
+                sent = true;
+                var reply = access.UpdateUnitOfWork(((SimObject)flowsheet).GetUnitOfWorkForItemMsg(create));
+                server.WaitFor(() => reply.IsCompleted ? browsed() : null, 180);
+                Assert.Same(browsed(), flowsheet.Submodels.Single());
             });
         }
 

@@ -2230,11 +2230,24 @@ namespace SimCentral.Client.DataServices.DataModel
             return true;
         }
 
+        /// <summary>
+        /// The owner's browse monitor may have brought the model first: as its handler
+        /// (BrowseSubModelAttributes.AddModelInstance) does, the model is looked up by the id the
+        /// server gave it (an item without one, 0, is no object's, as in IsOwnItem), under the same
+        /// lock, so one server object is one model whichever comes first.
+        /// </summary>
         private void ProcessNewItemsForModelModel(Messages.ItemMsg item)
         {
-            var newModel = new Model(this, item);
-            newModel.ProcessDirtyItemMsg(item);
-            Submodels.Add(newModel);
+            lock (IDataAndIBrowseAttributes.BrowseItemAttributes.SyncRoot)
+            {
+                var existing = item.ObjectId != 0 ? Submodels.GetSimObject(item.ObjectId) : null;
+                var newModel = existing ?? new Model(this, item);
+                newModel.ProcessDirtyItemMsg(item);
+                if (existing == null)
+                {
+                    Submodels.Add(newModel);
+                }
+            }
         }
 
         private bool ProcessNewItemsForModelPort(Messages.ItemMsg item)

@@ -51,20 +51,26 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             var modelType = modelData.GetPropertyValue<string>("ModelType");
 
             // Matching is by ObjectKey, not by name, so a renamed sub-model is updated in place
-            // rather than duplicated.
-            IModel modelInstance = actualParentModel?.Submodels.FirstOrDefault(t => t.ObjectId == objectid);
-            if (modelInstance == null && actualParentModel != null)
+            // rather than duplicated, and a model that the owner's unit of work brought first
+            // (Model.ProcessNewItemsForModelModel, which looks up and adds under the same lock)
+            // is this one.
+            IModel modelInstance;
+            lock (BrowseItemAttributes.SyncRoot)
             {
-                modelInstance = CreateModelInstance(modelData, actualParentModel, instanceName, objectid, modelType);
-                // Description and the template flags are only set on creation here. On an existing
-                // instance they change only through ParseModelUpdates.
-                modelInstance.Description = modelData.GetPropertyValue<string>("Description");
-                modelInstance.HasFluidInTemplate = modelData.GetPropertyValue<bool>("HasFluidInTemplate");
-                modelInstance.HasCurveInTemplate = modelData.GetPropertyValue<bool>("HasCurveInTemplate");
-            }
-            else
-            {
-                ModifyModelInstance(modelInstance, modelType, modelData);
+                modelInstance = actualParentModel?.Submodels.FirstOrDefault(t => t.ObjectId == objectid);
+                if (modelInstance == null && actualParentModel != null)
+                {
+                    modelInstance = CreateModelInstance(modelData, actualParentModel, instanceName, objectid, modelType);
+                    // Description and the template flags are only set on creation here. On an existing
+                    // instance they change only through ParseModelUpdates.
+                    modelInstance.Description = modelData.GetPropertyValue<string>("Description");
+                    modelInstance.HasFluidInTemplate = modelData.GetPropertyValue<bool>("HasFluidInTemplate");
+                    modelInstance.HasCurveInTemplate = modelData.GetPropertyValue<bool>("HasCurveInTemplate");
+                }
+                else
+                {
+                    ModifyModelInstance(modelInstance, modelType, modelData);
+                }
             }
 
             return modelInstance;
