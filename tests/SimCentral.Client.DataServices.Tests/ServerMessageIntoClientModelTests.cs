@@ -5,6 +5,7 @@ using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
+using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 using Xunit;
@@ -73,6 +74,26 @@ namespace SimCentral.Client.DataServices.Tests
             new BrowseHeatCurveAttributes().AddObject(flowsheet, entity);
 
             Assert.Equal(new[] { "METHANE", "ETHANE" }, flowsheet.GetHeatCurves().Single().FluidComponents);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AConnectorIsOneConnectorWhicheverOfTheUnitOfWorkAndTheBrowseBringsItFirst(bool browseFirst)
+        {
+            var flowsheet = new Flowsheet(new Simulation("Sim1", 7, null), "Main");
+            var browse = (IBrowseTypeRangeAttributes<IModel>)System.Activator.CreateInstance(typeof(IBrowseTypeRangeAttributes<>).Assembly.GetType(typeof(IBrowseTypeRangeAttributes<>).Namespace + ".BrowseConnectorAttributes"), true);
+            var entity = new EntityParser();
+            entity.Parse("{ \"ItemType\": \"Connector\", \"ObjectKey\": 9, \"Name\": \"S1\", \"From\": \"Feed1.Out\", \"To\": \"Valve1.In\" }");
+            var item = new ItemMsg { Name = "S1", ObjectId = 9, ItemType = "Model" };
+            item.AddStrings(new Dictionary<string, string> { ["Implementation"] = "Connector", ["FromPort"] = "Feed1.Out", ["ToPort"] = "Valve1.In" });
+            System.Action byBrowse = () => { browse.AddObject(flowsheet, entity); browse.CommitAdd(flowsheet); };
+            System.Action byUnitOfWork = () => flowsheet.ProcessUnitOfWorkNewItems(new[] { item });
+
+            (browseFirst ? byBrowse : byUnitOfWork)();
+            (browseFirst ? byUnitOfWork : byBrowse)();
+
+            Assert.Equal(("Feed1.Out", "Valve1.In"), (flowsheet.Connectors.Single().FromPort, flowsheet.Connectors.Single().ToPort));
         }
 
         [Theory]

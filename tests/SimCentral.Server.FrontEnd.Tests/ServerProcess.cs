@@ -45,11 +45,13 @@ namespace SimCentral.Server.FrontEnd.Tests
                 element.SetAttributeValue("value", value);
             }
 
-            SimSessionAddress = "net.tcp://127.0.0.1:" + FreePort() + "/SimSession";
+            // Three different ports (a port freed may be handed out again at once).
+            int[] ports = FreePorts(3);
+            SimSessionAddress = "net.tcp://127.0.0.1:" + ports[0] + "/SimSession";
             Set("SimSessionBaseAddress", SimSessionAddress);
-            IDataAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IData";
+            IDataAddress = "net.tcp://127.0.0.1:" + ports[1] + "/IData";
             Set("IDataBaseAddress", IDataAddress);
-            IBrowseAddress = "net.tcp://127.0.0.1:" + FreePort() + "/IBrowse";
+            IBrowseAddress = "net.tcp://127.0.0.1:" + ports[2] + "/IBrowse";
             Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
 
@@ -165,13 +167,13 @@ namespace SimCentral.Server.FrontEnd.Tests
             }
         }
 
-        private static int FreePort()
+        private static int[] FreePorts(int count)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            var listeners = Enumerable.Range(0, count).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
+            listeners.ForEach(l => l.Start());
+            var ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
+            listeners.ForEach(l => l.Stop());
+            return ports;
         }
 
         private static bool Listening(int port)

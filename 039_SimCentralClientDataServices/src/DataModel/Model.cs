@@ -2212,7 +2212,8 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// A connector the server made between two ports (its item names the implementation
         /// "Connector" and the ports it joins) goes to Connectors, with its canvas object, as the
-        /// browse handler makes one.
+        /// browse handler makes one; one the browse monitor brought first (by its server id, under
+        /// the browse handlers' lock, as for a model) takes the item.
         /// </summary>
         private bool ProcessNewItemsForModelConnector(Messages.ItemMsg item)
         {
@@ -2221,12 +2222,24 @@ namespace SimCentral.Client.DataServices.DataModel
                 return false;
             }
 
-            var connector = new ConnectorInstance(this, item.Name);
-            connector.GraphicalObjects.Add(new ConnectorGraphicalObject(connector, "ParentCanvas"));
-            connector.ProcessDirtyItemMsg(item);
-            connector.FromPort = item.Strings.TryGetValue("FromPort", out var fromPort) ? fromPort : null;
-            connector.ToPort = item.Strings.TryGetValue("ToPort", out var toPort) ? toPort : null;
-            Connectors.Add(connector);
+            lock (IDataAndIBrowseAttributes.BrowseItemAttributes.SyncRoot)
+            {
+                var existing = item.ObjectId != 0 ? Connectors.GetSimObject(item.ObjectId) as ConnectorInstance : null;
+                var connector = existing ?? new ConnectorInstance(this, item.Name);
+                if (existing == null)
+                {
+                    connector.GraphicalObjects.Add(new ConnectorGraphicalObject(connector, "ParentCanvas"));
+                }
+
+                connector.ProcessDirtyItemMsg(item);
+                connector.FromPort = item.Strings.TryGetValue("FromPort", out var fromPort) ? fromPort : null;
+                connector.ToPort = item.Strings.TryGetValue("ToPort", out var toPort) ? toPort : null;
+                if (existing == null)
+                {
+                    Connectors.Add(connector);
+                }
+            }
+
             return true;
         }
 

@@ -200,8 +200,13 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 		public void CommitAdd(IModel parent)
 		{
 			// Adds the whole batch at once, raises one change notice, then empties the cache for
-			// the next batch.
-			parent.Connectors.AddRange(cachedObjects);
+			// the next batch. A connector the flowsheet's unit of work brought first (by its server
+			// id, under the lock that route takes too) stays the one.
+			lock (BrowseItemAttributes.SyncRoot)
+			{
+				parent.Connectors.AddRange(cachedObjects.Where(c => parent.Connectors.GetSimObject(c.ObjectId) == null).ToList());
+			}
+
 			parent.Sim.OnPropertyChanged(nameof(IContainer.AllConnectorsInSimulation));
 			cachedObjects.Clear();
 		}
