@@ -46,12 +46,12 @@ namespace SimCentral.Server.FrontEnd.Tests
             }
 
             // Three different ports (a port freed may be handed out again at once).
-            int[] ports = FreePorts(3);
-            SimSessionAddress = "net.tcp://127.0.0.1:" + ports[0] + "/SimSession";
+            int[] free = FreePorts(3);
+            SimSessionAddress = "net.tcp://127.0.0.1:" + free[0] + "/SimSession";
             Set("SimSessionBaseAddress", SimSessionAddress);
-            IDataAddress = "net.tcp://127.0.0.1:" + ports[1] + "/IData";
+            IDataAddress = "net.tcp://127.0.0.1:" + free[1] + "/IData";
             Set("IDataBaseAddress", IDataAddress);
-            IBrowseAddress = "net.tcp://127.0.0.1:" + ports[2] + "/IBrowse";
+            IBrowseAddress = "net.tcp://127.0.0.1:" + free[2] + "/IBrowse";
             Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
 
