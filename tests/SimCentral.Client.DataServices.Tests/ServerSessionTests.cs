@@ -118,6 +118,21 @@ namespace SimCentral.Client.DataServices.Tests
             });
         }
 
+        [Fact]
+        public void The_standard_librarys_models_reach_the_clients_library()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                // The library list's units of work, which the symbol palette and the model manager read.
+                var process = ServerFactory.ClientDataModel.LibraryManager.Libraries.Single(l => l.Name == "process");
+                server.WaitFor(() => process.Models.Count > 0 ? process : null);
+                Assert.Superset(new HashSet<string> { "Feed", "Product", "Stream", "Valve" }, new HashSet<string>(process.Models.Select(m => m.Name)));
+                // Each model's own unit of work, fetched by its handle in the library, gives its contents.
+                var valve = process.Models.Single(m => m.Name == "Valve");
+                server.WaitFor(() => valve.Variables.FirstOrDefault(v => v.Name == "DP"));
+            });
+        }
+
         /// <summary>Connects the client, creates a simulation and fetches its main flowsheet, as the client does on opening it.</summary>
         private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {

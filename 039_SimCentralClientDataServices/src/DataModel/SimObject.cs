@@ -94,7 +94,7 @@ namespace SimCentral.Client.DataServices.DataModel
             set => this.SetProperty(ref this.fullModelType, value);
         }
 
-        public long TopObjectId => this.Sim?.ObjectId ?? this.ObjectId;
+        public long TopObjectId => this.Sim?.ObjectId ?? this.Owner?.TopObjectId ?? this.ObjectId;
 
         public long ObjectId { get; set; }
 
@@ -168,10 +168,19 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #region Units of work from the server
 
+        /// <summary>
+        /// A unit of work of this object itself (its namespace and name key) gives its items; one of an object
+        /// below it is left to the overrides, which hand it on.
+        /// </summary>
         public virtual void ProcessUnitOfWork(UnitOfWorkMsg work)
         {
+            if (!this.PrimaryKeyInfo.ExactMatchMessage(work))
+            {
+                return;
+            }
+
             // An object fetched by its name (it had no id yet) learns its id from the server's answer.
-            if (this.ObjectId == 0 && work.ObjectId > 0 && this.PrimaryKeyInfo.ExactMatchMessage(work))
+            if (this.ObjectId == 0 && work.ObjectId > 0)
             {
                 this.ObjectId = work.ObjectId;
             }
