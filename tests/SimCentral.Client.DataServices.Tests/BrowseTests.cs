@@ -49,5 +49,25 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Equal(20, heatCurve.NumberOfEvaluationPoints);
             });
         }
+
+        [Fact]
+        public void A_table_of_a_valve_added_to_the_flowsheet_arrives_in_its_tables_with_its_key_and_column_and_takes_a_row()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var valve = MonitoredValve(server, flowsheet);
+                // As the canvas's table menu (048's TableManager.AddNewTable) makes a table of the selected model.
+                var graphics = new Dictionary<string, double> { { "X", 200 }, { "Y", 50 }, { "Z", 0 }, { "Width", 49 }, { "Height", 52 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateObject("Table", null, graphics, new Dictionary<string, string> { { "AddModel:ModelInstance", valve.Name } }));
+
+                var table = server.WaitFor(() => flowsheet.GetTables().FirstOrDefault(t => t.ObjectId > 0));
+                Assert.Equal("Table1", table.Name);
+                Assert.Equal(valve.Name, table.TableModels.Single().Name);
+
+                // A row added (the table view's add after none) comes back as the table's change.
+                Assert.True(table.AddNewVariableParameters(null).Wait(60000));
+                Assert.True(server.WaitFor(() => table.TableVariableParameters.FirstOrDefault()).ObjectId > 0);
+            });
+        }
     }
 }

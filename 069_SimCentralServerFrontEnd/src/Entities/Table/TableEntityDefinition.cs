@@ -93,19 +93,19 @@ namespace SimCentral.Server.FrontEnd.Entities.Table
             var table = (ITable)simObject;
             dynamic json = new
             {
-                itemType = table.ItemTypeString,
-                objectId = table.ObjectId,
+                ItemType = table.ItemTypeString,
+                ObjectKey = table.ObjectId,
                 revision = table.Revision,
-                name = table.Name,
-                title = table.Title,
-                excludedVariablesParametersForExcelReport = table.ExcludedVariablesParametersForExcelReport,
-                tableRemovedRows = table.TableRemovedRows,
+                Name = table.Name,
+                Title = table.Title,
+                ExcludedVariablesParametersForExcelReport = table.ExcludedVariablesParametersForExcelReport,
+                TableRemovedRows = table.TableRemovedRows,
                 sequenceId = table.SequenceId,
-                layVariablesParametersAsRows = table.LayVariablesParametersAsRows,
+                LayVariablesParametersAsRows = table.LayVariablesParametersAsRows,
                 parentObjectId = table.Owner.ObjectId, // Used to compute Parent Section and Parent Graphical Container
-                tableVariableParameters = table.TableVariableParameters,
-                tableModels = table.TableModels,
-                tableDataJsonString = table.TableDataJsonString
+                TableVariableParameters = table.TableVariableParameters,
+                TableModels = table.TableModels,
+                TableDataJsonString = table.TableDataJsonString
             };
 
             return json;
