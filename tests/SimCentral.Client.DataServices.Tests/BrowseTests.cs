@@ -51,7 +51,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void A_table_of_a_valve_added_to_the_flowsheet_arrives_in_its_tables_with_its_key_and_column_and_takes_a_row()
+        public void A_table_of_a_valve_added_to_the_flowsheet_arrives_in_its_tables_with_its_key_and_column_and_takes_a_row_of_its_variable()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
@@ -66,7 +66,14 @@ namespace SimCentral.Client.DataServices.Tests
 
                 // A row added (the table view's add after none) comes back as the table's change.
                 Assert.True(table.AddNewVariableParameters(null).Wait(60000));
-                Assert.True(server.WaitFor(() => table.TableVariableParameters.FirstOrDefault()).ObjectId > 0);
+                var row = server.WaitFor(() => table.TableVariableParameters.FirstOrDefault());
+                Assert.True(row.ObjectId > 0);
+
+                // Named by its header's edit (048's HeaderViewModel), the row is the valve's variable, with its value in the table's data.
+                Assert.True(table.UpdateTableHeaderValue(row.ObjectId, "DP", "TableVarParam").Wait(60000));
+                server.WaitFor(() => row.Name == "DP" ? row : null);
+                Assert.NotEqual("-", row.DataType);
+                server.WaitFor(() => table.TableAggregateData?.Rows.Count == 2 ? table : null);
             });
         }
     }

@@ -647,7 +647,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
 
           int nextColumnIndex = 0;
           tableRow.Cells.Add(new Cell { CellId = variableParameters[variableParameterIndex].ObjectId, ColumnIndex = nextColumnIndex++, Value = variableParameters[variableParameterIndex].Name, IsReadOnly = false }); // Name Column
-          tableRow.Cells.Add(new Cell { ColumnIndex = nextColumnIndex++, Value = GetDisplayUnits(variableParameters[variableParameterIndex], ((Table)table).Simulation), IsReadOnly = true }); // Variable/Parameter Units
+          tableRow.Cells.Add(new Cell { ColumnIndex = nextColumnIndex++, Value = GetDisplayUnits(variableParameters[variableParameterIndex], ((NewCode.Table)table).Simulation), IsReadOnly = true }); // Variable/Parameter Units
 
           for (int modelIndex = 0; modelIndex < tableModels.Count; modelIndex++)
           {
@@ -1156,7 +1156,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
       cellDescription = $"{tableModelName}.{name}\n{variableInstance.Description}";
 
       // Marked "Specified" when the variable is specified in the current simulation mode.
-      if (variableInstance.IsSpecifiedInMode(((Table)table).Simulation.CurrentSimulationMode))
+      if (variableInstance.IsSpecifiedInMode(((NewCode.Table)table).Simulation.CurrentSimulationMode))
       {
         cellDescription = $"Specified\n{cellDescription}";
       }
@@ -1218,7 +1218,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
           ref Variable varRef = ref (variableInstance as VariableWrapper).VariableRef;
 
           VariableData[] vda = varRef.GetVariableDataArray();
-          Simulations.ISimulation simulation = (table as Table).Simulation;
+          Simulations.ISimulation simulation = (table as NewCode.Table).Simulation;
           for (int j = 0; j < vda.Length; j++)
           {
             string varParElementName = null;
@@ -1246,7 +1246,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
       if (!string.IsNullOrEmpty(varDataType) && !DefaultCellValue.Equals(currentValue))
       {
         // Convert valueToConvert into the display unit of the parameter.
-        Simulations.ISimulation simulation = (table as Table).Simulation;
+        Simulations.ISimulation simulation = (table as NewCode.Table).Simulation;
 
         string displayUnits = table.GetDisplayUnits(varDataType);
         string internalUnits = SystemVariableTypes.GetInternalUnits(varDataType);
