@@ -76,5 +76,22 @@ namespace SimCentral.Client.DataServices.Tests
                 server.WaitFor(() => table.TableAggregateData?.Rows.Count == 2 ? table : null);
             });
         }
+
+        [Fact]
+        public void A_profile_dropped_on_the_flowsheet_arrives_in_its_profiles_with_its_key()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                // As the palette's profile drop (048's DragDropProfileReferenceInstantiator) makes it.
+                var graphics = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateReferenceObject("ProfileReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+
+                var profile = server.WaitFor(() => flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0));
+                Assert.Equal("Profile1", profile.Name);
+            });
+        }
     }
 }

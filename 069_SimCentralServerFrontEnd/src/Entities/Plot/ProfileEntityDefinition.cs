@@ -35,8 +35,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
             // LegendList comes from a static on Plot, so every profile sends the same list.
             return new
             {
-                BrowseObjectType = profile.ItemTypeString,
-                ObjectId = handle,
+                ItemType = profile.ItemTypeString,
+                ObjectKey = handle,
                 profile.Revision,
                 profile.Name,
                 profile.SequenceId,
