@@ -78,7 +78,7 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void A_profile_dropped_on_the_flowsheet_arrives_in_its_profiles_with_its_key()
+        public void A_profile_dropped_on_the_flowsheet_arrives_in_its_profiles_with_its_key_and_its_windows_monitor_gives_its_item()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
@@ -91,6 +91,10 @@ namespace SimCentral.Client.DataServices.Tests
 
                 var profile = server.WaitFor(() => flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0));
                 Assert.Equal("Profile1", profile.Name);
+
+                // The profile window's monitor (051's ProfileWindowViewModel) gives the item a new profile has.
+                monitoring.SetupMonitorForProfiles(profile);
+                Assert.True(server.WaitFor(() => profile.ProfileItems.FirstOrDefault()).ObjectId > 0);
             });
         }
     }

@@ -25,8 +25,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
             pi.ReevaluateVariableItemsErrors();
             return new
             {
-                BrowseObjectType = pi.ItemTypeString,
-                ObjectId = pi.HandleKey().Handle,
+                ItemType = pi.ItemTypeString,
+                ObjectKey = pi.HandleKey().Handle,
                 pi.Name,
                 pi.Description,
                 pi.Label,
