@@ -97,5 +97,21 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.True(server.WaitFor(() => profile.ProfileItems.FirstOrDefault()).ObjectId > 0);
             });
         }
+
+        [Fact]
+        public void A_trend_dropped_on_the_flowsheet_arrives_in_its_trends_with_its_key()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                // As the palette's trend drop (048's DragDropTrendReferenceInstantiator) makes it.
+                var graphics = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateReferenceObject("TrendReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+
+                Assert.NotNull(server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0)).Name);
+            });
+        }
     }
 }

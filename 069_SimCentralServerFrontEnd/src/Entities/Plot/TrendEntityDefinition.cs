@@ -56,8 +56,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
             var id = trend.ObjectId;
             return new
             {
-                trend.ItemTypeString,
-                Handle = id,
+                ItemType = trend.ItemTypeString,
+                ObjectKey = id,
                 trend.Revision,
                 trend.Name,
                 trend.SequenceId,
