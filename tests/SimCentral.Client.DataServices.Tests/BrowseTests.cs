@@ -66,5 +66,69 @@ namespace SimCentral.Client.DataServices.Tests
                     && ternary.CalculateAt == TernaryCalculateAt.BubblePoint ? flowsheet : null);
             });
         }
+
+        [Fact]
+        public void A_table_of_a_valve_added_to_the_flowsheet_arrives_in_its_tables_with_its_key_and_column_and_takes_a_row_of_its_variable()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var valve = MonitoredValve(server, flowsheet);
+                // As the canvas's table menu (048's TableManager.AddNewTable) makes a table of the selected model.
+                var graphics = new Dictionary<string, double> { { "X", 200 }, { "Y", 50 }, { "Z", 0 }, { "Width", 49 }, { "Height", 52 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateObject("Table", null, graphics, new Dictionary<string, string> { { "AddModel:ModelInstance", valve.Name } }));
+
+                var table = server.WaitFor(() => flowsheet.GetTables().FirstOrDefault(t => t.ObjectId > 0));
+                Assert.Equal("Table1", table.Name);
+                Assert.Equal(valve.Name, table.TableModels.Single().Name);
+
+                // A row added (the table view's add after none) comes back as the table's change.
+                Assert.True(table.AddNewVariableParameters(null).Wait(60000));
+                var row = server.WaitFor(() => table.TableVariableParameters.FirstOrDefault());
+                Assert.True(row.ObjectId > 0);
+
+                // Named by its header's edit (048's HeaderViewModel), the row is the valve's variable, with its value in the table's data.
+                Assert.True(table.UpdateTableHeaderValue(row.ObjectId, "DP", "TableVarParam").Wait(60000));
+                server.WaitFor(() => row.Name == "DP" ? row : null);
+                Assert.NotEqual("-", row.DataType);
+                server.WaitFor(() => table.TableAggregateData?.Rows.Count == 2 ? table : null);
+            });
+        }
+
+        [Fact]
+        public void A_profile_dropped_on_the_flowsheet_arrives_in_its_profiles_with_its_key_and_its_windows_monitor_gives_its_item()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                // As the palette's profile drop (048's DragDropProfileReferenceInstantiator) makes it.
+                var graphics = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateReferenceObject("ProfileReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+
+                var profile = server.WaitFor(() => flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0));
+                Assert.Equal("Profile1", profile.Name);
+
+                // The profile window's monitor (051's ProfileWindowViewModel) gives the item a new profile has.
+                monitoring.SetupMonitorForProfiles(profile);
+                Assert.True(server.WaitFor(() => profile.ProfileItems.FirstOrDefault()).ObjectId > 0);
+            });
+        }
+
+        [Fact]
+        public void A_trend_dropped_on_the_flowsheet_arrives_in_its_trends_with_its_key()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
+                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                // As the palette's trend drop (048's DragDropTrendReferenceInstantiator) makes it.
+                var graphics = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateReferenceObject("TrendReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+
+                Assert.NotNull(server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0)).Name);
+            });
+        }
     }
 }
