@@ -90,20 +90,26 @@ namespace SimCentral.Client.Migration.Tests
         }
 
         [Fact]
-        public void A_ppdx_file_sent_for_a_library_becomes_a_fluid_of_that_library_on_the_server()
+        public void A_ppdx_file_sent_for_a_library_becomes_a_fluid_of_that_library_in_the_client()
         {
             ServerFactory.ClientDataAccess.CreateLibrary("Mine");
             var library = server.WaitFor(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
             string file = Path.Combine(folder, "sample.ikc");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "sample.ikc"), file);
             var reader = new MigrationSourceReader(new FileSystem(), new SystemEnvironment());
+            var sender = new MigrationUOWSender(ServerFactory.ClientDataAccess);
 
-            new MigrationUOWSender(ServerFactory.ClientDataAccess).SendMigrationDataToServer(Path.GetFileName(file), reader.ConvertToString(file), library).Wait(60000);
-            // The server's runner reads the file into its thermo user library and makes the fluid; the
-            // fluid does not come back to this client's library (see the README), so the server's log tells.
-            server.WaitFor(() => server.Log().Contains("*** End PPDX Import") ? server : null);
+            // The server's runner reads the file into its thermo user library and makes the fluid,
+            // which comes into this client's library.
+            sender.SendMigrationDataToServer(Path.GetFileName(file), reader.ConvertToString(file), library).Wait(60000);
+            var fluid = server.WaitFor(() => library.FluidTypes.FirstOrDefault(f => f.Name == "sample"), 150);
             Assert.Contains("*** Creating user library 'sample'", server.Log());
-            Assert.DoesNotContain("Fluid not created", server.Log());
+            Assert.Equal("Imported from sample.ikc", fluid.Description);
+
+            // Once the library's own fetch is back, a new fluid comes only through the server's notice:
+            // the same file again makes `sample1`.
+            sender.SendMigrationDataToServer(Path.GetFileName(file), reader.ConvertToString(file), library).Wait(60000);
+            server.WaitFor(() => library.FluidTypes.FirstOrDefault(f => f.Name == "sample1"), 150);
         }
     }
 }

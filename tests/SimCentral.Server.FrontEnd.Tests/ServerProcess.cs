@@ -60,6 +60,15 @@ namespace SimCentral.Server.FrontEnd.Tests
                 File.Copy(file, Path.Combine(library, Path.GetFileName(file)));
             }
 
+            // and the product's model types (the fluid types' panel layouts, which a new fluid type reads).
+            var modelTypes = Path.Combine(Output, "DataFiles", "Product", "ModelTypes");
+            foreach (var file in Directory.GetFiles(modelTypes, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(folder, "Repository", "ModelTypes", file.Substring(modelTypes.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
             ShutdownEventName = "ScServerTest" + Guid.NewGuid().ToString("N");
             Set("ServerShutdownEventName", ShutdownEventName);
             if (testLicenseServer != null)
