@@ -105,6 +105,8 @@ namespace SimCentral.Client.Migration.Tests
             var fluid = server.WaitFor(() => library.FluidTypes.FirstOrDefault(f => f.Name == "sample"), 150);
             Assert.Contains("*** Creating user library 'sample'", server.Log());
             Assert.Equal("Imported from sample.ikc", fluid.Description);
+            // Its own fetch brings the file's components.
+            server.WaitFor(() => fluid.FluidComponents.Count == 2 ? fluid : null);
 
             // Once the library's own fetch is back, a new fluid comes only through the server's notice:
             // the same file again makes `sample1`.

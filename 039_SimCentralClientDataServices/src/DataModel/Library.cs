@@ -387,8 +387,11 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <param name="work">The UnitOfWork to process.  It matches on the namespace and name key</param>
         public override void ProcessUnitOfWork(UnitOfWorkMsg work)
         {
-            // process for parent
-            base.ProcessUnitOfWork(work);
+            // process for parent (the library's own work; a descendant's is routed below)
+            if (PrimaryKeyInfo.ExactMatchMessage(work))
+            {
+                base.ProcessUnitOfWork(work);
+            }
 
             // Base processing has already run at this point. The check only stops the routing to
             // children when the message belongs to neither this object nor one of its descendants.

@@ -94,7 +94,10 @@ namespace SimCentral.Client.DataServices.DataModel
             set => this.SetProperty(ref this.fullModelType, value);
         }
 
-        public long TopObjectId => this.Sim?.ObjectId ?? this.ObjectId;
+        /// <summary>
+        /// The id of the object's top object: its simulation, else the outermost owner (a library for its fluids, models, ...).
+        /// </summary>
+        public long TopObjectId => this.Sim?.ObjectId ?? this.Owner?.TopObjectId ?? this.ObjectId;
 
         public long ObjectId { get; set; }
 
