@@ -130,7 +130,13 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 		public void AddObject(IModel parentModel, EntityParser connectorData)
 		{
 			var name = connectorData.GetPropertyValue<string>("Name");
-			if (!string.IsNullOrEmpty(name))
+			// One the flowsheet's unit of work brought first (by its server id) takes the entity.
+			var objectKey = connectorData.GetPropertyValue<long>("ObjectKey");
+			if (objectKey != 0 && parentModel.Connectors.GetSimObject(objectKey) is not null)
+			{
+				UpdateObject(parentModel, connectorData);
+			}
+			else if (!string.IsNullOrEmpty(name))
 			{
 				var connectInstance = CreateConnectInstance(parentModel, name, connectorData);
 				UpdateConnectorGraphicalData(connectorData, connectInstance);
@@ -204,7 +210,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 			// id, under the lock that route takes too) stays the one.
 			lock (BrowseItemAttributes.SyncRoot)
 			{
-				parent.Connectors.AddRange(cachedObjects.Where(c => parent.Connectors.GetSimObject(c.ObjectId) == null).ToList());
+				parent.Connectors.AddRange(cachedObjects.Where(c => c.ObjectId == 0 || parent.Connectors.GetSimObject(c.ObjectId) == null).ToList());
 			}
 
 			parent.Sim.OnPropertyChanged(nameof(IContainer.AllConnectorsInSimulation));
