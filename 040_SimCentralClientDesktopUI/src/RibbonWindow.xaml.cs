@@ -6,8 +6,8 @@ using System.Windows;
 using Infragistics.Windows.Ribbon;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.IUIServices;
-using SimCentral.Client.IUIServices.Ribbon;
 using SimCentral.Client.Shell.Helpers;
+using SimCentral.Client.Shell.MenuBar;
 using SimCentral.Client.Shell.View;
 
 namespace SimCentral.Client.DesktopUI
@@ -41,7 +41,9 @@ namespace SimCentral.Client.DesktopUI
             // services, its dock manager and dispatcher): the ones MEF could not build during
             // InitializeMef are built now.
             container.GetExportedValues<IDisposable>("OnStartup");
-            this.Ribbon.PopulateExtensions(container);
+            // The ribbon exports the preferences view model the ribbon groups import, and adds the
+            // exported tabs and groups when it is loaded.
+            this.RibbonHost.Content = new MenuBarView();
 
             // The canvas' pan tool is switched off when another pane becomes active.
             this.ribbonWindowHelper = new RibbonWindowHelper(mainLayoutView);
