@@ -166,7 +166,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
     }
 
     /// <summary>
-    /// The shared secrets of the solutions in the framework registry (value SharedSecret, base64).
+    /// The shared secrets of the solutions in the framework registry (value SharedSecret, base64). A
+    /// solution the registry does not hold, and the default when it holds none, get an empty secret,
+    /// as the service's solutions do (072's SolutionConfigurationRepository).
     /// </summary>
     public class ASBFrameworkRegistrySolutionConfigurationRepository : IRepository<SystemAuthenticationConfiguration, string>
     {
@@ -182,7 +184,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         public SystemAuthenticationConfiguration GetSpecific(string key)
         {
             object secret = string.IsNullOrEmpty(key) ? null : FrameworkRegistry.Read(key, "SharedSecret");
-            return secret == null ? null : new SystemAuthenticationConfiguration { SolutionName = key, SharedSecret = Convert.ToString(secret), SharedSecretFormat = SharedSecretType.Base64ByteArray };
+            return new SystemAuthenticationConfiguration { SolutionName = key, SharedSecret = Convert.ToString(secret), SharedSecretFormat = SharedSecretType.Base64ByteArray };
         }
 
         public ArchestrAResult Add(SystemAuthenticationConfiguration element) { return FrameworkRegistry.ReadOnly(); }
