@@ -162,6 +162,9 @@ namespace SimCentral.Client.DataServices.Tests
                 // Each model's own unit of work, fetched by its handle in the library, gives its contents.
                 var valve = process.Models.Single(m => m.Name == "Valve");
                 server.WaitFor(() => valve.Variables.FirstOrDefault(v => v.Name == "DP"));
+                // Its ports come in the same unit of work, as its port declarations, not as submodels.
+                Assert.Equal(new[] { "In", "Out" }, valve.PortDeclarations.Select(p => p.Name).OrderBy(n => n));
+                Assert.Empty(valve.Submodels);
             });
         }
 

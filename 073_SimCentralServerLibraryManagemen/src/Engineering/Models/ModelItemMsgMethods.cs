@@ -65,7 +65,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       AssignModelType(model, item);
       // Reads MostSevereError without a null check, so the error list must always supply one.
       item.Strings.Add("ToolTip", model.ErrorList.MostSevereError.Tooltip);
-      item.Strings.Add("Classification", model.Implementation.ToString());
+      item.Strings.Add("Classification", ClassificationName(model.Implementation));
       item.Strings.Add("ClassificationTypes", LmModelBase.ImplementationTypes);
       item.Strings.Add("Direction", model.Direction.ToString());
       item.Strings.Add("DirectionTypes", LmModelBase.DirectionTypes);
@@ -87,6 +87,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       }
       AssignSubmodelName(model, item);
     }
+
+    /// <summary>
+    /// The kind's name as the client reads it: a port (a port type or a model's port declaration)
+    /// is a PortTemplate; ToString prints whichever of the kind's names the runtime picks.
+    /// </summary>
+    private static string ClassificationName(LmModelImplementationType implementation) =>
+      implementation == LmModelImplementationType.PortTemplate ? nameof(LmModelImplementationType.PortTemplate) : implementation.ToString();
 
     private static void AssignSubmodelName(ILmModelBase model, ItemMsg item)
     {
