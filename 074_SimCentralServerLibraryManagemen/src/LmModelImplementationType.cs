@@ -4,8 +4,9 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
     /// How a library model is implemented (template, instance, port, container, event block, ...),
     /// with every name the library code uses. A library model type is built by one class for each
     /// of its names (ModelFactory makes a ModelType for Model, a PortType for Port), so the names
-    /// the library code gives a model template (Classic, SimpleContainer, Template, TemplateModel)
-    /// stand for Model, and those of a port template (PortModel, PortTemplate) for Port.
+    /// the library code gives a model template (Classic, SimpleContainer, Template, TemplateModel,
+    /// and the client's ModelTemplate) stand for Model, and those of a port template (PortModel,
+    /// PortTemplate) for Port.
     /// </summary>
     public enum LmModelImplementationType
     {
@@ -54,6 +55,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         us_Port,
 
         Classic = Model,
+        ModelTemplate = Model,
         PortModel = Port,
         PortTemplate = Port,
         SimpleContainer = Model,

@@ -161,6 +161,8 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.Superset(new HashSet<string> { "Feed", "Product", "Stream", "Valve" }, new HashSet<string>(process.Models.Select(m => m.Name)));
                 // Each model's own unit of work, fetched by its handle in the library, gives its contents.
                 var valve = process.Models.Single(m => m.Name == "Valve");
+                // A model type, as the model editor (051's CanAddSubmodel) and its menus read it.
+                Assert.Equal("ModelTemplate", valve.Classification);
                 server.WaitFor(() => valve.Variables.FirstOrDefault(v => v.Name == "DP"));
                 // Its ports come in the same unit of work, as its port declarations, not as submodels.
                 Assert.Equal(new[] { "In", "Out" }, valve.PortDeclarations.Select(p => p.Name).OrderBy(n => n));

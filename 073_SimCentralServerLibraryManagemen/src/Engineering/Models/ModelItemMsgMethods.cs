@@ -90,10 +90,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     /// <summary>
     /// The kind's name as the client reads it: a port (a port type or a model's port declaration)
-    /// is a PortTemplate; ToString prints whichever of the kind's names the runtime picks.
+    /// is a PortTemplate, a model (a model type or one declared in a type) a ModelTemplate;
+    /// ToString prints whichever of the kind's names the runtime picks.
     /// </summary>
     private static string ClassificationName(LmModelImplementationType implementation) =>
-      implementation == LmModelImplementationType.PortTemplate ? nameof(LmModelImplementationType.PortTemplate) : implementation.ToString();
+      implementation == LmModelImplementationType.PortTemplate ? nameof(LmModelImplementationType.PortTemplate)
+      : implementation == LmModelImplementationType.ModelTemplate ? nameof(LmModelImplementationType.ModelTemplate)
+      : implementation.ToString();
 
     private static void AssignSubmodelName(ILmModelBase model, ItemMsg item)
     {
