@@ -36,7 +36,7 @@ namespace SimCentral.Client.Migration.Tests
 
                 ItemMsg item = Assert.Single(sent.DirtyItems);
                 Assert.Equal("Migration.ikc", item.ItemType);
-                Assert.Equal(library.PrimaryKey, item.Name);
+                Assert.Equal("Thermo1", item.Name);
                 Assert.Equal(Path.GetFileName(file), item.Strings["FluidName"]);
                 Assert.Equal("COMP-DEF\n CID 1 WATER\n", item.Strings["PPDXData"]);
                 var serverKey = new SimCentral.Server.Shared.PrimaryKey(item.Strings["LibraryPrimaryKey"]);

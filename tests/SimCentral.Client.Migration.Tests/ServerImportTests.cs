@@ -107,6 +107,9 @@ namespace SimCentral.Client.Migration.Tests
             Assert.Equal("Imported from sample.ikc", fluid.Description);
             // Its own fetch brings the file's components.
             server.WaitFor(() => fluid.FluidComponents.Count == 2 ? fluid : null);
+            // The server saves the library with its new fluid (a restart's library has it).
+            var saved = Path.Combine(server.Repository, "Libs", "Mine.libx");
+            server.WaitFor(() => File.Exists(saved) && File.ReadAllText(saved).Contains("<Type>sample</Type>") ? saved : null);
 
             // Once the library's own fetch is back, a new fluid comes only through the server's notice:
             // the same file again makes `sample1`.

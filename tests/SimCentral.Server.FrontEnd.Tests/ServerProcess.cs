@@ -123,6 +123,9 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         public string IBrowseAddress { get; }
 
+        /// <summary>The test's repository folder (its `RepositoryPath`).</summary>
+        public string Repository => Path.Combine(folder, "Repository");
+
         public SimSessionClient Connect() =>
             new SimSessionClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress(SimSessionAddress));
 

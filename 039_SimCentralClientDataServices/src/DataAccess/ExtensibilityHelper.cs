@@ -204,13 +204,13 @@ namespace SimCentral.Client.DataServices.DataAccess
             Dictionary<string, int> ints = null,
             Dictionary<string, bool> booleans = null)
         {
-            // The library variant uses the library's primary key rather than a name as the item
-            // identity.
+            // The item is named by the library's name, as the server's library update reads a
+            // dirty item's name under the library's key (the full key "Lib:X" can't stand there).
             var uow = relatedLibrary.CreateUowMsg();
 
             Messages.ItemMsg extensionMsg = new Messages.ItemMsg {
                 ItemType = extensionType,
-                Name = relatedLibrary.PrimaryKey,
+                Name = relatedLibrary.Name,
                 ObjectRevision = -1,
                 Strings = strings,
                 Doubles = doubles,

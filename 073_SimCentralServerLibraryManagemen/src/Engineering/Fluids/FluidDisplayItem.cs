@@ -43,7 +43,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         /// <param name="parent">SimObjectBase object that acts as parent.</param>
         /// <param name="source">Template item that captures initial state from the XML file.</param>
         public FluidDisplayItem(ISimObject parent, FluidDisplayItemTemplate source) : 
-            base(parent, source.VarName, ItemTypes.EnumValue)
+            base(parent, source.VarName, ItemTypes.FluidDataValue)
         {
             // Setup template, so that it can be used to reset the current value of the item as needed.
             this.template = source;
@@ -160,7 +160,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         /// <param name="name">Name assigned to this copy.</param>
         /// <param name="source">FluidDisplayItem object that captures the initial state of this item.</param>
         public FluidDisplayItem(ISimObject parent, string name, FluidDisplayItem source) :
-            base(parent, name, ItemTypes.EnumValue)
+            base(parent, name, ItemTypes.FluidDataValue)
         {
             // Set up information that applies to all item types.
             this.template = source.template;
