@@ -7,6 +7,7 @@ using System.Text;
 using System.Xml.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
+using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.LibraryManagement.Repository;
 using SimCentral.Server.Shared;
@@ -49,6 +50,18 @@ namespace SimCentral.Server.LibraryManagement.Tests
             Assert.False(drop.EquationError, drop.ToolTip);
             Assert.Equal(new[] { "Valve.DP", "Fluid.P", "Fluid.P" }, drop.Variables.Select(v => v.Owner.Name + "." + v.Name).OrderByDescending(n => n));
             Assert.Equal(new[] { "process.Stream" }, LibManager.GetPortToConnectionModelMap(new HashSet<string>(), null)["process.Fluid"]);
+        }
+
+        [Fact]
+        public void ALibraryModelsIconChangeNamesTheItemTypesTheClientReads()
+        {
+            InstallStandardLibraries();
+            LibManager.Initialize(SessionId);
+            var valve = (LmModelBase)LibManager.FetchLibrary("process").Children.Single(c => c.Name == "Valve");
+
+            // A port taken off the model's icons (ModelUpdateMethods), in the model's unit of work, as clients get it.
+            Assert.Equal("Model", AssembleChildItemMsgVisitor.CreateEmptyUnitOfWorkMsg(valve).ItemType);
+            Assert.Equal("GraphicalObject", GenerateItemMsgVisitor.CreateGraphicalObjectRemovePortMsg(valve.GetGraphicalObject("Icons"), "In").ItemType);
         }
 
         [Fact]

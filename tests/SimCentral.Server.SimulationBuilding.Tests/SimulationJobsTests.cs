@@ -5,6 +5,7 @@ using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
+using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using Xunit;
@@ -34,6 +35,36 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
             Assert.Equal(simulation.Name, items[0].Name);
             Assert.Contains(items, i => i.Name == "Main" && i.ObjectId == ((ISimulationInternal)simulation).MainIFlowsheet.ObjectId);
+        }
+
+        [Fact]
+        public void FetchingAModelBringsItsPortsAndVariablesUnderTheClientsItemTypes()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            var items = new List<ItemMsg>();
+
+            Manager.FetchSimulation(new NameKey("Sim:" + simulation.Name + ".Main.V1"), items, new UnitOfWorkMsg());
+
+            // The client's model takes its children by these names (Variable, not an alias of it).
+            Assert.Equal(new[] { "DP=Variable", "In=Port", "Out=Port" }, items.Select(i => i.Name + "=" + i.ItemType).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void SavedTrendLoadsAgainWithItsVariable()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            Trend.AddTrend(((ISimulationInternal)simulation).MainIFlowsheet, "T1").CreateTrendTimeSeries(simulation.Name + ".Main.V1.DP", null);
+            var name = simulation.Name;
+
+            Manager.SaveSimulation(simulation).Wait();
+            Assert.True(Manager.CloseSimulation(SessionId, simulation));
+            var loaded = (ISimulationInternal)Manager.OpenSimulation(SessionId, name);
+
+            var series = ((NewCode.Flowsheet)loaded.MainIFlowsheet).Trends.Single().TrendTimeSeriesCollection.Single();
+            Assert.Equal("V1.DP", series.CachedReferenceName);
+            Assert.Equal(SimObject.ItemTypes.Variable, series.ReferencesType);
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace NewCode
 
         public static string ItemTypeString(SimObject.ItemTypes itemType)
         {
-            return NamedItemTypes.Contains(itemType) ? itemType.ToString() : null;
+            return NamedItemTypes.Contains(itemType) ? SimObject.ItemTypeName(itemType) : null;
         }
 
         public static void SetNeedsSolveAnalyzeForTopObject(ISimObject self, bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired)

@@ -65,7 +65,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			{
 				Namespace = pk.Namespace,
 				NameKey = pk.OriginalKey,
-				ItemType = Enum.GetName(typeof(SimObject.ItemTypes), simObject.ItemType),
+				ItemType = SimObject.ItemTypeName(simObject.ItemType),
 				TopObjectId = simObject.TopObject.ObjectId,
 				ObjectId = simObject.ObjectId,
 				OwnersId = simObject.FindOwners()

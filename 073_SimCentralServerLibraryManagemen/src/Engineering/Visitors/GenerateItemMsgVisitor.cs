@@ -43,8 +43,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
             ItemMsg retval = new ItemMsg();
 
             retval.Name = simObject.Name;
-            // Enum.GetName returns null when ItemType has no named member.
-            retval.ItemType = Enum.GetName(typeof(ItemTypes), simObject.ItemType);
+            // Null when ItemType has no named member.
+            retval.ItemType = SimObject.ItemTypeName(simObject.ItemType);
             retval.ObjectRevision = simObject.Revision;
             retval.ObjectId = simObject.ObjectId;
 

@@ -90,7 +90,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
             item.ObjectRevision = simObject.Revision;
             // Strings is replaced, not merged, so this must run before any other assembler adds
             // strings.
-            item.ItemType = simObject.ItemTypeString ?? Enum.GetName(typeof(SimObject.ItemTypes), simObject.ItemType);
+            item.ItemType = simObject.ItemTypeString ?? SimObject.ItemTypeName(simObject.ItemType);
             item.MessageVersion = simObject.Revision;
 
             item.Strings = new Dictionary<string, string>() { { "Name", simObject.Name }, { "Description", simObject.Description } };

@@ -89,7 +89,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
             // The element is named after ReferencesType, e.g. Variable or Parameter; the loader
             // reads only those two names, so any other type exports an element that is never
             // reloaded.
-            XElement xmlElementVariable = new XElement(ns + trendTimeSeries.ReferencesType.ToString());
+            XElement xmlElementVariable = new XElement(ns + SimObject.ItemTypeName(trendTimeSeries.ReferencesType));
 
             AssembleTrendVariableDisplayUnit(trend, trendTimeSeries, ns, xmlElementVariable);
 

@@ -43,7 +43,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 			var emptyUnitMsg = new UnitOfWorkMsg
 			{
 				ObjectId = simObject.ObjectId,
-				ItemType = Enum.GetName(typeof(SimObject.ItemTypes), simObject.ItemType),
+				ItemType = SimObject.ItemTypeName(simObject.ItemType),
 			};
 
 			var model = simObject as IModelBase;
@@ -225,7 +225,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 				ObjectId = simulation.ObjectId,
 				Name = simulation.Name,
 				ObjectRevision = simulation.Revision,
-				ItemType = Enum.GetName(typeof (SimObject.ItemTypes), simulation.ItemType),
+				ItemType = SimObject.ItemTypeName(simulation.ItemType),
 			};
 			// Making sure that each dictionary is not null.
 			if (simulationItemMsg.Ints == null)

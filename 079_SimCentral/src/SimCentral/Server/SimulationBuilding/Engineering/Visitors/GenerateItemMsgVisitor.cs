@@ -50,7 +50,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
             ItemMsg retval = new ItemMsg
             {
                 Name = simObject.Name,
-                ItemType = Enum.GetName(typeof(SimObject.ItemTypes), simObject.ItemType),
+                ItemType = SimObject.ItemTypeName(simObject.ItemType),
                 ObjectRevision = simObject.Revision,
                 ObjectId = simObject.ObjectId
             };

@@ -82,8 +82,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkPr
             item.ObjectId = simObject.ObjectId;
             item.Name = simObject.Name;
             item.ObjectRevision = simObject.Revision;
-            // The item type goes out as the enum member name, not its number.
-            item.ItemType = Enum.GetName(typeof(SimObject.ItemTypes), simObject.ItemType);
+            // The item type goes out as the enum member's first-declared name, not its number.
+            item.ItemType = SimObject.ItemTypeName(simObject.ItemType);
             // The message version mirrors the object revision.
             item.MessageVersion = simObject.Revision;
             // Strings is replaced, not merged, so this must run before any other processor adds
