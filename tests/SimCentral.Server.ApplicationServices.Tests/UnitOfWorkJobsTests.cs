@@ -124,6 +124,8 @@ namespace SimCentral.Server.ApplicationServices.Tests
         public void AnAddedModelIsUndoneAndRedone()
         {
             Apply(AddModelWork("Lib:process.Valve"));
+            // The undo button's tooltip, which names the item type (not an alias of it).
+            Assert.Equal("add model Valve1", undoRedo.UndoStack.Single().Tooltip);
 
             UndoRedo("Undo");
             Assert.Empty(ModelNames());

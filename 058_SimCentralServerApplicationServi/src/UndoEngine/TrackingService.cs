@@ -1311,7 +1311,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 }
 
                 // For example, renaming a Model formats TooltipRename with "model".
-                this.DirtyActionTooltip = string.Format(CultureInfo.InvariantCulture, StringResources.TooltipRename, itemType.ToString().ToLowerInvariant());
+                this.DirtyActionTooltip = string.Format(CultureInfo.InvariantCulture, StringResources.TooltipRename, SimObject.ItemTypeName(itemType).ToLowerInvariant());
             }
         }
 

@@ -489,7 +489,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             default:
                     // Unmapped types use the enum member name unchanged, for example "Model";
                     // callers lower-case it.
-                    mappedTooltip = Enum.GetName(typeof(SimObject.ItemTypes), itemType);
+                    mappedTooltip = SimObject.ItemTypeName(itemType);
                     break;
             }
 
@@ -571,7 +571,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             {
                 Namespace = NamespaceKey.NamespacePrefix.Sim,
                 NameKey = $"{connector.Owner.Owner.Name}.{connector.Owner.Name}.{connector.Name}",
-                ItemType = Enum.GetName(typeof(SimObject.ItemTypes), connector.ItemType),
+                ItemType = SimObject.ItemTypeName(connector.ItemType),
                 TopObjectId = connector.Owner.Owner.ObjectId,
                 ObjectId = connector.ObjectId,
                 OwnersId = new[] { connector.Owner.ObjectId, connector.Owner.Owner.ObjectId }

@@ -170,7 +170,7 @@ namespace SimCentral.Server.FrontEnd.References
             object json = null;
             if (ReferenceSerializers.TryGetValue(referenceObject.ItemType, out var serializer))
             {
-                varType = referenceObject.ItemType.ToString();
+                varType = SimObject.ItemTypeName(referenceObject.ItemType);
                 json = serializer.GetJson(referenceObject);
             }
             return json;

@@ -86,7 +86,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
             ItemMsg itemMsg = new ItemMsg
             {
                 Name = restoredObject.Name,
-                ItemType = Enum.GetName(typeof(SimObject.ItemTypes), restoredObject.ItemType)
+                ItemType = SimObject.ItemTypeName(restoredObject.ItemType)
             };
             switch (removedMsg.ItemType)
             {

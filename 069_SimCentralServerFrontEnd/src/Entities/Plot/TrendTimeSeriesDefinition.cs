@@ -115,7 +115,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
                 Description = timeSeriesObject != null ? timeSeriesObject.Item4 : timeSeries.Description,
                 InternalUnit = internalUnit,
                 VarType = varType,
-                ReferencesType = timeSeries.ReferencesType.ToString(),
+                ReferencesType = SimObject.ItemTypeName(timeSeries.ReferencesType),
                 SimObjectDisplayUnit = simObjectDisplayUnit,
                 ModelObject = GetModelObject(simulation, timeSeries)
             };
