@@ -156,9 +156,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
 		private static ConnectorInstance CreateConnectInstance(IModel parentModel, string itemName, EntityParser connectorData)
 		{
-			var connectionModelJson = connectorData.GetPropertyValue<object>("Using");
-			// A "Using" entry marks a connector that wraps its own model; without it a plain
-			// connector is built.
+			var connectionModelJson = connectorData.GetPropertyValue<object>("UsingModelReference");
+			// A "UsingModelReference" entry (the server's record of the model a connection model
+			// uses) marks a connector that wraps its own model; without it a plain connector is built.
 			var isSubmodelData = connectionModelJson is not null;
 
 			var description = connectorData.GetPropertyValue<string>("Description");
@@ -168,7 +168,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 			{
 				var connectorEmbeddedModel = new ConnectionModel(parentModel, itemName, (Newtonsoft.Json.Linq.JObject)connectionModelJson);
 				connectorEmbeddedModel.ReferencedModel.Description = description;
-				connectorEmbeddedModel.ConnModelName = connectorData.GetPropertyValue<string>("ConnModelName");
+				connectorEmbeddedModel.ConnModelName = connectorData.GetPropertyValue<string>("ModelName");
 
 				var internalModel = (IModel)connectorEmbeddedModel.ReferencedModel;
 				if (internalModel is not null)

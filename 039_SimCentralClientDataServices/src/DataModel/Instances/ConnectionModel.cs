@@ -33,20 +33,23 @@ namespace SimCentral.Client.DataServices.DataModel.Instances
         public ConnectionModel(IModel owner, string name, JObject referencedModel)
         : base(owner, name)
         {
-            // The referenced model is a new local Model built from the JSON fields Name, ObjectId
-            // and FullModelType; a missing ObjectId makes the long cast throw.
+            // The referenced model is a new local Model built from the JSON fields Name, ObjectKey
+            // and FullName (its model type), as the server writes them; a missing ObjectKey makes
+            // the long cast throw.
             ReferencedModel = new Model(owner, (string)referencedModel["Name"])
             {
-                ObjectId = (long)referencedModel["ObjectId"],
-                FullModelType = (string)referencedModel["FullModelType"],
+                ObjectId = (long)referencedModel["ObjectKey"],
+                FullModelType = (string)referencedModel["FullName"],
 
                 // Marking as a Connection model is required so that when saving the model can be treated as a reference model
                 // for connection models.
                 IsConnectionModel = true
             };
 
-            // Attach to the event that the referenced model updates its data.
-            PropertyChangedEventManager.AddHandler(ReferencedModel, GenericModelPropertyChanged, string.Empty);
+            // Attach to the event that the referenced model updates its data. The referenced model is
+            // this connector's own, so a plain handler lives no longer than the two do
+            // (PropertyChangedEventManager.AddHandler, a weak handler, is missing from Mono's WindowsBase).
+            ReferencedModel.PropertyChanged += GenericModelPropertyChanged;
         }
 
         public IModel ReferencedModel { get; }

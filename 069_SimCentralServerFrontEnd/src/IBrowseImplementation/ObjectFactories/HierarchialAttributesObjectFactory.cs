@@ -325,6 +325,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         /// <returns>Returns an object with connector attributes</returns>
         private static object GetAttributeObjectForConnector(ISimObject simObject, long objectKey, IPortConnector model, ISimulation simulation)
         {
+            // A connection model names the model it uses as the canvas's connector entity does
+            // (HierarchyGraphicalAttributesObjectFactory), which the client's connector reads.
+            var usingModel = model.InterpolateToConnectionModel()?.ReferencedModelInstance;
             var attribute = new
             {
                 ItemTypeString = "Connector",
@@ -335,7 +338,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 From = NewCode.Port.GetConnectorPortName(simulation, ref model, "<FromPath>"),
                 To = NewCode.Port.GetConnectorPortName(simulation, ref model, "<ToPath>"),
                 Icon = AttributeObjectFactoryHelper.ExtractIconForGraphicalObject((IModelBase)model),
-                ModelPrimaryKey = model.Implementation.ToString()
+                ModelPrimaryKey = model.Implementation.ToString(),
+                ModelName = usingModel?.Name,
+                UsingModelReference = usingModel == null ? null : new { ObjectKey = usingModel.ObjectId, usingModel.Name, FullName = usingModel.ModelTypePrimaryKey?.FullName }
             };
 
             return attribute;
