@@ -116,18 +116,24 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void A_trend_dropped_on_the_flowsheet_arrives_in_its_trends_with_its_key()
+        public void A_trend_dropped_on_the_flowsheet_arrives_in_its_trends_with_its_key_and_its_windows_monitor_gives_its_axes()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
                 var monitoring = ServiceProvider.GetService<IMonitoringService>();
-                monitoring.SetupMonitorForSimulation(flowsheet.Sim);
-                monitoring.SetupMainFlowsheetMonitor(flowsheet.Sim);
+                var valve = MonitoredValve(server, flowsheet);
                 // As the palette's trend drop (048's DragDropTrendReferenceInstantiator) makes it.
                 var graphics = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
                 Assert.True(flowsheet.CreateReferenceObject("TrendReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
 
-                Assert.NotNull(server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0)).Name);
+                var trend = server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0));
+                Assert.NotNull(trend.Name);
+
+                // The trend window's monitor (051's TrendWindowViewModel) gives the axes a trend has once a variable is added to it (048's SimTrendViewModel.AddVariable).
+                monitoring.SetupMonitorForTrends(trend);
+                Assert.True(trend.AddTrendTimeSeries(valve.Name + ".DP"));
+                server.WaitFor(() => trend.TrendAxes.Count == 2 ? trend : null);
+                Assert.Equal(new[] { "Left", "Right" }, trend.TrendAxes.Select(a => a.AxisName).OrderBy(n => n));
             });
         }
     }

@@ -65,18 +65,18 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 
         object IEntitySerializer.GetJson(ISimObject simObject)
         {
-            // An object that is not a TrendAxis still gets minimal browse data: type, ObjectId and
+            // An object that is not a TrendAxis still gets minimal browse data: type, ObjectKey and
             // Name only.
             var trendAxis = simObject as TrendAxis;
             if (trendAxis == null)
             {
-                return new { BrowseObjectType = simObject.ItemTypeString, ObjectId = simObject.ObjectId, Name = simObject.Name };
+                return new { ItemType = simObject.ItemTypeString, ObjectKey = simObject.ObjectId, Name = simObject.Name };
             }
 
             return new
             {
-                BrowseObjectType = trendAxis.ItemTypeString,
-                ObjectId = trendAxis.HandleKey().Handle,
+                ItemType = trendAxis.ItemTypeString,
+                ObjectKey = trendAxis.HandleKey().Handle,
                 trendAxis.AxisName,
                 trendAxis.AxisTitle,
                 trendAxis.Auto,
