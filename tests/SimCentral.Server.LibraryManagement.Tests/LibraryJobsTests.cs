@@ -65,6 +65,27 @@ namespace SimCentral.Server.LibraryManagement.Tests
         }
 
         [Fact]
+        public void ALibraryModelsPortIsRenamed()
+        {
+            InstallStandardLibraries();
+            LibManager.Initialize(SessionId);
+            var valve = (LmModelBase)LibManager.FetchLibrary("process").Children.Single(c => c.Name == "Valve");
+            var port = valve.GetChildBySubmodelName("In");
+
+            // The model editor's rename of a port: the model's unit of work with the port's new submodel name.
+            var rename = new ItemMsg { ItemType = "Model", Name = "In", ObjectId = port.ObjectId, Strings = new Dictionary<string, string> { { "SubmodelName", "Inlet" } } };
+            LibManager.UpdateLibrary(SessionId, new UnitOfWorkMsg { Namespace = "Lib", NameKey = "process.Valve", DirtyItems = new[] { rename } });
+
+            Assert.Same(port, valve.GetChildBySubmodelName("Inlet"));
+            Assert.Null(valve.GetChildBySubmodelName("In"));
+            using (var reopened = new LibraryFile("process"))
+            {
+                reopened.Open(SessionId + 1);
+                Assert.NotNull(((LmModelBase)reopened.Library.Children.Single(c => c.Name == "Valve")).GetChildBySubmodelName("Inlet"));
+            }
+        }
+
+        [Fact]
         public void CreatedLibraryIsSavedAsXmlAndReadBack()
         {
             LibManager.Initialize(SessionId);

@@ -244,6 +244,15 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         public bool SubmodelNameNotNull => !string.IsNullOrEmpty(SubmodelName);
 
+        /// <summary>
+        /// The submodel's own name, which a renamed submodel or port keeps apart from its condition-suffixed name.
+        /// </summary>
+        public override string OriginalSubmodelLastName
+        {
+            get => SubmodelNameNotNull ? SubmodelName : Name;
+            set => SubmodelName = value == Name ? null : value;
+        }
+
         public SimObject.ItemTypes SubmodelType => IsPort() ? ItemTypes.Port : ItemTypes.Model;
 
         /// <summary>
@@ -750,7 +759,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         public override List<ISimObject> GetChildrenByName(string childName) => Kernel.GetChildrenByName(childName) ?? base.GetChildrenByName(childName);
 
-        public override ISimObject GetChildBySubmodelName(string childName) => Kernel.GetChildBySubmodelName(childName) ?? base.GetChildBySubmodelName(childName);
+        public override ISimObject GetChildBySubmodelName(string childName) => TryGetChildBySubmodelName(childName, out var child) ? child : null;
 
         public override bool TryGetChildBySubmodelName(string childName, out ISimObject child)
         {
