@@ -72,9 +72,14 @@ namespace SimCentral.Server.LibraryManagement.Tests
             var valve = (LmModelBase)LibManager.FetchLibrary("process").Children.Single(c => c.Name == "Valve");
             var port = valve.GetChildBySubmodelName("In");
 
-            // The model editor's rename of a port: the model's unit of work with the port's new submodel name.
-            var rename = new ItemMsg { ItemType = "Model", Name = "In", ObjectId = port.ObjectId, Strings = new Dictionary<string, string> { { "SubmodelName", "Inlet" } } };
-            LibManager.UpdateLibrary(SessionId, new UnitOfWorkMsg { Namespace = "Lib", NameKey = "process.Valve", DirtyItems = new[] { rename } });
+            // The model editor's rename of a port: the model's unit of work with the port's new submodel name (a taken name is refused).
+            UnitOfWorkMsg Rename(string newName) => new UnitOfWorkMsg { Namespace = "Lib", NameKey = "process.Valve", DirtyItems = new[]
+            {
+                new ItemMsg { ItemType = "Model", Name = "In", ObjectId = port.ObjectId, Strings = new Dictionary<string, string> { { "SubmodelName", newName } } },
+            } };
+
+            Assert.Throws<ArgumentException>(() => LibManager.UpdateLibrary(SessionId, Rename("Out")));
+            LibManager.UpdateLibrary(SessionId, Rename("Inlet"));
 
             Assert.Same(port, valve.GetChildBySubmodelName("Inlet"));
             Assert.Null(valve.GetChildBySubmodelName("In"));
