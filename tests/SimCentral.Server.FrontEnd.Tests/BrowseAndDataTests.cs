@@ -37,15 +37,29 @@ namespace SimCentral.Server.FrontEnd.Tests
         public void Dispose() => client.Abort();
 
         /// <summary>039's browse monitor: the entities (name to key) of the simulation's model hierarchy.</summary>
-        private Dictionary<string, string> Browse(SimulationMsg simulation)
+        private Dictionary<string, string> Browse(SimulationMsg simulation) =>
+            Entities(simulation).ToDictionary(e => e.Value.GetPropertyValue<string>("Name"), e => e.Key);
+
+        private Dictionary<string, EntityParser> Entities(SimulationMsg simulation, string modelKey = null)
         {
             using (var browse = new BrowseHierarchiesProxyWrapper(fixture.Server.IBrowseAddress))
-            using (var monitor = new SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Monitor(browse, SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter.FilterExtensions.Make(simulation.Name, "ModelHierarchy"), Guid.NewGuid(), null) { BrowseWaitTime = 500 })
+            using (var monitor = new SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Monitor(browse, SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter.FilterExtensions.Make(simulation.Name, "ModelHierarchy", modelKey), Guid.NewGuid(), null) { BrowseWaitTime = 500 })
             {
                 var entities = monitor.BrowseAsync().Result;
                 Assert.True(entities != null, fixture.Server.Log());
-                return entities.ToDictionary(e => { var parser = new EntityParser(); parser.Parse(e); return parser.GetPropertyValue<string>("Name"); }, e => e.UniqueKey);
+                return entities.ToDictionary(e => e.UniqueKey, e => { var parser = new EntityParser(); parser.Parse(e); return parser; });
             }
+        }
+
+        [Fact]
+        public void A_valves_ports_are_browsed_with_the_directions_the_client_pairs_them_by()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var valve = Entities(simulation).Values.Single(e => e.GetPropertyValue<string>("Name") == "V1");
+            // The valve's own monitor (its property inspector's), as 048's drop handler and connector
+            // thumbs (and 039's GetFifoPorts) read its ports' directions.
+            var ports = Entities(simulation, valve.GetPropertyValue<string>("ObjectKey")).Values.Where(e => e.TryGetPropertyValue("IsPort", out bool isPort) && isPort);
+            Assert.Equal(new[] { "In:In", "Out:Out" }, ports.Select(p => p.GetPropertyValue<string>("Name") + ":" + p.GetPropertyValue<string>("Direction")).OrderBy(p => p));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using NewCode;
 using NextGenServices.Contract.ISimSessionService.Messages;
@@ -306,7 +307,7 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 						case "direction":
 							// Direction and orientation exist only on ModelKernel. Other ports
 							// report an empty string.
-							portInfo.direction = param is ModelKernel modelBase ? modelBase.Direction.ToString() : string.Empty;
+							portInfo.direction = param is ModelKernel modelBase ? modelBase.Direction.DeclaredName() : string.Empty;
 							break;
 						case "orientation":
 							portInfo.orientation = param is ModelKernel modelKernel ? modelKernel.Orientation.ToString() : string.Empty;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ixvoto.Utilities;
 using NewCode;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Interfaces;
@@ -21,7 +22,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 simObject.Revision,
                 simObject.SequenceId,
                 IsCompatible = true,
-                Direction = portInstance.Direction.ToString(),
+                Direction = portInstance.Direction.DeclaredName(),
                 Orientation = portInstance.Orientation.ToString(),
                 PortIcon = ExtractIconForGraphicalObject(portInstance),
                 portInstance.ModelTypePrimaryKey?.FullName,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Engineering.Exceptions;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
@@ -139,7 +140,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             AssignModelType(model, item);
             item.Strings.Add("Classification", model.Implementation.ToString());
             item.Strings.Add("ClassificationTypes", ModelBase.ImplementationTypes);
-            item.Strings.Add("Direction", model.Direction.ToString());
+            item.Strings.Add("Direction", model.Direction.DeclaredName());
             item.Strings.Add("DirectionTypes", ModelBase.DirectionTypes);
             item.Strings.Add("SubmodelValidationMsg", model.ValidationMsg);
             item.Strings.Add("CanvasBackgroundColor", model.CanvasBackgroundColor);
