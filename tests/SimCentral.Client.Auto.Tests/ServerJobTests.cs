@@ -153,8 +153,9 @@ namespace SimCentral.Client.Auto.Tests
 
                 string scenario = Assert.Single(listed).name;
                 Assert.True(await scenarios.RunScenario(sim, scenario));
-                // The server's run state Ran (its run engine's Completed), as its enum names it.
-                Assert.Matches("(Ran|Completed)$", ((ExternalType.ScenarioStatus)await scenarios.GetScenarioStatus(sim, scenario)).runStatus);
+                // The server's run state Ran (its run engine's Completed), by the name its enum
+                // declares it with, which the client's scenario (039) reads too.
+                Assert.Equal("Ran", ((ExternalType.ScenarioStatus)await scenarios.GetScenarioStatus(sim, scenario)).runStatus);
             });
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using Ixvoto.Utilities;
 using Ixvoto.Utilities.IBrowse;
 using SimCentral.Server.FrontEnd.IBrowseImplementation;
 using SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories;
@@ -101,7 +102,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                     scenario.ErrorState.HasStaleError,
                     scenario.ErrorState.HasInputError,
                     scenario.ErrorState.HasSolverError,
-                    RunState = scenario.RunState.ToString(),
+                    RunState = scenario.RunState.DeclaredName(),
                     scenario.ErrorMessage,
                     scenario.Description,
                     scenario.IsChildRun

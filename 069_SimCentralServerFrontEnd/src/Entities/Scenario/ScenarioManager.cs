@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixvoto.Utilities;
 using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.FrontEnd.DirectAccessImplementation;
 using SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManagers;
@@ -44,7 +45,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 isParserError = scenario.ErrorState.HasParserError,
                 isInputError = scenario.ErrorState.HasInputError,
                 isSolverError = scenario.ErrorState.HasSolverError,
-                runStatus = scenario.RunState.ToString()
+                runStatus = scenario.RunState.DeclaredName()
             };
 
             // The first parameter is always present; this request takes nothing beyond it, so any
@@ -71,7 +72,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 isParserError = scenario.ErrorState.HasParserError,
                 isInputError = scenario.ErrorState.HasInputError,
                 isSolverError = scenario.ErrorState.HasSolverError,
-                runStatus = scenario.RunState.ToString()
+                runStatus = scenario.RunState.DeclaredName()
             };
 
             // Parameters[1] carries the scenario name; validation resolves it to the scenario or

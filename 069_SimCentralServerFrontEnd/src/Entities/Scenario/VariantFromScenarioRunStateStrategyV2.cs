@@ -1,3 +1,4 @@
+using Ixvoto.Utilities;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Contracts;
 using SimCentral.Server.FrontEnd.IDataImplementation;
@@ -17,7 +18,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // A null scenario yields a null variant instead of throwing.
             return scenario == null
                 ? null
-                : VariantFactory.MakeVariantValue(scenario.RunState.ToString());
+                : VariantFactory.MakeVariantValue(scenario.RunState.DeclaredName());
         }
 
         public string GetObjectType(Scenario scenario)
