@@ -53,6 +53,17 @@ namespace SimCentral.Server.FrontEnd.Tests
         }
 
         [Fact]
+        public void A_valves_ports_are_browsed_with_the_directions_the_client_pairs_them_by()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var valve = BrowseEntities(simulation, null).Select(e => e.Value).Single(e => e.GetPropertyValue<string>("Name") == "V1");
+            // The valve's own monitor (its property inspector's), as 048's drop handler and connector
+            // thumbs (and 039's GetFifoPorts) read its ports' directions.
+            var ports = BrowseEntities(simulation, valve.GetPropertyValue<string>("ObjectKey")).Select(e => e.Value).Where(e => e.TryGetPropertyValue("IsPort", out bool isPort) && isPort);
+            Assert.Equal(new[] { "In:In", "Out:Out" }, ports.Select(p => p.GetPropertyValue<string>("Name") + ":" + p.GetPropertyValue<string>("Direction")).OrderBy(p => p));
+        }
+
+        [Fact]
         public void Browsing_a_simulation_lists_its_models()
         {
             Assert.Contains("V1", Browse(client.SimulationWithValve(fixture.Server)).Keys);
