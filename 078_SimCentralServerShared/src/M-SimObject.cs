@@ -325,15 +325,12 @@ namespace SimCentral.Server.Shared
             private set;
         }
 
-        private static readonly Dictionary<ItemTypes, string> ItemTypeNames = typeof(ItemTypes).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
-            .GroupBy(f => (ItemTypes)f.GetValue(null)).ToDictionary(g => g.Key, g => g.First().Name);
-
         /// <summary>
         /// The name an item type goes under on the wire and in files: its first-declared name, never
         /// an alias declared after it (Enum.GetName and ToString may print any name of the value);
         /// null for a value with no name, as Enum.GetName gives.
         /// </summary>
-        public static string ItemTypeName(ItemTypes itemType) => ItemTypeNames.TryGetValue(itemType, out var name) ? name : null;
+        public static string ItemTypeName(ItemTypes itemType) => Enum.IsDefined(typeof(ItemTypes), itemType) ? Ixvoto.Utilities.EnumHelper.DeclaredName(itemType) : null;
 
         public string ItemTypeString
         {
