@@ -130,5 +130,29 @@ namespace SimCentral.Client.DataServices.Tests
                 Assert.NotNull(server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0)).Name);
             });
         }
+
+        [Fact]
+        public void A_variable_added_to_a_trend_comes_back_as_its_series()
+        {
+            WithNewSimulation((server, access, flowsheet) =>
+            {
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                var valve = MonitoredValve(server, flowsheet);
+                var variable = server.WaitFor(() => valve.GetVariable("DP"));
+                var graphics = new Dictionary<string, double> { { "X", 200 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateReferenceObject("TrendReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var trend = server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0));
+
+                // As the trend window (051's TrendWindowViewModel) monitors its trend and adds a variable dropped on it.
+                monitoring.SetupMonitorForTrends(trend);
+                Assert.True(trend.CreateTrendTimeSeries("TrendTimeSeries", null, new Dictionary<string, double> { { "Size", 120 } }, null, new Dictionary<string, string> { { "VariablePrimaryKey", variable.PrimaryKey } }));
+
+                // The series comes back with its key and its variable; the axes it brings start the window's poll.
+                var series = server.WaitFor(() => trend.TrendTimeSeriesCollection.FirstOrDefault(s => s.ObjectId > 0), 180);
+                Assert.Equal("Variable", series.ReferencesType);
+                Assert.Equal(flowsheet.Sim.Name + ".Main.Valve1.DP", series.VariablePrimaryKey);
+                Assert.NotNull(server.WaitFor(() => trend.TrendAxes.FirstOrDefault()));
+            });
+        }
     }
 }

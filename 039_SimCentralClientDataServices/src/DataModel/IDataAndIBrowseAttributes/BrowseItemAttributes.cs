@@ -201,12 +201,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             }
 
             // The client's monitors that no server data type is named ask for the server's: a model's
-            // children, the property inspector's monitor and a profile's children (its window's) are its ModelHierarchy, the simulation's
+            // children, the property inspector's monitor, a profile's children and a trend's series and axes (their windows') are its ModelHierarchy, the simulation's
             // children its SimulationHierarchy (its tag collections, scenarios, history and slates), a tag
             // collection's (038's monitor of its children and properties) its TagCollectionManager data (its mappings).
             var serverType = dataType switch
             {
-                IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren => IBrowseMonitors.ModelHierarchy,
+                IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren or IBrowseMonitors.TrendVariablesAndState => IBrowseMonitors.ModelHierarchy,
                 IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
                 _ => dataType,

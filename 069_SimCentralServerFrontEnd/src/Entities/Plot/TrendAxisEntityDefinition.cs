@@ -75,8 +75,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 
             return new
             {
-                BrowseObjectType = trendAxis.ItemTypeString,
-                ObjectId = trendAxis.HandleKey().Handle,
+                ItemType = trendAxis.ItemTypeString,
+                ObjectKey = trendAxis.HandleKey().Handle,
                 trendAxis.AxisName,
                 trendAxis.AxisTitle,
                 trendAxis.Auto,

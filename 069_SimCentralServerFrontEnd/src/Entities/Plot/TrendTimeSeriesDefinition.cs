@@ -99,10 +99,10 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 
             return new
             {
-                ObjectId = timeSeriesObject?.Item5 ?? 0,
-                timeSeries.ItemTypeString,
-                Handle = timeSeries.HandleKey().Handle,
-                SimObject = simulation.Name + "." + ((ISimulationInternal)simulation).MainIFlowsheet.Name + "." + timeSeries.CachedReferenceName,
+                ReferenceKey = timeSeriesObject?.Item5 ?? 0,
+                ItemType = timeSeries.ItemTypeString,
+                ObjectKey = timeSeries.HandleKey().Handle,
+                VariablePrimaryKey = simulation.Name + "." + ((ISimulationInternal)simulation).MainIFlowsheet.Name + "." + timeSeries.CachedReferenceName,
                 timeSeries.SequenceId,
                 timeSeries.DisplayUnit,
                 timeSeries.IsUnitsSetByUser,
@@ -117,7 +117,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
                 VarType = varType,
                 ReferencesType = SimObject.ItemTypeName(timeSeries.ReferencesType),
                 SimObjectDisplayUnit = simObjectDisplayUnit,
-                ModelObject = GetModelObject(simulation, timeSeries)
+                ModelObjectKey = GetModelObject(simulation, timeSeries)
             };
         }
 
