@@ -149,7 +149,7 @@ namespace SimCentral.Client.DataServices.Tests
 
                 // The series comes back with its key and its variable; the axes it brings start the window's poll.
                 var series = server.WaitFor(() => trend.TrendTimeSeriesCollection.FirstOrDefault(s => s.ObjectId > 0), 180);
-                Assert.Equal("Variable", series.ReferencesType);
+                Assert.Equal(("Variable", variable.ObjectId), (series.ReferencesType, series.ReferenceKey));
                 Assert.Equal(flowsheet.Sim.Name + ".Main.Valve1.DP", series.VariablePrimaryKey);
                 Assert.NotNull(server.WaitFor(() => trend.TrendAxes.FirstOrDefault()));
             });
