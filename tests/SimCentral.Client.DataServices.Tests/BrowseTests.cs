@@ -116,22 +116,27 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
-        public void A_trend_dropped_on_the_flowsheet_arrives_in_its_trends_with_its_key_and_its_windows_monitor_gives_its_axes()
+        public void A_trend_dropped_on_the_flowsheet_arrives_with_its_key_and_a_variable_added_to_it_comes_back_as_its_series_with_its_axes()
         {
             WithNewSimulation((server, access, flowsheet) =>
             {
                 var monitoring = ServiceProvider.GetService<IMonitoringService>();
                 var valve = MonitoredValve(server, flowsheet);
+                var variable = server.WaitFor(() => valve.GetVariable("DP"));
                 // As the palette's trend drop (048's DragDropTrendReferenceInstantiator) makes it.
-                var graphics = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+                var graphics = new Dictionary<string, double> { { "X", 200 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
                 Assert.True(flowsheet.CreateReferenceObject("TrendReference", graphics, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
-
                 var trend = server.WaitFor(() => flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0));
                 Assert.NotNull(trend.Name);
 
-                // The trend window's monitor (051's TrendWindowViewModel) gives the axes a trend has once a variable is added to it (048's SimTrendViewModel.AddVariable).
+                // As the trend window (051's TrendWindowViewModel) monitors its trend and adds a variable dropped on it.
                 monitoring.SetupMonitorForTrends(trend);
-                Assert.True(trend.AddTrendTimeSeries(valve.Name + ".DP"));
+                Assert.True(trend.CreateTrendTimeSeries("TrendTimeSeries", null, new Dictionary<string, double> { { "Size", 120 } }, null, new Dictionary<string, string> { { "VariablePrimaryKey", variable.PrimaryKey } }));
+
+                // The series comes back with its key and its variable; the axes it brings start the window's poll.
+                var series = server.WaitFor(() => trend.TrendTimeSeriesCollection.FirstOrDefault(s => s.ObjectId > 0), 180);
+                Assert.Equal(("Variable", variable.ObjectId), (series.ReferencesType, series.ReferenceKey));
+                Assert.Equal(flowsheet.Sim.Name + ".Main.Valve1.DP", series.VariablePrimaryKey);
                 server.WaitFor(() => trend.TrendAxes.Count == 2 ? trend : null);
                 Assert.Equal(new[] { "Left", "Right" }, trend.TrendAxes.Select(a => a.AxisName).OrderBy(n => n));
             });
