@@ -35,6 +35,16 @@ namespace SimCentral.Client.DataServices.Tests
                     // As the mapping row does when the user names the variable.
                     Assert.True(mapping.Update("VariablePrimaryKey", "Valve1.DP").Wait(60000));
                     server.WaitFor(() => mapping.VariablePrimaryKey == "Valve1.DP" ? mapping : null);
+
+                    // The mapping's reference (its manager) learns the variable's type and the variable, by its id, with its
+                    // type and units, by which the mapping row lists and converts the mapping's units (037).
+                    var reference = (IDataReference)mapping;
+                    server.WaitFor(() => reference.ReferencesType == "Variable" ? mapping : null);
+                    var variable = server.WaitFor(() => reference.ReferenceObject);
+                    Assert.Equal("DP", variable.Name);
+                    Assert.True(variable.ObjectId > 0);
+                    Assert.Equal("Pressure", variable.ServerObjectType);
+                    Assert.Equal("kPa", variable.ServerObjectDisplayUnits);
                 }
             });
         }

@@ -18,13 +18,13 @@ namespace SimCentral.Server.FrontEnd.References
             // registration still yields a minimal entry instead of throwing.
             var parameterInstance = simObject as IParameterInstance;
             if (parameterInstance == null) 
-                return new { Id = simObject.ObjectId, Name = simObject.Name };
+                return new { ObjectKey = simObject.ObjectId, Name = simObject.Name };
 
             // The full shape casts Owner to IModelBase, so a parameter whose owner is not a model
             // base throws here.
             return new
             {
-                parameterInstance.ObjectId,
+                ObjectKey = parameterInstance.ObjectId,
                 Name = parameterInstance.Name,
                 ModelOwner = parameterInstance.Owner.OriginalFullName,
                 Description = parameterInstance.Description,

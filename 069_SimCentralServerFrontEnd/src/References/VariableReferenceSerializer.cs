@@ -19,7 +19,7 @@ namespace SimCentral.Server.FrontEnd.References
         {
             var varInstance = simObject as IVariableInstance;
             if (varInstance == null)
-                return new { ItemTypeString = simObject.ItemTypeString, Id = simObject.ObjectId, Name = simObject.Name };
+                return new { ItemTypeString = simObject.ItemTypeString, ObjectKey = simObject.ObjectId, Name = simObject.Name };
 
             // The owner is cast to ModelKernel, so variables owned by anything else throw here.
             var modelKernel = (ModelKernel)varInstance.Owner;
@@ -34,11 +34,11 @@ namespace SimCentral.Server.FrontEnd.References
             return new
             {
                 ItemType = varInstance.ItemTypeString,
-                Id = varInstance.ObjectId,
+                ObjectKey = varInstance.ObjectId,
                 Name = varInstance.Name,
                 SequenceId = varInstance.SequenceId,
                 Description = varInstance.Description,
-                UnitString = varInstance.DisplayUnits,
+                ServerDisplayUnits = varInstance.DisplayUnits,
                 varInstance.IsScalar,
                 IsSpecifiedInMode = varInstance.IsSpecifiedInMode(simulationMode),
                 varInstance.Fixable,
@@ -70,7 +70,7 @@ namespace SimCentral.Server.FrontEnd.References
                 varInstance.DefaultValue,
                 varInstance.DefaultUnit,
                 varInstance.IsUomSetByUser,
-                VariableType = varInstance.VarType,
+                ServerObjectType = varInstance.VarType,
                 SpecSetInformation = ((IModelInstance)simulation.MainFlowsheet).GetSpecSetManager()
                     .GetSpecSetForVariable(varInstance.ObjectId, simulationMode, isLockInCurrentModeSpy, varInstance.IsScalar)
             };

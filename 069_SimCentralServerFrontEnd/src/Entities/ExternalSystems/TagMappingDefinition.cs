@@ -106,7 +106,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
             string variableType = string.Empty;
 
-            // With no variable reference, VariablePrimaryKey and VariableType are empty strings and
+            // With no variable reference, VariablePrimaryKey and ReferenceType are empty strings and
             // ReferenceObject is an empty object.
             var variableReference = tagMapping.VariableReference != null ? tagMapping.VariableReference.CachedReferenceName : string.Empty;
 
@@ -143,7 +143,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 VariablePrimaryKey = variableReference,
                 tagMapping.VarUOM,
                 ReferenceObject = referenceObject,
-                VariableType = variableType
+                ReferenceType = variableType
             };
         }
 

@@ -183,8 +183,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public bool TryGetVariableOrParameterByName(string varParamName, out ISimObject simObject)
         {
-            // The name is walked from the simulation down (e.g. "Sim 1.Main.V1.DP"); only a variable or a parameter counts.
-            if (PrimaryKeyDictionary.TryGetValueFromName(new NameKey(varParamName), out simObject) && (simObject is IVariableInstance || simObject is IParameterInstance))
+            // The name is walked from the simulation down (e.g. "Sim 1.Main.V1.DP"), or from the main flowsheet, as a
+            // reference (tag mapping, trend series, case-study variable) names it ("V1.DP"); only a variable or a parameter counts.
+            if ((PrimaryKeyDictionary.TryGetValueFromName(new NameKey(varParamName), out simObject)
+                    || PrimaryKeyDictionary.TryGetValueFromName(new NameKey(string.Join(".", Name, MainFlowsheet?.Name, varParamName)), out simObject))
+                && (simObject is IVariableInstance || simObject is IParameterInstance))
                 return true;
             simObject = null;
             return false;
