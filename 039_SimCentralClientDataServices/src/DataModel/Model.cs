@@ -836,6 +836,12 @@ namespace SimCentral.Client.DataServices.DataModel
         public virtual bool AllowChangeDescription => AllowRename;
 
         /// <summary>
+        /// The server reads a change of a library model's port or submodel (the model editor's) in the library
+        /// model's unit of work, the child being its dirty item; elsewhere a model keys its own.
+        /// </summary>
+        public override Messages.UnitOfWorkMsg CreateUowMsg() => this.Owner is IModel && this.Owner.Owner is ILibrary ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
+
+        /// <summary>
         /// Copying has no extension-model exception and requires a non-null Owner.
         /// </summary>
         public bool AllowCopy => PrimaryKeyInfo.InSimulationNamespace && Owner.Owner != null && Owner.Owner.EOType == "Simulation";
