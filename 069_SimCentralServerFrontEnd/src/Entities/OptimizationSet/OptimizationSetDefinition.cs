@@ -105,7 +105,7 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
                 oOptimizationS.VariablesError,
                 oOptimizationS.VariablesErrorMessage,
                 oOptimizationS.ErrorMessage,
-                RunState = oOptimizationS.RunState.ToString(),
+                RunState = Ixvoto.Utilities.EnumHelper.DeclaredName(oOptimizationS.RunState),
                 IsParserError = oOptimizationS.ErrorState.HasParserError || oOptimizationS.HasObjectiveFunctionError,
                 IsStaleError = oOptimizationS.ErrorState.HasStaleError
             };
