@@ -25,23 +25,5 @@ namespace Ixvoto.Utilities
 
             return (T)Enum.Parse(typeof(T), description, true);
         }
-
-        /// <summary>
-        /// The value's first declared name, as readers of the text expect it: ToString prints
-        /// whichever of an aliased value's names the runtime picks. A value no member has (flags
-        /// combined) gives ToString's text.
-        /// </summary>
-        public static string DeclaredName(this Enum value)
-        {
-            foreach (var field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
-            {
-                if (Equals(field.GetValue(null), value))
-                {
-                    return field.Name;
-                }
-            }
-
-            return value.ToString();
-        }
     }
 }

@@ -330,7 +330,7 @@ namespace SimCentral.Server.Shared
         /// an alias declared after it (Enum.GetName and ToString may print any name of the value);
         /// null for a value with no name, as Enum.GetName gives.
         /// </summary>
-        public static string ItemTypeName(ItemTypes itemType) => Enum.IsDefined(typeof(ItemTypes), itemType) ? Ixvoto.Utilities.EnumHelper.DeclaredName(itemType) : null;
+        public static string ItemTypeName(ItemTypes itemType) => Enum.IsDefined(typeof(ItemTypes), itemType) ? Ixvoto.Utilities.EnumNames.ToDeclaredName(itemType) : null;
 
         public string ItemTypeString
         {

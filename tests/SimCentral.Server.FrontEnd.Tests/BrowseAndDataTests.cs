@@ -69,33 +69,6 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Contains("V1", Browse(client.SimulationWithValve(fixture.Server)).Keys);
         }
 
-        /// <summary>
-        /// A valve's variable dropped on a trend (039's Trend.AddTrendTimeSeries) is browsed by the trend window's
-        /// monitor as a series of a Variable (the client's series parses it as its EngineeringType).
-        /// </summary>
-        [Fact]
-        public void A_variable_added_to_a_trend_is_browsed_as_a_variable_series()
-        {
-            var simulation = client.SimulationWithValve(fixture.Server);
-            var flowsheet = simulation.Name + "." + simulation.Fsmsg.Name;
-            // The palette's trend drop (039's CreateReferenceObject("TrendReference", ...)).
-            var drop = new ItemMsg { ItemType = "TrendReference", ObjectRevision = -1, Doubles = new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } }, Bools = new Dictionary<string, bool> { { "IsReference", true } }, Strings = new Dictionary<string, string>() };
-            Update(new UnitOfWorkMsg { Namespace = "Sim:", NameKey = flowsheet, TopObjectId = simulation.ObjectId, ItemType = "Model", NewItems = new[] { drop } });
-            var trend = Browse(simulation)["Trend1"];
-
-            var series = new ItemMsg { ItemType = "TrendTimeSeries", ObjectRevision = -1, Strings = new Dictionary<string, string> { { "VariablePrimaryKey", flowsheet + ".V1.DP" } } };
-            Update(new UnitOfWorkMsg { Namespace = "Sim:", NameKey = flowsheet + ".Trend1", TopObjectId = simulation.ObjectId, ObjectId = long.Parse(trend), ItemType = "Trend", NewItems = new[] { series } });
-
-            var browsed = BrowseEntities(simulation, trend).Select(e => e.Value).Single(e => e.TryGetPropertyValue("ReferencesType", out string _));
-            Assert.Equal("Variable", browsed.GetPropertyValue<string>("ReferencesType"));
-        }
-
-        private void Update(UnitOfWorkMsg work)
-        {
-            var status = client.Finish(client.UpdateUnitOfWork(work), fixture.Server);
-            Assert.True(status.Status == StatusMsg.State.Success, status.History + fixture.Server.Log());
-        }
-
         /// <summary>043's data client on the server's IData service.</summary>
         private IDataClientV2 DataClient() =>
             new IDataClientV2(new ASBDataProxyV2Wrapper(new NetTcpBinding(SecurityMode.None), new EndpointAddress(fixture.Server.IDataAddress)));

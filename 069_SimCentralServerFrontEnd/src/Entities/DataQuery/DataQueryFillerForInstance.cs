@@ -307,7 +307,7 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 						case "direction":
 							// Direction and orientation exist only on ModelKernel. Other ports
 							// report an empty string.
-							portInfo.direction = param is ModelKernel modelBase ? modelBase.Direction.DeclaredName() : string.Empty;
+							portInfo.direction = param is ModelKernel modelBase ? modelBase.Direction.ToDeclaredName() : string.Empty;
 							break;
 						case "orientation":
 							portInfo.orientation = param is ModelKernel modelKernel ? modelKernel.Orientation.ToString() : string.Empty;

@@ -105,7 +105,7 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
                 oOptimizationS.VariablesError,
                 oOptimizationS.VariablesErrorMessage,
                 oOptimizationS.ErrorMessage,
-                RunState = Ixvoto.Utilities.EnumHelper.DeclaredName(oOptimizationS.RunState),
+                RunState = Ixvoto.Utilities.EnumNames.ToDeclaredName(oOptimizationS.RunState),
                 IsParserError = oOptimizationS.ErrorState.HasParserError || oOptimizationS.HasObjectiveFunctionError,
                 IsStaleError = oOptimizationS.ErrorState.HasStaleError
             };

@@ -533,7 +533,7 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
                             optimizationSet.ErrorState.HasStaleError,
                             HasParserError = optimizationSet.ErrorState.HasParserError || optimizationSet.HasObjectiveFunctionError,
                             optimizationSet.IsSolverError,
-                            RunState = Ixvoto.Utilities.EnumHelper.DeclaredName(optimizationSet.RunState),
+                            RunState = Ixvoto.Utilities.EnumNames.ToDeclaredName(optimizationSet.RunState),
                             ObjectiveFunction = optimizationSet.ObjectiveFunction?.CachedReferenceName,
                             ObjectiveGoal = optimizationSet.ObjectiveGoal.ToString(),
                             optimizationSet.HasObjectiveFunctionError,

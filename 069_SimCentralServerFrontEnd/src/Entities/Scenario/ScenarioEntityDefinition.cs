@@ -102,7 +102,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                     scenario.ErrorState.HasStaleError,
                     scenario.ErrorState.HasInputError,
                     scenario.ErrorState.HasSolverError,
-                    RunState = scenario.RunState.DeclaredName(),
+                    RunState = scenario.RunState.ToDeclaredName(),
                     scenario.ErrorMessage,
                     scenario.Description,
                     scenario.IsChildRun

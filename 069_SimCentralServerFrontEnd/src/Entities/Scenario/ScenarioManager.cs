@@ -45,7 +45,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 isParserError = scenario.ErrorState.HasParserError,
                 isInputError = scenario.ErrorState.HasInputError,
                 isSolverError = scenario.ErrorState.HasSolverError,
-                runStatus = scenario.RunState.DeclaredName()
+                runStatus = scenario.RunState.ToDeclaredName()
             };
 
             // The first parameter is always present; this request takes nothing beyond it, so any
@@ -72,7 +72,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 isParserError = scenario.ErrorState.HasParserError,
                 isInputError = scenario.ErrorState.HasInputError,
                 isSolverError = scenario.ErrorState.HasSolverError,
-                runStatus = scenario.RunState.DeclaredName()
+                runStatus = scenario.RunState.ToDeclaredName()
             };
 
             // Parameters[1] carries the scenario name; validation resolves it to the scenario or

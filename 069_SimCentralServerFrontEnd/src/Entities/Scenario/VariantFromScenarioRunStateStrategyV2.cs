@@ -18,7 +18,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // A null scenario yields a null variant instead of throwing.
             return scenario == null
                 ? null
-                : VariantFactory.MakeVariantValue(scenario.RunState.DeclaredName());
+                : VariantFactory.MakeVariantValue(scenario.RunState.ToDeclaredName());
         }
 
         public string GetObjectType(Scenario scenario)

@@ -22,7 +22,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 simObject.Revision,
                 simObject.SequenceId,
                 IsCompatible = true,
-                Direction = portInstance.Direction.DeclaredName(),
+                Direction = portInstance.Direction.ToDeclaredName(),
                 Orientation = portInstance.Orientation.ToString(),
                 PortIcon = ExtractIconForGraphicalObject(portInstance),
                 portInstance.ModelTypePrimaryKey?.FullName,

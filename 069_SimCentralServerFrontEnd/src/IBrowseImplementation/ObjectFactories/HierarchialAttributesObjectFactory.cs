@@ -283,7 +283,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                         ModelType = model.ModelTypePrimaryKey?.FullName,
                         OwnerObjectKey = model.Owner.ObjectId,
                         IsPort = true,
-                        Direction = portInstance.Direction.DeclaredName(),
+                        Direction = portInstance.Direction.ToDeclaredName(),
                         Orientation = portInstance.Orientation.ToString(),
                         IsMultiple = portInstance.IsMultiple,
                         IsPortElement = portInstance.IsPortElement,

@@ -140,7 +140,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             AssignModelType(model, item);
             item.Strings.Add("Classification", model.Implementation.ToString());
             item.Strings.Add("ClassificationTypes", ModelBase.ImplementationTypes);
-            item.Strings.Add("Direction", model.Direction.DeclaredName());
+            item.Strings.Add("Direction", model.Direction.ToDeclaredName());
             item.Strings.Add("DirectionTypes", ModelBase.DirectionTypes);
             item.Strings.Add("SubmodelValidationMsg", model.ValidationMsg);
             item.Strings.Add("CanvasBackgroundColor", model.CanvasBackgroundColor);
