@@ -25,6 +25,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     {
         private readonly object saveQueueSync = new object();
         private Task<Saved> queuedSave;
+        private bool queuedSaveStarted;
 
         /// <summary>The simulation's own library ("Models"), which holds its simulation-specific model types.</summary>
         protected const string SimulationLibraryName = "Models";
@@ -141,22 +142,28 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         /// <summary>
         /// Writes the simulation to the repository on a background task; a save asked for while one is
-        /// queued joins it.
+        /// queued and not yet begun joins it, one asked for while a save is writing follows it.
         /// </summary>
         public Task<Saved> QueueSave()
         {
             lock (this.saveQueueSync)
             {
-                if (this.queuedSave != null && !this.queuedSave.IsCompleted)
+                if (this.queuedSave != null && !this.queuedSave.IsCompleted && !this.queuedSaveStarted)
                 {
                     return this.queuedSave;
                 }
 
                 this.TasksMonitor.Increment();
-                this.queuedSave = Task.Run(() =>
+                this.queuedSaveStarted = false;
+                this.queuedSave = (this.queuedSave ?? Task.FromResult(Saved.No)).ContinueWith(_ =>
                 {
                     try
                     {
+                        lock (this.saveQueueSync)
+                        {
+                            this.queuedSaveStarted = true;
+                        }
+
                         XDocument doc = this.GetXDocForSave(true);
                         this.SimManager.SaveXmlDocument(doc, this.Name, SimulationRepositoryUtility.GetMetadata(this));
                         return Saved.Yes;
@@ -165,7 +172,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                     {
                         this.TasksMonitor.Decrement();
                     }
-                });
+                }, TaskScheduler.Default);
                 return this.queuedSave;
             }
         }
