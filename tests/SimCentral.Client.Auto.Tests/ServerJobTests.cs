@@ -102,6 +102,11 @@ namespace SimCentral.Client.Auto.Tests
                 string name = await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + ".Out", valve + ".In", "Lib:process.Stream", 120000);
                 var connector = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Connectors.Single(c => c.Name == name);
                 Assert.Equal((feed + ".Out", valve + ".In"), (connector.FromPort, connector.ToPort));
+                // The client holds it as a connection model with the model it uses.
+                var connectionModel = Assert.IsAssignableFrom<SimCentral.Client.DataServices.Interfaces.IConnectionModel>(connector);
+                Assert.Equal("Lib:process.Stream", connectionModel.ReferencedModel.FullModelType);
+                Assert.NotEqual(0, connectionModel.ReferencedModel.ObjectId);
+                Assert.Equal(connectionModel.ReferencedModel.Name, connectionModel.ConnModelName);
 
                 var variables = sc.GetService<IVariableManager>();
                 string[] inputs = { feed + ".Out.P", feed + ".Out.W", valve + ".DP" };
@@ -113,26 +118,6 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 }));
 
                 Assert.Equal(400.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
-            });
-        }
-
-        [Fact]
-        public async Task A_connection_model_reaches_the_client_as_one_with_the_model_it_uses()
-        {
-            await WithServer(async sc =>
-            {
-                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
-                var models = sc.GetService<IModelManager>();
-                string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
-                string valve = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
-
-                string name = await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + ".Out", valve + ".In", "Lib:process.Stream", 120000);
-
-                var connector = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Connectors.Single(c => c.Name == name);
-                var connectionModel = Assert.IsAssignableFrom<SimCentral.Client.DataServices.Interfaces.IConnectionModel>(connector);
-                Assert.Equal("Lib:process.Stream", connectionModel.ReferencedModel.FullModelType);
-                Assert.NotEqual(0, connectionModel.ReferencedModel.ObjectId);
-                Assert.Equal(connectionModel.ReferencedModel.Name, connectionModel.ConnModelName);
             });
         }
 
