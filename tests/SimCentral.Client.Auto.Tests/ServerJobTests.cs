@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -161,6 +163,35 @@ namespace SimCentral.Client.Auto.Tests
                 // The server's run state Ran (its run engine's Completed), by the name its enum
                 // declares it with, which the client's scenario (039) reads too.
                 Assert.Equal("Ran", ((ExternalType.ScenarioStatus)await scenarios.GetScenarioStatus(sim, scenario)).runStatus);
+            });
+        }
+
+        [Fact]
+        public async Task A_heat_curve_dropped_on_the_flowsheet_is_listed_and_its_workbook_read()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var thermoDiagrams = sc.GetService<IThermoDiagramManager>();
+
+                // As the canvas's drop of the palette's heat curve (048's DragDropHeatCurveInstantiator).
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                Assert.True(flowsheet.CreateObject("HeatCurve", null, new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } }, new Dictionary<string, string>()));
+                string[] listed = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
+                {
+                    listed = await thermoDiagrams.GetHeatCurves(sim);
+                }
+
+                Assert.Equal(new[] { "HC1" }, listed);
+                Assert.Empty(await thermoDiagrams.GetPhaseEnvelopes(sim));
+                // Its workbook: a sheet of points per curve calculated (none without a fluid), then its fluid data
+                // under its title.
+                using (var workbook = new ZipArchive(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1"))))
+                {
+                    Assert.Contains("name=\"Fluid Data\"", new StreamReader(workbook.GetEntry("xl/workbook.xml").Open()).ReadToEnd());
+                    Assert.Contains(">HC1<", new StreamReader(workbook.GetEntry("xl/sharedStrings.xml").Open()).ReadToEnd());
+                }
             });
         }
 
