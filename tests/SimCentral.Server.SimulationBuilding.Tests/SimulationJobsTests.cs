@@ -189,6 +189,20 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal(new double?[] { 400, 300, 200 }, study.CaseStudySamples.Select(c => c.VariableParamsKeyValues[study.VariableParameters[1]]));
         }
 
+        [Fact]
+        public void SavedCaseStudyLoadsAgain()
+        {
+            var simulation = NewSimulation();
+            ((ISimulationInternal)simulation).CaseStudyManager.Add();
+            var name = simulation.Name;
+
+            Manager.SaveSimulation(simulation).Wait();
+            Assert.True(Manager.CloseSimulation(SessionId, simulation));
+            var loaded = (ISimulationInternal)Manager.OpenSimulation(SessionId, name);
+
+            Assert.Single(loaded.CaseStudyManager.CaseStudies);
+        }
+
         private static PropertyCollection Properties(params (string name, object value)[] values)
         {
             var properties = new PropertyCollection();

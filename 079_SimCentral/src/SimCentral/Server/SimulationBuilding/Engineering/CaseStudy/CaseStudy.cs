@@ -49,7 +49,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
         private readonly object cancellationTokenOperation = new object();
 
         public CaseStudy([NotNull] ICaseStudyManager owner, [NotNull] string name)
-            : this(owner, name, ItemTypes.IsPersisted | ItemTypes.CanCatApp | ItemTypes.CanCutPaste)
+            : this(owner, name, ItemTypes.CaseStudy)
         {
         }
 
@@ -96,7 +96,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
         /// Clone the Case Study object.
         /// </summary>
         public CaseStudy([NotNull] ICaseStudyManager owner, [NotNull] string name, CaseStudy source)
-            : base(owner, name, ItemTypes.IsPersisted | ItemTypes.CanCatApp | ItemTypes.CanCutPaste)
+            : base(owner, name, ItemTypes.CaseStudy)
         {
             owner.CaseStudies.Add(this);
             errorState = new NonLeafErrorState(this);

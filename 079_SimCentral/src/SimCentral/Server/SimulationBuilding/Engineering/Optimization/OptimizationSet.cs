@@ -79,7 +79,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
         /// <param name="name">
         /// The name. Cannot be <see langword="null"/> or empty.
         /// </param>
-        public OptimizationSet([NotNull] IOptimizationSetManager owner, [NotNull] string name) : this(owner, name, ItemTypes.Configurable | ItemTypes.Task) {
+        public OptimizationSet([NotNull] IOptimizationSetManager owner, [NotNull] string name) : this(owner, name, ItemTypes.OptimizationSet) {
         }
 
         /// <summary>
