@@ -164,6 +164,47 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task Optimization_sets_reach_the_clients_copy_and_list_their_variables()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                var sets = sc.GetService<IOptimizationSetManager>();
+                async Task<string> Description(string name)
+                {
+                    // The client's copy of the sets fills from the simulation's browse monitor.
+                    for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline; await Task.Delay(200))
+                    {
+                        try
+                        {
+                            string description = ((ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, name)).description;
+                            if (description != null)
+                            {
+                                return description;
+                            }
+                        }
+                        catch (ArgumentException)
+                        {
+                        }
+                    }
+
+                    return null;
+                }
+
+                Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "first"));
+                Assert.Equal("first", await Description("Opt1"));
+                // A variable changes the set the client holds; a set made after it still arrives.
+                Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".In.P"));
+                Assert.True(await sets.CreateOptimizationSet(sim, "Opt2", "second"));
+                Assert.Equal("second", await Description("Opt2"));
+
+                var variable = Assert.Single((ExternalType.OptimizationVariable[])await sets.GetOptimizerVariables(sim, "Opt1"));
+                Assert.Equal((valve + ".In.P", false), (variable.variable, variable.isActive));
+            });
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))

@@ -113,6 +113,8 @@ namespace SimCentral.Client.DataServices.DataModel
                 clientDataModel = null;
                 clientCallbacks = null;
             }
+
+            IDataAndIBrowseAttributes.BrowseItemAttributes.Reset();
         }
 
         [CLSCompliant(false)]

@@ -8,8 +8,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
     internal static class ItemTypesExtensions
     {
         /// <summary>
-        /// Simulations are kept and found by name (the repository's key); other objects by their id.
+        /// Slates by name, as the simulation's slate hierarchy keys them; other objects, the simulation
+        /// too, by their id (a simulation filter's key, by which its changes find the simulation's own entity).
         /// </summary>
-        public static bool ShouldUseNameAsKey(this SimObject.ItemTypes itemType) => itemType == SimObject.ItemTypes.ISimulation;
+        public static bool ShouldUseNameAsKey(this SimObject.ItemTypes itemType) => itemType is SimObject.ItemTypes.Slate or SimObject.ItemTypes.UomSlate or SimObject.ItemTypes.SimulationSlate;
     }
 }

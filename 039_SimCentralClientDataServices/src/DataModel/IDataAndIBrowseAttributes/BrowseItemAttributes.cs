@@ -85,6 +85,22 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             set { modelAttributes = value; }
         }
 
+        /// <summary>
+        /// Drops the handlers made for a connection (they hold its client data access and its MEF
+        /// container's parts), so the next connection makes its own.
+        /// </summary>
+        public static void Reset()
+        {
+            lock (InstanceLock)
+            {
+                queueManager = null;
+                simulationAttributes = null;
+                parameterElementAttributes = null;
+                variableAttributes = null;
+                modelAttributes = null;
+            }
+        }
+
         private static T Get<T>(ref T field, Func<T> create) where T : class
         {
             if (field == null)

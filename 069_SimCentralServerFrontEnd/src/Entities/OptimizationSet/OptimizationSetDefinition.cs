@@ -94,8 +94,8 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
 
             return new
             {
-                oOptimizationS.ItemTypeString,
-                Handle = oOptimizationS.HandleKey().Handle,
+                ItemType = oOptimizationS.ItemTypeString,
+                ObjectKey = oOptimizationS.HandleKey().Handle,
                 oOptimizationS.Name,
                 oOptimizationS.Description,
                 oOptimizationS.ObjectiveGoal,

@@ -547,15 +547,15 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
                         serializedValue = JsonConvert.SerializeObject(optimizationSet.OptimizationVariables
                             .Select(a => new
                             {
-                                a.IsActive,
-                                Name = a.CachedReferenceName,
-                                VariableStatus = a.VariableStatus.ToString(),
-                                a.LowerBound,
-                                a.UpperBound,
-                                a.ErrorMessage,
-                                ItemType = ReferenceHelper.GetReferenceObject(a)?.ItemTypeString,
-                                ObjectName = a.GetReferenceObjectName(),
-                                DisplayUnits = ((IValueContainerInstance)ReferenceHelper.GetReferenceObject(a))?.DisplayUnits
+                                isActive = a.IsActive,
+                                variable = a.CachedReferenceName,
+                                variableStatus = a.VariableStatus.ToString(),
+                                lowerBound = a.LowerBound,
+                                upperBound = a.UpperBound,
+                                errorMessage = a.ErrorMessage,
+                                referenceType = ReferenceHelper.GetReferenceObject(a)?.ItemTypeString,
+                                referenceObjectName = a.GetReferenceObjectName(),
+                                referenceDisplayUnits = ((IValueContainerInstance)ReferenceHelper.GetReferenceObject(a))?.DisplayUnits
                             }));
                         break;
                 }
