@@ -205,6 +205,27 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_tag_collection_created_and_updated_is_read_back_alone_and_in_the_list()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var tags = sc.GetService<ITagCollectionManager>();
+
+                Assert.True(await tags.CreateTagCollection(sim, "TC1", "first tags"));
+                // No historian system is available here, so only the server can be set.
+                Assert.True(await tags.UpdateTagCollection(sim, "TC1", null, "server1"));
+
+                var listed = Assert.Single((ExternalType.TagCollection[])await tags.GetTagCollections(sim));
+                var read = (ExternalType.TagCollection)await tags.GetTagCollection(sim, "TC1");
+                foreach (var collection in new[] { listed, read })
+                {
+                    Assert.Equal(("TC1", "first tags", "server1"), (collection.name, collection.description, collection.server));
+                }
+            });
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))

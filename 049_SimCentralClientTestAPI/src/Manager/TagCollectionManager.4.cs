@@ -84,7 +84,7 @@ namespace SimCentral.Client.Test.API.Manager
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
             //when the proctype NextGenServices.Proxy.ISimProject.PointGroupFolder, there is no method allowed, 
             //so to use the HelperDirectAccess, we need to use the simulationName
             //HelperDirectAccess only accepts ISimSession and ISimProject
@@ -106,7 +106,7 @@ namespace SimCentral.Client.Test.API.Manager
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
             //when the proctype NextGenServices.Proxy.ISimProject.PointGroupFolder, there is no method allowed, 
             //so to use the HelperDirectAccess, we need to use the simulationName
             //HelperDirectAccess only accepts ISimSession and ISimProject
@@ -133,7 +133,7 @@ namespace SimCentral.Client.Test.API.Manager
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
             //when the proctype NextGenServices.Proxy.ISimProject.PointGroupFolder, there is no method allowed, 
             //so to use the HelperDirectAccess, we need to use the simulationName
             //HelperDirectAccess only accepts ISimSession and ISimProject
@@ -179,7 +179,7 @@ namespace SimCentral.Client.Test.API.Manager
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
             //when the proctype NextGenServices.Proxy.ISimProject.PointGroupFolder, there is no method allowed, 
             //so to use the HelperDirectAccess, we need to use the simulationName
             //HelperDirectAccess only accepts ISimSession and ISimProject
@@ -221,7 +221,7 @@ namespace SimCentral.Client.Test.API.Manager
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
             // The argument order, simulation name then collection name, is the order the remote
             // method receives them in.
             object[] refParam = { simulationName, tagCollectionName };

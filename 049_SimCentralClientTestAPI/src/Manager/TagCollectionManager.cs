@@ -75,7 +75,7 @@ namespace SimCentral.Client.Test.API.Manager
             // Filter takes the optional apiOptions object, and the timeout passed to the backend
             // call comes from it.
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
 
             //tag collection data
             object[] allArgument =
@@ -107,7 +107,7 @@ namespace SimCentral.Client.Test.API.Manager
             string tagCollectionName = input.tagCollectionName;
             string tagCollectionDescription = input.tagCollectionDescription;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
 
             //tag collection data
             object[] allArgument =
@@ -145,7 +145,7 @@ namespace SimCentral.Client.Test.API.Manager
             string providerName = input.providerName;
             string serverName = input.serverName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
 
             // The backend reads these by position, so the order simulation, collection, provider,
             // server must match the UpdateTagCollection signature on ITagCollectionManager.
@@ -179,7 +179,7 @@ namespace SimCentral.Client.Test.API.Manager
             string providerName = input.providerName;
             string serverName = input.serverName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
 
             object[] allArgument =
             {
@@ -215,7 +215,7 @@ namespace SimCentral.Client.Test.API.Manager
             string tagCollectionName = input.tagCollectionName;
             string systemName = input.systemName;
             var apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
-            int timeout = apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout;
 
             //tag collection data
             object[] allArgument =

@@ -485,17 +485,17 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             ApiValidator.ValidateForTagCollectionName(request.Parameters[1], sim, out tagCollection);
 
             var collectionData = String.Empty;
-            // The fields are read under the lock so name, description and provider come from one
-            // consistent state.
+            // The fields are read under the lock so they come from one consistent state.
             using (new RequiredSimLocker(sim,true))
             {
-                        // The JSON key tagName carries the collection's name; clients read it
-                        // under that key.
+                        // The keys the client's GetTagCollection reads, as in the GetTagCollections list.
                         collectionData = JsonConvert.SerializeObject(new
                         {
-                            tagName = tagCollection.Name,
-                            description = tagCollection.Description,
-                            provider = tagCollection.Provider.ToString()
+                            tagCollection.Name,
+                            tagCollection.Description,
+                            Provider = tagCollection.Provider.ToString(),
+                            tagCollection.Server,
+                            tagCollection.TagCollectionCheckStatus
                         });
                     }
             return new Response(SimSessionService.Messages.StatusMsg.State.Success, ASB.Base.V3.Data.OperationState.Failed, collectionData);

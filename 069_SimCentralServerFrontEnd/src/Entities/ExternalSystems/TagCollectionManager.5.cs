@@ -154,7 +154,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 switch (propertyName)
                 {
                     case "ITagCollection":
-                        var tagCollectionNames = ((ISimulationInternal)sim).ExternalDataManager.TagCollections.Select(a => new { a.Name, a.Description, Provider = a.Provider.ToString(), a.Server, Status = a.TagCollectionCheckStatus });
+                        var tagCollectionNames = ((ISimulationInternal)sim).ExternalDataManager.TagCollections.Select(a => new { a.Name, a.Description, Provider = a.Provider.ToString(), a.Server, a.TagCollectionCheckStatus });
                         tagMappingInfo = JsonConvert.SerializeObject(tagCollectionNames);
                         break;
                     case "TagMappings":
@@ -180,7 +180,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                         tagMappingInfo = JsonConvert.SerializeObject(tagMappings);
                         break;
                     case "TagCollections":
-                        var tagCollectionInfos = ((ISimulationInternal)sim).ExternalDataManager.TagCollections.Select(a => new { a.Name, a.Description, Provider = a.Provider.ToString(), a.Server, Status = a.TagCollectionCheckStatus });
+                        var tagCollectionInfos = ((ISimulationInternal)sim).ExternalDataManager.TagCollections.Select(a => new { a.Name, a.Description, Provider = a.Provider.ToString(), a.Server, a.TagCollectionCheckStatus });
                         tagMappingInfo = JsonConvert.SerializeObject(tagCollectionInfos);
                         break;
                 }
