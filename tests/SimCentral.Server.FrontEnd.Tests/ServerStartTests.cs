@@ -34,7 +34,7 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         /// <summary>
         /// With the shipped licensing (the stand-in library refuses every licence) the session
-        /// refuses Ping, while the unlicensed server information still answers.
+        /// refuses Ping with the licence's message (the service's own fault reaches the client).
         /// </summary>
         [Fact]
         public void The_shipped_licensing_refuses_ping()
@@ -44,7 +44,7 @@ namespace SimCentral.Server.FrontEnd.Tests
                 var client = server.Connect();
                 try
                 {
-                    Assert.ThrowsAny<FaultException>(() => client.Ping("{}"));
+                    Assert.Contains("License unavailable", Assert.ThrowsAny<FaultException>(() => client.Ping("{}")).Message);
                     Assert.Contains("License unavailable", server.Log());
                 }
                 finally
