@@ -71,9 +71,10 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor {
             var analyzeAndSolveResult = AnalyzeAndSolveResult.CompletedTask;
 
             lock (CommandLock) {
-                // Only simulation-scoped pastes lock the simulation and re-solve; other pastes
-                // just write the data.
-                if (UnitOfWorkMsg.ItemType == "Simulation") {
+                // Only simulation-scoped pastes lock the simulation and re-solve (the simulation's,
+                // or its main flowsheet's, whose grid the client pastes records through); other
+                // pastes just write the data.
+                if (UnitOfWorkMsg.ItemType == "Simulation" || UnitOfWorkMsg.ItemType == "Model") {
                     using (new SimCentral.Server.SimulationBuilding.Engineering.Simulations.SimulationBuilder.RequiredSimLocker(simulation, false)) {
                         PasteData(pasteData.SelectedSimObjectNames, pasteData.PastedValues);
                         // Runs while the simulation lock is held, so the save and solve see the
