@@ -203,6 +203,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
                     parameter.UpdateInstanceValue(this.Values[row], (ISimulationInternal)simulation, parameter.Owner as IModelInstance);
                 }
             }
+
+            // The flattened model holds the values it was made with: the next solve makes it again
+            // from the ones put back, analyses and solves it.
+            simulation.SolnSimulation.NeedsFlattening = true;
+            simulation.SolnSimulation.NeedsAnalyzing = true;
         }
 
         private void ApplyVariableRow(ISimulation simulation, IVariableInstance variable, string name, string elementName, SimulationMode mode, bool specifications, bool specifiedValues, bool calculatedValues, Func<string, bool> includeName)
