@@ -338,6 +338,9 @@ namespace NewCode
             fsEqn.SetType(q, Model, Simulation);
             Model.Equations.Add(fsEqn);
 
+            // The simulation takes the new equation at its next solve, as it takes a new model.
+            Simulation.SetNeedsSolveAnalyzeForTopObject(true, true, true);
+
             if (position != null)
             {
                 GraphicalObject.SetGraphicalObjectData(position, fsEqn, 30, 140);

@@ -146,8 +146,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Equations
                 return;
             }
 
+            // A flowsheet's equations name the simulation's models, which the flowsheet's type does
+            // not hold: the simulation's flowsheet binds those names to its models' variables.
             var model = Owner as LmModelBase;
-            if (model == null)
+            if (model == null || model.IsFlowsheetModelType)
             {
                 return;
             }

@@ -324,6 +324,21 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             }
         }
 
+        /// <summary>
+        /// An object of the simulation changed (its objects' SetNeedsSolveAnalyzeForTopObject reach
+        /// the simulation as their top object): the next solve flattens and analyses it again when
+        /// the change needs analysing, and solves it.
+        /// </summary>
+        public override void SetNeedsSolveAnalyze(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired)
+        {
+            if (analyzeRequired)
+            {
+                this.UpdateSimulationSolutionForDeleteAndRenamedObjects();
+            }
+
+            this.SolnSimulation.NeedsSolving |= solveRequired;
+        }
+
         /// <summary>Objects were removed or renamed: the simulation is flattened and analysed again.</summary>
         public void UpdateSimulationSolutionForDeleteAndRenamedObjects()
         {
