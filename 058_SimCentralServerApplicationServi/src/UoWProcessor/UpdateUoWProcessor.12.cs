@@ -71,6 +71,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             Description,
             AddModelAndModelReferences,
             ConnectionModelConfiguration,
+            AddGraphicalFlowsheet,
             // The names the new-item decoder gives a trend plot and a trend plot by reference.
             AddPlot = AddTrend,
             AddProfilePlot = AddTrendReference,

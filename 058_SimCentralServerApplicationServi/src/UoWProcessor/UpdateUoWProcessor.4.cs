@@ -453,6 +453,22 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             return result;
         }
 
+        /// <summary>
+        /// Adds a sub-flowsheet (a graphical flowsheet on the main flowsheet, named FS1, FS2, ...)
+        /// at the item's position.
+        /// </summary>
+        [MustUseReturnValue]
+        private Task<Saved> AddGraphicalFlowsheet(AddShapeData addFlowsheetData)
+        {
+            var simulation = FindSimulation(addFlowsheetData.SimulationName);
+            TrackFlowsheet(simulation);
+            var subFlowsheet = simulation.MainIFlowsheet.AddSubFlowsheet(null, addFlowsheetData.GraphicalProperties);
+            var result = simulation.Save(false);
+            work.NewItems[0].Name = subFlowsheet.Name;
+            CommitTrackChanges(simulation);
+            return result;
+        }
+
         public MessageType DecodeMessage(out IBaseSimulationData result)
         {
             var messageType = MessageType.Unknown;

@@ -127,6 +127,13 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     messageType = this.ParseAddingShapeData(out result);
                     break;
                 }
+                case "GraphicalFlowsheet":
+                {
+                    // A sub-flowsheet's item carries its position as a shape's does.
+                    this.ParseAddingShapeData(out result);
+                    messageType = MessageType.AddGraphicalFlowsheet;
+                    break;
+                }
                 case "VariableReference":
                 {
                     messageType = this.ParseAddingVariableReferenceMessage(item, out result);

@@ -330,6 +330,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 case MessageType.AddShape:
                     aasResult = aasResult.With(this.ProcessAddShape(parsedResult));
                     break;
+                case MessageType.AddGraphicalFlowsheet:
+                    aasResult = aasResult.With(this.AddGraphicalFlowsheet((AddShapeData)parsedResult));
+                    break;
                 case MessageType.ConnectTwoModels:
                     aasResult = aasResult.With(this.ProcessConnectTwoModels(parsedResult, syncMode, solveAndSave, sim));
                     break;

@@ -1339,6 +1339,12 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
                 yield return new SignalParamAndBases(getList, null);
             }
 
+            // Its sub-flowsheets (their serializer is GraphicalFlowsheetEntityDefinition).
+            foreach (var getList in flowsheet.SubFlowsheets)
+            {
+                yield return new SignalParamAndBases(getList, null);
+            }
+
             // Its thermo diagrams (their serializers are ThermoDiagramEntityDefinition's).
             foreach (var getList in flowsheet.HeatCurves.Concat<ISimObject>(flowsheet.PhaseEnvelopes).Concat(flowsheet.BVLEDiagrams).Concat(flowsheet.TernaryPhaseDiagrams))
             {

@@ -14,7 +14,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     [BrowseTypeAttributes("GraphicalFlowsheet", typeof(IBrowseTypeAttributes<IFlowsheet>))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class BrowseGraphicalFlowsheetAttributes : IBrowseGraphicalFlowsheetAttributes, IBrowseTypeAttributes<IFlowsheet>
+    public class BrowseGraphicalFlowsheetAttributes : IBrowseGraphicalFlowsheetAttributes, IBrowseTypeRangeAttributes<IFlowsheet>
     {
         /// <summary>
         /// Sub-flowsheets created by AddObject are held here until CommitAdd, so a batch of adds
