@@ -10,6 +10,7 @@ using SimCentral.Scripting.Interface;
 using System.Linq;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataModel.Abstract;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using System.ComponentModel.Composition;
 
 namespace SimCentral.Client.Test.API.Manager
@@ -23,6 +24,7 @@ namespace SimCentral.Client.Test.API.Manager
     {
         private readonly IClientDataModel clientDataModel;
         private readonly ICommonTasksUtil commonTasksUtil;
+        private readonly IMonitoringService monitoringService;
 
         #region ------------------------------- Public Methods -------------------------------
 
@@ -578,6 +580,13 @@ namespace SimCentral.Client.Test.API.Manager
                 int connCount = -1;
                 if (modelObj != null)
                 {
+                    // The model's ports come with its children's browse monitor, as a model's node
+                    // opened in the simulation tree has it.
+                    if (monitoringService.SetupMonitorForModel(modelObj))
+                    {
+                        Waiter.WaitForInprogress(() => modelObj.State == ModelUpdateState.Done, clientDataModel.ClientDataAccess, mySim);
+                    }
+
                     var portObj = modelObj.PortInstances.FirstOrDefault(p => string.Equals(p.Name, portName, StringComparison.OrdinalIgnoreCase));
                     if (portObj != null)
                     {
@@ -668,10 +677,11 @@ namespace SimCentral.Client.Test.API.Manager
         #region ----------------------------- Internal Methods -----------------------------
 
         /// <summary>
-        /// MEF builds the manager through this constructor and supplies both services.
+        /// MEF builds the manager through this constructor and supplies its services.
         /// </summary>
         [ImportingConstructor]
-        internal ConnectorManager([NotNull] IClientDataModel clientDataModel, [NotNull] ICommonTasksUtil commonTasksUtil)
+        internal ConnectorManager([NotNull] IClientDataModel clientDataModel, [NotNull] ICommonTasksUtil commonTasksUtil,
+            IMonitoringService monitoringService)
         {
             // Both dependencies are checked before they are stored, so a null one fails when the
             // manager is composed rather than on first use.
@@ -681,6 +691,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             this.clientDataModel = clientDataModel;
             this.commonTasksUtil = commonTasksUtil;
+            this.monitoringService = monitoringService;
         }
         #endregion
 

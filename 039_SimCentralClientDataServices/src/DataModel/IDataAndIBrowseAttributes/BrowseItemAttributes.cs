@@ -430,6 +430,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 {
                     ObjectId = objectId,
                     FullModelType = portData.GetPropertyValue<string>("ModelType"),
+                    // Its connectors, which a later entity of the port updates (ParseModelUpdates).
+                    ConnectionCount = portData.GetPropertyValue<int>("ConnectionCount"),
                 };
                 UpdateSimObjectGraphicalData(portData, created);
                 owner.PortInstances.Add(created);

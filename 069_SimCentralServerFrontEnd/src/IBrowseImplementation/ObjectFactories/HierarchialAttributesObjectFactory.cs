@@ -287,6 +287,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                         Orientation = portInstance.Orientation.ToString(),
                         IsMultiple = portInstance.IsMultiple,
                         IsPortElement = portInstance.IsPortElement,
+                        // Its connectors, as the canvas's port entity counts them (the client's port reads it).
+                        ConnectionCount = portInstance.IsMultiple ? portInstance.ConnectionCount : (((ModelKernel)portInstance).ConnectorId == -1 ? 0 : 1),
                         Icon = AttributeObjectFactoryHelper.ExtractIconForGraphicalObject(model),
                         IsLibraryModel = !string.IsNullOrEmpty(model.SourceModelType?.ModelTypeParameter),
                         Extensions = model.ExtensionModel,
