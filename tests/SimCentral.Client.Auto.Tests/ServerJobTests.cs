@@ -164,6 +164,112 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task PasteRecords_of_a_valve_pressure_drop_is_solved_again()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                string flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Name;
+
+                Assert.True(await sc.GetService<ICopyPasteManager>().PasteRecords(sim, sim + "." + flowsheet + "." + valve + ".DP", "150", 60000));
+
+                Assert.Equal(350.0, await Eventually(() => variables.GetVariableValue(sim, valve + ".Out.P"), 350.0));
+            });
+        }
+
+        [Fact]
+        public async Task A_scenario_run_after_RevertSnapshot_solves_from_the_reverted_inputs()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var snapshots = sc.GetService<ISnapshotManager>();
+                string snapshot = await snapshots.CreateSnapshot(sim, 60000);
+                await variables.SetVariableValue(sim, valve + ".DP", 250);
+                Assert.True(await snapshots.RevertSnapshot(sim, snapshot, 60000));
+
+                var scenarios = sc.GetService<IScenarioManager>();
+                ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).CreateScenario();
+                ExternalType.ScenarioStatus[] listed = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
+                {
+                    listed = (ExternalType.ScenarioStatus[])await scenarios.GetScenarios(sim);
+                }
+
+                Assert.True(await scenarios.RunScenario(sim, Assert.Single(listed).name));
+                Assert.Equal(new[] { 100.0, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".DP", valve + ".Out.P" }));
+            });
+        }
+
+        [Fact]
+        public async Task GetPortConnectionCount_counts_the_connector_on_a_valve_inlet()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
+                string valve = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+                var connectors = sc.GetService<IConnectorManager>();
+                await connectors.AddConnectionModel(sim, null, feed + ".Out", valve + ".In", "Lib:process.Stream", 120000);
+
+                Assert.Equal(new object[] { 1, 0 }, new[] { await connectors.GetPortConnectionCount(sim, valve + ".In", 60000), await connectors.GetPortConnectionCount(sim, valve + ".Out", 60000) });
+            });
+        }
+
+        [Fact]
+        public async Task AddFlowsheet_adds_a_sub_flowsheet_to_the_main_flowsheet()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+
+                Assert.Equal("FS1", await sc.GetService<IFlowsheetManager>().AddFlowsheet(sim, 300, 100, 60000));
+            });
+        }
+
+        [Fact]
+        public async Task CreateEquation_on_the_flowsheet_sets_the_valve_pressure_drop()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10);
+
+                Assert.Contains("Eq1", await sc.GetService<IFlowsheetManager>().CreateEquation(sim, "Eq1", valve + ".DP = 12.5"));
+
+                Assert.Equal(487.5, await Eventually(() => variables.GetVariableValue(sim, valve + ".Out.P"), 487.5));
+            });
+        }
+
+        /// <summary>A new simulation's valve with its inlet pressure and flow (and the pressure drop, when given) specified and set.</summary>
+        private static async Task<(string Sim, string Valve, IVariableManager Variables)> SpecifiedValve(ISimCentral sc, params double[] values)
+        {
+            string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+            string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+            var variables = sc.GetService<IVariableManager>();
+            string[] inputs = new[] { valve + ".In.P", valve + ".In.W", valve + ".DP" }.Take(values.Length).ToArray();
+            foreach (string input in inputs)
+            {
+                Assert.True(await variables.SetVariableSpecification(sim, input, true));
+            }
+
+            Assert.True(await variables.SetVariableValue(sim, inputs, values));
+            return (sim, valve, variables);
+        }
+
+        /// <summary>The value read until it is the one expected, or the last one read after two minutes.</summary>
+        private static async Task<object> Eventually(Func<Task<object>> read, double expected)
+        {
+            object value = await read();
+            for (var deadline = DateTime.UtcNow.AddMinutes(2); !expected.Equals(value) && DateTime.UtcNow < deadline; value = await read())
+            {
+                await Task.Delay(200);
+            }
+
+            return value;
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
