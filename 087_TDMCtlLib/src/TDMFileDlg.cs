@@ -134,6 +134,11 @@ namespace TDMCtlLib
         private string rootDir = "\\";
 
         /// <summary>
+        /// The path separators taken: Windows' and this machine's ('/', whose root drive is "/").
+        /// </summary>
+        private static readonly char[] separators = { '\\', '/' };
+
+        /// <summary>
         /// Member Variable declaration
         /// </summary>
         private TDMAccess.FileAccess fileObj = new TDMAccess.FileAccess();
@@ -779,13 +784,13 @@ namespace TDMCtlLib
                 // See if path is valid
                 string fileToCheck = selectedBox.Text.Trim();
 
-                // Check with trailing path separator.
-                char [] dirSeparator = System.IO.Path.DirectorySeparatorChar.ToString().ToCharArray();
+                // Check with trailing path separator: either one, as this machine's paths have '/'.
+                char [] dirSeparator = separators;
 
                 // 1 check path is valid
                 // Get the path only
                 string filePath = "";
-                int lastIndx = fileToCheck.LastIndexOf(dirSeparator[0].ToString());
+                int lastIndx = fileToCheck.LastIndexOfAny(dirSeparator);
                 // An index of 0 means a separator is the first character, so there is no directory
                 // part; pathCheck then stays false and the invalid directory message is shown.
                 bool pathCheck = (lastIndx > 0);
@@ -839,8 +844,8 @@ namespace TDMCtlLib
                 pathCheck = (fileToCheck.Length > lastIndx);
                 char [] invChars = System.IO.Path.GetInvalidPathChars();
 
-                // split directory path.
-                string [] strItms = FileName.Substring(0, FileName.LastIndexOf(dirSeparator[0].ToString())).Split(dirSeparator);
+                // split directory path; a root drive of "/" is no segment.
+                string [] strItms = FileName.Substring(0, FileName.LastIndexOfAny(dirSeparator)).TrimStart(dirSeparator).Split(dirSeparator);
                                     
                 // Note : For UNC path at this pt _:\ does not exist as full path is
                 //           used with file name constructed from . in DIR tree. so it is correct this way.
@@ -866,7 +871,7 @@ namespace TDMCtlLib
                 if (pathCheck == false) return;
 
                 // Check if '.' exists then validate file name after removing extension.
-                string fileCheck = FileName.Substring(FileName.LastIndexOf(dirSeparator[0].ToString())).ToString().Trim();
+                string fileCheck = FileName.Substring(FileName.LastIndexOfAny(dirSeparator)).ToString().Trim();
 
                 // Validate file only if filename has correct UNC syntax.. otherwise it's only directory path
                 if (fileCheck.IndexOf("*") == -1 ||
@@ -874,7 +879,7 @@ namespace TDMCtlLib
                 )
                 {
 
-                    fileCheck = fileCheck.Replace(dirSeparator[0].ToString(), "");
+                    fileCheck = fileCheck.TrimStart(dirSeparator);
                     if (fileCheck.Length > 0)
                         fileCheck = fileCheck.Replace("." + defaultExt, "");
 
@@ -1186,7 +1191,7 @@ namespace TDMCtlLib
             // Retain the file name being edited first .
             if (fileName != "")
             {
-                string editFileName = fileName.Substring(fileName.LastIndexOf("\\") + 1);
+                string editFileName = fileName.Substring(fileName.LastIndexOfAny(separators) + 1);
                 selectedBox.Text = curDrv + rootDir + "\\" + editFileName;
             }
             else
@@ -1404,25 +1409,26 @@ namespace TDMCtlLib
                 if (inProcessPath) return; //If we are currently running this then we have a recursive call which we don't want to continue.
                 inProcessPath = true;
                 // The text before the first ':' is taken as the drive name and matched with
-                // FindString; a path without ':' is ignored.
+                // FindString; a path from the root drive "/" has none, any other path without ':'
+                // is ignored.
                 int dotIndx = dirPath.IndexOf(":");
-                if (dotIndx < 0)
+                if (dotIndx < 0 && dirPath.IndexOfAny(separators) != 0)
                 {
                     inProcessPath = false;
                     return;
                 }
-                string drv = dirPath.Substring(0, dotIndx);
+                string drv = dirPath.Substring(0, Math.Max(dotIndx, 0));
                 string filePath = dirPath.Substring(dotIndx + 1);
                 if ((drv != null) && (drv != ""))
                     drvBox.SelectedIndex = drvBox.FindString(drv);
 
-                // This drops everything up to the first '\\', which is the separator after the
-                // drive, so "C:\\a\\b" gives "a\\b".
-                filePath = filePath.Substring(filePath.IndexOf("\\") + 1);
+                // This drops everything up to the first separator, the one after the drive, so
+                // "C:\\a\\b" gives "a\\b" and "/a/b" "a/b".
+                filePath = filePath.Substring(filePath.IndexOfAny(separators) + 1);
                 if (filePath.Trim().Length > 0)
                 {
                     //We need a '\' at the end to indicate that the whole chunk and only the whole chunk is a directory
-                    if (filePath.IndexOf("\\") == -1)
+                    if (filePath.IndexOfAny(separators) == -1)
                     {
                         // A single folder gets a trailing '\\' so that the loop below treats the
                         // whole text as one directory chunk.
@@ -1430,13 +1436,13 @@ namespace TDMCtlLib
                     }
                 }
 
-                if (filePath.IndexOf("\\") == -1)
+                if (filePath.IndexOfAny(separators) == -1)
                 {
                     inProcessPath = false;
                     return;
                 }
 
-                string chunk = filePath.Substring(0, filePath.IndexOf("\\"));
+                string chunk = filePath.Substring(0, filePath.IndexOfAny(separators));
                 bool pathFound = false;
                 while ((chunk != null) && (chunk != ""))
                 {
@@ -1464,7 +1470,7 @@ namespace TDMCtlLib
 
                     // make sure that it does not look for the same .
                     // avoid infinite loop .
-                    int slashIndex = filePath.IndexOf("\\");
+                    int slashIndex = filePath.IndexOfAny(separators);
                     // should not occurif valid path is passed as input. but if user types a file path repeatedly .
                     // infinite loop and memory exceptions.
                     if (slashIndex == -1)
@@ -1475,7 +1481,7 @@ namespace TDMCtlLib
 
                     filePath = filePath.Substring(slashIndex + 1);
 
-                    slashIndex = filePath.IndexOf("\\");
+                    slashIndex = filePath.IndexOfAny(separators);
                     if (slashIndex == -1)
                     {
                         chunk = filePath;
@@ -1517,10 +1523,11 @@ namespace TDMCtlLib
 
             if (fileTyped.Length > 0)
             {
-                // A leading '\\' is taken from the drive root, text with ':' as a full path, and
-                // anything else as relative to the current folder.
-                if (fileTyped[0] == '\\')
-                    fileName = curDrv + fileTyped;
+                // A leading separator is taken from the drive root (a root drive of "/" counts as no
+                // drive), text with ':' as a full path, and anything else as relative to the current
+                // folder.
+                if (fileTyped.IndexOfAny(separators) == 0)
+                    fileName = (curDrv == "/" ? "" : curDrv) + fileTyped;
                 else if (fileTyped.IndexOf(':') != -1)
                     fileName = fileTyped;
                 else

@@ -138,10 +138,8 @@ public partial class TDMJobsTests : IDisposable
     }
 
     /// <summary>
-    /// Answers TDM's file dialog with a file, through its name box and OK button. The dialog
-    /// takes Windows paths: the file is typed from the drive root (a leading backslash), with
-    /// no drive letter here. OK is pressed after this answer, so the dialogs it opens are
-    /// answered too.
+    /// Answers TDM's file dialog with a file, typed as this machine's path into its name box,
+    /// and its OK button. OK is pressed after this answer, so the dialogs it opens are answered too.
     /// </summary>
     private static bool ChooseFile(Form f, string path)
     {
@@ -154,8 +152,7 @@ public partial class TDMJobsTests : IDisposable
         string filter = Field<string>(f, "filter");
         if (filter != "" && !Field<ComboBox>(f, "filterCombo").Items.Contains(filter.Substring(0, filter.IndexOf('|'))))
             Call(f, "TDMFileDlg_Activated", f, EventArgs.Empty);
-        typeof(TDMFileDlg).GetField("curDrv", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, "");
-        Ctl<TextBox>(f, "selectedBox").Text = "\\" + path.Substring(1);
+        Ctl<TextBox>(f, "selectedBox").Text = path;
         f.BeginInvoke((MethodInvoker)(() => Call(f, "okButton_Click", f, EventArgs.Empty)));
         return true;
     }
