@@ -37,7 +37,7 @@ namespace TDMCtlLib
 		private System.Windows.Forms.TabPage tabPage4;
 		private System.Windows.Forms.ComboBox cmbBasicCompList;
 		private C1.Win.C1FlexGrid.C1FlexGrid gridBasic;
-		private System.Windows.Forms.Button basePropButt;
+		private System.Windows.Forms.Button basePropButt, critPropButt, molConstButt, heatEnergyButt, miscPropButt;
 		private System.Windows.Forms.Label fixedPropLabel;
 		private C1.Win.C1FlexGrid.C1FlexGrid grid1;
 		private System.Windows.Forms.ComboBox cmbTempDepCompList;
@@ -163,6 +163,10 @@ namespace TDMCtlLib
 			this.cmbBasicCompList = new System.Windows.Forms.ComboBox();
 			this.gridBasic = new C1.Win.C1FlexGrid.C1FlexGrid();
 			this.basePropButt = new System.Windows.Forms.Button();
+			this.critPropButt = new System.Windows.Forms.Button();
+			this.molConstButt = new System.Windows.Forms.Button();
+			this.heatEnergyButt = new System.Windows.Forms.Button();
+			this.miscPropButt = new System.Windows.Forms.Button();
 			this.fixedPropLabel = new System.Windows.Forms.Label();
 			this.grid1 = new C1.Win.C1FlexGrid.C1FlexGrid();
 			this.cmbTempDepCompList = new System.Windows.Forms.ComboBox();
@@ -380,16 +384,23 @@ namespace TDMCtlLib
 			this.gridBasic.Name = "gridBasic";
 			this.gridBasic.SetBounds(4, 30, 584, 430);
 			this.BasicPage.Controls.Add(this.gridBasic);
-			this.basePropButt.Name = "basePropButt";
-			this.basePropButt.Text = "Fixed Properties";
-			this.basePropButt.SetBounds(4, 4, 120, 22);
-			this.basePropButt.Click += new System.EventHandler(this.fixedPropBut_Click);
-			this.tabPage1.Controls.Add(this.basePropButt);
+			// The property group buttons: fixedPropBut_Click shows the group its caption names.
+			System.Windows.Forms.Button[] fixedPropButts = { this.basePropButt, this.critPropButt, this.molConstButt, this.heatEnergyButt, this.miscPropButt };
+			string[] fixedPropNames = { "basePropButt", "critPropButt", "molConstButt", "heatEnergyButt", "miscPropButt" };
+			string[] fixedPropTexts = { "Basic Properties", "Critical Properties", "Molecular Constants", "Heat /   Energy Data", "Misc. Properties" };
+			for (int i = 0; i < fixedPropButts.Length; i++)
+			{
+				fixedPropButts[i].Name = fixedPropNames[i];
+				fixedPropButts[i].Text = fixedPropTexts[i];
+				fixedPropButts[i].SetBounds(4 + 132 * (i % 3), 4 + 24 * (i / 3), 130, 22);
+				fixedPropButts[i].Click += new System.EventHandler(this.fixedPropBut_Click);
+				this.tabPage1.Controls.Add(fixedPropButts[i]);
+			}
 			this.fixedPropLabel.Name = "fixedPropLabel";
-			this.fixedPropLabel.SetBounds(130, 8, 300, 18);
+			this.fixedPropLabel.SetBounds(4, 54, 300, 18);
 			this.tabPage1.Controls.Add(this.fixedPropLabel);
 			this.grid1.Name = "grid1";
-			this.grid1.SetBounds(4, 30, 584, 430);
+			this.grid1.SetBounds(4, 74, 584, 386);
 			this.tabPage1.Controls.Add(this.grid1);
 			this.cmbTempDepCompList.Name = "cmbTempDepCompList";
 			this.cmbTempDepCompList.SetBounds(4, 4, 250, 21);

@@ -167,6 +167,20 @@ public partial class TDMMainFormTests : IDisposable
     }
 
     [Fact]
+    public void FixedTabShowsThePropertyGroupOfItsButtons()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        SelectTab("pureCompTab", "Fixed");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("grid1");
+        Assert.Equal(new object[] { "Basic Properties", "METHANE", "16.043" }, new[] { Ctl<Label>("fixedPropLabel").Text, grid[2, 0], Convert.ToString(grid[2, 1]) });
+
+        Ctl<TabPage>("tabPage1").Controls.OfType<Button>().Single(b => b.Text == "Critical Properties").PerformClick();
+        Assert.Equal(new object[] { "Critical Properties", "Tc", "190.56" }, new[] { Ctl<Label>("fixedPropLabel").Text, grid[0, 1], Convert.ToString(grid[2, 1]) });
+    }
+
+    [Fact]
     public void BinaryInteractionValueIsShownAndEdited()
     {
         string path = NewLibrary("user.lb1");
