@@ -44,9 +44,8 @@ namespace TDMCtlLib
 					string tempDirForComp = "";
 
 					// Keeps the directory part of actualFileLocation by cutting at the last
-					// backslash. A path without a backslash makes LastIndexOf return -1, and
-					// Substring then throws into the outer catch.
-					tempLoc = tempLoc.Substring(0,tempLoc.LastIndexOf("\\"));
+					// separator, '\\' or this machine's '/'.
+					tempLoc = tempLoc.Substring(0,tempLoc.LastIndexOfAny(new char[] { '\\', '/' }));
 					tempLoc = tempLoc +"\\" + libraryNode.LibName ;
 
 					if(!System.IO.Directory.Exists(tempLoc))

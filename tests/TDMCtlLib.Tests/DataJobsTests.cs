@@ -54,6 +54,28 @@ public partial class TDMMainFormTests
     }
 
     [Fact]
+    public void PropertySynthesisHandsTheSelectedComponentToThePredictionTool()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Ctl<ListView>("listView1").Items[0].Selected = true;
+        // The tool is not available here; the handler writes its refusal to the console.
+        StringWriter console = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(console);
+        try
+        {
+            main.CallPropSynthesisGui();
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        Assert.True(Directory.Exists(Path.Combine(dir, "user", "MYBANK")));
+        Assert.Contains(Module1.PREDICTION_TOOL_NOT_AVAILABLE, console.ToString());
+    }
+
+    [Fact]
     public void UnitsSlateIsMadeAndChanged()
     {
         // User slates persist beside the test run (TDMUser), so each run makes one of its own.
