@@ -443,6 +443,7 @@ namespace TDMCtlLib
 
 		private void btnExit_Click(object sender, System.EventArgs e)
 		{
+			this.Close();
 			this.Dispose();
 		}
 
