@@ -18,8 +18,10 @@ using Xunit;
 public partial class TDMJobsTests : IDisposable
 {
     private const int READ = (int)LMDataAccess.OPENMODE.ReadOnly, WRITE = (int)LMDataAccess.OPENMODE.ReadWrite;
-    private readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
-    private readonly string dir = Path.Combine(Path.GetTempPath(), "TDMBelbenoTests-" + Guid.NewGuid().ToString("N"));
+    private static readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
+    // Beside the tests: TDM's file dialog opens at the last folder taken, walking its tree there,
+    // which is slow through a crowded temporary folder.
+    private readonly string dir = Path.Combine(bin, "TDMBelbenoTests-" + Guid.NewGuid().ToString("N"));
     private readonly string work;
 
     public TDMJobsTests()
