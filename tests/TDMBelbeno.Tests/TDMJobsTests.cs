@@ -18,8 +18,10 @@ using Xunit;
 public partial class TDMJobsTests : IDisposable
 {
     private const int READ = (int)LMDataAccess.OPENMODE.ReadOnly, WRITE = (int)LMDataAccess.OPENMODE.ReadWrite;
-    private readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
-    private readonly string dir = Path.Combine(Path.GetTempPath(), "TDMBelbenoTests-" + Guid.NewGuid().ToString("N"));
+    private static readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
+    // Beside the tests: TDM's file dialog opens at the last folder taken, walking its tree there,
+    // which is slow through a crowded temporary folder.
+    private readonly string dir = Path.Combine(bin, "TDMBelbenoTests-" + Guid.NewGuid().ToString("N"));
     private readonly string work;
 
     public TDMJobsTests()
@@ -138,10 +140,8 @@ public partial class TDMJobsTests : IDisposable
     }
 
     /// <summary>
-    /// Answers TDM's file dialog with a file, through its name box and OK button. The dialog
-    /// takes Windows paths: the file is typed from the drive root (a leading backslash), with
-    /// no drive letter here. OK is pressed after this answer, so the dialogs it opens are
-    /// answered too.
+    /// Answers TDM's file dialog with a file, typed as this machine's path into its name box,
+    /// and its OK button. OK is pressed after this answer, so the dialogs it opens are answered too.
     /// </summary>
     private static bool ChooseFile(Form f, string path)
     {
@@ -154,8 +154,7 @@ public partial class TDMJobsTests : IDisposable
         string filter = Field<string>(f, "filter");
         if (filter != "" && !Field<ComboBox>(f, "filterCombo").Items.Contains(filter.Substring(0, filter.IndexOf('|'))))
             Call(f, "TDMFileDlg_Activated", f, EventArgs.Empty);
-        typeof(TDMFileDlg).GetField("curDrv", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, "");
-        Ctl<TextBox>(f, "selectedBox").Text = "\\" + path.Substring(1);
+        Ctl<TextBox>(f, "selectedBox").Text = path;
         f.BeginInvoke((MethodInvoker)(() => Call(f, "okButton_Click", f, EventArgs.Empty)));
         return true;
     }
