@@ -33,7 +33,7 @@ namespace SimCentral.Client.Test.API
         {
             // The simulation id is used as both owner and object to read a simulation-level key. A
             // null result leaves the error status untouched.
-            var error = this.dataContext.GetValue($"Sim::{simulation.ObjectId}.{simulation.ObjectId}:{IDataKey.SimulationError}", DataType.Parameter);
+            var error = this.dataContext.GetValue($"Sim::{simulation.ObjectId}.{simulation.ObjectId}:{ItemNames.Keyword(IDataKey.SimulationError)}", DataType.Parameter);
             if (error != null)
             {
                 simulation.LoadIDataUpdate(IDataKey.SimulationError, (string)error);

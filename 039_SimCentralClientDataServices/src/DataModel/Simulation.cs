@@ -17,6 +17,7 @@ namespace SimCentral.Client.DataServices.DataModel
     using Ixvoto.Utilities.Errors;
     using Newtonsoft.Json;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
+    using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
     using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
     using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
@@ -58,6 +59,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private string lastSavedOrRevertedSnapshotName;
         private bool isSimulationActive;
         private bool isScenarioRunning;
+        private bool isReadyCompleted;
         private string specificationError;
         private string requiredError;
         private string fluidWarnings;
@@ -101,7 +103,15 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public bool IsDeleted { get; private set; }
 
-        public bool IsReadyCompleted { get; set; }
+        /// <summary>
+        /// Whether the server has the simulation ready (its Ready task completed): its IData item
+        /// <c>Sim::{id}.{id}:SIMULATIONREADYISCOMPLETED</c>, read when asked until it is.
+        /// </summary>
+        public bool IsReadyCompleted
+        {
+            get => this.isReadyCompleted || (this.isReadyCompleted = this.ReadReadyIsCompleted());
+            set => this.isReadyCompleted = value;
+        }
 
         public IFlowsheet MainFlowsheet
         {
@@ -295,6 +305,17 @@ namespace SimCentral.Client.DataServices.DataModel
             {
                 this.SetSimulationErrorsSummary(payLoad);
             }
+        }
+
+        private bool ReadReadyIsCompleted()
+        {
+            var client = ServerFactory.ClientDataAccess.IDataClient;
+            var handles = new ulong[1];
+            var name = string.Format(CultureInfo.InvariantCulture, "Sim::{0}.{0}:{1}", this.ObjectId, Ixvoto.Utilities.IData.SupportedKeywords.SIMULATIONREADYISCOMPLETED);
+            var ready = client.RegisterItems(new[] { name }, ref handles).Success && client.ReadItems(handles, out RuntimeValueCollection values).Success
+                && values?[0]?.Value != null && (bool)new SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common.VariantReader(values[0].Value).GetAsBool();
+            client.UnregisterItems(handles);
+            return ready;
         }
 
         private void ForwardToMainFlowsheet(IEnumerable<ItemMsg> items, Action<IFlowsheet, ItemMsg> process)
