@@ -710,8 +710,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     {
                         // The rename travels packed in UserName as
                         // "simulation.name.newName$connModelName", for example "Sim1.P1.P2$" when
-                        // no connection model is named.
-                        result = new BaseSimulationData { UserName = ExtractSimulationNameFromWorkItem() + "." + name + "." + reName + "$" + connModelName };
+                        // no connection model is named. Its simulation's name has the rename
+                        // run under the simulation's write lock, as the other messages do.
+                        result = new BaseSimulationData { SimulationName = ExtractSimulationNameFromWorkItem(), UserName = ExtractSimulationNameFromWorkItem() + "." + name + "." + reName + "$" + connModelName };
                         return MessageType.RenameModelInstance;
                     }
 

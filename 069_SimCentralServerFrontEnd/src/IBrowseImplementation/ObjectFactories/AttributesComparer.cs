@@ -179,9 +179,10 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
           
             var current = Parse(currentEntity);
             var reference = Parse(referenceEntity);
-            // A missing ItemType gives null, which throws on the map lookups if CreateDiffObjects
-            // passes it on; a record with an empty string also parses to null here.
-            var itemType = GetPropertyValue<string>(current, "ItemType");
+            // The simulation object records name their type "ItemTypeString" (the property they are
+            // made from). A record with neither gives null, which throws on the map lookups if
+            // CreateDiffObjects passes it on.
+            var itemType = GetPropertyValue<string>(current, "ItemType") ?? GetPropertyValue<string>(current, "ItemTypeString");
             var diffObjects = CreateDiffObjects(itemType, current, reference);
             return diffObjects;
         }

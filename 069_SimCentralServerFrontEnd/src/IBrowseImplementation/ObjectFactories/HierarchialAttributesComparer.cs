@@ -448,6 +448,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                     diffObjectDictionary["ItemType"] = value.Value<string>();
                 }
 
+                // The same two fields under the names the simulation object records give them.
+                foreach (var identity in new[] { "SimObjectKey", "ItemTypeString" })
+                {
+                    if (current.TryGetValue(identity, out value))
+                    {
+                        diffObjectDictionary[identity] = value;
+                    }
+                }
+
                 if (current.TryGetValue("Model", out value))
                 {
                     diffObjectDictionary["Model"] = value.Value<string>();

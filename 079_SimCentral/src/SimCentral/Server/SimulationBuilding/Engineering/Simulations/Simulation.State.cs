@@ -150,8 +150,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public IVariablesChangedSinceLastRun VarsChangedSinceLastRun => this.varsChangedSinceLastRun.Value;
 
-        /// <summary>The simulation's history of values (dynamics), made with its history configurations.</summary>
-        public IDataHistory DataHistory => this.dataHistory ??= new NewDataHistory(this, this.HistoryConfigurations);
+        /// <summary>The simulation's history of values: its dynamics' one, made once the default history configurations are added.</summary>
+        public IDataHistory DataHistory => this.dataHistory ??= this.SimulationDynamic.DataHistory;
 
         public ISimulationUndoRedo SimulationUndoRedo { get; set; }
 
