@@ -261,6 +261,12 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             var strings = itemMsg.Strings;
+            // The server's rename of the simulation (its item under the old name).
+            if (strings.TryGetValue("Rename", out var newName))
+            {
+                this.Name = newName;
+            }
+
             if (strings.TryGetValue("Mode", out var mode) && Enum.TryParse(mode, true, out CommonConstants.SimulationMode simulationMode))
             {
                 this.CurrentSimulationMode = simulationMode;
