@@ -134,6 +134,10 @@ namespace SimCentral.Client.DataServices.DataModel
             base.ProcessDirtyItemMsgStrings(itemMsg);
             Marshaler.UnmarshalKeyedProperties<string>(itemMsg.Strings, this);
 
+            // The server's rename of the snapshot (its item under the old name).
+            if (Marshaler.Unmarshal("Rename", itemMsg.Strings, out string newName))
+                Name = newName;
+
             //Enum
             if (Marshaler.UnmarshalAsEnum("SimulationMode", itemMsg.Strings, out SimulationMode simulationMode))
                 SimulationMode = simulationMode;

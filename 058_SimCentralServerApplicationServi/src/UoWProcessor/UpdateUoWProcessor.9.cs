@@ -158,9 +158,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                         if (itemMsg.Strings != null)
                         {
                             string newSnapshotName;
-                            // A "Name" entry takes precedence: when it is present, any description
-                            // in the same message is not applied.
-                            if (itemMsg.Strings.TryGetValue("Name", out newSnapshotName))
+                            // A "Rename" entry (the key the clients rename with) takes precedence:
+                            // when it is present, any description in the same message is not applied.
+                            if (itemMsg.Strings.TryGetValue("Rename", out newSnapshotName))
                             {
                                 SimManager.LogUserCommand((ISimulation)sim, "rename snapshot from " + snapshot.Name + " to " + newSnapshotName, false);
                                 sim.RenameSnapshot(work, snapshot.Name, newSnapshotName);
