@@ -211,6 +211,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 // Only the first removed item's name is logged.
                 SimManager.LogUserCommand((ISimulation)sim, "delete snapshot " + work.RemovedItems[0].Name, true);
                 sim.RemoveSnapshot(work);
+                // The clients are told of the removed snapshot, as of a new one above.
+                ((IServerManagers)((ISimulation)sim).SimManager).Communication.NotifyClients(this, work);
                 saved = saved.With(sim.Save(false));
             }
             return saved;
