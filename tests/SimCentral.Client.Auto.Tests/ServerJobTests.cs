@@ -164,6 +164,90 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_closed_simulation_is_opened_again_and_closed_with_the_others()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+
+                // Each reads the simulation's error status (its IData item SIMULATIONERRORS); the
+                // open waits until the server has the simulation ready.
+                Assert.True(await simulations.CloseSimulation(sim, false, 120000));
+                Assert.DoesNotContain(sim, await simulations.GetOpenSimulations());
+                Assert.True(await simulations.OpenSimulation(sim, 120000));
+                Assert.Contains(sim, await simulations.GetOpenSimulations());
+                Assert.Equal(1, Convert.ToInt32(await simulations.CloseOpenSimulations(120000)));
+            });
+        }
+
+        [Fact]
+        public async Task RenameModel_renames_the_model_on_the_server_and_in_the_client()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string valve = await models.AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+
+                // True once the client's flowsheet holds the model under the name the server gave it.
+                Assert.True(await models.RenameModel(sim, valve, "V9", 120000));
+            });
+        }
+
+        [Fact]
+        public async Task RenameSim_renames_the_open_simulation_in_the_client()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+
+                Assert.True(await simulations.RenameSim(sim, "Renamed", 120000));
+
+                Assert.Equal(new[] { "Renamed" }, await simulations.GetOpenSimulations());
+            });
+        }
+
+        [Fact]
+        public async Task RenameSnapshot_renames_the_snapshot_the_client_lists()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var snapshots = sc.GetService<ISnapshotManager>();
+                string snapshot = await snapshots.CreateSnapshot(sim, 60000);
+
+                Assert.True(await snapshots.RenameSnapshot(sim, snapshot, "Renamed", 60000));
+
+                Assert.Equal(new[] { "Renamed" }, ((ExternalType.SnapshotMetadata[])await snapshots.GetAllSnapshots(sim)).Select(s => s.name));
+            });
+        }
+
+        [Fact]
+        public async Task DeleteSnapshot_removes_the_snapshot_from_the_client_list()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var snapshots = sc.GetService<ISnapshotManager>();
+                string kept = await snapshots.CreateSnapshot(sim, 60000);
+                string deleted = await snapshots.CreateSnapshot(sim, 60000);
+
+                Assert.True(await snapshots.DeleteSnapshot(sim, deleted, 60000));
+
+                // The server tells the client of the removal after it answers the delete.
+                string[] listed = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length == 1); await Task.Delay(200))
+                {
+                    listed = ((ExternalType.SnapshotMetadata[])await snapshots.GetAllSnapshots(sim)).Select(s => s.name).ToArray();
+                }
+
+                Assert.Equal(new[] { kept }, listed);
+            });
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
