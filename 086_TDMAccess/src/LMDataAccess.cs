@@ -106,13 +106,14 @@ namespace TDMAccess
 
         /// <summary>
         /// Writes the support files of the library: the component list (CMP file) of each
-        /// pure-component bank, beside the library as library_bank.cmp.
+        /// pure-component bank, beside the library as library.bank.cmp, which the simulation
+        /// server reads as the bank library:bank.
         /// </summary>
         public void CreateSupportFiles()
         {
             string root = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Store.FilePath)), Path.GetFileNameWithoutExtension(Store.FilePath));
             foreach (string bank in Store.getDatabanks(e_RegDBKeys.PURECOMP.ToString()))
-                Store.CreateCMPFile(e_RegDBKeys.PURECOMP.ToString(), bank, root + "_" + bank + ".cmp");
+                Store.CreateSupportFile(e_RegDBKeys.PURECOMP.ToString(), bank, root + "." + bank + ".cmp");
         }
 
         /// <summary>No primary (master) library is held open beside the current one: nothing to release.</summary>

@@ -552,6 +552,30 @@ namespace LMLibrary
             return true;
         }
 
+        /// <summary>
+        /// Writes the thermo's support file of a pure-component bank, the component list the
+        /// simulation server reads from the user libraries (LIB.BANK.cmp is the bank LIB:BANK): a
+        /// format line "1", a heading, then one tab-separated row per component with alias, phases
+        /// (VL, S, LS or VLS), full name, formula, CAS number and two empty columns; a component's
+        /// further keys follow on a row of their own with an empty first column.
+        /// </summary>
+        public void CreateSupportFile(string dbType, string dbName, string cmpFilePath)
+        {
+            using (StreamWriter writer = new StreamWriter(cmpFilePath))
+            {
+                writer.WriteLine("1");
+                writer.WriteLine("ALIAS\tPHASE\tFULLNAME\tFORMULA\tCASN\tBETA\tVCCORR");
+                foreach (Component comp in getComponents(dbType, dbName))
+                {
+                    string[] keys = Keys(comp.Alias);
+                    string phases = comp.Phase == 4 ? "S" : comp.Phase == 6 ? "LS" : comp.Phase == 7 ? "VLS" : "VL";
+                    writer.WriteLine(string.Join("\t", keys[0], phases, comp.Name, comp.Formula, FormatCas(comp.CasNo), "", ""));
+                    if (keys.Length > 1)
+                        writer.WriteLine("\t" + string.Join("\t", keys.Skip(1)));
+                }
+            }
+        }
+
         private static string FormatCas(int casNo)
         {
             string digits = casNo.ToString();
