@@ -37,7 +37,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.ExternalEquations
             {
                 if (!ExternalClasses.TryGetValue(key, out var externalClass))
                 {
-                    string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dllInterface.DllName);
+                    // A DllName such as Thermo\ThermoServer.dll names a subfolder with the platform's separator,
+                    // so that the runtime finds the assembly's own files (its .config) beside it.
+                    string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dllInterface.DllName.Replace('\\', Path.DirectorySeparatorChar));
                     try
                     {
                         var type = Assembly.LoadFrom(path).GetType(dllInterface.ClassName, true);
