@@ -6,7 +6,9 @@
  * 090_Thermo/ThermoServer.csproj; ThermoServer.dll.config maps the DLL names to it under Mono.
  *
  * A fluid-state type is made from the fluid the server hands over in the "config=" parameter
- * (stubs/IdealFluid: component constants from the fluid, ideal gas and ideal solution). Its fluid
+ * (stubs/IdealFluid: component constants from the fluid, a petroleum component's characterised
+ * from its NBP, SG and MW by Riazi-Daubert, Edmister and Lee-Kesler, a user library component's
+ * read from its library; ideal gas and ideal solution). Its fluid
  * state, for n components, has the variables
  *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW (kg/kmol)
  * and the 2n + 5 equations
