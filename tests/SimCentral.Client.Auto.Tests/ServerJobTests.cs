@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.Auto;
+using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.Test.API;
 using SimCentral.Scripting.Interface;
@@ -164,9 +165,75 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_fluid_of_petroleum_and_migrated_components_in_a_library_is_flashed_by_the_thermo_in_a_simulation()
+        {
+            await WithServer(async sc =>
+            {
+                var libraries = sc.GetService<ILibraryManager>();
+                ServerFactory.ClientDataAccess.CreateLibrary("Mine");
+                var library = await Poll(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
+                Assert.True(await libraries.CreateEmptyFluid("Mine", 60000));
+                string fluid = Assert.Single((string[])await libraries.GetFluids("Mine"));
+                string[] petro = { "NBP300", "NBP400" };
+                await libraries.AddComponent("Mine", fluid, null, petro, 60000);
+                Assert.Equal(new[] { true, true }, await libraries.UpdatePetroComponent("Mine", fluid, petro, new[] { 300.0, 400.0 }, new[] { 0.65, 0.75 }, new[] { 72.0, 110.0 }));
+                // The PPDX migration's user library, whose bank sample:BASE the fluid takes a component from.
+                string ppdx = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "sample.ikc"));
+                await ExtensibilityHelper.SendExtensionUoW(ServerFactory.ClientDataAccess, "Migration.ikc", library,
+                    new System.Collections.Generic.Dictionary<string, string> { ["FluidName"] = "sample.ikc", ["PPDXData"] = ppdx, ["LibraryPrimaryKey"] = library.PrimaryKeyInfo.ToString() });
+                // The server takes the bank up once it sees the import's support file among the user libraries.
+                object added = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(2); added == null; await Task.Delay(500))
+                {
+                    try
+                    {
+                        added = await libraries.AddComponent("Mine", fluid, "sample:BASE", new[] { "METHANE" }, 60000);
+                    }
+                    catch (InvalidOperationException) when (DateTime.UtcNow < deadline)
+                    {
+                    }
+                }
+
+                Assert.Equal(true, added);
+
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string feed = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.FluidFeed", 0, 0, 60000);
+                Assert.True(await sc.GetService<IParameterManager>().UpdateParameterValue(sim, feed + ".Fluid", "Mine." + fluid));
+                var variables = sc.GetService<IVariableManager>();
+                await variables.SetVariableValue(sim, new[] { feed + ".z[NBP300]", feed + ".z[NBP400]", feed + ".z[METHANE]", feed + ".P" }, new[] { 0.4, 0.4, 0.2, 500 });
+                var states = new double[3][];
+                foreach (var (t, i) in new[] { (150.0, 0), (350.0, 1), (450.0, 2) })
+                {
+                    await variables.SetVariableValue(sim, feed + ".T", t);
+                    states[i] = (double[])await variables.GetVariableValue(sim, new[] { feed + ".VF", feed + ".H" });
+                }
+
+                // All liquid below the bubble point, two phases between, all vapour above the dew point.
+                Assert.Equal(0.0, states[0][0]);
+                Assert.InRange(states[1][0], 0.01, 0.99);
+                Assert.Equal(1.0, states[2][0]);
+                Assert.True(states[0][1] < states[1][1] && states[1][1] < states[2][1]);
+            });
+        }
+
+        private static async Task<T> Poll<T>(Func<T> value)
+            where T : class
+        {
+            for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline; await Task.Delay(200))
+            {
+                if (value() is T found)
+                {
+                    return found;
+                }
+            }
+
+            throw new TimeoutException();
+        }
+
         private static async Task WithServer(Func<ISimCentral, Task> job)
         {
-            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
+            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004;3035;3035"))
             {
                 string configPath = Path.Combine(Path.GetDirectoryName(typeof(ScAutomation).Assembly.Location), "config.json");
                 string shipped = File.ReadAllText(configPath);

@@ -44,7 +44,7 @@ namespace SimCentral.Server.LibraryManagement.Tests
             LibManager.Initialize(SessionId);
 
             var library = LibManager.FetchLibrary("process");
-            Assert.Equal(new[] { "Feed", "Fluid", "Product", "Stream", "Valve" }, Names(library.Children));
+            Assert.Equal(new[] { "Feed", "Fluid", "FluidFeed", "Product", "Stream", "Valve" }, Names(library.Children));
             var valve = (LmModelBase)library.Children.Single(c => c.Name == "Valve");
             var drop = valve.EquationDictionary.Single(e => e.Name == "PressureDrop");
             Assert.False(drop.EquationError, drop.ToolTip);

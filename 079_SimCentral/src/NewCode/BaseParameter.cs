@@ -1181,6 +1181,8 @@ namespace NewCode
                         }
 
                         break;
+                    // The library records a variable dimensioned on this parameter as Indirect (LmArraySupport).
+                    case ReferenceByType.Indirect:
                     case ReferenceByType.LmVariable:
                         // The variable is added only when it does not exist yet and its condition
                         // evaluates true for this simulation.

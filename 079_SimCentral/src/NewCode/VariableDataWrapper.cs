@@ -6,6 +6,7 @@ using Ixvoto.Utilities;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.Solver.Interfaces;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
@@ -69,7 +70,8 @@ namespace NewCode
 
         public void UpdateSpecSet(int specSetName) => throw new NotImplementedException();
 
-        public int GetSpecSetInMode(SimulationMode simulationMode) => throw new NotImplementedException();
+        public int GetSpecSetInMode(SimulationMode simulationMode) =>
+            modelKernel.GetSimulation().GetSpecSetManager().GetSpecSetForVariable(objectId, simulationMode, IsSpecifiedOverriddenInMode(simulationMode), false, Index);
 
         public void SetSpecSetInMode(SimulationMode simulationMode, int specSet) => throw new NotImplementedException();
 

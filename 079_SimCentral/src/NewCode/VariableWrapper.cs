@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Errors;
@@ -813,7 +814,8 @@ namespace NewCode {
       get => this.modelKernel.Variables.A[this.VarIndex].ArraySize;
     }
 
-    public List<IVariableData> VariableDataList => throw new NotImplementedException();
+    public List<IVariableData> VariableDataList =>
+      Enumerable.Range(0, this.modelKernel.Variables.A[this.VarIndex].GetVariableDataArray()?.Length ?? 0).Select(this.GetArrayElement).ToList();
 
     public bool IsSetByUser {
       get => this.modelKernel.Variables.A[this.VarIndex].IsSetByUser;

@@ -14,7 +14,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
     /// keeps its value, default, bounds and units, answers condition expressions about it and
     /// loads it from XML; a new data type starts a new state with that type's defaults.
     /// </summary>
-    public class LmParameter : LmCommonForVariableParameter, IParameter, ISimObjectInConditionExpressions, IGroupable
+    public class LmParameter : LmCommonForVariableParameter, IParameter, ISimObjectInConditionExpressions, IGroupable, ILmArraySupport
     {
         private readonly Dictionary<long, ReferenceByType> referencedBy = new Dictionary<long, ReferenceByType>();
 
@@ -203,6 +203,23 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
         }
 
         public string ValidateAndGetDimensionChoices() => arraySupport.ValidateAndGetDimensionChoices((ILmModelBaseTransitional)Owner, this);
+
+        // A parameter's array support as the XML writer reads it (as a variable's).
+        void ILmArraySupport.InitOldReferencedBy(ISimObject paramOrVarOwner) => arraySupport.InitOldReferencedBy(paramOrVarOwner);
+
+        void ILmArraySupport.SetAndValidateDimension(ISimObject paramOrVarOwner, string value) => arraySupport.SetAndValidateDimension(paramOrVarOwner, value);
+
+        List<string> ILmArraySupport.ParameterNames { get => arraySupport.ParameterNames; set => arraySupport.ParameterNames = value; }
+
+        string ILmArraySupport.DimensionError { get => arraySupport.DimensionError; set => arraySupport.DimensionError = value; }
+
+        string ILmArraySupport.FluidTypeError { get => arraySupport.FluidTypeError; set => arraySupport.FluidTypeError = value; }
+
+        ArraySupportExpansionType ILmArraySupport.ArrayExpansionType { get => arraySupport.ArrayExpansionType; set => arraySupport.ArrayExpansionType = value; }
+
+        bool ILmArraySupport.Scalar { get => arraySupport.Scalar; set => arraySupport.Scalar = value; }
+
+        System.Func<IDictionary<string, ISimObjectInConditionExpressions>, int> ILmArraySupport.DimensionExpressionCompiledCode => arraySupport.DimensionExpressionCompiledCode;
 
         public string Group { get; set; }
 

@@ -44,19 +44,15 @@ namespace NewCode
 
         /// <summary>
         /// Resolves the named fluid type again (after the library or the simulation's fluids changed)
-        /// and passes the change on to the model's variables that take their components from it.
+        /// and passes the change on to the model's variables that take their components from it (the
+        /// parameter's references, as every parameter passes them on).
         /// </summary>
         public override void UpdateReference(ModelKernel modelKernel, Simulation sim, int index = 0, bool typePropagation = false, IList<object> requiringSolve = null, SimulationReferenceSupport.PropagationReason? reason = null)
         {
             string name = this.GetValue(index);
-            IFluidType resolved = Resolve(this, name, sim);
-            if (!ReferenceEquals(resolved, this.fluidType))
-            {
-                this.SetFluidType(resolved, sim, modelKernel);
-                this.ProcessOnFluidTypeChange();
-            }
-
+            this.SetFluidType(Resolve(this, name, sim), sim, modelKernel);
             this.CheckForMissingFluidTypeAndUpdateLibUsage(sim, modelKernel, name);
+            base.UpdateReference(modelKernel, sim, index, typePropagation, requiringSolve, reason);
         }
 
         public override bool CompareArrayElementValue(AbstractParameter p, int i)
