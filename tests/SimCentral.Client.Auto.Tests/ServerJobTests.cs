@@ -190,7 +190,7 @@ namespace SimCentral.Client.Auto.Tests
                     {
                         added = await libraries.AddComponent("Mine", fluid, "sample:BASE", new[] { "METHANE" }, 60000);
                     }
-                    catch (InvalidOperationException) when (DateTime.UtcNow < deadline)
+                    catch (Exception) when (DateTime.UtcNow < deadline)
                     {
                     }
                 }
