@@ -48,15 +48,20 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
             client.Abort();
         }
 
-        private object ScValue(string model) => context.GetValue(Workbook, model, "DP", null, simulation, null, true);
+        private object ScValue(string model, string variable = "DP", string simulationName = null) => context.GetValue(Workbook, model, variable, null, simulationName ?? simulation, null, true);
 
+        /// <summary>A valve specified in this session (inlet 500 kPa, 10 kg/s, pressure drop 100 kPa) and solved; the pressure drop written from the sheet is solved too.</summary>
         [Fact]
-        public void A_variable_is_read_written_and_read_back_through_worksheet_formulas()
+        public void A_variable_is_read_written_and_read_back_through_worksheet_formulas_and_the_simulation_solved()
         {
-            var before = ScValue("V1");
+            var valve = client.SimulationWithValve(server);
+            client.Specify(valve, "V1.In", "P", 500, server);
+            client.Specify(valve, "V1.In", "W", 10, server);
+            client.Specify(valve, "V1", "DP", 100, server);
+            var before = ScValue("V1", simulationName: valve.Name);
             Assert.True(before is double value && !double.IsNaN(value) && value != 123.5, "SCVALUE gave " + before + server.Log());
 
-            var write = new ZaldeLinFormula { ItemKey = "SCSETVALUE", SimulationName = simulation, ModelName = "V1", VariableName = "DP", ItemValue = 123.5, DefaultUOMSlate = WorkbookPreference.DefaultSlate };
+            var write = new ZaldeLinFormula { ItemKey = "SCSETVALUE", SimulationName = valve.Name, ModelName = "V1", VariableName = "DP", ItemValue = 123.5, DefaultUOMSlate = WorkbookPreference.DefaultSlate };
             var handle = context.SetValue(new[] { write }, out _);
 
             var deadline = DateTime.UtcNow.AddSeconds(30);
@@ -67,9 +72,9 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
             }
 
             Assert.Equal(123.5, write.ItemValue);
-            while (!Equals(ScValue("V1"), 123.5))
+            while (!Equals(ScValue("V1", simulationName: valve.Name), 123.5) || !Equals(ScValue("V1", "Out.P", valve.Name), 376.5))
             {
-                Assert.True(DateTime.UtcNow < deadline, "the written value was not read back: " + ScValue("V1"));
+                Assert.True(DateTime.UtcNow < deadline, "the written value was not read back and solved: " + ScValue("V1", simulationName: valve.Name) + ", outlet " + ScValue("V1", "Out.P", valve.Name));
                 Thread.Sleep(200);
             }
         }

@@ -156,6 +156,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         #region Solving and modes
 
+        /// <summary>
+        /// One of the simulation's objects changed so that the simulation needs analysing or solving again (its objects
+        /// tell their top object, the simulation): its solution is marked so, and the next analyse and solve takes it up.
+        /// </summary>
+        public override void SetNeedsSolveAnalyze(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired)
+        {
+            this.SolnSimulation.NeedsFlattening |= analyzeRequired;
+            this.SolnSimulation.NeedsAnalyzing |= analyzeRequired;
+            this.SolnSimulation.NeedsSolving |= solveRequired;
+            this.SolnSimulation.NeedsValidateFlowsheetEquations |= validateFlowsheetEquationsRequired;
+        }
+
         /// <summary>Solves on a user's request (the solve button, with solve on sufficiency off).</summary>
         public void OnSolve(SolveSufficiencyEnabled solveMode)
         {

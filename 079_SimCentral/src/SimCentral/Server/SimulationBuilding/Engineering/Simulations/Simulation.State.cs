@@ -370,9 +370,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             this.CurrentDynamicsMode = mode;
         }
 
+        /// <summary>
+        /// Sets the solve mode. Switched back on (as the runtime data service does after its writes, which it makes with
+        /// the mode off), the simulation is analysed and solved when it needs it, as a variable's change is.
+        /// </summary>
         public void OnUpdateSolveMode(SolveSufficiencyEnabled solveMode)
         {
+            bool switchedOn = this.IsSolveOnSufficiencyDisabled && solveMode != SolveSufficiencyEnabled.Off;
             this.SolveSufficiencyMode = solveMode;
+            if (switchedOn && !this.IsDynamicsRunning && !this.SolnSimulation.SkipAnalyzeAndSolve && (this.SolnSimulation.NeedsAnalyzing || this.GetNeedsSolving()))
+            {
+                this.AnalyzeAndSolve(new WorkInProgress());
+            }
         }
 
         #endregion
