@@ -1,21 +1,29 @@
+using System;
+using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataConnector.Model.Model;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Test.API;
 using Xunit;
 
 namespace SimCentral.Client.DataServices.Tests
 {
     /// <summary>
     /// A tag collection (038's model over the client data services) created through the client against the server
-    /// program, and a mapping in it given a simulation variable (one class with the other server jobs).
+    /// program, the historian systems it can use listed (the OSI PI add-in the server ships), and a mapping in it given a
+    /// simulation variable (one class with the other server jobs).
     /// </summary>
     public partial class ServerSessionTests
     {
         [Fact]
-        public void A_tag_collection_created_through_the_client_maps_a_variable()
+        public void A_tag_collection_created_through_the_client_lists_the_OSI_PI_system_and_maps_a_variable()
         {
+            // The AF SDK set up (its stand-in's store, empty), as the server's OSI PI add-in needs it; the server started
+            // below inherits it.
+            Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "afstore-" + Guid.NewGuid().ToString("N"))).FullName);
             WithNewSimulation((server, access, flowsheet) =>
             {
                 flowsheet.RequestCreate(ValveAt(50));
@@ -29,6 +37,10 @@ namespace SimCentral.Client.DataServices.Tests
                 var tagCollection = server.WaitFor(() => tagCollections.TagCollections.FirstOrDefault());
                 using (new ScopedTagCollectionMonitoring(monitoring, tagCollection))
                 {
+                    // The historian systems it can use (037's editor asks): the OSI PI add-in the server ships.
+                    Assert.True(tagCollection.GetSystems(new DummyDispatcherInvoke()).Wait(60000));
+                    Assert.Contains(ExternalHistorianProviders.OsiPiAttributes, tagCollection.AvailableSystems);
+
                     Assert.True(tagCollection.CreateTagMapping().Wait(60000));
                     var mapping = server.WaitFor(() => tagCollection.TagMappings.FirstOrDefault());
 

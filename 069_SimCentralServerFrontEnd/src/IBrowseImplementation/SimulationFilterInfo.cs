@@ -238,8 +238,10 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             foreach (var entityProvider in this.entityProviders)
             {
                 // Each lambda captures its own loop variable. C# 5 and later give a fresh foreach
-                // variable per iteration, so every callback calls its own provider.
-                this.entitiesChangedCallback[entityProvider.ProvidingEntities.ToString()] = (simulation) => entityProvider.ProcessEntities(simulation, this, HierarchialAttributesObjectFactory.Value);
+                // variable per iteration, so every callback calls its own provider. The key is the data type's
+                // declared name, the one clients ask by (TagCollectionQuery, SimulationExtensionData): under Mono
+                // ToString of an aliased value may give its alias (AllInformationServerMonitors, DefaultFacetMonitor).
+                this.entitiesChangedCallback[entityProvider.ProvidingEntities.ToDeclaredName()] = (simulation) => entityProvider.ProcessEntities(simulation, this, HierarchialAttributesObjectFactory.Value);
             }
         }
 

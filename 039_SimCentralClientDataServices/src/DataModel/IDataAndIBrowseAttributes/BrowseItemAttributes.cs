@@ -211,7 +211,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
                 _ => dataType,
             };
-            return Make(withElement ? "FlatViewSimName" : "SimName", simName, serverType.ToString(), keyTerm);
+            // By its declared name (DefaultFacetMonitor is asked as SimulationExtensionData), the server's data type.
+            return Make(withElement ? "FlatViewSimName" : "SimName", simName, serverType.ToDeclaredName(), keyTerm);
         }
 
         /// <summary>
