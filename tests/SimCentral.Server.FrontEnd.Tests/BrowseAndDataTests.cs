@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using Ixvoto.Utilities.IData;
+using NextGenServices.Contract.ISimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
@@ -41,10 +42,10 @@ namespace SimCentral.Server.FrontEnd.Tests
             BrowseEntities(simulation, null).ToDictionary(e => e.Value.GetPropertyValue<string>("Name"), e => e.Key);
 
         /// <summary>039's browse monitor of an object (the main flowsheet without a key): its entities' keys and properties.</summary>
-        private List<KeyValuePair<string, EntityParser>> BrowseEntities(SimulationMsg simulation, string objectKey)
+        private List<KeyValuePair<string, EntityParser>> BrowseEntities(SimulationMsg simulation, string objectKey, string dataType = "ModelHierarchy")
         {
             using (var browse = new BrowseHierarchiesProxyWrapper(fixture.Server.IBrowseAddress))
-            using (var monitor = new SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Monitor(browse, SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter.FilterExtensions.Make(simulation.Name, "ModelHierarchy", objectKey), Guid.NewGuid(), null) { BrowseWaitTime = 500 })
+            using (var monitor = new SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Monitor(browse, SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.Filter.FilterExtensions.Make(simulation.Name, dataType, objectKey), Guid.NewGuid(), null) { BrowseWaitTime = 500 })
             {
                 var entities = monitor.BrowseAsync().Result;
                 Assert.True(entities != null, fixture.Server.Log());
@@ -61,6 +62,26 @@ namespace SimCentral.Server.FrontEnd.Tests
             // thumbs (and 039's GetFifoPorts) read its ports' directions.
             var ports = BrowseEntities(simulation, valve.GetPropertyValue<string>("ObjectKey")).Select(e => e.Value).Where(e => e.TryGetPropertyValue("IsPort", out bool isPort) && isPort);
             Assert.Equal(new[] { "In:In", "Out:Out" }, ports.Select(p => p.GetPropertyValue<string>("Name") + ":" + p.GetPropertyValue<string>("Direction")).OrderBy(p => p));
+        }
+
+        /// <summary>
+        /// 036's plant area, which its simulation data group sends as the extension unit of work Simulation.ObveRo: kept
+        /// with the simulation, saved and opened again with it, and browsed as the simulation's extension data (036's monitor).
+        /// </summary>
+        [Fact]
+        public void A_simulations_plant_area_is_saved_with_it_and_browsed_as_its_extension_data()
+        {
+            var simulation = client.CreateSimulation(fixture.Server);
+            var item = new ItemMsg { ItemType = "Simulation.ObveRo", Name = simulation.Name, ObjectRevision = -1, Strings = new Dictionary<string, string> { { "PlantArea", "North" } } };
+            var work = new UnitOfWorkMsg { Namespace = "Sim:", NameKey = simulation.Name, TopObjectId = simulation.ObjectId, ObjectId = simulation.ObjectId, ItemType = "Simulation", DirtyItems = new[] { item } };
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.UpdateUnitOfWork(work), fixture.Server).Status);
+
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.CloseSim(new SimulationMsg { ObjectId = simulation.ObjectId }), fixture.Server).Status);
+            var open = client.OpenEntityData(out _, string.Empty, new SourceHandle[0], new[] { simulation.Name }, EntityDataFormat.Json, "en-us").resultCodeField;
+            Assert.Equal(StatusMsg.State.Success, client.Finish(open, fixture.Server).Status);
+
+            var info = BrowseEntities(simulation, null, "SimulationExtensionData").Select(e => e.Value).Single();
+            Assert.Equal(("ObveRo", "North"), (info.GetPropertyValue<string>("ItemType"), info.GetPropertyValue<string>("PlantArea")));
         }
 
         [Fact]
