@@ -97,10 +97,22 @@ namespace System.Windows
     }
 
     /// <summary>
-    /// A top-level window; none is shown here.
+    /// A top-level window; none is shown here: a dialog closes at once, as one the user closes without
+    /// answering, unless its result was set.
     /// </summary>
-    public class Window
+    public class Window : System.Windows.Controls.ContentControl
     {
+        public string Title { get; set; }
+
+        public WindowStartupLocation WindowStartupLocation { get; set; }
+
+        public bool? DialogResult { get; set; }
+
+        public bool? ShowDialog() => DialogResult ?? false;
+
+        public void Close()
+        {
+        }
     }
 
     /// <summary>

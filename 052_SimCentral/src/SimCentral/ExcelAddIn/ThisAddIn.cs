@@ -29,6 +29,7 @@ namespace SimCentral.ExcelAddIn
         private readonly Dictionary<string, ReportPresenter> reportPresenters = new Dictionary<string, ReportPresenter>();
         private readonly ViewServices viewServices = new ViewServices();
         private ContextMenuHelper contextMenuHelper;
+        private bool isShutDown;
 
         public ThisAddIn(ApplicationFactory factory)
             : base(factory)
@@ -61,12 +62,14 @@ namespace SimCentral.ExcelAddIn
 
         /// <summary>
         /// The workbook's presenter, made on first use: it reads the workbook's stored defaults
-        /// (a failure to reach the server is kept to be shown at the next command).
+        /// (a failure to reach the server is kept to be shown at the next command). Once the add-in
+        /// is shut down it makes none (null): a recalculation that comes late, after a refresh,
+        /// would leave its channels to the server running.
         /// </summary>
         public ReportPresenter GetReportPresenter(string workbookName)
         {
             var presenter = GetReportPresenterWithoutInitialization(workbookName);
-            if (presenter != null)
+            if (presenter != null || isShutDown)
             {
                 return presenter;
             }
@@ -117,6 +120,7 @@ namespace SimCentral.ExcelAddIn
 
         private void ThisAddIn_Shutdown(object sender, EventArgs e)
         {
+            isShutDown = true;
             contextMenuHelper.DeleteVariablePropertyButton();
             foreach (var presenter in reportPresenters.Values)
             {

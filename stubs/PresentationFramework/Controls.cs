@@ -1,0 +1,206 @@
+// Stand-in for WPF's PresentationFramework elements (System.Windows, System.Windows.Controls,
+// System.Windows.Data, System.Windows.Interop), not available under Mono: the element tree the Excel
+// add-in's dialogs build (its "Set Default" simulation and snapshot lists: a window holding a list
+// and buttons in panels, their properties, bindings to the dialog's view model), and the base types
+// the ObveRo add-in's views derive from, so that its assembly loads for composition. Nothing is
+// drawn: an element keeps what it is given, a binding is kept on its element but not evaluated.
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows.Data;
+
+namespace System.Windows
+{
+    /// <summary>An element with a size, a margin, a data context and bindings.</summary>
+    public class FrameworkElement : UIElement
+    {
+        private readonly Dictionary<DependencyProperty, BindingBase> bindings = new Dictionary<DependencyProperty, BindingBase>();
+
+        public double Width { get; set; } = double.NaN;
+
+        public double Height { get; set; } = double.NaN;
+
+        public double MinWidth { get; set; }
+
+        public Thickness Margin { get; set; }
+
+        public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
+
+        public object DataContext { get; set; }
+
+        /// <summary>Binds the property to the path of the data context.</summary>
+        public BindingExpression SetBinding(DependencyProperty dp, string path) => (BindingExpression)SetBinding(dp, new Binding(path));
+
+        /// <summary>Keeps the binding of the property (not evaluated: nothing is shown).</summary>
+        public BindingExpressionBase SetBinding(DependencyProperty dp, BindingBase binding)
+        {
+            bindings[dp] = binding;
+            return null;
+        }
+    }
+
+    public enum WindowStartupLocation
+    {
+        Manual,
+        CenterScreen,
+        CenterOwner,
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public enum Orientation
+    {
+        Horizontal,
+        Vertical,
+    }
+
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class ContentControl : Control
+    {
+        public object Content { get; set; }
+    }
+
+    public class HeaderedContentControl : ContentControl
+    {
+        public object Header { get; set; }
+    }
+
+    public class UserControl : ContentControl
+    {
+    }
+
+    public class TabItem : HeaderedContentControl
+    {
+    }
+
+    public class ItemsControl : Control
+    {
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsControl));
+
+        public IEnumerable ItemsSource { get; set; }
+
+        public string DisplayMemberPath { get; set; }
+    }
+
+    public class HeaderedItemsControl : ItemsControl
+    {
+        public object Header { get; set; }
+    }
+
+    public class ListBox : System.Windows.Controls.Primitives.Selector
+    {
+    }
+
+    public class Button : System.Windows.Controls.Primitives.ButtonBase
+    {
+        public bool IsDefault { get; set; }
+
+        public bool IsCancel { get; set; }
+    }
+
+    /// <summary>The elements of a panel.</summary>
+    public class UIElementCollection : Collection<UIElement>
+    {
+        public new int Add(UIElement element)
+        {
+            base.Add(element);
+            return Count - 1;
+        }
+    }
+
+    public abstract class Panel : FrameworkElement
+    {
+        public UIElementCollection Children { get; } = new UIElementCollection();
+    }
+
+    public class StackPanel : Panel
+    {
+        public Orientation Orientation { get; set; } = Orientation.Vertical;
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public abstract class Selector : ItemsControl
+    {
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(Selector));
+
+        public object SelectedItem { get; set; }
+    }
+
+    public abstract class ButtonBase : ContentControl
+    {
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(nameof(Command), typeof(System.Windows.Input.ICommand), typeof(ButtonBase));
+
+        public System.Windows.Input.ICommand Command { get; set; }
+    }
+}
+
+namespace System.Windows.Data
+{
+    public enum BindingMode
+    {
+        TwoWay,
+        OneWay,
+        OneTime,
+        OneWayToSource,
+        Default,
+    }
+
+    public abstract class BindingBase
+    {
+    }
+
+    /// <summary>A binding of a property to a path of the element's data context.</summary>
+    public class Binding : BindingBase
+    {
+        public Binding()
+        {
+        }
+
+        public Binding(string path)
+        {
+            Path = path;
+        }
+
+        public string Path { get; set; }
+
+        public BindingMode Mode { get; set; } = BindingMode.Default;
+    }
+
+    public class BindingExpressionBase
+    {
+    }
+
+    public sealed class BindingExpression : BindingExpressionBase
+    {
+    }
+
+    /// <summary>Turns a bound value into the property's and back (the views' converters implement it).</summary>
+    public interface IValueConverter
+    {
+        object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
+
+        object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
+    }
+}
+
+namespace System.Windows.Interop
+{
+    /// <summary>The window's native owner (Excel's main window for the add-in's dialogs).</summary>
+    public sealed class WindowInteropHelper
+    {
+        public WindowInteropHelper(Window window)
+        {
+            Window = window;
+        }
+
+        public Window Window { get; }
+
+        public IntPtr Owner { get; set; }
+    }
+}
