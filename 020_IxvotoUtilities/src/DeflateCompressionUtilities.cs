@@ -10,10 +10,16 @@ namespace Ixvoto.Utilities
     public static class DeflateCompressionUtilities
     {
         /// <summary>
-        /// Compresses the rest of the input into a new stream, positioned at its start.
+        /// Compresses the input (from its start, when it can seek: the server's exports hand in the stream they have
+        /// just written) into a new stream, positioned at its start.
         /// </summary>
         public static void Compress(Stream input, out MemoryStream compressed)
         {
+            if (input.CanSeek)
+            {
+                input.Position = 0;
+            }
+
             compressed = new MemoryStream();
             using (var deflate = new DeflateStream(compressed, CompressionLevel.Optimal, true))
             {

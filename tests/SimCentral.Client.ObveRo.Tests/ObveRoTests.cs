@@ -1,24 +1,25 @@
 using System;
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
+using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Env;
 using Moq;
 using Newtonsoft.Json.Linq;
-using NextGenServices.Contract.ISimSessionService.Messages;
 using MELNOVO.IntegrationService.DataAPI.SDK.Models;
-using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices.Connect;
 using SimCentral.Client.ObveRo.Builder;
+using SimCentral.Client.ObveRo.Model;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.ObveRo.Service;
 using SimCentral.Client.ObveRo.ViewModel;
 using SimCentral.Client.Utilities;
+using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 
 namespace SimCentral.Client.ObveRo.Tests
@@ -76,66 +77,78 @@ namespace SimCentral.Client.ObveRo.Tests
             Assert.DoesNotContain(data.Tables.Cast<DataTable>(), t => t.Rows.Count > 0);
         }
 
+        /// <summary>
+        /// The add-in against the server program (059, with the test's own licence setup) through the client data services
+        /// (039): the plant area set in its simulation data group comes back from the server as the simulation's, and the
+        /// export group's publishing of a snapshot (its files from the server: the simulation, its libraries, the variable
+        /// types its extension answers, the variables' summary) posts the data, schema, SVG and a memo naming the plant area.
+        /// </summary>
         [Fact]
-        public async Task NotifyPostsTheSnapshotsDataSchemaSvgAndAMemoNamingThemToTheService()
+        public async Task NotifyPostsASnapshotOfTheSimulationOnTheServerAndAMemoNamingItsPlantArea()
         {
-            string store = Path.Combine(folder, "service");
-            var preferences = new MelnovoAddinPreferences { PrivateServiceLocation = store, APSDataSource = "Plant_Area" };
-            var connection = new MelnovoConnectionManager(preferences, Mock.Of<IAVEVAConnect>());
-            connection.ConnectDisconnect();
-
-            // The client's side of the export: the simulation and its library files, the variable types
-            // the server's extension answers, the variables' summary.
-            var simulation = new Mock<ISimulation>();
-            simulation.SetupGet(s => s.Name).Returns("Plant");
-            simulation.Setup(s => s.CreateUowMsg()).Returns(() => new UnitOfWorkMsg());
-            simulation.Setup(s => s.Export(It.IsAny<string>())).Returns<string>(path =>
+            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
             {
-                File.Copy(Path.Combine(DataFolder, "Plant.simx"), path);
-                return Task.FromResult(ExportError.None);
-            });
-            var library = new Mock<ILibrary>();
-            library.SetupGet(l => l.Name).Returns("process");
-            var libraries = new Mock<ILibraryManager>();
-            libraries.SetupGet(l => l.Libraries).Returns(new ObservableCollection<ILibrary> { library.Object });
-            libraries.Setup(l => l.ExportLibrary("process", It.IsAny<string>())).Returns<string, string>((name, path) =>
-            {
-                File.Copy(Path.Combine(DataFolder, "process.libx"), path);
-                return Task.CompletedTask;
-            });
-            var longOperation = new Mock<IUOWLongOperation>();
-            longOperation.Setup(o => o.CreateLongOperationTask()).Returns(() => (1L, Task.FromResult(new ItemMsg
-            {
-                Strings = new System.Collections.Generic.Dictionary<string, string> { { "VariableTypes", File.ReadAllText(Path.Combine(DataFolder, "VariableTypes.xml")) } },
-            })));
-            var access = new Mock<IClientDataAccess>();
-            access.SetupGet(a => a.UOWLongOperation).Returns(longOperation.Object);
-            access.Setup(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>())).Returns(Task.CompletedTask);
-            access.Setup(a => a.ExportSimObject(It.IsAny<string>(), "Simulation", 0, "Simulation", It.IsAny<System.Collections.Generic.Dictionary<string, string>>()))
-                .Returns(() => Task.FromResult<Stream>(new MemoryStream(Encoding.UTF8.GetBytes(
-                    "{\"model\":[{\"name\":\"V1\",\"lists\":{\"variable\":[{\"name\":\"DP\",\"vartype\":\"Pressure\",\"internalunit\":\"bar\"}]}}]}"))));
-            var model = new Mock<IClientDataModel>();
-            model.SetupGet(m => m.LibraryManager).Returns(libraries.Object);
-            model.SetupGet(m => m.ClientDataAccess).Returns(access.Object);
-            var snapshot = Mock.Of<ISnapshot>(s => s.Name == "Base" && s.Description == "design case");
+                Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
+                Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
+                Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
+                MefBootstrap.InitializeMef("SimCentral.Client.DataServices;SimCentral.Client.ObveRo", string.Empty);
+                var access = ServerFactory.ClientDataAccess;
+                var model = ServerFactory.ClientDataModel;
+                access.IsUiLess = true;
+                access.Connect();
+                try
+                {
+                    string store = Path.Combine(folder, "service");
+                    var preferences = new MelnovoAddinPreferences { PrivateServiceLocation = store, APSDataSource = "Plant_Area" };
+                    var connection = new MelnovoConnectionManager(preferences, Mock.Of<IAVEVAConnect>());
+                    connection.ConnectDisconnect();
+                    var dataGroup = new MELNOVOSimulationDataViewModel(model, connection, ServiceProvider.GetService<IMonitoringService>());
 
-            var writer = new MelnovoIntegrationWriter(model.Object, preferences, new SystemEnvironment(), connection, NewDataSource());
-            string result = await writer.Notify(simulation.Object, snapshot);
+                    access.ListLibraries();
+                    server.WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null);
+                    access.CreateSim("ada", "Process");
+                    var simulation = server.WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null));
+                    access.FetchUnitOfWork(simulation.MainFlowsheet);
+                    server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null);
+                    simulation.MainFlowsheet.RequestCreate(new GraphicalContainerInfo
+                    {
+                        FullName = "Lib:process.Valve",
+                        Type = "Model",
+                        GraphicalDoubles = new[] { "X", "Y", "Z", "Rotation", "Width", "Height", "InitialWidth", "InitialHeight" }.ToDictionary(k => k, k => 50.0),
+                        Strings = new Dictionary<string, string>(),
+                    });
+                    server.WaitFor(() => simulation.MainFlowsheet.Submodels.FirstOrDefault());
+                    model.ActiveSimulation = simulation;
 
-            Assert.Equal(string.Empty, result);
-            string topic = Path.Combine(store, "Plant_Area");
-            var memo = JObject.Parse(File.ReadAllText(Directory.GetFiles(topic, "*.memo.json").Single()));
-            Assert.Equal(("Plant", "Base", "design case"), ((string)memo["SimulationName"], (string)memo["SimCaseOrSnapShotName"], (string)memo["Message"]));
-            var posted = new DataSet();
-            posted.ReadXml(Path.Combine(topic, (string)memo["DataAckId"] + ".xml"));
-            Assert.Equal("Plant.Base.Data", posted.DataSetName);
-            Assert.Equal("50", posted.Tables["process.Valve"].Rows[0]["DP"]);
-            // The unit comes from the variables' summary the export wrote.
-            Assert.Equal("bar", posted.Tables["process.Valve"].Columns["DP"].ExtendedProperties["UOM"]);
-            Assert.True(File.Exists(Path.Combine(topic, (string)memo["SchemaAckId"] + ".xml")));
-            var svg = new DataSet();
-            svg.ReadXml(Path.Combine(topic, (string)memo["SVGAckId"] + ".xml"));
-            Assert.Contains("<svg", (string)svg.Tables[0].Rows[0]["Data"]);
+                    dataGroup.PlantArea = "North";
+                    server.WaitFor(() => simulation.GetObveRoInfo().PlantArea == "North" ? simulation : null);
+                    Assert.True(simulation.CreateSnapshot("Base"));
+                    var snapshot = server.WaitFor(() => simulation.Snapshots.FirstOrDefault(s => s.Name == "Base"));
+
+                    var writer = new MelnovoIntegrationWriter(model, preferences, new SystemEnvironment(), connection, NewDataSource());
+                    var notify = writer.Notify(simulation, snapshot);
+
+                    // (The server's answer to the variable types comes back through the callbacks, when it comes.)
+                    Assert.Same(notify, await Task.WhenAny(notify, Task.Delay(TimeSpan.FromMinutes(2))));
+                    Assert.Equal(string.Empty, await notify);
+                    string topic = Path.Combine(store, "Plant_Area");
+                    var memo = JObject.Parse(File.ReadAllText(Directory.GetFiles(topic, "*.memo.json").Single()));
+                    Assert.Equal((simulation.Name, "Base", "North"), ((string)memo["SimulationName"], (string)memo["SimCaseOrSnapShotName"], (string)memo["PlantArea"]));
+                    var posted = new DataSet();
+                    posted.ReadXml(Path.Combine(topic, (string)memo["DataAckId"] + ".xml"));
+                    Assert.Equal("Valve1", posted.Tables["process.Valve"].Rows[0]["Name"]);
+                    Assert.Equal("kPa", posted.Tables["process.Valve"].Columns["DP"].ExtendedProperties["UOM"]);
+                    Assert.True(File.Exists(Path.Combine(topic, (string)memo["SchemaAckId"] + ".xml")));
+                    Assert.True(File.Exists(Path.Combine(topic, (string)memo["SVGAckId"] + ".xml")));
+                }
+                finally
+                {
+                    access.Disconnect();
+                    access.Dispose();
+                    ServerFactory.Reset();
+                    MefBootstrap.DisposeContainer();
+                }
+            }
         }
 
         [Fact]

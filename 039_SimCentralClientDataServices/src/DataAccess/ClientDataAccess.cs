@@ -188,6 +188,9 @@ namespace SimCentral.Client.DataServices.DataAccess
             // argument used for each library entry.
             haveModelWritingLicenseCache = new CacheValue<string>(CallServerHasModelWritingLicense, 5000);
             haveLibraryLicenseCacheDictionary = new Dictionary<string, CacheValue<string>>(StringComparer.OrdinalIgnoreCase);
+            // The shared long operations the composition exports (UOWLongOperation): an extension's answer
+            // (PostExtensionUoW) comes back through the callbacks to the task it made there.
+            uowLongOperation = new Lazy<IUOWLongOperation>(() => ServiceProvider.GetService<IUOWLongOperation>());
         }
 
         ~ClientDataAccess() => Dispose(false);
