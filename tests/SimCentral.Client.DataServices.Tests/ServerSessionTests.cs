@@ -179,6 +179,9 @@ namespace SimCentral.Client.DataServices.Tests
                 Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
                 Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
                 MefBootstrap.InitializeMef("SimCentral.Client.DataServices;SimCentral.Client.DataConnector.Model", string.Empty);
+                // The client's data access made again with the composition, which parts import it from (a test of
+                // another class, run alongside, may have made one before: not in the composition).
+                ServerFactory.Reset();
                 var access = ServerFactory.ClientDataAccess;
                 var model = ServerFactory.ClientDataModel;
                 access.IsUiLess = true;

@@ -92,6 +92,7 @@ namespace SimCentral.Client.ObveRo.Tests
                 Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
                 Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
                 MefBootstrap.InitializeMef("SimCentral.Client.DataServices;SimCentral.Client.ObveRo", string.Empty);
+                ServerFactory.Reset();
                 var access = ServerFactory.ClientDataAccess;
                 var model = ServerFactory.ClientDataModel;
                 access.IsUiLess = true;
