@@ -156,6 +156,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         #region Solving and modes
 
+        /// <summary>
+        /// One of the simulation's objects changed so that the simulation needs analysing or solving again (its objects
+        /// tell their top object, the simulation): its solution is marked so, and the next analyse and solve takes it up.
+        /// </summary>
+        public override void SetNeedsSolveAnalyze(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired)
+        {
+            this.SolnSimulation.NeedsFlattening |= analyzeRequired;
+            this.SolnSimulation.NeedsAnalyzing |= analyzeRequired;
+            this.SolnSimulation.NeedsSolving |= solveRequired;
+            this.SolnSimulation.NeedsValidateFlowsheetEquations |= validateFlowsheetEquationsRequired;
+        }
+
         /// <summary>Solves on a user's request (the solve button, with solve on sufficiency off).</summary>
         public void OnSolve(SolveSufficiencyEnabled solveMode)
         {
@@ -322,21 +334,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             {
                 SimulationSolveMethods.AnalyzeAndSolveEntireSimulationStatus(this, this.IsSolveOnSufficiencyDisabled || this.IsDynamicsRunning ? AnalyzeAndSolveRequest.AnalyzeOnly : AnalyzeAndSolveRequest.AnalyzeThenSolve);
             }
-        }
-
-        /// <summary>
-        /// An object of the simulation changed (its objects' SetNeedsSolveAnalyzeForTopObject reach
-        /// the simulation as their top object): the next solve flattens and analyses it again when
-        /// the change needs analysing, and solves it.
-        /// </summary>
-        public override void SetNeedsSolveAnalyze(bool solveRequired, bool analyzeRequired, bool validateFlowsheetEquationsRequired)
-        {
-            if (analyzeRequired)
-            {
-                this.UpdateSimulationSolutionForDeleteAndRenamedObjects();
-            }
-
-            this.SolnSimulation.NeedsSolving |= solveRequired;
         }
 
         /// <summary>Objects were removed or renamed: the simulation is flattened and analysed again.</summary>
