@@ -328,6 +328,24 @@ namespace SimCentral.Client.SimEditor {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Delete Plot Reference.
+        /// </summary>
+        public static string DeletePlotReferenceCaption {
+            get {
+                return ResourceManager.GetString("DeletePlotReferenceCaption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The selected plot reference(s) show {0}. Yes deletes the plot(s) with all their references; ....
+        /// </summary>
+        public static string DeletePlotReferenceMessage {
+            get {
+                return ResourceManager.GetString("DeletePlotReferenceMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Delete Table Caption.
         /// </summary>
         public static string DeleteTableCaption {
