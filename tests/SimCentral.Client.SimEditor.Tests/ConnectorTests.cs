@@ -1,11 +1,22 @@
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Ixvoto.Utilities;
+using Moq;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Instances;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Shared.Utilities;
+using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.ViewModel;
+using SimCentral.Client.SimEditor.ViewModel.Service;
 using Syncfusion.UI.Xaml.Diagram;
 using Xunit;
 
 namespace SimCentral.Client.SimEditor.Tests
 {
+    [Collection("ServerFactory")]
     public class ConnectorTests
     {
         [Fact]
@@ -32,6 +43,49 @@ namespace SimCentral.Client.SimEditor.Tests
             stream.FromPort = "Pump9.Out";
             Assert.Null(connector.SourceNode);
             Assert.Null(connector.SourcePort);
+        }
+
+        /// <summary>
+        /// A connector drawn on the canvas from a port of one model to a port of another, as the diagram hands it to
+        /// the connection plug-in (ObjectDrawnCommand, Completed): created on the server between the two ports, and
+        /// taken off the canvas until the server's connector comes (whose ItemAddedCommand the plug-in takes too).
+        /// </summary>
+        [Fact]
+        public void AConnectorDrawnBetweenTwoPortsIsCreatedOnTheServer()
+        {
+            UnitOfWorkMsg sent = null;
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.OpenSims).Returns(new ObservableCollection<ISimulation>());
+            var access = new Mock<IClientDataAccess>();
+            access.Setup(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>())).Callback<UnitOfWorkMsg>(w => sent = w).Returns(Task.CompletedTask);
+            ServerFactory.Register(access.Object, model.Object);
+            var flowsheet = new Flowsheet(new Simulation("Sim1", 7, model.Object), "Main");
+            IPort PortOf(string modelName, string portName)
+            {
+                var owner = new Model(flowsheet, modelName);
+                var canvas = new GraphicalObject(owner, "ParentCanvas");
+                owner.GraphicalObjects.Add(canvas);
+                var port = new PortInstance(owner, portName);
+                owner.PortInstances.Add(port);
+                return new SimPortViewModel(port, new ModelReferenceViewModel(canvas, null, null, null, null));
+            }
+
+            var (from, to) = (PortOf("Pump1", "Out"), PortOf("Valve1", "In"));
+            var drawn = Mock.Of<IConnector>(c => c.SourcePort == from && c.SourceNode == ((INodePort)from).Node && c.TargetPort == to && c.TargetNode == ((INodePort)to).Node);
+            var editor = new Mock<ISimulationEditorDiagramViewModel>();
+            editor.SetupGet(e => e.Flowsheet).Returns(flowsheet);
+            editor.SetupGet(e => e.Connectors).Returns(new ObservableRangeCollection<IConnector> { drawn });
+            var manager = new ConnectionManager(new DiagramConnectorUtilities());
+            manager.Initialize(null, editor.Object);
+
+            manager.ObjectDrawnCommand.Execute(new ObjectDrawnEventArgs { Item = drawn, State = DragState.Dragging });
+            Assert.Null(sent);
+            manager.ObjectDrawnCommand.Execute(new ObjectDrawnEventArgs { Item = drawn, State = DragState.Completed });
+
+            var created = Assert.Single(sent.NewItems).Strings;
+            Assert.Equal(("Connector", "Pump1.Out", "Valve1.In"), (created["Implementation"], created["FromPort"], created["ToPort"]));
+            Assert.Empty(editor.Object.Connectors);
+            manager.ItemAddedCommand.Execute(((INodePort)from).Node);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Syncfusion.UI.Xaml.Diagram
     [Flags]
     public enum ConnectorConstraints { Bridging = 1, Inherited = 2, MiddleSegmentsThumb = 4 }
     public enum ContentEditorMode { View }
-    public enum DragState { Completed }
+    public enum DragState { Started, Dragging, Completed }
     [Flags]
     public enum Flip { HorizontalFlip = 1, VerticalFlip = 2, Both = 4 }
     [Flags]

@@ -50,7 +50,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service {
                 var args = (ConnectorEditingEventArgs)arg;
                 ConnectorEditingChanged(args.DragState, args.Item as IConnector);
             });
-            this.ItemAddedCommand = new DelegateCommand(arg => ConnectorAdded((Connector)arg));
+            this.ItemAddedCommand = new DelegateCommand(arg => ConnectorAdded(arg as IConnector));
             this.ObjectDrawnCommand = new DelegateCommand(arg => {
                 var args = (ObjectDrawnEventArgs)arg;
                 this.DrawConnector(args.State, args.Item as IConnector);
