@@ -6,9 +6,11 @@ using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Instances;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Interfaces;
+using SimCentral.Client.Shell.ViewModel;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.ViewModel;
 using SimCentral.Client.SimEditor.ViewModel.Service;
+using SimCentral.Client.ViewModel.Interfaces;
 using Syncfusion.UI.Xaml.Diagram;
 using Xunit;
 using static SimCentral.Client.DataServices.Helpers.CommonConstants;
@@ -94,6 +96,33 @@ namespace SimCentral.Client.SimEditor.Tests
             Assert.False(preferences.IsFillColorPickerEnabled);
             Assert.Equal("#FFFF0000", preferences.RibbonBorderColor);
             Assert.Equal((int)BorderStyle.Dash, preferences.RibbonBorderStyle);
+            Assert.Equal("3", preferences.RibbonBorderThickness);
+        }
+
+        /// <summary>
+        /// The View tab's font and outline tools (047's StyleToolsViewModel, as the ribbon binds them): a value picked
+        /// there is kept as the ribbon's and applied to the selected model through the selected flowsheet's style
+        /// manager, under the keys and in the form the style manager reads back.
+        /// </summary>
+        [Fact]
+        public void AFontAndAnOutlinePickedOnTheRibbonAreAppliedToTheSelectedModel()
+        {
+            var pumpCanvas = new GraphicalObject(new Model(new Flowsheet(new Simulation("Sim1", 7, dataModel.Object), "Main"), "Pump1"), "ParentCanvas");
+            var writer = new Mock<IServerWriter>();
+            editor.Setup(e => e.GetSelectedItems()).Returns(new IBaseViewModel[] { new ModelReferenceViewModel(pumpCanvas, writer.Object, null, null, null) });
+            var layout = Mock.Of<IMainLayoutViewModel>(l => l.SelectedSimViewModel.SelectedFlowsheetViewModel.GetPlugin<IStyleManagement>() == styleManager);
+            var tools = new StyleToolsViewModel(dataModel.Object, layout);
+
+            tools.IsBoldChecked = true;
+            tools.RibbonFontType = "Arial";
+            tools.RibbonBorderStyle = (int)BorderStyle.Dot;
+            tools.RibbonBorderThicknessIndex = 2;
+
+            writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "FontBold", "Bold"));
+            writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "FontFamily", "Arial"));
+            writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "ModelBorderlineStyle", "Dot"));
+            writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "ModelBorderSize", "3"));
+            Assert.True(preferences.IsBoldChecked);
             Assert.Equal("3", preferences.RibbonBorderThickness);
         }
     }
