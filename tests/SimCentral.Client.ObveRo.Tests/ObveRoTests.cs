@@ -167,11 +167,17 @@ namespace SimCentral.Client.ObveRo.Tests
             }
 
             var model = Mock.Of<IClientDataModel>(m => m.ActiveSimulation == simulation.Object);
-            var viewModel = new MELNOVOImportCasesViewModel(model, new MelnovoIntegrationReader(preferences, connection), Mock.Of<IDisplayMessageService>(), Mock.Of<IDispatcherInvoke>(),
+            var dispatcher = new Mock<IDispatcherInvoke>();
+            dispatcher.Setup(d => d.Execute(It.IsAny<Action>())).Callback<Action>(action => action());
+            var viewModel = new MELNOVOImportCasesViewModel(model, new MelnovoIntegrationReader(preferences, connection), Mock.Of<IDisplayMessageService>(), dispatcher.Object,
                 new Lazy<MelnovoRibbonTabViewModel>(() => null), connection, preferences);
             connection.ConnectDisconnect();
+            var readEnabled = false;
+            viewModel.MelnovoReadValuesCommand.CanExecuteChanged += (s, e) => readEnabled = viewModel.MelnovoReadValuesCommand.CanExecute(null);
 
+            // Picking the case in the import group enables its Read Values button.
             viewModel.SelectedObject = viewModel.Objects.Single();
+            Assert.True(readEnabled);
             Assert.Equal(("Design", "V1"), (viewModel.SelectedObject.CaseName, viewModel.SelectedObject.UpdatedModels.Single().Name));
             await viewModel.MelnovoReadValuesCommand.ExecuteAsync(null);
 

@@ -40,6 +40,7 @@ namespace SimCentral.Client.ObveRo.ViewModel
         private readonly IMelnovoIntegrationWriter melnovoIntegrationWriter;
 
         private IObveRoInfo obveRoInfo;
+        private ISnapshot selectedSnapshot;
         private ISimulation activeSimulation;
 
         [ImportingConstructor]
@@ -78,7 +79,18 @@ namespace SimCentral.Client.ObveRo.ViewModel
 
 
 
-        public ISnapshot SelectedSnapshot { get; set; }
+        /// <summary>
+        /// Picking a snapshot re-evaluates whether notify can run.
+        /// </summary>
+        public ISnapshot SelectedSnapshot
+        {
+            get => selectedSnapshot;
+            set
+            {
+                selectedSnapshot = value;
+                ((AsyncRelayCommand)NotifySimulationCompletedCommand).RaiseCanExecuteChanged();
+            }
+        }
 
 
         /// <summary>

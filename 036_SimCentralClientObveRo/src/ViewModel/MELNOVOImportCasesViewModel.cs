@@ -42,6 +42,7 @@ namespace SimCentral.Client.ObveRo.ViewModel
         private readonly IMelnovoAddinPreferences melnovoPreferences;
 
         private IObveRoInfo obveRoInfo;
+        private IMelnovoNotification selectedObject;
 
         [ImportingConstructor]
         public MELNOVOImportCasesViewModel(IClientDataModel clientDataModel, IMelnovoIntegrationReader integrationReader, IDisplayMessageService displayMessageService, IDispatcherInvoke dispatcher, Lazy<MelnovoRibbonTabViewModel> melnovoRibbonViewModel, IMelnovoConnectionManager melnovoConnectionManager, IMelnovoAddinPreferences addinPreferences)
@@ -104,7 +105,18 @@ namespace SimCentral.Client.ObveRo.ViewModel
         
         public IAsyncCommand MelnovoReadValuesCommand { get; }
 
-        public IMelnovoNotification SelectedObject { get; set; }
+        /// <summary>
+        /// Picking a case re-evaluates whether it can be read.
+        /// </summary>
+        public IMelnovoNotification SelectedObject
+        {
+            get => selectedObject;
+            set
+            {
+                selectedObject = value;
+                ((AsyncRelayCommand)MelnovoReadValuesCommand).RaiseCanExecuteChanged();
+            }
+        }
 
         [DependsOn(nameof(IObveRoInfo.PlantArea))]
         public IEnumerable<IMelnovoNotification> Objects
