@@ -25,7 +25,8 @@ namespace SimCentral.Client.Test.API.Manager
             ILibrary library = this.GetLibrary(libName);
             return await Waiter.ExecuteTask(() =>
             {
-                library.CreateItemType(FluidTypeItemType, new Dictionary<string, string> { ["Name"] = fluidName }).Wait();
+                // Named in the item itself: the server names a new library item by its ItemMsg.Name only.
+                library.RequestServerUpdate(library.GenerateUowForCreate(FluidTypeItemType, null, null, null, null, fluidName)).Wait();
                 return Waiter.WaitForInprogress(() => FindFluid(library, fluidName) != null, clientDataModel.ClientDataAccess);
             }, (int)TimeOut(input));
         }
