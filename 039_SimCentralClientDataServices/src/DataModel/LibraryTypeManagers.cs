@@ -115,7 +115,17 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public virtual void ProcessDirtyItems(ILibrary library, Messages.ItemMsg item)
         {
-            (Find(library, item.ObjectId) ?? Find(library, item.Name))?.ProcessDirtyItemMsg(item);
+            var child = Find(library, item.ObjectId) ?? Find(library, item.Name);
+            // The server renames the item in the library's unit of work, the new name under "Rename" (which in the
+            // item's own unit of work renames an icon).
+            if (child is SimObject renamed && item.Strings != null && item.Strings.TryGetValue("Rename", out var newName) && item.Strings.Remove("Rename"))
+            {
+                var oldName = renamed.Name;
+                renamed.Name = newName;
+                renamed.RenamePostProcess(oldName, newName);
+            }
+
+            child?.ProcessDirtyItemMsg(item);
         }
 
         public virtual void PostProcessDirtyItems(ILibrary library)
