@@ -139,7 +139,14 @@ namespace SimCentral.Client.DataServices.DataModel
         public Task<bool> DeleteLibrary(string libraryName)
         {
             var library = this.FindLibrary(libraryName);
-            return library == null ? Task.FromResult(false) : library.RequestDelete();
+            // The server deletes a library in the unit of work of the library list (an empty key), as it sends the list.
+            return library == null ? Task.FromResult(false) : library.RequestServerUpdate(new Messages.UnitOfWorkMsg
+            {
+                Namespace = library.PrimaryKeyInfo.Namespace,
+                NameKey = string.Empty,
+                ItemType = "Libraries",
+                RemovedItems = new[] { new Messages.ItemMsg { Name = library.Name, ObjectId = library.ObjectId, ItemType = library.EOType } },
+            });
         }
 
         /// <summary>
