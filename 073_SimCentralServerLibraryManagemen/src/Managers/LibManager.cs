@@ -534,6 +534,9 @@ namespace SimCentral.Server.LibraryManagement.Managers
 
 					if (pass)
 					{
+						// Held, as the libraries open before it, by each session holding them (the server's start's too), so
+						// it stays open for the sessions that list it after its importer has gone, not only the importer.
+						libFile.Sessions.AddRange(LibFiles.Values.SelectMany(f => f.Sessions.ToArray()).Distinct().Where(s => !libFile.Sessions.Contains(s)).ToList());
 						WorkInProgress updates = new WorkInProgress();
 						libFile.CompileAndValidateAllModels(updates);
 						retVal = libFile;
