@@ -56,6 +56,54 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task CreateFluid_makes_a_fluid_of_the_name_given()
+        {
+            await WithServer(async sc =>
+            {
+                var libraries = sc.GetService<ILibraryManager>();
+
+                Assert.True(await libraries.CreateFluid("process", "Water", 120000));
+
+                Assert.Equal(new[] { "Water" }, (string[])await libraries.GetFluids("process"));
+            });
+        }
+
+        [Fact]
+        public async Task RenameFluid_renames_the_fluid_on_the_server_and_in_the_client()
+        {
+            await WithServer(async sc =>
+            {
+                var libraries = sc.GetService<ILibraryManager>();
+                Assert.True(await libraries.CreateEmptyFluid("process", 120000));
+                string fluid = Assert.Single((string[])await libraries.GetFluids("process"));
+
+                Assert.True(await libraries.RenameFluid("process", fluid, "Water", 120000));
+            },
+            // A new session reads the library from the server.
+            async sc => Assert.Equal(new[] { "Water" }, (string[])await sc.GetService<ILibraryManager>().GetFluids("process")));
+        }
+
+        [Fact]
+        public async Task DeleteLib_deletes_an_imported_library()
+        {
+            await WithServer(async sc =>
+            {
+                await ImportProcessLibraryAs(sc, "pipes");
+
+                // True once the server's answer has taken it out of the client's list.
+                Assert.True(await sc.GetService<ILibraryManager>().DeleteLib("pipes", 120000));
+            });
+        }
+
+        [Fact]
+        public async Task A_library_imported_in_one_session_gives_its_models_in_a_later_session()
+        {
+            await WithServer(
+                sc => ImportProcessLibraryAs(sc, "pipes"),
+                async sc => Assert.True(await sc.GetService<ILibraryManager>().LoadModel("pipes", "Valve", 120000)));
+        }
+
+        [Fact]
         public async Task AddModel_adds_library_models_to_the_main_flowsheet()
         {
             await WithServer(async sc =>
@@ -164,9 +212,19 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
-        private static async Task WithServer(Func<ISimCentral, Task> job)
+        /// <summary>The process library copied under another name and imported.</summary>
+        private static async Task ImportProcessLibraryAs(ISimCentral sc, string name)
         {
-            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name + ".libx");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, File.ReadAllText(Path.Combine(ServerProcess.StandardLibraries, "process.libx")).Replace("<Name>process</Name>", "<Name>" + name + "</Name>"));
+            Assert.True(await sc.GetService<ILibraryManager>().ImportLib(file, name, 120000));
+        }
+
+        /// <summary>Each job in a session of its own, one after the other (library edits licensed: 3035).</summary>
+        private static async Task WithServer(params Func<ISimCentral, Task>[] sessions)
+        {
+            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004;3035;3035"))
             {
                 string configPath = Path.Combine(Path.GetDirectoryName(typeof(ScAutomation).Assembly.Location), "config.json");
                 string shipped = File.ReadAllText(configPath);
@@ -177,14 +235,17 @@ namespace SimCentral.Client.Auto.Tests
                 File.WriteAllText(configPath, config.ToString());
                 try
                 {
-                    var sc = (ISimCentral)await ScAutomation.Connect();
-                    try
+                    foreach (var job in sessions)
                     {
-                        await job(sc);
-                    }
-                    finally
-                    {
-                        await sc.Disconnect();
+                        var sc = (ISimCentral)await ScAutomation.Connect();
+                        try
+                        {
+                            await job(sc);
+                        }
+                        finally
+                        {
+                            await sc.Disconnect();
+                        }
                     }
                 }
                 finally
