@@ -177,7 +177,9 @@ public partial class TDMMainFormTests : IDisposable
         Assert.Equal(new object[] { "Basic Properties", "METHANE", "16.043" }, new[] { Ctl<Label>("fixedPropLabel").Text, grid[2, 0], Convert.ToString(grid[2, 1]) });
 
         Ctl<TabPage>("tabPage1").Controls.OfType<Button>().Single(b => b.Text == "Critical Properties").PerformClick();
-        Assert.Equal(new object[] { "Critical Properties", "Tc", "190.56" }, new[] { Ctl<Label>("fixedPropLabel").Text, grid[0, 1], Convert.ToString(grid[2, 1]) });
+        // the value in the unit of the user's slate (which another test may change)
+        Assert.Equal(new object[] { "Critical Properties", "Tc" }, new[] { Ctl<Label>("fixedPropLabel").Text, grid[0, 1] });
+        Assert.Equal(UOMServ.instance().convert(190.56, "temp", "K", CustomUomSlate._instance.getDefaultUomValue("temp")), Convert.ToDouble(grid[2, 1]), 2);
     }
 
     [Fact]
