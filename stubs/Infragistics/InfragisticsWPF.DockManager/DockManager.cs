@@ -1,10 +1,10 @@
 // Stand-in for Infragistics WPF's dock manager (InfragisticsWPF.DockManager, commercial, not served
 // here): the dock manager lays out its split panes on a DockPanel, each docked to the side of its
 // initial location (undocked ones fill the middle; floating ones open in a window of their floating
-// size and location); a split pane stacks its panes, a tab group pane shows them as tabs; a content
-// pane is a headered content control that closes (Closing, then Closed) through its Close command
-// and is then hidden or taken out of its parent by its close action. Its layout is saved as XML of
-// its split and content panes and loaded back as the content panes' visibility.
+// size and location); a split pane stacks its panes and is their parent, a tab group pane shows them
+// as tabs; a content pane is a headered content control that closes (Closing, then Closed) through
+// its Close command and is then hidden or taken out of its parent by its close action. Its layout is
+// saved as XML of its split and content panes and loaded back as the content panes' visibility.
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -202,15 +202,16 @@ namespace Infragistics.Windows.DockManager
         }
     }
 
-    /// <summary>Panes stacked one above the other.</summary>
+    /// <summary>Panes stacked one above the other; the split pane is its panes' parent.</summary>
     [ContentProperty(nameof(Panes))]
     public class SplitPane : ContentControl
     {
-        private readonly StackPanel panel = new StackPanel();
+        private readonly StackPanel panel;
         private Window floatingWindow;
 
         public SplitPane()
         {
+            panel = new PanesPanel(this);
             Content = panel;
             Panes.CollectionChanged += (s, e) =>
             {
@@ -227,6 +228,9 @@ namespace Infragistics.Windows.DockManager
         }
 
         public ObservableCollection<FrameworkElement> Panes { get; } = new ObservableCollection<FrameworkElement>();
+
+        protected override System.Collections.IEnumerator LogicalChildren =>
+            new object[] { panel }.Concat(Panes).GetEnumerator();
 
         /// <summary>Vertical splitters: the panes side by side; horizontal: one above the other.</summary>
         public Orientation SplitterOrientation
@@ -265,6 +269,20 @@ namespace Infragistics.Windows.DockManager
             floatingWindow.Closed += (s, e) => floatingWindow = null;
             floatingWindow.Show();
         }
+    }
+
+    /// <summary>Lays out a split pane's panes, whose logical parent is the split pane.</summary>
+    internal sealed class PanesPanel : StackPanel
+    {
+        private readonly SplitPane owner;
+
+        internal PanesPanel(SplitPane owner)
+        {
+            this.owner = owner;
+        }
+
+        protected override UIElementCollection CreateUIElementCollection(FrameworkElement logicalParent) =>
+            new UIElementCollection(this, owner);
     }
 
     /// <summary>Panes shown as tabs.</summary>
