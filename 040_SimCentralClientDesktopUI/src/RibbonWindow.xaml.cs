@@ -6,8 +6,10 @@ using System.Windows;
 using Infragistics.Windows.Ribbon;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.IUIServices;
+using SimCentral.Client.ViewModel.Factory;
 using SimCentral.Client.Shell.Helpers;
 using SimCentral.Client.Shell.MenuBar;
+using SimCentral.Client.Shell.Resources;
 using SimCentral.Client.Shell.View;
 
 namespace SimCentral.Client.DesktopUI
@@ -35,6 +37,9 @@ namespace SimCentral.Client.DesktopUI
 
             this.InitializeComponent();
 
+            // The shell's dictionaries in the application's resources (theme, styles, the sim
+            // manager's context menus, which its view model fills when the main layout makes it).
+            ResourceDictionaryManager.EnsureResourceDictionariesAreLoaded(container.GetExportedValue<IResourceManager>());
             var mainLayoutView = new MainLayoutView();
             this.MainLayoutHost.Content = mainLayoutView;
             // The main layout has now exported what the start-up parts import (the client data

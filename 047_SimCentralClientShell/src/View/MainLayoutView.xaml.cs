@@ -39,6 +39,7 @@ using SimCentral.Client.Shell.Document;
 using SimCentral.Client.Shell.MenuBar;
 using SimCentral.Client.Shell.Properties;
 using SimCentral.Client.Shell.Base.View;
+using SimCentral.Client.Shell.SimManager.View;
 
 using System.Windows.Markup;
 using System.IO;
@@ -124,6 +125,10 @@ namespace SimCentral.Client.Shell.View
         {
             MainLayoutViewModel = compositionContainer.GetExportedValue<MainLayoutViewModel>();
             canvasDesignerPane.DataContext = MainLayoutViewModel;
+            // The simulation manager's view, made once the client data services it imports are
+            // exported: it makes the view model of each simulation the client opens, shown as a
+            // tab of SimTabControl.
+            SimulationManager.Content = new SimManagerView();
         }
 
         /// <summary>
