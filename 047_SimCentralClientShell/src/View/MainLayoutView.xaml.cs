@@ -125,10 +125,11 @@ namespace SimCentral.Client.Shell.View
         {
             MainLayoutViewModel = compositionContainer.GetExportedValue<MainLayoutViewModel>();
             canvasDesignerPane.DataContext = MainLayoutViewModel;
-            // The simulation manager's view, made once the client data services it imports are
-            // exported: it makes the view model of each simulation the client opens, shown as a
-            // tab of SimTabControl.
+            // The panes' views, made once the client data services they import are exported: the
+            // simulation manager (the view model of each simulation the client opens, shown as a
+            // tab of SimTabControl) and the library manager.
             SimulationManager.Content = new SimManagerView();
+            ShowHideLibraryView.Content = compositionContainer.GetExportedValue<ILibraryManagerView>();
         }
 
         /// <summary>
