@@ -46,6 +46,8 @@ namespace SimCentral.Client.Shell.MenuBar
          DataContext = viewModel;
          this.tabPreference.DataContext = preferencesViewModel;
          this.BtnSolveToSteadyStateDynamics.IsEnabled = false;
+         // The simulation group's New and templates are the main layout's commands.
+         this.SimulationGroup.DataContext = compositionContainer.GetExportedValue<ViewModel.MainLayoutViewModel>();
 
          // Extensions for the application menu are added here, while extensions for the ribbon
          // itself wait until OnLoaded.
