@@ -97,8 +97,60 @@ namespace ScriptHost.Tests
         [Fact]
         public void Run_file_script_connects_a_feed_to_a_valve_and_solves_it_through_sc()
         {
-            // The server program with the test's own licence setup (the process library needs 3004); the
-            // config.json beside ScriptHost's automation (035) pointed at it.
+            WithServer(() =>
+            {
+                string script = WriteScript("valve.csx",
+                    "var sc = await GetSimCentral();\n" +
+                    "string sim = await sc.GetService<ISimulationManager>().CreateSim(\"script\", null, 120000);\n" +
+                    "var models = sc.GetService<IModelManager>();\n" +
+                    "string feed = await models.AddModel(sim, null, \"Lib:process.Feed\", 0, 0, 60000);\n" +
+                    "string valve = await models.AddModel(sim, null, \"Lib:process.Valve\", 100, 0, 60000);\n" +
+                    "await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + \".Out\", valve + \".In\", \"Lib:process.Stream\", 120000);\n" +
+                    "var variables = sc.GetService<IVariableManager>();\n" +
+                    "string[] inputs = { feed + \".Out.P\", feed + \".Out.W\", valve + \".DP\" };\n" +
+                    "foreach (string input in inputs)\n" +
+                    "    await variables.SetVariableSpecification(sim, input, true);\n" +
+                    "await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 });\n" +
+                    "WriteLine(valve + \".Out.P = \" + await variables.GetVariableValue(sim, valve + \".Out.P\"));\n" +
+                    "await sc.Disconnect();");
+
+                var (exitCode, output, error) = Run(null, "run-file", script);
+
+                Assert.True(exitCode == 0, error);
+                Assert.Contains("Valve1.Out.P = 400", output);
+            });
+        }
+
+        /// <summary>
+        /// The desktop client's Run script (051's ScriptRunner): ScScript "SCRIPT" "SIMULATION" [ARGS...]
+        /// [--wait-on-completion], the script's arguments the simulation and ARGS.
+        /// </summary>
+        [Fact]
+        public void ScScript_runs_the_clients_script_with_its_simulation_and_arguments_through_sc()
+        {
+            WithServer(() =>
+            {
+                string script = WriteScript("client.csx",
+                    "var sc = await GetSimCentral();\n" +
+                    "string sim = await sc.GetService<ISimulationManager>().CreateSim(\"script\", null, 120000);\n" +
+                    "string valve = await sc.GetService<IModelManager>().AddModel(GetArguments()[0], null, \"Lib:process.Valve\", 0, 0, 60000);\n" +
+                    "WriteLine(valve + \" in \" + sim + \" for \" + string.Join(\",\", GetArguments()));\n" +
+                    "await sc.Disconnect();");
+
+                var (exitCode, output, error) = RunProgram("ScScript.exe", null, script, "Sim 1", "42", "--wait-on-completion");
+
+                Assert.True(exitCode == 0, error);
+                Assert.Contains("Valve1 in Sim 1 for Sim 1,42", output);
+                Assert.Contains("Press Enter to close.", output);
+            });
+        }
+
+        /// <summary>
+        /// The server program with the test's own licence setup (the process library needs 3004); the config.json
+        /// beside the automation (035) that ScriptHost and ScScript load pointed at it.
+        /// </summary>
+        private static void WithServer(Action job)
+        {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
             {
                 string configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json");
@@ -110,25 +162,7 @@ namespace ScriptHost.Tests
                 File.WriteAllText(configPath, config.ToString());
                 try
                 {
-                    string script = WriteScript("valve.csx",
-                        "var sc = await GetSimCentral();\n" +
-                        "string sim = await sc.GetService<ISimulationManager>().CreateSim(\"script\", null, 120000);\n" +
-                        "var models = sc.GetService<IModelManager>();\n" +
-                        "string feed = await models.AddModel(sim, null, \"Lib:process.Feed\", 0, 0, 60000);\n" +
-                        "string valve = await models.AddModel(sim, null, \"Lib:process.Valve\", 100, 0, 60000);\n" +
-                        "await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + \".Out\", valve + \".In\", \"Lib:process.Stream\", 120000);\n" +
-                        "var variables = sc.GetService<IVariableManager>();\n" +
-                        "string[] inputs = { feed + \".Out.P\", feed + \".Out.W\", valve + \".DP\" };\n" +
-                        "foreach (string input in inputs)\n" +
-                        "    await variables.SetVariableSpecification(sim, input, true);\n" +
-                        "await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 });\n" +
-                        "WriteLine(valve + \".Out.P = \" + await variables.GetVariableValue(sim, valve + \".Out.P\"));\n" +
-                        "await sc.Disconnect();");
-
-                    var (exitCode, output, error) = Run(null, "run-file", script);
-
-                    Assert.True(exitCode == 0, error);
-                    Assert.Contains("Valve1.Out.P = 400", output);
+                    job();
                 }
                 finally
                 {
@@ -144,9 +178,12 @@ namespace ScriptHost.Tests
             return path;
         }
 
-        private static (int exitCode, string output, string error) Run(string input, params string[] args)
+        private static (int exitCode, string output, string error) Run(string input, params string[] args) =>
+            RunProgram("ScriptHost.exe", input, args);
+
+        private static (int exitCode, string output, string error) RunProgram(string program, string input, params string[] args)
         {
-            var arguments = new StringBuilder("\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScriptHost.exe") + "\"");
+            var arguments = new StringBuilder("\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program) + "\"");
             foreach (string arg in args)
             {
                 arguments.Append(" \"").Append(arg.Replace("\"", "\\\"")).Append('"');
@@ -163,7 +200,7 @@ namespace ScriptHost.Tests
             process.StandardInput.Close();
             var error = process.StandardError.ReadToEndAsync();
             string output = process.StandardOutput.ReadToEnd();
-            Assert.True(process.WaitForExit(240000), "ScriptHost did not exit");
+            Assert.True(process.WaitForExit(240000), program + " did not exit");
             return (process.ExitCode, output, error.Result);
         }
     }

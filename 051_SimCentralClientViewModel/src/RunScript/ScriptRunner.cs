@@ -33,6 +33,8 @@ namespace SimCentral.Client.ViewModel.RunScript
         /// </summary>
         private static readonly Tuple<string, string>[] ClientToScriptFolderServerMapping =
         {
+            Tuple.Create(@"040_SimCentralClientDesktopUI\bin\Debug\net48", @"ScScript\bin\Debug\net48"),
+            Tuple.Create(@"040_SimCentralClientDesktopUI\bin\Release\net48", @"ScScript\bin\Release\net48"),
             Tuple.Create(@"GUI\GUIFramework\SimCentral.Client.DesktopUI\bin\Debug\net472", @"GUI\GUIFramework\ScScript\bin\Debug\net472"),
             Tuple.Create(@"GUI\GUIFramework\SimCentral.Client.DesktopUI\bin\Release\net472", @"GUI\GUIFramework\ScScript\bin\Release\net472"),
             Tuple.Create(@"GUI\GUIFramework\SimCentral.Client.DesktopUI\bin\New_Debug\net472", @"GUI\GUIFramework\ScScript\bin\Debug\net472"),
