@@ -237,6 +237,8 @@ namespace SimCentral.Client.Shell.OnStartupServices
         /// </summary>
         private static readonly Tuple<string, string>[] ClientToServerMapping = new Tuple<string, string>[]
         {
+            Tuple.Create(@"040_SimCentralClientDesktopUI\bin\Debug\net48", @"059_SimCentralServerConsoleServiceHo\bin\Debug\net48"),
+            Tuple.Create(@"040_SimCentralClientDesktopUI\bin\Release\net48", @"059_SimCentralServerConsoleServiceHo\bin\Release\net48"),
             Tuple.Create(@"GUI\GUIFramework\SimCentral.Client.DesktopUI\bin\Debug\net472", @"Server\SimCentral.Server.ConsoleServiceHost\bin\Debug"),
             Tuple.Create(@"GUI\GUIFramework\SimCentral.Client.DesktopUI\bin\Release\net472", @"Server\SimCentral.Server.ConsoleServiceHost\bin\Release"),
             Tuple.Create(@"GUI\GUIFramework\SimCentral.Client.DesktopUI\bin\New_Debug\net472", @"Server\SimCentral.Server.ConsoleServiceHost\bin\New_Debug"),
