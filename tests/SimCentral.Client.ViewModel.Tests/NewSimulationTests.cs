@@ -28,6 +28,8 @@ namespace SimCentral.Client.ViewModel.Tests
                 Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
                 Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
                 Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
+                // (the other tests of the collection register their own client model)
+                ServerFactory.Reset();
                 MefBootstrap.InitializeMef("SimCentral.Client.DataServices", string.Empty);
                 var access = ServerFactory.ClientDataAccess;
                 var model = ServerFactory.ClientDataModel;
