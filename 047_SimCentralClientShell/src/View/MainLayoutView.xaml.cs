@@ -39,6 +39,7 @@ using SimCentral.Client.Shell.Document;
 using SimCentral.Client.Shell.MenuBar;
 using SimCentral.Client.Shell.Properties;
 using SimCentral.Client.Shell.Base.View;
+using SimCentral.Client.Shell.SimManager.View;
 
 using System.Windows.Markup;
 using System.IO;
@@ -124,6 +125,11 @@ namespace SimCentral.Client.Shell.View
         {
             MainLayoutViewModel = compositionContainer.GetExportedValue<MainLayoutViewModel>();
             canvasDesignerPane.DataContext = MainLayoutViewModel;
+            // The panes' views, made once the client data services they import are exported: the
+            // simulation manager (the view model of each simulation the client opens, shown as a
+            // tab of SimTabControl) and the library manager.
+            SimulationManager.Content = new SimManagerView();
+            ShowHideLibraryView.Content = compositionContainer.GetExportedValue<ILibraryManagerView>();
         }
 
         /// <summary>
