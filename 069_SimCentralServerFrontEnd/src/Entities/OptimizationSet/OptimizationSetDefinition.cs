@@ -98,7 +98,7 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
                 ObjectKey = oOptimizationS.HandleKey().Handle,
                 oOptimizationS.Name,
                 oOptimizationS.Description,
-                oOptimizationS.ObjectiveGoal,
+                ObjectiveGoal = oOptimizationS.ObjectiveGoal.ToString(),
                 ObjectiveFunction = oOptimizationS.ObjectiveFunction?.CachedReferenceName,
                 oOptimizationS.HasObjectiveFunctionError,
                 oOptimizationS.ObjectiveFunctionErrorMessage,
