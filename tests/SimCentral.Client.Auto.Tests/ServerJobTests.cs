@@ -197,7 +197,7 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
-        public async Task Optimization_sets_reach_the_clients_copy_and_list_their_variables()
+        public async Task Optimization_sets_reach_the_clients_copy_list_their_variables_and_are_updated()
         {
             await WithServer(async sc =>
             {
@@ -234,6 +234,19 @@ namespace SimCentral.Client.Auto.Tests
 
                 var variable = Assert.Single((ExternalType.OptimizationVariable[])await sets.GetOptimizerVariables(sim, "Opt1"));
                 Assert.Equal((valve + ".In.P", false), (variable.variable, variable.isActive));
+
+                // An update returns once the server has applied each change (the client simulation's revision,
+                // which the simulation's activities bring, has moved on), and the set is read back changed.
+                var update = Task.Run(() => sets.UpdateOptimizationSet(sim, "Opt1", "changed", "Maximize", null));
+                Assert.True(await Task.WhenAny(update, Task.Delay(TimeSpan.FromMinutes(3))) == update, "UpdateOptimizationSet did not return");
+                Assert.True(await update);
+                ExternalType.OptimizationSet updated = null;
+                for (var deadline = DateTime.UtcNow.AddMinutes(1); DateTime.UtcNow < deadline && updated?.objectiveGoal != "Maximize"; await Task.Delay(200))
+                {
+                    updated = (ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, "Opt1");
+                }
+
+                Assert.Equal(("changed", "Maximize"), (updated.description, updated.objectiveGoal));
             });
         }
 

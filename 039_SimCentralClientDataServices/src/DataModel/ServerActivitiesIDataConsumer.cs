@@ -10,9 +10,10 @@ namespace SimCentral.Client.DataServices.DataModel
     /// <summary>
     /// A simulation's compiling and solving on the server (the simulation's extension that the test
     /// API's waits, the debug pane and the exception log read): its IData item
-    /// <c>Sim::{id}.{id}:SIMULATIONACTIVITIES</c>, the server's JSON <c>{"Compiling":…,"Solving":…}</c>
-    /// (over 0 while in progress), read when asked. The server answers no value for an item unchanged
-    /// since its last read, which keeps the last values.
+    /// <c>Sim::{id}.{id}:SIMULATIONACTIVITIES</c>, the server's JSON <c>{"Compiling":…,"Solving":…,"Revision":…}</c>
+    /// (over 0 while in progress), read when asked and taken as the simulation's IData subscription
+    /// publishes it. The server answers no value for an item unchanged since its last read, which keeps
+    /// the last values.
     /// </summary>
     public class ServerActivitiesIDataConsumer : IServerActivitiesIDataConsumer
     {
@@ -40,6 +41,17 @@ namespace SimCentral.Client.DataServices.DataModel
 
             client.UnregisterItems(handles);
             return (double?)this.activities[activity] ?? 0;
+        }
+
+        /// <summary>
+        /// Takes the activities the simulation's IData subscription publishes; their revision, the
+        /// simulation's on the server, is the client simulation's item id (which the test API's waits
+        /// compare).
+        /// </summary>
+        public void Take(string json)
+        {
+            this.activities = JObject.Parse(json);
+            this.simulation.ItemId = (int?)this.activities["Revision"] ?? this.simulation.ItemId;
         }
     }
 }

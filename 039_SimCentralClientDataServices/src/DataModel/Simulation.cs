@@ -313,6 +313,18 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
+        /// <summary>
+        /// Takes the simulation's activities its IData subscription publishes (on each change of its
+        /// revision on the server).
+        /// </summary>
+        public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
+        {
+            if (runtimeData.AttributeKey == IDataKey.SIMULATIONACTIVITIES && runtimeData.Value is string activities)
+            {
+                ((ServerActivitiesIDataConsumer)this.GetExtension<IServerActivitiesIDataConsumer>()).Take(activities);
+            }
+        }
+
         private bool ReadReadyIsCompleted()
         {
             var client = ServerFactory.ClientDataAccess.IDataClient;

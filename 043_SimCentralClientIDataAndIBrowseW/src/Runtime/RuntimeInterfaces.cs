@@ -92,6 +92,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
         /// <summary>A one-off read of a trend's values over its time span (the server's keyword).</summary>
         VALUETSREAD,
+
+        /// <summary>A simulation's compiling, solving and revision (the server's keyword of that name).</summary>
+        SIMULATIONACTIVITIES,
     }
 
     /// <summary>

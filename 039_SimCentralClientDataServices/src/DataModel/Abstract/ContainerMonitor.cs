@@ -4,6 +4,7 @@ namespace SimCentral.Client.DataServices.DataModel.Abstract
     using IDataAndIBrowseAttributes;
     using Interfaces;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
     /// <summary>
     /// The monitoring of a container (a simulation): its IBrowse monitors as for any object, plus
@@ -50,12 +51,15 @@ namespace SimCentral.Client.DataServices.DataModel.Abstract
         public int PendingProcessingEntitiesCount => 0;
 
         /// <summary>
-        /// Makes the simulation's IData subscription and starts publishing its values.
+        /// Makes the simulation's IData subscription, with the simulation's own activities (its
+        /// revision among them), and starts publishing its values.
         /// </summary>
         public void CreateSubscriptionForIData(long objectId)
         {
             var data = new DataItemAttributes(objectId);
             this.dataModelAttributes = data;
+            data.SubscribeObjectValues(objectId, this.owner, EngineeringType.Simulation, IDataKey.SIMULATIONACTIVITIES);
+            data.MonitorObjectValues();
             data.PublishStarts();
         }
 
