@@ -62,9 +62,16 @@ namespace SimCentral.Server.FrontEnd.Tests
         }
 
         /// <summary>039's FetchUnitOfWorkContainer: the unit of work of a key (a simulation, or an object by its name), with its items.</summary>
-        internal static ItemMsg[] Fetch(this SimSessionClient client, string key, ServerProcess server)
+        internal static ItemMsg[] Fetch(this SimSessionClient client, string key, ServerProcess server) =>
+            client.Fetch(new FetchUnitOfWorkRequest { Keys = new List<string> { key }, Handles = new List<FetchUnitOfWorkHandle>() }, server);
+
+        /// <summary>The same for an object the client knows by its ids (its simulation's and its own): by its handle.</summary>
+        internal static ItemMsg[] Fetch(this SimSessionClient client, FetchUnitOfWorkHandle handle, ServerProcess server) =>
+            client.Fetch(new FetchUnitOfWorkRequest { Keys = new List<string>(), Handles = new List<FetchUnitOfWorkHandle> { handle } }, server);
+
+        private static ItemMsg[] Fetch(this SimSessionClient client, FetchUnitOfWorkRequest request, ServerProcess server)
         {
-            var fetch = client.FetchUnitOfWorks(new FetchUnitOfWorkRequest { Keys = new List<string> { key }, Handles = new List<FetchUnitOfWorkHandle>() }).Single();
+            var fetch = client.FetchUnitOfWorks(request).Single();
             var status = client.Finish(fetch, server);
             Assert.True(status.Status == StatusMsg.State.Success, status.History + server.Log());
             return client.GetUnitOfWorkMsg(new[] { fetch })[fetch].UnitOfWorkMessage.CleanItems;

@@ -109,6 +109,21 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Contains(items, i => i.Name == "DP" && i.ObjectId > 0);
         }
 
+        /// <summary>
+        /// 039's fetch of an object whose ids it has (the main flowsheet, once the simulation's unit of work gave it its id):
+        /// by its handle, which the server checks against the simulation's keys, it gives what its name gives.
+        /// </summary>
+        [Fact]
+        public void The_main_flowsheet_fetched_by_its_handle_gives_what_its_name_gives()
+        {
+            var simulation = client.CreateSimulation(fixture.Server);
+            var flowsheet = client.Fetch("Sim:" + simulation.Name, fixture.Server).Single(i => i.ItemType == "Model");
+
+            var byHandle = client.Fetch(new FetchUnitOfWorkHandle { Space = "Sim:", TopObjectId = simulation.ObjectId, ObjectId = flowsheet.ObjectId }, fixture.Server);
+
+            Assert.Equal(client.Fetch("Sim:" + simulation.Name + "." + simulation.Fsmsg.Name, fixture.Server).Select(i => i.Name), byHandle.Select(i => i.Name));
+        }
+
         /// <summary>039's simulation list: the simulation namespace's unit of work, one item per simulation.</summary>
         private string[] Simulations() =>
             client.Fetch("Sim:", fixture.Server).Select(i => i.Name).ToArray();

@@ -760,7 +760,7 @@ namespace NewCode
         public SimObject.ItemTypes ItemType { get { return container.ItemType;  } }
         public NamespaceKey.KeyNamespace KeyNamespace { get { throw new NotImplementedException();  } }
         public bool IsLibraryNameSpace { get { return false; } }
-        public KeyDictionary PrimaryKeyDictionary { get { throw new NotImplementedException();  } }
+        public KeyDictionary PrimaryKeyDictionary => SimObjectKernel.PrimaryKeyDictionary(this);
         public bool AllowDuplicates { get { throw new NotImplementedException();  } }
         public bool HasTemplateError { get { throw new NotImplementedException();  } }
         public NameKey SourceNameKey { get { throw new NotImplementedException();  } set { throw new NotImplementedException();  } }
