@@ -195,10 +195,12 @@ namespace SimCentral.Client.DataServices.Tests
                     // The simulation's main flowsheet comes in a callback of its own, after the simulation.
                     var simulation = server.WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null));
 
-                    // Its unit of work, which has the server send its changes; fetched by its name, the flowsheet
-                    // learns its id, by which the server's browse entities name their owner.
+                    // Its unit of work, which has the server send its changes (by its handle when the simulation's unit of
+                    // work has already given the flowsheet its id, by which the server's browse entities name their owner).
+                    // It comes as a clean snapshot, which replaces the flowsheet's children: the job starts once the client
+                    // has nothing pending, as the automation's Waiter.WaitForResult waits.
                     access.FetchUnitOfWork(simulation.MainFlowsheet);
-                    server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null);
+                    server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 && access.GetMsgQueueLenForSimulation(simulation) == 0 ? simulation : null);
                     job(server, access, simulation.MainFlowsheet);
 
                     // Dropping the connection deletes the open simulation's subscriptions.
