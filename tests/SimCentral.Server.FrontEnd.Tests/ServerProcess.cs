@@ -45,14 +45,6 @@ namespace SimCentral.Server.FrontEnd.Tests
                 element.SetAttributeValue("value", value);
             }
 
-            // Three different ports (a port freed may be handed out again at once).
-            int[] free = FreePorts(3);
-            SimSessionAddress = "net.tcp://127.0.0.1:" + free[0] + "/SimSession";
-            Set("SimSessionBaseAddress", SimSessionAddress);
-            IDataAddress = "net.tcp://127.0.0.1:" + free[1] + "/IData";
-            Set("IDataBaseAddress", IDataAddress);
-            IBrowseAddress = "net.tcp://127.0.0.1:" + free[2] + "/IBrowse";
-            Set("IBrowseBaseAddress", IBrowseAddress);
             Set("RepositoryPath", Directory.CreateDirectory(Path.Combine(folder, "Repository")).FullName);
 
             // Installed as an installer would: the standard library's XML, which the server converts at start.
@@ -78,31 +70,54 @@ namespace SimCentral.Server.FrontEnd.Tests
                 Set("TestLicenseServer", testLicenseServer);
             }
 
-            config.Save(configFile);
-
-            var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe" + (prompt ? " prompt" : string.Empty))
+            // Three different ports (a port freed may be handed out again at once); another test process may take one
+            // before the server binds it, and then the server starts again on others.
+            for (int attempt = 1; ; attempt++)
             {
-                WorkingDirectory = folder,
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            process = Process.Start(start);
-            process.OutputDataReceived += (s, e) => { };
-            process.BeginOutputReadLine();
+                int[] free = FreePorts(3);
+                SimSessionAddress = "net.tcp://127.0.0.1:" + free[0] + "/SimSession";
+                Set("SimSessionBaseAddress", SimSessionAddress);
+                IDataAddress = "net.tcp://127.0.0.1:" + free[1] + "/IData";
+                Set("IDataBaseAddress", IDataAddress);
+                IBrowseAddress = "net.tcp://127.0.0.1:" + free[2] + "/IBrowse";
+                Set("IBrowseBaseAddress", IBrowseAddress);
+                config.Save(configFile);
 
-            // Ready when the three services listen and, with a prompt, the server says so (after its start-up work).
-            var ports = new[] { SimSessionAddress, IDataAddress, IBrowseAddress }.Select(a => new Uri(a).Port).ToList();
-            var deadline = DateTime.UtcNow.AddSeconds(120);
-            while (!ports.All(Listening) || (prompt && !Log().Contains("Hit Enter to stop the service")))
-            {
-                if (process.HasExited || DateTime.UtcNow > deadline)
+                var start = new ProcessStartInfo("mono", "SimCentral.Server.ConsoleServiceHost.exe" + (prompt ? " prompt" : string.Empty))
                 {
-                    throw new InvalidOperationException("The server did not start; its log: " + Log());
+                    WorkingDirectory = folder,
+                    UseShellExecute = false,
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                };
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                process = Process.Start(start);
+                process.OutputDataReceived += (s, e) => { };
+                process.BeginOutputReadLine();
+
+                // Ready when the three services listen and, with a prompt, the server says so (after its start-up work).
+                var ports = new[] { SimSessionAddress, IDataAddress, IBrowseAddress }.Select(a => new Uri(a).Port).ToList();
+                var deadline = DateTime.UtcNow.AddSeconds(120);
+                while (!ports.All(Listening) || (prompt && !Log().Contains("Hit Enter to stop the service")))
+                {
+                    if (process.HasExited && attempt < 3 && Log().Contains("Address already in use"))
+                    {
+                        File.Delete(Path.Combine(folder, "Logs", "SimCentral.Server.ConsoleServiceHost.log"));
+                        break;
+                    }
+
+                    if (process.HasExited || DateTime.UtcNow > deadline)
+                    {
+                        throw new InvalidOperationException("The server did not start; its log: " + Log());
+                    }
+
+                    Thread.Sleep(500);
                 }
 
-                Thread.Sleep(500);
+                if (!process.HasExited)
+                {
+                    return;
+                }
             }
         }
 
