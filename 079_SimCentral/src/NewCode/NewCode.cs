@@ -96,8 +96,9 @@ namespace NewCode
             d.Type = t;
             d.InitializeConnectedPortNames();
 
+            // With no session (a thermo diagram's own simulation), -5 is passed as the session id, as for a submodel.
             var (failureReason, canLock, success) = ModelLicenseManager.CheckLicense(d.Type.ModelTypePrimaryKey,
-                s.SimManager.SimSession.SessionId, s.SimManager);
+                s.SimManager.SimSession == null ? -5 : s.SimManager.SimSession.SessionId, s.SimManager);
             // A failed licence check keeps the failure reason in RequiredLicenseName. Setting up
             // the type still continues.
             if (!success)

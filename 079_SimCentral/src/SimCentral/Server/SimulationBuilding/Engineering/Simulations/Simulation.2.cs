@@ -270,11 +270,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             }
         }
 
-        /// <summary>The simulation hands out its main flowsheet by name: the first step of a key's walk (Sim:&lt;simulation&gt;.Main.&lt;model&gt;); and its snapshots (Sim:&lt;simulation&gt;.&lt;snapshot&gt;, as a snapshot's change names it).</summary>
+        /// <summary>The simulation hands out its main flowsheet by name: the first step of a key's walk (Sim:&lt;simulation&gt;.Main.&lt;model&gt;); and its snapshots (Sim:&lt;simulation&gt;.&lt;snapshot&gt;, as a snapshot's change names it); and its own library (Sim:&lt;simulation&gt;.Models.&lt;type&gt;, the full name of a type copied into it, as a thermo diagram names its fluid's copy).</summary>
         public override bool TryGetChildByName(string childName, out ISimObject child)
         {
             child = MainFlowsheet as ISimObject;
-            return (child != null && child.Name.Equals(childName, StringComparison.OrdinalIgnoreCase)) || (child = this.FindSnapshot(childName)) != null || base.TryGetChildByName(childName, out child);
+            return (child != null && child.Name.Equals(childName, StringComparison.OrdinalIgnoreCase)) || (child = this.FindSnapshot(childName)) != null
+                || (SimulationLibraryName.Equals(childName, StringComparison.OrdinalIgnoreCase) && (child = this.GetLibrary(SimulationLibraryName)) != null) || base.TryGetChildByName(childName, out child);
         }
     }
 }

@@ -50,12 +50,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         }
 
         /// <summary>
-        /// Whether analyse and solve is off: solving waits for the user (solve on sufficiency off) or a
-        /// dynamics run steps the simulation itself.
+        /// Whether analyse and solve is off: solving waits for the user (solve on sufficiency off in extended manual
+        /// mode, the pair the unit-of-work processor sets to avoid solves and SuspendExtendedManualMode lifts for one;
+        /// solve on sufficiency off alone only keeps a change from solving at once, so a thermo diagram's own
+        /// simulation still solves when asked) or a dynamics run steps the simulation itself.
         /// </summary>
         public bool IsAnalyzeAndSolveSwitchedOff(bool analyzeAndSolveRequest)
         {
-            return (analyzeAndSolveRequest && this.IsSolveOnSufficiencyDisabled && !this.IsUndoNotRequiredAnalyzeAndSolve) || this.IsDynamicsRunning;
+            return (analyzeAndSolveRequest && this.IsExtendedManualMode && this.IsSolveOnSufficiencyDisabled && !this.IsUndoNotRequiredAnalyzeAndSolve) || this.IsDynamicsRunning;
         }
 
         public bool CanRunHomotopy() => this.CanRunHomotopyEx();
