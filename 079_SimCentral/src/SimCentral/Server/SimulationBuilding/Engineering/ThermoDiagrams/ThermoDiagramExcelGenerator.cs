@@ -881,8 +881,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
             var mergedColumnNumber = column + pair.Value.Count - 1;
             // The region spans rows groupRow through 1 and is as wide as the group. Because
-            // groupRow is 1, the merge covers a single row.
-            worksheet.AddMergedRegion(new CellRangeAddress(groupRow, 1, column, column + groupRows));
+            // groupRow is 1, the merge covers a single row; a group of one property is one cell,
+            // which is no merged region (NPOI refuses it).
+            if (groupRows > 0)
+            {
+                worksheet.AddMergedRegion(new CellRangeAddress(groupRow, 1, column, column + groupRows));
+            }
 
             // Rows groupRow through 2 are covered, so the group name is also written into the
             // property header row. SetPropertyHeaderAndUomsInExcel runs after this and overwrites
