@@ -3,6 +3,7 @@ using System.IO.Compression;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using System;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -168,7 +169,7 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
-        public async Task A_heat_curve_dropped_on_the_flowsheet_is_listed_and_its_workbook_read()
+        public async Task A_heat_curve_dropped_on_the_flowsheet_is_listed_and_given_a_library_fluid_its_points_are_read()
         {
             await WithServer(async sc =>
             {
@@ -192,6 +193,46 @@ namespace SimCentral.Client.Auto.Tests
                 {
                     Assert.Contains("name=\"Fluid Data\"", new StreamReader(workbook.GetEntry("xl/workbook.xml").Open()).ReadToEnd());
                     Assert.Contains(">HC1<", new StreamReader(workbook.GetEntry("xl/sharedStrings.xml").Open()).ReadToEnd());
+                }
+
+                // A library fluid of two petroleum components dropped on the curve (048's FluidTypeForThermoDiagramHandler
+                // sends the palette item's key), half of each by mass (the curve's component grid): the curve runs from
+                // the fluid's temperature and pressure, through its bubble point.
+                var libraries = sc.GetService<ILibraryManager>();
+                ServerFactory.ClientDataAccess.CreateLibrary("Mine");
+                var library = await Poll(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
+                Assert.True(await libraries.CreateEmptyFluid("Mine", 60000));
+                string fluid = Assert.Single((string[])await libraries.GetFluids("Mine"));
+                string[] petro = { "NBP300", "NBP400" };
+                await libraries.AddComponent("Mine", fluid, null, petro, 60000);
+                await libraries.UpdatePetroComponent("Mine", fluid, petro, new[] { 300.0, 400.0 }, new[] { 0.65, 0.75 }, new[] { 72.0, 110.0 });
+                var heatCurve = await Poll(() => flowsheet.GetHeatCurves().Cast<SimObject>().FirstOrDefault());
+                var fluidType = await Poll(() => library.FluidTypes.Cast<SimObject>().FirstOrDefault());
+                Assert.True(await heatCurve.UpdateValueOnServer("FluidTypeStr", fluidType.PrimaryKeyInfo.OriginalKey));
+                foreach (string component in petro)
+                {
+                    Assert.True(await heatCurve.UpdateValueOnServer("FluidComponents:" + component, (double?)0.5));
+                }
+
+                using (var workbook = new ZipArchive(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1"))))
+                {
+                    XNamespace x = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+                    string[] strings = XDocument.Load(workbook.GetEntry("xl/sharedStrings.xml").Open()).Descendants(x + "si").Select(si => si.Value).ToArray();
+                    var sheets = XDocument.Load(workbook.GetEntry("xl/workbook.xml").Open()).Descendants(x + "sheet").Select(sheet => (string)sheet.Attribute("name")).ToList();
+                    // Rows of cells by column: a title, the groups, the headings, then a row per point.
+                    var rows = XDocument.Load(workbook.GetEntry($"xl/worksheets/sheet{sheets.IndexOf("Heat Curve_MolarBasis") + 1}.xml").Open()).Descendants(x + "row")
+                        .Select(row => row.Elements(x + "c").Where(c => c.Element(x + "v") != null).ToDictionary(
+                            c => new string(((string)c.Attribute("r")).TakeWhile(char.IsLetter).ToArray()),
+                            c => (string)c.Attribute("t") == "s" ? strings[(int)c.Element(x + "v")] : c.Element(x + "v").Value)).ToList();
+                    double[] Points(string heading) => rows.Skip(3).Select(row => double.Parse(row[rows[2].Single(h => h.Value.StartsWith(heading)).Key], System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    double[] temperatures = Points("Temperature"), vapourFractions = Points("Vapor Fraction");
+
+                    Assert.Equal((298.15, 348.15), (Math.Round(temperatures.First(), 6), Math.Round(temperatures.Last(), 6)));
+                    Assert.True(temperatures.Zip(temperatures.Skip(1), (t1, t2) => t1 < t2).All(rising => rising));
+                    Assert.Equal(0.0, vapourFractions.First());
+                    Assert.InRange(vapourFractions.Last(), 0.1, 0.99);
+                    Assert.True(vapourFractions.Zip(vapourFractions.Skip(1), (vf1, vf2) => vf1 <= vf2).All(rising => rising));
+                    Assert.Contains("Bubble Point", strings);
                 }
             });
         }
