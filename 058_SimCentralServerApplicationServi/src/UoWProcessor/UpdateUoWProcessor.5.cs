@@ -719,7 +719,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                         // "simulation.name.newName$connModelName", for example "Sim1.P1.P2$" when
                         // no connection model is named. Its simulation's name has the rename
                         // run under the simulation's write lock, as the other messages do.
-                        result = new BaseSimulationData { SimulationName = ExtractSimulationNameFromWorkItem(), UserName = ExtractSimulationNameFromWorkItem() + "." + name + "." + reName + "$" + connModelName };
+                        var simulationName = ExtractSimulationNameFromWorkItem();
+                        result = new BaseSimulationData { SimulationName = simulationName, UserName = simulationName + "." + name + "." + reName + "$" + connModelName };
                         return MessageType.RenameModelInstance;
                     }
 

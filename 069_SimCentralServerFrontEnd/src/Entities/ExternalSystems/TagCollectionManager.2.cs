@@ -474,7 +474,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
         /// </summary>
         /// <param name="request">The request.</param>
         /// <param name="sim">The simulation.</param>
-        /// <returns>A API response containing the status code, TagCollection name, description, provider.</returns>
+        /// <returns>A API response containing the status code, TagCollection name, description, provider, server and check status.</returns>
         [NotNull]
         private static Response GetTagCollection([NotNull]Request request, ISimulation sim)
         {

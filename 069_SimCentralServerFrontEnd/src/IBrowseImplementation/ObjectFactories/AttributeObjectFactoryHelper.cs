@@ -30,13 +30,18 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 GraphicalObjects = GetGraphicalObjects(portInstance.GraphicalObjectsDictionary),
                 portInstance.Description,
                 portInstance.HasFluidInTemplate,
-                ConnectionCount = portInstance.IsMultiple
-                    ? portInstance.ConnectionCount
-                    : (((ModelKernel)portInstance).ConnectorId == -1 ? 0 : 1),
+                ConnectionCount = GetConnectionCount(portInstance),
                 portInstance.IsMultiple,
                 portInstance.IsPortElement,
                 ModelImplementationType = ModelImplementationType.Port
             };
+
+        /// <summary>
+        /// A multiple port's connection count; a single port counts 1 when it has a connector, else 0.
+        /// </summary>
+        internal static int GetConnectionCount(IPortInstance portInstance) => portInstance.IsMultiple
+                    ? portInstance.ConnectionCount
+                    : (((ModelKernel)portInstance).ConnectorId == -1 ? 0 : 1);
 
         /// <summary>
         /// Returns the port or model icon, preferring the "Default" entry of the "Icons" graphical

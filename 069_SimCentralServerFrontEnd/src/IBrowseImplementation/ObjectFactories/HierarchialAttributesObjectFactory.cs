@@ -288,7 +288,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                         IsMultiple = portInstance.IsMultiple,
                         IsPortElement = portInstance.IsPortElement,
                         // Its connectors, as the canvas's port entity counts them (the client's port reads it).
-                        ConnectionCount = portInstance.IsMultiple ? portInstance.ConnectionCount : (((ModelKernel)portInstance).ConnectorId == -1 ? 0 : 1),
+                        ConnectionCount = AttributeObjectFactoryHelper.GetConnectionCount(portInstance),
                         Icon = AttributeObjectFactoryHelper.ExtractIconForGraphicalObject(model),
                         IsLibraryModel = !string.IsNullOrEmpty(model.SourceModelType?.ModelTypeParameter),
                         Extensions = model.ExtensionModel,

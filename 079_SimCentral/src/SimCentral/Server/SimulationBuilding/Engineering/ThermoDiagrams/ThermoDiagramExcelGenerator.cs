@@ -875,7 +875,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         private void AddGroupHeaderToExcel(ISheet worksheet, int groupRow, int column, KeyValuePair<string, List<int>> pair)
         {
             // "$NoGroup" collects the properties without a group. It shows an empty header but its
-            // cells are still merged and styled.
+            // cells are still styled, and merged when it holds more than one property.
             var groupName = pair.Key.Equals("$NoGroup", StringComparison.Ordinal) ? string.Empty : pair.Key;
             var groupRows = pair.Value.Count - 1;
 
