@@ -478,9 +478,7 @@ namespace SimCentral.Client.DataServices.DataModel
             if (key == "Rename" && this.Owner is ILibrary library)
             {
                 // The server renames a library's item (a fluid or model type) in its library's unit of work.
-                var work = CreateUowMsg(library);
-                work.DirtyItems = new[] { item };
-                return this.RequestServerUpdate(work);
+                return this.RequestServerUpdate(library.CreateUow(new[] { item }));
             }
 
             return this.RequestServerUpdate(this.CreateUow(new[] { item }));
