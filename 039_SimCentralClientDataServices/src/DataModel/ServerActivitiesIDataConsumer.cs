@@ -29,17 +29,29 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public double SolvingProgress => this.Read("Solving");
 
-        private double Read(string activity)
+        /// <summary>
+        /// Reads a simulation's IData item <c>Sim::{id}.{id}:{keyword}</c> once; null when the server answers no value.
+        /// </summary>
+        internal static VariantReader ReadItem(long objectId, SupportedKeywords keyword)
         {
             var client = ServerFactory.ClientDataAccess.IDataClient;
             var handles = new ulong[1];
-            var name = string.Format(CultureInfo.InvariantCulture, "Sim::{0}.{0}:{1}", this.simulation.ObjectId, SupportedKeywords.SIMULATIONACTIVITIES);
-            if (client.RegisterItems(new[] { name }, ref handles).Success && client.ReadItems(handles, out RuntimeValueCollection values).Success && values?[0]?.Value != null)
+            var name = string.Format(CultureInfo.InvariantCulture, "Sim::{0}.{0}:{1}", objectId, keyword);
+            var value = client.RegisterItems(new[] { name }, ref handles).Success && client.ReadItems(handles, out RuntimeValueCollection values).Success && values?[0]?.Value != null
+                ? new VariantReader(values[0].Value)
+                : null;
+            client.UnregisterItems(handles);
+            return value;
+        }
+
+        private double Read(string activity)
+        {
+            var value = ReadItem(this.simulation.ObjectId, SupportedKeywords.SIMULATIONACTIVITIES);
+            if (value != null)
             {
-                this.activities = JObject.Parse((string)new VariantReader(values[0].Value).GetAsString());
+                this.activities = JObject.Parse((string)value.GetAsString());
             }
 
-            client.UnregisterItems(handles);
             return (double?)this.activities[activity] ?? 0;
         }
 

@@ -17,7 +17,6 @@ namespace SimCentral.Client.DataServices.DataModel
     using Ixvoto.Utilities.Errors;
     using Newtonsoft.Json;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
-    using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Contracts;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
     using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
     using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
@@ -36,6 +35,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         private readonly DataExtension dataExtensionImplementation = new DataExtension();
         private readonly IClientDataModel clientDataModel;
+        private readonly ServerActivitiesIDataConsumer serverActivities;
         private EventHandler<PropertyChangedEventArgs> externalPropertyChanged;
         private IFlowsheet mainFlowsheet;
         private CommonConstants.SimulationMode currentSimulationMode;
@@ -75,7 +75,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             this.clientDataModel = clientDataModel;
             this.HistoryConfigurations = new HistoryConfigurations(this);
-            this.AddExtension<IServerActivitiesIDataConsumer>(new ServerActivitiesIDataConsumer(this));
+            this.AddExtension<IServerActivitiesIDataConsumer>(this.serverActivities = new ServerActivitiesIDataConsumer(this));
         }
 
         public event EventHandler SimulationDeleted;
@@ -321,20 +321,12 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             if (runtimeData.AttributeKey == IDataKey.SIMULATIONACTIVITIES && runtimeData.Value is string activities)
             {
-                ((ServerActivitiesIDataConsumer)this.GetExtension<IServerActivitiesIDataConsumer>()).Take(activities);
+                this.serverActivities.Take(activities);
             }
         }
 
-        private bool ReadReadyIsCompleted()
-        {
-            var client = ServerFactory.ClientDataAccess.IDataClient;
-            var handles = new ulong[1];
-            var name = string.Format(CultureInfo.InvariantCulture, "Sim::{0}.{0}:{1}", this.ObjectId, Ixvoto.Utilities.IData.SupportedKeywords.SIMULATIONREADYISCOMPLETED);
-            var ready = client.RegisterItems(new[] { name }, ref handles).Success && client.ReadItems(handles, out RuntimeValueCollection values).Success
-                && values?[0]?.Value != null && (bool)new SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common.VariantReader(values[0].Value).GetAsBool();
-            client.UnregisterItems(handles);
-            return ready;
-        }
+        private bool ReadReadyIsCompleted() =>
+            (bool?)ServerActivitiesIDataConsumer.ReadItem(this.ObjectId, Ixvoto.Utilities.IData.SupportedKeywords.SIMULATIONREADYISCOMPLETED)?.GetAsBool() ?? false;
 
         private void ForwardToMainFlowsheet(IEnumerable<ItemMsg> items, Action<IFlowsheet, ItemMsg> process)
         {
