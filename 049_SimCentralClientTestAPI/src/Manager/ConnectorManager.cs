@@ -683,8 +683,8 @@ namespace SimCentral.Client.Test.API.Manager
         internal ConnectorManager([NotNull] IClientDataModel clientDataModel, [NotNull] ICommonTasksUtil commonTasksUtil,
             IMonitoringService monitoringService)
         {
-            // Both dependencies are checked before they are stored, so a null one fails when the
-            // manager is composed rather than on first use.
+            // The data model and the common tasks are checked before they are stored, so a null one
+            // fails when the manager is composed rather than on first use.
             clientDataModel.ThrowIfNullArgument(nameof(clientDataModel));
             commonTasksUtil.ThrowIfNullArgument(nameof(commonTasksUtil));
 
