@@ -3,19 +3,16 @@
 // add-in's dialogs build (its "Set Default" simulation and snapshot lists: a window holding a list
 // and buttons in panels, their properties, bindings to the dialog's view model), and the base types
 // the ObveRo add-in's views derive from, so that its assembly loads for composition. Nothing is
-// drawn: an element keeps what it is given, a binding is kept on its element but not evaluated.
+// drawn: an element keeps what it is given; a binding is neither kept nor evaluated.
 using System.Collections;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 
 namespace System.Windows
 {
-    /// <summary>An element with a size, a margin, a data context and bindings.</summary>
+    /// <summary>An element with a size, a margin and a data context.</summary>
     public class FrameworkElement : UIElement
     {
-        private readonly Dictionary<DependencyProperty, BindingBase> bindings = new Dictionary<DependencyProperty, BindingBase>();
-
         public double Width { get; set; } = double.NaN;
 
         public double Height { get; set; } = double.NaN;
@@ -31,12 +28,8 @@ namespace System.Windows
         /// <summary>Binds the property to the path of the data context.</summary>
         public BindingExpression SetBinding(DependencyProperty dp, string path) => (BindingExpression)SetBinding(dp, new Binding(path));
 
-        /// <summary>Keeps the binding of the property (not evaluated: nothing is shown).</summary>
-        public BindingExpressionBase SetBinding(DependencyProperty dp, BindingBase binding)
-        {
-            bindings[dp] = binding;
-            return null;
-        }
+        /// <summary>Takes the binding of the property (not evaluated: nothing is shown).</summary>
+        public BindingExpressionBase SetBinding(DependencyProperty dp, BindingBase binding) => null;
     }
 
     public enum WindowStartupLocation
@@ -79,9 +72,7 @@ namespace System.Windows.Controls
 
     public class ItemsControl : Control
     {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsControl));
-
-        public IEnumerable ItemsSource { get; set; }
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl));
 
         public string DisplayMemberPath { get; set; }
     }
@@ -127,16 +118,12 @@ namespace System.Windows.Controls.Primitives
 {
     public abstract class Selector : ItemsControl
     {
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(Selector));
-
-        public object SelectedItem { get; set; }
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register("SelectedItem", typeof(object), typeof(Selector));
     }
 
     public abstract class ButtonBase : ContentControl
     {
-        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(nameof(Command), typeof(System.Windows.Input.ICommand), typeof(ButtonBase));
-
-        public System.Windows.Input.ICommand Command { get; set; }
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(System.Windows.Input.ICommand), typeof(ButtonBase));
     }
 }
 
@@ -158,10 +145,6 @@ namespace System.Windows.Data
     /// <summary>A binding of a property to a path of the element's data context.</summary>
     public class Binding : BindingBase
     {
-        public Binding()
-        {
-        }
-
         public Binding(string path)
         {
             Path = path;
@@ -196,10 +179,7 @@ namespace System.Windows.Interop
     {
         public WindowInteropHelper(Window window)
         {
-            Window = window;
         }
-
-        public Window Window { get; }
 
         public IntPtr Owner { get; set; }
     }
