@@ -4,7 +4,8 @@
  * compute with. It holds no component data of its own: each component's constants come with the
  * fluid the caller hands over (the server's fluid XML, <Component><Name>..</Name>
  * <Property Name="TC">..</Property>...), in the units the server works in: TC in K, PC in kPa,
- * ACENTRIC, MW in kg/kmol and CP (ideal-gas heat capacity) in kJ/(kmol K).
+ * ACENTRIC, MW in kg/kmol and CP (ideal-gas heat capacity) in kJ/(kmol K), or, where the fluid
+ * does not give them, from correlations or the component's user library (.lb1).
  * A constant the fluid does not give comes, for a petroleum component (<Type>Petro</Type>, with
  * its normal boiling point NBP in K, its specific gravity SG60F and its MW), from the published
  * correlations for petroleum fractions: Riazi-Daubert (1980) for TC, PC (and MW when not given),
@@ -270,12 +271,12 @@ static inline int if_userlib(char *out, size_t size)
     return 0;
 }
 
-/* The constants of the component called name or libraryName in the bank LIB:BANK of the user
- * library LIB.lb1 (the component library's XML): the fixed data MW, TC, PC, ACENTRIC and NBP
- * (at 0, 1, 2, 5 and 8) and the ideal-gas heat capacity (temperature-dependent data 13: equation,
- * T unit, unit, log basis, molar basis, count, bounds, coefficients) when it is a polynomial in K
- * and J/(mol K). */
-static inline int if_library_component(const char *bank, const char *name, const char *libraryName, if_component *c, char *err, size_t errSize)
+/* The constants of component c, called libraryName (its <LibraryName>, when not empty) or c->name,
+ * in the bank LIB:BANK of the user library LIB.lb1 (the component library's XML): the fixed data
+ * MW, TC, PC, ACENTRIC and NBP (at 0, 1, 2, 5 and 8) and the ideal-gas heat capacity
+ * (temperature-dependent data 13: equation, T unit, unit, log basis, molar basis, count, bounds,
+ * coefficients) when it is a polynomial in K and J/(mol K). */
+static inline int if_library_component(const char *bank, const char *libraryName, if_component *c, char *err, size_t errSize)
 {
     char folder[4096], path[4400], lib[256], *colon, *text;
     const char *b, *end, *p = NULL;
@@ -301,7 +302,7 @@ static inline int if_library_component(const char *bank, const char *name, const
     }
     end = b == NULL ? NULL : strstr(b, "</Bank>");
     for (p = b; end != NULL && (p = strstr(p + 1, "<Component ")) != NULL && p < end;) {
-        if (if_is_named(p, libraryName) || if_is_named(p, name)) {
+        if ((*libraryName && if_is_named(p, libraryName)) || if_is_named(p, c->name)) {
             break;
         }
     }
@@ -381,16 +382,14 @@ static inline int if_parse(const char *xml, if_fluid *f, char *err, size_t errSi
         if (c->has[IF_NBP] && c->has[IF_SG]) {
             if_characterise(c);
         } else {
-            char bank[256], libraryName[128];
+            char bank[256], libraryName[128] = "";
             int k = 0;
             while (k < IF_CONSTANTS && c->has[k]) {
                 k++;
             }
             if (k < IF_CONSTANTS && if_element_text(p, end, "Bank", bank, sizeof bank)) {
-                if (!if_element_text(p, end, "LibraryName", libraryName, sizeof libraryName)) {
-                    snprintf(libraryName, sizeof libraryName, "%s", c->name);
-                }
-                if (!if_library_component(bank, c->name, libraryName, c, err, errSize)) {
+                if_element_text(p, end, "LibraryName", libraryName, sizeof libraryName);
+                if (!if_library_component(bank, libraryName, c, err, errSize)) {
                     return 0;
                 }
             }
