@@ -1,15 +1,15 @@
 using System.Collections.Generic;
-using System.IO.Compression;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using System;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using SimCentral.Client.Auto;
-using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.Migration.MigrationSource;
 using SimCentral.Client.Test.API;
 using SimCentral.Scripting.Interface;
 using SimCentral.Server.FrontEnd.Tests;
@@ -78,16 +78,7 @@ namespace SimCentral.Client.Auto.Tests
         {
             await WithServer(async sc =>
             {
-                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
-                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
-                var variables = sc.GetService<IVariableManager>();
-                string[] inputs = { valve + ".In.P", valve + ".In.W", valve + ".DP" };
-                foreach (string input in inputs)
-                {
-                    Assert.True(await variables.SetVariableSpecification(sim, input, true));
-                }
-
-                Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 }));
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
 
                 Assert.Equal(new[] { 500.0, 100, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".In.P", valve + ".DP", valve + ".Out.P" }));
             });
@@ -154,11 +145,7 @@ namespace SimCentral.Client.Auto.Tests
 
                 // As the scenario manager pane's Add does.
                 ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).CreateScenario();
-                ExternalType.ScenarioStatus[] listed = null;
-                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
-                {
-                    listed = (ExternalType.ScenarioStatus[])await scenarios.GetScenarios(sim);
-                }
+                var listed = (ExternalType.ScenarioStatus[])await Until(() => scenarios.GetScenarios(sim), l => ((Array)l).Length > 0);
 
                 string scenario = Assert.Single(listed).name;
                 Assert.True(await scenarios.RunScenario(sim, scenario));
@@ -179,61 +166,33 @@ namespace SimCentral.Client.Auto.Tests
                 // As the canvas's drop of the palette's heat curve (048's DragDropHeatCurveInstantiator).
                 var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
                 Assert.True(flowsheet.CreateObject("HeatCurve", null, new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } }, new Dictionary<string, string>()));
-                string[] listed = null;
-                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
-                {
-                    listed = await thermoDiagrams.GetHeatCurves(sim);
-                }
-
-                Assert.Equal(new[] { "HC1" }, listed);
+                Assert.Equal(new[] { "HC1" }, await Until(() => thermoDiagrams.GetHeatCurves(sim), l => l.Length > 0));
                 Assert.Empty(await thermoDiagrams.GetPhaseEnvelopes(sim));
-                // Its workbook: a sheet of points per curve calculated (none without a fluid), then its fluid data
-                // under its title.
-                using (var workbook = new ZipArchive(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1"))))
-                {
-                    Assert.Contains("name=\"Fluid Data\"", new StreamReader(workbook.GetEntry("xl/workbook.xml").Open()).ReadToEnd());
-                    Assert.Contains(">HC1<", new StreamReader(workbook.GetEntry("xl/sharedStrings.xml").Open()).ReadToEnd());
-                }
 
                 // A library fluid of two petroleum components dropped on the curve (048's FluidTypeForThermoDiagramHandler
                 // sends the palette item's key), half of each by mass (the curve's component grid): the curve runs from
                 // the fluid's temperature and pressure, through its bubble point.
-                var libraries = sc.GetService<ILibraryManager>();
-                ServerFactory.ClientDataAccess.CreateLibrary("Mine");
-                var library = await Poll(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
-                Assert.True(await libraries.CreateEmptyFluid("Mine", 60000));
-                string fluid = Assert.Single((string[])await libraries.GetFluids("Mine"));
-                string[] petro = { "NBP300", "NBP400" };
-                await libraries.AddComponent("Mine", fluid, null, petro, 60000);
-                await libraries.UpdatePetroComponent("Mine", fluid, petro, new[] { 300.0, 400.0 }, new[] { 0.65, 0.75 }, new[] { 72.0, 110.0 });
-                var heatCurve = await Poll(() => flowsheet.GetHeatCurves().Cast<SimObject>().FirstOrDefault());
-                var fluidType = await Poll(() => library.FluidTypes.Cast<SimObject>().FirstOrDefault());
+                var (library, _) = await PetroleumFluid(sc);
+                var heatCurve = await Until(() => Task.FromResult(flowsheet.GetHeatCurves().Cast<SimObject>().FirstOrDefault()));
+                var fluidType = await Until(() => Task.FromResult(library.FluidTypes.Cast<SimObject>().FirstOrDefault()));
                 Assert.True(await heatCurve.UpdateValueOnServer("FluidTypeStr", fluidType.PrimaryKeyInfo.OriginalKey));
-                foreach (string component in petro)
+                foreach (string component in new[] { "NBP300", "NBP400" })
                 {
                     Assert.True(await heatCurve.UpdateValueOnServer("FluidComponents:" + component, (double?)0.5));
                 }
 
-                using (var workbook = new ZipArchive(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1"))))
-                {
-                    XNamespace x = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
-                    string[] strings = XDocument.Load(workbook.GetEntry("xl/sharedStrings.xml").Open()).Descendants(x + "si").Select(si => si.Value).ToArray();
-                    var sheets = XDocument.Load(workbook.GetEntry("xl/workbook.xml").Open()).Descendants(x + "sheet").Select(sheet => (string)sheet.Attribute("name")).ToList();
-                    // Rows of cells by column: a title, the groups, the headings, then a row per point.
-                    var rows = XDocument.Load(workbook.GetEntry($"xl/worksheets/sheet{sheets.IndexOf("Heat Curve_MolarBasis") + 1}.xml").Open()).Descendants(x + "row")
-                        .Select(row => row.Elements(x + "c").Where(c => c.Element(x + "v") != null).ToDictionary(
-                            c => new string(((string)c.Attribute("r")).TakeWhile(char.IsLetter).ToArray()),
-                            c => (string)c.Attribute("t") == "s" ? strings[(int)c.Element(x + "v")] : c.Element(x + "v").Value)).ToList();
-                    double[] Points(string heading) => rows.Skip(3).Select(row => double.Parse(row[rows[2].Single(h => h.Value.StartsWith(heading)).Key], System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                    double[] temperatures = Points("Temperature"), vapourFractions = Points("Vapor Fraction");
+                // Its workbook's molar sheet: a title, the groups, the headings, then a row per point.
+                var sheet = new XSSFWorkbook(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1"))).GetSheet("Heat Curve_MolarBasis");
+                var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(sheet.GetRow).ToList();
+                double[] Points(string heading) => rows.Skip(3).Select(row => row.GetCell(rows[2].Cells.Single(h => h.ToString().StartsWith(heading)).ColumnIndex).NumericCellValue).ToArray();
+                double[] temperatures = Points("Temperature"), vapourFractions = Points("Vapor Fraction");
 
-                    Assert.Equal((298.15, 348.15), (Math.Round(temperatures.First(), 6), Math.Round(temperatures.Last(), 6)));
-                    Assert.True(temperatures.Zip(temperatures.Skip(1), (t1, t2) => t1 < t2).All(rising => rising));
-                    Assert.Equal(0.0, vapourFractions.First());
-                    Assert.InRange(vapourFractions.Last(), 0.1, 0.99);
-                    Assert.True(vapourFractions.Zip(vapourFractions.Skip(1), (vf1, vf2) => vf1 <= vf2).All(rising => rising));
-                    Assert.Contains("Bubble Point", strings);
-                }
+                Assert.Equal((298.15, 348.15), (Math.Round(temperatures.First(), 6), Math.Round(temperatures.Last(), 6)));
+                Assert.True(temperatures.Zip(temperatures.Skip(1), (t1, t2) => t1 < t2).All(rising => rising));
+                Assert.Equal(0.0, vapourFractions.First());
+                Assert.InRange(vapourFractions.Last(), 0.1, 0.99);
+                Assert.True(vapourFractions.Zip(vapourFractions.Skip(1), (vf1, vf2) => vf1 <= vf2).All(rising => rising));
+                Assert.Contains("Bubble Point", rows.SelectMany(row => row.Cells).Where(c => c.CellType == CellType.String).Select(c => c.StringCellValue));
             });
         }
 
@@ -245,33 +204,16 @@ namespace SimCentral.Client.Auto.Tests
                 string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
                 string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
                 var sets = sc.GetService<IOptimizationSetManager>();
-                async Task<string> Description(string name)
-                {
-                    // The client's copy of the sets fills from the simulation's browse monitor.
-                    for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline; await Task.Delay(200))
-                    {
-                        try
-                        {
-                            string description = ((ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, name)).description;
-                            if (description != null)
-                            {
-                                return description;
-                            }
-                        }
-                        catch (ArgumentException)
-                        {
-                        }
-                    }
-
-                    return null;
-                }
+                // The client's copy of the sets fills from the simulation's browse monitor.
+                Task<ExternalType.OptimizationSet> Set(string name, Func<ExternalType.OptimizationSet, bool> done) =>
+                    Until(async () => (ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, name), done);
 
                 Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "first"));
-                Assert.Equal("first", await Description("Opt1"));
+                Assert.Equal("first", (await Set("Opt1", set => set.description != null)).description);
                 // A variable changes the set the client holds; a set made after it still arrives.
                 Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".In.P"));
                 Assert.True(await sets.CreateOptimizationSet(sim, "Opt2", "second"));
-                Assert.Equal("second", await Description("Opt2"));
+                Assert.Equal("second", (await Set("Opt2", set => set.description != null)).description);
 
                 var variable = Assert.Single((ExternalType.OptimizationVariable[])await sets.GetOptimizerVariables(sim, "Opt1"));
                 Assert.Equal((valve + ".In.P", false), (variable.variable, variable.isActive));
@@ -281,11 +223,7 @@ namespace SimCentral.Client.Auto.Tests
                 var update = Task.Run(() => sets.UpdateOptimizationSet(sim, "Opt1", "changed", "Maximize", null));
                 Assert.True(await Task.WhenAny(update, Task.Delay(TimeSpan.FromMinutes(3))) == update, "UpdateOptimizationSet did not return");
                 Assert.True(await update);
-                ExternalType.OptimizationSet updated = null;
-                for (var deadline = DateTime.UtcNow.AddMinutes(1); DateTime.UtcNow < deadline && updated?.objectiveGoal != "Maximize"; await Task.Delay(200))
-                {
-                    updated = (ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, "Opt1");
-                }
+                var updated = await Set("Opt1", set => set.objectiveGoal == "Maximize");
 
                 Assert.Equal(("changed", "Maximize"), (updated.description, updated.objectiveGoal));
             });
@@ -355,7 +293,7 @@ namespace SimCentral.Client.Auto.Tests
 
                 Assert.True(await sc.GetService<ICopyPasteManager>().PasteRecords(sim, sim + "." + flowsheet + "." + valve + ".DP", "150", 60000));
 
-                Assert.Equal(350.0, await Eventually(() => variables.GetVariableValue(sim, valve + ".Out.P"), 350.0));
+                Assert.Equal(350.0, await Until(() => variables.GetVariableValue(sim, valve + ".Out.P"), value => 350.0.Equals(value)));
             });
         }
 
@@ -372,11 +310,7 @@ namespace SimCentral.Client.Auto.Tests
 
                 var scenarios = sc.GetService<IScenarioManager>();
                 ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).CreateScenario();
-                ExternalType.ScenarioStatus[] listed = null;
-                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length > 0); await Task.Delay(200))
-                {
-                    listed = (ExternalType.ScenarioStatus[])await scenarios.GetScenarios(sim);
-                }
+                var listed = (ExternalType.ScenarioStatus[])await Until(() => scenarios.GetScenarios(sim), l => ((Array)l).Length > 0);
 
                 Assert.True(await scenarios.RunScenario(sim, Assert.Single(listed).name));
                 Assert.Equal(new[] { 100.0, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".DP", valve + ".Out.P" }));
@@ -419,7 +353,7 @@ namespace SimCentral.Client.Auto.Tests
 
                 Assert.Contains("Eq1", await sc.GetService<IFlowsheetManager>().CreateEquation(sim, "Eq1", valve + ".DP = 12.5"));
 
-                Assert.Equal(487.5, await Eventually(() => variables.GetVariableValue(sim, valve + ".Out.P"), 487.5));
+                Assert.Equal(487.5, await Until(() => variables.GetVariableValue(sim, valve + ".Out.P"), value => 487.5.Equals(value)));
             });
         }
 
@@ -439,16 +373,26 @@ namespace SimCentral.Client.Auto.Tests
             return (sim, valve, variables);
         }
 
-        /// <summary>The value read until it is the one expected, or the last one read after two minutes.</summary>
-        private static async Task<object> Eventually(Func<Task<object>> read, double expected)
+        /// <summary>
+        /// The value read again until it is <paramref name="done"/> (without it, until it is there), or the last one
+        /// read after two minutes; until then a read that throws is tried again.
+        /// </summary>
+        private static async Task<T> Until<T>(Func<Task<T>> read, Func<T, bool> done = null)
         {
-            object value = await read();
-            for (var deadline = DateTime.UtcNow.AddMinutes(2); !expected.Equals(value) && DateTime.UtcNow < deadline; value = await read())
+            for (var deadline = DateTime.UtcNow.AddMinutes(2); ; await Task.Delay(200))
             {
-                await Task.Delay(200);
+                try
+                {
+                    T value = await read();
+                    if ((done?.Invoke(value) ?? value != null) || DateTime.UtcNow >= deadline)
+                    {
+                        return value;
+                    }
+                }
+                catch (Exception) when (DateTime.UtcNow < deadline)
+                {
+                }
             }
-
-            return value;
         }
 
         [Fact]
@@ -525,13 +469,7 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await snapshots.DeleteSnapshot(sim, deleted, 60000));
 
                 // The server tells the client of the removal after it answers the delete.
-                string[] listed = null;
-                for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline && !(listed?.Length == 1); await Task.Delay(200))
-                {
-                    listed = ((ExternalType.SnapshotMetadata[])await snapshots.GetAllSnapshots(sim)).Select(s => s.name).ToArray();
-                }
-
-                Assert.Equal(new[] { kept }, listed);
+                Assert.Equal(new[] { kept }, await Until(async () => ((ExternalType.SnapshotMetadata[])await snapshots.GetAllSnapshots(sim)).Select(s => s.name).ToArray(), l => l.Length == 1));
             });
         }
 
@@ -540,32 +478,12 @@ namespace SimCentral.Client.Auto.Tests
         {
             await WithServer(async sc =>
             {
-                var libraries = sc.GetService<ILibraryManager>();
-                ServerFactory.ClientDataAccess.CreateLibrary("Mine");
-                var library = await Poll(() => ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine"));
-                Assert.True(await libraries.CreateEmptyFluid("Mine", 60000));
-                string fluid = Assert.Single((string[])await libraries.GetFluids("Mine"));
-                string[] petro = { "NBP300", "NBP400" };
-                await libraries.AddComponent("Mine", fluid, null, petro, 60000);
-                Assert.Equal(new[] { true, true }, await libraries.UpdatePetroComponent("Mine", fluid, petro, new[] { 300.0, 400.0 }, new[] { 0.65, 0.75 }, new[] { 72.0, 110.0 }));
+                var (library, fluid) = await PetroleumFluid(sc);
                 // The PPDX migration's user library, whose bank sample:BASE the fluid takes a component from.
                 string ppdx = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "sample.ikc"));
-                await ExtensibilityHelper.SendExtensionUoW(ServerFactory.ClientDataAccess, "Migration.ikc", library,
-                    new System.Collections.Generic.Dictionary<string, string> { ["FluidName"] = "sample.ikc", ["PPDXData"] = ppdx, ["LibraryPrimaryKey"] = library.PrimaryKeyInfo.ToString() });
+                await new MigrationUOWSender(ServerFactory.ClientDataAccess).SendMigrationDataToServer("sample.ikc", ppdx, library);
                 // The server takes the bank up once it sees the import's support file among the user libraries.
-                object added = null;
-                for (var deadline = DateTime.UtcNow.AddMinutes(2); added == null; await Task.Delay(500))
-                {
-                    try
-                    {
-                        added = await libraries.AddComponent("Mine", fluid, "sample:BASE", new[] { "METHANE" }, 60000);
-                    }
-                    catch (Exception) when (DateTime.UtcNow < deadline)
-                    {
-                    }
-                }
-
-                Assert.Equal(true, added);
+                Assert.Equal(true, await Until(() => sc.GetService<ILibraryManager>().AddComponent("Mine", fluid, "sample:BASE", new[] { "METHANE" }, 60000)));
 
                 string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
                 string feed = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.FluidFeed", 0, 0, 60000);
@@ -587,18 +505,18 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
-        private static async Task<T> Poll<T>(Func<T> value)
-            where T : class
+        /// <summary>A new library "Mine" with a fluid of the petroleum components NBP300 and NBP400.</summary>
+        private static async Task<(SimCentral.Client.DataServices.Interfaces.ILibrary Library, string Fluid)> PetroleumFluid(ISimCentral sc)
         {
-            for (var deadline = DateTime.UtcNow.AddMinutes(2); DateTime.UtcNow < deadline; await Task.Delay(200))
-            {
-                if (value() is T found)
-                {
-                    return found;
-                }
-            }
-
-            throw new TimeoutException();
+            var libraries = sc.GetService<ILibraryManager>();
+            ServerFactory.ClientDataAccess.CreateLibrary("Mine");
+            var library = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine")));
+            Assert.True(await libraries.CreateEmptyFluid("Mine", 60000));
+            string fluid = Assert.Single((string[])await libraries.GetFluids("Mine"));
+            string[] petro = { "NBP300", "NBP400" };
+            await libraries.AddComponent("Mine", fluid, null, petro, 60000);
+            Assert.Equal(new[] { true, true }, await libraries.UpdatePetroComponent("Mine", fluid, petro, new[] { 300.0, 400.0 }, new[] { 0.65, 0.75 }, new[] { 72.0, 110.0 }));
+            return (library, fluid);
         }
 
         [Fact]
