@@ -6,6 +6,7 @@ using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using Xunit;
+using static SimCentral.Client.DataServices.Tests.ClientSession;
 
 namespace SimCentral.Client.DataServices.Tests
 {

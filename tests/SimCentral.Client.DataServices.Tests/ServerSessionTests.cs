@@ -12,6 +12,7 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
+using static SimCentral.Client.DataServices.Tests.ClientSession;
 
 namespace SimCentral.Client.DataServices.Tests
 {
@@ -174,58 +175,11 @@ namespace SimCentral.Client.DataServices.Tests
         private static void WithNewSimulation(Action<ServerProcess, IClientDataAccess, IFlowsheet> job)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices;SimCentral.Client.DataConnector.Model"))
             {
-                Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
-                MefBootstrap.InitializeMef("SimCentral.Client.DataServices;SimCentral.Client.DataConnector.Model", string.Empty);
-                // The client's data access made again with the composition, which parts import it from (a test of
-                // another class, run alongside, may have made one before: not in the composition).
-                ServerFactory.Reset();
-                var access = ServerFactory.ClientDataAccess;
-                var model = ServerFactory.ClientDataModel;
-                access.IsUiLess = true;
-                access.Connect();
-                try
-                {
-                    Assert.True(access.SessionId >= 0);
-
-                    // As the client does on loading: the library list (the server opens its libraries).
-                    access.ListLibraries();
-                    server.WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null);
-                    access.CreateSim("ada", "Process");
-
-                    // The simulation's main flowsheet comes in a callback of its own, after the simulation.
-                    var simulation = server.WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null));
-
-                    // Its unit of work, which has the server send its changes (by its handle when the simulation's unit of
-                    // work has already given the flowsheet its id, by which the server's browse entities name their owner).
-                    // It comes as a clean snapshot, which replaces the flowsheet's children: the job starts once the client
-                    // has nothing pending, as the automation's Waiter.WaitForResult waits.
-                    access.FetchUnitOfWork(simulation.MainFlowsheet);
-                    server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 && access.GetMsgQueueLenForSimulation(simulation) == 0 ? simulation : null);
-                    job(server, access, simulation.MainFlowsheet);
-
-                    // Dropping the connection deletes the open simulation's subscriptions.
-                    access.Disconnect();
-                }
-                finally
-                {
-                    access.Dispose();
-                    ServerFactory.Reset();
-                    MefBootstrap.DisposeContainer();
-                }
+                Assert.True(client.Access.SessionId >= 0);
+                job(server, client.Access, client.NewSimulation().MainFlowsheet);
             }
         }
-
-        /// <summary>A valve of the standard library placed on the flowsheet, as its palette drop does.</summary>
-        private static GraphicalContainerInfo ValveAt(double x) => new GraphicalContainerInfo
-        {
-            FullName = "Lib:process.Valve",
-            Type = "Model",
-            GraphicalDoubles = new Dictionary<string, double> { { "X", x }, { "Y", 50 }, { "Z", 0 }, { "Rotation", 0 }, { "Width", 50 }, { "Height", 68 }, { "InitialWidth", 100 }, { "InitialHeight", 118 } },
-            Strings = new Dictionary<string, string>(),
-        };
-
     }
 }

@@ -8,6 +8,7 @@ using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Test.API;
 using Xunit;
+using static SimCentral.Client.DataServices.Tests.ClientSession;
 
 namespace SimCentral.Client.DataServices.Tests
 {

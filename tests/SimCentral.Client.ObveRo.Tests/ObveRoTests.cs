@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -12,13 +11,14 @@ using MELNOVO.IntegrationService.DataAPI.SDK.Models;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.Tests;
 using SimCentral.Client.IUIServices.Connect;
 using SimCentral.Client.ObveRo.Builder;
 using SimCentral.Client.ObveRo.Model;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.ObveRo.Service;
 using SimCentral.Client.ObveRo.ViewModel;
-using SimCentral.Client.Utilities;
+using SimCentral.Client.Test.API;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 
@@ -87,68 +87,40 @@ namespace SimCentral.Client.ObveRo.Tests
         public async Task NotifyPostsASnapshotOfTheSimulationOnTheServerAndAMemoNamingItsPlantArea()
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices;SimCentral.Client.ObveRo"))
             {
-                Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
-                MefBootstrap.InitializeMef("SimCentral.Client.DataServices;SimCentral.Client.ObveRo", string.Empty);
-                ServerFactory.Reset();
-                var access = ServerFactory.ClientDataAccess;
-                var model = ServerFactory.ClientDataModel;
-                access.IsUiLess = true;
-                access.Connect();
-                try
-                {
-                    string store = Path.Combine(folder, "service");
-                    var preferences = new MelnovoAddinPreferences { PrivateServiceLocation = store, APSDataSource = "Plant_Area" };
-                    var connection = new MelnovoConnectionManager(preferences, Mock.Of<IAVEVAConnect>());
-                    connection.ConnectDisconnect();
-                    var dataGroup = new MELNOVOSimulationDataViewModel(model, connection, ServiceProvider.GetService<IMonitoringService>());
+                var model = client.Model;
+                string store = Path.Combine(folder, "service");
+                var preferences = new MelnovoAddinPreferences { PrivateServiceLocation = store, APSDataSource = "Plant_Area" };
+                var connection = new MelnovoConnectionManager(preferences, Mock.Of<IAVEVAConnect>());
+                connection.ConnectDisconnect();
+                var dataGroup = new MELNOVOSimulationDataViewModel(model, connection, ServiceProvider.GetService<IMonitoringService>());
 
-                    access.ListLibraries();
-                    server.WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? model : null);
-                    access.CreateSim("ada", "Process");
-                    var simulation = server.WaitFor(() => model.OpenSims.FirstOrDefault(s => s.MainFlowsheet != null));
-                    access.FetchUnitOfWork(simulation.MainFlowsheet);
-                    server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 ? simulation : null);
-                    simulation.MainFlowsheet.RequestCreate(new GraphicalContainerInfo
-                    {
-                        FullName = "Lib:process.Valve",
-                        Type = "Model",
-                        GraphicalDoubles = new[] { "X", "Y", "Z", "Rotation", "Width", "Height", "InitialWidth", "InitialHeight" }.ToDictionary(k => k, k => 50.0),
-                        Strings = new Dictionary<string, string>(),
-                    });
-                    server.WaitFor(() => simulation.MainFlowsheet.Submodels.FirstOrDefault());
-                    model.ActiveSimulation = simulation;
+                var simulation = client.NewSimulation();
+                simulation.MainFlowsheet.RequestCreate(ClientSession.ValveAt(50));
+                server.WaitFor(() => simulation.MainFlowsheet.Submodels.FirstOrDefault());
+                model.ActiveSimulation = simulation;
 
-                    dataGroup.PlantArea = "North";
-                    server.WaitFor(() => simulation.GetObveRoInfo().PlantArea == "North" ? simulation : null);
-                    Assert.True(simulation.CreateSnapshot("Base"));
-                    var snapshot = server.WaitFor(() => simulation.Snapshots.FirstOrDefault(s => s.Name == "Base"));
+                dataGroup.PlantArea = "North";
+                server.WaitFor(() => simulation.GetObveRoInfo().PlantArea == "North" ? simulation : null);
+                Assert.True(simulation.CreateSnapshot("Base"));
+                var snapshot = server.WaitFor(() => simulation.Snapshots.FirstOrDefault(s => s.Name == "Base"));
 
-                    var writer = new MelnovoIntegrationWriter(model, preferences, new SystemEnvironment(), connection, NewDataSource());
-                    var notify = writer.Notify(simulation, snapshot);
+                var writer = new MelnovoIntegrationWriter(model, preferences, new SystemEnvironment(), connection, NewDataSource());
+                var notify = writer.Notify(simulation, snapshot);
 
-                    // (The server's answer to the variable types comes back through the callbacks, when it comes.)
-                    Assert.Same(notify, await Task.WhenAny(notify, Task.Delay(TimeSpan.FromMinutes(2))));
-                    Assert.Equal(string.Empty, await notify);
-                    string topic = Path.Combine(store, "Plant_Area");
-                    var memo = JObject.Parse(File.ReadAllText(Directory.GetFiles(topic, "*.memo.json").Single()));
-                    Assert.Equal((simulation.Name, "Base", "North"), ((string)memo["SimulationName"], (string)memo["SimCaseOrSnapShotName"], (string)memo["PlantArea"]));
-                    var posted = new DataSet();
-                    posted.ReadXml(Path.Combine(topic, (string)memo["DataAckId"] + ".xml"));
-                    Assert.Equal("Valve1", posted.Tables["process.Valve"].Rows[0]["Name"]);
-                    Assert.Equal("kPa", posted.Tables["process.Valve"].Columns["DP"].ExtendedProperties["UOM"]);
-                    Assert.True(File.Exists(Path.Combine(topic, (string)memo["SchemaAckId"] + ".xml")));
-                    Assert.True(File.Exists(Path.Combine(topic, (string)memo["SVGAckId"] + ".xml")));
-                }
-                finally
-                {
-                    access.Disconnect();
-                    access.Dispose();
-                    ServerFactory.Reset();
-                    MefBootstrap.DisposeContainer();
-                }
+                // (The server's answer to the variable types comes back through the callbacks, when it comes.)
+                Assert.Same(notify, await Task.WhenAny(notify, Task.Delay(TimeSpan.FromMinutes(2))));
+                Assert.Equal(string.Empty, await notify);
+                string topic = Path.Combine(store, "Plant_Area");
+                var memo = JObject.Parse(File.ReadAllText(Directory.GetFiles(topic, "*.memo.json").Single()));
+                Assert.Equal((simulation.Name, "Base", "North"), ((string)memo["SimulationName"], (string)memo["SimCaseOrSnapShotName"], (string)memo["PlantArea"]));
+                var posted = new DataSet();
+                posted.ReadXml(Path.Combine(topic, (string)memo["DataAckId"] + ".xml"));
+                Assert.Equal("Valve1", posted.Tables["process.Valve"].Rows[0]["Name"]);
+                Assert.Equal("kPa", posted.Tables["process.Valve"].Columns["DP"].ExtendedProperties["UOM"]);
+                Assert.True(File.Exists(Path.Combine(topic, (string)memo["SchemaAckId"] + ".xml")));
+                Assert.True(File.Exists(Path.Combine(topic, (string)memo["SVGAckId"] + ".xml")));
             }
         }
 
@@ -181,9 +153,7 @@ namespace SimCentral.Client.ObveRo.Tests
             }
 
             var model = Mock.Of<IClientDataModel>(m => m.ActiveSimulation == simulation.Object);
-            var dispatcher = new Mock<IDispatcherInvoke>();
-            dispatcher.Setup(d => d.Execute(It.IsAny<Action>())).Callback<Action>(action => action());
-            var viewModel = new MELNOVOImportCasesViewModel(model, new MelnovoIntegrationReader(preferences, connection), Mock.Of<IDisplayMessageService>(), dispatcher.Object,
+            var viewModel = new MELNOVOImportCasesViewModel(model, new MelnovoIntegrationReader(preferences, connection), Mock.Of<IDisplayMessageService>(), new DummyDispatcherInvoke(),
                 new Lazy<MelnovoRibbonTabViewModel>(() => null), connection, preferences);
             connection.ConnectDisconnect();
             var readEnabled = false;

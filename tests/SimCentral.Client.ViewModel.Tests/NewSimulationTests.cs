@@ -1,9 +1,8 @@
-using System;
 using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
-using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Tests;
 using SimCentral.Client.ViewModel.SimulationTemplates;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
@@ -25,33 +24,17 @@ namespace SimCentral.Client.ViewModel.Tests
                 // Installed as an installer would: the program's simulation template.
                 var templates = Directory.CreateDirectory(Path.Combine(server.Repository, "SimulationTemplates")).FullName;
                 File.Copy(Path.Combine(ServerProcess.Output, "SimulationTemplates", "Process.xml"), Path.Combine(templates, "Process.xml"));
-                Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
-                Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
-                // (the other tests of the collection register their own client model)
-                ServerFactory.Reset();
-                MefBootstrap.InitializeMef("SimCentral.Client.DataServices", string.Empty);
-                var access = ServerFactory.ClientDataAccess;
-                var model = ServerFactory.ClientDataModel;
-                access.IsUiLess = true;
-                access.Connect();
-                try
+                using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
                 {
                     // As the shell does once connected (ActWhenClientConnected): the server's templates.
-                    ServiceProvider.GetService<IMonitoringService>().SetupMonitorForSimulationTemplates(model.SimulationTemplates);
-                    var startPage = new SimulationTemplatesTabViewModel(model);
+                    ServiceProvider.GetService<IMonitoringService>().SetupMonitorForSimulationTemplates(client.Model.SimulationTemplates);
+                    var startPage = new SimulationTemplatesTabViewModel(client.Model);
                     var template = server.WaitFor(() => startPage.SimulationTemplatesCollection.FirstOrDefault(t => t.SimulationTemplate.Id == "Process"));
 
                     startPage.SimulationTemplateViewModel.CreateSimulationCommand.Execute(template.SimulationTemplate);
 
-                    var simulation = server.WaitFor(() => model.OpenSims.FirstOrDefault());
+                    var simulation = server.WaitFor(() => client.Model.OpenSims.FirstOrDefault());
                     Assert.Equal("Sim 1", simulation.SimName);
-                }
-                finally
-                {
-                    access.Dispose();
-                    ServerFactory.Reset();
-                    MefBootstrap.DisposeContainer();
                 }
             }
         }
