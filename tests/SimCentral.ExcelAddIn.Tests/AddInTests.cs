@@ -9,40 +9,26 @@ using Xunit;
 
 namespace SimCentral.ExcelAddIn.Tests
 {
-    /// <summary>The server program (059, the test's own licence setup) with a simulation, at the add-in's addresses (App.config, from the test's variables).</summary>
-    public sealed class AddInServer : IDisposable
-    {
-        public AddInServer()
-        {
-            Server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004");
-            Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", Server.SimSessionAddress);
-            Environment.SetEnvironmentVariable("SC_TEST_IDATA", Server.IDataAddress);
-            Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", Server.IBrowseAddress);
-            using (var client = Server.Connect())
-            {
-                client.CreateSimulation(Server);
-            }
-        }
-
-        internal ServerProcess Server { get; }
-
-        public void Dispose() => Server.Dispose();
-    }
-
     /// <summary>
     /// The add-in (052) as Excel loads it (Excel's stand-in, stubs/Office): a workbook open and the add-in started (its
-    /// ribbon is loaded once a process: loading attaches the process's log file).
+    /// ribbon is loaded once a process: loading attaches the process's log file), against the server program (059, the
+    /// test's own licence setup) at the add-in's addresses (App.config, from the test's variables).
     /// </summary>
-    public sealed class AddInTests : IClassFixture<AddInServer>, IDisposable
+    public sealed class AddInTests : IClassFixture<LicensedServer>, IDisposable
     {
+        private readonly ServerProcess server;
         private readonly Application excel = new Application();
         private readonly Workbook workbook;
         private readonly ThisAddIn addIn;
         private readonly RibbonBase ribbon;
         private bool stopped;
 
-        public AddInTests(AddInServer fixture)
+        public AddInTests(LicensedServer fixture)
         {
+            server = fixture.Server;
+            Environment.SetEnvironmentVariable("SC_TEST_SIMSESSION", server.SimSessionAddress);
+            Environment.SetEnvironmentVariable("SC_TEST_IDATA", server.IDataAddress);
+            Environment.SetEnvironmentVariable("SC_TEST_IBROWSE", server.IBrowseAddress);
             workbook = excel.OpenWorkbook("Report.xlsx");
             addIn = new ThisAddIn(new ApplicationFactory(excel));
             addIn.Start();
@@ -66,6 +52,11 @@ namespace SimCentral.ExcelAddIn.Tests
         [Fact]
         public void Set_Default_shows_the_simulations_and_closed_unanswered_keeps_the_default()
         {
+            using (var client = server.Connect())
+            {
+                client.CreateSimulation(server);
+            }
+
             ribbon.PerformLoad();
             var name = workbook.GetUniqueName();
             addIn.GetReportPresenter(name).DataContext.WorkbookManager.SetDefaultSimulationName(name, "Sim 1");
