@@ -52,30 +52,21 @@ public partial class TDMMainFormTests
     [Fact]
     public void FileDialogTakesAFilePickedInItsTree()
     {
-        // In a folder beside the tests, which the tree walks faster than a crowded temporary folder.
-        string folder = Path.Combine(bin, "pick-" + Guid.NewGuid().ToString("N")), lib = Path.Combine(folder, "user.lb1");
-        Directory.CreateDirectory(folder);
+        string lib = Path.Combine(dir, "user.lb1");
         File.WriteAllText(lib, "");
-        try
-        {
-            TDMFileDlg dlg = new TDMFileDlg { DefaultExt = "lb1" };
-            dlg.Show();
-            // The '>' button takes the tree to the folder typed; then the file is clicked in the list.
-            Ctl<TextBox>(dlg, "selectedBox").Text = folder + "/";
-            Call(dlg, "goButton_Click", dlg, EventArgs.Empty);
-            ListView files = Ctl<ListView>(dlg, "listView1");
-            files.Items.Cast<ListViewItem>().Single(i => i.Text == "user.lb1").Selected = true;
-            Call(dlg, "listView1_Click", files, EventArgs.Empty);
-            Call(dlg, "okButton_Click", dlg, EventArgs.Empty);
-            Assert.Empty(Dialogs.Seen);
-            Assert.True(dlg.FilePathValid);
-            Assert.Equal(lib, Path.GetFullPath(dlg.FileName.Replace('\\', '/')));
-            dlg.Dispose();
-        }
-        finally
-        {
-            Directory.Delete(folder, true);
-        }
+        TDMFileDlg dlg = new TDMFileDlg { DefaultExt = "lb1" };
+        dlg.Show();
+        // The '>' button takes the tree to the folder typed; then the file is clicked in the list.
+        Ctl<TextBox>(dlg, "selectedBox").Text = dir + "/";
+        Call(dlg, "goButton_Click", dlg, EventArgs.Empty);
+        ListView files = Ctl<ListView>(dlg, "listView1");
+        files.Items.Cast<ListViewItem>().Single(i => i.Text == "user.lb1").Selected = true;
+        Call(dlg, "listView1_Click", files, EventArgs.Empty);
+        Call(dlg, "okButton_Click", dlg, EventArgs.Empty);
+        Assert.Empty(Dialogs.Seen);
+        Assert.True(dlg.FilePathValid);
+        Assert.Equal(lib, Path.GetFullPath(dlg.FileName.Replace('\\', '/')));
+        dlg.Dispose();
     }
 
     [Fact]

@@ -14,8 +14,9 @@ using Xunit;
 public partial class TDMMainFormTests : IDisposable
 {
     private const int WRITE = (int)LMDataAccess.OPENMODE.ReadWrite;
-    private readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
-    private readonly string dir = Path.Combine(Path.GetTempPath(), "TDMCtlLibTests-" + Guid.NewGuid().ToString("N"));
+    private static readonly string bin = AppDomain.CurrentDomain.BaseDirectory;
+    // Beside the tests: TDM's file dialog walks its tree to a folder, which is slow through a crowded temporary folder.
+    private readonly string dir = Path.Combine(bin, "TDMCtlLibTests-" + Guid.NewGuid().ToString("N"));
     private readonly Form host = new Form { Width = 1000, Height = 720 };
     private readonly TDMMainForm main;
 
