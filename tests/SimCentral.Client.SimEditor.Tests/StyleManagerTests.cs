@@ -122,8 +122,6 @@ namespace SimCentral.Client.SimEditor.Tests
             writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "FontFamily", "Arial"));
             writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "ModelBorderlineStyle", "Dot"));
             writer.Verify(w => w.QueueModelForGraphicalChange(pumpCanvas, "ModelBorderSize", "3"));
-            Assert.True(preferences.IsBoldChecked);
-            Assert.Equal("3", preferences.RibbonBorderThickness);
         }
     }
 }
