@@ -102,7 +102,7 @@ namespace SimCentral.Server.FrontEnd.Tests
                 {
                     if (process.HasExited && attempt < 3 && Log().Contains("Address already in use"))
                     {
-                        File.Delete(Path.Combine(folder, "Logs", "SimCentral.Server.ConsoleServiceHost.log"));
+                        File.Delete(LogFile);
                         break;
                     }
 
@@ -144,11 +144,9 @@ namespace SimCentral.Server.FrontEnd.Tests
         public SimSessionClient Connect() =>
             new SimSessionClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress(SimSessionAddress));
 
-        public string Log()
-        {
-            var log = Path.Combine(folder, "Logs", "SimCentral.Server.ConsoleServiceHost.log");
-            return File.Exists(log) ? File.ReadAllText(log) : string.Empty;
-        }
+        public string Log() => File.Exists(LogFile) ? File.ReadAllText(LogFile) : string.Empty;
+
+        private string LogFile => Path.Combine(folder, "Logs", "SimCentral.Server.ConsoleServiceHost.log");
 
         /// <summary>Polls <paramref name="value"/> for up to <paramref name="seconds"/> until it gives something.</summary>
         public T WaitFor<T>(Func<T> value, int seconds = 60)
