@@ -156,6 +156,19 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task An_unknown_scenarios_status_is_refused_with_the_servers_message()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+
+                Exception error = await Record.ExceptionAsync(() => sc.GetService<IScenarioManager>().GetScenarioStatus(sim, "NoScen1"));
+
+                Assert.Contains("Could not get Scenario: NoScen1", error?.Message);
+            });
+        }
+
+        [Fact]
         public async Task A_heat_curve_dropped_on_the_flowsheet_is_listed_and_given_a_library_fluid_its_points_are_read()
         {
             await WithServer(async sc =>

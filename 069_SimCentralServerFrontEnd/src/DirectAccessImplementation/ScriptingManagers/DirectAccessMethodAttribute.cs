@@ -76,9 +76,10 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
 
                     }
 
-                    // Overloads share one key and the last one seen wins. Through reflection,
-                    // exceptions from the handler arrive wrapped in TargetInvocationException.
-                    retVal[method.Name] = (attribute, (session, r, s, ct) => (Task<DirectAccessMethodReturnValue>)method.Invoke(obj, new object[] { session, r, s, ct }));
+                    // Overloads share one key and the last one seen wins. Bound as a delegate, not
+                    // invoked through reflection, so a handler's exception arrives as it was thrown
+                    // (not wrapped in TargetInvocationException), as an async handler's does.
+                    retVal[method.Name] = (attribute, (Func<ISimSessionInternal, Request, ISimulation, CancellationToken, Task<DirectAccessMethodReturnValue>>)method.CreateDelegate(typeof(Func<ISimSessionInternal, Request, ISimulation, CancellationToken, Task<DirectAccessMethodReturnValue>>), method.IsStatic ? null : obj));
                 }
             }
             return retVal;
