@@ -263,6 +263,29 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task IsExternalHistorianSystemSet_answers_whether_the_collection_reads_from_that_system()
+        {
+            // The AF SDK set up (its stand-in's store, empty), as the server's OSI PI add-in needs it: a new
+            // collection reads from the server's first system, OSI PI's.
+            Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "afstore-" + Guid.NewGuid().ToString("N"))).FullName);
+            try
+            {
+                await WithServer(async sc =>
+                {
+                    string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                    var tags = sc.GetService<ITagCollectionManager>();
+                    Assert.True(await tags.CreateTagCollection(sim, "TC1", "tags"));
+
+                    Assert.Equal(new[] { true, false }, new[] { await tags.IsExternalHistorianSystemSet(sim, "TC1", "OsiPiAttributes"), await tags.IsExternalHistorianSystemSet(sim, "TC1", "Aspen") });
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", null);
+            }
+        }
+
         private static async Task WithServer(params Func<ISimCentral, Task>[] sessions)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004;3035;3035"))

@@ -226,7 +226,7 @@ namespace SimCentral.Client.Test.API.Manager
             };
 
 
-            return true;
+            return await this.IsExternalHistorianSystemSet_DirectAccess(input);
 
         }
 
