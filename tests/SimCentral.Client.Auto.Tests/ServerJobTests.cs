@@ -156,6 +156,19 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task An_unknown_scenarios_status_is_refused_with_the_servers_message()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+
+                Exception error = await Record.ExceptionAsync(() => sc.GetService<IScenarioManager>().GetScenarioStatus(sim, "NoScen1"));
+
+                Assert.Contains("Could not get Scenario: NoScen1", error?.Message);
+            });
+        }
+
+        [Fact]
         public async Task A_heat_curve_dropped_on_the_flowsheet_is_listed_and_given_a_library_fluid_its_points_are_read()
         {
             await WithServer(async sc =>
@@ -248,6 +261,29 @@ namespace SimCentral.Client.Auto.Tests
                     Assert.Equal(("TC1", "first tags", "server1"), (collection.name, collection.description, collection.server));
                 }
             });
+        }
+
+        [Fact]
+        public async Task IsExternalHistorianSystemSet_answers_whether_the_collection_reads_from_that_system()
+        {
+            // The AF SDK set up (its stand-in's store, empty), as the server's OSI PI add-in needs it: a new
+            // collection reads from the server's first system, OSI PI's.
+            Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "afstore-" + Guid.NewGuid().ToString("N"))).FullName);
+            try
+            {
+                await WithServer(async sc =>
+                {
+                    string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                    var tags = sc.GetService<ITagCollectionManager>();
+                    Assert.True(await tags.CreateTagCollection(sim, "TC1", "tags"));
+
+                    Assert.Equal(new[] { true, false }, new[] { await tags.IsExternalHistorianSystemSet(sim, "TC1", "OsiPiAttributes"), await tags.IsExternalHistorianSystemSet(sim, "TC1", "Aspen") });
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", null);
+            }
         }
 
         private static async Task WithServer(params Func<ISimCentral, Task>[] sessions)
