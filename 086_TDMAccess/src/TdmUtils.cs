@@ -601,8 +601,9 @@ namespace TDMAccess
 		{
 			string retVal =""; 
 
-			char[] dirSeparatorArr = {Path.DirectorySeparatorChar};
-			int index = filePath.LastIndexOf(dirSeparatorArr[0]);
+			// Either separator: Windows' '\' or this machine's '/' (TDM's file dialog gives both).
+			char[] dirSeparatorArr = {'\\', '/'};
+			int index = filePath.LastIndexOfAny(dirSeparatorArr);
 			retVal =""; 
 			if(index != -1) 
 			{

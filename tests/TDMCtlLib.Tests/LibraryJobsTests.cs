@@ -70,6 +70,23 @@ public partial class TDMMainFormTests
     }
 
     [Fact]
+    public void LibraryOpenedThroughTheFileDialogGetsItsWorkingCopy()
+    {
+        string path = NewLibrary("opened.lb1"), copy = Path.Combine(TDMInstallInfo.GetInstance().TDM_TMP_FOLDER_PATH, "opened.lb1");
+        File.Delete(copy);
+        TDMFileDlg dlg = new TDMFileDlg { DefaultExt = "lb1" };
+        dlg.Show();
+        Ctl<TextBox>(dlg, "selectedBox").Text = path;
+        Call(dlg, "okButton_Click", dlg, EventArgs.Empty);
+        dlg.Dispose();
+        // The library is registered under the dialog's path; a click on it copies it to the temporary folder.
+        LibraryNode node = new WindowsSecurityWorker().execute("opened", dlg.FileName, false);
+        new TdmUtils().CopyFileFromOrigToTemp(node, LMDataAccess.instance(node.Path, 0));
+        Assert.True(File.Exists(copy));
+        File.Delete(copy);
+    }
+
+    [Fact]
     public void DatabankAndLibraryAreAdded()
     {
         string path = Path.Combine(dir, "new.lb1");
