@@ -238,10 +238,17 @@ namespace TDMAccess
 
         private double[] GetFixed(string dbType, string dbankName, string alias)
         {
-            double[] fixedData = Store.GetData(dbType, dbankName, alias, FIXED_KEY);
+            double[] fixedData = GetData(dbType, dbankName, alias, FIXED_KEY);
             if (fixedData == null)
                 fixedData = Enumerable.Repeat(NULL_VALUE, AllPureCompData.FIXED_PROP_COUNT).ToArray();
             return fixedData;
+        }
+
+        /// <summary>The values kept under the key for the component; null when it has none, or when
+        /// the bank does not hold it.</summary>
+        private double[] GetData(string dbType, string dbankName, string alias, string key)
+        {
+            return Store.getComponent(dbType, dbankName, alias) == null ? null : Store.GetData(dbType, dbankName, alias, key);
         }
 
         public int getPureComponentData(string dbankName, string dbType, int propertyType, string compName, out object propertyData)
@@ -266,14 +273,14 @@ namespace TDMAccess
         /// into its data class; ALLPURE gives all fixed properties (AllPureCompData) and DIPPR the whole
         /// fixed-property array. Every read
         /// also loads the fixed-property array that GetAllPropertyData returns. Returns 0, or -1
-        /// when the component or the group is unknown.
+        /// when the component or the group is unknown. A component the bank does not hold reads as
+        /// one without data, of id 0: the main form reads every checked component, of whichever
+        /// library, from the bank it shows.
         /// </summary>
         public int getPureComponentData(string dbankName, string dbType, int propertyType, int corrIndx, string compName, out object propertyData)
         {
             propertyData = null;
-            Component comp = Store.getComponent(dbType, dbankName, compName);
-            if (comp == null)
-                return -1;
+            Component comp = Store.getComponent(dbType, dbankName, compName) ?? new Component { Alias = compName };
             double[] f = GetFixed(dbType, dbankName, compName);
             allPropertyData = f;
             PureComponentData pure = new PureComponentData { CompName = comp.Name, ZaldelinId = comp.Id };
@@ -332,25 +339,25 @@ namespace TDMAccess
                     propertyData = f;
                     break;
                 case PureComponentData.PureCompDataType.TEMPDEP:
-                    propertyData = ToTempDep(pure, Store.GetData(dbType, dbankName, compName, TEMPDEP_KEY + corrIndx));
+                    propertyData = ToTempDep(pure, GetData(dbType, dbankName, compName, TEMPDEP_KEY + corrIndx));
                     break;
                 case PureComponentData.PureCompDataType.COSTALD:
-                    double[] c = Store.GetData(dbType, dbankName, compName, COSTALD_KEY);
+                    double[] c = GetData(dbType, dbankName, compName, COSTALD_KEY);
                     if (c != null)
                         propertyData = new CostaldCompData { CompName = comp.Name, ZaldelinId = comp.Id, Tc = c[0], ACENTRIC = c[1], CHARVOL = c[2] };
                     break;
                 case PureComponentData.PureCompDataType.RACKETT:
-                    double[] r = Store.GetData(dbType, dbankName, compName, RACKETT_KEY);
+                    double[] r = GetData(dbType, dbankName, compName, RACKETT_KEY);
                     if (r != null)
                         propertyData = new RackettCompData(pure) { ZRA = r[(int)RackettCompData.DataIndex.ZRA] };
                     break;
                 case PureComponentData.PureCompDataType.ALPHA:
-                    double[] a = Store.GetData(dbType, dbankName, compName, ALPHA_KEY);
+                    double[] a = GetData(dbType, dbankName, compName, ALPHA_KEY);
                     if (a != null)
                         propertyData = ToAlpha(pure, a);
                     break;
             }
-            return propertyData == null ? -1 : 0;
+            return propertyData == null || comp.Id == 0 ? -1 : 0;
         }
 
         private static TempDepCompData ToTempDep(PureComponentData pure, double[] d)

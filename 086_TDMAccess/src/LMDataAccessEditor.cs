@@ -129,7 +129,8 @@ namespace TDMAccess
 
         public int getCompPhaseInfo(string dbName, string dbType, string alias)
         {
-            return Store.getCompPhaseInfo(dbName, dbType, alias);
+            // 0 (no phase) for a component the bank does not hold, which reads as one without data.
+            return Store.getComponent(dbType, dbName, alias) == null ? 0 : Store.getCompPhaseInfo(dbName, dbType, alias);
         }
 
         public bool setCompPhaseInfo(string dbName, string dbType, string alias, int phaseId)

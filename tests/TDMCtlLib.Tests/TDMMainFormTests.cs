@@ -184,6 +184,21 @@ public partial class TDMMainFormTests : IDisposable
     }
 
     [Fact]
+    public void ComponentsCheckedInTwoLibrariesAreShownFromTheBankShown()
+    {
+        string path = NewLibrary("user.lb1"), other = NewLibrary("other.lb1");
+        LMDataAccess.instance(other, WRITE).addUserComponent(other, "MYBANK", "PURECOMP", 0, "PROPANE", "C3", 74986, "C3H8");
+        Show(other, "MYBANK", "PURECOMP");
+        Check("PROPANE");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        SelectTab("pureCompTab", "Fixed");
+        // Propane stays checked; the bank shown does not hold it, so it has no data here.
+        C1FlexGrid grid = Ctl<C1FlexGrid>("grid1");
+        Assert.Equal(new object[] { "PROPANE", "", "METHANE", "16.043" }, new[] { grid[2, 0], Convert.ToString(grid[2, 1]), grid[3, 0], Convert.ToString(grid[3, 1]) });
+    }
+
+    [Fact]
     public void BinaryInteractionValueIsShownAndEdited()
     {
         string path = NewLibrary("user.lb1");
