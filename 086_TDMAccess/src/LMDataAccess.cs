@@ -280,7 +280,7 @@ namespace TDMAccess
         public int getPureComponentData(string dbankName, string dbType, int propertyType, int corrIndx, string compName, out object propertyData)
         {
             propertyData = null;
-            Component comp = Store.getComponent(dbType, dbankName, compName) ?? new Component { Alias = compName };
+            Component comp = Store.getComponent(dbType, dbankName, compName) ?? new Component { Alias = compName, Name = "", Formula = "" };
             double[] f = GetFixed(dbType, dbankName, compName);
             allPropertyData = f;
             PureComponentData pure = new PureComponentData { CompName = comp.Name, ZaldelinId = comp.Id };

@@ -192,10 +192,9 @@ public partial class TDMMainFormTests : IDisposable
         Check("PROPANE");
         Show(path, "MYBANK", "PURECOMP");
         Check("METHANE");
-        SelectTab("pureCompTab", "Fixed");
         // Propane stays checked; the bank shown does not hold it, so it has no data here.
-        C1FlexGrid grid = Ctl<C1FlexGrid>("grid1");
-        Assert.Equal(new object[] { "PROPANE", "", "METHANE", "16.043" }, new[] { grid[2, 0], Convert.ToString(grid[2, 1]), grid[3, 0], Convert.ToString(grid[3, 1]) });
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridBasic");
+        Assert.Equal(new object[] { "PROPANE", "", "METHANE", "16.043" }, new[] { grid[2, 0], Convert.ToString(grid[2, 5]), grid[3, 0], Convert.ToString(grid[3, 5]) });
     }
 
     [Fact]
