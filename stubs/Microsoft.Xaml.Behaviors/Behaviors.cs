@@ -1,10 +1,12 @@
 // Stand-in for the Microsoft.Xaml.Behaviors.Wpf package (not served here): behaviors and triggers
 // attached to an element through Interaction.GetBehaviors/GetTriggers, an event trigger that runs
-// its actions when the element raises the named event, and trigger actions.
+// its actions when the element raises the named event, and trigger actions, among them the action
+// that runs a bound command.
 using System;
 using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Windows;
+using System.Windows.Input;
 
 namespace Microsoft.Xaml.Behaviors
 {
@@ -161,6 +163,43 @@ namespace Microsoft.Xaml.Behaviors
         }
     }
 
+    /// <summary>
+    /// Runs its command with its parameter or, when it has none and is asked to pass them, with the
+    /// event's arguments.
+    /// </summary>
+    public sealed class InvokeCommandAction : TriggerAction<DependencyObject>
+    {
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
+            nameof(Command), typeof(ICommand), typeof(InvokeCommandAction));
+
+        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register(
+            nameof(CommandParameter), typeof(object), typeof(InvokeCommandAction));
+
+        public ICommand Command
+        {
+            get => (ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+
+        public object CommandParameter
+        {
+            get => GetValue(CommandParameterProperty);
+            set => SetValue(CommandParameterProperty, value);
+        }
+
+        public bool PassEventArgsToCommand { get; set; }
+
+        protected override void Invoke(object parameter)
+        {
+            var argument = CommandParameter ?? (PassEventArgsToCommand ? parameter : null);
+            if (Command != null && Command.CanExecute(argument))
+            {
+                Command.Execute(argument);
+            }
+        }
+    }
+
+    [System.Windows.Markup.ContentProperty(nameof(Actions))]
     public abstract class TriggerBase : AttachedObject
     {
         protected TriggerBase(Type associatedType)

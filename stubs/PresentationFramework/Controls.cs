@@ -2,7 +2,8 @@
 // System.Windows.Data, System.Windows.Interop), not available under Mono: the element tree the Excel
 // add-in's dialogs build (its "Set Default" simulation and snapshot lists: a window holding a list
 // and buttons in panels, their properties, bindings to the dialog's view model), and the base types
-// the ObveRo add-in's views derive from, so that its assembly loads for composition. Nothing is
+// the ObveRo add-in's views derive from, so that its assembly loads for composition; the arguments
+// of a grid cell's edit ending (the client's Open Simulation dialog renames by them). Nothing is
 // drawn: an element keeps what it is given; a binding is neither kept nor evaluated.
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -111,6 +112,44 @@ namespace System.Windows.Controls
     public class StackPanel : Panel
     {
         public Orientation Orientation { get; set; } = Orientation.Vertical;
+    }
+
+    public class TextBox : Control
+    {
+        public string Text { get; set; }
+    }
+
+    public abstract class DataGridColumn : DependencyObject
+    {
+        public object Header { get; set; }
+    }
+
+    public class DataGridTemplateColumn : DataGridColumn
+    {
+    }
+
+    public class DataGridRow : Control
+    {
+    }
+
+    public enum DataGridEditAction
+    {
+        Cancel,
+        Commit,
+    }
+
+    /// <summary>A cell's edit ending: its column and the element that edited it.</summary>
+    public class DataGridCellEditEndingEventArgs : EventArgs
+    {
+        public DataGridCellEditEndingEventArgs(DataGridColumn column, DataGridRow row, FrameworkElement editingElement, DataGridEditAction editAction)
+        {
+            Column = column;
+            EditingElement = editingElement;
+        }
+
+        public DataGridColumn Column { get; }
+
+        public FrameworkElement EditingElement { get; }
     }
 }
 
