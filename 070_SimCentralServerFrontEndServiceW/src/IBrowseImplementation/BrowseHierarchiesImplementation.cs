@@ -1,5 +1,7 @@
 using System;
 using System.ServiceModel;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.Tasks;
 using SimCentral.Server.FrontEnd.IBrowseImplementation;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts;
 using SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V3.Common;
@@ -31,8 +33,23 @@ namespace SimCentral.Server.FrontEndServiceWrapper.IBrowseImplementation
 
         public override ArchestrAResult GetRelationships(out ArchestraRelationshipCollection relationships) => this.browse.GetRelationships(out relationships);
 
+        /// <summary>
+        /// A simulation browsed before it is open comes back empty with its pending load (LiaTaskPromise): once the load
+        /// has completed it is browsed again, and the reply goes out once the simulation is ready (SimulationReady), each
+        /// wait within the server's solve time limit.
+        /// </summary>
         public override ArchestrAResult Browse(ArchestraBrowseNode nodesToBrowse, ushort maxResult, bool fillUserData, bool allDescendents, out ArchestraBrowseResult browseResult)
-            => this.browse.Browse(nodesToBrowse, maxResult, fillUserData, allDescendents, out browseResult);
+        {
+            ArchestrAResult result = this.browse.Browse(nodesToBrowse, maxResult, fillUserData, allDescendents, out browseResult);
+            ArchestraNodeCollection nodes = browseResult.TargetNodes;
+            if (nodes?.LiaTaskPromise != null && nodes.LiaTaskPromise.Unwrap().Wait(TaskHelper.DefaultChunkTimeoutMs) && nodes.SimulationReady == null)
+            {
+                result = this.browse.Browse(nodesToBrowse, maxResult, fillUserData, allDescendents, out browseResult);
+            }
+
+            browseResult.TargetNodes?.SimulationReady?.Wait(TaskHelper.DefaultChunkTimeoutMs);
+            return result;
+        }
 
         public override ArchestrAResult BrowseNext(ulong continuationPoint, ushort maxResult, out ArchestraBrowseResult browseResult)
             => this.browse.BrowseNext(continuationPoint, maxResult, out browseResult);
