@@ -79,6 +79,31 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
             }
         }
 
+        /// <summary>
+        /// A solved valve (outlet 500 − 100 kPa) on a flowsheet of twenty valves (its load takes a while), saved and closed
+        /// by its session: a sheet reading another simulation first reads the closed one once the server has opened and
+        /// solved it again.
+        /// </summary>
+        [Fact]
+        public void A_saved_simulation_the_server_closed_is_read_with_its_solved_value()
+        {
+            var valve = client.SimulationWithValve(server);
+            client.Specify(valve, "V1.In", "P", 500, server);
+            client.Specify(valve, "V1.In", "W", 10, server);
+            client.Specify(valve, "V1", "DP", 100, server);
+            for (int i = 2; i <= 20; i++)
+            {
+                Assert.Equal(StatusMsg.State.Success, client.Finish(client.AddModel(valve, "Lib:process.Valve", "V" + i), server).Status);
+            }
+
+            var save = client.RequestDirectAccess("{\"InterfaceName\":\"ISimulationManager\",\"MethodName\":\"SaveSimulation\",\"UowMsg\":null,\"Parameters\":[\"" + valve.Name + "\"],\"Timeout\":30000}");
+            Assert.True(save.Wait(TimeSpan.FromSeconds(30)), "not saved");
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.CloseSim(new SimulationMsg { ObjectId = valve.ObjectId }), server).Status);
+
+            ScValue("V1");
+            Assert.Equal(400.0, ScValue("V1", "Out.P", valve.Name));
+        }
+
         [Fact]
         public void The_ribbons_refresh_lists_the_repositorys_unit_slates()
         {
