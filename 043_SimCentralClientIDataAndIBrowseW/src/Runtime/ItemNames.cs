@@ -50,9 +50,10 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                     return SupportedKeywords.SPECIFICATION;
                 case IDataKey.Error:
                 case IDataKey.ErrorAlert:
+                // A model's error list (039 Model's ErrorMessages) is the server's ERROR of the model.
+                case IDataKey.ErrorMessages:
                     return SupportedKeywords.ERROR;
                 case IDataKey.Errors:
-                case IDataKey.ErrorMessages:
                 case IDataKey.ModelErrors:
                 case IDataKey.OptimizationSet_ErrorList:
                 case IDataKey.OptimizationSetVariableData_ErrorList:

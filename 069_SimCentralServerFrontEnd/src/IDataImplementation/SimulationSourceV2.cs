@@ -36,6 +36,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             new Dictionary<SimObject.ItemTypes, IVariantStrategyV2<ISimObject>>
             {
                 { SimObject.ItemTypes.Simulation, new VariantFromSimulationStrategyV2() },
+                { SimObject.ItemTypes.Model, new VariantFromSimulationStrategyV2() },
                 { SimObject.ItemTypes.Variable, new VariantFromVariableStrategyV2() },
                 { SimObject.ItemTypes.Parameter, new VariantFromParameterStrategyV2() },
                 { SimObject.ItemTypes.Equation, new VariantFromEquationStrategyV2() },
