@@ -505,6 +505,24 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_fluid_its_library_does_not_hold_reaches_the_clients_model_errors()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel(sim, null, "Lib:process.FluidFeed", 0, 0, 60000);
+                Assert.True(await sc.GetService<IParameterManager>().UpdateParameterValue(sim, feed + ".Fluid", "Lib.NoSuch"));
+
+                // The client's model takes its errors from its IData item (the server's ERROR of the model).
+                var options = new ApiOptions { UseClientAccess = "GetModelErrorMessages" };
+                var errors = await Until(async () => (Dictionary<string, string>)await models.GetModelErrorMessages(sim, feed, options), e => e.Count > 0);
+
+                Assert.Equal(new Dictionary<string, string> { { "Disconnected", "Fluid type NoSuch not found in the Repository Library Lib." } }, errors);
+            });
+        }
+
         /// <summary>A new library "Mine" with a fluid of the petroleum components NBP300 and NBP400.</summary>
         private static async Task<(SimCentral.Client.DataServices.Interfaces.ILibrary Library, string Fluid)> PetroleumFluid(ISimCentral sc)
         {
