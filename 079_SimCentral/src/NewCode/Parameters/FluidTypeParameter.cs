@@ -99,17 +99,11 @@ namespace NewCode
             }
         }
 
-        /// <summary>
-        /// The missing-fluid record's key of a name, as ModelKernel.UpdateMissingFluidCurveType and the
-        /// model's tooltip read it: "Lib:" before a library's "Lib1.Water", "Sim:" before any other.
-        /// </summary>
-        private static string MissingKey(string fluidTypeName) => (fluidTypeName.Count(c => c == '.') == 1 ? NamespaceKey.NamespacePrefix.Lib : NamespaceKey.NamespacePrefix.Sim) + fluidTypeName;
-
         private static void RemoveMissingFluidType(string fluidTypeName, ModelKernel modelKernel)
         {
             if (modelKernel != null)
             {
-                modelKernel.RemoveMissingFluidType(MissingKey(fluidTypeName));
+                modelKernel.RemoveMissingFluidType(SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods.PrefixKeyNamespaceForMissingFluidName(fluidTypeName));
             }
         }
 
@@ -122,7 +116,7 @@ namespace NewCode
 
             if (this.fluidType == null)
             {
-                modelKernel?.AddMissingFluidType(MissingKey(fluidTypeName));
+                modelKernel?.AddMissingFluidType(SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods.PrefixKeyNamespaceForMissingFluidName(fluidTypeName));
                 if (fluidTypeName.Count(c => c == '.') == 1)
                 {
                     // A library-qualified name ("Lib1.Water") keeps its library in use even when the

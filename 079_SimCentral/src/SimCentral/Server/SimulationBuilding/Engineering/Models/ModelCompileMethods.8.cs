@@ -317,7 +317,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         /// A key with three parts gets the Sim prefix and a key with two parts gets the Lib prefix.
         /// For example, "a.b" becomes Lib + "a.b". Any other part count returns null.
         /// </summary>
-        private static string PrefixKeyNamespaceForMissingFluidName(string fluidName)
+        internal static string PrefixKeyNamespaceForMissingFluidName(string fluidName)
         {
             string prefixedFluidName = null;
             var tokens = fluidName.Split('.');
