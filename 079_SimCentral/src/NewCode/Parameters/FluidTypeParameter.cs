@@ -103,7 +103,7 @@ namespace NewCode
         {
             if (modelKernel != null)
             {
-                modelKernel.RemoveMissingFluidType(fluidTypeName);
+                modelKernel.RemoveMissingFluidType(SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods.PrefixKeyNamespaceForMissingFluidName(fluidTypeName));
             }
         }
 
@@ -116,7 +116,7 @@ namespace NewCode
 
             if (this.fluidType == null)
             {
-                modelKernel?.AddMissingFluidType(fluidTypeName);
+                modelKernel?.AddMissingFluidType(SimCentral.Server.SimulationBuilding.Engineering.Models.ModelCompileMethods.PrefixKeyNamespaceForMissingFluidName(fluidTypeName));
                 if (fluidTypeName.Count(c => c == '.') == 1)
                 {
                     // A library-qualified name ("Lib1.Water") keeps its library in use even when the
