@@ -10,8 +10,8 @@
  * from its NBP, SG and MW by Riazi-Daubert, Edmister and Lee-Kesler, a user library component's
  * read from its library; ideal gas and ideal solution). Its fluid
  * state, for n components, has the variables
- *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW (kg/kmol)
- * and the 2n + 5 equations
+ *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW, MWv, MWl (kg/kmol)
+ * and the 2n + 7 equations
  *   Balance[c]      z - (1 - VF) x - VF y = 0
  *   Equilibrium[c]  y - K(T, P) x = 0
  *   Phases          mid(VF, VF - 1, sum x - sum y) = 0   (VF = 0 with sum x >= sum y, VF = 1 with
@@ -20,6 +20,8 @@
  *   LiquidEnthalpy  Hl sum x - sum x hl(T) = 0
  *   Enthalpy        H - VF Hv - (1 - VF) Hl = 0
  *   MolecularWeight MW - sum z MW = 0
+ *   VapourMolecularWeight MWv sum y - sum y MW = 0
+ *   LiquidMolecularWeight MWl sum x - sum x MW = 0
  * It solves itself (a flash) when z and one of the pairs (T, P), (H, P), (VF, P), (VF, T) are
  * known. Derivatives are central differences of the residuals.
  */
@@ -55,6 +57,8 @@ static int thermo_root;
 #define IHV(s) (4 + 3 * (s)->n)
 #define IHL(s) (5 + 3 * (s)->n)
 #define IMW(s) (6 + 3 * (s)->n)
+#define IMWV(s) (7 + 3 * (s)->n)
+#define IMWL(s) (8 + 3 * (s)->n)
 
 static int set_error(char *buffer, int *severity, int value, const char *message)
 {
@@ -126,8 +130,8 @@ int THPFluidStateType_CreateEquationSet(thp_type *type, const uint16_t *name, th
     (void)name;
     s->type = type;
     s->n = type->fluid.n;
-    s->nvar = 7 + 3 * s->n;
-    s->neq = 5 + 2 * s->n;
+    s->nvar = 9 + 3 * s->n;
+    s->neq = 7 + 2 * s->n;
     s->v = calloc((size_t)s->nvar, sizeof(double));
     /* A starting point: 1 atm, 25 C, equal amounts, liquid. */
     s->v[IT] = IF_TREF;
@@ -194,7 +198,7 @@ static void variable_name(thp_state *s, int v, char *out, size_t size)
         int k = (v - 4) / s->n;
         snprintf(out, size, "%s[%s]", arrays[k], s->type->fluid.c[(v - 4) % s->n].name);
     } else {
-        static const char *const last[] = { "Hv", "Hl", "MW" };
+        static const char *const last[] = { "Hv", "Hl", "MW", "MWv", "MWl" };
         names = last;
         snprintf(out, size, "%s", names[v - 4 - 3 * s->n]);
     }
@@ -202,7 +206,8 @@ static void variable_name(thp_state *s, int v, char *out, size_t size)
 
 static void equation_name(thp_state *s, int e, char *out, size_t size)
 {
-    static const char *const last[] = { "Phases", "VapourEnthalpy", "LiquidEnthalpy", "Enthalpy", "MolecularWeight" };
+    static const char *const last[] = { "Phases", "VapourEnthalpy", "LiquidEnthalpy", "Enthalpy", "MolecularWeight",
+                                        "VapourMolecularWeight", "LiquidMolecularWeight" };
     if (e < s->n) {
         snprintf(out, size, "Balance[%s]", s->type->fluid.c[e].name);
     } else if (e < 2 * s->n) {
@@ -257,7 +262,7 @@ static void equation_description(thp_state *s, int e, char *out, size_t size)
 {
     static const char *const last[] = { "VF = 0 and sum x >= sum y, VF = 1 and sum x <= sum y, or sum x = sum y",
                                          "Hv sum y = sum y hv(T)", "Hl sum x = sum x hl(T)", "H = VF Hv + (1 - VF) Hl",
-                                         "MW = sum z MW" };
+                                         "MW = sum z MW", "MWv sum y = sum y MW", "MWl sum x = sum x MW" };
     if (e < s->n) {
         snprintf(out, size, "z = (1 - VF) x + VF y for %s", s->type->fluid.c[e].name);
     } else if (e < 2 * s->n) {
@@ -324,11 +329,16 @@ static int incidence(thp_state *s, int e, int *out)
         out[k++] = IVF;
         out[k++] = IHV(s);
         out[k++] = IHL(s);
-    } else {
+    } else if (e == 2 * n + 4) {
         for (int i = 0; i < n; i++) {
             out[k++] = IZ(s, i);
         }
         out[k++] = IMW(s);
+    } else {
+        for (int i = 0; i < n; i++) {
+            out[k++] = e == 2 * n + 5 ? IY(s, i) : IX(s, i);
+        }
+        out[k++] = e == 2 * n + 5 ? IMWV(s) : IMWL(s);
     }
     return k;
 }
@@ -430,12 +440,21 @@ static int residual(thp_state *s, const double *v, int e, double *r)
         *r = (liquid ? v[IHL(s)] : v[IHV(s)]) * sum - h;
     } else if (e == 2 * n + 3) {
         *r = v[IH] - v[IVF] * v[IHV(s)] - (1.0 - v[IVF]) * v[IHL(s)];
-    } else {
+    } else if (e == 2 * n + 4) {
         double mw = 0;
         for (int i = 0; i < n; i++) {
             mw += v[IZ(s, i)] * f->c[i].value[IF_MW];
         }
         *r = v[IMW(s)] - mw;
+    } else {
+        int liquid = e == 2 * n + 6;
+        double sum = 0, mw = 0;
+        for (int i = 0; i < n; i++) {
+            double w = liquid ? v[IX(s, i)] : v[IY(s, i)];
+            sum += w;
+            mw += w * f->c[i].value[IF_MW];
+        }
+        *r = (liquid ? v[IMWL(s)] : v[IMWV(s)]) * sum - mw;
     }
     return SEV_NONE;
 }
@@ -568,17 +587,23 @@ void THPFluidState_SetKnownVariables(thp_state *s, int count, const int *known)
     (void)known;
 }
 
-/* The state at T and P: phases, compositions, enthalpies, molecular weight. */
+/* The state at T and P: phases, compositions, enthalpies, molecular weights. */
 static void complete(thp_state *s, double *z)
 {
     const if_fluid *f = &s->type->fluid;
-    double x[IF_MAX_COMPONENTS], y[IF_MAX_COMPONENTS], V, mw = 0;
+    double x[IF_MAX_COMPONENTS], y[IF_MAX_COMPONENTS], V, mw = 0, sx = 0, sy = 0, mwx = 0, mwy = 0;
     if_flash_tp(f, z, s->v[IT], s->v[IP], &V, x, y);
     for (int i = 0; i < s->n; i++) {
         s->v[IX(s, i)] = x[i];
         s->v[IY(s, i)] = y[i];
         mw += z[i] * f->c[i].value[IF_MW];
+        sx += x[i];
+        sy += y[i];
+        mwx += x[i] * f->c[i].value[IF_MW];
+        mwy += y[i] * f->c[i].value[IF_MW];
     }
+    s->v[IMWV(s)] = mwy / sy;
+    s->v[IMWL(s)] = mwx / sx;
     s->v[IVF] = V;
     s->v[IHV(s)] = if_h_phase(f, y, s->v[IT], 0);
     s->v[IHL(s)] = if_h_phase(f, x, s->v[IT], 1);

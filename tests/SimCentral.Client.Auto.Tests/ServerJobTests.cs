@@ -181,11 +181,13 @@ namespace SimCentral.Client.Auto.Tests
                     Assert.True(await heatCurve.UpdateValueOnServer("FluidComponents:" + component, (double?)0.5));
                 }
 
-                // Its workbook's molar sheet: a title, the groups, the headings, then a row per point.
-                var sheet = new XSSFWorkbook(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1"))).GetSheet("Heat Curve_MolarBasis");
-                var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(sheet.GetRow).ToList();
-                double[] Points(string heading) => rows.Skip(3).Select(row => row.GetCell(rows[2].Cells.Single(h => h.ToString().StartsWith(heading)).ColumnIndex).NumericCellValue).ToArray();
-                double[] temperatures = Points("Temperature"), vapourFractions = Points("Vapor Fraction");
+                // Its workbook's molar and mass sheets: a title, the groups, the headings, then a row per point.
+                var workbook = new XSSFWorkbook(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1")));
+                List<IRow> Rows(string name) => Enumerable.Range(0, workbook.GetSheet(name).LastRowNum + 1).Select(workbook.GetSheet(name).GetRow).ToList();
+                var rows = Rows("Heat Curve_MolarBasis");
+                double[] Points(List<IRow> sheet, string heading) => sheet.Skip(3).Select(row => row.GetCell(sheet[2].Cells.Single(h => h.ToString().StartsWith(heading)).ColumnIndex).NumericCellValue).ToArray();
+                double[] temperatures = Points(rows, "Temperature"), vapourFractions = Points(rows, "Vapor Fraction");
+                double[] weightFractions = Points(Rows("Heat Curve_MassBasis"), "Vapor Weight Fraction");
 
                 Assert.Equal((298.15, 348.15), (Math.Round(temperatures.First(), 6), Math.Round(temperatures.Last(), 6)));
                 Assert.True(temperatures.Zip(temperatures.Skip(1), (t1, t2) => t1 < t2).All(rising => rising));
@@ -193,6 +195,11 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.InRange(vapourFractions.Last(), 0.1, 0.99);
                 Assert.True(vapourFractions.Zip(vapourFractions.Skip(1), (vf1, vf2) => vf1 <= vf2).All(rising => rising));
                 Assert.Contains("Bubble Point", rows.SelectMany(row => row.Cells).Where(c => c.CellType == CellType.String).Select(c => c.StringCellValue));
+
+                // The mass sheet's vapour fraction, from the phases' molecular weights: below the molar one where
+                // there are two phases, the vapour being the lighter.
+                Assert.Equal(0.0, weightFractions.First());
+                Assert.All(vapourFractions.Zip(weightFractions, (vf, w) => (vf, w)).Where(p => p.vf > 0 && p.vf < 1), p => Assert.InRange(p.w, double.Epsilon, p.vf));
             });
         }
 
