@@ -10,8 +10,8 @@
  * from its NBP, SG and MW by Riazi-Daubert, Edmister and Lee-Kesler, a user library component's
  * read from its library; ideal gas and ideal solution). Its fluid
  * state, for n components, has the variables
- *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW, MWv, MWl (kg/kmol)
- * and the 2n + 7 equations
+ *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW, MWv, MWl (kg/kmol), VFu
+ * and the 2n + 8 equations
  *   Balance[c]      z - (1 - VF) x - VF y = 0
  *   Equilibrium[c]  y - K(T, P) x = 0
  *   Phases          mid(VF, VF - 1, sum x - sum y) = 0   (VF = 0 with sum x >= sum y, VF = 1 with
@@ -22,8 +22,12 @@
  *   MolecularWeight MW - sum z MW = 0
  *   VapourMolecularWeight MWv sum y - sum y MW = 0
  *   LiquidMolecularWeight MWl sum x - sum x MW = 0
+ *   UnboundedVapourFraction VFu - VF - sum y + sum x = 0   (VF in two phases, above 1 past the dew
+ *                                                         point, below 0 short of the bubble point:
+ *                                                         VFu = 1 is the dew point, where VF = 1 holds
+ *                                                         for all vapour, and VFu = 0 the bubble point)
  * It solves itself (a flash) when z and one of the pairs (T, P), (H, P), (VF, P), (VF, T) are
- * known. Derivatives are central differences of the residuals.
+ * known (VFu at 0 to 1 standing for VF). Derivatives are central differences of the residuals.
  */
 #include "../IdealFluid/IdealFluid.h"
 
@@ -59,6 +63,7 @@ static int thermo_root;
 #define IMW(s) (6 + 3 * (s)->n)
 #define IMWV(s) (7 + 3 * (s)->n)
 #define IMWL(s) (8 + 3 * (s)->n)
+#define IVFU(s) (9 + 3 * (s)->n)
 
 static int set_error(char *buffer, int *severity, int value, const char *message)
 {
@@ -130,8 +135,8 @@ int THPFluidStateType_CreateEquationSet(thp_type *type, const uint16_t *name, th
     (void)name;
     s->type = type;
     s->n = type->fluid.n;
-    s->nvar = 9 + 3 * s->n;
-    s->neq = 7 + 2 * s->n;
+    s->nvar = 10 + 3 * s->n;
+    s->neq = 8 + 2 * s->n;
     s->v = calloc((size_t)s->nvar, sizeof(double));
     /* A starting point: 1 atm, 25 C, equal amounts, liquid. */
     s->v[IT] = IF_TREF;
@@ -198,7 +203,7 @@ static void variable_name(thp_state *s, int v, char *out, size_t size)
         int k = (v - 4) / s->n;
         snprintf(out, size, "%s[%s]", arrays[k], s->type->fluid.c[(v - 4) % s->n].name);
     } else {
-        static const char *const last[] = { "Hv", "Hl", "MW", "MWv", "MWl" };
+        static const char *const last[] = { "Hv", "Hl", "MW", "MWv", "MWl", "VFu" };
         names = last;
         snprintf(out, size, "%s", names[v - 4 - 3 * s->n]);
     }
@@ -207,7 +212,7 @@ static void variable_name(thp_state *s, int v, char *out, size_t size)
 static void equation_name(thp_state *s, int e, char *out, size_t size)
 {
     static const char *const last[] = { "Phases", "VapourEnthalpy", "LiquidEnthalpy", "Enthalpy", "MolecularWeight",
-                                        "VapourMolecularWeight", "LiquidMolecularWeight" };
+                                        "VapourMolecularWeight", "LiquidMolecularWeight", "UnboundedVapourFraction" };
     if (e < s->n) {
         snprintf(out, size, "Balance[%s]", s->type->fluid.c[e].name);
     } else if (e < 2 * s->n) {
@@ -262,7 +267,8 @@ static void equation_description(thp_state *s, int e, char *out, size_t size)
 {
     static const char *const last[] = { "VF = 0 and sum x >= sum y, VF = 1 and sum x <= sum y, or sum x = sum y",
                                          "Hv sum y = sum y hv(T)", "Hl sum x = sum x hl(T)", "H = VF Hv + (1 - VF) Hl",
-                                         "MW = sum z MW", "MWv sum y = sum y MW", "MWl sum x = sum x MW" };
+                                         "MW = sum z MW", "MWv sum y = sum y MW", "MWl sum x = sum x MW",
+                                         "VFu = VF + sum y - sum x" };
     if (e < s->n) {
         snprintf(out, size, "z = (1 - VF) x + VF y for %s", s->type->fluid.c[e].name);
     } else if (e < 2 * s->n) {
@@ -334,11 +340,17 @@ static int incidence(thp_state *s, int e, int *out)
             out[k++] = IZ(s, i);
         }
         out[k++] = IMW(s);
-    } else {
+    } else if (e == 2 * n + 5 || e == 2 * n + 6) {
         for (int i = 0; i < n; i++) {
             out[k++] = e == 2 * n + 5 ? IY(s, i) : IX(s, i);
         }
         out[k++] = e == 2 * n + 5 ? IMWV(s) : IMWL(s);
+    } else {
+        out[k++] = IVF;
+        for (int i = 0; i < 2 * n; i++) {
+            out[k++] = IX(s, 0) + i;
+        }
+        out[k++] = IVFU(s);
     }
     return k;
 }
@@ -423,12 +435,12 @@ static int residual(thp_state *s, const double *v, int e, double *r)
             return SEV_ERROR;
         }
         *r = v[IY(s, e - n)] - exp(if_lnk(f, e - n, v[IT], v[IP], NULL, NULL)) * v[IX(s, e - n)];
-    } else if (e == 2 * n) {
+    } else if (e == 2 * n || e == 2 * n + 7) {
         double d = 0;
         for (int i = 0; i < n; i++) {
             d += v[IX(s, i)] - v[IY(s, i)];
         }
-        *r = mid3(v[IVF], v[IVF] - 1.0, d);
+        *r = e == 2 * n ? mid3(v[IVF], v[IVF] - 1.0, d) : v[IVFU(s)] - v[IVF] + d;
     } else if (e == 2 * n + 1 || e == 2 * n + 2) {
         int liquid = e == 2 * n + 2;
         double sum = 0, h = 0;
@@ -553,6 +565,8 @@ static int specification(thp_state *s, int count, const int *known)
     for (int k = 0; k < count; k++) {
         if (known[k] >= 0 && known[k] < 4) {
             has[known[k]] = 1;
+        } else if (known[k] == IVFU(s)) {
+            has[IVF] = 1;
         } else if (known[k] >= IZ(s, 0) && known[k] < IX(s, 0)) {
             z++;
         }
@@ -604,6 +618,7 @@ static void complete(thp_state *s, double *z)
     }
     s->v[IMWV(s)] = mwy / sy;
     s->v[IMWL(s)] = mwx / sx;
+    s->v[IVFU(s)] = V + sy - sx;
     s->v[IVF] = V;
     s->v[IHV(s)] = if_h_phase(f, y, s->v[IT], 0);
     s->v[IHL(s)] = if_h_phase(f, x, s->v[IT], 1);
@@ -663,6 +678,9 @@ int THPFluidState_Solve(thp_state *s, int count, const int *known)
     case SPEC_VP:
     case SPEC_VT: {
         double V = s->v[IVF];
+        for (int k = 0; k < count; k++) {
+            V = known[k] == IVFU(s) ? s->v[IVFU(s)] : V;
+        }
         if (V < 0 || V > 1 || !(s->v[spec == SPEC_VP ? IP : IT] > 0)) {
             snprintf(message, sizeof message, "VF = %g at %s = %g is outside what the thermo accepts.", V,
                      spec == SPEC_VP ? "P" : "T", s->v[spec == SPEC_VP ? IP : IT]);
@@ -674,7 +692,7 @@ int THPFluidState_Solve(thp_state *s, int count, const int *known)
             return set_error(s->error, &s->severity, SEV_ERROR, message);
         }
         complete(s, z);
-        s->v[IVF] = V;
+        s->v[IVF] = s->v[IVFU(s)] = V;
         break;
     }
     default:

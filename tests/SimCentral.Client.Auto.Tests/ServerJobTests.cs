@@ -171,7 +171,7 @@ namespace SimCentral.Client.Auto.Tests
 
                 // A library fluid of two petroleum components dropped on the curve (048's FluidTypeForThermoDiagramHandler
                 // sends the palette item's key), half of each by mass (the curve's component grid): the curve runs from
-                // the fluid's temperature and pressure, through its bubble point.
+                // the fluid's temperature and pressure to 450 K, through its bubble and dew points.
                 var (library, _) = await PetroleumFluid(sc);
                 var heatCurve = await Until(() => Task.FromResult(flowsheet.GetHeatCurves().Cast<SimObject>().FirstOrDefault()));
                 var fluidType = await Until(() => Task.FromResult(library.FluidTypes.Cast<SimObject>().FirstOrDefault()));
@@ -180,6 +180,7 @@ namespace SimCentral.Client.Auto.Tests
                 {
                     Assert.True(await heatCurve.UpdateValueOnServer("FluidComponents:" + component, (double?)0.5));
                 }
+                Assert.True(await heatCurve.UpdateValueOnServer("EndingTemperature", "450"));
 
                 // Its workbook's molar and mass sheets: a title, the groups, the headings, then a row per point.
                 var workbook = new XSSFWorkbook(new MemoryStream((byte[])await thermoDiagrams.GetHeatCurveExcel(sim, "HC1")));
@@ -189,12 +190,14 @@ namespace SimCentral.Client.Auto.Tests
                 double[] temperatures = Points(rows, "Temperature"), vapourFractions = Points(rows, "Vapor Fraction");
                 double[] weightFractions = Points(Rows("Heat Curve_MassBasis"), "Vapor Weight Fraction");
 
-                Assert.Equal((298.15, 348.15), (Math.Round(temperatures.First(), 6), Math.Round(temperatures.Last(), 6)));
+                Assert.Equal((298.15, 450.0), (Math.Round(temperatures.First(), 6), Math.Round(temperatures.Last(), 6)));
                 Assert.True(temperatures.Zip(temperatures.Skip(1), (t1, t2) => t1 < t2).All(rising => rising));
                 Assert.Equal(0.0, vapourFractions.First());
-                Assert.InRange(vapourFractions.Last(), 0.1, 0.99);
+                Assert.Equal(1.0, vapourFractions.Last());
                 Assert.True(vapourFractions.Zip(vapourFractions.Skip(1), (vf1, vf2) => vf1 <= vf2).All(rising => rising));
-                Assert.Contains("Bubble Point", rows.SelectMany(row => row.Cells).Where(c => c.CellType == CellType.String).Select(c => c.StringCellValue));
+                var marks = rows.SelectMany(row => row.Cells).Where(c => c.CellType == CellType.String).Select(c => c.StringCellValue).ToList();
+                Assert.Contains("Bubble Point", marks);
+                Assert.Contains("Dew Point", marks);
 
                 // The mass sheet's vapour fraction, from the phases' molecular weights: below the molar one where
                 // there are two phases, the vapour being the lighter.
