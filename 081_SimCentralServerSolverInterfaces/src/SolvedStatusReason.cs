@@ -3,12 +3,13 @@ namespace SimCentral.Server.Solver.Interfaces
     /// <summary>
     /// Why a variable has its solved state. The solver (SolnVariable, blocks), the flattened model and the
     /// simulation's variables name some outcomes differently; each such outcome is one value (a solved or
-    /// unproblematic variable, one not solved or stale, one whose structure offers it to be fixed or freed,
-    /// one that hit a bound).
+    /// unproblematic variable, one not solved or stale, one whose structure offers it to be fixed or freed or
+    /// that a failed solve left unsolved, one that hit a bound, one in no equation: each a case of NewCode's
+    /// VariableData.SetSolvedStatus).
     /// </summary>
     public enum SolvedStatusReason
     {
-        DoNotKnow = 0,
+        Unknown = 0,
         Uninitialized,
         NotSolved,
         Solved,
@@ -19,13 +20,13 @@ namespace SimCentral.Server.Solver.Interfaces
         Unfeasible,
         NoUniqueSolution = Unfeasible,
         HitMinBound,
-        Fail = NotSolved,
+        Fail = Unfeasible,
         Stale = NotSolved,
         UserDefined = HitMinBound + 1,
         None = Solved,
         Success = Solved,
         Successful = Solved,
-        Unknown = DoNotKnow,
+        DoNotKnow = Unfeasible,
         Undefined = DoNotKnow,
         Failed = NotSolved,
         VariablesNotSolved = NotSolved,
@@ -35,7 +36,7 @@ namespace SimCentral.Server.Solver.Interfaces
         WarningClosestValidSolution = UserDefined + 1,
         WarningOverridden,
         ErrorInvalidEquation,
-        IsOrphan,
+        IsOrphan = ErrorInvalidEquation,
         Orphan = IsOrphan,
         InfeasiblePath,
         OverspecifiedOrStale,

@@ -520,6 +520,27 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task An_impossible_temperature_set_on_a_solved_fluid_feed_gives_the_model_an_error_message()
+        {
+            await WithServer(async sc =>
+            {
+                var (_, fluid) = await PetroleumFluid(sc);
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string feed = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.FluidFeed", 0, 0, 60000);
+                Assert.True(await sc.GetService<IParameterManager>().UpdateParameterValue(sim, feed + ".Fluid", "Mine." + fluid));
+                var variables = sc.GetService<IVariableManager>();
+                await variables.SetVariableValue(sim, new[] { feed + ".z[NBP300]", feed + ".z[NBP400]", feed + ".P", feed + ".T" }, new[] { 0.5, 0.5, 246, 350 });
+                // The model's badges, as the client holds them.
+                async Task<Dictionary<string, string>> Errors() => (Dictionary<string, string>)await sc.GetService<IModelManager>().GetModelErrorMessages(sim, feed, new { UseClientAccess = "GetModelErrorMessages" });
+                Assert.DoesNotContain("NotSolved", (await Until(Errors, e => !e.ContainsKey("NotSolved"))).Keys);
+
+                Assert.True(await variables.SetVariableValue(sim, feed + ".T", -49.5));
+
+                Assert.Contains("NotSolved", (await Until(Errors, e => e.ContainsKey("NotSolved"))).Keys);
+            });
+        }
+
+        [Fact]
         public async Task CreateFluid_makes_a_fluid_of_the_name_given()
         {
             await WithServer(async sc =>

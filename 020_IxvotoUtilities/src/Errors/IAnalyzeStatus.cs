@@ -107,11 +107,13 @@ namespace Ixvoto.Utilities.Errors
         RequiredNotSet,
         OutOfRange,
         SourceSubmodel,
-        SolverError,
         SolvedWithWarning,
         ParameterError,
         OutOfRangeError,
         CorrelationWarning,
+
+        // The server's name for the error the client's model badge shows as not solved.
+        SolverError = NotSolved,
 
         // The client's names for these errors.
         None = NoError,
