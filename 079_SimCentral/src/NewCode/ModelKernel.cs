@@ -758,7 +758,7 @@ namespace NewCode
         }
 
         public SimObject.ItemTypes ItemType { get { return container.ItemType;  } }
-        public NamespaceKey.KeyNamespace KeyNamespace { get { throw new NotImplementedException();  } }
+        public NamespaceKey.KeyNamespace KeyNamespace => SimObjectKernel.KeyNamespace(this);
         public bool IsLibraryNameSpace { get { return false; } }
         public KeyDictionary PrimaryKeyDictionary => SimObjectKernel.PrimaryKeyDictionary(this);
         public bool AllowDuplicates { get { throw new NotImplementedException();  } }
