@@ -48,12 +48,7 @@ namespace SimCentral.Client.ViewModel.Tests
             using (var server = new ServerProcess(testLicenseServer: "3000"))
             using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
             {
-                // Made as ClientSession.NewSimulation makes one, without fetching its flowsheet: closing a simulation
-                // whose flowsheet the client watches can fault on the server (079's ModelKernel has no KeyNamespace).
-                client.Access.ListLibraries();
-                server.WaitFor(() => server.Log().Contains("'Load All Library(s)' completed") ? client : null);
-                client.Access.CreateSim("ada", "Process");
-                var simulation = server.WaitFor(() => client.Model.OpenSims.FirstOrDefault());
+                var simulation = client.NewSimulation();
                 client.Access.CloseSim(simulation, false);
                 server.WaitFor(() => client.Model.OpenSims.Count == 0 ? client.Model : null);
 
