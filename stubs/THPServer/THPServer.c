@@ -10,8 +10,8 @@
  * from its NBP, SG and MW by Riazi-Daubert, Edmister and Lee-Kesler, a user library component's
  * read from its library; ideal gas and ideal solution). Its fluid
  * state, for n components, has the variables
- *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW, MWv, MWl (kg/kmol), VFu
- * and the 2n + 8 equations
+ *   T (K), P (kPa), H (kJ/kmol), VF, z[c], x[c], y[c], Hv, Hl (kJ/kmol), MW, MWv, MWl (kg/kmol), VFu, LF
+ * and the 2n + 9 equations
  *   Balance[c]      z - (1 - VF) x - VF y = 0
  *   Equilibrium[c]  y - K(T, P) x = 0
  *   Phases          mid(VF, VF - 1, sum x - sum y) = 0   (VF = 0 with sum x >= sum y, VF = 1 with
@@ -26,6 +26,7 @@
  *                                                         point, below 0 short of the bubble point:
  *                                                         VFu = 1 is the dew point, where VF = 1 holds
  *                                                         for all vapour, and VFu = 0 the bubble point)
+ *   LiquidFraction  LF - 1 + VF = 0
  * It solves itself (a flash) when z and one of the pairs (T, P), (H, P), (VF, P), (VF, T) are
  * known (VFu at 0 to 1 standing for VF). Derivatives are central differences of the residuals.
  */
@@ -64,6 +65,7 @@ static int thermo_root;
 #define IMWV(s) (7 + 3 * (s)->n)
 #define IMWL(s) (8 + 3 * (s)->n)
 #define IVFU(s) (9 + 3 * (s)->n)
+#define ILF(s) (10 + 3 * (s)->n)
 
 static int set_error(char *buffer, int *severity, int value, const char *message)
 {
@@ -135,8 +137,8 @@ int THPFluidStateType_CreateEquationSet(thp_type *type, const uint16_t *name, th
     (void)name;
     s->type = type;
     s->n = type->fluid.n;
-    s->nvar = 10 + 3 * s->n;
-    s->neq = 8 + 2 * s->n;
+    s->nvar = 11 + 3 * s->n;
+    s->neq = 9 + 2 * s->n;
     s->v = calloc((size_t)s->nvar, sizeof(double));
     /* A starting point: 1 atm, 25 C, equal amounts, liquid. */
     s->v[IT] = IF_TREF;
@@ -203,7 +205,7 @@ static void variable_name(thp_state *s, int v, char *out, size_t size)
         int k = (v - 4) / s->n;
         snprintf(out, size, "%s[%s]", arrays[k], s->type->fluid.c[(v - 4) % s->n].name);
     } else {
-        static const char *const last[] = { "Hv", "Hl", "MW", "MWv", "MWl", "VFu" };
+        static const char *const last[] = { "Hv", "Hl", "MW", "MWv", "MWl", "VFu", "LF" };
         names = last;
         snprintf(out, size, "%s", names[v - 4 - 3 * s->n]);
     }
@@ -212,7 +214,8 @@ static void variable_name(thp_state *s, int v, char *out, size_t size)
 static void equation_name(thp_state *s, int e, char *out, size_t size)
 {
     static const char *const last[] = { "Phases", "VapourEnthalpy", "LiquidEnthalpy", "Enthalpy", "MolecularWeight",
-                                        "VapourMolecularWeight", "LiquidMolecularWeight", "UnboundedVapourFraction" };
+                                        "VapourMolecularWeight", "LiquidMolecularWeight", "UnboundedVapourFraction",
+                                        "LiquidFraction" };
     if (e < s->n) {
         snprintf(out, size, "Balance[%s]", s->type->fluid.c[e].name);
     } else if (e < 2 * s->n) {
@@ -268,7 +271,7 @@ static void equation_description(thp_state *s, int e, char *out, size_t size)
     static const char *const last[] = { "VF = 0 and sum x >= sum y, VF = 1 and sum x <= sum y, or sum x = sum y",
                                          "Hv sum y = sum y hv(T)", "Hl sum x = sum x hl(T)", "H = VF Hv + (1 - VF) Hl",
                                          "MW = sum z MW", "MWv sum y = sum y MW", "MWl sum x = sum x MW",
-                                         "VFu = VF + sum y - sum x" };
+                                         "VFu = VF + sum y - sum x", "LF = 1 - VF" };
     if (e < s->n) {
         snprintf(out, size, "z = (1 - VF) x + VF y for %s", s->type->fluid.c[e].name);
     } else if (e < 2 * s->n) {
@@ -345,6 +348,9 @@ static int incidence(thp_state *s, int e, int *out)
             out[k++] = e == 2 * n + 5 ? IY(s, i) : IX(s, i);
         }
         out[k++] = e == 2 * n + 5 ? IMWV(s) : IMWL(s);
+    } else if (e == 2 * n + 8) {
+        out[k++] = IVF;
+        out[k++] = ILF(s);
     } else {
         out[k++] = IVF;
         for (int i = 0; i < 2 * n; i++) {
@@ -458,6 +464,8 @@ static int residual(thp_state *s, const double *v, int e, double *r)
             mw += v[IZ(s, i)] * f->c[i].value[IF_MW];
         }
         *r = v[IMW(s)] - mw;
+    } else if (e == 2 * n + 8) {
+        *r = v[ILF(s)] - 1.0 + v[IVF];
     } else {
         int liquid = e == 2 * n + 6;
         double sum = 0, mw = 0;
@@ -620,6 +628,7 @@ static void complete(thp_state *s, double *z)
     s->v[IMWL(s)] = mwx / sx;
     s->v[IVFU(s)] = V + sy - sx;
     s->v[IVF] = V;
+    s->v[ILF(s)] = 1.0 - V;
     s->v[IHV(s)] = if_h_phase(f, y, s->v[IT], 0);
     s->v[IHL(s)] = if_h_phase(f, x, s->v[IT], 1);
     s->v[IH] = V * s->v[IHV(s)] + (1.0 - V) * s->v[IHL(s)];
@@ -693,6 +702,7 @@ int THPFluidState_Solve(thp_state *s, int count, const int *known)
         }
         complete(s, z);
         s->v[IVF] = s->v[IVFU(s)] = V;
+        s->v[ILF(s)] = 1.0 - V;
         break;
     }
     default:

@@ -216,6 +216,11 @@ namespace SimCentral.Client.Auto.Tests
                 // there are two phases, the vapour being the lighter.
                 Assert.Equal(0.0, weightFractions.First());
                 Assert.All(vapourFractions.Zip(weightFractions, (vf, w) => (vf, w)).Where(p => p.vf > 0 && p.vf < 1), p => Assert.InRange(p.w, double.Epsilon, p.vf));
+
+                // The liquid's columns, given where the fluid's liquid fraction says there is liquid: its molecular weight,
+                // between the components' (72 and 110), on every row short of the dew point.
+                int liquidMw = rows[2].Cells.Single(h => h.ToString().StartsWith("Molecular Weight") && rows[1].GetCell(h.ColumnIndex).ToString() == "Liquid Properties").ColumnIndex;
+                Assert.All(rows.Skip(3).Zip(vapourFractions, (row, vf) => (row, vf)).Where(p => p.vf < 0.99), p => Assert.InRange(p.row.GetCell(liquidMw)?.NumericCellValue ?? 0, 72.0, 110.0));
             });
         }
 

@@ -8,7 +8,7 @@ namespace ThermoServer.Tests
 {
     public class FluidStateTests
     {
-        // T, P, H, VF, z[Benzene], z[Toluene], x[..], y[..], Hv, Hl, MW, MWv, MWl, VFu; T, P and z are known.
+        // T, P, H, VF, z[Benzene], z[Toluene], x[..], y[..], Hv, Hl, MW, MWv, MWl, VFu, LF; T, P and z are known.
         private static readonly int[] KnownTPz = { 0, 1, 4, 5 };
 
         private static IExternalEquationSet CreateState(out IExternalClass root)
@@ -38,9 +38,9 @@ namespace ThermoServer.Tests
         public void AFluidsPropertiesAtTwoStates()
         {
             var state = CreateState(out _);
-            Assert.Equal(new[] { "T", "P", "H", "VF", "z[Benzene]", "z[Toluene]", "x[Benzene]", "x[Toluene]", "y[Benzene]", "y[Toluene]", "Hv", "Hl", "MW", "MWv", "MWl", "VFu" },
+            Assert.Equal(new[] { "T", "P", "H", "VF", "z[Benzene]", "z[Toluene]", "x[Benzene]", "x[Toluene]", "y[Benzene]", "y[Toluene]", "Hv", "Hl", "MW", "MWv", "MWl", "VFu", "LF" },
                          state.VariableNames);
-            Assert.Equal(12, state.EquationCount);
+            Assert.Equal(13, state.EquationCount);
 
             // 300 K, 1 atm: liquid, of the feed's composition; the mixture's molecular weight.
             var liquid = Solve(state, 300.0, 101.325);
