@@ -1147,11 +1147,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 return string.Empty;
             }
 
-            // Pressure mode expects two results per isobar. Example: 5 curves give 10 results.
-            bool error = Cardinality.Equals(CurveCardinality.Temperature) ? CurveResults.Count != 1 : CurveResults.Count != NumberOfIsobaricCurves * 2;
+            // Two results per curve, one per basis (molar and mass), as the solution engine gives them:
+            // pressure mode expects two per isobar. Example: 5 curves give 10 results.
+            bool error = Cardinality.Equals(CurveCardinality.Temperature) ? CurveResults.Count != 2 : CurveResults.Count != NumberOfIsobaricCurves * 2;
             if (error)
             {
-                var number1 = Cardinality.Equals(CurveCardinality.Temperature) ? 1 : NumberOfIsobaricCurves * 2;
+                var number1 = Cardinality.Equals(CurveCardinality.Temperature) ? 2 : NumberOfIsobaricCurves * 2;
                 var number2 = CurveResults.Count;
                 var message = $"Number of curves expected from Heat curve calculations is {number1}, however, the number of results curves returned is {number2}";
                 return message;
