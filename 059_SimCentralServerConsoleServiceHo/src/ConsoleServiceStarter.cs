@@ -41,8 +41,19 @@ namespace SimCentral.Server.ConsoleServiceHost
         /// </summary>
         private static readonly TaskCompletionSource<bool> Gate = new TaskCompletionSource<bool>();
 
+        /// <summary>
+        /// The pool threads the server starts with. Each session's net.tcp channels, the endpoints' listeners and
+        /// the folder watchers hold a pool thread each, and a library's save (LibraryRepository.Save) blocks one
+        /// while its write runs on another; Mono adds threads past the minimum only slowly, so with two sessions
+        /// that write waited for minutes.
+        /// </summary>
+        private const int MinimumWorkerThreads = 100;
+
         private static void Main(string[] args)
         {
+            ThreadPool.GetMinThreads(out _, out int completionPortThreads);
+            ThreadPool.SetMinThreads(MinimumWorkerThreads, completionPortThreads);
+
             // #370795 Making the environment variable set up in this library 
             // than the application configuration file
             SetEnvironmentVariableForLicensing();

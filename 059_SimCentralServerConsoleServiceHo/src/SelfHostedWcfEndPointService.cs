@@ -1,6 +1,10 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
@@ -96,6 +100,7 @@ namespace SimCentral.Server.ConsoleServiceHost
             var returnValue = false;
             try
             {
+                host.Description.Behaviors.Add(new OneSessionStartAtATime());
                 host.Open();
                 returnValue = true;
             }
@@ -110,6 +115,62 @@ namespace SimCentral.Server.ConsoleServiceHost
                 LogUtilities.WriteLine(e);
             }
             return returnValue;
+        }
+
+        /// <summary>
+        /// Lets a host's sessions through its instance context provider one at a time. Mono's provider for a
+        /// per-session service keeps the sessions in a dictionary without a lock: two clients that connected at
+        /// the same moment broke it, and one of them waited for its connect's answer for ever.
+        /// </summary>
+        private sealed class OneSessionStartAtATime : IServiceBehavior, IInstanceContextProvider
+        {
+            private IInstanceContextProvider provider;
+
+            private object gate;
+
+            public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
+            {
+                var gate = new object();
+                foreach (ChannelDispatcher channelDispatcher in serviceHostBase.ChannelDispatchers)
+                {
+                    foreach (var endpoint in channelDispatcher.Endpoints)
+                    {
+                        var runtime = endpoint.DispatchRuntime;
+                        if (runtime.InstanceContextProvider != null)
+                        {
+                            runtime.InstanceContextProvider = new OneSessionStartAtATime { provider = runtime.InstanceContextProvider, gate = gate };
+                        }
+                    }
+                }
+            }
+
+            public InstanceContext GetExistingInstanceContext(Message message, IContextChannel channel)
+            {
+                lock (gate)
+                {
+                    return provider.GetExistingInstanceContext(message, channel);
+                }
+            }
+
+            public void InitializeInstanceContext(InstanceContext instanceContext, Message message, IContextChannel channel)
+            {
+                lock (gate)
+                {
+                    provider.InitializeInstanceContext(instanceContext, message, channel);
+                }
+            }
+
+            public bool IsIdle(InstanceContext instanceContext) => provider.IsIdle(instanceContext);
+
+            public void NotifyIdle(InstanceContextIdleCallback callback, InstanceContext instanceContext) => provider.NotifyIdle(callback, instanceContext);
+
+            public void AddBindingParameters(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase, Collection<ServiceEndpoint> endpoints, BindingParameterCollection bindingParameters)
+            {
+            }
+
+            public void Validate(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
+            {
+            }
         }
     }
 }

@@ -637,6 +637,47 @@ namespace SimCentral.Client.Auto.Tests
             async sc => Assert.Equal(new[] { "Water" }, (string[])await sc.GetService<ILibraryManager>().GetFluids("process")));
         }
 
+        /// <summary>
+        /// Two sessions at once: while one client is connected, a second client makes and renames fluids again
+        /// and again; each change saves the library, whose write waits on a pool thread that both clients'
+        /// channels also hold.
+        /// </summary>
+        [Fact]
+        public async Task A_second_session_makes_and_renames_fluids_while_the_first_is_connected()
+        {
+            await WithServer(async sc =>
+            {
+                var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    var second = (SecondSession)domain.CreateInstanceAndUnwrap(typeof(SecondSession).Assembly.FullName, typeof(SecondSession).FullName);
+                    await Task.Run(() => second.CreateAndRenameFluids(5));
+                    Assert.Equal(5, ((string[])await sc.GetService<ILibraryManager>().GetFluids("process")).Length);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+            });
+        }
+
+        /// <summary>A second client: ScAutomation in its own application domain, as another process has its own.</summary>
+        public sealed class SecondSession : MarshalByRefObject
+        {
+            public void CreateAndRenameFluids(int count) => Task.Run(async () =>
+            {
+                var sc = (ISimCentral)await ScAutomation.Connect();
+                var libraries = sc.GetService<ILibraryManager>();
+                for (int i = 0; i < count; i++)
+                {
+                    Assert.True(await libraries.CreateFluid("process", "Fluid" + i, 30000));
+                    Assert.True(await libraries.RenameFluid("process", "Fluid" + i, "Water" + i, 30000));
+                }
+
+                await sc.Disconnect();
+            }).GetAwaiter().GetResult();
+        }
+
         [Fact]
         public async Task DeleteLib_deletes_an_imported_library()
         {
