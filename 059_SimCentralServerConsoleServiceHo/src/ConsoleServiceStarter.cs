@@ -44,8 +44,8 @@ namespace SimCentral.Server.ConsoleServiceHost
         /// <summary>
         /// The pool threads the server starts with. Each session's net.tcp channels, the endpoints' listeners and
         /// the folder watchers hold a pool thread each, and a library's save (LibraryRepository.Save) blocks one
-        /// while its write runs on another; Mono adds threads past the minimum only slowly, so with two sessions
-        /// that write waited for minutes.
+        /// while its write runs on another; Mono did not add threads past the minimum, so with two sessions
+        /// that write waited until one of them left.
         /// </summary>
         private const int MinimumWorkerThreads = 100;
 

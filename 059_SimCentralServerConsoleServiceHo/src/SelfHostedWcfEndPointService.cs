@@ -130,7 +130,7 @@ namespace SimCentral.Server.ConsoleServiceHost
 
             public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
             {
-                var gate = new object();
+                var hostGate = new object();
                 foreach (ChannelDispatcher channelDispatcher in serviceHostBase.ChannelDispatchers)
                 {
                     foreach (var endpoint in channelDispatcher.Endpoints)
@@ -138,7 +138,7 @@ namespace SimCentral.Server.ConsoleServiceHost
                         var runtime = endpoint.DispatchRuntime;
                         if (runtime.InstanceContextProvider != null)
                         {
-                            runtime.InstanceContextProvider = new OneSessionStartAtATime { provider = runtime.InstanceContextProvider, gate = gate };
+                            runtime.InstanceContextProvider = new OneSessionStartAtATime { provider = runtime.InstanceContextProvider, gate = hostGate };
                         }
                     }
                 }
