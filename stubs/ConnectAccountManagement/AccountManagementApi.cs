@@ -42,12 +42,15 @@ namespace ConnectStubs
             }
         }
 
-        public void AddAccount(string name)
+        public string AddAccount(string name)
         {
+            var id = Guid.NewGuid().ToString();
             lock (_accounts)
             {
-                _accounts.Add(new JObject { ["id"] = Guid.NewGuid().ToString(), ["name"] = name, ["type"] = "Corporate", ["enabled"] = true, ["status"] = "Active" });
+                _accounts.Add(new JObject { ["id"] = id, ["name"] = name, ["type"] = "Corporate", ["enabled"] = true, ["status"] = "Active" });
             }
+
+            return id;
         }
 
         public void SetIcon(string accountId, byte[] image)

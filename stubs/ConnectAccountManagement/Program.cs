@@ -1,6 +1,7 @@
 // Runs the Account Management API stand-in until the process is stopped (see AccountManagementApi.cs).
-// Arguments: --authority URL --client ID:SECRET [--port N] [--region LABEL:VALUE:LEGACY ...] [--account NAME ...]
+// Arguments: --authority URL --client ID:SECRET [--port N] [--region LABEL:VALUE:LEGACY ...] [--account NAME[:ICONFILE] ...]
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 
@@ -24,7 +25,12 @@ namespace ConnectStubs
                     }
                     else if (args[i] == "--account")
                     {
-                        api.AddAccount(args[i + 1]);
+                        var account = args[i + 1].Split(new[] { ':' }, 2);
+                        var id = api.AddAccount(account[0]);
+                        if (account.Length > 1)
+                        {
+                            api.SetIcon(id, File.ReadAllBytes(account[1]));
+                        }
                     }
                 }
 
