@@ -143,6 +143,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
 
       void SetPressVfAsSpec(SolutionEngine.SolutionEngine.TernaryPhaseThermoDiagram ternaryDiagram)
       {
+         // Temperature is released here so that P and vapour fraction alone are the specifications.
+         VariableInstanceWithUpdatedVariableSetStatus("T", false, double.NaN);
          VariableInstanceWithUpdatedVariableSetStatus("P", true, ternaryDiagram.ConstantPressure);
 
          var varIndex = GetVariableNameIndex(Sim.SolnSimulation.Analyzable);
