@@ -65,19 +65,20 @@ namespace SimCentral.Client.Test.API.Manager
             if (value != null)
             {
                 // The array conversion is tried first; null means the value was not a sequence, so
-                // it is converted as a single string. The converted flag is overwritten here and
-                // again when the inputs are built.
-                dynamic tmpValue = SystemHelper.ConvertToNetArray<string>(value);
+                // it is converted as a single value. Numbers and strings are both taken as given (the
+                // server reads them as doubles). The converted flag is overwritten here and again when
+                // the inputs are built.
+                dynamic tmpValue = SystemHelper.ConvertToNetArray<object>(value);
                 if (tmpValue == null)
-                    tmpValue = SystemHelper.ConvertTo<string>(value, out converted);
+                    tmpValue = SystemHelper.ConvertTo<object>(value, out converted);
                 value = tmpValue;
             }
 
             // Positional order must match the remote UpdateBIPParameter signature. The last
             // element is rebuilt from input.value: an array conversion is tried first, and the
-            // single-string conversion only runs when that yields null.
+            // single-value conversion only runs when that yields null.
             var inputValues = new object[] { libName, fluidName, firstComponent, secondComponent, interactionParName, methodName,
-                SystemHelper.ConvertToNetArray<string>(input.value) ?? SystemHelper.ConvertTo<string>(input.value, out converted) };
+                SystemHelper.ConvertToNetArray<object>(input.value) ?? SystemHelper.ConvertTo<object>(input.value, out converted) };
             // ConfigureAwait(false) lets scripts block on .Result, as the Python example does,
             // without the continuation needing the caller's synchronization context.
             var rspObj = await HelperDirectAccess.Execute("ILibraryManager", "UpdateBIPParameter", inputValues, clientDataModel.ClientDataAccess, timeout).ConfigureAwait(false);
@@ -147,7 +148,7 @@ namespace SimCentral.Client.Test.API.Manager
 
             if (value != null)
             {
-                // Ternary values are sent as doubles, while binary values are sent as strings;
+                // Ternary values are sent as doubles, while binary values are sent as given;
                 // array is tried first, then a single double.
                 dynamic tmpValue = SystemHelper.ConvertToNetArray<double>(value);
                 if (tmpValue == null)
