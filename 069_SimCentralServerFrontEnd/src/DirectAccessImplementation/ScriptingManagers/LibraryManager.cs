@@ -1053,7 +1053,8 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
         {
             // There is exactly one status slot, since this updates a single data item.
             bool[] additions = new bool[1];
-            var fluid = (IFluidType)library.GetChildByName(fluidName);
+            library.TryGetChildByName(fluidName, out var child);
+            var fluid = (IFluidType)child;
             if (fluid == null)
             {
                 return (false, null, null, additions);
