@@ -574,18 +574,60 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
-        /// <summary>A new library "Mine" with a fluid of the petroleum components NBP300 and NBP400.</summary>
-        private static async Task<(SimCentral.Client.DataServices.Interfaces.ILibrary Library, string Fluid)> PetroleumFluid(ISimCentral sc)
+        /// <summary>A new library "Mine" with a fluid of the petroleum components NBP300 and NBP400 (and NBP350).</summary>
+        private static async Task<(SimCentral.Client.DataServices.Interfaces.ILibrary Library, string Fluid)> PetroleumFluid(ISimCentral sc, int components = 2)
         {
             var libraries = sc.GetService<ILibraryManager>();
             ServerFactory.ClientDataAccess.CreateLibrary("Mine");
             var library = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine")));
             Assert.True(await libraries.CreateEmptyFluid("Mine", 60000));
             string fluid = Assert.Single((string[])await libraries.GetFluids("Mine"));
-            string[] petro = { "NBP300", "NBP400" };
+            string[] petro = new[] { "NBP300", "NBP400", "NBP350" }.Take(components).ToArray();
             await libraries.AddComponent("Mine", fluid, null, petro, 60000);
-            Assert.Equal(new[] { true, true }, await libraries.UpdatePetroComponent("Mine", fluid, petro, new[] { 300.0, 400.0 }, new[] { 0.65, 0.75 }, new[] { 72.0, 110.0 }));
+            double[] Take(params double[] values) => values.Take(components).ToArray();
+            Assert.Equal(petro.Select(_ => true), await libraries.UpdatePetroComponent("Mine", fluid, petro, Take(300, 400, 350), Take(0.65, 0.75, 0.7), Take(72, 110, 90)));
             return (library, fluid);
+        }
+
+        [Fact]
+        public async Task A_ternary_diagram_given_a_three_component_fluid_gives_its_workbook()
+        {
+            await WithServer(async sc =>
+            {
+                var (library, _) = await PetroleumFluid(sc, 3);
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var thermoDiagrams = sc.GetService<IThermoDiagramManager>();
+                // As the canvas's drop of the palette's ternary diagram, then its fluid and its three components picked.
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                Assert.True(flowsheet.CreateObject("TernaryPhaseDiagram", null, new Dictionary<string, double> { { "X", 50 }, { "Y", 50 } }, new Dictionary<string, string>()));
+                string name = Assert.Single(await Until(() => thermoDiagrams.GetTernaryPhases(sim), l => l.Length > 0));
+                var diagram = await Until(() => Task.FromResult(flowsheet.GetTernaryPhaseDiagrams().Cast<SimObject>().FirstOrDefault()));
+                var fluidType = await Until(() => Task.FromResult(library.FluidTypes.Cast<SimObject>().FirstOrDefault()));
+                Assert.True(await diagram.UpdateValueOnServer("FluidTypeStr", fluidType.PrimaryKeyInfo.OriginalKey));
+                foreach (var (key, component) in new[] { ("FirstComponentStr", "NBP300"), ("SecondComponentStr", "NBP350"), ("ThirdComponentStr", "NBP400") })
+                {
+                    Assert.True(await diagram.UpdateValueOnServer(key, component));
+                }
+
+                // Its azeotropes and tie lines are calculated at the fluid's pressure and vapour fraction (with the
+                // thermo stand-in's ideal solution there are none), and the workbook gives their sheets.
+                var workbook = new XSSFWorkbook(new MemoryStream((byte[])await thermoDiagrams.GetTernaryPhaseExcel(sim, name)));
+
+                Assert.Equal(new[] { "Azeotropes", "LLETieLines", "Fluid Data" }, Enumerable.Range(0, workbook.NumberOfSheets).Select(workbook.GetSheetName));
+            });
+        }
+
+        [Fact]
+        public async Task A_fluids_interaction_parameters_are_taken_as_numbers_and_a_missing_fluids_method_update_is_refused()
+        {
+            await WithServer(async sc =>
+            {
+                var (_, fluid) = await PetroleumFluid(sc);
+                var libraries = sc.GetService<ILibraryManager>();
+
+                Assert.Equal(new[] { true, true }, await libraries.UpdateBIPParameter("Mine", fluid, "NBP300", "NBP400", new[] { "aij", "aji" }, "NRTL", new[] { 1.1, 0.5 }));
+                Assert.False((bool)await libraries.UpdateFluidMethodData("Mine", "NoSuch", "Phases", "Vapor/Liquid (VLE)"));
+            });
         }
 
         [Fact]
