@@ -168,6 +168,23 @@ public partial class TDMMainFormTests : IDisposable
     }
 
     [Fact]
+    public void ValueTypedIntoACellIsWrittenToTheLibrary()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("ETHANE");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridBasic");
+        grid.Focus();
+        grid.Select(2, 5);
+        // F2, as the grid takes it: its cell editor opens and takes the focus.
+        Assert.True(grid.BeginEdit(true));
+        Application.DoEvents();
+        grid.EditingControl.Text = "30.07";
+        Assert.True(grid.EndEdit());
+        Assert.Equal(30.07, ((BasicCompData)Data(LMDataAccess.instance(path, 0), "C2", PureComponentData.PureCompDataType.BASIC)).MW);
+    }
+
+    [Fact]
     public void FixedTabShowsThePropertyGroupOfItsButtons()
     {
         string path = NewLibrary("user.lb1");
