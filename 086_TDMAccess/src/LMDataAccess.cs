@@ -356,6 +356,9 @@ namespace TDMAccess
                     if (a != null)
                         propertyData = ToAlpha(pure, a);
                     break;
+                case PureComponentData.PureCompDataType.STRUCTURE:
+                    propertyData = ToUnifac(pure, GetData(dbType, dbankName, compName, UNIFAC_KEY));
+                    break;
             }
             return propertyData == null || comp.Id == 0 ? -1 : 0;
         }
@@ -376,6 +379,20 @@ namespace TDMAccess
             for (int i = 0; i < t.NUMCOEFFS; i++)
                 t[i] = d[(int)TempDepCompData.DataOrderIndex.COEFF + i];
             return t;
+        }
+
+        /// <summary>UNIFAC groups are kept as the row width, then one row a group: its number and
+        /// its count (as RemoteTDM's setUnifacCompData writes them); none when nothing is kept.</summary>
+        private static UnifacCompData ToUnifac(PureComponentData pure, double[] d)
+        {
+            int width = d == null ? 1 : (int)d[0], n = d == null ? 0 : (d.Length - 1) / width;
+            UnifacCompData u = new UnifacCompData(pure) { TOTALGROUPS = n, GROUPNO = new long[n], GROUPCOUNT = new long[n] };
+            for (int i = 0; i < n; i++)
+            {
+                u.GROUPNO[i] = (long)d[1 + i * width];
+                u.GROUPCOUNT[i] = (long)d[2 + i * width];
+            }
+            return u;
         }
 
         private static double[] FromTempDep(TempDepCompData t)

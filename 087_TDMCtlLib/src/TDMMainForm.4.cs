@@ -601,14 +601,16 @@ namespace TDMCtlLib
                     //Image Display
                     PictureBox pb = new PictureBox();
 
+                    // The images are loaded by their full path, which has this machine's
+                    // separators: the image loader takes no other.
                     if (File.Exists(TDMAccess.TDMInstallInfo.GetInstance().BMPDIRPATH + "\\unif" + strValue + ".bmp")) {
-                        pb.Image = System.Drawing.Image.FromFile(TDMAccess.TDMInstallInfo.GetInstance().BMPDIRPATH + "\\unif" + strValue + ".bmp");
+                        pb.Image = System.Drawing.Image.FromFile(Path.GetFullPath(TDMAccess.TDMInstallInfo.GetInstance().BMPDIRPATH + "\\unif" + strValue + ".bmp"));
                         pb.SizeMode = PictureBoxSizeMode.StretchImage;
                     }
                     else {
                         // Groups with no bitmap of their own use the shared placeholder image.
                         // That placeholder file is expected to exist.
-                        pb.Image = System.Drawing.Image.FromFile(TDMAccess.TDMInstallInfo.GetInstance().BMPDIRPATH + "\\unifNoImage.bmp");
+                        pb.Image = System.Drawing.Image.FromFile(Path.GetFullPath(TDMAccess.TDMInstallInfo.GetInstance().BMPDIRPATH + "\\unifNoImage.bmp"));
                         pb.SizeMode = PictureBoxSizeMode.StretchImage;
                     }
 

@@ -201,6 +201,24 @@ public partial class TDMMainFormTests : IDisposable
     }
 
     [Fact]
+    public void UnifacTabShowsTheGroupsOfAComponentWithAndWithoutGroups()
+    {
+        string path = NewLibrary("user.lb1");
+        // ethane: group 1 (CH3) twice, kept as the row width and the rows; methane has none
+        LMLibrary.LibraryStore.Open(path, "", true).SetData("PURECOMP", "MYBANK", "C2", LMLibrary.LibraryStore.UNIFAC_KEY, new double[] { 2, 1, 2 });
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        Check("ETHANE");
+        SelectTab("pureCompTab", "UNIFAC");
+        ComboBox comps = Ctl<ComboBox>("cmbUnifacCompList");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridUfac");
+        comps.SelectedItem = "ETHANE";
+        Assert.Equal(new object[] { 2, "1", 2m }, new[] { grid.Rows.Count, grid[1, 0], ((NumericUpDown)grid[1, 1]).Value });
+        comps.SelectedItem = "METHANE";
+        Assert.Equal(1, grid.Rows.Count);
+    }
+
+    [Fact]
     public void ComponentsCheckedInTwoLibrariesAreShownFromTheBankShown()
     {
         string path = NewLibrary("user.lb1"), other = NewLibrary("other.lb1");
