@@ -21,7 +21,7 @@ namespace TDMBelbeno
 	/// shows them with their banks of the chosen bank type; the working library (TDM.xml's
 	/// WorkingLibrary, a registered library's name or a library file) becomes the primary
 	/// library, beside which the regression cases are kept. A library is worked on in a copy in
-	/// TDM's temporary folder, which imports write to and Save copies back. In batch mode
+	/// TDM's temporary folder, which edits and imports write to and Save copies back. In batch mode
 	/// (BATCHMODE) the window is not shown and shows no messages.
 	/// </summary>
 	public partial class TopForm
@@ -252,7 +252,7 @@ namespace TDMBelbeno
 
 		/// <summary>
 		/// Selects the node clicked. A library is opened (and copied to the temporary folder,
-		/// where imports go); a bank's components are shown in the component data control.
+		/// where edits and imports go); a bank's components are shown in the component data control.
 		/// </summary>
 		private void treeView1_MouseDown(object sender, MouseEventArgs e)
 		{
@@ -269,7 +269,11 @@ namespace TDMBelbeno
 			if (currentNodeData == null)
 				return;
 
-			if (!string.Equals(tempCopyOf, currentNodeData.Path, StringComparison.OrdinalIgnoreCase))
+			// The component data control edits the working copy too; its changes stay to be saved
+			// when it shows another list (which clears its flag). Without changes to save, the
+			// working copy is made again, so that it has what went to the library itself.
+			dataModified |= tdmMainForm2.DATAMODIFIED;
+			if (!dataModified || !string.Equals(tempCopyOf, currentNodeData.Path, StringComparison.OrdinalIgnoreCase))
 			{
 				LMDataAccess lib = OpenLib(0);
 				if (lib == null)
@@ -280,8 +284,10 @@ namespace TDMBelbeno
 			if (node.Parent.Parent == null)
 				return;
 
-			LMDataAccess.tryOpenLibFile(currentNodeData.Path, currentNodeData.Password, currentNodeData.UserAccess, currentNodeData.Locked ? 0 : 1);
-			tdmMainForm2.Tag = currentNodeData.Path;
+			TdmUtils utils = new TdmUtils();
+			string workingCopy = utils.GetLbFilepath(TDMInstallInfo.GetInstance().TDM_TMP_FOLDER_PATH + "\\" + utils.GetFileNameOnly(currentNodeData.Path), true);
+			LMDataAccess.tryOpenLibFile(workingCopy, currentNodeData.Password, currentNodeData.UserAccess, currentNodeData.Locked ? 0 : 1);
+			tdmMainForm2.Tag = workingCopy;
 			tdmMainForm2.LIBRARYNODE = currentNodeData;
 			tdmMainForm2.LISTTAG = node.Text;
 			tdmMainForm2.PURECOMPTAG = dBankType;
@@ -345,7 +351,7 @@ namespace TDMBelbeno
 
 		/// <summary>
 		/// Save: in regression mode the selected case to its file; otherwise the changes made to
-		/// the library's temporary copy (imports) are copied to the library.
+		/// the library's temporary copy (edits and imports) are copied to the library.
 		/// </summary>
 		private void menuFileSave_Click(object sender, EventArgs e)
 		{
@@ -354,11 +360,8 @@ namespace TDMBelbeno
 				regressTopCtl.fsaveHandler();
 				return;
 			}
-			if (dataModified && currentNodeData != null)
-			{
+			if ((dataModified || tdmMainForm2.DATAMODIFIED) && currentNodeData != null)
 				new TdmUtils().CommitTempLibFileChanges(currentNodeData, LMDataAccess.instance(currentNodeData.Path, 0));
-				tempCopyOf = null;
-			}
 			dataModified = false;
 			tdmMainForm2.DATAMODIFIED = false;
 		}

@@ -194,8 +194,8 @@ public partial class TDMJobsTests : IDisposable
         return true;
     }
 
-    [Fact]
-    public void ThermoMLAndLibraryManagerFilesAreImportedIntoTheWorkingLibrary()
+    /// <summary>A Library-Manager component file of propane (C3), exported from another library.</summary>
+    private string PropaneFile()
     {
         string other = NewLibrary("other");
         LMDataAccess.tryOpenLibFile(other, "", 0, WRITE);
@@ -203,7 +203,13 @@ public partial class TDMJobsTests : IDisposable
         string propane = Path.Combine(dir, "propane.xml");
         Assert.True(LMDataAccess._instance.ExportComponentToXML("MYBANK", "C3", propane));
         LMDataAccess._instance.releaseLib();
+        return propane;
+    }
 
+    [Fact]
+    public void ThermoMLAndLibraryManagerFilesAreImportedIntoTheWorkingLibrary()
+    {
+        string propane = PropaneFile();
         Session(TdmXml(), form =>
         {
             Click(form, Library(form, "work").Nodes[0]);
@@ -224,6 +230,31 @@ public partial class TDMJobsTests : IDisposable
         ArrayList alias, formula;
         lib.getComponents(work, "MYBANK", "PURECOMP", true, out alias, out formula);
         Assert.Contains("C3", alias.Cast<string>());
+    }
+
+    [Fact]
+    public void EditMadeBeforeAnImportIsKeptBySave()
+    {
+        string propane = PropaneFile();
+        Session(TdmXml(), form =>
+        {
+            Click(form, Library(form, "work").Nodes[0]);
+            TDMMainForm main = Field<TDMMainForm>(form, "tdmMainForm2");
+            main.listView1.Items[1].Checked = true;
+            Application.DoEvents();
+            C1.Win.C1FlexGrid.C1FlexGrid grid = Ctl<C1.Win.C1FlexGrid.C1FlexGrid>(main, "gridBasic");
+            grid[2, 5] = "30.07";
+            Call(main, "FixedCell_ValueChanged", grid, new C1.Win.C1FlexGrid.RowColEventArgs(2, 5));
+            Dialogs.Answer(f => ChooseFile(f, propane));
+            Call(form, "menuImportComp_Click", Field<MenuItem>(form, "menuImportComp"), EventArgs.Empty);
+            Assert.Equal(3, main.listView1.Items.Count);
+            Call(form, "menuFileSave_Click", form, EventArgs.Empty);
+        });
+
+        object basic;
+        LMDataAccess.instance(work, READ).getPureComponentData("MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.BASIC, "C2", out basic);
+        Assert.Equal(30.07, ((BasicCompData)basic).MW);
+        Assert.Equal(0, LMDataAccess.instance(work, READ).getPureComponentData("MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.BASIC, "C3", out basic));
     }
 
     /// <summary>A batch file on the working library with one batch of these statements; returns its log.</summary>
