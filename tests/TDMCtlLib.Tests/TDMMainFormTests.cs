@@ -168,6 +168,23 @@ public partial class TDMMainFormTests : IDisposable
     }
 
     [Fact]
+    public void ValueTypedIntoACellIsWrittenToTheLibrary()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("ETHANE");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridBasic");
+        grid.Focus();
+        grid.Select(2, 5);
+        // F2, as the grid takes it: its cell editor opens and takes the focus.
+        Assert.True(grid.BeginEdit(true));
+        Application.DoEvents();
+        grid.EditingControl.Text = "30.07";
+        Assert.True(grid.EndEdit());
+        Assert.Equal(30.07, ((BasicCompData)Data(LMDataAccess.instance(path, 0), "C2", PureComponentData.PureCompDataType.BASIC)).MW);
+    }
+
+    [Fact]
     public void FixedTabShowsThePropertyGroupOfItsButtons()
     {
         string path = NewLibrary("user.lb1");
@@ -181,6 +198,24 @@ public partial class TDMMainFormTests : IDisposable
         // the value in the unit of the user's slate (which another test may change)
         Assert.Equal(new object[] { "Critical Properties", "Tc" }, new[] { Ctl<Label>("fixedPropLabel").Text, grid[0, 1] });
         Assert.Equal(UOMServ.instance().convert(190.56, "temp", "K", CustomUomSlate._instance.getDefaultUomValue("temp")), Convert.ToDouble(grid[2, 1]), 2);
+    }
+
+    [Fact]
+    public void UnifacTabShowsTheGroupsOfAComponentWithAndWithoutGroups()
+    {
+        string path = NewLibrary("user.lb1");
+        // ethane: group 1 (CH3) twice, kept as the row width and the rows; methane has none
+        LMLibrary.LibraryStore.Open(path, "", true).SetData("PURECOMP", "MYBANK", "C2", LMLibrary.LibraryStore.UNIFAC_KEY, new double[] { 2, 1, 2 });
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        Check("ETHANE");
+        SelectTab("pureCompTab", "UNIFAC");
+        ComboBox comps = Ctl<ComboBox>("cmbUnifacCompList");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridUfac");
+        comps.SelectedItem = "ETHANE";
+        Assert.Equal(new object[] { 2, "1", 2m }, new[] { grid.Rows.Count, grid[1, 0], ((NumericUpDown)grid[1, 1]).Value });
+        comps.SelectedItem = "METHANE";
+        Assert.Equal(1, grid.Rows.Count);
     }
 
     [Fact]
