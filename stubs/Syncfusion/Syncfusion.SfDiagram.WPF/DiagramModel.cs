@@ -217,6 +217,22 @@ namespace Syncfusion.UI.Xaml.Diagram
         ICommand SpaceDown { get; }
 
         ICommand SpaceAcross { get; }
+
+        /// <summary>Zooms in or out by the parameter's factor, or to its level (a <see cref="ZoomPositionParameter"/>).</summary>
+        ICommand Zoom { get; }
+
+        /// <summary>Zooms and scrolls so that the whole diagram is in view.</summary>
+        ICommand FitToPage { get; }
+    }
+
+    /// <summary>A zoom command's parameter: in or out by a factor (0.2 is a fifth), or to a level (1 is 100 %).</summary>
+    public class ZoomPositionParameter
+    {
+        public ZoomCommand ZoomCommand { get; set; }
+
+        public double? ZoomFactor { get; set; }
+
+        public double? ZoomTo { get; set; }
     }
 
     /// <summary>Raises PropertyChanged for the properties its subclasses set.</summary>
@@ -418,7 +434,7 @@ namespace Syncfusion.UI.Xaml.Diagram
         public ScrollInfo ScrollInfo { get; set; }
     }
 
-    /// <summary>The diagram's scroll state: its scroll viewer's offsets (the stand-in does not zoom).</summary>
+    /// <summary>The diagram's scroll state: its scroll viewer's offsets and the zoom of its content.</summary>
     public class ScrollInfo
     {
         private readonly System.Windows.Controls.ScrollViewer scrollViewer;
@@ -428,7 +444,7 @@ namespace Syncfusion.UI.Xaml.Diagram
             this.scrollViewer = scrollViewer;
         }
 
-        public double CurrentZoom => 1;
+        public double CurrentZoom => (scrollViewer.Content as FrameworkElement)?.LayoutTransform is ScaleTransform scale ? scale.ScaleX : 1;
 
         public double HorizontalOffset => scrollViewer.HorizontalOffset;
 

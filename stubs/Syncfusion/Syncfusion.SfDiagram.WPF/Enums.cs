@@ -27,6 +27,8 @@ namespace Syncfusion.UI.Xaml.Diagram
     public enum RotationReference { Page }
     [Flags]
     public enum Tool { None = 0, ZoomPan = 2 }
+    [Flags]
+    public enum ZoomCommand { None = 0, ZoomIn = 1, ZoomOut = 2, Zoom = ZoomIn | ZoomOut }
     public enum PointerMode { None, CTRL }
     [Flags]
     public enum SnapConstraints { ShowHorizontalLines = 1, ShowLines = 2, ShowVerticalLines = 4, SnapToHorizontalLines = 8, SnapToVerticalLines = 16 }
