@@ -3,7 +3,9 @@
 // add-in's dialogs build (its "Set Default" simulation and snapshot lists: a window holding a list
 // and buttons in panels, their properties, bindings to the dialog's view model), and the base types
 // the ObveRo add-in's views derive from, so that its assembly loads for composition; the arguments
-// of a grid cell's edit ending (the client's Open Simulation dialog renames by them). Nothing is
+// of a grid cell's edit ending (the client's Open Simulation dialog renames by them), the toggle
+// button a ribbon's mode tool is and the ribbon's bases (the client's mode switch reads the tool's
+// caption and looks through its parents for the ribbon's tab). Nothing is
 // drawn: an element keeps what it is given; a binding is neither kept nor evaluated.
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -25,6 +27,9 @@ namespace System.Windows
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
 
         public object DataContext { get; set; }
+
+        /// <summary>The element that holds this one (none: the stand-in's panels do not set it).</summary>
+        public DependencyObject Parent { get; }
 
         /// <summary>Binds the property to the path of the data context.</summary>
         public BindingExpression SetBinding(DependencyProperty dp, string path) => (BindingExpression)SetBinding(dp, new Binding(path));
@@ -51,6 +56,7 @@ namespace System.Windows.Controls
 
     public class Control : FrameworkElement
     {
+        public int TabIndex { get; set; }
     }
 
     public class ContentControl : Control
@@ -69,6 +75,11 @@ namespace System.Windows.Controls
 
     public class TabItem : HeaderedContentControl
     {
+        public bool IsSelected { get; set; }
+    }
+
+    public class TabControl : System.Windows.Controls.Primitives.Selector
+    {
     }
 
     public class ItemsControl : Control
@@ -81,6 +92,10 @@ namespace System.Windows.Controls
     public class HeaderedItemsControl : ItemsControl
     {
         public object Header { get; set; }
+    }
+
+    public class MenuItem : HeaderedItemsControl
+    {
     }
 
     public class ListBox : System.Windows.Controls.Primitives.Selector
@@ -112,6 +127,10 @@ namespace System.Windows.Controls
     public class StackPanel : Panel
     {
         public Orientation Orientation { get; set; } = Orientation.Vertical;
+    }
+
+    public class WrapPanel : Panel
+    {
     }
 
     public class TextBox : Control
@@ -163,6 +182,10 @@ namespace System.Windows.Controls.Primitives
     public abstract class ButtonBase : ContentControl
     {
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(System.Windows.Input.ICommand), typeof(ButtonBase));
+    }
+
+    public class ToggleButton : ButtonBase
+    {
     }
 }
 

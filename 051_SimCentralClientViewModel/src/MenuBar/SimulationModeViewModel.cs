@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.ComponentModel.Composition;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Infragistics.Windows.Ribbon;
@@ -14,6 +15,8 @@ namespace SimCentral.Client.ViewModel.MenuBar
     /// <summary>
     /// Simulation Mode View Model
     /// </summary>
+    [Export]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     public class SimulationModeViewModel
     {
         private readonly IClientDataModel clientDataModel;
@@ -23,6 +26,7 @@ namespace SimCentral.Client.ViewModel.MenuBar
         /// Constructor
         /// </summary>
         /// <param name="clientDataModel"></param>
+        [ImportingConstructor]
         public SimulationModeViewModel(IClientDataModel clientDataModel)
         {
             Extensions.ThrowIfNullArgument(clientDataModel, "clientDataModel", "");
