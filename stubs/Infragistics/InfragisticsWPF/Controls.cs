@@ -1,8 +1,9 @@
 // Stand-in for Infragistics WPF's base controls, ribbon, data chart, context menu, rich text
 // editor and colour picker (InfragisticsWPF, commercial, not served here), over WPF's own
 // controls: a ribbon is a TabControl of RibbonTabItems holding RibbonGroups of tools (buttons,
-// toggle buttons, check boxes), a tab control and tab item are WPF's, the chart draws its scatter
-// series as polylines on numeric axes, the rich text editor is a RichTextBox.
+// toggle buttons, check boxes), with a toolbar beside its tabs; a tab control and tab item are
+// WPF's, the chart draws its scatter series as polylines on numeric axes, the rich text editor is
+// a RichTextBox.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -65,6 +66,13 @@ namespace Infragistics.Windows.Ribbon
         public ObservableCollection<RibbonTabItem> Tabs { get; } = new ObservableCollection<RibbonTabItem>();
 
         public ApplicationMenu ApplicationMenu { get; set; }
+
+        public TabItemAreaToolbar TabItemAreaToolbar { get; set; }
+    }
+
+    /// <summary>The toolbar in line with the ribbon's tab headers.</summary>
+    public class TabItemAreaToolbar : ItemsControl
+    {
     }
 
     /// <summary>A ribbon tab; its groups stand side by side.</summary>
