@@ -373,7 +373,8 @@ namespace SimCentral.Rts.ServerLib
                 sequenceRec.ActiveBackfills.AddRange(sequence.ActiveBackfills);
                 if (state.SequenceStates.TryGetValue(sequence.SequenceName, out SequenceStateCommon common) && common.CustomFields.Value != null)
                 {
-                    sequenceRec.Customfields.AddRange(common.CustomFields.Value);
+                    // Copies: CustomFields changes its records in place, which would change the reply last sent too.
+                    sequenceRec.Customfields.AddRange(common.CustomFields.Value.Select(field => field.Clone()));
                 }
                 reply.Sequences.Add(sequenceRec);
             }

@@ -41,6 +41,11 @@ namespace RtsServer.Tests
 
         public ManualResetEventSlim Release { get; } = new ManualResetEventSlim();
 
+        /// <summary>
+        /// When true, each Run event sets the sequence's SimStatus to "Ran for" its timestamp, as the sample does.
+        /// </summary>
+        public bool SetsSimStatus { get; set; }
+
         public override async Task RunSequenceEvent(ScriptHostRunSequenceRequest request, IServerStreamWriter<ScriptHostRunSequenceReply> responseStream, ServerCallContext context)
         {
             lock (Events)
@@ -49,6 +54,10 @@ namespace RtsServer.Tests
             }
             FirstEventReceived.Set();
             Release.Wait(TimeSpan.FromSeconds(30));
+            if (SetsSimStatus && request.EventName == ScriptEvent.Run)
+            {
+                await responseStream.WriteAsync(new ScriptHostRunSequenceReply { CustomfieldUpdate = new CustomFieldRec { FieldName = "SimStatus", FieldValue = "Ran for " + request.HistTimestamp } });
+            }
             await responseStream.WriteAsync(new ScriptHostRunSequenceReply { Status = ScriptRunStatus.Succeeded });
         }
 

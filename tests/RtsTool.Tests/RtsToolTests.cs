@@ -39,6 +39,21 @@ namespace RtsTool.Tests
         }
 
         [Fact]
+        public void List_shows_the_status_that_a_later_run_set()
+        {
+            // A server of its own, so that Sample's SimStatus stays out of the other tests' lists.
+            using var own = new RtsToolFixture();
+            using var scriptHost = new FakeScriptHost(own.StatePath("script_hosts_default_connection.json")) { SetsSimStatus = true };
+            scriptHost.Release.Set();
+            own.Run("run", "Sample", "2024-01-01 02:00:00");
+            Eventually(() => own.Run("list", "-a", "-f", "csv").Output, o => o.Contains("Ran for 01/01/2024 02:00:00"));
+
+            own.Run("run", "Sample", "2024-03-04 05:00:00");
+
+            Assert.Contains("Sample,default,Ran for 03/04/2024 05:00:00,", Eventually(() => own.Run("list", "-a", "-f", "csv").Output, o => o.Contains("03/04/2024")));
+        }
+
+        [Fact]
         public void Scheduled_run_is_started_listed_and_stopped()
         {
             (int exitCode, string output) = f.Run("start-sch", "Sample");
