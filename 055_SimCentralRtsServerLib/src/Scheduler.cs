@@ -297,10 +297,12 @@ namespace SimCentral.Rts.ServerLib
                 // reports.
                 backfillRunInfo.Status = await ProcessSeqRunRequest(scriptHostName, sequenceName, timestampName, progress, sequenceProgressUpdate.Value, tokenSource.Token).ConfigureAwait(false);
                 // A cancel that arrives while the pass is finishing still counts as a failure, so
-                // the persisted background state and the CSV files are left in place.
+                // the persisted background state and the CSV files are left in place, and the run
+                // stays Stopped as StopBackfillSequence marked it, not the status the pass returned.
                 if (tokenSource.IsCancellationRequested)
                 {
                   hasFailure = true;
+                  backfillRunInfo.Status = ScriptRunStatus.Stopped;
                   Log.Debug("[{ScriptHostName}] Backfill - ProcessSeqRunRequest Canceled, for sequence '{SequenceName}', timestamp: '{TimestampName}'", scriptHostName, sequenceName, timestampName);
                 }
 

@@ -102,7 +102,10 @@ namespace RtsTool.Tests
             (exitCode, output) = f.Run("stop-backfill", "Sample");
             Assert.Equal(0, exitCode);
             Assert.Contains("Backfill of sequence 'Sample' stopped", output);
-            Assert.NotNull(ReadSequenceState()["BackgroundRuns"]["Sample"]);
+            Assert.Equal("Stopped", (string)ReadSequenceState()["BackgroundRuns"]["Sample"]["Status"]);
+
+            (exitCode, output) = f.Run("start-backfill", "Sample", "range");
+            Assert.Contains("Backfill of sequence 'Sample' for 'range' started", output);
 
             (exitCode, output) = f.Run("reset-backfill", "Sample");
             Assert.Equal(0, exitCode);
