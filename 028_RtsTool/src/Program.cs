@@ -405,11 +405,10 @@ namespace RtsTool {
             var exportCmd = new Command("export", "Export data from Log Db.");
             exportCmd.AddOption(new Option<string>("--filepath-server", "The path of the file on the server to export to")
                 { IsRequired = true });
-            // The dates are declared as strings but the handler takes DateTimeOffset, so binding
-            // converts the text; when an option is absent the handler gets
-            // default(DateTimeOffset).
-            exportCmd.AddOption(new Option<string>("--from-date", "Starting Timestamp of the export.  If not specified, uses earliest time."));
-            exportCmd.AddOption(new Option<string>("--to-date", "Ending Timestamp of the export.  If not specified, uses latest time."));
+            // The dates are declared as the handler takes them, so a date that does not parse is
+            // refused; when an option is absent the handler gets default(DateTimeOffset).
+            exportCmd.AddOption(new Option<DateTimeOffset>("--from-date", "Starting Timestamp of the export.  If not specified, uses earliest time."));
+            exportCmd.AddOption(new Option<DateTimeOffset>("--to-date", "Ending Timestamp of the export.  If not specified, uses latest time."));
 
             if (xLogDbExport != null) {
                 exportCmd.Handler = CommandHandler.Create<string, string, string, string, DateTimeOffset, DateTimeOffset>(xLogDbExport.Run);
@@ -418,8 +417,8 @@ namespace RtsTool {
             var purgeCmd = new Command("purge", "Purge data from Log Db.");
             purgeCmd.AddOption(new Option<string>("--filepath-server", "The path of the file on the server to purge to")
                 { IsRequired = true });
-            purgeCmd.AddOption(new Option<string>("--from-date", "Starting Timestamp of the purge.  If not specified, uses earliest time."));
-            purgeCmd.AddOption(new Option<string>("--to-date", "Ending Timestamp of the purge.  If not specified, uses latest time."));
+            purgeCmd.AddOption(new Option<DateTimeOffset>("--from-date", "Starting Timestamp of the purge.  If not specified, uses earliest time."));
+            purgeCmd.AddOption(new Option<DateTimeOffset>("--to-date", "Ending Timestamp of the purge.  If not specified, uses latest time."));
 
             if (xLogDbPurge != null) {
                 purgeCmd.Handler = CommandHandler.Create<string, string, string, string, DateTimeOffset, DateTimeOffset>(xLogDbPurge.Run);

@@ -209,6 +209,15 @@ namespace RtsTool.Tests
         }
 
         [Fact]
+        public void Log_db_refuses_a_date_that_does_not_parse()
+        {
+            (int exitCode, string output) = f.Run("log-db", "purge", "--filepath-server", Path.Combine(f.Root, "bad.csv"), "--from-date", "2024-13-45", "--to-date", "2000-01-01T00:00:00+00:00");
+
+            Assert.Equal(1, exitCode);
+            Assert.Contains("Cannot parse argument '2024-13-45' for option '--from-date'", output);
+        }
+
+        [Fact]
         public void Commands_that_need_windows_say_so_and_fail()
         {
             (int exitCode, string output) = f.Run("uninstall-service");
