@@ -250,7 +250,7 @@ namespace RtsTaskCommon
                 {
                     continue;
                 }
-                foreach (Process process in Process.GetProcessesByName(processName))
+                foreach (Process process in Environment.OSVersion.Platform == PlatformID.Win32NT ? Process.GetProcessesByName(processName) : ProcessesRunningProgram(processName))
                 {
                     if (process.Id == current.Id || (!allSessions && process.SessionId != current.SessionId))
                     {
@@ -266,6 +266,40 @@ namespace RtsTaskCommon
                         Log.Warning("Could not kill {ProcessName}, pid: {Pid}: {Message}", processName, process.Id, e.Message);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Off Windows a program runs in a mono process, which carries mono's name: this folder's
+        /// program is found by the command line that runs it, among this user's processes.
+        /// </summary>
+        private static IEnumerable<Process> ProcessesRunningProgram(string processName)
+        {
+            string program = RtsSettingsService.ResolvePathRelativeBin(processName + ".exe");
+            string user = ProcFileLine("self", "status", "Uid:");
+            foreach (Process process in string.IsNullOrEmpty(program) ? new Process[0] : Process.GetProcesses())
+            {
+                string pid = process.Id.ToString(CultureInfo.InvariantCulture);
+                if (ProcFileLine(pid, "cmdline", program) == program && ProcFileLine(pid, "status", "Uid:") == user)
+                {
+                    yield return process;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The first line (or command-line argument) of the process's /proc file that starts with
+        /// start; null when there is none or the process has ended.
+        /// </summary>
+        private static string ProcFileLine(string pid, string file, string start)
+        {
+            try
+            {
+                return Array.Find(File.ReadAllText($"/proc/{pid}/{file}").Split('\n', '\0'), line => line.StartsWith(start, StringComparison.Ordinal));
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return null;
             }
         }
 

@@ -110,6 +110,17 @@ namespace RtsServer.Tests
         }
 
         [Fact]
+        public void Force_stop_kills_the_script_host_that_this_folder_runs()
+        {
+            // Started as a server starts it: under Mono its process carries mono's name, not ScriptHost.
+            using Process scriptHost = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScriptHost.exe"), "evaluate \"System.Threading.Thread.Sleep(60000)\"") { UseShellExecute = false });
+
+            f.Common.KillAllProcessesWithNames(new[] { "ScriptHost" }, false);
+
+            Assert.True(SpinWait.SpinUntil(() => scriptHost.HasExited, Timeout));
+        }
+
+        [Fact]
         public void Stop_request_ends_the_server()
         {
             f.Common.RtsServerChannel("second").ShutdownAsync().Wait();
