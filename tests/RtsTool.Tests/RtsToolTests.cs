@@ -39,6 +39,21 @@ namespace RtsTool.Tests
         }
 
         [Fact]
+        public void List_shows_the_status_that_a_later_run_set()
+        {
+            // A server of its own, so that Sample's SimStatus stays out of the other tests' lists.
+            using var own = new RtsToolFixture();
+            using var scriptHost = new FakeScriptHost(own.StatePath("script_hosts_default_connection.json")) { SetsSimStatus = true };
+            scriptHost.Release.Set();
+            own.Run("run", "Sample", "2024-01-01 02:00:00");
+            Eventually(() => own.Run("list", "-a", "-f", "csv").Output, o => o.Contains("Ran for 01/01/2024 02:00:00"));
+
+            own.Run("run", "Sample", "2024-03-04 05:00:00");
+
+            Assert.Contains("Sample,default,Ran for 03/04/2024 05:00:00,", Eventually(() => own.Run("list", "-a", "-f", "csv").Output, o => o.Contains("03/04/2024")));
+        }
+
+        [Fact]
         public void Scheduled_run_is_started_listed_and_stopped()
         {
             (int exitCode, string output) = f.Run("start-sch", "Sample");
@@ -87,7 +102,10 @@ namespace RtsTool.Tests
             (exitCode, output) = f.Run("stop-backfill", "Sample");
             Assert.Equal(0, exitCode);
             Assert.Contains("Backfill of sequence 'Sample' stopped", output);
-            Assert.NotNull(ReadSequenceState()["BackgroundRuns"]["Sample"]);
+            Assert.Equal("Stopped", (string)ReadSequenceState()["BackgroundRuns"]["Sample"]["Status"]);
+
+            (exitCode, output) = f.Run("start-backfill", "Sample", "range");
+            Assert.Contains("Backfill of sequence 'Sample' for 'range' started", output);
 
             (exitCode, output) = f.Run("reset-backfill", "Sample");
             Assert.Equal(0, exitCode);
@@ -188,6 +206,15 @@ namespace RtsTool.Tests
             Assert.Equal(0, exitCode);
             Assert.Contains("2 records exported", output);
             Assert.Equal(new[] { "first", "second" }, Messages(export));
+        }
+
+        [Fact]
+        public void Log_db_refuses_a_date_that_does_not_parse()
+        {
+            (int exitCode, string output) = f.Run("log-db", "purge", "--filepath-server", Path.Combine(f.Root, "bad.csv"), "--from-date", "2024-13-45", "--to-date", "2000-01-01T00:00:00+00:00");
+
+            Assert.Equal(1, exitCode);
+            Assert.Contains("Cannot parse argument '2024-13-45' for option '--from-date'", output);
         }
 
         [Fact]
