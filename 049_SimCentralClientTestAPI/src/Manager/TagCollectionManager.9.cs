@@ -177,7 +177,7 @@ namespace SimCentral.Client.Test.API.Manager
                     tagMappingValues[i] = new TagMapping()
                     {
                         tagMappingId = Convert.ToInt32(item["TagMappingId"], CultureInfo.InvariantCulture),
-                        quality = ((Ixvoto.Utilities.Utilities.Quality)Convert.ToInt32(item["TagMappingQuality"], CultureInfo.InvariantCulture)).ToString(),
+                        quality = Convert.ToString(item["TagQuality"], CultureInfo.InvariantCulture),
                         tagName = Convert.ToString(item["TagFullName"], CultureInfo.InvariantCulture),
                         tagValue = Convert.ToString(item["TagValue"], CultureInfo.InvariantCulture),
                         varName = Convert.ToString(item["VariablePrimaryKey"], CultureInfo.InvariantCulture),

@@ -161,21 +161,21 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                         var tagMappings = tagCollection.TagMappings.Values.Select(a => new
                         {
                             a.Name,
-                            a.ObjectId,
-                            a.Status,
+                            TagMappingId = a.ObjectId,
+                            TagMappingStatus = a.Status,
                             a.ErrorMessage,
                             TagName = a.GetTagName(),
                             TagFullName = a.GetTagFullName(),
                             PIPoint = a.GetPIPointName(),
                             DataType = a.GetTagDataType(),
-                            Quality = a.GetTagQuality(),
+                            TagQuality = a.GetTagQuality().ToString(),
                             TagValue = a.GetTagValue(),
                             TagUOM = a.GetTagUOM(),
                             PIPointUOM = a.GetPIPointUOM(),
                             VarUOM = a.VarUOM,
-                            VariableValue = a.GetVariableValue(),
-                            VariableName = a.GetVariablePrimaryKey(),
-                            TagTimeStamp = a.GetTagTimeStamp()
+                            VarValue = a.GetVariableValue(),
+                            VariablePrimaryKey = a.GetVariablePrimaryKey(),
+                            TimeStamp = a.GetTagTimeStamp()
                         });
                         tagMappingInfo = JsonConvert.SerializeObject(tagMappings);
                         break;

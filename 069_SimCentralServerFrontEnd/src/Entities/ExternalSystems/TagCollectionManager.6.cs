@@ -57,6 +57,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 {"GetTagCollections", GetTagCollections},
                 {"CreateTagMapping", CreateTagMapping},
                 {"GetTagMappings", GetTagMappings},
+                {"GetTagMappingsValues", GetTagMappings},
                 {"UpdateVariableByPrimaryKey", UpdateVariableByPrimaryKey},
                 {"CreateTagCollection", CreateTagCollection},
                 {"UpdateLastGoodValues", UpdateLastGoodValues},
