@@ -335,7 +335,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
             // The response is worked out from the collection after the lock is released and the
             // save has been made, so it reflects the screened state.
-            return new Response(StatusMsg.State.Success, OperationState.Success, JsonConvert.SerializeObject(new { ScreenTagsResponse = CalculateScreenTagsResponse(tagCollectionExists) }));
+            return new Response(StatusMsg.State.Success, OperationState.Success, JsonConvert.SerializeObject(new { result = CalculateScreenTagsResponse(tagCollectionExists) }));
         }
 
         /// <summary>
