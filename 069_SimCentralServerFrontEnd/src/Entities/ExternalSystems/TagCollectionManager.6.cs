@@ -37,6 +37,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             new Dictionary<string, Func<Request, ISimulation, Response>>
             {
                 {"ReadTags", ReadTags},
+                {"PreviewTags", ReadTags},
                 {"SetTags", SetTags},
 
                 {"CheckTags", CheckTags},
