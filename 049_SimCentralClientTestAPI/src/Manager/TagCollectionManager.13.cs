@@ -19,22 +19,24 @@ namespace SimCentral.Client.Test.API.Manager
         /// <summary>
         /// Gets the BadQualityOptions from TagCollection of Sim Central
         /// </summary>
-        /// <param name="input">Object that contains 'simulationName', 'tagCollectionName', 'tagMappingData', 'apiOptions'</param>
+        /// <param name="input">Object that contains 'simulationName', 'tagCollectionName', 'tagNames', 'apiOptions'</param>
         public async Task<object> GetBadQualityOptions_DirectAccess(dynamic input)
         {
             string instanceRuntimeName = input.simulationName;
             string tagCollectionName = input.tagCollectionName;
-            string tagMappingData = input.tagMappingData;
+            var tags = ConvertTo<string>(input.tagNames);
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
             // Timeout is read with .Value and no null check, which relies on
             // ApiOptionsSupport.Filter always filling in a default.
             int timeout = apiOptions.Timeout.Value; // Enforced default valued in ApiOptionsSupport
             {
-                object[] parms = { instanceRuntimeName, tagCollectionName, tagMappingData };
-                // Only the OK state is reported; whatever payload the server returns for
-                // bad-quality options is dropped and the script gets a bool.
+                object[] parms = { instanceRuntimeName, tagCollectionName, tags };
+                // The options come back as a JSON string array, as GetScreenedValue's values do.
                 Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "GetBadQualityOptions", parms, this.clientDataAccess, timeout);
-                return (response.State == StatusMsg.State.OK);
+                if (response.State == StatusMsg.State.OK && !string.IsNullOrEmpty(response.Value))
+                    return JsonConvert.DeserializeObject<string[]>(response.Value);
+                else
+                    return null;
             }
         }
 
