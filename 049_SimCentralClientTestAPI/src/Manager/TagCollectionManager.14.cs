@@ -96,9 +96,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
-            // tagNames is read as one string, not a string array, and goes to the remote call
-            // unchanged.
-            string tagNames = (string)input.tagNames;
+            var tagNames = ConvertTo<string>(input.tagNames);
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
             int timeout = apiOptions.Timeout.Value;
 
@@ -120,7 +118,7 @@ namespace SimCentral.Client.Test.API.Manager
         {
             string simulationName = (string)input.simulationName;
             string tagCollectionName = (string)input.tagCollectionName;
-            string tagNames = (string)input.tagNames;
+            var tagNames = ConvertTo<string>(input.tagNames);
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
             int timeout = apiOptions.Timeout.Value;
 
