@@ -156,13 +156,11 @@ namespace SimCentral.Client.Test.API.Manager
 
             int timeout = (int)apiOptions.Timeout;
             object[] args = { simulationName, tagCollectionName };
-            // This goes through Helper.Execute, not HelperDirectAccess, and calls the remote
-            // "ReadTags" operation. The "GetTags" name exists only on the scripting side.
-            Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "ReadTags", args, clientDataAccess, timeout);
+            Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "GetTags", args, clientDataAccess, timeout);
             if (response.State == StatusMsg.State.Success && !string.IsNullOrEmpty(response.Value))
             {
-                HistorianQueryResult result = JsonConvert.DeserializeObject<HistorianQueryResult>(response.Value);
-                return new StatusMessage { status = result.Status.ToString(), errorMessage = result.ErrorMessage };
+                var result = JsonConvert.DeserializeObject<System.Collections.Generic.IDictionary<string, string>>(response.Value);
+                return new StatusMessage { status = result["Status"], errorMessage = result["ErrorMessage"] };
             }
             // The "None"/"None" result covers any non-success state and a successful call with a
             // null or empty body alike, so callers cannot tell these cases apart.

@@ -35,13 +35,13 @@ namespace SimCentral.Client.Test.API.Manager
             // empty value, falls through to the blank status below.
             if (response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Completed && !string.IsNullOrEmpty(response.Value))
             {
-                // Reply is expected to be a JSON object of strings; a reply without a "status" or
-                // "errorMessage" key makes the indexers below throw.
+                // Reply is expected to be a JSON object of strings; a reply without a "Status" or
+                // "ErrorMessage" key makes the indexers below throw.
                 var objectResult = JsonConvert.DeserializeObject<IDictionary<string, string>>(response.Value);
                 return new ExternalType.StatusMessage
                 {
-                    status = objectResult["status"],
-                    errorMessage = objectResult["errorMessage"]
+                    status = objectResult["Status"],
+                    errorMessage = objectResult["ErrorMessage"]
                 };
             }
             // Empty status and message mean the call did not complete or returned nothing, so
