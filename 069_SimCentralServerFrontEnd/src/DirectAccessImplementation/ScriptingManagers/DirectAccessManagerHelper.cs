@@ -33,6 +33,9 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
         {
             if (sim.Revision > revision)
             {
+                // The change reaches the solver's flattened model only when it is made again, as
+                // a variable manager's write of several variables has it made.
+                sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
                 // A false result from AnalyzeAndSolve maps to ModelNotReady, but the save still
                 // runs.
                 var status = sim.AnalyzeAndSolve(new WorkInProgress(),
