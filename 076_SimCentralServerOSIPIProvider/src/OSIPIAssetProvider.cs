@@ -624,5 +624,31 @@ namespace SimCentral.Server.OSIPIProvider
                 }
             }
         }
+
+        /// <summary>
+        /// Deletes the values the PI points of the tags' attributes hold from the start time on.
+        /// </summary>
+        /// <param name="server">The AF Attribute server</param>
+        /// <param name="tagMappings">The tags whose history is deleted</param>
+        /// <param name="startTime">The time from which on values are deleted</param>
+        public void DeleteHistory(string server, IDictionary<long, Tag> tagMappings, DateTime startTime)
+        {
+            server.ThrowIfNullArgument(nameof(server));
+            tagMappings.ThrowIfNullArgument(nameof(tagMappings));
+            HistorianQueryResult result = this.CheckDatabaseConnection(server, out string actualServerDBName, out AFDatabase database, tagMappings);
+
+            if (result.Status == HistorianQueryStatus.Success)
+            {
+                foreach (Tag tag in tagMappings.Values)
+                {
+                    AFAttribute attribute = FetchAttributeFromAFServer(database, tag.FullName);
+                    if (attribute != null && IsPIPointValid(attribute))
+                    {
+                        // An empty list of values deletes the values in the range.
+                        attribute.PIPoint.ReplaceValues(new AFTimeRange(startTime, AFTime.MaxValue), new List<AFValue>());
+                    }
+                }
+            }
+        }
     }
 }

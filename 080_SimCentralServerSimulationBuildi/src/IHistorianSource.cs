@@ -38,5 +38,10 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         /// Writes the mapped values to the historian, stamped with startTime.
         /// </summary>
         void WriteTags(ExternalHistorianProviders system, string server, IReadOnlyList<ITagMapping> tagMappings, DateTime startTime);
+
+        /// <summary>
+        /// Deletes the mapped tags' values recorded in the historian from startTime on.
+        /// </summary>
+        void DeleteHistory(ExternalHistorianProviders system, string server, IReadOnlyList<ITagMapping> tagMappings, DateTime startTime);
     }
 }

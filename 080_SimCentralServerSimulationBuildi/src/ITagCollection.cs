@@ -152,6 +152,11 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         void WriteTags();
 
         /// <summary>
+        /// Deletes the values the historian holds for the mapped tags from startDateTime on.
+        /// </summary>
+        void DeleteHistory(System.DateTime startDateTime);
+
+        /// <summary>
         /// Updates tag collections based on flowsheet name changes.
         /// </summary>
         /// <param name="flowsheet">The flowsheet that is being updated.</param>

@@ -40,5 +40,10 @@ namespace SimCentral.Server.HistorianProvider.Interfaces
         /// Writes the tags' values to the historian at <paramref name="startTime"/>.
         /// </summary>
         void WriteTags(string server, IDictionary<long, Tag> tagMappings, DateTime startTime);
+
+        /// <summary>
+        /// Deletes the tags' values recorded in the historian from <paramref name="startTime"/> on.
+        /// </summary>
+        void DeleteHistory(string server, IDictionary<long, Tag> tagMappings, DateTime startTime);
     }
 }

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using OSIsoft.AF.Asset;
+using OSIsoft.AF.Time;
 
 namespace OSIsoft.AF.PI
 {
@@ -84,6 +85,21 @@ namespace OSIsoft.AF.PI
             List<AFValue> values = RecordedValues(null);
             values.RemoveAll(v => v.Timestamp.UtcTime == value.Timestamp.UtcTime);
             values.Add(value);
+            Write(values);
+        }
+
+        /// <summary>
+        /// Deletes the values recorded in the time range (both ends included) and records the
+        /// values given in their place; null, as no value fails.
+        /// </summary>
+        public AFErrors<AFValue> ReplaceValues(AFTimeRange timeRange, IList<AFValue> values)
+        {
+            Write(RecordedValues(null).Where(v => v.Timestamp.UtcTime < timeRange.StartTime.UtcTime || v.Timestamp.UtcTime > timeRange.EndTime.UtcTime).Concat(values));
+            return null;
+        }
+
+        private void Write(IEnumerable<AFValue> values)
+        {
             File.WriteAllLines(file, values.OrderBy(v => v.Timestamp.UtcTime).Select(v => string.Join(",",
                 AFStore.FormatTime(v.Timestamp.UtcTime),
                 v.Value is double number ? number.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(v.Value, CultureInfo.InvariantCulture),

@@ -13,6 +13,8 @@ namespace OSIsoft.AF.Time
 
         public static AFTime MinValue { get; } = new AFTime(DateTime.SpecifyKind(DateTime.MinValue, DateTimeKind.Utc));
 
+        public static AFTime MaxValue { get; } = new AFTime(DateTime.SpecifyKind(DateTime.MaxValue, DateTimeKind.Utc));
+
         public DateTime UtcTime { get; }
 
         public static implicit operator AFTime(DateTime time) => new AFTime(time.Kind == DateTimeKind.Utc ? time : time.ToUniversalTime());

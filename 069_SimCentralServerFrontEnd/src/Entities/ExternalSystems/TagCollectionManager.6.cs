@@ -47,6 +47,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
                 {"ScreenTags", ScreenTags},
                 {"WriteTags", WriteTags},
+                {"DeleteHistory", DeleteHistory},
 
 
                 //Tag Collection

@@ -368,6 +368,38 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
         }
 
         /// <summary>
+        /// Deletes the values the historian holds for the tags of a tag collection from a date and time on
+        /// </summary>
+        /// <param name="request">The instance of request object as received from DA API</param>
+        /// <param name="sim">Simulation on which operation needs to perform</param>
+        /// <Documentation>
+        /// Request parameters: Number of parameters must be equal to 3
+        /// Response parameters: Serialized value of request state and operation state.
+        /// </Documentation>
+        [NotNull]
+        private static Response DeleteHistory([NotNull] Request request, ISimulation sim)
+        {
+            LogUtilities.LogDebug("Server: DeleteHistory");
+            ApiValidator.ValidateNumberOfParametersToBeEqual(request.Parameters.Length, 3);
+            ITagCollection tagCollectionExists;
+            ApiValidator.ValidateForTagCollectionName(request.Parameters[1], sim, out tagCollectionExists);
+            var startDateTime = request.Parameters[2] as string;
+            if (startDateTime == null)
+            {
+                throw new ArgumentException("Could not get startDateTime");
+            }
+
+            using (new SimulationBuilder.RequiredSimLocker((ISimulationInternal)sim, writeLock: false))
+            {
+                // Read as SetStartDateTime reads it; text that is no date and time stands for the
+                // collection's start, where WriteTags writes.
+                tagCollectionExists.DeleteHistory(TimePropertiesExtensions.ParseInvariantToUniversal(startDateTime, tagCollectionExists.StartDateTime));
+            }
+
+            return new Response(StatusMsg.State.Success, OperationState.Success, null);
+        }
+
+        /// <summary>
         /// Sets an appropriate quality for an attribute or historian tag behind the specified tag mapping object
         /// </summary>
         /// <param name="request">The instance of request object as received from DA API</param>

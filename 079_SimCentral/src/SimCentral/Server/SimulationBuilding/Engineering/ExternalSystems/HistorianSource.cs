@@ -245,5 +245,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
             this.providerDictionary[system].WriteTags(server, dictionary, startTime);
          }
       }
+
+      /// <summary>
+      /// Deletes the tags' values recorded in the archive/historian from the start time on.
+      /// </summary>
+      public void DeleteHistory(
+         ExternalHistorianProviders system,
+         string server,
+         IReadOnlyList<ITagMapping> tagMappings,
+         DateTime startTime)
+      {
+         if (this.providerDictionary.ContainsKey(system))
+         {
+            this.providerDictionary[system].DeleteHistory(server, tagMappings.ToDictionary(mapping => ((ISimObject)mapping).ObjectId, mapping => mapping.Tag), startTime);
+         }
+      }
    }
 }

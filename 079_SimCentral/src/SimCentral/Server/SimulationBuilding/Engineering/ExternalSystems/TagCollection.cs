@@ -541,6 +541,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
             historianSource.WriteTags(provider, Server, GetNotBadTagMappings(), StartDateTime);
         }
 
+        public void DeleteHistory(DateTime startDateTime)
+        {
+            if (provider == ExternalHistorianProviders.None)
+            {
+                throw new ArgumentException("Provider not set for the tag collection");
+            }
+
+            historianSource.DeleteHistory(provider, Server, GetNonNullTagMappings(), startDateTime);
+        }
+
         public void UpdateOnModelRename(string oldName, string newName)
         {
             foreach (var tagMapping in TagMappings.Values)
