@@ -301,6 +301,140 @@ namespace SimCentral.Client.Auto.Tests
             }
         }
 
+        [Fact]
+        public async Task GetTagMappings_gives_the_ids_variables_are_mapped_by_and_GetTagMappingsValues_and_GetAverageValue_the_values_read()
+        {
+            await WithHistorian(async (sc, store) =>
+            {
+                var (sim, valve, _, tags) = await MappedValve(sc);
+                var mapped = (ExternalType.TagMapping[])await tags.GetTagMappings(sim, "TC1");
+                Assert.Equal(new[] { valve + ".In.P", valve + ".In.W" }, mapped.Select(m => m.varName.Substring(m.varName.LastIndexOf(valve, StringComparison.Ordinal))));
+
+                await tags.ReadTags(sim, "TC1");
+
+                var values = (ExternalType.TagMapping[])await tags.GetTagMappingsValues(sim, "TC1");
+                Assert.Equal(new[] { ("600", "500", "Good"), ("12", "10", "Good") }, values.Select(v => (v.tagValue, v.varValue, v.quality)));
+                Assert.Equal(600, ((ExternalType.Vtq)await tags.GetAverageValue(sim, "TC1", "Unit|Pressure")).value);
+            });
+        }
+
+        [Fact]
+        public async Task PreviewTags_reads_the_tags_and_ScreenTags_screens_them()
+        {
+            await WithHistorian(async (sc, store) =>
+            {
+                var (sim, _, _, tags) = await MappedValve(sc);
+                Assert.NotNull(await tags.PreviewTags(sim, "TC1"));
+
+                Assert.True(await tags.ScreenTags(sim, "TC1"));
+                Assert.Equal(new[] { "600", "12" }, await tags.GetScreenedValue(sim, "TC1", Names));
+            });
+        }
+
+        [Fact]
+        public async Task SetTags_after_the_first_solve_gives_the_valve_the_screened_tags_and_solves_its_outlet()
+        {
+            await WithHistorian(async (sc, store) =>
+            {
+                var (sim, valve, variables, tags) = await MappedValve(sc);
+                await tags.ReadTags(sim, "TC1");
+                Assert.True(await tags.ScreenTags(sim, "TC1"));
+
+                Assert.True(await tags.SetTags(sim, "TC1"));
+
+                Assert.Equal(new[] { 600.0, 12, 500 }, await variables.GetVariableValue(sim, new[] { valve + ".In.P", valve + ".In.W", valve + ".Out.P" }));
+            });
+        }
+
+        [Fact]
+        public async Task GetTags_puts_the_simulation_values_into_the_tags_WriteTags_records_them_and_DeleteHistoryAsync_deletes_them()
+        {
+            await WithHistorian(async (sc, store) =>
+            {
+                var (sim, _, _, tags) = await MappedValve(sc);
+                string pressure = Path.Combine(store, "PI", "PISRV", "P.csv");
+
+                Assert.Equal("OK", ((ExternalType.StatusMessage)await tags.GetTags(sim, "TC1")).status);
+                Assert.Equal(new[] { "500", "10" }, await tags.GetTagValue(sim, "TC1", Names));
+                Assert.True(await tags.WriteTags(sim, "TC1"));
+                Assert.EndsWith("2024-01-01T09:00:00Z,500,Good", File.ReadAllText(pressure).Trim());
+
+                Assert.True(await tags.DeleteHistoryAsync(sim, "TC1", "2024-01-01 00:30:00"));
+                Assert.Equal("2024-01-01T00:00:00Z,400,Good", File.ReadAllText(pressure).Trim());
+            });
+        }
+
+        [Fact]
+        public async Task GetBadQualityOptions_and_GetLastGoodValue_read_back_what_was_set()
+        {
+            await WithHistorian(async (sc, store) =>
+            {
+                var (sim, _, _, tags) = await MappedValve(sc);
+                Assert.True(await tags.SetBadQualityOptions(sim, "TC1", "{\"Unit|Flow\":\"Do Nothing\"}"));
+                Assert.True(await tags.SetLastGoodValue(sim, "TC1", "{\"Unit|Pressure\":\"555\"}"));
+
+                Assert.Equal(new[] { "Do Nothing" }, await tags.GetBadQualityOptions(sim, "TC1", new[] { "Unit|Flow" }));
+                Assert.Equal(new[] { "555", "" }, await tags.GetLastGoodValue(sim, "TC1", Names));
+            });
+        }
+
+        /// <summary>The tags of the AF store <see cref="WithHistorian"/> makes.</summary>
+        private static readonly string[] Names = { "Unit|Pressure", "Unit|Flow" };
+
+        /// <summary>
+        /// The server with the OSI PI add-in over an AF store (the AF SDK stand-in's) of its own: the database
+        /// AFSRV\Plant, whose element Unit holds Pressure (kPa) and Flow (kg/s) over the PI points P and W, each with
+        /// two values an hour apart; the job is given the store's folder.
+        /// </summary>
+        private static async Task WithHistorian(Func<ISimCentral, string, Task> job)
+        {
+            string store = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "afstore-" + Guid.NewGuid().ToString("N"))).FullName;
+            Directory.CreateDirectory(Path.Combine(store, "AF", "AFSRV"));
+            Directory.CreateDirectory(Path.Combine(store, "PI", "PISRV"));
+            File.WriteAllText(Path.Combine(store, "AF", "AFSRV", "Plant.xml"), @"<Database><Element Name=""Unit"">
+                <Attribute Name=""Pressure"" UOM=""kPa"" PIPoint=""PISRV\P"" /><Attribute Name=""Flow"" UOM=""kg/s"" PIPoint=""PISRV\W"" />
+              </Element></Database>");
+            File.WriteAllText(Path.Combine(store, "PI", "PISRV", "P.csv"), "2024-01-01T00:00:00Z,400\n2024-01-01T01:00:00Z,600\n");
+            File.WriteAllText(Path.Combine(store, "PI", "PISRV", "W.csv"), "2024-01-01T00:00:00Z,8\n2024-01-01T01:00:00Z,12\n");
+            Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", store);
+            try
+            {
+                await WithServer(sc => job(sc, store));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("OSISOFT_AF_STORE", null);
+                Directory.Delete(store, true);
+            }
+        }
+
+        /// <summary>
+        /// A specified valve (500 kPa, 10 kg/s, 100 kPa; solved) and the tag collection TC1 on AFSRV\Plant, started
+        /// after the store's last values, whose tags are mapped to the valve's inlet pressure and flow by the ids
+        /// GetTagMappings gives.
+        /// </summary>
+        private static async Task<(string Sim, string Valve, IVariableManager Variables, ITagCollectionManager Tags)> MappedValve(ISimCentral sc)
+        {
+            var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+            var tags = sc.GetService<ITagCollectionManager>();
+            Assert.True(await tags.CreateTagCollection(sim, "TC1", "tags"));
+            Assert.True(await tags.UpdateTagCollection(sim, "TC1", null, @"AFSRV\Plant"));
+            Assert.True(await tags.SetStartDateTime(sim, "TC1", "2024-01-01 09:00:00"));
+            await tags.SearchTags(sim, "TC1", "Unit");
+            foreach (string name in Names)
+            {
+                Assert.True(await tags.AddTagByTagFullName(sim, "TC1", name));
+            }
+
+            var mappings = (ExternalType.TagMapping[])await tags.GetTagMappings(sim, "TC1");
+            foreach (var (mapping, variable) in mappings.Zip(new[] { ".In.P", ".In.W" }, (m, v) => (m, v)))
+            {
+                Assert.True(await tags.UpdateVariableByPrimaryKey(sim, "TC1", mapping.tagMappingId, valve + variable));
+            }
+
+            return (sim, valve, variables, tags);
+        }
+
         private static async Task WithServer(params Func<ISimCentral, Task>[] sessions)
         {
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004;3035;3035"))
