@@ -332,17 +332,22 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
-        public async Task SetTags_after_the_first_solve_gives_the_valve_the_screened_tags_and_solves_its_outlet()
+        public async Task SetTags_and_UpdateModelVariableValue_give_the_valve_their_values_and_solve_its_outlet_each_time()
         {
             await WithHistorian(async (sc, store) =>
             {
                 var (sim, valve, variables, tags) = await MappedValve(sc);
                 await tags.ReadTags(sim, "TC1");
                 Assert.True(await tags.ScreenTags(sim, "TC1"));
-
                 Assert.True(await tags.SetTags(sim, "TC1"));
-
                 Assert.Equal(new[] { 600.0, 12, 500 }, await variables.GetVariableValue(sim, new[] { valve + ".In.P", valve + ".In.W", valve + ".Out.P" }));
+
+                // Once solved from the tags, the simulation is solved again from the next values.
+                Assert.True(await tags.SetScreenedValue(sim, "TC1", "{\"Unit|Pressure\":\"550\"}"));
+                Assert.True(await tags.SetTags(sim, "TC1"));
+                Assert.Equal(450.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
+                Assert.True(await tags.UpdateModelVariableValue(sim, "TC1", "{\"" + valve + ".In.P\":\"450\"}"));
+                Assert.Equal(350.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
             });
         }
 
