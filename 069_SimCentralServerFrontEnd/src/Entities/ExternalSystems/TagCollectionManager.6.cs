@@ -37,6 +37,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             new Dictionary<string, Func<Request, ISimulation, Response>>
             {
                 {"ReadTags", ReadTags},
+                {"PreviewTags", ReadTags},
                 {"SetTags", SetTags},
 
                 {"CheckTags", CheckTags},
@@ -46,6 +47,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
 
                 {"ScreenTags", ScreenTags},
                 {"WriteTags", WriteTags},
+                {"DeleteHistory", DeleteHistory},
 
 
                 //Tag Collection
@@ -57,6 +59,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 {"GetTagCollections", GetTagCollections},
                 {"CreateTagMapping", CreateTagMapping},
                 {"GetTagMappings", GetTagMappings},
+                {"GetTagMappingsValues", GetTagMappings},
                 {"UpdateVariableByPrimaryKey", UpdateVariableByPrimaryKey},
                 {"CreateTagCollection", CreateTagCollection},
                 {"UpdateLastGoodValues", UpdateLastGoodValues},
