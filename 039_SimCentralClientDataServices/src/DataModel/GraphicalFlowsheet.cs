@@ -66,6 +66,12 @@ namespace SimCentral.Client.DataServices.DataModel
             return this.dataExtensionImplementation.GetExtension<T>();
         }
 
+        /// <summary>
+        /// The server reads a sub-flowsheet's change (a rename) in its flowsheet's unit of work, the
+        /// sub-flowsheet being its dirty item.
+        /// </summary>
+        public override NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg CreateUowMsg() => CreateUowMsg(this.Owner);
+
         public override void SetSValue(string key, string value)
         {
             // The single key/value pair is offered to this class's marshaler first, so a keyed

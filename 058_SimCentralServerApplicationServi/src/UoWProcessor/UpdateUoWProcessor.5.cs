@@ -356,6 +356,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             // Cases that parse nothing fall through to Unknown with a null result.
             switch (itemType)
             {
+                // A sub-flowsheet has no provider; its rename is parsed as above.
+                case "GraphicalFlowsheet" when itemMsg.Strings?.ContainsKey("Rename") ?? false:
+                    return ParseRenameMessage(out result, false);
                 case "Model":
                     return this.DecodeDirtyItemForModelType(out result, itemMsg);
                 case "Parameter":

@@ -8,13 +8,35 @@ namespace SimCentral.Server.FrontEnd.Entities.GraphicalFlowsheet
 {
     /// <summary>
     /// Serializes a sub-flowsheet (a graphical flowsheet among the main flowsheet's browse children) as the
-    /// client's sub-flowsheet handler reads it: its item type, key, name and graphics.
+    /// client's sub-flowsheet handler reads it: its item type, key, name and graphics; a new name goes to the
+    /// clients as a change of the entity.
     /// </summary>
+    [Export(typeof(IEntityDefinition))]
     [Export("Entity", typeof(IEntitySerializer))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class GraphicalFlowsheetEntityDefinition : IEntitySerializer
+    public class GraphicalFlowsheetEntityDefinition : IEntitySerializer, IEntityDefinition
     {
         public SimObject.ItemTypes RelatedType => SimObject.ItemTypes.GraphicalFlowsheet;
+
+        public string Name => "GraphicalFlowsheet";
+
+        public GraphicalObjectDefinition GraphicalObjectDefinition => GraphicalObjectDefinition.GraphicalObject;
+
+        public IReadOnlyCollection<string> GetStringAndEnumProperties() => new[] { "Name" };
+
+        public IReadOnlyCollection<string> GetIntProperties() => null;
+
+        public IReadOnlyCollection<string> GetBoolProperties() => null;
+
+        public IReadOnlyCollection<string> GetArrayObjectProperties() => null;
+
+        public IReadOnlyCollection<string> GetObjectProperties() => null;
+
+        public IReadOnlyCollection<string> GetDoubleProperties() => null;
+
+        public IReadOnlyCollection<string> GetLongProperties() => null;
+
+        public IReadOnlyCollection<string> GetDictionaryProperties() => null;
 
         public object GetJson(ISimObject simObject)
         {
