@@ -408,6 +408,22 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_sub_flowsheet_is_renamed_and_another_removed()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var flowsheets = sc.GetService<IFlowsheetManager>();
+                await flowsheets.AddFlowsheet(sim, 300, 100, 60000);
+                await flowsheets.AddFlowsheet(sim, 500, 100, 60000);
+
+                Assert.True(await flowsheets.RenameFlowsheet(sim, "FS1", "Area7", 30000));
+                Assert.True(await flowsheets.RemoveFlowsheet(sim, "FS2", 30000));
+                Assert.Equal(new[] { "Area7" }, ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.GetGraphicalFlowsheets().Select(f => f.Name));
+            });
+        }
+
         /// <summary>A new simulation's valve with its inlet pressure and flow (and the pressure drop, when given) specified and set.</summary>
         private static async Task<(string Sim, string Valve, IVariableManager Variables)> SpecifiedValve(ISimCentral sc, params double[] values)
         {

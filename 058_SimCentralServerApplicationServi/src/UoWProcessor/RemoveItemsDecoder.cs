@@ -256,6 +256,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     }
 
                 case "Shape":
+                case "GraphicalFlowsheet":
                 case "Trend":
                 case "TrendReference":
                 case "Equation":
