@@ -424,6 +424,44 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_removed_equation_no_longer_sets_its_variable()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, variables) = await ValvesWithEquation(sc);
+
+                Assert.True(await sc.GetService<IFlowsheetManager>().RemoveEquation(sim, "Eq7", 30000));
+
+                Assert.Equal(new[] { 55.0, 445 }, await OwnValveDP(sim, variables));
+            });
+        }
+
+        /// <summary>Two valves (inlet pressure 500 and flow given), Valve1.DP 100 given and Valve2.DP set by the equation Eq7.</summary>
+        private static async Task<(string Sim, IVariableManager Variables)> ValvesWithEquation(ISimCentral sc)
+        {
+            var (sim, _, variables) = await SpecifiedValve(sc, 500, 10, 100);
+            await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+            foreach (string input in new[] { "Valve2.In.P", "Valve2.In.W" })
+            {
+                Assert.True(await variables.SetVariableSpecification(sim, input, true));
+            }
+
+            Assert.True(await variables.SetVariableValue(sim, new[] { "Valve2.In.P", "Valve2.In.W" }, new[] { 500.0, 10 }));
+            await sc.GetService<IFlowsheetManager>().CreateEquation(sim, "Eq7", "Valve2.DP = Valve1.DP + 30");
+            Assert.Equal(130.0, await Until(() => variables.GetVariableValue(sim, "Valve2.DP"), value => 130.0.Equals(value)));
+            return (sim, variables);
+        }
+
+        /// <summary>Valve2.DP given its own value (55) and Valve1.DP changed: Valve2's pressure drop and outlet pressure as solved.</summary>
+        private static async Task<double[]> OwnValveDP(string sim, IVariableManager variables)
+        {
+            Assert.True(await variables.SetVariableSpecification(sim, "Valve2.DP", true));
+            await variables.SetVariableValue(sim, "Valve2.DP", 55);
+            await variables.SetVariableValue(sim, "Valve1.DP", 150);
+            return (double[])await variables.GetVariableValue(sim, new[] { "Valve2.DP", "Valve2.Out.P" });
+        }
+
         /// <summary>A new simulation's valve with its inlet pressure and flow (and the pressure drop, when given) specified and set.</summary>
         private static async Task<(string Sim, string Valve, IVariableManager Variables)> SpecifiedValve(ISimCentral sc, params double[] values)
         {

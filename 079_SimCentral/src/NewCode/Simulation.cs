@@ -35,6 +35,18 @@ namespace NewCode
 
         public new Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; } = new Dictionary<long, IExternal>();
 
+        /// <summary>An object of the simulation by its id; an equation is kept in the equations' own dictionary.</summary>
+        public new bool TryGetValueFromHandle(long objectId, out ISimObject simObject)
+        {
+            if (base.TryGetValueFromHandle(objectId, out simObject))
+            {
+                return true;
+            }
+
+            simObject = this.PrimaryKeyEquationDictionary.TryGetValue(objectId, out var equation) ? equation as ISimObject : null;
+            return simObject != null;
+        }
+
         /// <summary>The parameter whose change the user asked for, while it is being applied (null otherwise).</summary>
         public new IParameterInstance ParameterThatIsBeingChangedByUser { get; set; }
 
