@@ -437,6 +437,24 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task An_equation_made_inactive_in_Process_mode_is_not_followed_and_made_active_is_again()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, variables) = await ValvesWithEquation(sc);
+                var flowsheets = sc.GetService<IFlowsheetManager>();
+
+                Assert.True(await flowsheets.SetEquationActiveInMode(sim, "Eq7", "Process", false));
+                Assert.Equal(new[] { 55.0, 445 }, await OwnValveDP(sim, variables));
+
+                Assert.True(await variables.SetVariableSpecification(sim, "Valve2.DP", false));
+                Assert.True(await flowsheets.SetEquationActiveInMode(sim, "Eq7", "Process", true));
+                await variables.SetVariableValue(sim, "Valve1.DP", 120);
+                Assert.Equal(150.0, await Until(() => variables.GetVariableValue(sim, "Valve2.DP"), value => 150.0.Equals(value)));
+            });
+        }
+
         /// <summary>Two valves (inlet pressure 500 and flow given), Valve1.DP 100 given and Valve2.DP set by the equation Eq7.</summary>
         private static async Task<(string Sim, IVariableManager Variables)> ValvesWithEquation(ISimCentral sc)
         {

@@ -3,6 +3,7 @@ using Ixvoto.Utilities.Logging;
 using Ixvoto.Utilities.Saving;
 using System;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
 using NextGenServices.Contract.ISimSessionService.Messages;
@@ -205,6 +206,50 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             catch (Exception e)
             {
                 LogUtilities.LogInfo("Server: CreateEquation API failed " + e.Message);
+                return Task.FromResult(ReturnHelper.AsError(e.ToString()));
+            }
+        }
+
+        /// <summary>
+        /// Request parameters: [0] target, [1] equation name, [2] mode (Process, FluidFlow or Dynamics, or its
+        /// property IsActiveIn…Mode), [3] active flag; exactly four are required. The flag is applied as a
+        /// unit of work's "Mode" change applies it.
+        /// </summary>
+        [DirectAccessMethod(true, DirectAccessMethodAttribute.UndoRedoWorkFlow.ClearStack)]
+        public static Task<DirectAccessMethodReturnValue> SetEquationActiveInMode(ISimSessionInternal session,
+             [NotNull] Request request, ISimulation simulation, System.Threading.CancellationToken cancellationToken)
+        {
+            ApiValidator.ValidateNumberOfParametersToBeEqual(request.Parameters.Length, 4);
+            ApiValidator.ValidateForString(request.Parameters[1], out var name, "name");
+            ApiValidator.ValidateForString(request.Parameters[2], out var mode, "simMode");
+            ApiValidator.ValidateForBoolean(request.Parameters[3], out var isActive, "isActive");
+            try
+            {
+                using (new SimulationBuilder.RequiredSimLocker(simulation, isReadLock: false))
+                {
+                    var initialSimulationRevision = simulation.Revision;
+                    var equation = (IFlowsheetEquation)simulation.MainFlowsheet.GetEquations().FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+                    if (equation == null)
+                    {
+                        return Task.FromResult(ReturnHelper.AsError("Equation not found"));
+                    }
+
+                    simulation.MainFlowsheet.ChangeFlowsheetEquation(equation,
+                        NewCode.FlowsheetEquation.ModeToPropertyMapping.TryGetValue(mode, out var property) ? property : mode, isActive);
+                    unchecked
+                    {
+                        ++(simulation.Revision);
+                    }
+
+                    return Task.FromResult(ReturnHelper.AsModificationChange(
+                        new Response(StatusMsg.State.Success, OperationState.Success, bool.TrueString),
+                        DirectAccessUtilMethods.AnalyzeSolveAndSaveSimulation(simulation, false,
+                            initialSimulationRevision, true)));
+                }
+            }
+            catch (Exception e)
+            {
+                LogUtilities.LogInfo("Server: SetEquationActiveInMode API failed " + e.Message);
                 return Task.FromResult(ReturnHelper.AsError(e.ToString()));
             }
         }
