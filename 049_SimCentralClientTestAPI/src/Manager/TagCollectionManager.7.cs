@@ -55,9 +55,8 @@ namespace SimCentral.Client.Test.API.Manager
             string timespan = (string)input.timeSpan;
 
             object[] methodParameters = { simulationName, tagCollectionName, timespan };
-            // Unlike the other two methods, this timeout is read directly from input.timeOut
-            // rather than from apiOptions.
-            int timeOut = (int)input.timeOut;
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
+            int timeOut = apiOptions.Timeout.Value;
             Response response;
             // Invoke the actual process method
             response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetTimeSpan", methodParameters, this.clientDataAccess, timeOut);
