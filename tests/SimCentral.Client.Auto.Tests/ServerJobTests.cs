@@ -279,6 +279,21 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task SetTimeSpan_sets_the_collections_time_span_read_back()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var tags = sc.GetService<ITagCollectionManager>();
+                Assert.True(await tags.CreateTagCollection(sim, "TC1", "tags"));
+
+                Assert.True(await tags.SetTimeSpan(sim, "TC1", "01:30:00"));
+
+                Assert.Equal("01:30:00", await tags.GetTimeSpan(sim, "TC1"));
+            });
+        }
+
+        [Fact]
         public async Task IsExternalHistorianSystemSet_answers_whether_the_collection_reads_from_that_system()
         {
             // The AF SDK set up (its stand-in's store, empty), as the server's OSI PI add-in needs it: a new
