@@ -18,6 +18,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
     {
         private const string SnapshotItemType = "Snapshot";
         private const string DefaultSnapshotPrefix = "Snapshot";
+        private const string DefaultSnapshotName = "$DefaultSnapshot";
         private readonly Dictionary<SimulationMode, string> lastSavedOrRevertedSnapshotNames = new Dictionary<SimulationMode, string>();
 
         /// <summary>The snapshot last saved or reverted to in the current mode ("" when none).</summary>
@@ -112,7 +113,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// </summary>
         public ISimObject UpdateDefaultSnapshot()
         {
-            string name = string.IsNullOrEmpty(this.PersistenceSnapshotName) ? this.SnapshotUniqueName(DefaultSnapshotPrefix, null) : this.PersistenceSnapshotName;
+            string name = string.IsNullOrEmpty(this.PersistenceSnapshotName) ? DefaultSnapshotName : this.PersistenceSnapshotName;
             Snapshot snapshot = this.FindSnapshot(name);
             if (snapshot == null)
             {
