@@ -136,6 +136,24 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task Review_applies_the_snapshot_again_and_answers_for_the_default_snapshot_too()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var snapshots = sc.GetService<ISnapshotManager>();
+                string snapshot = await snapshots.CreateSnapshot(sim, 60000);
+                await variables.SetVariableValue(sim, valve + ".DP", 250);
+
+                // No key variable outside its tolerance (a pressure's overridden here): no review text.
+                Assert.Null(await snapshots.Review(sim, snapshot, "[{\"VariableName\":\"P\",\"Tolerance\":0.01}]", 60000));
+                Assert.Equal(new[] { 100.0, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".DP", valve + ".Out.P" }));
+                // Without a name, the simulation's default snapshot.
+                Assert.Null(await snapshots.Review(sim, null, null, 60000));
+            });
+        }
+
+        [Fact]
         public async Task A_scenario_created_for_the_simulation_is_listed_run_and_its_status_read()
         {
             await WithServer(async sc =>
