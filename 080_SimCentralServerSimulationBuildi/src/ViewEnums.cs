@@ -57,7 +57,9 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         ObjectiveFunctionImproved = Improved,
         FailedToOptimize = 256,
         SeriousSolverError = FailedToOptimize,
-        Activated = 512,
+        // A set starting its run is the one the analysis works for: the whole system as one square block, which
+        // the optimizer solves.
+        Activated = RunRequested,
         Configured = 1024,
         Ready = 2048,
     }
