@@ -617,7 +617,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
                     SetOptimizationSetSolvedState(solveStatus, simulation, ((ModelKernel) idxReference.Owner).Variables.A[idxReference.Index].Value, objInitialVariableValue, errorMessage, isSolverError);
                 }
                 
-                return new AnalyzeAndSolveResult(Task.FromResult(Saved.NotNecessary));
+                return new AnalyzeAndSolveResult(Task.FromResult(Saved.NotNecessary), AnalyzeAndSolveStatus.Success);
             }
             finally {
                 PruningOption = false;
