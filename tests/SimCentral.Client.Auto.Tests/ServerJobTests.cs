@@ -276,6 +276,30 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task RunOptimization_moves_the_active_variable_within_its_bounds_towards_each_goal()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var sets = sc.GetService<IOptimizationSetManager>();
+                Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "valve"));
+                Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".DP"));
+                Assert.True(await sets.UpdateOptimizerVariableBounds(sim, "Opt1", valve + ".DP", 20.0, 300.0));
+                Assert.True(await sets.UpdateOptimizerVariableActiveState(sim, "Opt1", valve + ".DP", true));
+
+                // Out.P = In.P - DP: the lowest outlet pressure at the largest pressure drop, the highest at the smallest.
+                foreach (var (goal, dp) in new[] { ("Minimize", 300.0), ("Maximize", 20.0) })
+                {
+                    Assert.True(await sets.UpdateOptimizationSet(sim, "Opt1", null, goal, valve + ".Out.P"));
+                    Assert.True(await sets.RunOptimization(sim, "Opt1"));
+
+                    Assert.Equal(new[] { dp, 500 - dp }, await variables.GetVariableValue(sim, new[] { valve + ".DP", valve + ".Out.P" }));
+                    Assert.Equal("Optimized", (await Until(async () => (ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, "Opt1"), set => set.runStatus == "Optimized")).runStatus);
+                }
+            });
+        }
+
+        [Fact]
         public async Task A_tag_collection_created_and_updated_is_read_back_alone_and_in_the_list()
         {
             await WithServer(async sc =>
