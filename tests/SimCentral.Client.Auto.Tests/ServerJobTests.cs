@@ -136,6 +136,24 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task Review_applies_the_snapshot_again_and_answers_for_the_default_snapshot_too()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var snapshots = sc.GetService<ISnapshotManager>();
+                string snapshot = await snapshots.CreateSnapshot(sim, 60000);
+                await variables.SetVariableValue(sim, valve + ".DP", 250);
+
+                // No key variable outside its tolerance (a pressure's overridden here): no review text.
+                Assert.Null(await snapshots.Review(sim, snapshot, "[{\"VariableName\":\"P\",\"Tolerance\":0.01}]", 60000));
+                Assert.Equal(new[] { 100.0, 400 }, await variables.GetVariableValue(sim, new[] { valve + ".DP", valve + ".Out.P" }));
+                // Without a name, the simulation's default snapshot.
+                Assert.Null(await snapshots.Review(sim, null, null, 60000));
+            });
+        }
+
+        [Fact]
         public async Task A_scenario_created_for_the_simulation_is_listed_run_and_its_status_read()
         {
             await WithServer(async sc =>
@@ -258,6 +276,30 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task RunOptimization_moves_the_active_variable_within_its_bounds_towards_each_goal()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var sets = sc.GetService<IOptimizationSetManager>();
+                Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "valve"));
+                Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".DP"));
+                Assert.True(await sets.UpdateOptimizerVariableBounds(sim, "Opt1", valve + ".DP", 20.0, 300.0));
+                Assert.True(await sets.UpdateOptimizerVariableActiveState(sim, "Opt1", valve + ".DP", true));
+
+                // Out.P = In.P - DP: the lowest outlet pressure at the largest pressure drop, the highest at the smallest.
+                foreach (var (goal, dp) in new[] { ("Minimize", 300.0), ("Maximize", 20.0) })
+                {
+                    Assert.True(await sets.UpdateOptimizationSet(sim, "Opt1", null, goal, valve + ".Out.P"));
+                    Assert.True(await sets.RunOptimization(sim, "Opt1"));
+
+                    Assert.Equal(new[] { dp, 500 - dp }, await variables.GetVariableValue(sim, new[] { valve + ".DP", valve + ".Out.P" }));
+                    Assert.Equal("Optimized", (await Until(async () => (ExternalType.OptimizationSet)await sets.GetOptimizationSet(sim, "Opt1"), set => set.runStatus == "Optimized")).runStatus);
+                }
+            });
+        }
+
+        [Fact]
         public async Task A_tag_collection_created_and_updated_is_read_back_alone_and_in_the_list()
         {
             await WithServer(async sc =>
@@ -275,6 +317,21 @@ namespace SimCentral.Client.Auto.Tests
                 {
                     Assert.Equal(("TC1", "first tags", "server1"), (collection.name, collection.description, collection.server));
                 }
+            });
+        }
+
+        [Fact]
+        public async Task SetTimeSpan_sets_the_collections_time_span_read_back()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var tags = sc.GetService<ITagCollectionManager>();
+                Assert.True(await tags.CreateTagCollection(sim, "TC1", "tags"));
+
+                Assert.True(await tags.SetTimeSpan(sim, "TC1", "01:30:00"));
+
+                Assert.Equal("01:30:00", await tags.GetTimeSpan(sim, "TC1"));
             });
         }
 
