@@ -664,6 +664,8 @@ namespace SimCentral.Client.Auto.Tests
             Assert.True(await variables.SetVariableValue(sim, new[] { "Valve2.In.P", "Valve2.In.W" }, new[] { 500.0, 10 }));
             await sc.GetService<IFlowsheetManager>().CreateEquation(sim, "Eq7", "Valve2.DP = Valve1.DP + 30");
             Assert.Equal(130.0, await Until(() => variables.GetVariableValue(sim, "Valve2.DP"), value => 130.0.Equals(value)));
+            // Listed by the client, where the flowsheet manager's remove looks it up.
+            await Until(() => Task.FromResult(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Equations.GetSimObject("Eq7")));
             return (sim, variables);
         }
 
