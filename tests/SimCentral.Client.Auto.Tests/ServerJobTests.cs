@@ -465,6 +465,21 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task Automatic_solve_switched_off_is_read_back_and_a_manual_solve_is_triggered()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+
+                // Each answers whether the solve is automatic, as the client reads it back from the server.
+                Assert.False(await simulations.UpdateSimulationAutomaticSolve(sim, false, 60000));
+                Assert.False(await simulations.GetSimulationAutomaticSolve(sim, 60000));
+                Assert.True(await simulations.TriggerManualSolve(sim, 60000));
+            });
+        }
+
+        [Fact]
         public async Task RenameModel_renames_the_model_on_the_server_and_in_the_client()
         {
             await WithServer(async sc =>

@@ -367,7 +367,20 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task<bool> SwitchMode(CommonConstants.SimulationMode selectedMode)
         {
-            return this.UpdateValueOnServer("Mode", selectedMode.ToServerName());
+            return this.RequestServerUpdate(this.GenerateUowForCommand("Mode", selectedMode.ToServerName()));
+        }
+
+        /// <summary>
+        /// A command to the simulation itself (its mode, solve sufficiency, solve and dynamics keys): the
+        /// simulation's item in a unit of work with an empty name key, as the server's run engine sends its
+        /// own, which the server applies (a unit of work addressed by the simulation's id it only saves).
+        /// </summary>
+        public UnitOfWorkMsg GenerateUowForCommand(string key, string value)
+        {
+            var work = this.GenerateUowForPropertyChange(key, value);
+            work.NameKey = string.Empty;
+            work.ObjectId = work.TopObjectId = 0;
+            return work;
         }
 
         private bool SendCreate(UnitOfWorkMsg work)
@@ -654,7 +667,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 if (this.currentDynamicsMode != value)
                 {
                     this.SetDynamicsMode(value);
-                    this.UpdateValueOnServer("DynamicsMode", value.ToString());
+                    this.RequestServerUpdate(this.GenerateUowForCommand("DynamicsMode", value.ToString()));
                 }
             }
         }
@@ -684,12 +697,12 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task<bool> RunSingleStep()
         {
-            return this.UpdateValueOnServer("DynamicsSingleStep", string.Empty);
+            return this.RequestServerUpdate(this.GenerateUowForCommand("DynamicsSingleStep", string.Empty));
         }
 
         public Task<bool> RunFor(double span)
         {
-            return this.UpdateValueOnServer("DynamicsRunFor", span.ToString(CultureInfo.InvariantCulture));
+            return this.RequestServerUpdate(this.GenerateUowForCommand("DynamicsRunFor", span.ToString(CultureInfo.InvariantCulture)));
         }
 
         public IHistoryConfigurations HistoryConfigurations { get; }
@@ -716,7 +729,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public void InterruptSolver()
         {
-            this.UpdateValueOnServer("DynamicsMode", "Pause");
+            this.RequestServerUpdate(this.GenerateUowForCommand("DynamicsMode", "Pause"));
         }
 
         [MarshalKey]
@@ -740,12 +753,12 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task RequestUpdateSolveSufficient(CommonConstants.SolveSufficiencyEnabled selectedMode)
         {
-            return this.UpdateValueOnServer("SolveSufficiencyMode", selectedMode.ToServerName());
+            return this.RequestServerUpdate(this.GenerateUowForCommand("SolveSufficiencyMode", selectedMode.ToServerName()));
         }
 
         public Task<bool> TriggerManualSolve()
         {
-            return this.UpdateValueOnServer("Solve", string.Empty);
+            return this.RequestServerUpdate(this.GenerateUowForCommand("Solve", string.Empty));
         }
 
         public Task RequestUpdateExtendedManualMode(bool isExtendedManualMode)

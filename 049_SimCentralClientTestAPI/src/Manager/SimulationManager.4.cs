@@ -191,7 +191,7 @@ namespace SimCentral.Client.Test.API.Manager
             SetupIBrowseSimulation(simulation);
             // Invariant culture keeps the decimal point as '.', so 0.5 is sent as "0.5" whatever
             // the client's regional settings.
-            UnitOfWorkMsg uowMsg = ((Simulation)simulation).GenerateUowForPropertyChange("DynamicsRunFor", timeInSec.ToString(CultureInfo.InvariantCulture));
+            UnitOfWorkMsg uowMsg = ((Simulation)simulation).GenerateUowForCommand("DynamicsRunFor", timeInSec.ToString(CultureInfo.InvariantCulture));
             Response response = await HelperDirectAccess.ExecuteUOW(uowMsg, "ISimulationManager", "RunDynamics", clientDataAccess);
             commonTasksUtil.SetSimulationErrorStatus(simulation);
             // The mode is set to Normal whatever the response state, including when the request

@@ -41,7 +41,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 // The solve to steady state is requested by changing the "DynamicsSolveToSS" key
                 // on the simulation, sent as a unit of work.
-                var unitOfWork = ((Simulation)sim).GenerateUowForPropertyChange("DynamicsSolveToSS", "value");
+                var unitOfWork = ((Simulation)sim).GenerateUowForCommand("DynamicsSolveToSS", "value");
                 var result = HelperDirectAccess.ExecuteUOW(unitOfWork, nameof(ISimulationManager), nameof(SolveSteadyStateDynamics), clientDataAccess);
                 // Blocks inside the delegate; the whole delegate runs under the timeout given to
                 // Waiter.ExecuteTask.
