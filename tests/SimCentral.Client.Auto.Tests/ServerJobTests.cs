@@ -454,7 +454,7 @@ namespace SimCentral.Client.Auto.Tests
                 var simulations = sc.GetService<ISimulationManager>();
                 string sim = await simulations.CreateSim("tester", null, 120000);
 
-                // Each reads the simulation's error status (its IData item SIMULATIONERRORS); the
+                // Each reads the simulation's error status (its IData item ERRORLIST); the
                 // open waits until the server has the simulation ready.
                 Assert.True(await simulations.CloseSimulation(sim, false, 120000));
                 Assert.DoesNotContain(sim, await simulations.GetOpenSimulations());
@@ -476,6 +476,17 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.False(await simulations.UpdateSimulationAutomaticSolve(sim, false, 60000));
                 Assert.False(await simulations.GetSimulationAutomaticSolve(sim, 60000));
                 Assert.True(await simulations.TriggerManualSolve(sim, 60000));
+            });
+        }
+
+        [Fact]
+        public async Task GetSimulationStatus_of_a_solved_valve_gives_no_warning_square_and_solved()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+
+                Assert.Equal(new[] { true, true, true }, await sc.GetService<ISimulationManager>().GetSimulationStatus(sim, null));
             });
         }
 

@@ -58,9 +58,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                 case IDataKey.OptimizationSet_ErrorList:
                 case IDataKey.OptimizationSetVariableData_ErrorList:
                 case IDataKey.AttributeERRORINFO:
-                    return SupportedKeywords.ERRORLIST;
+                // The simulation's error summary is the server's ERRORLIST of the simulation.
                 case IDataKey.SimulationError:
-                    return SupportedKeywords.SIMULATIONERRORS;
+                    return SupportedKeywords.ERRORLIST;
                 case IDataKey.BadgeColor:
                     return SupportedKeywords.BADGE;
                 case IDataKey.BackgroundColor:
