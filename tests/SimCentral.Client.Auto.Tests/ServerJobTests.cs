@@ -414,6 +414,13 @@ namespace SimCentral.Client.Auto.Tests
             string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
             string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
             var variables = sc.GetService<IVariableManager>();
+            await Specify(variables, sim, valve, values);
+            return (sim, valve, variables);
+        }
+
+        /// <summary>The valve's inlet pressure and flow (and the pressure drop, when given) specified and set in the simulation's mode.</summary>
+        private static async Task Specify(IVariableManager variables, string sim, string valve, params double[] values)
+        {
             string[] inputs = new[] { valve + ".In.P", valve + ".In.W", valve + ".DP" }.Take(values.Length).ToArray();
             foreach (string input in inputs)
             {
@@ -421,7 +428,6 @@ namespace SimCentral.Client.Auto.Tests
             }
 
             Assert.True(await variables.SetVariableValue(sim, inputs, values));
-            return (sim, valve, variables);
         }
 
         /// <summary>
@@ -461,6 +467,46 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await simulations.OpenSimulation(sim, 120000));
                 Assert.Contains(sim, await simulations.GetOpenSimulations());
                 Assert.Equal(1, Convert.ToInt32(await simulations.CloseOpenSimulations(120000)));
+            });
+        }
+
+        [Fact]
+        public async Task A_valve_specified_in_fluid_flow_mode_is_solved_there_and_again_back_in_process_mode()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+
+                // A mode has its own specifications.
+                await simulations.UpdateSimulationMode(sim, "FluidFlow", 120000);
+                await Specify(variables, sim, valve, 500, 10, 150);
+                Assert.Equal("FluidFlow", await simulations.GetSimulationMode(sim, 60000));
+                Assert.Equal(350.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
+
+                // The result is whether the simulation is solved in the mode.
+                Assert.True(await simulations.UpdateSimulationMode(sim, "Process", 120000));
+            });
+        }
+
+        [Fact]
+        public async Task In_dynamics_mode_a_run_and_a_single_step_from_a_pause_advance_the_simulation_time()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+                await simulations.UpdateSimulationMode(sim, "Dynamics", 120000);
+                await Specify(variables, sim, valve, 500, 10, 100);
+                Assert.Equal("Dynamics", await simulations.GetSimulationMode(sim, 60000));
+
+                // Each starts from a pause (the solver stopped); the time step dt is 0.1 s.
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunDynamics(sim, 2.0, "s", new { Timeout = 120000 }));
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunSingleStep(sim, new { Timeout = 60000 }));
+
+                Assert.Equal(2.1, Math.Round((double)await variables.GetVariableValue(sim, "t"), 9));
             });
         }
 

@@ -125,9 +125,10 @@ namespace SimCentral.Client.Test.API.Manager
                 // this simulation.
                 clientDataModel.ActiveSimulation = sim;
 
-                // The mode is compared by its enum name; when it already matches, no switch or
-                // wait happens and only the solved state is reported.
-                if (sim.CurrentSimulationMode.ToString() != mode)
+                // The mode is compared by its enum name (the member's first declared name, not an
+                // alias such as Dynamic); when it already matches, no switch or wait happens and
+                // only the solved state is reported.
+                if (sim.CurrentSimulationMode.ToServerName() != mode)
                 {
                     SetupIBrowseSimulation(sim);
 
@@ -171,7 +172,7 @@ namespace SimCentral.Client.Test.API.Manager
                     throw new ArgumentException("simulation doesn't exists", nameof(simulationName));
 
                 clientDataModel.ActiveSimulation = sim;
-                return sim.CurrentSimulationMode.ToString();
+                return sim.CurrentSimulationMode.ToServerName();
             };
 
             object ret = await Waiter.ExecuteTask(execute, timeout);

@@ -193,9 +193,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             return false;
         }
 
+        /// <summary>
+        /// The clients are given again the variables that the modes' specification sets hold (their
+        /// specification goes with the mode): each one's revision moves on, so the browse sends it anew.
+        /// </summary>
         public Task RefreshForSimModeChange()
         {
-            throw new System.NotImplementedException();
+            this.GetSpecSetManager().RefreshVariablesOnModeChange();
+            return Task.CompletedTask;
         }
 
         public object AnalyzeSolveLock { get; }
