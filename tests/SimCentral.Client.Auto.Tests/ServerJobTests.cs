@@ -506,7 +506,9 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await simulations.TriggerStopSolve(sim, 60000));
                 Assert.True(await simulations.RunSingleStep(sim, new { Timeout = 60000 }));
 
-                Assert.Equal(2.1, Math.Round((double)await variables.GetVariableValue(sim, "t"), 9));
+                // The client's main flowsheet holds its time variable t.
+                var time = (ExternalType.TAndDt)await simulations.GetSimulationTimeDetails(sim, 60000);
+                Assert.Equal((2.1, 0.1), (Math.Round(Convert.ToDouble(time.timeVariableValue), 9), Convert.ToDouble(time.dtParameterValue)));
             });
         }
 

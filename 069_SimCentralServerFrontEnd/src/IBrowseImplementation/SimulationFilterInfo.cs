@@ -1302,14 +1302,14 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             }
 
             // Hidden system variables are excluded, and system equations are filtered out further
-            // down.
+            // down. Variables, parameters and equations carry the flowsheet as owning base (the
+            // owner the client adds a variable to, as the simulation time t), while the other
+            // children carry null.
             foreach (var getList in flowsheet.GetVariables().Where(a => !(a is ISystemVariable) || !((ISystemVariable)a).IsHidden))
             {
-                yield return new SignalParamAndBases(getList, null);
+                yield return new SignalParamAndBases(getList, flowsheet);
             }
 
-            // Parameters and equations carry the flowsheet as owning base, while the other
-            // children carry null.
             foreach (var getList in flowsheet.GetParameters())
             {
                 yield return new SignalParamAndBases(getList, flowsheet);
