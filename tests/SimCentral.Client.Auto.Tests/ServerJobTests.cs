@@ -539,6 +539,24 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task ImportSim_of_the_file_ExportSim_wrote_opens_the_simulation_with_its_solved_valve()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+                string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "Exported.simx");
+                Assert.True(await simulations.ExportSim(sim, file, 60000));
+
+                // The import waits for the simulation's first solve.
+                string imported = await simulations.ImportSim(file, 120000);
+
+                Assert.Equal("Exported", imported);
+                Assert.Equal(400.0, await variables.GetVariableValue(imported, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
         public async Task RenameModel_renames_the_model_on_the_server_and_in_the_client()
         {
             await WithServer(async sc =>

@@ -126,6 +126,9 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
         {
             ISimulation simulation = SimulationBuildingFactory.OpenSimulation(this.SessionDetail.SessionId, newImportSimName);
 
+            // The session's edits are undone through the undo engine, attached as Create and Open do.
+            simulation.SimulationUndoRedo = simulation.SimulationUndoRedo ?? new ApplicationServices.UndoEngine.SimulationUndoRedo(simulation);
+
             // Any leftover stash under this name is dropped first, so the new stash reflects the
             // freshly imported simulation.
             if (this.versionManager.HasStash(simulation.Name))
