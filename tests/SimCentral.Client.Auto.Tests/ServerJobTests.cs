@@ -557,6 +557,20 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task GetSimulationStats_counts_the_blocks_and_equations_of_a_solved_valve()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+
+                var stats = (ExternalType.SimulationStatistics)await sc.GetService<ISimulationManager>().GetSimulationStats(sim, 60000);
+
+                // Its two equations (pressure drop, mass balance) each solve one outlet variable: two blocks of one.
+                Assert.Equal((1, 2, 1, 2, (int?)null), (stats.largestBlock, stats.blockCount, stats.iterationCount, stats.equationCount, stats.homotopyIterationCount));
+            });
+        }
+
+        [Fact]
         public async Task RenameModel_renames_the_model_on_the_server_and_in_the_client()
         {
             await WithServer(async sc =>

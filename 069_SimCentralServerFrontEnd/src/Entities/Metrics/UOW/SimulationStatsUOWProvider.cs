@@ -1,0 +1,36 @@
+using NextGenServices.Contract.ISimSessionService.Messages;
+
+using SimCentral.Server.ApplicationServices.UoWProcessor.Extensibility;
+using SimCentral.Server.ApplicationServices.UoWProcessor;
+using SimCentral.Server.SimulationBuilding.Interfaces;
+
+namespace SimCentral.Server.FrontEnd.Entities.Metrics.UOW
+{
+    using System.ComponentModel.Composition;
+
+    [Export(typeof(IUOWProvider)), PartCreationPolicy(CreationPolicy.Shared)]
+    public class SimulationStatsUOWProvider : IUOWProvider
+    {
+        /// <inheritdoc />
+        public string ItemType => "Simulation.SimulationStats";
+
+        /// <inheritdoc />
+        public IBaseSimulationData ParseDirtyItem(UnitOfWorkMsg work)
+        {
+            // The dirty item's Name is used as the simulation name.
+            return new SimulationStatsData(work.DirtyItems[0]) { SimulationName = work.DirtyItems[0].Name };
+        }
+
+        /// <inheritdoc />
+        public IBaseSimulationData ParseNewItem(UnitOfWorkMsg work)
+        {
+            return null;
+        }
+
+        /// <inheritdoc />
+        public IBaseSimulationData ParseRemovedItem(UnitOfWorkMsg work)
+        {
+            return null;
+        }
+    }
+}
