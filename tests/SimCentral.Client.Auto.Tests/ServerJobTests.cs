@@ -571,6 +571,23 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_line_AppendToLog_writes_reaches_the_clients_simulation_log()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+
+                Assert.True(await simulations.AppendToLog(sim, "Notes", "first line", false, new { Timeout = 60000 }));
+
+                // The client's simulation log (its log pane's collection) takes the logs from the simulation's browse.
+                var logs = SimCentral.Client.DataServices.Helpers.Helper.GetSimulationLogCollection(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim)).LogCollection;
+                var log = await Until(() => Task.FromResult(logs.FirstOrDefault(l => l.Name == "Notes (script)")));
+                Assert.Equal("first line", log?.LogDetails);
+            });
+        }
+
+        [Fact]
         public async Task RenameModel_renames_the_model_on_the_server_and_in_the_client()
         {
             await WithServer(async sc =>

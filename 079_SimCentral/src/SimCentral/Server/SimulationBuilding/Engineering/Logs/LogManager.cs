@@ -51,6 +51,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Logs
                 }
 
                 logs.Add(new Log(simulation, logName) { LogDetails = logDetails });
+                // A new log moves its revision on as a changed one does, which moves the simulation's
+                // on, so the clients' browse of the simulation takes it up.
+                ++logs[logs.Count - 1].Revision;
             }
         }
 
@@ -74,6 +77,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Logs
                 }
 
                 logs.Add(new Log(simulation, logName) { LogDetails = logDetails });
+                // A new log moves its revision on as a changed one does, which moves the simulation's
+                // on, so the clients' browse of the simulation takes it up.
+                ++logs[logs.Count - 1].Revision;
             }
         }
 
