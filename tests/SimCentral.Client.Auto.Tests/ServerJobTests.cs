@@ -684,6 +684,13 @@ namespace SimCentral.Client.Auto.Tests
             string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
             string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
             var variables = sc.GetService<IVariableManager>();
+            await Specify(variables, sim, valve, values);
+            return (sim, valve, variables);
+        }
+
+        /// <summary>The valve's inlet pressure and flow (and the pressure drop, when given) specified and set in the simulation's mode.</summary>
+        private static async Task Specify(IVariableManager variables, string sim, string valve, params double[] values)
+        {
             string[] inputs = new[] { valve + ".In.P", valve + ".In.W", valve + ".DP" }.Take(values.Length).ToArray();
             foreach (string input in inputs)
             {
@@ -691,7 +698,6 @@ namespace SimCentral.Client.Auto.Tests
             }
 
             Assert.True(await variables.SetVariableValue(sim, inputs, values));
-            return (sim, valve, variables);
         }
 
         /// <summary>
@@ -724,13 +730,130 @@ namespace SimCentral.Client.Auto.Tests
                 var simulations = sc.GetService<ISimulationManager>();
                 string sim = await simulations.CreateSim("tester", null, 120000);
 
-                // Each reads the simulation's error status (its IData item SIMULATIONERRORS); the
+                // Each reads the simulation's error status (its IData item ERRORLIST); the
                 // open waits until the server has the simulation ready.
                 Assert.True(await simulations.CloseSimulation(sim, false, 120000));
                 Assert.DoesNotContain(sim, await simulations.GetOpenSimulations());
                 Assert.True(await simulations.OpenSimulation(sim, 120000));
                 Assert.Contains(sim, await simulations.GetOpenSimulations());
                 Assert.Equal(1, Convert.ToInt32(await simulations.CloseOpenSimulations(120000)));
+            });
+        }
+
+        [Fact]
+        public async Task A_valve_specified_in_fluid_flow_mode_is_solved_there_and_again_back_in_process_mode()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+
+                // A mode has its own specifications.
+                await simulations.UpdateSimulationMode(sim, "FluidFlow", 120000);
+                await Specify(variables, sim, valve, 500, 10, 150);
+                Assert.Equal("FluidFlow", await simulations.GetSimulationMode(sim, 60000));
+                Assert.Equal(350.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
+
+                // The result is whether the simulation is solved in the mode.
+                Assert.True(await simulations.UpdateSimulationMode(sim, "Process", 120000));
+            });
+        }
+
+        [Fact]
+        public async Task In_dynamics_mode_a_run_and_a_single_step_from_a_pause_advance_the_simulation_time()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+                await simulations.UpdateSimulationMode(sim, "Dynamics", 120000);
+                await Specify(variables, sim, valve, 500, 10, 100);
+                Assert.Equal("Dynamics", await simulations.GetSimulationMode(sim, 60000));
+
+                // Each starts from a pause (the solver stopped); the time step dt is 0.1 s.
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunDynamics(sim, 2.0, "s", new { Timeout = 120000 }));
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunSingleStep(sim, new { Timeout = 60000 }));
+
+                // The client's main flowsheet holds its time variable t.
+                var time = (ExternalType.TAndDt)await simulations.GetSimulationTimeDetails(sim, 60000);
+                Assert.Equal((2.1, 0.1), (Math.Round(Convert.ToDouble(time.timeVariableValue), 9), Convert.ToDouble(time.dtParameterValue)));
+            });
+        }
+
+        [Fact]
+        public async Task Automatic_solve_switched_off_is_read_back_and_a_manual_solve_is_triggered()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+
+                // Each answers whether the solve is automatic, as the client reads it back from the server.
+                Assert.False(await simulations.UpdateSimulationAutomaticSolve(sim, false, 60000));
+                Assert.False(await simulations.GetSimulationAutomaticSolve(sim, 60000));
+                Assert.True(await simulations.TriggerManualSolve(sim, 60000));
+            });
+        }
+
+        [Fact]
+        public async Task GetSimulationStatus_of_a_solved_valve_gives_no_warning_square_and_solved()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+
+                Assert.Equal(new[] { true, true, true }, await sc.GetService<ISimulationManager>().GetSimulationStatus(sim, null));
+            });
+        }
+
+        [Fact]
+        public async Task ImportSim_of_the_file_ExportSim_wrote_opens_the_simulation_with_its_solved_valve()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulations = sc.GetService<ISimulationManager>();
+                string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "Exported.simx");
+                Assert.True(await simulations.ExportSim(sim, file, 60000));
+
+                // The import waits for the simulation's first solve.
+                string imported = await simulations.ImportSim(file, 120000);
+
+                Assert.Equal("Exported", imported);
+                Assert.Equal(400.0, await variables.GetVariableValue(imported, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
+        public async Task GetSimulationStats_counts_the_blocks_and_equations_of_a_solved_valve()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+
+                var stats = (ExternalType.SimulationStatistics)await sc.GetService<ISimulationManager>().GetSimulationStats(sim, 60000);
+
+                // Its two equations (pressure drop, mass balance) each solve one outlet variable: two blocks of one.
+                Assert.Equal((1, 2, 1, 2, (int?)null), (stats.largestBlock, stats.blockCount, stats.iterationCount, stats.equationCount, stats.homotopyIterationCount));
+            });
+        }
+
+        [Fact]
+        public async Task A_line_AppendToLog_writes_reaches_the_clients_simulation_log()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+
+                Assert.True(await simulations.AppendToLog(sim, "Notes", "first line", false, new { Timeout = 60000 }));
+
+                // The client's simulation log (its log pane's collection) takes the logs from the simulation's browse.
+                var logs = SimCentral.Client.DataServices.Helpers.Helper.GetSimulationLogCollection(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim)).LogCollection;
+                var log = await Until(() => Task.FromResult(logs.FirstOrDefault(l => l.Name == "Notes (script)")));
+                Assert.Equal("first line", log?.LogDetails);
             });
         }
 
