@@ -46,7 +46,8 @@ namespace SimCentral.Client.ViewModel.Tests
                 container.GetExportedValue<MenuBarViewModel>().SimulationMode.UpdateModeCommand.Execute(new ToggleButtonTool { Caption = "Fluid Flow" });
             }
 
-            Assert.Equal(7, sent.ObjectId);
+            Assert.Equal("Sim1", sent.Namespace);
+            Assert.Equal(string.Empty, sent.NameKey);
             Assert.Equal("FluidFlow", Assert.Single(sent.DirtyItems).Strings["Mode"]);
             model.Verify(m => m.SetModeVisibility());
         }
