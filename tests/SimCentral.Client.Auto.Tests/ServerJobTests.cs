@@ -85,6 +85,21 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task GetModelBadgeStatus_gives_the_servers_badges_of_a_solved_and_of_a_loose_valve()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var models = sc.GetService<IModelManager>();
+                string loose = await models.AddModel(sim, null, "Lib:process.Valve", 0, 200, 60000);
+
+                // InputError, NotSolved, Stale, InputWarning, Disconnected, CustomError, CustomWarning.
+                Assert.Equal(new bool[7], await models.GetModelBadgeStatus(sim, valve));
+                Assert.Equal(new[] { false, true, false, false, false, false, false }, await models.GetModelBadgeStatus(sim, loose));
+            });
+        }
+
+        [Fact]
         public async Task AddConnectionModel_joins_a_feed_to_a_valve_and_the_valve_outlet_is_solved_from_the_feed()
         {
             await WithServer(async sc =>
