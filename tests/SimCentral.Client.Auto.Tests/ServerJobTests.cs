@@ -100,6 +100,19 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task SetVariableIsTrackingGlobalOff_is_read_back()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500);
+
+                Assert.True(await variables.SetVariableIsTrackingGlobalOff(sim, valve + ".DP", true));
+
+                Assert.True(await variables.GetVariableIsTrackingGlobalOff(sim, valve + ".DP"));
+            });
+        }
+
+        [Fact]
         public async Task AddConnectionModel_joins_a_feed_to_a_valve_and_the_valve_outlet_is_solved_from_the_feed()
         {
             await WithServer(async sc =>

@@ -115,8 +115,8 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
         }
 
         /// <summary>
-        /// Writes a number into a variable, or its specification flag (in the simulation's current
-        /// mode, as set by the user); other items can't be written.
+        /// Writes a number into a variable, its specification flag (in the simulation's current
+        /// mode, as set by the user) or its global-tracking flag; other items can't be written.
         /// </summary>
         public ArchestrAResult Set(ulong dataSourceHandle, WriteValue value, ref ItemStatus response)
         {
@@ -131,6 +131,14 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             {
                 // 049's SetVariableSpecification: the specification flag, sent as "True"/"False".
                 variable.UpdateIsSpecifiedInMode(mode, Convert.ToBoolean(new VariantReader(value.Value).GetAsBool(), System.Globalization.CultureInfo.InvariantCulture), description.ArrayElementName, (ISimulationInternal)simulation);
+                this.IncrementRevisionOfSimulation(simulation.ObjectId);
+                return ResultFactory.MakeGoodResult();
+            }
+
+            if (description.Property == Ixvoto.Utilities.IData.SupportedKeywords.ISTRACKINGGLOBALOFF)
+            {
+                // 049's SetVariableIsTrackingGlobalOff: the flag, stored as the unit-of-work path stores it.
+                ((ISimulationInternal)simulation).GlobalsContainer.OverrideIsTrackingGlobalOff(variable, Convert.ToBoolean(new VariantReader(value.Value).GetAsBool(), System.Globalization.CultureInfo.InvariantCulture));
                 this.IncrementRevisionOfSimulation(simulation.ObjectId);
                 return ResultFactory.MakeGoodResult();
             }
