@@ -342,7 +342,9 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// A new item of the given type (not yet known to the server) with its graphics.
+        /// A new item of the given type (not yet known to the server) with its graphics, filled as
+        /// <see cref="ItemMsgGenerator"/> fills items of that type (a model's graphics go as
+        /// parent-canvas keys, "GD:ParentCanvas:X").
         /// </summary>
         public static ItemMsg GenerateItemMsgForCreate(
             string newObjectType,
@@ -350,7 +352,15 @@ namespace SimCentral.Client.DataServices.DataModel
             IReadOnlyDictionary<string, double> doubles,
             IReadOnlyDictionary<string, string> strings)
         {
-            return GenerateItemMsgForCreate(newObjectType, newModelType, doubles, null, strings);
+            var generator = ItemMsgGenerator.GetGenerator(newObjectType, doubles);
+            if (generator == null)
+            {
+                return GenerateItemMsgForCreate(newObjectType, newModelType, doubles, null, strings);
+            }
+
+            var item = GenerateItemMsgForCreate(newObjectType, newModelType, null, null, null);
+            generator(doubles, strings, item);
+            return item;
         }
 
         public static ItemMsg GenerateItemMsgForCreate(
