@@ -21,6 +21,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         RealType = Real,
         SimScalarDouble = Real,
         ldtReal = Real,
+        Variable = Real,
 
         Integer,
         Int = Integer,
@@ -81,7 +82,6 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         Time,
         Event,
         Expression,
-        Variable,
         Constant,
         ConnectorDouble,
         ConnectorInteger,

@@ -684,6 +684,25 @@ namespace SimCentral.Client.Auto.Tests
             async sc => Assert.Equal(new[] { "Water" }, (string[])await sc.GetService<ILibraryManager>().GetFluids("process")));
         }
 
+        [Fact]
+        public async Task A_parameter_added_to_a_library_model_and_updated_is_read_back_in_a_later_session()
+        {
+            await WithServer(
+                async sc =>
+                {
+                    var libraries = sc.GetService<ILibraryManager>();
+                    Assert.True(await libraries.AddParameter("process", "Valve", "Cv", "Real", "5", 60000));
+                    Assert.True(await libraries.UpdateParameter("process", "Valve", "Cv", "7", 60000));
+                    Assert.True(await libraries.AddParameter("process", "Valve", "Comments", "String", "Default Comments", 60000));
+                },
+                // A new session reads the library from the server.
+                async sc =>
+                {
+                    var parameter = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("process")?.Models.FirstOrDefault(m => m.Name == "Valve")?.Parameters.FirstOrDefault(p => p.Name == "Cv")));
+                    Assert.Equal(("Cv", "Real", (object)7.0), (parameter.Name, parameter.ServerParameterType, parameter.Value));
+                });
+        }
+
         /// <summary>
         /// Two sessions at once: while one client is connected, a second client makes and renames fluids again
         /// and again; each change saves the library, whose write waits on a pool thread that both clients'

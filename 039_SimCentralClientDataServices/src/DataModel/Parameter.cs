@@ -151,7 +151,18 @@ namespace SimCentral.Client.DataServices.DataModel
         [MarshalKey]
         public string ServerParameterType { get => this.serverParameterType; set => this.SetProperty(ref this.serverParameterType, value); }
 
-        public string GuiParameterType { get => this.guiParameterType; set => this.SetProperty(ref this.guiParameterType, value); }
+        /// <summary>The type the user picks; setting it sends the change (the server's type comes back as <see cref="ServerParameterType"/>).</summary>
+        public string GuiParameterType
+        {
+            get => this.guiParameterType;
+            set
+            {
+                if (this.SetProperty(ref this.guiParameterType, value))
+                {
+                    this.UpdateValueOnServer("ServerParameterType", value);
+                }
+            }
+        }
 
         public BadgeColor BadgeColor { get => this.badgeColor; set => this.SetProperty(ref this.badgeColor, value); }
 
@@ -264,6 +275,11 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public IGroup GroupObject =>
             string.IsNullOrEmpty(this.Group) ? null : (this.Owner as IModel)?.Groups.GetSimObject(this.Group);
+
+        /// <summary>
+        /// The server reads a parameter's change in its owner's unit of work, the parameter being its dirty item.
+        /// </summary>
+        public override UnitOfWorkMsg CreateUowMsg() => this.Owner != null ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
 
         public IVariableType GetParameterType()
         {
@@ -396,6 +412,12 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessDirtyItemMsgDoubles(itemMsg);
             ParameterMarshaler.UnmarshalKeyedProperties(itemMsg.Doubles, this);
+            // A library model's parameter has no runtime value: its item carries it (a real's as a
+            // number; text as the server's answer gives it back).
+            if (itemMsg.Doubles.TryGetValue("Value", out var value))
+            {
+                this.Value = value;
+            }
         }
 
         public override void ProcessDirtyItemMsgInts(ItemMsg itemMsg)
@@ -408,6 +430,16 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             ParameterMarshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);
+            if (itemMsg.Strings.TryGetValue("Value", out var value))
+            {
+                this.Value = value;
+            }
+
+            // The server renames the parameter in its owner's unit of work, the new name under "Rename".
+            if (itemMsg.Strings.TryGetValue("Rename", out var newName) && newName != this.Name)
+            {
+                this.RenamePostProcess(this.Name, newName);
+            }
         }
     }
 }

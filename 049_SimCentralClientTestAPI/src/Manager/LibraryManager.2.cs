@@ -89,6 +89,9 @@ namespace SimCentral.Client.Test.API.Manager
                     // count check above and on new parameters being appended.
                     parameter = model.Parameters[model.Parameters.Count - 1];
                     parameter.UpdateValueOnServer("Rename", parameterName).Wait(timeout);
+                    // The new name comes in the server's answer to the model, which the client
+                    // fetches after the request has completed.
+                    Waiter.WaitForResult(clientDataModel.ClientDataAccess);
                     // The rename is confirmed by reading the name back, ignoring case, because
                     // Wait(timeout) returns without throwing if the server has not answered in
                     // time.

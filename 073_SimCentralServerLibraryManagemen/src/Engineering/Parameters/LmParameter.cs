@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using Ixvoto.Utilities.Errors;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
@@ -70,10 +71,28 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             }
         }
 
+        /// <summary>
+        /// Its kind's name ("Integer", "Fluid Type", ...) or a variable type (the kind the loader gives
+        /// such a parameter); a type of another kind starts that kind's state first, as a simulation's
+        /// parameter does.
+        /// </summary>
         public string ParameterType
         {
             get => state.ParameterType;
-            set => state.ParameterType = value;
+            set
+            {
+                ParameterDataType = value switch
+                {
+                    "Enumeration" => LmParameterDataType.Enumeration,
+                    "FluidType" or "Fluid Type" => LmParameterDataType.FluidType,
+                    "Integer" => LmParameterDataType.Integer,
+                    "String" => LmParameterDataType.String,
+                    "CurveType" or "Curve Type" => LmParameterDataType.CurveType,
+                    "ModelType" or "Model Type" => LmParameterDataType.ModelType,
+                    _ => LmParameterDataType.Variable,
+                };
+                state.ParameterType = value;
+            }
         }
 
         public string ParameterEnumValues
@@ -320,6 +339,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
         public void SetValueByUserPropagate(object value)
         {
+            // A client sends the value as text (its item's "Value" string): a real's state takes its
+            // number.
+            if (value is string text && ParameterDataType == LmParameterDataType.Real && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var real))
+            {
+                value = real;
+            }
+
             state.SetInstanceValue(value);
             IsSetByUser = true;
         }
