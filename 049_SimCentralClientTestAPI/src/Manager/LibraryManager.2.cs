@@ -88,13 +88,15 @@ namespace SimCentral.Client.Test.API.Manager
                     // The new parameter is taken to be the last in the list; this relies on the
                     // count check above and on new parameters being appended.
                     parameter = model.Parameters[model.Parameters.Count - 1];
-                    parameter.UpdateValueOnServer("Rename", parameterName).Wait(timeout);
-                    // The new name comes in the server's answer to the model, which the client
-                    // fetches after the request has completed.
-                    Waiter.WaitForResult(clientDataModel.ClientDataAccess);
+                    // The new name comes in the server's answer to the model (which the client
+                    // fetches after the request has completed), as the type and value below.
+                    clientCallBacks.Block(() =>
+                    {
+                        parameter.UpdateValueOnServer("Rename", parameterName);
+                        return true;
+                    }, timeout, model.UnitOfWorkId);
                     // The rename is confirmed by reading the name back, ignoring case, because
-                    // Wait(timeout) returns without throwing if the server has not answered in
-                    // time.
+                    // Block returns without throwing if the server has not answered in time.
                     success = parameterName.Equals(parameter.Name, StringComparison.OrdinalIgnoreCase);
                 }
 
