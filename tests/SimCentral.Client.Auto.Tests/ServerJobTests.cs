@@ -156,6 +156,13 @@ namespace SimCentral.Client.Auto.Tests
 
                 // The new valve's ports by its model's name, the connector's outlet moved to its inlet.
                 await connectors.AddSISOConnectionModel(sim, null, "Lib:process.Valve", null, "Valve.In&" + connector, "Valve.Out&" + product + ".In", 200, 0, 120000);
+                // The server turns its solve on sufficiency off for the insertion and on again after its
+                // answer, which the client hears of with the next change (the first valve's drop set
+                // again); a specification set while the client sees it off waits for a solve tick that
+                // never comes.
+                Assert.True(await variables.SetVariableValue(sim, valve + ".DP", 100.0));
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                await Until(() => Task.FromResult(simulation.SolveSufficiencyMode), mode => mode == SimCentral.Client.DataServices.Helpers.CommonConstants.SolveSufficiencyEnabled.On);
                 Assert.True(await variables.SetVariableSpecification(sim, "Valve2.DP", true));
                 Assert.True(await variables.SetVariableValue(sim, "Valve2.DP", 25.0));
 
