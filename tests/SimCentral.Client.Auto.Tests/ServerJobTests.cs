@@ -85,6 +85,34 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task GetModelBadgeStatus_gives_the_servers_badges_of_a_solved_and_of_a_loose_valve()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var models = sc.GetService<IModelManager>();
+                string loose = await models.AddModel(sim, null, "Lib:process.Valve", 0, 200, 60000);
+
+                // InputError, NotSolved, Stale, InputWarning, Disconnected, CustomError, CustomWarning.
+                Assert.Equal(new bool[7], await models.GetModelBadgeStatus(sim, valve));
+                Assert.Equal(new[] { false, true, false, false, false, false, false }, await models.GetModelBadgeStatus(sim, loose));
+            });
+        }
+
+        [Fact]
+        public async Task SetVariableIsTrackingGlobalOff_is_read_back()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500);
+
+                Assert.True(await variables.SetVariableIsTrackingGlobalOff(sim, valve + ".DP", true));
+
+                Assert.True(await variables.GetVariableIsTrackingGlobalOff(sim, valve + ".DP"));
+            });
+        }
+
+        [Fact]
         public async Task AddConnectionModel_joins_a_feed_to_a_valve_and_the_valve_outlet_is_solved_from_the_feed()
         {
             await WithServer(async sc =>
@@ -113,6 +141,32 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 500.0, 10, 100 }));
 
                 Assert.Equal(400.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
+        public async Task AddSISOConnectionModel_inserts_a_valve_into_a_connector_and_the_outlet_is_solved_through_it()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                string product = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Product", 400, 0, 60000);
+                var connectors = sc.GetService<IConnectorManager>();
+                string connector = await connectors.AddConnector(sim, null, valve + ".Out", product + ".In", 120000);
+
+                // The new valve's ports by its model's name, the connector's outlet moved to its inlet.
+                await connectors.AddSISOConnectionModel(sim, null, "Lib:process.Valve", null, "Valve.In&" + connector, "Valve.Out&" + product + ".In", 200, 0, 120000);
+                // The server turns its solve on sufficiency off for the insertion and on again after its
+                // answer, which the client hears of with the next change (the first valve's drop set
+                // again); a specification set while the client sees it off waits for a solve tick that
+                // never comes.
+                Assert.True(await variables.SetVariableValue(sim, valve + ".DP", 100.0));
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                await Until(() => Task.FromResult(simulation.SolveSufficiencyMode), mode => mode == SimCentral.Client.DataServices.Helpers.CommonConstants.SolveSufficiencyEnabled.On);
+                Assert.True(await variables.SetVariableSpecification(sim, "Valve2.DP", true));
+                Assert.True(await variables.SetVariableValue(sim, "Valve2.DP", 25.0));
+
+                Assert.Equal(375.0, await variables.GetVariableValue(sim, product + ".In.P"));
             });
         }
 
@@ -1070,6 +1124,25 @@ namespace SimCentral.Client.Auto.Tests
             },
             // A new session reads the library from the server.
             async sc => Assert.Equal(new[] { "Water" }, (string[])await sc.GetService<ILibraryManager>().GetFluids("process")));
+        }
+
+        [Fact]
+        public async Task A_parameter_added_to_a_library_model_and_updated_is_read_back_in_a_later_session()
+        {
+            await WithServer(
+                async sc =>
+                {
+                    var libraries = sc.GetService<ILibraryManager>();
+                    Assert.True(await libraries.AddParameter("process", "Valve", "Cv", "Real", "5", 60000));
+                    Assert.True(await libraries.UpdateParameter("process", "Valve", "Cv", "7", 60000));
+                    Assert.True(await libraries.AddParameter("process", "Valve", "Comments", "String", "Default Comments", 60000));
+                },
+                // A new session reads the library from the server.
+                async sc =>
+                {
+                    var parameter = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("process")?.Models.FirstOrDefault(m => m.Name == "Valve")?.Parameters.FirstOrDefault(p => p.Name == "Cv")));
+                    Assert.Equal(("Cv", "Real", (object)7.0), (parameter.Name, parameter.ServerParameterType, parameter.Value));
+                });
         }
 
         /// <summary>
