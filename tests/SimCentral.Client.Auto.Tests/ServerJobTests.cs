@@ -337,6 +337,8 @@ namespace SimCentral.Client.Auto.Tests
                 var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
                 var sets = sc.GetService<IOptimizationSetManager>();
                 Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "valve"));
+                // Listed by the client, where UpdateOptimizationSet looks it up.
+                await Until(() => Task.FromResult(SimCentral.Client.DataServices.Interfaces.OptimizationSetsAddInHelper.GetSimulationOptimizationSets(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim)).OptimizationSets.FirstOrDefault(set => set.Name == "Opt1")));
                 Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".DP"));
                 Assert.True(await sets.UpdateOptimizerVariableBounds(sim, "Opt1", valve + ".DP", 20.0, 300.0));
                 Assert.True(await sets.UpdateOptimizerVariableActiveState(sim, "Opt1", valve + ".DP", true));

@@ -46,9 +46,9 @@ namespace SimCentral.Client.ViewModel.Tests
                 container.GetExportedValue<MenuBarViewModel>().SimulationMode.UpdateModeCommand.Execute(new ToggleButtonTool { Caption = "Fluid Flow" });
             }
 
-            Assert.Equal("Sim1", sent.Namespace);
             Assert.Equal(string.Empty, sent.NameKey);
-            Assert.Equal("FluidFlow", Assert.Single(sent.DirtyItems).Strings["Mode"]);
+            var item = Assert.Single(sent.DirtyItems);
+            Assert.Equal(("Sim1", 7L, "FluidFlow"), (item.Name, item.ObjectId, item.Strings["Mode"]));
             model.Verify(m => m.SetModeVisibility());
         }
     }
