@@ -1135,6 +1135,8 @@ namespace SimCentral.Client.Auto.Tests
                 async sc =>
                 {
                     var libraries = sc.GetService<ILibraryManager>();
+                    // Listed by the client, where AddParameter looks the model up.
+                    await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("process")?.Models.FirstOrDefault(m => m.Name == "Valve")));
                     Assert.True(await libraries.AddParameter("process", "Valve", "Cv", "Real", "5", 60000));
                     Assert.True(await libraries.UpdateParameter("process", "Valve", "Cv", "7", 60000));
                     Assert.True(await libraries.AddParameter("process", "Valve", "Comments", "String", "Default Comments", 60000));
