@@ -707,6 +707,19 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task An_equation_made_inactive_in_Process_mode_is_removed()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _) = await ValvesWithEquation(sc);
+                var flowsheets = sc.GetService<IFlowsheetManager>();
+
+                Assert.True(await flowsheets.SetEquationActiveInMode(sim, "Eq7", "Process", false));
+                Assert.True(await flowsheets.RemoveEquation(sim, "Eq7", 30000));
+            });
+        }
+
         /// <summary>Two valves (inlet pressure 500 and flow given), Valve1.DP 100 given and Valve2.DP set by the equation Eq7.</summary>
         private static async Task<(string Sim, IVariableManager Variables)> ValvesWithEquation(ISimCentral sc)
         {

@@ -35,7 +35,10 @@ namespace NewCode
 
         public new Dictionary<long, IExternal> PrimaryKeyExternalDictionary { get; } = new Dictionary<long, IExternal>();
 
-        /// <summary>An object of the simulation by its id; an equation is kept in the equations' own dictionary.</summary>
+        /// <summary>
+        /// An object of the simulation by its id; an equation is kept in the equations' own dictionary, a flowsheet
+        /// equation inactive in the current mode only on the flowsheet.
+        /// </summary>
         public new bool TryGetValueFromHandle(long objectId, out ISimObject simObject)
         {
             if (base.TryGetValueFromHandle(objectId, out simObject))
@@ -43,7 +46,7 @@ namespace NewCode
                 return true;
             }
 
-            simObject = this.PrimaryKeyEquationDictionary.TryGetValue(objectId, out var equation) ? equation as ISimObject : null;
+            simObject = (this.PrimaryKeyEquationDictionary.TryGetValue(objectId, out var equation) ? equation : this.Flowsheet.Model.Equations?.FirstOrDefault(e => e.ObjectId == objectId)) as ISimObject;
             return simObject != null;
         }
 
