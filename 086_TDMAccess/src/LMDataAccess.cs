@@ -545,6 +545,13 @@ namespace TDMAccess
                 key = ALPHA_KEY;
                 values = FromAlpha((AlphaCompData)propertyData);
             }
+            else if (propertyData is UnifacCompData)
+            {
+                UnifacCompData x = (UnifacCompData)propertyData;
+                key = UNIFAC_KEY;
+                // the row width, then one row a group: its number and its count (as ToUnifac reads them)
+                values = new double[] { 2 }.Concat(Enumerable.Range(0, (int)x.TOTALGROUPS).SelectMany(i => new double[] { x.GROUPNO[i], x.GROUPCOUNT[i] })).ToArray();
+            }
             else
                 return -1;
             Store.SetData(strDbankType, dbankName, compName, key, values);

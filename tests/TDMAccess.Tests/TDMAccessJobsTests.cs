@@ -75,6 +75,20 @@ public class TDMAccessJobsTests : IDisposable
     }
 
     [Fact]
+    public void UnifacGroupsSetAreReadBack()
+    {
+        string path = NewLibrary("user.lb1", "MYBANK");
+        LMDataAccess lib = LMDataAccess.instance(path, WRITE);
+        // as the UNIFAC tab hands them over: group 1 (CH3) once, group 2 (CH2) three times
+        lib.setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.STRUCTURE, "C1",
+            new UnifacCompData { TOTALGROUPS = 2, GROUPNO = new long[] { 1, 2 }, GROUPCOUNT = new long[] { 1, 3 } });
+        object data;
+        lib.getPureComponentData("MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.STRUCTURE, "C1", out data);
+        UnifacCompData read = (UnifacCompData)data;
+        Assert.Equal(new[] { 2L, 1, 2, 1, 3 }, new[] { read.TOTALGROUPS }.Concat(read.GROUPNO).Concat(read.GROUPCOUNT));
+    }
+
+    [Fact]
     public void ProtectedLibraryRefusesTheWrongPassword()
     {
         string path = NewLibrary("protected.lb1", "MYBANK");
