@@ -955,6 +955,25 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_renamed_simulation_takes_a_feed_and_a_valve_connected_and_solves_the_outlet()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                Assert.True(await simulations.RenameSim(await simulations.CreateSim("tester", null, 120000), "Renamed", 120000));
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel("Renamed", null, "Lib:process.Feed", 0, 0, 60000);
+                string valve = await models.AddModel("Renamed", null, "Lib:process.Valve", 100, 0, 60000);
+                await sc.GetService<IConnectorManager>().AddConnectionModel("Renamed", null, feed + ".Out", valve + ".In", "Lib:process.Stream", 120000);
+
+                var variables = sc.GetService<IVariableManager>();
+                await Specify(variables, "Renamed", valve, 500, 10, 100);
+
+                Assert.Equal(400.0, await variables.GetVariableValue("Renamed", valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
         public async Task RenameSnapshot_renames_the_snapshot_the_client_lists()
         {
             await WithServer(async sc =>

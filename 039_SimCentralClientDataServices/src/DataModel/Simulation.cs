@@ -261,10 +261,13 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             var strings = itemMsg.Strings;
-            // The server's rename of the simulation (its item under the old name).
+            // The server's rename of the simulation (its item under the old name). The main
+            // flowsheet's key and its children's keys, made from the old name once a child (as the
+            // time variable t) took its key, are made anew from the new one.
             if (strings.TryGetValue("Rename", out var newName))
             {
                 this.Name = newName;
+                this.MainFlowsheet?.UpdatePrimaryKey();
             }
 
             if (strings.TryGetValue("Mode", out var mode) && Enum.TryParse(mode, true, out CommonConstants.SimulationMode simulationMode))
