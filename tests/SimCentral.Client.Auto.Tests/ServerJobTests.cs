@@ -356,6 +356,20 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_case_study_created_through_the_client_is_listed_by_its_case_studies()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var caseStudies = SimCentral.Client.DataServices.Interfaces.CaseStudyAddInHelper.GetSimulationCaseStudies(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim));
+
+                // As the Case Study pane's Add makes it; the list fills from the simulation's browse monitor.
+                Assert.True(await caseStudies.CreateCaseStudy());
+                Assert.Equal("CaseStudy 1", (await Until(() => Task.FromResult(caseStudies.CaseStudies.FirstOrDefault())))?.Name);
+            });
+        }
+
+        [Fact]
         public async Task A_tag_collection_created_and_updated_is_read_back_alone_and_in_the_list()
         {
             await WithServer(async sc =>

@@ -43,6 +43,25 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
             SimCentral.Server.FrontEnd.Entities.GraphicalObjectDefinition.None;
 
         /// <summary>
+        /// The case study as the client's case study reads it (the object itself would be written as its name).
+        /// </summary>
+        public override object GetJson(ISimObject simObject)
+        {
+            var caseStudy = (ICaseStudy)simObject;
+            return new
+            {
+                ItemType = caseStudy.ItemTypeString,
+                ObjectKey = caseStudy.ObjectId,
+                caseStudy.Name,
+                caseStudy.Description,
+                RunState = Ixvoto.Utilities.EnumNames.ToDeclaredName(caseStudy.RunState),
+                VariableParamsError = Ixvoto.Utilities.EnumNames.ToDeclaredName(caseStudy.VariableParamsError),
+                caseStudy.VariableParamsErrorMessage,
+                caseStudy.ErrorMessage
+            };
+        }
+
+        /// <summary>
         /// Gets the providing entities flag
         /// </summary>
         public IBrowseMonitors ProvidingEntities => IBrowseMonitors.CaseStudy;
