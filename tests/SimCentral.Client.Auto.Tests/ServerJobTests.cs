@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using System;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -892,6 +893,23 @@ namespace SimCentral.Client.Auto.Tests
 
                 Assert.Equal("Exported", imported);
                 Assert.Equal(400.0, await variables.GetVariableValue(imported, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
+        public async Task A_slate_chosen_with_UpdateSlate_is_the_one_ExportSim_writes()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+                string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "Slated.simx");
+
+                // The Units group's choice of a repository slate.
+                await ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).UpdateSlate("Uom:", "English");
+
+                Assert.True(await simulations.ExportSim(sim, file, 60000));
+                Assert.Equal("English", XDocument.Load(file).Root.Elements().Single(e => e.Name.LocalName == "Slate").Value);
             });
         }
 

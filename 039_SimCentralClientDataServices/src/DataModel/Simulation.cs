@@ -371,7 +371,7 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// A command to the simulation itself (its mode, solve sufficiency, solve and dynamics keys): the
+        /// A command to the simulation itself (its mode, solve sufficiency, solve, dynamics and slate keys): the
         /// simulation's item in a unit of work with an empty name key, as the server's run engine sends its
         /// own, which the server applies (a unit of work addressed by the simulation's id it only saves).
         /// </summary>
@@ -430,7 +430,9 @@ namespace SimCentral.Client.DataServices.DataModel
         public Task UpdateSlate(string slateOwner, string selectedSlate)
         {
             this.ChangeSlate(slateOwner, selectedSlate);
-            return this.SendStrings(new Dictionary<string, string> { { "SetSlate", selectedSlate }, { "SetSlateOwner", slateOwner } });
+            var work = this.GenerateUowForCommand("SetSlate", selectedSlate);
+            work.DirtyItems[0].Strings["SetSlateOwner"] = slateOwner;
+            return this.RequestServerUpdate(work);
         }
 
         public Task<bool> AddSlate()
@@ -515,11 +517,6 @@ namespace SimCentral.Client.DataServices.DataModel
             var work = this.CreateUowMsg();
             work.DirtyItems = new[] { new ItemMsg { Name = slateName, ItemType = "Slate", Strings = strings } };
             return this.RequestServerUpdate(work);
-        }
-
-        private Task<bool> SendStrings(Dictionary<string, string> strings)
-        {
-            return this.RequestServerUpdate(this.CreateUow(this.GenerateDirtyItemsForUpdate(strings)));
         }
 
         #endregion
