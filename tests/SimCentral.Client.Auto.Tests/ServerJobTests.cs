@@ -357,6 +357,27 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task An_optimization_set_run_with_RunState_Start_as_the_manager_pane_sends_it_converges()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var sets = sc.GetService<IOptimizationSetManager>();
+                Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "valve"));
+                var set = await Until(() => Task.FromResult(SimCentral.Client.DataServices.Interfaces.OptimizationSetsAddInHelper.GetSimulationOptimizationSets(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim)).OptimizationSets.FirstOrDefault(s => s.Name == "Opt1")));
+                Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".DP"));
+                Assert.True(await sets.UpdateOptimizerVariableBounds(sim, "Opt1", valve + ".DP", 20.0, 300.0));
+                Assert.True(await sets.UpdateOptimizerVariableActiveState(sim, "Opt1", valve + ".DP", true));
+                Assert.True(await sets.UpdateOptimizationSet(sim, "Opt1", null, "Minimize", valve + ".Out.P"));
+
+                // The manager pane's Run, which does not wait for the answer.
+                _ = set.Update("RunState", OptimizationSet.OptimizationSetRunState.Start);
+
+                Assert.Equal(OptimizationSet.OptimizationSetRunState.Optimized, (await Until(() => Task.FromResult(set), s => s.RunState == OptimizationSet.OptimizationSetRunState.Optimized)).RunState);
+            });
+        }
+
+        [Fact]
         public async Task A_tag_collection_created_and_updated_is_read_back_alone_and_in_the_list()
         {
             await WithServer(async sc =>
