@@ -392,6 +392,23 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_case_study_run_with_RunState_Update_as_the_desktop_sends_it_runs()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var studies = SimCentral.Client.DataServices.Interfaces.CaseStudyAddInHelper.GetSimulationCaseStudies(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim));
+                Assert.True(await studies.CreateCaseStudy());
+                var study = await Until(() => Task.FromResult(studies.CaseStudies.FirstOrDefault()));
+
+                // The case study pane's Run, which does not wait for the answer.
+                _ = Task.Run(() => study.Update("RunState", CaseStudyRunState.Update));
+
+                Assert.NotEqual(CaseStudyRunState.NeverRun, (await Until(() => Task.FromResult(study), s => s.RunState != CaseStudyRunState.NeverRun)).RunState);
+            });
+        }
+
+        [Fact]
         public async Task A_tag_collection_created_and_updated_is_read_back_alone_and_in_the_list()
         {
             await WithServer(async sc =>

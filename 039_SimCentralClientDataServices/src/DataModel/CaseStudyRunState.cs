@@ -18,6 +18,13 @@ namespace SimCentral.Client.DataServices.DataModel
         Update,
         DeActivate,
         Edit,
-        DynamicSimParamError
+        DynamicSimParamError,
+
+        // The server's names for a run stopping and for its outcome.
+        Stopping,
+        RunAllConverged,
+        RanSomeConverged,
+        ParameterError,
+        RuleError
     }
 }

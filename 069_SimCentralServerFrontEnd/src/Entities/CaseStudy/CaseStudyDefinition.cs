@@ -62,6 +62,15 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
         }
 
         /// <summary>
+        /// The properties an update of the case study compares, those GetJson writes (its run state among them, which
+        /// has no setter); it writes no arrays.
+        /// </summary>
+        public override IReadOnlyCollection<string> GetStringAndEnumProperties() =>
+            new[] { "Name", "Description", "RunState", "VariableParamsError", "VariableParamsErrorMessage", "ErrorMessage" };
+
+        public override IReadOnlyCollection<string> GetArrayObjectProperties() => null;
+
+        /// <summary>
         /// Gets the providing entities flag
         /// </summary>
         public IBrowseMonitors ProvidingEntities => IBrowseMonitors.CaseStudy;

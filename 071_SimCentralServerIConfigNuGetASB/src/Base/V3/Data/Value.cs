@@ -23,6 +23,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         TypeString,
         TypeUnsignedInt,
         TypeGuid,
+        TypeUnsignedLong,
     }
 
     /// <summary>
