@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using System;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -356,6 +357,27 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task An_optimization_set_run_with_RunState_Start_as_the_manager_pane_sends_it_converges()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var sets = sc.GetService<IOptimizationSetManager>();
+                Assert.True(await sets.CreateOptimizationSet(sim, "Opt1", "valve"));
+                var set = await Until(() => Task.FromResult(SimCentral.Client.DataServices.Interfaces.OptimizationSetsAddInHelper.GetSimulationOptimizationSets(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim)).OptimizationSets.FirstOrDefault(s => s.Name == "Opt1")));
+                Assert.True(await sets.CreateOptimizerVariables(sim, "Opt1", valve + ".DP"));
+                Assert.True(await sets.UpdateOptimizerVariableBounds(sim, "Opt1", valve + ".DP", 20.0, 300.0));
+                Assert.True(await sets.UpdateOptimizerVariableActiveState(sim, "Opt1", valve + ".DP", true));
+                Assert.True(await sets.UpdateOptimizationSet(sim, "Opt1", null, "Minimize", valve + ".Out.P"));
+
+                // The manager pane's Run, which does not wait for the answer.
+                _ = set.Update("RunState", OptimizationSet.OptimizationSetRunState.Start);
+
+                Assert.Equal(OptimizationSet.OptimizationSetRunState.Optimized, (await Until(() => Task.FromResult(set), s => s.RunState == OptimizationSet.OptimizationSetRunState.Optimized)).RunState);
+            });
+        }
+
+        [Fact]
         public async Task A_case_study_created_through_the_client_is_listed_by_its_case_studies()
         {
             await WithServer(async sc =>
@@ -366,6 +388,23 @@ namespace SimCentral.Client.Auto.Tests
                 // As the Case Study pane's Add makes it; the list fills from the simulation's browse monitor.
                 Assert.True(await caseStudies.CreateCaseStudy());
                 Assert.Equal("CaseStudy 1", (await Until(() => Task.FromResult(caseStudies.CaseStudies.FirstOrDefault())))?.Name);
+            });
+        }
+
+        [Fact]
+        public async Task A_case_study_run_with_RunState_Update_as_the_desktop_sends_it_runs()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var studies = SimCentral.Client.DataServices.Interfaces.CaseStudyAddInHelper.GetSimulationCaseStudies(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim));
+                Assert.True(await studies.CreateCaseStudy());
+                var study = await Until(() => Task.FromResult(studies.CaseStudies.FirstOrDefault()));
+
+                // The case study pane's Run, which does not wait for the answer.
+                _ = Task.Run(() => study.Update("RunState", CaseStudyRunState.Update));
+
+                Assert.NotEqual(CaseStudyRunState.NeverRun, (await Until(() => Task.FromResult(study), s => s.RunState != CaseStudyRunState.NeverRun)).RunState);
             });
         }
 
@@ -906,6 +945,23 @@ namespace SimCentral.Client.Auto.Tests
 
                 Assert.Equal("Exported", imported);
                 Assert.Equal(400.0, await variables.GetVariableValue(imported, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
+        public async Task A_slate_chosen_with_UpdateSlate_is_the_one_ExportSim_writes()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+                string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, "Slated.simx");
+
+                // The Units group's choice of a repository slate.
+                await ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).UpdateSlate("Uom:", "English");
+
+                Assert.True(await simulations.ExportSim(sim, file, 60000));
+                Assert.Equal("English", XDocument.Load(file).Root.Elements().Single(e => e.Name.LocalName == "Slate").Value);
             });
         }
 
