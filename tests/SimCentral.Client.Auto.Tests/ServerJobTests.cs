@@ -23,7 +23,7 @@ namespace SimCentral.Client.Auto.Tests
     /// shipped config.json beside the client is pointed at the test server's addresses (the tests that edit
     /// it run one at a time: xunit.runner.json).
     /// </summary>
-    public class ServerJobTests
+    public partial class ServerJobTests
     {
         [Fact]
         public async Task Connect_reaches_the_session_and_Disconnect_drops_it()
