@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
+using SimCentral.Server.SimulationBuilding.Engineering.Visitors;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 
@@ -104,6 +105,15 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
         public override ISimObject CopyItem(ISimObject parent, string newName)
         {
             return new Snapshot((ISimulation)parent, newName, this);
+        }
+
+        /// <summary>
+        /// The base visit runs first, then the snapshot's (its state: solved, mode, date, history, actions).
+        /// </summary>
+        public override void Accept(ISimObjectBaseVisitor visitor)
+        {
+            base.Accept(visitor);
+            (visitor as ISimObjectVisitor)?.VisitSnapshot(this);
         }
 
         /// <summary>Forgets the tag collections (before the saved ones are loaded).</summary>

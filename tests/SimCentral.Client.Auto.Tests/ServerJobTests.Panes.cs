@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Scripting.Interface;
+using Xunit;
+using static SimCentral.Client.DataServices.Helpers.CommonConstants;
+
+namespace SimCentral.Client.Auto.Tests
+{
+    /// <summary>
+    /// The desktop's Snapshot Manager, History Manager and optimization set editor, through the client data model their
+    /// view models read.
+    /// </summary>
+    public partial class ServerJobTests
+    {
+        [Fact]
+        public async Task A_snapshot_of_a_solved_simulation_is_listed_solved_with_its_mode_and_date()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                DateTime before = DateTime.Now.AddMinutes(-1);
+                Assert.True(simulation.CreateSnapshot());
+
+                var snapshot = (Snapshot)await Until(() => Task.FromResult(simulation.Snapshots.FirstOrDefault()));
+
+                Assert.Equal((true, SimulationMode.Process), (snapshot.IsSolved, snapshot.SimulationMode));
+                Assert.InRange(snapshot.CreatedDate, before, DateTime.Now);
+            });
+        }
+    }
+}
