@@ -32,5 +32,20 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.InRange(snapshot.CreatedDate, before, DateTime.Now);
             });
         }
+
+        [Fact]
+        public async Task In_dynamics_the_history_configurations_Fast_Medium_and_Slow_are_listed()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+                await sc.GetService<ISimulationManager>().UpdateSimulationMode(sim, "Dynamics", 120000);
+                var configurations = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).HistoryConfigurations.Configurations;
+
+                await Until(() => Task.FromResult(configurations.Count), count => count == 3);
+
+                Assert.Equal(new[] { ("Fast", 300), ("Medium", 570), ("Slow", 600) }, configurations.Select(c => (c.Name, c.NumberOfPoints)));
+            });
+        }
     }
 }
