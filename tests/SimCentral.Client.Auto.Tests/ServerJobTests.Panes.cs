@@ -47,5 +47,30 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.Equal(new[] { ("Fast", 300), ("Medium", 570), ("Slow", 600) }, configurations.Select(c => (c.Name, c.NumberOfPoints)));
             });
         }
+
+        [Fact]
+        public async Task The_optimization_set_editors_monitor_lists_each_variable_added()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                var sets = simulation.GetSimulationOptimizationSets();
+                Assert.True(await sets.CreateOptimizationSet());
+                var set = await Until(() => Task.FromResult(sets.OptimizationSets.FirstOrDefault()));
+
+                // The editor's monitor; the editor adds a variable by its full name.
+                Ixvoto.Utilities.DependencyContainer.ServiceProvider.GetService<IMonitoringService>(Ixvoto.Utilities.DependencyContainer.ServiceProvider.Instance).SetupMonitorForOptimizationSetVariable(set);
+                foreach (string variable in new[] { ".In.P", ".DP" })
+                {
+                    Assert.True(await set.CreateOptimizerVariable(sim + "." + simulation.MainFlowsheet.Name + "." + valve + variable));
+                }
+
+                await Until(() => Task.FromResult(set.Variables.Count), count => count == 2);
+
+                Assert.Equal(new[] { valve + ".In.P", valve + ".DP" }, set.Variables.Select(v => v.VariablePrimaryKey));
+            });
+        }
     }
 }

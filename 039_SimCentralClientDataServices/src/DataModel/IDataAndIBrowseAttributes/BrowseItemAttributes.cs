@@ -224,6 +224,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             {
                 IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren or IBrowseMonitors.TrendVariablesAndState => IBrowseMonitors.ModelHierarchy,
                 IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
+                IBrowseMonitors.OptimizationSetLockStatus => IBrowseMonitors.Optimization, // an optimization set's variables (its editor's monitor)
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
                 _ => dataType,
             };

@@ -148,10 +148,10 @@ namespace SimCentral.Server.FrontEnd.Entities.OptimizationSet
             {
                 Type = optimizerVariableData.ItemTypeString,
                 optimizerVariableData.Name,
-                optimizerVariableData.ObjectId,
+                ObjectKey = optimizerVariableData.ObjectId,
                 Handle = optimizerVariableData.HandleKey().Handle,
                 optimizerVariableData.SequenceId,
-                ReferenceName = optimizerVariableData.CachedReferenceName,
+                VariablePrimaryKey = optimizerVariableData.CachedReferenceName,
                 optimizerVariableData.IsActive,
                 optimizerVariableData.LowerBound,
                 optimizerVariableData.UpperBound,
