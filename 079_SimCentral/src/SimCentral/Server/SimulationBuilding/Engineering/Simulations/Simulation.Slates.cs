@@ -76,7 +76,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 Category = defaultSlate?.Category,
                 SlateType = defaultSlate?.SlateType,
                 PBasisValue = defaultSlate?.PBasisValue ?? 0,
-                PBasisDisplayUnit = defaultSlate?.PBasisDisplayUnit,
+                PBasisDisplayUnit = defaultSlate?.PBasisDisplayUnit ?? SystemVariableTypes.GetVariableTypeObject("Pressure").InternalUnit,
                 AnnualBasisValue = defaultSlate?.AnnualBasisValue ?? 0,
             };
             if (defaultSlate != null)
@@ -117,7 +117,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             }
 
             slate.Name = newName;
-            if (string.Equals(this.currentSlateName, oldName, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(this.currentSlateName, oldName, StringComparison.OrdinalIgnoreCase) && this.CurrentSlateOwnerName != DefaultUomSlate)
             {
                 this.currentSlateName = newName;
             }
@@ -231,6 +231,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             switch (action)
             {
                 case NotifyCollectionChangedAction.Replace:
+                    // A changed slate takes a new revision, by which the browse sends it again.
+                    slate.Revision++;
                     args = new NotifyCollectionChangedEventArgs(action, slate, slate);
                     break;
                 case NotifyCollectionChangedAction.Add:
@@ -251,7 +253,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// </summary>
         private IEnumerable<IVariableInstance> GetUomTrackingVariablesOfType(string variableType)
         {
-            return this.MainFlowsheet.VariablesRecursive.Where(v => v.VarType == variableType && !v.UnitsOfMeasure.UseTheValue);
+            return this.MainFlowsheet.VariablesRecursive.Where(v => v.VarType == variableType && !v.IsUomSetByUser);
         }
 
         private static SlateMsg ToSlateMsg(Slate slate, string owner)

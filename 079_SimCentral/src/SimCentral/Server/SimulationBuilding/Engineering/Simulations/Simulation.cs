@@ -733,8 +733,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             // increases the revision.
             foreach (var variable in this.GetUomTrackingVariablesOfType(variableType))
             {
-                variable.UnitsOfMeasure.TheDefault = unit;
-                variable.Revision++;
+                variable.DisplayUnits = variable.DefaultUnit = unit;
+                variable.UpdateRevision();
             }
         }
         #endregion
