@@ -220,10 +220,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // children, the property inspector's monitor, a profile's children and a trend's series and axes (their windows') are its ModelHierarchy, the simulation's
             // children its SimulationHierarchy (its tag collections, scenarios, history and slates), a tag
             // collection's (038's monitor of its children and properties) its TagCollectionManager data (its mappings).
+            // A simulation slate's properties (its units) are its SimulationSlateHierarchy.
             var serverType = dataType switch
             {
                 IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren or IBrowseMonitors.TrendVariablesAndState => IBrowseMonitors.ModelHierarchy,
                 IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
+                IBrowseMonitors.SimulationSlatesProperties => IBrowseMonitors.SimulationSlateHierarchy,
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
                 _ => dataType,
             };

@@ -55,7 +55,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         public void AddObject(ISimulation parent, EntityParser entityParser)
         {
-            BrowseCommonSlatesMethods.AddSimulationSlate(parent, entityParser);
+            BrowseCommonSlatesMethods.AddOrUpdateObject(parent, entityParser);
         }
 
         public void UpdateObject(ISimulation parent, EntityParser entityParser)

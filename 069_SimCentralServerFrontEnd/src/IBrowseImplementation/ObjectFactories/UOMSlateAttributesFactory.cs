@@ -22,8 +22,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             switch (simObject.ItemType)
             {
 
-                // Simulation and standard slates are packed the same way; every other item type
-                // yields an empty Json string.
+                // Simulation slates (a simulation's own are Slate) and standard slates are packed the
+                // same way; every other item type yields an empty Json string.
+                case ItemTypes.Slate:
                 case ItemTypes.SimulationSlate:
                 case ItemTypes.StandardSlate:
                     uomSlateSpecificAttributes = jsonUtil.GetJsonString(GetAttributesForUomSlate(simObject));
