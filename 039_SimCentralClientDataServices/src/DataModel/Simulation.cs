@@ -440,62 +440,59 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task<bool> AddSlate()
         {
-            var work = this.CreateUowMsg();
-            work.NewItems = new[] { new ItemMsg { ItemType = "Slate", Strings = new Dictionary<string, string>() } };
-            return this.RequestServerUpdate(work);
+            return this.SendSlateStrings("NewSlate", string.Empty, new Dictionary<string, string>());
         }
 
         public Task<bool> CopySlate(string toSlate, string fromSlate)
         {
-            return this.SendSlateStrings(fromSlate, new Dictionary<string, string> { { "CopySlate", toSlate } });
+            return this.SendSlateStrings("CopySlate", toSlate, new Dictionary<string, string> { { "CopyFromSlate", fromSlate } });
         }
 
         public Task<bool> CopySlateToRepository(string fromSlate, string toSlate)
         {
-            return this.SendSlateStrings(fromSlate, new Dictionary<string, string> { { "CopySlateToRepository", toSlate } });
+            return this.SendSlateStrings("CopyToUomSlate", toSlate, new Dictionary<string, string> { { "CopyFromSlate", fromSlate } });
         }
 
         public Task RenameSlate(string slateName, string newSlateName, string clientId)
         {
-            return this.SendSlateStrings(slateName, new Dictionary<string, string> { { "Rename", newSlateName }, { "ClientID", clientId } });
+            return this.SendSlateStrings("RenameSlate", slateName, new Dictionary<string, string> { { "NewSlateName", newSlateName }, { "ClientID", clientId } });
         }
 
+        /// <summary>
+        /// Deletes one of the simulation's slates; the current one falls back as the server's does, to the
+        /// units repository's default slate.
+        /// </summary>
         public Task<bool> DeleteSlate(string slateName)
         {
-            var work = this.CreateUowMsg();
-            work.RemovedItems = new[] { new ItemMsg { Name = slateName, ItemType = "Slate" } };
-            return this.RequestServerUpdate(work);
+            if (this.currentSlateOwner != "Uom:" && this.currentSlateName == slateName)
+            {
+                this.ChangeSlate("Uom:", "Default");
+            }
+
+            return this.SendSlateStrings("RemoveSlate", slateName, new Dictionary<string, string>());
         }
 
         public Task<bool> UpdateSlateInfo(IUomSlate slateInfo)
         {
-            return this.SendSlateStrings(slateInfo.Name, new Dictionary<string, string> { { "UpdateSlateDescription", slateInfo.Description } });
+            return this.SendSlateStrings("UpdateSlateInfo", slateInfo.Name, new Dictionary<string, string> { { "UpdateSlateDescription", slateInfo.Description }, { "Category", slateInfo.Category }, { "SlateType", slateInfo.SlateType } });
         }
 
         public Task<bool> UpdateSlatePBasisInfo(string slateName, string unit)
         {
-            return this.SendSlateStrings(slateName, new Dictionary<string, string> { { "PressureBasis", unit } });
+            return this.SendSlateStrings("UpdateSlatePBasisUnit", slateName, new Dictionary<string, string> { { "PBasisUnit", unit } });
         }
 
         public Task<bool> UpdateSlateBasisValue(string slateName, string propertyType, double value, string clientId)
         {
-            var work = this.CreateUowMsg();
-            work.DirtyItems = new[]
-            {
-                new ItemMsg
-                {
-                    Name = slateName,
-                    ItemType = "Slate",
-                    Doubles = new Dictionary<string, double> { { propertyType, value } },
-                    Strings = new Dictionary<string, string> { { "ClientID", clientId } }
-                }
-            };
+            var work = this.GenerateUowForCommand("UpdateSlate" + propertyType, slateName);
+            work.DirtyItems[0].Strings["ClientID"] = clientId;
+            work.DirtyItems[0].Doubles = new Dictionary<string, double> { { "Value", value } };
             return this.RequestServerUpdate(work);
         }
 
         public Task<bool> UpdateSlateVariableType(string slateName, string varType, string changedUnit)
         {
-            return this.SendSlateStrings(slateName, new Dictionary<string, string> { { varType, changedUnit } });
+            return this.SendSlateStrings("UpdateSlate", slateName, new Dictionary<string, string> { { "VarType", varType }, { "ChangedUnit", changedUnit } });
         }
 
         /// <summary>
@@ -512,13 +509,22 @@ namespace SimCentral.Client.DataServices.DataModel
             if (slate != null)
             {
                 this.Slates.Remove(slate);
+                this.clientDataModel?.SlatesList.Remove(slate);
             }
         }
 
-        private Task<bool> SendSlateStrings(string slateName, Dictionary<string, string> strings)
+        /// <summary>
+        /// A slate edit: a command to the simulation (as UpdateSlate's), the slate's name under the edit's key
+        /// and the rest beside it, the strings the server reads on the simulation's item (UpdateSimulationDirtyItem).
+        /// </summary>
+        private Task<bool> SendSlateStrings(string edit, string slateName, Dictionary<string, string> strings)
         {
-            var work = this.CreateUowMsg();
-            work.DirtyItems = new[] { new ItemMsg { Name = slateName, ItemType = "Slate", Strings = strings } };
+            var work = this.GenerateUowForCommand(edit, slateName);
+            foreach (var pair in strings)
+            {
+                work.DirtyItems[0].Strings[pair.Key] = pair.Value;
+            }
+
             return this.RequestServerUpdate(work);
         }
 

@@ -83,7 +83,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         /// Update the slate basis.
         /// </summary>
         /// <param name="slateName">The slate name.</param>
-        /// <param name="propertyType">The variable type enum (e.g. Temperature or Pressure).</param>
+        /// <param name="propertyType">The basis (PBasisValue or AnnualBasisValue).</param>
         /// <param name="value">The basis value.</param>
         /// <param name="clientId">The variable basis client id.</param>
         Task<bool> UpdateSlateBasisValue(string slateName, string propertyType, double value, string clientId);
