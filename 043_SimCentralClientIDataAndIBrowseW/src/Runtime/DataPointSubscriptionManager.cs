@@ -49,6 +49,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
             if(data != null)
             {
                 monitoredItemValue.Values.Enqueue(data);
+                // The item's object takes the queued values (a trend its pens' points).
+                monitoredItemValue.ObjectReference?.ProcessIDataUpdate((RuntimeData<byte[]>)(object)monitoredItemValue);
             }
         }
 

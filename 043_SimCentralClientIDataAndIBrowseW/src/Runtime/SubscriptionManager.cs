@@ -370,7 +370,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
         /// <summary>
         /// Reads values once through the data client (registering the names when no ids are
-        /// given); values the client cannot read come back empty.
+        /// given), a byte array's as its bytes, others' as their text; values the client cannot
+        /// read come back empty.
         /// </summary>
         public Task<RuntimeDataCollection<TIn>> ReadAsync<TIn>(IReadOnlyList<string> objectSyntaxCollection, ulong[] itemIds)
         {
@@ -395,7 +396,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                     var data = new RuntimeData<TIn> { Id = ids[i], ObjectName = objectSyntaxCollection != null && i < objectSyntaxCollection.Count ? objectSyntaxCollection[i] : null };
                     if (values[i]?.Value != null)
                     {
-                        object text = new VariantReader(values[i].Value).GetAsString();
+                        var reader = new VariantReader(values[i].Value);
+                        object text = typeof(TIn) == typeof(byte[]) ? reader.GetAsByteArray() : reader.GetAsString();
                         if (text is TIn typed)
                         {
                             data.Value = typed;

@@ -89,6 +89,9 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             }
 
             description.ObjectReference = simObject;
+            // The client's ids of the item (the registry adds them once registered), by which a
+            // trend's history is collected.
+            description.Ids = ((IDataFramework.Implementation.RegisteredItemV2)item).Ids;
             lock (this.items)
             {
                 description.DataSourceHandle = (ulong)this.items.Count;

@@ -28,7 +28,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Plot
 
         private void AddStrategies()
         {
-            variantStrategies.Add(VALUETS, new VariantFromVariableValueTimeStampStrategyV2());
+            variantStrategies.Add(VALUETSREAD, new VariantFromVariableValueTimeStampStrategyV2());
             variantStrategies.Add(HISTORYVALUE, new VariantFromVariableValueTimeStampHistoryStrategyV2());
         }
 

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Scripting.Interface;
+using Xunit;
+
+namespace SimCentral.Client.Auto.Tests
+{
+    /// <summary>A flowsheet's trend, profile and shape, made as the desktop's palette and plot windows make them.</summary>
+    public partial class ServerJobTests
+    {
+        private static readonly Dictionary<string, double> Dropped = new Dictionary<string, double> { { "X", 200 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+
+        [Fact]
+        public async Task A_trends_pen_gets_points_from_a_dynamic_run()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                // The palette's trend drop; the trend window's monitor, a variable dropped on it and its points' subscription.
+                Assert.True(flowsheet.CreateReferenceObject("TrendReference", Dropped, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var trend = await Until(() => Task.FromResult(flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0)));
+                monitoring.SetupMonitorForTrends(trend);
+                Assert.True(trend.AddTrendTimeSeries(sim + ".Main." + valve + ".Out.P"));
+                var pen = await Until(() => Task.FromResult(trend.TrendTimeSeriesCollection.FirstOrDefault(s => s.ObjectId > 0)));
+                monitoring.SubscribeIDataForPlot(trend);
+
+                var simulations = sc.GetService<ISimulationManager>();
+                await simulations.UpdateSimulationMode(sim, "Dynamics", 120000);
+                await Specify(variables, sim, valve, 500, 10, 100);
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunDynamics(sim, 2.0, "s", new { Timeout = 120000 }));
+
+                // Its points (0 to 2 s, a step of 0.1 s) come while it runs, and again from the history read.
+                Assert.Equal(21, await Until(() => Task.FromResult(pen.Data.Count), n => n == 21));
+                trend.ReadHistoryDataPoints();
+                Assert.Equal(Enumerable.Repeat(400.0, 21), pen.Data.Select(p => p.Value));
+            });
+        }
+    }
+}
