@@ -43,5 +43,26 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.Equal(Enumerable.Repeat(400.0, 21), pen.Data.Select(p => p.Value));
             });
         }
+
+        [Fact]
+        public async Task A_profile_item_takes_a_variable()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                // The palette's profile drop; the profile window's monitor gives the item a new profile has.
+                Assert.True(flowsheet.CreateReferenceObject("ProfileReference", Dropped, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var profile = await Until(() => Task.FromResult(flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0)));
+                ServiceProvider.GetService<IMonitoringService>().SetupMonitorForProfiles(profile);
+                var item = await Until(() => Task.FromResult(profile.ProfileItems.FirstOrDefault(i => i.ObjectId > 0)));
+
+                // A variable dropped on the item in the profile window.
+                item.SendUowMessageToCreateVariableItem(sim + ".Main." + valve + ".Out.P", "VariableItem");
+
+                var variable = await Until(() => Task.FromResult(item.VariableItems.FirstOrDefault()));
+                Assert.Equal((sim + ".Main." + valve + ".Out.P", true), (variable?.VariableKey, variable?.IsValidSimObject));
+            });
+        }
     }
 }

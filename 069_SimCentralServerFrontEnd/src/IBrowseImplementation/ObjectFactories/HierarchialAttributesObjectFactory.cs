@@ -667,10 +667,10 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 ItemTypeString = profileVariableItem.ItemTypeString,
                 SimObjectKey = profileVariableItem.ObjectId,
                 Name = simObject.Name,
-                ReferenceName = simulation.Name + "." + simulation.MainIFlowsheet.Name + "." + profileVariableItem.CachedReferenceName,
+                VariablePrimaryKey = simulation.Name + "." + simulation.MainIFlowsheet.Name + "." + profileVariableItem.CachedReferenceName,
                 OwnerObjectKey = profileVariableItem.Owner.ObjectId,
                 Description = profileVariableItem.Description,
-                IsValid = profileVariableItem.IsValidSimObject,
+                IsValidSimObject = profileVariableItem.IsValidSimObject,
                 ErrorMessage = profileVariableItem.ErrorMessage
             };
 
