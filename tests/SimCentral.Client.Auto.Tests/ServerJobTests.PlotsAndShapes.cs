@@ -64,5 +64,22 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.Equal((sim + ".Main." + valve + ".Out.P", true), (variable?.VariableKey, variable?.IsValidSimObject));
             });
         }
+
+        [Fact]
+        public async Task A_text_box_dropped_on_the_canvas_is_listed_with_its_text()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+
+                // As the palette's text box drop (048's DragDropTextboxInstantiator).
+                Assert.True(flowsheet.CreateObject("Shape", "Textbox_Content", Dropped, new Dictionary<string, string> { { "Text", "Enter Text here" } }));
+
+                // With the server's key, by which the canvas's changes of it are applied.
+                var shape = await Until(() => Task.FromResult(flowsheet.GetShapes().FirstOrDefault()));
+                Assert.Equal((true, "Enter Text here"), (shape?.ObjectId > 0, shape?.GetSValue("Text")));
+            });
+        }
     }
 }

@@ -1352,6 +1352,12 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             {
                 yield return new SignalParamAndBases(getList, null);
             }
+
+            // Its shapes (their serializer is ShapeEntityDefinition).
+            foreach (var getList in flowsheet.GraphicalObjectsDictionary.Values.OfType<IShape>())
+            {
+                yield return new SignalParamAndBases(getList, null);
+            }
         }
 
         /// <summary>

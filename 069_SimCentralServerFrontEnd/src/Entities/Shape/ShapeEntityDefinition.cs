@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Newtonsoft.Json;
+using SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.Shared;
 
 namespace SimCentral.Server.FrontEnd.Entities.Shape
 {
     [Export(typeof(IGraphicalEntitySerializer)), PartCreationPolicy(CreationPolicy.Shared)]
+    [Export("Entity", typeof(IEntitySerializer))]
     [Export(typeof(IEntityDefinition))]
     public class ShapeEntityDefinition : IGraphicalEntitySerializer, IEntityDefinition
     {
@@ -35,7 +37,8 @@ namespace SimCentral.Server.FrontEnd.Entities.Shape
         }
 
         /// <summary>
-        /// Only the type, id and name are sent; every Get*Properties list returns null to match.
+        /// The type, id, name and graphics are sent, as the client's shape reads them; every
+        /// Get*Properties list returns null to match.
         /// </summary>
         public object GetJson(ISimObject simObject)
         {
@@ -43,9 +46,10 @@ namespace SimCentral.Server.FrontEnd.Entities.Shape
             var id = myCGO.ObjectId;
             return new
             {
-                type = myCGO.ItemTypeString,
-                id = id,
-                name = myCGO.Name,
+                ItemType = myCGO.ItemTypeString,
+                ObjectKey = id,
+                myCGO.Name,
+                GraphicObject = myCGO.Trim(),
             };
         }
 
