@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.DependencyContainer;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Scripting.Interface;
+using Xunit;
+
+namespace SimCentral.Client.Auto.Tests
+{
+    /// <summary>A flowsheet's trend, profile and shape, made as the desktop's palette and plot windows make them.</summary>
+    public partial class ServerJobTests
+    {
+        private static readonly Dictionary<string, double> Dropped = new Dictionary<string, double> { { "X", 200 }, { "Y", 50 }, { "Z", 0 }, { "Width", 36 }, { "Height", 32 }, { "Rotation", 0 } };
+
+        [Fact]
+        public async Task A_trends_pen_gets_points_from_a_dynamic_run()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                // The palette's trend drop; the trend window's monitor, a variable dropped on it and its points' subscription.
+                Assert.True(flowsheet.CreateReferenceObject("TrendReference", Dropped, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var trend = await Until(() => Task.FromResult(flowsheet.Trends.FirstOrDefault(t => t.ObjectId > 0)));
+                monitoring.SetupMonitorForTrends(trend);
+                Assert.True(trend.AddTrendTimeSeries(sim + ".Main." + valve + ".Out.P"));
+                var pen = await Until(() => Task.FromResult(trend.TrendTimeSeriesCollection.FirstOrDefault(s => s.ObjectId > 0)));
+                monitoring.SubscribeIDataForPlot(trend);
+
+                var simulations = sc.GetService<ISimulationManager>();
+                await simulations.UpdateSimulationMode(sim, "Dynamics", 120000);
+                await Specify(variables, sim, valve, 500, 10, 100);
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunDynamics(sim, 2.0, "s", new { Timeout = 120000 }));
+
+                // Its points (0 to 2 s, a step of 0.1 s) come while it runs, and again from the history read.
+                Assert.Equal(21, await Until(() => Task.FromResult(pen.Data.Count), n => n == 21));
+                trend.ReadHistoryDataPoints();
+                Assert.Equal(Enumerable.Repeat(400.0, 21), pen.Data.Select(p => p.Value));
+            });
+        }
+
+        [Fact]
+        public async Task A_profile_item_takes_a_variable()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                // The palette's profile drop; the profile window's monitor gives the item a new profile has.
+                Assert.True(flowsheet.CreateReferenceObject("ProfileReference", Dropped, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var profile = await Until(() => Task.FromResult(flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0)));
+                ServiceProvider.GetService<IMonitoringService>().SetupMonitorForProfiles(profile);
+                var item = await Until(() => Task.FromResult(profile.ProfileItems.FirstOrDefault(i => i.ObjectId > 0)));
+
+                // A variable dropped on the item in the profile window.
+                item.SendUowMessageToCreateVariableItem(sim + ".Main." + valve + ".Out.P", "VariableItem");
+
+                var variable = await Until(() => Task.FromResult(item.VariableItems.FirstOrDefault()));
+                Assert.Equal((sim + ".Main." + valve + ".Out.P", true), (variable?.VariableKey, variable?.IsValidSimObject));
+            });
+        }
+
+        [Fact]
+        public async Task A_text_box_dropped_on_the_canvas_is_listed_with_its_text()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+
+                // As the palette's text box drop (048's DragDropTextboxInstantiator).
+                Assert.True(flowsheet.CreateObject("Shape", "Textbox_Content", Dropped, new Dictionary<string, string> { { "Text", "Enter Text here" } }));
+
+                // With the server's key, by which the canvas's changes of it are applied.
+                var shape = await Until(() => Task.FromResult(flowsheet.GetShapes().FirstOrDefault()));
+                Assert.Equal((true, "Enter Text here"), (shape?.ObjectId > 0, shape?.GetSValue("Text")));
+            });
+        }
+    }
+}
