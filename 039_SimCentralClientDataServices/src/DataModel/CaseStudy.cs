@@ -191,7 +191,9 @@ namespace SimCentral.Client.DataServices.DataModel
     public async Task<bool> AddCaseStudyVariableParameter()
     {
       {
-        return await ExtensionMethods.RequestCreateChildEntity(this, ServerFactory.ClientDataAccess, "CaseStudyVariableParameterData");
+        // A blank parameter, whose variable the editor sets after: an empty key (with none the server makes the parameter
+        // with a null variable name, which it refuses).
+        return await ExtensionMethods.RequestCreateChildEntity(this, ServerFactory.ClientDataAccess, "CaseStudyVariableParameterData", string.Empty);
       }
     }
 

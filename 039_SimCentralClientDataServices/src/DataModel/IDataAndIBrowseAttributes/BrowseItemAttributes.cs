@@ -225,6 +225,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren or IBrowseMonitors.TrendVariablesAndState => IBrowseMonitors.ModelHierarchy,
                 IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
+                // A case study editor's parameters are the case study's CaseStudy data.
+                IBrowseMonitors.CaseStudyParameterEvaluationStatus => IBrowseMonitors.CaseStudy,
                 _ => dataType,
             };
             // By its declared name (DefaultFacetMonitor is asked as SimulationExtensionData), the server's data type.

@@ -43,7 +43,8 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
             SimCentral.Server.FrontEnd.Entities.GraphicalObjectDefinition.None;
 
         /// <summary>
-        /// The case study as the client's case study reads it (the object itself would be written as its name).
+        /// The case study as the client's case study reads it, its samples and plot data among it (the object itself would be
+        /// written as its name).
         /// </summary>
         public override object GetJson(ISimObject simObject)
         {
@@ -57,7 +58,14 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
                 RunState = Ixvoto.Utilities.EnumNames.ToDeclaredName(caseStudy.RunState),
                 VariableParamsError = Ixvoto.Utilities.EnumNames.ToDeclaredName(caseStudy.VariableParamsError),
                 caseStudy.VariableParamsErrorMessage,
-                caseStudy.ErrorMessage
+                caseStudy.ErrorMessage,
+                caseStudy.Snapshot,
+                caseStudy.CaseSamplesJsonString,
+                caseStudy.CaseStudyPlotDataJsonString,
+                caseStudy.CaseSamplesRunPercentage,
+                caseStudy.ChartTitle,
+                caseStudy.AxisScalingMode,
+                caseStudy.IsConfigurationChanged
             };
         }
 
@@ -66,7 +74,8 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
         /// has no setter); it writes no arrays.
         /// </summary>
         public override IReadOnlyCollection<string> GetStringAndEnumProperties() =>
-            new[] { "Name", "Description", "RunState", "VariableParamsError", "VariableParamsErrorMessage", "ErrorMessage" };
+            new[] { "Name", "Description", "RunState", "VariableParamsError", "VariableParamsErrorMessage", "ErrorMessage",
+                    "Snapshot", "CaseSamplesJsonString", "CaseStudyPlotDataJsonString", "ChartTitle", "AxisScalingMode" };
 
         public override IReadOnlyCollection<string> GetArrayObjectProperties() => null;
 

@@ -1,7 +1,9 @@
 namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 {
+    using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using SimCentral.Server.SimulationBuilding.Engineering.CaseStudy;
+    using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.Shared;
 
     /// <summary>
@@ -30,5 +32,33 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
         /// </summary>
         public override GraphicalObjectDefinition GraphicalObjectDefinition =>
             SimCentral.Server.FrontEnd.Entities.GraphicalObjectDefinition.None;
+
+        /// <summary>
+        /// The parameter as the client's case study parameter reads it (the object itself would be written as its name).
+        /// </summary>
+        public override object GetJson(ISimObject simObject)
+        {
+            var parameter = (ICaseStudyVariableParameterData)simObject;
+            return new
+            {
+                ItemType = parameter.ItemTypeString,
+                ObjectKey = parameter.ObjectId,
+                parameter.Name,
+                parameter.SequenceId,
+                parameter.VariablePrimaryKey,
+                parameter.IsManipulated,
+                parameter.Minimum,
+                parameter.Maximum,
+                parameter.Steps,
+                parameter.Stride,
+                parameter.CanBePlotted,
+                parameter.AxisType
+            };
+        }
+
+        /// <summary>
+        /// The strings an update of the parameter compares, those GetJson writes (its variable among them, which has no setter).
+        /// </summary>
+        public override IReadOnlyCollection<string> GetStringAndEnumProperties() => new[] { "Name", "VariablePrimaryKey", "AxisType" };
     }
 }

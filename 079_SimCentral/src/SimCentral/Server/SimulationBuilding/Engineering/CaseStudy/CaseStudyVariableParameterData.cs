@@ -69,7 +69,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
         /// <param name="name">The name.</param>
         /// <param name="variableName">Name of the variable.</param>
         public CaseStudyVariableParameterData(IInternalCaseStudy caseStudy, string name, string variableName)
-            : base(caseStudy, name, ItemTypes.CaseStudy)
+            : base(caseStudy, name, ItemTypes.CaseStudyVariableParameterData)
         {
             // A null name throws, while an empty name gets past this check and only skips the
             // manipulation setup further down.
@@ -121,7 +121,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
         /// <param name="name">The name.</param>
         /// <param name="source">The source.</param>
         internal CaseStudyVariableParameterData(ISimObject owner, string name, CaseStudyVariableParameterData source)
-            : base(owner, name, ItemTypes.CaseStudy)
+            : base(owner, name, ItemTypes.CaseStudyVariableParameterData)
         {
             // The copy gets its own reference owner and error state, and only the values are taken
             // from the source.
