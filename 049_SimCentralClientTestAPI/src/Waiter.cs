@@ -146,7 +146,7 @@ namespace SimCentral.Client.Test.API
             var waitStart = DateTime.Now;
             // The timeout is only checked between ticks, so the wait can overrun by up to one tick
             // wait.
-            while (scenario.RunState != ScenarioRunState.Completed
+            while (scenario.RunState != ScenarioRunState.Ran
                     && (DateTime.Now - waitStart).TotalMilliseconds < timeOut)
             {
                 TaskHelper.WaitMax(clientDataAccess.GetNextTickTask());
@@ -154,8 +154,8 @@ namespace SimCentral.Client.Test.API
             // The message queue is drained even after a timeout, before the run state is read
             // again.
             WaitForResult(clientDataAccess, scenario.Sim);
-            // Returns false when the timeout expired before the run reached Completed.
-            return scenario.RunState == ScenarioRunState.Completed;
+            // Returns false when the timeout expired before the run reached Ran (the server's Completed).
+            return scenario.RunState == ScenarioRunState.Ran;
         }
 
         public static async Task<object> ExecuteTask(Func<object> action, int timeout, string timeoutInfo = null)

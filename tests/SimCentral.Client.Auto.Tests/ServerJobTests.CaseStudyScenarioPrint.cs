@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.DependencyContainer;
@@ -44,6 +45,45 @@ namespace SimCentral.Client.Auto.Tests
                 await Until(() => Task.FromResult(study), s => s.RunState == CaseStudyRunState.RunAllConverged && s.CaseSamplesRunPercentage == 100);
                 Assert.Equal((CaseStudyRunState.RunAllConverged, 100.0), (study.RunState, study.CaseSamplesRunPercentage));
                 Assert.Equal(new[] { "20 580", "35 565", "50 550", "65 535", "80 520" }, study.CaseStudyAggregateData.Rows.Skip(1).Select(r => r.Cells[3].Value + " " + r.Cells[4].Value));
+            });
+        }
+
+        [Fact]
+        public async Task A_scenario_command_made_and_edited_through_the_client_is_applied_by_the_desktops_Run()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 600, 10, 50);
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                simulation.CreateScenario();
+                var scenario = await Until(() => Task.FromResult(simulation.Scenarios.FirstOrDefault()));
+
+                // As the scenario editor: its command monitor, a command added at the end and its arguments set.
+                ServiceProvider.GetService<IMonitoringService>(ServiceProvider.Instance).SetupMonitorForScenarioCommands(scenario);
+                Assert.True(await scenario.CreateScenarioCommand(-1));
+                var command = await Until(() => Task.FromResult(scenario.ScenarioCommands.FirstOrDefault()));
+                async Task Edit(string name, string value)
+                {
+                    // The editor's edit waits for the server's answer.
+                    var edit = Task.Run(() => command.SetEntityData(name, value));
+                    Assert.True(await Task.WhenAny(edit, Task.Delay(TimeSpan.FromMinutes(1))) == edit, name + " was not taken");
+                }
+
+                foreach (var (name, value) in new[] { ("CommandName", "VARIABLE"), ("Arg1", "SET"), ("Arg2", valve + ".DP"), ("Arg3", "80") })
+                {
+                    await Edit(name, value);
+                }
+
+                await Until(() => Task.FromResult(command), c => c.Argument3 == "80");
+                // The scenario pane's Run.
+                Assert.True(await scenario.Update("RunState", ScenarioRunState.Run));
+                Assert.Equal(520.0, await Until(() => variables.GetVariableValue(sim, valve + ".Out.P"), value => 520.0.Equals(value)));
+
+                // Edited again (the scenario is not run any more), then run through the automation's client access.
+                await Edit("Arg3", "70");
+                await Until(() => Task.FromResult(scenario), s => command.Argument3 == "70" && s.RunState == ScenarioRunState.NeverRun);
+                Assert.True(await sc.GetService<IScenarioManager>().RunScenario(sim, scenario.Name, new { UseClientAccess = "RunScenario", Timeout = 60000 }));
+                Assert.Equal(530.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
             });
         }
     }

@@ -102,9 +102,9 @@ namespace SimCentral.Client.Test.API.Manager
 
             // A timed-out run is still going on the server, so a stop is sent before returning;
             // the status query afterwards only logs the resulting run state.
-            await StopScenario(new { simulationName, scenarioName, timeout });
+            await StopScenario(new { simulationName, scenarioName, apiOptions = timeout });
 
-            object status = await GetScenarioStatus(new { simulationName, scenarioName, timeout });
+            object status = await GetScenarioStatus(new { simulationName, scenarioName, apiOptions = timeout });
             ExternalType.ScenarioStatus scenarioStatus = status as ExternalType.ScenarioStatus;
             if (scenarioStatus == null)
             {

@@ -225,8 +225,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren or IBrowseMonitors.TrendVariablesAndState => IBrowseMonitors.ModelHierarchy,
                 IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
-                // A case study editor's parameters are the case study's CaseStudy data.
+                // A case study editor's parameters are the case study's CaseStudy data, a scenario editor's commands its Scenario data.
                 IBrowseMonitors.CaseStudyParameterEvaluationStatus => IBrowseMonitors.CaseStudy,
+                IBrowseMonitors.ScenarioCommands => IBrowseMonitors.Scenario,
                 _ => dataType,
             };
             // By its declared name (DefaultFacetMonitor is asked as SimulationExtensionData), the server's data type.

@@ -219,10 +219,10 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             // list.
             var runStateProperty = updatedEntity.Properties.FirstOrDefault(a => a.Name == nameof(IScenario.RunState));
 
-            // The integer is cast without range checking; undefined values are filtered out later
-            // by the caller that processes the change.
+            // Read by its name (the client sends the name, a number is read as well) without range checking; undefined
+            // values are filtered out later by the caller that processes the change.
             if (runStateProperty != null)
-                return (ScenarioRunState)runStateProperty.Value.GetInt();
+                return (ScenarioRunState)Enum.Parse(typeof(ScenarioRunState), runStateProperty.Value.GetString());
 
             // Detailed is the fallback when the entity carries no run state.
             return ScenarioRunState.Detailed;

@@ -96,7 +96,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
                 return new
                 {
                     scenario.ItemTypeString,
-                    scenario.HandleKey().Handle,
+                    ObjectKey = scenario.ObjectId,
                     scenario.Name,
                     scenario.ErrorState.HasParserError,
                     scenario.ErrorState.HasStaleError,

@@ -24,6 +24,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data
         TypeUnsignedInt,
         TypeGuid,
         TypeUnsignedLong,
+        TypeDouble,
     }
 
     /// <summary>

@@ -270,7 +270,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
         StopScenario = StopRequested,
         IsBackingUp = StopRequested,
         ExecuteScenario = RunRequested,
-        Detailed = NeverRun
+        Detailed = NeverRun,
+        // The client's run and stop requests (039): the desktop's Run and Stop, the automation's Submitted and AbortRequested.
+        Run = RunRequested,
+        Submitted = RunRequested,
+        Stop = StopRequested,
+        AbortRequested = StopRequested
     }
 
     /// <summary>
