@@ -5,7 +5,9 @@ using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.DataModel.Print;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.Interfaces.Print;
 using SimCentral.Scripting.Interface;
 using Xunit;
 
@@ -84,6 +86,26 @@ namespace SimCentral.Client.Auto.Tests
                 await Until(() => Task.FromResult(scenario), s => command.Argument3 == "70" && s.RunState == ScenarioRunState.NeverRun);
                 Assert.True(await sc.GetService<IScenarioManager>().RunScenario(sim, scenario.Name, new { UseClientAccess = "RunScenario", Timeout = 60000 }));
                 Assert.Equal(530.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
+            });
+        }
+
+        [Fact]
+        public async Task Print_settings_sent_through_the_Print_groups_unit_of_work_are_read_back_from_the_clients_print_info()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                ServerFactory.ClientDataModel.ActiveSimulation = simulation;
+
+                // The Print group's page size, orientation and page breaks, for the main flowsheet (no graphical flowsheet).
+                var print = ServiceProvider.GetService<IPrintUOW>(ServiceProvider.Instance);
+                print.UpdatePageSize(string.Empty, "A3");
+                print.UpdatePageOrientation(string.Empty, true);
+                print.UpdatePageBreak(string.Empty, true);
+
+                var printInfo = await Until(() => Task.FromResult(PrintInfoHelper.GetPrintInfo(simulation.MainFlowsheet)), i => i.ShowPageBreak);
+                Assert.Equal(("A3", true, true), (printInfo.PageSize, printInfo.IsLandscapeOrientation, printInfo.ShowPageBreak));
             });
         }
     }

@@ -26,6 +26,25 @@ namespace SimCentral.Server.FrontEnd.Entities.Print
 
         public override GraphicalObjectDefinition GraphicalObjectDefinition => GraphicalObjectDefinition.None;
 
+        /// <summary>
+        /// The print settings as the client's print info takes them, with their flowsheet's key (the object itself would be
+        /// written as its name).
+        /// </summary>
+        public override object GetJson(ISimObject simObject)
+        {
+            var printInfo = (IPrintInfo)simObject;
+            return new
+            {
+                ItemType = printInfo.ItemTypeString,
+                OwnerObjectKey = printInfo.Owner.ObjectId,
+                printInfo.PageSize,
+                printInfo.PageScale,
+                printInfo.IsLandscapeOrientation,
+                printInfo.ShowPageBreak,
+                printInfo.IsSinglePage
+            };
+        }
+
         public EntityInfoCollection ProcessEntities(ISimulation objectContext, IFilterInfo context,
             AttributesObjectFactoryBase attributesObjectFactory)
         {
