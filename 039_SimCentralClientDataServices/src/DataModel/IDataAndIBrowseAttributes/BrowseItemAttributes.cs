@@ -229,6 +229,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 IBrowseMonitors.OptimizationSetLockStatus => IBrowseMonitors.Optimization,
                 IBrowseMonitors.SimulationSlatesProperties => IBrowseMonitors.SimulationSlateHierarchy,
                 IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
+                // A case study editor's parameters are the case study's CaseStudy data, a scenario editor's commands its Scenario data.
+                IBrowseMonitors.CaseStudyParameterEvaluationStatus => IBrowseMonitors.CaseStudy,
+                IBrowseMonitors.ScenarioCommands => IBrowseMonitors.Scenario,
                 _ => dataType,
             };
             // By its declared name (DefaultFacetMonitor is asked as SimulationExtensionData), the server's data type.
