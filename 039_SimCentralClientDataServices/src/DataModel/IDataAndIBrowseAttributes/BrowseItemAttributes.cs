@@ -221,17 +221,17 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // children its SimulationHierarchy (its tag collections, scenarios, history and slates), a tag
             // collection's (038's monitor of its children and properties) its TagCollectionManager data (its mappings).
             // An optimization set's variables (its editor's monitor) are its Optimization data, a simulation slate's
-            // properties (its units) its SimulationSlateHierarchy.
+            // properties (its units) its SimulationSlateHierarchy, a case study editor's parameters the case study's
+            // CaseStudy data and a scenario editor's commands its Scenario data.
             var serverType = dataType switch
             {
                 IBrowseMonitors.Children or IBrowseMonitors.IBrowse or IBrowseMonitors.ProfileChildren or IBrowseMonitors.TrendVariablesAndState => IBrowseMonitors.ModelHierarchy,
                 IBrowseMonitors.SimulationChildren => IBrowseMonitors.SimulationHierarchy,
                 IBrowseMonitors.OptimizationSetLockStatus => IBrowseMonitors.Optimization,
                 IBrowseMonitors.SimulationSlatesProperties => IBrowseMonitors.SimulationSlateHierarchy,
-                IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
-                // A case study editor's parameters are the case study's CaseStudy data, a scenario editor's commands its Scenario data.
                 IBrowseMonitors.CaseStudyParameterEvaluationStatus => IBrowseMonitors.CaseStudy,
                 IBrowseMonitors.ScenarioCommands => IBrowseMonitors.Scenario,
+                IBrowseMonitors.MonitorChildren | IBrowseMonitors.MonitorProperties => IBrowseMonitors.TagCollectionManager,
                 _ => dataType,
             };
             // By its declared name (DefaultFacetMonitor is asked as SimulationExtensionData), the server's data type.
