@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Ixvoto.Utilities.DependencyContainer;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
@@ -52,9 +53,13 @@ namespace SimCentral.Client.DataServices.Tests
             // Its unit of work, which has the server send its changes (by its handle when the simulation's unit of
             // work has already given the flowsheet its id, by which the server's browse entities name their owner).
             // It comes as a clean snapshot, which replaces the flowsheet's children: the job starts once the client
-            // has nothing pending, as the automation's Waiter.WaitForResult waits.
+            // has nothing pending, as the automation's Waiter.WaitForResult waits. The queue counts the fetch only once a
+            // poll tick has sent it, the first that starts after it is asked (the tick under way may be past its fetches):
+            // so the wait begins after the next tick but one. Before then a job could reach the server first and go
+            // unheard: the server sends a flowsheet's changes only to the sessions that have fetched it.
             Access.FetchUnitOfWork(simulation.MainFlowsheet);
-            return server.WaitFor(() => simulation.MainFlowsheet.ObjectId > 0 && Access.GetMsgQueueLenForSimulation(simulation) == 0 ? simulation : null);
+            var sent = Access.GetNextTickTask().ContinueWith(_ => Access.GetNextTickTask()).Unwrap();
+            return server.WaitFor(() => sent.IsCompleted && simulation.MainFlowsheet.ObjectId > 0 && Access.GetMsgQueueLenForSimulation(simulation) == 0 ? simulation : null);
         }
 
         /// <summary>A valve of the standard library placed on the flowsheet, as its palette drop does.</summary>
