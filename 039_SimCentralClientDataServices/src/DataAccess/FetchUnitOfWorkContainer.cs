@@ -97,15 +97,15 @@ namespace SimCentral.Client.DataServices.DataAccess
         }
 
         /// <summary>
-        /// Sum of queued messages, outstanding handles and keys already requested. The lock covers
-        /// only the handle list.
+        /// Sum of requests not yet sent, queued messages, outstanding handles and keys already
+        /// requested. The lock covers only the handle list.
         /// </summary>
         public int PendingItemCount
         {
             get
             {
                 lock (handlesToFetchLock)
-                    return messages.Count() + handlesToFetch.Count + itemsToFetch.Count;
+                    return requests.SimObjects.Count + requests.PrimaryKeys.Count + messages.Count() + handlesToFetch.Count + itemsToFetch.Count;
             }
         }
 

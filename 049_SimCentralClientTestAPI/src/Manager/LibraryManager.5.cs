@@ -96,11 +96,17 @@ namespace SimCentral.Client.Test.API.Manager
 
 				if (hasChangeParameter)
 				{
-					parameter.ChangeParameterValue("Value", parameterValue).Wait(timeout);
+					// As AddParameter's value: the new value comes in the model's unit of work, which
+					// the client may get a poll tick after the request has completed.
+					clientCallBacks.Block(() =>
+					{
+						parameter.ChangeParameterValue("Value", parameterValue);
+						return true;
+					}, timeout, model.UnitOfWorkId);
 
-					// Wait(timeout) can return before the change finishes, so success is judged by
-					// reading the value back and comparing it case-insensitively; an unfinished or
-					// rejected change yields false.
+					// Block returns without throwing if the server has not answered in time, so success
+					// is judged by reading the value back and comparing it case-insensitively; an
+					// unfinished or rejected change yields false.
 					hasChangeParameter = parameter.Value != null && parameter.Value.ToString().Equals(parameterValue, StringComparison.OrdinalIgnoreCase);
 				}
 
