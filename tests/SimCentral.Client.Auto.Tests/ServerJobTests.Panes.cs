@@ -49,6 +49,32 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_History_Manager_edit_of_Fasts_multiple_and_points_is_applied_by_the_server_and_listed()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+                await sc.GetService<ISimulationManager>().UpdateSimulationMode(sim, "Dynamics", 120000);
+                var configurations = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).HistoryConfigurations.Configurations;
+                var fast = await Until(() => Task.FromResult(configurations.FirstOrDefault(c => c.Name == "Fast")));
+
+                // As the History Manager's UpdateConfigurationCommand sends "Fast Multiple 2" and "Fast NumberOfPoints 400".
+                fast.Update("Multiple", "2", Guid.NewGuid().ToString());
+                fast.Update("NumberOfPoints", "400", Guid.NewGuid().ToString());
+
+                Assert.Equal((2, 400), await Until(() => Task.FromResult((fast.Multiple, fast.NumberOfPoints)), listed => listed == (2, 400)));
+                var exported = (await Exported(sc, sim)).Descendants().Single(e => e.Name.LocalName == "Collection" && (string)e.Attribute("Name") == "Fast");
+                Assert.Equal("400 2", string.Join(" ", exported.Elements().Select(e => e.Value)));
+
+                // Out of range (Fast above Medium's 10): the server's message comes back under the edit's key.
+                string rejected = null;
+                ServerFactory.ClientDataAccess.ErrorMessageReceived += (key, message) => rejected = key == "Fast 20" ? message.Trim() : rejected;
+                fast.Update("Multiple", "20", "Fast 20");
+                Assert.Equal("Fast multiple can not be greater than the Medium multiple.", await Until(() => Task.FromResult(rejected)));
+            });
+        }
+
+        [Fact]
         public async Task The_optimization_set_editors_monitor_lists_each_variable_added()
         {
             await WithServer(async sc =>

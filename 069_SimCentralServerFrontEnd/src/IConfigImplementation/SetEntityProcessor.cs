@@ -147,7 +147,7 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
         private void ExtractClientId(Entity updatedEntity)
         {
             var clientIdProperty = updatedEntity.Properties.FirstOrDefault(p => p.Name == "ClientID");
-            if (clientIdProperty != null && clientIdProperty.Value.DataType == ValueDataType.Any)
+            if (clientIdProperty != null && (clientIdProperty.Value.DataType == ValueDataType.Any || clientIdProperty.Value.DataType == ValueDataType.TypeString))
             {
                 this.ClientID = clientIdProperty.Value.Item;
                 

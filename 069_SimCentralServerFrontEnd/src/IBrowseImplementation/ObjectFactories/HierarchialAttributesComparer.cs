@@ -103,6 +103,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         private void AddDoublePropertyMap()
         {
             itemDoublePropertiesMap.Add("Variable", new List<string> { "MinValue", "MaxValue", "DefaultValue" });
+            itemDoublePropertiesMap.Add("History", new List<string> { "Frequency", "FromDuration", "ToDuration" });
             foreach (IEntityDefinition entity in this.registeredEntities)
             {
                 IReadOnlyCollection<string> list = entity.GetDoubleProperties();
@@ -259,6 +260,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             itemIntPropertiesMap.Add(
                 "Simulation",
                 new List<string> { "HistorySnapshotVariablesOption" });
+            itemIntPropertiesMap.Add(
+                "History",
+                new List<string> { "Multiple", "NumberOfPoints" });
             itemIntPropertiesMap.Add(
                 "Parameter",
                 new List<string> { "SequenceId" });

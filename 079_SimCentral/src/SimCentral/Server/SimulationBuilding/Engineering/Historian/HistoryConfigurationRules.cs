@@ -19,9 +19,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
         /// <param name="value">Value to be validated.</param>
         public static void ValidateInteger(IConfigApi.Data.Value value, string name)
         {
-            // Only string-typed values are accepted; other types raise ArgumentException rather
-            // than ConfigurationException.
-            if (value.DataType != IConfigApi.Data.ValueDataType.String)
+            // Only string-typed values (the client's session proxy sends its strings as TypeString)
+            // are accepted; other types raise ArgumentException rather than ConfigurationException.
+            if (value.DataType != IConfigApi.Data.ValueDataType.String && value.DataType != IConfigApi.Data.ValueDataType.TypeString)
             {
                 throw new ArgumentException("value is expected as string", nameof(value));
             }
