@@ -66,6 +66,37 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_profile_item_gets_a_point_per_variable_after_a_solve_and_in_Dynamics()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                var monitoring = ServiceProvider.GetService<IMonitoringService>();
+                // The profile window's monitor and its points' subscription; two variables dropped on the item.
+                Assert.True(flowsheet.CreateReferenceObject("ProfileReference", Dropped, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var profile = await Until(() => Task.FromResult(flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0)));
+                monitoring.SetupMonitorForProfiles(profile);
+                monitoring.SubscribeIDataForPlot(profile);
+                var item = await Until(() => Task.FromResult(profile.ProfileItems.FirstOrDefault(i => i.ObjectId > 0)));
+                item.SendUowMessageToCreateVariableItem(sim + ".Main." + valve + ".In.P", "VariableItem");
+                item.SendUowMessageToCreateVariableItem(sim + ".Main." + valve + ".Out.P", "VariableItem");
+                Task<string> Points() => Task.FromResult(string.Join(";", item.Data.Select(p => $"({p.XValue},{p.Value})")));
+
+                Assert.True(await variables.SetVariableValue(sim, valve + ".In.P", 600));
+                Assert.Equal("(1,600);(2,500)", await Until(Points, p => p == "(1,600);(2,500)"));
+
+                var simulations = sc.GetService<ISimulationManager>();
+                await simulations.UpdateSimulationMode(sim, "Dynamics", 120000);
+                await Specify(variables, sim, valve, 700, 10, 100);
+                Assert.True(await simulations.TriggerStopSolve(sim, 60000));
+                Assert.True(await simulations.RunDynamics(sim, 1.0, "s", new { Timeout = 120000 }));
+                // The server's outlet pressure keeps its value over the run.
+                Assert.Equal("(1,700);(2,500)", await Until(Points, p => p == "(1,700);(2,500)"));
+            });
+        }
+
+        [Fact]
         public async Task A_text_box_dropped_on_the_canvas_is_listed_with_its_text()
         {
             await WithServer(async sc =>

@@ -132,9 +132,8 @@ namespace SimCentral.Client.DataServices.DataModel
             {
                 this.SubscriptionManagerDataPoint.SubscribeItems(
                     this.Sim.ObjectId,
-                    new[] { this.ObjectId },
-                    new[] { IDataKey.VALUEPROFILE },
-                    new[] { EngineeringType.GuaranteedReal });
+                    new[] { new RuntimeDataRequest<byte[]> { AttributeKey = IDataKey.VALUEPROFILE, ObjectType = EngineeringType.GuaranteedReal, ObjectKey = this.ObjectId, ObjectReference = this } },
+                    true);
             }
         }
 
