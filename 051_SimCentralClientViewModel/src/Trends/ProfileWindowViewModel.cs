@@ -67,6 +67,7 @@ namespace SimCentral.Client.ViewModel.Trends
 
             CollectionChangedEventManager.AddHandler(Profile.TrendAxes, this.AxesCollectionChanged);
             this.monitoringService.SetupMonitorForProfiles(Profile);
+            this.monitoringService.SubscribeIDataForPlot(Profile);
 
             // Axis view models are loaded before profile items, because adding an item sets axis
             // titles and the flipped marker.
@@ -436,6 +437,7 @@ namespace SimCentral.Client.ViewModel.Trends
                 CollectionChangedEventManager.RemoveHandler(Profile.ProfileItems, this.ProfileItemsCollectionChanged);
                 CollectionChangedEventManager.RemoveHandler(Profile.TrendAxes, this.AxesCollectionChanged);
                 this.monitoringService.UnsubscribeProfiles(Profile);
+                this.monitoringService.UnsubscribeIDataForPlot(Profile);
 
                 if (disposing)
                 {

@@ -162,6 +162,7 @@ namespace SimCentral.Client.ViewModel.Trends
             // data that was already loaded.
             this.ResetTrend(0);
             TrendExtensions.SetupMonitorForTrends(this.monitoringService, trend);
+            PlotHelper.SubscribeIDataForPlot(this.monitoringService, trend);
             this.InitializeTrendAxisAndStartServerPoll();
             this.ExportToExcelCommand = new AsyncRelayCommand(this.DispatcherInvoke, this.ExecuteExportToExcel, () => Task.FromResult(true));
         }
@@ -483,6 +484,7 @@ namespace SimCentral.Client.ViewModel.Trends
                 // handler that was never added has no effect.
                 PropertyChangedEventManager.RemoveHandler(this.Trend.Sim, this.SimulationPropertyChanged, string.Empty);
                 this.monitoringService.UnSubscribeTrends(this.Trend);
+                PlotHelper.UnsubscribeIDataForPlot(this.monitoringService, this.Trend);
                 if (disposing)
                 {
                     this.disposed = true;
