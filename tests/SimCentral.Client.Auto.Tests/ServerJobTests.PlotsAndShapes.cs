@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -81,5 +82,41 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.Equal((true, "Enter Text here"), (shape?.ObjectId > 0, shape?.GetSValue("Text")));
             });
         }
+
+        [Fact]
+        public async Task A_text_box_moved_resized_and_retyped_on_the_canvas_reads_so_in_its_session_and_a_second_one()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                Assert.True(flowsheet.CreateObject("Shape", "Textbox_Content", Dropped, new Dictionary<string, string> { { "Text", "Enter Text here" } }));
+                var shape = await Until(() => Task.FromResult(flowsheet.GetShapes().FirstOrDefault(s => s.ObjectId > 0)));
+                var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    var second = (SecondSession)domain.CreateInstanceAndUnwrap(typeof(SecondSession).Assembly.FullName, typeof(SecondSession).FullName);
+                    Assert.Equal(Read(shape), second.OpenedShape(sim, Read(shape)));
+
+                    // As the text box's node does it: its place and size set and sent by 048's ServerWriter (the
+                    // shape's item of the flowsheet's unit of work), its text by the shape's update.
+                    (shape.OffsetX, shape.OffsetY, shape.Width, shape.Height) = (260, 90, 150, 40);
+                    var layout = new Dictionary<string, double> { { "X", 260 }, { "Y", 90 }, { "Width", 150 }, { "Height", 40 }, { "Rotation", 0 } };
+                    await flowsheet.RequestServerUpdate(flowsheet.CreateUow(new[] { shape.GenerateItemMsgForStyleChange(null, layout, new Dictionary<string, string>()) }));
+                    shape.UpdateShape(new Dictionary<string, string> { { "Text", "Pump area" } }, null);
+
+                    const string moved = "260,90 150x40 Pump area";
+                    Assert.Equal(moved, await Until(() => Task.FromResult(Read(shape)), read => read == moved));
+                    Assert.Equal(moved, second.OpenedShape(sim, moved));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+            });
+        }
+
+        /// <summary>A shape's place, size and text as a session reads them.</summary>
+        private static string Read(ISimShape shape) => $"{shape.OffsetX},{shape.OffsetY} {shape.Width}x{shape.Height} {shape.GetSValue("Text")}";
     }
 }

@@ -1290,6 +1290,23 @@ namespace SimCentral.Client.Auto.Tests
 
                 await sc.Disconnect();
             }).GetAwaiter().GetResult();
+
+            private ISimCentral opened;
+
+            /// <summary>
+            /// The simulation opened in this session (at the first call), then its shape as this session reads it
+            /// (<see cref="Read"/>) once it reads <paramref name="expected"/>, or after two minutes.
+            /// </summary>
+            public string OpenedShape(string sim, string expected) => Task.Run(async () =>
+            {
+                if (opened == null)
+                {
+                    opened = (ISimCentral)await ScAutomation.Connect();
+                    Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
+                }
+
+                return await Until(() => Task.FromResult(Read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.GetShapes().Single())), read => read == expected);
+            }).GetAwaiter().GetResult();
         }
 
         [Fact]

@@ -37,8 +37,9 @@ namespace SimCentral.Server.FrontEnd.Entities.Shape
         }
 
         /// <summary>
-        /// The type, id, name and graphics are sent, as the client's shape reads them; every
-        /// Get*Properties list returns null to match.
+        /// The type, id, name and graphics are sent, as the client's shape reads them; the graphics
+        /// are compared as a whole (GetDictionaryProperties), so a moved, resized or retyped shape
+        /// goes to the clients.
         /// </summary>
         public object GetJson(ISimObject simObject)
         {
@@ -90,7 +91,7 @@ namespace SimCentral.Server.FrontEnd.Entities.Shape
 
         public IReadOnlyCollection<string> GetDictionaryProperties()
         {
-            return null;
+            return new List<string> { "GraphicObject" };
         }
         #endregion
     }
