@@ -75,12 +75,15 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
         Editing = OPEN,
     }
 
-    /// <summary>The shape a flowsheet's shape object draws.</summary>
+    /// <summary>
+    /// The shape a flowsheet's shape object draws; a member's name begins the shape's (Textbox_Content1), by which
+    /// the canvas, the save and the open tell its kind.
+    /// </summary>
     public enum ShapeType
     {
         Rectangle,
         Circle,
-        Text,
+        Textbox,
     }
 
     /// <summary>Why a model could not be hidden in a connection model (models in series).</summary>

@@ -116,6 +116,24 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_text_box_is_listed_with_its_text_once_its_simulation_is_opened_again()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+                Assert.True(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.CreateObject("Shape", "Textbox_Content", Dropped, new Dictionary<string, string> { { "Text", "Enter Text here" } }));
+                // Named as a text box, which the canvas (048's MonitorShapes) shows as one.
+                Assert.Contains("Textbox_", (await Until(() => Task.FromResult(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.GetShapes().FirstOrDefault(s => s.ObjectId > 0)))).Name);
+
+                Assert.True(await simulations.CloseSimulation(sim, false, 120000));
+                Assert.True(await simulations.OpenSimulation(sim, 120000));
+                var shape = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.GetShapes().FirstOrDefault()));
+                Assert.Equal("Enter Text here", shape?.GetSValue("Text"));
+            });
+        }
+
         /// <summary>A shape's place, size and text as a session reads them.</summary>
         private static string Read(ISimShape shape) => $"{shape.OffsetX},{shape.OffsetY} {shape.Width}x{shape.Height} {shape.GetSValue("Text")}";
     }

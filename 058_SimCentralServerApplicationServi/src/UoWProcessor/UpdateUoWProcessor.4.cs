@@ -441,7 +441,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     newShape = flowsheet.AddShape(ShapeType.Rectangle, addShapeData.GraphicalProperties);
                     break;
                 default:
-                    newShape = flowsheet.AddShape(ShapeType.Text, addShapeData.GraphicalProperties);
+                    newShape = flowsheet.AddShape(ShapeType.Textbox, addShapeData.GraphicalProperties);
                     break;
             }
             
