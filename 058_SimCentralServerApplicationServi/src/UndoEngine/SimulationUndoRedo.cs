@@ -504,9 +504,11 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             scenario.RunState = ScenarioRunState.Idle;
             scenario.ClearErrorState();
             scenario.ResetCommandBySequenceId();
-            // The command is parsed again after its fields change, so its parsed form matches the
-            // new values.
-            scenarioCommand.Parse();
+            // The commands are parsed again after one's fields change, so its parsed form matches its
+            // new values. Their own flags are cleared first: the scenario's were, and a parse hands
+            // on only the flags that change.
+            scenario.Commands.ForEach(c => c.SetError(ScenarioEngineErrorsState.NoError));
+            scenario.Parse();
             scenarioCommand.Revision++;
         }
 

@@ -3,7 +3,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
     /// <summary>
     /// The outcome of parsing or running one scenario command. A state that is also a solver error
     /// state has that state's value, so that LeafErrorState hands it on to the solver's error flags;
-    /// the others clear them.
+    /// the others clear them. A parse outcome is the solver's ParserError (an error) or Stale (a warning).
     /// </summary>
     public enum ScenarioEngineErrorsState
     {
@@ -14,19 +14,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
         SolverError = 128,
 
         /// <summary>A command's expression or arguments are wrong.</summary>
-        Error = 256,
+        Error = 16,
 
         /// <summary>The command itself or the number of its arguments is wrong.</summary>
-        InvalidCommandError = 512,
+        InvalidCommandError = 16,
 
         /// <summary>The flowsheet object (variable, parameter, snapshot, scenario) the command names does not exist.</summary>
-        MissingFlowsheetSimulationObject = 1024,
+        MissingFlowsheetSimulationObject = 4,
 
         /// <summary>The command ran but did not do what it asked (value, mode or snapshot not as requested).</summary>
         SemanticTestError = 2048,
 
-        /// <summary>A variable of the command is not usable there (an array, or not found).</summary>
-        VariableError = 4096,
+        /// <summary>A variable the command's condition names is not found (a warning, as a missing object).</summary>
+        VariableError = 4,
 
         /// <summary>The command's input is wrong (marks the command's input error).</summary>
         InputError = 8192,
