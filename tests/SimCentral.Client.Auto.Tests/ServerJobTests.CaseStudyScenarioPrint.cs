@@ -90,6 +90,31 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_scenario_command_the_parser_refuses_marks_its_editor_row_and_its_scenario_in_error()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 600, 10, 50);
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                simulation.CreateScenario();
+                var scenario = await Until(() => Task.FromResult(simulation.Scenarios.FirstOrDefault()));
+                ServiceProvider.GetService<IMonitoringService>(ServiceProvider.Instance).SetupMonitorForScenarioCommands(scenario);
+                Assert.True(await scenario.CreateScenarioCommand(-1));
+                var command = await Until(() => Task.FromResult(scenario.ScenarioCommands.FirstOrDefault()));
+
+                // As the editor's row: VARIABLE SETT, an Argument 1 the parser does not know.
+                foreach (var (name, value) in new[] { ("CommandName", "VARIABLE"), ("Arg1", "SETT"), ("Arg2", valve + ".DP"), ("Arg3", "80") })
+                {
+                    var edit = Task.Run(() => command.SetEntityData(name, value));
+                    Assert.True(await Task.WhenAny(edit, Task.Delay(TimeSpan.FromMinutes(1))) == edit, name + " was not taken");
+                }
+
+                await Until(() => Task.FromResult(command), c => c.Argument3 == "80" && c.IsParserError && scenario.IsParserError);
+                Assert.Equal(("Invalid Argument 1 SETT in command VARIABLE", true, true), (command.ErrorMessage, command.IsParserError, scenario.IsParserError));
+            });
+        }
+
+        [Fact]
         public async Task Print_settings_sent_through_the_Print_groups_unit_of_work_are_read_back_from_the_clients_print_info()
         {
             await WithServer(async sc =>
