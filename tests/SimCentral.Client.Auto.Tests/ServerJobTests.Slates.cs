@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -62,6 +63,40 @@ namespace SimCentral.Client.Auto.Tests
                 XElement exported = await Exported(sc, sim);
                 Assert.Equal("Default", exported.Element(exported.Name.Namespace + "Slate").Value);
             });
+        }
+
+        [Fact]
+        public async Task A_unit_set_in_a_repository_slate_and_a_slate_copied_into_it_reach_every_simulation_using_it()
+        {
+            await WithServer(async sc =>
+            {
+                var sims = new[] { await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000), await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000) };
+                foreach (string sim in sims)
+                {
+                    await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                }
+
+                // The Units of Measure pane's new repository slate, used by both simulations.
+                var slates = ServerFactory.ClientDataAccess.SlateDataAccess;
+                slates.CreateSlate();
+                foreach (string sim in sims)
+                {
+                    await ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).UpdateSlate("Uom:", "UomSlate1");
+                }
+
+                slates.UpdateSlate("UomSlate1", "Pressure", "bar");
+                Assert.Equal("bar bar", await DpUnits(sc, sims, "bar bar"));
+                slates.CopyUomSlate("English", "UomSlate1");
+                Assert.Equal("psi psi", await DpUnits(sc, sims, "psi psi"));
+            });
+        }
+
+        /// <summary>Each simulation's Valve1.DP display units (the automation's Query), once they are the expected ones.</summary>
+        private static Task<string> DpUnits(ISimCentral sc, string[] sims, string expected)
+        {
+            var childTypes = new object[] { new Dictionary<string, object> { { "type", "variable" }, { "fields", new[] { "name", "units" } } } };
+            return Until(async () => string.Join(" ", (await Task.WhenAll(sims.Select(sim => sc.GetService<ISimulationManager>().Query("simulation", new[] { sim, "Valve1" }, childTypes, 60000))))
+                .Select(e => ((ModelEntities)e).variable.Single(v => v.name == "DP").units)), units => units == expected);
         }
 
         /// <summary>

@@ -721,7 +721,7 @@ namespace NewCode
             return variableReference;
         }
 
-        public IList<VariableReference> VariableReferences { get; }
+        public IList<VariableReference> VariableReferences => this.GraphicalObjects.OfType<VariableReference>().ToList();
 
         #endregion
 

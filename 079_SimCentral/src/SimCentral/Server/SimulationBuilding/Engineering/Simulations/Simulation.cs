@@ -604,18 +604,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             {
                 string displayUnits = GetDisplayUnits(repositorySlate, simSlate, variable.VarType, variable.InternalUnit);
 
-                variable.UnitsOfMeasure.TheDefault = displayUnits;
-                variable.Revision++;
+                variable.DisplayUnits = displayUnits;
+                variable.UpdateRevision();
             }
         }
 
         /// <summary>
-        /// Gets the variables whose units are neither fixed by value nor set by the user.
+        /// Gets the variables whose units are not set by the user.
         /// </summary>
         private static IEnumerable<IVariableInstance> GetUomVar(IList<IVariableInstance> variables)
         {
-            // Variables with a fixed value unit or a user-chosen unit keep their display unit.
-            return variables.Where(v=>!v.UnitsOfMeasure.UseTheValue && !v.IsUomSetByUser);
+            // Variables with a user-chosen unit keep their display unit.
+            return variables.Where(v=>!v.IsUomSetByUser);
         }
 
         private void UpdateVariableDefaultUnitFromSlate(Slate simSlate, UomSlate repositorySlate)
@@ -630,7 +630,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 if (variable.DefaultUnit != displayUnits)
                 {
                     variable.DefaultUnit = displayUnits;
-                    variable.Revision++;
+                    variable.UpdateRevision();
                 }
             }
         }
