@@ -91,6 +91,23 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task The_current_simulation_slate_renamed_is_the_clients_current_slate()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+
+                await simulation.AddSlate();
+                await simulation.UpdateSlate(sim + ":", "Default");
+                await simulation.RenameSlate("Default", "Renamed", "c1");
+
+                Assert.Equal(sim + ":Renamed", simulation.CurrentSlateFullName);
+                Assert.Equal("Renamed", (await Until(() => Task.FromResult(simulation.GetCurrentSlate())))?.Name);
+            });
+        }
+
         /// <summary>Each simulation's Valve1.DP display units (the automation's Query), once they are the expected ones.</summary>
         private static Task<string> DpUnits(ISimCentral sc, string[] sims, string expected)
         {

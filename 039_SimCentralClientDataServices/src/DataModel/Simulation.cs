@@ -455,6 +455,11 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public Task RenameSlate(string slateName, string newSlateName, string clientId)
         {
+            if (this.currentSlateOwner != "Uom:" && this.currentSlateName == slateName)
+            {
+                this.ChangeSlate(this.currentSlateOwner, newSlateName);
+            }
+
             return this.SendSlateStrings("RenameSlate", slateName, new Dictionary<string, string> { { "NewSlateName", newSlateName }, { "ClientID", clientId } });
         }
 
