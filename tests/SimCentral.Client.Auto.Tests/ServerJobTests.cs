@@ -608,6 +608,11 @@ namespace SimCentral.Client.Auto.Tests
 
         private static async Task WithServer(params Func<ISimCentral, Task>[] sessions)
         {
+            // The automation blocks a pool thread on each wait for the client's next tick, which comes on a pool
+            // thread; Mono adds no threads past the minimum while the CPUs are busy, so on two cores a second
+            // simulation or session waited out its timeout (as the server program, 059, the test host raises it).
+            System.Threading.ThreadPool.GetMinThreads(out _, out int completionPortThreads);
+            System.Threading.ThreadPool.SetMinThreads(100, completionPortThreads);
             using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004;3035;3035"))
             {
                 string configPath = Path.Combine(Path.GetDirectoryName(typeof(ScAutomation).Assembly.Location), "config.json");
