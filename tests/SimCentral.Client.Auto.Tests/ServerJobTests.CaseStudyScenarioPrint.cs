@@ -55,25 +55,10 @@ namespace SimCentral.Client.Auto.Tests
         {
             await WithServer(async sc =>
             {
-                var (sim, valve, variables) = await SpecifiedValve(sc, 600, 10, 50);
-                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
-                simulation.CreateScenario();
-                var scenario = await Until(() => Task.FromResult(simulation.Scenarios.FirstOrDefault()));
-
-                // As the scenario editor: its command monitor, a command added at the end and its arguments set.
-                ServiceProvider.GetService<IMonitoringService>(ServiceProvider.Instance).SetupMonitorForScenarioCommands(scenario);
-                Assert.True(await scenario.CreateScenarioCommand(-1));
-                var command = await Until(() => Task.FromResult(scenario.ScenarioCommands.FirstOrDefault()));
-                async Task Edit(string name, string value)
-                {
-                    // The editor's edit waits for the server's answer.
-                    var edit = Task.Run(() => command.SetEntityData(name, value));
-                    Assert.True(await Task.WhenAny(edit, Task.Delay(TimeSpan.FromMinutes(1))) == edit, name + " was not taken");
-                }
-
+                var (sim, valve, variables, scenario, command) = await ScenarioWithCommand(sc);
                 foreach (var (name, value) in new[] { ("CommandName", "VARIABLE"), ("Arg1", "SET"), ("Arg2", valve + ".DP"), ("Arg3", "80") })
                 {
-                    await Edit(name, value);
+                    await Edit(command, name, value);
                 }
 
                 await Until(() => Task.FromResult(command), c => c.Argument3 == "80");
@@ -82,7 +67,7 @@ namespace SimCentral.Client.Auto.Tests
                 Assert.Equal(520.0, await Until(() => variables.GetVariableValue(sim, valve + ".Out.P"), value => 520.0.Equals(value)));
 
                 // Edited again (the scenario is not run any more), then run through the automation's client access.
-                await Edit("Arg3", "70");
+                await Edit(command, "Arg3", "70");
                 await Until(() => Task.FromResult(scenario), s => command.Argument3 == "70" && s.RunState == ScenarioRunState.NeverRun);
                 Assert.True(await sc.GetService<IScenarioManager>().RunScenario(sim, scenario.Name, new { UseClientAccess = "RunScenario", Timeout = 60000 }));
                 Assert.Equal(530.0, await variables.GetVariableValue(sim, valve + ".Out.P"));
@@ -94,19 +79,11 @@ namespace SimCentral.Client.Auto.Tests
         {
             await WithServer(async sc =>
             {
-                var (sim, valve, _) = await SpecifiedValve(sc, 600, 10, 50);
-                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
-                simulation.CreateScenario();
-                var scenario = await Until(() => Task.FromResult(simulation.Scenarios.FirstOrDefault()));
-                ServiceProvider.GetService<IMonitoringService>(ServiceProvider.Instance).SetupMonitorForScenarioCommands(scenario);
-                Assert.True(await scenario.CreateScenarioCommand(-1));
-                var command = await Until(() => Task.FromResult(scenario.ScenarioCommands.FirstOrDefault()));
-
+                var (_, valve, _, scenario, command) = await ScenarioWithCommand(sc);
                 // As the editor's row: VARIABLE SETT, an Argument 1 the parser does not know.
                 foreach (var (name, value) in new[] { ("CommandName", "VARIABLE"), ("Arg1", "SETT"), ("Arg2", valve + ".DP"), ("Arg3", "80") })
                 {
-                    var edit = Task.Run(() => command.SetEntityData(name, value));
-                    Assert.True(await Task.WhenAny(edit, Task.Delay(TimeSpan.FromMinutes(1))) == edit, name + " was not taken");
+                    await Edit(command, name, value);
                 }
 
                 await Until(() => Task.FromResult(command), c => c.Argument3 == "80" && c.IsParserError && scenario.IsParserError);
@@ -132,6 +109,25 @@ namespace SimCentral.Client.Auto.Tests
                 var printInfo = await Until(() => Task.FromResult(PrintInfoHelper.GetPrintInfo(simulation.MainFlowsheet)), i => i.ShowPageBreak);
                 Assert.Equal(("A3", true, true), (printInfo.PageSize, printInfo.IsLandscapeOrientation, printInfo.ShowPageBreak));
             });
+        }
+
+        /// <summary>A solved valve's scenario with a command, as the manager's Add and the scenario editor (its command monitor and Add) make them.</summary>
+        private static async Task<(string Sim, string Valve, IVariableManager Variables, IScenario Scenario, IScenarioCommand Command)> ScenarioWithCommand(ISimCentral sc)
+        {
+            var (sim, valve, variables) = await SpecifiedValve(sc, 600, 10, 50);
+            var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+            simulation.CreateScenario();
+            var scenario = await Until(() => Task.FromResult(simulation.Scenarios.FirstOrDefault()));
+            ServiceProvider.GetService<IMonitoringService>(ServiceProvider.Instance).SetupMonitorForScenarioCommands(scenario);
+            Assert.True(await scenario.CreateScenarioCommand(-1));
+            return (sim, valve, variables, scenario, await Until(() => Task.FromResult(scenario.ScenarioCommands.FirstOrDefault())));
+        }
+
+        /// <summary>The editor's edit of a command's field, which waits for the server's answer.</summary>
+        private static async Task Edit(IScenarioCommand command, string name, string value)
+        {
+            var edit = Task.Run(() => command.SetEntityData(name, value));
+            Assert.True(await Task.WhenAny(edit, Task.Delay(TimeSpan.FromMinutes(1))) == edit, name + " was not taken");
         }
     }
 }
