@@ -4,6 +4,7 @@ namespace SimCentral.Client.View.History
     using System.Windows.Controls;
     using Ixvoto.Utilities;
     using Ixvoto.Utilities.DependencyContainer;
+    using SimCentral.Client.DataServices.DataModel;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.View.Resources;
     using SimCentral.Client.ViewModel.History;
@@ -42,6 +43,19 @@ namespace SimCentral.Client.View.History
             // A new view model is created on each load rather than once in the constructor,
             // because the previous one was cleaned up on unload.
             this.DataContext = new HistoryManagerViewModel(ServiceProvider.Instance.GetService<IClientDataModel>());
+        }
+
+        /// <summary>
+        /// A Multiple or NumberOfPoints cell's edit goes to the view model as "Name Field Value", which sends it to the
+        /// server; the cell's binding is one way, so the configuration keeps its value until the server answers.
+        /// </summary>
+        private void HistoryGridCellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
+        {
+            if (e.EditAction == DataGridEditAction.Commit)
+            {
+                var configuration = (HistoryConfiguration)e.Row.Item;
+                ((HistoryManagerViewModel)this.DataContext).UpdateConfigurationCommand.Execute(configuration.Name + " " + e.Column.SortMemberPath + " " + ((TextBox)e.EditingElement).Text);
+            }
         }
     }
 }

@@ -1,0 +1,53 @@
+using System.Collections.ObjectModel;
+using System.Linq;
+using Ixvoto.Utilities;
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
+using Moq;
+using NextGenServices.Proxy.ISimSessionService.SimSessionService;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.Tests;
+using SimCentral.Client.ViewModel.Helpers;
+using SimCentral.Client.ViewModel.History;
+using SimCentral.Client.ViewModel.ModelEditor;
+using SimCentral.Server.FrontEnd.Tests;
+using Xunit;
+
+namespace SimCentral.Client.ViewModel.Tests
+{
+    /// <summary>
+    /// The History Manager, the log pane and the model editor (050's HistoryManagerView, LogView and ModelEditorView),
+    /// through the view models their bindings read.
+    /// </summary>
+    [Collection("ServerFactory")]
+    public class HistoryLogAndModelEditorTests
+    {
+        [Fact]
+        public void TheHistoryManagerListsTheConfigurationsAndSendsAMultipleEditAsTheirUpdate()
+        {
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.OpenSims).Returns(new ObservableCollection<ISimulation>());
+            var simulation = new Simulation("Sim1", 7, model.Object);
+            var fast = new HistoryConfiguration(simulation, "Fast") { ObjectId = 11 };
+            simulation.HistoryConfigurations.Configurations.Add(fast);
+            model.SetupGet(m => m.ActiveSimulation).Returns(simulation);
+            var access = new Mock<IClientDataAccess>();
+            EntityData[] sent = null;
+            access.Setup(a => a.SetEntityDataOnServer(It.IsAny<EntityData[]>())).Callback<EntityData[]>(d => sent = d).ReturnsAsync(true);
+            model.SetupGet(m => m.ClientDataAccess).Returns(access.Object);
+            ServerFactory.Register(access.Object, model.Object);
+            var manager = new HistoryManagerViewModel(model.Object, Mock.Of<IAppSettings>());
+            Assert.Same(fast, Assert.Single(manager.Configurations));
+
+            // As the grid's Multiple cell sends an edit.
+            manager.UpdateConfigurationCommand.Execute("Fast Multiple 2");
+
+            var properties = Assert.Single(Assert.Single(sent).itemFieldEntityList.entitiesField).propertiesField;
+            Assert.Equal(new object[] { 11L, "2" }, properties.Take(2).Select(p => p.valueField.itemField));
+            Assert.Equal("Multiple", properties[1].nameField);
+        }
+    }
+}
