@@ -49,5 +49,21 @@ namespace SimCentral.Client.ViewModel.Tests
             Assert.Equal(new object[] { 11L, "2" }, properties.Take(2).Select(p => p.valueField.itemField));
             Assert.Equal("Multiple", properties[1].nameField);
         }
+
+        [Fact]
+        public void TheLogPaneShowsTheSimulationsLogOnceItsMonitorHasAnswered()
+        {
+            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
+            {
+                var simulation = client.NewSimulation();
+
+                // As the log pane does for the active simulation (050's LogView.UpdateSimulation).
+                ServiceProvider.GetService<IMonitoringService>().GenericSetupMonitorForObject(simulation, IBrowseMonitors.Log);
+                var state = simulation.GetLogEditorContext();
+
+                Assert.Contains("User Command: create simulation Sim 1", server.WaitFor(() => string.IsNullOrEmpty(state.SelectedLog?.LogDetails) ? null : state.SelectedLog.LogDetails));
+            }
+        }
     }
 }
