@@ -1,7 +1,7 @@
 // Stand-in for the Microsoft.Xaml.Behaviors.Wpf package (not served here): behaviors and triggers
 // attached to an element through Interaction.GetBehaviors/GetTriggers, an event trigger that runs
 // its actions when the element raises the named event, and trigger actions, among them the action
-// that runs a bound command.
+// that runs a bound command and the action that sets a property of an object (Core).
 using System;
 using System.Collections.ObjectModel;
 using System.Reflection;
@@ -307,6 +307,48 @@ namespace Microsoft.Xaml.Behaviors
             }
 
             return collection;
+        }
+    }
+}
+
+namespace Microsoft.Xaml.Behaviors.Core
+{
+    /// <summary>Sets the named property of its target object (the element it is attached to when none is given) to its value.</summary>
+    public class ChangePropertyAction : TriggerAction<DependencyObject>
+    {
+        public static readonly DependencyProperty TargetObjectProperty = DependencyProperty.Register(
+            nameof(TargetObject), typeof(object), typeof(ChangePropertyAction));
+
+        public static readonly DependencyProperty PropertyNameProperty = DependencyProperty.Register(
+            nameof(PropertyName), typeof(string), typeof(ChangePropertyAction));
+
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
+            nameof(Value), typeof(object), typeof(ChangePropertyAction));
+
+        public object TargetObject
+        {
+            get => GetValue(TargetObjectProperty);
+            set => SetValue(TargetObjectProperty, value);
+        }
+
+        public string PropertyName
+        {
+            get => (string)GetValue(PropertyNameProperty);
+            set => SetValue(PropertyNameProperty, value);
+        }
+
+        public object Value
+        {
+            get => GetValue(ValueProperty);
+            set => SetValue(ValueProperty, value);
+        }
+
+        protected override void Invoke(object parameter)
+        {
+            var target = TargetObject ?? AssociatedObject;
+            var property = target?.GetType().GetProperty(PropertyName)
+                           ?? throw new ArgumentException("Property " + PropertyName + " not found on " + target?.GetType().Name + ".");
+            property.SetValue(target, Value);
         }
     }
 }

@@ -65,5 +65,26 @@ namespace SimCentral.Client.ViewModel.Tests
                 Assert.Contains("User Command: create simulation Sim 1", server.WaitFor(() => string.IsNullOrEmpty(state.SelectedLog?.LogDetails) ? null : state.SelectedLog.LogDetails));
             }
         }
+
+        [Fact]
+        public void AVariableAddedInTheModelEditorIsListedInItsVariableSection()
+        {
+            using (var server = new ServerProcess(testLicenseServer: "3000;3000;3004;3004;3035;3035"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
+            {
+                client.Access.ListLibraries();
+                var valve = server.WaitFor(() => client.Model.LibraryManager.FindLibrary("process")?.Models.FirstOrDefault(m => m.Name == "Valve"));
+                server.WaitFor(() => valve.Variables.FirstOrDefault(v => v.Name == "DP"), 180);
+                // ModelEditorViewModel does not load under Mono (its Visibility field's type is WPF's): its variable
+                // section as it makes it, and its AddVariableCommand's call (AddVariable).
+                var section = new VariableSectionViewModel(client.Model, valve.Variables);
+                var listed = section.ViewModelCollection.Select(v => v.RelatedSimObject).ToList();
+
+                Assert.True(valve.CreateObject("Variable"));
+
+                var added = server.WaitFor(() => section.ViewModelCollection.FirstOrDefault(v => !listed.Contains(v.RelatedSimObject)), 180);
+                Assert.Equal("Var1", added.RelatedSimObject.Name);
+            }
+        }
     }
 }
