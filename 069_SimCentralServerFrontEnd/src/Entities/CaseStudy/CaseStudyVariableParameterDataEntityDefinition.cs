@@ -2,6 +2,7 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
 {
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
+    using SimCentral.Server.FrontEnd.References;
     using SimCentral.Server.SimulationBuilding.Engineering.CaseStudy;
     using SimCentral.Server.SimulationBuilding.Interfaces;
     using SimCentral.Server.Shared;
@@ -34,11 +35,14 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
             SimCentral.Server.FrontEnd.Entities.GraphicalObjectDefinition.None;
 
         /// <summary>
-        /// The parameter as the client's case study parameter reads it (the object itself would be written as its name).
+        /// The parameter as the client's case study parameter reads it (the object itself would be written as its name),
+        /// with its variable as the client's reference manager reads it (its type and units, by which the editor's row
+        /// shows and sends its range).
         /// </summary>
         public override object GetJson(ISimObject simObject)
         {
             var parameter = (ICaseStudyVariableParameterData)simObject;
+            var referenceObject = parameter.GetReferenceObject(parameter.VariablePrimaryKey, out string referenceType);
             return new
             {
                 ItemType = parameter.ItemTypeString,
@@ -52,7 +56,9 @@ namespace SimCentral.Server.FrontEnd.Entities.CaseStudy
                 parameter.Steps,
                 parameter.Stride,
                 parameter.CanBePlotted,
-                parameter.AxisType
+                parameter.AxisType,
+                ReferenceObject = referenceObject,
+                ReferenceType = referenceType
             };
         }
 
