@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixvoto.Utilities.DependencyContainer;
@@ -9,9 +10,10 @@ using Xunit;
 namespace SimCentral.Client.Auto.Tests
 {
     /// <summary>
-    /// The case study editor's rows, as their view model (051's VarParamViewModel, which doesn't load under Mono: it
-    /// subscribes through WindowsBase's PropertyChangedEventManager.AddHandler overload, which Mono's WindowsBase
-    /// lacks) reaches the server through the client data model.
+    /// The case study editor's rows and the profile window's Add item, as their view models (051's VarParamViewModel
+    /// and ProfileWindowViewModel, which don't load under Mono: they subscribe through WindowsBase's
+    /// PropertyChangedEventManager.AddHandler overload, which Mono's WindowsBase lacks) reach the server through the
+    /// client data model.
     /// </summary>
     public partial class ServerJobTests
     {
@@ -34,6 +36,26 @@ namespace SimCentral.Client.Auto.Tests
                 // Its Min and Max convert between these units, and its Units column shows them.
                 var variable = await Until(() => Task.FromResult(row.ReferenceObject));
                 Assert.Equal(("Variable", "DP", "Pressure", "kPa", "kPa"), (row.ReferencesType, variable?.Name, variable?.ServerObjectType, variable?.ServerObjectInternalUnits, variable?.ServerObjectDisplayUnits));
+            });
+        }
+
+        [Fact]
+        public async Task The_profile_windows_Add_item_gives_the_profile_a_second_item()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, _, _) = await SpecifiedValve(sc, 500, 10, 100);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                Assert.True(flowsheet.CreateReferenceObject("ProfileReference", Dropped, new Dictionary<string, string>(), new Dictionary<string, bool> { { "IsReference", true } }));
+                var profile = await Until(() => Task.FromResult(flowsheet.Profiles.FirstOrDefault(p => p.ObjectId > 0)));
+                ServiceProvider.GetService<IMonitoringService>().SetupMonitorForProfiles(profile);
+                await Until(() => Task.FromResult(profile.ProfileItems.FirstOrDefault(i => i.ObjectId > 0)));
+
+                // ProfileWindowViewModel.AddProfileItem: the next item's colour (PlotWindowViewModel.NextPlottableItemColor(2)).
+                profile.CreateNewProfileItemOnServer("#FFFF7F0E");
+
+                var items = await Until(() => Task.FromResult(profile.ProfileItems.Where(i => i.ObjectId > 0).ToList()), l => l.Count == 2);
+                Assert.Equal("#FFFF7F0E", ((IPlotPointSeries)items[1]).SeriesColor);
             });
         }
     }

@@ -125,7 +125,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
         {
             foreach (ItemMsg item in work.NewItems.Where(i => i.ItemType == ProfileItemType))
             {
-                this.AddProfileItem();
+                // The colour the profile window picked for its next item.
+                var profileItem = this.AddProfileItem();
+                if (item.Strings != null && item.Strings.TryGetValue("SeriesColor", out var seriesColor))
+                {
+                    profileItem.SeriesColor = seriesColor;
+                }
             }
 
             foreach (ProfileItem item in this.ProfileItems)
