@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using SimCentral.Client.Shared.ExtensibilityPoints;
 using SimCentral.Client.View.FluidEditor;
 using SimCentral.Client.View.FluidEditor.PureComponentData;
 using SimCentral.Client.ViewModel.Factory;
@@ -18,8 +20,12 @@ namespace SimCentral.Client.View.Factory
     [Export(typeof(ILibraryViewFactory))]
     public class LibraryViewFactory : ILibraryViewFactory
     {
+        /// <summary>The parts exported as library view extensions, whose "Library" commands join each library's menu.</summary>
+        [ImportMany(LibraryViewExtensionAttribute.ContractName)]
+        public IEnumerable<object> LibraryViewExtensions { get; set; }
+
         public ILibraryView CreateLibraryView(string headerText, SymbolPalette symbolPalette, LibraryViewModel libraryViewModel = null) =>
-            new LibraryView(headerText, symbolPalette, libraryViewModel);
+            new LibraryView(headerText, symbolPalette, libraryViewModel, LibraryViewExtensions);
 
         public IMethodDataTabView CreateMethodDataTabView(string headerText, IMethodDataTabViewModel methodDataTabViewModel) =>
             new MethodDataTabView(headerText, methodDataTabViewModel);
