@@ -178,6 +178,12 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
+        /// The server reads a change of a library model's equation (the model editor's) in the model's unit of work,
+        /// the equation being its dirty item; elsewhere an equation keys its own.
+        /// </summary>
+        public override Messages.UnitOfWorkMsg CreateUowMsg() => Owner?.Owner is ILibrary ? CreateUowMsg(Owner) : base.CreateUowMsg();
+
+        /// <summary>
         /// Get/Set the name of variables in the variables array
         /// </summary>
         public string[] VariableNames

@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Threading.Tasks;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Scripting.Interface;
+using Xunit;
+
+namespace SimCentral.Client.Auto.Tests
+{
+    /// <summary>
+    /// The library's model and fluid editors, through the calls their Add commands, rows and grids make on the client
+    /// data model.
+    /// </summary>
+    public partial class ServerJobTests
+    {
+        [Fact]
+        public async Task An_equations_formula_typed_in_the_model_editor_is_saved_and_a_simulation_with_the_model_solves_with_it()
+        {
+            await WithServer(async sc =>
+            {
+                var model = await LibraryModel();
+                var equation = (Equation)await Until(() => Task.FromResult(model.Equations.FirstOrDefault()));
+
+                Assert.True(await equation.UpdateValueOnServer("Formula", "Var2 = 2 * Var1"));
+
+                Assert.Equal("Var2 = 2 * Var1", await Until(() => Task.FromResult(equation.Formula), formula => formula != string.Empty));
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string custom = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:Mine." + model.Name, 0, 0, 60000);
+                var variables = sc.GetService<IVariableManager>();
+                await variables.SetVariableSpecification(sim, custom + ".Var1", true);
+                await variables.SetVariableValue(sim, custom + ".Var1", 3.0);
+                Assert.Equal(6.0, await variables.GetVariableValue(sim, custom + ".Var2"));
+            });
+        }
+
+        /// <summary>
+        /// A new library "Mine" with a model type, to which the model editor's Add commands add two variables (Var1, Var2)
+        /// and an equation.
+        /// </summary>
+        private static async Task<IModel> LibraryModel()
+        {
+            ServerFactory.ClientDataAccess.CreateLibrary("Mine");
+            var library = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine")));
+            await library.CreateItemType("Model");
+            var model = await Until(() => Task.FromResult(library.Models.FirstOrDefault()));
+            foreach (var (type, count) in new[] { ("Variable", 1), ("Variable", 2), ("Equation", 1) })
+            {
+                Assert.True(model.CreateObject(type));
+                await Until(() => Task.FromResult(type == "Variable" ? model.Variables.Count : model.Equations.Count), added => added == count);
+            }
+
+            return model;
+        }
+    }
+}
