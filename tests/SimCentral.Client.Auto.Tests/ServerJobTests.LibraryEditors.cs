@@ -33,6 +33,23 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_fluids_method_chosen_in_the_fluid_editor_is_saved()
+        {
+            await WithServer(async sc =>
+            {
+                ServerFactory.ClientDataAccess.CreateLibrary("Mine");
+                var library = await Until(() => Task.FromResult(ServerFactory.ClientDataModel.LibraryManager.FindLibrary("Mine")));
+                await library.CreateItemType("FluidType");
+                var fluid = await Until(() => Task.FromResult(library.FluidTypes.FirstOrDefault()));
+                var system = (FluidDisplayItem)await Until(() => Task.FromResult(fluid.FluidMethodDisplayItems.FirstOrDefault(item => item.Name == "System")));
+
+                Assert.True(await system.UpdateValueOnServer("TextValue", "Wilson"));
+
+                Assert.Equal("Wilson", await Until(() => Task.FromResult(system.TextValue), method => method == "Wilson"));
+            });
+        }
+
         /// <summary>
         /// A new library "Mine" with a model type, to which the model editor's Add commands add two variables (Var1, Var2)
         /// and an equation.

@@ -303,6 +303,12 @@ namespace SimCentral.Client.DataServices.DataModel
         public override bool Editable => Owner == null || Owner.Editable;
         #endregion
 
+        /// <summary>
+        /// The server reads a display item's change (the fluid editor's) in its fluid type's unit of work, the item
+        /// being its dirty item.
+        /// </summary>
+        public override Messages.UnitOfWorkMsg CreateUowMsg() => CreateUowMsg(Owner);
+
         private static readonly Marshaler Marshaler = new Marshaler(typeof(FluidDisplayItem));
         /// <summary>
         /// The booleans, doubles and ints channels skip the base call, so only this type's keys are
