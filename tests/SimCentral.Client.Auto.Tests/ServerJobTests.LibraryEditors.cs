@@ -50,6 +50,23 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_variable_renamed_in_the_model_editor_takes_its_new_name_and_a_later_edit()
+        {
+            await WithServer(async sc =>
+            {
+                var model = await LibraryModel();
+                var variable = (Variable)model.Variables.First(v => v.Name == "Var1");
+
+                Assert.True(await variable.UpdateValueOnServer("Rename", "X"));
+
+                Assert.Equal("X", await Until(() => Task.FromResult(variable.Name), name => name == "X"));
+                var described = variable.UpdateValueOnServer("Description", "d");
+                Assert.Same(described, await Task.WhenAny(described, Task.Delay(60000)));
+                Assert.Equal("d", await Until(() => Task.FromResult(variable.Description), description => description == "d"));
+            });
+        }
+
         /// <summary>
         /// A new library "Mine" with a model type, to which the model editor's Add commands add two variables (Var1, Var2)
         /// and an equation.

@@ -254,6 +254,12 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessDirtyItemMsgStrings(itemMsg);
             VariableMarshaler.UnmarshalKeyedProperties(itemMsg.Strings, this);
+
+            // The server renames the variable in its owner's unit of work, the new name under "Rename".
+            if (itemMsg.Strings.TryGetValue("Rename", out var newName) && newName != this.Name)
+            {
+                this.RenamePostProcess(this.Name, newName);
+            }
         }
     }
 }
