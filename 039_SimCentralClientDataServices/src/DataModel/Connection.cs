@@ -269,6 +269,12 @@ namespace SimCentral.Client.DataServices.DataModel
             }
         }
 
+        /// <summary>
+        /// The server reads a change of a library model's connection (the model editor's) in the model's unit of
+        /// work, the connection being its dirty item; elsewhere a connection keys its own.
+        /// </summary>
+        public override Messages.UnitOfWorkMsg CreateUowMsg() => Owner?.Owner is ILibrary ? CreateUowMsg(Owner) : base.CreateUowMsg();
+
         #endregion Properties.
 
         #region Process data for information messages

@@ -108,6 +108,12 @@ namespace SimCentral.Client.DataServices.DataModel
       }
 
       /// <summary>
+      /// The server reads a change of a library model's custom message (the model editor's) in the model's unit of
+      /// work, the message being its dirty item; elsewhere a message keys its own.
+      /// </summary>
+      public override UnitOfWorkMsg CreateUowMsg() => this.Owner?.Owner is ILibrary ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
+
+      /// <summary>
       /// Gets or sets the Condition Name.
       /// </summary>
       [MarshalKey]

@@ -127,6 +127,12 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public bool GuiReadOnlyObjectName => this.Owner.ModelType != null;
 
+        /// <summary>
+        /// The server reads a change of a library model's external (the model editor's) in the model's unit of work,
+        /// the external being its dirty item; elsewhere an external keys its own.
+        /// </summary>
+        public override UnitOfWorkMsg CreateUowMsg() => this.Owner?.Owner is ILibrary ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
+
         
         private string conditionName;
         [MarshalKey]

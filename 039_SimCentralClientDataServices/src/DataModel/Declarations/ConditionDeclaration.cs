@@ -70,6 +70,12 @@ namespace SimCentral.Client.DataServices.DataModel.Declarations
         public override bool Editable => this.Owner == null || this.Owner.Editable;
 
         /// <summary>
+        /// The server reads a change of a library model's condition (the model editor's) in the model's unit of work,
+        /// the condition being its dirty item; elsewhere a condition keys its own.
+        /// </summary>
+        public override Messages.UnitOfWorkMsg CreateUowMsg() => this.Owner?.Owner is ILibrary ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
+
+        /// <summary>
         /// Gets the Expression.
         /// </summary>
         public string GuiExpression
