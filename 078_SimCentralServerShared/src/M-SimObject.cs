@@ -136,7 +136,6 @@ namespace SimCentral.Server.Shared
             // Item types the server's parts name that the list above lacks.
             CaseStudyManager,
             ExternalObject,
-            Distillate,
             DataHistoryPointItem,
             EnumValue,
             ExtensionContainer,
@@ -174,6 +173,9 @@ namespace SimCentral.Server.Shared
             GraphicalShape = Shape,
             GraphicalObjectVariableRef = VariableReference,
             VariableReferenceItem = VariableReference,
+            // The save (079's ModelImportExportMethods.AssembleVariableReferences) takes a flowsheet's variable
+            // references by this name.
+            Distillate = VariableReference,
             HistoryConfiguration = History,
             ISimulation = Simulation,
             Models = Model,
@@ -230,7 +232,6 @@ namespace SimCentral.Server.Shared
             CompositionalPlot,
             Global,
             Lmalc,
-            ExpressionParameter,
         }
 
         public static ICommunication SessionService { get; set; }

@@ -1358,6 +1358,12 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             {
                 yield return new SignalParamAndBases(getList, null);
             }
+
+            // Its variable references (their serializer is VariableReferenceEntitySerializer).
+            foreach (var getList in flowsheet.GraphicalObjectsDictionary.Values.OfType<IVariableReference>())
+            {
+                yield return new SignalParamAndBases(getList, null);
+            }
         }
 
         /// <summary>

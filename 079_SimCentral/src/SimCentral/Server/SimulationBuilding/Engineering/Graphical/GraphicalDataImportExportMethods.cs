@@ -1459,7 +1459,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
             // chooses one. Otherwise the name is "VariableRef " plus the next counter value, for
             // example "VariableRef 5".
             string name = searchUniqueName ? null : "VariableRef " + GetNextNumber(model);
-            VariableReference reference = (VariableReference)((Flowsheet)model).AddVariableReference(name, null, variableName);
+            VariableReference reference = (VariableReference)((IFlowsheet)model).AddVariableReference(name, null, variableName);
 
             Dictionary<string, double> doublesDictionary = new Dictionary<string, double>();
             LoadGraphicDoubles(ns, modelXElement, doublesDictionary);

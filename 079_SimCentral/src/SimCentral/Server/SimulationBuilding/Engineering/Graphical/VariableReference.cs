@@ -22,13 +22,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
     public class VariableReference : GraphicalObject, IVariableReference, IReference
     {
         private readonly ReferenceOwner referenceOwner;
-        public VariableReference(ISimObject owner, string name) : base(owner, name, ItemTypes.ExpressionParameter | ItemTypes.Variable)
+        public VariableReference(ISimObject owner, string name) : base(owner, name, ItemTypes.VariableReference)
         {
             // An owner that is null gives an owner id of 0 rather than failing.
             referenceOwner = new ReferenceOwner(this, owner?.ObjectId ?? 0, 0x_0000_0000);
         }
 
-        public VariableReference(ISimObject owner, string name, VariableReference source) : base(owner, name, source, ItemTypes.ExpressionParameter | ItemTypes.Variable)
+        public VariableReference(ISimObject owner, string name, VariableReference source) : base(owner, name, source, ItemTypes.VariableReference)
         {
             referenceOwner = new ReferenceOwner(this, owner?.ObjectId ?? 0, 0x_0000_0000);
             // A copy takes over the display unit and existence flag of the source;
