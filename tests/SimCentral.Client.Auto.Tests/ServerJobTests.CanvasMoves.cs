@@ -1,8 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using SimCentral.Client.Auto;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.SimEditor.ViewModel;
+using SimCentral.Client.SimEditor.ViewModel.Service;
 using SimCentral.Scripting.Interface;
 using Xunit;
 
@@ -27,6 +31,70 @@ namespace SimCentral.Client.Auto.Tests
                 var reference = await Until(() => Task.FromResult(flowsheet.GetVariableReferences().FirstOrDefault(r => r.ObjectId > 0)));
                 Assert.Equal(valve + ".DP", reference?.PlacableName);
             });
+        }
+
+        [Fact]
+        public async Task A_sub_flowsheets_block_moved_on_the_canvas_reads_its_new_place_in_a_second_session()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                Assert.Equal("FS1", await sc.GetService<IFlowsheetManager>().AddFlowsheet(sim, 300, 100, 60000));
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                var block = await Until(() => Task.FromResult(flowsheet.GetGraphicalFlowsheets().FirstOrDefault()));
+                await MovedInASecondSession(sim, "FS1", block, new SimGraphicalFlowsheetViewModel(flowsheet, block, null, new ServerWriter(flowsheet, new ItemMsgGeneratorForGraphicalUpdates()), null));
+            });
+        }
+
+        /// <summary>
+        /// The block read in a second session with the simulation open, then moved by its node as the canvas moves it
+        /// (048's ServerWriter sends the move), and read in that session at its new place.
+        /// </summary>
+        private static async Task MovedInASecondSession(string sim, string name, IGraphicalObject block, SimGraphicalObjectViewModel node)
+        {
+            var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                var second = (CanvasSession)domain.CreateInstanceAndUnwrap(typeof(CanvasSession).Assembly.FullName, typeof(CanvasSession).FullName);
+                string before = $"{block.OffsetX},{block.OffsetY}";
+                Assert.Equal(before, second.Place(sim, name, before));
+
+                (node.OffsetX, node.OffsetY) = (520, 240);
+
+                Assert.Equal("520,240", second.Place(sim, name, "520,240"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>A second session of the test's server, in its own application domain.</summary>
+        public sealed class CanvasSession : MarshalByRefObject
+        {
+            private ISimCentral opened;
+
+            /// <summary>
+            /// The simulation opened in this session (at the first call), then the place of its main flowsheet's
+            /// sub-flowsheet or phase envelope of that name as this session reads it, once it reads
+            /// <paramref name="expected"/>, or after two minutes.
+            /// </summary>
+            public string Place(string sim, string name, string expected) => Task.Run(async () =>
+            {
+                if (opened == null)
+                {
+                    opened = (ISimCentral)await ScAutomation.Connect();
+                    Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
+                }
+
+                IGraphicalObject Block()
+                {
+                    var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                    return flowsheet.GetGraphicalFlowsheets().Cast<IGraphicalObject>().Concat(flowsheet.GetPhaseEnvelopes()).Single(b => b.Name == name);
+                }
+
+                return await Until(() => Task.FromResult($"{Block().OffsetX},{Block().OffsetY}"), read => read == expected);
+            }).GetAwaiter().GetResult();
         }
     }
 }

@@ -482,6 +482,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     case "Shape":
                         ChangeShapeGraphicalObjectAttributes(flowsheet, changeGraphicalAttributeData);
                         break;
+                    case "GraphicalFlowsheet":
+                        ChangeSubFlowsheetGraphicalObjectAttributes(flowsheet, changeGraphicalAttributeData);
+                        break;
                     case "Equation":
                         ChangeFlowsheetEquationGraphicalObjectAttributes(flowsheet, changeGraphicalAttributeData);
                         break;
@@ -510,6 +513,19 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             {
                 shape.SetGraphicalPositionSize(changeGraphicalAttributeData.DoubleProperties, changeGraphicalAttributeData.StringProperties);
                 shape.Revision++;
+            }
+        }
+
+        /// <summary>
+        /// A sub-flowsheet's block moved or resized on the canvas, as a shape's.
+        /// </summary>
+        private static void ChangeSubFlowsheetGraphicalObjectAttributes(IFlowsheet flowsheet, ChangeGraphicalAttributeData changeGraphicalAttributeData)
+        {
+            IGraphicalFlowsheet subFlowsheet = flowsheet.GetFlowsheet(changeGraphicalAttributeData.InstanceName);
+            if (subFlowsheet != null && HasChangeInGraphicalAttributes(subFlowsheet, changeGraphicalAttributeData))
+            {
+                subFlowsheet.SetGraphicalPositionSize(changeGraphicalAttributeData.DoubleProperties, changeGraphicalAttributeData.StringProperties);
+                subFlowsheet.Revision++;
             }
         }
 

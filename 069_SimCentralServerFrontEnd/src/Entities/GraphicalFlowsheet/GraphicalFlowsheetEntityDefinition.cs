@@ -8,8 +8,8 @@ namespace SimCentral.Server.FrontEnd.Entities.GraphicalFlowsheet
 {
     /// <summary>
     /// Serializes a sub-flowsheet (a graphical flowsheet among the main flowsheet's browse children) as the
-    /// client's sub-flowsheet handler reads it: its item type, key, name and graphics; a new name goes to the
-    /// clients as a change of the entity.
+    /// client's sub-flowsheet handler reads it: its item type, key, name and graphics; a new name, and its block
+    /// moved (its graphics, compared as a whole), go to the clients as a change of the entity.
     /// </summary>
     [Export(typeof(IEntityDefinition))]
     [Export("Entity", typeof(IEntitySerializer))]
@@ -36,7 +36,7 @@ namespace SimCentral.Server.FrontEnd.Entities.GraphicalFlowsheet
 
         public IReadOnlyCollection<string> GetLongProperties() => null;
 
-        public IReadOnlyCollection<string> GetDictionaryProperties() => null;
+        public IReadOnlyCollection<string> GetDictionaryProperties() => new[] { "GraphicObject" };
 
         public object GetJson(ISimObject simObject)
         {
