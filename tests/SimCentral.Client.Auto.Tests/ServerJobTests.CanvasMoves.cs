@@ -46,6 +46,21 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_phase_envelope_moved_on_the_canvas_reads_its_new_place_in_a_second_session()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                // As 048's DragDropPhaseEnvelopeInstantiator drops it.
+                var dropped = new Dictionary<string, double> { { "X", 700 }, { "Y", 400 }, { "Z", 0 }, { "Width", 300 }, { "Height", 200 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateObject("PhaseEnvelope", null, dropped, new Dictionary<string, string>()));
+                var diagram = await Until(() => Task.FromResult(flowsheet.GetPhaseEnvelopes().FirstOrDefault(d => d.ObjectId > 0)));
+                await MovedInASecondSession(sim, diagram.Name, diagram, new SimPhaseEnvelopeViewModel(diagram, new ServerWriter(flowsheet, new ItemMsgGeneratorForGraphicalUpdates()), null, null));
+            });
+        }
+
         /// <summary>
         /// The block read in a second session with the simulation open, then moved by its node as the canvas moves it
         /// (048's ServerWriter sends the move), and read in that session at its new place.

@@ -16,7 +16,8 @@ namespace SimCentral.Server.FrontEnd.Entities.ThermoDiagrams
     /// name, title and graphics, and the specification properties its interface <typeparamref name="T"/> marks for JSON
     /// and its composition basis, under those names, which are the client diagram's; a fluid's composition (the heat
     /// curve's and phase envelope's <c>FluidComponentDictionary</c>) as <c>FluidComponents</c>, its components' names,
-    /// as the client reads them.
+    /// as the client reads them. Its graphics are compared as a whole, so a diagram moved on the canvas goes to the
+    /// clients that have its flowsheet open.
     /// Its plot goes as its IData value (<see cref="VariantFromThermoDiagramStrategyV2"/>).
     /// </summary>
     public abstract class ThermoDiagramEntityDefinition<T> : IEntitySerializer, IEntityDefinition
@@ -78,7 +79,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ThermoDiagrams
 
         public IReadOnlyCollection<string> GetLongProperties() => null;
 
-        public IReadOnlyCollection<string> GetDictionaryProperties() => null;
+        public IReadOnlyCollection<string> GetDictionaryProperties() => new[] { "GraphicObject" };
 
         public GraphicalObjectDefinition GraphicalObjectDefinition => GraphicalObjectDefinition.GraphicalObject;
 
