@@ -258,10 +258,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
         RecordingRequested = 96,
         StopRecordingRequested = 128,
         Recording = 160,
-        // The names the application services' run and record engines use.
+        // The names the application services' run and record engines use. Completed is a state of its own, not Ran:
+        // the run engine runs no scenario of a simulation that has one Completed, and each run ends Ran.
         Idle = NeverRun,
         Stopping = StopRequested,
-        Completed = Ran,
+        Completed = 512,
         RecordRequested = RecordingRequested,
         Paused = StopRecordingRequested,
         ParserError = 256,
