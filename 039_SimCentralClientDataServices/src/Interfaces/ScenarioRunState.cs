@@ -21,6 +21,7 @@ namespace SimCentral.Client.DataServices.Interfaces
         Record,
         Recording,
         StopRecord,
+        ParserError,
 
         NeverRun = NotRun,
         RunRequested = RunPending,

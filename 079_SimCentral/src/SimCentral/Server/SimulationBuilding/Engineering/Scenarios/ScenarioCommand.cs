@@ -299,7 +299,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
         /// </summary>
         public void SetSolverError(ScenarioEngineErrorsState errorsState)
         {
+            var errorStateBefore = this.errorState.CreatePersistedErrorState();
             this.errorState.SetSolverError(errorsState);
+            // A changed flag raises the revision, so the command is sent to the clients again.
+            if (!this.errorState.Equals(errorStateBefore))
+            {
+                this.Revision++;
+            }
         }
         /// <summary>
         /// Rename the variable or parameter instance referenced by arg2.

@@ -10,8 +10,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
         NoError = 0,
         NoErrors = NoError,
 
-        /// <summary>The solve that the command ran failed (the solver's Unsolvable).</summary>
-        SolverError = 128,
+        /// <summary>The solve that the command ran failed (the solver's SolverError).</summary>
+        SolverError = 8,
 
         /// <summary>A command's expression or arguments are wrong.</summary>
         Error = 16,
@@ -22,14 +22,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
         /// <summary>The flowsheet object (variable, parameter, snapshot, scenario) the command names does not exist.</summary>
         MissingFlowsheetSimulationObject = 4,
 
-        /// <summary>The command ran but did not do what it asked (value, mode or snapshot not as requested).</summary>
-        SemanticTestError = 2048,
+        /// <summary>The command ran but did not do what it asked (value, mode or snapshot not as requested): the solver's SolverError.</summary>
+        SemanticTestError = 8,
 
         /// <summary>A variable the command's condition names is not found (a warning, as a missing object).</summary>
         VariableError = 4,
 
-        /// <summary>The command's input is wrong (marks the command's input error).</summary>
-        InputError = 8192,
+        /// <summary>The command's input is wrong at run time (its variable or unit is not found): the solver's ParserError.</summary>
+        InputError = 16,
 
         /// <summary>The solution the command reached has errors (marks the command's input error).</summary>
         SolutionError = 16384,
