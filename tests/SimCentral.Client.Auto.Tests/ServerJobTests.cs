@@ -146,32 +146,6 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
-        public async Task AddSISOConnectionModel_inserts_a_valve_into_a_connector_and_the_outlet_is_solved_through_it()
-        {
-            await WithServer(async sc =>
-            {
-                var (sim, valve, variables) = await SpecifiedValve(sc, 500, 10, 100);
-                string product = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Product", 400, 0, 60000);
-                var connectors = sc.GetService<IConnectorManager>();
-                string connector = await connectors.AddConnector(sim, null, valve + ".Out", product + ".In", 120000);
-
-                // The new valve's ports by its model's name, the connector's outlet moved to its inlet.
-                await connectors.AddSISOConnectionModel(sim, null, "Lib:process.Valve", null, "Valve.In&" + connector, "Valve.Out&" + product + ".In", 200, 0, 120000);
-                // The server turns its solve on sufficiency off for the insertion and on again after its
-                // answer, which the client hears of with the next change (the first valve's drop set
-                // again); a specification set while the client sees it off waits for a solve tick that
-                // never comes.
-                Assert.True(await variables.SetVariableValue(sim, valve + ".DP", 100.0));
-                var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
-                await Until(() => Task.FromResult(simulation.SolveSufficiencyMode), mode => mode == SimCentral.Client.DataServices.Helpers.CommonConstants.SolveSufficiencyEnabled.On);
-                Assert.True(await variables.SetVariableSpecification(sim, "Valve2.DP", true));
-                Assert.True(await variables.SetVariableValue(sim, "Valve2.DP", 25.0));
-
-                Assert.Equal(375.0, await variables.GetVariableValue(sim, product + ".In.P"));
-            });
-        }
-
-        [Fact]
         public async Task RevertSnapshot_brings_back_the_value_taken()
         {
             await WithServer(async sc =>

@@ -53,13 +53,14 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         private static readonly object CommandLock = new object();
 
         /// <summary>
-        /// Sets extended manual mode and enables solve sufficiency before forcing one
-        /// analyze-and-solve over the main flowsheet.
+        /// Sets extended manual mode and enables solve sufficiency, and tells the clients (the insertion's
+        /// undo notices told them it was off), before forcing one analyze-and-solve over the main flowsheet.
         /// </summary>
         private static AnalyzeAndSolveStatus TurnSosOnEmmOffAnalyzeAndSolve(ISimulation simulation, bool extendedManualMode)
         {
             ((ISimulationInternal)simulation).UpdateExtendedManualModeToAvoidMutipleAnalyzeSolve(extendedManualMode);
             ((ISimulationInternal)simulation).SolveSufficiencyMode = SolveSufficiencyEnabled.On;
+            simulation.NotifySimulationUndoRedoUpdates();
             simulation.SolnSimulation.NeedsSolving = true;
 
             if (!simulation.AnalyzeAndSolve(new WorkInProgress(), false, (IModelBase)((ISimulationInternal)simulation).MainIFlowsheet))
