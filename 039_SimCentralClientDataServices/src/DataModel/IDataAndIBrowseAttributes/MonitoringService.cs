@@ -214,9 +214,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="type">The type.</param>
         public void UnsubscribeIBrowse(IModel model, IBrowseMonitors type = IBrowseMonitors.Children)
         {
-            // Flowsheets always release the Children monitor, matching
+            // Flowsheets always release the ModelElements monitor, matching
             // SetupMonitorForMainFlowSheet, whatever type is passed in.
-            IBrowseMonitors monitorType = (model is IFlowsheet) ? IBrowseMonitors.Children : type;
+            IBrowseMonitors monitorType = (model is IFlowsheet) ? IBrowseMonitors.ModelElements : type;
 
             // The monitor stops only when the last subscriber leaves.
             if (model.Monitoring.DecrementSubscription(monitorType) == 0)
@@ -240,9 +240,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // already had it or because it was restarted.
             bool restarted = true;
 
-            if (flowsheet.Monitoring.IncrementSubscription(IBrowseMonitors.Children) == 1)
+            if (flowsheet.Monitoring.IncrementSubscription(IBrowseMonitors.ModelElements) == 1)
             {
-                if (!RestartExistingMonitor(flowsheet, IBrowseMonitors.Children))
+                if (!RestartExistingMonitor(flowsheet, IBrowseMonitors.ModelElements))
                 {
                     this.modelAttributes.BrowseFlowsheetAttributes.SetupMonitorForFlowSheet(flowsheet, filters);
                     restarted = false;
@@ -253,9 +253,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // again so they take effect; a freshly created one already has them.
             if (restarted)
             {
-                var monitor = flowsheet.Monitoring.GetMonitorForType(IBrowseMonitors.Children);
+                var monitor = flowsheet.Monitoring.GetMonitorForType(IBrowseMonitors.ModelElements);
                 monitor.ReplaceFilter(filters.Select(a => a.ToString()));
-                RestartExistingMonitor(flowsheet, IBrowseMonitors.Children);
+                RestartExistingMonitor(flowsheet, IBrowseMonitors.ModelElements);
             }
         }
 
@@ -272,7 +272,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="isEnabled">If true, the filter will be added, otherwise it will be removed.</param>
         public void UpdateMonitorIfRunning(IFlowsheet flowsheet, Filter filter, bool isEnabled)
         {
-            this.UpdateMonitorIfRunning(flowsheet, IBrowseMonitors.Children, filter, isEnabled);
+            this.UpdateMonitorIfRunning(flowsheet, IBrowseMonitors.ModelElements, filter, isEnabled);
         }
 
         /// <summary>
@@ -304,9 +304,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="model">The model.</param>
         public void SetupIDataForModel(IModel model)
         {
-            // Flowsheets use the Children monitor and every other model uses Parameters, the same
+            // Flowsheets use the ModelElements monitor and every other model uses Parameters, the same
             // pairing UnsubscribeIBrowse relies on.
-            modelAttributes.SetupIDataForModel(model, (model is IFlowsheet) ? IBrowseMonitors.Children : IBrowseMonitors.Parameters);
+            modelAttributes.SetupIDataForModel(model, (model is IFlowsheet) ? IBrowseMonitors.ModelElements : IBrowseMonitors.Parameters);
         }
 
         #endregion
