@@ -18,6 +18,42 @@ namespace SimCentral.Client.Auto.Tests
     public partial class ServerJobTests
     {
         [Fact]
+        public async Task A_solved_valves_DP_row_reads_kPa_and_specified_and_80_typed_in_it_gives_an_outlet_pressure_of_520()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
+                string valve = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+                await sc.GetService<IConnectorManager>().AddConnectionModel(sim, null, feed + ".Out", valve + ".In", "Lib:process.Stream", 120000);
+                var variables = sc.GetService<IVariableManager>();
+                string[] inputs = { feed + ".Out.P", feed + ".Out.W", valve + ".DP" };
+                foreach (string input in inputs)
+                {
+                    Assert.True(await variables.SetVariableSpecification(sim, input, true));
+                }
+
+                Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 600.0, 10, 50 }));
+
+                // The inspector's monitor of the valve lists its variables; DP's row subscribes its data points.
+                var model = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Submodels.Single(m => m.Name == valve);
+                var monitoring = Monitoring();
+                monitoring.SetupMonitorForModel(model, IBrowseMonitors.IBrowse, true);
+                var dp = await Until(() => Task.FromResult(model.Variables.FirstOrDefault(v => v.Name == "DP")));
+                monitoring.GenericSubscribeIDataPoints(dp);
+
+                // The row's DisplayUnits and Specified box.
+                Assert.Equal(("kPa", true), await Until(() => Task.FromResult((dp.GuiDisplayUnits, dp.ServerFixed)), row => row.ServerFixed));
+
+                // As the row's Value takes "80".
+                dp.GuiValue = 80;
+
+                Assert.Equal(520.0, await Until(() => variables.GetVariableValue(sim, valve + ".Out.P"), value => 520.0.Equals(value)));
+            });
+        }
+
+        [Fact]
         public async Task The_main_flowsheets_inspector_opens_on_its_monitored_flowsheet_and_its_Favorite_filter_reaches_that_monitor()
         {
             await WithServer(async sc =>

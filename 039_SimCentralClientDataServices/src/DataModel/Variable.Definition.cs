@@ -42,6 +42,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private bool serverProcess;
         private bool serverDynamics;
         private bool serverFluidFlow;
+        private bool serverFixed;
         private string solvedStatus;
         private bool totalizedVariable;
         private bool varTypeError;
@@ -182,14 +183,16 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>The specification set of a scalar variable's value (int.MinValue when none).</summary>
         public int SpecSet => this.ScalarElement?.SpecSet ?? int.MinValue;
 
-        public bool ServerFixed => this.ScalarElement?.Fixed ?? false;
+        /// <summary>Whether the variable is specified (a scalar with no element: as the server's specification gives it).</summary>
+        public bool ServerFixed => this.ScalarElement?.Fixed ?? this.serverFixed;
 
         public bool ServerError => this.ScalarElement?.ServerError ?? false;
 
         public string ServerFixFreeToolTip => this.ScalarElement?.ServerFixFreeToolTip;
 
-        /// <summary>The value of a scalar variable as the server holds it.</summary>
-        public double ServerValue => this.ScalarElement?.GuiValue ?? this.GuiValue;
+        /// <summary>The value of a scalar variable as the server holds it (set from the server's value, shown as GuiValue).</summary>
+        [MarshalKey("Value")]
+        public double ServerValue { get => this.ScalarElement?.GuiValue ?? this.GuiValue; set => this.SetProperty(ref this.guiValue, value, nameof(this.GuiValue)); }
 
         /// <summary>The units the variable's values may be shown in (those of its variable type).</summary>
         public System.Collections.ObjectModel.ObservableCollection<string> Units =>

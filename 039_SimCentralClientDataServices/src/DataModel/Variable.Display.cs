@@ -1,6 +1,7 @@
 namespace SimCentral.Client.DataServices.DataModel
 {
     using DataMarshaling;
+    using Helpers;
 
     /// <summary>
     /// What the client's grids and inspectors show of a variable, as its item gives it: the value and
@@ -21,16 +22,28 @@ namespace SimCentral.Client.DataServices.DataModel
         private bool isFlowsheetVariable;
         private string serverVarTooltip;
 
-        /// <summary>The value of a scalar variable.</summary>
-        [MarshalKey("Value")]
-        public double GuiValue { get => this.guiValue; set => this.SetProperty(ref this.guiValue, value); }
+        /// <summary>
+        /// The value of a scalar variable (in its internal unit, as the server holds it); a value set, as the
+        /// user enters it in the display unit, is sent to the server as the user's.
+        /// </summary>
+        public double GuiValue { get => this.guiValue; set => this.SetGuiValue(this.UomConverter().Convert(this.InternalUnit, this.GuiDisplayUnits, this.GuiVarType, value), false, true); }
 
         /// <summary>The units the client shows the variable's values in.</summary>
         public string GuiDisplayUnits { get => this.guiDisplayUnits; set => this.SetProperty(ref this.guiDisplayUnits, value); }
 
-        /// <summary>The display units the server gives the variable.</summary>
+        /// <summary>The display units the server gives the variable; the client shows its values in them.</summary>
         [MarshalKey("DisplayUnits")]
-        public string ServerDisplayUnits { get => this.serverDisplayUnits; set => this.SetProperty(ref this.serverDisplayUnits, value); }
+        public string ServerDisplayUnits
+        {
+            get => this.serverDisplayUnits;
+            set
+            {
+                if (this.SetProperty(ref this.serverDisplayUnits, value))
+                {
+                    this.GuiDisplayUnits = value;
+                }
+            }
+        }
 
         [MarshalKey]
         public string DefaultUnit { get => this.defaultUnit; set => this.SetProperty(ref this.defaultUnit, value); }

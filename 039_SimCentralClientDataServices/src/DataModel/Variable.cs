@@ -194,13 +194,14 @@ namespace SimCentral.Client.DataServices.DataModel
         public override UnitOfWorkMsg CreateUowMsg() => this.Owner != null ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
 
         /// <summary>
-        /// Subscribes a scalar variable's value (an array's values come through its elements, which
-        /// subscribe under their variable).
+        /// Subscribes a scalar variable's specification and value (an array's values come through its
+        /// elements, which subscribe under their variable).
         /// </summary>
         public virtual void SubscribeIDataPoints()
         {
             if (this.IsScalar && this.Sim?.ContainerMonitoring.DataModelAttributes is IDataItemAttributes data)
             {
+                data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.Specification);
                 data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.Value, preFetch: true);
             }
         }
@@ -211,11 +212,19 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// A runtime value: a scalar variable's own, or an element's (named by its element key).
+        /// A runtime value: a scalar variable's own, or an element's (named by its element key); or a
+        /// scalar variable's specification ("True" or "False").
         /// </summary>
         public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
         {
             base.ProcessIDataUpdate(runtimeData);
+            if (runtimeData?.AttributeKey == IDataKey.Specification && string.IsNullOrEmpty(runtimeData.ElementKey)
+                && bool.TryParse(Convert.ToString(runtimeData.Value, CultureInfo.InvariantCulture), out var isFixed))
+            {
+                this.SetProperty(ref this.serverFixed, isFixed, nameof(this.ServerFixed));
+                return;
+            }
+
             if (runtimeData?.Value == null || ItemNames.Keyword(runtimeData.AttributeKey) != SupportedKeywords.VALUE
                 || !double.TryParse(Convert.ToString(runtimeData.Value, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
             {
@@ -224,7 +233,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
             if (string.IsNullOrEmpty(runtimeData.ElementKey))
             {
-                this.GuiValue = value;
+                this.ServerValue = value;
             }
             else if (this.VariableElements.FirstOrDefault(e => e.Name == runtimeData.ElementKey) is VariableElement element)
             {
