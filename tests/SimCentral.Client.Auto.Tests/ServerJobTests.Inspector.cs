@@ -73,6 +73,25 @@ namespace SimCentral.Client.Auto.Tests
             });
         }
 
+        [Fact]
+        public async Task A_rename_to_a_name_taken_is_refused_with_the_servers_message_under_the_renames_request_id()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Feed", 100, 0, 60000);
+                var model = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.Submodels.Single(m => m.Name == valve);
+                string refused = null;
+                ServerFactory.ClientDataAccess.ErrorMessageReceived += (key, message) => refused = key == "rename 1" ? message.Trim() : refused;
+
+                // As the inspector's rename (IxvotoViewModelBase.SimObjectRename) asks it, not waiting: the task of a
+                // refused change does not end.
+                _ = model.UpdateValueOnServer("Rename", "Feed1", "rename 1");
+
+                Assert.Equal(valve + ": Cannot change the name of Models '" + valve + "' to 'Feed1' because 'Feed1' already exists.", await Until(() => Task.FromResult(refused)));
+            });
+        }
+
         /// <summary>The client's monitoring service, as the inspector is given it.</summary>
         private static IMonitoringService Monitoring()
         {

@@ -688,7 +688,8 @@ namespace SimCentral.Client.DataServices.DataModel
 
         /// <summary>
         /// This object's item (named, typed and revised as UowUtilities gives it) with an empty
-        /// string map, stamped with the client id when one is given.
+        /// string map, stamped with the client id when one is given: the server puts it before the
+        /// message of a change it refuses, which comes back under it (ErrorMessageReceived).
         /// </summary>
         private ItemMsg CreateItemMsg(string clientId = null)
         {
@@ -696,7 +697,7 @@ namespace SimCentral.Client.DataServices.DataModel
             item.Strings = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(clientId))
             {
-                item.Strings["LocalClientId"] = clientId;
+                item.Strings["ClientID"] = clientId;
             }
 
             return item;
