@@ -528,7 +528,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         /// <summary>
         /// Applies every entry of the entity's "GraphicObjects" (one per canvas) to
-        /// <paramref name="simObject"/>.
+        /// <paramref name="simObject"/>: a graphical container (a model, a connector) takes each
+        /// on its own graphical object of the entry's name ("ParentCanvas"), which is created when
+        /// missing.
         /// </summary>
         public static void UpdateGraphicalObjects(EntityParser entityParser, ISimObject simObject)
         {
@@ -537,11 +539,23 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 return;
             }
 
-            var item = GraphicalObjectOf(simObject);
             foreach (var entry in graphicObjects)
             {
+                var item = simObject is IGraphicalContainer container ? CanvasObjectOf(container, entry.Key) : GraphicalObjectOf(simObject);
                 UpdateGraphicalObject(entry.Value as JObject, item);
             }
+        }
+
+        private static IGraphicalObject CanvasObjectOf(IGraphicalContainer container, string name)
+        {
+            var item = container.GetGraphicalObject(name);
+            if (item == null)
+            {
+                item = new GraphicalObject(container, name);
+                container.GraphicalObjects.Add(item);
+            }
+
+            return item;
         }
 
         /// <summary>

@@ -146,11 +146,18 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         }
 
         /// <summary>
-        /// There are no built-in dictionary properties. Only registered entities contribute
-        /// entries.
+        /// Where graphical attributes are not compared, a model's and a connector's canvas graphics
+        /// (GraphicObjects) are compared by their text; otherwise only registered entities
+        /// contribute entries.
         /// </summary>
         private void AddDictionaryPropertyMap()
         {
+            if (!this.canCompareGraphicalAttributes)
+            {
+                itemDictionaryPropertiesMap.Add("Model", new List<string> { "GraphicObjects" });
+                itemDictionaryPropertiesMap.Add("Connector", new List<string> { "GraphicObjects" });
+            }
+
             foreach (IEntityDefinition entity in this.registeredEntities)
             {
                 IReadOnlyCollection<string> list = entity.GetDictionaryProperties();

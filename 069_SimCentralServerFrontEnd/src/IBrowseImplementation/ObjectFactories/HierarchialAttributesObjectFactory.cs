@@ -309,6 +309,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 OwnerObjectKey = ((optionalOwner != null) ? optionalOwner.ObjectId : model.Owner.ObjectId),
                 IsPort = false,
                 Icon = AttributeObjectFactoryHelper.ExtractIconForGraphicalObject(model),
+                // Its canvas graphics ("ParentCanvas"), which the client's model takes.
+                GraphicObjects = model.GraphicalObjectsDictionary.GetGraphicalObjects(),
                 IsLibraryModel = !string.IsNullOrEmpty(model.SourceModelType?.ModelTypeParameter),
                 Extensions = model.ExtensionModel,
                 IsModel = true
@@ -340,6 +342,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 From = NewCode.Port.GetConnectorPortName(simulation, ref model, "<FromPath>"),
                 To = NewCode.Port.GetConnectorPortName(simulation, ref model, "<ToPath>"),
                 Icon = AttributeObjectFactoryHelper.ExtractIconForGraphicalObject((IModelBase)model),
+                // Its canvas graphic (its route and bend points), which the client's connector takes.
+                GraphicObjects = ((IModelBase)model).GraphicalObjectsDictionary.GetGraphicalObjects(),
                 ModelPrimaryKey = model.Implementation.ToString(),
                 ModelName = usingModel?.Name,
                 UsingModelReference = usingModel == null ? null : new { ObjectKey = usingModel.ObjectId, usingModel.Name, FullName = usingModel.ModelTypePrimaryKey?.FullName }

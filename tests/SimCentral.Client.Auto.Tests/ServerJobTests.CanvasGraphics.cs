@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.SimEditor.ViewModel;
+using SimCentral.Client.SimEditor.ViewModel.Service;
+using SimCentral.Scripting.Interface;
+using Xunit;
+
+namespace SimCentral.Client.Auto.Tests
+{
+    /// <summary>A model's block on the flowsheet canvas, as the canvas's nodes draw and change it.</summary>
+    public partial class ServerJobTests
+    {
+        [Fact]
+        public async Task A_valve_dropped_on_the_flowsheet_has_its_block_where_dropped_and_moved_it_reads_so_in_a_second_session()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                // As the palette's drop of a valve.
+                flowsheet.RequestCreate(new GraphicalContainerInfo
+                {
+                    FullName = "Lib:process.Valve",
+                    Type = "Model",
+                    GraphicalDoubles = new Dictionary<string, double> { { "X", 120 }, { "Y", 60 }, { "Z", 0 }, { "Rotation", 0 }, { "Width", 50 }, { "Height", 68 }, { "InitialWidth", 100 }, { "InitialHeight", 118 } },
+                    Strings = new Dictionary<string, string>(),
+                });
+
+                // The block's graphic (048's MonitorModels makes the node from it).
+                var block = await Until(() => Task.FromResult(flowsheet.Submodels.FirstOrDefault(m => m.ObjectId > 0)?.GetGraphicalObject("ParentCanvas")));
+                Assert.Equal("120,60 50x68 0", Block(block));
+                var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    var second = (CanvasSession)domain.CreateInstanceAndUnwrap(typeof(CanvasSession).Assembly.FullName, typeof(CanvasSession).FullName);
+                    Assert.Equal("120,60 50x68 0", second.Block(sim, "120,60 50x68 0"));
+
+                    // As the block's node moves, sizes and turns it, over the canvas's writer.
+                    var node = new ModelReferenceViewModel(block, new ServerWriter(flowsheet, new ItemMsgGeneratorForGraphicalUpdates()), null, null, null);
+                    (node.OffsetX, node.OffsetY, node.UnitWidth, node.UnitHeight, node.RotateAngle) = (333, 177, 80, 90, 90);
+
+                    Assert.Equal("333,177 80x90 90", second.Block(sim, "333,177 80x90 90"));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+            });
+        }
+
+        /// <summary>A block's place, size and rotation as a session reads them from its graphic.</summary>
+        private static string Block(IGraphicalObject block) => $"{block.OffsetX},{block.OffsetY} {block.Width}x{block.Height} {block.RotateAngle}";
+
+        /// <summary>A second client with the simulation open (opened at its first call), in its own application domain.</summary>
+        public sealed class CanvasSession : MarshalByRefObject
+        {
+            private ISimCentral opened;
+
+            /// <summary>The valve's block as this session reads it, once it reads <paramref name="expected"/> (or after two minutes).</summary>
+            public string Block(string sim, string expected) => Read(sim, flowsheet => ServerJobTests.Block(flowsheet.Submodels.Single().GetGraphicalObject("ParentCanvas")), expected);
+
+            private string Read(string sim, Func<IFlowsheet, string> read, string expected) => Task.Run(async () =>
+            {
+                if (opened == null)
+                {
+                    opened = (ISimCentral)await ScAutomation.Connect();
+                    Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
+                    // The automation's open sets the flowsheet's monitor up at once, often before the flowsheet's key has
+                    // come (its filter then asks for the simulation's root, which lists no models): made anew, as the
+                    // simulation's view sets it up once its flowsheet has come (047's SimulationViewModel).
+                    var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                    await Until(() => Task.FromResult(simulation.MainFlowsheet?.ObjectId), id => id > 0);
+                    simulation.MainFlowsheet.Monitoring.ClearSubscription(IBrowseMonitors.Children);
+                    ServiceProvider.GetService<IMonitoringService>().SetupMainFlowsheetMonitor(simulation);
+                }
+
+                return await Until(() => Task.FromResult(read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet)), value => expected == null || value == expected);
+            }).GetAwaiter().GetResult();
+        }
+    }
+}
