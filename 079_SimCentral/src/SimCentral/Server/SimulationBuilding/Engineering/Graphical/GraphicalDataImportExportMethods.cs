@@ -282,11 +282,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
         private static bool IsRoutingNotAutomatic(GraphicalObject graphicalObject)
         {
             var route = graphicalObject.GetSValue("Route");
-            // Only "Straight" and "Manual", compared case-insensitively, count as non-automatic.
-            // Empty, missing and every other route value are treated as automatic.
+            // Only "Straight", "Manual" and "DamBuster" (the route whose bend points the canvas
+            // keeps), compared case-insensitively, count as non-automatic. Empty, missing and every
+            // other route value are treated as automatic.
             return !string.IsNullOrEmpty(route) &&
                    (route.Equals("Straight", StringComparison.OrdinalIgnoreCase) ||
-                    route.Equals("Manual", StringComparison.OrdinalIgnoreCase));
+                    route.Equals("Manual", StringComparison.OrdinalIgnoreCase) ||
+                    route.Equals("DamBuster", StringComparison.OrdinalIgnoreCase));
         }
 
         private static void AssembleGdStringRoute(GraphicalObject grap, XNamespace ns, XElement shapeElement, string xmlKey)
