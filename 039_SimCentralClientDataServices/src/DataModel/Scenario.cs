@@ -83,10 +83,14 @@ namespace SimCentral.Client.DataServices.DataModel
             return this.RequestCreateChildEntity(ServerFactory.ClientDataAccess, "ScenarioCommand", sequenceId);
         }
 
+        /// <summary>
+        /// Sends one changed property; a run state by the name it is declared under (Stop, not Stopped, which stands
+        /// for it here and names another state on the server).
+        /// </summary>
         public Task<bool> Update(string propertyNameField, object propertyValueField = null, string clientId = null)
         {
             propertyNameField.ThrowIfNullArgument(nameof(propertyNameField));
-            return this.SendEntityData(this.GetUpdatedEntity(propertyNameField, propertyValueField?.ToString()));
+            return this.SendEntityData(this.GetUpdatedEntity(propertyNameField, propertyValueField == null ? null : Ixvoto.Utilities.EnumNames.ToDeclaredName(propertyValueField)));
         }
 
         public virtual void SubscribeIDataPoints()

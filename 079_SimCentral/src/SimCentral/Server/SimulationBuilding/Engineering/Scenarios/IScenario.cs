@@ -272,11 +272,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Scenarios
         IsBackingUp = StopRequested,
         ExecuteScenario = RunRequested,
         Detailed = NeverRun,
-        // The client's run and stop requests (039): the desktop's Run and Stop, the automation's Submitted and AbortRequested.
+        // The client's run and stop requests (039): the desktop's Run and Stop, the automation's Submitted and AbortRequested;
+        // and its record requests, the desktop's Record and StopRecord.
         Run = RunRequested,
         Submitted = RunRequested,
         Stop = StopRequested,
-        AbortRequested = StopRequested
+        AbortRequested = StopRequested,
+        Record = RecordingRequested,
+        StopRecord = StopRecordingRequested
     }
 
     /// <summary>

@@ -1,0 +1,69 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.Env;
+using Moq;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.DataServices.Tests;
+using SimCentral.Client.IUIServices;
+using SimCentral.Client.IUIServices.UILayout;
+using SimCentral.Client.Utilities;
+using SimCentral.Client.ViewModel.Factory;
+using SimCentral.Client.ViewModel.RunScript;
+using SimCentral.Client.ViewModel.Scenarios;
+using SimCentral.Client.ViewModel.SnapShots;
+using SimCentral.Client.ViewModel.Uom;
+using SimCentral.Server.FrontEnd.Tests;
+using Xunit;
+
+namespace SimCentral.Client.ViewModel.Tests
+{
+    /// <summary>
+    /// The desktop's run controls over the view models their views bind: the ribbon's scenario group, the scenario
+    /// manager's Run, the Run Script group's script list, the Snapshots group's Revert and the Units group's slates
+    /// (against the server program, 059, where the server answers).
+    /// </summary>
+    [Collection("ServerFactory")]
+    public class DesktopRunControlsTests
+    {
+        [Fact]
+        public void TheScenarioGroupsSelectedScenarioIsRunThenRecordedAndTheRecordingStopped()
+        {
+            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
+            {
+                var group = new ScenarioMenuBarViewModel(client.Model, Mock.Of<ISharedPaneManagerServices>());
+                var simulation = OpenedAndActive(client);
+                simulation.CreateScenario();
+                group.SelectedScenario = server.WaitFor(() => group.Scenarios.FirstOrDefault());
+
+                // Run, Record and Record again, each with the group's selected scenario as the view passes it.
+                foreach (var (command, state) in new[]
+                         {
+                             (ScenarioDelegateCommands.RunScenarioCommand, ScenarioRunState.RunComplete),
+                             (ScenarioDelegateCommands.RecordScenarioCommand, ScenarioRunState.Recording),
+                             (ScenarioDelegateCommands.RecordScenarioCommand, ScenarioRunState.NotRun),
+                         })
+                {
+                    command.Execute(group.SelectedScenario);
+                    server.WaitFor(() => group.SelectedScenarioRunState == state ? group : null);
+                }
+            }
+        }
+
+        /// <summary>A new simulation made the active one, with the monitor of its scenarios and snapshots that its tab sets up (047's SimulationViewModel).</summary>
+        private static ISimulation OpenedAndActive(ClientSession client)
+        {
+            var simulation = client.NewSimulation();
+            ServiceProvider.GetService<IMonitoringService>().SetupMonitorForSimulation(simulation);
+            client.Model.ActiveSimulation = simulation;
+            return simulation;
+        }
+    }
+}
