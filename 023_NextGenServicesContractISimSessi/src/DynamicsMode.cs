@@ -2,7 +2,7 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
 {
     /// <summary>
     /// The dynamics state of a simulation, sent to clients as its name (ItemMsg string "DynamicsMode")
-    /// and read back from them ("Run", "Pause").
+    /// and read back from them ("Run", "Pause"; the desktop's Run/Pause sends "Running" and "Paused").
     /// </summary>
     public enum DynamicsMode
     {
@@ -15,12 +15,14 @@ namespace NextGenServices.Contract.ISimSessionService.Messages
 
         /// <summary>A dynamic run paused by the client.</summary>
         Pause,
+        Paused = Pause,
 
         /// <summary>A dynamic run requested and not yet stepping.</summary>
         DynamicsStarted,
 
         /// <summary>Dynamics stepping.</summary>
         Run,
+        Running = Run,
         DynamicsRunning = Run,
         DynamicsActive = Run,
     }

@@ -353,9 +353,15 @@ namespace SimCentral.Client.DataServices.DataModel
 
         #region Commands
 
+        /// <summary>
+        /// One string of the simulation's item: a dynamics key (the Dynamics tab's Run/Pause and solve to steady state)
+        /// as a command to the simulation, which the server applies; another (its associated libraries) by its id.
+        /// </summary>
         public Task<bool> UpdateStringKeyValue(string key, string value)
         {
-            return this.UpdateValueOnServer(key, value);
+            return key.StartsWith("Dynamics", StringComparison.Ordinal)
+                ? this.RequestServerUpdate(this.GenerateUowForCommand(key, value))
+                : this.UpdateValueOnServer(key, value);
         }
 
         public bool CreateObject(string objType, string modelType, Dictionary<string, double> graphicDoubles, Dictionary<string, string> graphicStrings, string name)
@@ -668,7 +674,8 @@ namespace SimCentral.Client.DataServices.DataModel
         public IVariable TimeVariable => this.MainFlowsheet?.GetVariable("t");
 
         /// <summary>
-        /// The dynamics run state; setting it asks the server for it.
+        /// The dynamics run state; setting it asks the server for it (by its own name, not one of the server's names
+        /// that stand for it).
         /// </summary>
         public DynamicsMode CurrentDynamicsMode
         {
@@ -678,7 +685,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 if (this.currentDynamicsMode != value)
                 {
                     this.SetDynamicsMode(value);
-                    this.RequestServerUpdate(this.GenerateUowForCommand("DynamicsMode", value.ToString()));
+                    this.RequestServerUpdate(this.GenerateUowForCommand("DynamicsMode", Ixvoto.Utilities.EnumNames.ToDeclaredName(value)));
                 }
             }
         }

@@ -339,13 +339,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                 if (newDynamicsMode == DynamicsMode.Pause)
                 {
                     // The sim time is tracked before the mode flips to Pause, so undo can return
-                    // to the time at which the pause happened.
+                    // to the time at which the pause happened; the clock stops stepping.
                     simulation.SimulationUndoRedo.TrackSimTime();
+                    simulation.SimulationDynamic.ClockPause();
                 }
                 simulation.CurrentDynamicsMode = newDynamicsMode;
                 if (newDynamicsMode == DynamicsMode.Run)
                 {
+                    // The clock steps the run until a pause.
                     simulation.SimulationUndoRedo.Track("RUN", "FOR");
+                    simulation.SimulationDynamic.ClockStart();
                 }
                 this.updateCount++;
             }
