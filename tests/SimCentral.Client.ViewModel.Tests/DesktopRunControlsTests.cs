@@ -57,6 +57,25 @@ namespace SimCentral.Client.ViewModel.Tests
             }
         }
 
+        [Fact]
+        public void TheManagerAllowsRunForOneSelectedScenarioOfAnOpenSimulation()
+        {
+            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
+            {
+                var simulation = OpenedAndActive(client);
+                simulation.CreateScenario();
+                server.WaitFor(() => simulation.Scenarios.FirstOrDefault());
+                var manager = new ScenarioManagerViewModel(client.Model, Mock.Of<IDisplayMessageService>(), Mock.Of<IMonitoringService>(), Mock.Of<ISharedPaneManagerServices>());
+                var row = Assert.Single(manager.EntityViewModels);
+
+                manager.SelectedEntityViewModel = row;
+                manager.SelectedRowCommand.Execute(new[] { row });
+
+                Assert.True(manager.AllowScenarioRun);
+            }
+        }
+
         /// <summary>A new simulation made the active one, with the monitor of its scenarios and snapshots that its tab sets up (047's SimulationViewModel).</summary>
         private static ISimulation OpenedAndActive(ClientSession client)
         {
