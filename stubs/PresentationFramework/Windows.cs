@@ -1,7 +1,7 @@
 // Stand-in for WPF's PresentationFramework (System.Windows), not available under Mono: the
 // application object with its resources, the window type the add-in's dialogs derive from, and the
 // message box, which writes its text to the console and answers with its default button; the
-// canvas labels' template, alignment and margin types.
+// canvas labels' template, alignment and margin types; the grouped view source of the Run Script group's scripts.
 using System.Collections.ObjectModel;
 
 namespace System.Windows
@@ -164,6 +164,31 @@ namespace System.Windows.Data
     /// <summary>A list of items and of collections shown as one (the simulation manager's menus hold one).</summary>
     public class CompositeCollection : Collection<object>
     {
+    }
+
+    /// <summary>
+    /// A list's view, grouped by its group descriptions (the Run Script group's scripts, by their type); the view
+    /// itself, which the desktop's combo box shows, is not made here.
+    /// </summary>
+    public class CollectionViewSource
+    {
+        public object Source { get; set; }
+
+        public ObservableCollection<System.ComponentModel.GroupDescription> GroupDescriptions { get; } = new ObservableCollection<System.ComponentModel.GroupDescription>();
+    }
+
+    /// <summary>Groups a view's items by the value of one of their properties.</summary>
+    public class PropertyGroupDescription : System.ComponentModel.GroupDescription
+    {
+        public PropertyGroupDescription(string propertyName)
+        {
+            PropertyName = propertyName;
+        }
+
+        public string PropertyName { get; set; }
+
+        public override object GroupNameFromItem(object item, int level, System.Globalization.CultureInfo culture) =>
+            item?.GetType().GetProperty(PropertyName)?.GetValue(item);
     }
 
     /// <summary>Turns several bound values into one (the data connector's mapping rows hold 046's display converter).</summary>

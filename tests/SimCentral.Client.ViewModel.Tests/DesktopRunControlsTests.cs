@@ -76,6 +76,32 @@ namespace SimCentral.Client.ViewModel.Tests
             }
         }
 
+        [Fact]
+        public void TheScriptSelectedInTheListIsTheOneRunScriptRuns()
+        {
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.Preferences).Returns(Mock.Of<IUserPreferences>());
+            model.SetupGet(m => m.ActiveSimulation).Returns(Mock.Of<ISimulation>());
+            var dispatcher = new Mock<IDispatcherInvoke>();
+            dispatcher.Setup(d => d.Execute(It.IsAny<System.Action>())).Callback<System.Action>(a => a());
+            var files = new Mock<ISystemEnvironment>();
+            files.Setup(f => f.DirectoryExists(It.IsAny<string>())).Returns(true);
+            files.Setup(f => f.GetFiles(It.Is<string>(p => p.EndsWith("UserScriptsFolderPath")), "*.csx", SearchOption.AllDirectories))
+                .Returns<string, string, SearchOption>((folder, _, __) => new[] { Path.Combine(folder, "first.csx"), Path.Combine(folder, "second.csx") });
+            files.Setup(f => f.GetFiles(It.Is<string>(p => p.EndsWith("SystemScriptsFolderPath")), "*.csx", SearchOption.AllDirectories)).Returns(new string[0]);
+            var runner = new Mock<IScriptRunner>();
+            runner.Setup(r => r.ExecuteScript(It.IsAny<string>(), It.IsAny<bool>(), null)).ReturnsAsync(0);
+            var group = new RunScriptGroupViewModel(model.Object, Mock.Of<IDisplayMessageService>(), dispatcher.Object, Mock.Of<IApplicationEnvironment>(), runner.Object, files.Object, null);
+
+            // The list's second script picked, as the view's combo box sets it, and run with its console.
+            group.SelectedScript = ((System.Collections.Generic.IEnumerable<Script>)group.CollectionView.Source).Single(s => s.FileName == "second");
+            group.ShowScriptConsoleWindow = true;
+            Assert.Equal(0, group.RunScript().Result);
+
+            runner.Verify(r => r.ExecuteScript(It.Is<string>(p => p.EndsWith("second.csx")), true, null));
+            Assert.Equal("Pass", group.Status);
+        }
+
         /// <summary>A new simulation made the active one, with the monitor of its scenarios and snapshots that its tab sets up (047's SimulationViewModel).</summary>
         private static ISimulation OpenedAndActive(ClientSession client)
         {
