@@ -102,6 +102,21 @@ namespace SimCentral.Client.ViewModel.Tests
             Assert.Equal("Pass", group.Status);
         }
 
+        [Fact]
+        public void RevertIsOffForAnUnsolvedSnapshot()
+        {
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.OpenSims).Returns(new ObservableCollection<ISimulation>());
+            var simulation = new Simulation("Sim1", 7, model.Object);
+            simulation.Snapshots.Add(new Snapshot(simulation, "Base") { IsSolved = false });
+            simulation.LastSavedOrRevertedSnapshotName = "Base";
+            model.SetupGet(m => m.ActiveSimulation).Returns(simulation);
+            var group = new SnapshotsGroupViewModel(null, model.Object);
+            model.Raise(m => m.PropertyChanged += null, new PropertyChangedEventArgs("ActiveSimulation"));
+
+            Assert.False(group.IsSnapshotRevertButtonEnabled);
+        }
+
         /// <summary>A new simulation made the active one, with the monitor of its scenarios and snapshots that its tab sets up (047's SimulationViewModel).</summary>
         private static ISimulation OpenedAndActive(ClientSession client)
         {
