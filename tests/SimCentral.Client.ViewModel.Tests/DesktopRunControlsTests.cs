@@ -117,6 +117,30 @@ namespace SimCentral.Client.ViewModel.Tests
             Assert.False(group.IsSnapshotRevertButtonEnabled);
         }
 
+        [Fact]
+        public void ARepositorySlatePickedFromTheUnitsGroupBecomesTheOpenSimulationsSlate()
+        {
+            using (var server = new ServerProcess(testLicenseServer: "3000"))
+            using (var client = new ClientSession(server, "SimCentral.Client.DataServices"))
+            {
+                var simulation = OpenedAndActive(client);
+                // As the client does on loading: the repository's slates (and its roles, filters, components, libraries).
+                client.Access.OnApplicationLoad();
+                var units = new UomGroupViewModel(client.Model, Mock.Of<ISharedPaneManagerServices>(), Mock.Of<IDisplayMessageService>(), Mock.Of<IResourceManager>());
+
+                // The menu as its opening fills it: the repository's slates, then the simulation's.
+                var english = server.WaitFor(() =>
+                {
+                    units.GenerateSlateMenuCommand.Execute(null);
+                    return units.RepositorySlateList.FirstOrDefault(m => m.ItemHeader == "Repository")?.Children.FirstOrDefault(m => m.ItemHeader == "English");
+                });
+                english.Command.Execute(english.CommandParameter);
+
+                server.WaitFor(() => simulation.CurrentSlateFullName == "Uom:English" ? simulation : null);
+                Assert.Equal("English", units.SelectedSlate);
+            }
+        }
+
         /// <summary>A new simulation made the active one, with the monitor of its scenarios and snapshots that its tab sets up (047's SimulationViewModel).</summary>
         private static ISimulation OpenedAndActive(ClientSession client)
         {

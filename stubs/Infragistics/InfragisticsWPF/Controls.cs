@@ -1,7 +1,7 @@
 // Stand-in for Infragistics WPF's base controls, ribbon, data chart, context menu, rich text
 // editor and colour picker (InfragisticsWPF, commercial, not served here), over WPF's own
 // controls: a ribbon is a TabControl of RibbonTabItems holding RibbonGroups of tools (buttons,
-// toggle buttons, check boxes), with a toolbar beside its tabs; a tab control and tab item are
+// toggle buttons, check boxes, menus), with a toolbar beside its tabs; a tab control and tab item are
 // WPF's, the chart draws its scatter series as polylines on numeric axes, the rich text editor is
 // a RichTextBox.
 using System;
@@ -193,6 +193,28 @@ namespace Infragistics.Windows.Ribbon
     /// <summary>The ribbon's application menu: a drop-down of tools.</summary>
     public class ApplicationMenu : MenuItem
     {
+    }
+
+    /// <summary>A ribbon drop-down of tools, its caption as its header; Opening is raised as its own drop-down opens.</summary>
+    public class MenuTool : MenuItem
+    {
+        public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register(
+            nameof(Caption), typeof(string), typeof(MenuTool), new PropertyMetadata(null, (d, e) => ((MenuTool)d).Header = e.NewValue));
+
+        public event EventHandler Opening;
+
+        public string Caption { get => (string)GetValue(CaptionProperty); set => SetValue(CaptionProperty, value); }
+
+        protected override void OnSubmenuOpened(RoutedEventArgs e)
+        {
+            // A sub-menu's opening comes up through this one: only its own opens it.
+            if (e.OriginalSource == this)
+            {
+                Opening?.Invoke(this, EventArgs.Empty);
+            }
+
+            base.OnSubmenuOpened(e);
+        }
     }
 
     public class RibbonContextMenu : ContextMenu
