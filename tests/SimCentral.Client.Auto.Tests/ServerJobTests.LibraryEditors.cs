@@ -1,6 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.Declarations;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Scripting.Interface;
 using Xunit;
@@ -64,6 +68,27 @@ namespace SimCentral.Client.Auto.Tests
                 var described = variable.UpdateValueOnServer("Description", "d");
                 Assert.Same(described, await Task.WhenAny(described, Task.Delay(60000)));
                 Assert.Equal("d", await Until(() => Task.FromResult(variable.Description), description => description == "d"));
+            });
+        }
+
+        [Fact]
+        public async Task A_conditions_expression_typed_in_the_model_editor_is_saved_with_the_model_type()
+        {
+            await WithServer(async sc =>
+            {
+                var model = await LibraryModel();
+                Assert.True(model.CreateObject("Condition"));
+                var condition = (ConditionDeclaration)await Until(() => Task.FromResult(model.ConditionDeclarations.FirstOrDefault()));
+
+                condition.GuiExpression = "Var1 > 0";
+
+                await Until(() => Task.FromResult(condition.ServerExpression), expression => expression == "Var1 > 0");
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".libx");
+                await ServerFactory.ClientDataModel.LibraryManager.ExportLibrary("Mine", file);
+                XNamespace ns = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
+                var saved = XDocument.Load(file).Descendants(ns + "Condition").Single(c => (string)c.Element(ns + "Name") == condition.Name);
+                File.Delete(file);
+                Assert.Equal("Var1 > 0", (string)saved.Element(ns + "Expression"));
             });
         }
 

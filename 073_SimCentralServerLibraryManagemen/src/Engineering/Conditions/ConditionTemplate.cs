@@ -9,6 +9,7 @@ using SimCentral.Server.Shared;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.LibraryManagement.Engineering.Models;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
+using SimCentral.Server.LibraryManagement.Engineering.Visitors;
 using static SimCentral.Server.Shared.SimObject;
 
 namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
@@ -408,6 +409,16 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
             // Goes through the copy constructor, so the expression is reparsed under the new
             // parent.
             return new ConditionTemplate(parent, newName, this);
+        }
+
+        /// <summary>
+        /// Applies a Visitor to this object
+        /// </summary>
+        /// <param name="visitor"> The visitor. </param>
+        public override void Accept(ISimObjectBaseVisitor visitor)
+        {
+            base.Accept(visitor);
+            (visitor as ILmSimObjectVisitor)?.VisitCondition(this);
         }
 
         #endregion
