@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.SimEditor.ViewModel;
 using SimCentral.Client.SimEditor.ViewModel.Service;
@@ -39,7 +36,7 @@ namespace SimCentral.Client.Auto.Tests
                 var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
                 try
                 {
-                    var second = (CanvasSession)domain.CreateInstanceAndUnwrap(typeof(CanvasSession).Assembly.FullName, typeof(CanvasSession).FullName);
+                    var second = (SecondSession)domain.CreateInstanceAndUnwrap(typeof(SecondSession).Assembly.FullName, typeof(SecondSession).FullName);
                     Assert.Equal("120,60 50x68 0", second.Block(sim, "120,60 50x68 0"));
 
                     // As the block's node moves, sizes and turns it, over the canvas's writer.
@@ -77,7 +74,7 @@ namespace SimCentral.Client.Auto.Tests
                 var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
                 try
                 {
-                    var second = (CanvasSession)domain.CreateInstanceAndUnwrap(typeof(CanvasSession).Assembly.FullName, typeof(CanvasSession).FullName);
+                    var second = (SecondSession)domain.CreateInstanceAndUnwrap(typeof(SecondSession).Assembly.FullName, typeof(SecondSession).FullName);
                     // Open, with the connector listed.
                     second.Route(sim, null);
 
@@ -111,34 +108,13 @@ namespace SimCentral.Client.Auto.Tests
             return $"{graphic.Route} {string.Join(",", graphic.ConnectorProperties.IntermediatePointsCoordinates)}";
         }
 
-        /// <summary>A second client with the simulation open (opened at its first call), in its own application domain.</summary>
-        public sealed class CanvasSession : MarshalByRefObject
+        public sealed partial class SecondSession
         {
-            private ISimCentral opened;
-
             /// <summary>The valve's block as this session reads it, once it reads <paramref name="expected"/> (or after two minutes).</summary>
             public string Block(string sim, string expected) => Read(sim, flowsheet => ServerJobTests.Block(flowsheet.Submodels.Single().GetGraphicalObject("ParentCanvas")), expected);
 
             /// <summary>The connector's route and bend points as this session reads them, once they are <paramref name="expected"/> (or after two minutes).</summary>
             public string Route(string sim, string expected) => Read(sim, ServerJobTests.Route, expected);
-
-            private string Read(string sim, Func<IFlowsheet, string> read, string expected) => Task.Run(async () =>
-            {
-                if (opened == null)
-                {
-                    opened = (ISimCentral)await ScAutomation.Connect();
-                    Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
-                    // The automation's open sets the flowsheet's monitor up at once, often before the flowsheet's key has
-                    // come (its filter then asks for the simulation's root, which lists no models): made anew, as the
-                    // simulation's view sets it up once its flowsheet has come (047's SimulationViewModel).
-                    var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
-                    await Until(() => Task.FromResult(simulation.MainFlowsheet?.ObjectId), id => id > 0);
-                    simulation.MainFlowsheet.Monitoring.ClearSubscription(IBrowseMonitors.Children);
-                    ServiceProvider.GetService<IMonitoringService>().SetupMainFlowsheetMonitor(simulation);
-                }
-
-                return await Until(() => Task.FromResult(read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet)), value => expected == null || value == expected);
-            }).GetAwaiter().GetResult();
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SimCentral.Client.Auto;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.SimEditor.ViewModel;
@@ -70,7 +69,7 @@ namespace SimCentral.Client.Auto.Tests
             var domain = AppDomain.CreateDomain("second session", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                var second = (CanvasSession)domain.CreateInstanceAndUnwrap(typeof(CanvasSession).Assembly.FullName, typeof(CanvasSession).FullName);
+                var second = (SecondSession)domain.CreateInstanceAndUnwrap(typeof(SecondSession).Assembly.FullName, typeof(SecondSession).FullName);
                 string before = $"{block.OffsetX},{block.OffsetY}";
                 Assert.Equal(before, second.Place(sim, name, before));
 
@@ -84,32 +83,17 @@ namespace SimCentral.Client.Auto.Tests
             }
         }
 
-        /// <summary>A second session of the test's server, in its own application domain.</summary>
-        public sealed class CanvasSession : MarshalByRefObject
+        public sealed partial class SecondSession
         {
-            private ISimCentral opened;
-
             /// <summary>
-            /// The simulation opened in this session (at the first call), then the place of its main flowsheet's
-            /// sub-flowsheet or phase envelope of that name as this session reads it, once it reads
-            /// <paramref name="expected"/>, or after two minutes.
+            /// The place of the main flowsheet's sub-flowsheet or phase envelope of that name as this session reads it,
+            /// once it reads <paramref name="expected"/> (or after two minutes).
             /// </summary>
-            public string Place(string sim, string name, string expected) => Task.Run(async () =>
+            public string Place(string sim, string name, string expected) => Read(sim, flowsheet =>
             {
-                if (opened == null)
-                {
-                    opened = (ISimCentral)await ScAutomation.Connect();
-                    Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
-                }
-
-                IGraphicalObject Block()
-                {
-                    var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
-                    return flowsheet.GetGraphicalFlowsheets().Cast<IGraphicalObject>().Concat(flowsheet.GetPhaseEnvelopes()).Single(b => b.Name == name);
-                }
-
-                return await Until(() => Task.FromResult($"{Block().OffsetX},{Block().OffsetY}"), read => read == expected);
-            }).GetAwaiter().GetResult();
+                var block = flowsheet.GetGraphicalFlowsheets().Cast<IGraphicalObject>().Concat(flowsheet.GetPhaseEnvelopes()).Single(b => b.Name == name);
+                return $"{block.OffsetX},{block.OffsetY}";
+            }, expected);
         }
     }
 }

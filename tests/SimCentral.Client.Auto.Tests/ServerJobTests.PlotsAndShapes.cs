@@ -166,5 +166,11 @@ namespace SimCentral.Client.Auto.Tests
 
         /// <summary>A shape's place, size and text as a session reads them.</summary>
         private static string Read(ISimShape shape) => $"{shape.OffsetX},{shape.OffsetY} {shape.Width}x{shape.Height} {shape.GetSValue("Text")}";
+
+        public sealed partial class SecondSession
+        {
+            /// <summary>The shape as this session reads it, once it reads <paramref name="expected"/> (or after two minutes).</summary>
+            public string OpenedShape(string sim, string expected) => Read(sim, flowsheet => ServerJobTests.Read(flowsheet.GetShapes().Single()), expected);
+        }
     }
 }

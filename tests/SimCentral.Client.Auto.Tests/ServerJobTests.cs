@@ -4,12 +4,15 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using System;
+using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.IBrowse;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using SimCentral.Client.Auto;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.Migration.MigrationSource;
 using SimCentral.Client.Test.API;
 using SimCentral.Scripting.Interface;
@@ -1255,7 +1258,7 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         /// <summary>A second client: ScAutomation in its own application domain, as another process has its own.</summary>
-        public sealed class SecondSession : MarshalByRefObject
+        public sealed partial class SecondSession : MarshalByRefObject
         {
             public void CreateAndRenameFluids(int count) => Task.Run(async () =>
             {
@@ -1273,18 +1276,25 @@ namespace SimCentral.Client.Auto.Tests
             private ISimCentral opened;
 
             /// <summary>
-            /// The simulation opened in this session (at the first call), then its shape as this session reads it
-            /// (<see cref="Read"/>) once it reads <paramref name="expected"/>, or after two minutes.
+            /// The simulation opened in this session (at the first call), then what <paramref name="read"/> reads of its
+            /// main flowsheet once it reads <paramref name="expected"/> (any, when null), or after two minutes.
             /// </summary>
-            public string OpenedShape(string sim, string expected) => Task.Run(async () =>
+            private string Read(string sim, Func<SimCentral.Client.DataServices.Interfaces.IFlowsheet, string> read, string expected) => Task.Run(async () =>
             {
                 if (opened == null)
                 {
                     opened = (ISimCentral)await ScAutomation.Connect();
                     Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
+                    // The automation's open sets the flowsheet's monitor up at once, often before the flowsheet's key has
+                    // come (its filter then asks for the simulation's root, which lists no models): made anew, as the
+                    // simulation's view sets it up once its flowsheet has come (047's SimulationViewModel).
+                    var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
+                    await Until(() => Task.FromResult(simulation.MainFlowsheet?.ObjectId), id => id > 0);
+                    simulation.MainFlowsheet.Monitoring.ClearSubscription(IBrowseMonitors.Children);
+                    SimCentral.Client.DataServices.Interfaces.SimulationMonitorExtensions.SetupMainFlowsheetMonitor(ServiceProvider.GetService<IMonitoringService>(), simulation);
                 }
 
-                return await Until(() => Task.FromResult(Read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.GetShapes().Single())), read => read == expected);
+                return await Until(() => Task.FromResult(read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet)), value => expected == null || value == expected);
             }).GetAwaiter().GetResult();
         }
 
