@@ -68,6 +68,10 @@ namespace SimCentral.Client.Test.API.Manager
             if (!simulation.Monitoring.HasMonitorForType(Ixvoto.Utilities.IBrowse.IBrowseMonitors.Dynamic))
             {
                 monitoringService.SetupMonitorForSimulation(simulation);
+                // The main flowsheet's monitor asks for the flowsheet by its key, which comes from the server after
+                // the open (asked for without it, the monitor lists no models): set up once it has come, within the
+                // browse setup time.
+                System.Threading.SpinWait.SpinUntil(() => simulation.MainFlowsheet.ObjectId > 0, SystemHelper.Instance.Value.ApiOptions.BrowseSetupTime.Value);
                 monitoringService.SetupMainFlowsheetMonitor(simulation);
                 // Blocks the calling thread for the configured browse setup time so the new
                 // monitors can start before callers browse. This only happens when no dynamic
