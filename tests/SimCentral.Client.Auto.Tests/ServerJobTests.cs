@@ -4,15 +4,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using System;
-using Ixvoto.Utilities.DependencyContainer;
-using Ixvoto.Utilities.IBrowse;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using SimCentral.Client.Auto;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.Migration.MigrationSource;
 using SimCentral.Client.Test.API;
 using SimCentral.Scripting.Interface;
@@ -1285,13 +1282,6 @@ namespace SimCentral.Client.Auto.Tests
                 {
                     opened = (ISimCentral)await ScAutomation.Connect();
                     Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
-                    // The automation's open sets the flowsheet's monitor up at once, often before the flowsheet's key has
-                    // come (its filter then asks for the simulation's root, which lists no models): made anew, as the
-                    // simulation's view sets it up once its flowsheet has come (047's SimulationViewModel).
-                    var simulation = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim);
-                    await Until(() => Task.FromResult(simulation.MainFlowsheet?.ObjectId), id => id > 0);
-                    simulation.MainFlowsheet.Monitoring.ClearSubscription(IBrowseMonitors.Children);
-                    SimCentral.Client.DataServices.Interfaces.SimulationMonitorExtensions.SetupMainFlowsheetMonitor(ServiceProvider.GetService<IMonitoringService>(), simulation);
                 }
 
                 return await Until(() => Task.FromResult(read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet)), value => expected == null || value == expected);
