@@ -1255,7 +1255,7 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         /// <summary>A second client: ScAutomation in its own application domain, as another process has its own.</summary>
-        public sealed class SecondSession : MarshalByRefObject
+        public sealed partial class SecondSession : MarshalByRefObject
         {
             public void CreateAndRenameFluids(int count) => Task.Run(async () =>
             {
@@ -1273,10 +1273,10 @@ namespace SimCentral.Client.Auto.Tests
             private ISimCentral opened;
 
             /// <summary>
-            /// The simulation opened in this session (at the first call), then its shape as this session reads it
-            /// (<see cref="Read"/>) once it reads <paramref name="expected"/>, or after two minutes.
+            /// The simulation opened in this session (at the first call), then what <paramref name="read"/> reads of its
+            /// main flowsheet once it reads <paramref name="expected"/> (any, when null), or after two minutes.
             /// </summary>
-            public string OpenedShape(string sim, string expected) => Task.Run(async () =>
+            private string Read(string sim, Func<SimCentral.Client.DataServices.Interfaces.IFlowsheet, string> read, string expected) => Task.Run(async () =>
             {
                 if (opened == null)
                 {
@@ -1284,7 +1284,7 @@ namespace SimCentral.Client.Auto.Tests
                     Assert.True(await opened.GetService<ISimulationManager>().OpenSimulation(sim, 120000));
                 }
 
-                return await Until(() => Task.FromResult(Read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet.GetShapes().Single())), read => read == expected);
+                return await Until(() => Task.FromResult(read(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet)), value => expected == null || value == expected);
             }).GetAwaiter().GetResult();
         }
 
