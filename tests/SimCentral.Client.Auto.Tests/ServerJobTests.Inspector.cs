@@ -61,6 +61,8 @@ namespace SimCentral.Client.Auto.Tests
                 // The simulation's own view monitors its main flowsheet.
                 string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
                 var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+                Assert.Equal("FS1", await sc.GetService<IFlowsheetManager>().AddFlowsheet(sim, 300, 100, 60000));
+                await Until(() => Task.FromResult(flowsheet.GetGraphicalFlowsheets().FirstOrDefault()));
                 var monitoring = Monitoring();
 
                 // As the inspector's constructor and its IsFavoriteEnabled do.
@@ -70,6 +72,11 @@ namespace SimCentral.Client.Auto.Tests
                 var monitor = flowsheet.Monitoring.GetMonitorForType(IBrowseMonitors.ModelElements);
                 var filter = (IDataAndIBrowse.Wrapper.Browsing.Filter.Filter)typeof(Monitor).GetField("filter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(monitor);
                 Assert.Equal(new[] { "Favorite" }, filter.SelectedAttributes);
+
+                // The restarted monitor lists the flowsheet's sub-flowsheet again: it is listed once (FS2, added after, is
+                // listed after that list).
+                await sc.GetService<IFlowsheetManager>().AddFlowsheet(sim, 500, 100, 60000);
+                Assert.Equal(new[] { "FS1", "FS2" }, await Until(() => Task.FromResult(flowsheet.GetGraphicalFlowsheets().Select(f => f.Name).ToArray()), names => names.Contains("FS2")));
             });
         }
 

@@ -64,6 +64,13 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// </param>
         public void AddObject(IFlowsheet flowsheet, EntityParser flowsheetData)
         {
+            // A sub-flowsheet already listed (its monitor restarted for another subscriber lists it again) is updated.
+            if (GetGraphicalFlowsheet(flowsheet, flowsheetData) != null)
+            {
+                UpdateObject(flowsheet, flowsheetData);
+                return;
+            }
+
             string flowSheetName = flowsheetData.GetPropertyValue<string>("Name");
             long flowSheetKey = GetFlowsheetId(flowsheetData);
             // The sub-flowsheet is not yet visible from the parent. It is attached later in
