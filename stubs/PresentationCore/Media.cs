@@ -1,6 +1,7 @@
 // Stand-in for WPF's PresentationCore (System.Windows.Media), not available under Mono: the colour,
 // brush and text-measuring types the client's data services use (preferences' colours, the width
-// of a flowsheet equation's text), and the colour read from its text (048's ribbon style options).
+// of a flowsheet equation's text), the colour read from its text (048's ribbon style options), and an element's visibility (the
+// property inspector's variable rows, 051, name it).
 using System.Globalization;
 
 namespace System.Windows
@@ -45,6 +46,14 @@ namespace System.Windows
         WrapWithOverflow,
         NoWrap,
         Wrap,
+    }
+
+    /// <summary>Whether an element shows.</summary>
+    public enum Visibility
+    {
+        Visible,
+        Hidden,
+        Collapsed,
     }
 }
 

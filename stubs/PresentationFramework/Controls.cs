@@ -5,7 +5,8 @@
 // the ObveRo add-in's views derive from, so that its assembly loads for composition; the arguments
 // of a grid cell's edit ending (the client's Open Simulation dialog renames by them), the toggle
 // button a ribbon's mode tool is and the ribbon's bases (the client's mode switch reads the tool's
-// caption and looks through its parents for the ribbon's tab). Nothing is
+// caption and looks through its parents for the ribbon's tab), the validation rule a variable row of the
+// property inspector checks a typed value with. Nothing is
 // drawn: an element keeps what it is given; a binding is neither kept nor evaluated.
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -169,6 +170,28 @@ namespace System.Windows.Controls
         public DataGridColumn Column { get; }
 
         public FrameworkElement EditingElement { get; }
+    }
+
+    /// <summary>A check of a value typed in an element.</summary>
+    public abstract class ValidationRule
+    {
+        public abstract ValidationResult Validate(object value, Globalization.CultureInfo cultureInfo);
+    }
+
+    /// <summary>What a validation rule answers: valid or not, and why not.</summary>
+    public class ValidationResult
+    {
+        public ValidationResult(bool isValid, object errorContent)
+        {
+            IsValid = isValid;
+            ErrorContent = errorContent;
+        }
+
+        public static ValidationResult ValidResult { get; } = new ValidationResult(true, null);
+
+        public bool IsValid { get; }
+
+        public object ErrorContent { get; }
     }
 }
 

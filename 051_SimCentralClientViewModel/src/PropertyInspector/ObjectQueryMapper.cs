@@ -46,10 +46,11 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             this.modelQueryMap[Structure.Default].Add(this.portMapper);
             this.modelQueryMap[Structure.Default].Add(this.connectorMapper);
 
+            // Reduced and changed-spec views keep ports but swap connectors for their referenced models.
             this.modelQueryMap[Structure.Reduced].Add(this.modelMapper);
+            this.modelQueryMap[Structure.Reduced].Add(this.portMapper);
             this.modelQueryMap[Structure.Reduced].Add(this.hiddenModelMapper);
 
-            // Changed-spec views keep ports but swap connectors for their referenced models.
             this.modelQueryMap[Structure.ChangedSpecs].Add(this.modelMapper);
             this.modelQueryMap[Structure.ChangedSpecs].Add(this.portMapper);
             this.modelQueryMap[Structure.ChangedSpecs].Add(this.hiddenModelMapper);
