@@ -123,6 +123,28 @@ namespace SimCentral.Server.FrontEnd.Tests
             }
         }
 
+        /// <summary>
+        /// A variable's solved status by the name the client parses it by (039's VariableReferenceManager, its
+        /// CommonConstants.SolvedStatusReason; None for solved): the valve's outlet pressure before its inlet and
+        /// pressure drop are specified, and its pressure drop once the valve is solved.
+        /// </summary>
+        [Fact]
+        public void A_variables_solved_status_is_read_by_the_clients_name_for_it()
+        {
+            var simulation = client.SimulationWithValve(fixture.Server);
+            var data = DataClient();
+            var ids = new ulong[2];
+            Assert.True(data.RegisterItems(new[] { "V1.Out.P", "V1.DP" }.Select(n => ItemNames.BuildByName(simulation.ObjectId, n, null, IDataKey.SolvedStatusReason)).ToArray(), ref ids).Success);
+            object[] Read() { data.ReadItems(ids, out RuntimeValueCollection values); return values.Select(v => v?.Value == null ? null : new VariantReader(v.Value).GetAsString()).ToArray(); }
+            Assert.Equal("UnderOrOverspecified", Read()[0]);
+
+            client.Specify(simulation, "V1.In", "P", 500, fixture.Server);
+            client.Specify(simulation, "V1.In", "W", 10, fixture.Server);
+            client.Specify(simulation, "V1", "DP", 100, fixture.Server);
+            Assert.Contains("\"Value\":\"[400.0]\"", client.VariableValues(simulation, "V1.Out.P"));
+            Assert.Equal("None", Read()[1]);
+        }
+
         [Fact]
         public void A_heat_curve_gives_its_plot_through_the_data_service()
         {

@@ -39,9 +39,17 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
                 return null;
             }
 
-            // The status is sent as its enum name string, so renaming an enum member changes what
-            // the receiver sees.
-            return VariantFactory.MakeVariantValue(solvedStatus.ToString());
+            // The status is sent by the client's name for it (039 CommonConstants.SolvedStatusReason,
+            // None for solved), which the client parses; this enum's name is any alias of its value.
+            return VariantFactory.MakeVariantValue(solvedStatus switch
+            {
+                SolvedStatusReason.Solved => "None",
+                SolvedStatusReason.NotSolved => "Stale",
+                SolvedStatusReason.FixableFreeable => "UnderOrOverspecified",
+                SolvedStatusReason.HitMinBound => "ReachedMinMaxBoundary",
+                SolvedStatusReason.Orphan => "Orphan",
+                _ => "Unsolved",
+            });
         }
     }
 }
