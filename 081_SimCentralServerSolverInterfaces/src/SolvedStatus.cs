@@ -1,7 +1,8 @@
 namespace SimCentral.Server.Solver.Interfaces
 {
     /// <summary>
-    /// Solve state of a block or equation.
+    /// Solve state of a block or equation. Stale is a name of the converged state: the solver sets a block that
+    /// converged to ConvergedSuccessfully, and ModelBlock's setter marks the block's assigned variables Solved on Stale.
     /// </summary>
     public enum SolvedStatus
     {
@@ -10,6 +11,7 @@ namespace SimCentral.Server.Solver.Interfaces
         Solved,
         SolvedSuccess = Solved,
         ConvergedSuccessfully = Solved,
+        Stale = Solved,
         NotConvergedSuccessfully,
         SolvedFailedDerivativeCheck,
         Skipped,
@@ -17,7 +19,6 @@ namespace SimCentral.Server.Solver.Interfaces
         Pruned,
         FixedInput,
         NotApplicable,
-        Stale,
         StartOfSim
     }
 }

@@ -8,6 +8,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using SimCentral.Server.Solver.Interfaces;
 using Xunit;
 
 namespace SimCentral.Server.SimulationBuilding.Tests
@@ -89,6 +90,17 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
             var flowsheet = ((ISimulationInternal)simulation).MainIFlowsheet;
             Assert.Equal(new[] { 400.0, 10.0 }, flowsheet.GetVariableValue(new[] { "P1.In.P", "P1.In.W" }));
+        }
+
+        [Fact]
+        public void VariablesOfTheConvergedBlocksReadSolved()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+
+            Specify(simulation, ("F1.Out.P", 600), ("F1.Out.W", 10), ("V1.DP", 50));
+
+            Assert.Equal(SolvedStatusReason.Solved, ((ISimulationInternal)simulation).MainIFlowsheet.FindVariable("V1.Out.P").SolvedStatus);
         }
 
         [Fact]
