@@ -1,10 +1,14 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Ixvoto.Utilities.Errors;
 using Ixvoto.Utilities.IBrowse;
+using Ixvoto.Utilities.Messaging;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
+using SimCentral.Client.Test.API;
+using SimCentral.Client.ViewModel.PropertyInspector;
 using SimCentral.Scripting.Interface;
 using Xunit;
 using static Ixvoto.Utilities.Entities.BrowseFilters;
@@ -96,6 +100,40 @@ namespace SimCentral.Client.Auto.Tests
                 _ = model.UpdateValueOnServer("Rename", "Feed1", "rename 1");
 
                 Assert.Equal(valve + ": Cannot change the name of Models '" + valve + "' to 'Feed1' because 'Feed1' already exists.", await Until(() => Task.FromResult(refused)));
+            });
+        }
+
+        [Fact]
+        public async Task A_solved_valves_specified_DP_row_reads_solved_with_no_error_and_a_loose_valves_rows_and_inspector_read_not_solved()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, _) = await SpecifiedValve(sc, 500, 10, 100);
+                string loose = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+
+                // As 047's PropertyInspectorPane makes each inspector and 050's ModelPropertyInspectorView fills its grid.
+                async Task<(ModelPropertyInspectorViewModel, VariableInspectorViewModel)> Inspect(string name)
+                {
+                    var bus = new MessageBus();
+                    var model = flowsheet.Submodels.Single(m => m.Name == name);
+                    var inspector = new ModelPropertyInspectorViewModel(ServerFactory.ClientDataModel, bus, model, Monitoring());
+                    var grid = new VariableInspectorViewModel(ServerFactory.ClientDataModel, bus, Monitoring(), new DummyDispatcherInvoke());
+                    grid.PopulateVariables(model);
+                    await Until(() => Task.FromResult(grid.VariableViewModels.Count()), count => count == 5);
+                    return (inspector, grid);
+                }
+
+                var dp = (await Inspect(valve)).Item2.VariableViewModels.Single(row => row.Variable.Name == "DP");
+                Assert.Equal(("Solved", false, ModelErrorType.None), await Until(() => Task.FromResult((dp.SolvedStatus, dp.IsNotSolved, dp.ErrorType)), row => row.SolvedStatus != null));
+
+                var (inspector, grid) = await Inspect(loose);
+                Assert.True(await Until(() => Task.FromResult(grid.VariableViewModels.All(row => row.ErrorType == ModelErrorType.NotSolved && row.IsNotSolved)), all => all));
+
+                // A filter toggled, as a user does, reloads the grid and refreshes the inspector's badges.
+                inspector.IsFavoriteEnabled = true;
+                inspector.IsFavoriteEnabled = false;
+                Assert.True(inspector.IsVariablesNotSolved);
             });
         }
 

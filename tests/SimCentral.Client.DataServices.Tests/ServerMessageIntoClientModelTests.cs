@@ -112,7 +112,7 @@ namespace SimCentral.Client.DataServices.Tests
             Assert.Equal("Sim::7.42:VALUE", ItemNames.Build(7, 42, null, IDataKey.Value));
             Assert.Equal("Sim::7.42[H2O]:VALUE", ItemNames.Build(7, 42, "H2O", IDataKey.VALUE));
             Assert.Equal("Sim::7.42:ERRORLIST", ItemNames.Build(7, 42, null, IDataKey.OptimizationSet_ErrorList));
-            Assert.Equal("Sim::7.42:SOLNSTATUS", ItemNames.Build(7, 42, null, IDataKey.Status));
+            Assert.Equal("Sim::7.42:SOLVEDSTATUS", ItemNames.Build(7, 42, null, IDataKey.Status));
         }
     }
 }

@@ -44,6 +44,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private bool serverFluidFlow;
         private bool serverFixed;
         private string solvedStatus;
+        private CommonConstants.SolvedStatusReason? solvedStatusReason;
         private bool totalizedVariable;
         private bool varTypeError;
         private string varTypeStatusToolTip;

@@ -194,14 +194,16 @@ namespace SimCentral.Client.DataServices.DataModel
         public override UnitOfWorkMsg CreateUowMsg() => this.Owner != null ? CreateUowMsg(this.Owner) : base.CreateUowMsg();
 
         /// <summary>
-        /// Subscribes a scalar variable's specification and value (an array's values come through its
-        /// elements, which subscribe under their variable).
+        /// Subscribes a scalar variable's specification, solved status, errors and value (an array's come
+        /// through its elements, which subscribe under their variable).
         /// </summary>
         public virtual void SubscribeIDataPoints()
         {
             if (this.IsScalar && this.Sim?.ContainerMonitoring.DataModelAttributes is IDataItemAttributes data)
             {
                 data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.Specification);
+                data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.Status);
+                data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.ModelErrors);
                 data.SubscribeObjectValues(this.ObjectId, this, this.EngType, IDataKey.Value, preFetch: true);
             }
         }
@@ -212,16 +214,56 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// A runtime value: a scalar variable's own, or an element's (named by its element key); or a
-        /// scalar variable's specification ("True" or "False").
+        /// A runtime value: a scalar variable's own, or an element's (named by its element key); a
+        /// scalar variable's specification ("True" or "False"); the solved status (a SolvedStatusReason
+        /// name), errors (their JSON list) and fix/free error of the variable or of an element.
         /// </summary>
         public override void ProcessIDataUpdate(RuntimeData<object> runtimeData)
         {
             base.ProcessIDataUpdate(runtimeData);
+            var text = Convert.ToString(runtimeData?.Value, CultureInfo.InvariantCulture);
+            var element = string.IsNullOrEmpty(runtimeData?.ElementKey) ? null : this.VariableElements.FirstOrDefault(e => e.Name == runtimeData.ElementKey);
             if (runtimeData?.AttributeKey == IDataKey.Specification && string.IsNullOrEmpty(runtimeData.ElementKey)
-                && bool.TryParse(Convert.ToString(runtimeData.Value, CultureInfo.InvariantCulture), out var isFixed))
+                && bool.TryParse(text, out var isFixed))
             {
                 this.SetProperty(ref this.serverFixed, isFixed, nameof(this.ServerFixed));
+                this.UpdateSolvedStatus();
+                return;
+            }
+
+            if (runtimeData?.AttributeKey == IDataKey.Status && Enum.TryParse(text, out CommonConstants.SolvedStatusReason reason))
+            {
+                if (element != null)
+                {
+                    element.SolvedStatus = reason;
+                }
+                else
+                {
+                    this.solvedStatusReason = reason;
+                    this.UpdateSolvedStatus();
+                }
+
+                return;
+            }
+
+            if (runtimeData?.AttributeKey == IDataKey.ModelErrors && !string.IsNullOrWhiteSpace(text))
+            {
+                var errors = SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel.EntityParser.GetErrorList<Ixvoto.Utilities.Errors.ModelErrorType>(text);
+                if (element != null)
+                {
+                    element.UpdateErrors(errors);
+                }
+                else if (this.variableErrors.ProcessUpdate(errors))
+                {
+                    this.OnPropertyChanged("ErrorType");
+                }
+
+                return;
+            }
+
+            if (runtimeData?.AttributeKey == IDataKey.SpecificationError && element != null && bool.TryParse(text, out var isWrong))
+            {
+                element.ServerError = isWrong;
                 return;
             }
 
@@ -235,9 +277,24 @@ namespace SimCentral.Client.DataServices.DataModel
             {
                 this.ServerValue = value;
             }
-            else if (this.VariableElements.FirstOrDefault(e => e.Name == runtimeData.ElementKey) is VariableElement element)
+            else if (element != null)
             {
                 element.GuiValue = value;
+            }
+        }
+
+        /// <summary>
+        /// A scalar variable's solved status as its row shows it, from the server's reason (as an
+        /// element's row reads it): Solved when specified or the reason is None, Orphan, Stale for a
+        /// tear, otherwise NotSolved.
+        /// </summary>
+        private void UpdateSolvedStatus()
+        {
+            if (this.solvedStatusReason is CommonConstants.SolvedStatusReason reason)
+            {
+                this.SolvedStatus = this.ServerFixed || reason == CommonConstants.SolvedStatusReason.None ? "Solved"
+                    : reason == CommonConstants.SolvedStatusReason.Orphan ? "Orphan"
+                    : reason == CommonConstants.SolvedStatusReason.Both || reason == CommonConstants.SolvedStatusReason.StrongTear ? "Stale" : "NotSolved";
             }
         }
 

@@ -37,17 +37,19 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                 case IDataKey.ValueStr:
                 case IDataKey.StaticValue:
                     return SupportedKeywords.VALUE;
+                // A variable's (or its element's) solved status, as a variable answers it.
                 case IDataKey.Status:
-                    return SupportedKeywords.SOLNSTATUS;
                 case IDataKey.SolvedStatusReason:
                     return SupportedKeywords.SOLVEDSTATUS;
                 case IDataKey.SolutionChangedTicks:
                     return SupportedKeywords.IsSolved;
                 case IDataKey.Specification:
                 case IDataKey.SpecSet:
-                case IDataKey.SpecificationError:
                 case IDataKey.VariableToSpecify:
                     return SupportedKeywords.SPECIFICATION;
+                // Whether a variable's (or its element's) specification is wrong.
+                case IDataKey.SpecificationError:
+                    return SupportedKeywords.FIXABLEORFREEABLE;
                 case IDataKey.Error:
                 case IDataKey.ErrorAlert:
                 // A model's error list (039 Model's ErrorMessages) is the server's ERROR of the model.
