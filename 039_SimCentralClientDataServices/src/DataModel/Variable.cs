@@ -9,7 +9,9 @@ namespace SimCentral.Client.DataServices.DataModel
     using IDataAndIBrowseAttributes;
     using Interfaces;
     using Ixvoto.Utilities;
+    using Ixvoto.Utilities.Errors;
     using Ixvoto.Utilities.IData;
+    using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
     using NextGenServices.Contract.ISimSessionService.Messages;
 
@@ -248,7 +250,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
             if (runtimeData?.AttributeKey == IDataKey.ModelErrors && !string.IsNullOrWhiteSpace(text))
             {
-                var errors = SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel.EntityParser.GetErrorList<Ixvoto.Utilities.Errors.ModelErrorType>(text);
+                var errors = EntityParser.GetErrorList<ModelErrorType>(text);
                 if (element != null)
                 {
                     element.UpdateErrors(errors);
