@@ -12,19 +12,21 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Utilities;
 using Xunit;
 
 namespace SimCentral.Client.DataConnector.Tests
 {
     /// <summary>
-    /// The tag collections of the active simulation as the data connector's panes share them: the
+    /// The tag collections of the active simulation as the data connector's panes share them (the
+    /// ribbon's data set group opens their manager while a simulation is open): the
     /// editor context picks the collection the panes work on, and the transfer pane's commands
     /// reach the server as that collection's units of work and historian queries; the editor maps a
     /// searched tag in it. (The editor's mapping rows, where a variable is named for the tag, don't
     /// run under Mono: they subscribe through WindowsBase's PropertyChangedEventManager.AddHandler
-    /// overload, which Mono's WindowsBase lacks; the pane services and message boxes name WPF's
-    /// PresentationFramework, and these jobs don't use them.)
+    /// overload, which Mono's WindowsBase lacks; the pane services, mocked for the ribbon group,
+    /// name WPF's elements, which load from the stand-ins.)
     /// </summary>
     public class TagCollectionTransferTests
     {
@@ -54,6 +56,33 @@ namespace SimCentral.Client.DataConnector.Tests
             var tagCollection = new TagCollection(this.queries.Object, this.simulation, name) { ObjectId = id };
             this.tagCollections.TagCollections.Add(tagCollection);
             return tagCollection;
+        }
+
+        [Fact]
+        public void TheDataSetGroupOpensTheExternalDataManagerWhileASimulationIsOpen()
+        {
+            var panes = new Mock<ISharedPaneManagerServices>();
+            var group = new DataSetRibbonGroupViewModel(panes.Object, this.model.Object);
+
+            Assert.True(group.OpenDataSetManagerCommand.CanExecute(null));
+            group.OpenDataSetManagerCommand.Execute(null);
+
+            panes.Verify(p => p.ShowPane("ExternalDataManagerView"));
+        }
+
+        [Fact]
+        public void TheTransferPaneListsThePickedCollectionsMappingsAndReadsOnceItHasOne()
+        {
+            this.AddTagCollection("TC1", 11);
+            var picked = this.AddTagCollection("TC2", 12);
+            this.simulation.GetTagCollectionEditorContext().ActiveTagCollection = picked;
+            var pane = new TagCollectionTransferViewModel(Mock.Of<IDispatcherInvoke>(), this.model.Object, null, Mock.Of<IMonitoringService>());
+            Assert.False(pane.ReadCommand.CanExecute(null));
+
+            picked.TagMappings.Add(new TagMapping(picked, "M1"));
+
+            Assert.Same(picked.TagMappings, pane.TagMappings);
+            Assert.True(pane.ReadCommand.CanExecute(null));
         }
 
         [Fact]
