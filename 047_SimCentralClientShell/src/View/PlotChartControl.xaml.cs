@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
@@ -66,6 +68,38 @@ namespace SimCentral.Client.Shell.View
         WeakEventManager<TrendWindowViewModel, EventArgs>.AddHandler(dataContext,
           "TrendReset", 
           TrendViewModelReset);
+        CollectionChangedEventManager.AddHandler(dataContext.TrendTimeSeriesCollection, TrendTimeSeriesCollectionChanged);
+        TrendTimeSeriesCollectionChanged(dataContext.TrendTimeSeriesCollection, null);
+      }
+    }
+
+    private void TrendTimeSeriesCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+    {
+      ShowSeries(VariablesDataChart, (IEnumerable<IPlottableItemViewModel>)sender, "Name", xAxis, yAxis, yAxis2);
+    }
+
+    /// <summary>
+    /// Makes the chart's series anew, one scatter line series per plotted item (a trend's variable, a profile's
+    /// item): the points of the item's series (its Data, read by its member paths), the item's title and colour,
+    /// on the x axis and on the y axis, or on the second y axis for an item on the right axis.
+    /// </summary>
+    internal static void ShowSeries(XamDataChart chart, IEnumerable<IPlottableItemViewModel> items, string titlePath, NumericXAxis xAxis, NumericYAxis yAxis, NumericYAxis secondYAxis)
+    {
+      chart.Series.Clear();
+      foreach (var item in items)
+      {
+        var series = new ScatterLineSeries
+        {
+          DataContext = item,
+          XMemberPath = item.PlotPointSeries.XMemberPath,
+          YMemberPath = item.PlotPointSeries.YMemberPath,
+          XAxis = xAxis,
+          YAxis = item.Axis == PlotWindowViewModel.Right ? secondYAxis : yAxis
+        };
+        series.SetBinding(Series.ItemsSourceProperty, "PlotPointSeries.Data");
+        series.SetBinding(Series.TitleProperty, titlePath);
+        series.SetBinding(Series.BrushProperty, "SeriesColor");
+        chart.Series.Add(series);
       }
     }
 

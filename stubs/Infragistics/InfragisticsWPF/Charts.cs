@@ -1,6 +1,7 @@
 // Stand-in for Infragistics WPF's data chart (InfragisticsWPF, commercial, not served here): the
 // chart holds its axes, series and legend and draws each series' points (read from its items by
-// the X and Y member paths) as a polyline scaled to the axes' ranges.
+// the X and Y member paths) as a polyline scaled to the axes' ranges. The axes' ranges and the
+// series' items, brush and title are dependency properties, so that views bind them.
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -20,9 +21,15 @@ namespace Infragistics.Controls.Charts
         /// <summary>Raised when the drawn range changes.</summary>
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
-        public double MinimumValue { get; set; } = double.NaN;
+        public static readonly DependencyProperty MinimumValueProperty = DependencyProperty.Register(
+            nameof(MinimumValue), typeof(double), typeof(Axis), new PropertyMetadata(double.NaN));
 
-        public double MaximumValue { get; set; } = double.NaN;
+        public static readonly DependencyProperty MaximumValueProperty = DependencyProperty.Register(
+            nameof(MaximumValue), typeof(double), typeof(Axis), new PropertyMetadata(double.NaN));
+
+        public double MinimumValue { get => (double)GetValue(MinimumValueProperty); set => SetValue(MinimumValueProperty, value); }
+
+        public double MaximumValue { get => (double)GetValue(MaximumValueProperty); set => SetValue(MaximumValueProperty, value); }
 
         public object Title { get; set; }
 
@@ -77,15 +84,24 @@ namespace Infragistics.Controls.Charts
 
     public class Series : Control
     {
-        public IEnumerable ItemsSource { get; set; }
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
+            nameof(ItemsSource), typeof(IEnumerable), typeof(Series));
+
+        public static readonly DependencyProperty BrushProperty = DependencyProperty.Register(
+            nameof(Brush), typeof(Brush), typeof(Series), new PropertyMetadata(System.Windows.Media.Brushes.SteelBlue));
+
+        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
+            nameof(Title), typeof(object), typeof(Series));
+
+        public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
 
         public string XMemberPath { get; set; }
 
         public string YMemberPath { get; set; }
 
-        public Brush Brush { get; set; } = System.Windows.Media.Brushes.SteelBlue;
+        public Brush Brush { get => (Brush)GetValue(BrushProperty); set => SetValue(BrushProperty, value); }
 
-        public object Title { get; set; }
+        public object Title { get => GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
 
         /// <summary>The canvas the series is drawn on; its first child is the plot area holding one marker per point.</summary>
         public Canvas RootCanvas { get; } = new Canvas { Children = { new Canvas() } };
@@ -96,6 +112,11 @@ namespace Infragistics.Controls.Charts
         public NumericXAxis XAxis { get; set; }
 
         public NumericYAxis YAxis { get; set; }
+    }
+
+    /// <summary>A scatter series whose points are joined by lines (drawn as the scatter series is).</summary>
+    public class ScatterLineSeries : ScatterSeries
+    {
     }
 
     public class Legend : ContentControl
