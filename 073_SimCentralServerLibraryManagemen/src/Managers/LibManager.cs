@@ -292,7 +292,11 @@ namespace SimCentral.Server.LibraryManagement.Managers
 			using (libFile = new LibraryFile(name))
 				libFile.CreateOnDisk(sessionId);
 
-			return OpenLibrary(sessionId, name);
+			libFile = OpenLibrary(sessionId, name);
+			// Held, as an imported library is, by each session holding the open libraries (the server's start's too), so
+			// it stays open for the sessions that list it after its creator has gone, not only the creator.
+			libFile?.Sessions.AddRange(LibFiles.Values.SelectMany(f => f.Sessions.ToArray()).Distinct().Where(s => !libFile.Sessions.Contains(s)).ToList());
+			return libFile;
 		}
 
 		public static void DisconnectClient(int sessionId)
