@@ -3,6 +3,7 @@ using Ixvoto.Utilities.Utilities;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 
@@ -13,7 +14,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
     /// and rotation as the doubles X, Y, Width, Height and Rotation, its flip and pending styles as
     /// strings. A model's (or connector's) own canvas is sent as an item of its owner with the keys
     /// under "GD:&lt;canvas&gt;:"; an object that is an item itself (shape, reference, plot) sends the
-    /// keys as they are.
+    /// keys as they are, a placeable one (reference, equation) with its placeable name as Name.
     /// </summary>
     internal sealed class ItemMsgGeneratorForGraphicalUpdates : IItemMsgGeneratorForGraphicalUpdates
     {
@@ -37,6 +38,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
                 ["FlipX"] = model.FlipX.ToString(),
                 ["FlipY"] = model.FlipY.ToString()
             };
+            // As a placeable object's configuration change names it: the server's undo names a
+            // variable reference's move by it.
+            if (model is IPlaceable placeable)
+            {
+                strings[DataModelConstants.Name] = placeable.PlacableName;
+            }
 
             if (model.EOType != GraphicalObjectType || model.Owner == null)
             {

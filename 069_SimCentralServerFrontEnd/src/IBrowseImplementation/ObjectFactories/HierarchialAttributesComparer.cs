@@ -147,8 +147,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
 
         /// <summary>
         /// Where graphical attributes are not compared, a model's and a connector's canvas graphics
-        /// (GraphicObjects) are compared by their text; otherwise only registered entities
-        /// contribute entries.
+        /// (GraphicObjects) and a variable reference's graphic (GraphicObject) are compared by their
+        /// text; otherwise only registered entities contribute entries.
         /// </summary>
         private void AddDictionaryPropertyMap()
         {
@@ -156,6 +156,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             {
                 itemDictionaryPropertiesMap.Add("Model", new List<string> { "GraphicObjects" });
                 itemDictionaryPropertiesMap.Add("Connector", new List<string> { "GraphicObjects" });
+                itemDictionaryPropertiesMap.Add("VariableReference", new List<string> { "GraphicObject" });
             }
 
             foreach (IEntityDefinition entity in this.registeredEntities)
