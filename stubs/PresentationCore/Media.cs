@@ -1,6 +1,6 @@
 // Stand-in for WPF's PresentationCore (System.Windows.Media), not available under Mono: the colour,
 // brush and text-measuring types the client's data services use (preferences' colours, the width
-// of a flowsheet equation's text), the colour read from its text (048's ribbon style options), and an element's visibility (the
+// of a flowsheet equation's text, of a variable reference box's fields), the colour read from its text (048's ribbon style options), and an element's visibility (the
 // property inspector's variable rows, 051, name it).
 using System.Globalization;
 
@@ -143,10 +143,17 @@ namespace System.Windows.Media
             EmSize = emSize;
         }
 
+        public FormattedText(string textToFormat, CultureInfo culture, FlowDirection flowDirection, Typeface typeface, double emSize, Brush foreground, double pixelsPerDip)
+            : this(textToFormat, culture, flowDirection, typeface, emSize, foreground)
+        {
+        }
+
         public string Text { get; }
 
         public double EmSize { get; }
 
         public double Width => Text.Length * EmSize * AverageCharacterWidth;
+
+        public double WidthIncludingTrailingWhitespace => Width;
     }
 }

@@ -2,15 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Ixvoto.Utilities.IBrowse;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Shared.Helpers;
+using SimCentral.Client.SimEditor.ViewModel;
 using SimCentral.Client.SimEditor.ViewModel.Service;
+using SimCentral.Client.ViewModel.SimManager;
 using SimCentral.Scripting.Interface;
 using Xunit;
 
 namespace SimCentral.Client.Auto.Tests
 {
-    /// <summary>A variable reference on the flowsheet canvas, moved by its node.</summary>
+    /// <summary>A variable reference on the flowsheet canvas: moved by its node, and dropped from the simulation manager's tree.</summary>
     public partial class ServerJobTests
     {
         [Fact]
@@ -44,6 +48,47 @@ namespace SimCentral.Client.Auto.Tests
                 var exported = (await Exported(sc, sim)).Descendants().Single(e => e.Name.LocalName == "Reference");
                 Assert.Equal("410,220", $"{exported.Elements().Single(e => e.Name.LocalName == "X").Value},{exported.Elements().Single(e => e.Name.LocalName == "Y").Value}");
             });
+        }
+
+        [Fact]
+        public async Task A_valves_DP_dropped_from_the_simulation_managers_tree_shows_kPa_and_does_after_the_simulation_is_opened_again()
+        {
+            await WithServer(async sc =>
+            {
+                var simulations = sc.GetService<ISimulationManager>();
+                string sim = await simulations.CreateSim("tester", null, 120000);
+                string valve = await sc.GetService<IModelManager>().AddModel(sim, null, "Lib:process.Valve", 0, 0, 60000);
+                var flowsheet = ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet;
+
+                // The tree's row of DP, with its data points subscribed as the tree shows them.
+                var model = flowsheet.Submodels.Single(m => m.Name == valve);
+                var monitoring = Monitoring();
+                monitoring.SetupMonitorForModel(model, IBrowseMonitors.IBrowse, true);
+                var dp = (Variable)await Until(() => Task.FromResult(model.Variables.FirstOrDefault(v => v.Name == "DP")));
+                monitoring.GenericSubscribeIDataPoints(dp);
+                await Until(() => Task.FromResult(dp.GuiDisplayUnits));
+                var row = new VariableViewModel(dp, ServerFactory.ClientDataModel, null, null);
+
+                // As 051's DoDragDropBehavior drags the row and 048's DropItemAsReferenceFromSimManagerHandler drops it.
+                string text = DragDropService.GetVariableDragContent(dp, row.OriginalPrimaryKey, row.Value ?? "");
+                var dropped = VariableReferenceHelper.GetReferenceData(text, flowsheet).Value;
+                var point = new Dictionary<string, double> { { "X", 150 }, { "Y", 60 }, { "Z", 0 }, { "Rotation", 0 } };
+                Assert.True(flowsheet.CreateReference(point, new Dictionary<string, string>(), dropped.owningModelInfo, dropped.variable));
+
+                // The unit its box shows, and its own unit as each session's copy of it carries it.
+                Assert.Equal(("kPa", "kPa"), await Until(() => Task.FromResult((ShownUnit(flowsheet), flowsheet.GetVariableReferences().FirstOrDefault()?.GetSValue("VarRefUnit"))), units => units.Item1 == "kPa"));
+
+                Assert.True(await simulations.CloseSimulation(sim, false, 120000));
+                Assert.True(await simulations.OpenSimulation(sim, 120000));
+                Assert.Equal("kPa", await Until(() => Task.FromResult(ShownUnit(ServerFactory.ClientDataModel.OpenSims.Single(s => s.Name == sim).MainFlowsheet)), unit => unit == "kPa"));
+            });
+        }
+
+        /// <summary>The unit the box of the flowsheet's variable reference shows (048's VariableReferenceViewModel).</summary>
+        private static string ShownUnit(IFlowsheet flowsheet)
+        {
+            var reference = flowsheet.GetVariableReferences().FirstOrDefault(r => r.ObjectId > 0);
+            return reference == null ? null : new VariableReferenceViewModel(reference, null, null).SelectedUnit;
         }
 
         public sealed partial class SecondSession

@@ -6,8 +6,8 @@ namespace SimCentral.Client.Shared.Helpers
 {
     /// <summary>
     /// Reads what a drag of a simulation item carries as text: the item's full name, its kind
-    /// ("scalar" for a single value) and its value as shown, separated by '|'
-    /// ("Sim::S1.Feed.T|scalar|25.0"); the value is last, so it may hold the separator.
+    /// ("scalar" for a single value) and a variable's units as shown (a parameter's value, a plot's
+    /// name), separated by '|' ("Sim::S1.Feed.T|scalar|C"); the last part may hold the separator.
     /// </summary>
     public static class DragDropService
     {
@@ -47,10 +47,13 @@ namespace SimCentral.Client.Shared.Helpers
         /// <summary>The kind a dragged plot is given (the third part is then the plot's name).</summary>
         public const string PlotKind = "plot";
 
-        /// <summary>The text a dragged variable carries: its key, scalar or vector, and its value.</summary>
+        /// <summary>
+        /// The text a dragged variable carries: its key, scalar or vector, and its shown units, as an
+        /// element's (the canvas's drop takes them as the reference's unit; the row's value is not carried).
+        /// </summary>
         public static string GetVariableDragContent(IVariable variable, string originalPrimaryKey, string value)
         {
-            return Join(originalPrimaryKey, variable.IsScalar ? ScalarKind : VectorKind, value);
+            return Join(originalPrimaryKey, variable.IsScalar ? ScalarKind : VectorKind, variable.GuiDisplayUnits);
         }
 
         /// <summary>The text a dragged elevated reference carries (a scalar).</summary>

@@ -48,7 +48,7 @@ namespace SimCentral.Client.Shared.Helpers
                 return null;
             }
 
-            // Item1 is the full item name and Item3 is its value. The name becomes the path
+            // Item1 is the full item name and Item3 is its units. The name becomes the path
             // relative to the flowsheet.
             return (GetRelativePathToFlowsheet(itemInfo.Value.Item1, flowsheet), itemInfo.Value.Item3);
         }

@@ -65,7 +65,11 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// </summary>
         public string Value => Convert.ToString(variableReference.ServerValue, CultureInfo.InvariantCulture);
 
-        public string SelectedUnit => variableReference.VarRefDisplayUnit;
+        /// <summary>
+        /// Gets the unit the box shows: the reference's own, or the unit its variable is shown in when it
+        /// has none (a simulation opened again keeps a reference's unit only where the user chose one).
+        /// </summary>
+        public string SelectedUnit => string.IsNullOrEmpty(variableReference.VarRefDisplayUnit) ? referenceObject?.ServerObjectDisplayUnits : variableReference.VarRefDisplayUnit;
 
         public string FullDescription => variableReference.GetSValue("Description") ?? string.Empty;
 
