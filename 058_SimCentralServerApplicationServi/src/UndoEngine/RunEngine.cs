@@ -202,11 +202,16 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 }
 
                 // The mediator holds the status of the last solve triggered by this command; it is
-                // cleared after reading so the next command does not inherit it.
+                // cleared after reading so the next command does not inherit it. A failed solve marks the
+                // command; a solved one leaves the command's own check (e.g. a set that did not take) as it is.
                 var lastSolveStatus = ruleEngineMediator.LastSolveStatus;
                 if (lastSolveStatus.HasValue)
                 {
-                    eachScenarioCommand.SetSolverError(lastSolveStatus.Value ? ScenarioEngineErrorsState.NoError : ScenarioEngineErrorsState.SolverError);
+                    if (!lastSolveStatus.Value)
+                    {
+                        eachScenarioCommand.SetSolverError(ScenarioEngineErrorsState.SolverError);
+                    }
+
                     ruleEngineMediator.LastSolveStatus = null;
                 }
 

@@ -103,6 +103,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.SolveWork
                     // Runs even on exceptions, so handlers always see SolveDone and the
                     // incremental model is always deleted.
                     this.PostAnalyzeAndSolve(simulation, new AnalyzeAndSolveResult(null, isAnalyzeSuccessful && isSolveSuccessful ? AnalyzeAndSolveStatus.Succeeded : AnalyzeAndSolveStatus.Failed), ctx);
+                    // The outcome goes to the run engine (a scenario's command, the solve-status tick).
+                    simulation.SimulationUndoRedo?.RunEngineMediator?.RelaySolveStatus(request == AnalyzeAndSolveRequest.AnalyzeThenSolve, isSolveSuccessful);
                     simulation.SolnSimulation.DeleteIncrementalFlattenedModel();
                     
                     if (LogUtilities.DiagMemoryUsage.IsDiagnosticFlagsOn)
