@@ -24,6 +24,19 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task A_specification_freed_through_the_automation_reads_not_square()
+        {
+            await WithServer(async sc =>
+            {
+                var (sim, valve, variables) = await SpecifiedValve(sc, 600, 10, 50);
+
+                Assert.True(await variables.SetVariableSpecification(sim, valve + ".In.P", false, 15000));
+
+                Assert.False((await sc.GetService<ISimulationManager>().GetSimulationStatus(sim, null))[1]);
+            });
+        }
+
+        [Fact]
         public async Task A_scenario_stops_at_a_set_that_leaves_the_flowsheet_unsolved_and_the_command_and_scenario_read_the_solver_error()
         {
             await WithServer(async sc =>

@@ -132,8 +132,10 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
             var mode = ((ISimulationInternal)simulation).CurrentSimulationMode;
             if (description.Property == Ixvoto.Utilities.IData.SupportedKeywords.SPECIFICATION)
             {
-                // 049's SetVariableSpecification: the specification flag, sent as "True"/"False".
+                // 049's SetVariableSpecification: the specification flag, sent as "True"/"False", then analysed
+                // (and solved in automatic solve) as the editor's change of it is.
                 variable.UpdateIsSpecifiedInMode(mode, Convert.ToBoolean(new VariantReader(value.Value).GetAsBool(), System.Globalization.CultureInfo.InvariantCulture), description.ArrayElementName, (ISimulationInternal)simulation);
+                simulation.MainIFlowsheet.ChangeVariable(variable, "IsFixed", description.ArrayElementName);
                 this.IncrementRevisionOfSimulation(simulation.ObjectId);
                 return ResultFactory.MakeGoodResult();
             }
