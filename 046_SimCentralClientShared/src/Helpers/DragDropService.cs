@@ -56,10 +56,13 @@ namespace SimCentral.Client.Shared.Helpers
             return Join(originalPrimaryKey, variable.IsScalar ? ScalarKind : VectorKind, variable.GuiDisplayUnits);
         }
 
-        /// <summary>The text a dragged elevated reference carries (a scalar).</summary>
+        /// <summary>
+        /// The text a dragged elevated reference carries: its key, scalar, and its referenced variable's shown
+        /// units (the canvas's drop takes them as the reference's unit; the row's value is not carried).
+        /// </summary>
         public static string GetElevatedReferenceDragContent(IElevatedReference reference, string originalPrimaryKey, string value)
         {
-            return Join(originalPrimaryKey, ScalarKind, value);
+            return Join(originalPrimaryKey, ScalarKind, reference.ReferenceObject.ServerObjectDisplayUnits);
         }
 
         /// <summary>The text a dragged element of an array variable or parameter carries: "key[element]", scalar, its units.</summary>
