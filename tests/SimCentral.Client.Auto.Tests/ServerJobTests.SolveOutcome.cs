@@ -37,6 +37,33 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task Two_valves_inputs_specified_one_by_one_at_their_defaults_and_then_set_solve_with_the_values_set()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                var models = sc.GetService<IModelManager>();
+                string feed = await models.AddModel(sim, null, "Lib:process.Feed", 0, 0, 60000);
+                string valve1 = await models.AddModel(sim, null, "Lib:process.Valve", 100, 0, 60000);
+                string valve2 = await models.AddModel(sim, null, "Lib:process.Valve", 200, 0, 60000);
+                var connectors = sc.GetService<IConnectorManager>();
+                await connectors.AddConnectionModel(sim, null, feed + ".Out", valve1 + ".In", "Lib:process.Stream", 120000);
+                await connectors.AddConnector(sim, null, valve1 + ".Out", valve2 + ".In", 120000);
+                var variables = sc.GetService<IVariableManager>();
+                string[] inputs = { feed + ".Out.P", feed + ".Out.W", valve1 + ".DP", valve2 + ".DP" };
+                // The fourth makes it square, and the defaults (two drops of 101.325 kPa from 101.325 kPa) fail to solve.
+                foreach (string input in inputs)
+                {
+                    Assert.True(await variables.SetVariableSpecification(sim, input, true));
+                }
+
+                Assert.True(await variables.SetVariableValue(sim, inputs, new[] { 532.25, 14.5, 64.75, 75.5 }));
+
+                Assert.Equal(392.0, await variables.GetVariableValue(sim, valve2 + ".Out.P"));
+            });
+        }
+
+        [Fact]
         public async Task A_scenario_stops_at_a_set_that_leaves_the_flowsheet_unsolved_and_the_command_and_scenario_read_the_solver_error()
         {
             await WithServer(async sc =>

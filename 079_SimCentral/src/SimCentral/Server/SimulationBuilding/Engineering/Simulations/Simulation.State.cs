@@ -323,7 +323,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
         public bool IsClosing { get; set; }
 
-        public bool IsSolved => this.SolnSimulation?.PreviouslySolved ?? false;
+        /// <summary>The last solve solved a square simulation (a partial solve of an under- or over-specified one leaves it not solved).</summary>
+        public bool IsSolved => (this.SolnSimulation?.PreviouslySolved ?? false) && this.MainFlowsheet?.NumberOfUnderSpecifications <= 0 && this.MainFlowsheet.NumberOfOverSpecifications <= 0;
 
         public bool IsSolveToSteadyStateDynamics { get; set; }
 
