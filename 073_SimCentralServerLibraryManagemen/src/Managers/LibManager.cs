@@ -293,10 +293,18 @@ namespace SimCentral.Server.LibraryManagement.Managers
 				libFile.CreateOnDisk(sessionId);
 
 			libFile = OpenLibrary(sessionId, name);
-			// Held, as an imported library is, by each session holding the open libraries (the server's start's too), so
-			// it stays open for the sessions that list it after its creator has gone, not only the creator.
-			libFile?.Sessions.AddRange(LibFiles.Values.SelectMany(f => f.Sessions.ToArray()).Distinct().Where(s => !libFile.Sessions.Contains(s)).ToList());
+			if (libFile != null)
+				HoldForOpenSessions(libFile);
 			return libFile;
+		}
+
+		/// <summary>
+		/// Holds a new library, as the libraries open before it, by each session holding them (the server's start's
+		/// too), so it stays open for the sessions that list it after its maker has gone, not only the maker.
+		/// </summary>
+		private static void HoldForOpenSessions(ILibraryFile libFile)
+		{
+			libFile.Sessions.AddRange(LibFiles.Values.SelectMany(f => f.Sessions.ToArray()).Distinct().Where(s => !libFile.Sessions.Contains(s)).ToList());
 		}
 
 		public static void DisconnectClient(int sessionId)
@@ -538,9 +546,7 @@ namespace SimCentral.Server.LibraryManagement.Managers
 
 					if (pass)
 					{
-						// Held, as the libraries open before it, by each session holding them (the server's start's too), so
-						// it stays open for the sessions that list it after its importer has gone, not only the importer.
-						libFile.Sessions.AddRange(LibFiles.Values.SelectMany(f => f.Sessions.ToArray()).Distinct().Where(s => !libFile.Sessions.Contains(s)).ToList());
+						HoldForOpenSessions(libFile);
 						WorkInProgress updates = new WorkInProgress();
 						libFile.CompileAndValidateAllModels(updates);
 						retVal = libFile;
