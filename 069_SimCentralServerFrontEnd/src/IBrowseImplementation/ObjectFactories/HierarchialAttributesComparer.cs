@@ -223,6 +223,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                         "HasCurveInTemplate"
                     });
             itemBoolPropertiesMap.Add("Connector", new List<string> { "HasMultiplePortSwitch" });
+            itemBoolPropertiesMap.Add("ElevatedReference", new List<string> { "GroupIsExpandedByDefault" });
 
             itemBoolPropertiesMap.Add(
                 "Parameter",
@@ -300,6 +301,13 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 new List<string>
                     {
                         "SequenceId"
+                    });
+            itemIntPropertiesMap.Add(
+                "ElevatedReference",
+                new List<string>
+                    {
+                        "SequenceId",
+                        "ModelGroupSequenceId"
                     });
             foreach (IEntityDefinition entity in this.registeredEntities)
             {
@@ -404,6 +412,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 new List<string>
                     {
                         "VarRefDisplayUnit"
+                    });
+            itemStringPropertiesMap.Add(
+                "ElevatedReference",
+                new List<string>
+                    {
+                        "ReferencedObjectPrimaryKey",
+                        "Group",
+                        "ModelGroupDescription",
+                        "ArraySubmodelGroupName"
                     });
             foreach (IEntityDefinition entity in this.registeredEntities)
             {

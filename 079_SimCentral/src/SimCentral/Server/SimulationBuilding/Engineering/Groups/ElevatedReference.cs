@@ -23,7 +23,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
         #region Constructors
 
         public ElevatedReference(IModelInstance owner, string name, IParameterInstance groupableSimObject)
-            : base(owner, name, ItemTypes.ReferenceObject | ItemTypes.ElevatedObject)
+            : base(owner, name, ItemTypes.ElevatedReference)
         {
             owner.ThrowIfNullArgument(nameof(owner));
             name.ThrowIfNullArgument(nameof(name));
@@ -44,7 +44,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
             UpdateGroupProperties(groupableSimObject);
         }
         public ElevatedReference(IModelInstance owner, string name, ISimObject parent, in Variable variable)
-            : base(owner, name, ItemTypes.ReferenceObject | ItemTypes.ElevatedObject)
+            : base(owner, name, ItemTypes.ElevatedReference)
         {
             owner.ThrowIfNullArgument(nameof(owner));
             name.ThrowIfNullArgument(nameof(name));
