@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
@@ -15,12 +16,12 @@ namespace SimCentral.Client.DataServices.Tests
     /// <summary>
     /// A tag collection (038's model over the client data services) created through the client against the server
     /// program, the historian systems it can use listed (the OSI PI add-in the server ships), and a mapping in it given a
-    /// simulation variable (one class with the other server jobs).
+    /// simulation variable, whose value is typed in the mapping (one class with the other server jobs).
     /// </summary>
     public partial class ServerSessionTests
     {
         [Fact]
-        public void A_tag_collection_created_through_the_client_lists_the_OSI_PI_system_and_maps_a_variable()
+        public void A_tag_collection_created_through_the_client_lists_the_OSI_PI_system_and_maps_a_variable_whose_value_typed_in_the_mapping_is_the_servers()
         {
             // The AF SDK set up (its stand-in's store, empty), as the server's OSI PI add-in needs it; the server started
             // below inherits it.
@@ -58,6 +59,11 @@ namespace SimCentral.Client.DataServices.Tests
                     Assert.True(variable.ObjectId > 0);
                     Assert.Equal("Pressure", variable.ServerObjectType);
                     Assert.Equal("kPa", variable.ServerObjectDisplayUnits);
+
+                    // A value typed in the mapping's row (037's TagMappingViewModel, through 051's DataReferenceHelper) is the server's.
+                    var edit = reference.UpdateReferenceObject(null, new Dictionary<string, double> { { "Value", 23.5 } }, new Dictionary<string, bool> { { "IsSetByUser", true } }, null);
+                    Assert.True(edit.Wait(60000) && edit.Result);
+                    ServerValue(server, access, flowsheet, "Valve1.DP", "[23.5]");
                 }
             });
         }

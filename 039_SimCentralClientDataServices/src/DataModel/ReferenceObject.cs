@@ -89,7 +89,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public InvariantType InvariantType { get => this.Get<InvariantType>(); set => this.Set(value); }
 
-        [JsonProperty("Model")]
+        [JsonProperty("ModelOwner")]
         public string ModelName { get => this.Get<string>(); set => this.Set(value); }
 
         public bool IsParameterEnumerationType { get => this.Get<bool>(); set => this.Set(value); }

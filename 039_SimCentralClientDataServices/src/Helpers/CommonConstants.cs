@@ -402,8 +402,8 @@ namespace SimCentral.Client.DataServices.Helpers
 
             Self,
 
-            // The reference's own owner object (a tag mapping's).
-            User = Self
+            // The reference's own owner object (a tag mapping's: its tag collection).
+            User
         }
 
         /// <summary>

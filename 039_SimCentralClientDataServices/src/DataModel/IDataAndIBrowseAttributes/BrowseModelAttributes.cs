@@ -123,7 +123,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 case NotifyCollectionChangedAction.Replace:
                     using (_ = LogUtilities.DiagCommunication.Measure.Block(model.Name, "NotifyCollectionChangedAction.Replace"))
                     {                        
-                        PerformUpdateAction(model, notifyCollectionChangedEventArgs);
+                        PerformUpdateAction(monitorType, model, notifyCollectionChangedEventArgs);
                     }
                     break;
             }
@@ -132,9 +132,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <summary>
         /// Method to peform update action.
         /// </summary>
+        /// <param name="monitorType">The current monitor type.</param>
         /// <param name="model">The current model.</param>
         /// <param name="notifyCollectionChangedEventArgs">The collection changes event arguments.</param>
-        private void PerformUpdateAction(IModel model, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
+        private void PerformUpdateAction(IBrowseMonitors monitorType, IModel model, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
         {
             var parser = new EntityParser();
 
@@ -147,6 +148,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // Runs after every update item is handled, so selection on create stays active during
             // the whole batch.
             SelectedOnCreate.DisableFor(model.Sim);
+
+            // As after an add: the values the updates asked for (a reference's new name after a rename) are monitored.
+            SetupIDataForModel(model, monitorType);
         }
 
         /// <summary>

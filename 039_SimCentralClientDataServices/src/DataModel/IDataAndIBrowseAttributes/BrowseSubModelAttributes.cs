@@ -123,7 +123,14 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
             if (instanceToUpdate != null)
             {
+                // A rename refreshes the keys of the model and all below it (its submodels, variables and ports).
+                var oldName = instanceToUpdate.Name;
                 BrowseItemAttributes.UpdateName(instanceToUpdate, entityParser);
+                if (instanceToUpdate.Name != oldName && instanceToUpdate is SimObject renamed)
+                {
+                    renamed.RenamePostProcess(oldName, renamed.Name);
+                }
+
                 ParseModelUpdates(entityParser, instanceToUpdate);
                 BrowseItemAttributes.UpdateSimObjectGraphicalData(entityParser, instanceToUpdate);
             }

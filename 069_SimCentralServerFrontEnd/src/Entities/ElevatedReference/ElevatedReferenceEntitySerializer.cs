@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using SimCentral.Server.FrontEnd.References;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding;
 using SimCentral.Server.SimulationBuilding.Interfaces;
 
 namespace SimCentral.Server.FrontEnd.Entities.ElevatedReference
@@ -8,8 +9,8 @@ namespace SimCentral.Server.FrontEnd.Entities.ElevatedReference
     /// <summary>
     /// A model's elevated reference (a grouped variable or parameter of one of its submodels), among the model's
     /// browse children, as the client's elevated reference handler reads it: its item type, key, name, revision and
-    /// sequence, its group properties, the referenced object's name, and the variable or parameter it refers to
-    /// (ReferenceObject, ReferenceType).
+    /// sequence, its group properties, whether its variable is specified (Fixed, the grid's Fixed box), the referenced
+    /// object's name, and the variable or parameter it refers to (ReferenceObject, ReferenceType).
     /// </summary>
     [Export("Entity", typeof(IEntitySerializer))]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -21,6 +22,8 @@ namespace SimCentral.Server.FrontEnd.Entities.ElevatedReference
         {
             var reference = (IElevatedReference)simObject;
             var referenceObject = reference.GetReferenceObject(reference.CachedReferenceName, out var referenceType);
+            var simulation = (ISimulationInternal)reference.TopObject;
+            var referenced = References.ReferenceObject.GetReferenceObject(reference, reference.CachedReferenceName, simulation);
             return new
             {
                 ItemType = reference.ItemTypeString,
@@ -33,6 +36,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ElevatedReference
                 reference.ModelGroupDescription,
                 reference.GroupIsExpandedByDefault,
                 reference.ArraySubmodelGroupName,
+                Fixed = referenced is IVariableInstance variable && variable.IsSpecifiedInMode(simulation.CurrentSimulationMode),
                 ReferencedObjectPrimaryKey = reference.CachedReferenceName,
                 ReferenceObject = referenceObject,
                 ReferenceType = referenceType

@@ -223,7 +223,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                         "HasCurveInTemplate"
                     });
             itemBoolPropertiesMap.Add("Connector", new List<string> { "HasMultiplePortSwitch" });
-            itemBoolPropertiesMap.Add("ElevatedReference", new List<string> { "GroupIsExpandedByDefault" });
+            itemBoolPropertiesMap.Add("ElevatedReference", new List<string> { "GroupIsExpandedByDefault", "Fixed" });
 
             itemBoolPropertiesMap.Add(
                 "Parameter",
