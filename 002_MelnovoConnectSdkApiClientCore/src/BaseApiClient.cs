@@ -85,7 +85,7 @@ namespace Melnovo.Connect.Sdk.ApiClientCore
             return new PagedQueryResponse<T>
             {
                 NextToken = jRoot.GetNextToken(),
-                Items = jRoot.GetEmbedded(embedded).Select(x => ConnectJsonConvert.DeserializeObject<T>(x.ToString()))
+                Items = jRoot.GetEmbedded(embedded)?.Select(x => ConnectJsonConvert.DeserializeObject<T>(x.ToString())) ?? Enumerable.Empty<T>()
             };
         }
 
@@ -97,7 +97,7 @@ namespace Melnovo.Connect.Sdk.ApiClientCore
         {
             var result = await GetAsJObjectAsync(path, account);
 
-            return result.GetEmbedded(embedded).Select(x => ConnectJsonConvert.DeserializeObject<T>(x.ToString()));
+            return result.GetEmbedded(embedded)?.Select(x => ConnectJsonConvert.DeserializeObject<T>(x.ToString())) ?? Enumerable.Empty<T>();
         }
 
         /// <summary>
@@ -233,7 +233,6 @@ namespace Melnovo.Connect.Sdk.ApiClientCore
                 // The token is set on the request itself, not on HttpClient's default headers, so
                 // concurrent calls on one shared HttpClient do not see each other's tokens.
                 var response = await HttpClient.SendAsync(request, cancellationToken);
-                HttpClient.DefaultRequestHeaders.Remove("Authorization");
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -242,6 +241,7 @@ namespace Melnovo.Connect.Sdk.ApiClientCore
                 }
 
                 var exp = await MakeHttpResponseException(response, cancellationToken);
+                response.Dispose();
 
                 Logger.LogError(exp, $"Failed to send {method} request to {path}");
                 throw exp;
