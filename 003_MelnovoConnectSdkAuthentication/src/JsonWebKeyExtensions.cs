@@ -29,9 +29,9 @@ namespace Melnovo.Connect.Sdk.Authentication
             };
             using (var rsaProvider = new RSACryptoServiceProvider(keySize, csp))
             {
-                // Exports only the public part, so the returned key holds modulus and exponent but
-                // no private values.
-                var parameters = rsaProvider.ExportParameters(false);
+                // Exports the full key pair, so the returned key holds modulus and exponent as well
+                // as the private values.
+                var parameters = rsaProvider.ExportParameters(true);
 
                 var exponent = Base64Url.Encode(parameters.Exponent);
                 var modulus = Base64Url.Encode(parameters.Modulus);
@@ -40,6 +40,12 @@ namespace Melnovo.Connect.Sdk.Authentication
                 {
                     N = modulus,
                     E = exponent,
+                    D = Base64Url.Encode(parameters.D),
+                    P = Base64Url.Encode(parameters.P),
+                    Q = Base64Url.Encode(parameters.Q),
+                    DP = Base64Url.Encode(parameters.DP),
+                    DQ = Base64Url.Encode(parameters.DQ),
+                    QI = Base64Url.Encode(parameters.InverseQ),
                     Kid = CryptoRandom.CreateUniqueId(32),
                     Kty = JsonWebAlgorithmsKeyTypes.RSA,
                     Alg = "RS256"
