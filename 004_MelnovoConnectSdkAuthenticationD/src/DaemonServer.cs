@@ -56,21 +56,36 @@ namespace Melnovo.Connect.Sdk.Authentication.Daemon
 
         private Process? FindProcess()
         {
+            Process[] processes = new Process[0];
+            Process? found = null;
             try
             {
                 // The newest live match wins. ToArray runs every WMI query before the filter. Any
                 // exception gives null, which callers read as not running.
-                return Process.GetProcessesByName(ProcessName)
+                processes = Process.GetProcessesByName(ProcessName);
+                found = processes
                     .Where(p => !p.HasExited)
                     .OrderByDescending(p => p.StartTime)
                     .Select(p => new { Process = p, CommandLine = GetCommandLine(p) })
                     .ToArray()
-                    .Where(p => p.CommandLine!.IndexOf(PipeNameArgument(), StringComparison.OrdinalIgnoreCase) >= 0)
+                    .Where(p => p.CommandLine != null && p.CommandLine.IndexOf(PipeNameArgument(), StringComparison.OrdinalIgnoreCase) >= 0)
                     .FirstOrDefault()?.Process;
+                return found;
             }
             catch
             {
+                found = null;
                 return null;
+            }
+            finally
+            {
+                foreach (var p in processes)
+                {
+                    if (p != found)
+                    {
+                        p.Dispose();
+                    }
+                }
             }
         }
 
@@ -91,7 +106,16 @@ namespace Melnovo.Connect.Sdk.Authentication.Daemon
         /// <summary>
         /// Each read repeats the whole process and WMI search.
         /// </summary>
-        public int? Pid => FindProcess()?.Id;
+        public int? Pid
+        {
+            get
+            {
+                using (var process = FindProcess())
+                {
+                    return process?.Id;
+                }
+            }
+        }
 
         public bool IsRunning => Pid.HasValue;
 
