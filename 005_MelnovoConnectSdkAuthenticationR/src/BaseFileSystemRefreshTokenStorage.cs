@@ -85,13 +85,14 @@ namespace Melnovo.Connect.Sdk.Authentication.RefreshTokenStorage
                 return Task.CompletedTask;
             }
 
-            // Delete failures are swallowed; the call completes even if the file stays.
+            // Delete failures are reported through the returned task.
             try
             {
                 File.Delete(credentialsFile);
             }
-            catch
+            catch (Exception ex)
             {
+                return Task.FromException(ex);
             }
 
             return Task.CompletedTask;
@@ -113,6 +114,8 @@ namespace Melnovo.Connect.Sdk.Authentication.RefreshTokenStorage
             foreach (var filePath in files)
             {
                 var applicationId = GetApplicationIdFromFilePath(filePath);
+                if (tokenData.Any(t => t.ApplicationId == applicationId))
+                    continue;
                 // A file that cannot be decrypted is deleted by this load, so listing can remove
                 // files.
                 var refreshTokenData = await LoadAsync(applicationId).ConfigureAwait(false);
@@ -169,6 +172,7 @@ namespace Melnovo.Connect.Sdk.Authentication.RefreshTokenStorage
                         catch (CryptographicException)
                         {
                             // cannot be decrypted by this user, delete
+                            fileStream.Dispose();
                             File.Delete(credentialsFile);
                             return null;
                         }
