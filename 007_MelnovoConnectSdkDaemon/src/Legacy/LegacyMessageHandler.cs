@@ -177,12 +177,15 @@ namespace Melnovo.Connect.Sdk.Daemon.Legacy
 
             using var cts = new CancellationTokenSource(timeoutMilliseconds);
             var operation = dispatcher.BeginInvoke(fn);
-            return await Task.Run(async () =>
+            var work = Task.Run(async () =>
                 {
                     await operation.Task;
                     return await (Task<T>)operation.Result;
                 },
                 cts.Token);
+            if (await Task.WhenAny(work, Task.Delay(timeoutMilliseconds)) != work)
+                throw new TimeoutException();
+            return await work;
         }
 
         private Task<object> OnSwitchUserContextRequest(PipeMessage message, SwitchUserContextRequest switchUserContextRequest)
