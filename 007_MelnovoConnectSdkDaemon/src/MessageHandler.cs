@@ -209,15 +209,15 @@ namespace Melnovo.Connect.Sdk.Daemon
                         c => ((IUserConnection)c).GetUserAsync()));
                     break;
                 case RefreshStoreRequest _:
-                    // StoreAsync is not awaited, so the reply is sent before storing finishes and
-                    // any error from storing is not reported to the client.
+                    // StoreAsync is awaited, so the reply is sent after storing finishes and
+                    // any error from storing is reported to the client.
                     response = await this.GetResponseAsync<StoreResponse>(
                         ApplicationUsageType.NonInteractive,
                         message,
-                        c =>
+                        async c =>
                         {
-                            ((IRestorableConnection)c).StoreAsync();
-                            return Task.FromResult(new StoreResponse());
+                            await ((IRestorableConnection)c).StoreAsync();
+                            return new StoreResponse();
                         });
                     break;
                 case UserAccessTokenRequest _:
@@ -263,10 +263,10 @@ namespace Melnovo.Connect.Sdk.Daemon
                 case UserStoreRequest _:
                     response = await this.GetResponseAsync<StoreResponse>(ApplicationUsageType.InteractiveLocal,
                         message,
-                        c =>
+                        async c =>
                         {
-                            ((IRestorableConnection)c).StoreAsync();
-                            return Task.FromResult(new StoreResponse());
+                            await ((IRestorableConnection)c).StoreAsync();
+                            return new StoreResponse();
                         });
                     break;
             }
