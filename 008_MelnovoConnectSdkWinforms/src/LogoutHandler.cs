@@ -30,8 +30,8 @@ namespace Melnovo.Connect.Sdk.Winforms
 
         public void Start(IEnumerable<Uri> urls)
         {
-            // The timer is created here but started only by the first Navigating event; if none
-            // occurs, Tick never runs and Done is never raised.
+            // The timer is created here but started by the first Navigating event, or at once for
+            // an empty sequence; if neither occurs, Tick never runs and Done is never raised.
             _logoutTimer = new Timer();
             _logoutTimer.Tick += Tick;
             _logoutTimer.Interval = 2000;
@@ -49,8 +49,11 @@ namespace Melnovo.Connect.Sdk.Winforms
             }
 
             // The first URI goes out at once; the rest follow on timer ticks. An empty sequence
-            // makes Dequeue throw.
-            Next?.Invoke(this, _queue.Dequeue());
+            // starts the timer so that Tick raises Done.
+            if (_queue.Count > 0)
+                Next?.Invoke(this, _queue.Dequeue());
+            else
+                _logoutTimer.Start();
         }
 
         private void Navigating(object sender, WebBrowserNavigatingEventArgs e)
@@ -99,6 +102,9 @@ namespace Melnovo.Connect.Sdk.Winforms
         public void Dispose()
         {
             _logoutTimer?.Dispose();
+            _logoutTimer = null;
+            _browser.Navigated -= _logoutNavigatedHandler;
+            _browser.Navigating -= _logoutNavigatingHandler;
         }
     }
 }
