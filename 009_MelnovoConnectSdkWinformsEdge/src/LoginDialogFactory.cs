@@ -37,8 +37,8 @@ namespace Melnovo.Connect.Sdk.Winforms.Edge
         /// <returns>Task.</returns>
         public async Task<ILoginDialog> CreateAsync(LoginDialogOptions options)
         {
-            // The 5000 ms limit cancels only the Task.Run wait below, not the queued dispatcher
-            // operation.
+            // The 5000 ms limit bounds the wait below and aborts the queued dispatcher
+            // operation if it has not run by then.
             using (var cts = new CancellationTokenSource(DispatcherCreationTimeout))
             {
                 // The dialog is built on the dispatcher's thread so that its window belongs to
@@ -50,6 +50,13 @@ namespace Melnovo.Connect.Sdk.Winforms.Edge
 
                 return await Task.Run(async () =>
                 {
+                    var completed = await Task.WhenAny(operation.Task, Task.Delay(Timeout.Infinite, cts.Token));
+                    if (completed != operation.Task)
+                    {
+                        operation.Abort();
+                        cts.Token.ThrowIfCancellationRequested();
+                    }
+
                     await operation.Task;
                     return (ILoginDialog)operation.Result;
                 }, cts.Token);
