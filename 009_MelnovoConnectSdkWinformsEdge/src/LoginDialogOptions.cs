@@ -91,7 +91,7 @@ namespace Melnovo.Connect.Sdk.Winforms.Edge
             get
             {
                 // Builds a new Uri from the stored string on every read.
-                return new Uri(_redirectUri);
+                return _redirectUri == null ? null : new Uri(_redirectUri);
             }
 
             set
