@@ -57,6 +57,7 @@ namespace Melnovo.Connect.Sdk.Winforms.Edge
             return new Cleanup(() =>
             {
                 this.Flow = null;
+                this.CancellationTokenSource?.Dispose();
                 this.CancellationTokenSource = null;
                 this.Result = null;
                 _semaphoreCurrentFlow.Release();
