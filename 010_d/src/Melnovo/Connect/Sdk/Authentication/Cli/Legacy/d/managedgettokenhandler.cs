@@ -15,6 +15,7 @@ namespace Melnovo.Connect.Sdk.Authentication.Cli.Legacy.d
             var unmanaged = m_unmanaged;
             if (unmanaged != null)
             {
+                m_unmanaged = null;
                 // The destructor must run before delete frees the memory it works on.
                 NativeModule.DestructHandler((std.NativeHandlerBase*)unmanaged);
                 NativeModule.delete(unmanaged, 64UL);
