@@ -909,7 +909,7 @@ namespace HydraulicDLL
                                 // law up to 90, and constant beyond 90.
                                 if (c < 15.0d)
                                 {
-                                    b = 333.33E-06d * aSigma - 0.0072d;
+                                    b = 266.67E-06d * aSigma - 0.0072d;
                                     a = -4.0E-03d * aSigma + 1108.0d / 1000.0d;
                                     CFsigma = b * c + a;
                                 }
