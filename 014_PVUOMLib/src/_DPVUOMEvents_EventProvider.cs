@@ -84,6 +84,20 @@ namespace PVUOMLib
 
       public void Dispose()
       {
+         lock(this)
+         {
+            if (null != m_ConnectionPoint)
+            {
+               if (null != m_aEventSinkHelpers)
+               {
+                  foreach (_DPVUOMEvents_SinkHelper _SinkHelper in m_aEventSinkHelpers)
+                     m_ConnectionPoint.Unadvise(_SinkHelper.m_dwCookie);
+                  m_aEventSinkHelpers = null;
+               }
+               Marshal.ReleaseComObject(m_ConnectionPoint);
+               m_ConnectionPoint = null;
+            }
+         }
          GC.SuppressFinalize(this);
       }
 
