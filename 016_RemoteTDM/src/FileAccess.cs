@@ -59,6 +59,7 @@ namespace RemoteTDM
 				{
 					oldTDM_Reg_Value = zaldelinKey.GetValue("OldTDMRoot");
 					bComp = (oldTDM_Reg_Value != null);
+					zaldelinKey.Close();
 				}
 
 				return bComp;
@@ -74,7 +75,10 @@ namespace RemoteTDM
 				object oldTDM_Reg_Value = "";
 
 				if (zaldelinKey != null) 				
+				{
 					oldTDM_Reg_Value = zaldelinKey.GetValue("OldTDMRoot");
+					zaldelinKey.Close();
+				}
 
 				return (oldTDM_Reg_Value == null ? "" : oldTDM_Reg_Value.ToString());
 			}
@@ -241,6 +245,7 @@ namespace RemoteTDM
 						MessageBox.Show(ex.Message,"Library Operation Failed",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 					}
 					Console.WriteLine(ex.StackTrace);
+					throw;
 				}
 			}
 
@@ -375,9 +380,14 @@ namespace RemoteTDM
 					//Set the access control list to another file
 					File.SetAccessControl(destinationFile,fileSecurity);
 				}
+				catch (PlatformNotSupportedException)
+				{
+					// No ACLs on this platform: the copy stands without them.
+				}
 				catch (Exception ex)
 				{
 					Console.WriteLine(ex.StackTrace);
+					throw;
 				}
 			}
 
