@@ -173,7 +173,7 @@ public class P2Database : MarshalByRefObject, P2DBBelbeno
 	{ 
 		object[] oParams = {pszClassName } ;
 		object retVal = dbType.InvokeMember("GetObjectCount", bFlags, bType, databaseObject, oParams);
-		return Convert.ToInt16 (retVal);
+		return Convert.ToInt32 (retVal);
 	}
 
 	public string GetObjectNames (string pszClassName, long lIndex ) 
