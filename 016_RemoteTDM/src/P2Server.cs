@@ -17,6 +17,7 @@ namespace RemoteTDM
 		private static BindingFlags bFlags  = BindingFlags.InvokeMethod;
 		private static Binder       bType   = Type.DefaultBinder;
 		private static object	    currentDB = null;
+		private object	instanceDB = null;
 		private Type	serverType	= null;
 		private object	serverObject = null;
 		private string	pro2Ver = null;
@@ -109,7 +110,8 @@ namespace RemoteTDM
 		public bool  NewDatabase(String przFile){
 			
 			object[] argList = {przFile };
-			currentDB =  serverType.InvokeMember("NewDatabase", bFlags, bType, serverObject, argList);
+			instanceDB =  serverType.InvokeMember("NewDatabase", bFlags, bType, serverObject, argList);
+			currentDB = instanceDB;
 			if ( currentDB != null ) 
 				return true;
 			else
@@ -130,7 +132,8 @@ namespace RemoteTDM
 		public bool  OpenDatabase(String przDbName){
 			
 			object[] argList = {przDbName};
-			currentDB =  serverType.InvokeMember("OpenDatabase", bFlags, bType, serverObject, argList);
+			instanceDB =  serverType.InvokeMember("OpenDatabase", bFlags, bType, serverObject, argList);
+			currentDB = instanceDB;
 			if ( currentDB != null ) 
 				return true;
 			else
@@ -140,9 +143,11 @@ namespace RemoteTDM
 
 			// this is equivalent of the ReleaseComObject call made in
 			// the Unload() so we explicitly call marshal to do the same
-			if ( currentDB != null) {
-				Marshal.ReleaseComObject( currentDB );
-				currentDB = null;
+			if ( instanceDB != null) {
+				Marshal.ReleaseComObject( instanceDB );
+				if ( currentDB == instanceDB )
+					currentDB = null;
+				instanceDB = null;
 				
 				// and close all the prz file handles ( otherwise we can't load the next case )
 				String[] przExtn = { "sr1", "prc", "ot1" };
@@ -281,6 +286,7 @@ namespace RemoteTDM
 					return foundPro2Info;
 				}
 				pro2Ver = RegistryKey.GetValue("").ToString();
+				RegistryKey.Close();
 
 				TDMRemBelbeno.ProductSupportInfo	psInfo;
 				TDMRemBelbeno.ProductSupportInfo.Deserialize(out psInfo);
@@ -321,7 +327,7 @@ namespace RemoteTDM
 								{
 									secondVerfound=true;
 									double.TryParse(sublist[j].Trim(),System.Globalization.NumberStyles.Any, null, out ver);
-									if (ver>=senVer)
+									if (ver>=senVer || selSencondVer.Length==0)
 									{
 										senVer=ver;
 										selSencondVer=sublist[j];
@@ -338,6 +344,7 @@ namespace RemoteTDM
 							}
 						}
 					} 
+					RegistryKey.Close();
 				}
 				// set the PRO/II version string - the client should adopt the same version
 				p2Path = @"Software\Simulation Sciences\PRO/II\" + 
@@ -345,6 +352,7 @@ namespace RemoteTDM
 				RegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(p2Path);
 				if ( RegistryKey == null ) return false;
 				iniFile = RegistryKey.GetValue("").ToString();
+				RegistryKey.Close();
 
 				// set the location of the schema file, which should also be in the install dir
 				p2Path = @"Software\Simulation Sciences\PRO/II\" + 
@@ -352,6 +360,7 @@ namespace RemoteTDM
 				RegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(p2Path);
 				if ( RegistryKey == null ) return false;
 				schemaFile = RegistryKey.GetValue("").ToString();
+				RegistryKey.Close();
 
 				foundPro2Info = true;
 				return foundPro2Info;
