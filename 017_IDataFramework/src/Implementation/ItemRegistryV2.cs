@@ -629,10 +629,16 @@ namespace IDataFramework.Implementation
             {
                 if (this.DataSources != null)
                 {
+                    List<IDataSourceV2> copiedSources;
+                    lock (this.dataSourceLock)
+                    {
+                        copiedSources = new List<IDataSourceV2>(this.dataSources);
+                    }
+
                     // Unregister goes to every currently added source, not only the one recorded
                     // in DataSource. Because the item is passed by ref, a replacement made by one
                     // source is what the next source receives.
-                    foreach (IDataSourceV2 source in this.DataSources)
+                    foreach (IDataSourceV2 source in copiedSources)
                     {
                         source.Unregister(ref registeredItem);
                     }
