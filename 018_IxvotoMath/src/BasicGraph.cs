@@ -353,7 +353,7 @@ namespace Ixvoto.Math
                 var startingNode = i;
                 stack.Clear();
                 stack.Push(startingNode);
-                var constituents = DepthFirstSearch(stack, incidence, alreadyVisited).ToList();
+                var constituents = DepthFirstSearch(stack, incidence, alreadyVisited, false).ToList();
                 foreach (var index in constituents)
                 {
                     allAlreadyVisited[index] = true;
@@ -523,6 +523,7 @@ namespace Ixvoto.Math
             catch (ArgumentException x)
             {
                 var msg = x.Message;
+                LogUtilities.LogError(x);
             }
 
             LogUtilities.WriteLine($"+++++++ PruneGraph() found {prunable.Count} prunable blocks and {notPrunable.Count} un-prunable");
