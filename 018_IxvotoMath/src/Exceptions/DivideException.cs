@@ -79,6 +79,20 @@ namespace Ixvoto.Math.Exceptions
         protected DivideException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            numeratorValue = info.GetDouble("NumeratorValue");
+            denominatorValue = info.GetDouble("DenominatorValue");
+        }
+
+        /// <summary>
+        /// Stores the numerator and denominator along with the base exception data.
+        /// </summary>
+        /// <param name="info"></param>
+        /// <param name="context"></param>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("NumeratorValue", numeratorValue);
+            info.AddValue("DenominatorValue", denominatorValue);
         }
 
         /// <summary>
