@@ -78,15 +78,15 @@ namespace Ixvoto.Math.Graph
 
         /// <summary>
         /// Fails through AssertUtilities when either value has no vertex; the assert message holds
-        /// the found vertex, which is null at that point.
+        /// the value that was looked up.
         /// </summary>
         public virtual void AddDirectedEdgeByValue(T fromValue, T toValue)
         {
             var fromVertex = this.Find(fromValue);
-            AssertUtilities.IsNotNull(fromVertex, "from = " + fromVertex);
+            AssertUtilities.IsNotNull(fromVertex, "from = " + fromValue);
 
             var toVertex = this.Find(toValue);
-            AssertUtilities.IsNotNull(toVertex, "to = " + toVertex);
+            AssertUtilities.IsNotNull(toVertex, "to = " + toValue);
 
             AddDirectedEdge(fromVertex, toVertex);
         }
@@ -398,7 +398,7 @@ namespace Ixvoto.Math.Graph
             var builder = PooledStringBuilder.GetInstance();
             var sb = builder.Builder;
 
-            sb.AppendLine("digraph " + graphName + " {");
+            sb.AppendLine("digraph " + QuoteDot(graphName) + " {");
 
             foreach (var vertex in this.vertexCollection)
             {
@@ -407,14 +407,14 @@ namespace Ixvoto.Math.Graph
                 // vertices appear in the output.
                 if (adjacencyVertices.Count == 0)
                 {
-                    // Quotes in a vertex's text are not escaped.
-                    sb.AppendLine("\"" + vertex.ToStringSimple() + "\";");
+                    // Quotes in a vertex's text are escaped.
+                    sb.AppendLine(QuoteDot(vertex.ToStringSimple()) + ";");
                 }
                 else
                 {
                     foreach (var adjacencyVertex in adjacencyVertices)
                     {
-                        sb.AppendLine("\"" + vertex.ToStringSimple() + "\" -> \"" + adjacencyVertex.ToStringSimple() + "\";");
+                        sb.AppendLine(QuoteDot(vertex.ToStringSimple()) + " -> " + QuoteDot(adjacencyVertex.ToStringSimple()) + ";");
                     }
                 }
             }
@@ -454,6 +454,11 @@ namespace Ixvoto.Math.Graph
             to.InAdjacencyList.Add(from);
         }
 
+        private static string QuoteDot(string text)
+        {
+            return "\"" + (text ?? string.Empty).Replace("\"", "\\\"") + "\"";
+        }
+
         private static bool HaveEdge(IVertex<T> fromVertex, IVertex<T> toVertex)
         {
             if ((fromVertex == null) || (toVertex == null))
@@ -481,8 +486,8 @@ namespace Ixvoto.Math.Graph
             // http://en.wikipedia.org/wiki/Depth-first_search
             AssertUtilities.IsNotNull(start);
 
-            // A vertex reachable along two paths can be pushed twice before it is visited, so it
-            // can be yielded more than once.
+            // A vertex reachable along two paths can be pushed twice before it is visited; the
+            // second pop is skipped, so it is yielded once.
             var visited = new HashSet<IVertex<T>>();
             var stack = new Stack<IVertex<T>>();
             stack.Push(start);
@@ -490,7 +495,10 @@ namespace Ixvoto.Math.Graph
             {
                 var current = stack.Pop();
 
-                visited.Add(current);
+                if (!visited.Add(current))
+                {
+                    continue;
+                }
                 yield return current; // returns the current node
 
                 var unvisited = current.OutAdjacencyList.Where(n => !visited.Contains(n));
@@ -529,7 +537,10 @@ namespace Ixvoto.Math.Graph
             {
                 var current = stack.Pop();
 
-                visited.Add(current);
+                if (!visited.Add(current))
+                {
+                    continue;
+                }
                 yield return current; // returns the current node
 
                 // Follows edges in both directions, so the whole weakly connected component is
