@@ -105,9 +105,9 @@ namespace Ixvoto.Math.Graph
     {
         public static bool GetIsLeaf<T>(IVertex<T> vertex)
         {
-            // True when the vertex has no incoming edges or no outgoing edges, so an isolated
+            // True when the vertex has no outgoing edges, so an isolated
             // vertex counts as a leaf.
-            return vertex.IsSource || vertex.IsSink;
+            return vertex.IsSink;
         }
 
         public static bool GetIsSink<T>(IVertex<T> vertex)
