@@ -56,10 +56,10 @@ namespace Ixvoto.Math
 
         public static double Distance(IntPoint ptA, IntPoint ptB)
         {
-            // Integer differences can overflow for coordinates far apart before the square root is
-            // taken.
-            var dx = (ptB.X - ptA.X);
-            var dy = (ptB.Y - ptA.Y);
+            // Differences are taken in double so coordinates far apart do not overflow before the
+            // square root is taken.
+            var dx = ((double)ptB.X - ptA.X);
+            var dy = ((double)ptB.Y - ptA.Y);
             return System.Math.Sqrt(dx * dx + dy * dy);
         }
 
