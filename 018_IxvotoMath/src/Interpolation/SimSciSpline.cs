@@ -133,6 +133,10 @@ namespace Ixvoto.Math.Interpolation
             var builder = PooledStringBuilder.GetInstance();
             var stringBuilder = builder.Builder;
             stringBuilder.AppendLine("  {0,-10} {1,-10} {2,-10} {3,-10} {4,-10} {5,-10}".FormatWith("Point", "X", "Y", "h", "Secant", "Slope"));
+            if (this.structuralErrorCode != StructuralErrorCodes.NoError)
+            {
+                return builder.ToStringAndFree();
+            }
 
             for (int i = 0; i < this.numberOfPoints - 1; ++i)
             {
@@ -217,6 +221,11 @@ namespace Ixvoto.Math.Interpolation
 
         public double EvaluateSecondDerivative(double xValue)
         {
+            if (this.structuralErrorCode != StructuralErrorCodes.NoError)
+            {
+                return double.PositiveInfinity;
+            }
+
             var i = MathUtilities.GetInterval(this.x, xValue);
             // Outside the data range the curve is linear, but positive infinity is returned here
             // rather than zero.
