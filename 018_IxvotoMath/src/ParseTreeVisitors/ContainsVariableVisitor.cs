@@ -33,6 +33,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             // The flag is reset on every call, so one instance can be reused for several queries.
             variableFound = false;
             VarName = varName;
+            VariableMaps = null;
             this.Visit(theExpression);
             return variableFound;
         }
@@ -99,7 +100,11 @@ namespace Ixvoto.Math.ParseTreeVisitors
         private Expression VisitIndex(BinaryExpression node)
         {
             // Assumes the index is an int constant. The indexer throws when the index has no entry
-            // in the map, or when no map was supplied.
+            // in the map; without a map the array read matches no variable.
+            if (VariableMaps == null)
+            {
+                return node;
+            }
             int index = (int)((ConstantExpression)node.Right).Value;
             if (VariableMaps[index] == VarName)
             {
