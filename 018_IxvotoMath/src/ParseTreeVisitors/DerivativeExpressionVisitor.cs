@@ -837,7 +837,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             var value2Derivative = Visit(arg2);
 
             // The return value is ignored. If arg3 is not a constant double, hardWire comes back
-            // as its default and the exact switch below is used.
+            // as +Infinity and the blended form below is used.
             ExpressionTools.IsConstantDoubleNode(arg3, out var hardWire);
 
             // if the hardWire is 0.0 then return
