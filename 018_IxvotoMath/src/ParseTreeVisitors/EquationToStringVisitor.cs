@@ -279,7 +279,8 @@ namespace Ixvoto.Math.ParseTreeVisitors
         protected override Expression VisitConstant(ConstantExpression node)
         {
             // The value must not be null, because ToString is called on it directly.
-            var value = node.Value.ToString();
+            var formattable = node.Value as IFormattable;
+            var value = formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : node.Value.ToString();
             // Unlike RemovePrefix, this strips the bare prefix without requiring a following dot.
             var filteredValue = value.StartsWith(this.prefix, StringComparison.OrdinalIgnoreCase) ?
                     value.Substring(this.prefix.Length) : value;
@@ -365,16 +366,17 @@ namespace Ixvoto.Math.ParseTreeVisitors
         /// <returns></returns>
         protected override Expression VisitUnary(UnaryExpression node)
         {
-            // Implicit conversions are transparent and print only their operand. Any other unary
-            // node prints the MethodInfo's text form, which is its signature rather than a bare
-            // name.
-            if (node.Method.Name == "op_Implicit")
+            // Implicit conversions and unary nodes without a method, other than negation, are
+            // transparent and print only their operand. A negation without a method prints as
+            // "-(...)". Any other unary node prints the MethodInfo's text form, which is its
+            // signature rather than a bare name.
+            if (node.Method != null ? node.Method.Name == "op_Implicit" : node.NodeType != ExpressionType.Negate)
             {
                 this.Visit(node.Operand);
             }
             else
             {
-                this.builder.Append(node.Method);
+                this.builder.Append(node.Method != null ? node.Method.ToString() : "-");
                 this.builder.Append('(');
                 this.Visit(node.Operand);
                 this.builder.Append(')');
@@ -414,7 +416,9 @@ namespace Ixvoto.Math.ParseTreeVisitors
                     // The placeholder numbers continue after the variable indices. With 10 mapped
                     // variables, the first sum gets {10} and the second gets {11}. Entry n -
                     // variableMap.Count of the list holds the text for {n}.
-                    this.builder.Append('{').Append(this.variableMap.Count + this.HorizontalFormulaStringList.Count).Append('}');
+                    var slot = this.HorizontalFormulaStringList.Count;
+                    this.HorizontalFormulaStringList.Add(null);
+                    this.builder.Append('{').Append(this.variableMap.Count + slot).Append('}');
 
                     // The builder is swapped so that the operand text goes into its own string. It
                     // must be restored afterwards, or the rest of the formula would be written
@@ -422,7 +426,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
                     var temp = this.builder;
                     this.builder = new StringBuilder();
                     this.VisitOperand2(node, 0);
-                    this.HorizontalFormulaStringList.Add(this.builder.ToString());
+                    this.HorizontalFormulaStringList[slot] = this.builder.ToString();
                     this.builder = temp;
                 }
                 else
