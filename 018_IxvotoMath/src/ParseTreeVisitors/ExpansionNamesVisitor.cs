@@ -119,6 +119,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             // horizontal, while a nested index is classified as vertical.
             if (node.Method == SimSciMath.SumDouble || node.Method == SimSciMath.MaxDoubleDouble || node.Method == SimSciMath.MinDoubleDouble || node.Method == SimSciMath.TotalizeDouble)
             {
+                bool outerCheckExpansion = this.checkExpansion;
                 if (node.Method == SimSciMath.SumDouble || node.Method == SimSciMath.TotalizeDouble)
                 {
                     this.checkExpansion = true;
@@ -128,8 +129,8 @@ namespace Ixvoto.Math.ParseTreeVisitors
                 // shape throws an InvalidCastException here.
                 NewArrayExpression arguments = (NewArrayExpression)node.Arguments[0];
                 // Only a single-argument call means an expansion; with several arguments the row
-                // is already explicit, so the call is visited normally and checkExpansion stays as
-                // set.
+                // is already explicit, so the call is visited normally, and checkExpansion then
+                // gets back its value from outside the call.
                 if (arguments.Expressions.Count == 1)
                 {
                     this.UpdateList(arguments.Expressions[0]);
@@ -141,7 +142,9 @@ namespace Ixvoto.Math.ParseTreeVisitors
                     return node;
                 }
 
-                return base.VisitMethodCall(node);
+                Expression result = base.VisitMethodCall(node);
+                this.checkExpansion = outerCheckExpansion;
+                return result;
             }
 
             return base.VisitMethodCall(node);
