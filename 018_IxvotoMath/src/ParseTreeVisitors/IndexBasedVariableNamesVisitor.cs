@@ -216,7 +216,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
                 // with one call per index, and that whole list is returned.
                 if (isMinMax && a1.Expressions.Count == 2)
                 {
-                    return args;
+                    return new List<Expression>(args);
                 }
                 return new List<Expression> { expression1 };
             }
@@ -720,6 +720,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
             var firstArguments = ExpandExpression(argument.Expressions[0]);
             var secondArguments = ExpandExpression(argument.Expressions[1]);
             SetArgumentsType(firstArguments, secondArguments, out int count, out VariableComparison type);
+            args.Clear();
             for (var i = 0; i < count; i++)
             {
                 var arguments = new List<Expression>();
