@@ -28,7 +28,8 @@ namespace Ixvoto.Math.ParseTreeVisitors
 
             //First check for Tears
             tearFound = false;
-            // Search pass: source is still null here only on the first call, so the visit just
+            source = null;
+            // Search pass: source is null here, so the visit just
             // looks for "tear_" plus the name.
             tearFind = "tear_" + toFind;
             Visit(theExpression);
