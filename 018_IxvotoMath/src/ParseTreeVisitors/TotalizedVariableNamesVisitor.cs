@@ -59,7 +59,7 @@ namespace Ixvoto.Math.ParseTreeVisitors
                 {
                     var vname = ResolveGroupTokens(exp, out var v);
                     // If the group matches system variables, each one gets its own slot. If none
-                    // match, only the group name is mapped and the call keeps its old arguments.
+                    // match, the group name gets a single slot.
                     if(v.Count > 0) {
                         foreach (var s in v) {
                             VariableMap.Add(this.counter, s);
@@ -67,17 +67,20 @@ namespace Ixvoto.Math.ParseTreeVisitors
                         }
                     }
                     else {
-                        this.VariableMap.Add(this.counter++, vname);
+                        this.VariableMap.Add(this.counter, vname);
+                        newArguments.Add(Expression.ArrayIndex(exp.Left, Expression.Constant(this.counter++)));
                     }
                 }
             }
             else
             {
-                // Only array-index elements are carried over; any other element of the argument
-                // array is dropped from the rebuilt call.
+                // Array-index elements get new slots; any other element of the argument
+                // array is visited and kept in the rebuilt call.
                 foreach (var t in arg.Expressions) {
                     if (t is BinaryExpression exp && exp.NodeType == ExpressionType.ArrayIndex)
                         newArguments.Add(VisitIndex(exp));
+                    else
+                        newArguments.Add(Visit(t));
                 }
             }
 
