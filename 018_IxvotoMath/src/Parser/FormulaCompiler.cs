@@ -40,8 +40,9 @@ namespace Ixvoto.Math.Parser
                 responseData.SetVariablesMap = parser.SetVariablesMap;
                 responseData.Expression = expr;
             }
-            catch (NullReferenceException)
+            catch (NullReferenceException e)
             {
+                throw new ParserException(e.Message, e, formula);
             }
             catch (OverflowException e)
             {
