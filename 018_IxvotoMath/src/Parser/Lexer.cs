@@ -225,6 +225,12 @@ namespace Ixvoto.Math.Parser
             {
                 throw new ParserException($"Matching \" was not found in {resultPsb.ToStringAndFree()}");
             }
+            if (!char.IsLetter(this.peek))
+            {
+                resultPsb.ToStringAndFree();
+                this.Backtrack(startIndex-1);
+                return null;
+            }
             return ScanLetterInternal(resultPsb);
         }
 
@@ -437,11 +443,11 @@ namespace Ixvoto.Math.Parser
                 }
                 if (curlyBraceStart > 0)
                 {
-                    throw new ParserException($"Matching '}}' was not found in {psb.ToStringAndFree()}");
+                    throw new ParserException($"Matching '}}' was not found in {name}");
                 }
                 else if(curlyBraceStart < 0)
                 {
-                    throw new ParserException($"Matching '{{' was not found in {psb.ToStringAndFree()}");
+                    throw new ParserException($"Matching '{{' was not found in {name}");
                 }
 
                 // For example "a[not x,y]" gives identifier "a", values between firstIndex+1 and
