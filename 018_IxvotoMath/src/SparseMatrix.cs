@@ -33,8 +33,8 @@ namespace Ixvoto.Math
             // which is the order IsSame compares position by position.
             data = Sort( data );
 
-            // NonZeros is taken from data.Count here, whereas the file constructor takes it from
-            // the header line.
+            // NonZeros is taken from data.Count here, as the file constructor takes it from the
+            // number of data lines read.
             this.Sparsity = new SparsityPattern( rows, columns, data.Count,
                 data.Select( d => d.Row + 1 ).ToArray(), data.Select( d => d.Col + 1 ).ToArray() );
 
@@ -312,18 +312,18 @@ namespace Ixvoto.Math
             }
 
             // After sorting, v[0] has the smallest column, so a 0 in the column is always caught
-            // here. A 0 in the row is only caught when it sits in that first column. With no data
+            // here. A 0 in the row is caught in any column. With no data
             // lines, v[0] throws.
             v = Sort( v );
 
-            if( v[0].Col == 0 || v[0].Row == 0 )
+            if( v[0].Col == 0 || v.Any( mv => mv.Row == 0 ) )
             {
                 throw new ArgumentException( "Matrix read from file has 0-based indexes. It should be 1-based", "fileWith1BasedIndexes" );
             }
 
-            // NonZeros comes from the header and is not checked against v.Count. A header that
-            // overstates the count makes indexed loops run past the end of the arrays.
-            this.Sparsity = new SparsityPattern( rows, cols, nonzeros, v.Select( mv => mv.Row ).ToArray(), v.Select( mv => mv.Col ).ToArray() );
+            // NonZeros comes from v.Count rather than the header, so indexed loops stay within
+            // the arrays.
+            this.Sparsity = new SparsityPattern( rows, cols, v.Count, v.Select( mv => mv.Row ).ToArray(), v.Select( mv => mv.Col ).ToArray() );
             this.ValueArray = v.Select( d => d.Value ).ToArray();
 
             for( int i = 0; i < v.Count; i++ )
