@@ -97,7 +97,7 @@ namespace Ixvoto.Math
         {
             // A pattern with no nonzeros is never considered the same as any other pattern, even
             // another empty one. firstDifference is 0 in this case.
-            if( nonZeros == 0 || other.Columns != Columns || other.Rows != Rows )
+            if( nonZeros == 0 || other.NonZeros != NonZeros || other.Columns != Columns || other.Rows != Rows )
             {
                 firstDifference = 0;
                 return false;
@@ -148,7 +148,7 @@ namespace Ixvoto.Math
         public int CalculateMaxVariablesInRow()
         {
             var numUniqueRows = new int[Rows];
-            foreach( var v in this.rowCoordinates )
+            foreach( var v in this.rowCoordinates.Take( nonZeros ) )
             {
                 // Rows are 1-based, hence the -1. Duplicate coordinates are each counted.
                 numUniqueRows[v-1]++;
