@@ -57,7 +57,7 @@ namespace Ixvoto.Utilities
             {
                 return ConvertType<T>(value);
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
             {
                 return defaultValue;
             }
