@@ -39,6 +39,10 @@ namespace Ixvoto.Utilities
             {
                 return false;
             }
+            catch (InvalidCastException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
