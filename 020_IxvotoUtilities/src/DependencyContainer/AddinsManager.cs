@@ -72,7 +72,7 @@ namespace Ixvoto.Utilities.DependencyContainer
                 foreach (string arg in Environment.GetCommandLineArgs())
                     if (arg.StartsWith(ArgumentName, StringComparison.InvariantCulture))
                         addinsDescriptions = addinsDescriptions.Concat(new[] { Path.Combine(arg.Substring(ArgumentName.Length), "addin.json") });
-                Addins = addinsDescriptions.Select(configurationFilePath => (IAddin)new Addin(configurationFilePath)).ToDictionary(a => a.Name);
+                Addins = addinsDescriptions.Select(configurationFilePath => (IAddin)new Addin(configurationFilePath)).Where(a => a.Name != null).GroupBy(a => a.Name).ToDictionary(g => g.Key, g => g.First());
                 Assemblies = Addins.Values.Aggregate(new List<Assembly>(), (seed, addin) => { seed.AddRange(addin.Assemblies); return seed; });
                 LogUtilities.WriteLine(string.Join(Environment.NewLine, Addins.Select(i => "Extension {0}: - {1}".FormatWith(i.Key, Path.GetFileNameWithoutExtension(i.Value.Assemblies.FirstOrDefault()?.Location)))));
 
