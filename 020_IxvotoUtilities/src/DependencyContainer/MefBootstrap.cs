@@ -86,6 +86,9 @@ namespace Ixvoto.Utilities.DependencyContainer
             if (partsAssemblies == null)
                 partsAssemblies = ConfigurationManager.AppSettings["MefPartsAssemblies"];
 
+            if (partsAssemblies == null)
+                throw new ConfigurationErrorsException("The MefPartsAssemblies application setting is missing.");
+
             foreach (string name in partsAssemblies.Split(';'))
             {
                 try
