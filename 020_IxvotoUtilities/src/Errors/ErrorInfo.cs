@@ -47,8 +47,8 @@ namespace Ixvoto.Utilities.Errors
         /// </returns>
         public override int GetHashCode()
         {
-            // Hashing is delegated to the base class.
-            return base.GetHashCode();
+            // Hashing uses the error type, which equal instances always share.
+            return ErrorType == null ? 0 : ErrorType.GetHashCode();
         }
     }
 }
