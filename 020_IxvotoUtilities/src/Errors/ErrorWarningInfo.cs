@@ -46,6 +46,8 @@ namespace Ixvoto.Utilities.Errors
                 {
                     tooltip = value;
                 }
+
+                TooltipHashCode = null;
             }
         }
 
@@ -57,8 +59,8 @@ namespace Ixvoto.Utilities.Errors
         /// <returns>Boolean value stating whether both tooltips have the same hash code</returns>
         protected bool GetTooltipHashCode(IErrorWarningInfo<T> warningInfo)
         {
-            // The hash is cached on first comparison and not reset when Tooltip changes, so a
-            // later change keeps the old hash until TooltipHashCode is set to null.
+            // The hash is cached on first comparison and reset when Tooltip is assigned, so a
+            // later change is hashed again on the next comparison.
             if (TooltipHashCode == null)
             {
                 TooltipHashCode = Tooltip.GetHashCode();
