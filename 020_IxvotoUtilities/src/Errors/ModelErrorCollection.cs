@@ -92,6 +92,14 @@ namespace Ixvoto.Utilities.Errors
                     return GetErrorInfo(ModelErrorType.CustomWarning);
                 }
 
+                foreach (var modelErrorType in ModelErrorTypes)
+                {
+                    if (Contains(modelErrorType))
+                    {
+                        return GetErrorInfo(modelErrorType);
+                    }
+                }
+
                 return NoErrorInfo;
             }
         }
