@@ -19,6 +19,8 @@ namespace Ixvoto.Utilities.Localization
     {
         private readonly string resourcesDirectory;
 
+        private CultureInfo patchCulture;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="ResourceManagerPatcher" /> class
         /// This resource manager patcher will search the specified resourcesDirectory for localized
@@ -46,8 +48,9 @@ namespace Ixvoto.Utilities.Localization
             LogUtilities.LogInfo("Patching resources for {0} culture", culture);
 
             // This is set before any patching, because Patch compares resource names and cultures
-            // against the current thread's UI culture.
+            // against the culture recorded here.
             Thread.CurrentThread.CurrentUICulture = culture;
+            patchCulture = culture;
 
             // The handler is subscribed before existing assemblies are enumerated, so an assembly
             // loading during the loop is still seen. Calling this twice subscribes twice.
@@ -74,7 +77,7 @@ namespace Ixvoto.Utilities.Localization
 
             // Assemblies without a neutral-language attribute are skipped, and so are those whose
             // neutral culture already matches the UI culture.
-            if (neutralResourcesLanguageAttribute != null && neutralResourcesLanguageAttribute.CultureName != Thread.CurrentThread.CurrentUICulture.Name)
+            if (neutralResourcesLanguageAttribute != null && neutralResourcesLanguageAttribute.CultureName != (patchCulture ?? Thread.CurrentThread.CurrentUICulture).Name)
             {
                 foreach (Type resourceManagerClass in GetLocalizedResourceManagers(assembly))
                 {
@@ -95,7 +98,7 @@ namespace Ixvoto.Utilities.Localization
             if (File.Exists(Path.Combine(
                         resourcesDirectory,
                         resourceManagerClass.Name + "." +
-                            Thread.CurrentThread.CurrentUICulture.Name + ".resources")))
+                            (patchCulture ?? Thread.CurrentThread.CurrentUICulture).Name + ".resources")))
             {
                 var resourceManager =
                     ResourceManager.CreateFileBasedResourceManager(
@@ -138,7 +141,7 @@ namespace Ixvoto.Utilities.Localization
         /// <param name="args">arguments associated with the assembly loaded event</param>
         private void ProcessAttribute(object sender, AssemblyLoadEventArgs args)
         {
-            // This runs on the loading thread, so the culture check uses that thread's UI culture.
+            // This runs on the loading thread, so the culture check uses the recorded culture.
             Patch(args.LoadedAssembly);
         }
     }
