@@ -197,7 +197,8 @@ namespace Ixvoto.Utilities.Logging
             // InvalidCastException.
             var logMeta = ((LogMeta)meta).With(message);
 
-            if (OnLog != null)
+            var onLog = OnLog;
+            if (onLog != null)
             {
                 var genericEventArgs = new GenericEventArgs<LogMeta>()
                 {
@@ -205,7 +206,7 @@ namespace Ixvoto.Utilities.Logging
                 };
                 // The sender is null; listeners find the entry in Entries under the key "LogMeta".
                 // Cancel stops both queuing and output.
-                OnLog(null, genericEventArgs);
+                onLog(null, genericEventArgs);
                 if (genericEventArgs.Cancel)
                 {
                     return true;
@@ -215,7 +216,7 @@ namespace Ixvoto.Utilities.Logging
             if (QueueSize > 0)
             {
                 //remove from the queue once we reach the max
-                if (Queue.Count > QueueSize)
+                if (Queue.Count >= QueueSize)
                 {
                     if (queueLimitReached == false)
                     {
@@ -284,9 +285,9 @@ namespace Ixvoto.Utilities.Logging
             ||  this.LogLevel >= logLevel))
             {
                 ScWriteLinePidTimeLevel(message, logLevel);
-                // The exception text goes through the unfiltered WriteLine, so it is written
-                // whenever the stamped header passed the level check.
-                WriteLine(new LogMeta(logLevel, exception), exception);
+                // The exception text goes through the level-filtered WriteLine, like the stamped
+                // header.
+                WriteLine(new LogMeta(logLevel, exception), logLevel, GetExceptionText(exception));
             }
         }
 
@@ -306,7 +307,7 @@ namespace Ixvoto.Utilities.Logging
             || LogLevel >= logLevel)
             {
                 ScWriteLinePidTimeLevel("Exception", logLevel);
-                WriteLine(new LogMeta(logLevel, exception), exception);
+                WriteLine(new LogMeta(logLevel, exception), logLevel, GetExceptionText(exception));
             }
         }
 
@@ -424,7 +425,11 @@ namespace Ixvoto.Utilities.Logging
         /// <param name="ex">The ex.</param>
         public void WriteLine(ILogMeta meta, Exception ex)
         {
+            WriteLine(meta, GetExceptionText(ex));
+        }
 
+        private static string GetExceptionText(Exception ex)
+        {
             PooledStringBuilder pooledStrBuilder = PooledStringBuilder.GetInstance();
             StringBuilder builder = pooledStrBuilder.Builder;
 
@@ -447,7 +452,7 @@ namespace Ixvoto.Utilities.Logging
 
             // ToStringAndFree returns the builder to the pool; builder must not be touched after
             // this.
-            WriteLine(meta, pooledStrBuilder.ToStringAndFree());
+            return pooledStrBuilder.ToStringAndFree();
         }
 
         /// <summary>
