@@ -209,6 +209,7 @@ namespace Ixvoto.Utilities.Logging
                 Sws[FiniteDifference].Reset();
                 Sws[SolverSetAb].Reset();
                 Sws[MakeDerivativeDestinations].Reset();
+                Sws[SpecChangeSkipSolveOverhead].Reset();
                 Sws[GetDeferredBlockGroups].Reset();
                 Sws[SolveDeferredBlockGroups].Reset();
                 Sws[DepthFirstSearch].Reset();
