@@ -93,8 +93,8 @@ namespace Ixvoto.Utilities.Logging
         }
 
         /// <summary>
-        /// A TextWriter that sends console output to Trace. Only the char-array Write is
-        /// overridden, so the other writes go through the base class into it.
+        /// A TextWriter that sends console output to Trace. Only the char-array and single-character
+        /// Writes are overridden, so the other writes go through the base class into them.
         /// </summary>
         private class ConsoleTextWriter : TextWriter
         {
@@ -123,6 +123,11 @@ namespace Ixvoto.Utilities.Logging
             public override void Write(char[] value, int index, int count)
             {
                 Trace.Write(new string(value, index, count));
+            }
+
+            public override void Write(char value)
+            {
+                Trace.Write(value.ToString());
             }
 
             // Encoding is overridden
