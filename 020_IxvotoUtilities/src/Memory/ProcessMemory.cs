@@ -32,6 +32,7 @@ namespace Ixvoto.Utilities.Memory
                 proc.PeakWorkingSet64));
             sb.AppendLine(MemoryStatus.FormatPeekMemory("Virtual Bytes (<Peak)", proc.VirtualMemorySize64,
                 proc.PeakVirtualMemorySize64));
+            proc.Dispose();
 
             // A full collection here happens only when the caller asked for one, and it changes
             // the figure it measures.
