@@ -47,8 +47,8 @@ namespace Ixvoto.Utilities.Messaging {
             List<object> objects;
             if (_Subscribers.TryGetValue(typeof(TMessage), out objects)) {
                 // A handler that subscribes or unsubscribes this type during publishing changes
-                // the list being enumerated and ends the loop with an exception.
-                foreach (var obj in objects) {
+                // the list but not the copy being enumerated here.
+                foreach (var obj in objects.ToArray()) {
                     ((Action<TMessage>)obj).Invoke(message);
                 }
             }
@@ -60,7 +60,7 @@ namespace Ixvoto.Utilities.Messaging {
             var type = message.GetType();
             List<object> objects;
             if (_Subscribers.TryGetValue(type, out objects)) {
-                foreach (var obj in objects) {
+                foreach (var obj in objects.ToArray()) {
                     // Resolves the handler's Invoke by reflection because the handler type is
                     // known only at run time.
                     var method = obj.GetType().GetMethod("Invoke", new[] { type });
