@@ -24,8 +24,12 @@ namespace Ixvoto.Utilities.NotificationObjects
         protected bool SetProperty<T>(ref T backingField, T value, [CallerMemberName] string propertyName = null)
         {
             // One default comparer per type, cached in a static map shared by all instances.
-            if (!TypeComparers.TryGetValue(typeof(T), out var comparer))
-                TypeComparers[typeof(T)] = comparer = EqualityComparer<T>.Default;
+            IEqualityComparer comparer;
+            lock (TypeComparers)
+            {
+                if (!TypeComparers.TryGetValue(typeof(T), out comparer))
+                    TypeComparers[typeof(T)] = comparer = EqualityComparer<T>.Default;
+            }
 
             // Equal values raise no event and return false.
             if (comparer.Equals(backingField, value))
