@@ -89,7 +89,7 @@ namespace Ixvoto.Utilities.NotificationObjects
         private void MappedPropertyChanged(IReadOnlyDictionary<string, List<string>> mapping, string propertyName)
         {
             List<string> dependent;
-            if (mapping.TryGetValue(propertyName, out dependent))
+            if (propertyName != null && mapping.TryGetValue(propertyName, out dependent))
             {
                 foreach (var item in dependent)
                 {
@@ -102,8 +102,8 @@ namespace Ixvoto.Utilities.NotificationObjects
         {
             // Only names in three colon-separated parts are handled, for example "GD:Pump:Flow"
             // with type "Valve" becomes "GD:Valve:Flow"; other names are ignored.
-            var strings = args.PropertyName.Split(':');
-            if (strings.Length != 3) return;
+            var strings = args.PropertyName?.Split(':');
+            if (strings == null || strings.Length != 3) return;
 
             var propertyName = $"GD:{graphicObjectType}:{strings[2]}";
             MappedPropertyChanged(mapping, propertyName);
@@ -122,7 +122,7 @@ namespace Ixvoto.Utilities.NotificationObjects
         private void MappedMethodInvoke(IReadOnlyDictionary<string, List<MethodInfo>> mapping, string propertyName)
         {
             List<MethodInfo> dependent;
-            if (!mapping.TryGetValue(propertyName, out dependent)) return;
+            if (propertyName == null || !mapping.TryGetValue(propertyName, out dependent)) return;
 
             foreach (var item in dependent)
             {
