@@ -34,6 +34,8 @@ namespace Ixvoto.Utilities
 
             process.CancelOutputRead();
 
+            process.Dispose();
+
             return outputBuilder.ToString();
         }
     }
