@@ -11,13 +11,15 @@ namespace Ixvoto.Utilities
         private static RegistryKey? Get64RegistryKey(string keyPath, RegistryHive hive)
         {
             var view = RegistryKey.OpenBaseKey(hive, RegistryView.Registry64);
-            return string.IsNullOrEmpty(keyPath) ? view : view.OpenSubKey(keyPath);
+            if (string.IsNullOrEmpty(keyPath)) return view;
+            using (view) return view.OpenSubKey(keyPath);
         }
 
         private static RegistryKey? Get32RegistryKey(string keyPath, RegistryHive hive)
         {
             var view = RegistryKey.OpenBaseKey(hive, RegistryView.Registry32);
-            return string.IsNullOrEmpty(keyPath) ? view : view.OpenSubKey(keyPath);
+            if (string.IsNullOrEmpty(keyPath)) return view;
+            using (view) return view.OpenSubKey(keyPath);
         }
 
         public static object GetRegistryValue(string keyPath, string keyName, RegistryHive hive = RegistryHive.LocalMachine)
@@ -28,10 +30,14 @@ namespace Ixvoto.Utilities
             // or the process runs under WOW64.
             if (registryKey == null || InternalCheckIsWow64())
             {
+                registryKey?.Dispose();
                 registryKey = Get32RegistryKey(keyPath, hive);
             }
 
-            return registryKey?.GetValue(keyName);
+            using (registryKey)
+            {
+                return registryKey?.GetValue(keyName);
+            }
         }
 
         public static bool InternalCheckIsWow64()
