@@ -43,7 +43,7 @@ namespace Ixvoto.Utilities.Saving
                 List<TaskCompletionSource<bool>> promiseList = TakePromises();
 
                 // True only after CompleteAdding with the queue drained.
-                if (promiseQueue.IsCompleted)
+                if (promiseList.Count == 0 && promiseQueue.IsCompleted)
                 {
                     break;
                 }
