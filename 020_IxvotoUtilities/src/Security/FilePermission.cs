@@ -12,11 +12,11 @@ namespace Ixvoto.Utilities.Security
         {
             var fileInfo = new FileInfo(fileNameWithPathAndExtension);
             var fileSecurity = fileInfo.GetAccessControl();
-            // WorldSid is the Everyone group. The Allow FullControl rule is added to the file's
+            // WorldSid is the Everyone group. The Allow Write rule is added to the file's
             // existing ACL rather than replacing it. The caller needs the right to change that
             // ACL.
             var worldSid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-            fileSecurity.AddAccessRule(new FileSystemAccessRule(worldSid, FileSystemRights.FullControl, AccessControlType.Allow));
+            fileSecurity.AddAccessRule(new FileSystemAccessRule(worldSid, FileSystemRights.Write, AccessControlType.Allow));
             fileInfo.SetAccessControl(fileSecurity);
         }
     }
