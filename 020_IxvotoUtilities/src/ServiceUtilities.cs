@@ -34,11 +34,17 @@ namespace Ixvoto.Utilities
         {
             installed = false;
             var isRunning = false;
-            var service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.Equals(serviceName, StringComparison.OrdinalIgnoreCase));
+            var services = ServiceController.GetServices();
+            var service = services.FirstOrDefault(s => s.ServiceName.Equals(serviceName, StringComparison.OrdinalIgnoreCase));
             if (service != null)
             {
                 installed = true;
                 isRunning = service.Status == ServiceControllerStatus.Running;
+            }
+
+            foreach (var controller in services)
+            {
+                controller.Dispose();
             }
 
             return isRunning;
