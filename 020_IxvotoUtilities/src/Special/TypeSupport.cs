@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 
 namespace Ixvoto.Utilities.Special
 {
@@ -6,9 +7,9 @@ namespace Ixvoto.Utilities.Special
     {
         public static void InitializeType(Type type)
         {
-            // Invoking the initializer directly runs the static constructor body again, even if it
-            // already ran.
-            type.TypeInitializer.Invoke(null, null);
+            // Running the class constructor through the runtime runs the static constructor body only
+            // if it has not already run.
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
         }
     }
 }
