@@ -54,12 +54,13 @@ namespace Ixvoto.Utilities.Tasks
             {
                 // The predicate is polled on a pool thread every iterationMs, so it must tolerate
                 // being called from another thread.
+                var token = cts.Token;
                 var task =
                     Task.Run
                     (
                         () =>
                         {
-                            while (!untilPredicate())
+                            while (!token.IsCancellationRequested && !untilPredicate())
                             {
                                 Task.Delay(iterationMs).Wait();
                             }
@@ -67,10 +68,10 @@ namespace Ixvoto.Utilities.Tasks
                         cts.Token
                     );
 
-                // On timeout the polling task is left running. The token only reaches Task.Run, so
-                // the loop ends only when the predicate turns true.
+                // On timeout the token is cancelled, so the polling loop ends at its next check.
                 if (!ReferenceEquals(Task.WhenAny(task, Task.Delay(ms)).Result, task))
                 {
+                    cts.Cancel();
                     throw new TimeoutException();
                 }
 
