@@ -71,7 +71,8 @@ namespace Ixvoto.Utilities.Tasks
                 // With ms = -1, TryEnter waits without limit.
                 if (!Monitor.TryEnter(o, ms))
                 {
-                    //At this point, "region critical" has been trashed.
+                    //End the critical region begun on entry, since Dispose will not run.
+                    Thread.EndCriticalRegion();
                     LogUtilities.LogError("TimedLock timeout after {0} ms.  Stack: {1}", ms, Environment.StackTrace);
                     throw new LockTimeoutException();
                 }
@@ -118,6 +119,7 @@ namespace Ixvoto.Utilities.Tasks
             // Reached only when every chunk failed to enter.
             if (remainingMs <= 0)
             {
+                Thread.EndCriticalRegion();
                 throw new LockTimeoutException();
             }
 
