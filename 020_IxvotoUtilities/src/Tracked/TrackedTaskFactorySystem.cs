@@ -30,7 +30,7 @@ namespace Ixvoto.Utilities.Tracked
         /// </summary>
         protected Task RunSequential(Task task)
         {
-            var oldLastTask = Interlocked.CompareExchange(ref lastTask, task, null);
+            var oldLastTask = Interlocked.Exchange(ref lastTask, task);
             if (oldLastTask is null)
             {
                 task.Start();
@@ -47,9 +47,7 @@ namespace Ixvoto.Utilities.Tracked
 
                 // Per documentation of setting TaskScheduler
                 // https://docs.microsoft.com/en-us/dotnet/api/system.threading.tasks.task.continuewith?view=netframework-4.7.2#System_Threading_Tasks_Task_ContinueWith_System_Action_System_Threading_Tasks_Task_System_Threading_Tasks_TaskScheduler_
-                lastTask.ContinueWith(OrphanFunc, TaskScheduler.Current);
-
-                lastTask = task;
+                oldLastTask.ContinueWith(OrphanFunc, TaskScheduler.Current);
             }
 
             return task;
@@ -144,11 +142,14 @@ namespace Ixvoto.Utilities.Tracked
             return new Task<TResult>(
                 () =>
                 {
-                    TResult r = function();
-                    
-                    Remove(modid);
-                    
-                    return r;
+                    try
+                    {
+                        return function();
+                    }
+                    finally
+                    {
+                        Remove(modid);
+                    }
                 });
         }
 
@@ -157,11 +158,14 @@ namespace Ixvoto.Utilities.Tracked
             return new Task<TResult>(
                 (o) =>
                 {
-                    TResult r = function(o);
-                    
-                    Remove(modid);
-                    
-                    return r;
+                    try
+                    {
+                        return function(o);
+                    }
+                    finally
+                    {
+                        Remove(modid);
+                    }
                 }, state);
         }
 
@@ -170,9 +174,14 @@ namespace Ixvoto.Utilities.Tracked
             return new Task(
                 () =>
                 {
-                    action();
-
-                    Remove(modid);
+                    try
+                    {
+                        action();
+                    }
+                    finally
+                    {
+                        Remove(modid);
+                    }
                 });
         }
 
