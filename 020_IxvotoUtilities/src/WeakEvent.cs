@@ -38,12 +38,17 @@ namespace Ixvoto.Utilities
         }
 
         /// <summary>
-        /// Calls the method by reflection. If the target has just been collected, an instance
-        /// method gets a null target here.
+        /// Calls the method by reflection. If the target has just been collected, the call is
+        /// skipped.
         /// </summary>
         internal void Invoke(params object[] args)
         {
-            method.Invoke(targetReference?.Target, args);
+            var target = targetReference?.Target;
+            if (targetReference != null && target == null)
+            {
+                return;
+            }
+            method.Invoke(target, args);
         }
     }
 
