@@ -42,8 +42,10 @@ namespace Ixvoto.Utilities
         {
             get
             {
-                var proc = Process.GetCurrentProcess();
-                return string.Format(CultureInfo.InvariantCulture, "{0}-{1}", proc.ProcessName, proc.Id);
+                using (var proc = Process.GetCurrentProcess())
+                {
+                    return string.Format(CultureInfo.InvariantCulture, "{0}-{1}", proc.ProcessName, proc.Id);
+                }
             }
         }
 
@@ -211,6 +213,10 @@ namespace Ixvoto.Utilities
             }
 
             PerformanceCountersDictionary.Clear();
+
+            AppDomain.CurrentDomain.ProcessExit -= this.OnApplicationUnload;
+            AppDomain.CurrentDomain.DomainUnload -= this.OnApplicationUnload;
+            AppDomain.CurrentDomain.UnhandledException -= this.CurrentDomainUnhandledException;
 
             this.disposed = true;
         }
