@@ -238,7 +238,7 @@ namespace lanvetra.core
                                             stream = File.Open(current.Args.FullPath, FileMode.Open, FileAccess.Read, FileShare.None);
                                         }
                                     }
-                                    catch (IOException)
+                                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                                     {
                                         // Age counts from when the notification was queued. After
                                         // 3 seconds the event is raised even if the file is still
