@@ -28,15 +28,12 @@ namespace PPDXImport
             if (this.phases != other.phases)
                 return -string.Compare(this.phases, other.phases);   // want Liquid sorted after VaporLiquid
 
-            // Phases are equal at this point whenever methods are equal, so this always returns 1
-            // and the setID comparison below is never reached.
-            if (this.phases == other.phases)            // compatible
-                return 1;
-
             if (this.setID != other.setID)
                 return string.Compare(this.setID, other.setID);
 
-            return 0;
+            // Blocks of the same method, phases and set never compare equal, so the sorted set
+            // keeps each of them.
+            return 1;            // compatible
         } // end of CompareTo
     }
 
