@@ -11,25 +11,34 @@ namespace PPDXImport
     // Execute the import of PPDX data into a user library
         public static bool Import(string userInputFile, string userOutputFolder, TextWriter userConsoleStream)
         { 
-            bool retVal = DoImport(userInputFile, userOutputFolder, userConsoleStream);
-
-            // The summary is printed only when a report file was opened, so an early setup failure
-            // produces no counts.
-            if (Globals.report != null)
+            bool retVal;
+            try
             {
-                Utilities.PrintLine("");
-                Utilities.PrintLine("*** End PPDX Import");
-                Utilities.PrintLine("      {0} {1}", Globals.nError, Globals.nError == 1 ? "error" : "errors");
-                Utilities.PrintLine("      {0} {1}", Globals.nWarn, Globals.nWarn == 1 ? "warning" : "warnings");
-                Utilities.PrintLine("");
+                retVal = DoImport(userInputFile, userOutputFolder, userConsoleStream);
+
+                // The summary is printed only when a report file was opened, so an early setup
+                // failure produces no counts.
+                if (Globals.report != null)
+                {
+                    Utilities.PrintLine("");
+                    Utilities.PrintLine("*** End PPDX Import");
+                    Utilities.PrintLine("      {0} {1}", Globals.nError, Globals.nError == 1 ? "error" : "errors");
+                    Utilities.PrintLine("      {0} {1}", Globals.nWarn, Globals.nWarn == 1 ? "warning" : "warnings");
+                    Utilities.PrintLine("");
+                }
             }
+            finally
+            {
+                // Input, report and library are released here whether the import succeeded or not.
+                if (Globals.input != null)
+                    Globals.input.Dispose();
 
-            // Input and report are disposed here whether the import succeeded or not.
-            if (Globals.input != null)
-                Globals.input.Dispose();
+                if (Globals.report != null)
+                    Globals.report.Dispose();
 
-            if (Globals.report != null)
-                Globals.report.Dispose();
+                if (Globals.library != null)
+                    Globals.library.releaseLib();
+            }
 
             return retVal;
         }
@@ -102,9 +111,8 @@ namespace PPDXImport
                 Statement statement = ambientSection.FindStatement("TEMPERATURE");
                 if (statement != null)
                 {
-                    // A TEMPERATURE statement with only a keyword would fail here, since token 1
-                    // is read directly.
-                    double? value = Utilities.ConvertToDouble(statement.Tokens[1]);
+                    // A TEMPERATURE statement with only a keyword yields no value here.
+                    double? value = statement.GetTokenValue(1);
                     // Units default to K when no third token is given.
                     string uomUnit = statement.GetTokenValue(2, "K");
                     if (value != null)
