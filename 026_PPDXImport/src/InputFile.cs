@@ -184,6 +184,7 @@ namespace PPDXImport
         {
             Stack<Statement> openStatements = new Stack<Statement>();
             bool inPrivate = false;
+            privateBlocks.Clear();
 
             foreach (Statement statement in Content)
             {
