@@ -65,7 +65,7 @@ namespace PPDXImport
             string formula = "";
             Casn casno = new Casn();
             int libid = 0;
-            CmpEntry cmp = new CmpEntry();
+            CmpEntry cmp = new CmpEntry { aliases = new List<string>() };
 
             cmpFile.ReadLine();  //first 2 lines are headings
             cmpFile.ReadLine();
