@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -10,6 +11,7 @@ namespace PPDXImport
         internal static bool uomRead = false;
         private static Dictionary<string, UomClass> uomFactors = null;
         private static List<PropCode> propCodes = null;
+        private static readonly UomUnit missingUnit = new UomUnit(1, 0, Basis.None);
 
         public static void Reset()
         {
@@ -226,7 +228,7 @@ namespace PPDXImport
         private static double ParseFactor(string text, double defVal)
         {
             // Accepts a 'd' or 'D' exponent, so "1.5D3" parses as 1500.
-            if (double.TryParse(text.Replace('d', 'e').Replace('D', 'E'), out double result))
+            if (double.TryParse(text.Replace('d', 'e').Replace('D', 'E'), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double result))
             {
                 return result;
             }
@@ -316,8 +318,8 @@ namespace PPDXImport
         // Example: AddPropCode("Cp", "BTU/(LB*F)", 30030);
         private static void AddPropCode(string uomClass, string uomUnit, int propCode)
         {
-            GetConversionFactor(uomClass, uomUnit, 0, out UomUnit unit);
-            if (unit != null)
+            bool found = GetConversionFactor(uomClass, uomUnit, 0, out UomUnit unit);
+            if (found && unit != null && !ReferenceEquals(unit, missingUnit))
             {
                 propCodes.Add(new PropCode(uomClass, unit.factor, unit.offset, propCode));
             }
@@ -369,7 +371,7 @@ namespace PPDXImport
 
             if (!uomFactors[uclass].classFactors.ContainsKey(uomUnit))
             {
-                uom = new UomUnit(1, 0, Basis.None);
+                uom = missingUnit;
                 // Caching an identity entry means the error is printed once per unit. Later
                 // lookups of the same unit return true with factor 1 and offset 0.
                 uomFactors[uclass].classFactors[uomUnit] = uom;
@@ -445,8 +447,8 @@ namespace PPDXImport
                 return 0;
             }
 
-            GetConversionFactor(uomClass, uomUnit, uomLine, out UomUnit unit);
-            if (unit == null) 
+            bool found = GetConversionFactor(uomClass, uomUnit, uomLine, out UomUnit unit);
+            if (!found || unit == null || ReferenceEquals(unit, missingUnit)) 
             {
                 return 0; // shouldn't happen
             }
