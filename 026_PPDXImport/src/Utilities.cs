@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace PPDXImport
@@ -36,7 +37,7 @@ namespace PPDXImport
                 return null;
             }
 
-            if (double.TryParse(token.Text.Replace('d', 'e').Replace('D', 'E'), out double result))
+            if (double.TryParse(token.Text.Replace('d', 'e').Replace('D', 'E'), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double result))
             {
                 return result;
             }
@@ -77,7 +78,7 @@ namespace PPDXImport
            else if (unrecognized.Count > 1)
             {
                PrintLine("*** Warning - {0}", plural);
-               PrintLine("*** " + string.Join(", ", unrecognized));
+               PrintLine("*** {0}", string.Join(", ", unrecognized));
             }
         }
 
