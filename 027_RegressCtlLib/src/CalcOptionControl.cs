@@ -171,13 +171,14 @@ namespace RegressCtlLib
         private void CalcOptionControl_Paint(object sender, PaintEventArgs e)
         {
             Control thisControl = (Control)sender;
-            Graphics gr = thisControl.CreateGraphics();
+            using (Graphics gr = thisControl.CreateGraphics())
             foreach (Control c in thisControl.Controls)
             {
                 if (colorControls.ContainsKey(c))
                 {
+                    using (Pen pen = new Pen(colorControls[c], 2))
                     gr.DrawRectangle(
-                    new Pen(colorControls[c], 2),
+                    pen,
                     new Rectangle(
                         c.Bounds.X - 2,
                         c.Bounds.Y - 2,
@@ -1589,7 +1590,7 @@ namespace RegressCtlLib
 						setBorderColor(cmbPropUnit, Color.Green);
 					}
 					else
-						setBorderColor(cmbTempUnit, Color.Blue);
+						setBorderColor(cmbPropUnit, Color.Blue);
 				}
 				else
 					setBorderColor(cmbPropUnit, System.Drawing.SystemColors.Control);
@@ -1617,7 +1618,7 @@ namespace RegressCtlLib
                     setBorderColor(cmbPropUnit, Color.Green);
                 }
                 else
-                    setBorderColor(cmbTempUnit, Color.Blue);
+                    setBorderColor(cmbPropUnit, Color.Blue);
             }
             else
                 setBorderColor(cmbPropUnit, System.Drawing.SystemColors.Control);
@@ -1757,7 +1758,10 @@ namespace RegressCtlLib
 
 		private void loadEqnImage()
 		{
+            Image oldEqnImage = picBoxEqn2.Image;
             picBoxEqn2.Image = null;
+            if (oldEqnImage != null)
+                oldEqnImage.Dispose();
 
 			string theRegClass						= this.cmbRegressionClass.Text.ToUpper();
 			string theModelType						= this.cmbModelType.Text.ToUpper();
@@ -2038,7 +2042,7 @@ namespace RegressCtlLib
 							setBorderColor(cmbPropUnit, Color.Green);
 						}
 						else
-							setBorderColor(cmbTempUnit, Color.Blue);
+							setBorderColor(cmbPropUnit, Color.Blue);
 					}
 					else
 						setBorderColor(cmbPropUnit, System.Drawing.SystemColors.Control);
@@ -2409,7 +2413,10 @@ namespace RegressCtlLib
 		}
 		private void chkBoxObjFuncStyle_CheckStateChanged(object sender, System.EventArgs e)
 		{
+			Image oldObjFuncImage						= picBoxObjFunc.Image;
 			picBoxObjFunc.Image							= null;
+			if (oldObjFuncImage != null)
+				oldObjFuncImage.Dispose();
 			picBoxObjFunc.BackColor						= System.Drawing.SystemColors.Control;
 
 			if (chkBoxObjFuncStyle.Checked)
