@@ -54,6 +54,7 @@ namespace RegressCtlLib
 		private TDMAccess.RegressCase rgCase; //selected RegressCase
 		private TDMAccess.RegressComponents rgComponents = new TDMAccess.RegressComponents();
 		private bool isReOrdered = false;
+		private bool isLoadingTexts = false;
 		public enum NAVIGATION{TOP, UP, DOWN, BOTTOM }; 
 		
 		public CaseControl()
@@ -101,6 +102,7 @@ namespace RegressCtlLib
 		protected void caseCompSelect_CtxMenu_OnClick(object sender, System.EventArgs e)
 		{
 			MenuItem clickedMenu = (sender as MenuItem);
+			string aliases = "";
 			// rgComp is fetched through getInstance, so the Alias set below is the same one
 			// savedata reads afterwards.
 			rgComp=TDMAccess.RegressComponent.getInstance();
@@ -120,15 +122,16 @@ namespace RegressCtlLib
 				
 				foreach(ListViewItem lvi in caseViewSelected.SelectedItems)
 				{
-					// With several items selected, only the last one's text is left in Alias, and
-					// that name is what the confirmation dialog shows.
+					// With several items selected, only the last one's text is left in Alias. The
+					// confirmation dialog lists every selected name.
 					rgComp.Alias = lvi.Text;
+					aliases += (aliases.Length > 0 ? ", " : "") + lvi.Text;
 				}
 			}
 			else
 				return;
 			
-			DialogResult dr = MessageBox.Show("Deleting component: " + rgComp.Alias + "\n can result in dataloss in the Datasets using this component.\nAre you sure you want to delete this component?", "Need delete confirmation",MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+			DialogResult dr = MessageBox.Show("Deleting component: " + aliases + "\n can result in dataloss in the Datasets using this component.\nAre you sure you want to delete this component?", "Need delete confirmation",MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 			if(dr != DialogResult.Yes)
 				return;
 				
@@ -160,11 +163,15 @@ namespace RegressCtlLib
 			}
 			else
 			{
+			isLoadingTexts = true;
 			txtDesc.Text = cd.Description;
 			txtProblem.Text = cd.Problem;
 			txtProjName.Text = cd.ProjName; 
+			isLoadingTexts = false;
 			rgCase = cd; 
 			rgComponents = cmps;
+			RegCompTids.Clear();
+			caseViewSelected.Items.Clear();
 			loadData();
 			}
 		}
@@ -577,6 +584,8 @@ namespace RegressCtlLib
 
 		private void txtProblem_TextChanged(object sender, System.EventArgs e)
 		{
+			if(isLoadingTexts)
+				return;
 			int tcaseId = -1;
 			string tcaseName = null;
 			bool retVal = false;
@@ -587,9 +596,9 @@ namespace RegressCtlLib
 			
 			tcaseId = rgServer.getRegressCaseId(tcaseName);
 			
-			// Saves on every keystroke in any of the three text boxes. Only ids greater than 1 are
+			// Saves on every keystroke in any of the three text boxes. Only ids of 1 or more are
 			// saved here.
-			if(tcaseId > 1)
+			if(tcaseId >= 1)
 			{
 				retVal = rgServer.saveCase(tcaseId, tcaseName, txtProjName.Text, 
 					txtProblem.Text, "", txtDesc.Text);
@@ -645,6 +654,7 @@ namespace RegressCtlLib
 			// After the dialog closes, the label takes the slate chosen in the dialog. The case's
 			// UOM preferences are then rewritten from that slate.
 			this.lblCaseUomSlate.Text=uso.DefaultSlate;
+			uso.Dispose();
 			serv= TDMAccess.UOMServ.instance();
 			UOMProperty[] val=serv.getSlateUomValues(lblCaseUomSlate.Text);
 			int count1=val.Length;
