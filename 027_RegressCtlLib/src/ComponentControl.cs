@@ -683,6 +683,8 @@ namespace RegressCtlLib
 					if (data.addComponents(rgComponents.CaseId, al))
 					{
 						checkForOrder(al);
+
+						rgComponents.Components = comps;
 					}
 					else
 					{
@@ -885,12 +887,10 @@ namespace RegressCtlLib
 					newIndex--;							
 					break;
 				case (int)NAVIGATION.DOWN:
-					// For DOWN with one item the block is reinserted one place lower. With several
-					// items, newIndex is the last item's index taken before removal; once the
-					// block is gone that position lies one past the old last slot, so the block
-					// ends one row lower.
-					newIndex = selectedItems[selectedItems.Length-1].Index;
-					if(selectedItems.Length == 1)newIndex++;
+					// For DOWN the block is reinserted starting one row below the first selected
+					// item's original position, so the block ends one row lower.
+					newIndex = selectedItems[0].Index;
+					newIndex++;
 					break;
 				case (int)NAVIGATION.BOTTOM:
 					break;
