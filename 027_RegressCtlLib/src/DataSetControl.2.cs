@@ -86,6 +86,8 @@ namespace RegressCtlLib
                 // Pressure alone: temperature goes back to the default unit and is cleared.
                 if (this.dataSetObj.isoCond == 2)
                 {
+                    this.chkBoxIsothermal.Checked = false;
+                    this.tbTemp.Tag = -1.5e+35;
                     axPVUOMTemp.Unit = CustomUomSlate.instance().getDefaultUomValue("temp");
                     this.tbTemp.Text = "";
                 }
@@ -111,6 +113,8 @@ namespace RegressCtlLib
                 // Temperature alone: pressure goes back to the default unit and is cleared.
                 if (this.dataSetObj.isoCond == 1)
                 {
+                    this.chkBoxIsobaric.Checked = false;
+                    this.tbPres.Tag = -1.5e+35;
                     axPVUOMPres.Unit = CustomUomSlate.instance().getDefaultUomValue("pres");
                     this.tbPres.Text = "";
                 }
@@ -143,11 +147,11 @@ namespace RegressCtlLib
         private void setCaseComps()
         {
             System.Collections.ArrayList comps = rgServer.getComponents(this.dataSetObj.caseId);
+            // Cleared before the null check, so a missing list leaves no components from the
+            // previous case.
+            caseCompsView.Items.Clear(); // added clear to prevent duplicates from mult regress
             if (comps != null)
             {
-                // Clearing happens only when the server returns a list. On null the previous
-                // case's components stay.
-                caseCompsView.Items.Clear(); // added clear to prevent duplicates from mult regress
                 foreach (object obj in comps)
                     caseCompsView.Items.Add(new ListViewItem(obj.ToString()));
             }
