@@ -623,7 +623,7 @@ namespace RegressCtlLib
 			// off while it is read.
 			if (System.IO.File.Exists(path)) {
 				XmlSerializer ser = new XmlSerializer(typeof(RGGlobalOptions));
-				StreamReader sr = new StreamReader(path);
+				using (StreamReader sr = new StreamReader(path)) {
 				XmlReaderSettings readerSettings = new XmlReaderSettings();
 				readerSettings.DtdProcessing = DtdProcessing.Ignore;
 				readerSettings.XmlResolver = null;
@@ -631,6 +631,7 @@ namespace RegressCtlLib
 					migo = (RGGlobalOptions)ser.Deserialize(xr);
 				}
 				sr.Close();
+				}
 			} 
 
 			for(int i=0; i<dataTypeVarsView_Select1.Items.Count; i++)
