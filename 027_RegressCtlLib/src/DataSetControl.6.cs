@@ -31,20 +31,6 @@ namespace RegressCtlLib {
 
             dataGen_VarDtls_Grid.AllowResizing = C1.Win.C1FlexGrid.AllowResizingEnum.Columns;
 
-            // Methodslate setting for selected Regress Type
-            setBorderColor(cmbMethodSlate, System.Drawing.Color.LightGray);
-            // Data types other than "Temp Dependent" need a method slate; without one, generation
-            // stays disabled and the combo is outlined in red.
-            if (((string)cmbDataType.SelectedItem != "Temp Dependent") && (cmbMethodSlate.Text == "")) {
-                btnGenerateData.Enabled = false;
-                DiagTextBox.Text += "\nNote:Regression Types HMIX,VMIX,GAMMA,EQUIL require Method Slate Selected to Generate Data";
-                setBorderColor(cmbMethodSlate, System.Drawing.Color.Red);
-            }
-            else if (btnDiagnostics.Tag != null)
-                btnGenerateData.Enabled = false;
-            else
-                btnGenerateData.Enabled = true;
-
             // Slate names map to ids. The slate saved for table generation is preselected by
             // matching its id, and it stays blank if there is no match.
             methodslates = rgServer.getmethodslates(dataSetObj.caseId, dataSetObj.dataSetId);
@@ -60,6 +46,20 @@ namespace RegressCtlLib {
                     break;
                 }
             }
+
+            // Methodslate setting for selected Regress Type
+            setBorderColor(cmbMethodSlate, System.Drawing.Color.LightGray);
+            // Data types other than "Temp Dependent" need a method slate; without one, generation
+            // stays disabled and the combo is outlined in red.
+            if (((string)cmbDataType.SelectedItem != "Temp Dependent") && (cmbMethodSlate.Text == "")) {
+                btnGenerateData.Enabled = false;
+                DiagTextBox.Text += "\nNote:Regression Types HMIX,VMIX,GAMMA,EQUIL require Method Slate Selected to Generate Data";
+                setBorderColor(cmbMethodSlate, System.Drawing.Color.Red);
+            }
+            else if (btnDiagnostics.Tag != null)
+                btnGenerateData.Enabled = false;
+            else
+                btnGenerateData.Enabled = true;
                 
             if (!cmbMethodSlate.Text.Trim().Equals("") && ((string)cmbDataType.SelectedItem != "Temp Dependent"))
                 setBorderColor(cmbMethodSlate, System.Drawing.Color.Blue);
@@ -282,9 +282,9 @@ namespace RegressCtlLib {
             CellRange c1 = dataGen_VarDtls_Grid.GetCellRange(itemidx, 1);
             c1.UserData = data1;
 
-            // This writes back through itemidx - 1, not uomindex, so the stored unit lands on the
-            // column entry at the grid row's position rather than the one matched by name.
-            colHeader[itemidx - 1].tblGenUom = data1[1].ToString();
+            // This writes back through uomindex, so the stored unit lands on the column entry
+            // matched by name.
+            colHeader[uomindex].tblGenUom = data1[1].ToString();
 
             //Adding UomChnaged event
             l_uom.UnitChanged += new AxPVUOMLib._DPVUOMEvents_UnitChangedEventHandler(l_uom_DatGen_UnitChanged);
@@ -379,6 +379,7 @@ namespace RegressCtlLib {
                 }
             }
             object[] data1 = (object[])(((Control)changedUomCntrl).Tag);
+            string prevUnit = data1[1].ToString();
             data1[1] = changedUomCntrl.Unit;
             // The row comes from the stored Tag rather than the hosted-control search above, so it
             // is the row index set in setdatagengrid for this control.
@@ -390,13 +391,12 @@ namespace RegressCtlLib {
             // the new unit without touching the cell values.
             if (e.lVal == 3 && ((Control)changedUomCntrl).Tag != null) {
                 string f = "";
-                // The previous unit comes from the display map once any unit change has been
-                // recorded, and from the column's stored unit before that. Indexing by rownum
-                // assumes this row already has an entry once the map is non-empty.
-                if (datagendisplay_uom.Count > 0)
+                // The previous unit comes from the display map once a unit change has been
+                // recorded for this row, and from the unit held in the control's Tag before that.
+                if (datagendisplay_uom.ContainsKey(rownum))
                     f = datagendisplay_uom[rownum].ToString();
                 else
-                    f = colHeader[rownum - 1].uom;
+                    f = prevUnit;
                 if ((dataGen_VarDtls_Grid[rownum, 3]) != null || (dataGen_VarDtls_Grid[rownum, 4] != null)) {
                     if ((dataGen_VarDtls_Grid[rownum, 3]) != null) {
                         double start_value = Convert.ToDouble(us.convert(Convert.ToDouble(dataGen_VarDtls_Grid[rownum, 3]), changedUomCntrl.UOMClass, f, changedUomCntrl.Unit));
