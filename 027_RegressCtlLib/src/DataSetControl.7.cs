@@ -69,6 +69,8 @@ namespace RegressCtlLib
 				case Keys.Insert:
 				case Keys.C:
 					{
+						if (e.KeyCode == Keys.C && !e.Control)
+							break;
 						//VisibleColInfo 
 						int vci = dataSetGrid.Col;
 						int[] vColInfo = C1FlexGridUtil.getVisibleColumnIndices(flexGrid, vci);
@@ -117,8 +119,10 @@ namespace RegressCtlLib
 				// Control+X
 				case Keys.X:
 					{
+						if (!e.Control)
+							break;
 						// copy to clipboard
-						KeyEventArgs kEA6x = new KeyEventArgs(Keys.C);
+						KeyEventArgs kEA6x = new KeyEventArgs(Keys.C | Keys.Control);
 						// Copies the selection through the C branch before clearing, so the
 						// clipboard already holds the data when the cells are blanked.
 						dataSetGrid_KeyDown(sender, kEA6x);
@@ -145,6 +149,8 @@ namespace RegressCtlLib
 				// Control-V
 				case Keys.V:
 					{
+						if (!e.Control)
+							break;
 						IDataObject iData = Clipboard.GetDataObject();
 						// Determines whether the data is in a format you can use.
 						if (iData != null)
@@ -447,9 +453,9 @@ namespace RegressCtlLib
 								if (dataGen_VarDtls_Grid[j, 5].ToString() == "Incr.")
 								{
 									validator[count2] = true;
-									// For per-component variables the increment is stored as
-									// entered, with no unit conversion.
-									dblpoints[count2] = Convert.ToDouble(dataGen_VarDtls_Grid[j, 6]);
+									// As above, only the size of the step is converted to
+									// internal units.
+									dblpoints[count2] = (Convert.ToDouble(um.convert(Convert.ToDouble(dataGen_VarDtls_Grid[j, 6]), objS[3].ToString(), objS[1].ToString(), "MTInternal")) - Convert.ToDouble(um.convert(Convert.ToDouble(0), objS[3].ToString(), objS[1].ToString(), "MTInternal")));
 								}
 								else if (dataGen_VarDtls_Grid[j, 5].ToString() == "No.of Points")
 								{
@@ -547,7 +553,7 @@ namespace RegressCtlLib
 							// drows is two-dimensional, so its total length divided by its row
 							// count gives the column count. For example, 40 elements over 10 rows
 							// gives 4.
-							nCols = drows.Length / nRows;
+							nCols = nRows > 0 ? drows.Length / nRows : 0;
 							caldata = new double[nRows, nCols];
 							calrow = new int[nRows, nCols];
 							calbase = new double[nRows];
