@@ -71,8 +71,8 @@ namespace RegressCtlLib {
 
             // Case: (i) Accepted-entry is '3'(after value successfully captured in TDM-Spinner Control) and 
             //       (ii) tag-value (prev.unit-selected) is holding some value ([0] = 'To', [1] = 'From') , say {K, degC}
-            string uTo = ((object[])sender.Tag)[0].ToString();      // PropertyDetails DataType-To
-            string uFrom = ((object[])sender.Tag)[1].ToString();    // PropertyDetails DataType-From
+            string uTo = sender.Tag == null ? null : ((object[])sender.Tag)[0].ToString();      // PropertyDetails DataType-To
+            string uFrom = sender.Tag == null ? null : ((object[])sender.Tag)[1].ToString();    // PropertyDetails DataType-From
 
             /// Note: [February 17, 2004]
             /// For some Property-Data-Types(for eg: T, P), user can save only one 
