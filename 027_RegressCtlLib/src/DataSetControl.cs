@@ -317,17 +317,17 @@ namespace RegressCtlLib{
 
         /// <summary>
         /// Draws a 2-pixel coloured frame, 2 px outside each registered child control, on the
-        /// container that is being painted. The Pen is created per control and not disposed.
+        /// container that is being painted. The Pen is created per control and disposed after use.
         /// </summary>
         private void DataSetControl_Paint(object sender, PaintEventArgs e)
         {
             Control parentControl = ((Control)sender);
-            Graphics g = parentControl.CreateGraphics();
+            Graphics g = e.Graphics;
             foreach (Control control in parentControl.Controls)
             {
                 if(colorControls.ContainsKey(control))
                 {
-                    g.DrawRectangle(new Pen(colorControls[control], 2), new Rectangle(control.Bounds.X - 2, control.Bounds.Y - 2, control.Bounds.Width + 4, control.Bounds.Height + 4));
+                    using (Pen pen = new Pen(colorControls[control], 2)) g.DrawRectangle(pen, new Rectangle(control.Bounds.X - 2, control.Bounds.Y - 2, control.Bounds.Width + 4, control.Bounds.Height + 4));
                 }
             }
         }
@@ -496,13 +496,13 @@ namespace RegressCtlLib{
                     edit = true;
                     i = dataSetGrid.Rows.Count - 1;
                     for (int calcScenarioCount = 0; calcScenarioCount < al.Count; calcScenarioCount++)
-                        rgServer.ResizeDataGridCalcRows(dataSetObj.caseId, Convert.ToInt32(al[calcScenarioCount].ToString()), dataSetObj.dataSetId, edit, i - 1);
+                        rgServer.ResizeDataGridCalcRows(dataSetObj.caseId, Convert.ToInt32(al[calcScenarioCount].ToString()), dataSetObj.dataSetId, edit, i - 2);
                 }
                 else  if (menuName.Equals(DATAGRID_CTXMENU_CLEARCELLS) || menuName.Equals(DATAGRID_CTXMENU_CLEARROW) || menuName.Equals(DATAGRID_CTXMENU_CLEARCOLUMN))
                 {
                     // Clearing is done by faking a key press through the grid's KeyDown handler.
                     // The Tag tells that handler which clear kind was asked for.
-                    KeyEventArgs ke = new KeyEventArgs(Keys.X);
+                    KeyEventArgs ke = new KeyEventArgs(Keys.X | Keys.Control);
                     range = dataSetGrid.Selection;
                     if (menuName.Equals(DATAGRID_CTXMENU_CLEARROW))
                     {
