@@ -351,17 +351,23 @@ namespace RegressCtlLib
 				XmlSerializer xmlSerial =  new XmlSerializer(typeof(RGGlobalOptions));
 				
 				StreamReader sr = new StreamReader(filePath);
-				data=(RGGlobalOptions)xmlSerial.Deserialize(sr);
-				sr.Close();
-				// The grid is filled before the text boxes. Setting each text box raises
+				try
+				{
+					data=(RGGlobalOptions)xmlSerial.Deserialize(sr);
+				}
+				finally
+				{
+					sr.Close();
+				}
+				// The grid and slate are set before the text boxes. Setting each text box raises
 				// TextChanged, and a valid name calls Commit, which saves the grid as it is at
 				// that moment.
 				SetDefaultUncertGrid(data);
+				this.cmbBoxUOM.Text		=data.UOMSlate;
 				this.txtCaseNm.Text		=data.CaseNm;
 				this.txtDataSetNm.Text	=data.DataSetNm;
 				this.txtCalcOptNm.Text	=data.CalcOptNm;
 				this.txtScenarioNm.Text	=data.ScenarioNm;
-				this.cmbBoxUOM.Text		=data.UOMSlate;
 			}
 			else
 			{
@@ -487,8 +493,14 @@ namespace RegressCtlLib
 				data.Defaultuncerts = ucs;
 					XmlSerializer xmlSerial =  new XmlSerializer(typeof(RGGlobalOptions));
 					StreamWriter sw = new StreamWriter(filePath);
-					xmlSerial.Serialize(sw, data);
-					sw.Close();
+					try
+					{
+						xmlSerial.Serialize(sw, data);
+					}
+					finally
+					{
+						sw.Close();
+					}
 				// m_data keeps the last saved options, and gridDefaults_VisibleChanged refills the
 				// grid from it.
 				m_data= data;
@@ -509,8 +521,14 @@ namespace RegressCtlLib
 			{
 				XmlSerializer xmlSerial =  new XmlSerializer(typeof(RGGlobalOptions));
 				StreamReader sr = new StreamReader(filePath);
-				data=(RGGlobalOptions)xmlSerial.Deserialize(sr);
-				sr.Close();
+				try
+				{
+					data=(RGGlobalOptions)xmlSerial.Deserialize(sr);
+				}
+				finally
+				{
+					sr.Close();
+				}
 				this.txtCaseNm.Text		=data.CaseNm;
 				this.txtDataSetNm.Text	=data.DataSetNm;
 				this.txtCalcOptNm.Text	=data.CalcOptNm;
