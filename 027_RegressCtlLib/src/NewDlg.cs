@@ -321,10 +321,10 @@ namespace RegressCtlLib
 						if(rn.Text.IndexOf("~") != -1)
 						{
 							string caseNum = rn.Text.Substring(rn.Text.IndexOf("~")+1);
-							int num = Int32.Parse(caseNum);
+							int num;
 							// Only a number at or above the current highest raises it, so gaps are
 							// never filled; "Case~2" and "Case~7" give "Case~8".
-							if (num >= caseNumber)
+							if (Int32.TryParse(caseNum, out num) && num >= caseNumber)
 							{
 								caseNumber = num;
 								caseNumber++;
