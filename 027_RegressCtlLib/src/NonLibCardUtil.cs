@@ -66,6 +66,7 @@ namespace RegressCtlLib
 				
 			}
 
+			reader.Close();
 			return foundCard;
 		}
 	
@@ -160,20 +161,19 @@ namespace RegressCtlLib
 			xmlTextWriter.WriteStartDocument();
 			xmlTextWriter.WriteStartElement("comp");
 
-			// The id element is written raw, so the name is not escaped; a name holding quotes or
-			// angle brackets produces broken XML.
+			// The id element is written raw, so the name is escaped before it is written.
 			StringBuilder buffer = new StringBuilder();
 			buffer.Append("<id number=\"");
 			buffer.Append(nonlibCard.id);
 			buffer.Append("\"");
 			buffer.Append(" ");
 			buffer.Append("name=\"");
-			buffer.Append(nonlibCard.name);
+			buffer.Append(System.Security.SecurityElement.Escape(nonlibCard.name));
 			buffer.Append("\"");
 			buffer.Append(">");
 			xmlTextWriter.WriteRaw(buffer.ToString());
 			buffer.Remove(0,buffer.Length);
-			buffer.Append(nonlibCard.name + " " + nonlibCard.name);
+			buffer.Append(System.Security.SecurityElement.Escape(nonlibCard.name + " " + nonlibCard.name));
 			xmlTextWriter.WriteRaw(buffer.ToString());
 			buffer.Remove(0,buffer.Length);
 			buffer.Append("</id>");
@@ -472,6 +472,8 @@ namespace RegressCtlLib
 			// The regression library connection is dropped while this library is created and
 			// written, and it is restored afterwards.
 			RGDataAccess.getInstance().DisconnectLib();
+			try
+			{
 			int result = 0;
 			TDMAccess.FileAccess fileAccess2 = new TDMAccess.FileAccess();
 			// A new library is created when it is unregistered or its file is missing.
@@ -540,7 +542,6 @@ namespace RegressCtlLib
 
 				dataAccess.releaseLib();
 				
-				RGDataAccess.getInstance().ReconnectLib();
 				m_nonLibCardLib = nonLibCardLibLocation;
 
 				if(!nonlibCardLibAlreadyRegistered)
@@ -555,6 +556,11 @@ namespace RegressCtlLib
 				}
 
 				
+			}
+			}
+			finally
+			{
+				RGDataAccess.getInstance().ReconnectLib();
 			}
 		}// RegisterNonLibCards
 
