@@ -1371,6 +1371,7 @@ namespace RegressCtlLib
 
             int lastIndex = inputFile.LastIndexOf('.');
             string inputFileNoExt = inputFile;
+            P2InpImport.inputFile = inputFile;
 
             if (lastIndex != -1)
                 inputFileNoExt = inputFile.Substring(0, inputFile.LastIndexOf("."));
@@ -2738,6 +2739,7 @@ namespace RegressCtlLib
             string[] inputFiles = Directory.GetFiles(fileNameBox.Text, "*.inp");
             foreach (string inpfile in inputFiles)
             {
+                Application.DoEvents();
                 if (cancelStatus)
                 {
                     CancelImport.Visible = false;
