@@ -253,8 +253,14 @@ namespace RegressCtlLib
 				XmlSerializer serializer =
 					new XmlSerializer(typeof(RGGlobalOptions));
 				StreamReader stream = new StreamReader(fileName);
-				data = (RGGlobalOptions)serializer.Deserialize(stream);
-				stream.Close();
+				try
+				{
+					data = (RGGlobalOptions)serializer.Deserialize(stream);
+				}
+				finally
+				{
+					stream.Close();
+				}
 			}
 			else
 			{
