@@ -216,7 +216,7 @@ namespace RegressCtlLib {
 		{
 			// "[none]" is the designer's placeholder text, so this tests whether the user has
 			// picked a variable yet.
-			if((indvarcb.Text == "[none]") || (dvarcb.Text == "[none]"))
+			if((indvarcb.Text == "[none]") || (dvarcb.Text == "[none]") || (indvarcb.SelectedItem == null) || (dvarcb.SelectedItem == null))
 			{
 				MessageBox.Show("Either Independent Variable or Dependent Variable is not Selected..Please Verify!", "Varaible Missing");
 			}
@@ -256,8 +256,8 @@ namespace RegressCtlLib {
 
 				for (int i = 0; i < colHeader.Length; i++)
 				{
-					// SelectedItem is read without a null check; the "[none]" test above only
-					// looks at the combo text.
+					// SelectedItem is not null here; the test above also rejects text that was
+					// typed rather than picked from the list.
 					if (colHeader[i].name == indvarcb.SelectedItem.ToString())
 					{
 						indcoll = i;
