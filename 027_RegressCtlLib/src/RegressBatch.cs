@@ -200,7 +200,8 @@ namespace RegressCtlLib
 
         public double INCR{set{ incr = value; }}
 
-        double incr = 1.0;
+        // Without a STEP keyword 20 points are generated (a negative increment is a point count).
+        double incr = -20.0;
 
         public enum StepType {INCR, NPTS}
 
@@ -517,6 +518,16 @@ namespace RegressCtlLib
             {
                 //Alpha Processing
                 bool isAllScenRun = false;
+                Dictionary<string, int> eosCaseIds = new Dictionary<string, int>();
+                if (EqOS == null)
+                {
+                    if (sWriter != null)
+                    {
+                        WriteLogHeader("Error");
+                        sWriter.WriteLine("BatchName:" + batchName + ", No EOS specified..Aborting");
+                    }//end if
+                    return 0;
+                }//end if
                 foreach (var varEos in EqOS.Keys)
                 {
                     alphaEosUsed = alphaEosUsed + " [" + varEos + "] ";
@@ -562,12 +573,16 @@ namespace RegressCtlLib
                     // entries, DB statements and SAVEASPATH are skipped.
                     if (AlphaDataGen(varEos, out errmsg) != 0)
                     {
-                        WriteLogHeader("Error");
-                        sWriter.WriteLine("Alpha Data Generation for Batch: " + batchName + ", Case:" + caseName + " Failed");
-                        sWriter.WriteLine("RG Error Message: " + errmsg);
-                        sWriter.WriteLine("Aborting this case...");
+                        if (sWriter != null)
+                        {
+                            WriteLogHeader("Error");
+                            sWriter.WriteLine("Alpha Data Generation for Batch: " + batchName + ", Case:" + caseName + " Failed");
+                            sWriter.WriteLine("RG Error Message: " + errmsg);
+                            sWriter.WriteLine("Aborting this case...");
+                        }//end if
                         return 0;
                     }//end if
+                    eosCaseIds[varEos] = caseId;
 
                 }//end for each
 
@@ -579,6 +594,7 @@ namespace RegressCtlLib
                     {
                         //test if dataBank is recognized
                         string aeos = EqOS[elem[0].Trim().ToLower()];
+                        caseId = eosCaseIds[elem[0].Trim().ToLower()];
                         try
                         {
                             if ((elem[1].IndexOf("::") == -1) ||
@@ -656,25 +672,27 @@ namespace RegressCtlLib
             }//end for loop
             List<string> newIbanks = new List<string>();
 
-            if (inBank == null && sWriter != null)
+            if (inBank == null)
             {
-                WriteLogHeader("Error");
-                sWriter.WriteLine("BatchName:" + batchName + ", No InBanks specified for case:" + caseName + "..Aborting");
+                if (sWriter != null)
+                {
+                    WriteLogHeader("Error");
+                    sWriter.WriteLine("BatchName:" + batchName + ", No InBanks specified for case:" + caseName + "..Aborting");
+                }//end if
                 errMsg = "No InBanks Specified";
-                return 0;
+                return -1;
             }//end if
             newIbanks.AddRange(inBank);
             double incr1 = incr;
             if (stepType == StepType.NPTS)
             {
                 // In NPTS mode the point count travels as a negative increment, e.g. NPTS=25 gives
-                // incr1 = -25, which is what tells the two step types apart. incr1 is computed
-                // here but not passed to rgAc.AlphaDataGen below.
+                // incr1 = -25, which is what tells the two step types apart. incr1 is passed to
+                // rgAc.AlphaDataGen below.
                 incr1 = -npts;
             }//end if
-            // -20.0 is passed as a fixed argument alongside the temperature range and is not set
-            // by any batch keyword.
-            int retCode = rgAc.AlphaDataGen(caseName, newIbanks, compName, minT, maxT, -20.0, UOMval, useTTPTC, eos, alphaForm,
+            // incr1 is passed alongside the temperature range as the step setting.
+            int retCode = rgAc.AlphaDataGen(caseName, newIbanks, compName, minT, maxT, incr1, UOMval, useTTPTC, eos, alphaForm,
                 alphaFormName, eosIval,eosFval,maxIter,accuDigits,out errMsg);
 
             caseId = rgAc.getRegressCaseId(caseName);
@@ -807,7 +825,8 @@ namespace RegressCtlLib
             CalcOption calcOption = null;
             if (calcOpts.Count != 0)
             {
-                // The first calculation option in hashtable order is the one sent.
+                // The first calculation option in hashtable order is used unless the named
+                // scenario's own option is found below.
                 calcOption = calcOptions[0];
                 calcoptid = rgAc.getCalcOption(caseId, calcOption.CalcOptName);
             }//end if
@@ -837,10 +856,17 @@ namespace RegressCtlLib
                 scenSets[j++] = aRGScenarioXml;
 
                 // In alpha mode every scenario matches, so the last one enumerated is sent.
-                if (calcName == calcOption.CalcOptName || mode == BatchMode.alpha)
+                if (name.Trim().ToLower() == scenarioName.Trim().ToLower() || mode == BatchMode.alpha)
                 {
                     scenario = scenarioSet;
                     scenid = id;
+                    if (mode == BatchMode.batch)
+                        for (int k = 0; k < calcOptions.Length; k++)
+                            if (calcOptions[k].CalcOptName == calcName)
+                            {
+                                calcOption = calcOptions[k];
+                                calcoptid = rgAc.getCalcOption(caseId, calcName);
+                            }//end if
                 }//end if
             }//end for loop
 
