@@ -56,15 +56,14 @@ namespace RegressCtlLib
 
 		public int parseBatch(String batchFile)
 		{
+			StreamReader reader = null;
 			try
 			{
-				// The reader is only closed on the normal path; an early return or an exception
-				// leaves the file handle open.
-				StreamReader reader = File.OpenText(batchFile);
+				// The reader is closed on every path out of this method.
+				reader = File.OpenText(batchFile);
 				String line = reader.ReadLine();
 				// An empty file makes ReadLine return null here, so Trim throws and the catch
-				// returns -1. Later lines are never trimmed, so an indented "//" comment does not
-				// match the IndexOf check below.
+				// returns -1. Later lines are trimmed the same way as they are read.
 				line = line.Trim();
 				int lineNumber = 1;
 
@@ -100,12 +99,15 @@ namespace RegressCtlLib
 									sWriter = null;
 								}
 
+								reader.Close();
 								return rt;
 							}
 						}
 					}
 
 					line = reader.ReadLine();
+					if (line != null)
+						line = line.Trim();
 					lineNumber++;
 				}
 
@@ -122,6 +124,7 @@ namespace RegressCtlLib
 						sWriter.WriteLine("@PROCESS statement only processes batches parsed in till that point.");
 					}
 					sWriter.Close();
+					sWriter = null;
 				}
 				
 				return 0;
@@ -130,7 +133,14 @@ namespace RegressCtlLib
 			{
 
 				// Any exception, including a missing file, is reported as -1, the same as a parse
-				// error, and the log is left open.
+				// error, and the reader and log are closed.
+				if (reader != null)
+					reader.Close();
+				if (sWriter != null)
+				{
+					sWriter.Close();
+					sWriter = null;
+				}
 				return -1;
 			}
 		}
