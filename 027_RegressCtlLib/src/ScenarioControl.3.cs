@@ -28,6 +28,8 @@ namespace RegressCtlLib
 
         public void RollBack()
 		{
+			if (rgScenario == null)
+				return;
 			FileAccess fileAccess = new FileAccess();
 			// Restores only from the per-scenario file in the user application folder; if that
 			// file is missing, the panel and the scenario are left as they are.
@@ -85,10 +87,12 @@ namespace RegressCtlLib
 			if(dataSets != null )
 			{
 				this.avlblDS.View = View.Details;
-                // Columns are added on every call and never cleared here, so each reload can add
-                // another column header pair to both list views.
+                // Columns are cleared before being added, so each reload keeps a single column
+                // header in both list views.
+                this.avlblDS.Columns.Clear();
                 this.avlblDS.Columns.Add("Available DataSets", -2, HorizontalAlignment.Left);
                 this.selDS.View = View.Details;
+                this.selDS.Columns.Clear();
                 this.selDS.Columns.Add("Selected DataSets", -2, HorizontalAlignment.Left);
                 int num=-1;
 				foreach (object key in dataSets.Keys) 
@@ -326,7 +330,7 @@ namespace RegressCtlLib
 				this.cbxFlashSpec.Text = "";
 			this.cbxFlashSpec.Enabled = false;
 			this.currentFlashSpec.Clear();		
-			if(this.selDS.SelectedItems.Count > 0 && !( this.calcoplist.SelectedItem.ToString().Equals("none"))) 
+			if(this.selDS.SelectedItems.Count > 0 && !( this.calcoplist.SelectedItem.ToString().Equals("[none]"))) 
 			{
 				string scenName = rgScenario.ScenarioNm;
 				int caseId = rgServer.getRegressCaseId( rgScenario.CaseNm );
@@ -647,7 +651,7 @@ namespace RegressCtlLib
 				// parameters allow up to 5.
 				numNoOfParams.Maximum = (decimal) (numParams + 1);
 			}
-			if ( error.GetError(this.numNoOfParams) != null )
+			if ( !string.IsNullOrEmpty( error.GetError(this.numNoOfParams) ) )
 				error.Dispose();
 			// With no stored parameters, defaults are built and written to the server. For
 			// PROPERTY, Tc and MW rows take values from the first component of the first data set;
