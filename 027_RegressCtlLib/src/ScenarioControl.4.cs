@@ -523,11 +523,13 @@ namespace RegressCtlLib
 		{
 			// Only the fixed, initial, lower and upper columns are validated here. Other columns
 			// are left unprocessed.
-			if (e.Col < 2 || e.Col > 5)
+			if (e.Col < 1 || e.Col > 5)
 				return;
 
 			CalcOption coption;
 			GetAssociatedCalcOpt(out coption);
+			if (e.Col == 1 && !(coption.RegClass.Equals("PROPERTY") || coption.RegClass.Equals("ALPHA")))
+				return;
 			if (coption.ModelType.Equals("WILSON"))
 			{
 				if (rgScenario.RegParams == null || rgScenario.RegParams.Count == 0)
