@@ -250,7 +250,7 @@ namespace RegressCtlLib {
 						rgUOM = UOMServ._instance.getDisplay(objArray[3].ToString(),"MTInternal","token");
 						// Get UOM;
 						String gridUOM=objArray[0].ToString();
-						Datapoint = UOMServ._instance.convert(Datapoint,objArray[3].ToString(),rgUOM,gridUOM);
+						if(Datapoint!=DUndef) Datapoint = UOMServ._instance.convert(Datapoint,objArray[3].ToString(),rgUOM,gridUOM);
 						double Uncertainity = ((DataItem)arrList[j]).Uncertainity;
 						// An undefined value or uncertainty leaves the cell as it is, so stale
 						// text from a previous fill is not cleared.
@@ -279,7 +279,7 @@ namespace RegressCtlLib {
 								rgUOM = UOMServ._instance.getDisplay(objArray[3].ToString(),"MTInternal","token");
 								// first get the uom in grid.
 								String gridUOM=objArray[0].ToString();
-								Datapoint = UOMServ._instance.convert(Datapoint,objArray[3].ToString(),rgUOM,gridUOM);
+								if(Datapoint!=DUndef) Datapoint = UOMServ._instance.convert(Datapoint,objArray[3].ToString(),rgUOM,gridUOM);
 
 								double Uncertainity = ((DataItem)arrList[j]).Uncertainity;
 								if(Datapoint!=DUndef) dataSetGrid[i,index] = TdmUtils.formatData(Datapoint.ToString());  
@@ -302,7 +302,7 @@ namespace RegressCtlLib {
 									rgUOM = UOMServ._instance.getDisplay(objArray1[3].ToString(),"MTInternal","token");
 									// first get the uom in grid.
 									String gridUOM1=objArray1[0].ToString();
-									Datapoint1 = UOMServ._instance.convert(Datapoint1,objArray1[3].ToString(),rgUOM,gridUOM1);
+									if(Datapoint1!=DUndef) Datapoint1 = UOMServ._instance.convert(Datapoint1,objArray1[3].ToString(),rgUOM,gridUOM1);
 
 									double Uncertainity1 = ((DataItem)arrList[j]).Uncertainity;
 									if(Datapoint1!=DUndef) dataSetGrid[i,indexUMP] = TdmUtils.formatData(Datapoint1.ToString());  
