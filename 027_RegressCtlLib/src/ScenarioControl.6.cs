@@ -73,8 +73,8 @@ namespace RegressCtlLib
 				// Rows 0 and 1 are header rows, so a selected row of 1 or less is left alone.
 				if(selectRow>1)
 				{
-					// This branch always starts at column 1, whatever the weighing option is.
-					for(int _cCtr=1;_cCtr< dataSetGrid.Cols.Count;_cCtr+=3)
+					// This branch starts at the same calculated column as the whole-grid path.
+					for(int _cCtr=_startingCalcCol;_cCtr< dataSetGrid.Cols.Count;_cCtr+=3)
 					{
 						if(_cCtr + 3 < dataSetGrid.Cols.Count)
 						{
@@ -217,7 +217,7 @@ namespace RegressCtlLib
 			// earlier min/max message stops showing.
 			if(numNoOfParams.Value.Equals(c))
 			{	
-				if(error.GetError(numNoOfParams) != null )
+				if(!string.IsNullOrEmpty(error.GetError(numNoOfParams)))
 				{
 					error.Dispose();				
 				}			
@@ -344,9 +344,9 @@ namespace RegressCtlLib
 							}
 							catch(Exception){}
 						}
-						// srow must be above zero, so a key that maps to the first parameter
-						// (index 0) is never filled in.
-						if(srow > 0 && erow > 0)
+						// srow must be zero or above, so a key that maps to the first parameter
+						// (index 0) is filled in as well.
+						if(srow >= 0 && erow > 0)
 						{
 							// srow indexes the zero-based parameter list while erow is the
 							// matching grid row; for example, key "3" gives list index 2 and grid
@@ -552,7 +552,7 @@ namespace RegressCtlLib
 		//assume it is a single aBIP but we might want to initialize many in a BIP
 		void AutoInitializeRegParams()
 		{						
-			if((selDS.Items.Count > 0) && (!((ComboBox)calcoplist).SelectedItem.ToString().Equals("none"))
+			if((selDS.Items.Count > 0) && (!((ComboBox)calcoplist).SelectedItem.ToString().Equals("[none]"))
 				)
 			{
 				// before computation we need to set initial params
