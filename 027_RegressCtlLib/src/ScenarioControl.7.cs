@@ -79,10 +79,9 @@ namespace RegressCtlLib
                     else
                     {
                         double[,] values = (double[,])indepVar[1];
-                        // For a two-dimensional array, Length counts every element, so this counts
-                        // points times components, not points. For 10 points and 3 components it
-                        // gives 30, and startRow then advances by 30.
-                        numPoints = values.Length;
+                        // For a two-dimensional array, GetLength(0) counts the points only. For 10
+                        // points and 3 components it gives 10, and startRow then advances by 10.
+                        numPoints = values.GetLength(0);
                         range = basicStatisticsGrid.GetCellRange(0, displayCol);
                         varInfo = (DSVarInfo)range.UserData;
                         defaultUom = CustomUomSlate.instance().getDefaultUomValue(varInfo.dim);
@@ -376,6 +375,8 @@ namespace RegressCtlLib
 
                     case Keys.C:
                         {
+                            if (e.KeyCode == Keys.C && !e.Control)
+                                break;
                             /* Copy only the visible columns of the selection to the clipboard */
 
                             int startVisibleColIndex = cGrid.Col;
@@ -437,6 +438,8 @@ namespace RegressCtlLib
 
                     case Keys.V:
                         {
+                            if (!e.Control)
+                                break;
                             IDataObject clipData = Clipboard.GetDataObject();
 
                             if (clipData != null)
