@@ -56,7 +56,7 @@ namespace RegressCtlLib
 
       private void cbxFlashSpec_SelectedIndexChanged(object sender, System.EventArgs e)
       {
-         if (currentFlashSpec.Count > 0)
+         if (currentFlashSpec.Count > 0 && selDS.SelectedItems.Count > 0)
          {
             // currIdx is -1 if the selected item is not in currentFlashSpec.
             int currIdx = currentFlashSpec.IndexOf(cbxFlashSpec.SelectedItem);
