@@ -192,8 +192,10 @@ namespace RegressCtlLib
 					// sized 100x30 gets a border at (8,18) sized 104x34, so the line sits just
 					// outside the control.
 					g.DrawRectangle(p,new Rectangle(ctrl.Bounds.X - 2, ctrl.Bounds.Y - 2, ctrl.Bounds.Width + 4, ctrl.Bounds.Height + 4));
+					p.Dispose();
 				}
 			}
+			g.Dispose();
 			
 		}
 
