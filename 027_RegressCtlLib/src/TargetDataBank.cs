@@ -530,9 +530,10 @@ namespace RegressCtlLib
                     {
                         libpwd = libok.Password;
                         access = libok.UserAccess;
-                        if (libok.Locked)
+                        // Only a send writes; a locked library can still be read for a load.
+                        if (libok.Locked && mode == e_Mode.SEND)
                         {
-                            new System.Exception("This lib is write protected. Unlock the Lib from the tree");
+                            throw new System.Exception("This lib is write protected. Unlock the Lib from the tree");
                         }
                     }
                     string libnm = libok.Path.Substring(libok.Path.LastIndexOf('\\') + 1);
@@ -599,7 +600,7 @@ namespace RegressCtlLib
 
                                 for (int i = 0; i < totLibs; i++)
                                 {
-                                    LMDataAccess.tryOpenLibFile(libFiles[i], libNodes[i].Password, libNodes[i].Type, 0);
+                                    LMDataAccess.tryOpenLibFile(libFiles[i], libNodes[i].Password, libNodes[i].UserAccess, 0);
                                     lda = LMDataAccess.instance();
 
                                     string[] pdbs = lda.getDataBanks(tmpType, libFiles[i], libFiles[i], 0);
@@ -712,13 +713,12 @@ namespace RegressCtlLib
                                     tdc[i] = coefValues[i];
                             }
                             // ParseMinMaxData returns -1 where there is no data, never DUndef. So
-                            // these tests always pass, and with no data the limits are written as
-                            // -1.
+                            // with no data the stored limits are kept.
                             double pmin = DUndef, pmax = DUndef, tmin = DUndef, tmax = DUndef;
                             ParseMinMaxData(out pmin, out pmax, out tmin, out tmax);
-                            if (tmin != DUndef)
+                            if (tmin != -1.0)
                                 tdc.MINTEMP = tmin;
-                            if (tmax != DUndef)
+                            if (tmax != -1.0)
                                 tdc.MAXTEMP = tmax;
 
                             lda.setPureCompData(libfile, dbname, "PURECOMP", 8, pureComp, tdc, (int)propId);
@@ -758,7 +758,7 @@ namespace RegressCtlLib
                             rgCalcOption.RegClass.Equals("HMIX"))
                         {
                             bool wilson = false;
-                            if (rgCalcOption.RegClass.Equals("WILSON")) wilson = true;
+                            if (rgCalcOption.ModelType.ToUpper().Equals("WILSON")) wilson = true;
 
                             // For NRTL and TBC, the library is reopened and the context node reset
                             // before the pair loop.
