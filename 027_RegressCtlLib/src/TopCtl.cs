@@ -348,6 +348,8 @@ namespace RegressCtlLib
 							}
 							comps = new RegressComponents(caseId, nodeName, regComp);
 							Console.WriteLine(comps.ToString());
+							if(caseCtl != null)
+								caseCtl.Dispose();
 							caseCtl = new CaseControl();
 							caseCtl.loadData(regressCase,comps);
 							ctl = caseCtl;
@@ -780,7 +782,7 @@ namespace RegressCtlLib
 							{
 								if(con.Name.ToUpper().Equals("DATASETGRID"))
 								{
-									KeyEventArgs kargs = new KeyEventArgs(Keys.C);
+									KeyEventArgs kargs = new KeyEventArgs(Keys.C | Keys.Control);
 									((DataSetControl)prevCtl).dataSetGrid_KeyDown((C1.Win.C1FlexGrid.C1FlexGrid)con,kargs);
 								}
 							}
@@ -802,14 +804,14 @@ namespace RegressCtlLib
 								{
 									if(ctrl1.Focused)
 									{
-										KeyEventArgs kargs = new KeyEventArgs(Keys.C);
+										KeyEventArgs kargs = new KeyEventArgs(Keys.C | Keys.Control);
 										((ScenarioControl)prevCtl).regParamGrid_KeyDown((C1.Win.C1FlexGrid.C1FlexGrid)ctrl1,kargs);
 									}
 								}
 							}
 							else if(con.Name.ToUpper().Equals("DATASETGRID"))
 							{
-								KeyEventArgs kargs = new KeyEventArgs(Keys.C);
+								KeyEventArgs kargs = new KeyEventArgs(Keys.C | Keys.Control);
 								((ScenarioControl)prevCtl).regParamGrid_KeyDown((C1.Win.C1FlexGrid.C1FlexGrid)con,kargs);
 							}
 						}
@@ -845,7 +847,7 @@ namespace RegressCtlLib
 						{
 							if(con.Name.ToUpper().Equals("DATASETGRID"))
 							{
-								KeyEventArgs kargs = new KeyEventArgs(Keys.V);
+								KeyEventArgs kargs = new KeyEventArgs(Keys.V | Keys.Control);
 								((DataSetControl)prevCtl).dataSetGrid_KeyDown((C1.Win.C1FlexGrid.C1FlexGrid)con,kargs);
 							}
 						}
@@ -864,14 +866,14 @@ namespace RegressCtlLib
 								{
 									if(conRegParam.Focused)
 									{
-										KeyEventArgs kargs = new KeyEventArgs(Keys.V);
+										KeyEventArgs kargs = new KeyEventArgs(Keys.V | Keys.Control);
 										((ScenarioControl)prevCtl).regParamGrid_KeyDown((C1.Win.C1FlexGrid.C1FlexGrid)conRegParam,kargs);
 									}
 								}
 							}
 							else if(con.Name.ToUpper().Equals("DATASETGRID"))
 							{
-								KeyEventArgs kargs = new KeyEventArgs(Keys.V);
+								KeyEventArgs kargs = new KeyEventArgs(Keys.V | Keys.Control);
 								((ScenarioControl)prevCtl).regParamGrid_KeyDown((C1.Win.C1FlexGrid.C1FlexGrid)con,kargs);
 							}
 						}
@@ -1101,12 +1103,12 @@ namespace RegressCtlLib
 								toCaseId = rgDataAccessObj.getRegressCaseId(newNode.Text);
 								i++;
 							}
-							// The loaded scratch case is renamed and kept as the pasted case. Its
-							// CaseId is still deleted at the end of the paste, so that final
-							// delCase relies on CaseId not matching the renamed case.
+							// The loaded scratch case is renamed and kept as the pasted case. The
+							// paste returns here, so the final delete of the scratch case is skipped.
 							rgDataAccessObj.renameCase(fromCaseId, newNode.Text);
 							RegressTreeView.Nodes[0].Nodes.Add(newNode);
 							newNode.ExpandAll();
+							return;
 						}
 						else
 						{
@@ -1219,6 +1221,7 @@ namespace RegressCtlLib
 						TDMAccess.RGDataAccess.getInstance().delCase(regCaseXmlObj.CaseId);
 						return;
 					}
+					return;
 				}
 				else if(!(sender.ToString().IndexOf("Collapse")==-1))
 				{
@@ -1851,16 +1854,22 @@ namespace RegressCtlLib
                         string serverTmpXml = System.IO.Path.GetTempFileName();
                         // The current stored state is written to a temp file and compared byte by
                         // byte with the saved file. Any difference marks the case as changed.
-                        regCaseXml.CasetoXML(serverTmpXml, caseName);
-                        if(!fileCompare(savedxml, serverTmpXml))
+                        try
                         {
-                            if(chgCases!="")
-                                chgCases += ", ";
-                            chgCases += caseName;
-                            retval = true;
+                            regCaseXml.CasetoXML(serverTmpXml, caseName);
+                            if(!fileCompare(savedxml, serverTmpXml))
+                            {
+                                if(chgCases!="")
+                                    chgCases += ", ";
+                                chgCases += caseName;
+                                retval = true;
+                            }
                         }
-                        if(System.IO.File.Exists(serverTmpXml))
-                            System.IO.File.Delete(serverTmpXml);
+                        finally
+                        {
+                            if(System.IO.File.Exists(serverTmpXml))
+                                System.IO.File.Delete(serverTmpXml);
+                        }
                     }
 				}
 				else if (tnCase.Text.Trim() != "Global Options")
@@ -1884,8 +1893,9 @@ namespace RegressCtlLib
 
 			int file1byte, file2byte;
 
-			FileStream f1 = new FileStream(file1, FileMode.Open);
-			FileStream f2 = new FileStream(file2, FileMode.Open);
+			using(FileStream f1 = new FileStream(file1, FileMode.Open))
+			using(FileStream f2 = new FileStream(file2, FileMode.Open))
+			{
 
 			// Check the file sizes. If they are not the same, the files
 			// are not the same.
@@ -1917,6 +1927,7 @@ namespace RegressCtlLib
 			// equal to "file2byte" at this point only if the files are 
 			// the same.
 			return ((file1byte - file2byte) == 0);
+			}
 		}
 
 		public void fopenHandler(object sender)
@@ -1949,6 +1960,8 @@ namespace RegressCtlLib
 			else
 				fd.Title="Select the Regress input file";
 			fd.ShowDialog();
+			fd.FileOK -= new CancelEventHandler(this.fd_FileOk);
+			fd.Dispose();
 		}
 
 		public void newRegressFile()
@@ -2124,7 +2137,7 @@ namespace RegressCtlLib
 			e.Effect = DragDropEffects.None;
 			Point p = ((TreeView)sender).PointToClient(new Point(e.X, e.Y));
 			TreeNode tn = RegressTreeView.GetNodeAt(p);
-			if(!(tn is RegressNode)) return;
+			if(!(tn is RegressNode) || ddStartNode == null) return;
 			RegressNode regressNode = (RegressNode)tn;
 			if(regressNode.Equals(ddStartNode)) return;
 			// A drag is accepted only onto another node of the same type under the same parent, so
