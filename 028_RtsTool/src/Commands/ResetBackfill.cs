@@ -84,14 +84,20 @@ namespace RtsTool.Commands
                 }
 
                 var channel = common.RtsServerChannel(server);
-                var client = common.CreateRtsServerSvcClient(channel);
-                Simcentralrts.ServerRunReply reply = client.ResetSequence(new Simcentralrts.ServerRunSequenceRequest()
+                Simcentralrts.ServerRunReply reply;
+                try
                 {
-                    SequenceName = sequenceName,
-                });
-                // The channel is shut down only after the reply arrives. If ResetSequence throws,
-                // this line never runs.
-                await channel.ShutdownAsync().ConfigureAwait(false);
+                    var client = common.CreateRtsServerSvcClient(channel);
+                    reply = client.ResetSequence(new Simcentralrts.ServerRunSequenceRequest()
+                    {
+                        SequenceName = sequenceName,
+                    });
+                }
+                finally
+                {
+                    // The channel is shut down after the reply arrives, or after ResetSequence throws.
+                    await channel.ShutdownAsync().ConfigureAwait(false);
+                }
 
                 return (reply.ReplyMessage, reply.ReplyStatus);
             });
