@@ -2,7 +2,7 @@ using System;
 
 // ReSharper disable once CheckNamespace - Special Namespace needs to be used
 
-namespace RtsTaskCommon.Collections
+namespace System.Diagnostics.CodeAnalysis
 {
     /// <summary>Specifies that null is allowed as an input even if the corresponding type disallows it.</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Parameter, Inherited = false)]
