@@ -82,11 +82,23 @@ namespace RtsTaskCommon
         /// <returns>True if a process was killed.</returns>
         public bool KillProcessById(int processId)
         {
-            Process processToKill = Process.GetProcessById(processId);
-            if (processToKill != null)
+            Process processToKill;
+            try
             {
-                processToKill.Kill();
-                return true;
+                processToKill = Process.GetProcessById(processId);
+            }
+            catch (ArgumentException)
+            {
+                processToKill = null;
+            }
+
+            using (processToKill)
+            {
+                if (processToKill != null)
+                {
+                    processToKill.Kill();
+                    return true;
+                }
             }
 
             return false;
