@@ -61,7 +61,11 @@ namespace RtsTaskCommon
             // day, and a bare "30" is thirty days. On failure, the spans returned are zero.
             if(TimeSpan.TryParse(timeInterval, CultureInfo.InvariantCulture, out TimeSpan ignored_interval))
             {
-                if(TimeSpan.TryParse(timeOffset, CultureInfo.InvariantCulture, out validOffset))
+                if((int)ignored_interval.TotalSeconds == 0)
+                {
+                    warningMsg = string.Format(CultureInfo.InvariantCulture, "Invalid entry: Interval {0} must be at least one second.", timeInterval);
+                }
+                else if(TimeSpan.TryParse(timeOffset, CultureInfo.InvariantCulture, out validOffset))
                 {
                     isValid = true;
                 }
