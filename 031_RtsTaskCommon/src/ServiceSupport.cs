@@ -227,9 +227,16 @@ namespace RtsTaskCommon
                 return true;
             }
             controller.Stop();
-            // WaitForStatus throws System.ServiceProcess.TimeoutException when the wait runs out,
-            // so the status check below only sees a stop that finished in time.
-            controller.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(this.Internal.long_timeout));
+            // WaitForStatus throws System.ServiceProcess.TimeoutException when the wait runs out;
+            // it is caught so the status check below reports a stop that did not finish in time.
+            try
+            {
+                controller.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(this.Internal.long_timeout));
+            }
+            catch (System.ServiceProcess.TimeoutException ex)
+            {
+                Log.Debug(ex, "Exception");
+            }
             if (controller.Status != System.ServiceProcess.ServiceControllerStatus.Stopped)
             {
                 Log.Error("Could not stop service '{0}', service status: {1}", controller.ServiceName, controller.Status);
