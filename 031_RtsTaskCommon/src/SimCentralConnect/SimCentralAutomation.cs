@@ -84,7 +84,7 @@ namespace SimCentralConnect
                 var automation = assembly.GetType(ScAutomation);
                 // A missing ConnectWithOptions yields null through ?. and is reported as a load
                 // failure rather than a null dereference.
-                var mtdConnectWithOptions = automation.GetMethod("ConnectWithOptions");
+                var mtdConnectWithOptions = automation?.GetMethod("ConnectWithOptions");
                 resultObj = mtdConnectWithOptions?.Invoke(null, new object[] { json });
             }
 
@@ -181,15 +181,23 @@ namespace SimCentralConnect
         {
             // Current-user setting takes precedence over machine-wide; the 32-bit registry view is
             // checked last. A non-string value becomes null.
-            var installDir = Registry.CurrentUser.OpenSubKey(@"Software\ZALDELIN\SimCentral")?.GetValue("InstallDir")
-                             ?? Registry.LocalMachine.OpenSubKey(@"Software\ZALDELIN\SimCentral")?.GetValue("InstallDir");
+            var installDir = ReadInstallDir(Registry.CurrentUser, @"Software\ZALDELIN\SimCentral")
+                             ?? ReadInstallDir(Registry.LocalMachine, @"Software\ZALDELIN\SimCentral");
 
             if (installDir == null)
             {
-                installDir = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\ZALDELIN\SimCentral")?.GetValue("InstallDir");
+                installDir = ReadInstallDir(Registry.LocalMachine, @"SOFTWARE\WOW6432Node\ZALDELIN\SimCentral");
             }
 
             return installDir as string;
+        }
+
+        private static object ReadInstallDir(RegistryKey root, string subKey)
+        {
+            using (var key = root.OpenSubKey(subKey))
+            {
+                return key?.GetValue("InstallDir");
+            }
         }
     }
 }
