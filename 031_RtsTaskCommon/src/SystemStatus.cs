@@ -154,13 +154,13 @@ namespace RtsTaskCommon
 
             try
             {
-                // An extension is added only when the path has none. The format is matched exactly
-                // as passed, so only "csv", "json", "text" or "" are accepted here; anything else
+                // An extension is added only when the path has none. The format is matched ignoring
+                // case, so only "csv", "json", "text" or "" are accepted here; anything else
                 // throws, and the catch below logs it and rethrows it.
                 if (string.IsNullOrEmpty(Path.GetExtension(output)))
                 {
                     // Add extension based on format specified
-                    string extension = format switch
+                    string extension = format.ToLower(CultureInfo.InvariantCulture) switch
                     {
                         "csv" => ".csv",
                         "json" => ".json",
@@ -340,8 +340,17 @@ namespace RtsTaskCommon
             IOsChannel channel = common.RtsServerChannel(rtsServerName);
             RtsServerSvc.RtsServerSvcClient srvClient = common.CreateRtsServerSvcClient(channel);
 
-            ServerGetScriptHostStatusListReply rsp = HandleRpcError(ctx,
-                () => srvClient.GetScriptHostStatusList(new Empty()));
+            ServerGetScriptHostStatusListReply rsp;
+            try
+            {
+                rsp = HandleRpcError(ctx,
+                    () => srvClient.GetScriptHostStatusList(new Empty()));
+            }
+            catch
+            {
+                channel.ShutdownAsync().Wait();
+                throw;
+            }
 
             // A null reply means the connection dropped, so this server contributes no hosts.
             if (rsp != null)
