@@ -87,6 +87,10 @@ namespace RtsTaskCommon
             int dwInfoLevel,
             [MarshalAs(UnmanagedType.Struct)] ref ServiceFailureActions lpInfo);
 
+        [DllImport("advapi32.dll", EntryPoint = "CloseServiceHandle", SetLastError = true)]
+        [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
+        private static extern bool CloseServiceHandle(nint hScObject);
+
         public void SetRecoveryOptions(string serviceName,
             FailureAction firstFailureAction,
             FailureAction secondFailureAction,
@@ -105,49 +109,59 @@ namespace RtsTaskCommon
                 OpenService(hSCManager, serviceName, ServiceAllAccess);
             if (hService == IntPtr.Zero)
             {
-                throw new Win32Exception(Marshal.GetLastWin32Error(),
+                int openServiceError = Marshal.GetLastWin32Error();
+                CloseServiceHandle(hSCManager);
+                throw new Win32Exception(openServiceError,
                     string.Format(CultureInfo.InvariantCulture, "{0} failed.", "OpenService"));
             }
 
-            // Each action flattens to a (type, delay) pair of ints matching the ScAction layout.
-            // Three actions give 6 ints, or 24 bytes. A null action throws NullReferenceException.
-            int[] failureActions =
-            new[]
-            {
-                firstFailureAction, secondFailureAction, thirdFailureAction}
-                .SelectMany(failureAction => new[] { (int)failureAction.Type, failureAction.Delay })
-                .ToArray();
-
-            // The buffer is freed in finally after the call has returned, whether or not the call
-            // succeeded.
-            nint lpsaActions = Marshal.AllocHGlobal(sizeof(int) * failureActions.Length);
             try
             {
-                Marshal.Copy(failureActions, 0, lpsaActions, failureActions.Length);
-
-                // cActions must equal the number of pairs copied into lpsaActions. A null command
-                // and a null reboot message leave those settings unchanged.
-                ServiceFailureActions sfa = new ServiceFailureActions
+                // Each action flattens to a (type, delay) pair of ints matching the ScAction layout.
+                // Three actions give 6 ints, or 24 bytes. A null action throws NullReferenceException.
+                int[] failureActions =
+                new[]
                 {
-                    cActions = 3,
-                    dwResetPeriod = 0,
-                    lpCommand = null,
-                    lpRebootMsg = null,
-                    lpsaActions = lpsaActions
-                };
+                    firstFailureAction, secondFailureAction, thirdFailureAction}
+                    .SelectMany(failureAction => new[] { (int)failureAction.Type, failureAction.Delay })
+                    .ToArray();
 
-                if (!ChangeServiceFailureActions(hService, ServiceConfigFailureActions, ref sfa))
+                // The buffer is freed in finally after the call has returned, whether or not the call
+                // succeeded.
+                nint lpsaActions = Marshal.AllocHGlobal(sizeof(int) * failureActions.Length);
+                try
                 {
-                    throw new Win32Exception(Marshal.GetLastWin32Error(),
-                        string.Format(CultureInfo.InvariantCulture, "{0} failed.", "ChangeServiceFailureActions"));
+                    Marshal.Copy(failureActions, 0, lpsaActions, failureActions.Length);
+
+                    // cActions must equal the number of pairs copied into lpsaActions. A null command
+                    // and a null reboot message leave those settings unchanged.
+                    ServiceFailureActions sfa = new ServiceFailureActions
+                    {
+                        cActions = 3,
+                        dwResetPeriod = 0,
+                        lpCommand = null,
+                        lpRebootMsg = null,
+                        lpsaActions = lpsaActions
+                    };
+
+                    if (!ChangeServiceFailureActions(hService, ServiceConfigFailureActions, ref sfa))
+                    {
+                        throw new Win32Exception(Marshal.GetLastWin32Error(),
+                            string.Format(CultureInfo.InvariantCulture, "{0} failed.", "ChangeServiceFailureActions"));
+                    }
+                }
+                finally
+                {
+                    if (lpsaActions != IntPtr.Zero)
+                    {
+                        Marshal.FreeHGlobal(lpsaActions);
+                    }
                 }
             }
             finally
             {
-                if (lpsaActions != IntPtr.Zero)
-                {
-                    Marshal.FreeHGlobal(lpsaActions);
-                }
+                CloseServiceHandle(hService);
+                CloseServiceHandle(hSCManager);
             }
         }
     }
