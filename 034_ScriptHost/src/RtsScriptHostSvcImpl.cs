@@ -182,18 +182,18 @@ namespace ScriptHost {
             if (!string.IsNullOrEmpty(ApsServerShutdownEventName)) {
                 //open the shared aps server shutdown event                    
                 if (threadingFactory.EventWaitHandleTryOpenExisting(ApsServerShutdownEventName, out IEventWaitHandleWrapper set)) {
-                    // If APS has already exited there is nothing to signal, and Dispose returns
-                    // early: the disconnect, the log line and clearing IsRunning below are skipped
-                    // on this path.
+                    // If APS has already exited there is nothing to signal; the rest of Dispose
+                    // still runs.
                     if (HasApsExited()) {
                         Log.Warning($"APS Status: Dispose - APS already exited");
-                        return;
                     }
-                    //set the shared aps server shutdown event to exit the apsserver process                    
-                    Log.Information("APS Status: Shutting down MELNOVO Process Simulation server process: {0}", ctx.ResolvedName);
-                    // The shared event is set only when configured; the handle is disposed either
-                    // way.
-                    if (ScriptHost.close_aps_on_shutdown_if_launched) set.Set();
+                    else {
+                        //set the shared aps server shutdown event to exit the apsserver process                    
+                        Log.Information("APS Status: Shutting down MELNOVO Process Simulation server process: {0}", ctx.ResolvedName);
+                        // The shared event is set only when configured; the handle is disposed either
+                        // way.
+                        if (ScriptHost.close_aps_on_shutdown_if_launched) set.Set();
+                    }
                     set.Dispose();
                 }
             }
