@@ -88,7 +88,7 @@ public class LibXReader
         var selectedFluid = root.XPathSelectElements("./x:Fluid", ns)
             .FirstOrDefault(f => f.XPathSelectElements("./x:Type", ns).Any(t => t.Value == fluid));
         List<string> list = [];
-        foreach (var component in selectedFluid.XPathSelectElements("./x:Components/x:Component", ns))
+        foreach (var component in selectedFluid?.XPathSelectElements("./x:Components/x:Component", ns) ?? Enumerable.Empty<XElement>())
         {
             // Every Component must have a Name child, otherwise this dereference throws.
             string name = (component.XPathSelectElement("./x:Name", ns)).Value;
