@@ -421,9 +421,8 @@ namespace SimCentral.Client.ObveRo.Builder
             && uom.Name.Equals(columnName)).Select(uom => uom.Type).FirstOrDefault();
 
             string uom;
-            // When no entry matches, Type is null and TryGetValue throws ArgumentNullException;
-            // nothing in this method catches it.
-            if (!variableType.TryGetValue(Type, out uom))
+            // When no entry matches, Type is null and the unit is empty.
+            if (Type == null || !variableType.TryGetValue(Type, out uom))
             {
                 return string.Empty;
             }
@@ -1298,9 +1297,8 @@ namespace SimCentral.Client.ObveRo.Builder
 
         private void InitializeFeedsAndProducts(IList<ConnectorInstanceInfo> streamsConnectionsWithUOP)
         {
-            // The maps are built once per instance and never rebuilt; because the part is Shared,
-            // the first simulation loaded decides Feeds and Products for every later call.
-            if (feeds == null)
+            // The maps are rebuilt on every call, so Feeds and Products follow the simulation
+            // being read.
             {
                 feeds = new Dictionary<string, string>();
                 reverseFeeds = new Dictionary<string, List<string>>();
@@ -1500,7 +1498,7 @@ namespace SimCentral.Client.ObveRo.Builder
                                 // "Process.Pump:P", matching how ProcessLibXParameters_New builds
                                 // its keys.
                                 if (uomProperties_New.TryGetValue(dataTable.TableName + ":" + tempColumnValue, out UOMProperties type)
-                                && variableType.TryGetValue(type.Type, out string resultType))
+                                && type.Type != null && variableType.TryGetValue(type.Type, out string resultType))
                                 {
                                     uomValue = resultType;
                                 }
