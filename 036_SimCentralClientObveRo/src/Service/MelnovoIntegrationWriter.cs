@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Data;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace SimCentral.Client.ObveRo.Service
@@ -38,6 +39,11 @@ namespace SimCentral.Client.ObveRo.Service
         /// Folder path where the data will be exported.
         /// </summary>
         private string exportFolderPath;
+
+        /// <summary>
+        /// Lets only one Notify call use the export folder path at a time.
+        /// </summary>
+        private readonly SemaphoreSlim notifyLock = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="MelnovoIntegrationWriter"/> class.
@@ -71,11 +77,12 @@ namespace SimCentral.Client.ObveRo.Service
         public async Task<string> Notify(ISimulation simulation, ISnapshot snapshot)
         {
             // Every call gets its own random folder. Because the instance is Shared, the path is
-            // held in a field, and overlapping Notify calls would overwrite each other's folder
-            // path.
-            this.exportFolderPath = this.CreateRandomTempFolder();
+            // held in a field, so Notify calls run one at a time and never overwrite each other's
+            // folder path.
+            await this.notifyLock.WaitAsync().ConfigureAwait(false);
             try
             {
+                this.exportFolderPath = this.CreateRandomTempFolder();
                 await this.ExportAllFiles(simulation).ConfigureAwait(false);
 
                 var (returnCode, dataTable, schemaDataSet, SVGDataSet, fileName) = await this.GenerateData(simulation, snapshot).ConfigureAwait(false);
@@ -93,6 +100,7 @@ namespace SimCentral.Client.ObveRo.Service
                 // Runs even when export, generation or posting throws, so the folder is removed
                 // unless preferences ask to keep it.
                 this.DeleteExportFolderIfRequired();
+                this.notifyLock.Release();
             }
 
             return string.Empty;
@@ -160,7 +168,7 @@ namespace SimCentral.Client.ObveRo.Service
                     this.addinPreferences.APSDataSource,
                     SVGDataSet,
                     string.Empty,
-                    @"/Files(' " + fileName + "')",
+                    @"/Files('" + fileName + "')",
                     string.Empty,
                     "Process_Simulation",
                     null,
@@ -247,8 +255,8 @@ namespace SimCentral.Client.ObveRo.Service
 
         private async Task<(ReturnCode returnCode, DataSet dataTable, DataSet schemaDataSet, DataSet SVGDataSet, string fileName)> GenerateData(ISimulation simulation, ISnapshot snapshot)
         {
-            // This is never assigned again, so the SVG post path is always built from an empty
-            // name.
+            // Returned with the early failures, which post nothing; the SVG read supplies the
+            // name used for the SVG post path.
             string fileName = string.Empty;
 
             var dataInput = new InputData
@@ -283,8 +291,8 @@ namespace SimCentral.Client.ObveRo.Service
             }
 
             // Get SVG data
-            var (SVGReturnCode, _, SVGDataSet) = this.simCentralDataSource.GetSVGDataSet(dataInput.SimulationName, this.exportFolderPath);
-            return (SVGReturnCode, dataTable, schemaDataSet, SVGDataSet, fileName);
+            var (SVGReturnCode, svgFilePath, SVGDataSet) = this.simCentralDataSource.GetSVGDataSet(dataInput.SimulationName, this.exportFolderPath);
+            return (SVGReturnCode, dataTable, schemaDataSet, SVGDataSet, Path.GetFileName(svgFilePath));
         }
 
         private async Task<AcknowledgementResult> PostMemo(ISimulation simulation, string snapshotName, string snapshotDescription, AcknowledgementResult dataAcknowledgment, AcknowledgementResult schemaAcknowledgment, AcknowledgementResult SVGAcknowledgment)
