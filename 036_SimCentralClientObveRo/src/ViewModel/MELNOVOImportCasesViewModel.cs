@@ -178,10 +178,11 @@ namespace SimCentral.Client.ObveRo.ViewModel
         {
             try
             {
+                var notification = SelectedObject;
                 await MelnovoReadValues();
-                await SelectedObject.Acknowledge();
-                await SelectedObject.Delete(melnovoPreferences.EngineeringDataSource);
-                melnovoConnectionManager.Notifications.Remove(SelectedObject);
+                await notification.Acknowledge();
+                await notification.Delete(melnovoPreferences.EngineeringDataSource);
+                melnovoConnectionManager.Notifications.Remove(notification);
 
             }
             catch (Exception ex)
