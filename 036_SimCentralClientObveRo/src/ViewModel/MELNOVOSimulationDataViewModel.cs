@@ -48,6 +48,8 @@ namespace SimCentral.Client.ObveRo.ViewModel
 
             ClientDataModel.PropertyChanged += ClientDataModelPropertyChanged;
             MelnovoConnectionManager.PropertyChanged += GenericModelPropertyChanged;
+            activeSimulation = ClientDataModel.ActiveSimulation;
+            Subscribe(activeSimulation);
         }
 
         public IMelnovoConnectionManager MelnovoConnectionManager { get; }
@@ -68,7 +70,7 @@ namespace SimCentral.Client.ObveRo.ViewModel
                 value = value.Trim();
                 // The trimmed value is only sent as a change request; obveRoInfo is not written
                 // here, so the getter shows the new value once obveRoInfo raises its own change.
-                if (obveRoInfo.PlantArea != value)
+                if (obveRoInfo != null && obveRoInfo.PlantArea != value)
                 {
                     ExtensibilityHelper.SendExtensionUoW(
                       ClientDataModel.ClientDataAccess,
@@ -94,6 +96,8 @@ namespace SimCentral.Client.ObveRo.ViewModel
                 // Detach from the injected models so they no longer keep this instance alive.
                 ClientDataModel.PropertyChanged -= ClientDataModelPropertyChanged;
                 MelnovoConnectionManager.PropertyChanged -= GenericModelPropertyChanged;
+                UnSubscribe(activeSimulation);
+                activeSimulation = null;
             }
         }
 
