@@ -152,7 +152,7 @@ namespace SimCentral.Client.DataConnector.ViewModel
         public string TagScreenedValue
         {
             get => GetDefaultBlankIfValueNull(this.tagMapping.TagScreenedValue);
-            // Text that does not parse is stored as 0, not as blank; see ConvertValueInDouble.
+            // Text that does not parse is stored as blank; see ConvertValueInDouble.
             set => this.tagMapping.UpdateTagScreenedValue(ConvertValueInDouble(value));
         }
 
@@ -360,7 +360,7 @@ namespace SimCentral.Client.DataConnector.ViewModel
                 // Display unit changes on the simulation are re-raised on the reference object so
                 // that the dependent properties of this row refresh.
                 case "ServerObjectDisplayUnits":
-                    ((INotificationObject)this.tagMapping.ReferenceObject).OnPropertyChanged("ServerObjectDisplayUnits");
+                    ((INotificationObject)this.tagMapping.ReferenceObject)?.OnPropertyChanged("ServerObjectDisplayUnits");
                     break;
             }
         }
@@ -526,10 +526,11 @@ namespace SimCentral.Client.DataConnector.ViewModel
             double? actualValue = null;
             if (value != null)
             {
-                // The return value is ignored, so text that does not parse, including an empty
-                // string, yields 0; only null yields null.
-                double.TryParse(value, out double actualValueAsDouble);
-                actualValue = actualValueAsDouble;
+                // Text that does not parse, including an empty string, yields null, as does null.
+                if (double.TryParse(value, out double actualValueAsDouble))
+                {
+                    actualValue = actualValueAsDouble;
+                }
             }
 
             return actualValue;
