@@ -45,13 +45,17 @@ namespace SimCentral.Client.DataConnector.Model.DataAccess
                 {
                     foreach (JToken tagMapping in temp)
                     {
-                        // Indexing throws when "TagMappingId" is absent, and a missing mapping
-                        // gives a null objectToMonitor; both surface as the NullReferenceException
-                        // caught below.
+                        // Indexing throws when "TagMappingId" is absent, which surfaces as the
+                        // NullReferenceException caught below; a missing mapping is skipped.
                         var ObjectId = tagMapping["TagMappingId"].Value<int>();
 
                         var objectToMonitor = tagCollection.TagMappings.
                                 FirstOrDefault(c => c.ObjectId == ObjectId);
+
+                        if (objectToMonitor == null)
+                        {
+                            continue;
+                        }
 
                         if (objectToMonitor.Tag is Tag tag)
                         {
