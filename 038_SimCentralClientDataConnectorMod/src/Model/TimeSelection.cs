@@ -42,8 +42,8 @@ namespace SimCentral.Client.DataConnector.Model.Model
             if (this.DateTimeUtc.HasValue)
             {
                 result = DataConnectorResources.OSIPITimeSelectionDisplayFormat.FormatWith(
-                this.DateTimeLocal.Value.ToShortDateString(),
-                this.DateTimeLocal.Value.ToShortTimeString(),
+                this.DateTimeLocal.Value.ToString("d", this.CultureInfo ?? CultureInfo.CurrentCulture),
+                this.DateTimeLocal.Value.ToString("t", this.CultureInfo ?? CultureInfo.CurrentCulture),
                 this.GetDisplayTimeSpan());
             }
 
@@ -59,19 +59,19 @@ namespace SimCentral.Client.DataConnector.Model.Model
             {
                 if (this.DoesContainFullDays())
                 {
-                    result = string.Format(CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanDaysFormat, this.Timespan.Value.TotalDays);
+                    result = string.Format(this.CultureInfo ?? CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanDaysFormat, this.Timespan.Value.TotalDays);
                 }
                 else if (this.DoesContainFullHours())
                 {
-                    result = string.Format(CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanHoursFormat, this.Timespan.Value.TotalHours);
+                    result = string.Format(this.CultureInfo ?? CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanHoursFormat, this.Timespan.Value.TotalHours);
                 }
                 else if (this.DoesContainFullMinutes())
                 {
-                    result = string.Format(CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanMinutesFormat, this.Timespan.Value.TotalMinutes);
+                    result = string.Format(this.CultureInfo ?? CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanMinutesFormat, this.Timespan.Value.TotalMinutes);
                 }
                 else
                 {
-                    result = string.Format(CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanSecondsFormat, this.Timespan.Value.TotalSeconds);
+                    result = string.Format(this.CultureInfo ?? CultureInfo.CurrentCulture, DataConnectorResources.OSIPITimeSpanSecondsFormat, this.Timespan.Value.TotalSeconds);
                 }
             }
 
