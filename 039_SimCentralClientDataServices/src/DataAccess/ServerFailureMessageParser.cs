@@ -6,8 +6,8 @@ namespace SimCentral.Client.DataServices.DataAccess
     public static class ServerFailureMessageParser
     {
         /// <summary>
-        /// This is static mutable state that Parse sets only when the second line contains a colon.
-        /// Otherwise it keeps whatever value an earlier call left, and it is shared across threads.
+        /// This is static mutable state that Parse sets from the second line when that line contains
+        /// a colon, and otherwise to null; it is shared across threads.
         /// </summary>
         public static string Caption { get; set; }  = null;
         /// <summary>
@@ -57,6 +57,10 @@ namespace SimCentral.Client.DataServices.DataAccess
             {
                 string candidate = messageLines[1];               
                 Caption = candidate.Substring(candidate.IndexOf(':') + 1).Trim();
+            }
+            else
+            {
+                Caption = null;
             }
             return parsedMessage;
 
