@@ -391,12 +391,12 @@ namespace SimCentral.Client.DataServices.DataMarshaling
                     try
                     {
                         // Overloads sharing a name make Add throw ArgumentException, which this
-                        // catch does not handle.
+                        // catch wraps with the type and key.
                         returnDictionary.Add(key, methodInfo);
                     }
-                    catch (KeyNotFoundException keyNotFoundException)
+                    catch (ArgumentException argumentException)
                     {
-                        throw new DoesNotExecuteException("type = " + type + ", key = " + key, keyNotFoundException);
+                        throw new DoesNotExecuteException("type = " + type + ", key = " + key, argumentException);
                     }
                 }
             }
