@@ -294,10 +294,12 @@ namespace SimCentral.Client.DataServices.DataMarshaling
 
             var uowToSend = simObject.CreateUowMsg();
 
-            // No null check is made here, so a null from CreateUowMsg throws
-            // NullReferenceException, unlike the other request methods.
-            uowToSend.DirtyItems = new[] { item };
-            await DataModel.ServerFactory.ClientDataAccess.UpdateUnitOfWork(uowToSend).ConfigureAwait(false);
+            // A null from CreateUowMsg skips the send, like the other request methods.
+            if (uowToSend != null)
+            {
+                uowToSend.DirtyItems = new[] { item };
+                await DataModel.ServerFactory.ClientDataAccess.UpdateUnitOfWork(uowToSend).ConfigureAwait(false);
+            }
         }
 
         /// <summary>
