@@ -206,7 +206,8 @@ namespace SimCentral.Client.DataServices.DataModel
                             item.Name = "MyCanvas";
                         var graphicalObject = GetGraphicalObject(item.ObjectId);
                         // Graphical objects are reused by object id. Distillation rows below are
-                        // always newly built, so an item delivered twice gives a duplicate row.
+                        // built only for an id not already listed, so an item delivered twice (a
+                        // clean reload) gives no duplicate row.
                         if (graphicalObject == null)
                         {
                             graphicalObject = new GraphicalObject(this, item);
@@ -215,6 +216,8 @@ namespace SimCentral.Client.DataServices.DataModel
                         graphicalObject.ProcessDirtyItemMsg(item);
                         break;
                     case "DistillationTemperature":
+                        if (DistillationTemperatures.GetSimObject(item.ObjectId) != null)
+                            break;
                         var distillationTemperature = new DistillationTemperature(this, item);
                         // Every value set is applied before the row is added to its collection, so
                         // collection listeners only see a fully populated row.
@@ -223,12 +226,16 @@ namespace SimCentral.Client.DataServices.DataModel
                         DistillationTemperatures.Add(distillationTemperature);
                         break;
                     case "DistillationGravity":
+                        if (DistillationGravities.GetSimObject(item.ObjectId) != null)
+                            break;
                         var distillationGravity = new DistillationGravity(this, item);
                         distillationGravity.ProcessDirtyItemMsgDoubles(item);
                         ProcessDirtyItemMessages(item, distillationGravity);
                         DistillationGravities.Add(distillationGravity);
                         break;
                     case "DistillationMolecularWeight":
+                        if (DistillationMolecularWeights.GetSimObject(item.ObjectId) != null)
+                            break;
                         var distillationMolecularWeight = new DistillationMolecularWeight(this, item);
                         distillationMolecularWeight.ProcessDirtyItemMsgDoubles(item);
                         ProcessDirtyItemMessages(item, distillationMolecularWeight);
@@ -261,10 +268,11 @@ namespace SimCentral.Client.DataServices.DataModel
             {
                 switch (item.ItemType)
                 {
-                    // Only booleans, strings and doubles are applied here. Ints, and with them the
-                    // basis types and gravity option, change only through ProcessDirtyItemMsgInts.
+                    // Booleans, strings, doubles and ints are applied here. The ints carry the
+                    // basis types and gravity option, applied through ProcessDirtyItemMsgInts.
                     case "AssayType":
                         ProcessDirtyItemMsgBooleans(item);
+                        ProcessDirtyItemMsgInts(item);
                         ProcessDirtyItemMsgStrings(item);
                         ProcessDirtyItemMsgDoubles(item);
                         break;
@@ -319,7 +327,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             base.ProcessUnitOfWorkCleanItems(items);
             // Clean items go through the same path as new items, so they create rows in the same
-            // way and are not matched against existing rows.
+            // way; a row already listed under the same id is kept.
             ProcessUnitOfWorkNewItems(items);
         }
 
