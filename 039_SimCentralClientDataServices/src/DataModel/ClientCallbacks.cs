@@ -111,14 +111,17 @@ namespace SimCentral.Client.DataServices.DataModel
                 }
                 else
                 {
-                    // This branch runs for every non-success status; only TooLarge completes the
-                    // task, so for any other status the awaiting caller is never given a result
-                    // here.
+                    // This branch runs for every non-success status; TooLarge completes the task
+                    // with that error and any other status faults it.
                     LogUtilities.LogInfo("Export simulation unsuccessful as the message stream received from server is null.");
                     //Error returned from server
                     if (msg.CommandStatus == Messages.ExportSimulationMsg.CmdStatus.TooLarge)
                     {
                         action?.SetResult(ExportError.TooLarge);
+                    }
+                    else
+                    {
+                        action?.SetException(new InvalidOperationException("Export simulation failed with status " + msg.CommandStatus + "."));
                     }
                 }
             }
@@ -160,14 +163,15 @@ namespace SimCentral.Client.DataServices.DataModel
         private void OnExportExtracted<T>(T msg, string exportPath, MemoryStream memoryStream, string message, TaskCompletionSource<bool> action = null) 
             where T : class
         {
-            MemoryStream stream = null;
+            Stream stream = null;
             try
             {
                 AssertUtilities.IsNotNull(msg, message);
                 AssertUtilities.IsNotNull(memoryStream, "Export data can't be null.");
 
                 //Decompress and Copy file data to given location path
-                var tempFileSize = WriteToFile(exportPath, DeflateCompressionUtilities.Decompress(memoryStream));
+                stream = DeflateCompressionUtilities.Decompress(memoryStream);
+                var tempFileSize = WriteToFile(exportPath, stream);
 
                 DiagnosticUtilities.LogCompressionDetailsEnd("Export", msg.GetType().Name, "Decompression", "Completed", memoryStream.Length, tempFileSize);
                 // The null-conditional means a caller may omit the completion source and only the
@@ -272,10 +276,15 @@ namespace SimCentral.Client.DataServices.DataModel
                 // The data is written to a temp file first and only then copied over the export
                 // path with overwrite enabled, so an existing file at the export path is replaced
                 // only after the full stream has been written out.
-                systemEnvironment.Value.FileCopy(tempFilePath, exportPath, true);
-                // The temp file is deleted only after the copy returns; if the copy throws, the
-                // temp file stays on disk.
-                systemEnvironment.Value.FileDelete(tempFilePath);
+                try
+                {
+                    systemEnvironment.Value.FileCopy(tempFilePath, exportPath, true);
+                }
+                finally
+                {
+                    // The temp file is deleted whether or not the copy succeeds.
+                    systemEnvironment.Value.FileDelete(tempFilePath);
+                }
                 return tempFileSize;
             }
             else
@@ -433,17 +442,18 @@ namespace SimCentral.Client.DataServices.DataModel
 
                 foreach (var slateInfo in msg.Slates)
                 {
-                    // The lookup compares existing slate names with the incoming SlateType, while
-                    // new slates take the incoming Name.
-                    if (clientDataModel.SlatesList.FirstOrDefault(t => string.Equals(t.Name, slateInfo.SlateType, StringComparison.OrdinalIgnoreCase)) == null)
+                    uomSlate = null;
+                    // The lookup compares existing slate names with the incoming Name, which new
+                    // slates take.
+                    if (clientDataModel.SlatesList.FirstOrDefault(t => string.Equals(t.Name, slateInfo.Name, StringComparison.OrdinalIgnoreCase)) == null)
                     {
                         uomSlate = new UomSlate();
                         uomSlate.Name = slateInfo.Name;
                         uomSlate.Owner = "Repository";
                     }
 
-                    // uomSlate keeps its value from an earlier iteration, so when the lookup finds
-                    // a match the previously built slate is added again.
+                    // uomSlate is reset each iteration, so a slate already listed is not added
+                    // again.
                     if (uomSlate != null && uomSlate.Name != null)
                     {
                         clientDataModel.SlatesList.Add(uomSlate);
@@ -620,7 +630,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private void ClearSimManagerFilterWindowOnClosingLastSimulation()
         {
             //Clear SimM Filter Matrix on UI window irrespective of which simulation is getting closed/Deleted when it is the last/only simulation
-            if (clientDataModel.OpenSims.Count == 0 && clientDataModel.Preferences.ShowSimManagerFilterView)
+            if (clientDataModel.OpenSims.Count == 1 && clientDataModel.Preferences.ShowSimManagerFilterView)
             {
                 //Close the Simulation Manager Filter Window
                 clientDataModel.Preferences.ShowSimManagerFilterView = false;
