@@ -486,7 +486,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 {
                     ((IInternalSimulation)initializingSim).ChangeSlate("Uom:", "No Slate");
 
-                    if (initializingSim.Name == ActiveSimulation.Name)
+                    if (ActiveSimulation != null && initializingSim.Name == ActiveSimulation.Name)
                     {
                         CurrentSlateName = initializingSim.CurrentSlateName;
                     }
