@@ -228,9 +228,9 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </value>
         public bool Error
         {
-            // The notification names IsError, not Error, so bindings to Error are not told of
-            // changes by this setter.
-            set { SetProperty(ref error, value, () => IsError); }
+            // The notification names both Error and IsError, so bindings and listeners on either
+            // are told of changes by this setter.
+            set { if (SetProperty(ref error, value, () => Error)) OnPropertyChanged(() => IsError); }
             get { return error; }
         }
 
