@@ -171,15 +171,14 @@ namespace SimCentral.Client.DataServices.DataModel
                         }
                         break;
                     case "CurveTypeVariable":
-                        // Adding a variable does not check for an existing one, so a repeated new
-                        // item adds a duplicate.
+                        // An existing variable is refreshed rather than added again.
                         AddNewCurveVariable(item);
                         break;
                     case "CurveTypeTable":
                         AddNewCurveTableAndProcessItemMsg(item);
                         break;
                     case "CurveTypeCurveSet":
-                        // Curve sets are also added without a duplicate check.
+                        // An existing curve set is not added again.
                         AddNewCurveSet(item);
                         break;
                 }
@@ -326,6 +325,12 @@ namespace SimCentral.Client.DataServices.DataModel
 
         void AddNewCurveVariable(ItemMsg item)
         {
+            var existingVariable = IndependentVariables.GetSimObject(item.ObjectId) ?? DependentVariables.GetSimObject(item.ObjectId) ?? ParametricVariables.GetSimObject(item.ObjectId);
+            if (existingVariable != null)
+            {
+                existingVariable.ProcessDirtyItemMsg(item);
+                return;
+            }
             // A missing or unrecognised "CurveVariableType" string falls back to Dependent.
             var curveVariableType = CurveVariableType.Dependent;
             if (item.Strings.TryGetValue("CurveVariableType", out string curveVariableTypeString))
@@ -362,6 +367,10 @@ namespace SimCentral.Client.DataServices.DataModel
 
         void AddNewCurveSet(ItemMsg item)
         {
+            if (CurveSets.GetSimObject(item.ObjectId) != null)
+            {
+                return;
+            }
             var curveSet = new CurveTypeCurveSet(this, item);
             foreach (var sv in item.Doubles)
             {
