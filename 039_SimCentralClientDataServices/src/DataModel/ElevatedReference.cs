@@ -281,9 +281,10 @@ namespace SimCentral.Client.DataServices.DataModel
                 // also out of range, tracking default or set by user.
                 if (this.VariableEngType != EngineeringType.Parameter)
                 {
-                    // ReferenceObject is dereferenced without a null check. A persisted reference
-                    // to an object that does not exist yields null here, so reading the badge of
-                    // such a reference throws.
+                    // A persisted reference to an object that does not exist yields null here, so
+                    // such a reference shows no badge.
+                    if (this.ReferenceObject == null)
+                        return BadgeColor.Transparent;
                     if (this.ReferenceObject.IsValueConfirmationRequired)
                         return BadgeColor.Red;
                     if (this.ReferenceObject.IsValueOutOfRange)
