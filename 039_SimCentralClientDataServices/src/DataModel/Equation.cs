@@ -122,8 +122,11 @@ namespace SimCentral.Client.DataServices.DataModel
 
             set
             {
-                // Notifies under "IsError", not "Error", so bindings must use that name.
-                SetProperty(ref error, value, "IsError");
+                // Notifies under both "Error" and "IsError", so bindings may use either name.
+                if (SetProperty(ref error, value, "Error"))
+                {
+                    OnPropertyChanged("IsError");
+                }
             }
         }
 
@@ -509,7 +512,11 @@ namespace SimCentral.Client.DataServices.DataModel
                 for (int index = 0; index < nameStringList.Count; index++)
                 {
                     var attributeName = nameStringList[index];
-                    ProcessStrings(item, attributeName, index);
+                    var element = equationElements.FirstOrDefault(e => e.Name == attributeName);
+                    if (element != null)
+                    {
+                        ProcessStrings(item, attributeName, equationElements.IndexOf(element));
+                    }
                 }
             }
         }
@@ -529,9 +536,8 @@ namespace SimCentral.Client.DataServices.DataModel
                 BadgeColor badgeColor;
                 if (Enum.TryParse(property, out badgeColor))
                 {
-                    // Indexes elements by list position, which assumes the elements are in
-                    // comp-list order; the CompList setter renumbers elements but does not reorder
-                    // the collection, so both must stay in step.
+                    // The index is the element's position in the collection, found by name by the
+                    // caller, so the collection order need not match the comp-list order.
                     equationElements[index].BadgeColor = badgeColor;
                 }
             }
