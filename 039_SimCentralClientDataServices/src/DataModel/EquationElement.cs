@@ -123,7 +123,8 @@ namespace SimCentral.Client.DataServices.DataModel
                 if (error != value)
                 {
                     error = value;
-                    // Uses "IsError" as the notification name, matching the equation.
+                    // Also raises "IsError" as a notification name, matching the equation.
+                    OnPropertyChanged("Error");
                     OnPropertyChanged("IsError");
                 }
             }
