@@ -66,9 +66,12 @@ namespace SimCentral.Client.DataServices.DataModel
                     .Concat(flatten(this.Submodels));
                 // Data extension collections fall between submodels and equations, so enumeration
                 // order is profiles, trends, submodels, extensions, equations, connectors.
-                foreach (var collection in this.DataExtensions.Values.OfType<ISimObjectCollection>())
+                if (this.DataExtensions != null)
                 {
-                    children = children.Concat(flatten(collection));
+                    foreach (var collection in this.DataExtensions.Values.OfType<ISimObjectCollection>())
+                    {
+                        children = children.Concat(flatten(collection));
+                    }
                 }
 
                 children = children.Concat(flatten(this.Equations))
