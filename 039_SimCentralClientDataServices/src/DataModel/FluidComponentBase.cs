@@ -312,10 +312,10 @@ namespace SimCentral.Client.DataServices.DataModel
             List<IFluidComponent> fluidComponentsToAdd = new List<IFluidComponent>();
             foreach (Messages.ItemMsg itemMsg in items)
             {
-                if (itemMsg.ItemType == "FluidComponent")
+                if (itemMsg.ItemType == "FluidComponent" && FluidComponents.GetSimObject(itemMsg.ObjectId) == null)
                 {
-                    // Every new-item message builds a fresh component. Nothing checks for an
-                    // existing entry with the same id.
+                    // A new-item message builds a fresh component only when no entry with the same
+                    // id is already in the collection.
                     FluidComponent existingItem = new FluidComponent(this, itemMsg);
                     // Fills the values from the message before the add, so listeners never see a
                     // component with empty properties.
