@@ -483,9 +483,9 @@ namespace SimCentral.Client.DataServices.DataModel
     /// </summary>
     public override void ClearChildren()
     {
-      // Blends and FluidComponents are not cleared here, so a clean reload leaves existing blends
-      // in place.
+      // FluidComponents are cleared by the base class.
       base.ClearChildren();
+      Blends.Clear();
       FluidParameterDisplayItems.Clear();
       FluidStartingValueDisplayItems.Clear();
       FluidMethodDisplayItems.Clear();
@@ -777,10 +777,10 @@ namespace SimCentral.Client.DataServices.DataModel
           PlotData = plotData;
           return;
         }
-        // An empty plot result still replaces the old data with an empty array, so the chart never
-        // keeps plot data from an earlier property.
-        PlotData = new JArray();
       }
+      // An empty plot result still replaces the old data with an empty array, so the chart never
+      // keeps plot data from an earlier property.
+      PlotData = new JArray();
     }
 
     private IFluidTypeBipData fluidTypeBipData;
