@@ -138,7 +138,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
          return RtfZipFormatUtilities.CompareByteArrays(ContentBytes.ToArray(), model.ContentBytes.ToArray());
       }
-      public override int GetHashCode() => base.GetHashCode();
+      public override int GetHashCode() => buffer?.Aggregate(17, (h, b) => unchecked(h * 31 + b)) ?? 0;
 
       public override void CleanReferences()
       {
