@@ -146,9 +146,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             foreach (var equationElement in equationElements)
             {
                 entityParser.Parse(equationElement);
-                // The name is compared exactly as it arrives. Unlike the add path, it is not
-                // passed through GetElementName first.
-                var compName = entityParser.GetPropertyValue<string>("Name");
+                // The name is passed through GetElementName first, as on the add path.
+                var compName = BrowseCommonMethods.GetElementName(entityParser.GetPropertyValue<string>("Name"));
 
                 compNames.Add(compName);
             }
@@ -228,14 +227,13 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         private static List<string> AppendEquationElementtData(Equation equation, List<string> components, List<string> formulas, ref List<Newtonsoft.Json.Linq.JArray> variableNames)
         {
-            // Existing elements contribute formulas only when their formula is not empty, but they
-            // always contribute variable names. Because of this, the two lists can come out with
-            // different lengths.
+            // Existing elements always contribute both a formula and variable names, so the two
+            // lists keep the same length.
             List<string> existingComponents = equation.GetComponents;
             string newCompList = equation.CompList;
             List<Newtonsoft.Json.Linq.JArray> variableNamesNew = new List<Newtonsoft.Json.Linq.JArray>();
             List<string> formulasTemp = equation.EquationElements
-                .Where(equationElement => !string.IsNullOrEmpty(equationElement.Formula)).OrderBy(equationElement => equationElement.Index)
+                .OrderBy(equationElement => equationElement.Index)
                 .Select(equationElement => equationElement.Formula).ToList();
             foreach (var item in equation.EquationElements.OrderBy(item => item.Index))
             {
