@@ -56,9 +56,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         private static HistoryConfiguration GetHistoryConfiguration(ISimulation simulation, string name,
                                                                     long objectId)
         {
-            // Configurations are matched by Name, not by ObjectKey, so a renamed configuration
-            // arriving under the same key creates a new entry while the old one stays.
-            return simulation.HistoryConfigurations.Configurations.FirstOrDefault(h => h.Name == name) ??
+            // Configurations are matched by ObjectKey first, then by Name, so a renamed configuration
+            // arriving under the same key updates the existing entry.
+            return simulation.HistoryConfigurations.Configurations.FirstOrDefault(h => h.ObjectId == objectId) ??
+                   simulation.HistoryConfigurations.Configurations.FirstOrDefault(h => h.Name == name) ??
                    CreateHistoryConfiguration(simulation, name, objectId);
         }
 
