@@ -218,11 +218,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             if (targetModel != null)
             {
                 long objectKey = entityParser.GetPropertyValue<long>("ObjectKey");
-                if (targetModel.Parameters.GetSimObject(objectKey) != null)
+                IModel resolvedModel = targetModel.Resolve();
+                if (resolvedModel.Parameters.GetSimObject(objectKey) != null)
                 {
                     string modelName = entityParser.GetPropertyValue<string>("Name");
                     // The last argument tells the removal whether the owner is a connector.
-                    BrowseItemAttributes.RemoveSimObject(targetModel.Parameters, modelName, targetModel.Implementation == "Connector");
+                    BrowseItemAttributes.RemoveSimObject(resolvedModel.Parameters, modelName, targetModel.Implementation == "Connector");
                 }
             }
         }
