@@ -110,10 +110,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         private static void CreateElements(IInternalParameter parameter, Dictionary<string, EntityParser> components)
         {
-            // New names come first, then the existing components; a name already present appears
-            // twice in the list, e.g. new "A" with existing "A,B" gives "A,A,B".
+            // New names come first, then the existing components not already among the new names,
+            // e.g. new "A" with existing "A,B" gives "A,B".
             List<string> lst = new List<string>(components.Keys);
-            lst.AddRange(parameter.GetComponents);
+            lst.AddRange(parameter.GetComponents.Where(c => !components.ContainsKey(c)));
             parameter.CompList = string.Join(",", lst);
 
             // The element is created before its properties are set, because the property step
@@ -221,11 +221,11 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             {
                 string elementName = GetMatchedElement(element);
                 IParameterElement paramElement = parameter.ParameterElements.FirstOrDefault(item => item.Name == elementName);
-                // The first unmatched name ends the whole loop, so later items in the same
-                // notification are not updated.
+                // An unmatched name is skipped, and later items in the same notification are
+                // still updated.
                 if (paramElement == null)
                 {
-                    return;
+                    continue;
                 }
 
                 UpdateParameterElementProperty((ParameterElement)paramElement, element);
