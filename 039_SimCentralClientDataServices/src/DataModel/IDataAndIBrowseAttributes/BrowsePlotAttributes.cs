@@ -54,9 +54,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         {
             if (entityParser.TryGetPropertyValue("LegendList", out string legendList))
             {
-                // Legends are added in reverse of the comma order and appended to the existing
-                // list without clearing it, so repeated updates accumulate entries; "a,b" adds "b"
-                // then "a".
+                // Legends replace the existing list and are added in reverse of the comma order;
+                // "a,b" adds "b" then "a".
+                plot.LegendList.Clear();
                 foreach (string legend in legendList.Split(',').Reverse())
                 {
                     plot.LegendList.Add(legend);
