@@ -392,9 +392,14 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         {
             long objectId = entityParser.GetPropertyValue<long>("ObjectKey");
             var profileItemId = entityParser.GetPropertyValue<string>("OwnerObjectKey");
-            // First, not FirstOrDefault: a variable item whose owner profile item is not yet known
-            // throws here, unlike the remove path, which skips it.
-            IProfileItem profileItem = profile.ProfileItems.First(a => a.ObjectId.ToString(CultureInfo.InvariantCulture) == profileItemId);
+            // A variable item whose owner profile item is not yet known is skipped, as on the
+            // remove path.
+            IProfileItem profileItem = profile.ProfileItems.FirstOrDefault(a => a.ObjectId.ToString(CultureInfo.InvariantCulture) == profileItemId);
+            if (profileItem == null)
+            {
+                return;
+            }
+
             IProfileVariableItem variableItem = profileItem.VariableItems.FirstOrDefault(a => a.ObjectId == objectId);
 
             // A new variable item takes every field from the message; an existing one is updated
