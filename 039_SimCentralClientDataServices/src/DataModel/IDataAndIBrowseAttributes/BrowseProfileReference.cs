@@ -109,9 +109,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             if (graphicalObjectToBeDeleted != null)
             {
                 profile.GraphicalObjects.Remove(graphicalObjectToBeDeleted);
-                // This cleanup call is on the owning profile, which stays in the flowsheet; only
-                // the reference object is removed.
-                profile.OnCleanupCalled();
+                // This cleanup call is on the removed reference object; the owning profile stays
+                // in the flowsheet.
+                (graphicalObjectToBeDeleted as SimObject)?.OnCleanupCalled();
             }
         }
     }
