@@ -65,9 +65,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             switch (notifyCollectionChangedEventArgs.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    // An Add is measured under the "Replace" label, so timings for adds and
-                    // replaces are logged under the same name.
-                    using (LogUtilities.DiagCommunication.Measure.Block("Repository", "NotifyCollectionChangedAction.Replace"))
+                    // An Add is measured under its own label, so timings for adds and
+                    // replaces are logged separately.
+                    using (LogUtilities.DiagCommunication.Measure.Block("Repository", "NotifyCollectionChangedAction.Add"))
                     {
                         AddRepositoryEntities(notifyCollectionChangedEventArgs);
                     }
@@ -231,9 +231,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             {
                 if (description != null)
                 {
-                    // UpdateDescription changes the currently open slate, not existingSlate, so it
-                    // relies on the edited slate being the open one.
-                    UpdateDescription(description);
+                    // UpdateDescription changes existingSlate, whether or not it is the open slate.
+                    UpdateDescription(existingSlate, description);
                 }
 
                 UpdateBasis(parser, existingSlate);
@@ -317,10 +316,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <summary>
         /// Updates the description.
         /// </summary>
+        /// <param name="existingSlate">The slate.</param>
         /// <param name="description">The description.</param>
-        private static void UpdateDescription(string description)
+        private static void UpdateDescription(IUomSlate existingSlate, string description)
         {
-            var existingSlate = ServerFactory.ClientDataModel.OpenUomSlate;
             var oldName = existingSlate.Name;
 
             // The slate is removed and added again so that the list raises change notifications
