@@ -37,7 +37,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 // If only AssociatedLibraryNames is present, isAllLibraryReferenced is its default
                 // false, so the list is applied and the all-libraries flag is cleared.
                 simulation.IsAllLibraryAvailable = isAllLibraryReferenced;
-                if (!isAllLibraryReferenced)
+                if (!isAllLibraryReferenced && AssociatedLibraryNamesUpdated)
                 {
                     // When all libraries are referenced the existing list is kept as is; it is
                     // only rebuilt for a restricted set.
