@@ -26,10 +26,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             if (!string.IsNullOrEmpty(name))
             {
                 var isPortInstance = modelData.GetPropertyValue<bool>("IsPortInstance");
-                // Ports fall back to the top-level model when the owner is missing. Sub-models are
-                // handed the possibly null owner, so AddModelInstance creates nothing in that
-                // case.
-                var modelInstance = !isPortInstance ? AddModelInstance(modelData, actualParentModel, parentModel) : BrowseItemAttributes.AddPortInstance(modelData, actualParentModel ?? parentModel);
+                // Ports and sub-models fall back to the top-level model when the owner is missing.
+                var modelInstance = !isPortInstance ? AddModelInstance(modelData, actualParentModel ?? parentModel, parentModel) : BrowseItemAttributes.AddPortInstance(modelData, actualParentModel ?? parentModel);
                 // Only sub-models register their properties with the owner. Ports are not
                 // registered.
                 if (!isPortInstance)
