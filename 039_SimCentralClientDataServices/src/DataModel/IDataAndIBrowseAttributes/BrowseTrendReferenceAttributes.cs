@@ -112,8 +112,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             if ( trendReference != null )
             {
                 trend.GraphicalObjects.Remove( trendReference );
-                // Cleanup is called on the owning trend, not on the removed reference.
-                trend.OnCleanupCalled();
+                // Cleanup is called on the removed reference, not on the owning trend.
+                (trendReference as SimObject)?.OnCleanupCalled();
             }
         }
     }
