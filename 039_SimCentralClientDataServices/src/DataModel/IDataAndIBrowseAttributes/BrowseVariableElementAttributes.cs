@@ -93,8 +93,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             switch (notifyCollectionChangedEventArgs.Action)
             {
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
-                    // This block is labelled "Replace" even though it handles Add.
-                    using(LogUtilities.DiagCommunication.Measure.Block(variable.Name, "NotifyCollectionChangedAction.Replace"))
+                    using(LogUtilities.DiagCommunication.Measure.Block(variable.Name, "NotifyCollectionChangedAction.Add"))
                         AddVariableElement(variable, notifyCollectionChangedEventArgs);
                     break;
 
@@ -121,8 +120,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         private static void CreateElements(IVariable variable, Dictionary<string, EntityParser> components)
         {
             // CompList is taken before anything is added. It combines the new names with the
-            // existing components, so names already present can appear twice.
-            variable.CompList = string.Join(",", components.Keys.Concat(variable.GetComponents));
+            // existing components, and each name appears only once.
+            variable.CompList = string.Join(",", components.Keys.Concat(variable.GetComponents).Distinct());
 
             List<VariableElement> addedComponents = new List<VariableElement>();
             // ToDictionary throws if two existing elements share a name.
