@@ -439,8 +439,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
             // The source is swapped before the empty check, so every tick completes exactly one
             // waiting task: false when nothing was pooled, true after a send.
-            TaskCompletionSource<bool> currentSubscriptionRequest = nextSubscriptionRequest;
-            nextSubscriptionRequest = new TaskCompletionSource<bool>();
+            TaskCompletionSource<bool> currentSubscriptionRequest;
+            lock (locker)
+            {
+                currentSubscriptionRequest = nextSubscriptionRequest;
+                nextSubscriptionRequest = new TaskCompletionSource<bool>();
+            }
 
             // Read outside locker as a quick check; the real drain happens under the lock.
             if (pooledRequest.Count <= 0)
@@ -467,27 +471,34 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                     }
                 });
 
-                if (modelItemsIncludingSubModel.Count > 0)
+                try
                 {
-                    // Subscribe to the list of monitored items
-                    SubscriptionManager.SubscribeItems(simulationObjectId, modelItemsIncludingSubModel, true);
+                    if (modelItemsIncludingSubModel.Count > 0)
+                    {
+                        // Subscribe to the list of monitored items
+                        SubscriptionManager.SubscribeItems(simulationObjectId, modelItemsIncludingSubModel, true);
 
-                    // Sent items leave the pending list, so UnsubscribeObjectValues only covers
-                    // items not yet sent.
-                    iDataObjectValuesCollection.ListRemoveRange(modelItemsIncludingSubModel);
+                        // Sent items leave the pending list, so UnsubscribeObjectValues only covers
+                        // items not yet sent.
+                        iDataObjectValuesCollection.ListRemoveRange(modelItemsIncludingSubModel);
+                    }
+
+                    if (modelItemsExcludingSubModel.Count > 0)
+                    {
+                        // Subscribe to the list of monitored items
+                        SubscriptionManager.SubscribeItems(simulationObjectId, modelItemsExcludingSubModel, false);
+
+                        iDataObjectValuesCollection.ListRemoveRange(modelItemsExcludingSubModel);
+                    }
+
+                    // Cleared while locker is held, so batches pooled during the send are not lost.
+                    pooledRequest.Clear();
+                    currentSubscriptionRequest.SetResult(true);
                 }
-
-                if (modelItemsExcludingSubModel.Count > 0)
+                catch (Exception ex)
                 {
-                    // Subscribe to the list of monitored items
-                    SubscriptionManager.SubscribeItems(simulationObjectId, modelItemsExcludingSubModel, false);
-
-                    iDataObjectValuesCollection.ListRemoveRange(modelItemsExcludingSubModel);
+                    currentSubscriptionRequest.SetException(ex);
                 }
-
-                // Cleared while locker is held, so batches pooled during the send are not lost.
-                pooledRequest.Clear();
-                currentSubscriptionRequest.SetResult(true);
             }
         }
 
