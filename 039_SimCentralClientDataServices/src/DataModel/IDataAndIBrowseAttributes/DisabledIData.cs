@@ -93,16 +93,16 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         }
 
         /// <summary>
-        /// These Task-returning unsubscribe members return null, not a completed task; awaiting the
-        /// result throws a NullReferenceException.
+        /// These Task-returning unsubscribe members return a completed task, so awaiting the
+        /// result finishes at once.
         /// </summary>
         Task ISubscriptionManager<object>.UnsubscribeDeletedSimObjectItemsByName(string objectName, IPublishable publishedObject)
         {
-            return null;
+            return Task.CompletedTask;
         }
         Task ISubscriptionManager<byte[]>.UnsubscribeDeletedSimObjectItemsByName(string objectName, IPublishable publishedObject)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         public void UnsubscribeDeletedSimObjectItemsByName(string objectName, IPublishable publishedObject)
@@ -113,12 +113,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         }
         Task ISubscriptionManager<object>.UnsubscribeDeletedSimObjectItemsByName(string objectName, string elementKey, IPublishable publishedObject)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         Task ISubscriptionManager<byte[]>.UnsubscribeDeletedSimObjectItemsByName(string objectName, string elementKey, IPublishable publishedObject)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         IRuntimeDataCollection<byte[]> ISubscriptionManager<byte[]>.MonitoredItemValues => this.monitoredItemValues1;
@@ -238,16 +238,16 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         public bool IsArrayType { get; set; }
 
         /// <summary>
-        /// Returns null; awaiting it throws, as with the other Task-returning unsubscribe members.
+        /// Returns a completed task, as with the other Task-returning unsubscribe members.
         /// </summary>
         Task ISubscriptionManager<object>.UnsubscribeKeywordItems()
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         public Task UnsubscribeItems(IReadOnlyList<RuntimeDataRequest<byte[]>> runtimeDataRequestCollection)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         void ISubscriptionManager<byte[]>.ClearCachedData()
@@ -264,12 +264,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         public Task UnsubscribeItems(IReadOnlyList<RuntimeDataRequest<object>> runtimeDataRequestCollection)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         Task ISubscriptionManager<byte[]>.UnsubscribeKeywordItems()
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         void ISubscriptionManager<object>.ClearCachedData()
@@ -290,12 +290,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         Task ISubscriptionManager<object>.UnsubscribeDeletedSimObjectItems(long objectId)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         Task ISubscriptionManager<byte[]>.UnsubscribeDeletedSimObjectItems(long objectId)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         public void UnsubscribeDeletedKeywordItems()
@@ -332,12 +332,12 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
         Task ISubscriptionManager<object>.UnsubscribeDeletedSimObjectItemsById(long objectId, string elementKey, IPublishable publishedObject)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         Task ISubscriptionManager<byte[]>.UnsubscribeDeletedSimObjectItemsById(long objectId, string elementKey, IPublishable publishedObject)
         {
-            return null;
+            return Task.CompletedTask;
         }
     }
 }
