@@ -1741,9 +1741,9 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// Badges are set again only when ProcessUpdate reports that the list changed. After the
-        /// first call, an unchanged list therefore leaves every badge cleared. SetMostSevereError
-        /// runs either way.
+        /// Badges are set again only when ProcessUpdate reports that the list changed, which it
+        /// does for every update but an empty one on a list that shows no error.
+        /// SetMostSevereError runs either way.
         /// </summary>
         [CLSCompliant(false)]
         public void UpdateModelBadgeErrors(IErrorInfo<ModelErrorType>[] errors)
@@ -2023,7 +2023,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
         /// <summary>
         /// Returns null for unknown children. For a known type, only the client types registered in
-        /// InitializeModelCollections have an entry, and any other type makes the indexer throw.
+        /// InitializeModelCollections have an entry, and any other type gives null.
         /// </summary>
         private ISimObjectCollection GetModelCollectionFromItem(Messages.ItemMsg item)
         {
@@ -2037,7 +2037,7 @@ namespace SimCentral.Client.DataServices.DataModel
             }
 
             var value = clientModelType.Value;
-            return modelCollections[value];
+            return modelCollections.TryGetValue(value, out var collection) ? collection : null;
         }
 
         /// <summary>
@@ -2354,8 +2354,11 @@ namespace SimCentral.Client.DataServices.DataModel
             foreach (var variable in removed)
             {
                 this.Sim.AllVariablesInSimulation.Remove(variable);
-                this.Sim.AllVariablesInSimulationDictionary.Remove(
-                    variable.PrimaryKeyInfo.GetOriginalPrimaryKeySuffix(2));
+                if (variable != null)
+                {
+                    this.Sim.AllVariablesInSimulationDictionary.Remove(
+                        variable.PrimaryKeyInfo.GetOriginalPrimaryKeySuffix(2));
+                }
             }
         }
 
@@ -2366,8 +2369,8 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// Goes depth-first. Each submodel is added before its descendants and before the port
-        /// instances collected by PortsRecursive. The same list is filled and returned.
+        /// Goes depth-first. Each submodel is added before its descendants and before its own port
+        /// instances. The same list is filled and returned.
         /// </summary>
         public static IReadOnlyList<IModel> SubModelRecursive(IModel model, List<IModel> children)
         {
@@ -2375,7 +2378,7 @@ namespace SimCentral.Client.DataServices.DataModel
             {
                 children.Add(submodel);
                 SubModelRecursive(submodel, children);
-                PortsRecursive(submodel, children);
+                children.AddRange(submodel.PortInstances);
             }
 
             return children;
