@@ -293,10 +293,10 @@ namespace SimCentral.Client.DataServices.DataModel
                     this.VariablesError = VariableErrorType.Error;
                     this.VariablesErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)error).Tooltip;
                 }
-                else if (error.ErrorType == OptimizationSetErrorType.VariablesDomainWarning)
+                else if (error.ErrorType == OptimizationSetErrorType.VariablesDomainWarning && this.VariablesError != VariableErrorType.Error)
                 {
-                    // With both domain error and warning present, the later one in the list
-                    // decides VariablesError; a warning can replace an error.
+                    // With both domain error and warning present, the error decides
+                    // VariablesError; a warning never replaces an error.
                     this.VariablesError = VariableErrorType.Warning;
                     this.VariablesErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)error).Tooltip;
                 }
