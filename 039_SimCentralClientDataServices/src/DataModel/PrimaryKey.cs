@@ -480,9 +480,10 @@ namespace SimCentral.Client.DataServices.DataModel
 			{
 				throw new ArgumentException("The parent key {0} is not the parent of this primary key {1}".FormatWith(parent, this.FullName));
 			}
-			// The extra one skips the dot after the parent part; IsParent has already ensured that
-			// dot is present.
-			return this.originalKey.Substring(parent.originalKey.Length + 1);
+			// For a non-root parent, the extra one skips the dot after the parent part; IsParent has
+			// already ensured that dot is present.
+			return parent.originalLevels.Length == 0 ?
+				this.originalKey : this.originalKey.Substring(parent.originalKey.Length + 1);
 		}
 
 		/// <summary>
@@ -493,7 +494,9 @@ namespace SimCentral.Client.DataServices.DataModel
 		public bool IsMatchOrParent(PrimaryKey parent)
 		{
 			return parent.keyNamespace == this.keyNamespace &&
-				this.originalKey.StartsWith(parent.originalKey, StringComparison.OrdinalIgnoreCase);
+				(parent.originalLevels.Length == 0 ||
+				 this.originalKey.Equals(parent.originalKey, StringComparison.OrdinalIgnoreCase) ||
+				 this.originalKey.StartsWith(parent.originalKey + PrimaryKey.PrimaryKeyDelimiterChar, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>
@@ -504,7 +507,8 @@ namespace SimCentral.Client.DataServices.DataModel
 		public bool IsParent(PrimaryKey parent)
 		{
 			return parent.keyNamespace == this.keyNamespace &&
-				this.originalKey.StartsWith(parent.originalKey + PrimaryKey.PrimaryKeyDelimiterChar, StringComparison.OrdinalIgnoreCase) &&
+				(parent.originalLevels.Length == 0 ||
+				 this.originalKey.StartsWith(parent.originalKey + PrimaryKey.PrimaryKeyDelimiterChar, StringComparison.OrdinalIgnoreCase)) &&
 				this.originalKey.Length > parent.originalKey.Length;
 		}
 
@@ -577,7 +581,8 @@ namespace SimCentral.Client.DataServices.DataModel
 			return work != null &&
 				this.Namespace == work.Namespace &&
 				work.NameKey.Length > this.originalKey.Length &&
-				work.NameKey.StartsWith(this.originalKey, StringComparison.OrdinalIgnoreCase);
+				work.NameKey.StartsWith(this.originalKey, StringComparison.OrdinalIgnoreCase) &&
+				(this.originalKey.Length == 0 || work.NameKey[this.originalKey.Length] == PrimaryKey.PrimaryKeyDelimiterChar);
 		}
 
 		/// <summary>
