@@ -223,7 +223,7 @@ namespace SimCentral.Client.DataServices.DataModel
                     nameField = propertyNameField,
                     valueField = new SimSessionService.Value()
                     {
-                        dataTypeField = SimSessionService.ValueDataType.DataTypeDouble,
+                        dataTypeField = SimSessionService.ValueDataType.DataTypeString,
                         itemField = (object)propertyValueField
                     }
                 }
