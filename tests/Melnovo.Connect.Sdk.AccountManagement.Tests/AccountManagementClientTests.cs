@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using ConnectStubs;
 using Melnovo.Connect.Sdk.ApiClientCore;
@@ -77,6 +78,27 @@ namespace Melnovo.Connect.Sdk.AccountManagement.Tests
 
             Assert.Equal(HttpStatusCode.NotFound, error.StatusCode);
             Assert.Contains("Account 'no-such-account' not found", error.Message);
+        }
+
+        [Fact]
+        public async Task AReplyWithoutTheEmbeddedAccountsListsNone()
+        {
+            // A reply may leave out the entry of an empty collection.
+            var options = new AuthenticationOptions { Authority = _identityProvider.Authority, ClientId = "am-tests", ClientSecret = "am-tests-secret" };
+            var connection = new ServiceToServiceConnection(options, new HttpClient(), new DefaultConnectionTokenCache(), new DefaultConnectLogger());
+            using (var http = new HttpClient(new EmptyEmbeddedReply()) { BaseAddress = _api.BaseAddress })
+            {
+                var client = new AccountManagementClient(connection, http, new DefaultConnectLogger());
+
+                Assert.Empty(await client.GetAccountsAsync());
+                Assert.Empty((await client.GetAccountsAsync(new PagedQuery<AccountQueryFilter>())).Items);
+            }
+        }
+
+        private sealed class EmptyEmbeddedReply : HttpMessageHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"_embedded\":{}}") });
         }
     }
 }
