@@ -28,6 +28,24 @@ namespace Melnovo.Connect.Sdk.Authentication.RefreshTokenStorage.Tests
         }
 
         [Fact]
+        public async Task ATokenIsListedOnceBesideAnotherFileOfItsApplication()
+        {
+            var storage = new UserProfileRefreshTokenStorage("listed-once-tests");
+            await storage.SaveAsync(new RefreshTokenStorageValue { RefreshToken = "refresh-1" });
+            var other = Path.Combine(Path.GetDirectoryName(storage.GetCredentialsFilePath("listed-once-tests")), "listed-once-tests_backup");
+            File.WriteAllText(other, "");
+            try
+            {
+                Assert.Single((await new UserProfileRefreshTokenStorage().GetAllRefreshTokens()).Where(t => t.ApplicationId == "listed-once-tests"));
+            }
+            finally
+            {
+                File.Delete(other);
+                await storage.DeleteAsync();
+            }
+        }
+
+        [Fact]
         public async Task AFileThisUserCannotDecryptIsDropped()
         {
             var storage = new UserProfileRefreshTokenStorage("undecryptable-tests");
