@@ -58,7 +58,8 @@ namespace Ixvoto.Utilities.Errors
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Hashing uses the warning type, which equal instances always share.
+            return WarningType == null ? 0 : WarningType.GetHashCode();
         }
     }
 }
