@@ -18,7 +18,10 @@ namespace Ixvoto.Utilities.Memory
             counters = new ProcessMemoryCounters { cb = (uint)Marshal.SizeOf(typeof(ProcessMemoryCounters)) };
             try
             {
-                return NativeGetProcessMemoryInfo(Process.GetCurrentProcess().Handle, out counters, counters.cb);
+                using (var proc = Process.GetCurrentProcess())
+                {
+                    return NativeGetProcessMemoryInfo(proc.Handle, out counters, counters.cb);
+                }
             }
             catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
             {
