@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using Ixvoto.Utilities.NotificationObjects;
 using Xunit;
 
@@ -13,6 +14,13 @@ namespace Ixvoto.Utilities.Tests
             public int Total => 0;
 
             public static Dictionary<string, List<string>> Mapping => GetPropertiesMapping<Mapped>();
+
+            public void Map(PropertyChangedEventArgs args)
+            {
+                MappedPropertyChanged(Mapping, args);
+                MappedMethodInvoke(GetMethodsMapping<Mapped>(), args);
+                DynamicMappedPropertyChanged(Mapping, args, "Valve");
+            }
         }
 
         [Fact]
@@ -22,6 +30,19 @@ namespace Ixvoto.Utilities.Tests
             Assert.Equal(new[] { "Total" }, mapping["A"]);
             Assert.Equal(new[] { "Total" }, mapping["B"]);
             Assert.Equal(new[] { "Total" }, mapping["C"]);
+        }
+
+        [Fact]
+        public void AChangeOfAllPropertiesIsIgnoredByTheMappings()
+        {
+            var mapped = new Mapped();
+            var changed = new List<string>();
+            mapped.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            mapped.Map(new PropertyChangedEventArgs(null));
+            mapped.Map(new PropertyChangedEventArgs("A"));
+
+            Assert.Equal(new[] { "Total" }, changed);
         }
     }
 }

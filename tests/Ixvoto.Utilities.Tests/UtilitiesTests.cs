@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.Errors;
+using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.Tasks;
 using Ixvoto.Utilities.IData;
 using Ixvoto.Utilities.ThermoData;
@@ -57,6 +58,41 @@ namespace Ixvoto.Utilities.Tests
         }
 
         [Fact]
+        public void MostSevereErrorReportsAnErrorOutsideTheRankedTypes()
+        {
+            var errors = new ModelErrorCollection();
+            errors.Add(ModelErrorType.CustomError, "custom");
+
+            Assert.Equal(ModelErrorType.CustomError, errors.MostSevereError.ErrorType);
+            Assert.Equal("custom", errors.MostSevereError.Tooltip);
+        }
+
+        [Fact]
+        public void SafeConversionsGiveTheDefaultForValuesThatDoNotConvert()
+        {
+            Assert.Equal(7, CommonUtilities.SafeConvertType<int>(null, 7));
+            Assert.Equal(7, CommonUtilities.SafeConvertType<int>("99999999999", 7));
+            Assert.False(DataTypeUtilities.IsValidValueToType<int>(new DateTime(2020, 1, 1)));
+        }
+
+        [Fact]
+        public void MessageBusHandlerMayUnsubscribeItselfWhileAMessageIsPublished()
+        {
+            var bus = new MessageBus();
+            var calls = new List<string>();
+            Action<string> once = null;
+            once = m => { calls.Add("once " + m); bus.Unsubscribe(once); };
+            bus.Subscribe(once);
+            bus.Subscribe<string>(m => calls.Add("always " + m));
+
+            bus.Publish("a");
+            bus.Subscribe(once);
+            bus.Publish((object)"b");
+
+            Assert.Equal(new[] { "once a", "always a", "always b", "once b" }, calls);
+        }
+
+        [Fact]
         public void TrackedTaskFactoryIsBusyWhileTasksRunAndIdleAfterwards()
         {
             var factory = new TrackedTaskFactory();
@@ -69,6 +105,19 @@ namespace Ixvoto.Utilities.Tests
             Assert.Equal(42, result);
             Assert.True(factory.PendingTasksCompleted);
             Assert.Equal(new[] { "busy", "idle" }, events);
+            Assert.Equal(0, factory.Count);
+        }
+
+        [Fact]
+        public void SequentialTrackedTaskFactoryIsIdleAfterAFailingTask()
+        {
+            var factory = new TrackedTaskFactory { ParallelChoice = ParallelChoice.ForceSequential };
+
+            var failing = factory.Run(() => { throw new InvalidOperationException(); });
+            var result = factory.Run(() => 42).WaitMax(5000).Result;
+
+            Assert.True(failing.IsFaulted);
+            Assert.Equal(42, result);
             Assert.Equal(0, factory.Count);
         }
 
