@@ -118,6 +118,22 @@ namespace Ixvoto.Math.Exceptions
         protected OutOfRangeException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            argumentValue = info.GetDouble("ArgumentValue");
+            minValue = info.GetDouble("MinValue");
+            maxValue = info.GetDouble("MaxValue");
+        }
+
+        /// <summary>
+        /// Stores the values along with the base exception data.
+        /// </summary>
+        /// <param name="info"></param>
+        /// <param name="context"></param>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ArgumentValue", argumentValue);
+            info.AddValue("MinValue", minValue);
+            info.AddValue("MaxValue", maxValue);
         }
 
         /// <summary>
