@@ -104,6 +104,20 @@ namespace Ixvoto.Math.Exceptions
         protected PowerException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            baseValue = info.GetDouble("BaseValue");
+            exponentValue = info.GetDouble("ExponentValue");
+        }
+
+        /// <summary>
+        /// Stores the values along with the base exception data.
+        /// </summary>
+        /// <param name="info"></param>
+        /// <param name="context"></param>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("BaseValue", baseValue);
+            info.AddValue("ExponentValue", exponentValue);
         }
 
         /// <summary>
