@@ -59,6 +59,18 @@ namespace Ixvoto.Math.Exceptions
         /// </param>
         protected SquareRootException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+            argumentValue = info.GetDouble("ArgumentValue");
+        }
+
+        /// <summary>
+        /// Stores the values along with the base exception data.
+        /// </summary>
+        /// <param name="info"></param>
+        /// <param name="context"></param>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ArgumentValue", argumentValue);
         }
 
         /// <summary>
