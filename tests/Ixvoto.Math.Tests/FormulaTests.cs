@@ -59,5 +59,16 @@ namespace Ixvoto.Math.Tests
             // The position counts the characters read, up to and including the '*' (the 5th).
             Assert.Equal("Error while trying to match '*'.   Formula  = 'x + * y = z'.   Position = '5'", exception.ToSummaryString());
         }
+
+        [Fact]
+        public void NegatedDerivativeIsWrittenAsFormulaText()
+        {
+            var data = FormulaCompiler.BuildExpression("", "y = z*x");
+            var body = new ConvertToResidVisitor().Visit(data.Expression.Body);
+
+            // d(y - z*x)/dx = -z, built as a negation node.
+            var derivative = new DerivativeExpressionVisitor("x", data.VariableMaps).Visit(body);
+            Assert.Equal("-(z)", EquationToStringVisitor.CreateFormula2(derivative, data.VariableMaps, false, out _));
+        }
     }
 }

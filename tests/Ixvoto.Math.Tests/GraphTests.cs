@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ixvoto.Math.Graph;
 using Xunit;
 
 namespace Ixvoto.Math.Tests
@@ -35,6 +36,22 @@ namespace Ixvoto.Math.Tests
             Assert.Contains("<node id=\"11\">", graphML);
             // Node 0 lists node 1, and the edge points back at the node whose row named it.
             Assert.Contains("<edge source=\"11\" target=\"10\" />", graphML);
+        }
+
+        [Fact]
+        public void EachNodeIsReachedAndGroupedOnce()
+        {
+            // a -> b, a -> c, b -> c: c is pushed from a and again from b before it is visited.
+            var graph = new Graph<string>(new[] { "a", "b", "c" }.Select(name => new Vertex<string>(name)));
+            graph.AddDirectedEdgeByValue("a", "b");
+            graph.AddDirectedEdgeByValue("a", "c");
+            graph.AddDirectedEdgeByValue("b", "c");
+            Assert.Equal(new[] { "a", "b", "c" }, graph.DepthFirstTraversal("a").Select(vertex => vertex.Value));
+            Assert.Equal(new[] { "a", "c", "b" }, graph.GetConnectedVerticesTraversable("a").Select(vertex => vertex.Value));
+
+            // 0 -> 1 and 2 -> 1: node 1 already sits in the first group.
+            var incidence = new[] { new[] { 1 }, new int[0], new[] { 1 } };
+            Assert.Equal(new[] { new[] { 0, 1 }, new[] { 2 } }, BasicGraph.ConnectedGroups(incidence).Select(group => group.ToArray()));
         }
     }
 }

@@ -27,5 +27,15 @@ namespace Ixvoto.Math.Tests
             Assert.Equal(new[] { 1, 2, 3 }, pattern.GetColCoordinates());
             Assert.Equal(new[] { new[] { 0, 2 }, new[] { 1 } }, sparse.Sparsity.ToIncidenceMatrix());
         }
+
+        [Fact]
+        public void PatternsWithDifferentNonZeroCountsAreNotTheSame()
+        {
+            var pattern = new SparsityPattern(2, 2, 2, new[] { 1, 2 }, new[] { 1, 2 });
+            var longer = new SparsityPattern(2, 2, 3, new[] { 1, 2, 1 }, new[] { 1, 2, 2 });
+
+            Assert.False(pattern.IsSame(longer, out _));
+            Assert.False(longer.IsSame(pattern, out _));
+        }
     }
 }

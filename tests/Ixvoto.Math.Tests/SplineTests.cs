@@ -39,5 +39,14 @@ namespace Ixvoto.Math.Tests
             Assert.Equal(EvaluationErrorCodes.StructuralError, spline.Evaluate(0.5, out var y, out _));
             Assert.Equal(double.PositiveInfinity, y);
         }
+
+        [Fact]
+        public void SecondDerivativeOfATooShortTableIsInfinite()
+        {
+            var spline = new SimSciSpline(new[] { Tuple.Create(0.0, 0.0), Tuple.Create(1.0, 1.0) });
+
+            Assert.Equal(StructuralErrorCodes.TooFewInputPoints, spline.GetStructuralError(out _));
+            Assert.Equal(double.PositiveInfinity, spline.EvaluateSecondDerivative(0.5));
+        }
     }
 }
