@@ -44,6 +44,22 @@ namespace HydraulicDLL.Tests
             Assert.Equal("M250.Y", p.Param16);
         }
 
+        // M752.Y above sigma 27: the law below load 15 (b*c + a) meets the 1.0 plateau at c = 15.
+        // sigma 72: b = 266.67E-06*72 - 0.0072 = 0.012, a = -0.004*72 + 1.108 = 0.82, so at
+        // c = 14.999 (area 1 m2, 14999 kg/h at 1000 kg/m3) the factor is 0.99999.
+        [Fact]
+        public void CorrFactorSigmaVisc_M752YAboveSigma27_MeetsThePlateauAtLoad15()
+        {
+            System.Type calc = typeof(PackingType).Assembly.GetType("HydraulicDLL.MdlPackingCalc");
+            calc.GetMethod("InitPack").Invoke(null, null);
+            PackingType m752y = ((Dictionary<int, PackingType>)calc.GetField("PackingTypes").GetValue(null))[42];
+            double d = System.Math.Sqrt(4.0 / System.Math.PI);
+
+            Assert.Equal("M752.Y", m752y.TypeName);
+            Assert.Equal(1.0, m752y.CorrFactorSigmaVisc(72, 1, 14999, 1000, d), 4);
+            Assert.Equal(1.0, m752y.CorrFactorSigmaVisc(72, 1, 15001, 1000, d), 4);
+        }
+
         [Fact]
         public void CalcStart_IndexNotInPackingTable_ThrowsAndKeepsLastResults()
         {
