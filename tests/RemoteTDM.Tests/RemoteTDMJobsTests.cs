@@ -82,6 +82,18 @@ public class RemoteTDMJobsTests : IClassFixture<RemoteTDMServer>, IDisposable
     }
 
     [Fact]
+    public void RemoteCopyCopiesTheFileAndAFailedCopyReachesTheClient()
+    {
+        TDMAccess.FileAccess files = RemoteFiles();
+        string source = Path.Combine(dir, "user.lb1");
+        File.WriteAllText(source, "library");
+
+        files.getInstance().fileCopyWACL(source, Path.Combine(dir, "copy.lb1"));
+        Assert.Equal("library", File.ReadAllText(Path.Combine(dir, "copy.lb1")));
+        Assert.ThrowsAny<IOException>(() => files.getInstance().fileCopyWACL(source, Path.Combine(dir, "missing", "copy.lb1")));
+    }
+
+    [Fact]
     public void LibraryIsOpenedOverLMWrapperAndAComponentsDataRead()
     {
         // A library as TDM writes it: a PURECOMP bank with methane and its critical data.
