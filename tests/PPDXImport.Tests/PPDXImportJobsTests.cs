@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using TDMAccess;
 using Xunit;
 
@@ -95,6 +97,40 @@ public class PPDXImportJobsTests : IDisposable
         Assert.Contains("NRTL bank NRTL1", report);
         Assert.Contains("*** Warning - property VIS-L (LiquidViscosity, line 65) skipped because the VIS1 function cannot be mapped", report);
         Assert.Contains("*** Warning - the following property is not recognized by the PPDX import utility - XYZ", console.ToString());
+    }
+
+    [Fact]
+    public void ImportOnACommaDecimalLocaleReadsTheSameValues()
+    {
+        // The unit file is read again under that locale; its factors and the input's values use '.'.
+        File.Copy(Path.Combine(bin, "Data", "sample.ikc"), Path.Combine(dir, "sample.ikc"));
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        PPDXImport.Uom.Reset();
+        try
+        {
+            Assert.True(PPDXImport.ImportPPDXFile.Import(Path.Combine(dir, "sample"), Path.Combine(dir, "out"), new StringWriter()));
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+            PPDXImport.Uom.Reset();
+        }
+
+        LMDataAccess lib = LMDataAccess.instance(Path.Combine(dir, "out", "sample.lb1"), (int)LMDataAccess.OPENMODE.ReadOnly);
+        lib.getPureComponentData("BASE", "PURECOMP", (int)PureComponentData.PureCompDataType.CRITICAL, "METHANE", out object critical);
+        Assert.Equal(new[] { 190.56, 4599.0 }, new[] { Math.Round(((CriticalCompData)critical).TC, 6), ((CriticalCompData)critical).PC });
+    }
+
+    [Fact]
+    public void AnAmbientTemperatureWithoutValueLeavesTheDefault()
+    {
+        File.WriteAllText(Path.Combine(dir, "ambient.ikc"), "PRIVATE\nBLOCKS AMBIENT\nEND PRIVATE\nAMBIENT\n  TEMPERATURE\nEND AMBIENT\n"
+            + File.ReadAllText(Path.Combine(bin, "Data", "sample.ikc")));
+        StringWriter console = new StringWriter();
+
+        Assert.True(PPDXImport.ImportPPDXFile.Import(Path.Combine(dir, "ambient"), Path.Combine(dir, "out"), console), console.ToString());
+        Assert.Contains("*** Ambient temperature not set", console.ToString());
     }
 
     [Fact]
