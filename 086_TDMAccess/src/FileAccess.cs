@@ -80,6 +80,7 @@ namespace TDMAccess
             {
                 oRetVal = localMachineKey.GetValue("OldTDMRoot");
                 bret = (oRetVal != null);
+                localMachineKey.Close();
             }
             return bret;
         }
@@ -93,6 +94,7 @@ namespace TDMAccess
             if (localMachineKey != null)
             {
                 oRetVal = localMachineKey.GetValue("OldTDMRoot");
+                localMachineKey.Close();
             }
             // Returns an empty string when the key or the value is missing.
             return (oRetVal == null ? "" : oRetVal.ToString());
@@ -247,13 +249,14 @@ namespace TDMAccess
             }
             catch (System.Exception ex)
             {
-                // Only failures on .lb1 files are shown to the user. All other failures are only
-                // written to the console.
+                // Only failures on .lb1 files are shown to the user; every failure reaches the
+                // caller.
                 if (path.EndsWith(".lb1"))
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message, "Library Operation Failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
                 Console.WriteLine(ex.StackTrace);
+                throw;
             }
         }
 
@@ -486,9 +489,14 @@ namespace TDMAccess
                     AccessControlSections.Access);
                 File.SetAccessControl(destinationFile, fSecurity);
             }
+            catch (PlatformNotSupportedException)
+            {
+                // No ACLs on this platform: the copy stands without them.
+            }
             catch (System.Exception e)
             {
                 Console.WriteLine(e.StackTrace);
+                throw;
             }
         }
 
