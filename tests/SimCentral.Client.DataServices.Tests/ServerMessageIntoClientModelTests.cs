@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ixvoto.Utilities.Errors;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
@@ -94,6 +95,46 @@ namespace SimCentral.Client.DataServices.Tests
             (browseFirst ? byUnitOfWork : byBrowse)();
 
             Assert.Equal(("Feed1.Out", "Valve1.In"), (flowsheet.Connectors.Single().FromPort, flowsheet.Connectors.Single().ToPort));
+        }
+
+        [Fact]
+        public void AKeyIsNeitherTheParentNorTheRouteOfASiblingWhoseNameBeginsWithIt()
+        {
+            var valve1 = new PrimaryKey("Sim:Sim 1.Main.Valve1");
+
+            Assert.True(new PrimaryKey("Sim:Sim 1.Main.Valve1.DP").IsMatchOrParent(valve1));
+            Assert.False(new PrimaryKey("Sim:Sim 1.Main.Valve10.DP").IsMatchOrParent(valve1));
+            Assert.True(valve1.ChildMatchMessage(new UnitOfWorkMsg { Namespace = "Sim:", NameKey = "Sim 1.Main.Valve1.DP" }));
+            Assert.False(valve1.ChildMatchMessage(new UnitOfWorkMsg { Namespace = "Sim:", NameKey = "Sim 1.Main.Valve10.DP" }));
+        }
+
+        [Fact]
+        public void TheServerTurningOffAllLibrariesAloneKeepsTheSimulationsLibraries()
+        {
+            var simulation = new Simulation("Sim1", 7, null);
+            simulation.AvailableLibraries.Add("Lib1");
+            var entity = new EntityParser();
+            entity.Parse("{ \"IsAllLibraryReferenced\": false }");
+            var browse = (IBrowseSimulationPropertiesAttributes)System.Activator.CreateInstance(typeof(IBrowseSimulationPropertiesAttributes).Assembly.GetType(typeof(IBrowseSimulationPropertiesAttributes).Namespace + ".BrowseSimulationPropertiesAttributes"), true);
+
+            browse.UpdateObject(simulation, entity);
+
+            Assert.False(simulation.IsAllLibraryAvailable);
+            Assert.Equal(new[] { "Lib1" }, simulation.AvailableLibraries);
+        }
+
+        [Fact]
+        public void AnOptimizationSetsVariablesDomainErrorIsNotHiddenByALaterWarning()
+        {
+            var optimizationSet = new OptimizationSet(new Simulation("Sim1", 7, null), "OS1");
+
+            optimizationSet.UpdateErrorList(new IErrorInfo<OptimizationSetErrorType>[]
+            {
+                new ErrorInfo<OptimizationSetErrorType>(OptimizationSetErrorType.VariablesDomainError, "Out of its domain"),
+                new ErrorInfo<OptimizationSetErrorType>(OptimizationSetErrorType.VariablesDomainWarning, "Near its bound")
+            });
+
+            Assert.Equal((OptimizationSet.VariableErrorType.Error, "Out of its domain"), (optimizationSet.VariablesError, optimizationSet.VariablesErrorMessage));
         }
 
         [Theory]
