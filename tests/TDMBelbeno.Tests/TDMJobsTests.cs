@@ -302,6 +302,14 @@ public partial class TDMJobsTests : IDisposable
     }
 
     [Fact]
+    public void BatchLinesThatAreIndentedCommentsOrBlankAreSkipped()
+    {
+        string copy = Path.Combine(dir, "copy.rgx");
+        Batch("  // the case to copy", "open=" + Path.Combine(bin, "Data", "case.rgx"), "   ", "saveas=" + copy);
+        Assert.Equal("VLE", ReadCase(copy).Case.CaseName);
+    }
+
+    [Fact]
     public void TdmExeRefusesABatchFileWithoutAWorkingLibrary()
     {
         string file = Path.Combine(dir, "nowork.bat");
@@ -343,6 +351,28 @@ public partial class TDMJobsTests : IDisposable
         Assert.Single(saved.DataSets);
         Assert.Single(saved.CalcOptions);
         Assert.Single(saved.Scenarios);
+    }
+
+    [Fact]
+    public void PastedCopyOfACaseIsKept()
+    {
+        string caseName = null;
+        Session(TdmXml(), form =>
+        {
+            Call(form, "menuSelectMode_Click", Field<MenuItem>(form, "menuSelectMode"), EventArgs.Empty);
+            Call(form, "menuFileNew_Click", form, EventArgs.Empty);
+            RegressCtlLib.TopCtl top = Field<RegressCtlLib.TopCtl>(form, "regressTopCtl");
+            TreeView tree = Field<TreeView>(top, "RegressTreeView");
+            TreeNode caseNode = tree.Nodes[0].Nodes.OfType<RegressCtlLib.RegressNode>().Single();
+            caseName = caseNode.Text;
+            tree.SelectedNode = caseNode;
+            Call(top, "treeCtxMenu_OnClick", "Copy", EventArgs.Empty);
+            tree.SelectedNode = tree.Nodes[0];
+            Call(form, "menuPaste_Click", form, EventArgs.Empty);
+            Assert.Equal(2, tree.Nodes[0].Nodes.OfType<RegressCtlLib.RegressNode>().Count());
+        });
+
+        Assert.True(RGDataAccess.getInstance().getRegressCaseId("Copy_1_of_" + caseName) > 0);
     }
 
     [Fact]
