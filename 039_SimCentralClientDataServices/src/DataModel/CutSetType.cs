@@ -399,9 +399,12 @@ namespace SimCentral.Client.DataServices.DataModel
                         ((ISimObject) go).ProcessDirtyItemMsg(item);
                         break;
                     case "CutSetTypeTemperature":
-                        // Each message creates a new cut item; nothing here checks for an existing
-                        // one with the same id.
-                        this.AddNewTemperatureCutItemType(item);
+                        // A cut item already listed under the same id (a clean reload) is not
+                        // added again.
+                        if (this.TemperatureCutItems.GetSimObject(item.ObjectId) == null)
+                        {
+                            this.AddNewTemperatureCutItemType(item);
+                        }
                         break;
                 }
             }
