@@ -86,7 +86,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
       foreach (Messages.ItemMsg item in items)
       {
-        if (item.ItemType == @"BlendAssay")
+        if (item.ItemType == @"BlendAssay" && BlendAssays.GetSimObject(item.ObjectId) == null)
         {
           BlendAssay newBlendAssay = new BlendAssay(this, item);
           newBlendAssay.ProcessDirtyItemMsg(item);
@@ -141,8 +141,8 @@ namespace SimCentral.Client.DataServices.DataModel
     }
 
     /// <summary>
-    /// Clean items are treated as new, so each BlendAssay in a clean batch is added again; a batch
-    /// that repeats an assay already present adds it twice.
+    /// Clean items are treated as new; a BlendAssay already present under the same id is not
+    /// added again.
     /// </summary>
     public override void ProcessUnitOfWorkCleanItems(Messages.ItemMsg[] items)
     {
