@@ -137,6 +137,51 @@ namespace SimCentral.Client.DataServices.Tests
             Assert.Equal((OptimizationSet.VariableErrorType.Error, "Out of its domain"), (optimizationSet.VariablesError, optimizationSet.VariablesErrorMessage));
         }
 
+        [Fact]
+        public void AFlowsheetWithNoDataExtensionListsItsChildren()
+        {
+            Assert.Empty(new Flowsheet(new Simulation("Sim1", 7, null), "Main").Children);
+        }
+
+        [Fact]
+        public void AReorderedCompListsElementsTakeTheServersStringsUnderTheirOwnNames()
+        {
+            var equation = new Equation(new Flowsheet(new Simulation("Sim1", 7, null), "Main"), "Eq1") { CompList = "A,B" };
+            equation.CompList = "B,A";
+            var item = new ItemMsg { Name = "Eq1", ItemType = "Equation" };
+            item.AddStrings(new Dictionary<string, string> { ["BadgeColor[A]"] = "Red" });
+
+            equation.ProcessDirtyItemMsgStrings(item);
+
+            Assert.Equal(new[] { ("A", BadgeColor.Red), ("B", BadgeColor.Transparent) },
+                equation.EquationElements.Select(e => (e.Name, e.BadgeColor)).OrderBy(e => e.Name));
+        }
+
+        [Fact]
+        public void ACleanUnitOfWorkSentAgainLeavesOneOfEachCurveVariableAndCurveSet()
+        {
+            var curveType = new CurveType(null, "Curve1");
+            var variable = new ItemMsg { Name = "Y", ObjectId = 11, ItemType = "CurveTypeVariable" };
+            variable.AddStrings(new Dictionary<string, string> { ["CurveVariableType"] = "Dependent" });
+            var curveSet = new ItemMsg { Name = "Set1", ObjectId = 12, ItemType = "CurveTypeCurveSet" };
+            curveSet.AddDoubles(new Dictionary<string, double> { ["T"] = 300 });
+
+            curveType.ProcessUnitOfWorkCleanItems(new[] { variable, curveSet });
+            curveType.ProcessUnitOfWorkCleanItems(new[] { variable, curveSet });
+
+            Assert.Equal((1, 1), (curveType.DependentVariables.Count, curveType.CurveSets.Count));
+        }
+
+        [Fact]
+        public void AnExportTheServerAnswersWithNoStatusEndsInsteadOfWaitingForever()
+        {
+            var export = new System.Threading.Tasks.TaskCompletionSource<DataAccess.ExportError>();
+
+            new ClientCallbacks(null).OnExportSim(new ExportSimulationMsg { CommandStatus = ExportSimulationMsg.CmdStatus.NoStatus }, "Sim1.simx", true, export);
+
+            Assert.True(export.Task.IsFaulted);
+        }
+
         [Theory]
         [InlineData(SimulationMode.Process, CommonConstants.SimulationMode.Process)]
         [InlineData(SimulationMode.Dynamics, CommonConstants.SimulationMode.Dynamics)]
