@@ -91,14 +91,14 @@ namespace SimCentral.Client.ObveRo.Builder
             }
 
             XNamespace schema = ns.LookupNamespace("x");
-            // Only the first fluid whose Type matches exactly is used; if none matches, the next
-            // call throws.
+            // Only the first fluid whose Type matches exactly is used; if none matches, the list
+            // is empty.
             var fluidElement = simulationRootElement
                 .Elements(schema + "Library")
                 .Elements(schema + "Fluid")
                 .FirstOrDefault(f => f.Elements(schema + "Type").Any(t => t.Value == fluid));
             var localcomplist = new List<string>();
-            var componentElement = fluidElement.XPathSelectElements("./x:Components/x:Component", ns);
+            var componentElement = fluidElement?.XPathSelectElements("./x:Components/x:Component", ns) ?? Enumerable.Empty<XElement>();
             foreach (XElement component in componentElement)
             {
                 string compName = component.XPathSelectElement("./x:Name", ns).Value;
