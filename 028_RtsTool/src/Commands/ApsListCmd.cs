@@ -46,14 +46,18 @@ namespace RtsTool.Commands
                 async () =>
                 {
                     var windowsChannel = common.RtsServerChannel(server);
-                    Simcentralrts.RtsServerSvc.RtsServerSvcClient windowsClient = common.CreateRtsServerSvcClient(windowsChannel);
+                    try
+                    {
+                        Simcentralrts.RtsServerSvc.RtsServerSvcClient windowsClient = common.CreateRtsServerSvcClient(windowsChannel);
 
-                    var response = windowsClient.ListInstances(new Empty());
-                    ListInstances(response.Instances);
-
-                    // The channel is shut down only after the list is printed. If the call throws,
-                    // the shutdown is skipped.
-                    await windowsChannel.ShutdownAsync().ConfigureAwait(false);
+                        var response = windowsClient.ListInstances(new Empty());
+                        ListInstances(response.Instances);
+                    }
+                    finally
+                    {
+                        // The channel is shut down after the list is printed, or after the call throws.
+                        await windowsChannel.ShutdownAsync().ConfigureAwait(false);
+                    }
                     return (string.Empty, ServerRunStatus.Info);
                 });
 
