@@ -57,13 +57,20 @@ namespace RtsTool.Commands
                 }
 
                 var channel = common.RtsServerChannel(server);
-                var client = common.CreateRtsServerSvcClient(channel);
-                Simcentralrts.ServerRunReply reply = client.StartBackfillRun(new Simcentralrts.ServerRunSequenceRequest
+                Simcentralrts.ServerRunReply reply;
+                try
                 {
-                    SequenceName = sequenceAndTimestamp[0],
-                    HistTimestamp = sequenceAndTimestamp.Count > 1 ? sequenceAndTimestamp[1] : string.Empty,
-                });
-                await channel.ShutdownAsync().ConfigureAwait(false);
+                    var client = common.CreateRtsServerSvcClient(channel);
+                    reply = client.StartBackfillRun(new Simcentralrts.ServerRunSequenceRequest
+                    {
+                        SequenceName = sequenceAndTimestamp[0],
+                        HistTimestamp = sequenceAndTimestamp.Count > 1 ? sequenceAndTimestamp[1] : string.Empty,
+                    });
+                }
+                finally
+                {
+                    await channel.ShutdownAsync().ConfigureAwait(false);
+                }
 
                 return (reply.ReplyMessage, reply.ReplyStatus);
             });
