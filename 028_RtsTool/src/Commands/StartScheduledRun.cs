@@ -57,13 +57,20 @@ namespace RtsTool.Commands
                 }
 
                 var channel = common.RtsServerChannel(server);
-                var client = common.CreateRtsServerSvcClient(channel);
-                Simcentralrts.ServerRunReply reply = client.StartScheduledRun(new Simcentralrts.ServerStartScheduledRunRequest
+                Simcentralrts.ServerRunReply reply;
+                try
                 {
-                    SequenceName = sequenceAndSchedule[0],
-                    SchRunName = sequenceAndSchedule.Count > 1 ? sequenceAndSchedule[1] : string.Empty,
-                });
-                await channel.ShutdownAsync().ConfigureAwait(false);
+                    var client = common.CreateRtsServerSvcClient(channel);
+                    reply = client.StartScheduledRun(new Simcentralrts.ServerStartScheduledRunRequest
+                    {
+                        SequenceName = sequenceAndSchedule[0],
+                        SchRunName = sequenceAndSchedule.Count > 1 ? sequenceAndSchedule[1] : string.Empty,
+                    });
+                }
+                finally
+                {
+                    await channel.ShutdownAsync().ConfigureAwait(false);
+                }
 
                 return (reply.ReplyMessage, reply.ReplyStatus);
             });
