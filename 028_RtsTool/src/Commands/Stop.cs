@@ -58,9 +58,16 @@ namespace RtsTool.Commands
                 }
 
                 var channel = common.RtsServerChannel(server);
-                var client = common.CreateRtsServerSvcClient(channel);
-                Simcentralrts.ServerInstanceReply reply = client.StopInstance(new Simcentralrts.ServerApsStopRequest { InstanceName = instanceName });
-                await channel.ShutdownAsync().ConfigureAwait(false);
+                Simcentralrts.ServerInstanceReply reply;
+                try
+                {
+                    var client = common.CreateRtsServerSvcClient(channel);
+                    reply = client.StopInstance(new Simcentralrts.ServerApsStopRequest { InstanceName = instanceName });
+                }
+                finally
+                {
+                    await channel.ShutdownAsync().ConfigureAwait(false);
+                }
 
                 return (reply.ReplyMessage, reply.Succeeded ? Simcentralrts.ServerRunStatus.Success : Simcentralrts.ServerRunStatus.Warn);
             });
