@@ -51,9 +51,16 @@ namespace RtsTool.Commands
                 }
 
                 var channel = common.RtsServerChannel(server);
-                var client = common.CreateRtsServerSvcClient(channel);
-                Simcentralrts.ServerRunReply reply = client.StopScheduledRun(new Simcentralrts.ServerStopScheduledRunRequest { SequenceName = sequenceName });
-                await channel.ShutdownAsync().ConfigureAwait(false);
+                Simcentralrts.ServerRunReply reply;
+                try
+                {
+                    var client = common.CreateRtsServerSvcClient(channel);
+                    reply = client.StopScheduledRun(new Simcentralrts.ServerStopScheduledRunRequest { SequenceName = sequenceName });
+                }
+                finally
+                {
+                    await channel.ShutdownAsync().ConfigureAwait(false);
+                }
 
                 return (reply.ReplyMessage, reply.ReplyStatus);
             });
