@@ -164,6 +164,17 @@ namespace RtsTool.Tests
         }
 
         [Fact]
+        public void Status_goes_to_a_file_with_the_extension_of_a_format_given_in_capitals()
+        {
+            string file = Path.Combine(f.Root, "status");
+
+            (int exitCode, string output) = f.Run("status", "-f", "CSV", "-o", file);
+
+            Assert.True(exitCode == 0, output);
+            Assert.StartsWith("InstanceName,HostStatus,", File.ReadAllText(file + ".csv"));
+        }
+
+        [Fact]
         public void Instances_are_created_listed_and_deleted()
         {
             (int exitCode, string output) = f.Run("sc-create", "lab");
