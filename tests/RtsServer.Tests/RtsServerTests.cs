@@ -5,6 +5,8 @@ using System.Linq;
 using System.Threading;
 using Google.Protobuf.WellKnownTypes;
 using Newtonsoft.Json.Linq;
+using RtsTaskCommon;
+using SimCentral.Rts.Shared.Settings;
 using Simcentralrts;
 using Xunit;
 
@@ -97,6 +99,19 @@ namespace RtsServer.Tests
             {
                 f.Client.StopScheduledRun(new ServerStopScheduledRunRequest { SequenceName = "Sample" });
             }
+        }
+
+        [Fact]
+        public void Schedule_with_a_zero_interval_gets_no_next_run_and_a_message()
+        {
+            var settings = new SequenceSettings();
+            settings.scheduled_runs["default"] = new SequenceSettings.scheduled_runs_type { is_default = true, interval = "00:00:00", offset = "01:00:00" };
+
+            (DateTime nextRun, bool valid, string message) = RuntimeCalculator.GetNextRuntime(null, new DateTime(2024, 1, 3, 12, 0, 0), settings, "Sample", "default");
+
+            Assert.False(valid);
+            Assert.Equal(DateTime.MinValue, nextRun);
+            Assert.Contains("Interval 00:00:00", message);
         }
 
         [Fact]
