@@ -69,6 +69,29 @@ namespace SimCentral.Client.ObveRo.Tests
         }
 
         [Fact]
+        public async Task FeedsAndProductsFollowEachSimulationThatOneDataSourceReads()
+        {
+            foreach (var file in new[] { "process.libx", "VariableTypes.xml" })
+            {
+                File.Copy(Path.Combine(DataFolder, file), Path.Combine(folder, file));
+            }
+
+            string plant = File.ReadAllText(Path.Combine(DataFolder, "Plant.simx"));
+            File.WriteAllText(Path.Combine(folder, "Plant.simx"), plant);
+            File.WriteAllText(Path.Combine(folder, "Other.simx"), plant.Replace("Plant", "Other").Replace("V1", "V9"));
+            var dataSource = NewDataSource();
+
+            await dataSource.GetTableData(new InputData { SimulationName = "Plant", SnapshotName = "Base" }, folder);
+            var (code, data) = await dataSource.GetTableData(new InputData { SimulationName = "Other", SnapshotName = "Base" }, folder);
+
+            Assert.Equal(ReturnCode.E_Success, code);
+            var valve = data.Tables["process.Valve"].Rows.Cast<DataRow>().Single();
+            Assert.Equal("V9", valve["Name"]);
+            Assert.Equal(new[] { "S1" }, (string[])valve["Feeds"]);
+            Assert.Equal(new[] { "S2" }, (string[])valve["Products"]);
+        }
+
+        [Fact]
         public async Task AMissingSimulationIsReportedAndGivesNoData()
         {
             var (code, data) = await NewDataSource().GetTableData(new InputData { SimulationName = "Nowhere", SnapshotName = "Base" }, folder);
