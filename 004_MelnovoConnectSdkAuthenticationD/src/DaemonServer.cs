@@ -74,7 +74,6 @@ namespace Melnovo.Connect.Sdk.Authentication.Daemon
             }
             catch
             {
-                found = null;
                 return null;
             }
             finally

@@ -534,12 +534,6 @@ namespace RegressCtlLib
                     // alphaCaseNumber is static, so case names keep counting up across batches in
                     // the same process, e.g. alpha1, alpha2, alpha3.
                     caseName = "alpha" + alphaCaseNumber++;
-                    if (EqOS == null && sWriter != null)
-                    {
-                        WriteLogHeader("Error");
-                        sWriter.WriteLine("BatchName:" + batchName + ", No EOS specified for case:" + caseName + "..Aborting");
-                        return 0;
-                    }//end if
 
                     // EOS values are read upper-cased; a purely numeric value also sets alphaForm,
                     // otherwise alphaForm stays -1 and only the name is meaningful.

@@ -2385,21 +2385,6 @@ namespace SimCentral.Client.DataServices.DataModel
         }
 
         /// <summary>
-        /// Adds this model's port instances, then those of every nested submodel.
-        /// </summary>
-        public static IEnumerable<IModel> PortsRecursive(IModel model, List<IModel> children)
-        {
-            children.AddRange(model.PortInstances);
-
-            foreach (var submodel in model.Submodels)
-            {
-                PortsRecursive(submodel, children);
-            }
-
-            return children;
-        }
-
-        /// <summary>
         /// Depth-first search comparing full primary keys, ignoring case. The first match wins.
         /// Returns null when nothing matches, including when the model has no submodels.
         /// </summary>
