@@ -34,10 +34,9 @@ namespace SimCentral.Client.DataServices.DataModel
 
         void SetSimulation()
         {
-            // Walks the whole owner chain and assigns on every step, so Sim ends as the outermost
-            // owner's value: null unless the root owner is an ISimulation, even when a nearer
-            // owner is one.
-            for (var curOwner = owner; curOwner != null; curOwner = curOwner.Owner)
+            // Walks the owner chain until an owner is an ISimulation, so Sim ends as the nearest
+            // simulation owner, or null when no owner in the chain is one.
+            for (var curOwner = owner; curOwner != null && Sim == null; curOwner = curOwner.Owner)
             {
                 Sim = curOwner as ISimulation;                
             }
