@@ -117,6 +117,8 @@ namespace SimCentral.Client.DataServices.DataModel
         public Trend(ISimObject owner, ItemMsg item)
             : base(owner, "Trend", item)
         {
+            string maxNumberOfPointsConfig = AppSettingsManager.AppSettings.GetConfigValue("MaximumNumberOfPoints");
+            this.MaximumNumberOfPoints = !string.IsNullOrEmpty(maxNumberOfPointsConfig) && int.TryParse(maxNumberOfPointsConfig, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out var maxNumberOfPoints) ? maxNumberOfPoints : DefaultMaximumNumberOfPoints;
         }
 
         #endregion Constructors
@@ -479,7 +481,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 var plotDataPointCollection = dataPointFirstOrDefault.Data;
                 if (plotDataPointCollection[plotDataPointCollection.Count - 1].XValue - dataPointFirstOrDefault.Data[0].XValue > this.TimeSpan)
                 {
-                    foreach (var timeSeries in this.TrendTimeSeriesCollection)
+                    foreach (var timeSeries in this.TrendTimeSeriesCollection.Where(t => t.Data.Count > 0))
                     {
                         this.TrimTrendHistoryAccordingToTimeSpan(timeSeries);
                     }
