@@ -329,10 +329,10 @@ namespace SimCentral.Client.DataServices.DataModel
 
         public void UpdateVariableKey(string newSimName)
         {
-            // The part before the first '.' is taken as the simulation name. Replace swaps every
-            // place that text appears in the key, not only the leading segment.
+            // The part before the first '.' is taken as the simulation name. Only that leading
+            // segment is swapped for the new name.
             var oldSimName = VariablePrimaryKey.Split('.')[0];
-            VariablePrimaryKey = VariablePrimaryKey.Replace(oldSimName, newSimName);
+            VariablePrimaryKey = newSimName + VariablePrimaryKey.Substring(oldSimName.Length);
         }
 
         public virtual void PreDelete()
