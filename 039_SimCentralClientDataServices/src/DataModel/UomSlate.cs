@@ -65,7 +65,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             Name = slateName;
             // Kept as its own field so name lookups need no case changes. A Rename later updates
-            // only Name and leaves this unchanged.
+            // this together with Name.
             LowercaseName = slateName.ToLowerInvariant();
         }
 
@@ -99,7 +99,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             // The server sends a rename under the key "Rename", which is mapped onto Name. A
             // "Name" key reaches here but is never applied.
-            if (slateitem.Key.Contains("Rename") && slateitem.Value != null) Name = slateitem.Value;
+            if (slateitem.Key.Contains("Rename") && slateitem.Value != null) { Name = slateitem.Value; LowercaseName = slateitem.Value.ToLowerInvariant(); }
             if (slateitem.Key.Contains("Category") && slateitem.Value != null) Category = slateitem.Value;
             if (slateitem.Key.Contains("SlateType") && slateitem.Value != null) SlateType = slateitem.Value;
             if (slateitem.Key.Contains("Description") && slateitem.Value != null) Description = slateitem.Value;
