@@ -118,21 +118,23 @@ namespace SimCentral.Client.DataServices.DataModel.UowProcessor
         /// <param name="itemMsg">The New Items to process.</param>
         private void ProcessUnitOfWorkRoleNewItems(ItemMsg[] itemMsg)
         {
-            // Only the first new item is turned into a role. Any further items in the same array
-            // are ignored.
-            var role = new Role(itemMsg[0].Name);
-            clientDataModel.Roles.Add(role);
-            //now that the roles list item has been created need to go get data for this new role
-            var primaryKey = new PrimaryKey(PrimaryKey.KeyNamespace.Role, new[] { role.Name });
+            // Each new item is turned into a role.
+            foreach (var item in itemMsg)
+            {
+                var role = new Role(item.Name);
+                clientDataModel.Roles.Add(role);
+                //now that the roles list item has been created need to go get data for this new role
+                var primaryKey = new PrimaryKey(PrimaryKey.KeyNamespace.Role, new[] { role.Name });
 
-            if (LogUtilities.DiagClientCmdLogging.IsDiagnosticFlagsOn)
-            { 
-                LogUtilities.DiagClientCmdLogging.LogInfo("DiagClientCmdLogging - ProcessUnitOfWorkRoleNewItems: {0}", primaryKey.FullName);
+                if (LogUtilities.DiagClientCmdLogging.IsDiagnosticFlagsOn)
+                { 
+                    LogUtilities.DiagClientCmdLogging.LogInfo("DiagClientCmdLogging - ProcessUnitOfWorkRoleNewItems: {0}", primaryKey.FullName);
+                }
+
+                // The role is added with just its name. Its details arrive through the fetched unit of
+                // work.
+                clientDataModel.ClientDataAccess.FetchUnitOfWork(primaryKey);
             }
-
-            // The role is added with just its name. Its details arrive through the fetched unit of
-            // work.
-            clientDataModel.ClientDataAccess.FetchUnitOfWork(primaryKey);
         }
         #endregion
     }
