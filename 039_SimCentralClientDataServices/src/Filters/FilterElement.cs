@@ -17,9 +17,12 @@ namespace SimCentral.Client.DataServices.Filters
             get
             {
                 Filter.FilterScope parsedValue = Filter.FilterScope.None;
-                // TryGetValue resets the default to None-equivalent default(FilterScope) on a
-                // miss, which is All (0), not None.
-                filterScopes.TryGetValue(this.Name, out parsedValue);
+                // TryGetValue sets default(FilterScope) on a miss, which is All (0), not None,
+                // so a null or unmatched name falls back to None here.
+                if (this.Name == null || !filterScopes.TryGetValue(this.Name, out parsedValue))
+                {
+                    parsedValue = Filter.FilterScope.None;
+                }
                 return parsedValue;
             }
         }
