@@ -30,6 +30,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
    {
       private Guid mConnectionId = Guid.Empty;
       private CancellationTokenSource mCancelSource = new CancellationTokenSource();
+      private readonly object mConnectionLock = new object();
       
       /// <summary>
       /// Constructor.
@@ -87,17 +88,17 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       /// </summary>
       public Guid ConnectionId
       {
-         get { return (mConnectionId); }
+         get { lock (mConnectionLock) { return (mConnectionId); } }
       }
 
       public ProxyTrustLevel ConnectionStatus
       {
          get
          {
-            // This throws a NullReferenceException when the repository holds no data for the ID,
-            // for example after a close has cleared the ID to Guid.Empty.
-            var connectionData = ConnectionDataRepository.GetSpecific(mConnectionId);
-            var result = connectionData.Trust;
+            // When the repository holds no data for the ID, for example after a close has cleared
+            // the ID to Guid.Empty, the default trust level is reported.
+            var connectionData = ConnectionDataRepository.GetSpecific(ConnectionId);
+            var result = connectionData != null ? connectionData.Trust : default(ProxyTrustLevel);
             return (result);
          }
       }
@@ -145,9 +146,8 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
             // throw. On an exception the ID stays Guid.Empty, because CloseChannelConnection
             // cleared it above.
             SystemAuthentication.Connect<TContract>(Channel, solutionName, securityToken, crypto, out connectionId);
-            mConnectionId = connectionId;
-            // Each successful open starts a new renewal thread, but every thread checks the same
-            // mCancelSource.
+            lock (mConnectionLock) { mConnectionId = connectionId; }
+            // Each successful open starts a new renewal thread with its own cancellation source.
             StartAutomaticConnectionRenewal();
          }
          catch (Exception exc)
@@ -169,6 +169,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
          var result = ArchestrAResult.Create();
 
          // With no open connection (Guid.Empty) this does nothing and returns an empty result.
+         lock (mConnectionLock)
          if (mConnectionId != Guid.Empty)
          {
             try
@@ -205,7 +206,10 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
 
          // The ID returned by Renew replaces the current one. Later signing and repository lookups
          // use the new ID.
-         mConnectionId = SystemAuthentication.Renew(Channel, cryptographicConfiguration.ToConfig(), mConnectionId);
+         lock (mConnectionLock)
+         {
+            mConnectionId = SystemAuthentication.Renew(Channel, cryptographicConfiguration.ToConfig(), mConnectionId);
+         }
 
          return (result);
       }
@@ -215,9 +219,12 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       /// </summary>
       public void StartAutomaticConnectionRenewal()
       {
-         // Nothing here stops a thread that is already running. Calling this twice leaves two
-         // renewal loops that share one cancellation source.
+         // Any running renewal loop is cancelled, and the new thread gets a fresh cancellation
+         // source of its own.
+         mCancelSource.Cancel();
+         mCancelSource = new CancellationTokenSource();
          mRenewThread = new System.Threading.Thread(ConnectionRenewWork);
+         mRenewThread.IsBackground = true;
          mRenewThread.Start(this);
       }
 
@@ -226,8 +233,8 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       /// </summary>
       public void StopAutomaticConnectionRenewal()
       {
-         // Cancellation cannot be reset. After this call, any renewal thread started later exits
-         // without renewing, because mCancelSource is never recreated.
+         // Cancellation cannot be reset, so StartAutomaticConnectionRenewal creates a new
+         // cancellation source for each thread it starts.
          mCancelSource.Cancel();
       }
 
@@ -245,7 +252,9 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
 
          if (proxy != null)
          {
-            if (proxy.mCancelSource.Token.IsCancellationRequested == false)
+            var cancelToken = proxy.mCancelSource.Token;
+
+            if (cancelToken.IsCancellationRequested == false)
             {
                if (ConnectionDataRepository.GetSpecific(proxy.ConnectionId) != null)
                {
@@ -260,7 +269,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
                   // microseconds, so the thread wakes very often until the first renewal.
                   var sleepDuration = new TimeSpan(100);  // Start off with a small loop interval.
 
-                  while (proxy.mCancelSource.Token.IsCancellationRequested == false)
+                  while (cancelToken.IsCancellationRequested == false)
                   {
                      // Cancellation is only seen between sleeps, so stopping can take up to one
                      // sleep interval to take effect.
@@ -270,26 +279,34 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
                      // be in local time for the renewal time to be right.
                      if (System.DateTime.Now > renewTime)
                      {
-                        var cryptoConfig = new CryptographicConfiguration();
+                        try
+                        {
+                           var cryptoConfig = new CryptographicConfiguration();
 
-                        // The crypto configuration is looked up by name from the current
-                        // connection's data, so a renewal reuses the algorithms the connection
-                        // already has.
-                        cryptoConfig.FromConfig(CryptographicConfigRepository.GetSpecific(ConnectionDataRepository.GetSpecific(proxy.ConnectionId).CryptographicConfigurationName));
+                           // The crypto configuration is looked up by name from the current
+                           // connection's data, so a renewal reuses the algorithms the connection
+                           // already has.
+                           cryptoConfig.FromConfig(CryptographicConfigRepository.GetSpecific(ConnectionDataRepository.GetSpecific(proxy.ConnectionId).CryptographicConfigurationName));
 
-                        // Renewal replaces mConnectionId. The lines below read the repository with
-                        // the new ID, so they rely on the renewal having stored data for that ID.
-                        proxy.RenewChannelConnection(cryptoConfig);
+                           // Renewal replaces mConnectionId. The lines below read the repository with
+                           // the new ID, so they rely on the renewal having stored data for that ID.
+                           proxy.RenewChannelConnection(cryptoConfig);
 
-                        // Determine the next time to try renewal.
+                           // Determine the next time to try renewal.
 
-                        connectionSpan = ConnectionDataRepository.GetSpecific(proxy.ConnectionId).ConnectionLifetimeTimeSpan;
-                        // After a renewal, the next renewal time is counted from now rather than
-                        // from the creation time stored in the repository.
-                        renewTime = System.DateTime.Now + connectionSpan - ApplicationSettings.RenewBuffer;
-                        // After the first renewal the poll interval becomes a tenth of
-                        // RenewBuffer. For example, a 5-minute buffer gives 30-second sleeps.
-                        sleepDuration = new TimeSpan(ApplicationSettings.RenewBuffer.Ticks / 10);
+                           connectionSpan = ConnectionDataRepository.GetSpecific(proxy.ConnectionId).ConnectionLifetimeTimeSpan;
+                           // After a renewal, the next renewal time is counted from now rather than
+                           // from the creation time stored in the repository.
+                           renewTime = System.DateTime.Now + connectionSpan - ApplicationSettings.RenewBuffer;
+                           // After the first renewal the poll interval becomes a tenth of
+                           // RenewBuffer. For example, a 5-minute buffer gives 30-second sleeps.
+                           sleepDuration = new TimeSpan(ApplicationSettings.RenewBuffer.Ticks / 10);
+                        }
+                        catch (Exception)
+                        {
+                           // A failed renewal is tried again after the regular poll interval.
+                           sleepDuration = new TimeSpan(ApplicationSettings.RenewBuffer.Ticks / 10);
+                        }
                      }
                   }
                }
@@ -395,7 +412,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
 
          // Every request after Connect is signed with the current connection ID, so it must be
          // set, and up to date after a renewal.
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          var response = ((IArchestrAService)this).AuthenticateMe(request);
 
@@ -428,7 +445,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       {
          var request = new AuthenticateMeRequest(consumerAuthenticationData);
 
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          return (((IArchestrAService)this).BeginAuthenticateMe(request, callback, asyncState));
       }
@@ -485,7 +502,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
 
          // The request is signed with the current ID, while newConnectionId names the ID that will
          // replace it.
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          var response = ((IArchestrAService)this).Renew(request);
 
@@ -527,7 +544,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       {
          var request = new RenewRequest(consumerAuthenticationData, newConnectionId, newConsumerPublicKey, cryptographicConfiguration);
 
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          return (((IArchestrAService)this).BeginRenew(request, callback, asyncState));
       }
@@ -780,7 +797,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
          var request = new UpdateSystemAuthenticationConfigurationRequest(encryptedConfigurationData, initializationVector);
 
          // This call returns no response, so nothing is checked beyond what the channel throws.
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          ((IArchestrAService)this).UpdateSystemAuthenticationConfiguration(request);
       }
@@ -804,7 +821,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       {
          var request = new UpdateSystemAuthenticationConfigurationRequest(encryptedConfigurationData, initializationVector);
 
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          return (((IArchestrAService)this).BeginUpdateSystemAuthenticationConfiguration(request, callback, asyncState));
       }
@@ -856,7 +873,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
       {
          var request = new DisconnectRequest(consumerAuthenticationData);
 
-         SystemAuthentication.Sign(request, mConnectionId);
+         SystemAuthentication.Sign(request, ConnectionId);
 
          return (((IArchestrAService)this).BeginDisconnect(request, callback, asyncState));
       }
@@ -895,6 +912,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Consumers.Base.V3.Common
          }
          catch
          {
+            Abort();
          }
       }
    }
