@@ -287,6 +287,10 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                 {
                     this.Item = result;
                 }
+                else
+                {
+                    this.Item = false;
+                }
             }
             catch
             {
@@ -440,6 +444,10 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                 if (System.DateTime.TryParse(typedValue, out result))
                 {
                     this.Item = result;
+                }
+                else
+                {
+                    this.Item = default(System.DateTime);
                 }
             }
             catch
@@ -738,6 +746,10 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                 {
                     this.Item = result;
                 }
+                else
+                {
+                    this.Item = 0d;
+                }
             }
             catch
             {
@@ -819,7 +831,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
             }
             catch
             {
-                this.Item = default(System.TimeSpan);
+                this.Item = System.Xml.XmlConvert.ToString(default(System.TimeSpan));
             }
         }
 
@@ -1226,7 +1238,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
             this.SetGMonthDay(typedValue.Month, typedValue.Day);
         }
 
-        static readonly string GYEAR_PATTERN = "(?<Year>[0-9][0-9][0-9][1-9])";
+        static readonly string GYEAR_PATTERN = "(?<Year>[0-9][0-9][0-9][0-9])";
         static readonly System.Text.RegularExpressions.Regex GYEAR_REGEX = new System.Text.RegularExpressions.Regex(GYEAR_PATTERN);
         private static bool ParseGYear(string stringValue, out int year)
         {
@@ -1322,7 +1334,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
             }
         }
 
-        static readonly string GYEARMONTH_PATTERN = "(?<Year>[0-9][0-9][0-9][1-9])-(?<Month>[0-1][0-9])";
+        static readonly string GYEARMONTH_PATTERN = "(?<Year>[0-9][0-9][0-9][0-9])-(?<Month>[0-1][0-9])";
         static readonly System.Text.RegularExpressions.Regex GYEARMONTH_REGEX = new System.Text.RegularExpressions.Regex(GYEARMONTH_PATTERN);
         private static bool ParseGYearMonth(string stringValue, out int year, out int month)
         {
@@ -1531,6 +1543,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                 else if (this.Item is string)
                 {
                     byte[] tempValue = (this.Item as string).FromHexToByteArray();
+                    result = true;
                 }
             }
             catch
@@ -3056,6 +3069,11 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                         this.SetNonPositiveInteger(data);
                         break;
                     }
+                case VariantValueDataType.TypeNormalizedString:
+                    {
+                        this.SetNormalizedString(data);
+                        break;
+                    }
                 case VariantValueDataType.TypePositiveInteger:
                     {
                         this.SetPositiveInteger(data);
@@ -3130,7 +3148,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                         {
                             if (this.GetUri() != otherObject.GetUri())
                             {
-                                result = this.GetUri().ToString().CompareTo(otherObject.GetUri().ToString());
+                                result = string.Compare(System.Convert.ToString(this.GetUri()), System.Convert.ToString(otherObject.GetUri()));
                             }
                             break;
                         }
@@ -3362,7 +3380,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common
                         {
                             if (this.GetString() != otherObject.GetString())
                             {
-                                result = this.GetString().CompareTo(otherObject.GetString());
+                                result = string.Compare(this.GetString(), otherObject.GetString());
                             }
                             break;
                         }
