@@ -64,6 +64,23 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
             return encryptionAlgorithm;
         }
 
+        private static byte[] GetLegalKey(System.Security.Cryptography.SymmetricAlgorithm encryptionAlgorithm, byte[] symmetricKey)
+        {
+            var keySizes = encryptionAlgorithm.LegalKeySizes;
+            var key = CheckKeyLength(symmetricKey, keySizes[0].MinSize, keySizes[0].MaxSize);
+            if (key != null)
+            {
+                for (var bits = key.Length * 8; bits <= keySizes[0].MaxSize; bits += 8)
+                {
+                    if (encryptionAlgorithm.ValidKeySize(bits))
+                    {
+                        return CheckKeyLength(key, bits, bits);
+                    }
+                }
+            }
+            return key;
+        }
+
         /// <summary>
         /// Lengths are in bits. A longer key is truncated to maximumKeyLength/8 bytes and a shorter
         /// one is zero-padded to minimumKeyLength/8 bytes, e.g. with 128 and 256 a 40 byte key
@@ -159,7 +176,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
                                 var keySizes = encryptionAlgorithm.LegalKeySizes;
 
                                 //set key
-                                encryptionAlgorithm.Key = CheckKeyLength(symmetricKey, keySizes[0].MinSize, keySizes[0].MaxSize);
+                                encryptionAlgorithm.Key = GetLegalKey(encryptionAlgorithm, symmetricKey);
 
                                 //set iv
                                 encryptionAlgorithm.IV = initializationVector;
@@ -218,7 +235,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
                                 var keySizes = encryptionAlgorithm.LegalKeySizes;
 
                                 //set key
-                                encryptionAlgorithm.Key = CheckKeyLength(symmetricKey, keySizes[0].MinSize, keySizes[0].MaxSize);
+                                encryptionAlgorithm.Key = GetLegalKey(encryptionAlgorithm, symmetricKey);
 
                                 // Read after the key is set and before the encryptor is built, so
                                 // it is the IV actually used for this encryption.
@@ -281,7 +298,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
                             var keySizes = encryptionAlgorithm.LegalKeySizes;
 
                             //set key
-                            encryptionAlgorithm.Key = CheckKeyLength(symmetricKey, keySizes[0].MinSize, keySizes[0].MaxSize);
+                            encryptionAlgorithm.Key = GetLegalKey(encryptionAlgorithm, symmetricKey);
                             //set iv
                             encryptionAlgorithm.IV = initializationVector;
 
