@@ -6,7 +6,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Security
     /// <summary>
     /// Client context
     /// </summary>
-    public class ClientContext
+    public class ClientContext : IExtension<OperationContext>
     {
         /// <summary>
         /// HMAC for the message
@@ -17,6 +17,22 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Security
         /// Indicates whether the message was validated
         /// </summary>
         public bool MessageValidated { get; set; }
+
+        /// <summary>
+        /// Called when the extension is added to an operation context
+        /// </summary>
+        /// <param name="owner">The operation context</param>
+        public void Attach(OperationContext owner)
+        {
+        }
+
+        /// <summary>
+        /// Called when the extension is removed from an operation context
+        /// </summary>
+        /// <param name="owner">The operation context</param>
+        public void Detach(OperationContext owner)
+        {
+        }
 
         /// <summary>
         /// Returns the current client context
