@@ -73,9 +73,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
         /// <param name="connectionId">The connection id.</param>
         internal static void RaiseAfterConnect(Guid connectionId)
         {
-            if (Connected != null)
+            EventHandler<ConnectEventArgs> handler = Connected;
+            if (handler != null)
             {
-                Task connectedTask = new Task(() => Connected(null, new ConnectEventArgs(connectionId)));
+                Task connectedTask = new Task(() => handler(null, new ConnectEventArgs(connectionId)));
                 connectedTask.Start();
             }
         }
@@ -560,11 +561,15 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
                         System.Diagnostics.Trace.WriteLine(detail.StackTrace);
                     }
                 }
+                ConnectionCache.RemoveConnection(connectionId);
+                connectionId = Guid.Empty;
             }
             catch (Exception exception)
             {
                 // error messages from service...
                 System.Diagnostics.Trace.WriteLine(exception.Message);
+                ConnectionCache.RemoveConnection(connectionId);
+                connectionId = Guid.Empty;
             }
         }
 
@@ -677,13 +682,17 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
                     RaiseBeforeRenew(currentConnectionId, newConnection.mId);
 
                     Contracts.RenewResponse response = implementation.Renew(request);
-                    newConnection.mRemotePublicKey = response.NewServicePublicKey.Data;
+                    newConnection.mRemotePublicKey = (response != null && response.NewServicePublicKey != null) ? response.NewServicePublicKey.Data : null;
                     if (IsValidPublicKey(newConnection.mRemotePublicKey, newConnection.CryptographicConfiguration.Prime) && newConnection.ValidResponse(response))
                     {
                         retVal = newConnection.Id;
                         newConnection.mSuccessfulConnect = true;
                         newConnection.mSuccessfulAuthenticateMe = connection.mSuccessfulAuthenticateMe;
                         newConnection.ConnectionLifetime = response.NewConnectionLifetimeTimeSpan;
+                    }
+                    else
+                    {
+                        ConnectionCache.RemoveConnection(newConnection.Id);
                     }
 
                     RaiseAfterRenew(currentConnectionId, newConnection.mId);
@@ -869,7 +878,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
             try
             {
                 Connection connection = ConnectionCache.GetConnection(request.ConnectionValidator.ConnectionId);
-                retVal = connection.IsValid(request);
+                retVal = connection.ValidRequest(request);
             }
             catch
             {
