@@ -119,6 +119,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
 
           if (mConnectionId != Guid.Empty)
           {
+             StopAutomaticConnectionRenewal();
+
              try
              {
                 byte[] initializationVector;
@@ -144,7 +146,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
        {
           ArchestrAResult result = ArchestrAResult.Create();
 
-          if (AttachTokenEndpointBehavior.IsSecurityEnabled)
+          if (AttachTokenEndpointBehavior.IsSecurityEnabled && !this.ChannelFactory.Endpoint.Behaviors.Contains(typeof(AttachTokenEndpointBehavior)))
           {
              this.ChannelFactory.Endpoint.Behaviors.Add(new AttachTokenEndpointBehavior(System.Threading.Thread.CurrentPrincipal.Identity.Name));
           }
@@ -156,8 +158,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
 
        public void StartAutomaticConnectionRenewal()
        {
+          mCancelSource.Cancel();
+          mCancelSource = new System.Threading.CancellationTokenSource();
           mRenewThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ArchestrAServiceChannelProxyBase<TContract>.ConnectionRenewWork));
-          mRenewThread.Start(this);
+          mRenewThread.IsBackground = true;
+          mRenewThread.Start(Tuple.Create(this, mCancelSource.Token));
        }
 
        public void StopAutomaticConnectionRenewal()
@@ -167,30 +172,52 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
 
        static void ConnectionRenewWork(object data)
        {
-          ArchestrAServiceChannelProxyBase<TContract> proxy = data as ArchestrAServiceChannelProxyBase<TContract>;
+          Tuple<ArchestrAServiceChannelProxyBase<TContract>, System.Threading.CancellationToken> work = data as Tuple<ArchestrAServiceChannelProxyBase<TContract>, System.Threading.CancellationToken>;
+          ArchestrAServiceChannelProxyBase<TContract> proxy = work != null ? work.Item1 : null;
 
           if (proxy != null)
           {
-             if (!proxy.mCancelSource.Token.IsCancellationRequested)
+             System.Threading.CancellationToken token = work.Item2;
+
+             if (!token.IsCancellationRequested)
              {
-                if (ConnectionRepository.GetSpecific(proxy.ConnectionId) != null)
+                var connection = ConnectionRepository.GetSpecific(proxy.ConnectionId);
+                if (connection != null)
                 {
-                   TimeSpan connectionLifetime = ConnectionRepository.GetSpecific(proxy.ConnectionId).ConnectionLifetime;
+                   TimeSpan connectionLifetime = connection.ConnectionLifetime;
                    DateTime renewTime = (System.DateTime.Now + connectionLifetime) - ApplicationSettings.RenewBuffer;
                    TimeSpan sleepTime = new TimeSpan(ApplicationSettings.RenewBuffer.Ticks / 100);
 
-                   while (!proxy.mCancelSource.Token.IsCancellationRequested)
+                   while (!token.IsCancellationRequested)
                    {
                       System.Threading.Thread.Sleep(sleepTime);
                       System.DateTime now = System.DateTime.Now;
 
                       if (now > renewTime)
                       {
-                         proxy.RenewChannelConnection(ConnectionRepository.GetSpecific(proxy.ConnectionId).CryptographicConfiguration);
+                         try
+                         {
+                            connection = ConnectionRepository.GetSpecific(proxy.ConnectionId);
+                            if (connection == null || token.IsCancellationRequested)
+                            {
+                               break;
+                            }
 
-                         connectionLifetime = ConnectionRepository.GetSpecific(proxy.ConnectionId).ConnectionLifetime;
-                         renewTime = (System.DateTime.Now + connectionLifetime) - ApplicationSettings.RenewBuffer;
-                         sleepTime = new TimeSpan(ApplicationSettings.RenewBuffer.Ticks / 10);
+                            proxy.RenewChannelConnection(connection.CryptographicConfiguration);
+
+                            connection = ConnectionRepository.GetSpecific(proxy.ConnectionId);
+                            if (connection == null)
+                            {
+                               break;
+                            }
+
+                            connectionLifetime = connection.ConnectionLifetime;
+                            renewTime = (System.DateTime.Now + connectionLifetime) - ApplicationSettings.RenewBuffer;
+                            sleepTime = new TimeSpan(ApplicationSettings.RenewBuffer.Ticks / 10);
+                         }
+                         catch (Exception)
+                         {
+                         }
                       }
                    }
                 }
@@ -613,6 +640,20 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
        protected virtual void Dispose(bool disposing)
        {
           StopAutomaticConnectionRenewal();
+
+          if (disposing)
+          {
+             CloseChannelConnection();
+
+             try
+             {
+                base.Close();
+             }
+             catch (Exception)
+             {
+                Abort();
+             }
+          }
        }
 
        public void Close()
