@@ -343,8 +343,16 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
                         Trace.WriteLine(ed.StackTrace);
                     }
                 } // if fe.HasDetail
+                if (connectionId != Guid.Empty) {
+                    ConnectionRepository.Remove(connectionId);
+                    connectionId = Guid.Empty;
+                }
             } catch (Exception ex) {
                 Trace.WriteLine(ex.Message);
+                if (connectionId != Guid.Empty) {
+                    ConnectionRepository.Remove(connectionId);
+                    connectionId = Guid.Empty;
+                }
             }
         }
 
@@ -419,6 +427,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
 
                     conn.successfulAuthenticateMeField = request.ConsumerAuthenticationData.Data.CompareTo(authenticationDataCandidate) == 0;
                     consumerAuthenticated = conn.successfulAuthenticateMeField;
+                    if (!consumerAuthenticated)
+                        archestrAResult.AddErrorMessage(Resources.InvalidRequest);
 
                     // Sign new request
                     conn.Sign(result);
@@ -466,14 +476,15 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
                     PublicKey publicKey = new PublicKey();
                     publicKey.Data = newConnection.LocalPublicKey;
 
-                    RenewRequest request = new RenewRequest(ad, newConnection.Id, publicKey, cryptographicConfiguration);
+                    RenewRequest request = new RenewRequest(ad, newConnection.Id, publicKey, cryptoConfiguration);
 
                     // Sign new request
                     conn.Sign(request);
 
                     RaiseBeforeRenew(currentConnectionId, newConnection.connectionIdField);
                     RenewResponse response = implementation.Renew(request);
-                    newConnection.remotePublicKeyField = response.NewServicePublicKey.Data;
+                    if (response != null && response.NewServicePublicKey != null)
+                        newConnection.remotePublicKeyField = response.NewServicePublicKey.Data;
                     if (newConnection.ValidResponse(response)) {
                         result = newConnection.Id;
                         newConnection.successfulConnectField = true;
@@ -483,6 +494,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
 
                     RaiseAfterRenew(currentConnectionId, newConnection.connectionIdField);
 
+                    if (result == Guid.Empty)
+                        ConnectionRepository.Remove(newConnection.connectionIdField);
                     ConnectionRepository.Remove(currentConnectionId);
                 }
             }
