@@ -71,6 +71,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
             // and a wait returns at once.
             this.IsCompleted = true;
             this.CompletedSynchronously = true;
+
+            if (this.callbackField != null)
+                this.callbackField(this);
         }
 
         protected virtual void Dispose(bool disposing)
