@@ -154,8 +154,11 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
                     // rewritten contents.
                     List<Connection> cache = new List<Connection>(this.All);
                     cache.Add(element);
-                    // The save result is ignored, so a failed write still reports success.
-                    SaveCache(this.cacheFile, cache.AsQueryable());
+                    // A failed write is reported as failure.
+                    if (!SaveCache(this.cacheFile, cache.AsQueryable()))
+                    {
+                        result.Success = false;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -189,7 +192,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
                 }
                 // Any decoding failure while loading gives an empty list here, and saving it
                 // overwrites the file with no records.
-                SaveCache(this.cacheFile, newCache.AsQueryable());
+                if (!SaveCache(this.cacheFile, newCache.AsQueryable()))
+                {
+                    result.Success = false;
+                }
             }
             catch (Exception ex)
             {
