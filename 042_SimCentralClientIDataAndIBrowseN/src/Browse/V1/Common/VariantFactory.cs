@@ -237,9 +237,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
         public static Variant MakeVariantValue(Guid value)
         {
             Variant ret = new Variant();
-            ret.Type = EnumFactory.DataTypeToInt(DataType.TypeGuid);
             string stringValue = value.ToString();
             ret = VariantFactory.MakeVariantValue(stringValue);
+            ret.Type = EnumFactory.DataTypeToInt(DataType.TypeGuid);
             return ret;
         }
 
@@ -286,7 +286,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
             // takes 4 bytes of text.
             buffer.AddRange(BitConverter.GetBytes(Convert.ToUInt32(val.Length)));
             buffer.AddRange(Encoding.Unicode.GetBytes(val));
-            ret.Length = 6 + val.Length;
+            ret.Length = 6 + val.Length * 2;
             ret.Payload = buffer.ToArray();
             return ret;
         }
@@ -735,7 +735,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
                     short ord = varEnum[i].ordinal;
                     string val = varEnum[i].OrdinalValue;
 
-                    len += (6 + val.Length);
+                    len += (6 + val.Length * 2);
                     buffer.AddRange(BitConverter.GetBytes(Convert.ToInt16(ord)));
                     buffer.AddRange(BitConverter.GetBytes(Convert.ToUInt32(val.Length)));
                     buffer.AddRange(Encoding.Unicode.GetBytes(val));
