@@ -2050,6 +2050,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
             {
                 result = this.V2InnerProxy.BeginActivateUser(userToken, callback, asyncState);
             }
+            else
+            {
+                throw new ProxyException(Properties.Resources.ResourceManager.GetString("NoInnerChannelProxy"));
+            }
 
             return result;
         }
