@@ -325,7 +325,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
             // UTF-16 text that follows it.
             payloadByteList.AddRange(BitConverter.GetBytes(Convert.ToUInt32(stringValue.Length)));
             payloadByteList.AddRange(Encoding.Unicode.GetBytes(stringValue));
-            variant.Length = 2 + 4 + stringValue.Length;
+            variant.Length = 2 + 4 + stringValue.Length * 2;
             variant.Payload = payloadByteList.ToArray();
             return variant;
         }
@@ -801,7 +801,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
                     short ordinal = cEnumValue[i].ordinal;
                     string stringValue = cEnumValue[i].OrdinalValue;
                     // This sum runs in step with the three appends below, one entry per element.
-                    length += 2 + 4 + stringValue.Length;
+                    length += 2 + 4 + stringValue.Length * 2;
 
                     payloadByteList.AddRange(BitConverter.GetBytes(Convert.ToInt16(ordinal)));
                     payloadByteList.AddRange(BitConverter.GetBytes(Convert.ToUInt32(stringValue.Length)));
