@@ -252,7 +252,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
                 case DataType.TypeStringArray:
                 case DataType.TypeGuidArray:
                 case DataType.TypeLocalizedTextArray:
-                    if (Value.Payload.Count() > sizeof(uint))
+                    if (Value.Payload.Count() >= sizeof(uint))
                     {
                         Queue<string> strings = new Queue<string>();
                         uint len = 0;
