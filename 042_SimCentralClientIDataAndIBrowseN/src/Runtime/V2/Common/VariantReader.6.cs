@@ -125,7 +125,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Commo
             }
             else
             {
-                return result;
+                return new bool[0];
             }
         }
         
