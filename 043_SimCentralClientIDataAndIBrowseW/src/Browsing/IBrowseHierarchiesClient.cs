@@ -137,9 +137,13 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
             // The default IBrowse filter is rebuilt on every start rather than cached.
             Filter.Filter iBrowseFilter = FilterHelper.BuildIBrowseFilter();
 
-            // Each call replaces the field with a new monitor and a fresh Guid without stopping or
-            // disposing the previous one, so calling Connect, KeepAlive or StartMonitor twice
-            // leaves the earlier monitor running.
+            // Each call disposes any previous monitor and replaces the field with a new monitor
+            // and a fresh Guid.
+            if (this.monitor != null)
+            {
+                this.monitor.Dispose();
+            }
+
             this.monitor = new Monitor(proxyWrapper, iBrowseFilter, Guid.NewGuid(), null);
             this.monitor.Start(null, null);
         }
@@ -150,7 +154,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
         public void StopMonitor()
         {
             // StopMonitor only stops the monitor and keeps the reference, so StartMonitor can
-            // later replace it; Close is the only place that disposes it and clears the field.
+            // later replace it; StartMonitor disposes it when replacing it, and Close disposes it and
+            // clears the field.
             if (this.monitor != null)
             {
                 this.monitor.Stop();
