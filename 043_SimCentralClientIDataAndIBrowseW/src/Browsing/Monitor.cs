@@ -612,6 +612,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
                 // The service may hand back a different id through the ref argument, and that id
                 // becomes the one polled and unregistered.
                 filterId = request.FilterId;
+                if (!filterList.Contains(filterId))
+                {
+                    filterList.Add(filterId);
+                }
+
                 IsConnected = true;
                 // Shared by all monitors. It counts successful registrations minus successful
                 // unregistrations.
@@ -705,10 +710,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
         {
             try
             {
-                // Stop and Dispose end the loop by cancelling and nulling the token source. It is
+                // Stop and Dispose end the loop by cancelling the token source it captured. It is
                 // only checked between polls, and the delays take no token, so the loop can run up
                 // to one more poll and wait after Stop.
-                while (cancellationTokenSource != null && !cancellationTokenSource.Token.IsCancellationRequested)
+                var token = cancellationTokenSource?.Token ?? new CancellationToken(true);
+                while (!token.IsCancellationRequested)
                 {
                     using (LogUtilities.DiagCommunication.Measure.Block(name, "ProcessIBrowse"))
                     {
