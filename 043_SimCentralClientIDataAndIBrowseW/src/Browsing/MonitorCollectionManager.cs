@@ -90,8 +90,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
                 // calculating the items in the cache greater than zero
                 monitor.EntitiesCount += updatedCollection.Count;
                 // Replace pairs updatedCollection with oldCollection; a null oldCollection is
-                // passed through to the event args as it stands.
-                monitor.Entities.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, updatedCollection, oldCollection));
+                // replaced by updatedCollection itself.
+                monitor.Entities.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, updatedCollection, oldCollection ?? updatedCollection));
             }
         }
 
