@@ -311,8 +311,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                 return;
             }
 
-            // Only the reference is dropped. After this, IsConnected is false, and the forwarding
+            // The proxy is disposed and the reference dropped. After this, IsConnected is false, and the forwarding
             // methods must not be called because they use the proxy without a null check.
+            dataClientProxy.Dispose();
             dataClientProxy = null;
         }
 
