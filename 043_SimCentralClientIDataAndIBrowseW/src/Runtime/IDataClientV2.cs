@@ -395,8 +395,8 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         public void DeleteSubscription()
         {
             // A CommunicationException is swallowed so Disconnect can still reach
-            // proxyWrapper.Disconnect on a broken link. In that case subscriptionManager stays
-            // set, and CreateSubscription will not recreate it.
+            // proxyWrapper.Disconnect on a broken link. In that case subscriptionManager is
+            // cleared as well, so CreateSubscription will recreate it.
             try
             {
                 if (this.proxyWrapper != null)
@@ -408,14 +408,15 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                         // DeleteSubscription takes.
                         this.proxyWrapper.DeleteSubscription((long)this.subscriptionManager.SubscriptionId);
 
-                        // The field is cleared only after the server call succeeds, so the
-                        // reference survives a failed delete.
+                        // The field is cleared after the server call succeeds, or in the
+                        // handler below when the link is broken.
                         this.subscriptionManager = null;
                     }
                 }
             }
             catch (CommunicationException)
             {
+                this.subscriptionManager = null;
             }
         }
 
