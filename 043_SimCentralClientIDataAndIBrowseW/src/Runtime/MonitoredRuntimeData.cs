@@ -95,6 +95,11 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
         /// <param name="runtimeData">The run time data.</param>
         public void AddItem(RuntimeData<T> runtimeData)
         {
+            if (this.monitoredItemValues.Entries.TryGetValue(runtimeData.Id, out RuntimeData<T> existingEntry))
+            {
+                this.RemoveItem(existingEntry);
+            }
+
             this.PerformanceCounters?.IncrementCounter("SimulationClientIDataMonitorCount");
 
             this.monitoredItemValues.Entries[runtimeData.Id] = runtimeData;
