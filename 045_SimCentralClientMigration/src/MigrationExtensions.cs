@@ -76,6 +76,11 @@ namespace SimCentral.Client.Migration
                 if (canHandle && fileCanRead)
                 {
                     this.MigrationFileString = this.migrationSourceReader.ConvertToString(this.fileDialogService.FileName);
+                    if (this.MigrationFileString == null)
+                    {
+                        this.messageService.DisplayMessage(Resources.MigrationResources.ValidPPDXMsg, Resources.MigrationResources.ImportFromPPDX, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        return;
+                    }
                     // Only the file name goes to the server as the fluid name, e.g.
                     // "C:\data\Water.ikc" gives "Water.ikc"; the library picked in the UI is the
                     // target.
