@@ -103,9 +103,14 @@ namespace SimCentral.Client.Shared.Behaviors
         /// <param name="e">DependencyPropertyChangedEventArgs.</param>
         private static void OnSelectionOnClickChanged(DependencyObject dp, DependencyPropertyChangedEventArgs e)
         {
-            // Only UIElements are wired, and only when the flag turns true; setting it back to
-            // false leaves the handler attached, and each change to true adds another.
+            // Only UIElements are wired, and only while the flag is true; the handler is removed
+            // first so it is never attached twice.
             UIElement elem = dp as UIElement;
+            if (elem != null)
+            {
+                elem.PreviewMouseDown -= OnCellValuePresenterChildPreviewMouseDown;
+            }
+
             if (elem != null && (bool)e.NewValue)
             {
                 // Preview tunnels, so the record is activated before child controls such as
@@ -400,9 +405,8 @@ namespace SimCentral.Client.Shared.Behaviors
                 dataGridCell.PreviewMouseLeftButtonDown -= DataGridCellPreviewMouseLeftButtonDown;
             }
 
-            // NewValue is a boxed bool, never null, so the handler stays attached even when the
-            // flag is set to false.
-            if (e.NewValue != null)
+            // NewValue is a boxed bool, so the handler is attached only when the flag is true.
+            if ((bool)e.NewValue)
             {
                 dataGridCell.PreviewMouseLeftButtonDown += DataGridCellPreviewMouseLeftButtonDown;
             }
@@ -415,7 +419,7 @@ namespace SimCentral.Client.Shared.Behaviors
                 dataGridRowHeader.PreviewMouseLeftButtonDown -= DataGridCellPreviewMouseLeftButtonDown;
             }
 
-            if (e.NewValue != null)
+            if ((bool)e.NewValue)
             {
                 dataGridRowHeader.PreviewMouseLeftButtonDown += DataGridCellPreviewMouseLeftButtonDown;
             }
