@@ -296,7 +296,7 @@ namespace SimCentral.Client.Shared.Behaviors
 
 		private void OnRootWindowMouseMove(object sender, MouseEventArgs e)
 		{
-			// The bounds run from the window origin to the popup's width and height. A move
+			// The bounds run from the popup's origin to its width and height. A move
 			// outside that rectangle counts as leaving the popup.
 			if (!IsMouseInBounds(e))
 			{
@@ -434,8 +434,8 @@ namespace SimCentral.Client.Shared.Behaviors
 		/// </summary>
 		private void StartOpenPopupTimer()
 		{
-				// Replaces any existing open timer without stopping it. Callers rely on that timer
-				// already being stopped or null.
+				// Stops any existing open timer before replacing it.
+				StopOpenPopupTimer();
 				openPopupTimer = CreateDispatcherTimer();
 				openPopupTimer.Tick += delegate(object _, EventArgs _)
 				{
@@ -578,9 +578,8 @@ namespace SimCentral.Client.Shared.Behaviors
 		private bool IsMouseInBounds(MouseEventArgs e)
 		{
 			var bounds = new Rect(0, 0, MiniPropertiesControl.ActualWidth, MiniPropertiesControl.ActualHeight);
-			// Compares the position relative to the root window against a rectangle at the origin,
-			// so only the popup's size matters and not its screen position.
-			return bounds.Contains(e.GetPosition(rootWindow));
+			// Compares the position relative to the popup against a rectangle of the popup's size.
+			return bounds.Contains(e.GetPosition(MiniPropertiesControl as UIElement));
 		}
 
 		/// <summary>
