@@ -386,8 +386,8 @@ namespace SimCentral.Client.Shared.Behaviors
 		/// </summary>
 		private void StartOpenPopupTimer()
 		{
-				// Replaces any existing open timer without stopping it. Callers rely on it already
-				// being stopped or null.
+				// Stops any existing open timer before replacing it.
+				StopOpenPopupTimer();
 				openPopupTimer = CrateDispatcherTimer();
 				openPopupTimer.Tick += delegate(object _, EventArgs _)
 				{
@@ -528,9 +528,8 @@ namespace SimCentral.Client.Shared.Behaviors
 		private bool IsMouseInBounds(MouseEventArgs e)
 		{
 			var bounds = new Rect(0, 0, VariablePropertiesControl.ActualWidth, VariablePropertiesControl.ActualHeight);
-			// Only the popup's size is compared against the position relative to the root window,
-			// not the popup's screen location.
-			return bounds.Contains(e.GetPosition(rootWindow));
+			// The popup's size is compared against the position relative to the popup itself.
+			return bounds.Contains(e.GetPosition(VariablePropertiesControl as UIElement));
 		}
 
 		/// <summary>
