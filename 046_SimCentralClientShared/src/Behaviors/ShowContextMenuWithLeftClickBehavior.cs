@@ -24,6 +24,7 @@ namespace SimCentral.Client.Shared.Behaviors
         {
             AssociatedObject.Loaded -= AssociatedObjectLoaded;
             AssociatedObject.Unloaded -= AssociatedObjectUnloaded;
+            AssociatedObject.PreviewMouseLeftButtonDown -= AssociatedObjectPreviewMouseLeftButtonDown;
             base.OnDetaching();
         }
 
