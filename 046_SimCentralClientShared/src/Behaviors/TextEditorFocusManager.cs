@@ -413,9 +413,9 @@ namespace SimCentral.Client.Shared.Behaviors
 
         private static Behavior GetBehavior(DependencyObject dp, BehaviorCollection behaviors)
         {
-            // This compares the exact type, so a subclass of XamTextEditor is searched as a
-            // TextBox. SingleOrDefault throws if two matching behaviours exist.
-            if (typeof(XamTextEditor) == dp.GetType())
+            // This matches XamTextEditor and its subclasses, as AddBehavior does.
+            // SingleOrDefault throws if two matching behaviours exist.
+            if (dp is XamTextEditor)
             {
                 return behaviors.SingleOrDefault(x => x is XamTextEditorFocusBehavior);
             }
