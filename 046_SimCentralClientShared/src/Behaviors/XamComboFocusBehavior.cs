@@ -149,6 +149,7 @@ namespace SimCentral.Client.Shared.Behaviors
             // Subscribed only during edit mode, but removed here too in case the behavior is
             // detached mid-edit.
             AssociatedObject.SelectedItemChanged -= OnSelectedItemChanged;
+            AssociatedObject.DropDownClosed -= AssociatedObjectDropDownClosed;
         }
 
         private void DeregisterKeyEvents()
@@ -239,14 +240,14 @@ namespace SimCentral.Client.Shared.Behaviors
 
             XamComboEditor outputProcessed = dp as XamComboEditor;
 
-            // For a bool property OldValue and NewValue are never null, so every change removes
-            // the existing behavior and adds a new one, even when set to false.
-            if (e.OldValue != null)
+            // The existing behavior is removed when the old value was true, and a new one is
+            // added only when the new value is true.
+            if ((bool)e.OldValue)
             {
                 RemoveBehavior(dp);
             }
 
-            if (e.NewValue != null)
+            if ((bool)e.NewValue)
             {
                 AddBehavior(dp);
                 outputProcessed.ComboBoxStyle = GetComboStyle();
