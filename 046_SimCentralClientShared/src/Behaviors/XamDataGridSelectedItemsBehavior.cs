@@ -52,7 +52,7 @@ namespace SimCentral.Client.Shared.Behaviors
         public static readonly DependencyProperty SequenceSortEnableProperty = DependencyProperty.Register("SequenceSortEnable",
                                                                                                            typeof(bool),
                                                                                                            typeof(XamDataGridSelectedItemsBehavior),
-                                                                                                           new FrameworkPropertyMetadata(null) { BindsTwoWayByDefault = true });
+                                                                                                           new FrameworkPropertyMetadata(false) { BindsTwoWayByDefault = true });
         /// <summary>
         /// Cleared by the behaviour after the first record activation that brings the active record
         /// into view.
@@ -60,7 +60,7 @@ namespace SimCentral.Client.Shared.Behaviors
         public static readonly DependencyProperty ShowOnlyActiveRecordProperty = DependencyProperty.Register("ShowOnlyActiveRecord",
                                                                                                            typeof(bool),
                                                                                                            typeof(XamDataGridSelectedItemsBehavior),
-                                                                                                           new FrameworkPropertyMetadata(null) { BindsTwoWayByDefault = true });
+                                                                                                           new FrameworkPropertyMetadata(false) { BindsTwoWayByDefault = true });
 
         protected override void OnAttached()
         {
@@ -260,6 +260,7 @@ namespace SimCentral.Client.Shared.Behaviors
             {
                 AssociatedObject.Unloaded -= AssociatedObjectUnloaded;
                 AssociatedObject.Loaded -= AssociatedObjectLoaded;
+                AssociatedObject.Records.CollectionChanged -= RecordsCollectionChanged;
                 // A new delegate over the same method and target counts as equal, so this removes
                 // the handler added in OnAttached.
                 AssociatedObject.SelectedItemsChanged -= new System.EventHandler<Infragistics.Windows.DataPresenter.Events.SelectedItemsChangedEventArgs>(AssociatedObjectSelectedItemsChanged);
