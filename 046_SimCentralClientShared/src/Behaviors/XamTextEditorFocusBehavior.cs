@@ -73,7 +73,7 @@ namespace SimCentral.Client.Shared.Behaviors
                 var minimumValue = TextEditorFocusManager.GetMinimumValue(AssociatedObject);
                 // No minimum set means any value is in bounds.
                 if (!minimumValue.HasValue) return true;
-                var upperLimit = DataTypeUtilities.ConvertToInt(AssociatedObject.Text);
+                double.TryParse(AssociatedObject.Text, out double upperLimit);
                 return upperLimit >= minimumValue;
             }
         }
