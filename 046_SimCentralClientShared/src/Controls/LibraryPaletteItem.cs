@@ -101,9 +101,8 @@ namespace SimCentral.Client.Shared.Controls
 
             public override object GetPattern(PatternInterface patternInterface)
             {
-                // Returns this peer for every pattern interface asked for, whether or not the peer
-                // provides that pattern.
-                return this;
+                // Defers to the base peer, which returns a provider only for patterns it supports.
+                return base.GetPattern(patternInterface);
             }
 
             protected override string GetAutomationIdCore()
