@@ -148,9 +148,12 @@ namespace SimCentral.Client.Shared.Helpers
 
 		public static void ClearInvalid(string key)
 		{
-			// The indexer throws KeyNotFoundException when the key is not registered, including
+			// Nothing is cleared when the key is not registered, including
 			// after ValidateText cleared the map.
-			DependencyObject dependencyObject = inputObjectsMap[key];
+			if (!inputObjectsMap.TryGetValue(key, out DependencyObject dependencyObject))
+			{
+				return;
+			}
 
 			if (dependencyObject is ValueEditor)
 			{
