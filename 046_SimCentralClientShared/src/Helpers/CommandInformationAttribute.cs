@@ -110,10 +110,23 @@ namespace SimCentral.Client.Shared.Helpers
 
             // Keyed by attribute instance, so a property with two matching attributes adds two
             // entries.
-            Dictionary<IOrderingInformation, MenuItem> entries = new Dictionary<IOrderingInformation, MenuItem>();
+            Dictionary<IOrderingInformation, MenuItem> entries = new Dictionary<IOrderingInformation, MenuItem>(new InstanceComparer());
 
             PopulateFromEntries(viewModelOrView, group, commandParameter, entries);
             SetupContextMenu(contextMenu, entries);
+        }
+
+        private sealed class InstanceComparer : IEqualityComparer<IOrderingInformation>
+        {
+            public bool Equals(IOrderingInformation x, IOrderingInformation y)
+            {
+                return ReferenceEquals(x, y);
+            }
+
+            public int GetHashCode(IOrderingInformation obj)
+            {
+                return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
+            }
         }
 
         private static void PopulateFromEntries(object viewModelOrView, string group, object commandParameter, Dictionary<IOrderingInformation, MenuItem> entries)
