@@ -61,10 +61,11 @@ namespace SimCentral.Client.Shared.Helpers
 		public void ClearBusyCursorForContentPane(Dispatcher dispatcher, ContentPane pane)
 		{
 			// Background priority lets pending work finish before the cursor is freed;
-			// CurrentCursor is not reset, so a later busy request that matches it is skipped.
+			// CurrentCursor is reset as well, so a later busy request is applied again.
 			dispatcher.BeginInvoke((Action)(() => 
 			{
 				Mouse.OverrideCursor = null;
+				CurrentCursor = null;
 				if (pane != null)
 				{
 					pane.Visibility = System.Windows.Visibility.Visible;
