@@ -21,8 +21,8 @@ namespace SimCentral.Client.Shared.Helpers
                 }
 
                 decimal IntValue;
-                // Only text that parses as a decimal is checked for a fraction. For example, "2.5"
-                // fails and "4" passes.
+                // Text that does not parse as a decimal fails, and so does one with a fraction. For
+                // example, "abc" and "2.5" fail and "4" passes.
                 if (decimal.TryParse(str, out IntValue))
                 {
                     //Check value entered is an integer
@@ -30,6 +30,10 @@ namespace SimCentral.Client.Shared.Helpers
                     {
                         return new ValidationResult(false, InvalidValueMessage);
                     }
+                }
+                else
+                {
+                    return new ValidationResult(false, InvalidValueMessage);
                 }
             }
 
