@@ -21,7 +21,7 @@ namespace SimCentral.Client.Shared.Helpers
         /// <summary>
         /// Regular expression to allow Variable with square brackets i.e., Variable[4].
         /// </summary>
-        private readonly Regex bracketsValidator = new Regex("^\\w+([[])[\\w_+-=*]+([\\]])$");
+        private readonly Regex bracketsValidator = new Regex("^\\w+([[])[\\w_+\\-=*]+([\\]])$");
 
         /// <summary>
         /// Regular expression to detect Id Part. i.e. 100/ GlobalId[34] etc.
