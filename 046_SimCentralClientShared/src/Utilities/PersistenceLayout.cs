@@ -62,7 +62,7 @@ public class PersistenceLayout : IPersistenceLayout
             // When no rectangle was stored, one is built from the current location and size as
             // "x,y,width,height".
             if(string.IsNullOrWhiteSpace(lastFloatingWindowRect))
-                lastFloatingWindowRect = $"{lastFloatingLocation.X},{lastFloatingLocation.Y},{lastFloatingSize.Width},{lastFloatingSize.Height}";
+                lastFloatingWindowRect = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", lastFloatingLocation.X, lastFloatingLocation.Y, lastFloatingSize.Width, lastFloatingSize.Height);
 
             return lastFloatingWindowRect;
         }
@@ -160,7 +160,7 @@ public class PersistenceLayout : IPersistenceLayout
     {
         // With the defaults, (300,300) becomes (334,329) so each new floating window is offset
         // from the last.
-        var lastLocation = lastFloatingLocation;
+        var lastLocation = LastFloatingLocation;
         lastLocation.X += defaultFloatingWindowMargin.X;
         lastLocation.Y += defaultFloatingWindowMargin.Y;
         lastFloatingLocation = lastLocation;
