@@ -377,6 +377,7 @@ namespace SimCentral.Client.Shell.Base.View
             // The dialog subscribes to the data access notifications so it can close itself once
             // the server connection comes back. dataAccess must not be null.
             dataAccess.PropertyChanged += messageBox.DataAccessPropertyChanged;
+            messageBox.Closed += (_, _) => dataAccess.PropertyChanged -= messageBox.DataAccessPropertyChanged;
 
             return messageBox;
         }
@@ -593,7 +594,7 @@ namespace SimCentral.Client.Shell.Base.View
             {
                 // Unsubscribe before Close so the long-lived data access object keeps no reference
                 // to a closed dialog. This runs only once the connection reports true; until then
-                // the handler stays attached.
+                // the handler stays attached unless the dialog is closed first.
                 dataAccess.PropertyChanged -= DataAccessPropertyChanged;
                 Close();
             }
