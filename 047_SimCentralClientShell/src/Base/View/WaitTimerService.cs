@@ -14,6 +14,8 @@ namespace SimCentral.Client.Shell.Base.View
 
         private bool windowCreated;
 
+        private readonly object sync = new object();
+
         public WaitTimerService()
         {
             System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
@@ -28,8 +30,15 @@ namespace SimCentral.Client.Shell.Base.View
         {
             try
             {
-                waitWindow = new WaitWindow();
-                windowCreated = true;
+                lock (sync)
+                {
+                    if (disposed)
+                    {
+                        return;
+                    }
+                    waitWindow = new WaitWindow();
+                    windowCreated = true;
+                }
                 // ShowDialog keeps this thread in a message loop until Close.
                 waitWindow.ShowDialog();
             }
@@ -54,7 +63,13 @@ namespace SimCentral.Client.Shell.Base.View
             }
 
             System.Windows.Input.Mouse.OverrideCursor = null;
-            if (windowCreated)
+            bool created;
+            lock (sync)
+            {
+                created = windowCreated;
+                disposed = true;
+            }
+            if (created)
             {
                 // Window objects belong to the splash thread, so stopping and closing must run
                 // through its dispatcher.
@@ -62,7 +77,6 @@ namespace SimCentral.Client.Shell.Base.View
                 // Waits at most 500 ms.
                 threadWaitSplash.Join(500);
             }
-            disposed = true;
         }
 
         public void Dispose()
