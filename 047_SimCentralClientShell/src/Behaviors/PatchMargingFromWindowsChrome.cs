@@ -19,6 +19,7 @@ namespace SimCentral.Client.Shell.Behaviors
     {
         private Thickness baseMargin;
         private double baseHeight;
+        private Border ribbonCaption;
 
         protected override void OnAttached()
         {
@@ -35,16 +36,27 @@ namespace SimCentral.Client.Shell.Behaviors
             var parent = (MenuBarView)sender;
             // Unsubscribed at once so a later reload does not add a second ActualHeight listener.
             parent.Loaded -= PatchMargingFromWindowsChrome_Loaded;
+            parent.Unloaded += PatchMargingFromWindowsChrome_Unloaded;
 
             var xamRibbonCaption = VisualTreeHelperUtilities.FindChild<Border>(parent, "PART_XamRibbonCaption");
             var dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(Border));
             // AddValueChanged keeps a strong reference from the descriptor to this behavior and
-            // the caption, and it is never removed here.
+            // the caption, so it is removed again when the menu bar unloads.
             dependencyPropertyDescriptor.AddValueChanged(xamRibbonCaption, ActualHeightChanged);
+            ribbonCaption = xamRibbonCaption;
 
             // Applied once immediately, because no change notification fires for the height the
             // caption already has.
             ActualHeightChanged(xamRibbonCaption, null);
+        }
+
+        private void PatchMargingFromWindowsChrome_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var parent = (MenuBarView)sender;
+            parent.Unloaded -= PatchMargingFromWindowsChrome_Unloaded;
+            DependencyPropertyDescriptor.FromProperty(FrameworkElement.ActualHeightProperty, typeof(Border)).RemoveValueChanged(ribbonCaption, ActualHeightChanged);
+            ribbonCaption = null;
+            parent.Loaded += PatchMargingFromWindowsChrome_Loaded;
         }
 
         private void ActualHeightChanged(object sender, System.EventArgs e)
