@@ -52,11 +52,19 @@ namespace SimCentral.Client.Shell.Debug
 
         public System.Windows.Input.ICommand EnableChromeLoggerCommand { get; }
 
-        public void EnableChromeLogger()
+        public async void EnableChromeLogger()
         {
             // Server tracing is switched on first; the client settings below only take effect
             // after a restart.
-            ChromeExtension.EnableChromeTracer(clientDataModel, clientDataModel.ActiveSimulation, DiagnosticsFlagsServerSide);
+            try
+            {
+                await ChromeExtension.EnableChromeTracer(clientDataModel, clientDataModel.ActiveSimulation, DiagnosticsFlagsServerSide);
+            }
+            catch (Exception ex)
+            {
+                displayMessageService.DisplayMessage("Enabling the server tracer failed: " + ex.Message);
+                return;
+            }
 
             // Opens the executable's own config file, so the process needs write access to the
             // install folder for the save to succeed.
