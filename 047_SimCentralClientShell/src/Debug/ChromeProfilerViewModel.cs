@@ -139,9 +139,10 @@ namespace SimCentral.Client.Shell.Debug
             // traces.
             var runTime = ChromeTracer.ConvertTickToTime(Stopwatch.GetTimestamp());
             ChromeTracer.AddInstantEvent(InstantEventInfo, runTime, string.Empty);
-            // The command has no CanExecute check, so this call runs even when ActiveSimulation is
-            // null.
-            await ChromeExtension.WriteInstantEvent(clientDataModel, clientDataModel.ActiveSimulation, InstantEventInfo, runTime, string.Empty).ConfigureAwait(false);
+            // The command has no CanExecute check, so the server event is written only when a
+            // simulation is active.
+            if (clientDataModel.ActiveSimulation != null)
+                await ChromeExtension.WriteInstantEvent(clientDataModel, clientDataModel.ActiveSimulation, InstantEventInfo, runTime, string.Empty).ConfigureAwait(false);
         }
 
         private Task<bool> HasActiveSimulation()
