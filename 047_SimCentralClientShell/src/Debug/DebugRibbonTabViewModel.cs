@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -248,12 +249,11 @@ namespace SimCentral.Client.Shell.Debug
             // The client collects first, and that still happens when the server cannot be reached.
             GarbageCollectionSupport.Collect();
             var clientModel = serviceProvider.GetService<DataServices.Interfaces.IClientDataModel>();
-            if (!clientModel.ClientDataAccess.IsConnectedToServer)
+            if (!clientModel.ClientDataAccess.IsConnectedToServer || !clientModel.LibraryManager.Libraries.Any())
             {
                 return Task.CompletedTask;
             }
-            // Assumes at least one library is loaded; with none, indexing the first library
-            // throws.
+            // The server collection is sent against the first loaded library.
             return DataServices.DataAccess.ExtensibilityHelper.SendExtensionUoW(clientModel.ClientDataAccess, "Environment.GarbageCollector", clientModel.LibraryManager.Libraries[0], null, null, null, null);
         }
     }
