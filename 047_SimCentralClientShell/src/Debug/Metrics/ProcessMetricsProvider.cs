@@ -13,7 +13,7 @@ namespace SimCentral.Client.Shell.Debug.Metrics
         /// </summary>
         public async IAsyncEnumerable<MetricDataModel> GetMetrics() 
         { 
-            var currentProcess = Process.GetCurrentProcess(); 
+            using var currentProcess = Process.GetCurrentProcess(); 
             
             // Both values are read from the same Process snapshot, taken when enumeration starts.
             yield return new MetricDataModel { Name = "Handles", Value = currentProcess.HandleCount };
