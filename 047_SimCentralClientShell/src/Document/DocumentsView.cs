@@ -57,7 +57,7 @@ namespace SimCentral.Client.Shell.Document
             // The header is bound to the view model's Name, so renames show up in the tab.
             SetBinding(HeaderProperty, new System.Windows.Data.Binding("Name") { Source = viewModel });
             Closed += SimulationViewPaneClosed;
-            CloseAction = PaneCloseAction.ClosePane;
+            CloseAction = PaneCloseAction.RemovePane;
         }
 
         private void SimulationViewPaneClosed(object sender, PaneClosedEventArgs e)
