@@ -264,7 +264,7 @@ namespace SimCentral.Client.Shell.Helpers
         }
 
         /// <summary>
-        /// A null object still detaches the dock manager handler.
+        /// A null object still detaches the dock manager handler once no panes remain open.
         /// </summary>
         private void UnRegisterPaneEvents(ISimObject simObject)
         {
@@ -276,8 +276,11 @@ namespace SimCentral.Client.Shell.Helpers
                 this.eventHandlerDictionary.Remove((simObject.TopObjectId, simObject.ObjectId));
             }
 
-            // This detaches the shared active-pane handler even if other panes remain open.
-            this.MainViewDocManager.ActivePaneChanged -= this.MainViewDocManagerActivePaneChanged;
+            // The shared active-pane handler is detached only once no panes remain open.
+            if (this.OpenPanes.Count == 0)
+            {
+                this.MainViewDocManager.ActivePaneChanged -= this.MainViewDocManagerActivePaneChanged;
+            }
         }
 
         /// <summary>
@@ -286,7 +289,11 @@ namespace SimCentral.Client.Shell.Helpers
         /// </summary>
         protected void SetFirstOccurrenceOfPaneContext(string name)
         {
-            this.ReplaceAndRemovePaneNameLayout(this.LayoutHelper.LayoutContext.LastPaneName, name);
+            if (this.LayoutHelper.LayoutContext.LastPaneName != null)
+            {
+                this.ReplaceAndRemovePaneNameLayout(this.LayoutHelper.LayoutContext.LastPaneName, name);
+            }
+
             var layout = DataServices.DataModel.ServerFactory.ClientDataModel.Preferences;
             this.LoadLayout(layout);
             this.LayoutHelper.LayoutContext.IsLastActiveWindowDocked = false;
