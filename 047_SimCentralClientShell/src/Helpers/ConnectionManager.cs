@@ -187,7 +187,7 @@ namespace SimCentral.Client.Shell.Helpers
                 LogUtilities.LogSeparatorLine();
                 LogUtilities.LogInfo(exception.UserMessage);
 
-                var exceptionMsg = ServerFailureMessageParser.Parse(exception.Message, StringComparison.Ordinal);
+                var exceptionMsg = ServerFailureMessageParser.Parse(exception.UserMessage, StringComparison.Ordinal);
                 // Caption is read after Parse, so it reflects the message just parsed; an empty
                 // caption falls back to "Application Error".
                 var exceptionTitle = string.IsNullOrEmpty(ServerFailureMessageParser.Caption) ? "Application Error" : ServerFailureMessageParser.Caption;
