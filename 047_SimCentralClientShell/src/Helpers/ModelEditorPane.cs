@@ -186,9 +186,9 @@ namespace SimCentral.Client.Shell.Helpers
         protected internal override void CleanupDataModel(ContentPane contentPane)
         {
             // Only the layout's own pane may be hidden on close; other editor panes are not
-            // hidden. This dereferences baseModelEditorPane, which is null when the layout had no
-            // "ModelEditorSplitPane".
-            CanHide = Equals(baseModelEditorPane.ContentPaneView, contentPane);
+            // hidden. baseModelEditorPane is null when the layout had no "ModelEditorSplitPane",
+            // and then no pane is hidden.
+            CanHide = Equals(baseModelEditorPane?.ContentPaneView, contentPane);
         }
 
         public override ISimObject GetSimObjectFromPane(ContentPane contentPane)
@@ -219,7 +219,7 @@ namespace SimCentral.Client.Shell.Helpers
         public override bool HasPane(ContentPane cPane)
         {
             // The layout's own pane counts as belonging here even when it is not among OpenPanes.
-            return OpenPanes.Contains(cPane) || Equals(baseModelEditorPane.ContentPaneView, cPane);
+            return OpenPanes.Contains(cPane) || Equals(baseModelEditorPane?.ContentPaneView, cPane);
         }
 
         #endregion Methods
