@@ -31,6 +31,8 @@ namespace SimCentral.Client.Shell.Helpers
         private readonly ITelemetryService telemetryService;
         private EventHandler selectedSimObjectOnCleanupCalled;
         private EventHandler<PaneClosedEventArgs> contentPaneViewOnClosed;
+        private readonly Dictionary<ContentPane, EventHandler<PaneClosedEventArgs>> closedHandlers = new Dictionary<ContentPane, EventHandler<PaneClosedEventArgs>>();
+        private readonly Dictionary<ContentPane, EventHandler> cleanupHandlers = new Dictionary<ContentPane, EventHandler>();
 
         public IDictionary<string, IBasePane> Panes { get; private set; }
 
@@ -148,16 +150,17 @@ namespace SimCentral.Client.Shell.Helpers
 
         internal void SubscribePaneEvent(IBasePane pane, ISimObject selectedSimObject, ContentPane contentPaneView)
         {
-            // Only one closed handler and one cleanup handler are held at a time; opening another
-            // pane overwrites these fields, so unsubscribing later removes only the most recent
-            // delegate.
+            // The closed handler and cleanup handler are kept per content pane so each pane's own
+            // delegates can be unsubscribed later.
             this.contentPaneViewOnClosed = (_, args) => { this.ContentPaneClosedEvent(pane, args); };
+            this.closedHandlers[contentPaneView] = this.contentPaneViewOnClosed;
             contentPaneView.Closed += this.contentPaneViewOnClosed;
             // The cleanup subscription is made only for panes bound to an object that belongs to a
             // simulation.
             if ((pane.GetSimObjectFromPane(contentPaneView)).Sim != null)
             {
                 this.selectedSimObjectOnCleanupCalled = (sender, _) => { this.CleanupCalledHandler(sender, pane); };
+                this.cleanupHandlers[contentPaneView] = this.selectedSimObjectOnCleanupCalled;
                 selectedSimObject.CleanupCalled += this.selectedSimObjectOnCleanupCalled;
             }
         }
@@ -358,13 +361,16 @@ namespace SimCentral.Client.Shell.Helpers
         {
             if (selectedSimObject != null)
             {
-                selectedSimObject.CleanupCalled -= this.selectedSimObjectOnCleanupCalled;
+                if (this.cleanupHandlers.TryGetValue(contentPane, out var cleanupHandler))
+                    selectedSimObject.CleanupCalled -= cleanupHandler;
+                this.cleanupHandlers.Remove(contentPane);
                 this.selectedSimObjectOnCleanupCalled = null;
             }
 
-            if (this.contentPaneViewOnClosed != null)
+            if (this.closedHandlers.TryGetValue(contentPane, out var closedHandler))
             {
-                contentPane.Closed -= this.contentPaneViewOnClosed;
+                contentPane.Closed -= closedHandler;
+                this.closedHandlers.Remove(contentPane);
                 this.contentPaneViewOnClosed = null;
             }
         }
