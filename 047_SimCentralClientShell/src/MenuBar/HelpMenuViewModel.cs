@@ -166,6 +166,7 @@ namespace SimCentral.Client.Shell.MenuBar
                 if (value != this.helpService.IsHelpModeOffline)
                 {
                     this.helpService.IsHelpModeOffline = value;
+                    this.OnPropertyChanged("IsHelpModeOffline");
                     this.OnPropertyChanged("HelpModeToolTip");
                 }
 
