@@ -93,12 +93,19 @@ namespace SimCentral.Client.Shell.OnStartupServices
 
                 foreach (Process process in processesList)
                 {
-                    // The name is checked again because the list may come straight from the caller
-                    // when the shutdown event could not be opened.
-                    if (process.ProcessName.Contains(processName, StringComparison.OrdinalIgnoreCase))
+                    try
                     {
-                        LogUtilities.LogInfo("Killing previous running service");
-                        process.Kill();
+                        // The name is checked again because the list may come straight from the caller
+                        // when the shutdown event could not be opened.
+                        if (process.ProcessName.Contains(processName, StringComparison.OrdinalIgnoreCase))
+                        {
+                            LogUtilities.LogInfo("Killing previous running service");
+                            process.Kill();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtilities.LogError(ex, nameof(KillExistingProcesses));
                     }
                 }
             }
