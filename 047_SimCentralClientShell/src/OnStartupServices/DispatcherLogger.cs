@@ -7,6 +7,7 @@ namespace SimCentral.Client.Shell.OnStartupServices
     using System.Windows;
     using Ixvoto.Utilities.Logging;
     using System.Windows.Threading;
+    using System.Threading;
 
     [Export]
     [Export(typeof(IExceptionContextLogger))]
@@ -46,14 +47,14 @@ namespace SimCentral.Client.Shell.OnStartupServices
         {
             // Both Aborted and Completed are subscribed, and each ends the operation exactly once,
             // so the count balances.
-            pendingOperationCount--;
+            Interlocked.Decrement(ref pendingOperationCount);
         }
 
         private void OperationPosted(object sender, DispatcherHookEventArgs e)
         {
             e.Operation.Aborted += OperationDone;
             e.Operation.Completed += OperationDone;
-            pendingOperationCount++;
+            Interlocked.Increment(ref pendingOperationCount);
         }
 
         private void OperationIsStarted(object sender, DispatcherHookEventArgs e)
