@@ -154,11 +154,10 @@ namespace SimCentral.Client.Shell.SimManager.View
             TreeViewItem treeViewItem = e.OriginalSource as TreeViewItem;
             if(treeViewItem != null)
             {
-                // A new Collapsed handler is attached on each expansion, so repeated expand and
-                // collapse cycles stack handlers; updating the state is idempotent, so duplicates
-                // are harmless.
-                treeViewItem.Collapsed += (_, arg) =>
-                    UpdateTreeItemExpandState((TreeViewItem) arg.OriginalSource, false);
+                // The Collapsed handler is detached before being attached, so repeated expand and
+                // collapse cycles keep a single handler on the item.
+                treeViewItem.Collapsed -= OnTreeViewItemCollapsed;
+                treeViewItem.Collapsed += OnTreeViewItemCollapsed;
 
                 UpdateTreeItemExpandState(treeViewItem, true);
                 // While containers are still being generated, a wait cursor is shown and is
@@ -179,6 +178,9 @@ namespace SimCentral.Client.Shell.SimManager.View
             }
             e.Handled = true;
         }
+
+        private static void OnTreeViewItemCollapsed(object sender, RoutedEventArgs arg) =>
+            UpdateTreeItemExpandState((TreeViewItem) arg.OriginalSource, false);
 
         /// <summary>
         /// Only data contexts implementing ISimulationManagerTreeExpandable track expansion; any
@@ -226,15 +228,16 @@ namespace SimCentral.Client.Shell.SimManager.View
 
         /// <summary>
         /// Walks simulation, then owner category, then object, assuming the object sits exactly two
-        /// levels below its simulation. If any step returns null, item is null and the last line
-        /// throws.
+        /// levels below its simulation. If any step returns null, item is null and nothing is
+        /// selected.
         /// </summary>
         public void BringIntoViewAndSelect(ISimObject canvasObject)
         {
             var simulation = GetTreeViewItem(SimulationTreeView, canvasObject.Sim);
             var catagory = GetTreeViewItem(simulation, (ISimObject)canvasObject.Owner);
             var item = GetTreeViewItem(catagory, canvasObject);
-            item.IsSelected = true;
+            if (item != null)
+                item.IsSelected = true;
         }
 
         /// <summary>
