@@ -54,6 +54,7 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
 
         #region fields
         private ISimManagerView simManagerView;
+        private readonly List<ISimulationViewModel> hiddenSimulations = new List<ISimulationViewModel>();
         #endregion fields
 
         #region constructors
@@ -263,8 +264,15 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
-                    // Reset clears both the tree and the layout without disposing editor
-                    // factories.
+                    // Reset clears both the tree and the layout, disposing editor factories and
+                    // cleaning up the view models.
+                    foreach (var vm in Simulations.Concat(hiddenSimulations))
+                    {
+                        (vm.Model as ISimulation)?.DisposeEditorFactory();
+                        vm.CleanUp();
+                    }
+                    hiddenSimulations.Clear();
+                    SimulationItemViewModel = null;
                     Simulations.Clear();
                     mainLayoutViewModel.ResetSimulationViewModels();
                     break;
@@ -281,7 +289,10 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
             // when no view model is found.
             simulation.DisposeEditorFactory();
 
-            var simulationViewModel = FindSimulationByName(((IContainerObject)simulation).Name);
+            var simulationName = ((IContainerObject)simulation).Name;
+            var simulationViewModel = FindSimulationByName(simulationName)
+                ?? hiddenSimulations.FirstOrDefault(vm => ((IContainerObject)vm.Model).Name.Equals(simulationName, StringComparison.OrdinalIgnoreCase));
+            hiddenSimulations.Remove(simulationViewModel);
             simulationViewModel?.CleanUp();
             Simulations.Remove(simulationViewModel);
             // A stale SimulationItemViewModel reference is dropped so the removed view model is
@@ -307,6 +318,8 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
             // the layout.
             if(!this.experimentalFeatures.IsExperimentalFeatureOn("DisableSimManager"))
                 Simulations.Add(simulationViewModel);
+            else
+                hiddenSimulations.Add(simulationViewModel);
             mainLayoutViewModel?.AddSimulationViewModel(simulationViewModel);
 
             var context = simulation.SimulationOpeningContextData();
