@@ -37,6 +37,7 @@ namespace SimCentral.Client.Shell.View
             if (this.ContentPaneView.DataContext != null)
             {
                 ICaseStudy _caseStudy = ((CaseStudyPlotPaneViewModel)this.ContentPaneView.DataContext).CaseStudy;
+                this.caseStudyPlotController?.Dispose();
                 this.caseStudyPlotController = new CaseStudyPlotController(this.CaseStudyPlotView.ChartControl, _caseStudy);
             }
             else
