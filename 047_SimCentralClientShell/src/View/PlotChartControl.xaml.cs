@@ -129,8 +129,8 @@ namespace SimCentral.Client.Shell.View
       positionAnimationFromValue = 1;
       // The window scale is the fraction of the axis range left visible, the last timeSpan units.
       // For example, currentX = 100 and timeSpan = 20 give 1 - 80/100 = 0.2. A currentX of zero
-      // makes this divide by zero.
-      var toValue = 1 - (currentX - timeSpan) / currentX;
+      // leaves the whole range visible.
+      var toValue = currentX != 0 ? 1 - (currentX - timeSpan) / currentX : 1.0;
       scaleAnimation = new DoubleAnimation(scaleAnimationFromValue, toValue, AnimationSpan);
       // The next animation starts from this scale, so every animation continues from the value the
       // chart is already showing.
