@@ -27,7 +27,8 @@ namespace SimCentral.Client.Shell.View
     {
       var viewModel = (SimulationViewModel)((IxvotoViewBase)sender).ViewModel;
 
-      if (viewModel.ClientDataModel.ActiveSimulation != null)
+      if (viewModel.ClientDataModel.ActiveSimulation != null
+          && viewModel.ClientDataModel.ActiveSimulation == viewModel.RelatedSimulation)
       {
         viewModel.ClientDataModel.ActiveSimulation.IsSimulationActive = false;
       }
@@ -43,8 +44,8 @@ namespace SimCentral.Client.Shell.View
       {
         var canvas = viewModel.CanvasTemplate;
 
-        // Makes this view's simulation the active one, so the other simulation views deactivate
-        // theirs when they unload.
+        // Makes this view's simulation the active one; only the view that owns the active
+        // simulation deactivates it when it unloads.
         viewModel.ClientDataModel.ActiveSimulation = viewModel.RelatedSimulation;
         viewModel.ClientDataModel.ActiveSimulation.IsSimulationActive = true;
 
