@@ -48,6 +48,10 @@ namespace SimCentral.Client.Shell.View
                 // InvalidCastException here.
                 var fluidType = ((TemperatureDependantPlotPaneViewModel) ContentPaneView.DataContext).FluidType;
                 
+                if (thermoDiagramController != null)
+                {
+                    thermoDiagramController.Dispose();
+                }
                 thermoDiagramController =  new TemperatureDependentPlotController(this.tabControl, fluidType);
             }
             else
