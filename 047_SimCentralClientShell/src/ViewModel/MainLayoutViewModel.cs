@@ -138,6 +138,7 @@ namespace SimCentral.Client.Shell.ViewModel
             // Remove does nothing if the tab is already closed, so this is safe to call
             // unconditionally, as AddSimulationViewModel does.
             simulationTemplatesTabViewModels.Remove(simulationTemplatesTabViewModel);
+            this.ClientDataModel.ActivateSimulationTemplate = false;
             simulationTemplatesTabViewModel.IsSelected = this.ClientDataModel.ActivateSimulationTemplate;
         }
 
