@@ -928,6 +928,7 @@ namespace SimCentral.Client.Shell.ViewModel
                 paramXamTextEditor.Text = paramXamTextEditor.Text.Trim();
                 UniqueId = paramXamTextEditor.Uid;
                 paramXamTextEditor.RegisterDependencyObject();
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 Setreadonlymode(paramXamTextEditor);
                 // Pushing the editor value to the source calls the Name setter, which sends the
@@ -1032,6 +1033,7 @@ namespace SimCentral.Client.Shell.ViewModel
                 textBox.RegisterDependencyObject();
 
                 textBox.SelectAll();
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
 
                 // Edit mode is switched off and then on again so the templated editor restarts
@@ -1060,6 +1062,7 @@ namespace SimCentral.Client.Shell.ViewModel
             // Register Error Handlers
             ((XamTextEditor)parent.PlacementTarget).RegisterDependencyObject();
 
+            ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
 
             ((XamTextEditor)parent.PlacementTarget).StartEditMode();
