@@ -47,7 +47,9 @@ namespace SimCentral.Client.SimEditor.Behaviors
             if (AssociatedObject == null)
                 return;
 
+            AssociatedObject.TextChanged -= AssociatedObjectOnTextChanged;
             AssociatedObject.PreviewKeyDown -= AssociatedObjectPreviewKeyDown;
+            AssociatedObject.Unloaded -= AssociatedObjectUnloaded;
             base.OnDetaching();
         }
 
