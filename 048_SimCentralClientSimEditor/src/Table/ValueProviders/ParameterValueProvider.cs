@@ -133,7 +133,7 @@ namespace SimCentral.Client.SimEditor.Table.ValueProviders
                     var setValue = value;
 
                     // Nothing is set if the current value is null or the same value was already set by the user
-                    if (parameterObj.Value == null || (parameterObj.Value == setValue && parameterObj.IsSetByUser))
+                    if (parameterObj.Value == null || (object.Equals(GetParameterValue(), setValue) && parameterObj.IsSetByUser))
                     {
                         return; // nothing new to set
                     }
