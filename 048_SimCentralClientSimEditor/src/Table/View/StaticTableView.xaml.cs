@@ -21,10 +21,14 @@ namespace SimCentral.Client.SimEditor.Table.View
 
         void StaticTableViewDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // A new controller is built for each non-null DataContext; the old one is not disposed
+            // A new controller is built for each non-null DataContext; the old one is disposed
             // first when a context replaces another.
             if (this.DataContext != null)
             {
+                if (this.tableController != null)
+                {
+                    this.tableController.Dispose();
+                }
                 StaticTableViewModel viewModel = (StaticTableViewModel)this.DataContext;
                 this.tableController = new StaticTableController(viewModel, viewModel.Table, this.TableGrid);
             }
