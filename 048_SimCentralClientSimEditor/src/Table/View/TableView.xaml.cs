@@ -51,8 +51,8 @@ namespace SimCentral.Client.SimEditor.Table.View
 
         /// <summary>
         /// A non-null DataContext builds fresh controllers for the new view model; a null one
-        /// disposes them. A second non-null context arriving without a null in between replaces the
-        /// controllers without disposing the earlier pair.
+        /// disposes them. A second non-null context arriving without a null in between disposes the
+        /// earlier pair before replacing it.
         /// </summary>
         private void TableViewDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -61,6 +61,16 @@ namespace SimCentral.Client.SimEditor.Table.View
                 // The cast throws if the DataContext is anything other than an ITableViewModel.
                 var viewModel = (ITableViewModel)DataContext;
                 var dataRackObject = viewModel.Table;
+
+                if (tableController != null)
+                {
+                    tableController.Dispose();
+                }
+
+                if (uomController != null)
+                {
+                    uomController.Dispose();
+                }
 
                 // The UOM controller is built first because the table controller takes it as a
                 // dependency.
