@@ -157,6 +157,7 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
         public override void CleanUp()
         {
             Table.PropertyChanged -= TablePropertyChanged;
+            PropertyChangedEventManager.RemoveHandler(Table.Sim.MainFlowsheet, FlowSheetPropertyChanged, string.Empty);
             base.CleanUp();
         }
     }
