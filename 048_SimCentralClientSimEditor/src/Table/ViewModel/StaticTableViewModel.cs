@@ -325,8 +325,8 @@ public class StaticTableViewModel : NotificationObjectMapper, IDisposable, IExpo
     /// </summary>
     private void DeleteRowColumn()
     {
-        var models = SelectedTableItems.OfType<ITableModel>();
-        var variableParameters = SelectedTableItems.OfType<ITableVariableParameter>();
+        var models = SelectedTableItems.OfType<ITableModel>().ToList();
+        var variableParameters = SelectedTableItems.OfType<ITableVariableParameter>().ToList();
         DeleteTableItems(models, variableParameters);
         ReorderService.ClearSelectedItems();
         SelectedTableItems.Clear();
