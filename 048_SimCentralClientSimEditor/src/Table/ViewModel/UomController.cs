@@ -84,6 +84,7 @@ namespace SimCentral.Client.SimEditor.Table.ViewModel
                     if (currentSlate == null)
                     {
                         Refresh();
+                        OnUomChanged();
                     }
                 }
             }
