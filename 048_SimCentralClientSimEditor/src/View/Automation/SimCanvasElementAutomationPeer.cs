@@ -81,11 +81,12 @@ namespace SimCentral.Client.SimEditor.View.Automation
                             // Looks for a StrokeThickness setter in the connector's geometry style
                             // and uses 1 when none is found.
                             var setter = modelElement.ConnectorGeometryStyle?.Setters.Cast<Setter>().FirstOrDefault(a => a.Property.Name == "StrokeThickness");
-                            if (setter != null && double.TryParse(setter.Value.ToString(), out strokeWidth))
+                            double parsedWidth;
+                            if (setter != null && double.TryParse(setter.Value.ToString(), out parsedWidth))
                             {
                                 // A parsed thickness of 0 falls back to 1, so the box never
                                 // collapses.
-                                strokeWidth = strokeWidth != 0 ? strokeWidth : 1;
+                                strokeWidth = parsedWidth != 0 ? parsedWidth : 1;
                             }
 
                             if (width < 1)
