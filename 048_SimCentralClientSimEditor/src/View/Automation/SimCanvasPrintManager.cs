@@ -18,6 +18,7 @@ namespace SimCentral.Client.SimEditor.View.Automation
         }
         public override void OnSelectedPrinterChanged(PrintQueue printQueue)
         {
+            base.OnSelectedPrinterChanged(printQueue);
             // Names already offered are skipped, so a custom size never duplicates an existing
             // entry.
             List<string> actualPrinterPageSizeOptions = PageSizeOptions.Select(c => c.PageSizeName).ToList();
