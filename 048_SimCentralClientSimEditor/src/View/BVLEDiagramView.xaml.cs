@@ -80,8 +80,9 @@ namespace SimCentral.Client.SimEditor.View
 				var bvleDiagramVM = (IBVLEDiagramViewModel)this.DataContext;
 				IBVLEDiagram bvleDiagramDataModelItem = bvleDiagramVM.BVLEDiagram;
 
-				// A second non-null context replaces the controller without disposing the previous
-				// one.
+				// A second non-null context disposes the previous controller before replacing
+				// it.
+				this.bvleController?.Dispose();
 				this.bvleController = new BVLEDiagramController(this.tabControl, bvleDiagramDataModelItem);
 			}
 			else
