@@ -78,8 +78,8 @@ namespace SimCentral.Client.SimEditor.View
 				var heatCurveVM = (IHeatCurveViewModel)this.DataContext;
 				IHeatCurve heatCurveDataModelItem = heatCurveVM.HeatCurve;
 
-				// A second non-null context replaces the controller without disposing the previous
-				// one.
+				// A second non-null context disposes the previous controller before replacing it.
+				this.heatCurveController?.Dispose();
 				this.heatCurveController = new HeatCurveController(this.tabControl, heatCurveDataModelItem);
 			}
 			else
