@@ -79,7 +79,11 @@ namespace SimCentral.Client.SimEditor.View
                 IPhaseEnvelopeViewModel vm = (IPhaseEnvelopeViewModel)this.DataContext;
                 IPhaseEnvelope phaseEnvelope = vm.PhaseEnvelope;
                 // A new controller is built on each non-null DataContext change. The previous
-                // controller is not disposed first, so this field only ever holds the latest one.
+                // controller is disposed first, so this field only ever holds the latest one.
+                if (phaseEnvelopeController != null)
+                {
+                    phaseEnvelopeController.Dispose();
+                }
                 phaseEnvelopeController = new PhaseEnvelopeController(this.tabControl, phaseEnvelope);
             }
             else
