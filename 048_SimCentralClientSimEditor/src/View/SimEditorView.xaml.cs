@@ -44,8 +44,8 @@ namespace SimCentral.Client.SimEditor.View
         /// </summary>
         private readonly IList<Lazy<FrameworkElement, ISimEditorViewPluginMetadata>> viewPlugins;
         /// <summary>
-        /// Filled only by SetDataContext; it stays null until then, so DisposeViewModelPlugins
-        /// assumes SetDataContext ran first.
+        /// Filled only by SetDataContext; it stays null until then, and DisposeViewModelPlugins
+        /// has nothing to release while it is null.
         /// </summary>
         private Dictionary<Type, ISimEditorPlugin> viewModelPlugins;
 
@@ -183,6 +183,11 @@ namespace SimCentral.Client.SimEditor.View
         /// </summary>
         private void DisposeViewModelPlugins()
         {
+            if (viewModelPlugins == null)
+            {
+                return;
+            }
+
             foreach (ISimEditorPlugin plugin in viewModelPlugins.Values)
             {
                 DiagramControl.ClearPopulatedFrom(plugin);
