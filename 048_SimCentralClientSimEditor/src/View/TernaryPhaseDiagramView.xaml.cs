@@ -53,7 +53,8 @@ namespace SimCentral.Client.SimEditor.View
                 ITernaryPhaseDiagramViewModel viewModel = (ITernaryPhaseDiagramViewModel)DataContext;
 
                 ITernaryPhaseDiagram ternaryPhaseDiagram = viewModel.TernaryPhaseDiagram;
-                // A new controller replaces any existing one without disposing it.
+                // A new controller replaces any existing one, which is disposed first.
+                ternaryPhaseDiagramController?.Dispose();
                 ternaryPhaseDiagramController = new TernaryPhaseDiagramController(
                     TernaryPhasePlot,
                     MarkersGrid,
@@ -72,8 +73,8 @@ namespace SimCentral.Client.SimEditor.View
 
         private void TernaryPhasePlot_OnMouseMove(object sender, MouseEventArgs e)
         {
-            // Throws if the mouse moves over the plot before any data context has been set.
-            ternaryPhaseDiagramController.MoveCursor();
+            // Does nothing if the mouse moves over the plot before any data context has been set.
+            ternaryPhaseDiagramController?.MoveCursor();
         }
 
     }
