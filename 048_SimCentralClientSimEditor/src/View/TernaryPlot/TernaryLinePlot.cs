@@ -60,19 +60,21 @@ namespace SimCentral.Client.SimEditor.View.TernaryPlot
             nextSegment.Normalize();
 
             // The cross product of two unit vectors is near zero when they point the same way or
-            // exactly opposite, so a reversal also counts as collinear and overwrites the end
-            // point.
+            // exactly opposite, so the dot product is also checked to keep a reversal as a new
+            // segment.
             var determinate = Vector3D.CrossProduct(nextSegment, lastSegment);
             // 0.0005 on the squared length means a turn of roughly 1.3 degrees or less is merged
             // into the current segment.
-            var withinRange = determinate.LengthSquared < 0.0005;
+            var withinRange = determinate.LengthSquared < 0.0005
+                && Vector3D.DotProduct(nextSegment, lastSegment) > 0;
 
             if (withinRange)
             {
                 path.Points[path.Points.Count - 1] = point;
-                // The sum is not normalized again, so it gets longer with each merge and the
-                // cross-product test becomes looser for long straight runs.
+                // The sum is normalized again, so the cross-product test stays the same for long
+                // straight runs.
                 lastSegment = lastSegment + nextSegment;
+                lastSegment.Normalize();
             }
             else
             {
