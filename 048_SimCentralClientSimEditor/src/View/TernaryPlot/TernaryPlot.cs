@@ -105,7 +105,7 @@ namespace SimCentral.Client.SimEditor.View.TernaryPlot
                     new MouseGesture(MouseAction.LeftClick)));
 
             PanGesture2Property
-                .OverrideMetadata(typeof(TernaryPlot), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+                .OverrideMetadata(typeof(TernaryPlot), new FrameworkPropertyMetadata((object)null));
         }
 
         /// <summary>
@@ -129,12 +129,13 @@ namespace SimCentral.Client.SimEditor.View.TernaryPlot
         /// </summary>
         public bool Reset()
         {
-            // Clear and Reset empty Children but do not reset the cached line plots or cursor,
-            // which still point at the same collection.
+            // Clear and Reset empty Children and drop the cached cursor; the cached line plots
+            // still point at the same collection.
             var result = wasCleared;
             if (!wasCleared)
             {
                 Children.Clear();
+                cursor = null;
             }
 
             wasCleared = false;
@@ -146,6 +147,7 @@ namespace SimCentral.Client.SimEditor.View.TernaryPlot
         public void Clear()
         {
             Children.Clear();
+            cursor = null;
 
             wasCleared = true;
         }
@@ -282,8 +284,8 @@ namespace SimCentral.Client.SimEditor.View.TernaryPlot
                 highlightedLine1 = new TernaryLinePlot(Children);
             }
 
-            // PlotPoints adds a new trace on every call, so guide lines from earlier cursor
-            // positions pile up until ClearCursor.
+            // PlotPoints adds a new trace on every call, so each guide line plot is cleared
+            // before the new line is drawn.
             CreateHighlightedLine(plotPoint, pFrom, ComponentsColors[1], highlightedLine1);
 
             pFrom = Calculate.PointOnDiagram((
@@ -310,6 +312,7 @@ namespace SimCentral.Client.SimEditor.View.TernaryPlot
         private static void CreateHighlightedLine(
             Point3D plotPoint, Point3D pFrom, Color color, TernaryLinePlot highlightedLine)
         {
+            highlightedLine.Clear();
             highlightedLine.PlotPoints(
                 new List<Point3D> { pFrom, plotPoint },
                 color,
