@@ -40,9 +40,13 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
                 return null;
             }
 
-            // The cast assumes the first selected node is a model reference; any other node type
-            // throws here.
-            var versionNode = (IModelReferenceViewModel)editor.GetSelectedNodes().First();
+            // The menu applies only when the first selected node is a model reference; any other
+            // node type gets no flip menu.
+            var versionNode = editor.GetSelectedNodes().FirstOrDefault() as IModelReferenceViewModel;
+            if (versionNode == null)
+            {
+                return null;
+            }
             var menuCache = editor.GetPlugin<ISimEditorCacheMenu>();
             
             menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.Flip, null);
