@@ -77,9 +77,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             var modeItems = (IMenuItem)menuItems.Items.First(item => item.Content.ToString().Contains(option.GetDescription()));
 
             // A single equation, or a mode that is not partly hidden, simply toggles. A shadowed
-            // mode (some selected equations inactive) always sends false, so one click gives the
+            // mode (some selected equations inactive) always sends true, so one click gives the
             // whole selection the same state.
-            bool modeValue = (SelectedFlowsheetEquations.Count == 1 || !modeItems.IsShadow) ? !modeItems.IsChecked : false;//If the visibility is hidden in the selected items then explicitly make it visible
+            bool modeValue = (SelectedFlowsheetEquations.Count == 1 || !modeItems.IsShadow) ? !modeItems.IsChecked : true;//If the visibility is hidden in the selected items then explicitly make it visible
             List<ISimObject> selectedObjectList = SelectedFlowsheetEquations.Select(viewModel => viewModel.SimObject).ToList();
             // Every selected equation receives the same value for the property mapped to this
             // mode; ModeToPropertyMapping must contain all three modes.
