@@ -237,10 +237,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
                     case ShowOptions.Units:
                         if (refNode.VariableReferenceViewModel.IsStale)
                         {
-                            // A stale reference under Units ends the loop early, so later nodes
-                            // get no entry and the list can be shorter than the selection.
-                            adjustment.Add(adjust);
-                            return adjustment;
+                            // A stale reference under Units gets a zero entry, so the list stays
+                            // aligned with the selection.
+                            break;
                         }
 
                         GetUomConfigurationChanges(value, refNode, descriptionAdjustment,
@@ -272,13 +271,13 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             double[] adjustment, double angle)
 
         {
-            if (!refNode.ShowDescription)
+            if (value != "Yes" && !refNode.ShowDescription)
             {
                 GetAdjustmentOnHide(refNode, new[] { specificationAdjustment, nameAdjustment,
                     refNode.VariableReferenceViewModel.ValueWidth, unitAdjustment }, descriptionAdjustment, adjustment, angle, 0);
             }
 
-            if (refNode.ShowDescription)
+            if (value == "Yes" && refNode.ShowDescription)
             {
                 // Grows the cached description width to the measured text with a cap of 215, and
                 // never shrinks it, before the shown width is computed.
