@@ -202,11 +202,11 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
                 IBasePortViewModel sourcePortViewModel = simConnectorViewModel.SourcePort as IBasePortViewModel;
                 var source = this.dragDropManager.Utilities.GetDragItemSourceModel(dragObjectData);
                 source.ThrowIfNullArgument(nameof(source));
-                // The dropped model needs an Out port matching the source port's model type,
+                // The dropped model needs an Out port matching the target port's model type,
                 // because it will feed the original target. It also needs an In port matching the
-                // target port's model type, because it will take over the old connector.
-                var sinkModelOutPortList = GetPortDeclarationsByDirectionAndModelType(source, "Out", sourcePortViewModel.Port.ModelType);
-                var sinkModelIn = GetPortDeclarationsByDirectionAndModelType(source, "In", sinkPortViewModel.Port.ModelType);
+                // source port's model type, because it will take over the old connector.
+                var sinkModelOutPortList = GetPortDeclarationsByDirectionAndModelType(source, "Out", sinkPortViewModel.Port.ModelType);
+                var sinkModelIn = GetPortDeclarationsByDirectionAndModelType(source, "In", sourcePortViewModel.Port.ModelType);
 
                 // Only the first unconditional port of each direction is used, by SequenceId, so a
                 // model with several matching ports always connects through its lowest-sequence
