@@ -155,7 +155,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
             // a generic create request on the flowsheet.
             if (!this.instantiatorsRegistry.TryGetValue(graphicalContainerInfo.Name, out instantiator))
             {
-                return this.dragDropManager.Flowsheet.RequestCreate(graphicalContainerInfo);
+                return this.dragDropManager.Flowsheet != null && this.dragDropManager.Flowsheet.RequestCreate(graphicalContainerInfo);
             }
 
            return instantiator.Instantiate(this.dragDropManager.Flowsheet, graphicalContainerInfo);
