@@ -145,9 +145,15 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
         private string GetModelDragWarning(IDataObject dragItemData)
         {
             var simModel = this.dragDropManager.Utilities.GetDragItemSourceModel(dragItemData);
-            // The null-conditionals do not stop the null-argument checks in the helper. A missing
-            // model or flowsheet still reaches those checks.
-            return ModelDragWarningHelper.GetModelWarningTooltipOnDrag(simModel?.Owner, this.dragDropManager.Flowsheet?.Owner);
+            var flowsheet = this.dragDropManager.Flowsheet;
+            // A missing model or flowsheet gives no warning, since the helper rejects null
+            // arguments.
+            if (simModel?.Owner == null || flowsheet?.Owner == null)
+            {
+                return string.Empty;
+            }
+
+            return ModelDragWarningHelper.GetModelWarningTooltipOnDrag(simModel.Owner, flowsheet.Owner);
         }
 
         /// <summary>
