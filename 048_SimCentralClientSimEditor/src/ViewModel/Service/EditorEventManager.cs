@@ -182,9 +182,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
                         // Cache the intersects for the connectors. This is to update the intersects
                         // for any custom connector UI like tapping point.
                         this.CollectGraphicalInformationForConnectors(connectors);
-                        // This assumes a differ was created when the interaction began; an
-                        // interaction that started with another state leaves it null here.
-                        this.routingDiffer.QueueUpdateAutomaticRouting(connectors);
+                        // A differ exists only when the interaction began with a resize, rotate or
+                        // X position change; otherwise it is null here and routing is skipped.
+                        this.routingDiffer?.QueueUpdateAutomaticRouting(connectors);
                     }
 
                     // The differ is dropped even with no selector, so the next interaction always
