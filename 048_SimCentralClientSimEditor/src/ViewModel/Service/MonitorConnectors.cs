@@ -84,6 +84,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         public void UnRegisterCollectionChangedEvents()
         {
             (context.Flowsheet.Connectors as INotifyCollectionChanged).CollectionChanged -= ConnectorCollectionChanged;
+            UnmonitorForMoveBetweenFlowsheet(context.Flowsheet.Connectors);
         }
         /// <summary>
         /// Only Add and Remove are handled. Replace, Move and Reset fall through, so connectors
