@@ -97,8 +97,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Monitoring
 				// Update is handled like Add: a fresh node is created and added, whatever node is
 				// already shown for that equation.
 				var flowsheetEquation = ServerMonitoringContext.Flowsheet.FindEquation(flowsheetEquationMessage.Name);
-				// Unlike FilterCollection, hidden equations are not excluded here.
-				if (ServerMonitoringContext.AreRelated(flowsheetEquation))
+				// As in FilterCollection, hidden equations are excluded here.
+				if (ServerMonitoringContext.AreRelated(flowsheetEquation) && !flowsheetEquation.IsHidden)
 				{
 					var node = new SimFlowsheetEquationViewModel(flowsheetEquation, ServerMonitoringContext.Writer, clientDataModel.ClientDataAccess, ServerMonitoringContext.ResourceDictionary);					
 					ServerMonitoringContext.AddNodes(new SimFlowsheetEquationViewModel[] { node });
