@@ -51,9 +51,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Monitoring
 		///<summary> Removes monitoring of creation and deletion in the database.</summary>
 		public virtual void UnRegisterCollectionChangedEvents()
 		{
-			// Only the collection handler is detached; per-item PropertyChanged handlers stay on
-			// items still in the collection.
+			// The collection handler and the per-item PropertyChanged handlers are detached.
 			GetRelatedCollection().CollectionChanged -= CollectionChanged;
+			UnmonitorForMoveBetweenFlowsheet(GetRelatedCollection());
 		}
 
 		///<summary>Collections of this kind do not monitor connectors.</summary> 
