@@ -161,12 +161,18 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Monitoring
         }
 
         /// <summary>
-        /// Only the container-level handler is removed here. Per-object handlers stay attached to
-        /// containers that still exist.
+        /// The container-level handler and the handlers on every existing container and its
+        /// objects are removed here.
         /// </summary>
         public virtual void UnRegisterCollectionChangedEvents()
         {
             GetRelatedCollection().CollectionChanged -= SubmodelCollectionChanged;
+            foreach (var graphicalContainer in GetRelatedCollection())
+            {
+                graphicalContainer.GraphicalObjects.CollectionChanged -=
+                    GraphicalObjectCollectionChanged;
+                UnmonitorForMoveBetweenFlowsheet(graphicalContainer.GraphicalObjects);
+            }
         }
 
         protected abstract INode CreateNode(IGraphicalObject instance);
