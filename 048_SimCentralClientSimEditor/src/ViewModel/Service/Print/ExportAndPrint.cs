@@ -289,8 +289,10 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
             {
                 // Any failure to query the service, for example when it is not installed, is
                 // reported as Stopped.
-                var service = new ServiceController("Print Spooler");
-                return service.Status;
+                using (var service = new ServiceController("Print Spooler"))
+                {
+                    return service.Status;
+                }
             }
             catch
             {
