@@ -34,6 +34,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
         private readonly PageInfo pageSize;
         private readonly Syncfusion.UI.Xaml.Diagram.PageOrientation pageOrientation;
         private IPrintInfo printInfo;
+        private ExportAndPrint subscribedPrintService;
         private ISimulationViewModel selectedViewModel;
         private readonly Lazy<IPrintUOW> printUOW;
 
@@ -97,7 +98,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
             {
                 // This is refreshed on every property change of the main layout, before the name
                 // check.
+                var previousViewModel = this.selectedViewModel;
                 this.selectedViewModel = this.mainLayoutViewModel.SelectedSimViewModel;
+                if (previousViewModel != null && !ReferenceEquals(previousViewModel, this.selectedViewModel))
+                {
+                    previousViewModel.PropertyChanged -= this.SelectedViewModelPropertyChanged;
+                }
 
                 if (args.PropertyName == nameof(IMainLayoutViewModel.SelectedSimViewModel))
                 {
@@ -226,7 +232,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
 
                 this.OnPropertyChanged(nameof(this.HasOpenFlowsheet));
 
-                this.PrintService.PropertyChanged += this.OnPrintServicePropertyChanged;
+                this.subscribedPrintService = this.PrintService;
+                this.subscribedPrintService.PropertyChanged += this.OnPrintServicePropertyChanged;
             }
         }
 
@@ -257,7 +264,11 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Print
 
             // With print info null, the getters fall back to the constructor defaults.
             this.printInfo = null;
-            this.PrintService.PropertyChanged -= this.OnPrintServicePropertyChanged;
+            if (this.subscribedPrintService != null)
+            {
+                this.subscribedPrintService.PropertyChanged -= this.OnPrintServicePropertyChanged;
+                this.subscribedPrintService = null;
+            }
         }
 
         /// <summary>  Connect to property changes in 'this viewmodel'. </summary>
