@@ -214,7 +214,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             {
                 // The import is only offered when the selection actually changes to a non-empty
                 // entry; clearing the selection does nothing.
-                if (SetProperty(ref selectedSimulation, value) && !string.IsNullOrEmpty(selectedSimulation))
+                if (SetProperty(ref selectedSimulation, value) && !string.IsNullOrEmpty(selectedSimulation)
+                    && selectedSimulation != "No files found!")
                 {
                     ImportExSimulation(selectedSimulation);
                 }
@@ -295,6 +296,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             if (!this.systemEnvironment.DirectoryExists(folderPath))
             {
                 LogUtilities.LogDebug("SimCentral Examples folder not found!");
+                ResetCursor();
                 // -1 signals a missing examples folder; Search treats it as neither zero hits nor
                 // a result, so no results are added and the old list stays.
                 return -1;
@@ -388,8 +390,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
 
                 if (totalMatchCount == 0)
                 {
-                    // On zero hits this placeholder becomes a list entry, so choosing it goes
-                    // through SelectedSimulation like a real file name.
+                    // On zero hits this placeholder becomes a list entry; SelectedSimulation
+                    // does not import it when chosen.
                     this.SearchResults.Add("No files found!");
                 }
 
