@@ -294,7 +294,10 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         private void SearchPreviousCanvasObject(object value)
         {
             this.PopulateOnGraphicalFlowsheetChange();
-            this.NavigateToGraphicalObjectOnCanvas(this.SearchPluginContext.GetPreviousItem());
+            if (this.totalSearchCount > 0)
+            {
+                this.NavigateToGraphicalObjectOnCanvas(this.SearchPluginContext.GetPreviousItem());
+            }
         }
 
         /// <summary>
@@ -468,6 +471,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
                     if (string.IsNullOrWhiteSpace(value))
                     {
                         this.SearchPluginContext.Reset();
+                        this.IsPopulateRequired = true;
                         return;
                     }
                     else
