@@ -99,8 +99,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
                 textEditor.Text = textEditor.Text.Trim();
                 editorViewModel.UniqueId = textEditor.Uid;
                 BindingExpressionHelper.RegisterDependencyObject(textEditor); // To Register Only this events
-                // Subscribed once per rename and removed in the handler after the first message,
-                // so repeated renames without an error reply stack up handlers.
+                // Subscribed at most once and removed in the handler after the first message,
+                // so repeated renames without an error reply keep a single handler.
+                clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 SetReadOnlyMode(textEditor);
                 // Pushing the value to the source is what triggers the rename. It runs after the
@@ -154,6 +155,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             textEditor.Uid = Guid.NewGuid().ToString();
             editorViewModel.UniqueId = textEditor.Uid;
             BindingExpressionHelper.RegisterDependencyObject(textEditor); // To Register Only this control for events
+            clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
             ((XamTextEditor)(parent.PlacementTarget)).StartEditMode();
             ((XamTextEditor)(parent.PlacementTarget)).SelectAll();
@@ -271,6 +273,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         public void Dispose()
         {
             //Setting null, since this plugin will stay alive intill the SES is open.
+            clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             DeleteCommand = null;
             CloseCommand = null;
             RenameCommand = null;
