@@ -185,10 +185,10 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
         /// </summary>
         public override void Dispose()
         {
-            // The handlers are detached, but base CleanUp is not called here, unlike the base
-            // Dispose.
+            // The handlers are detached, then the base Dispose runs its own clean up.
             this.heatCurve.PropertyChanged -= this.HeatCurvePropertyChanged;
             this.heatCurve.Sim.PropertyChanged -= this.OnSimulationPropertyChanged;
+            base.Dispose();
         }
 
         #endregion
