@@ -188,7 +188,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
                 }
                 else
                 {
-                    this.Error = result.ErrorContent.ToString();
+                    this.Error = result.ErrorContent?.ToString();
                 }
             }
         }
@@ -225,7 +225,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
                 }
                 else
                 {
-                    this.Error = result.ErrorContent.ToString();
+                    this.Error = result.ErrorContent?.ToString();
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
                 }
                 else
                 {
-                    this.Error = result.ErrorContent.ToString();
+                    this.Error = result.ErrorContent?.ToString();
                 }
             }
         }
