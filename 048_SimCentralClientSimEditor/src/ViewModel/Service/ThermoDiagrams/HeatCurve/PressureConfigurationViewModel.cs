@@ -65,10 +65,10 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
 
             set
             {
-                // The typed text is compared with the raw stored value before conversion, so the
-                // check does not skip a value that matches only after conversion. The server
+                // The typed text is compared with the stored value shown in the display unit, so
+                // both sides of the check use the same unit. The server
                 // receives the converted value.
-                if (CanSendValueToServer(value) && value != heatCurve.StartingPressure)
+                if (CanSendValueToServer(value) && value != StartValue)
                 {
                     SetServerProperty(nameof(heatCurve.StartingPressure), GetConvertedValue(value));
                 }
