@@ -196,6 +196,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.TernaryPh
             // Old legend entries are removed first so a redraw does not duplicate them, even when
             // the new data has no markers.
             markerGrid.Children.Clear();
+            markerGrid.Visibility = Visibility.Collapsed;
             dataObj.TryGetValue("SinglePointsCollection", StringComparison.Ordinal, out var markerInformation);
             if (markerInformation == null)
                 return;
