@@ -273,7 +273,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         {
             // "<FromPath>" marks a start that is not on a block. Its port length and reference are
             // dropped, so a later reattach does not reuse values from the previous block.
-            if (this.connectorInstance.FromPort.Equals("<FromPath>", StringComparison.Ordinal))
+            if (string.Equals(this.connectorInstance.FromPort, "<FromPath>", StringComparison.Ordinal))
             {
                 this.graphicalObject.RemovePortLength(nameof(SimConnectorViewModel.SourcePortLength));
                 this.graphicalObject.FromReference = string.Empty;
@@ -448,7 +448,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
                 // already be known.
                 if (tuple == null)
                 {
-                    if (portInstance.IsPortElement)
+                    if (portInstance != null && portInstance.IsPortElement)
                     {
                         tuple = (node.Ports as SimPortsViewModel).AddDynamicPort(portInstance);
 
@@ -529,7 +529,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         public void UpdateEndPointForConnector()
         {
             // "<ToPath>" is the target-side counterpart of "<FromPath>".
-            if (this.connectorInstance.ToPort.Equals("<ToPath>", StringComparison.Ordinal))
+            if (string.Equals(this.connectorInstance.ToPort, "<ToPath>", StringComparison.Ordinal))
             {
                 this.graphicalObject.RemovePortLength(nameof(SimConnectorViewModel.TargetPortLength));
                 this.graphicalObject.ToReference = string.Empty;
