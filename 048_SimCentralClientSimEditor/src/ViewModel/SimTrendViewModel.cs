@@ -235,6 +235,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
 			// This direct subscription is strong, so it must be removed here or the reference
 			// would keep this node alive.
 			PlotReference.PropertyChanged -= GenericTrendReferencePropertyChanged;
+			PropertyChangedEventManager.RemoveHandler(PlotReference.Sim.MainFlowsheet, FlowSheetPropertyChanged, "");
             base.CleanUp();
         }
 
