@@ -189,7 +189,13 @@ namespace SimCentral.Client.Test.API
                 mutex.Wait(timeout);
 
                 // dequeue before throw an exception
-                mutex = this.blockedEventsQueue.Dequeue();
+                lock (this.queueLock)
+                {
+                    var remaining = this.blockedEventsQueue.Where(e => e != mutex).ToList();
+                    this.blockedEventsQueue.Clear();
+                    remaining.ForEach(this.blockedEventsQueue.Enqueue);
+                }
+
                 mutex.Dispose();
 
                 if (this.blockedEventsExecutionException.ContainsKey(mutex))
@@ -205,20 +211,25 @@ namespace SimCentral.Client.Test.API
         /// </summary>
         public void Block(ISimulation simulation, int timeout)
         {
-            if (this.flowsheetLoadEvents.TryGetValue(simulation.MainFlowsheet, out var waitEvent))
+            ManualResetEventSlim waitEvent;
+            lock (this.flowsheetLoadEvents)
             {
-                if (waitEvent.IsSet)
+                if (this.flowsheetLoadEvents.TryGetValue(simulation.MainFlowsheet, out waitEvent))
                 {
-                    return;
+                    if (waitEvent.IsSet)
+                    {
+                        return;
+                    }
                 }
-            }
-            else
-            {
-                waitEvent = new ManualResetEventSlim(false);
-                this.flowsheetLoadEvents[simulation.MainFlowsheet] = waitEvent;
+                else
+                {
+                    waitEvent = new ManualResetEventSlim(false);
+                    this.flowsheetLoadEvents[simulation.MainFlowsheet] = waitEvent;
+                }
+
+                waitEvent.Reset();
             }
 
-            waitEvent.Reset();
             waitEvent.Wait(timeout);
             // Cleared after the wait so the next call waits for a fresh load signal.
             waitEvent.Reset();
@@ -244,15 +255,18 @@ namespace SimCentral.Client.Test.API
         {
             if (model is IFlowsheet flowsheet)
             {
-                if (this.flowsheetLoadEvents.ContainsKey(flowsheet))
+                lock (this.flowsheetLoadEvents)
                 {
-                    this.flowsheetLoadEvents[flowsheet].Set();
-                }
-                else
-                {
-                    // Created already set so a later Block for this flowsheet returns immediately,
-                    // whichever event arrives first.
-                    this.flowsheetLoadEvents[flowsheet] = new ManualResetEventSlim(true);
+                    if (this.flowsheetLoadEvents.ContainsKey(flowsheet))
+                    {
+                        this.flowsheetLoadEvents[flowsheet].Set();
+                    }
+                    else
+                    {
+                        // Created already set so a later Block for this flowsheet returns immediately,
+                        // whichever event arrives first.
+                        this.flowsheetLoadEvents[flowsheet] = new ManualResetEventSlim(true);
+                    }
                 }
             }
         }
@@ -262,15 +276,18 @@ namespace SimCentral.Client.Test.API
         /// </summary>
         private void SignalBlockedCallback(Exception executionException = null)
         {
-            if (this.blockedEventsQueue.Any())
+            lock (this.queueLock)
             {
-                var mutex = this.blockedEventsQueue.Peek();
-                if (executionException != null)
+                if (this.blockedEventsQueue.Any())
                 {
-                    this.blockedEventsExecutionException[mutex] = executionException;
-                }
+                    var mutex = this.blockedEventsQueue.Peek();
+                    if (executionException != null)
+                    {
+                        this.blockedEventsExecutionException[mutex] = executionException;
+                    }
 
-                mutex.Set();
+                    mutex.Set();
+                }
             }
         }
 
@@ -280,13 +297,16 @@ namespace SimCentral.Client.Test.API
         /// <param name="messageId">The Message Id.</param>
         private bool SignalBlockedCallback(long messageId)
         {
-            if (this.blockedEventsQueue.Any())
+            lock (this.queueLock)
             {
-                var mutex = (UoWManualResetEvent)this.blockedEventsQueue.Peek();
-                if (mutex.MessageId == messageId)
+                if (this.blockedEventsQueue.Any())
                 {
-                    mutex.Set();
-                    return true;
+                    var mutex = (UoWManualResetEvent)this.blockedEventsQueue.Peek();
+                    if (mutex.MessageId == messageId)
+                    {
+                        mutex.Set();
+                        return true;
+                    }
                 }
             }
 
