@@ -69,9 +69,9 @@ namespace SimCentral.Client.Test.API.Export
                 loadedConfiguration?.AppSettings.Settings.Add(pair.Key, pair.Value.ToString());
             }
 
-            // The async method wraps a Task in its own Task, so callers receive the inner Task
-            // object as the result value.
-            return Task.FromResult<object>(true);
+            // The async method wraps the value in its own Task, so callers receive true as the
+            // result value.
+            return true;
         }
 
 
@@ -95,7 +95,7 @@ namespace SimCentral.Client.Test.API.Export
                 Trace.Listeners.Add(new ConsoleTraceListener());
             }
 
-            return Task.FromResult<object>(true);
+            return true;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace SimCentral.Client.Test.API.Export
         {
             // Debugger.Launch blocks until the user answers the prompt, then returns whether a
             // debugger is attached.
-            return Task.FromResult<object>(Debugger.Launch());
+            return Debugger.Launch();
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace SimCentral.Client.Test.API.Export
         }
         public async Task<object> ExpandPath(object config)
         {
-            return Task.FromResult(System.Environment.ExpandEnvironmentVariables(config.ToString()));
+            return System.Environment.ExpandEnvironmentVariables(config.ToString());
         }
         public async Task<object> RegisterPathVariable(object config)
         {
@@ -139,7 +139,7 @@ namespace SimCentral.Client.Test.API.Export
                 System.Environment.SetEnvironmentVariable(pair.Key, pair.Value.ToString());
             }
 
-            return Task.FromResult(true);
+            return true;
         }
 
         
