@@ -57,6 +57,8 @@ namespace SimCentral.Client.Test.API.Export
                     if ((result as string).StartsWith("$EXCEPTION", StringComparison.CurrentCultureIgnoreCase)) throw new System.InvalidOperationException(result as string);
                     if ((result as string).StartsWith("$TIMEOUT", StringComparison.CurrentCultureIgnoreCase)) throw new System.TimeoutException(result as string);
                 }
+
+                result = (bool)result;
             }
             catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException) when (result is string) { throw new InvalidOperationException(result); };
 
