@@ -188,7 +188,7 @@ namespace SimCentral.Client.Test.API.Export
             }
             public async Task<object> UpdateFluidFromAssay(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateFluidFromAssay(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateFluidFromAssay(input);
             }
             public async Task<object> UpdateComponentData(object input)
             {
