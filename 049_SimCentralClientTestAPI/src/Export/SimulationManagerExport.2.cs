@@ -41,7 +41,7 @@ namespace SimCentral.Client.Test.API.Export
                     }
                 }
 
-                return (bool)result; // Calling this automatically converts the return correctly
+                return (bool)(dynamic)result; // Calling this automatically converts the return correctly
 
             }
             catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException ex)
