@@ -8,7 +8,7 @@ namespace SimCentral.Client.Test.API.Export
 
     /// <inheritdoc/>
     [GeneratedCode("Exporter", "1")]
-    public class SimulationManagerExport : ISimulationManager, IAutomationManager
+    public partial class SimulationManagerExport : ISimulationManager, IAutomationManager
     {
         /// <inheritdoc/>
         public async Task<bool> GetSimulationAutomaticSolve(string simulationName, int timeOut = 0)
