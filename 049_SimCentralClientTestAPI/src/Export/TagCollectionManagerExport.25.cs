@@ -105,7 +105,7 @@ namespace SimCentral.Client.Test.API.Export
             }
 
             // Reached only for a string reply carrying neither prefix.
-            return result;
+            throw new InvalidOperationException(result);
         }
     }
 }
