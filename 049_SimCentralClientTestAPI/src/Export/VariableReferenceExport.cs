@@ -20,7 +20,7 @@ public class VariableReferenceExport
 {
     public async Task<dynamic> CheckVariableReferences(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableReferenceManager>().CheckVariableReferences(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableReferenceManager>().CheckVariableReferences(input);
     }
 }
 }
