@@ -143,7 +143,22 @@ namespace SimCentral.Client.Test.API
 			else if (typeName.Contains("int"))
 			{
 				// Any class name containing "int" lands here.
-				valueConverted = pyobjValue.AsManagedObject(typeof(int));
+				try
+				{
+					valueConverted = pyobjValue.AsManagedObject(typeof(int));
+				}
+				catch (InvalidCastException)
+				{
+					// Outside the 32-bit range: widen to 64 bits, else keep the exact text.
+					try
+					{
+						valueConverted = pyobjValue.AsManagedObject(typeof(long));
+					}
+					catch (InvalidCastException)
+					{
+						valueConverted = pyobjValue.ToString();
+					}
+				}
 			}
 			else
 			{
