@@ -63,7 +63,15 @@ namespace SimCentral.Client.Test.API.Manager
             // value; the service method expects that order.
             var result = await HelperDirectAccess.Execute("ILibraryManager", "UpdateFluidMethodData", outputs,
                 clientDataModel.ClientDataAccess, timeout).ConfigureAwait(false);
-            var isUpdated = Newtonsoft.Json.JsonConvert.DeserializeObject<bool[]>(((Response)result).Value);
+            bool[] isUpdated;
+            try
+            {
+                isUpdated = Newtonsoft.Json.JsonConvert.DeserializeObject<bool[]>(((Response)result).Value);
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+                throw new InvalidOperationException(((Response)result).Value);
+            }
 
             // The service answers with a JSON boolean array; one element is unwrapped to a bare
             // boolean so a single update reads as a plain true or false, while several come back
