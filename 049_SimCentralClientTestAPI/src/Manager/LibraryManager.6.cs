@@ -195,7 +195,15 @@ namespace SimCentral.Client.Test.API.Manager
 			var responseResult = await HelperDirectAccess.Execute("ILibraryManager", "UpdatePetroComponent", paramList, clientDataModel.ClientDataAccess, timeout).ConfigureAwait(false);
 			// The service response is expected to be a JSON array of booleans, one per component,
 			// in input order.
-			var isPetroComponentUpdated = JsonConvert.DeserializeObject<bool[]>(responseResult.Value);
+			bool[] isPetroComponentUpdated;
+			try
+			{
+				isPetroComponentUpdated = JsonConvert.DeserializeObject<bool[]>(responseResult.Value);
+			}
+			catch (JsonException)
+			{
+				throw new InvalidOperationException(responseResult.Value);
+			}
 
 			// One result comes back as a plain boolean and several as an array, so callers passing
 			// a single component name get a scalar. An empty array from the service would fail
