@@ -26,9 +26,9 @@ namespace SimCentral.Client.Test.API.Manager
         {
             string simulationName = input.simulationName;
             string optimizationSetName = input.optimizationSetName;
-            // Options are filtered from the whole input here, while
-            // GetOptimizerVariablesWithReferenceObjectData filters input.apiOptions.
-            ApiOptions apiOptions = ApiOptionsSupport.Filter(input);
+            // Options are filtered from input.apiOptions here, as in
+            // GetOptimizerVariablesWithReferenceObjectData.
+            ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
 
             if ((shouldDirectAccess(apiOptions.UseClientAccess, false)))
             {
