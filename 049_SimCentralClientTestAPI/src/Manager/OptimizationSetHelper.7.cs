@@ -280,15 +280,15 @@ namespace SimCentral.Client.Test.API.Manager
             if (optimizationSetGoal != null)
             {                
                 // Only checks that the text names an ObjectiveFunctionGoal member; the parsed
-                // value is discarded and the original string is what gets sent. The parse is
-                // case-sensitive, so "maximize" is rejected while "Maximize" passes. Because
+                // value's name is what gets sent. The parse ignores case, so "maximize" and
+                // "Maximize" both pass. Because
                 // TryParse also accepts numeric text, a string such as "5" passes this check too.
-                if(System.Enum.TryParse(optimizationSetGoal, out ObjectiveFunctionGoal result))
+                if(System.Enum.TryParse(optimizationSetGoal, true, out ObjectiveFunctionGoal result))
                 {
                     // Each update waits for its own execution and result before the next one
                     // starts, so when several fields are given they are applied one after another
                     // in the order description, goal, function.
-                    Waiter.WaitForExecutionThenResult(simulation, () => optimizationSet.Update("ObjectiveGoal", optimizationSetGoal), clientDataAccess);
+                    Waiter.WaitForExecutionThenResult(simulation, () => optimizationSet.Update("ObjectiveGoal", result.ToString()), clientDataAccess);
                 }
                 else
                 {
