@@ -45,8 +45,8 @@ namespace SimCentral.Client.Test.API.Manager
                 // Waits for pending client work on the simulation so the variables read next
                 // reflect completed changes.
                 Waiter.WaitForResult(clientDataAccess, sim);
-                // The projection is enumerated lazily; it must be read by the caller, which
-                // happens after monitoring has ended when the using block is left.
+                // The projection is materialized here so the variables are read while monitoring
+                // is still active, before the using block is left.
                 return optimizationSet.Variables.Select(e => new
                 {
                     draftChange = e.DraftChange,
@@ -57,7 +57,7 @@ namespace SimCentral.Client.Test.API.Manager
                     value = e.Value,
                     defaultValue = e.DefaultValue,
                     isActive = e.IsActive ? "Active" : string.Empty
-                });
+                }).ToList();
             }
         }
 
