@@ -49,7 +49,7 @@ namespace SimCentral.Client.Test.API.Manager
         /// <returns></returns>
         public async Task<dynamic> ActOnSimulation(dynamic input)
         {
-            var simulationName = (string)input;
+            var simulationName = (string)input.simulationName;
             var action = (string)input.action;
             var apiOptions = (ApiOptions)input.apiOptions;
             var timeOut = (int)apiOptions.Timeout;
@@ -149,9 +149,8 @@ namespace SimCentral.Client.Test.API.Manager
                     itemNames.AddRange(((IModel)oldFlowsheet).Equations.Select(x => x.Name));
                     return itemNames;
                 });
-                // This returns the Task itself from an async method, so the caller gets a task
-                // that wraps the list of names instead of the list directly.
-                return task;
+                // The task is awaited, so the caller gets the list of names directly.
+                return await task;
 
             }
             
@@ -259,9 +258,7 @@ namespace SimCentral.Client.Test.API.Manager
         /// <returns></returns>
         public async Task<dynamic> RunSimulationForStep(dynamic input)
         {
-            // The whole input is cast to a string to use as the name, yet apiOptions is still read
-            // from the same object on the next line.
-            var simulationName = (string)input;//in case someone passes a string from somewhere
+            var simulationName = (string)input.simulationName;
             var apiOptions = (ApiOptions)input.apiOptions;
             var timeOut = (int)apiOptions.Timeout;
             if (StringUtilities.Contains(apiOptions.UseClientAccess, "RunDynamics",
@@ -296,9 +293,8 @@ namespace SimCentral.Client.Test.API.Manager
                     commonTasksUtil.SetSimulationErrorStatus(sim);
                     return sim.IsSimulationSolved;//will return true(false) if sim succeeds(fails)
                 });
-                // As in ActOnSimulation, the Task itself is returned, so the caller gets a task
-                // that wraps the boolean.
-                return task;
+                // As in ActOnSimulation, the task is awaited, so the caller gets the boolean.
+                return await task;
 
             }
           
