@@ -90,7 +90,11 @@ namespace SimCentral.Client.Test.API.Manager
             Func<object> exportSimObjectTask = () =>
             {
                 dynamic res = clientDataAccess.ExportSimObject(resource, input.area, 0, input.area, options).Result;
-                string s = new StreamReader(res).ReadToEnd();
+                string s;
+                using (var reader = new StreamReader(res))
+                {
+                    s = reader.ReadToEnd();
+                }
                 if (((string)input.area).Equals("Library", StringComparison.OrdinalIgnoreCase))
                 {
                     // Any casing of "Library" selects the type-library shape; every other area,
