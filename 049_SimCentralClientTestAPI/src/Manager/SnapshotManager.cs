@@ -956,8 +956,8 @@ namespace SimCentral.Client.Test.API.Manager
                 }
 
                 // The review is posted as the "Simulation.SnapshotReview" extension against the
-                // model's ActiveSimulation. .Result blocks until the reply arrives.
-                SimSessionService.ItemMsg msg = ExtensibilityHelper.PostExtensionUoW(this.clientDataAccess, "Simulation.SnapshotReview", this.clientDataModel.ActiveSimulation, reviewInput, null, null, null).Result;
+                // named simulation. .Result blocks until the reply arrives.
+                SimSessionService.ItemMsg msg = ExtensibilityHelper.PostExtensionUoW(this.clientDataAccess, "Simulation.SnapshotReview", simulation, reviewInput, null, null, null).Result;
 
                 string result;
                 // A missing CsvReview entry or an empty CSV both come back as null.
