@@ -39,9 +39,8 @@ namespace SimCentral.Client.Test.API.Manager
 
             var commandResponse = await HelperDirectAccess.Execute("ITagCollectionManager", "SetAFRoot", param, clientDataAccess, waittime);
 
-            // The command response is never inspected here, so true is returned whenever Execute
-            // completes without throwing, whatever state the command ended in.
-            return true;
+            // True is returned only when the command ends in the Applied state.
+            return commandResponse.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Applied;
         }
 
         [ExportMethod("Get StartDateTime for a specific tagCollection of a specific simulation")]
