@@ -35,9 +35,12 @@ namespace SimCentral.Client.Test.API.Manager
         Waiter.WaitForResult(this.clientDataAccess, sim);
         var setTagTask = tagCollection.ScreenTags(this.clientDataAccess);
 
-        // Wait(timeout) returns false on timeout without throwing, so the checks below may run
-        // against tag values from before screening finished.
-        setTagTask.Wait(timeout);
+        // Wait(timeout) returns false on timeout without throwing, so the call fails then instead
+        // of checking tag values from before screening finished.
+        if (!setTagTask.Wait(timeout))
+        {
+          return false;
+        }
 
         // Waits again so the screened values have arrived before they are read.
         Waiter.WaitForResult(this.clientDataAccess, sim);
