@@ -273,9 +273,9 @@ namespace SimCentral.Client.Test.API.Manager
                     {
                         name = Convert.ToString(responseLine["Name"], CultureInfo.InvariantCulture),
                         description = Convert.ToString(responseLine["Description"], CultureInfo.InvariantCulture),
-                        provider = ((Ixvoto.Utilities.Utilities.ExternalHistorianProviders)Enum.Parse(typeof(Ixvoto.Utilities.Utilities.ExternalHistorianProviders), Convert.ToString(responseLine["Provider"] ?? "None", CultureInfo.InvariantCulture))).ToString(),
+                        provider = ((Ixvoto.Utilities.Utilities.ExternalHistorianProviders)Enum.Parse(typeof(Ixvoto.Utilities.Utilities.ExternalHistorianProviders), string.IsNullOrEmpty(Convert.ToString(responseLine["Provider"], CultureInfo.InvariantCulture)) ? "None" : Convert.ToString(responseLine["Provider"], CultureInfo.InvariantCulture))).ToString(),
                         server = Convert.ToString(responseLine["Server"], CultureInfo.InvariantCulture),
-                        tagCollectionCheckStatus = ((Ixvoto.Utilities.Utilities.TagMappingStatus)Enum.Parse(typeof(Ixvoto.Utilities.Utilities.TagMappingStatus), Convert.ToString(responseLine["TagCollectionCheckStatus"] ?? "TagCheckPending", CultureInfo.InvariantCulture))).ToString(),
+                        tagCollectionCheckStatus = ((Ixvoto.Utilities.Utilities.TagMappingStatus)Enum.Parse(typeof(Ixvoto.Utilities.Utilities.TagMappingStatus), string.IsNullOrEmpty(Convert.ToString(responseLine["TagCollectionCheckStatus"], CultureInfo.InvariantCulture)) ? "TagCheckPending" : Convert.ToString(responseLine["TagCollectionCheckStatus"], CultureInfo.InvariantCulture))).ToString(),
                     };
 
                     tagCollectionList[counter++] = tagCollection;
