@@ -27,7 +27,7 @@ namespace SimCentral.Client.Test.API.Manager
                 object result = await Waiter.ExecuteTask(() =>
                 {
                     // Call method directly
-                    return this.GetTimeSpan_DirectAccess(input);
+                    return this.GetTimeSpan_DirectAccess(input).GetAwaiter().GetResult();
                 }, timeout, null);
                 return result;
             }
