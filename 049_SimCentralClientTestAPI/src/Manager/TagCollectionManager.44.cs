@@ -13,7 +13,7 @@ namespace SimCentral.Client.Test.API.Manager
     /// name, so renaming it breaks lookup.
     /// </summary>
     [ExportManager("TagCollection", "")]
-    public class TagCollectionManager : IHelper
+    public partial class TagCollectionManager : IHelper
     {
         #region Methods
 
