@@ -35,7 +35,7 @@ namespace SimCentral.Client.Test.API.Manager
             {
                 // The call is wrapped in a lambda so it runs only when Waiter executes it, letting
                 // the timeout apply to the whole operation rather than to an already started call.
-                Func<dynamic> operation = () => SetTagQuality_DirectAccess(input);
+                Func<dynamic> operation = () => SetTagQuality_DirectAccess(input).GetAwaiter().GetResult();
                 return await Waiter.ExecuteTask(operation, timeout, null);
             }
 
