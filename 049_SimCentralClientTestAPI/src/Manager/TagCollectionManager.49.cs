@@ -39,7 +39,7 @@ namespace SimCentral.Client.Test.API.Manager
             // bounded by the timeout; any other value takes the plain await below.
             if (StringUtilities.Contains(apiOptions.UseClientAccess, "SetTags", StringComparison.OrdinalIgnoreCase))
             {
-                Func<object> func = () => this.SetTags_DirectAccess(input);
+                Func<object> func = () => this.SetTags_DirectAccess(input).GetAwaiter().GetResult();
 
                 return await Waiter.ExecuteTask(func, timeOut: timeOut);
             }
