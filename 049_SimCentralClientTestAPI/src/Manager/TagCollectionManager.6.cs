@@ -85,9 +85,8 @@ namespace SimCentral.Client.Test.API.Manager
 
             // call the cth method using the Helper method  
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetTagQuality", arguments, clientDataAccess, timeout);
-            // The response is not inspected, so true is returned whatever state the service
-            // reports; only an exception from Execute reaches the script.
-            return true;
+            // True is returned only when the service reports the Completed state.
+            return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Completed;
         }
 
         [ExportMethod("Set tag values of tags mappings in the tag collection.")]
@@ -120,8 +119,8 @@ namespace SimCentral.Client.Test.API.Manager
 
             // call the cth method using the Helper method  
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetTagValue", arguments, clientDataAccess, timeout);
-            // Same as SetTagQuality: true comes back regardless of the service's reply state.
-            return true;
+            // Same as SetTagQuality: true comes back only for a Completed reply state.
+            return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Completed;
         }
 
 
