@@ -35,7 +35,7 @@ namespace SimCentral.Client.Test.API.Manager
             object[] methodParameters = { simulationName, tagCollectionName, startDateTime };
             // Invoke the actual process method
             Response response = await HelperDirectAccess.Execute("ITagCollectionManager", "SetStartDateTime", methodParameters, this.clientDataAccess, timeOut);
-            return true;
+            return response.State == NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.Running;
         }
         #endregion SetStartDateTime
 
