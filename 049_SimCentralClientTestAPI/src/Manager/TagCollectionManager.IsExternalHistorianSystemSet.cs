@@ -53,6 +53,8 @@ namespace SimCentral.Client.Test.API.Manager
 				cancellationTokenSource.CancelAfter((int)apiOptions.Timeout);
 			}
 
+			using (cancellationTokenSource)
+			{
 			// The wrapper must be created first because the call below needs its ApiClient. The
 			// token is not passed here, so creation is not bounded by the timeout.
 			var taskWrapper = await ClientTestInvoker.CreateIsExternalHistorianSystemSet
@@ -66,6 +68,7 @@ namespace SimCentral.Client.Test.API.Manager
 			return await ClientTestInvoker.IsExternalHistorianSystemSet(
 				taskWrapper.ApiClient,
 				cancellationTokenSource?.Token);
+			}
 		}
 
 		/// <summary>
@@ -93,11 +96,14 @@ namespace SimCentral.Client.Test.API.Manager
 			}
 
 			// Passes null rather than a token when no timeout was given.
+			using (cancellationTokenSource)
+			{
 			return await DirectAccessInvoker.IsExternalHistorianSystemSet(
 				simulationName,
 				tagCollectionName,
 				systemName,
 				cancellationTokenSource?.Token);
+			}
         }
     }
 }
