@@ -253,9 +253,14 @@ namespace SimCentral.Client.Test.API.Manager
                                                                 timeout.Value)
                                                                 .ConfigureAwait(false);
 
-            // The reply is expected to be a JSON string array. Unlike the Excel path,
-            // response.State is not checked here, so a failure reply reaches the JSON parser
-            // as-is.
+            // The reply is expected to be a JSON string array. As in the Excel path,
+            // response.State is checked first, because a failure reply carries the server's
+            // message text.
+            if (!response.State.Equals(NextGenServices.Contract.ISimSessionService.Messages.StatusMsg.State.SUCCESS))
+            {
+                throw new ArgumentException(response.Value);
+            }
+
             return Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(response.Value);
         }
 
