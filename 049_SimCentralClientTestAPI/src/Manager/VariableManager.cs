@@ -142,6 +142,7 @@ namespace SimCentral.Client.Test.API.Manager
                         throw new ArgumentException("simulation doesn't exists", "simulation");
 
                     dynamic returnValues = null;
+                    bool isSingleName = false;
                     if (varNames.GetType().Name == "String")
                     {
                         // single variable case
@@ -149,6 +150,7 @@ namespace SimCentral.Client.Test.API.Manager
                         singleVarName[0] = input.variable;
                         varNames = singleVarName;
                         returnValues = new bool[1];
+                        isSingleName = true;
                     }
                     else
                     {
@@ -170,10 +172,9 @@ namespace SimCentral.Client.Test.API.Manager
                         }
                     }
 
-                    // A one-element array input returns a plain boolean rather than a one-element
-                    // array, because the shape is chosen by result length and not by the input
-                    // shape.
-                    if (returnValues.Length > 1)
+                    // An array input returns an array of booleans and a single name returns a
+                    // plain boolean, because the shape follows the input shape.
+                    if (!isSingleName)
                     {
                         return returnValues;
                     }
