@@ -217,11 +217,14 @@ namespace SimCentral.Client.View.AlarmPanel
         {
             // Raised on every change to ErrorList because matching depends on the entries, not on
             // one model property.
-            this.Model.ErrorList.CollectionChanged += (sender, args) =>
+            if (this.Model.ErrorList != null)
             {
-                this.OnPropertyChanged(nameof(this.HasError));
-                this.OnPropertyChanged(nameof(this.Message));
-            };
+                this.Model.ErrorList.CollectionChanged += (sender, args) =>
+                {
+                    this.OnPropertyChanged(nameof(this.HasError));
+                    this.OnPropertyChanged(nameof(this.Message));
+                };
+            }
         }
 
         public override bool HasError
