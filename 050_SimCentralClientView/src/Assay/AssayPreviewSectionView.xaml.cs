@@ -26,7 +26,7 @@ namespace SimCentral.Client.View.Assay
             if (DataContext == null)
             {
                 // A null data context disposes the current controller; a new non-null context
-                // replaces it without disposing the old one.
+                // disposes the old one before replacing it.
                 assayPreviewSectionController?.Dispose();
                 assayPreviewSectionController = null;
                 return;
@@ -34,6 +34,7 @@ namespace SimCentral.Client.View.Assay
 
             // Any non-null data context must be an AssayEditorViewModel, or the cast throws.
             assaySetEditorViewModel = (AssayEditorViewModel) DataContext;
+            assayPreviewSectionController?.Dispose();
             // The table and chart are bound to the assay type at creation, so a new data context
             // is needed to pick up a different type.
             assayPreviewSectionController = new AssayPreviewSectionController(assaySetEditorViewModel.AssayType, AssayPreviewTableGrid, ChartControl);
