@@ -136,7 +136,7 @@ namespace SimCentral.Client.View.Behaviors
             {
                 // RecordProperty is compared by object equality to the property name, so it must
                 // be a string that exactly matches the name.
-                if (arg.PropertyName.Equals(RecordProperty))
+                if (string.IsNullOrEmpty(arg.PropertyName) || arg.PropertyName.Equals(RecordProperty))
                 {
                     record.RefreshSortPosition();
                 }
