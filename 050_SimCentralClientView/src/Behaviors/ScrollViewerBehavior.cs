@@ -33,6 +33,7 @@ namespace SimCentral.Client.View.Behaviors
                                            / 360d
                                            * AssociatedObject.ActualHeight;
                 AssociatedObject.ScrollToVerticalOffset(newVerticalOffset);
+                e.Handled = true;
             }
         }
     }
