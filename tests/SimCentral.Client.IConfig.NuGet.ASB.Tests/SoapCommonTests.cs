@@ -1,0 +1,24 @@
+using System.Linq;
+using SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common;
+using SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Configuration;
+using SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions;
+using Xunit;
+
+namespace SimCentral.Client.IConfig.NuGet.ASB.Tests
+{
+    public class SoapCommonTests
+    {
+        [Fact]
+        public void AesRoundTripsWithAConnectionKeyOf31Bytes()
+        {
+            // A Diffie-Hellman key whose leading byte is zero comes out one byte short.
+            byte[] key = Enumerable.Range(1, 31).Select(i => (byte)i).ToArray();
+            byte[] clear = { 1, 2, 3, 4, 5 };
+
+            byte[] cypher = clear.Encypher(key, out byte[] iv, SymmetricAlgorithm.AES);
+
+            Assert.Equal(clear, cypher.Decypher(key, iv, SymmetricAlgorithm.AES));
+        }
+
+    }
+}
