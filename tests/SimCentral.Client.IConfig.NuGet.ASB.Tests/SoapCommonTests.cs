@@ -20,5 +20,15 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Tests
             Assert.Equal(clear, cypher.Decypher(key, iv, SymmetricAlgorithm.AES));
         }
 
+        [Fact]
+        public void AYearEndingInZeroIsAValidGYear()
+        {
+            var value = new VariantValue();
+
+            value.SetGYear("2020");
+
+            Assert.True(value.IsGYear());
+            Assert.Equal("2020", value.GetGYear());
+        }
     }
 }
