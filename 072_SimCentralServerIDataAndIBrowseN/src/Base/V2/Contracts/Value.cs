@@ -1429,7 +1429,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
         #region Helper Methods
         #region Private Constants
 
-        private static readonly string GYEAR_PATTERN = "(?<Year>[0-9][0-9][0-9][1-9])";
+        private static readonly string GYEAR_PATTERN = "(?<Year>[0-9][0-9][0-9][0-9])";
         #endregion
         #region Private Fields
         private static readonly Regex GYEAR_REGEX = new Regex(GYEAR_PATTERN);
@@ -1555,7 +1555,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
         #region GDay (YearMonth)
         #region Helper Methods
         #region Private Constants
-        private static readonly string GYEARMONTH_PATTERN = "(?<Year>[0-9][0-9][0-9][1-9])-(?<Month>[0-1][0-9])";
+        private static readonly string GYEARMONTH_PATTERN = "(?<Year>[0-9][0-9][0-9][0-9])-(?<Month>[0-1][0-9])";
         #endregion
         #region Private Fields
         private static readonly Regex GYEARMONTH_REGEX = new Regex(GYEARMONTH_PATTERN);
