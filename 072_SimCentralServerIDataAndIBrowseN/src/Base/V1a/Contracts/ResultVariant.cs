@@ -1752,7 +1752,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
         /// <summary>
         /// Checks to see if the regex matches for the date (year) format.
         /// </summary>                    
-        private static readonly string GYEAR_PATTERN = @"(?<Year>[0-9][0-9][0-9][1-9])";
+        private static readonly string GYEAR_PATTERN = @"(?<Year>[0-9][0-9][0-9][0-9])";
         
         /// <summary>
         /// Checks to see if the regex matches for the date (year) format.
@@ -1772,7 +1772,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
         /// <summary>
         /// Checks to see if the regex matches for the date (year-month) format.
         /// </summary>                    
-        private static readonly string GYEARMONTH_PATTERN = @"(?<Year>[0-9][0-9][0-9][1-9])-(?<Month>[0-1][0-9])";
+        private static readonly string GYEARMONTH_PATTERN = @"(?<Year>[0-9][0-9][0-9][0-9])-(?<Month>[0-1][0-9])";
         
         /// <summary>
         /// Checks to see if the regex matches for the date (year-month) format.
