@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows;
 using System.Xml.Linq;
 using SimCentral.Client.Shared.Utilities;
 using Xunit;
@@ -31,6 +32,16 @@ namespace SimCentral.Client.Shared.Tests
 
             var names = layout.Descendants().Select(e => (string)e.Attribute("name")).Where(n => n != null).ToArray();
             Assert.Equal(new[] { "SPI_S1_Valve", "PI_S1_Valve", "SPI_S1_Pump", "PI_S1_Pump" }, names);
+        }
+
+        [Fact]
+        public void NextFloatingPaneOfAFreshLayoutOpensOneMarginPastTheDefaultPlace()
+        {
+            var layout = new PersistenceLayout(new Point(300, 300), new Size(640, 480), new Point(34, 29));
+
+            layout.SetNextPaneLayout();
+
+            Assert.Equal(new Point(334, 329), layout.LastFloatingLocation);
         }
     }
 }
