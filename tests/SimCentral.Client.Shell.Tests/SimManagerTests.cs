@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.DependencyContainer;
@@ -34,6 +35,7 @@ namespace SimCentral.Client.Shell.Tests
         private readonly Mock<IMainLayoutViewModel> layout = new Mock<IMainLayoutViewModel>();
         private readonly ObservableCollection<ISimulation> openSims = new ObservableCollection<ISimulation>();
         private readonly List<string> sent = new List<string>();
+        private readonly Mock<IExperimentalFeatures> features = new Mock<IExperimentalFeatures>();
         private readonly SimManagerViewModel manager;
 
         public SimManagerTests()
@@ -50,7 +52,7 @@ namespace SimCentral.Client.Shell.Tests
                 () => Tuple.Create(new Mock<ISimulationEditorFactory>().Object, (Action)(() => { })));
             manager = new SimManagerViewModel(new Mock<IMonitoringService>().Object, model.Object, layout.Object,
                 new Mock<IMessageBus>().Object, new Mock<IFilterService>().Object, editorFactory,
-                new Mock<IExperimentalFeatures>().Object, Enumerable.Empty<ISimManagerExtension>());
+                features.Object, Enumerable.Empty<ISimManagerExtension>());
         }
 
         [Fact]
@@ -78,6 +80,25 @@ namespace SimCentral.Client.Shell.Tests
             var viewModel = manager.Simulations.Single();
             Assert.True(viewModel.IsItemSelected);
             layout.VerifySet(l => l.SelectedViewModel = viewModel);
+        }
+
+        [Fact]
+        public void WithTheSimManagerDisabledAClosedSimulationsTabIsRemoved()
+        {
+            features.Setup(f => f.IsExperimentalFeatureOn("DisableSimManager")).Returns(true);
+            ISimulationViewModel tab = null;
+            layout.Setup(l => l.AddSimulationViewModel(It.IsAny<ISimulationViewModel>())).Callback<ISimulationViewModel>(v => tab = v);
+            var simulation = new Simulation("Sim1", 7, model.Object);
+            openSims.Add(simulation);
+            // The main flowsheet the closing view model cleans up, put in place without its change notice (the sim
+            // manager's flowsheet view model that the notice makes needs WPF's PropertyChangedEventManager).
+            typeof(Simulation).GetField("mainFlowsheet", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(simulation, new Flowsheet(simulation, "Main"));
+
+            openSims.Remove(simulation);
+
+            Assert.Empty(manager.Simulations);
+            Assert.NotNull(tab);
+            layout.Verify(l => l.RemoveSimulationViewModel(tab), Times.Once);
         }
     }
 }
