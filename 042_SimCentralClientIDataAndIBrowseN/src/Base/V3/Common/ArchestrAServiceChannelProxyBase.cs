@@ -96,7 +96,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
 
           try
           {
-             if (AttachTokenEndpointBehavior.IsSecurityEnabled)
+             if (AttachTokenEndpointBehavior.IsSecurityEnabled && !this.ChannelFactory.Endpoint.Behaviors.Contains(typeof(AttachTokenEndpointBehavior)))
              {
                 this.ChannelFactory.Endpoint.Behaviors.Add(new AttachTokenEndpointBehavior(System.Threading.Thread.CurrentPrincipal.Identity.Name));
              }
