@@ -100,9 +100,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
         /// <param name="consumerAuthenticated">A flag indicating the client (consumer) is authenticated.</param>
         internal static void RaiseAfterAuthenticateMe(Guid connectionId, bool consumerAuthenticated)
         {
-            if (AuthenticatedMe != null)
+            EventHandler<AuthenticateMeEventArgs> handler = AuthenticatedMe;
+            if (handler != null)
             {
-                Task authenticatedMeTask = new Task(() => AuthenticatedMe(null, new AuthenticateMeEventArgs(connectionId, consumerAuthenticated)));
+                Task authenticatedMeTask = new Task(() => handler(null, new AuthenticateMeEventArgs(connectionId, consumerAuthenticated)));
                 authenticatedMeTask.Start();
             }
         }
@@ -127,9 +128,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
         /// <param name="newConnectionId">The new connection id.</param>
         internal static void RaiseAfterRenew(Guid oldConnectionId, Guid newConnectionId)
         {
-            if (Renewed != null)
+            EventHandler<RenewEventArgs> handler = Renewed;
+            if (handler != null)
             {
-                Task renewedTask = new Task(() => Renewed(null, new RenewEventArgs(oldConnectionId, newConnectionId)));
+                Task renewedTask = new Task(() => handler(null, new RenewEventArgs(oldConnectionId, newConnectionId)));
                 renewedTask.Start();
             }
         }
@@ -152,9 +154,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
         /// <param name="connectionId">The connection id.</param>
         internal static void RaiseAfterUpdateSystemAuthentication(Guid connectionId)
         {
-            if (UpdatedSystemAuthentication != null)
+            EventHandler<UpdateSystemAuthenticationEventArgs> handler = UpdatedSystemAuthentication;
+            if (handler != null)
             {
-                Task updateSystemAuthenticationTask = new Task(() => UpdatedSystemAuthentication(null, new UpdateSystemAuthenticationEventArgs(connectionId)));
+                Task updateSystemAuthenticationTask = new Task(() => handler(null, new UpdateSystemAuthenticationEventArgs(connectionId)));
                 updateSystemAuthenticationTask.Start();
             }
         }
@@ -177,9 +180,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
         /// <param name="connectionId">The connection id.</param>
         internal static void RaiseAfterDisconnect(Guid connectionId)
         {
-            if (Disconnected != null)
+            EventHandler<DisconnectEventArgs> handler = Disconnected;
+            if (handler != null)
             {
-                Task disconnectedTask = new Task(() => Disconnected(null, new DisconnectEventArgs(connectionId)));
+                Task disconnectedTask = new Task(() => handler(null, new DisconnectEventArgs(connectionId)));
                 disconnectedTask.Start();
             }
         }
