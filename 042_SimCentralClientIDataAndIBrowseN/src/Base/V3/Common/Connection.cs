@@ -36,8 +36,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
         }
 
         internal static void RaiseAfterConnect(Guid connectionId) {
-            if (Connected != null) {
-                var t = new Task(() => Connected(null, new ConnectEventArgs(connectionId)));
+            var handler = Connected;
+            if (handler != null) {
+                var t = new Task(() => handler(null, new ConnectEventArgs(connectionId)));
                 t.Start();
             }
         }
@@ -48,8 +49,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
         }
 
         internal static void RaiseAfterAuthenticateMe(Guid connectionId, bool consumerAuthenticated) {
-            if (AuthenticatedMe != null) {
-                var t = new Task(() => AuthenticatedMe(null, new AuthenticateMeEventArgs(connectionId, consumerAuthenticated)));
+            var handler = AuthenticatedMe;
+            if (handler != null) {
+                var t = new Task(() => handler(null, new AuthenticateMeEventArgs(connectionId, consumerAuthenticated)));
                 t.Start();
             }
         }
@@ -60,8 +62,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
         }
 
         internal static void RaiseAfterRenew(Guid oldConnectionId, Guid newConnectionId) {
-            if (Renewed != null) {
-                var t = new Task(() => Renewed(null, new RenewEventArgs(oldConnectionId, newConnectionId)));
+            var handler = Renewed;
+            if (handler != null) {
+                var t = new Task(() => handler(null, new RenewEventArgs(oldConnectionId, newConnectionId)));
                 t.Start();
             }
         }
@@ -72,8 +75,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
         }
 
         internal static void RaiseAfterUpdateSystemAuthentication(Guid connectionId) {
-            if (UpdatedSystemAuthentication != null) {
-                var t = new Task(() => UpdatedSystemAuthentication(null, new UpdateSystemAuthenticationEventArgs(connectionId)));
+            var handler = UpdatedSystemAuthentication;
+            if (handler != null) {
+                var t = new Task(() => handler(null, new UpdateSystemAuthenticationEventArgs(connectionId)));
                 t.Start();
             }
         }
@@ -84,8 +88,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
         }
 
         internal static void RaiseAfterDisconnect(Guid connectionId) {
-            if (Disconnected != null) {
-                var t = new Task(() => Disconnected(null, new DisconnectEventArgs(connectionId)));
+            var handler = Disconnected;
+            if (handler != null) {
+                var t = new Task(() => handler(null, new DisconnectEventArgs(connectionId)));
                 t.Start();
             }
         }
