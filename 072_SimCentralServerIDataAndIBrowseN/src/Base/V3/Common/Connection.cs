@@ -30,11 +30,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
         }
         internal static void RaiseAfterConnect(Guid connectionId)
         {
-            if (Connected != null)
+            EventHandler<ConnectEventArgs> handler = Connected;
+            if (handler != null)
             {
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
-                    Connected(null, new ConnectEventArgs(connectionId));
+                    handler(null, new ConnectEventArgs(connectionId));
                 });
                 task.Start();
             }
@@ -48,11 +49,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
         }
         internal static void RaiseAfterAuthenticateMe(Guid connectionId, bool consumerAuthenticated)
         {
-            if (AuthenticatedMe != null)
+            EventHandler<AuthenticateMeEventArgs> handler = AuthenticatedMe;
+            if (handler != null)
             {
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
-                    AuthenticatedMe(null, new AuthenticateMeEventArgs(connectionId, consumerAuthenticated));
+                    handler(null, new AuthenticateMeEventArgs(connectionId, consumerAuthenticated));
                 });
                 task.Start();
             }
@@ -66,11 +68,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
         }
         internal static void RaiseAfterRenew(Guid oldConnectionId, Guid newConnectionId)
         {
-            if (Renewed != null)
+            EventHandler<RenewEventArgs> handler = Renewed;
+            if (handler != null)
             {
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
-                    Renewed(null, new RenewEventArgs(oldConnectionId, newConnectionId));
+                    handler(null, new RenewEventArgs(oldConnectionId, newConnectionId));
                 });
                 task.Start();
             }
@@ -84,11 +87,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
         }
         internal static void RaiseAfterUpdateSystemAuthentication(Guid connectionId)
         {
-            if (UpdatedSystemAuthentication != null)
+            EventHandler<UpdateSystemAuthenticationEventArgs> handler = UpdatedSystemAuthentication;
+            if (handler != null)
             {
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
-                    UpdatedSystemAuthentication(null, new UpdateSystemAuthenticationEventArgs(connectionId));
+                    handler(null, new UpdateSystemAuthenticationEventArgs(connectionId));
                 });
                 task.Start();
             }
@@ -102,11 +106,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
         }
         internal static void RaiseAfterDisconnect(Guid connectionId)
         {
-            if (Disconnected != null)
+            EventHandler<DisconnectEventArgs> handler = Disconnected;
+            if (handler != null)
             {
                 System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
-                    Disconnected(null, new DisconnectEventArgs(connectionId));
+                    handler(null, new DisconnectEventArgs(connectionId));
                 });
                 task.Start();
             }
@@ -355,11 +360,14 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                         System.Diagnostics.Trace.WriteLine(faultDetail.StackTrace);
                     }
                 }
-
+                ConnectionRepository.Remove(connectionId);
+                connectionId = Guid.Empty;
             }
             catch (Exception exception)
             {
                 System.Diagnostics.Trace.WriteLine(exception.Message);
+                ConnectionRepository.Remove(connectionId);
+                connectionId = Guid.Empty;
             }
         }
         public static ConnectResponse Connect(ConnectRequest request)
@@ -408,6 +416,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                     byte[] authenticationData = connection.CalculateAuthenticationData(connection.remotePublicKeyField, connection.localPublicKeyField, request.ConsumerAuthenticationData.InitializationVector);
                     connection.successfulAuthenticateMeField = request.ConsumerAuthenticationData.Data.CompareTo(authenticationData) == 0;
                     consumerAuthenticated = connection.successfulAuthenticateMeField;
+                    if (!consumerAuthenticated)
+                    {
+                        result.AddErrorMessage(Resources.ResourceManager.GetString("InvalidRequest"));
+                    }
                     connection.Sign(response);
                 }
                 catch (Exception processException)
@@ -454,11 +466,11 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                     newConnectionId8ByteArray.InitializationVector = initializationVector;
                     PublicKey newConsumerPublicKey = new PublicKey();
                     newConsumerPublicKey.Data = newConnection.LocalPublicKey;
-                    RenewRequest request = new RenewRequest(newConnectionId8ByteArray, newConnection.Id, newConsumerPublicKey, cryptographicConfiguration);
+                    RenewRequest request = new RenewRequest(newConnectionId8ByteArray, newConnection.Id, newConsumerPublicKey, specifiedCryptographicConfiguration);
                     currentConnection.Sign(request);
                     RaiseBeforeRenew(currentConnectionId, newConnection.connectionIdField);
                     RenewResponse response = implementation.Renew(request);
-                    newConnection.remotePublicKeyField = response.NewServicePublicKey.Data;
+                    newConnection.remotePublicKeyField = (response != null && response.NewServicePublicKey != null) ? response.NewServicePublicKey.Data : null;
                     if (newConnection.ValidResponse(response))
                     {
                         newConnectionId = newConnection.Id;
@@ -467,6 +479,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                         newConnection.ConnectionLifetime = response.NewConnectionLifetimeTimeSpan;
                     }
                     RaiseAfterRenew(currentConnectionId, newConnection.connectionIdField);
+                    if (newConnectionId == Guid.Empty)
+                    {
+                        ConnectionRepository.Remove(newConnection.connectionIdField);
+                    }
                     ConnectionRepository.Remove(currentConnectionId);
                 }
             }
