@@ -209,7 +209,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
 
             enumBytes.AddRange(BitConverter.GetBytes(Convert.ToUInt32(ordinalString.Length)));
             enumBytes.AddRange(Encoding.Unicode.GetBytes(ordinalString));
-            payload.Length = 2 + 4 + ordinalString.Length; // ordinalValue+ordinalStringLength+ordinalString.Length
+            payload.Length = 2 + 4 + ordinalString.Length * 2; // ordinalValue+ordinalStringLength+ordinalString.Length
             payload.Payload = enumBytes.ToArray();
             return payload;
         }
@@ -553,7 +553,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
                 {
                     short ordinalValue = enumOrd[index].ordinal;
                     string ordinalString = enumOrd[index].OrdinalValue;
-                    valueCount += (6 + ordinalString.Length); // ordinalValue+ordinalStringLength+ordinalString.Length
+                    valueCount += (6 + ordinalString.Length * 2); // ordinalValue+ordinalStringLength+ordinalString.Length
                     enumBytes.AddRange(BitConverter.GetBytes(Convert.ToInt16(ordinalValue)));
                     enumBytes.AddRange(BitConverter.GetBytes(Convert.ToUInt32(ordinalString.Length)));
                     enumBytes.AddRange(Encoding.Unicode.GetBytes(ordinalString));
