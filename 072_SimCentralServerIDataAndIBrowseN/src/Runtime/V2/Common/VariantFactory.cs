@@ -283,7 +283,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
             newPayload.AddRange(BitConverter.GetBytes(Convert.ToUInt32(ordinalValue.Length)));
             newPayload.AddRange(Encoding.Unicode.GetBytes(ordinalValue));
 
-            retVal.Length = 6 + ordinalValue.Length;
+            retVal.Length = 6 + ordinalValue.Length * 2;
             retVal.Payload = newPayload.ToArray();
             return retVal;
         }
@@ -709,7 +709,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
                     short ordinal = customEnum[i].ordinal;
                     string ordinalValue = customEnum[i].OrdinalValue;
 
-                    payloadLength += 6 + ordinalValue.Length;
+                    payloadLength += 6 + ordinalValue.Length * 2;
 
                     newPayload.AddRange(BitConverter.GetBytes(Convert.ToInt16(ordinal)));
                     newPayload.AddRange(BitConverter.GetBytes(Convert.ToUInt32(ordinalValue.Length)));
