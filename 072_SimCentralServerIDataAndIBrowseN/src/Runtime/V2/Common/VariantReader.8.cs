@@ -127,7 +127,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
                 }//end for
                 return retValArray;
             }
-            return preCast;
+            return new bool[0];
         }
         [GeneratedCode("Manually Avoid Code Metrics", "0.0.0.0")]
         public Object GetAsSByteArray()
