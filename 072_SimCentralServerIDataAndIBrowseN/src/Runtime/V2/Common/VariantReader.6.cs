@@ -348,7 +348,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
                 case DataType.TypeStringArray:
                 case DataType.TypeGuidArray:
                 case DataType.TypeLocalizedTextArray:
-                    if (Value.Payload.Count() > 4)
+                    if (Value.Payload.Count() >= 4)
                     {
                         // An array String uses 4 bytes at the beginning to indicate the
                         // size of the variable. A single string also has 4 bytes at the
