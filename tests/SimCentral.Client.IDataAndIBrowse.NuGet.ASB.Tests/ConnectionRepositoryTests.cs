@@ -23,5 +23,19 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Tests
             Assert.Equal(response.ServicePublicKey.Data, stored.LocalPublicKey);
             Assert.Equal(new byte[] { 5 }, stored.RemotePublicKey);
         }
+
+        [Fact]
+        public void AuthenticateMeWithWrongAuthenticationDataIsAnsweredWithFailure()
+        {
+            SolutionConfigurationRepository.Add(new SystemAuthenticationConfiguration { SolutionName = "S2", SharedSecret = Convert.ToBase64String(new byte[] { 1, 2, 3, 4 }), SharedSecretFormat = SharedSecretType.Base64ByteArray });
+            Guid connectionId = Guid.NewGuid();
+            Connection.Connect(new ConnectRequest(connectionId, "S2", string.Empty, new PublicKey { Data = new byte[] { 5 } }, null));
+            AuthenticateMeRequest request = new AuthenticateMeRequest(new AuthenticationData { Data = new byte[] { 1, 2, 3 }, InitializationVector = new byte[16] });
+            Connection.Sign(request, connectionId);
+
+            AuthenticateMeResponse response = Connection.AuthenticateMe(request);
+
+            Assert.False(response.Result.Success);
+        }
     }
 }
