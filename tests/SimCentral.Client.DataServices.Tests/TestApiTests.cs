@@ -32,5 +32,12 @@ namespace SimCentral.Client.DataServices.Tests
             callbacks.OnUpdateUndoRedo(0);
             Assert.True(first.Wait(5000));
         }
+
+        [Fact]
+        public async Task The_environment_export_expands_a_path_to_its_text()
+        {
+            System.Environment.SetEnvironmentVariable("SC_TEST_EXPAND_ROOT", "root");
+            Assert.Equal(@"root\sims", await new SimCentral.Client.Test.API.Export.Environment().ExpandPath(@"%SC_TEST_EXPAND_ROOT%\sims"));
+        }
     }
 }
