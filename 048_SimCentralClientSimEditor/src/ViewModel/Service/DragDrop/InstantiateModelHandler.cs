@@ -158,7 +158,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.DragDrop
                 return this.dragDropManager.Flowsheet != null && this.dragDropManager.Flowsheet.RequestCreate(graphicalContainerInfo);
             }
 
-           return instantiator.Instantiate(this.dragDropManager.Flowsheet, graphicalContainerInfo);
+           return this.dragDropManager.Flowsheet != null && instantiator.Instantiate(this.dragDropManager.Flowsheet, graphicalContainerInfo);
         }
 
         /// <summary>
