@@ -87,7 +87,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
 
             set
             {
-                if (CanSendValueToServer(value) && value != heatCurve.EndingPressure)
+                if (CanSendValueToServer(value) && value != EndValue)
                 {
                     SetServerProperty(nameof(heatCurve.EndingPressure), GetConvertedValue(value));
                 }
