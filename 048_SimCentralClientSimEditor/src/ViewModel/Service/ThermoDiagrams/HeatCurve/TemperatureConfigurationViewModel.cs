@@ -63,9 +63,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
 
             set
             {
-                // The typed text is compared with the raw stored value before conversion. The
+                // The typed text is compared with the stored value shown in the display unit. The
                 // server receives the value converted by GetConvertedValue.
-                if (CanSendValueToServer(value) && value != heatCurve.StartingTemperature)
+                if (CanSendValueToServer(value) && value != StartValue)
                 {
                     SetServerProperty(nameof(heatCurve.StartingTemperature), GetConvertedValue(value));
                 }
@@ -84,7 +84,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
 
             set
             {
-                if (CanSendValueToServer(value) && value != heatCurve.EndingTemperature)
+                if (CanSendValueToServer(value) && value != EndValue)
                 {
                     SetServerProperty(nameof(heatCurve.EndingTemperature), GetConvertedValue(value));
                 }
