@@ -138,6 +138,20 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
+        public void ARenamedSimulationsTrendSeriesKeepTheRestOfTheirVariableKeys()
+        {
+            var simulation = new Simulation("S1", 7, null);
+            var trend = new Trend(new Flowsheet(simulation, "Main"), "Trend1");
+            var series = new TrendTimeSeries(trend) { VariablePrimaryKey = "S1.Main.S1_Feed.T" };
+            trend.TrendTimeSeriesCollection.Add(series);
+
+            simulation.Name = "Plant";
+            trend.UpdatePrimaryKeyOfChildren();
+
+            Assert.Equal("Plant.Main.S1_Feed.T", series.VariablePrimaryKey);
+        }
+
+        [Fact]
         public void AFlowsheetWithNoDataExtensionListsItsChildren()
         {
             Assert.Empty(new Flowsheet(new Simulation("Sim1", 7, null), "Main").Children);
