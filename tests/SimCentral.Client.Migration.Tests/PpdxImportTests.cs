@@ -1,10 +1,15 @@
 using System.IO;
 using System.Threading.Tasks;
+using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Env;
 using Moq;
+using Newtonsoft.Json.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IUIServices;
+using SimCentral.Client.Migration.Interfaces;
 using SimCentral.Client.Migration.MigrationSource;
 using Xunit;
 
@@ -47,6 +52,29 @@ namespace SimCentral.Client.Migration.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void APickedIkcFileThatCannotBeReadIsWarnedAboutAndNotSent()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "Water.ikc");
+            var addin = new Mock<IAddin>();
+            addin.Setup(a => a.Configuration).Returns(new JObject { ["DefaultImportPath"] = Path.GetTempPath() });
+            var dialog = new Mock<IFileDialogService>();
+            dialog.Setup(d => d.FileName).Returns(file);
+            var fileSystem = new Mock<IFileSystem>();
+            fileSystem.Setup(f => f.CheckFilePermission(file)).Returns(true);
+            fileSystem.Setup(f => f.ReadAllText(file)).Returns((string)null);
+            var environment = new Mock<ISystemEnvironment>();
+            environment.Setup(e => e.FileExists(file)).Returns(true);
+            var messages = new Mock<IDisplayMessageService>();
+            var sender = new Mock<IMigrationUOWSender>();
+
+            new MigrationExtensions(addin.Object, dialog.Object, messages.Object, new MigrationSourceReader(fileSystem.Object, environment.Object), sender.Object)
+                .ImportFromPPDX(new Library(null, "Thermo1"));
+
+            sender.Verify(s => s.SendMigrationDataToServer(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<ILibrary>()), Times.Never);
+            Assert.Single(messages.Invocations);
         }
 
         [Fact]
