@@ -42,8 +42,8 @@ namespace SimCentral.Client.View.CaseStudy
                 if (editor.Entity != null)
                 {
                     // The controller is created only for an editor that has an Entity. Setting a
-                    // second non-null DataContext replaces the controller without disposing the
-                    // previous one.
+                    // second non-null DataContext disposes the previous controller before replacing it.
+                    this.caseStudyController?.Dispose();
                     this.caseStudyController = new CaseStudyController(editor, this.ResultsTableGrid);
                 }
             }
