@@ -40,7 +40,8 @@ namespace SimCentral.Client.View.CutSetEditor
             var cutSetEditorViewModel = (CutSetEditorViewModel) DataContext;
 
             // A cast failure throws here if the data context is not a CutSetEditorViewModel; a new
-            // controller is made on every non-null change.
+            // controller is made on every non-null change, after the previous one is disposed.
+            cutSetController?.Dispose();
             cutSetController = new CutSetComponentController(cutSetEditorViewModel, ComponentsTableGrid);
         }
     }
