@@ -179,10 +179,11 @@ namespace SimCentral.Client.View.Behaviors
                     RemoveAllVariableElements(variableViewModel);
                     monitoringService.GenericUnsubscribeMonitorForObject(variableViewModel.Variable, IBrowseMonitors.ModelElements);
                     break;
-                // Parameters get only their elements removed on collapse; the monitor set up on
-                // expand is not unsubscribed here.
+                // Parameters get their elements removed on collapse and the monitor set up on
+                // expand is unsubscribed here.
                 case ParameterViewModel parameterViewModel:
                     RemoveAllParameterElements(parameterViewModel);
+                    monitoringService.GenericUnsubscribeMonitorForObject(parameterViewModel.Parameter, IBrowseMonitors.ModelElements);
                     break;
             }
         }
