@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
@@ -23,6 +24,8 @@ namespace SimCentral.Client.View.Behaviors
     public class VariableOrParameterGroupBehavior : Behavior<XamDataGrid>
     {
         private readonly IClientDataModel clientDataModel;
+
+        private static readonly ConditionalWeakTable<DataRecord, PropertyChangedEventHandler> recordHandlers = new ConditionalWeakTable<DataRecord, PropertyChangedEventHandler>();
 
         public VariableOrParameterGroupBehavior() : this(Ixvoto.Utilities.DependencyContainer.ServiceProvider.GetService<IClientDataModel>(Ixvoto.Utilities.DependencyContainer.ServiceProvider.Instance))
         {
@@ -61,6 +64,11 @@ namespace SimCentral.Client.View.Behaviors
 
         private void AssociatedObjectDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is MiniInspectorViewModel oldViewModel)
+            {
+                oldViewModel.Model.Groups.CollectionChanged -= ModelGroupsCollectionChanged;
+                oldViewModel.Model.GetElevatedReferenceContainer().CollectionChanged -= ModelGroupsCollectionChanged;
+            }
             // Grouping is reset only when a data context exists and the preferences allow mini
             // inspector grouping.
             if (AssociatedObject.DataContext == null || 
@@ -88,6 +96,10 @@ namespace SimCentral.Client.View.Behaviors
 
         private void RemoveModelGroupHandler()
         {
+            if (AssociatedObject.DataContext == null)
+            {
+                return;
+            }
             var model = ((MiniInspectorViewModel)AssociatedObject.DataContext).Model;
 
             model.Groups.CollectionChanged -= ModelGroupsCollectionChanged;
@@ -149,9 +161,8 @@ namespace SimCentral.Client.View.Behaviors
                             // let the handler decide which events to deal with
                             if (notifyPropertyChanged is GroupableVariableAndParameterBase)
                             {
-                                // A new delegate is created here, so this unsubscribe only removes
-                                // the handler if delegates built from the same record compare
-                                // equal.
+                                // The handler is cached per record, so this unsubscribe removes
+                                // the one added for the same record.
                                 notifyPropertyChanged.PropertyChanged -= VarParamViewModelOnPropertyChanged(dataRecord);
                             }
                         }
@@ -196,7 +207,11 @@ namespace SimCentral.Client.View.Behaviors
         {
             // The handler ignores deleted records, ungrouped records and records grouped by any
             // field other than ModelGroupSequenceId.
-            return (_, arg) =>
+            if (recordHandlers.TryGetValue(@record, out var cached))
+            {
+                return cached;
+            }
+            PropertyChangedEventHandler handler = (_, arg) =>
             {
                 if ((@record?.IsDeleted ?? false) ||
                     @record?.TopLevelGroup == null ||
@@ -232,6 +247,8 @@ namespace SimCentral.Client.View.Behaviors
                         break;
                 }
             };
+            recordHandlers.Add(@record, handler);
+            return handler;
         }
 
         private bool DoesModelHaveAnyGroup()
