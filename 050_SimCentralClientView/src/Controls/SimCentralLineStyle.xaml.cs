@@ -48,11 +48,14 @@ namespace SimCentral.Client.View.Controls
                 new CustomDashStyle { DisplayName = "0", DashStyleVisual = new DashStyle(new DoubleCollection(new double[] { 0, 0 }), 0) }
             };
 
-            // DataContext is set before InitializeComponent so that XAML bindings to
-            // DashLinesStyles resolve against this control. As a side effect, any DataContext
-            // inherited from the parent is overridden.
-            this.DataContext = this;
+            // The DataContext of the root content is set after InitializeComponent so that XAML
+            // bindings to DashLinesStyles resolve against this control, while the DataContext
+            // inherited from the parent stays on the control itself.
             this.InitializeComponent();
+            if (this.Content is FrameworkElement root)
+            {
+                root.DataContext = this;
+            }
             // The handler is attached after InitializeComponent because styleComboBox exists only
             // once the XAML is loaded.
             styleComboBox.SelectionChanged += StyleComboBox_SelectionChanged;  
