@@ -27,9 +27,16 @@ namespace SimCentral.Client.View.Converters
                 return DefaultBrush;
             }
 
-            // Unknown colour strings throw from ConvertFromString rather than reach the null check
-            // below.
-            var color = ColorConverter.ConvertFromString(str.ToString());
+            // Unknown colour strings give null, as does a null result below.
+            object color;
+            try
+            {
+                color = ColorConverter.ConvertFromString(str.ToString());
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
             if (color == null)
             {
                 return null;
