@@ -58,7 +58,7 @@ namespace SimCentral.Client.View.Converters
                 var positionTimeScale = "s";
                 // A null scale keeps seconds as the default, so the value is taken as already
                 // being seconds.
-                if (values[2] != null)
+                if (values[2] != null && values[2] != DependencyProperty.UnsetValue)
                 {
                     positionTimeScale = (string)values[2];
                 }
