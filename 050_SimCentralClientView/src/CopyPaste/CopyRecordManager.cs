@@ -75,7 +75,7 @@ namespace SimCentral.Client.View.CopyPaste
         /// Get the expected copied data and set it in the clipboard
         /// </summary>
         /// <param name="obj"></param>
-        private void CopyData(object obj)
+        private async void CopyData(object obj)
         {
             if (!gridRecordsParser.IsAnyDataRecordSelected())
             {
@@ -93,11 +93,9 @@ namespace SimCentral.Client.View.CopyPaste
                 // for cut sets.
                 var copyTask = flowsheet.CopyRecords(recordIdentifiers, false, GetExtraFields());
 
-                // Writing the clipboard must happen on the UI thread, so the continuation runs on
-                // the captured synchronization context; Initialize must therefore be called from
-                // the UI thread.
-                copyTask.ContinueWith(_ => clipBoardManager.SetClipboardData(copyTask.Result),
-                    TaskScheduler.FromCurrentSynchronizationContext());
+                // Writing the clipboard must happen on the UI thread, so the copy is awaited on
+                // the command's (UI) synchronization context; a failed copy is rethrown there.
+                clipBoardManager.SetClipboardData(await copyTask);
             }
         }
 
