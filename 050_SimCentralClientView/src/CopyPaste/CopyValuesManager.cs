@@ -70,7 +70,7 @@ namespace SimCentral.Client.View.CopyPaste
         /// Get the expected copied data and set it in the clipboard
         /// </summary>
         /// <param name="obj"></param>
-        private void CopyData(object obj)
+        private async void CopyData(object obj)
         {
             if (!gridRecordsParser.IsAnyDataRecordSelected())
             {
@@ -88,8 +88,7 @@ namespace SimCentral.Client.View.CopyPaste
                 var copyTask = flowsheet.CopyRecords(recordIdentifiers, true, null);
 
                 // Runs on the UI thread's context because the clipboard requires it.
-                copyTask.ContinueWith(_ => clipBoardManager.SetClipboardData(copyTask.Result),
-                    TaskScheduler.FromCurrentSynchronizationContext());
+                clipBoardManager.SetClipboardData(await copyTask);
             }
         }
 
