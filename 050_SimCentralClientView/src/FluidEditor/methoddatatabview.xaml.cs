@@ -41,7 +41,12 @@ namespace SimCentral.Client.View.FluidEditor
          DataContext = methodDataTabViewModel;
 
          var dependencyPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(IsSelectedProperty, typeof(MethodDataTabView));
-         dependencyPropertyDescriptor.AddValueChanged(this, IsSelectedChanged);
+         Loaded += (_, __) =>
+         {
+            dependencyPropertyDescriptor.RemoveValueChanged(this, IsSelectedChanged);
+            dependencyPropertyDescriptor.AddValueChanged(this, IsSelectedChanged);
+         };
+         Unloaded += (_, __) => dependencyPropertyDescriptor.RemoveValueChanged(this, IsSelectedChanged);
          // When the view model raises a change for "EquationFormulas", the formulas are rebuilt
          // even if this tab is already in the loaded set.
          PropertyChangedEventManager.AddHandler(methodDataTabViewModel, (_, __) => { LoadFormulas(); }, "EquationFormulas");
