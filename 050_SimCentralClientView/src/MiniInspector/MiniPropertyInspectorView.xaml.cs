@@ -258,8 +258,8 @@ namespace SimCentral.Client.View.MiniInspector
         private void OnCurrentApplicationDeactivated(object sender, EventArgs e)
         {
             // Deactivation that comes while a drag-drop into the root window is running must not
-            // close the inspector. The flag is set by RootWindowPreviewDragEnter and cleared each
-            // time the popup opens.
+            // close the inspector. The flag is set by RootWindowPreviewDragEnter and cleared when
+            // the drag leaves or drops, and each time the popup opens.
             if (!isDragInProgress)
             {
                 ClosePopup();
@@ -286,7 +286,21 @@ namespace SimCentral.Client.View.MiniInspector
                 // A drag-drop counts only while the popup is open. Drops into the window while it
                 // is closed leave the flag unchanged.
                 isDragInProgress = true;                
+
+                UIElement window = sender as UIElement;
+                if (window != null)
+                {
+                    window.PreviewDragLeave -= RootWindowPreviewDragEnded;
+                    window.PreviewDragLeave += RootWindowPreviewDragEnded;
+                    window.PreviewDrop -= RootWindowPreviewDragEnded;
+                    window.PreviewDrop += RootWindowPreviewDragEnded;
+                }
             }
+        }
+
+        private void RootWindowPreviewDragEnded(object sender, System.Windows.DragEventArgs e)
+        {
+            isDragInProgress = false;
         }
 
         private static void OnIsOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
