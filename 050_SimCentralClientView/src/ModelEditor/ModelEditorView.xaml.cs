@@ -77,9 +77,9 @@ namespace SimCentral.Client.View.ModelEditor
          var replaceString = Shared.Utilities.PaneManagerUtilities.GetReplaceSplitPaneName(model);
          var view = new ModelEditorLayoutView();
          view.Name = Shared.Utilities.PaneManagerUtilities.GetSplitPaneName(defaultSplitPanePrefix, replaceString);
-         // Uses the split-pane prefix, not defaultPanePrefix, so the content pane gets the same
-         // name as the split pane.
-         view.ModelEditorPane.Name = Shared.Utilities.PaneManagerUtilities.GetSplitPaneName(defaultSplitPanePrefix,
+         // Uses the content-pane prefix, so the content pane gets a name distinct from the split
+         // pane.
+         view.ModelEditorPane.Name = Shared.Utilities.PaneManagerUtilities.GetSplitPaneName(defaultPanePrefix,
             replaceString);
          return view;
       }
