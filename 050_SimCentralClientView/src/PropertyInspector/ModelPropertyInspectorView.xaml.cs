@@ -132,6 +132,12 @@ namespace SimCentral.Client.View.PropertyInspector
                 //fire off events to inspectors to populate data
                 modelPropertyInspectorViewModel.PropertyChanged += ModelPropertyInspectorViewModelOnPropertyChanged;
                 model = modelPropertyInspectorViewModel.Model;
+                parameterLoadRequired = true;
+                if (ParametersExpander.IsExpanded)
+                {
+                    parameterLoadRequired = false;
+                    parameterInspectorViewModel.Value.PopulateParameters(model);
+                }
                 // Variables are populated right away, unlike parameters, which wait for the
                 // Parameters section to open.
                 if(model?.Variables != null)
@@ -203,8 +209,8 @@ namespace SimCentral.Client.View.PropertyInspector
         {
             if (parameterLoadRequired)
             {
-                // The flag is cleared before populating, so later expands never reload parameters
-                // even if the model changes.
+                // The flag is cleared before populating, so later expands do not reload parameters
+                // until the model changes.
                 parameterLoadRequired = false;
                 parameterInspectorViewModel.Value.PopulateParameters(model);
             }
