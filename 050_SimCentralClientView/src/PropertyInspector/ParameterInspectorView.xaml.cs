@@ -119,22 +119,26 @@ namespace SimCentral.Client.View.PropertyInspector
             {
                 //Set Width of the Parameter Grid Field equal to the corresponding General or Parameter Grid Fields
                 //Whichever is bigger
-                if( cvp.Record.DataItemIndex != -1 && igParametersGrid.FieldLayouts[1].Fields != null &&
+                if( cvp.Record.DataItemIndex != -1 && igParametersGrid.FieldLayouts.Count > 1 && igParametersGrid.FieldLayouts[1].Fields != null &&
                     igParametersGrid.FieldLayouts[1].Fields.Count != 0 &&
                     igParametersGrid.FieldLayouts[0].Fields != null && igParametersGrid.FieldLayouts[0].Fields.Count!=0)
                 {
                     // The indexers need the field name to exist in both layouts; ModelType is
                     // excluded from width syncing.
-                    var generalField = igParametersGrid.FieldLayouts[0].Fields[cvp.Field.Name];
-                    if (generalField.Name.Equals("ModelType", StringComparison.Ordinal))
+                    var generalField = igParametersGrid.FieldLayouts[0].Fields.FirstOrDefault(f => f.Name == cvp.Field.Name);
+                    if (generalField == null || generalField.Name.Equals("ModelType", StringComparison.Ordinal))
                     {
                         return;
                     }
-                    var parameterField = igParametersGrid.FieldLayouts[1].Fields[cvp.Field.Name];
+                    var parameterField = igParametersGrid.FieldLayouts[1].Fields.FirstOrDefault(f => f.Name == cvp.Field.Name);
+                    if (parameterField == null)
+                    {
+                        return;
+                    }
 
                     // The Parameters layout takes its width from the General field, and General
                     // rows take theirs from the Parameters field.
-                    var field = cvp.Field.Owner.Key.ToString() == "Parameters" ? parameterField : generalField;
+                    var field = cvp.Field.Owner.Key.ToString() == "Parameters" ? generalField : parameterField;
                     // The first time a pair is seen it is sized by
                     // IsRequiredParameterGridFieldWidthUpdate; after that only the width is
                     // copied.
