@@ -147,6 +147,11 @@ namespace SimCentral.Client.View.PropertyInspector
                 {
                     recordFilter.Conditions.Add(condition);
                 }
+                var existingFilter = igVariablesGrid.FieldLayouts[1].RecordFilters.FirstOrDefault(f => f.FieldName == recordFilter.FieldName);
+                if (existingFilter != null)
+                {
+                    igVariablesGrid.FieldLayouts[1].RecordFilters.Remove(existingFilter);
+                }
                 igVariablesGrid.FieldLayouts[1].RecordFilters.Add(recordFilter);
             }
         }
