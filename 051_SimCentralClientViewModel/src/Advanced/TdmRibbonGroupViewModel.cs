@@ -71,7 +71,9 @@ namespace SimCentral.Client.ViewModel.Advanced
             {
                 // Starts a separate process with no handle kept, so nothing here tracks or stops
                 // it.
-                Process.Start(this.tdmExecutablePath);
+                using (Process.Start(this.tdmExecutablePath))
+                {
+                }
             }
             else
             {
