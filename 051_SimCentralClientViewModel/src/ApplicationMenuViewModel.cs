@@ -243,8 +243,9 @@ namespace SimCentral.Client.ViewModel
                 string key = Guid.NewGuid().ToString();
                 renamedSimulations[key] = (SelectedSimulation, oldName);
 
-                // Subscribes per rename; the handler removes itself on the first error message,
-                // whichever key that carries.
+                // Subscribes once while renames are pending; the handler removes itself when none
+                // remain.
+                clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 var openSimulation = GetOpenSimulation(SelectedSimulation);
 
@@ -260,8 +261,6 @@ namespace SimCentral.Client.ViewModel
 
         private void DataAccessErrorMessageReceived(string key, string message)
         {
-            clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
-
             // Errors with an unknown key or a blank message leave the entry in place and the name
             // unchanged.
             if (renamedSimulations.TryGetValue(key, out var renamedSimulation) && !string.IsNullOrWhiteSpace(message))
@@ -270,6 +269,11 @@ namespace SimCentral.Client.ViewModel
                 renamedSimulation.simulation.Error = message;
 
                 renamedSimulations.Remove(key);
+            }
+
+            if (renamedSimulations.Count == 0)
+            {
+                clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             }
         }
 
