@@ -206,9 +206,11 @@ namespace SimCentral.Client.ViewModel.AssayEditor
         /// </summary>
         public override void CleanUp()
         {
-            // Only the distillation handler is removed; an error-message subscription still
-            // pending from RegisterErrorMessageHandler stays attached.
+            // The distillation handler and any error-message subscription still pending from
+            // RegisterErrorMessageHandler are removed.
             this.Distillation.PropertyChanged -= this.DistillationPropertyChanged;
+            this.ClientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
+            this.LastPropertyUpdateRequest = null;
         }
     }
 }
