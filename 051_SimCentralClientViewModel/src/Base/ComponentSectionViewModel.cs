@@ -461,9 +461,15 @@ namespace SimCentral.Client.ViewModel.Base
                 componentBankRepository.Databanks["System:ZALDELIN"].Item2.OrderBy(key => key.FullNameKey));
             if (canApplyFilter)
             {
-                // BankFilter must name a loaded bank here. "All" is not a Databanks key, so
-                // indexing with it throws.
-                if (BankFilter != "System:ZALDELIN")
+                // "All" is not a Databanks key, so it loads every non-add-on bank other than the
+                // default one; any other filter must name a loaded bank.
+                if (BankFilter == "All")
+                {
+                    Components.AddRange(
+                        GetBanksForNonAddOnFluids().Where(a => a != "System:ZALDELIN").SelectMany(
+                            cmp => componentBankRepository.Databanks[cmp].Item2.OrderBy(key => key.FullNameKey)));
+                }
+                else if (BankFilter != "System:ZALDELIN")
                 {
                     Components.AddRange(
                         componentBankRepository.Databanks[BankFilter].Item2.OrderBy(key => key.FullNameKey));
