@@ -234,6 +234,13 @@ namespace SimCentral.Client.ViewModel.Base
          // Forwards the original event arguments so property names pass through unchanged,
          // including null or empty.
          this.OnPropertyChanged(e);
+
+         // The model's Tooltip is also raised under the view-model name ToolTip; the model raises
+         // Test itself for Expression.
+         if (e.PropertyName == "Tooltip")
+         {
+            this.OnPropertyChanged(new PropertyChangedEventArgs("ToolTip"));
+         }
       }
       #endregion
    }
