@@ -318,7 +318,7 @@ namespace SimCentral.Client.ViewModel.Base
         public string VarType
         {
             get => ClientDataModel.AllVariableTypes.FirstOrDefault(t => t.VarType == Variable.GuiVarType)?.DisplayName;
-            set => Variable.GuiVarType = value;
+            set => Variable.GuiVarType = ClientDataModel.AllVariableTypes.FirstOrDefault(t => t.DisplayName == value)?.VarType ?? value;
         }
 
         /// <summary>
@@ -589,8 +589,8 @@ namespace SimCentral.Client.ViewModel.Base
         {
             if (IsValidDouble(value))
             {
-                // The text is parsed in the current culture, although the getter formats in the
-                // invariant culture.
+                // The text is parsed in the current culture, the culture IsValidDouble checks it
+                // in.
                 return await Variable.GuiSetValue(double.Parse(value, CultureInfo.CurrentCulture)).ConfigureAwait(false);
             }
 
