@@ -31,11 +31,10 @@ namespace SimCentral.Client.ViewModel.Behaviors
             Bottom,
         };
 		/// <summary>
-		/// Static, so every instance of this behavior shares one canvas and rectangle; the last
-		/// canvas loaded wins.
+		/// Per instance, so each behavior keeps its own canvas and rectangle.
 		/// </summary>
-		private static Canvas mainCanvas;
-        private static Rectangle rectangle;
+		private Canvas mainCanvas;
+        private Rectangle rectangle;
 	    private double newRectangleWidth;
         private double newRectangleHeight;
         /// <summary>
