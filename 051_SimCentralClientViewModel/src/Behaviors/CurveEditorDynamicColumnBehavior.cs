@@ -34,6 +34,11 @@ namespace SimCentral.Client.ViewModel.Behaviors
 		/// The isPopulated.
 		/// </summary>
 		private bool isPopulated;
+
+		/// <summary>
+		/// The Columns collection the change handler is currently added to.
+		/// </summary>
+		private ObservableCollection<CurveEditorVariableViewModel> subscribedColumns;
 		#endregion Fields
 
 		#region Properties
@@ -69,6 +74,17 @@ namespace SimCentral.Client.ViewModel.Behaviors
 		{
 			// Cleared so the next Loaded rebuilds the fields and subscribes to Columns again.
 			isPopulated = false;
+
+			if (subscribedColumns != null)
+			{
+				CollectionChangedEventManager.RemoveHandler(subscribedColumns, ColumnsChanged);
+				subscribedColumns = null;
+			}
+		}
+
+		private void ColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			RefreshFields();
 		}
 
 		protected override void OnDetaching()
@@ -88,11 +104,9 @@ namespace SimCentral.Client.ViewModel.Behaviors
 				RefreshFields();
 
 				// Weak event subscription, so the Columns collection does not keep this behavior
-				// alive. A new handler is added on every reload.
-				CollectionChangedEventManager.AddHandler(Columns, (_, _) =>
-				{
-					RefreshFields();
-				});
+				// alive. The handler is removed on unload and added again on the next load.
+				subscribedColumns = Columns;
+				CollectionChangedEventManager.AddHandler(subscribedColumns, ColumnsChanged);
 			}
 		}
 
