@@ -151,10 +151,8 @@ namespace SimCentral.Client.ViewModel.Behaviors
             if (GetDataFromClipboardSuccess(clipboardData, out var dataPoints))
             {
                     var processVariableTableDataPointList = new List<Tuple<double, double>>();
-                    // The row count comes from the '\n' characters, not from dataPoints. A last
-                    // line without a trailing newline is parsed but not pasted, and blank lines
-                    // make the count higher than dataPoints has rows, which overruns the array.
-                    for (var rows = 1; rows <= RowsToPasteInClipboard(clipboardData); rows++)
+                    // The row count comes from the parsed rows in dataPoints.
+                    for (var rows = 1; rows <= dataPoints.GetLength(0); rows++)
                     {
                         // Runs once; each row gives exactly one pair from columns 0 and 1.
                         for (var columns = 0; columns < 1; columns++)
