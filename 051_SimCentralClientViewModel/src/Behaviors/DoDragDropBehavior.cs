@@ -42,6 +42,8 @@ namespace SimCentral.Client.ViewModel.Behaviors
         {
             AssociatedObject.Loaded -= AssociatedObjectLoaded;
             AssociatedObject.Unloaded -= AssociatedObjectUnloaded;
+            AssociatedObject.MouseLeftButtonUp -= AssociatedObjectMouseLeftButtonUp;
+            AssociatedObject.MouseMove -= AssociatedObjectMouseMove;
 
             base.OnDetaching();
         }
