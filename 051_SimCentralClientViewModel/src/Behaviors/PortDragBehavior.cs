@@ -208,8 +208,8 @@ namespace SimCentral.Client.ViewModel.Behaviors
                 { "X", connectionPort.Left },
                 { "Y", connectionPort.Top },
                 { "Z", 0 },
-                { "Height", port.Width },
-                { "Width", port.Height }
+                { "Height", port.Height },
+                { "Width", port.Width }
             };
 
             var graphicalObject = port.GetGraphicalObject("ParentCanvas");
