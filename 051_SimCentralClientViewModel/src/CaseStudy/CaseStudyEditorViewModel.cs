@@ -109,6 +109,10 @@ namespace SimCentral.Client.ViewModel.CaseStudy
             {
                 CleanCaseStudy();
                 AllSnapshots.Clear();
+                foreach (var item in simSnapshots)
+                {
+                    ((INotifyPropertyChanged)item).PropertyChanged -= SnapshotPropertyChanged;
+                }
                 simSnapshots.Clear();
                 Entity = null;
                 EditorContext.PropertyChanged -= ActiveCaseStudyChanged;
@@ -140,14 +144,15 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         }
 
         /// <summary>
-        /// Snapshots loaded here get no PropertyChanged handler; only those added later through
-        /// SnapshotsCollectionChanged do. Renaming a snapshot loaded here therefore does not
-        /// refresh AllSnapshots.
+        /// Snapshots loaded here get the same PropertyChanged handler as those added later through
+        /// SnapshotsCollectionChanged. Renaming a snapshot loaded here therefore refreshes
+        /// AllSnapshots.
         /// </summary>
         private void LoadSnapShots()
         {
             foreach (var item in activeSimulation.Snapshots)
             {
+                ((INotifyPropertyChanged)item).PropertyChanged += SnapshotPropertyChanged;
                 simSnapshots.Add(item);
             }
         }
@@ -308,6 +313,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
             {
                 var varToDelete = VariableParameters.FirstOrDefault(c => c.Name == variable.Name);
 
+                varToDelete?.CleanUp();
                 VariableParameters.Remove(varToDelete);
             }
         }
