@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using System.Linq;
 using System.Windows.Input;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
@@ -21,6 +23,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
     {
         private readonly ISharedPaneManagerServices sharedPaneManagerServices;
         private readonly IClientDataModel clientDataModel;
+        private INotifyCollectionChanged subscribedCaseStudies;
 
         [ImportingConstructor]
         public CaseStudyGroupViewModel(ISharedPaneManagerServices sharedPaneManagerServices, IClientDataModel clientDataModel)
@@ -67,11 +70,17 @@ namespace SimCentral.Client.ViewModel.CaseStudy
 
             OnPropertyChanged(nameof(HasOpenFlowsheet));
             OnPropertyChanged(nameof(SelectedSimulation));
+            if (subscribedCaseStudies != null)
+            {
+                CollectionChangedEventManager.RemoveHandler(subscribedCaseStudies, OnCaseStudyCollectionChanged);
+                subscribedCaseStudies = null;
+            }
             if (SelectedSimulation != null)
             {
                 // Subscribes on every switch, but existing case studies are not hooked for
                 // RunState; only ones added afterwards are tracked.
-                CollectionChangedEventManager.AddHandler(CaseStudyAddInHelper.GetSimulationCaseStudies(SelectedSimulation).CaseStudies, OnCaseStudyCollectionChanged);
+                subscribedCaseStudies = CaseStudyAddInHelper.GetSimulationCaseStudies(SelectedSimulation).CaseStudies;
+                CollectionChangedEventManager.AddHandler(subscribedCaseStudies, OnCaseStudyCollectionChanged);
             }
         }
 
@@ -107,7 +116,14 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         /// </summary>
         private void CaseStudyPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            CaseStudyContextHelper.GetCaseStudyEditorContext(SelectedSimulation).UpdateSelectedCaseStudyForRunning((ICaseStudy)sender);
+            var selectedSimulation = SelectedSimulation;
+            var caseStudies = subscribedCaseStudies as IEnumerable;
+            if (selectedSimulation == null || caseStudies == null || !caseStudies.Cast<object>().Contains(sender))
+            {
+                return;
+            }
+
+            CaseStudyContextHelper.GetCaseStudyEditorContext(selectedSimulation).UpdateSelectedCaseStudyForRunning((ICaseStudy)sender);
         }
 
         private void StopOrRunCaseStudy()
