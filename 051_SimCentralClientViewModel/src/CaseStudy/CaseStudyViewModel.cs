@@ -73,9 +73,9 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         #endregion
 
         /// <summary>
-        /// Built from VarParamViewModel's attributes, not this class's.
+        /// Built from this class's attributes.
         /// </summary>
-        public static readonly Dictionary<string, List<string>> CalculatedPropertiesMapping = NotificationObjectMapper.GetCalculatedPropertiesMapping<VarParamViewModel>();
+        public static readonly Dictionary<string, List<string>> CalculatedPropertiesMapping = NotificationObjectMapper.GetCalculatedPropertiesMapping<CaseStudyViewModel>();
         #region DO NOT DELETE
         /// <summary>
         /// Every entity property change is replayed through this class's DependsOn map, which
@@ -85,6 +85,15 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         {
             base.HandlePropertyChanged(propertyName);
             MappedPropertyChanged(PropertiesMapping, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Raises the properties calculated from the one that changed, such as Status from
+        /// IsParserError and IsStaleError.
+        /// </summary>
+        protected override void CalculatedFrom(string propertyName)
+        {
+            MappedPropertyChanged(CalculatedPropertiesMapping, new PropertyChangedEventArgs(propertyName));
         }
         #endregion
     }
