@@ -64,7 +64,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 // A simulation-wide display-unit change is passed on to the reference object.
                 // GenericModelPropertyChanged, which listens to that object, then refreshes the
                 // unit-dependent bindings.
-                this.variableParameterData.ReferenceObject.OnPropertyChanged("ServerObjectDisplayUnits");
+                this.variableParameterData.ReferenceObject?.OnPropertyChanged("ServerObjectDisplayUnits");
             }
         }
         private void InitializeVariableData()
@@ -440,9 +440,9 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 {
                     return;
                 }
-                // This compares with the last value set through this property, not with the
-                // model's value. A value the model changed on its own is therefore not seen here.
-                if (this.axisType != value)
+                // This compares with the model's value, so a value the model changed on its own
+                // is seen here.
+                if (this.variableParameterData.AxisType != value)
                 {
                     this.axisType = value;
                     this.variableParameterData.Update("AxisType", value);
