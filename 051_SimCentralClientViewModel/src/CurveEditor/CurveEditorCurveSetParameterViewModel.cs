@@ -32,6 +32,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
         public void CleanUp()
         {
             ((ICurveType)this.curveTypeCurveSet.Owner).ParametricVariables.CollectionChanged -= this.RefreshNameAndValue;
+            this.curveTypeCurveSet.ParameterDictionary.CollectionChanged -= this.RefreshNameAndValue;
         }
 
         /// <summary>
