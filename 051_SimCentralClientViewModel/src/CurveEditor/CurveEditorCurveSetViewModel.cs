@@ -52,8 +52,9 @@ namespace SimCentral.Client.ViewModel.CurveEditor
         {
             switch (e.Action)
             {
-                // Reset empties the view list without cleaning up each item.
+                // Reset cleans up each item and empties the view list.
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (var parameter in Parameters) parameter.CleanUp();
                     Parameters.Clear();
                     break;
                 case NotifyCollectionChangedAction.Add:
@@ -93,7 +94,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
                 if (value != CurveSet.Name)
                 {
                     // Subscribes for one server error; the handler unsubscribes itself on the
-                    // first message it receives, whatever the key.
+                    // first message for a rename this object recorded.
                     ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                     SimObjectRename(value, CurveSet, "Rename");
                 }
@@ -104,11 +105,12 @@ namespace SimCentral.Client.ViewModel.CurveEditor
 
         private void DataAccessErrorMessageReceived(string key, string message)
         {
+            if (!RenamedSimObjects.ContainsKey(key)) return;
             ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
 
             // Only an error for a rename this object recorded, with a non-blank message, rolls the
             // name back.
-            if (!RenamedSimObjects.ContainsKey(key) || string.IsNullOrWhiteSpace(message)) return;
+            if (string.IsNullOrWhiteSpace(message)) return;
             Error = message;
             // Writing the old name back goes through the setter, so it is sent to the server again
             // as a rename.
@@ -141,6 +143,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
 
             CurveSet.PropertyChanged -= GenericModelPropertyChanged;
 
+            foreach (var parameter in Parameters) parameter.CleanUp();
             Parameters.Clear();
 
             base.CleanUp();
