@@ -135,9 +135,6 @@ namespace SimCentral.Client.ViewModel.CutSetEditor
             {
                 if (int.TryParse(value, out int valueParsed) && this.NumberOfCuts != value)
                 {
-                    // This adds a second subscription beside the one in
-                    // RegisterErrorMessageHandler, and one message removes only one.
-                    this.ClientDataModel.ClientDataAccess.ErrorMessageReceived += this.DataAccessErrorMessageReceived;
                     this.CutSetTypeTemperature.UpdateValueOnServer(nameof(this.NumberOfCuts), valueParsed, this.RegisterErrorMessageHandler(nameof(this.NumberOfCuts)));
                 }
             }
@@ -155,7 +152,6 @@ namespace SimCentral.Client.ViewModel.CutSetEditor
             {
                 if (double.TryParse(value, out double valueParsed) && this.TemperatureIncrement != value)
                 {
-                    this.ClientDataModel.ClientDataAccess.ErrorMessageReceived += this.DataAccessErrorMessageReceived;
                     this.CutSetTypeTemperature.UpdateValueOnServer(nameof(this.TemperatureIncrement), valueParsed, this.RegisterErrorMessageHandler(nameof(this.TemperatureIncrement)));
                 }
             }
