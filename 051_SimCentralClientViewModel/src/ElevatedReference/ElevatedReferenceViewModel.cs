@@ -339,6 +339,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
                 {
                     canShowFixed = value;
                     OnPropertyChanged(nameof(CanShowFixed));
+                    OnPropertyChanged(nameof(IsSpecifiedRequired));
                 }
             }
         }
