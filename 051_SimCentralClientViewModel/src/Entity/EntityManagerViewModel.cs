@@ -319,7 +319,7 @@ namespace SimCentral.Client.ViewModel.Entity
       {
          SimObjectCollection<T> entities = this.GetEntities();
 
-         this.EntityViewModels.Clear();
+         this.ClearEntityViewModels();
          // Removes earlier handlers first so a rebuild never subscribes the same handlers twice.
          this.UnRegisterEntityEvents(entities);
 
@@ -354,6 +354,7 @@ namespace SimCentral.Client.ViewModel.Entity
       {
          foreach (EntityViewModel<T> entityViewModel in this.EntityViewModels)
          {
+            ((INotifyPropertyChanged)entityViewModel.Entity).PropertyChanged -= this.OnEntityPropertyChanged;
             entityViewModel.CleanUp();
          }
 
