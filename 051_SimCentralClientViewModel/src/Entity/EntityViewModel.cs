@@ -31,12 +31,12 @@ namespace SimCentral.Client.ViewModel.Entity
       }
 
       /// <summary>
-      /// The double is formatted with the current culture, so the decimal separator follows the
-      /// user's regional settings.
+      /// The double is formatted with the invariant culture, so the decimal separator does not
+      /// depend on the user's regional settings.
       /// </summary>
       public override Task<bool> SetServerProperty(string propertyName, double value, string clientId = null)
       {
-         return this.Entity.Update(propertyName, value.ToString(CultureInfo.CurrentCulture), clientId);
+         return this.Entity.Update(propertyName, value.ToString(CultureInfo.InvariantCulture), clientId);
       }
 
       public override Task<bool> SetServerProperty(string propertyName, int value, string clientId = null)
