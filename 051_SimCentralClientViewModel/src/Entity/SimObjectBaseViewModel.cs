@@ -175,6 +175,7 @@ namespace SimCentral.Client.ViewModel.Entity
          if (this.Entity != null
             && NameCanBeChanged(newName, this.Entity.Name))
          {
+            this.ClientDataAccess.ErrorMessageReceived -= this.OnClientDataAccessErrorMessageReceived;
             this.ClientDataAccess.ErrorMessageReceived += this.OnClientDataAccessErrorMessageReceived;
             string uniqueId = this.GetUniqueId();
             // Clearing first keeps one outstanding rename, so an error for an earlier request id
@@ -261,6 +262,12 @@ namespace SimCentral.Client.ViewModel.Entity
 
       public override void CleanUp()
       {
+         if (this.ClientDataAccess != null)
+         {
+            this.ClientDataAccess.ErrorMessageReceived -= this.OnClientDataAccessErrorMessageReceived;
+         }
+
+         this.RenamedEntities.Clear();
          if (this.Entity != null)
          {
             this.Entity.PropertyChanged -= this.OnEntityPropertyChanged;
