@@ -40,6 +40,7 @@ namespace SimCentral.Client.ViewModel.Filters
         private FilterElementViewModel modelRootFilter;
         private FilterViewModel selectedFilter;
         private string uniqueId;
+        private INotifyPropertyChanged subscribedRole;
         private readonly IDisplayMessageService displayMessageService;
         private readonly IFilterService filterService;
 
@@ -564,7 +565,7 @@ namespace SimCentral.Client.ViewModel.Filters
         {
             // Only the first length characters are compared, so a collection name matches the
             // library part of a key.
-            return string.Compare(source, 0, target, 0, length, StringComparison.OrdinalIgnoreCase) == 0;
+            return source?.Length == length && string.Compare(source, 0, target, 0, length, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
         /// <summary>
@@ -904,7 +905,7 @@ namespace SimCentral.Client.ViewModel.Filters
             {
                 AssertUtilities.IsTrue(FiltersViewModels.Count > 0);
                 //select first
-                SelectedFilter = FiltersViewModels[0];
+                SelectedFilter = FiltersViewModels.FirstOrDefault(f => f != deletedVm);
             }
         }
 
@@ -1099,10 +1100,15 @@ namespace SimCentral.Client.ViewModel.Filters
         private void UpdateFilterFromRole()
         {
             var selectedRole = clientDataModel.SelectedRole;
+            if (subscribedRole != null)
+            {
+                subscribedRole.PropertyChanged -= RolePropertyChanged;
+            }
+
+            subscribedRole = selectedRole;
             if (selectedRole != null)
             {
-                // Each role change subscribes again, so a role selected more than once gets the
-                // handler more than once.
+                // Only the current role stays subscribed; the previous one is unhooked above.
                 selectedRole.PropertyChanged += RolePropertyChanged;
                 // A name with no matching filter gives null, which the setter ignores, keeping the
                 // current selection.
