@@ -293,6 +293,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
             LastPropertyUpdateRequest = new ValueTuple<string, string>(propertyName, Guid.NewGuid().ToString());
             // The handler unsubscribes itself on the first error message of any key, so only that
             // one message is checked against the request.
+            ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
 
             // Always non-null at this point, since the tuple was just assigned.
@@ -307,6 +308,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
         {
             ((INotifyPropertyChanged) BlendAssay).PropertyChanged -= BlendAssayPropertyChanged;
             ((INotifyCollectionChanged) BlendAssay.OwnerCollection).CollectionChanged -= BlendAssaysCollectionChanged;
+            ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             // Base clean-up runs last, after this type's own handlers are detached.
             base.CleanUp();
         }
