@@ -95,9 +95,19 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
             // it is cleaned up in CleanUp.
             ConfigViewModels.Add(new BlendConfigurationViewModel(Blend, ClientDataModel));
             AddBlendAssayCommand = new DelegateCommand(() => { Blend.CreateBlendAssay(); }, () => true);
-            // The task is not awaited, so exceptions from processing are not seen by the command;
+            // Exceptions from processing are caught and shown to the user;
             // it can run only while Blend.Status is true.
-            ProcessBlendAssayCommand = new DelegateCommand(() => { ProcessBlendAssay().ConfigureAwait(false); }, () => Blend.Status);
+            ProcessBlendAssayCommand = new DelegateCommand(async () =>
+            {
+                try
+                {
+                    await ProcessBlendAssay().ConfigureAwait(true);
+                }
+                catch (Exception ex)
+                {
+                    displayMessageService.DisplayMessage(ex.Message, Name, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }, () => Blend.Status);
             // The handler is attached before the initial fill, so an assay added meanwhile is
             // caught by the duplicate check in the Add case.
             Blend.BlendAssays.CollectionChanged += BlendAssaysCollectionChanged;
