@@ -69,7 +69,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
 
       if (ClientDataModel.SelectedRole != null)
       {
-        ClientDataModel.SelectedRole.PropertyChanged += OnSelectedRolePropertyChangeEventHandler;
+        this.ResetSelectedRoleEvents();
       }
     }
 
@@ -255,16 +255,22 @@ namespace SimCentral.Client.ViewModel.FluidEditor
       this.OnPropertyChanged("IsEnabled");
     }
 
+    private Action removeSelectedRoleHandler;
+
     /// <summary>
     /// Resets (removes and adds) for the new SelectedRole object
     /// </summary>
     private void ResetSelectedRoleEvents()
     {
-      if (ClientDataModel.SelectedRole != null)
+      this.removeSelectedRoleHandler?.Invoke();
+      this.removeSelectedRoleHandler = null;
+      var selectedRole = ClientDataModel.SelectedRole;
+      if (selectedRole != null)
       {
         // Remove the event handle if added previously
-        ClientDataModel.SelectedRole.PropertyChanged -= OnSelectedRolePropertyChangeEventHandler;
-        ClientDataModel.SelectedRole.PropertyChanged += OnSelectedRolePropertyChangeEventHandler;
+        selectedRole.PropertyChanged -= OnSelectedRolePropertyChangeEventHandler;
+        selectedRole.PropertyChanged += OnSelectedRolePropertyChangeEventHandler;
+        this.removeSelectedRoleHandler = () => selectedRole.PropertyChanged -= OnSelectedRolePropertyChangeEventHandler;
       }
     }
 
@@ -370,7 +376,16 @@ namespace SimCentral.Client.ViewModel.FluidEditor
       {
         // The value is sent only when it differs from the stored one, compared in base units after
         // conversion.
-        var baseValue = this.GetBaseValue(text);
+        double baseValue;
+        try
+        {
+          baseValue = this.GetBaseValue(text);
+        }
+        catch (FormatException)
+        {
+          this.OnPropertyChanged("FloatValue");
+          return;
+        }
         if (FluidDisplayItem.NumericValue == null)
         {
           FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), (double?)baseValue, null);
