@@ -262,7 +262,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.MethodDataOverview
                 BinaryInteractionOverview[,] henryOverview = this.GetOverviewData();
 
                 // One cell is added per row definition, using data row i for display row i + 1.
-                for (int i = 0; i < this.DataGrid.RowDefinitions.Count; i++)
+                for (int i = 0; i < this.DataGrid.RowDefinitions.Count - 1; i++)
                 {
                     this.AddIconCell(i + 1, columnIndex, i, columnIndex - 1, henryOverview);
                 }
@@ -304,7 +304,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.MethodDataOverview
 
                 // One cell is added per column definition, using data column i for display column
                 // i + 1.
-                for (int i = 0; i < this.DataGrid.ColumnDefinitions.Count; i++)
+                for (int i = 0; i < this.DataGrid.ColumnDefinitions.Count - 1; i++)
                 {
                     this.AddIconCell(rowIndex, i + 1, rowIndex - 1, i, henryOverview);
                 }
