@@ -327,8 +327,16 @@ namespace SimCentral.Client.ViewModel.FluidEditor.MethodDataOverview
             var isUseHenryLawCheck = MethodDataTabViewModel
                                         .FluidType.FluidEquilibriumMethodDisplayItems.FirstOrDefault(i => i.Name.Equals("Henrys", StringComparison.OrdinalIgnoreCase));
 
-            if (isUseHenryLawCheck != null && isUseHenryLawCheck.NumericValue.HasValue
-                && (int)isUseHenryLawCheck.NumericValue == 1 && fluidComponent.HenrysSolute)
+            var tabHeaderName = MethodDataTabViewModel.TabHeaderName;
+            if (tabHeaderName != "SRK"
+                && tabHeaderName != "SRKM"
+                && tabHeaderName != "PR"
+                && tabHeaderName != "PRKM"
+                && tabHeaderName != "VISCQMR"
+                && tabHeaderName != "VLQMR"
+                && isUseHenryLawCheck != null && isUseHenryLawCheck.NumericValue.HasValue
+                && (int)isUseHenryLawCheck.NumericValue == 1 && isUseHenryLawCheck.Visibility == FluidDefinition.VisibilityType.Visible
+                && fluidComponent.HenrysSolute)
             {
                 // Returns true when the component would be hidden, meaning it should not be added.
                 return !isUseHenryActivityChecked || !fluidComponent.HenrysActivity;
