@@ -1022,11 +1022,11 @@ namespace SimCentral.Client.ViewModel.FluidEditor
                     string methodName = GetCurrentMethodName();
 
                     // With no current method, the selected tab is used, or else the first tab;
-                    // this throws if there are no tabs.
+                    // with no tabs the name stays null.
                     if (string.IsNullOrEmpty(methodName))
                     {
                         IMethodDataTabView methodDataTab = MethodDataTabItems.FirstOrDefault(a => a.IsSelected);
-                        methodName = methodDataTab != null ? (string)methodDataTab.Header : (string)MethodDataTabItems.FirstOrDefault().Header;
+                        methodName = methodDataTab != null ? (string)methodDataTab.Header : (string)MethodDataTabItems.FirstOrDefault()?.Header;
                     }
 
                     // The method is stored as the active tab so the full refresh after the reply
