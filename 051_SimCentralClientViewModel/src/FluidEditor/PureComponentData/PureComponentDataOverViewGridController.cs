@@ -340,8 +340,8 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 			}
 			else
 			{
-				// This merges the names of every row that has a checkbox in column 0 into the set,
-				// in row order. The set is then joined into the string as it stands.
+				// This merges the names of every row whose checkbox in column 0 is checked into the
+				// set, in row order. The set is then joined into the string as it stands.
 				CacheExistingComponents(selectedComponentsForPlot);
 				selectedComponentsForPlotString = string.Join(",", selectedComponentsForPlot);
 			}
@@ -432,7 +432,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 			{
 				var gridCheckEditorCellViewModel = (gridCheckEditorCellView as CheckBoxCellView)?.DataContext.As<CheckEditorCellViewModel>();
 				// The header row's checkbox is skipped because row 0 has no component name.
-				if (!gridCheckEditorCellViewModel.Row.Equals(0))
+				if (!gridCheckEditorCellViewModel.Row.Equals(0) && gridCheckEditorCellViewModel.IsChecked)
 				{
 					gridHeaderViewModels.Add((IGridHeaderViewModel)this.GetHeaderCellViewForSelectedRowAndColumn(gridCheckEditorCellViewModel.Row, 2).DataContext);
 				}
