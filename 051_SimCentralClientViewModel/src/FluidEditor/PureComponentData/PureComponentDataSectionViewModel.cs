@@ -320,6 +320,11 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 
                     break;
                 case NotifyCollectionChangedAction.Remove:
+                    foreach (IFluidComponent oldComponent in e.OldItems)
+                    {
+                        oldComponent.PropertyChanged -= this.FluidComponentPropertyChanged;
+                    }
+
                     // The removed component is passed to the tab before the full request, so the
                     // grid drops its row.
                     if (this.fluidType.FluidComponents.Count > 0)
