@@ -217,12 +217,11 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 
                 case NotifyCollectionChangedAction.Remove:
                     this.overViewGridController.RemoveFluidComponentFromCache(fluidComponent);
-                    // SelectedComponentsForPlot cannot be read with no selected property, so the
-                    // removed name is only dropped from that property's set; sets for other
-                    // properties keep it.
-                    if (this.SelectedProperty != null)
+                    // The removed name is dropped from every property's cached set, whether or not
+                    // a property is selected.
+                    foreach (var componentSet in this.IncludedComponentsForPlotCache.Values)
                     {
-                        this.SelectedComponentsForPlot.Remove(fluidComponent.Name);
+                        componentSet.Remove(fluidComponent.Name);
                     }
 
                     break;
