@@ -69,12 +69,20 @@ using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
 
                 var task = GridActionViewModel.CopyRecords(coppyRecordsMsg);
                 
-                // If CopyRecords returns null (no client data model) or faults, task.Result fails
-                // inside this continuation. Nothing observes that fault, so no clipboard text is
-                // written.
+                // If CopyRecords faults, the error is shown to the user. If it returns null (no
+                // client data model), no clipboard text is written.
                 task.ContinueWith(_ =>
                     {
-                        GridActionViewModel.SetClipboardData(task.Result);
+                        if (task.IsFaulted)
+                        {
+                            MessageBox.Show(task.Exception.GetBaseException().Message);
+                            return;
+                        }
+
+                        if (task.Result != null)
+                        {
+                            GridActionViewModel.SetClipboardData(task.Result);
+                        }
                     },
                     TaskScheduler.FromCurrentSynchronizationContext());
             }
