@@ -30,7 +30,8 @@ using Newtonsoft.Json.Linq;
             {
                 // These three names raise IsHighlighted and IsSelected again, because
                 // IsHighlighted is computed from the grid's current selection.
-                if (e.PropertyName.Equals("SelectedHeaderModels", System.StringComparison.Ordinal) ||
+                if (string.IsNullOrEmpty(e.PropertyName) ||
+                    e.PropertyName.Equals("SelectedHeaderModels", System.StringComparison.Ordinal) ||
                     e.PropertyName.Equals("SelectedHeaderVariables", System.StringComparison.Ordinal) ||
                     e.PropertyName.Equals("SelectedItems", System.StringComparison.Ordinal))
                 {
