@@ -25,10 +25,12 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
          var dataType = e.Cell.Field.DataType.Name;
          if (dataType.Equals("Double", StringComparison.Ordinal) || dataType.Contains("Nullable"))
          {
-                  // If the value is null or cannot be parsed, originalValue keeps the value from
-                  // an earlier edit.
+                  // If the value is null or cannot be parsed, originalValue is set to NaN, so
+                  // any number entered counts as a change.
                   if(e.Cell.ConvertedValue != null && double.TryParse(e.Cell.ConvertedValue.ToString(), out double priorValue))
                originalValue = priorValue;
+                  else
+               originalValue = double.NaN;
          }
       }
 
