@@ -64,12 +64,12 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
             if (fieldName == "Name")
             {
                 AssertUtilities.IsNotNull(RoleItem);
-                NewName = value.ToString();
+                NewName = value?.ToString();
                 // The displayed name is put back to the old one; the new name is held in NewName
                 // and sent to the server, so the grid does not show a rename the server has not
                 // accepted.
                 RoleItem.Name = OldString;
-                return true;
+                return NewName != null;
             }
             return false;
         }
@@ -96,6 +96,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
             {
                 // The handler is attached for each rename request and detaches itself once an
                 // error message arrives.
+                ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ServerFactory.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 // The editor is registered so the server call can pass its Uid as the key that
                 // error messages are routed back to.
