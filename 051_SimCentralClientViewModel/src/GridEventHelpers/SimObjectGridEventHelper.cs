@@ -93,6 +93,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
             // register the control so that the view can highlight it if needed
             BindingExpressionHelper.RegisterDependencyObject((Control)e.Editor);
             // hook up to error messages coming back from the server
+            ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             ServerFactory.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
             LastClientId = e.Editor.Uid;
         }
@@ -132,8 +133,8 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
 
         /// <summary>
         /// Suppresses the grid's own confirmation prompt and requests a delete per record. Records
-        /// vetoed by CanDelete are skipped, but a record with no resolvable sim object stops
-        /// processing of all records after it.
+        /// vetoed by CanDelete are skipped, and a record with no resolvable sim object is skipped
+        /// as well.
         /// </summary>
         public void DeleteSimObjectRecord(RecordsDeletingEventArgs e, SimObjectDeleting<ISimObject> simObjectDeleting)
         {
@@ -180,7 +181,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
 
                 if (simObject == null)
                 {
-                    return;
+                    continue;
                 }
 
                 simObjectDeleting(simObject);
@@ -374,7 +375,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
                 CellType = e.Cell.Field.DataType.Name;
                 // Captures old values at edit start, because by edit end the cell may already hold
                 // the new value.
-                if (CellType == "String" && e.Cell.ConvertedValue != null)
+                if (CellType == "String")
                 {
                     OldString = e.Cell.ConvertedValue as string;
                 }
