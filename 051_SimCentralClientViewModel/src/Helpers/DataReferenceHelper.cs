@@ -37,7 +37,7 @@ namespace SimCentral.Client.ViewModel.Helpers
                 return CommonUtilities.ConvertType<string>(updatedValue);
             }
 
-            return CommonUtilities.ConvertType(GetValue(dataReference, unit));
+            return CommonUtilities.ConvertType<string>(GetValue(dataReference, unit));
         }
 
         private static double GetValue(IDataReference dataReference, string unit)
