@@ -227,7 +227,12 @@ namespace SimCentral.Client.ViewModel.Helpers
         {
             // update library icon dictionary
             string key = primaryKeyInfoFullName;
-            string value = LibraryIconStringDictionary[key];
+            string value;
+            if (!LibraryIconStringDictionary.TryGetValue(key, out value))
+            {
+                return;
+            }
+
             LibraryIconStringDictionary.Remove(key);
             LibraryIconDictionary.Remove(key);
 
