@@ -116,8 +116,8 @@ namespace SimCentral.Client.ViewModel.History
         private void UpdateConfiguration(string parameter)
         {
             AssertUtilities.IsNotNull(parameter);
-            // Subscribed on every edit but removed only when an error matches a pending key, so
-            // successful edits leave the handler attached and later edits add it again.
+            // Subscribed at most once; removed when an error matches a pending key or on clean up.
+            this.dataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             this.dataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
 
             // Split the given parameter into an array
@@ -197,7 +197,7 @@ namespace SimCentral.Client.ViewModel.History
         {
             // Now check and see if the Active Simulation has changed - handle based on this - note, since we are using "External Change" to dynamically set 
             // context when user changes tabs, this event will get fired everytime the, even if it remains the same (albeit rapidly!).
-            if (e.PropertyName == "ActiveSimulation" && dataModel.ActiveSimulation != null)
+            if (e.PropertyName == "ActiveSimulation")
             {
                 // Fires on every tab switch even if the simulation is the same, so setup must be
                 // safe to repeat.
@@ -222,7 +222,10 @@ namespace SimCentral.Client.ViewModel.History
         {
             // Update the History Configuration Collection - Sync with the IHistoryConfigurations object (this is holding IDataReferenceHistory, etc.)
             this.Configurations.Clear();
-            AddConfigurations();
+            if (ActiveSimulation != null)
+            {
+                AddConfigurations();
+            }
         }
 
         private void AddConfigurations()
@@ -361,6 +364,7 @@ namespace SimCentral.Client.ViewModel.History
                 // Unhooked first so a simulation change during cleanup cannot repopulate the
                 // collection.
                 this.dataModel.PropertyChanged -= this.ClientDataModelPropertyChanged;
+                this.dataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 this.dataModel = null;
             }
 
