@@ -99,6 +99,11 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
 		private void KeywordViewSimObjectCollectionCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
+			// After CleanUp there is no current element, so changes are no longer applied.
+			if (this.currentEquationElement == null)
+			{
+				return;
+			}
 			// Only Add and Remove are handled; Replace, Move and Reset leave the list as it is.
 			switch (e.Action)
 			{
@@ -250,9 +255,9 @@ namespace SimCentral.Client.ViewModel.KeywordView
 		
 		private void RemoveVariableElementViewModel(Variable variable)
 		{
-			var variableElementviewmodel = this.variableViewModels.FirstOrDefault(s =>
-				s is VariableElementViewModel && ((VariableElementViewModel)s).VariableElement.PrimaryKey == variable.VariableElements[0].PrimaryKey);
-			if (variableElementviewmodel != null)
+			var variableElementviewmodels = this.variableViewModels.Where(s =>
+				s is VariableElementViewModel && variable.VariableElements.Any(v => ((VariableElementViewModel)s).VariableElement.PrimaryKey == v.PrimaryKey)).ToList();
+			foreach (var variableElementviewmodel in variableElementviewmodels)
 			{
 				this.variableViewModels.Remove(variableElementviewmodel);
 			}
@@ -260,7 +265,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
 		private void EquationElementPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (sender is IEquation && e.PropertyName.Equals("Name", StringComparison.Ordinal))
+			if (sender is IEquation && string.Equals(e.PropertyName, "Name", StringComparison.Ordinal))
 			{
 				this.Name = string.Format(CultureInfo.InvariantCulture, "{0}[{1}]", this.currentEquationElement.Owner.Name, this.currentEquationElement.Name);
 			}
