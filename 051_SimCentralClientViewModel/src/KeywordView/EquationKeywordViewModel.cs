@@ -156,7 +156,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
 				{
 					var variableElementViewModel = variableViewModel.VariableElement.Count == 1
 						? variableViewModel.VariableElement[0]
-						: variableViewModel.VariableElement.FirstOrDefault(x => this.CurrentEquation.VariableNames != null && this.CurrentEquation.VariableNames.Any(a => a.Equals(x.Name, StringComparison.OrdinalIgnoreCase)));
+						: variableViewModel.VariableElement.FirstOrDefault(x => this.CurrentEquation?.VariableNames != null && this.CurrentEquation.VariableNames.Any(a => a.Equals(x.Name, StringComparison.OrdinalIgnoreCase)));
 					// An element that matches no name adds nothing.
 					if (variableElementViewModel != null && !this.IsVariableElementViewModelExists(variableElementViewModel))
 					{
@@ -204,7 +204,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
 		private void EquationPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (sender is IEquation equation && e.PropertyName.Equals("Name", StringComparison.Ordinal))
+			if (sender is IEquation equation && string.Equals(e.PropertyName, "Name", StringComparison.Ordinal))
 			{
 				this.Name = equation.Name;
 			}
@@ -214,16 +214,16 @@ namespace SimCentral.Client.ViewModel.KeywordView
 		
 		public override void CleanUp()
 		{
+			// Rows are cleared before base cleanup, unlike the element view, which clears
+			// after it.
+			this.equationViewModels.Clear();
+			base.CleanUp();
 			if (this.currentEquation != null)
 			{
-				// Rows are cleared before base cleanup, unlike the element view, which clears
-				// after it.
-				this.equationViewModels.Clear();
-				base.CleanUp();
 				this.currentEquation.PropertyChanged -= this.EquationPropertyChanged;
 				this.currentEquation = null;
-				this.SelectedItem = null;
 			}
+			this.SelectedItem = null;
 		}
 	}
 }
