@@ -182,12 +182,16 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
         /// <summary>
         /// The model is captured first because Initialize reassigns CurrentModel from its argument.
-        /// Initialize attaches the role, data-model and model handlers again without removing the
-        /// existing ones, so each refresh adds one more subscription.
+        /// The role, data-model, model and row handlers are removed before Initialize attaches them again,
+        /// so each refresh keeps a single subscription.
         /// </summary>
         private void RefreshKeyword()
         {
             var currentModel = CurrentModel;
+            FavoritesCleanUp();
+            state.CleanSelectedVariableAndParameter();
+            state.UnSubscribeVariableParameterChanges();
+            UnSubscribeCollectionChanges();
             VariablesAndParameters.Clear();
             Initialize(currentModel);
         }
