@@ -92,6 +92,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
                 {
                     // The handler removes itself on the first error message, whatever its key, so
                     // only one error is observed per rename.
+                    clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                     clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                     SimObjectRename(trimmedValue, currentSimulation, "Rename");
                 }
@@ -143,6 +144,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
                 uniqueIdForName = null;
                 Name = string.Empty;
                 currentSimulation.PropertyChanged -= SimulationPropertyChanged;
+                clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 currentSimulation = null;
                 base.CleanUp();
             }
