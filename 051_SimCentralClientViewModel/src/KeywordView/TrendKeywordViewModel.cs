@@ -33,6 +33,8 @@ namespace SimCentral.Client.ViewModel.KeywordView
         private readonly IMonitoringService monitoringService;
         private Trend currentTrend;
         private readonly ObservableCollection<IGridDataItem> variableViewModels = new ObservableCollection<IGridDataItem>();
+        private readonly Dictionary<ITrendTimeSeries, IGridDataItem> seriesRows = new Dictionary<ITrendTimeSeries, IGridDataItem>();
+        private int loadGeneration;
 
         public TrendKeywordViewModel(IClientDataModel clientDataModel, IMonitoringService monitoringService)
         {
@@ -141,14 +143,19 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
         private async Task AddVariableViewModel(ITrendTimeSeries item)
         {
+            var generation = this.loadGeneration;
             var trendVariable = await this.ExtractTrendVariable(item);
+            if (generation != this.loadGeneration) return;
 
             // A variable without a simulation gets no row, and the series stays subscribed so a
             // later property change retries.
             if (trendVariable?.Sim == null) return;
             var variableViewModel = this.PrepareViewModelForTrendVariable(item, trendVariable);
-            if (variableViewModel != null)
+            if (variableViewModel != null && !this.seriesRows.ContainsKey(item))
+            {
+                this.seriesRows[item] = variableViewModel;
                 this.variableViewModels.Add(variableViewModel);
+            }
             // Unsubscribing after a successful add stops later property changes from adding
             // duplicate rows.
             item.PropertyChanged -= this.TrendTimeSeriesPropertyChanged;
@@ -156,8 +163,9 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
         private async Task AddParameterViewModel(ITrendTimeSeries item)
         {
+            var generation = this.loadGeneration;
             var trendParameter = await this.ExtractTrendParameter(item);
-            if (trendParameter == null)
+            if (trendParameter == null || generation != this.loadGeneration)
                 return;
             var parameterViewModel =
                 new ParameterViewModel(trendParameter, this.clientDataModel, this.monitoringService);
@@ -237,16 +245,21 @@ namespace SimCentral.Client.ViewModel.KeywordView
         }
 
         /// <summary>
-        /// Rows are matched by name, case-insensitively, so only the first row with that name is
-        /// removed.
+        /// A row recorded for the series is removed; otherwise rows are matched by name,
+        /// case-insensitively, so only the first row with that name is removed.
         /// </summary>
         private async Task ExtractAndRemoveTrendVariable(ITrendTimeSeries trendTimeSeries)
         {
             IGridDataItem vm = null;
-            var refObj = await GetReferenceObject(trendTimeSeries);
-            if (refObj != null)
-                vm = this.variableViewModels.FirstOrDefault<IGridDataItem>(viewModel =>
-                    viewModel.Name.Equals(refObj.Name, StringComparison.OrdinalIgnoreCase));
+            if (this.seriesRows.TryGetValue(trendTimeSeries, out vm))
+                this.seriesRows.Remove(trendTimeSeries);
+            else
+            {
+                var refObj = await GetReferenceObject(trendTimeSeries);
+                if (refObj != null)
+                    vm = this.variableViewModels.FirstOrDefault<IGridDataItem>(viewModel =>
+                        viewModel.Name.Equals(refObj.Name, StringComparison.OrdinalIgnoreCase));
+            }
             if (vm != null)
                 this.variableViewModels.Remove(vm);
         }
@@ -259,12 +272,14 @@ namespace SimCentral.Client.ViewModel.KeywordView
 
         public override void CleanUp()
         {
+            this.loadGeneration++;
             // Nothing is released when no trend was loaded, including the base cleanup.
             if (this.currentTrend == null)
                 return;
             base.CleanUp();
             CleanTrendTimeSeries();
             this.variableViewModels.Clear();
+            this.seriesRows.Clear();
             Variables.Clear();
             this.currentTrend = null;
         }
