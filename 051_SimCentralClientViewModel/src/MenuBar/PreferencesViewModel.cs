@@ -1066,9 +1066,7 @@ namespace SimCentral.Client.ViewModel.MenuBar
          this.Preferences.IsSnapshotVariableSpecifiedValuesChecked = preferences.IsSnapshotVariableSpecifiedValuesChecked;
          this.Preferences.IsSnapshotVariableCalculatedValuesChecked = preferences.IsSnapshotVariableCalculatedValuesChecked;
          this.Preferences.IsSnapshotVariableStateValuesChecked = preferences.IsSnapshotVariableStateValuesChecked;
-         // The external-tag value goes to the data model again rather than to the local copy.
-         // SetSnapshotPreferences has already set it.
-         this.ClientDataModel.Preferences.IsSnapshotExternalTagDataChecked = preferences.IsSnapshotExternalTagDataChecked;
+         this.Preferences.IsSnapshotExternalTagDataChecked = preferences.IsSnapshotExternalTagDataChecked;
       }
 
       /// <summary>
