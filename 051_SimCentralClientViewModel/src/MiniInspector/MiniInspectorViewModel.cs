@@ -26,6 +26,8 @@ namespace SimCentral.Client.ViewModel.MiniInspector
 
         private readonly IMessageBus messageBus;
 
+        private readonly IModel monitoredModel;
+
         #endregion
 
         #region Constructors and Destructors
@@ -58,6 +60,7 @@ namespace SimCentral.Client.ViewModel.MiniInspector
             if (model != null)
             {
                 this.monitoringService.SetupMonitorForModel(model, IBrowseMonitors.PropertyChanged ,true);
+                this.monitoredModel = model;
 
                 this.state.CurrentModel = model;
             }
@@ -85,7 +88,7 @@ namespace SimCentral.Client.ViewModel.MiniInspector
 
             this.UnmonitorRoleFavoritesProperty();
             this.CleanUpModelAndChildren();
-            this.monitoringService?.UnsubscribeIBrowse(this.Model, IBrowseMonitors.PropertyChanged);
+            this.monitoringService?.UnsubscribeIBrowse(this.monitoredModel ?? this.Model, IBrowseMonitors.PropertyChanged);
 
             this.state.CurrentModel = null;
             this.SelectedItem = null;
