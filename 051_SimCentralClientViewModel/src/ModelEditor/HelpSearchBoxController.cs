@@ -420,7 +420,10 @@ namespace SimCentral.Client.ViewModel.ModelEditor
             this.nextButton.Click -= this.OnNextButtonClick;
 
             // Clear when the help view pane is closed
+            bool isHelpEdited = this.helpViewModel.IsHelpEdited;
+            this.helpViewModel.IsHelpEdited = false;
             this.ClearPreviousHighlights();
+            this.helpViewModel.IsHelpEdited = isHelpEdited;
         }
     }
 }
