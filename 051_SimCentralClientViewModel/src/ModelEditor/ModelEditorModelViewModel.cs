@@ -143,14 +143,14 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         private void GetErrorToolTip()
         {
-            // The error tooltip is applied first and then replaced by the validation message, or
-            // by an empty string when there is none.
+            // The error tooltip is applied first and then replaced by the validation message when
+            // there is one; an empty string is used when there is neither.
             var errorInfoAndToolTip = model.ErrorList.GetErrorInfoAndToolTip(ModelErrorType.SourceSubmodel);
             if (errorInfoAndToolTip != null)
             {
                 ToolTip = errorInfoAndToolTip.Tooltip;
             }
-            ToolTip = !string.IsNullOrEmpty(model.SubmodelValidationMsg) ? model.SubmodelValidationMsg : string.Empty;
+            ToolTip = !string.IsNullOrEmpty(model.SubmodelValidationMsg) ? model.SubmodelValidationMsg : (errorInfoAndToolTip != null ? errorInfoAndToolTip.Tooltip : string.Empty);
         }
 
 
