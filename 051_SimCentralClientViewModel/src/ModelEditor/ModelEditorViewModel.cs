@@ -1260,6 +1260,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
                         var oldGVM = ModelEditorGroups.FirstOrDefault(m => m.Group == item);
                         // If no view model matched, null is passed to Remove, which then removes
                         // nothing.
+                        oldGVM?.RemoveGroupTemplateListeners();
                         ModelEditorGroups.Remove(oldGVM);
                     }
 
@@ -1267,6 +1268,11 @@ namespace SimCentral.Client.ViewModel.ModelEditor
                 case NotifyCollectionChangedAction.Reset:
                     // On reset every group view model is cleared; no new ones are built from the
                     // model here.
+                    foreach (EditorBaseGroupViewModel groupViewModel in this.ModelEditorGroups)
+                    {
+                        groupViewModel.RemoveGroupTemplateListeners();
+                    }
+
                     ModelEditorGroups.Clear();
                     break;
             }
