@@ -29,6 +29,12 @@ namespace SimCentral.Client.ViewModel.ModelEditor
                 {
                     object parsedControl = XamlReader.Parse(text);
 
+                    if (parsedControl != null && !(parsedControl is UIElement))
+                    {
+                        displayMessageService.DisplayMessage("The root element of the XAML file is not a visual element.", "XAML file error", "Unable to use the selected XAML file as an icon.");
+                        return;
+                    }
+
                     GraphicalObject icons = (GraphicalObject)modelTemplate.GetGraphicalObject("Icons");
 
                     if (string.IsNullOrEmpty(iconKey))
@@ -56,7 +62,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
                 }
                 catch (XamlParseException ex)
                 {
-                    displayMessageService.DisplayMessage(ex.InnerException.ToString(), "XAML file error", "Unable to use the selected XAML file as an icon.");
+                    displayMessageService.DisplayMessage((ex.InnerException ?? ex).ToString(), "XAML file error", "Unable to use the selected XAML file as an icon.");
                 }
             }
         }
