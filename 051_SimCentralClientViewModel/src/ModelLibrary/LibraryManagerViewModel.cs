@@ -533,7 +533,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 				if (contextMenu != null)
 				{
 					var xamTextEditor = contextMenu.PlacementTarget as XamTextEditor;
-					if (xamTextEditor != null && xamTextEditor.Text != "Shapes" && xamTextEditor.Text != "References")
+					if (xamTextEditor != null && xamTextEditor.Text != "Shapes" && xamTextEditor.Text != "Tools")
 					{
 						xamTextEditor.StartEditMode();
 						xamTextEditor.SelectAll();
@@ -726,7 +726,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 		private void RemoveLibrary(ILibrary library)
 		{
             AssertInvariant();
-			var libraryViewModel = LibraryViewModels.First(l => l.Library == library);
+			var libraryViewModel = LibraryViewModels.FirstOrDefault(l => l.Library == library);
 
 			if (libraryViewModel != null)
 			{
