@@ -115,6 +115,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             // attached in DataModelPropertyChanged.
             clientDataModel.PropertyChanged += DataModelPropertyChanged;
             if (clientDataModel.SelectedRole != null) clientDataModel.SelectedRole.PropertyChanged += SelectedRolePropertyChanged;
+            subscribedRole = clientDataModel.SelectedRole as INotifyPropertyChanged;
             simObject.PropertyChanged += SimObjectPropertyChanged;
         }
 
@@ -131,6 +132,8 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             UnregisterLibraryEvents();
             clientDataModel.PropertyChanged -= DataModelPropertyChanged;
             if (clientDataModel.SelectedRole != null) clientDataModel.SelectedRole.PropertyChanged -= SelectedRolePropertyChanged;
+            if (subscribedRole != null) subscribedRole.PropertyChanged -= SelectedRolePropertyChanged;
+            subscribedRole = null;
             simObject.PropertyChanged -= SimObjectPropertyChanged;
         }
 
@@ -173,12 +176,12 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 
         private void CollectionChanged(object monitoredObjet, object sender, NotifyCollectionChangedEventArgs e)
         {
-            // A removal of the monitored object, or a reset that leaves the library out of the
+            // A removal of the monitored object, or a reset that leaves the monitored object out of the
             // sender's list, detaches every handler so that this item stops reacting once its
             // model or library is gone. Only the first removed item is compared.
             if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems[0] == monitoredObjet) UnregisterEvents();
             if (e.Action == NotifyCollectionChangedAction.Reset
-                && !((System.Collections.IList)sender).Contains(library))
+                && !((System.Collections.IList)sender).Contains(monitoredObjet))
             {
                 UnregisterEvents();
             }
@@ -212,6 +215,8 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 
         private void ResetSelectedRoleEvents()
         {
+            if (subscribedRole != null) subscribedRole.PropertyChanged -= SelectedRolePropertyChanged;
+            subscribedRole = clientDataModel.SelectedRole as INotifyPropertyChanged;
             if (clientDataModel.SelectedRole != null)
             {
                 // Removing before adding keeps exactly one subscription on the current role, even
@@ -228,6 +233,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         private readonly ILibraryTypeManager simObjectTypeManager;
         private readonly ILibrary library;
         private readonly IClientDataModel clientDataModel;
+        private INotifyPropertyChanged subscribedRole;
         #endregion
     }
 }
