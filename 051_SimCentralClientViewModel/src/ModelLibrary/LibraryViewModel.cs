@@ -28,6 +28,8 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
     {
         private readonly Lazy<IPaneManagerServices> paneManagerServices;
 
+        private Action detachSelectedRole;
+
         public LibraryViewModel(ILibraryManagerViewModel libraryManagerViewModel, ILibraryContextMenuManager contextMenuManager, ISharedPaneManagerServices sharedPaneManagerServices, ILibrary lib, Lazy<IPaneManagerServices> paneManagerServices)
         {
             AssertUtilities.IsNotNull(libraryManagerViewModel);
@@ -362,16 +364,15 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             this.Library.PropertyChanged -= this.LibraryPropertyChanged;
             this.Library.ModelDragDropWarningModes.PropertyChanged -= this.ModesForModelDragDropWarningPropertyChanged;
             this.RemoveRoleListeners();
+            this.LibraryManagerViewModel.ClientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
             this.Library = null;
         }
 
         private void RemoveRoleListeners()
         {
             this.LibraryManagerViewModel.ClientDataModel.PropertyChanged -= this.OnClientDataModelPropertyChanged;
-            if (this.LibraryManagerViewModel.ClientDataModel.SelectedRole != null)
-            {
-                this.LibraryManagerViewModel.ClientDataModel.SelectedRole.PropertyChanged -= this.OnSelectedRolePropertyChanged;
-            }
+            this.detachSelectedRole?.Invoke();
+            this.detachSelectedRole = null;
         }
 
         public void RenameLibrary(object controlTextEditor)
@@ -443,6 +444,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             ////The validation rule will use the existing name in the validation rule and determine that it is not unique.
             ////Therefore, we need to raise an event in the data layer to remove pre-loaded errors in the cache, which will
             ////clear all errors in the binding manager when the property is used.
+            this.LibraryManagerViewModel.ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             this.LibraryManagerViewModel.ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
 
             BindingExpressionHelper.RegisterDependencyObject(textEditor);
@@ -532,10 +534,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         private void AddRoleListeners()
         {
             this.LibraryManagerViewModel.ClientDataModel.PropertyChanged += this.OnClientDataModelPropertyChanged;
-            if (this.LibraryManagerViewModel.ClientDataModel.SelectedRole != null)
-            {
-                this.LibraryManagerViewModel.ClientDataModel.SelectedRole.PropertyChanged += this.OnSelectedRolePropertyChanged;
-            }
+            this.ResetSelectedRoleEvents();
         }
 
         private void OnClientDataModelPropertyChanged(object sender,PropertyChangedEventArgs e)
@@ -559,13 +558,15 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 
         private void ResetSelectedRoleEvents()
         {
-            if (this.LibraryManagerViewModel.ClientDataModel.SelectedRole != null)
+            // Removing before adding keeps the handler from being attached twice. The role that
+            // was listened to before is detached, so a replaced role keeps no subscription.
+            this.detachSelectedRole?.Invoke();
+            this.detachSelectedRole = null;
+            var role = this.LibraryManagerViewModel.ClientDataModel.SelectedRole;
+            if (role != null)
             {
-                // Removing before adding keeps the handler from being attached twice to the same
-                // role. A role replaced earlier keeps its subscription, because it is never
-                // detached here.
-                this.LibraryManagerViewModel.ClientDataModel.SelectedRole.PropertyChanged -= this.OnSelectedRolePropertyChanged;
-                this.LibraryManagerViewModel.ClientDataModel.SelectedRole.PropertyChanged += this.OnSelectedRolePropertyChanged;
+                role.PropertyChanged += this.OnSelectedRolePropertyChanged;
+                this.detachSelectedRole = () => { role.PropertyChanged -= this.OnSelectedRolePropertyChanged; };
             }
         }
 
