@@ -157,9 +157,9 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 
         private static bool IsValidSequenceId(SymbolPaletteGroup symbolPaletteGroup, int currentindex, int newSequenceId)
         {
-            // Accepts 1 to Count + 1 and rejects the id the item already holds; Count is taken
-            // before removal, so Count + 1 is past the end once the item is removed.
-            return (newSequenceId > 0 && newSequenceId <= symbolPaletteGroup.Items.Count + 1) && !(currentindex + 1 == newSequenceId);
+            // Accepts 1 to Count and rejects the id the item already holds; Count is taken
+            // before removal, so Count maps to the last position once the item is removed.
+            return (newSequenceId > 0 && newSequenceId <= symbolPaletteGroup.Items.Count) && !(currentindex + 1 == newSequenceId);
         }
 
         private Syncfusion.Windows.Diagram.SymbolPaletteGroup GetSymbolPaletteGroup()
