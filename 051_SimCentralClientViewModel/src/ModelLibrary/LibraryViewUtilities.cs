@@ -244,7 +244,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
          // The effect depends on both whether the dragged object can be copied and the selected
          // role's CanEditLibrary flag. Both handlers recompute it on every enter and move, so the
          // cursor follows the current drag data.
-         e.Effects = !CanCopy(simObject) && DependencyContainer.ServiceProvider.GetService<IClientDataModel>(DependencyContainer.ServiceProvider.Instance).SelectedRole.CanEditLibrary ? DragDropEffects.None : DragDropEffects.Move;
+         e.Effects = !CanCopy(simObject) || !DependencyContainer.ServiceProvider.GetService<IClientDataModel>(DependencyContainer.ServiceProvider.Instance).SelectedRole.CanEditLibrary ? DragDropEffects.None : DragDropEffects.Move;
       }
 
       private static void SymbolPaletteDrop(object sender, DragEventArgs e)
