@@ -95,10 +95,13 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         /// </summary>
         private void RenameLibrary()
         {
-            // First throws if no row has the old name, for example when that library was filtered
+            // No row may have the old name, for example when that library was filtered
             // out by CannotAddLibraryToList. Item1 is the old name and Item2 is the new one.
-            this.LibraryList.First(l => l.Name == this.clientDataModel.LibraryRenameInfo.Item1).Name =
-                    this.clientDataModel.LibraryRenameInfo.Item2;
+            var vm = this.LibraryList.FirstOrDefault(l => l.Name == this.clientDataModel.LibraryRenameInfo.Item1);
+            if (vm != null)
+            {
+                vm.Name = this.clientDataModel.LibraryRenameInfo.Item2;
+            }
         }
 
         private void UpdateViewModelLibraryAssociation(ISet<string> availableLibrary)
