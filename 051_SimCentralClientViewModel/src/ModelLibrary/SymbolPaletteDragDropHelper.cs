@@ -25,8 +25,8 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         #region Immutable static members
 
         /// <summary>
-        /// Registered as "IsReorderEnabled" but reached through Get/SetIsDragDropEnabled; XAML uses
-        /// the registered name, code uses the accessors.
+        /// Registered as "IsReorderEnabled"; XAML uses the registered name through
+        /// Get/SetIsReorderEnabled, code uses Get/SetIsDragDropEnabled.
         /// </summary>
         public static readonly DependencyProperty IsReorderEnabledProperty = DependencyProperty.RegisterAttached("IsReorderEnabled",
                                                                                          typeof(bool),
@@ -116,6 +116,16 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         }
 
         public static void SetIsDragDropEnabled(DependencyObject obj, bool value)
+        {
+            obj.SetValue(IsReorderEnabledProperty, value);
+        }
+
+        public static bool GetIsReorderEnabled(DependencyObject obj)
+        {
+            return (bool)obj.GetValue(IsReorderEnabledProperty);
+        }
+
+        public static void SetIsReorderEnabled(DependencyObject obj, bool value)
         {
             obj.SetValue(IsReorderEnabledProperty, value);
         }
