@@ -708,7 +708,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
         {
             // To suppress showing undo-balloon message when optimization set's state is about to change to "running".
             UndoRedoBalloonMessageHelper.GetUndoRedoBalloonInfo(this.activeSimulation!)
-                .CanSuppressShowingUndoBalloonMessage = false;
+                .CanSuppressShowingUndoBalloonMessage = true;
 
             // Toggles the state: any state other than Running requests Starting, and Running
             // requests Stopping. The current user name is passed with the update.
