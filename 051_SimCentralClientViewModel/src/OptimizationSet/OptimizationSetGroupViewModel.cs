@@ -2,6 +2,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
 {
     using System;
     using System.Collections.Specialized;
+    using System.Linq;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
     using System.Windows.Input;
@@ -31,6 +32,11 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
         /// The client data model.
         /// </summary>
         private readonly IClientDataModel clientDataModel;
+
+        /// <summary>
+        /// The optimization set collection currently watched for changes.
+        /// </summary>
+        private INotifyCollectionChanged? watchedOptimizationSets;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="OptimizationSetGroupViewModel"/> class.
@@ -107,7 +113,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
             {
                 // To suppress showing undo-balloon message when optimization set's state is about to change to "running".
                 UndoRedoBalloonMessageHelper.GetUndoRedoBalloonInfo(this.SelectedSimulation)
-                .CanSuppressShowingUndoBalloonMessage = false;
+                .CanSuppressShowingUndoBalloonMessage = true;
 
                 var selectedOptimizationSetForOptimizing = OptimizationSetContextHelper.GetOptimizationSetEditorContext(this.SelectedSimulation).SelectedOptimizationSetForOptimizing;
                 if (selectedOptimizationSetForOptimizing != null)
@@ -156,11 +162,18 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
 
             this.OnPropertyChanged(nameof(this.HasOpenFlowsheet));
             this.OnPropertyChanged(nameof(this.SelectedSimulation));
+            if (this.watchedOptimizationSets != null)
+            {
+                CollectionChangedEventManager.RemoveHandler(this.watchedOptimizationSets, this.OnOptimizationSetCollectionChanged);
+                this.watchedOptimizationSets = null;
+            }
+
             if (this.SelectedSimulation != null)
             {
-                // A handler is added on every simulation change and never removed; the weak
-                // manager lets it go once the collection is collected.
-                CollectionChangedEventManager.AddHandler(OptimizationSetsAddInHelper.GetSimulationOptimizationSets(this.SelectedSimulation).OptimizationSets, this.OnOptimizationSetCollectionChanged);
+                // The handler follows the active simulation's collection; the previous one is
+                // removed above.
+                this.watchedOptimizationSets = OptimizationSetsAddInHelper.GetSimulationOptimizationSets(this.SelectedSimulation).OptimizationSets;
+                CollectionChangedEventManager.AddHandler(this.watchedOptimizationSets, this.OnOptimizationSetCollectionChanged);
             }
         }
 
@@ -193,7 +206,14 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
         {
             // A change in any watched set's RunState may make it the selected set, unless the
             // current selection is starting or running.
-            OptimizationSetContextHelper.GetOptimizationSetEditorContext(this.SelectedSimulation).UpdateSelectedOptimizationSetForOptimizing((IOptimizationSet)sender!);
+            var simulation = this.SelectedSimulation;
+            var optimizationSet = (IOptimizationSet)sender!;
+            if (simulation == null || !OptimizationSetsAddInHelper.GetSimulationOptimizationSets(simulation).OptimizationSets.Contains(optimizationSet))
+            {
+                return;
+            }
+
+            OptimizationSetContextHelper.GetOptimizationSetEditorContext(simulation).UpdateSelectedOptimizationSetForOptimizing(optimizationSet);
         }
     }
 }
