@@ -46,6 +46,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
         /// Parser errors take precedence over stale errors: a set with both shows the error status,
         /// a set with only a stale error shows the warning, and otherwise no error.
         /// </summary>
+        [DependsOn(nameof(IOptimizationSet.IsParserError), nameof(IOptimizationSet.IsStaleError), nameof(IOptimizationSet.VariablesError))]
         public string Status => !IsParserError ? !IsStaleError ? StringResources.StatusNoError : StringResources.StatusWarning : StringResources.StatusError;
 
         /// <summary>
