@@ -140,7 +140,7 @@ namespace SimCentral.Client.ViewModel.Parameters
             // Sends only a valid value that either differs from the current one or replaces a
             // value the user has not set, so picking the default again turns it into a user value.
             if (_validationRule.Validate(value, null).IsValid &&
-                (!_parameterElement.GuiValue.Equals(value) || !_parameterElement.IsSetByUser))
+                (!Equals(_parameterElement.GuiValue, value) || !_parameterElement.IsSetByUser))
             {
                 this.Value = CommonUtilities.ConvertType<string>(value);
             }
@@ -555,8 +555,8 @@ namespace SimCentral.Client.ViewModel.Parameters
                 case "Name":
                     if (this._parameterElement.Owner.IsCompList)
                         this.Name = this._parameterElement.Owner.Name + "[" + this._parameterElement.Name + "]";
-                    else if (this.Index > 0)
-                        this.Name = this._parameterElement.Owner.Name + "[" + this.Index.ToString() + "]";
+                    else if (this.Index >= 0)
+                        this.Name = this._parameterElement.Owner.Name + "[" + (this.Index + 1).ToString() + "]";
                     else
                         this.Name = this._parameterElement.Owner.Name;
                     break;
