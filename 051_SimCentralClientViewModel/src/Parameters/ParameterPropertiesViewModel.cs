@@ -102,10 +102,10 @@ namespace SimCentral.Client.ViewModel.Parameters
         public bool IsNumber => !string.IsNullOrEmpty(Parameter.InternalUnit) || parameterTypeWithoutUnit.Contains(Parameter.ServerParameterType);
 
         [DependsOn("GuiMaxValue", "GuiDefaultMaxValue", "DisplayUnits", "InternalUnit", "ServerParameterType")]
-        public double Max => UomConverter.Convert(Parameter.DisplayUnits, Parameter.InternalUnit, Parameter.ServerParameterType, Convert.ToInt64(Parameter.GuiMaxValue ?? Parameter.GuiDefaultMaxValue));
+        public double Max => UomConverter.Convert(Parameter.DisplayUnits, Parameter.InternalUnit, Parameter.ServerParameterType, Convert.ToDouble(Parameter.GuiMaxValue ?? Parameter.GuiDefaultMaxValue));
 
         [DependsOn("GuiMinValue", "GuiDefaultMinValue", "DisplayUnits","InternalUnit", "ServerParameterType")]
-        public double Min => UomConverter.Convert(Parameter.DisplayUnits, Parameter.InternalUnit, Parameter.ServerParameterType, Convert.ToInt64(Parameter.GuiMinValue ?? Parameter.GuiDefaultMinValue));
+        public double Min => UomConverter.Convert(Parameter.DisplayUnits, Parameter.InternalUnit, Parameter.ServerParameterType, Convert.ToDouble(Parameter.GuiMinValue ?? Parameter.GuiDefaultMinValue));
 
         [DependsOn("DisplayUnits")]
         public string Unit => Parameter.DisplayUnits;
@@ -127,6 +127,7 @@ namespace SimCentral.Client.ViewModel.Parameters
 
             // The handler is attached just before the request and detaches itself on the first
             // error it receives.
+            clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
             SimObjectRename(strName, Parameter, "Rename");
         }
