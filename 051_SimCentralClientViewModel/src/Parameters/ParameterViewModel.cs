@@ -603,7 +603,7 @@ namespace SimCentral.Client.ViewModel.Parameters
                         trueValue = parameter.UomConverter().Convert(parameter.InternalUnit, parameter.DisplayUnits,parameter.ServerParameterType, value.ConvertType<double>()).ToString(CultureInfo.InvariantCulture);
                     }
                     //set the new value only if the old value is not same as new value
-                    if (parameter.Value != null && (parameter.Value.ToString() != trueValue || !parameter.IsSetByUser))
+                    if (parameter.Value == null || parameter.Value.ToString() != trueValue || !parameter.IsSetByUser)
                     {
                         parameter.Value = value;
                     }
