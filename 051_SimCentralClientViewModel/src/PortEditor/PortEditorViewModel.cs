@@ -142,6 +142,8 @@ namespace SimCentral.Client.ViewModel.PortEditor
             PortTemplate.ConditionDeclarations.CollectionChanged -= ConditionsCollectionChanged;
             PortTemplate.PropertyChanged -= ModelPropertyChanged;
             ClientDataModel.ClientDataAccess.PropertyChanged -= ClientDataAccessPropertyChanged;
+            ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+            ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageForNamePrefix;
         }
 
         public override void CleanUp()
@@ -480,6 +482,7 @@ namespace SimCentral.Client.ViewModel.PortEditor
             {
                 // Attached before the rename request is sent, so an error reply arriving right
                 // away is still seen.
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 SimObjectRename(newTypeName, PortTemplate, "Rename");
             }
@@ -496,6 +499,8 @@ namespace SimCentral.Client.ViewModel.PortEditor
             var newDescription = parameter as string;
             if (PortTemplate.NamePrefix != newDescription)
             {
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageForNamePrefix;
                 ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageForNamePrefix;
                 //generate a new unique id for this operation
                 var uniqueId = Guid.NewGuid().ToString();
