@@ -553,6 +553,8 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 
 		private void DetachCollectionChangeEventsToSubmodels(IModel parentModel)
 		{
+			parentModel = parentModel.Resolve();
+
 			// This mirrors the attach path, where flowsheet roots never set up a value monitor, so
 			// there is nothing to unsubscribe.
 			if (this.Model is not IFlowsheet)
@@ -579,20 +581,20 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Add:
-					// Each added submodel gets its collection and monitoring handlers attached,
-					// but no reload is queued. Its items then arrive only through later collection
-					// events.
+					// Each added submodel and its nested submodels get their collection and
+					// monitoring handlers attached, and a reload is queued so existing items appear.
 					foreach (IModel subModel in e.NewItems)
 					{
-						AttachCollectionChangedEventsToSubmodels(subModel);
+						VisitModelStructure(subModel, AttachCollectionChangedEventsToSubmodels);
 					}
 
+					ReloadGridFromModelAsync();
 					break;
 
 				case NotifyCollectionChangedAction.Remove:
 					foreach (IModel subModel in e.OldItems)
 					{
-						DetachCollectionChangeEventsToSubmodels(subModel);
+						VisitModelStructure(subModel, DetachCollectionChangeEventsToSubmodels);
 					}
 
 					// Only this reload removes the items that belonged to the removed submodels,
