@@ -325,7 +325,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 {
                     // In this case, model value getting changed by Undo/Redo. Local value.
                     // So get notified about value changed
-                    if (!Equals(modelM.PrimaryKeyInfo, new PrimaryKey(primaryKey)))
+                    if (modelM != null && !Equals(modelM.PrimaryKeyInfo, new PrimaryKey(primaryKey)))
                     {
                         primaryKey = modelM.PrimaryKey;
                     }
@@ -493,6 +493,26 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             }
         }
 
+        private void UnloadParameters(IModel parentModel)
+        {
+            foreach (var parameter in parentModel.Parameters)
+            {
+                this.modelParameters.Remove(parameter);
+            }
+            foreach (var submodel in parentModel.Submodels)
+            {
+                UnloadParameters(submodel);
+            }
+            foreach (var port in parentModel.PortInstances)
+            {
+                UnloadParameters(port);
+            }
+            foreach (var connector in parentModel.Connectors)
+            {
+                UnloadParameters(connector);
+            }
+        }
+
         private void OnModelParametersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             switch (e.Action)
@@ -568,15 +588,17 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 case NotifyCollectionChangedAction.Add:
                     foreach (IModel model in e.NewItems)
                     {
-                        // Only the added model's own collections are hooked, not its descendants,
-                        // and its existing parameters are not loaded.
-                        AttachCollectionChangedEventsToSubmodels(model);
+                        // The added model and its descendants are hooked, and their existing
+                        // parameters are loaded.
+                        AttachEventToSubmodels(model);
+                        LoadParameters(model);
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     foreach (IModel model in e.OldItems)
                     {
-                        DetachCollectionChangedEventsToSubmodels(model);
+                        DetachEventToSubmodels(model);
+                        UnloadParameters(model);
                     }
                     break;
             }
@@ -640,6 +662,8 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 
         private void DetachEvents()
         {
+            this.clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+
             if (RenameModelCommand is DelegateCommand command)
             {
                 command.CleanReferences();
@@ -830,12 +854,17 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 return;
             }
             IModel resolvedModel = modelPassedByIxvotoBrowser.Resolve();
-            // The cached type is compared with ModelType, but it is set from FullModelType's
-            // template name.
-            if (modelType != resolvedModel.ModelType)
+            // The cached type is compared with a type derived the same way as in SetModelType.
+            string newModelType = resolvedModel.FullModelType != null
+                ? ExtractInformation.ExtractFields(resolvedModel.FullModelType, ExtractInformation.Field.TemplateName)
+                : resolvedModel.ModelType;
+            if (resolvedModel.Implementation == "Connector")
             {
-                // The template name is taken from the full model type string.
-                ModelType = ExtractInformation.ExtractFields(resolvedModel.FullModelType, ExtractInformation.Field.TemplateName);
+                newModelType = "Connector";
+            }
+            if (modelType != newModelType)
+            {
+                ModelType = newModelType;
             }
 
             if (modelName != modelPassedByIxvotoBrowser.Name)
@@ -859,6 +888,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             {
                 // This handler removes itself on the first error message received, whichever key
                 // that message is for.
+                this.clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 this.clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                
                 // The name is shown locally before the server rename. On an error,
