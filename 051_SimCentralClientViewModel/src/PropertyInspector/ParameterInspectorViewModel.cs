@@ -100,6 +100,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
         /// </summary>
         public override void ReloadGridFromRootModel()
         {
+            bool startedReload = false;
             try
             {
                 // Only the outermost reload raises the change; a nested call leaves the empty view
@@ -107,6 +108,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 if (!this.isReloading)
                 {
                     this.isReloading = true;
+                    startedReload = true;
                     this.OnPropertyChanged("FilteredParameterViewModels");
                 }
 
@@ -116,8 +118,11 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             {
                 // Reset in finally so a failed reload still rebinds the grid to the real
                 // collection.
-                this.isReloading = false;
-                this.OnPropertyChanged("FilteredParameterViewModels");
+                if (startedReload)
+                {
+                    this.isReloading = false;
+                    this.OnPropertyChanged("FilteredParameterViewModels");
+                }
             }
         }
 
@@ -244,9 +249,8 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
         {
             base.OnPreferenceChanged(args);
 
-            // Reaches only the rows currently shown: none during a reload, and only favourites
-            // when that filter is on.
-            foreach (var parameterViewModel in this.FilteredParameterViewModels)
+            // Reaches every row, whether or not it is currently shown.
+            foreach (var parameterViewModel in this.ItemViewModels)
             {
                 parameterViewModel.ProcessPreferenceChanged(args);
             }
