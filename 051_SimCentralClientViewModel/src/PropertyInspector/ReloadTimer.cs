@@ -85,20 +85,25 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 
             // The reload runs outside the lock so that Queue calls made during it are not blocked.
             // Those calls mark the state ReReloadingRequested.
-            this.dispatcher.Execute(this.reloadAction);
-
-            lock (stateLocker)
+            try
             {
-                // A request made during the reload schedules exactly one more reload, however many
-                // requests came in.
-                if (this.state == ReloadState.ReReloadingRequested)
+                this.dispatcher.Execute(this.reloadAction);
+            }
+            finally
+            {
+                lock (stateLocker)
                 {
-                    ResetTimer();
-                    this.state = ReloadState.ReloadingRequested; //reset the timer so we go back and redo the reloading
-                }
-                else
-                {
-                    this.state = ReloadState.NotReloading;
+                    // A request made during the reload schedules exactly one more reload, however many
+                    // requests came in.
+                    if (this.state == ReloadState.ReReloadingRequested)
+                    {
+                        ResetTimer();
+                        this.state = ReloadState.ReloadingRequested; //reset the timer so we go back and redo the reloading
+                    }
+                    else if (this.state != ReloadState.Disposed)
+                    {
+                        this.state = ReloadState.NotReloading;
+                    }
                 }
             }
         }
