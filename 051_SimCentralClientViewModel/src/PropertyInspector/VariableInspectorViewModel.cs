@@ -271,9 +271,9 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 return;
             }
             Variable updatedVariable = (Variable)sender;
-            // Filter and badge updates happen only while the model is Building or Resetting;
-            // changes in any other state are ignored here.
-            if ( Model.State is ModelUpdateState.Building or ModelUpdateState.Resetting )
+            // Filter and badge updates happen only while the model is neither Building nor Resetting;
+            // changes during those states are ignored here.
+            if ( Model.State is not (ModelUpdateState.Building or ModelUpdateState.Resetting) )
             {
                 if (e.PropertyName is "IsFavorite"
                     || e.PropertyName is "IsSpecifiedOverridden"
@@ -406,12 +406,13 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 {
                     taskRunner = new UpdateBadgesRunner();
                 }
+                var items = new List<VariableViewModel>(ItemViewModels);
                 // ConfigureAwait(true) resumes on the caller's context, so Publish runs on the
                 // same thread that started the refresh.
                 await taskRunner.RunAsync(() => {
                 // Workers write the shared flags without locking; each write only changes false to
                 // true, so the result is the same in any order.
-                Parallel.For(0, ItemViewModels.Count, (i, state) =>
+                Parallel.For(0, items.Count, (i, state) =>
                 {   
 
                     try
@@ -423,10 +424,11 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                             state.Stop();
                             return;
                         }
-                        UpdateVariableBadgeStatus(i, badgesArguments);
+                        UpdateVariableBadgeStatus(items[i], badgesArguments);
                     }
                     catch (Exception )
                     {
+                        throw;
                     }
                 });
                 }).ConfigureAwait(true);
@@ -438,7 +440,11 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 
         private void UpdateVariableBadgeStatus(int i, RefreshBadgesEventArguments badgesArguments)
         {
-            VariableViewModel item = ItemViewModels[i];
+            UpdateVariableBadgeStatus(ItemViewModels[i], badgesArguments);
+        }
+
+        private void UpdateVariableBadgeStatus(VariableViewModel item, RefreshBadgesEventArguments badgesArguments)
+        {
             if (item == null)
             {
                 return;
