@@ -252,12 +252,17 @@ namespace SimCentral.Client.ViewModel
             List<IReorderServiceCollectionItem> selectedItems = this.GetSelectedItems(parameter);
             reorderItems = new List<IReorderData>();
             AssertUtilities.IsNotNull(selectedItems);
-            IReorderServiceCollectionItem beforeItem = this.GetBeforeItemFromFirstSelectedSequenceId(parameter);
-            IReorderServiceCollectionItem selectedItem = this.GetLastSequenceObjectFromSelectedItems(parameter);
-            // Must run before MoveUpSelectedItems: the preceding item takes the last selected
-            // item's current SequenceId, which the next step lowers by one. Example: ids 1..5 with
+            List<IReorderServiceCollectionItem> collection = this.editorCollectionDictionary[parameter].ToList();
+            List<IReorderServiceCollectionItem> beforeItems = selectedItems.OrderBy(item => item.SequenceId).Select(item => GetPreviousItem(collection, item.SequenceId)).Where(item => !selectedItems.Contains(item)).ToList();
+            List<IReorderServiceCollectionItem> lastItems = selectedItems.Where(item => !selectedItems.Contains(GetNextItem(collection, item.SequenceId))).OrderBy(item => item.SequenceId).ToList();
+            // Must run before MoveUpSelectedItems: the item preceding each run of selected items
+            // takes the run's last item's current SequenceId, which the next step lowers by one. Example: ids 1..5 with
             // 3 and 4 selected, item 2 becomes 4, then 3 becomes 2 and 4 becomes 3.
-            MoveUpBeforeItems(beforeItem, selectedItem, ref reorderItems);
+            for (int i = 0; i < beforeItems.Count; i++)
+            {
+                MoveUpBeforeItems(beforeItems[i], lastItems[i], ref reorderItems);
+            }
+
             MoveUpSelectedItems(selectedItems, ref reorderItems);
         }
 
@@ -358,8 +363,8 @@ namespace SimCentral.Client.ViewModel
         /// <param name="reorderDataItems">The reorder Data Items.</param>
         private static void MoveUpSelectedItems(IEnumerable<IReorderServiceCollectionItem> selectedItems, ref List<IReorderData> reorderDataItems)
         {
-            // Each selected item drops by exactly one into the slot above it; the preceding item
-            // has already taken the last selected item's old id.
+            // Each selected item drops by exactly one into the slot above it; the item preceding
+            // each run has already taken the run's last old id.
             foreach (var item in selectedItems.OrderBy(item => item.SequenceId))
             {
                 item.SequenceId -= 1;
@@ -391,12 +396,17 @@ namespace SimCentral.Client.ViewModel
             List<IReorderServiceCollectionItem> selectedItems = this.GetSelectedItems(parameter);
             reorderItems = new List<IReorderData>();
             AssertUtilities.IsNotNull(selectedItems);
-            IReorderServiceCollectionItem nextItem = this.GetNextItemAfterLastSequenceId(parameter);
-            IReorderServiceCollectionItem selectedItem = this.GetFirstSequenceObjectFromSelectedItems(parameter);
-            // Same order rule for moving down: the next item takes the first selected item's id
+            List<IReorderServiceCollectionItem> collection = this.editorCollectionDictionary[parameter].ToList();
+            List<IReorderServiceCollectionItem> nextItems = selectedItems.OrderBy(item => item.SequenceId).Select(item => GetNextItem(collection, item.SequenceId)).Where(item => !selectedItems.Contains(item)).ToList();
+            List<IReorderServiceCollectionItem> firstItems = selectedItems.Where(item => !selectedItems.Contains(GetPreviousItem(collection, item.SequenceId))).OrderBy(item => item.SequenceId).ToList();
+            // Same order rule for moving down: the item following each run takes the run's first item's id
             // before the selection is raised by one. Example: ids 1..5 with 2 and 3 selected, item
             // 4 becomes 2, then 2 becomes 3 and 3 becomes 4.
-            MoveDownNextItems(nextItem, selectedItem, ref reorderItems);
+            for (int i = 0; i < nextItems.Count; i++)
+            {
+                MoveDownNextItems(nextItems[i], firstItems[i], ref reorderItems);
+            }
+
             MoveDownSelectedItems(selectedItems, ref reorderItems);
         }
 
@@ -482,8 +492,8 @@ namespace SimCentral.Client.ViewModel
         /// <param name="reorderDataItems">The reorder Data items.</param>
         private static void MoveDownSelectedItems(IEnumerable<IReorderServiceCollectionItem> selectedItems, ref List<IReorderData> reorderDataItems)
         {
-            // Each selected item rises by exactly one; the next item has already taken the first
-            // selected item's old id.
+            // Each selected item rises by exactly one; the item following each run has already
+            // taken the run's first old id.
             foreach (var item in selectedItems.OrderBy(item => item.SequenceId))
             {
                 item.SequenceId += 1;
@@ -531,10 +541,14 @@ namespace SimCentral.Client.ViewModel
             List<IReorderServiceCollectionItem> selectedItems = this.GetSelectedItems(parameter);
             reorderItems = new List<IReorderData>();
             AssertUtilities.IsNotNull(selectedItems);
-            // The preceding items are found from the first selected id before the selection is
-            // renumbered, and each is shifted up by the selection size. Example: ids 1..5 with 3
+            // The unselected items before the last selected id are found before the selection is
+            // renumbered, and each is shifted up by the number of selected items after it. Example: ids 1..5 with 3
             // and 4 selected, items 1 and 2 become 3 and 4, then 3 becomes 1 and 4 becomes 2.
-            MoveFirstBeforeItems(this.GetBeforeItemsFromFirstSelectedItem(parameter), selectedItems.Count, ref reorderItems);
+            foreach (IReorderServiceCollectionItem beforeItem in GetBeforeItems(this.editorCollectionDictionary[parameter], this.GetLastSequenceIdFromSelectedItems(parameter)).Except(selectedItems).OrderByDescending(item => item.SequenceId).ToList())
+            {
+                MoveFirstBeforeItems(new[] { beforeItem }, selectedItems.Count(item => item.SequenceId > beforeItem.SequenceId), ref reorderItems);
+            }
+
             MoveFirstSelectedItems(selectedItems, ref reorderItems);
         }
 
@@ -573,7 +587,7 @@ namespace SimCentral.Client.ViewModel
         /// <param name="reorderItems">The reorder items.</param>
         private static void IncrementSequenceIds(int selectedItemCount, IEnumerable<IReorderServiceCollectionItem> beforeItems, List<IReorderData> reorderItems)
         {
-            // Each preceding item moves down the list by the selection size. Changes are recorded
+            // Each preceding item moves down the list by selectedItemCount. Changes are recorded
             // from the highest id down.
             foreach (IReorderServiceCollectionItem item in beforeItems.OrderByDescending(item => item.SequenceId))
             {
@@ -587,8 +601,8 @@ namespace SimCentral.Client.ViewModel
         /// <param name="reorderItems">The reorder items.</param>
         private static void MoveFirstSelectedItems(IEnumerable<IReorderServiceCollectionItem> selectedItems, ref List<IReorderData> reorderItems)
         {
-            // The moved block always starts at 1, whatever the list's lowest id is; the preceding
-            // items have already been shifted by the block size to make room.
+            // The moved block always starts at 1, whatever the list's lowest id is; the items
+            // before the last selected one have already been shifted to make room.
             int currentSequence = 1;
             foreach (IReorderServiceCollectionItem item in selectedItems.OrderBy(item => item.SequenceId))
             {
@@ -619,13 +633,17 @@ namespace SimCentral.Client.ViewModel
             List<IReorderServiceCollectionItem> selectedItems = this.GetSelectedItems(parameter);
             reorderItems = new List<IReorderData>();
             AssertUtilities.IsNotNull(selectedItems);
-            IEnumerable<IReorderServiceCollectionItem> afterItem = this.GetAfterItemsFromLastSequenceId(parameter);
+            IEnumerable<IReorderServiceCollectionItem> afterItem = GetAfterItems(this.editorCollectionDictionary[parameter], this.GetFirstSequenceIdFromSelectedItems(parameter)).Except(selectedItems).ToList();
             // The highest id must be read before MoveLastAfterItems lowers the trailing items;
             // read afterwards it would be smaller and the selection would land too low. Example:
             // ids 1..5 with 2 and 3 selected, maxCount is 5, items 4 and 5 become 2 and 3, then 3
             // becomes 5 and 2 becomes 4.
             int maxCount = GetMaxCountFromSelectedItem(this.editorCollectionDictionary[parameter]);
-            MoveLastAfterItems(afterItem, ref reorderItems, selectedItems.Count);
+            foreach (IReorderServiceCollectionItem afterSelected in afterItem.OrderBy(item => item.SequenceId).ToList())
+            {
+                MoveLastAfterItems(new[] { afterSelected }, ref reorderItems, selectedItems.Count(item => item.SequenceId < afterSelected.SequenceId));
+            }
+
             MoveLastSelectedItems(selectedItems, ref reorderItems, maxCount);
         }
 
@@ -676,7 +694,7 @@ namespace SimCentral.Client.ViewModel
         /// <param name="afterItems">The after items.</param>
         private static void DecrementSequenceIds(List<IReorderData> reorderItems, int selectedItemCount, IEnumerable<IReorderServiceCollectionItem> afterItems)
         {
-            // Each trailing item moves up the list by the selection size. Changes are recorded
+            // Each trailing item moves up the list by selectedItemCount. Changes are recorded
             // from the lowest id up.
             foreach (var item in afterItems.OrderBy(item => item.SequenceId))
             {
@@ -749,10 +767,9 @@ namespace SimCentral.Client.ViewModel
             foreach (var item in reorderDataItems)
             {
                 // Each record is matched to a list item by ObjectId through the overridable
-                // GetRelatedSimObject. Every list item's SequenceIdObject must resolve to a
-                // non-null sim object here, since its ObjectId is read without a check. When ids
+                // GetRelatedSimObject; list items that map to no sim object are skipped. When ids
                 // repeat, the first match is used.
-                IReorderServiceCollectionItem iReorderServiceCollectionItem = iReorderServiceCollectionItems.FirstOrDefault(x => this.GetRelatedSimObject(x.SequenceIdObject).ObjectId == item.ObjectId);
+                IReorderServiceCollectionItem iReorderServiceCollectionItem = iReorderServiceCollectionItems.FirstOrDefault(x => this.GetRelatedSimObject(x.SequenceIdObject)?.ObjectId == item.ObjectId);
                 AssertUtilities.IsNotNull(iReorderServiceCollectionItem);
                 ISimObject simObject = this.GetRelatedSimObject(iReorderServiceCollectionItem.SequenceIdObject);
                 simObjectItems.Add(simObject);
@@ -809,7 +826,7 @@ namespace SimCentral.Client.ViewModel
         {
             foreach (KeyValuePair<long, Dictionary<string, int>> updatedCommand in dirtyItem)
             {
-                IReorderServiceCollectionItem iReorderServiceCollectionItem = iReorderServiceCollectionItems.FirstOrDefault(x => this.GetRelatedSimObject(x.SequenceIdObject).ObjectId == updatedCommand.Key);
+                IReorderServiceCollectionItem iReorderServiceCollectionItem = iReorderServiceCollectionItems.FirstOrDefault(x => this.GetRelatedSimObject(x.SequenceIdObject)?.ObjectId == updatedCommand.Key);
 
                 if (iReorderServiceCollectionItem != null)
                 {
