@@ -51,7 +51,7 @@ namespace SimCentral.Client.ViewModel.Roles
 
         public string LowercaseName
         {
-            get { return Name.ToLowerInvariant(); }
+            get { return Name == null ? null : Name.ToLowerInvariant(); }
         }
 
         public string RoleType
