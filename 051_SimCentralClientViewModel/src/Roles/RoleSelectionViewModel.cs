@@ -32,6 +32,14 @@ namespace SimCentral.Client.ViewModel.Roles
             // instance.
             this.ClientDataModel.Roles.CollectionChanged += RolesCollectionChanged;
             this.Roles = new ObservableCollection<Role>();
+            foreach (Role existingRole in this.ClientDataModel.Roles)
+            {
+                // The "No Role" entry is never offered for selection.
+                if (existingRole.Name != "No Role")
+                {
+                    this.Roles.Add(existingRole);
+                }
+            }
             SetSelectedRoleCommand = new DelegateCommand(ExecuteSetSelectedRole, CanExecuteSetSelectedRole);
         }
 
