@@ -33,6 +33,20 @@ namespace SimCentral.Client.ViewModel.Roles
 
             this.ClientDataModel.AllFilters.CollectionChanged += AllFiltersCollectionChanged;
             this.ClientDataModel.Roles.CollectionChanged += RolesCollectionChanged;
+            // Filters and roles already present are taken in as if just added; filters first,
+            // so the roles get their defaults.
+            foreach (Filter existingFilter in this.ClientDataModel.AllFilters)
+            {
+                AddFilter(existingFilter);
+            }
+            foreach (DataServices.DataModel.Role existingRole in this.ClientDataModel.Roles)
+            {
+                if (existingRole.Name != "No Role")
+                {
+                    existingRole.PropertyChanged += RolePropertyChanged;
+                    AddRole(existingRole);
+                }
+            }
         }
 
         #endregion
@@ -67,6 +81,7 @@ namespace SimCentral.Client.ViewModel.Roles
                     break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
                     var removedRole = (DataServices.DataModel.Role)e.OldItems[0];
+                    removedRole.PropertyChanged -= RolePropertyChanged;
                     DeleteRole(removedRole);
                     break;
             }
@@ -207,12 +222,11 @@ namespace SimCentral.Client.ViewModel.Roles
 
         private void SetDeletedFilterRoles(string name)
         {
-            // Replaces, rather than adds to, the pending list. Only roles using the filter removed
-            // most recently are rebuilt.
-            this.deletedFilterRoles = RoleItemViewModels.Where(role =>
+            // Adds to the pending list, so roles using any removed filter are rebuilt.
+            this.deletedFilterRoles = (this.deletedFilterRoles ?? new List<string>()).Union(RoleItemViewModels.Where(role =>
                 name.Equals(role.SimulationManagerFilter, StringComparison.Ordinal) ||
                 name.Equals(role.ModelLibraryFilter, StringComparison.Ordinal))
-                .Select(r => r.Name).ToList();
+                .Select(r => r.Name)).ToList();
         }
 
         #endregion
