@@ -421,9 +421,10 @@ namespace SimCentral.Client.ViewModel.RunScript
 
         private void LoadPreferences()
         {
-            // With no saved file the first script is chosen; a saved file that no longer exists
-            // gives no selection.
+            // With no saved file, or a saved file that no longer exists, the first script is
+            // chosen.
             this.SelectedScript = string.IsNullOrWhiteSpace(this.clientDataModel.Preferences.SelectedScriptFileName)
+                || !this.scripts.Any(a => a.FullFileName.Equals(this.clientDataModel.Preferences.SelectedScriptFileName, StringComparison.OrdinalIgnoreCase))
                 ? this.scripts.FirstOrDefault()
                 : this.scripts.FirstOrDefault(a => a.FullFileName.Equals(this.clientDataModel.Preferences.SelectedScriptFileName, StringComparison.OrdinalIgnoreCase));
 
