@@ -734,7 +734,9 @@ namespace SimCentral.Client.ViewModel.Scenarios
         private void UpdateArg4OnServer(string arg4Value)
         {
             arg4Value =
-                arg4Value.StartsWith("Default", StringComparison.OrdinalIgnoreCase)
+                arg4Value == null
+                    ? null
+                    : arg4Value.StartsWith("Default", StringComparison.OrdinalIgnoreCase)
                     ? ScenarioCommand.DefaultUnit
                     : BaseUomConverter.GetUomInternalName(ScenarioCommand.VariableOrParameterRealType, arg4Value);
             ScenarioCommand.SetEntityData("Arg4", arg4Value);
@@ -751,7 +753,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
         /// </summary>
         private void UpdateArg6OnServer(string arg6Value)
         {
-            if (arg6Value.StartsWith("Default", StringComparison.OrdinalIgnoreCase))
+            if (arg6Value != null && arg6Value.StartsWith("Default", StringComparison.OrdinalIgnoreCase))
                 arg6Value =
                     ScenarioCommand.Sim.AllVariablesInSimulation.First(
                         v => v.Name.Equals("t", StringComparison.Ordinal)).DefaultUnit;
