@@ -103,9 +103,8 @@ namespace SimCentral.Client.ViewModel.Scenarios
             // Setup Simulation.
             if (this.clientDataModel.ActiveSimulation != null)
             {
-                // Only the simulation that is active at construction is hooked for DynamicsMode.
-                // CleanUp later unhooks whichever simulation is active at that time.
-                this.clientDataModel.ActiveSimulation.PropertyChanged += this.ActiveSimulationPropertyChanged;
+                // ChangeActiveSimulation hooks the active simulation for DynamicsMode and moves the
+                // hook whenever the active simulation switches.
                 this.ChangeActiveSimulation();
             }
         }
@@ -322,18 +321,28 @@ namespace SimCentral.Client.ViewModel.Scenarios
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    // New commands are appended at the end, whatever index the model inserted them
-                    // at.
-                    ScenarioCommands.AddRange(e.NewItems.Cast<IScenarioCommand>().Select(a => new ScenarioCommandViewModel(a, clientDataModel)));
+                    // New commands are placed at the index the model inserted them at, or appended
+                    // at the end when no such index is given.
+                    if (e.NewStartingIndex < 0 || e.NewStartingIndex >= ScenarioCommands.Count)
+                    {
+                        ScenarioCommands.AddRange(e.NewItems.Cast<IScenarioCommand>().Select(a => new ScenarioCommandViewModel(a, clientDataModel)));
+                    }
+                    else
+                    {
+                        var insertIndex = e.NewStartingIndex;
+                        foreach (IScenarioCommand addedCommand in e.NewItems)
+                        {
+                            ScenarioCommands.Insert(insertIndex++, new ScenarioCommandViewModel(addedCommand, clientDataModel));
+                        }
+                    }
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    // The matching row is found by case-insensitive Name, so two commands whose
-                    // names differ only in case can remove the wrong row. If nothing matches,
+                    // The matching row is the one wrapping the removed command itself. If nothing matches,
                     // Remove(null) does nothing. The cast to the concrete ScenarioCommand throws
                     // for any other IScenarioCommand.
                     foreach (ScenarioCommand deletedCommand in e.OldItems)
                     {
-                        var testCommand = ScenarioCommands.FirstOrDefault(c => string.Equals(c.ScenarioCommand.Name, deletedCommand.Name, System.StringComparison.OrdinalIgnoreCase));
+                        var testCommand = ScenarioCommands.FirstOrDefault(c => object.ReferenceEquals(c.ScenarioCommand, deletedCommand));
                         ScenarioCommands.Remove(testCommand);
                     }
                     break;
@@ -433,6 +442,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
                 this.CleanScenario();
                 this.Entity = null;
                 this.EditorContext.PropertyChanged -= this.ActiveScenarioChanged;
+                this.activeSimulation.PropertyChanged -= this.ActiveSimulationPropertyChanged;
             }
         }
 
@@ -444,6 +454,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
             if (this.activeSimulation != null)
             {
                 this.EditorContext.PropertyChanged += this.ActiveScenarioChanged;
+                this.activeSimulation.PropertyChanged += this.ActiveSimulationPropertyChanged;
                 // Entity is set before SetupScenario, which subscribes to it; if it is null the
                 // editor pane is hidden.
                 this.Entity = this.EditorContext.ActiveScenario;
@@ -550,7 +561,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
         /// <param name="e">property changed event arguments</param>
         private void ActiveSimulationPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (string.Equals(e.PropertyName, "DynamicsMode", System.StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(e.PropertyName, nameof(ISimulation.CurrentDynamicsMode), System.StringComparison.OrdinalIgnoreCase))
             {
                 OnPropertyChanged("AllowScenarioRun");
             }
