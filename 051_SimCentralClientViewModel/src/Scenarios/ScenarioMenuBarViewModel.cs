@@ -354,8 +354,8 @@ namespace SimCentral.Client.ViewModel.Scenarios
 
         private void ActiveSimulationPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Matched by literal string; only this name refreshes AllowScenarioRun.
-            if (e.PropertyName == "DynamicsMode")
+            // Matched by property name; only this name refreshes AllowScenarioRun.
+            if (e.PropertyName == nameof(ISimulation.CurrentDynamicsMode))
             {
                 OnPropertyChanged(nameof(AllowScenarioRun));
             }
