@@ -93,9 +93,9 @@ namespace SimCentral.Client.ViewModel.Services
         public ObservableCollection<ModelMenuItemViewModel> GetModelContextMenu(string classificationType)
         {
             // The menu is rebuilt from scratch on every call, so parameter items reflect the
-            // model's current parameters. Each rebuild also adds another
-            // ModelParameterPropertyChanged handler to every parameter of the model, since nothing
-            // removes the earlier ones.
+            // model's current parameters. Each rebuild re-attaches the
+            // ModelParameterPropertyChanged handler to every parameter of the model, removing the
+            // earlier one first so it is attached only once.
             PrepareMenu(model);
             var menuCollection = new ObservableCollection<ModelMenuItemViewModel>();
             foreach (var menuItem in ModelTypesMenu)
@@ -256,6 +256,7 @@ namespace SimCentral.Client.ViewModel.Services
             {
                 foreach (var parameter in model.Parameters)
                 {
+                    parameter.PropertyChanged -= ModelParameterPropertyChanged;
                     parameter.PropertyChanged += ModelParameterPropertyChanged;
                     // Model-type parameters get one item each. Fluid-type parameters get one item
                     // per FluidType.ModelProperties suffix. Parameters of any other type get no
@@ -509,12 +510,13 @@ namespace SimCentral.Client.ViewModel.Services
             if (library.Owner is ISimulation owner)
             {
                 owner.PropertyChanged -= LibraryPropertyChanged;
+                library.PropertyChanged -= LibraryPropertyChanged;
             }
             else
             {
                 library.PropertyChanged -= LibraryPropertyChanged;
             }
-            library.Models.CollectionChanged -= LibraryModelsCollectionChanged;
+            UnRegisterLibraryModelChangeEvents(library);
         }
 
         /// <summary>
@@ -526,7 +528,8 @@ namespace SimCentral.Client.ViewModel.Services
         {
             AssertUtilities.IsNotNull(sender);
             // A simulation's menu item is found by the old name in its primary key and given the
-            // simulation's new Name. A library's item is given the name GetName would show.
+            // simulation's new Name. A library outside the simulation namespace is given the name
+            // GetName would show; one inside it is headed by SimName and follows the simulation.
             if (e.PropertyName == "Name")
             {
                 if (sender is ISimulation simulation)
@@ -538,7 +541,10 @@ namespace SimCentral.Client.ViewModel.Services
                     // Any sender that is not an ISimulation is taken to be a concrete Library, so
                     // the cast throws for any other type.
                     var library = (Library)sender;
-                    RenameMenu(library.PrimaryKeyInfo.Name, GetName(library));
+                    if (!library.PrimaryKeyInfo.InSimulationNamespace)
+                    {
+                        RenameMenu(library.PrimaryKeyInfo.Name, GetName(library));
+                    }
                 }
             }
         }
@@ -663,10 +669,11 @@ namespace SimCentral.Client.ViewModel.Services
             string newParameterName = parameter.Name;
             oldSubMenuItemName = parameter.PrimaryKeyInfo.Name;
             string completePrimaeryKeyName = parameter.PrimaryKeyInfo.FullName;
-            // Every occurrence of the old name in the full key is replaced, not only the last
-            // segment. For example, with the old name "A", the new name "B" and the key "A.A", the
-            // result is "B.B".
-            var newPrimaryKeyName = completePrimaeryKeyName.Replace(oldSubMenuItemName, newParameterName);
+            // Only the last occurrence of the old name in the full key is replaced, which is the
+            // parameter's own segment. For example, with the old name "A", the new name "B" and
+            // the key "A.A", the result is "A.B".
+            var index = completePrimaeryKeyName.LastIndexOf(oldSubMenuItemName, StringComparison.Ordinal);
+            var newPrimaryKeyName = index < 0 ? completePrimaeryKeyName : completePrimaeryKeyName.Remove(index, oldSubMenuItemName.Length).Insert(index, newParameterName);
             newPrimaryKey = new PrimaryKey(newPrimaryKeyName);
             return newParameterName;
         }
@@ -698,9 +705,9 @@ namespace SimCentral.Client.ViewModel.Services
                         for (var k = (FluidType.ModelProperties).Count - 1; k >= 0; k--)
                         {
                             string property = FluidType.ModelProperties[k];
-                            // Unlike AddFluidParameterMenuItem, the command parameter here has no
+                            // As in AddFluidParameterMenuItem, the command parameter here has the
                             // suffix added.
-                            var parameterFluidMenuModel = CreateMenuItem(parameter.Name + property, parameter, parameter.PrimaryKeyInfo.ToString(), ModelTypeClassification);
+                            var parameterFluidMenuModel = CreateMenuItem(parameter.Name + property, parameter, parameter.PrimaryKeyInfo.ToString() + property, ModelTypeClassification);
                             parameterFluidMenuModel.SequenceIdObject = parameter;
                             modelTypesMenu.Insert(0, parameterFluidMenuModel);
                         }
