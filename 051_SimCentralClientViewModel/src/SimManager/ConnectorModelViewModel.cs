@@ -73,6 +73,7 @@ namespace SimCentral.Client.ViewModel.SimManager
 
         private readonly ObservableCollection<SimManagerModelViewModel> connectorSubModels = new ObservableCollection<SimManagerModelViewModel>();
         private readonly HashSet<IModel> modelIsInserted = new HashSet<IModel>();
+        private readonly List<Tuple<IPortInstance, EventHandler<PropertyChangedEventArgs>>> portTypeHandlers = new List<Tuple<IPortInstance, EventHandler<PropertyChangedEventArgs>>>();
         private bool isFiltered = true;
 
         /// <summary>
@@ -579,6 +580,8 @@ namespace SimCentral.Client.ViewModel.SimManager
             RemoveEventHandlers();
             filterService.PropertyChanged -= FilterServicePropertyChanged;
             eventAggregator?.Unsubscribe<PreferencesChangedEventArguments>(PreferenceChanged);
+            clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+            RemovePortTypeHandlers();
             connectorInstance = null;
         }
 
@@ -612,8 +615,9 @@ namespace SimCentral.Client.ViewModel.SimManager
         /// <param name="renameType">Type of rename.</param>
         public void Rename(string newName, string originalValue, string renameType)
         {
-            // The handler is attached on every call, even when the name does not change, and
-            // DataAccessErrorMessageReceived detaches only one copy per message it receives.
+            // The handler is attached on every call, even when the name does not change; any
+            // earlier copy is detached first, so only one copy is ever attached.
+            clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
 
             if (originalValue != newName)
@@ -659,8 +663,18 @@ namespace SimCentral.Client.ViewModel.SimManager
             SetConnectorLibraryPortType();
         }
 
+        private void RemovePortTypeHandlers()
+        {
+            foreach (var entry in portTypeHandlers)
+            {
+                PropertyChangedEventManager.RemoveHandler(entry.Item1, entry.Item2, nameof(IPortInstance.FullModelType));
+            }
+            portTypeHandlers.Clear();
+        }
+
         private void SetConnectorLibraryPortType()
         {
+            RemovePortTypeHandlers();
             // The port library type is looked up unless both ports still hold the default path
             // values; in that case it is cleared.
             if (FromPortName != StringResources.FromPath || ToPortName != StringResources.ToPath)
@@ -689,20 +703,23 @@ namespace SimCentral.Client.ViewModel.SimManager
                 // changes later.
                 if (connectorPortType.FullModelType.Split(PrimaryKey.NamespaceDelimiter).Length > 1)
                 {
-                    PropertyChangedEventManager.AddHandler(connectorPortType, (sender, e) =>
+                    EventHandler<PropertyChangedEventArgs> handler = (sender, e) =>
                     {
                         if (e.PropertyName == nameof(IPortInstance.FullModelType))
                         {
                             var port = sender as IPortInstance;
-                            if (port != null)
+                            var parts = port?.FullModelType?.Split(PrimaryKey.NamespaceDelimiter);
+                            if (parts != null && parts.Length > 1 && connectorInstance != null)
                             {
-                                ConnectionPortLibraryType = port.FullModelType.Split(PrimaryKey.NamespaceDelimiter)[1];
+                                ConnectionPortLibraryType = parts[1];
                                 // Raising FlowsheetChildren on the main flowsheet makes the tree
                                 // rebuild so the new library type is shown.
                                 connectorInstance.Sim.MainFlowsheet.OnPropertyChanged(nameof(IFlowsheet.FlowsheetChildren));
                             }
                         }
-                    }, nameof(IPortInstance.FullModelType));
+                    };
+                    PropertyChangedEventManager.AddHandler(connectorPortType, handler, nameof(IPortInstance.FullModelType));
+                    portTypeHandlers.Add(Tuple.Create(connectorPortType, handler));
 
                     ConnectionPortLibraryType = connectorPortType.FullModelType.Split(PrimaryKey.NamespaceDelimiter)[1];
                 }
@@ -807,8 +824,8 @@ namespace SimCentral.Client.ViewModel.SimManager
         private void InsertModelToTreeView(IEnumerable newItems)
         {
             // modelIsInserted keeps a model from getting a second view model when the same item is
-            // added again. Entries are never removed, so a model that was removed and then added
-            // back is not inserted a second time.
+            // added again. Entries are removed when the model is removed, so a model that is added
+            // back gets a new view model.
             var newModels = newItems.OfType<IModel>().Where(m => !modelIsInserted.Contains(m));
             foreach (var item in newModels)
             {
@@ -836,6 +853,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 // The sub-model's flowsheet variables are dropped even when no view model matched
                 // it.
                 oldItem.RemoveFlowsheetVariablesOnModelDelete(oldItem.PrimaryKey);
+                modelIsInserted.Remove(oldItem);
             }
             OnPropertyChanged(nameof(ConnectorChildren));
         }
@@ -867,6 +885,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 if (viewModel != null && viewModel.Model.EOType == "Model")
                 {
                     RemoveModelVariableFromFlowsheet(viewModel);
+                    modelIsInserted.Remove(viewModel.Model);
 
                     viewModel.RemoveHandlers();
                     itemsToRemove.Add(viewModel);
