@@ -189,6 +189,7 @@ namespace SimCentral.Client.ViewModel.SimManager
             if (e.PropertyName == "Name" || e.PropertyName == "CompList")
             {
                 ChangeName();
+                OnPropertyChanged("Name");
             }
 
             OnPropertyChanged(e.PropertyName);
