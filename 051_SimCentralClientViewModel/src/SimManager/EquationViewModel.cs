@@ -74,6 +74,11 @@ namespace SimCentral.Client.ViewModel.SimManager
 
             RemoveEventHandlers();
 
+            if (ServerFactory.ClientDataAccess != null)
+            {
+                ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+            }
+
             // Children subscribe to the equation and its elements on their own, so each one must
             // be cleaned up separately.
             foreach (EquationElementViewModel equationElementViewModel in EquationChildren)
@@ -223,6 +228,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         {
             if (simObject != null && NameCanBeChanged(newName, simObject.Name))
             {
+                ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ServerFactory.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 SimObjectRename(newName, simObject, "Rename");
             }
