@@ -332,7 +332,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                         // marks a default value as user-set.
                         if (Parameter.Value.ToString() != newValue || !Parameter.IsSetByUser)
                         {
-                            Parameter.Value = value;
+                            Parameter.Value = newValue;
                         }
                     }
                 }
@@ -736,6 +736,10 @@ namespace SimCentral.Client.ViewModel.SimManager
             RemoveEventHandlers();
             RemoveHandlersForParameterChildren();
             filterService.PropertyChanged -= FilterServicePropertyChanged;
+            if (ClientDataModel?.ClientDataAccess != null)
+            {
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+            }
 
             // After this, any member that reads the parameter will fail, so no bindings should
             // still be evaluated.
@@ -829,8 +833,9 @@ namespace SimCentral.Client.ViewModel.SimManager
         {
             if ((simObject != null) && NameCanBeChanged(newName, simObject.Name))
             {
-                // The handler detaches itself on the first error message, so each rename attaches
-                // it once; a rename that gets no error leaves it attached until the next message.
+                // The handler detaches itself on the first error message; any earlier copy is
+                // detached first, so only one copy is ever attached.
+                ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ClientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 SimObjectRename(newName, Parameter, "Rename");
             }
