@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Collections.Specialized;
@@ -293,6 +294,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                     foreach (IEquation equation in e.NewItems)
                     {
                         equation.PropertyChanged += OnEquationsPropertyChanged;
+                        hookedEquations.Add(equation);
                     }
 
                     UpdateErrorTypeAndTooltip();
@@ -301,13 +303,21 @@ namespace SimCentral.Client.ViewModel.SimManager
                     foreach (IEquation equation in e.OldItems)
                     {
                         equation.PropertyChanged -= OnEquationsPropertyChanged;
+                        hookedEquations.Remove(equation);
                     }
 
                     UpdateErrorTypeAndTooltip();
                     break;
-                // A reset carries no old items, so handlers on the previous equations are not
-                // detached here; only the status is recomputed.
+                // A reset carries no old items, so the tracked equations are detached and the
+                // current ones hooked before the status is recomputed.
                 case NotifyCollectionChangedAction.Reset:
+                    UnhookEquations();
+                    foreach (IEquation equation in modelM.Equations)
+                    {
+                        equation.PropertyChanged += OnEquationsPropertyChanged;
+                        hookedEquations.Add(equation);
+                    }
+
                     UpdateErrorTypeAndTooltip();
                     break;
             }
@@ -339,10 +349,21 @@ namespace SimCentral.Client.ViewModel.SimManager
             // The collection handler is attached before hooking existing children so later
             // additions are covered too.
             modelM.Equations.CollectionChanged += OnEquationsCollectionChanged;
-            foreach (var child in modelM.Equations)
+            foreach (IEquation child in modelM.Equations)
             {
                 child.PropertyChanged += OnEquationsPropertyChanged;
+                hookedEquations.Add(child);
             }
+        }
+
+        private void UnhookEquations()
+        {
+            foreach (IEquation equation in hookedEquations)
+            {
+                equation.PropertyChanged -= OnEquationsPropertyChanged;
+            }
+
+            hookedEquations.Clear();
         }
 
         /// <summary>
@@ -366,8 +387,9 @@ namespace SimCentral.Client.ViewModel.SimManager
         public override void CleanUp()
         {
             filterService.PropertyChanged -= FilterServicePropertyChanged;
-            // Handlers attached to individual equations are not removed here.
+            // Handlers attached to individual equations are removed here as well.
             modelM.Equations.CollectionChanged -= OnEquationsCollectionChanged;
+            UnhookEquations();
             base.CleanUp();
         }
 
@@ -389,6 +411,11 @@ namespace SimCentral.Client.ViewModel.SimManager
         /// The child equation view models
         /// </summary>
         private readonly ObservableCollection<EquationViewModel> childrenEquations = new ObservableCollection<EquationViewModel>();
+
+        /// <summary>
+        /// The equations whose property changed event is handled by this view model
+        /// </summary>
+        private readonly List<IEquation> hookedEquations = new List<IEquation>();
 
         /// <summary>
         /// Status to indicate simulation object in the treeview is expanded or not
