@@ -109,9 +109,9 @@ namespace SimCentral.Client.ViewModel.SimManager
                 // child stays in ChildrenEquations and keeps the root alive.
                 if (eq?.Equation.EOType == "Equation")
                 {
-                    // The EquationElements handler is not detached here. It is attached again on
-                    // reinsertion, so after each rebuild an element change reaches
-                    // EquationElementsCollectionChanged once more per rebuild.
+                    // The EquationElements handler is detached here because it is attached again
+                    // on reinsertion.
+                    eq.Equation.EquationElements.CollectionChanged -= this.EquationElementsCollectionChanged;
                     this.UnregisterEquationPropertyChanged(eq.Equation);
                     this.equationIsInserted.Remove(eq.Equation);
                     this.monitoringService.GenericUnsubscribeIDataPoints(eq.Equation);
@@ -150,15 +150,16 @@ namespace SimCentral.Client.ViewModel.SimManager
                 foreach (var equationM in oldItems.OfType<IEquation>())
                 {
                     this.UnregisterEquationPropertyChanged(equationM);
+                    equationM.EquationElements.CollectionChanged -= this.EquationElementsCollectionChanged;
                     // Views are matched by Name, not by reference, so two equations sharing a name
                     // resolve to the first view.
                     var equationViewModel = this.GetEquationViewModel(equationM);
                     if (equationViewModel != null)
                     {
                         this.equationIsInserted.Remove(equationM);
-                        // When collapsed, no points were subscribed, so only the view is dropped.
-                        // CleanUp is also skipped in that case.
-                        if (context.IsExpanded)
+                        // When collapsed and not a flowsheet, no points were subscribed, so only the
+                        // view is dropped. CleanUp is also skipped in that case.
+                        if (context.Node is IFlowsheet || context.IsExpanded)
                         {
                             this.monitoringService.GenericUnsubscribeIDataPoints(equationViewModel.Equation);
                             equationViewModel.CleanUp();
