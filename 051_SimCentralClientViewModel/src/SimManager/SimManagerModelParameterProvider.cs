@@ -85,9 +85,9 @@ namespace SimCentral.Client.ViewModel.SimManager
                 if (viewModel != null)
                 {
                     this.parameterIsInserted.Remove(itemToRemove);
-                    // Points were only subscribed while expanded, so unsubscribing and CleanUp
-                    // happen only then.
-                    if (context.IsExpanded)
+                    // Points were only subscribed for flowsheets or while expanded, so
+                    // unsubscribing and CleanUp happen only then.
+                    if (context.Node is IFlowsheet || context.IsExpanded)
                     {
                         this.monitoringService.GenericUnsubscribeIDataPoints(itemToRemove);
                         viewModel.CleanUp();
