@@ -169,6 +169,7 @@ namespace SimCentral.Client.ViewModel.SimManager
             if (Model != null
                 && NameCanBeChanged(newName, Model.Name))
             {
+                ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 ServerFactory.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 SimObjectRename(newName, Model, "Rename");
             }
@@ -575,6 +576,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 messageBus = null;
             }
             filterService.PropertyChanged -= FilterServicePropertyChanged;
+            ServerFactory.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             ClearMenuItems();
             Model = null;
         }
@@ -751,6 +753,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 if (submodel != null && submodel.Model.EOType == "Model")
                 {
                     RemoveModelVariableFromFlowsheet(submodel);
+                    modelIsInserted.Remove(submodel.Model);
                     submodel.RemoveHandlers();
                     if (MenuViewModel != null)
                     {
@@ -764,6 +767,7 @@ namespace SimCentral.Client.ViewModel.SimManager
 
             //Remove existing models
             RemoveSubModelViewModel(submodels);
+            RefreshFlowSheetChildren();
         }
 
 
