@@ -430,13 +430,10 @@ namespace SimCentral.Client.ViewModel.SimManager
 
             if (string.Equals(e.PropertyName, "Name", StringComparison.OrdinalIgnoreCase))
             {
-                // On a rename, non-component arrays use Index without +1, and Index 0 gets no
-                // suffix. This differs from the constructor, which always appends Index+1.
+                // On a rename, non-component arrays use the same 1-based suffix as the constructor.
                 Name = VariableElementModel.Owner.IsCompList
                            ? ((IContainerObject) VariableElementModel.Owner).Name + "[" + ((SimObjectElement) VariableElementModel).Name + "]"
-                           : (Index > 0
-                                  ? ((IContainerObject) VariableElementModel.Owner).Name + "[" + Index + "]"
-                                  : ((IContainerObject) VariableElementModel.Owner).Name);
+                           : ((IContainerObject) VariableElementModel.Owner).Name + "[" + (Index + 1) + "]";
 
                 OnPropertyChanged("Name");
             }
