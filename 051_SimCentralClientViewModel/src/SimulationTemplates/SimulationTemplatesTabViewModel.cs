@@ -82,8 +82,8 @@ namespace SimCentral.Client.ViewModel.SimulationTemplates
             {
                 foreach (SimulationTemplate newSimulationTemplate in e.NewItems)
                 {
-                    // Only templates marked for the home page are added later, while the initial
-                    // fill adds every template.
+                    // Only templates marked for the home page are added later, as in the initial
+                    // fill.
                     if (newSimulationTemplate.ShowInHomePage)
                     {
                         this.AddSimulationTemplateItem(newSimulationTemplate);
@@ -99,7 +99,7 @@ namespace SimCentral.Client.ViewModel.SimulationTemplates
         {
             // Added in display order; AddSimulationTemplateItem also inserts by order, so the sort
             // keeps insertion cheap rather than being required.
-            foreach (var simulationTemplate in this.SimulationTemplateViewModel.SimulationTemplates.OrderBy(template => template.DisplayOrder))
+            foreach (var simulationTemplate in this.SimulationTemplateViewModel.SimulationTemplates.Where(template => template.ShowInHomePage).OrderBy(template => template.DisplayOrder))
             {
                 AddSimulationTemplateItem(simulationTemplate);
             }
