@@ -86,7 +86,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
         {
             Snapshot = EditorContext.SelectedSnapshotBeingCompared;
             OnPropertyChanged("PaneTitle");
-            SendUOWAndGetResult();
+            LastRequest = SendUOWAndGetResult();
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
             if (args.PropertyName == "CanApply")
             {
                 var snapshotCompareResultViewModel = (SnapshotCompareResultViewModel)sender;
-                if (snapshotCompareResultViewModel.CanApply.Value)
+                if (snapshotCompareResultViewModel.CanApply == true)
                 {
                     AddVariableParameterToCache(snapshotCompareResultViewModel.Name);
                 }
@@ -148,7 +148,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
             ResetFilterAndProgressbar();
             var compareResult = await snapshotComparerManager.CompareSnapshot(Snapshot.Name, ToleranceValue, IsSpecificationValueMismatchOpted, IsSpecificationMismatchOpted, CanShowUnmatchedItems, CanShowCalculatedItems).ConfigureAwait(false);
             await RefreshResultsAndProgressBar(compareResult).ConfigureAwait(true);
-            UpdateApplyFilterState();
+            await dispatcher.ExecuteAsync(UpdateApplyFilterState).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
         public bool IsSpecificationValueMismatchOpted
         {
             get => isSpecificationValueMismatchOpted;
-            set { if (SetProperty(ref isSpecificationValueMismatchOpted, value)) SendUOWAndGetResult(); }
+            set { if (SetProperty(ref isSpecificationValueMismatchOpted, value)) LastRequest = SendUOWAndGetResult(); }
         }
 
         public Visibility ProgressBarVisibility
@@ -348,7 +348,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
             var result = await snapshotComparerManager.ApplySnapshot(Snapshot.Name, IsSpecificationMismatchOpted, IsSpecificationValueMismatchOpted,
                 CanShowUnmatchedItems, CanShowCalculatedItems, ToleranceValue, selectedVariableParameters).ConfigureAwait(false);
             await RefreshResultsAndProgressBar(result).ConfigureAwait(true);
-            UpdateApplyFilterState();
+            await dispatcher.ExecuteAsync(UpdateApplyFilterState).ConfigureAwait(true);
         }
 
         /// <summary>
@@ -454,6 +454,8 @@ namespace SimCentral.Client.ViewModel.SnapShots
         public override void CleanUp()
         {
             UnRegisterEvents();
+            timer.Stop();
+            timer.Tick -= TimerTick;
             activeSimulation = null;
             base.CleanUp();
         }
