@@ -211,7 +211,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
                 case "LastSavedOrRevertedSnapshotName":
                 {
                     this.NotifyLastSavedSnapshotNameAndTooltip();
-                    this.OnPropertyChanged("IsSnapshotRevertButtonEnabled");
+                    this.NotifyRevertCommandChange();
                     break;
                 }
             }
@@ -232,9 +232,10 @@ namespace SimCentral.Client.ViewModel.SnapShots
 
             if (this.currentSimulation != null)
             {
-                // Only the simulation handler is detached here; the Snapshots collection
-                // subscription remains.
+                // Both the simulation handler and the Snapshots collection subscription are
+                // detached here.
                 this.currentSimulation.PropertyChanged -= this.ActiveSimulationPropertyChanged;
+                this.currentSimulation.Snapshots.CollectionChanged -= this.SnapshotsCollectionChanged;
                 this.currentSimulation = null;
             }
 
