@@ -423,6 +423,7 @@ namespace SimCentral.Client.ViewModel.Trends
             // collection is left as it was.
             var removed = VariableViewModels.FirstOrDefault(a => a.VariableItem.VariableKey == variableItem.VariableKey);
             VariableViewModels.Remove(removed);
+            AddVariableCommand.RaiseCanExecuteChanged();
         }
 
         private void AddVariableViewmodel(IProfileVariableItem variableItem)
