@@ -118,6 +118,11 @@ namespace SimCentral.Client.ViewModel.Trends
         private static readonly Dictionary<string, string> options = new Dictionary<string, string> { { "ExportFormat", "Excel" } };
 
         /// <summary>
+        /// The request id of the latest excel time interval update.
+        /// </summary>
+        private string excelTimeIntervalRequestId;
+
+        /// <summary>
         /// The collection holding the time units.
         /// </summary>
         public ObservableCollection<string> TimeUnits { get; } = new ObservableCollection<string>();
@@ -620,6 +625,7 @@ namespace SimCentral.Client.ViewModel.Trends
         /// </summary>
         private void RegisterErrorMessageReceived()
         {
+            this.clientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
             this.clientDataModel.ClientDataAccess.ErrorMessageReceived += this.DataAccessErrorMessageReceived;
         }
 
@@ -629,8 +635,14 @@ namespace SimCentral.Client.ViewModel.Trends
         /// <param name="key">Key.</param>
         /// <param name="message">Error message.</param>
         private void DataAccessErrorMessageReceived(string key, string message) {
-            // The handler removes itself on the first message, whichever request it came from. The
+            // Messages for other requests are ignored. The handler removes itself on the first
+            // message for the latest interval request. The
             // ExcelTimeInterval setter registers it again before each numeric update.
+            if (key != this.excelTimeIntervalRequestId)
+            {
+                return;
+            }
+
             this.clientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
             if (!string.IsNullOrWhiteSpace(message))
             {
@@ -696,7 +708,7 @@ namespace SimCentral.Client.ViewModel.Trends
                 // With no series holding data, the maximum is set to minimum plus span, rounded to
                 // two decimals. Example: 12.5 plus 30.004 gives 42.5. No reset or span event is
                 // raised on this path.
-                this.XAxisMaxValue = Math.Round(this.XAxisMinValue + this.Trend.TimeSpan, 2);
+                this.XAxisMaxValue = Math.Round(this.Trend.XAxisMinValue + this.Trend.TimeSpan, 2);
                 return;
             }
 
@@ -1177,6 +1189,7 @@ namespace SimCentral.Client.ViewModel.Trends
                     if (double.TryParse(value, out double dValue))
                     {
                         string uniqueRequestId = Guid.NewGuid().ToString();
+                        this.excelTimeIntervalRequestId = uniqueRequestId;
                         this.RegisterErrorMessageReceived();
                         this.Trend.UpdateValueOnServer("ExcelTimeInterval", dValue, uniqueRequestId);
                     }
