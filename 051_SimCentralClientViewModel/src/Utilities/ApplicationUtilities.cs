@@ -218,11 +218,14 @@ namespace SimCentral.Client.ViewModel.Utilities
         /// <param name="elementValue">elementvalue</param>
         public static void UpdateUserPreference(string elementName, string elementValue)
         {
-            if (System.IO.File.Exists(SimCentralPreferenceFile))
+            lock (LockObject)
             {
-                XDocument doc = XDocument.Load(SimCentralPreferenceFile);
-                doc.Descendants(@"UserPreferences").Select(p => p.Element(elementName)).Single().Value = elementValue;
-                doc.Save(SimCentralPreferenceFile);
+                if (System.IO.File.Exists(SimCentralPreferenceFile))
+                {
+                    XDocument doc = XDocument.Load(SimCentralPreferenceFile);
+                    doc.Descendants(@"UserPreferences").Single().SetElementValue(elementName, elementValue);
+                    doc.Save(SimCentralPreferenceFile);
+                }
             }
         }
 
