@@ -450,7 +450,14 @@ namespace SimCentral.Client.ViewModel.Variables
                 if (this.VariableElement.IsSetByUser != value)
                 {
                     string stringValue = (value ? this.VariableElement.Owner.UomConverter().Convert(this.VariableElement.Owner.InternalUnit, this.VariableElement.Owner.GuiDisplayUnits, this.VariableElement.Owner.GuiVarType, Convert.ToDouble(this.Value, CultureInfo.InvariantCulture)).ConvertType<string>() : (this.VariableElement.Owner.UomConverter().Convert(this.VariableElement.Owner.InternalUnit, this.VariableElement.Owner.GuiDisplayUnits, this.VariableElement.Owner.GuiVarType, Convert.ToDouble(this.DefaultValue, CultureInfo.InvariantCulture)).ConvertType<string>()));
-                    this.VariableElement.Owner.VariableElementGuiSetValue(Convert.ToDouble(stringValue, CultureInfo.InvariantCulture), this.VariableElement.Name, value);
+                    if (this.VariableElement.Owner.IsCompList)
+                    {
+                        this.VariableElement.Owner.VariableElementGuiSetValue(Convert.ToDouble(stringValue, CultureInfo.InvariantCulture), this.VariableElement.Name, value);
+                    }
+                    else
+                    {
+                        this.VariableElement.Owner.VariableElementGuiSetValue(Convert.ToDouble(stringValue, CultureInfo.InvariantCulture), this.VariableElement.Index + 1, value);
+                    }
                 }
             }
         }
@@ -990,12 +997,10 @@ namespace SimCentral.Client.ViewModel.Variables
         /// </summary>
         private void VariablePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // On an owner rename this rebuilds Name from the zero-based Index, and when Index is 0
-            // the brackets are left off. The result differs from the one-based label the
-            // constructor builds.
+            // On an owner rename this rebuilds Name with the same label the constructor builds.
             if (string.Equals(e.PropertyName, nameof(this.Name), StringComparison.OrdinalIgnoreCase))
             {
-                this.Name = this.Index > 0 ? this.VariableElement.Owner.Name + "[" + this.Index + "]" : this.VariableElement.Owner.Name;
+                this.Name = this.VariableElement.Owner.IsCompList ? this.VariableElement.Owner.Name + "[" + this.VariableElement.Name + "]" : this.VariableElement.Owner.Name + "[" + (this.VariableElement.Index + 1) + "]";
             }
 
             // Owner property names are relayed through the shared mapping tables to the dependent
