@@ -130,6 +130,7 @@ namespace SimCentral.Client.ViewModel.Variables
                 {
                     // The handler is attached before the rename request so an error raised while
                     // it runs is caught; the handler detaches itself on the first message.
+                    clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                     clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                     SimObjectRename(newNameStr, Variable, "Rename");
                 }
