@@ -42,6 +42,7 @@ namespace SimCentral.Client.ViewModel.Variables
         private bool canShowFixed;
         private bool isSpecifiedOverriddenEnabled;
         private string lastSpecSetInfo;
+        private IGroup subscribedGroup;
         #endregion
 
         #region Properties
@@ -930,15 +931,17 @@ namespace SimCentral.Client.ViewModel.Variables
         private void SubscribeGroupPropertyChangedEvent()
         {
             var grp = Variable.GroupObject;
+            this.subscribedGroup = grp;
             if (grp != null)
                 grp.PropertyChanged += this.GroupPropertyChanged;
         }
 
         private void UnSubscribeGroupPropertyChangedEvent()
         {
-            // The group is read again at unsubscribe time. If GroupObject has changed since
-            // subscribing, the first group's handler stays attached.
-            var grp = this.Variable.GroupObject;
+            // The group stored at subscribe time is used, so its handler is removed even if
+            // GroupObject has changed since subscribing.
+            var grp = this.subscribedGroup;
+            this.subscribedGroup = null;
             if (grp != null)
                 grp.PropertyChanged -= this.GroupPropertyChanged;
         }
