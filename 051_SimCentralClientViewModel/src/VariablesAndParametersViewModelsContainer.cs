@@ -484,7 +484,7 @@ namespace SimCentral.Client.ViewModel
 
             // Headers are re-checked for the whole container. Only groups that have no header yet
             // get a new one, so existing headers are left alone.
-            AddElevatedArraySubmodelHeaderViewModels(CurrentModel.GetElevatedReferenceContainer());
+            AddElevatedArraySubmodelHeaderViewModels(CurrentModel.GetElevatedReferenceContainer().Where(a => a.ReferenceObject != null));
 
             if (!string.IsNullOrEmpty(elevatedReference.ArraySubmodelGroupName))
             {
@@ -613,7 +613,7 @@ namespace SimCentral.Client.ViewModel
                 {
                     AddNewItem(elevatedReference);
                 }
-                else if (elevatedReference?.ReferenceObject == null || (Role.Favorites && !elevatedReference.ReferenceObject.IsFavorite))
+                else if (elevatedReference?.ReferenceObject == null || (Role != null && Role.Favorites && !elevatedReference.ReferenceObject.IsFavorite))
                 {
                     RemoveOldItem(elevatedReference);
                 }
@@ -668,7 +668,7 @@ namespace SimCentral.Client.ViewModel
             if (variable != null)
             {
                 // A variable's element rows are removed along with it.
-                this.GetVariableElementViewModelsOfVariable(variable).ForEach(item => VariablesAndParameters.Remove(item));
+                RemoveAllVariableElements(variable);
             }
 
             if (parameter != null)
