@@ -114,7 +114,7 @@ namespace SimCentral.ExcelAddIn.Helpers
                             retVal.SnapshotName = GetValue(zaldelinCellCache, currentWorksheetName, position, formulaParameter);
                             break;
                         case 5:
-                            SetTimeValue(formulaParameters, parameterIndices, i, retVal);
+                            SetTimeValue(new[] { GetValue(zaldelinCellCache, currentWorksheetName, position, formulaParameter) }, new[] { 0 }, 0, retVal);
                             break;
                         default:
                             break;
@@ -139,15 +139,14 @@ namespace SimCentral.ExcelAddIn.Helpers
                 var itemValue = GetValue(zaldelinCellCache, currentWorksheetName, position, valueParameter);
 
                 // If the value cell holds an error code, it is reported as "#N/A" unless the
-                // cached value equals its trimmed formula text. This path assumes the value
-                // argument is a plain cell key in the current sheet.
+                // cached value equals its trimmed formula text. A value argument that is not a
+                // plain cell key in the current sheet is always reported as "#N/A".
                 if (ExcelErrorCodes.Contains(itemValue))
                 {
                     var parameters = valueParameter.Replace("$", "");
-                    string parameterValue = zaldelinCellCache[currentWorksheetName][parameters].CellValue;
-                    string parameterFormula = zaldelinCellCache[currentWorksheetName][parameters].CellFormula.Trim();
-
-                    if (parameterValue != parameterFormula)
+                    ExcelCellDataHolder parameterCell;
+                    if (!zaldelinCellCache[currentWorksheetName].TryGetValue(parameters, out parameterCell)
+                        || parameterCell.CellValue != parameterCell.CellFormula.Trim())
                     {
                         itemValue = "#N/A";
                     }
@@ -187,7 +186,7 @@ namespace SimCentral.ExcelAddIn.Helpers
         {
             double time;
             // Text that is not a number leaves TimeValue unchanged and raises no error.
-            if (double.TryParse(formulaParameters[parameterIndices[i]], out time))
+            if (double.TryParse(formulaParameters[parameterIndices[i]], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out time))
             {
                 retVal.TimeValue = time;
             }
@@ -227,7 +226,7 @@ namespace SimCentral.ExcelAddIn.Helpers
             if (rawValue.Contains("!"))
             {
                 var refs = rawValue.Split('!');
-                worksheetName = refs[0];
+                worksheetName = refs[0].Trim('\'').Replace("''", "'");
                 reference = refs[1];
             }
 
