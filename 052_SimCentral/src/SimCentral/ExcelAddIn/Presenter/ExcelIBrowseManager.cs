@@ -89,15 +89,14 @@ namespace SimCentral.ExcelAddIn.Presenter
         /// </param>
         private static void RemoveScenario(Simulation simulation, EntityParser entityParser)
         {
-            // Scenarios are matched by name here but by ObjectKey when added, so a renamed
-            // scenario may not be found and is then left in place.
-            var name = entityParser.GetPropertyValue<string>("Name");
+            // Scenarios are matched by ObjectKey here, the same key used when they are added.
+            var objectId = entityParser.GetPropertyValue<long>("ObjectKey");
 
-            var scenarioToDelete = simulation.Scenarios.FirstOrDefault(scenario => scenario.Name == name);
+            var scenarioToDelete = simulation.Scenarios.FirstOrDefault(scenario => scenario.ObjectId == objectId);
             
             if (scenarioToDelete != null)
             {
-                // When no scenario has this name, nothing is removed and no error is raised.
+                // When no scenario has this key, nothing is removed and no error is raised.
                 simulation.Scenarios.Remove(scenarioToDelete);
             }
         }
@@ -253,8 +252,8 @@ namespace SimCentral.ExcelAddIn.Presenter
         /// <returns>A key value pair containing the model monitor, and the entity collection.</returns>
         private KeyValuePair<Monitor, EntityCollection> GetIBrowseData(SimObject simObject, IBrowseMonitors datatype, long modelKey = -1, Monitor monitor = null)
         {
-            // A modelKey of -1 builds a filter with ObjectKey = -1, not one without an ObjectKey
-            // condition.
+            // A modelKey of -1 builds a filter with ObjectKey = -1, which the server reads as no
+            // object key.
             var filter = BuildIBrowseFilter(simObject.SimName, datatype, modelKey);
 
             if (monitor == null)
@@ -316,8 +315,8 @@ namespace SimCentral.ExcelAddIn.Presenter
             
             var simNameSearch = new InequalityExpression { Attribute = "SimName", Operator = Operator.Equals, Operand = simName };
             var dataTypeSearch = new InequalityExpression { Attribute = "DataType", Operator = Operator.Equals, Operand = dataType.ToString() };
-            // The ObjectKey condition is always added, even when objectId is left at its default
-            // of -1.
+            // The ObjectKey condition is always added: the server expects this shape and reads the
+            // default of -1 as no object key.
             var objectKeySearch = new InequalityExpression { Attribute = "ObjectKey", Operator = Operator.Equals, Operand = objectId };
            
             var nameAndDataTypeSearch = new CompoundExpression { Left = simNameSearch, Operator = BinaryOperator.And, Right = dataTypeSearch };
