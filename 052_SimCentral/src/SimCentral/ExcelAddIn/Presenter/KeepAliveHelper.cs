@@ -64,7 +64,7 @@ namespace SimCentral.ExcelAddIn.Presenter
             {
                 this.proxyWrapper.KeepAlive();
             }
-            catch (CommunicationException)
+            catch (Exception ex) when (ex is CommunicationException || ex is TimeoutException)
             {
                 // The timer is stopped before the event is raised so no further pings are sent
                 // while handlers react to the lost connection.
