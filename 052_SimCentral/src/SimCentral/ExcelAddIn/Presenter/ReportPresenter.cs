@@ -117,9 +117,9 @@ namespace SimCentral.ExcelAddIn.Presenter
             // Unsubscribe oDataClient - IDataClient()
             this.dataClient?.DeleteSubscription();
 
-            // DataContext must have been set before CleanUp runs, or this call throws
-            // NullReferenceException.
-            this.DataContext.CleanUp();
+            // DataContext is not set until a connection has been made, so it may still be
+            // null here.
+            this.DataContext?.CleanUp();
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace SimCentral.ExcelAddIn.Presenter
             var formula = this.ViewServices.ShowExcelReferenceView(this.excel, rangeTitle, defaultReference, windowTitle);
 
             // Check if user value is valid
-            if (FormulaEditorHelper.IsSingleCellRange(formula) || string.IsNullOrEmpty(formula))
+            if (string.IsNullOrEmpty(formula) || FormulaEditorHelper.IsSingleCellRange(formula))
             {
                 // This early return also skips the cursor reset below.
                 return formulaErrors;
@@ -403,11 +403,11 @@ namespace SimCentral.ExcelAddIn.Presenter
         /// <param name="workbook">The active workbook</param>
         private void CleanUpScenarioPresenter(Workbook workbook)
         {
-            var workbookPreferenceManager = this.DataContext.WorkbookManager;
+            var workbookPreferenceManager = this.DataContext?.WorkbookManager;
             var workbookName = workbook.GetUniqueName();
 
             // Workbooks without stored preferences are skipped.
-            if (workbookPreferenceManager.WorkbookPreferences.ContainsKey(workbookName))
+            if (workbookPreferenceManager?.WorkbookPreferences.ContainsKey(workbookName) == true)
             {
                 var scenarioPresenter = workbookPreferenceManager.WorkbookPreferences[workbookName].ScenarioPresenter;
                 scenarioPresenter?.CleanUp();
