@@ -756,6 +756,7 @@ namespace SimCentral.ExcelAddIn
             var uomSlateMenu = this.Factory.CreateRibbonButton();
             uomSlateMenu.Name = "uomButton" + ReplaceNodeIdToControlId(nodeId);
             uomSlateMenu.Label = menuItemName;
+            uomSlateMenu.Tag = nodeId;
             uomSlateMenu.Enabled = true;
             // The default UOM image is put only on the item whose label matches the slate
             // currently shown. ShowImage is false, so that image is not displayed.
@@ -772,20 +773,19 @@ namespace SimCentral.ExcelAddIn
 
         private static string ReplaceNodeIdToControlId(string nodeId)
         {
-            // Ribbon control ids cannot hold '.', ':' or '-', so those characters are encoded here
-            // and decoded in GetNodeIdFromRibbonControlName. The two methods have to stay exact
-            // inverses of each other.
+            // Ribbon control ids cannot hold '.', ':' or '-', so those characters are encoded here.
+            // The original node id is kept in the button's Tag, which
+            // GetNodeIdFromRibbonControlName reads back.
             return nodeId.Replace(".", "_Dot_").Replace(":", "_Colon_").Replace("-", "_");
         }
 
         private static string GetNodeIdFromRibbonControlName(RibbonButton ribbonControl)
         {
-            // TrimStart takes away any leading characters found in the set "uomButton", not the
-            // prefix as a string. A node id that starts with one of those letters loses it as
-            // well. The "_" to "-" step runs last so that it does not break the "_Dot_" and
-            // "_Colon_" markers, but an underscore that was in the node id to begin with comes
-            // back as "-".
-            return ribbonControl.Id.TrimStart("uomButton".ToCharArray()).Replace("_Dot_", ".").Replace("_Colon_", ":").Replace("_", "-");
+            // The node id stored in the button's Tag is returned as it is. Decoding the control id
+            // is only a fallback for a button without a Tag: TrimStart takes away any leading
+            // characters found in the set "uomButton", and an underscore that was in the node id
+            // comes back as "-".
+            return ribbonControl.Tag as string ?? ribbonControl.Id.TrimStart("uomButton".ToCharArray()).Replace("_Dot_", ".").Replace("_Colon_", ":").Replace("_", "-");
         }
 
         private void SetRefreshedUomSlateMenu()
