@@ -363,9 +363,9 @@ namespace SimCentral.ExcelAddIn.SharedData.ObjectBuilders
                     // -1 means the first copy has already been removed and marked.
                     if (actualItemSequence == -1) continue;
 
-                    // Finds the first object with the same key, whether or not it is valid, and
+                    // Finds the first valid object with the same key, and
                     // marks it as a duplicate as well.
-                    var itemIndex = Array.FindIndex(Objects, t => t.ItemName?.Split('{')[0] == formulaWoUom);
+                    var itemIndex = Array.FindIndex(Objects, t => t.IsValid && t.ItemName?.Split('{')[0] == formulaWoUom);
                     Objects[itemIndex].ItemValue = "#DUPLICATE";
                     writeValues.RemoveAt(actualItemSequence);
                     validFormulaRange[formulaWoUom] = -1;
