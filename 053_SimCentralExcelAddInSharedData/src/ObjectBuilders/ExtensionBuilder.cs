@@ -15,9 +15,15 @@ namespace SimCentral.ExcelAddIn.SharedData.ObjectBuilders
         {
             builder.Connect();
             builder.CreateObjects();
-            builder.RegisterItems();
-            builder.ReadItems();
-            await builder.UnRegisterItems().ConfigureAwait(false);
+            try
+            {
+                builder.RegisterItems();
+                builder.ReadItems();
+            }
+            finally
+            {
+                await builder.UnRegisterItems().ConfigureAwait(false);
+            }
         }
     }
 }
