@@ -64,9 +64,8 @@ namespace SimCentral.ExcelAddIn.SharedData.RegistryItemsCreators
         public bool IsValidItem(ZaldeLinFormula formula)
         {
             formula.ThrowIfNullArgument( "formula" );
-            // Either name is enough to pass, so a path built with an empty simulation can be
-            // accepted.
-            return !string.IsNullOrEmpty(formula.SimulationName) || !string.IsNullOrEmpty(formula.SnapshotName);
+            // The simulation name is required; the snapshot name is optional.
+            return !string.IsNullOrEmpty(formula.SimulationName);
         }
     }
 }
