@@ -42,9 +42,8 @@ namespace SimCentral.ExcelAddIn.SharedData.RegistryItemsCreators
             }
             else
             {
-                // The snapshot is substituted before the suffix joins the format. Braces in the
-                // snapshot name would then be parsed as format items and could throw
-                // FormatException.
+                // The snapshot is substituted into its suffix, which is appended after the
+                // simulation name is formatted, so braces in the snapshot name stay literal text.
                 string snapshotFormat = string.Format(
                                                       CultureInfo.InvariantCulture,
                                                       FormatWithSnapshot,
@@ -52,8 +51,8 @@ namespace SimCentral.ExcelAddIn.SharedData.RegistryItemsCreators
                 // Sim1 with snapshot S1 gives Sim::Sim1:SolnStatus@"S1".
                 result = string.Format(
                         CultureInfo.InvariantCulture,
-                        SimSolStatus + snapshotFormat,
-                        formula.SimulationName);
+                        SimSolStatus,
+                        formula.SimulationName) + snapshotFormat;
             }
 
             return result;
