@@ -41,13 +41,13 @@ namespace SimCentral.ExcelAddIn.SharedData.RegistryItemsCreators
             string registryFormat = ItemRegistryFormat;
 
             // The snapshot is appended to both formats before formatting. Its name is substituted
-            // at once, so braces in it would break the later Format call.
+            // at once, with braces doubled so the later Format call writes them literally.
             if (!string.IsNullOrEmpty(formula.SnapshotName))
             {
                 string valueSnapshot = string.Format(
                                               CultureInfo.InvariantCulture,
                                                  FormatWithSnapshot,
-                                                formula.SnapshotName);
+                                                formula.SnapshotName.Replace("{", "{{").Replace("}", "}}"));
                 registryWithoutUomFormat = ItemRegistryFormatWithoutUOM + valueSnapshot;
                 registryFormat = ItemRegistryFormat + valueSnapshot;
 
