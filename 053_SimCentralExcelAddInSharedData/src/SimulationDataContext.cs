@@ -156,16 +156,27 @@ namespace SimCentral.ExcelAddIn.SharedData
             {
                 cancellationTokenSource = new CancellationTokenSource();
             }
+            var pollingToken = cancellationTokenSource.Token;
             Task.Factory.StartNew(() =>
             {
                 try
                 {
-                    while (!cancellationTokenSource.Token.IsCancellationRequested)
+                    while (!pollingToken.IsCancellationRequested)
                     {
                         var itemsToRemovedFromPollList = new List<int>();
                         foreach (var simWriteHandle in pollList)
                         {
-                            var status = SimSessionService.GetCmdStatus(simWriteHandle.Key);
+                            StatusMsg status;
+                            try
+                            {
+                                status = SimSessionService.GetCmdStatus(simWriteHandle.Key);
+                            }
+                            catch (Exception ex)
+                            {
+                                // The handle stays in pollList and is queried again on the next pass.
+                                LogUtilities.LogError(ex);
+                                continue;
+                            }
                             if (IsFinished(status.Status))
                             {
                                 itemsToRemovedFromPollList.Add(simWriteHandle.Key);
@@ -181,7 +192,7 @@ namespace SimCentral.ExcelAddIn.SharedData
                         }
                         // Waiting on a cancelled delay throws an AggregateException wrapping
                         // TaskCanceledException. The catch below treats that as a normal stop.
-                        Task.Delay(200, cancellationTokenSource.Token).Wait();
+                        Task.Delay(200, pollingToken).Wait();
                     }
                 }
                 catch (AggregateException ex)
