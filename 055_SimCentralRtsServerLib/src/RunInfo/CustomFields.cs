@@ -72,7 +72,15 @@ namespace SimCentral.Rts.ServerLib.RunInfo
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(Value);
+            var hash = new HashCode();
+            if (Value != null)
+            {
+                foreach (var item in Value)
+                {
+                    hash.Add(item);
+                }
+            }
+            return hash.ToHashCode();
         }
 
         public override string ToString()
