@@ -275,6 +275,7 @@ namespace SimCentral.Rts.ServerLib
         {
           // This callback falls back to the current time when a report has no last-run timestamp.
           backfillRunInfo.LastRunTimestamp = report.LastRunTimestamp ?? DateTime.UtcNow;
+          progressReport = report;
         });
 
         try
@@ -718,9 +719,9 @@ namespace SimCentral.Rts.ServerLib
           var endValue = timestamps["end"];
           var intervalValue = timestamps["interval"];
 
-          // This is false when no background run is recorded at all; otherwise the flag stored for
-          // this sequence is used.
-          var isRunningInBackground = !isScheduledForBackgroundRun.IsEmpty && isScheduledForBackgroundRun[sequenceName];
+          // This is false when no background run is recorded for this sequence; otherwise the flag
+          // stored for this sequence is used.
+          var isRunningInBackground = isScheduledForBackgroundRun.TryGetValue(sequenceName, out var isScheduledRange) && isScheduledRange;
 
           if (!ProcessRangeBasedTimestamp(scriptHostName, sequenceName, sequenceDirPath, isRunningInBackground, startValue, endValue, intervalValue, progress, sequenceProgressUpdate))
           {
@@ -872,8 +873,8 @@ namespace SimCentral.Rts.ServerLib
       tokenSourceBackgroundRuns.TryGetValue(sequenceName, out var tokenSource);
       CancellationToken ct = tokenSource == null ? CancellationToken.None : tokenSource.Token;
 
-      // If parsing fails, the value stays at its default (DateTime.MinValue or TimeSpan.Zero) and
-      // the method goes on with it after logging.
+      // If parsing the start or end fails, the value stays at its default (DateTime.MinValue) and
+      // the method goes on with it after logging. An invalid interval ends the method after logging.
       if (!DateTime.TryParse(startValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out var start))
       {
         Log.Warning("start value invalid: {0}", startValue);
@@ -887,6 +888,7 @@ namespace SimCentral.Rts.ServerLib
       if (!TimeSpan.TryParse(intervalValue, out var interval))
       {
         Log.Warning("interval invalid: {0}", intervalValue);
+        return false;
       }
 
       Log.Information("ProcessRangeBasedTimestamp: start: {0}, end: {1}", start, end);
