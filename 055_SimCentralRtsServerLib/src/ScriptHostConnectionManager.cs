@@ -167,6 +167,12 @@ namespace SimCentral.Rts.ServerLib
                     // example, 3 retries at 500 ms can block other callers for about 1.5 s.
                     for (; retry < Internal.invalid_port_retry_count; retry++)
                     {
+                        if (scriptHostIOsChannel != null)
+                        {
+                            scriptHostIOsChannel.ShutdownAsync().Wait(Internal.schedulegap_timeout);
+                            scriptHostAccessor?.Dispose();
+                        }
+
                         (scriptHostIOsChannel, scriptHostAccessor, sh) = common.RtsScriptHostChannel(scriptHost, serverRuntimeSettings.RunningAsService);
                         if (scriptHostAccessor.Value.ConnectionInfo.IsPortNumberValid())
                         {
