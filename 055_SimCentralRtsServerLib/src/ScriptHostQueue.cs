@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using RtsTaskCommon.Collections;
@@ -19,10 +20,10 @@ namespace SimCentral.Rts.ServerLib
         /// </summary>
         private readonly SemaphoreSlim queueCountSemaphore = new(0);
         /// <summary>
-        /// The PriorityQueue is not thread safe by itself; Enqueue and TryDequeue do no locking
-        /// here.
+        /// The PriorityQueue is not thread safe by itself; every access locks on queueLock here.
         /// </summary>
         private readonly PriorityQueue<ScheduledRunInfo, int> queue = new();
+        private readonly object queueLock = new();
 
         /// <summary>
         /// Gets the number of elements in the queue.
@@ -33,14 +34,26 @@ namespace SimCentral.Rts.ServerLib
 
         public ScheduledRunInfo Peek()
         {
-            return queue.Peek();
+            lock (queueLock)
+            {
+                return queue.Peek();
+            }
         }
 
         /// <summary>
         /// Returns an unordered readonly collection of the queue's contents. This is being used
         /// here to expose the queue contents but should not exposed through the interface.
         /// </summary>
-        public IReadOnlyCollection<(ScheduledRunInfo Element, int Priority)> UnorderedItems => queue.UnorderedItems;
+        public IReadOnlyCollection<(ScheduledRunInfo Element, int Priority)> UnorderedItems
+        {
+            get
+            {
+                lock (queueLock)
+                {
+                    return queue.UnorderedItems.ToArray();
+                }
+            }
+        }
 
         /// <summary>
         /// Lower priority values are dequeued first. Release is called once for the whole batch, so
@@ -49,17 +62,22 @@ namespace SimCentral.Rts.ServerLib
         public void Enqueue(params ScheduledRunInfo[] scheduledRunInfos)
         {
             var queueCounter = 0;
-            foreach (var scheduledRunInfo in scheduledRunInfos)
+            lock (queueLock)
             {
-                var priority = scheduledRunInfo.SequenceSettings.priority;
-                
-                queue.Enqueue(scheduledRunInfo, priority);
-                queueCounter++;
+                foreach (var scheduledRunInfo in scheduledRunInfos)
+                {
+                    var priority = scheduledRunInfo.SequenceSettings.priority;
+
+                    queue.Enqueue(scheduledRunInfo, priority);
+                    queueCounter++;
+                }
             }
 
-            // Releasing zero would throw, so a call with no items throws here after changing
-            // nothing.
-            queueCountSemaphore.Release(queueCounter);
+            // Releasing zero would throw, so a call with no items releases nothing.
+            if (queueCounter > 0)
+            {
+                queueCountSemaphore.Release(queueCounter);
+            }
         }
 
         public async Task<ScheduledRunInfo> DequeueAsync(CancellationToken ct = default)
@@ -70,9 +88,12 @@ namespace SimCentral.Rts.ServerLib
             {
                 // Cancelling the token ends the wait with an OperationCanceledException.
                 await queueCountSemaphore.WaitAsync(ct).ConfigureAwait(false);
-                if (queue.TryDequeue(out var item, out _))
+                lock (queueLock)
                 {
-                    return item;
+                    if (queue.TryDequeue(out var item, out _))
+                    {
+                        return item;
+                    }
                 }
             }
         }
