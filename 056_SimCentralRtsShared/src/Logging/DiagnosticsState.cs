@@ -35,6 +35,7 @@ namespace SimCentral.Rts.Shared.Logging
 		private readonly ConcurrentDictionary<string, Entry> state = new ConcurrentDictionary<string, Entry>();
 
 		private bool isInitialized = false;
+		private readonly object initLock = new object();
 		private readonly LoggerUtilities loggerUtilities;
 		private readonly RtsSettingsService rtsSettingsService;
 		private readonly InternalSettingsService internalSettingsService;
@@ -58,17 +59,30 @@ namespace SimCentral.Rts.Shared.Logging
 
 		/// <summary>
 		/// Runs lazily on the first Set, so nothing is written until there is state. The flag is
-		/// not synchronized between threads.
+		/// guarded by a lock.
 		/// </summary>
 		private void Initialize()
 		{
-			if (isInitialized) return;
-			isInitialized = true;
-			var fileName = this.GetFilePath();
-			this.WriteFile(fileName);
-			// Sample emits at most one write per interval, and only when something changed during
-			// that interval.
-			writer = this.stateChanged.Sample(TimeSpan.FromMilliseconds(this.Internal.diagnostics_write_gap_milliseconds), this.scheduler).Subscribe(_ => this.WriteFile(fileName));
+			lock (initLock)
+			{
+				if (isInitialized) return;
+				var fileName = this.GetFilePath();
+				// Sample emits at most one write per interval, and only when something changed during
+				// that interval.
+				writer = this.stateChanged.Sample(TimeSpan.FromMilliseconds(this.Internal.diagnostics_write_gap_milliseconds), this.scheduler).Subscribe(_ =>
+				{
+					try
+					{
+						this.WriteFile(fileName);
+					}
+					catch (Exception)
+					{
+						// Already logged by WriteFile; later changes are written again.
+					}
+				});
+				isInitialized = true;
+				this.WriteFile(fileName);
+			}
 		}
 
 		public void Dispose() => writer?.Dispose();
@@ -132,8 +146,8 @@ namespace SimCentral.Rts.Shared.Logging
 			catch (Exception e)
 			{
 				Log.Error(e, "Could not write file: {0}", filePath);
-				// Rethrowing here reaches Set's handler on the first write; from the Sample
-				// subscription it surfaces through Rx error handling.
+				// Rethrowing here reaches Set's handler on the first write; the Sample
+				// subscription catches it so later writes continue.
 				throw;
 			}
 		}
