@@ -45,7 +45,7 @@ namespace SimCentral.Rts.Shared.Port
 			{
                 return Create(portFilepath, info);
 			}
-			catch (IOException ex) when (ex.Message.Contains("because it is being used by another process"))
+			catch (IOException ex) when ((ex.HResult & 0xFFFF) == 32 || ex.Message.Contains("because it is being used by another process")) // 32 = ERROR_SHARING_VIOLATION
 			{
 				Report(portFilepath, ex);
 				return null;				
