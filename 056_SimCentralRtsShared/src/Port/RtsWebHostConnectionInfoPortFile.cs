@@ -59,6 +59,8 @@ namespace SimCentral.Rts.Shared.Port
             }
             catch (Exception ex)
             {
+                this.portStreamWriter?.Dispose();
+                this.portStreamWriter = null;
                 return (Result.WriteError, ex);
             }
         }
