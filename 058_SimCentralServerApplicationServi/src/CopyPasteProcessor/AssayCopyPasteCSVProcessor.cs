@@ -217,10 +217,14 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
             else
             {
                 int i = 0;
-                // One row is made per selected id, so there must be at least as many pasted pairs
-                // as ids or values[i] throws; extra pairs are dropped.
+                // One row is made per selected id while pasted pairs remain; ids without a pair
+                // and extra pairs are dropped.
                 foreach (var sequenceId in SequenceIds)
                 {
+                    if (i >= values.Count)
+                    {
+                        break;
+                    }
                     var percentDistilled = values[i].Item1;
                     var tempOrGravityOrMW = values[i].Item2;
                     var convertedValue = convertValue(tempOrGravityOrMW);
