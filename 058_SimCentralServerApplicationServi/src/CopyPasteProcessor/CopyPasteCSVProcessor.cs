@@ -95,7 +95,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
                     // Get record entry for the current Variable/Parameter:
                     recData = ProcessValueCopy(simObjectName, mainFlowsheet, copyValuesOnly, commonPrefix.Length, extraFields);
 
-                    if (!string.IsNullOrEmpty(recData))
+                    if (recData != null)
                     {
                         // Each record is preceded by a newline, and the leading one is trimmed at
                         // the end so the header, when present, joins the first record.
@@ -128,9 +128,9 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
                 sb = sbRecords;
             }
 
-            // Trimming newlines from both ends removes the leading separator and the trailing one
-            // when nothing was copied.
-            return sb.ToString().Trim(new char[] { '\n' });
+            // Removing only the leading separator keeps blank records in their place.
+            string result = sb.ToString();
+            return result.Length > 0 && result[0] == '\n' ? result.Substring(1) : result;
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
             object varValue = GetVarParamValue(variable, arrayElementName, variable.Value);
             // The value is parsed with invariant culture and written back with it, so the decimal
             // point does not follow the server locale.
-            string displayValue = GetConvertedValue(variable.DisplayUnits, variable.InternalUnit, double.Parse(varValue.ToString(), CultureInfo.InvariantCulture), variable.VarType).ToString(CultureInfo.InvariantCulture);
+            string displayValue = GetConvertedValue(variable.DisplayUnits, variable.InternalUnit, double.Parse(System.Convert.ToString(varValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), variable.VarType).ToString(CultureInfo.InvariantCulture);
             string specState = variable.IsSpecifiedInMode(Simulation.CurrentSimulationMode) ? StringResources.Specified : StringResources.Calculated;
 
             if (copyValuesOnly)
@@ -321,7 +321,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
             // Only measured parameters take a unit conversion; the others are copied as their raw
             // text, and a null value gives an empty cell.
             string displayValue = parameter.GetParameterDataType() == ParameterType.Measured
-                ? GetConvertedValue(parameter.DisplayUnits, parameter.InternalUnit, double.Parse(varValue.ToString(), CultureInfo.InvariantCulture), parameter.LmParameterType.ParameterType).ToString(CultureInfo.InvariantCulture)
+                ? GetConvertedValue(parameter.DisplayUnits, parameter.InternalUnit, double.Parse(System.Convert.ToString(varValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), parameter.LmParameterType.ParameterType).ToString(CultureInfo.InvariantCulture)
                 : varValue != null ? varValue.ToString() : string.Empty;
 
             if (copyValuesOnly)
