@@ -79,7 +79,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor {
                         PasteData(pasteData.SelectedSimObjectNames, pasteData.PastedValues);
                         // Runs while the simulation lock is held, so the save and solve see the
                         // pasted values before anyone else changes them.
-                        analyzeAndSolveResult.With(TriggerSaveAnalyzeAndSolve(simulation));
+                        analyzeAndSolveResult = analyzeAndSolveResult.With(TriggerSaveAnalyzeAndSolve(simulation));
                     }
                 }
                 else {
