@@ -92,6 +92,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
             string[] simObjectNamesCollection = ProcessComponentNames(selectedSimObjectNames, components);
             string[] copiedRows = ProcessPastingData(pastedValues);
             IFluidType fluidType = GetFluid();
+            if (fluidType == null) return;
 
             PooledStringBuilder psb = PooledStringBuilder.GetInstance();
 
@@ -543,11 +544,11 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
                 var constProperty = constantProperty[constantPropertyCount];
                 foreach (var constant in constProperty.Data)
                 {
-                    // Nullable doubles are appended with the current culture's formatting, unlike
-                    // the invariant-culture formatting used for correlation values.
+                    // Nullable doubles are appended with invariant-culture formatting, like the
+                    // correlation values.
                     if (constant.GetValueOrDefault() == DoubleMask)
                         csvData.Append("\t" + StrMask);
-                    else csvData.Append("\t" + constant);
+                    else csvData.Append("\t" + constant?.ToString(CultureInfo.InvariantCulture));
                 }
                 constantPropertyCount++;
             }
@@ -682,7 +683,7 @@ namespace SimCentral.Server.ApplicationServices.CopyPasteProcessor
             {
                 if (constantProperty.Data[index].GetValueOrDefault() == DoubleMask)
                     csvData.Append("\t" + StrMask);
-                else csvData.Append("\t" + constantProperty.Data[index]);              
+                else csvData.Append("\t" + constantProperty.Data[index]?.ToString(CultureInfo.InvariantCulture));              
             }
         }
 
