@@ -73,9 +73,12 @@ namespace SimCentral.Server.ApplicationServices.Filters
         /// <inheritdoc />
         public override RoleObject CopyItem(RoleObject parent, string newName)
         {
-            // Only the name carries over to the copy; the type, the custom flag and the elements
-            // are not copied.
-            return new Filter(newName);
+            // The type, the custom flag and the elements carry over to the copy under the new name.
+            Filter copy = new Filter(newName);
+            copy.FilterType = this.FilterType;
+            copy.IsCustom = this.IsCustom;
+            copy.FilterElements.AddRange(this.filterElements);
+            return copy;
         }
 
         /// <summary>
