@@ -73,8 +73,11 @@ namespace SimCentral.Server.ApplicationServices.Filters
 
             if (work.RemovedItems != null)
             {
-                // Only the first removed item is handled; any others in the array are ignored.
-                DeleteFilter(work.RemovedItems[0]);
+                // Each removed item is handled in turn.
+                foreach (ItemMsg removedItem in work.RemovedItems)
+                {
+                    DeleteFilter(removedItem);
+                }
             }
         }
 
