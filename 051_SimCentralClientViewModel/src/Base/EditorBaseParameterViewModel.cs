@@ -213,7 +213,7 @@ namespace SimCentral.Client.ViewModel.Base
                 // string is shown instead of a display name.
                 return parameterType != null ? parameterType.DisplayName : Parameter.ServerParameterType;
             }
-            set { Parameter.GuiParameterType = value; }
+            set { Parameter.GuiParameterType = ClientDataModel.AllVariableTypes.FirstOrDefault(t => t.DisplayName == value)?.VarType ?? value; }
         }
 
         /// <summary>
