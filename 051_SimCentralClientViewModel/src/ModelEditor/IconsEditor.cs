@@ -236,8 +236,8 @@ namespace SimCentral.Client.ViewModel.ModelEditor
                 { "X", connectionPort.Left },
                 { "Y", connectionPort.Top },
                 { "Z", 0 },
-                { "Height", port.Width },
-                { "Width", port.Height }
+                { "Height", port.Height },
+                { "Width", port.Width }
             };
             if (portViewModel != null && !portViewModel.IsPointPort)
             {
