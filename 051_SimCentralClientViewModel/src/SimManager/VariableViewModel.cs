@@ -232,6 +232,11 @@ namespace SimCentral.Client.ViewModel.SimManager
                 this.filterService.PropertyChanged -= this.FilterServicePropertyChanged;
             }
 
+            if (this.ClientDataModel?.ClientDataAccess != null)
+            {
+                this.ClientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
+            }
+
             foreach (var child in this.VariableChildren)
             {
                 child.RemoveHandlers();
@@ -262,6 +267,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         {
             if (this.Variable != null && NameCanBeChanged(newName, this.Variable.Name))
             {
+                this.ClientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
                 this.ClientDataModel.ClientDataAccess.ErrorMessageReceived += this.DataAccessErrorMessageReceived;
                 this.SimObjectRename(newName, this.Variable);
             }
@@ -269,6 +275,7 @@ namespace SimCentral.Client.ViewModel.SimManager
 
         private void DataAccessErrorMessageReceived(string key, string message)
         {
+            if (!this.RenamedSimObjects.ContainsKey(key)) return;
             this.ClientDataModel.ClientDataAccess.ErrorMessageReceived -= this.DataAccessErrorMessageReceived;
             if (!string.IsNullOrWhiteSpace(message) && this.RenamedSimObjects.TryGetValue(key, out string oldName))
             {
