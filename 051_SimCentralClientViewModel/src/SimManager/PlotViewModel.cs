@@ -253,6 +253,10 @@ namespace SimCentral.Client.ViewModel.SimManager
         {
             this.plot.PropertyChanged -= PlotPropertyChanged;
             filterService.PropertyChanged -= FilterServicePropertyChanged;
+            if (clientDataModel?.ClientDataAccess != null)
+            {
+                clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
+            }
         }
         /// <summary>
         /// Renames a Plot in the tree view
@@ -274,7 +278,9 @@ namespace SimCentral.Client.ViewModel.SimManager
             {
                 // The handler is attached just before the rename request so that an error for this
                 // rename reaches this view model; DataAccessErrorMessageReceived detaches it on
-                // the first message, so each rename subscribes exactly once.
+                // the first message for a rename recorded here, and any earlier copy is detached first,
+                // so only one copy is ever attached.
+                clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
                 clientDataModel.ClientDataAccess.ErrorMessageReceived += DataAccessErrorMessageReceived;
                 SimObjectRename(newPlotName, this.plot);
             }
@@ -288,8 +294,9 @@ namespace SimCentral.Client.ViewModel.SimManager
         /// <param name="message">Message</param>
         internal void DataAccessErrorMessageReceived(string key, string message)
         {
-            // Unsubscribe first, on every message including an empty one, so a later rename on
-            // another object does not route its error here.
+            // Messages for another object's rename are left for it; the first one for a rename
+            // recorded here unsubscribes, even an empty one.
+            if (!RenamedSimObjects.ContainsKey(key)) return;
             clientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             
             if(!string.IsNullOrWhiteSpace(message))
