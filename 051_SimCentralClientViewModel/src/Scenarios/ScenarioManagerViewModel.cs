@@ -249,7 +249,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
         /// <param name="e">property changed event arguments</param>
         private void ActiveSimulationPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "DynamicsMode")
+            if (e.PropertyName == nameof(ISimulation.CurrentDynamicsMode))
             {
                 OnPropertyChanged("AllowScenarioRun");
             }
