@@ -72,7 +72,7 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
         /// </summary>
         private void RunOptimizationSet()
         {
-            ActiveSimulation.GetUndoRedoBalloonInfo().CanSuppressShowingUndoBalloonMessage = false;
+            ActiveSimulation.GetUndoRedoBalloonInfo().CanSuppressShowingUndoBalloonMessage = true;
             // A running set is asked to Stop and any other state is asked to Start, so one button
             // toggles the run.
             SelectedEntityViewModel.Entity.Update("RunState", SelectedEntityViewModel.Entity.RunState != OptimizationSetRunState.Running ? OptimizationSetRunState.Start : OptimizationSetRunState.Stop);
