@@ -348,7 +348,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                     this.variableIsInserted.Remove(variable);
                     // This unsubscribes the variable itself only. Its elements' data points are
                     // not released here.
-                    if (this.context.IsExpanded)
+                    if (this.context.Node is IFlowsheet || this.context.IsExpanded)
                     {
                         this.monitoringService.GenericUnsubscribeIDataPoints(variable);
                     }
