@@ -57,8 +57,8 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <param name="entityParser">The entity parser.</param>
         public void RemoveObject(ISimulationScenario simulation, EntityParser entityParser)
         {
-            var name = entityParser.GetPropertyValue<string>("Name");
-            var scenario = simulation.Scenarios.FirstOrDefault(scenario1 => scenario1.Name == name);
+            var objectId = entityParser.GetPropertyValue<long>("ObjectKey");
+            var scenario = simulation.Scenarios.FirstOrDefault(scenario1 => scenario1.ObjectId == objectId);
             if (scenario != null)
             {
                 // remove this scenario's iDataPoints from the monitoring service
@@ -77,7 +77,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         {
             var objectId = entityParser.GetPropertyValue<long>("ObjectKey");
             // Scenarios are matched by object key, not by name, so a renamed scenario is updated
-            // in place; RemoveObject, however, matches by name.
+            // in place; RemoveObject matches by object key as well.
             var scenario = simulation.Scenarios.FirstOrDefault(item => item.ObjectId == objectId) as Scenario;
             if (scenario == null)
             {
