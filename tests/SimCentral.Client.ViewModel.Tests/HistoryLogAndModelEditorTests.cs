@@ -51,6 +51,23 @@ namespace SimCentral.Client.ViewModel.Tests
         }
 
         [Fact]
+        public void TheHistoryManagerListsNothingOnceNoSimulationIsActive()
+        {
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.OpenSims).Returns(new ObservableCollection<ISimulation>());
+            var simulation = new Simulation("Sim1", 7, model.Object);
+            simulation.HistoryConfigurations.Configurations.Add(new HistoryConfiguration(simulation, "Fast"));
+            model.SetupGet(m => m.ActiveSimulation).Returns(simulation);
+            var manager = new HistoryManagerViewModel(model.Object, Mock.Of<IAppSettings>());
+
+            // The last simulation closed.
+            model.SetupGet(m => m.ActiveSimulation).Returns((ISimulation)null);
+            model.Raise(m => m.PropertyChanged += null, new System.ComponentModel.PropertyChangedEventArgs("ActiveSimulation"));
+
+            Assert.Empty(manager.Configurations);
+        }
+
+        [Fact]
         public void TheLogPaneShowsTheSimulationsLogOnceItsMonitorHasAnswered()
         {
             using (var server = new ServerProcess(testLicenseServer: "3000"))
