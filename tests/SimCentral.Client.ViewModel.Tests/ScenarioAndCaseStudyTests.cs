@@ -63,6 +63,24 @@ namespace SimCentral.Client.ViewModel.Tests
         }
 
         [Fact]
+        public void TheEditorsRowsFollowTheScenariosCommandsWhereTheyAreInsertedAndRemoved()
+        {
+            var scenario = new Scenario(this.simulation, "Startup");
+            var step = new ScenarioCommand(scenario, "STEP");
+            scenario.ScenarioCommands.Add(new ScenarioCommand(scenario, "Step"));
+            scenario.ScenarioCommands.Add(step);
+            this.simulation.Scenarios.Add(scenario);
+            var editor = new ScenarioEditorViewModel(this.model.Object, Mock.Of<IMonitoringService>(), this.panes.Object);
+
+            scenario.ScenarioCommands.Insert(0, new ScenarioCommand(scenario, "First"));
+            Assert.Equal(new[] { "First", "Step", "STEP" }, editor.ScenarioCommands.Select(c => c.ScenarioCommand.Name));
+
+            // Names that differ only in case are different commands.
+            scenario.ScenarioCommands.Remove(step);
+            Assert.Equal(new[] { "First", "Step" }, editor.ScenarioCommands.Select(c => c.ScenarioCommand.Name));
+        }
+
+        [Fact]
         public void ACaseStudyIsAddedOnTheServerAndTheSelectedOneEdited()
         {
             var caseStudies = new SimulationCaseStudies(this.access.Object).With(this.simulation);
