@@ -81,6 +81,27 @@ namespace SimCentral.Client.ViewModel.Tests
         }
 
         [Fact]
+        public void RunIsReconsideredWhenTheServerChangesTheDynamicsMode()
+        {
+            this.simulation.Scenarios.Add(new Scenario(this.simulation, "Startup"));
+            var raised = new System.Collections.Generic.List<object>();
+            foreach (var pane in new System.ComponentModel.INotifyPropertyChanged[]
+                     {
+                         new ScenarioManagerViewModel(this.model.Object, Mock.Of<IDisplayMessageService>(), Mock.Of<IMonitoringService>(), this.panes.Object),
+                         new ScenarioEditorViewModel(this.model.Object, Mock.Of<IMonitoringService>(), this.panes.Object),
+                         new ScenarioMenuBarViewModel(this.model.Object, this.panes.Object),
+                     })
+            {
+                pane.PropertyChanged += (sender, e) => { if (e.PropertyName == "AllowScenarioRun") raised.Add(sender); };
+            }
+
+            // The menu bar takes up the simulation as it becomes the active one.
+            this.model.Raise(m => m.PropertyChanged += null, new System.ComponentModel.PropertyChangedEventArgs(nameof(IClientDataModel.ActiveSimulation)));
+            this.simulation.ProcessDirtyItemMsgStrings(new NextGenServices.Contract.ISimSessionService.Messages.ItemMsg { Strings = new System.Collections.Generic.Dictionary<string, string> { { "DynamicsMode", "Normal" } } });
+            Assert.Equal(3, raised.Distinct().Count());
+        }
+
+        [Fact]
         public void ACaseStudyIsAddedOnTheServerAndTheSelectedOneEdited()
         {
             var caseStudies = new SimulationCaseStudies(this.access.Object).With(this.simulation);
