@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
@@ -67,6 +68,19 @@ namespace SimCentral.Client.ViewModel.Tests
             Assert.Equal("Snapshot", item.ItemType);
             Assert.Equal("Base", item.Name);
             Assert.True(item.Bools["IsRevert"]);
+        }
+
+        [Fact]
+        public void ANewLastSavedSnapshotAlsoRefreshesTheRevertTooltip()
+        {
+            var group = this.ActivatedGroup();
+            var raised = new List<string>();
+            group.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            this.simulation.LastSavedOrRevertedSnapshotName = "Base";
+
+            Assert.Contains("IsSnapshotRevertButtonEnabled", raised);
+            Assert.Contains("RevertToolTip", raised);
         }
     }
 }
