@@ -44,6 +44,17 @@ namespace SimCentral.ExcelAddIn.Tests
         }
 
         [Fact]
+        public void WriteOfACellOnAnotherSheetHoldingAnExcelErrorSendsNotAvailable()
+        {
+            var sheets = Sheet(("C1", "=SCSETVALUE(Other!B1,\"M1\",\"T\")", "0"));
+            sheets.Add("Other", Sheet(("B1", "=NA()", "-2146826246"))["Sheet1"]);
+
+            var formula = Assert.Single(ZaldeLinFormulaFactory.CreateFormulas("Write", sheets, "S1", string.Empty, "SI"));
+
+            Assert.Equal("#N/A", formula.ItemValue);
+        }
+
+        [Fact]
         public void RefreshReadsValueFormulasInTheDefaultSimulationAndSnapshot()
         {
             var sheet = Sheet(("A1", "M1", "M1"), ("C1", "=SCVALUE(A1,\"T\")", "0"), ("D1", "=SCSETVALUE(\"1\",\"M1\",\"T\")", "0"));
@@ -51,6 +62,27 @@ namespace SimCentral.ExcelAddIn.Tests
             var formula = Assert.Single(ZaldeLinFormulaFactory.CreateFormulas("Refresh", sheet, "S1", "Snap", "SI"));
 
             Assert.Equal(("SCVALUE", "S1", "M1", "T", "Snap", true, "SI"), (formula.ItemKey, formula.SimulationName, formula.ModelName, formula.VariableName, formula.SnapshotName, formula.IncludeInCache, formula.DefaultUOMSlate));
+        }
+
+        [Fact]
+        public void RefreshReadsAnArgumentFromASheetWhoseNameIsQuoted()
+        {
+            var sheets = Sheet(("C1", "=SCVALUE('Other Sheet'!A1,\"T\")", "0"));
+            sheets.Add("Other Sheet", Sheet(("A1", "M1", "M1"))["Sheet1"]);
+
+            var formula = Assert.Single(ZaldeLinFormulaFactory.CreateFormulas("Refresh", sheets, "S1", "Snap", "SI"));
+
+            Assert.Equal("M1", formula.ModelName);
+        }
+
+        [Fact]
+        public void DynamicValueTakesItsTimeFromTheReferencedCell()
+        {
+            var sheet = Sheet(("A1", "2.5", "2.5"), ("C1", "=SCDYNVALUE(A1,\"M1\",\"T\")", "0"));
+
+            var formula = Assert.Single(ZaldeLinFormulaFactory.CreateFormulas("Refresh", sheet, "S1", "Snap", "SI"));
+
+            Assert.Equal(2.5, formula.TimeValue);
         }
     }
 }
