@@ -44,6 +44,18 @@ namespace SimCentral.ExcelAddIn.SharedData.Tests
             Assert.Equal(new[] { "S1" }, opened);
         }
 
+        [Theory]
+        [InlineData("SCVALUE", "Sim::S1.M1.T:Value{slate:SI}@\"Case {1}\"")]
+        [InlineData("SCSOLSTATE", "Sim::S1:SolnStatus@\"Case {1}\"")]
+        public void SnapshotNameWithBracesIsNamedAsWritten(string key, string item)
+        {
+            var formula = new ZaldeLinFormula { ItemKey = key, SimulationName = "S1", ModelName = "M1", VariableName = "T", SnapshotName = "Case {1}", DefaultUOMSlate = "SI" };
+
+            Builder(formula).CreateObjects();
+
+            Assert.Equal(item, formula.ItemName);
+        }
+
         [Fact]
         public void FormulaWithoutVariableOrWithUnknownSimulationIsNotRegistered()
         {
