@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Server.ApplicationServices.CopyPasteProcessor;
 using SimCentral.Server.ApplicationServices.UndoEngine;
 using SimCentral.Server.ApplicationServices.UoWProcessor;
 using SimCentral.Server.ApplicationServices.UserRole;
@@ -224,6 +226,47 @@ namespace SimCentral.Server.ApplicationServices.Tests
             var stream = Flowsheet.GetConnectors().OfType<IPortConnector>().Single();
             Assert.Equal("F1.Out", stream.FromPortRelativePath);
             Assert.Null(stream.ToPortModel);
+        }
+
+        /// <summary>The client flowsheet's CopyRecords (a MiniPI copy of values only), as 069's CopyRecordsCmd hands it to the copy/paste manager.</summary>
+        private string CopyValues(params string[] variables)
+        {
+            var work = FlowsheetWork(null);
+            work.DirtyItems = new[]
+            {
+                new ItemMsg
+                {
+                    Strings = new Dictionary<string, string> { { "SelectedSimObjectNames", string.Join(",", variables.Select(v => simulation.Name + "." + Flowsheet.Name + "." + v)) }, { "CopyType", "MiniPI" } },
+                    Bools = new Dictionary<string, bool> { { "CopyValuesOnly", true } },
+                },
+            };
+            return ServiceProvider.Instance.GetService<ICopyPasteManager>().GetCopiedData(work)["CSV"];
+        }
+
+        [Fact]
+        public void ACopiedNameThatIsNotFoundKeepsItsBlankRow()
+        {
+            AddModels("Valve", "V1");
+
+            Assert.Equal("\n" + CopyValues("V1.DP"), CopyValues("X9.DP", "V1.DP"));
+        }
+
+        [Fact]
+        public void ACopiedValueDoesNotDependOnTheServerCulture()
+        {
+            AddModels("Valve", "V1");
+            Apply(ChangeVariableWork("V1", "DP", Flowsheet.FindVariable("V1.DP").ObjectId, 1.5));
+            var culture = CultureInfo.CurrentCulture;
+            var invariant = CopyValues("V1.DP");
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(invariant, CopyValues("V1.DP"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>The client's role units of work (ClientDataAccess.CreateRole and RenameRole): the role namespace, no name key.</summary>
