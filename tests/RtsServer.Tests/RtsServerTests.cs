@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Google.Protobuf.WellKnownTypes;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RtsTaskCommon;
 using SimCentral.Rts.Shared.Settings;
@@ -74,6 +75,45 @@ namespace RtsServer.Tests
             Assert.Equal(
                 new[] { "Timestamp", "01/01/2024 00:00:00", "01/01/2024 01:00:00", "01/01/2024 02:00:00" },
                 File.ReadAllLines(Directory.GetFiles(logs, "completed_Sample_*.csv").Single()));
+        }
+
+        [Fact]
+        public void Backfill_over_a_range_with_an_unreadable_interval_ends_without_running()
+        {
+            using var scriptHost = new FakeScriptHost(f.StatePath("script_hosts_default_connection.json"));
+            scriptHost.Release.Set();
+            string settingsPath = Path.Combine(f.Root, "Sequences", "Sample", "sequence.json");
+            string settings = File.ReadAllText(settingsPath);
+            JObject sequence = JObject.Parse(settings);
+            sequence["timestamps"]["hourly"] = new JObject { ["start"] = "2024-01-01 00:00:00", ["end"] = "2024-01-01 02:00:00", ["interval"] = "1h" };
+            File.WriteAllText(settingsPath, sequence.ToString());
+            try
+            {
+                ServerRunReply reply = f.Client.StartBackfillRun(new ServerRunSequenceRequest { SequenceName = "Sample", HistTimestamp = "hourly" });
+                Assert.Equal(ServerRunStatus.Success, reply.ReplyStatus);
+
+                // The run ends and leaves the state instead of running the start time over and over.
+                bool Ended()
+                {
+                    try
+                    {
+                        return f.ReadSequenceState()["BackgroundRuns"]["Sample"] == null;
+                    }
+                    catch (JsonReaderException)
+                    {
+                        // Read while the server was writing it.
+                        return false;
+                    }
+                }
+
+                Assert.True(SpinWait.SpinUntil(Ended, Timeout));
+                Assert.Empty(scriptHost.Events);
+            }
+            finally
+            {
+                f.Client.StopBackfillRun(new ServerRunSequenceRequest { SequenceName = "Sample" });
+                File.WriteAllText(settingsPath, settings);
+            }
         }
 
         [Fact]
