@@ -327,16 +327,6 @@ namespace SimCentral.Client.ViewModel
             return collection.Where(item => item.SequenceId < firstSequenceIdFromSelection).OrderByDescending(item => item.SequenceId).FirstOrDefault();
         }
 
-        /// <summary>Gets the last sequence from selected items.</summary>
-        /// <param name="parameter">An object, The parameter.</param>
-        /// <returns>Returns the IReorderServiceCollectionItem for the last sequence from selected items.</returns>
-        private IReorderServiceCollectionItem GetLastSequenceObjectFromSelectedItems(object parameter)
-        {
-            // First() throws on an empty selection; the CanExecute checks return false in that
-            // case.
-            return this.GetSelectedItems(parameter.ToString()).OrderByDescending(item => item.SequenceId).First();
-        }
-
         /// <summary>Gets the BeforeItem of first Sequence from selected items.</summary>
         /// <param name="parameter">A string, The parameter.</param>
         /// <returns>Returns the IReorderServiceCollectionItem for the preceding item from first sequence Id.</returns>
@@ -455,16 +445,6 @@ namespace SimCentral.Client.ViewModel
             return lastItem?.SequenceId ?? 0;
         }
 
-        /// <summary>Gets the first sequence from selected items.</summary>
-        /// <param name="parameter">A string, The parameter.</param>
-        /// <returns>Return the IReorderServiceCollectionItem, The first selected item.</returns>
-        private IReorderServiceCollectionItem GetFirstSequenceObjectFromSelectedItems(string parameter)
-        {
-            // First() throws on an empty selection; the CanExecute checks return false in that
-            // case.
-            return this.GetSelectedItems(parameter).OrderBy(item => item.SequenceId).First();
-        }
-
         /// <summary>Gets the next item.</summary>
         /// <param name="collection">The collection.</param>
         /// <param name="lastSequenceIdFromSelection">An int, The last sequence identifier from selection.</param>
@@ -550,15 +530,6 @@ namespace SimCentral.Client.ViewModel
             }
 
             MoveFirstSelectedItems(selectedItems, ref reorderItems);
-        }
-
-        /// <summary>Gets the before items.</summary>
-        /// <param name="parameter">The parameter.</param>
-        /// <returns>Returns the IEnumerable IReorderServiceCollectionItem.</returns>
-        private IEnumerable<IReorderServiceCollectionItem> GetBeforeItemsFromFirstSelectedItem(string parameter)
-        {
-            int firstSequenceIdFromSelection = this.GetFirstSequenceIdFromSelectedItems(parameter);
-            return GetBeforeItems(this.editorCollectionDictionary[parameter], firstSequenceIdFromSelection);
         }
 
         /// <summary>Gets the before items.</summary>
@@ -657,15 +628,6 @@ namespace SimCentral.Client.ViewModel
             // Highest id in the whole list, not only the selection, or 0 for an empty list. The
             // selection fills the ids counting down from it.
             return selectedItem?.SequenceId ?? 0;
-        }
-
-        /// <summary>Gets the after items.</summary>
-        /// <param name="parameter">The parameter.</param>
-        /// <returns>Returns the IEnumerable IReorderServiceCollectionItem list of after items.</returns>
-        private IEnumerable<IReorderServiceCollectionItem> GetAfterItemsFromLastSequenceId(string parameter)
-        {
-            int lastSequenceId = this.GetLastSequenceIdFromSelectedItems(parameter);
-            return GetAfterItems(this.editorCollectionDictionary[parameter], lastSequenceId);
         }
 
         /// <summary>Gets the after items.</summary>

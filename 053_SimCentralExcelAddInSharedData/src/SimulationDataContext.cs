@@ -210,7 +210,7 @@ namespace SimCentral.ExcelAddIn.SharedData
                     LogUtilities.LogError(ex);
                     throw;
                 }
-            }, cancellationTokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Current);
+            }, pollingToken, TaskCreationOptions.LongRunning, TaskScheduler.Current);
         }
 
         /// <summary>

@@ -20,7 +20,8 @@ namespace SimCentral.Rts.ServerLib
         /// </summary>
         private readonly SemaphoreSlim queueCountSemaphore = new(0);
         /// <summary>
-        /// The PriorityQueue is not thread safe by itself; every access locks on queueLock here.
+        /// The PriorityQueue is not thread safe by itself; Enqueue, TryDequeue, Peek and UnorderedItems
+        /// lock on queueLock here.
         /// </summary>
         private readonly PriorityQueue<ScheduledRunInfo, int> queue = new();
         private readonly object queueLock = new();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -249,7 +248,7 @@ namespace SimCentral.Client.Shell.Debug
             // The client collects first, and that still happens when the server cannot be reached.
             GarbageCollectionSupport.Collect();
             var clientModel = serviceProvider.GetService<DataServices.Interfaces.IClientDataModel>();
-            if (!clientModel.ClientDataAccess.IsConnectedToServer || !clientModel.LibraryManager.Libraries.Any())
+            if (!clientModel.ClientDataAccess.IsConnectedToServer || clientModel.LibraryManager.Libraries.Count == 0)
             {
                 return Task.CompletedTask;
             }

@@ -29,8 +29,6 @@ namespace SimCentral.Client.Shell.Helpers
         private readonly XamDockManager mainDockManager;
         private readonly IHelpUtilities helpUtilities;
         private readonly ITelemetryService telemetryService;
-        private EventHandler selectedSimObjectOnCleanupCalled;
-        private EventHandler<PaneClosedEventArgs> contentPaneViewOnClosed;
         private readonly Dictionary<ContentPane, EventHandler<PaneClosedEventArgs>> closedHandlers = new Dictionary<ContentPane, EventHandler<PaneClosedEventArgs>>();
         private readonly Dictionary<ContentPane, EventHandler> cleanupHandlers = new Dictionary<ContentPane, EventHandler>();
 
@@ -152,16 +150,16 @@ namespace SimCentral.Client.Shell.Helpers
         {
             // The closed handler and cleanup handler are kept per content pane so each pane's own
             // delegates can be unsubscribed later.
-            this.contentPaneViewOnClosed = (_, args) => { this.ContentPaneClosedEvent(pane, args); };
-            this.closedHandlers[contentPaneView] = this.contentPaneViewOnClosed;
-            contentPaneView.Closed += this.contentPaneViewOnClosed;
+            EventHandler<PaneClosedEventArgs> contentPaneViewOnClosed = (_, args) => { this.ContentPaneClosedEvent(pane, args); };
+            this.closedHandlers[contentPaneView] = contentPaneViewOnClosed;
+            contentPaneView.Closed += contentPaneViewOnClosed;
             // The cleanup subscription is made only for panes bound to an object that belongs to a
             // simulation.
             if ((pane.GetSimObjectFromPane(contentPaneView)).Sim != null)
             {
-                this.selectedSimObjectOnCleanupCalled = (sender, _) => { this.CleanupCalledHandler(sender, pane); };
-                this.cleanupHandlers[contentPaneView] = this.selectedSimObjectOnCleanupCalled;
-                selectedSimObject.CleanupCalled += this.selectedSimObjectOnCleanupCalled;
+                EventHandler selectedSimObjectOnCleanupCalled = (sender, _) => { this.CleanupCalledHandler(sender, pane); };
+                this.cleanupHandlers[contentPaneView] = selectedSimObjectOnCleanupCalled;
+                selectedSimObject.CleanupCalled += selectedSimObjectOnCleanupCalled;
             }
         }
 
@@ -364,14 +362,12 @@ namespace SimCentral.Client.Shell.Helpers
                 if (this.cleanupHandlers.TryGetValue(contentPane, out var cleanupHandler))
                     selectedSimObject.CleanupCalled -= cleanupHandler;
                 this.cleanupHandlers.Remove(contentPane);
-                this.selectedSimObjectOnCleanupCalled = null;
             }
 
             if (this.closedHandlers.TryGetValue(contentPane, out var closedHandler))
             {
                 contentPane.Closed -= closedHandler;
                 this.closedHandlers.Remove(contentPane);
-                this.contentPaneViewOnClosed = null;
             }
         }
 

@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
 using Ixvoto.Utilities.Utilities;

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using System.Threading.Tasks;
 using System.Windows.Input;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;

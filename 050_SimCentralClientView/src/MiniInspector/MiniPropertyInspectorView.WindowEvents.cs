@@ -14,6 +14,8 @@ namespace SimCentral.Client.View.MiniInspector
                 rootWindow.PreviewMouseDown += OnCurrentApplicationPreviewMouseDown;
                 rootWindow.Deactivated += OnCurrentApplicationDeactivated;
                 rootWindow.PreviewDragEnter += RootWindowPreviewDragEnter;
+                rootWindow.PreviewDragLeave += RootWindowPreviewDragEnded;
+                rootWindow.PreviewDrop += RootWindowPreviewDragEnded;
             }
         }
 
@@ -24,6 +26,8 @@ namespace SimCentral.Client.View.MiniInspector
                 rootWindow.PreviewMouseDown -= OnCurrentApplicationPreviewMouseDown;
                 rootWindow.Deactivated -= OnCurrentApplicationDeactivated;
                 rootWindow.PreviewDragEnter -= RootWindowPreviewDragEnter;
+                rootWindow.PreviewDragLeave -= RootWindowPreviewDragEnded;
+                rootWindow.PreviewDrop -= RootWindowPreviewDragEnded;
             }
         }
     }

@@ -286,15 +286,6 @@ namespace SimCentral.Client.View.MiniInspector
                 // A drag-drop counts only while the popup is open. Drops into the window while it
                 // is closed leave the flag unchanged.
                 isDragInProgress = true;                
-
-                UIElement window = sender as UIElement;
-                if (window != null)
-                {
-                    window.PreviewDragLeave -= RootWindowPreviewDragEnded;
-                    window.PreviewDragLeave += RootWindowPreviewDragEnded;
-                    window.PreviewDrop -= RootWindowPreviewDragEnded;
-                    window.PreviewDrop += RootWindowPreviewDragEnded;
-                }
             }
         }
 

@@ -71,9 +71,7 @@ namespace SimCentral.Client.ViewModel.Advanced
             {
                 // Starts a separate process with no handle kept, so nothing here tracks or stops
                 // it.
-                using (Process.Start(this.tdmExecutablePath))
-                {
-                }
+                Process.Start(this.tdmExecutablePath)?.Dispose();
             }
             else
             {

@@ -276,15 +276,5 @@ namespace SimCentral.Client.ViewModel.Behaviors
         {
             return selectedIndependentVariableDisplayUnits != null && !selectedIndependentVariableDisplayUnits.Equals(independentVariableInternalUnit, StringComparison.Ordinal);
         }
-
-        private static int RowsToPasteInClipboard(string clipboardData)
-        {
-            var rowsToPaste = 0;
-            if (clipboardData != null)
-            {
-                rowsToPaste += clipboardData.Count((c) => c == '\n');
-            }
-            return rowsToPaste;
-        }
     }
 }

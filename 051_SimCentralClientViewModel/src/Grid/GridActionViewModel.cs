@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Ixvoto.Utilities;
+using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
@@ -16,6 +17,7 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IUIServices;
 using SimCentral.Client.ViewModel.FluidEditor;
 using SimCentral.Client.ViewModel.FluidEditor.PureComponentData;
 using UnitOfWorkMsg = NextGenServices.Contract.ISimSessionService.Messages.UnitOfWorkMsg;
@@ -75,7 +77,7 @@ using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
                     {
                         if (task.IsFaulted)
                         {
-                            MessageBox.Show(task.Exception.GetBaseException().Message);
+                            ServiceProvider.Instance.GetService<IDisplayMessageService>().DisplayMessage(task.Exception.GetBaseException().Message);
                             return;
                         }
 

@@ -143,13 +143,8 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         private void GetErrorToolTip()
         {
-            // The error tooltip is applied first and then replaced by the validation message when
-            // there is one; an empty string is used when there is neither.
+            // The validation message, else the error tooltip, else an empty string.
             var errorInfoAndToolTip = model.ErrorList.GetErrorInfoAndToolTip(ModelErrorType.SourceSubmodel);
-            if (errorInfoAndToolTip != null)
-            {
-                ToolTip = errorInfoAndToolTip.Tooltip;
-            }
             ToolTip = !string.IsNullOrEmpty(model.SubmodelValidationMsg) ? model.SubmodelValidationMsg : (errorInfoAndToolTip != null ? errorInfoAndToolTip.Tooltip : string.Empty);
         }
 

@@ -2,9 +2,9 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
 {
     using System;
     using System.Collections.Specialized;
-    using System.Linq;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
+    using System.Linq;
     using System.Windows.Input;
 
     using Ixvoto.Utilities.ViewModel;

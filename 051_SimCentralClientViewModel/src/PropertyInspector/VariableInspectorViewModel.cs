@@ -414,22 +414,14 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 // true, so the result is the same in any order.
                 Parallel.For(0, items.Count, (i, state) =>
                 {   
-
-                    try
+                    if (badgesArguments.IsVariablesInputError && badgesArguments.IsVariablesInputWarning && badgesArguments.IsVariablesNotSolved)
                     {
-                        if (badgesArguments.IsVariablesInputError && badgesArguments.IsVariablesInputWarning && badgesArguments.IsVariablesNotSolved)
-                        {
-                            // Stop only prevents new iterations from starting; iterations already
-                            // running still finish.
-                            state.Stop();
-                            return;
-                        }
-                        UpdateVariableBadgeStatus(items[i], badgesArguments);
+                        // Stop only prevents new iterations from starting; iterations already
+                        // running still finish.
+                        state.Stop();
+                        return;
                     }
-                    catch (Exception )
-                    {
-                        throw;
-                    }
+                    UpdateVariableBadgeStatus(items[i], badgesArguments);
                 });
                 }).ConfigureAwait(true);
             }

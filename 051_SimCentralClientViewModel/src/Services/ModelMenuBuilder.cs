@@ -510,12 +510,8 @@ namespace SimCentral.Client.ViewModel.Services
             if (library.Owner is ISimulation owner)
             {
                 owner.PropertyChanged -= LibraryPropertyChanged;
-                library.PropertyChanged -= LibraryPropertyChanged;
             }
-            else
-            {
-                library.PropertyChanged -= LibraryPropertyChanged;
-            }
+            library.PropertyChanged -= LibraryPropertyChanged;
             UnRegisterLibraryModelChangeEvents(library);
         }
 

@@ -365,7 +365,7 @@ namespace SimCentral.ExcelAddIn.SharedData.ObjectBuilders
 
                     // Finds the first valid object with the same key, and
                     // marks it as a duplicate as well.
-                    var itemIndex = Array.FindIndex(Objects, t => t.IsValid && t.ItemName?.Split('{')[0] == formulaWoUom);
+                    var itemIndex = Array.FindIndex(Objects, t => t.IsValid && GetFormulaWithoutUom(t) == formulaWoUom);
                     Objects[itemIndex].ItemValue = "#DUPLICATE";
                     writeValues.RemoveAt(actualItemSequence);
                     validFormulaRange[formulaWoUom] = -1;

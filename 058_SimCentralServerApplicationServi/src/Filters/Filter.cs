@@ -77,7 +77,7 @@ namespace SimCentral.Server.ApplicationServices.Filters
             Filter copy = new Filter(newName);
             copy.FilterType = this.FilterType;
             copy.IsCustom = this.IsCustom;
-            copy.FilterElements.AddRange(this.filterElements);
+            copy.FilterElements.AddRange(this.FilterElements);
             return copy;
         }
 

@@ -781,11 +781,8 @@ namespace SimCentral.ExcelAddIn
 
         private static string GetNodeIdFromRibbonControlName(RibbonButton ribbonControl)
         {
-            // The node id stored in the button's Tag is returned as it is. Decoding the control id
-            // is only a fallback for a button without a Tag: TrimStart takes away any leading
-            // characters found in the set "uomButton", and an underscore that was in the node id
-            // comes back as "-".
-            return ribbonControl.Tag as string ?? ribbonControl.Id.TrimStart("uomButton".ToCharArray()).Replace("_Dot_", ".").Replace("_Colon_", ":").Replace("_", "-");
+            // The node id stored in the button's Tag is returned as it is.
+            return (string)ribbonControl.Tag;
         }
 
         private void SetRefreshedUomSlateMenu()

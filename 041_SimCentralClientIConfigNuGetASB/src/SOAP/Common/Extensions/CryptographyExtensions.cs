@@ -173,8 +173,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
                         {
                             using (var encryptionAlgorithm = GetSymmetricAlgorithm(algorithm))
                             {
-                                var keySizes = encryptionAlgorithm.LegalKeySizes;
-
                                 //set key
                                 encryptionAlgorithm.Key = GetLegalKey(encryptionAlgorithm, symmetricKey);
 
@@ -232,8 +230,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
                         {
                             using (var encryptionAlgorithm = GetSymmetricAlgorithm(algorithm))
                             {
-                                var keySizes = encryptionAlgorithm.LegalKeySizes;
-
                                 //set key
                                 encryptionAlgorithm.Key = GetLegalKey(encryptionAlgorithm, symmetricKey);
 
@@ -295,8 +291,6 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
                     {
                         using (var encryptionAlgorithm = GetSymmetricAlgorithm(algorithm) )
                         {
-                            var keySizes = encryptionAlgorithm.LegalKeySizes;
-
                             //set key
                             encryptionAlgorithm.Key = GetLegalKey(encryptionAlgorithm, symmetricKey);
                             //set iv

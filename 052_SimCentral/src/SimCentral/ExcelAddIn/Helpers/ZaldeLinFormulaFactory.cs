@@ -114,7 +114,7 @@ namespace SimCentral.ExcelAddIn.Helpers
                             retVal.SnapshotName = GetValue(zaldelinCellCache, currentWorksheetName, position, formulaParameter);
                             break;
                         case 5:
-                            SetTimeValue(new[] { GetValue(zaldelinCellCache, currentWorksheetName, position, formulaParameter) }, new[] { 0 }, 0, retVal);
+                            SetTimeValue(GetValue(zaldelinCellCache, currentWorksheetName, position, formulaParameter), retVal);
                             break;
                         default:
                             break;
@@ -182,11 +182,11 @@ namespace SimCentral.ExcelAddIn.Helpers
             }
         }
 
-        private static void SetTimeValue(string[] formulaParameters, int[] parameterIndices, int i, SimCentral.ExcelAddIn.SharedData.ZaldeLinFormula retVal)
+        private static void SetTimeValue(string value, SimCentral.ExcelAddIn.SharedData.ZaldeLinFormula retVal)
         {
             double time;
             // Text that is not a number leaves TimeValue unchanged and raises no error.
-            if (double.TryParse(formulaParameters[parameterIndices[i]], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out time))
+            if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out time))
             {
                 retVal.TimeValue = time;
             }
