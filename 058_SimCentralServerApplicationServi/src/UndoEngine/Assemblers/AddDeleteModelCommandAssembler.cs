@@ -170,19 +170,22 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
     private static void RecordSnapshotForGVars(
       Changeset changeset, UnitOfWorkMsg work, ISimulation simulation)
     {
-      // Only the first new item's model type is checked for global variables.
-      string modelType = work.NewItems[0].ModelType;
-      LmModelBase lmModel = simulation.MainFlowsheet.FindModelType(modelType);
-
-      // Skipped when an Old snapshot already exists, so a second call never overwrites it.
-      if (lmModel != null && !changeset.SnapshotsPair.ContainsKey(OldKey))
+      // Every new item's model type is checked for global variables.
+      foreach (ItemMsg newItem in work.NewItems)
       {
-        // Global variables or parameters are shared outside the model, so only a full snapshot can
-        // restore them.
-        if (lmModel.VariableDictionary.Any(b => b.IsGlobal) ||
-            lmModel.ParameterDictionary.Any(b => b.IsGlobal))
+        string modelType = newItem.ModelType;
+        LmModelBase lmModel = simulation.MainFlowsheet.FindModelType(modelType);
+
+        // Skipped when an Old snapshot already exists, so a second call never overwrites it.
+        if (lmModel != null && !changeset.SnapshotsPair.ContainsKey(OldKey))
         {
-          TakeFullSnapshot(changeset, OldKey, simulation);
+          // Global variables or parameters are shared outside the model, so only a full snapshot can
+          // restore them.
+          if (lmModel.VariableDictionary.Any(b => b.IsGlobal) ||
+              lmModel.ParameterDictionary.Any(b => b.IsGlobal))
+          {
+            TakeFullSnapshot(changeset, OldKey, simulation);
+          }
         }
       }
     }
