@@ -113,7 +113,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
                 if (arrayName != null)
                 {
                     // The TryGet result is ignored; if it fails, instanceValue holds the out
-                    // default and ToString below throws on null.
+                    // default and a null value is recorded below.
                     parameter.TryGetArrayElementValue(arrayName, out instanceValue);
                     hasBeenSetByUser = parameter.GetElementIsSetByUser(arrayName);
                 }
@@ -141,7 +141,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
                                         {
                                             {
                                                 arrayName == null ? "Value" : "Value[" + arrayName + "]",
-                                                instanceValue.ToString()
+                                                instanceValue == null ? null : instanceValue.ToString()
                                             }
                                         }
                                   : null,
