@@ -172,12 +172,13 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
         /// <summary>
         /// A port that is disconnected leaves a placeholder only if the key was already present.
-        /// Otherwise no FromPort entry is added. When FromPort is set, Strings must be non-null.
+        /// Otherwise no FromPort entry is added. When FromPort is set, Strings is created if null.
         /// </summary>
         private static void UpdateItemMessageFromPort(ItemMsg itemMessage, IPortConnector connector)
         {
             if (connector.FromPort != null)
             {
+                itemMessage.Strings ??= new System.Collections.Generic.Dictionary<string, string>();
                 itemMessage.Strings[FromPort] = connector.FromPort.RelativePath;
             }
             else
@@ -191,12 +192,13 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
         /// <summary>
         /// Same rule as the from port: a placeholder is written only when the ToPort key already
-        /// exists, and Strings must be non-null when ToPort is set.
+        /// exists, and Strings is created if null when ToPort is set.
         /// </summary>
         private static void UpdateItemMessageToPort(ItemMsg itemMessage, IPortConnector connector)
         {
             if (connector.ToPort != null)
             {
+                itemMessage.Strings ??= new System.Collections.Generic.Dictionary<string, string>();
                 itemMessage.Strings[ToPort] = connector.ToPort.RelativePath;
             }
             else
