@@ -111,11 +111,11 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
                     // Flips the hidden flag, where "Y" means hidden and anything else means shown.
                     // For example, "Y" becomes empty and empty becomes "Y". All current equation
-                    // doubles are added too, so Add throws if both hidden keys appear in one item.
+                    // doubles are set too, once per key even if both hidden keys appear in one item.
                     newWork.DirtyItems[counter].Strings[stringKeyValuePair.Key] = newWork.DirtyItems[counter].Strings[stringKeyValuePair.Key] == "Y" ? string.Empty : "Y";
                     foreach (var item in flowsheetEquation.DoublesDictionary)
                     {
-                        newWork.DirtyItems[counter].Doubles.Add(item.Key, item.Value);
+                        newWork.DirtyItems[counter].Doubles[item.Key] = item.Value;
                     }
 
                 }
