@@ -175,8 +175,8 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
         private void AddParentCanvasStringsToDirtyItem(IGraphicalContainer graphicalContainer, ItemMsg dirtyItem, string graphicalObjectName)
         {
-              Dictionary<string, string> graphicalStrings =
-                graphicalContainer.GraphicalObjectsDictionary[graphicalObjectName].StringsDictionary;
+              Dictionary<string, string> graphicalStrings = new Dictionary<string, string>(
+                graphicalContainer.GraphicalObjectsDictionary[graphicalObjectName].StringsDictionary);
             AddGraphicalProperty(graphicalStrings);
             
             // FromReference and ToReference stay unprefixed. Every other key becomes
@@ -195,7 +195,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
         /// <summary>
         /// This fills defaults only for keys that are absent, so the snapshot always restores these
         /// properties even when they were never set. TryAdd writes the defaults into the
-        /// container's own dictionary.
+        /// dictionary it is given.
         /// </summary>
         protected virtual  void AddGraphicalProperty(Dictionary<string, string> strings)
         {
