@@ -183,7 +183,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
                 } : null,
                 Strings = item.Strings != null && item.Strings.Count > 0 ? new Dictionary<string, string>
                 {
-                    { arrayName == null ? "Value" : $"Value[{arrayName}]", instanceValue.ToString() }
+                    { arrayName == null ? "Value" : $"Value[{arrayName}]", instanceValue?.ToString() }
                 } : null
             };
 
