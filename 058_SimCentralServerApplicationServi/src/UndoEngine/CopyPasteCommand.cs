@@ -145,7 +145,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             Task<AnalyzeAndSolveResult> returnValue = null;
             if (isNewItem)
             {
-                if (Changeset.SnapshotsPair.ContainsKey(key))
+                if (pasteSource == null && Changeset.SnapshotsPair.ContainsKey(key))
                 {
                     // A full snapshot exists for this key, so the usual analyze-and-solve is
                     // skipped and RevertModelSnapshot restores the state from the snapshot
