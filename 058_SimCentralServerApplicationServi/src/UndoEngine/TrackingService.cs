@@ -324,6 +324,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
         {
             // Only ModelConversionData is accepted here; any other data type fails the cast. No
             // command is created when no models were converted.
+            this.Command = null;
             var simulationData = (ModelConversionData)baseSimulationData;
             if (simulationData.ConvertedModelIds.Count == 0)
             {
@@ -644,6 +645,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             }
 
             this.TrackFlowSheetLayOutChanges(dirtyMessages, unitOfWorkMsg, simObject);
+            this.workGroup.Remove(workGroupId);
         }
 
         private void TrackFlowSheetLayOutChanges(List<UnitOfWorkMsg> dirtyMessages, UnitOfWorkMsg unitOfWorkMsg, ISimObject simObject)
@@ -1386,10 +1388,10 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
         private void TrackParameterAndVariable(UnitOfWorkMsg unitOfWorkMsg, ISimObject simObject,
             string selectedSimObjects)
         {
-            // When nothing is selected, no command is created and Command keeps its previous
-            // value.
+            // When nothing is selected, no command is created and Command is cleared.
             if (string.IsNullOrEmpty(selectedSimObjects))
             {
+                this.Command = null;
                 return;
             }
             var selectedSimObjectSplit = selectedSimObjects.SplitComma();
