@@ -48,8 +48,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor.FluidReference
 
             var itemMessage = work.DirtyItems.FirstOrDefault();
 
-            // The task is not awaited. Exceptions inside it, such as a bad operation id or a
-            // missing library, never reach the caller.
+            // The task is not awaited. Exceptions inside it, such as a bad operation id or an
+            // unknown simulation, never reach the caller.
             Task.Run(() =>
             {
                 var uow = AssembleChildItemMsgVisitor.CreateLongOperationUnitOfWorkMsg(
@@ -59,7 +59,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor.FluidReference
 
                 // Only the first referenced library is searched. An unknown name yields null,
                 // which the reply below reports as false.
-                var fluidTypeObject = (IFluidType)simulation.Libraries.FirstOrDefault().GetChildByName(fluidType);
+                var fluidTypeObject = (IFluidType)simulation.Libraries.FirstOrDefault()?.GetChildByName(fluidType);
 
                 uow.NewItems = new[]
                 {
