@@ -155,8 +155,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 }
 
                 // Runs after the switch for any item type, so a connection model also queues its
-                // referenced model instance; a null ReferencedModelInstance throws here.
-                if (simObject is IConnectionModel connectionModel)
+                // referenced model instance when it has one.
+                if (simObject is IConnectionModel connectionModel && connectionModel.ReferencedModelInstance != null)
                 {
                     IModelInstance model = connectionModel.ReferencedModelInstance;
                     deleteModelInSimulationData.Models.Add(new SimObjectData(model.ObjectId, model.Name, model.Revision));
