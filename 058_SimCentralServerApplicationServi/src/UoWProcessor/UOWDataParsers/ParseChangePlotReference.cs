@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using SimCentral.Server.Repository;
 using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
@@ -42,9 +43,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers
         /// </summary>
         public static bool TryParse(ChangeGraphicalAttributeData parsed, Dictionary<string, string> strings)
         {
-        // Any non-empty strings dictionary succeeds, even when none of its keys pass the filter,
-        // so the call can return true with no properties copied.
-        if (!CollectionUtilities.IsNullOrEmpty(strings))
+        // Succeeds only when the strings dictionary holds at least one key that passes the filter,
+        // so the call returns true only when properties are copied.
+        if (!CollectionUtilities.IsNullOrEmpty(strings) && PlotReferenceGraphicalDoubleAttributes.Any(strings.ContainsKey))
         {
             // These alignment values arrive as strings, despite the field name.
             BaseSimulationDataParser.FilterAndMergeDictionary(PlotReferenceGraphicalDoubleAttributes, strings, parsed.StringProperties);
