@@ -138,6 +138,11 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             }
 
             var simulation = FindSimulation(snapshotNameArray[0]);
+            if (simulation == null)
+            {
+                result = null;
+                return MessageType.Unknown;
+            }
             ParseConstructParsed(changeVariableData, snapshotNameArray, simulation.MainIFlowsheet.Name);
 
             // Only the first dirty item is inspected; bools are checked before doubles, then
