@@ -427,7 +427,11 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         private Task<Saved> AddShape(AddShapeData addShapeData)
         {
             var simulation = FindSimulation(addShapeData.SimulationName);
-            // No null check is made, so an unknown simulation name throws here.
+            // An unknown simulation name fails the request, as in the other handlers.
+            if (simulation == null)
+            {
+                return Task.FromResult(Saved.Failed);
+            }
             var flowsheet = simulation.MainIFlowsheet;
             TrackFlowsheet(simulation);
             IShape newShape;
@@ -461,6 +465,10 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         private Task<Saved> AddGraphicalFlowsheet(AddShapeData addFlowsheetData)
         {
             var simulation = FindSimulation(addFlowsheetData.SimulationName);
+            if (simulation == null)
+            {
+                return Task.FromResult(Saved.Failed);
+            }
             TrackFlowsheet(simulation);
             var subFlowsheet = simulation.MainIFlowsheet.AddSubFlowsheet(null, addFlowsheetData.GraphicalProperties);
             var result = simulation.Save(false);
