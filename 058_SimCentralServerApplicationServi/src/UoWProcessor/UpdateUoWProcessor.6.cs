@@ -37,9 +37,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         }
       }
 
-      // This check is outside the null guard above, so a null ItemType throws here; an empty one
-      // falls through to Unknown.
-      if (modelType.Equals("TrendReference", StringComparison.Ordinal) || modelType.Equals("ProfileReference", StringComparison.Ordinal))
+      // This check is outside the null guard above; a null or empty ItemType falls through to
+      // Unknown.
+      if (string.Equals(modelType, "TrendReference", StringComparison.Ordinal) || string.Equals(modelType, "ProfileReference", StringComparison.Ordinal))
       {
         var returnMessage = this.ParseChangePlotReferenceGraphicalAttributeMessage(out result);
         // A reference change that produced no data is reported as Unknown rather than as
