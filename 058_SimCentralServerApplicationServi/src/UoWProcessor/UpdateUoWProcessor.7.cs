@@ -213,12 +213,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         private Task<Saved> RenameLibWithDirtyItems(WorkInProgress libUpdates)
         {
             var saved = Task.FromResult(Saved.NoFile);
-            foreach (var dirtyItem in this.work.DirtyItems)
+            foreach (var itemMsg in this.DirtyItemsWithRename())
             {
-                foreach (var itemMsg in this.DirtyItemsWithRename())
-                {
-                    saved = saved.With(this.RenameLibActual(libUpdates, dirtyItem, itemMsg));
-                }
+                saved = saved.With(this.RenameLibActual(libUpdates, itemMsg, itemMsg));
             }
 
             return saved;
@@ -781,7 +778,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 // afterwards.
                 this.work.NewItems = new[] { this.work.NewItems[0] };
 
-                this.AddFlowsheetVariableOrParameterWithoutReference(addFlowsheetVariableData);
+                saved = this.AddFlowsheetVariableOrParameterWithoutReference(addFlowsheetVariableData);
 
                 // The name is read after the add runs, so the label's "@Temp" placeholder becomes
                 // the name the variable was actually given.
@@ -795,7 +792,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                 var autoVariableReferenceData = addFlowsheetVariableData.VariableReferenceData;
                 
                 // IF: Do not fail, try for the most complete solution -- in this case resuling in an error message.
-                saved.With(this.AddVariableReference(autoVariableReferenceData));
+                saved = saved.With(this.AddVariableReference(autoVariableReferenceData));
                 
                 // Change the graphic attribute. Change graphical attribute data has the InstanceName the same as the
                 // work.NewItems[0]. update them with the new name.
