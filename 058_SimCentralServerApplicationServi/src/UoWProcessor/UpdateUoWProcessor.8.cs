@@ -31,7 +31,8 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
         [MustUseReturnValue]
         private Task<Saved> AddFlowsheetVariableOrParameterWithoutReference(AddFlowsheetVariableData addFlowsheetVariableData)
         {
-            // The result always stays Saved.False, even though the simulation is saved below.
+            // The result stays Saved.False unless the save below fails or has not finished:
+            // With keeps the first value when the save completes normally.
             Task<Saved> res = Task.FromResult(Saved.False);
             ISimulation simulation = this.simulationManager.FindSimulation(addFlowsheetVariableData.SimulationName);
 
@@ -179,7 +180,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     simulation.SimulationUndoRedo.CommitTrackChanges();
                 }
 
-                simulation.Save(true);
+                res = res.With(simulation.Save(true));
             }
             return res;
         }
@@ -280,10 +281,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     if (sim.PrimaryKeyDictionary.TryGetValueFromHandle(dirtyItem.ObjectId, out ISimObject canvasObject))
                     {
                         ((ModelKernel)canvasObject).container.CanvasBackgroundColor = dirtyItem.Strings.Values.First();
-                        // With's result is thrown away here and in several cases below; those
-                        // cases do not replace aasResult, so the returned task does not carry
-                        // their outcome.
-                        aasResult.With(this.simulationManager.SaveSimulation((ISimulation)sim));
+                        aasResult = aasResult.With(this.simulationManager.SaveSimulation((ISimulation)sim));
                     }
 
                     break;
@@ -296,7 +294,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     {
                         MessageType msgType = this.ProcessSingleNewItem(newItem, out IBaseSimulationData resultData);
 
-                        aasResult.With(this.ProcessSwitch(resultData, msgType, syncMode, solveAndSave, sim, newItem));
+                        aasResult = aasResult.With(this.ProcessSwitch(resultData, msgType, syncMode, solveAndSave, sim, newItem));
                     }
 
                     break;
@@ -409,7 +407,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 
                         // Each dirty parameter is re-dispatched as a single ChangeParameter with
                         // its own item, so it goes through the same path as a standalone change.
-                        aasResult.With(this.ProcessSwitch(changeParameterData, MessageType.ChangeParameter, syncMode, solveAndSave, sim, dirtyItemMsg));
+                        aasResult = aasResult.With(this.ProcessSwitch(changeParameterData, MessageType.ChangeParameter, syncMode, solveAndSave, sim, dirtyItemMsg));
                     }
 
                     break;
@@ -431,68 +429,68 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
                     break;
 
                 case MessageType.ExternalTagMappingData:
-                    aasResult.With(ProcessExternalTagMappingData((ExternalTagMappingData)parsedResult));
+                    aasResult = aasResult.With(ProcessExternalTagMappingData((ExternalTagMappingData)parsedResult));
                     break;
 
                 case MessageType.AddFlowsheetVariableOrParameter:
-                    aasResult.With(this.AddFlowsheetVariableOrParameter((AddFlowsheetVariableData)parsedResult));
+                    aasResult = aasResult.With(this.AddFlowsheetVariableOrParameter((AddFlowsheetVariableData)parsedResult));
                     break;
 
                 case MessageType.UpdatePreferences:
-                    aasResult.With(this.ProcessUpdatePreferences(sim));
+                    aasResult = aasResult.With(this.ProcessUpdatePreferences(sim));
                     break;
                 case MessageType.AddModelAndModelReferences:
-                    aasResult.With(ProcessAddModelAndModelReferencesToSimulation(parsedResult, item));
+                    aasResult = aasResult.With(ProcessAddModelAndModelReferencesToSimulation(parsedResult, item));
                     break;
                 case MessageType.RenameGraphicalObject:
-                    aasResult.With(ProcessGraphicalContainerObjectRename(parsedResult, false));
+                    aasResult = aasResult.With(ProcessGraphicalContainerObjectRename(parsedResult, false));
                     break;
                 case MessageType.AddGraphicalObject:
-                    aasResult.With(ProcessAddGraphicalObject(sim));
+                    aasResult = aasResult.With(ProcessAddGraphicalObject(sim));
                     break;
                 case MessageType.AddTimeSeries:
-                    aasResult.With(this.AddTrendTimeSeries((TrendTimeSeriesData)parsedResult));
+                    aasResult = aasResult.With(this.AddTrendTimeSeries((TrendTimeSeriesData)parsedResult));
                     break;
                 case MessageType.Description:
-                    aasResult.With(this.UpdateDescription(sim));
+                    aasResult = aasResult.With(this.UpdateDescription(sim));
                     break;
 
                 case MessageType.DeleteTimeSeries:
-                    aasResult.With(this.DeleteTrendTimeSeries((TrendTimeSeriesData)parsedResult));
+                    aasResult = aasResult.With(this.DeleteTrendTimeSeries((TrendTimeSeriesData)parsedResult));
                     break;
 
                 case MessageType.RenameGraphicalContainerObject:
-                    aasResult.With(ProcessGraphicalContainerObjectRename(parsedResult, true));
+                    aasResult = aasResult.With(ProcessGraphicalContainerObjectRename(parsedResult, true));
                     break;
                 case MessageType.Snapshot:
-                    aasResult.With(this.ProcessSnapshotActions(sim));
+                    aasResult = aasResult.With(this.ProcessSnapshotActions(sim));
                     break;
                 case MessageType.AddFlowsheetEquation:
-                    aasResult.With(this.AddFlowsheetEquation((FlowsheetEquationData)parsedResult));
+                    aasResult = aasResult.With(this.AddFlowsheetEquation((FlowsheetEquationData)parsedResult));
                     break;
                 case MessageType.ChangeFlowsheetEquation:
-                    aasResult.With(this.ChangeFlowsheetEquation((FlowsheetEquationData)parsedResult));
+                    aasResult = aasResult.With(this.ChangeFlowsheetEquation((FlowsheetEquationData)parsedResult));
                     break;
                 case MessageType.ExtensionModel:
-                    aasResult.With(this.ProcessExtensionModels((ISimulation)sim));
+                    aasResult = aasResult.With(this.ProcessExtensionModels((ISimulation)sim));
                     break;
                 case MessageType.ConnectionModelConfiguration:
-                    aasResult.With(this.ProcessConnectionModelConfiguration((ISimulation)sim));
+                    aasResult = aasResult.With(this.ProcessConnectionModelConfiguration((ISimulation)sim));
                     break;
                 case MessageType.AddProfileItem:
-                    aasResult.With(this.AddProfileItemData((ProfileData)parsedResult));
+                    aasResult = aasResult.With(this.AddProfileItemData((ProfileData)parsedResult));
                     break;
                 case MessageType.UpdateProfileItem:
-                    aasResult.With(this.UpdateProfileItemData((ProfileItemData)parsedResult));
+                    aasResult = aasResult.With(this.UpdateProfileItemData((ProfileItemData)parsedResult));
                     break;
                 case MessageType.DeleteProfileItem:
-                    aasResult.With(this.DeleteProfileItem((ProfileData)parsedResult));
+                    aasResult = aasResult.With(this.DeleteProfileItem((ProfileData)parsedResult));
                     break;
                 case MessageType.AddProfileVariableItem:
-                    aasResult.With(this.AddProfileVariableItemData((ProfileVariableItemData)parsedResult));
+                    aasResult = aasResult.With(this.AddProfileVariableItemData((ProfileVariableItemData)parsedResult));
                     break;
                 case MessageType.DeleteProfileVariableItem:
-                    aasResult.With(this.DeleteProfileVariableItemData((ProfileVariableItemData)parsedResult));
+                    aasResult = aasResult.With(this.DeleteProfileVariableItemData((ProfileVariableItemData)parsedResult));
                     break;
                 case MessageType.Skip:
                     //do nothing
