@@ -279,7 +279,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             
             sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
             sim.AnalyzeAndSolve(new WorkInProgress(), modelToSolve: flowsheet);
-            sim.Save();
+            saved = saved.With(sim.Save());
             CommitTrackChanges(sim);
             return saved;
         }
@@ -339,7 +339,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             {
                 sim.SetNeedsSolveAnalyzeForTopObject(true, true, false);
                 sim.AnalyzeAndSolve(new WorkInProgress(), modelToSolve: flowsheet);
-                sim.Save();
+                saved = saved.With(sim.Save());
                 CommitTrackChanges(sim);
             }
 
