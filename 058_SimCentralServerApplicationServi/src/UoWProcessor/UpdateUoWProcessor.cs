@@ -175,6 +175,11 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 				}
 			}
 
+			if (parameter == null)
+			{
+				return toReturn;
+			}
+
 			toReturn = toReturn.With(TrackUpdate(changeParameterData, simulationInstance, model, parameter));
 			RecordStep(changeParameterData, MessageType.ChangeParameter, simulationInstance);
 
@@ -188,17 +193,9 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 		{
 			TrackParameterChanges(simulationInstance, model);
 
-			// When no parameter was found, bumping the revision still marks the model as changed.
-			// The later steps dereference the parameter regardless, so it must not be null at that
-			// point.
-			if (parameter == null)
-			{
-				model.Revision++;
-			}
-
 			// The in-progress flag is set only around the attribute update and is cleared right
 			// after it, so that fluid-condition logic can see that a user change is under way.
-			if (parameter?.IsFluidTypeParameter == true)
+			if (parameter.IsFluidTypeParameter)
 			{
 				//set a flag to indicate that the user has decided to change the fluid type - this can't be the last decision needed, as it depends on the condition of the fluid
 				simulationInstance.GetInProgressContext().ChangeFluidTypeValueByUserIsInProgress = changeParameterData.ParameterValue;
@@ -612,10 +609,14 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
 			changeParameterData.ParameterName = work.DirtyItems[0].Name;
 
 			var simulation = simulationManager.FindSimulation(nameKeyList[0]);
+			if (simulation == null)
+			{
+				result = null;
+				return MessageType.Unknown;
+			}
 
 			// This runs before the typed parsers because they all read ParameterFlattenName and
-			// ParentModelName. The lookup result is dereferenced without a check, so the
-			// simulation named in the first segment must exist.
+			// ParentModelName. A simulation that is not loaded comes back as Unknown above.
 			UpdateParameterFlattenName(changeParameterData, nameKeyList, simulation.MainFlowsheet.Name);
 
 			if (ParseChangeParameterBools(out result, changeParameterData, out var messageType))
