@@ -3,7 +3,6 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.Shared;
 using System;
 using System.Diagnostics;
-using System.Linq;
 
 namespace SimCentral.Server.ApplicationServices.UserRole
 {
@@ -54,7 +53,9 @@ namespace SimCentral.Server.ApplicationServices.UserRole
                     { "FluidFlow", FluidFlow },
                     { "Dynamics", Dynamics },
                     { "Favorites", Favorites },
-                    { "CanEditLibraryHelp", CanEditLibraryHelp }
+                    { "CanEditLibraryHelp", CanEditLibraryHelp },
+                    { "CanHideModel", CanHideModel },
+                    { "CanEditLibrary", CanEditLibrary }
                 }
             };
         }
@@ -72,22 +73,24 @@ namespace SimCentral.Server.ApplicationServices.UserRole
         }
 
         /// <summary>
-        /// Only the first key of Strings is read, so one message sets at most one filter. An empty,
-        /// non-null dictionary makes First throw.
+        /// Every key of Strings is read, so one message may set both filters. An empty dictionary
+        /// sets neither.
         /// </summary>
         private int SetFilters(ItemMsg message, int retval)
         {
             if (message.Strings != null)
             {
-                String key = message.Strings.Keys.First();
-                switch (key)
+                foreach (String key in message.Strings.Keys)
                 {
-                    case "ModelLibraryFilter":
-                        ModelLibraryFilter = ItemMessageUtilities.GetValue(message.Strings, key, ref retval);
-                        break;
-                    case "SimulationManagerFilter":
-                        SimulationManagerFilter = ItemMessageUtilities.GetValue(message.Strings, key, ref retval);
-                        break;
+                    switch (key)
+                    {
+                        case "ModelLibraryFilter":
+                            ModelLibraryFilter = ItemMessageUtilities.GetValue(message.Strings, key, ref retval);
+                            break;
+                        case "SimulationManagerFilter":
+                            SimulationManagerFilter = ItemMessageUtilities.GetValue(message.Strings, key, ref retval);
+                            break;
+                    }
                 }
             }
 
@@ -95,25 +98,27 @@ namespace SimCentral.Server.ApplicationServices.UserRole
         }
 
         /// <summary>
-        /// The same first-key rule applies to Bools: at most one of the three modes is set per
+        /// The same every-key rule applies to Bools: all three modes may be set by one
         /// message.
         /// </summary>
         private int SetSimulationModes(ItemMsg message, int retval)
         {
             if (message.Bools != null)
             {
-                String key = message.Bools.Keys.First();
-                switch (key)
+                foreach (String key in message.Bools.Keys)
                 {
-                    case "Process":
-                        Process = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
-                    case "FluidFlow":
-                        FluidFlow = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
-                    case "Dynamics":
-                        Dynamics = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
+                    switch (key)
+                    {
+                        case "Process":
+                            Process = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                        case "FluidFlow":
+                            FluidFlow = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                        case "Dynamics":
+                            Dynamics = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                    }
                 }
             }
 
@@ -121,29 +126,31 @@ namespace SimCentral.Server.ApplicationServices.UserRole
         }
 
         /// <summary>
-        /// This reads the same first key as SetSimulationModes, so across both methods a message
-        /// sets at most one flag.
+        /// This reads the same keys as SetSimulationModes, so across both methods a message
+        /// may set every flag.
         /// </summary>
         private int SetBools(ItemMsg message, int retval)
         {
             if (message.Bools != null)
             {
-                String key = message.Bools.Keys.First();
-                switch (key)
+                foreach (String key in message.Bools.Keys)
                 {
-                    case "CanEditLibraryHelp":
-                        CanEditLibraryHelp = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
-                    case "Favorites":
-                        Favorites = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
-                    case "CanHideModel":
-                        CanHideModel = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
-                    case "CanEditLibrary":
-                        CanEditLibrary = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
-                        break;
-                }                
+                    switch (key)
+                    {
+                        case "CanEditLibraryHelp":
+                            CanEditLibraryHelp = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                        case "Favorites":
+                            Favorites = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                        case "CanHideModel":
+                            CanHideModel = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                        case "CanEditLibrary":
+                            CanEditLibrary = ItemMessageUtilities.GetValue(message.Bools, key, ref retval);
+                            break;
+                    }
+                }
             }
 
             return retval;
