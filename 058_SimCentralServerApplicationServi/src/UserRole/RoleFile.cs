@@ -113,8 +113,8 @@ namespace SimCentral.Server.ApplicationServices.UserRole
             element.SetAttributeValue("Type", role.RoleType);
             element.SetAttributeValue("Description", role.Description);
             SetRoleElementsForBools(role, element);
-            element.SetElementValue("SimulationManagerFilter", role.SimulationManagerFilter);
-            element.SetElementValue("ModelLibraryFilter", role.ModelLibraryFilter);
+            element.SetElementValue("SimulationManagerFilter", role.SimulationManagerFilter ?? string.Empty);
+            element.SetElementValue("ModelLibraryFilter", role.ModelLibraryFilter ?? string.Empty);
         }
 
         private static void SetRoleElementsForBools(Role role, XElement element)
@@ -162,9 +162,8 @@ namespace SimCentral.Server.ApplicationServices.UserRole
             {
                 List<int> fileSequenceList = GetFileSequenceList(userRoles);
                 GetUnusedRoleName(fileSequenceList);
+                return "Role" + lastMax;
             }
-
-            return "Role" + lastMax;
         }
 
         private static List<int> GetFileSequenceList(IEnumerable<Role> roles)
@@ -188,7 +187,7 @@ namespace SimCentral.Server.ApplicationServices.UserRole
         {
             var rolesInfoEnumerated = rolesInfo as Role[] ?? rolesInfo.ToArray();
             return (rolesInfo != null && rolesInfoEnumerated.Length != 0)
-                                     ? rolesInfoEnumerated.Where(role => role.RoleType == type) : null;                   
+                                     ? rolesInfoEnumerated.Where(role => role.RoleType == type) : Enumerable.Empty<Role>();                   
         }
 
         /// <summary>
