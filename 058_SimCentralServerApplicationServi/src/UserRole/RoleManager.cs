@@ -67,6 +67,7 @@ namespace SimCentral.Server.ApplicationServices.UserRole
 
         internal void CreateRole(UnitOfWorkMsg work)
         {
+            var createdItems = new List<ItemMsg>();
             foreach (var newItem in GetUserRoles(work))
             {
                 // The client-supplied name is replaced by the next free RoleN name, and the new
@@ -77,8 +78,10 @@ namespace SimCentral.Server.ApplicationServices.UserRole
                 AddRole(newRole);
                                
                 // Echoes the assigned name and revision 1 back to the client.
-                work.CleanItems = new[] { newRole.AssembleItemMsg() };                
+                createdItems.Add(newRole.AssembleItemMsg());
             }
+            if (createdItems.Count > 0)
+                work.CleanItems = createdItems.ToArray();
         }
 
         private static IEnumerable<ItemMsg> GetUserRoles(UnitOfWorkMsg work)
