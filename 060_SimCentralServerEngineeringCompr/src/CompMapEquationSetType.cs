@@ -86,11 +86,10 @@ namespace SimCentral.Server.Engineering.CompressorMap
                 XDocument xDoc = XDocument.Parse(curveTypeXml);
                 XNamespace ns2 = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
-                // Only the first Curve element in this namespace is used. If there is none, First
-                // throws InvalidOperationException, which is not caught here because only
-                // XmlException is handled.
+                // Only the first Curve element in this namespace is used. If there is none,
+                // FirstOrDefault returns null, which the constructor reports as a load problem.
                 ICurveType curveTypeSrc = (from lib in xDoc.Descendants(ns2 + "Curve")
-                                           select this.curveTypeFactory.CreateFromXml(null, lib)).First();
+                                           select this.curveTypeFactory.CreateFromXml(null, lib)).FirstOrDefault();
                 return curveTypeSrc;
             }
             catch (XmlException ex)
@@ -250,6 +249,12 @@ namespace SimCentral.Server.Engineering.CompressorMap
         {
             StructuralErrorCodes structuralErrorCodes;
 
+            if (interpolator == null)
+            {
+                this.psb.Builder.AppendLine("Interpolation type is not supported; only spline and table are supported");
+                return;
+            }
+
             // checking for structural error
             structuralErrorCodes = interpolator.GetStructuralError(out int errorPoint);
             // Any nonzero code marks bad input data. errorPoint identifies the offending point in
@@ -387,10 +392,13 @@ namespace SimCentral.Server.Engineering.CompressorMap
                 int targetIndex = speedRef.IndexOf('=') + 1;
                 int speedRefLength = speedRef.Length - targetIndex;
                 string speedRefString = speedRef.Substring(targetIndex, speedRefLength);
-                // If parsing fails, TryParse sets the value to 0 and the 3600 default is lost. For
-                // example, "SpeedRef" with no '=' makes IndexOf return -1, the whole string
-                // "SpeedRef" is parsed, and the result is 0.
-                double.TryParse(speedRefString, NumberStyles.Any, CultureInfo.InvariantCulture, out parameter);
+                // A value that does not parse gives the 3600 default, not the 0 TryParse leaves.
+                // For example, "SpeedRef" with no '=' makes IndexOf return -1, the whole string
+                // "SpeedRef" is parsed, and the default is used.
+                if (!double.TryParse(speedRefString, NumberStyles.Any, CultureInfo.InvariantCulture, out parameter))
+                {
+                    parameter = 3600d;
+                }
             }
 
             return parameter;
