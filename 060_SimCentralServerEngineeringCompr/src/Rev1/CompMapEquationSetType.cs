@@ -109,7 +109,7 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
                 // the curve type.
                 XNamespace ns = "http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
-                ICurveType curveType = doc.Descendants(ns + "Curve").Select(lib => this.curveTypeFactory.CreateFromXml(null, lib)).First();
+                ICurveType curveType = doc.Descendants(ns + "Curve").Select(lib => this.curveTypeFactory.CreateFromXml(null, lib)).FirstOrDefault();
                 return curveType;
             }
             catch (XmlException ex)
@@ -240,6 +240,11 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
 
         private void CheckInterpolatorErrors(IInterpolator interpolator)
         {
+            if (interpolator == null)
+            {
+                this.psb.Builder.AppendLine("Curve table has an unsupported interpolation type");
+                return;
+            }
             int index;
             // index receives the position of the offending point, which is reported in the
             // message.
@@ -352,15 +357,17 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
         private static double GetSpeedRef(string[] parameters)
         {
             string param = parameters.FirstOrDefault(s => s.StartsWith("SpeedRef", StringComparison.InvariantCulture));
-            // The default is 3600 when no SpeedRef entry exists. A failed parse sets the value to
-            // 0, because that is what TryParse does.
+            // The default is 3600 when no SpeedRef entry exists or its value does not parse.
             double speedRef = 3600.0;
             if (!param.IsNullOrEmpty())
             {
                 // "SpeedRef=3000" yields "3000". With no '=', IndexOf gives -1 and the whole entry
                 // is parsed.
                 param = param.Substring(param.IndexOf('=') + 1);
-                double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out speedRef);
+                if (!double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out speedRef))
+                {
+                    speedRef = 3600.0;
+                }
             }
             return speedRef;
         }
@@ -368,13 +375,16 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
         private static double GetGeomRef(string[] parameters)
         {
             string param = parameters.FirstOrDefault(s => s.StartsWith("GeomRef", StringComparison.InvariantCulture));
-            // The default is 1, with the same parsing rules as SpeedRef, so a failed parse gives
-            // 0.
+            // The default is 1, with the same parsing rules as SpeedRef, so a failed parse also
+            // gives the default.
             double geomRef = 1;
             if (!param.IsNullOrEmpty())
             {
                 param = param.Substring(param.IndexOf('=') + 1);
-                double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out geomRef);
+                if (!double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out geomRef))
+                {
+                    geomRef = 1;
+                }
             }
             return geomRef;
         }
