@@ -36,9 +36,8 @@ namespace SimCentral.Server.Engineering.Curves.Rev1
                 // A point is dropped only when an earlier point lies within 2% of the inner range
                 // on both axes. For example, with an X range of 50, points closer than 1.0 in X
                 // and also close in Y count as duplicates.
-                var dx = ds.Exists(xVal => Math.Abs(xVal.Item1 - x) < rangeX * eps);
-                var dy = ds.Exists(yVal => Math.Abs(yVal.Item2 - y) < rangeY * eps);
-                if (!(dx && dy))
+                var dx = ds.Exists(xVal => Math.Abs(xVal.Item1 - x) < rangeX * eps && Math.Abs(xVal.Item2 - y) < rangeY * eps);
+                if (!dx)
                 {
                     //Ok, this is a good point
                     ds.Add(new Tuple<double, double>(x, y));
@@ -183,9 +182,9 @@ namespace SimCentral.Server.Engineering.Curves.Rev1
             var x = invert ? ray.X2 : ray.X1;
             var y = invert ? ray.Y2 : ray.Y1;
 
-            // The run is floored at 1e-6, so points at or left of the locus X avoid dividing by
-            // zero. The slope then becomes very large instead.
-            var m = ((y - locus.y) / Math.Max(x - locus.x, 1e-6));
+            // A run smaller than 1e-6 in size is replaced by 1e-6, so points at the locus X avoid
+            // dividing by zero. The slope then becomes very large instead.
+            var m = ((y - locus.y) / (Math.Abs(x - locus.x) < 1e-6 ? 1e-6 : x - locus.x));
 
             //Find intersect with other curve
             var delY = 100.0;
@@ -269,14 +268,15 @@ namespace SimCentral.Server.Engineering.Curves.Rev1
                         valX = surgeLine.NormalVector[x].X + uA * (aX1 - aX);
 
                         //Checks to end the loop
-                        if (uB <= 1.0)
+                        if (uB >= 0.0 && uB <= 1.0)
                             break;      
                     }
                 }
 
                 // If no head segment gave a nonzero determinant, uA is still 0 and the outer loop
-                // stops on the first surge segment.
-                if (uA <= 1.0)
+                // stops on the first surge segment. A crossing off every head segment (uB outside
+                // 0 to 1) goes on to the next surge segment.
+                if (uA <= 1.0 && uB >= 0.0 && uB <= 1.0)
                     break;
             }
 
