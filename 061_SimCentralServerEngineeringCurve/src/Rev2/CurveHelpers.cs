@@ -167,7 +167,7 @@ namespace SimCentral.Server.Engineering.Curves.Rev2
                     }
                 }
                 // Stop only when the crossing also lies on surge segment i.
-                if (uA >= 0 && uA <= 1)
+                if (uA >= 0 && uA <= 1 && uB >= 0 && uB <= 1)
                 {
                     break;
                 }
