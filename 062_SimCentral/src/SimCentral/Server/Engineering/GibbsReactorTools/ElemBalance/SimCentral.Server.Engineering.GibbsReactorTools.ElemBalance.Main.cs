@@ -74,10 +74,11 @@ namespace SimCentral.Server.Engineering.GibbsReactorTools.ElemBalance
 		public Severity GetErrorInformation(out string errorDescription)
 		{
 			errorDescription = lastMessage;
-			// This always returns Okay, even right after a warning, and the message is not
-			// cleared.
+			// This returns the severity recorded by the last creation and then resets it to
+			// Okay; the message is not cleared.
+			Severity result = lastSeverity;
 			lastSeverity = Severity.Okay;
-			return lastSeverity;
+			return result;
 		}
 
 		/// <summary>
