@@ -421,7 +421,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       else
         MatrixCalcs.M_Invert(A2_1, Dst1, 1E-06);
       double[,] numArray3 = new double[nr_comp - 1, nr_comp - 1];
-      if ((double) FlagHighFluxCorrection > 0.99)
+      if ((double) FlagHighFluxCorrection >= 1.0)
       {
         double[,] A3_3 = new double[nr_comp - 1, nr_comp - 1];
         for (int index14 = 1; index14 <= nr_comp - 1; ++index14)
