@@ -59,6 +59,7 @@ public sealed class RandomPackingExternalEquationSet : IExternalEquationSet, IDi
         parameterValues = new double[ParameterCount];
         // Defaults
         parameterType = "Montz B1 300 (300 m2/m3 - Structured)";
+        GetCoefficientValues(parameterType, out _);
     }
     #endregion
 
@@ -230,6 +231,7 @@ public sealed class RandomPackingExternalEquationSet : IExternalEquationSet, IDi
         if (value is string stringValue && index == Type)
         {
             parameterType = stringValue;
+            calcErrorMessage = string.Empty;
             // The match is case-insensitive. Choosing "Other" keeps the current numbers, so they
             // can then be overwritten one by one.
             if (stringValue.Equals("Other", StringComparison.OrdinalIgnoreCase))
