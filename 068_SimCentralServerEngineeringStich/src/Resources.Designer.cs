@@ -60,7 +60,7 @@ namespace SimCentral.Server.Engineering.Stichlmair {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Exception in getting data from XML{0}.
+        ///   Looks up a localized string similar to Exception in getting data from XML: {0}.
         /// </summary>
         internal static string GenericException {
             get {
@@ -132,7 +132,7 @@ namespace SimCentral.Server.Engineering.Stichlmair {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Xml Parser Exception{0}.
+        ///   Looks up a localized string similar to Xml Parser Exception: {0}.
         /// </summary>
         internal static string XmlParserException {
             get {

@@ -117,12 +117,12 @@ namespace SimCentral.Server.Engineering.Stichlmair
             }
             catch (XmlException ex)
             {
-                errorMsg = Resources.XmlParserException;
+                errorMsg = string.Format(Resources.XmlParserException, ex.Message);
                 LogUtilities.LogError(ex, errorMsg);
             }
             catch (Exception ex)
             {
-                errorMsg = Resources.GenericException;
+                errorMsg = string.Format(Resources.GenericException, ex.Message);
                 LogUtilities.LogError(ex, errorMsg);
             }
         }
