@@ -37,12 +37,13 @@ namespace SimCentral.Server.Engineering.Stichlmair
         public StichlmairExternalEquationSet(IReadOnlyDictionary<string, IReadOnlyList<CoefficientDatum>> coefDataMap)
         {
             this.coefDataMap = coefDataMap;
-            // Five slots for a, eps, C1, C2 and C3. They stay 0.0 until a table type is looked up
-            // or values are entered for "Other".
+            // Five slots for a, eps, C1, C2 and C3, filled from the table for the default type
+            // below, or later for the type set or the values entered for "Other".
             parameterValues = new double[5];
             //Initialize Montz Packing B1-300 (300 m2/m3 - Structured) default correlation type
             //These values will be replaced when user sets the type in property view
             parameterType = "Montz B1 300 (300 m2/m3 - Structured)";
+            GetCoefficientValues(parameterType, out _);
         }
 
         /// <summary>
@@ -236,7 +237,8 @@ namespace SimCentral.Server.Engineering.Stichlmair
                 // that case the call returns Error and the coefficients keep their previous
                 // values.
                 parameterType = typeString;
-                //If parameter type is Other, Default values will be 0.
+                calcErrorMessage = string.Empty;
+                //If parameter type is Other, the current values stay until the user enters others.
                 if (typeString.Equals("Other", StringComparison.Ordinal)) { return Severity.None; }
 
                 //If not other type, we will get coefficient values from coefficient data map
@@ -288,8 +290,8 @@ namespace SimCentral.Server.Engineering.Stichlmair
 
         private bool InvalidCorrelation(out Severity parameterValue)
         {
-            // Written to calcErrorMessage, which nothing here clears, so after one failed lookup
-            // GetErrorInformation keeps reporting Error for this instance.
+            // Written to calcErrorMessage, which is cleared when the type is next set, so after a
+            // failed lookup GetErrorInformation reports Error until then.
             calcErrorMessage = string.Format(CultureInfo.InvariantCulture, Resources.EquationError, "Invalid correlation ");
             parameterValue = Severity.Error;
             return true;
