@@ -246,16 +246,16 @@ namespace SimCentral.Server.FrontEnd {
             }
 
             var j = -1;
-            // Levels 0 and 1 are skipped; the first differing level at 2 or deeper marks the
+            // Level 0 is skipped; the first differing level at 1 or deeper marks the
             // renamed part. For old "a.b.c.d" and new "a.b.x.d", j is 2.
-            for (var i = 2; i < newLevel.Count; i++) {
+            for (var i = 1; i < newLevel.Count; i++) {
                 if (oldLevel[i] != newLevel[i]) {
                     j = i;
                     break;
                 }
             }
 
-            // Null when no level from 2 onward differs, so nothing is re-keyed.
+            // Null when no level from 1 onward differs, so nothing is re-keyed.
             if (j == -1) {
                 return null;
             }
