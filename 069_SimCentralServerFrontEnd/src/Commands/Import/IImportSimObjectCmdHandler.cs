@@ -115,7 +115,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Import
                     throw new ArgumentOutOfRangeException(nameof(ownerName), "Simulation not exists.");
                 }
 
-                response = ImportTagCollectionAndExtractResultMsg(simulation, objectId, stream);
+                response = ImportTagCollectionAndExtractResultMsg((ISimulationInternal)simulation, objectId, stream);
             }
             catch(ArgumentOutOfRangeException argOrEx)
             {
@@ -146,7 +146,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Import
         /// </summary>
         private static ImportSimObjectMsg ImportTagCollectionAndExtractResultMsg(ISimulationInternal simulation, long objectId, Stream stream)
         {
-            // The cast from ISimulation to ISimulationInternal is implicit at the call site;
+            // The cast from ISimulation to ISimulationInternal is explicit at the call site;
             // ExternalDataManager is reached through the internal interface.
             var tagColl = simulation.ExternalDataManager.TagCollections.FirstOrDefault(t => t.ObjectId == objectId);
             ImportSimObjectMsg results;
