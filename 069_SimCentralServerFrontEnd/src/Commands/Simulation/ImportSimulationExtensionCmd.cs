@@ -69,9 +69,12 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                     "Import Simulation stream must not be null ");
             }
             // Rewinding lets a stream that was already read or written be copied from its start;
-            // the stream must therefore support seeking. Calling this twice appends a second copy
-            // to the buffer.
-            stream.Position = 0;
+            // a stream that cannot seek is copied from its current position. Calling this twice
+            // appends a second copy to the buffer.
+            if (stream.CanSeek)
+            {
+                stream.Position = 0;
+            }
             stream.CopyTo(importSimStream);
         }
 
@@ -87,7 +90,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
 
             if (simulation != null)
             {
-                StashSimulationAndSetResult(simulation);
+                StashSimulationAndSetResult((ISimulationInternal)simulation);
             }
             else
             {
