@@ -382,7 +382,8 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                     if (connection.OutConnectorStrings != null)
                         connection.OutConnectorStrings[GraphicalObjectNamesSimBuilding.OWNER_FLOWSHEET_ID] = parseData.OwnerFlowsheetId;
                     var referencedInstance = (IGraphicalContainer)connection.ReferencedModelInstance;
-                    doUpdate(referencedInstance, referencedInstance.GraphicalObjectsDictionary.FirstOrDefault(a => a.Key != GraphicalObjectNamesSimBuilding.ICONS).Value);
+                    if (referencedInstance != null)
+                        doUpdate(referencedInstance, referencedInstance.GraphicalObjectsDictionary.FirstOrDefault(a => a.Key != GraphicalObjectNamesSimBuilding.ICONS).Value);
                 }
             }
         }
