@@ -178,7 +178,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             // flowsheet values come from one consistent state.
             lock (((ISimulationInternal)simulation).SimulationLock.MainSimSync)
             {
-                IEnumerable<SlateMsg> slateMessage = GetSlateMessage(simulation);
+                IEnumerable<SlateMsg> slateMessage = GetSlateMessage((ISimulationInternal)simulation);
                 this.resultMsg = new SimulationMsg
                 {
                     ObjectId = simulation.ObjectId,
