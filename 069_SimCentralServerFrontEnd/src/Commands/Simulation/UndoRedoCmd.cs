@@ -42,6 +42,10 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
                 {
                     throw new ArgumentNullException("work", "The Unit of Work must not be null");
                 }
+
+                // Validation runs after the null check and reads the first dirty item; an empty
+                // DirtyItems list throws an argument exception. Either failure disposes the instance.
+                ValidateWorkItem(work);
             }
             catch
             {
@@ -50,10 +54,6 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
             }
 
             this.manager = manager;
-            // Validation runs after the null check and reads the first dirty item, so an empty
-            // DirtyItems list throws here. Unlike the null check, this failure does not dispose
-            // the instance.
-            ValidateWorkItem(work);
             this.work = work;
             this.PrimaryKey = new PrimaryKey(work.Namespace, work.NameKey);
         }
@@ -69,7 +69,7 @@ namespace SimCentral.Server.FrontEnd.Commands.Simulation
         private static void ValidateWorkItem(UnitOfWorkMsg work)
         {
             // The check is for an "UndoRedo" entry, even though the message speaks of dirty items.
-            if (!work.DirtyItems[0].Strings.ContainsKey("UndoRedo"))
+            if (!work.DirtyItems.Any() || !work.DirtyItems[0].Strings.ContainsKey("UndoRedo"))
             {
                 throw new ArgumentException("The Unit of Work must have at least one dirty item");
             }
