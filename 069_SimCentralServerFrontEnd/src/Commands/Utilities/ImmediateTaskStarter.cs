@@ -35,12 +35,11 @@ namespace SimCentral.Server.FrontEnd.Commands.Utilities
             }
             else
             {
-                // Chains the new task onto the current tail and then makes it the new tail.
-                lastTask.ContinueWith(_ =>
+                // Makes the new task the tail and chains it onto the previous tail.
+                Interlocked.Exchange(ref lastTask, task).ContinueWith(_ =>
                 {
                     Start(task);
                 }, TaskScheduler.Current);
-                lastTask = task;
             }
         }
         static void Start(Task task)
