@@ -88,6 +88,11 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation
         /// </summary>
         public static void ValidateForStringArray(object param, out string[] array)
         {
+            if (param == null)
+            {
+                throw new ArgumentException("Not a valid value for string array");
+            }
+
             try
             {
                 var jArray = (JArray)param;
@@ -101,6 +106,11 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation
 
         public static void ValidateForDoubleArray(object param, out double[] array)
         {
+            if (param == null)
+            {
+                throw new ArgumentException("Not a valid value for double array");
+            }
+
             try
             {
                 var jArray = (JArray)param;
