@@ -760,9 +760,8 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
                                                   { HenrysSolute, attributeValue }
                                               }
                                   };
-                // Each component is reported as true once its message is built; the shown code
-                // does not check that the component exists in the fluid.
-                updateStatus[i] = true;
+                // Each component is reported as true only when it exists in the fluid.
+                updateStatus[i] = fluidType.AllFluidComponentDictionary.TryGetSimObject(componentNames[i], out _);
             }
 
             return itemMessages;
@@ -1511,9 +1510,18 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
             // attributes; update passes six.
             ApiValidator.ValidateNumberOfParametersToBeEqual(request.Parameters.Length, numberOfParameters);
             var fluidTypeThermoProvider = FluidTypeApiValidator.ValidateForFluidName(library, request.Parameters[1]);
-            FluidTypeApiValidator.ValidateForFluidTypeTemperatureDependentPropertyName(fluidTypeThermoProvider, request.Parameters[2]);
-            FluidTypeApiValidator.ValidateComponentForFluidType(fluidTypeThermoProvider, request.Parameters[3]);
-            FluidTypeApiValidator.ValidateAttributesForFluidType(request.Parameters[4], out attributes);
+            try
+            {
+                FluidTypeApiValidator.ValidateForFluidTypeTemperatureDependentPropertyName(fluidTypeThermoProvider, request.Parameters[2]);
+                FluidTypeApiValidator.ValidateComponentForFluidType(fluidTypeThermoProvider, request.Parameters[3]);
+                FluidTypeApiValidator.ValidateAttributesForFluidType(request.Parameters[4], out attributes);
+            }
+            catch
+            {
+                fluidTypeThermoProvider?.Dispose();
+                throw;
+            }
+
             return fluidTypeThermoProvider;
         }
 
