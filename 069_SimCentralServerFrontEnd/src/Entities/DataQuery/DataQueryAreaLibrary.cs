@@ -214,9 +214,14 @@ public static class DataQueryAreaLibrary
                 continue;
             }
 
-            // After the second name the indexer is used with no existence check, unlike the
-            // TryGetSimObject lookup above.
-            model = model?.ModelInstanceDictionary[name];
+            // After the second name a missing model stops the walk, like the TryGetSimObject
+            // lookup above.
+            if (model == null || !model.ModelInstanceDictionary.TryGetSimObject(name, out var model3))
+            {
+                break;
+            }
+
+            model = model3;
         }
 
         return (model, sim);
