@@ -385,7 +385,7 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 							connectorInfo.to = Port.GetConnectorPortName(simulation, ref port, "<ToPath>");
 							break;
 						case "implementation":
-							connectorInfo.implementation = port.Implementation.ToString();
+							connectorInfo.implementation = port?.Implementation.ToString();
 							break;
 						case "modeltype":
 							// Connectors that do not resolve to a connection model report no model
