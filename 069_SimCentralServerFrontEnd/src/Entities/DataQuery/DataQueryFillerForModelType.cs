@@ -116,10 +116,6 @@ namespace SimCentral.Server.FrontEnd.Entities.DataQuery
 
                         break;
                 }
-
-                // This return sits inside the loop, so only the first child type in the list is
-                // ever handled.
-                return result;
             }
 
             return result;
