@@ -110,8 +110,8 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             }
             
             // Names are compared case-insensitively, so "Tags" and "TAGS" count as duplicates.
-            // This check runs before the lock, so it guards against a name that already exists,
-            // not against two concurrent creates.
+            // This check runs before the lock and is repeated under it, so of two concurrent
+            // creates of one name only the first adds a collection.
             if (sim.ExternalDataManager.TagCollections.Any(collection => collection.Name.Equals(tagCollectionName, StringComparison.OrdinalIgnoreCase)))
             {
                 throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Tag Collection {0} already exists", tagCollectionName));
@@ -127,6 +127,18 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             // request sees or saves a nameless collection.
             using (new RequiredSimLocker(sim))
             {
+                if (sim.ExternalDataManager.TagCollections.Any(collection => collection.Name.Equals(tagCollectionName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Tag Collection {0} already exists", tagCollectionName));
+                }
+
+                var description = noOfParameters == 3 ? request.Parameters[2] as string : null;
+                // A non-string description throws before the empty collection is added.
+                if (noOfParameters == 3 && description == null)
+                {
+                    throw new ArgumentException("Could not get TagCollection description");
+                }
+
                 // add empty collection
                 sim.ExternalDataManager.Add();
                 // Add() appends an empty collection, and Last() is taken to be that new entry;
@@ -137,14 +149,6 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 // set the description if given
                 if (noOfParameters == 3)
                 {
-                    var description = request.Parameters[2] as string;
-                    // A non-string description throws after the empty collection has already been
-                    // added and named, inside the lock and before the save.
-                    if (description == null)
-                    {
-                        throw new ArgumentException("Could not get TagCollection description");
-                    }
-
                     tagCollectionToUpdate.Description = description;
                 }
                 // The collection's own revision is bumped as well as the simulation's being saved,
@@ -420,7 +424,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             ApiValidator.ValidateForTagCollectionName(request.Parameters[1], sim, out tagCollection);
           
             // save revision
-            var initialRevision = tagCollection.Revision;
+            var initialRevision = sim.Revision;
             using (new RequiredSimLocker(sim))
             {
                 // Update provider if not null and is valid
