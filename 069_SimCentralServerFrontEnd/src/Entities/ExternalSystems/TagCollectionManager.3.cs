@@ -245,9 +245,9 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 return string.Empty;
             }
 
-            // Unlike the start date, this value is formatted with the server's current culture, so
-            // 1.5 may come out as "1,5" on some locales.
-            return Convert.ToString(value, CultureInfo.CurrentCulture);
+            // Like the start date, this value is formatted with the invariant culture, so 1.5
+            // always comes out as "1.5" regardless of the server's regional settings.
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
