@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Globalization;
 using System.Linq;
 
 using Ixvoto.Utilities.Utilities;
@@ -41,10 +42,10 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             foreach (dynamic tagMappingItem in tagMappingDataAsDictionary)
             {
                 var variableParameterName = tagMappingItem.Key;
-                // Parsing uses the current culture, so "1,5" and "1.5" may read differently
-                // depending on the machine. Text that is not a number throws instead of being
+                // Parsing uses the invariant culture, so "1.5" reads the same on every
+                // machine. Text that is not a number throws instead of being
                 // skipped.
-                if (!double.TryParse(tagMappingItem.Value, out double variableParameterValue))
+                if (!double.TryParse(tagMappingItem.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double variableParameterValue))
                 {
                     throw new ArgumentException("Could not parse number");
                 }
