@@ -112,19 +112,21 @@ namespace SimCentral.Server.FrontEnd.Entities.Scenario
             ApiValidator.ValidateForScenarioName(scenarioName, simulation, out var scenario);
             var scenarioUndoRedoService = (IScenarios)simulation.UndoRedoService;
             // If the caller cancels while the run is in progress, a stop is issued for the same
-            // scenario and session. The registration is not disposed, so a cancel after completion
-            // still sends a stop.
-            cancellationToken.Register(() =>
+            // scenario and session. The registration is disposed once the run state change
+            // completes.
+            using (cancellationToken.Register(() =>
             {
                 // Ignore the result.
                 scenarioUndoRedoService.ProcessScenarioRunStateChange(simSession.SessionId,
                     ScenarioRunState.StopScenario, scenario);
-            });
-            // Awaiting here keeps the request open until the run state change completes, which is
-            // what gives cancellation its effect.
-            await scenarioUndoRedoService
-                .ProcessScenarioRunStateChange(simSession.SessionId, ScenarioRunState.ExecuteScenario, scenario)
-                .ConfigureAwait(false);
+            }))
+            {
+                // Awaiting here keeps the request open until the run state change completes, which is
+                // what gives cancellation its effect.
+                await scenarioUndoRedoService
+                    .ProcessScenarioRunStateChange(simSession.SessionId, ScenarioRunState.ExecuteScenario, scenario)
+                    .ConfigureAwait(false);
+            }
             return ReturnHelper.AsSuccessfulReadOnlyRequest(bool.TrueString);
         }
     }
