@@ -23,8 +23,13 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
 			// parsed.
 			if (NoFilters(browseFilter)) return children;
 
+			// With filters present but no ItemType filter, Parse returns an empty element and the
+			// children are not narrowed.
+			var filterElement = BrowseHierachiesFilterInfoParser.Parse(browseFilter);
+			if (filterElement.FilterValue == null) return children;
+
 			return FetchSimObjectsMatchingFilterCriteria(
-				BrowseHierachiesFilterInfoParser.Parse(browseFilter),
+				filterElement,
 				children);
 		}
 
@@ -60,9 +65,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
 			{
 				if (Enum.TryParse(filterString, out SimObject.ItemTypes itemType))
 				{
-					// A type string given twice makes SortedList.Add throw ArgumentException.
+					// A type string given twice is kept only once.
 					// Strings that do not parse as an item type are skipped.
-					itemTypes.Add(itemType, itemType);
+					itemTypes[itemType] = itemType;
 				}
 			}
 			
