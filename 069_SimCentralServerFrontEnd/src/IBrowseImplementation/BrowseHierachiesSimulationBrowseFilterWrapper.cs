@@ -37,8 +37,13 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             var availableNames = new List<ISimulationProperties>();
 
             // With filters present but no matching ItemType filter, Parse returns an empty
-            // element. Indexing its values here would then fail. Only the first value group is
+            // element, and the list is then not narrowed. Only the first value group is
             // read.
+            if (filter.FilterValue == null || !filter.FilterValue.Any())
+            {
+                return this.availableSimulations;
+            }
+
             var itemTypes = BrowseHierachiesFilterInfoParser.ReadFilterValue(filter.FilterValue[0]);
 
             // Matches simulation names against the requested item types, ignoring case.
