@@ -179,6 +179,10 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
           
             var current = Parse(currentEntity);
             var reference = Parse(referenceEntity);
+            if (current == null)
+            {
+                return null;
+            }
             // The simulation object records name their type "ItemTypeString" (the property they are
             // made from). A record with neither gives null, which throws on the map lookups if
             // CreateDiffObjects passes it on.
@@ -250,16 +254,15 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         }
 
         /// <summary>
-        /// Unlike the other comparers, this one does not check that the key exists: Property
-        /// returns null for a missing key and the .Value access then throws.
+        /// As with the other comparers, a key absent from either record is never reported.
         /// </summary>
         public static void CompareAndAddObjectArrayProperty(string key, JObject currentJObject, JObject referenceJObject, IDictionary<string, object> diffObjectDictionary)
         {
-            var current = currentJObject.Property(key).Value;
-            var reference = referenceJObject.Property(key).Value;
+            var current = currentJObject.Property(key)?.Value;
+            var reference = referenceJObject.Property(key)?.Value;
             // JTokenEqualityComparer compares the whole token tree, so any nested difference
             // reports the entire current array.
-            if (!jTokenEqualityComparer.Equals(current, reference))
+            if (current != null && reference != null && !jTokenEqualityComparer.Equals(current, reference))
             {
                 diffObjectDictionary[key] = current;
             }
