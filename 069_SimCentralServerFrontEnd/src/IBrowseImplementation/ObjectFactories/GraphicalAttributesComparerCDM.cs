@@ -187,10 +187,11 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             // Same rule: a dictionary missing on either side produces no entries.
             if (current.TryGetValue(key, out var currentToken) && reference.TryGetValue(key, out var referenceToken))
             {
-                // When the reference has more entries than the current one, some keys were
+                // When the reference has a key the current one lacks, some keys were
                 // removed; the whole current dictionary is sent instead of a diff so the client
                 // replaces its copy rather than keeping stale keys.
-                if (referenceToken.Count() > currentToken.Count())
+                var currentValue = currentToken as JObject;
+                if (referenceToken.Children<JProperty>().Any(p => currentValue?.Property(p.Name) == null))
                 {
                     foreach (var current1 in currentToken)
                     {
