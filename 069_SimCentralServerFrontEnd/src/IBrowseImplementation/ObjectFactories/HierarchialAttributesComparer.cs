@@ -444,9 +444,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             Dictionary<string, object> diffObjectDictionary = new Dictionary<string, object>();
             AddAttributesUpdatedIfAny(itemType, current, reference, diffObjectDictionary);
 
-            // ReferenceObject and ReferenceType are copied whenever present, even if unchanged.
-            // Because of this, any item carrying them always yields a diff record.
-            AddVariableReferenceInstanceData(current, diffObjectDictionary);
+            // A changed reference target or type alone still makes a record.
+            CompareAndAddObjectArrayProperty("ReferenceObject", current, reference, diffObjectDictionary);
+            CompareAndAddStringProperty("ReferenceType", current, reference, diffObjectDictionary);
 
             // Special case for Compositions
             AddForcedEquationData(itemType, current, diffObjectDictionary);
@@ -495,6 +495,9 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
                 {
                     diffObjectDictionary["OwnerObjectKey"] = value.Value<long>();
                 }
+
+                // ReferenceObject and ReferenceType are copied whenever present once a change is found.
+                AddVariableReferenceInstanceData(current, diffObjectDictionary);
 
                 // Trend axes and time series get their natural key from the current item so the
                 // record can be matched.
