@@ -445,9 +445,13 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         {
             // Before the first call for a simulation, the builder starts at 50 characters and
             // grows as needed.
-            if (!variableListLastSize.TryGetValue(simulation.ObjectId, out var lastSize))
+            int lastSize;
+            lock (variableListLastSize)
             {
-                lastSize = 50;
+                if (!variableListLastSize.TryGetValue(simulation.ObjectId, out lastSize))
+                {
+                    lastSize = 50;
+                }
             }
 
             var sb = new StringBuilder(lastSize);
@@ -462,7 +466,10 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
             // The next call for this simulation starts its builder at 110% of this result's
             // length, so the buffer usually holds the whole list without regrowing. Example: a
             // 10,000-character result stores 11,000.
-            variableListLastSize[simulation.ObjectKey] = (int)(result.Length * 1.1); // Grow result count between successive calls.
+            lock (variableListLastSize)
+            {
+                variableListLastSize[simulation.ObjectKey] = (int)(result.Length * 1.1); // Grow result count between successive calls.
+            }
 
             var info = new EntityInfo
             {
