@@ -1225,8 +1225,8 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
         /// <param name="allChildren">The allChildren<see cref="List{Tuple{ISimObject, IModelBase}}"/>.</param>
         private static void AddEquations(IModelBase targetModel, List<SignalParamAndBases> allChildren)
         {
-            // Null entries are kept by the filter, so nulls reach the output list.
-            var equation = ((IModelBase)(IIntModelBase)targetModel).GetEquations().Where(e => e is null || e.IsEquationPartOfSolution());
+            // Null entries are dropped by the filter, so no nulls reach the output list.
+            var equation = ((IModelBase)(IIntModelBase)targetModel).GetEquations().Where(e => !(e is null) && e.IsEquationPartOfSolution());
 
             var equationTuples = equation.Select(e => new SignalParamAndBases(e, null));
 
