@@ -157,12 +157,11 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
             // the names at indexes 0, 1 and 2. With fewer, the indexer throws.
             if (string.Equals(entityData[0].AssociationTypeName, "CreateSimulation", StringComparison.Ordinal))
             {
-                result = this.CreateSimulation(entityData, out operationId);
+                return this.CreateSimulation(entityData, out operationId);
             }
 
-            // This lookup also runs after a simulation create. If the last element's Name matches
-            // a registered type, a second command is queued, and its id and operation id replace
-            // the simulation's.
+            // This lookup runs only when the request is not a simulation create. If the last
+            // element's Name matches a registered type, the type-specific command is queued.
             EntityCommand command;
             if (!string.IsNullOrEmpty(createEntityData.Name) &&
                 this.entityCommands.TryGetValue(createEntityData.Name, out command))
