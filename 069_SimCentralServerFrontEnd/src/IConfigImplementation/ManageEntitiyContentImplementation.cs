@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.Logging;
 using SimCentral.Server.FrontEnd.Commands;
@@ -100,7 +101,11 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
             //Execute Key value pair that requested alternate behaviour
             if (setEntityProcessor.IsHighPriorityProcessingRequested())
             {
-                setEntityProcessor.Process();
+                // Not awaited: this request bypasses the command queue and must return at once;
+                // a fault of the started task is logged.
+                setEntityProcessor.Process().ContinueWith(
+                    t => LogUtilities.LogError(t.Exception, "SetEntityData high priority processing failed"),
+                    TaskContinuationOptions.OnlyOnFaulted);
                 result.ResultCode = (ulong)0;
                 operationId = Guid.Empty;
                 return result;
