@@ -118,7 +118,7 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
             if (firstEntity != null)
             {
                 var entity = firstEntity.FieldEntityList.Entities.FirstOrDefault();
-                if (entity != null)
+                if (entity != null && entity.Handle != null)
                 {
                     return entity.Handle.SourceId == (ushort)EntitySources.Simulation;
                 }
@@ -141,7 +141,7 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
                 return ((ISimulationInternal)simulation).Save(true);
             }
 
-            return Task.FromResult(Saved.Success);
+            return Task.FromResult(Saved.NotSaved);
         }
 
         private void ExtractClientId(Entity updatedEntity)
@@ -169,7 +169,7 @@ namespace SimCentral.Server.FrontEnd.IConfigImplementation
 
             return entityData.First()
                 .FieldEntityList.Entities.Any(
-                    entity => this.entityUpdateCommandMapping.TryGetValue(entity.Handle.SourceId, out var action) && action.IsHighPriorityProcessingRequested(entity));
+                    entity => entity.Handle != null && this.entityUpdateCommandMapping.TryGetValue(entity.Handle.SourceId, out var action) && action.IsHighPriorityProcessingRequested(entity));
         }
     }
 }
