@@ -101,7 +101,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
       }
       // Marked only after every item has a status queued; ReadStatus returns nothing until this is
       // set.
-      writeRegistries[writeHandle].IsWriteFinished = true;
+      GetRegistry(writeHandle).IsWriteFinished = true;
       return result;
     }
 
@@ -145,7 +145,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     {
       if (registeredItem.DataSource != null)
       {
-        IDataWriteRegistry<ItemStatus> registry = writeRegistries[writeHandle];
+        IDataWriteRegistry<ItemStatus> registry = GetRegistry(writeHandle);
         ItemStatus itemStatusToAdd = new ItemStatus()
         {
           Item = item
@@ -270,7 +270,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     /// <param name="item">The item.</param>
     private void SetErrorItemStatus(uint writeHandle, ItemIdentity item)
     {
-      IDataWriteRegistry<ItemStatus> registry = writeRegistries[writeHandle];
+      IDataWriteRegistry<ItemStatus> registry = GetRegistry(writeHandle);
       ItemStatus itemStatusToAdd = new ItemStatus()
       {
         ErrorCode = EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.NOT_FOUND),//Item is not registered, so must be marked as error
@@ -288,9 +288,20 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     {
       // A handle already in use keeps its registry and original request count; new statuses are
       // appended to it.
-      if (!writeRegistries.ContainsKey(writeHandle))
+      lock (syncRoot)
       {
-        writeRegistries[writeHandle] = new DataWriteRegistry<ItemStatus>(count) { IsWriteFinished = false };
+        if (!writeRegistries.ContainsKey(writeHandle))
+        {
+          writeRegistries[writeHandle] = new DataWriteRegistry<ItemStatus>(count) { IsWriteFinished = false };
+        }
+      }
+    }
+
+    private IDataWriteRegistry<ItemStatus> GetRegistry(uint writeHandle)
+    {
+      lock (syncRoot)
+      {
+        return writeRegistries[writeHandle];
       }
     }
 
@@ -303,7 +314,13 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
     {
       ItemStatusCollection results = new ItemStatusCollection();
       // An unknown handle, or one still writing, yields an empty collection rather than an error.
-      if (writeRegistries.TryGetValue(writeHandle, out IDataWriteRegistry<ItemStatus> registry))
+      IDataWriteRegistry<ItemStatus> registry;
+      bool found;
+      lock (syncRoot)
+      {
+        found = writeRegistries.TryGetValue(writeHandle, out registry);
+      }
+      if (found)
       {
         if (registry.IsWriteFinished)
         {
