@@ -22,7 +22,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
   {
     private static readonly Regex SimObjectSearch = new Regex(@"(?<NameSpace>\w+)::(?<SimId>[\w\s\-]+)(\.(?<ObjectName>[\w\s\[\]\.\+\-\*\=\/\@]+))?(:(?<Property>[\w\s]+))?(?<UnitQualifier>\{.*\})?(@(?<SnapshotName>[\$\w\.*\s]+|\"".+\""))?(:(?<TimeValue>-?[\d]*(?:\.[\d]*)?))?", RegexOptions.Compiled);
     private static readonly Regex UnitSearch = new Regex(@"\{(?<UnitQualifier>.*)\}", RegexOptions.Compiled);
-    private static readonly Regex SnapshotNameSearch = new Regex(@"\""(?<SnapshotName>.*)\""", RegexOptions.Compiled);
+    private static readonly Regex SnapshotNameSearch = new Regex(@"^\""?(?<SnapshotName>.*?)\""?$", RegexOptions.Compiled);
     /// <summary>
     /// Matches a leading, optionally negative, integer ending the string or followed by '['; names
     /// starting with digits followed by other characters are not taken as ids.
@@ -126,11 +126,12 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
 
     private static void SetTimeValue(ItemDescriptionV2 itemDescription, IDictionary<string, string> keyValuePairs)
     {
-      if (!string.IsNullOrEmpty(keyValuePairs["TimeValue"]))
+      if (!string.IsNullOrEmpty(keyValuePairs["TimeValue"]) &&
+          double.TryParse(keyValuePairs["TimeValue"], NumberStyles.Float, CultureInfo.InvariantCulture, out double timeValue))
       {
         // Invariant culture keeps '.' as the decimal separator; a bare "-" or "." matches the
-        // pattern but makes Parse throw.
-        itemDescription.TimeValue = double.Parse(keyValuePairs["TimeValue"], CultureInfo.InvariantCulture);
+        // pattern but is not a number, so no time value is set.
+        itemDescription.TimeValue = timeValue;
       }
     }
 
@@ -203,8 +204,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
         return token;//Token is empty, so nothing to do.
       }
       Match unitInfo = searchPattern.Match(token);
-      // A token that does not match yields an empty string, e.g. an unquoted snapshot name against
-      // SnapshotNameSearch.
+      // A token that does not match yields an empty string.
       return !unitInfo.Success ? string.Empty : unitInfo.Groups[key].Value;
     }
 
