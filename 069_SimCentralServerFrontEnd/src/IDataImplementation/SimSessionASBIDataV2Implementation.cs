@@ -110,13 +110,18 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
                             {
                                 var stats = new ItemStatus();
                                 RuntimeValue value;
-                                // Each item's Get result overwrites the previous one, so the
-                                // returned result reflects only the last item that had a data
-                                // source. Items with a registry entry but no data source add
+                                // A failed Get sets the item's error code and becomes the
+                                // returned result, and a later success does not replace it.
+                                // Items with a registry entry but no data source add
                                 // nothing to status or values, so the two output collections can
                                 // be shorter than the request and their positions need not match
                                 // the request.
-                                result = itemData.DataSource.Get(itemData.DataSourceHandle, out value);
+                                ArchestrAResult getResult = itemData.DataSource.Get(itemData.DataSourceHandle, out value);
+                                if (!getResult.Success)
+                                {
+                                    stats.ErrorCode = (ushort)getResult.ResultCode;
+                                    result = getResult;
+                                }
 
                                 stats.Item = items[i];
                                 status.Add(stats);
