@@ -21,12 +21,11 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
             }
             else
             {
-                // If the element is not found the value stays null, and a null value will throw on
-                // ToString below.
+                // If the element is not found the value stays null, and no variant is produced.
                 simObject.TryGetArrayElementValue(itemDescription.ArrayElementName, out propertyValue);
             }
 
-            if (VariantComparer.IsLastValueChanged(itemDescription, propertyValue))
+            if (propertyValue != null && VariantComparer.IsLastValueChanged(itemDescription, propertyValue))
             {
                 // Enum values are always sent as strings.
                 return VariantFactory.MakeVariantValue(propertyValue.ToString());
