@@ -30,12 +30,12 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
         }
 
         /// <summary>
-        /// slateName must not be null; the ordinal comparison throws on it.
+        /// A null slateName is treated like "No Slate" and returns the internal unit.
         /// </summary>
         public string GetUnit(IParameterInstance simObject, string slateName)
         {
             // Return internal Unit, if no slate AND do not convert 
-            if (slateName.Equals("No Slate", StringComparison.Ordinal))
+            if (slateName == null || slateName.Equals("No Slate", StringComparison.Ordinal))
             {
                 // The literal "No Slate" returns the internal unit with no slate lookup.
                 return simObject.InternalUnit;
