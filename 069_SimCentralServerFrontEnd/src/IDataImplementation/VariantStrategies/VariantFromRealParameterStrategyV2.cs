@@ -33,9 +33,8 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 
         private Variant GetVariantValue(IParameterInstance simObject, ItemDescriptionV2 itemDescription)
         {
-            // An array element that cannot be read leaves 0.0, which is then converted and sent
-            // like a real value.
-            var variableValue = 0.0;
+            // An array element that cannot be read yields no variant.
+            double variableValue;
             // step2 read value of the variable from the underlying model we have to check for array and non array values
             if (string.IsNullOrEmpty(itemDescription.ArrayElementName))
             {
@@ -47,6 +46,10 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
                         itemDescription.ArrayElementName, out object value))
             {
                 variableValue = (double)value;
+            }
+            else
+            {
+                return null;
             }
 
             // step3 get the unit qualifier, that's passed in the meta broswe / read v2.
