@@ -92,7 +92,7 @@ namespace SimCentral.Server.FrontEnd.References
             }
 
             // Check if referencedObjName ends with a specific index in brackets, like [5]
-            if (referenceObject != null)
+            if (referenceObject != null && referencedObjName != null)
             {
                 // Only a bracket after the last dot counts as an index, so "M.V[5]" compares as
                 // "M.V". When there is no dot, LastIndexOf gives -1 and the search starts at 0.
@@ -157,12 +157,11 @@ namespace SimCentral.Server.FrontEnd.References
             var internalConnectorName =
                 names.Count == 2 ? names[0] : names.Count == 3 ? names[1] : string.Empty;
 
-            // The connector name is compared ordinally here, unlike the case-insensitive checks
-            // elsewhere in this class.
+            // The connector name is compared ignoring case, like the other checks in this class.
             return sim.MainIFlowsheet
                 .GetModels()
                 .SelectMany(model => model.GetConnectors())
-                .Any(connector => string.Equals(connector.Name, internalConnectorName, StringComparison.Ordinal));
+                .Any(connector => string.Equals(connector.Name, internalConnectorName, StringComparison.OrdinalIgnoreCase));
         }
 
         private static object GetReferenceObjectByType(ISimObject referenceObject, ref string varType)
