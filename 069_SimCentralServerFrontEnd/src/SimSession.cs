@@ -826,8 +826,15 @@ namespace SimCentral.Server.FrontEnd
             this.RemoveListeners(simObjectId);
             if (this.UseNumericChannel)
             {
-                this.numericChannelDataManager.RemoveSimulation(name, simObjectId);
-                this.numericChannelDataManagerHandle.RemoveSimulation(name, simObjectId);
+                lock (this.numericChannelDataManager)
+                {
+                    this.numericChannelDataManager.RemoveSimulation(name, simObjectId);
+                }
+
+                lock (this.numericChannelDataManagerHandle)
+                {
+                    this.numericChannelDataManagerHandle.RemoveSimulation(name, simObjectId);
+                }
             }
         }
 
@@ -2039,7 +2046,10 @@ namespace SimCentral.Server.FrontEnd
 
                     if (this.UseNumericChannel)
                     {
-                        this.numericChannelDataManager.RenamePrimaryKeys(oldKey, newKey);
+                        lock (this.numericChannelDataManager)
+                        {
+                            this.numericChannelDataManager.RenamePrimaryKeys(oldKey, newKey);
+                        }
                     }
                 }
             }
