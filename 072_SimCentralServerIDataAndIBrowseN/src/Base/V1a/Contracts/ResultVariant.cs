@@ -208,6 +208,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 {
                     this.Item = temp;
                 }
+                else
+                {
+                    this.Item = false;
+                }
             }
             catch
             {
@@ -279,6 +283,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 if (sbyte.TryParse(typedValue, out temp))
                 {
                     this.Item = temp;
+                }
+                else
+                {
+                    this.Item = (sbyte)0;
                 }
             }
             catch
@@ -352,6 +360,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 {
                     this.Item = temp;
                 }
+                else
+                {
+                    this.Item = new DateTime();
+                }
             }
             catch
             {
@@ -397,6 +409,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                         typedValueTemp = new DateTime();
                         typedValue = typedValueTemp.Date;
                     }
+                    typedValue = typedValue.Date;
                 }
                 else // assume DateTime
                 {
@@ -427,6 +440,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 if (DateTime.TryParse(typedValue, out temp))
                 {
                     this.Item = temp.Date;
+                }
+                else
+                {
+                    this.Item = new DateTime().Date;
                 }
             }
             catch
@@ -501,6 +518,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 {
                     this.Item = temp;
                 }
+                else
+                {
+                    this.Item = decimal.Zero;
+                }
             }
             catch
             {
@@ -572,6 +593,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 if (double.TryParse(typedValue, out temp))
                 {
                     this.Item = temp;
+                }
+                else
+                {
+                    this.Item = (double)0.0;
                 }
             }
             catch
@@ -649,7 +674,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
             }
             catch
             {
-                this.Item = new TimeSpan();
+                this.Item = XmlConvert.ToString(new TimeSpan());
             }
         }
         
@@ -717,6 +742,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 if (float.TryParse(typedValue, out temp))
                 {
                     this.Item = temp;
+                }
+                else
+                {
+                    this.Item = (float)0.0f;
                 }
             }
             catch
@@ -1700,7 +1729,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                         typedValue = this.GetShort().CompareTo(typedObj.GetShort());
                         break;
                     case ResultVariantDataType.String:
-                        typedValue = this.GetString().CompareTo(typedObj.GetString());
+                        typedValue = string.Compare(this.GetString(), typedObj.GetString());
                         break;
                     case ResultVariantDataType.Time:
                         typedValue = this.GetTime().CompareTo(typedObj.GetTime());
