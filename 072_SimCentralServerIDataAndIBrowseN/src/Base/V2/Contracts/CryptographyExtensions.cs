@@ -95,6 +95,23 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
         }
 
 
+        private static byte[] FitKeyToCipher(System.Security.Cryptography.SymmetricAlgorithm symmetricAlgorithm, byte[] symmetricKey)
+        {
+            var keyLimits = symmetricAlgorithm.LegalKeySizes;
+            byte[] result = CheckKeyLength(symmetricKey, keyLimits[0].MinSize, keyLimits[0].MaxSize);
+            if (result != null && !symmetricAlgorithm.ValidKeySize(result.Length * 8))
+            {
+                // A key within the limits but not of a legal size is padded at the end with zero
+                // bytes up to the largest legal size, as the client's cipher does.
+                var padded = new byte[keyLimits[0].MaxSize / 8];
+                System.Array.Copy(result, padded, result.Length);
+                result = padded;
+            }
+
+            return result;
+        }
+
+
         /// <summary>
         /// The text is encrypted as UTF-8 bytes and returned as Base64.
         /// </summary>
@@ -130,9 +147,8 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
             {
                 using (System.Security.Cryptography.SymmetricAlgorithm symmetricAlgorithm = GetSymmetricAlgorithm(algorithm))
                 {
-                    var keyLimits = symmetricAlgorithm.LegalKeySizes;
                     // The key is fitted to the cipher's first legal size range before use.
-                    symmetricAlgorithm.Key = CheckKeyLength(symmetricKey, keyLimits[0].MinSize, keyLimits[0].MaxSize);
+                    symmetricAlgorithm.Key = FitKeyToCipher(symmetricAlgorithm, symmetricKey);
                     symmetricAlgorithm.IV = initializationVector;
                     using (System.Security.Cryptography.ICryptoTransform encryptor = symmetricAlgorithm.CreateEncryptor())
                     {
@@ -163,8 +179,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
             {
                 using (System.Security.Cryptography.SymmetricAlgorithm symmetricAlgorithm = GetSymmetricAlgorithm(algorithm))
                 {
-                    var keyLimits = symmetricAlgorithm.LegalKeySizes;
-                    symmetricAlgorithm.Key = CheckKeyLength(symmetricKey, keyLimits[0].MinSize, keyLimits[0].MaxSize);
+                    symmetricAlgorithm.Key = FitKeyToCipher(symmetricAlgorithm, symmetricKey);
                     // The IV is read before encrypting. It is the one AES made when it was
                     // created, and the caller must keep it to decrypt.
                     initializationVector = symmetricAlgorithm.IV;
@@ -206,10 +221,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
             byte[] clearData = null;
             using (System.Security.Cryptography.SymmetricAlgorithm symmetricAlgorithm = GetSymmetricAlgorithm(algorithm))
             {
-                var keyLimits = symmetricAlgorithm.LegalKeySizes;
                 // The key must be fitted the same way it was when encrypting, or the result will
                 // not match.
-                symmetricAlgorithm.Key = CheckKeyLength(symmetricKey, keyLimits[0].MinSize, keyLimits[0].MaxSize);
+                symmetricAlgorithm.Key = FitKeyToCipher(symmetricAlgorithm, symmetricKey);
                 // This must be the same IV that was used to encrypt the data.
                 symmetricAlgorithm.IV = initializationVector;
                 using (System.Security.Cryptography.ICryptoTransform decryptor = symmetricAlgorithm.CreateDecryptor())
