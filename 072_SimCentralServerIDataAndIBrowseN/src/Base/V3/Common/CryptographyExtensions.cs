@@ -26,18 +26,18 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             switch (algorithm)
             {
                 case CryptographicHashAlgorithm.SHA256:
-                    // CheckKeyLength takes bits, so 64 here means exactly 8 bytes. A 32-byte key
-                    // is cut to its first 8 bytes, and a 5-byte key gets 3 zero bytes appended.
-                    symmetricKeyBytes = CheckKeyLength(symmetricKey, 64, 64);
+                    // CheckKeyLength takes bits, so 64 here means at least 8 bytes. A longer key
+                    // is kept whole, and a 5-byte key gets 3 zero bytes appended.
+                    symmetricKeyBytes = CheckKeyLength(symmetricKey, 64, int.MaxValue);
                     hash = new HMACSHA256(symmetricKeyBytes);
                     break;
                 case CryptographicHashAlgorithm.SHA384:
-                    // 128 bits gives a 16-byte key for both SHA384 and SHA512.
-                    symmetricKeyBytes = CheckKeyLength(symmetricKey, 128, 128);
+                    // 128 bits gives at least a 16-byte key for both SHA384 and SHA512.
+                    symmetricKeyBytes = CheckKeyLength(symmetricKey, 128, int.MaxValue);
                     hash = new HMACSHA384(symmetricKeyBytes);
                     break;
                 case CryptographicHashAlgorithm.SHA512:
-                    symmetricKeyBytes = CheckKeyLength(symmetricKey, 128, 128);
+                    symmetricKeyBytes = CheckKeyLength(symmetricKey, 128, int.MaxValue);
                     hash = new HMACSHA512(symmetricKeyBytes);
                     break;
                 default:
@@ -68,6 +68,22 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             }
 
             return symmetricAlgorithm;
+        }
+
+        private static byte[] FitKeyToCipher(SymmetricAlgorithm symmetricAlgorithm, byte[] symmetricKey)
+        {
+            var keyLimits = symmetricAlgorithm.LegalKeySizes;
+            byte[] result = CheckKeyLength(symmetricKey, keyLimits[0].MinSize, keyLimits[0].MaxSize);
+            if (result != null && !symmetricAlgorithm.ValidKeySize(result.Length * 8))
+            {
+                // A key within the limits but not of a legal size is padded at the end with zero
+                // bytes up to the largest legal size, as the client's cipher does.
+                var padded = new byte[keyLimits[0].MaxSize / 8];
+                Array.Copy(result, padded, result.Length);
+                result = padded;
+            }
+
+            return result;
         }
 
         /// <summary>
@@ -170,12 +186,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             {
                 using (SymmetricAlgorithm encryptionAlgorithm = GetSymmetricAlgorithm(algorithm))
                 {
-                    KeySizes[] keySizesAllowed = encryptionAlgorithm.LegalKeySizes;
                     // AES reports one legal range, 128 to 256 bits in 64-bit steps, so the key
-                    // becomes 16 to 32 bytes. Lengths such as 20 bytes pass CheckKeyLength
-                    // unchanged and are then rejected by the Key setter with a
-                    // CryptographicException.
-                    encryptionAlgorithm.Key = CheckKeyLength(symmetricKey, keySizesAllowed[0].MinSize, keySizesAllowed[0].MaxSize);
+                    // becomes 16 to 32 bytes. Lengths such as 20 bytes are padded with zero
+                    // bytes up to the largest legal size (32 bytes).
+                    encryptionAlgorithm.Key = FitKeyToCipher(encryptionAlgorithm, symmetricKey);
                     // The AES IV must be 16 bytes, and the setter throws for null or any other
                     // length. Reusing an IV with the same key makes equal clear text give equal
                     // cypher text.
@@ -219,8 +233,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             {
                 using (SymmetricAlgorithm encryptionAlgorithm = GetSymmetricAlgorithm(algorithm))
                 {
-                    KeySizes[] keySizesAllowed = encryptionAlgorithm.LegalKeySizes;
-                    encryptionAlgorithm.Key = CheckKeyLength(symmetricKey, keySizesAllowed[0].MinSize, keySizesAllowed[0].MaxSize);
+                    encryptionAlgorithm.Key = FitKeyToCipher(encryptionAlgorithm, symmetricKey);
                     // Aes creates a random IV when none is set. Reading it here captures the value
                     // CreateEncryptor will use.
                     initializationVector = encryptionAlgorithm.IV;
@@ -277,10 +290,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             byte[] clearData = null;
             using (SymmetricAlgorithm encryptionAlgorithm = GetSymmetricAlgorithm(algorithm))
             {
-                KeySizes[] keySizesAllowed = encryptionAlgorithm.LegalKeySizes;
                 // The key is adjusted exactly as during encryption, so the same input key bytes
                 // yield the same AES key.
-                encryptionAlgorithm.Key = CheckKeyLength(symmetricKey, keySizesAllowed[0].MinSize, keySizesAllowed[0].MaxSize);
+                encryptionAlgorithm.Key = FitKeyToCipher(encryptionAlgorithm, symmetricKey);
                 encryptionAlgorithm.IV = initializationVector;
                 using (ICryptoTransform decryptor = encryptionAlgorithm.CreateDecryptor())
                 {
