@@ -326,6 +326,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 if (Boolean.TryParse(typedValue, out typedResult)) {
                     Item = typedResult;
                 }
+                else {
+                    Item = false;
+                }
             } catch {
                 Item = false;
             }
@@ -403,6 +406,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 if (sbyte.TryParse(typedValue, out value)) {
                     Item = value;
                 }
+                else {
+                    Item = (sbyte)0;
+                }
             } catch {
                 Item = (sbyte)0;
             }
@@ -479,6 +485,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 DateTime value;
                 if (DateTime.TryParse(typedValue, out value)) {
                     Item = value;
+                }
+                else {
+                    Item = default(DateTime);
                 }
             } catch {
                 Item = default(DateTime);
@@ -630,6 +639,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 if (DateTime.TryParse(typedValue, out dateTimeValue)) {
                     Item = (dateTimeValue).Date;
                 }
+                else {
+                    Item = default(DateTime).Date;
+                }
             } catch {
                 Item = default(DateTime).Date;
             }
@@ -708,6 +720,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 if (decimal.TryParse(typedValue, out decimalValue)) {
                     Item = decimalValue;
                 }
+                else {
+                    Item = decimal.Zero;
+                }
             } catch {
                 Item = decimal.Zero;
             }
@@ -785,6 +800,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 double doubleValue;
                 if (double.TryParse(typedValue, out doubleValue)) {
                     Item = doubleValue;
+                }
+                else {
+                    Item = 0.0;
                 }
             } catch {
                 Item = 0.0;
@@ -866,7 +884,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 }
                 this.Item = XmlConvert.ToString(durationValue);
             } catch {
-                this.Item = default(TimeSpan);
+                this.Item = XmlConvert.ToString(default(TimeSpan));
             }
         }
         /// <summary>Determines whether or
@@ -940,6 +958,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 float localFloat;
                 if (float.TryParse(typedValue, out localFloat)) {
                     Item = localFloat;
+                }
+                else {
+                    Item = 0.0F;
                 }
             } catch {
                 Item = 0.0F;
@@ -1644,6 +1665,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
                 }
                 else if (Item is String) {
                     byte[] hexEncoded = ((string)Item).FromHexToByteArray();
+                    parsedOkay = true;
                 }
             } catch {
                 parsedOkay = false;
@@ -3419,7 +3441,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Contracts
             if (rightValue != null) {
                 switch (DataType) {
                     case ValueDataType.TypeAnyUri: {
-                            LastResult = GetUri().ToString().CompareTo(rightValue.GetUri().ToString());
+                            LastResult = String.Compare(Convert.ToString(GetUri()), Convert.ToString(rightValue.GetUri()));
                             break;
                         }
                     case ValueDataType.TypeBase64Binary: {
