@@ -427,7 +427,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
         private CultureInfo ExtractLocaleInfo()
         {
             CultureInfo info = CultureInfo.InvariantCulture;
-            if (GetVariantType() == DataType.TypeLocalizedText && Value.Payload.Length >= 11)
+            if (GetVariantType() == DataType.TypeLocalizedText && Value.Payload.Length >= 16)
             {
                 string hex = Encoding.Unicode.GetString(Value.Payload, 8, 8);
                 int value = 0;
