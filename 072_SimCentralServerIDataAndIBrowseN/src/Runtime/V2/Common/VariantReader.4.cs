@@ -179,7 +179,8 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
                     }
                 case DataType.TypeByte:
                 case DataType.TypeByteString:
-                case DataType.TypeByteArray: {
+                case DataType.TypeByteArray:
+                case DataType.TypeByteStringArray: {
                         returnValue = (byte[])GetAsByteArray();
                         break;
                     }
@@ -265,7 +266,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
                 case DataType.TypeErrorStatus:
                 case DataType.TypeEnum:
                 case DataType.TypeCharArray:
-                case DataType.TypeByteStringArray:
                 case DataType.TypeLocaleIDArray:
                 case DataType.TypeUnknown: {
                         break;
