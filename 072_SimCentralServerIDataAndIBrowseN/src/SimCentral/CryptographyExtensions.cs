@@ -35,31 +35,31 @@ namespace SimCentral
                     case CryptographicHashAlgorithm.SHA256:
                         //
                         // Accomodate Algorithms requirements: keysize = [block-size ... block-size]
-                        // where block size = bits to bytes (64 bits/8) for: SHA-1,SHA-256
-                        // where block size = bits to bytes (128 bits/8) for: SHA-512
+                        // where block size = bits to bytes (512 bits/8) for: SHA-1,SHA-256
+                        // where block size = bits to bytes (1024 bits/8) for: SHA-512
                         // reference: https://en.wikipedia.org/wiki/Secure_Hash_Algorithm
                         //
-                        tempKey = CheckKeyLength(symmetricKey, 64*1, 64*1);
+                        tempKey = CheckKeyLength(symmetricKey, 64*8, 64*8);
                         result = new HMACSHA256(tempKey);
                         break;
 
                     case CryptographicHashAlgorithm.SHA384:
                         //
                         // Accomodate Algorithms requirements: keysize =[128 ... 128?
-                        // where block size = bits to bytes (128 bits/8) for: SHA-384
+                        // where block size = bits to bytes (1024 bits/8) for: SHA-384
                         // reference: https://en.wikipedia.org/wiki/Secure_Hash_Algorithm
                         //
-                        tempKey = CheckKeyLength(symmetricKey, 128*1, 128*1);
+                        tempKey = CheckKeyLength(symmetricKey, 128*8, 128*8);
                         result = new HMACSHA384(tempKey);
                         break;
 
                     case CryptographicHashAlgorithm.SHA512:
                         //
                         // Accomodate Algorithms requirements: keysize = [block-size ... block-size]
-                        // where block size = bits to bytes (128 bits/8) for: SHA-512
+                        // where block size = bits to bytes (1024 bits/8) for: SHA-512
                         // reference: https://en.wikipedia.org/wiki/Secure_Hash_Algorithm
                         //
-                        tempKey = CheckKeyLength(symmetricKey, 128*1, 128*1);
+                        tempKey = CheckKeyLength(symmetricKey, 128*8, 128*8);
                         result = new HMACSHA512(tempKey);
                         break;
 
@@ -93,6 +93,22 @@ namespace SimCentral
                 else
                 {
                     throw new NotImplementedException("Deprecated as low security");
+                }
+
+                return result;
+            }
+
+            private static byte[] FitKeyToCipher(SymmetricAlgorithm symmetricAlgorithm, byte[] symmetricKey)
+            {
+                var keyLimits = symmetricAlgorithm.LegalKeySizes;
+                byte[] result = CheckKeyLength(symmetricKey, keyLimits[0].MinSize, keyLimits[0].MaxSize);
+                if (result != null && !symmetricAlgorithm.ValidKeySize(result.Length * 8))
+                {
+                    // A key within the limits but not of a legal size is padded at the end with zero
+                    // bytes up to the largest legal size, as the client's cipher does.
+                    var padded = new byte[keyLimits[0].MaxSize / 8];
+                    Array.Copy(result, padded, result.Length);
+                    result = padded;
                 }
 
                 return result;
@@ -252,11 +268,10 @@ namespace SimCentral
                         //
                         // Accomodate Algorithms requirements: keysize = [min ... max]
                         //
-                        var legalKeySizes = symmetricAlgorithm.LegalKeySizes;
                         // The key must be set before CreateEncryptor, because the transform takes
                         // the key and IV as they are at that moment. A null key stays null here,
                         // and the Key setter rejects it.
-                        symmetricAlgorithm.Key = CheckKeyLength(symmetricKey, legalKeySizes[0].MinSize, legalKeySizes[0].MaxSize);
+                        symmetricAlgorithm.Key = FitKeyToCipher(symmetricAlgorithm, symmetricKey);
                         // The same key and IV must be given to Decypher. AES needs a 16 byte IV;
                         // any other length is rejected by the setter.
                         symmetricAlgorithm.IV = initializationVector;
@@ -316,8 +331,7 @@ namespace SimCentral
                         //
                         // Accomodate Algorithms requirements: keysize = [min ... max]
                         //
-                        var legalKeySizes = symmetricAlgorithm.LegalKeySizes;
-                        symmetricAlgorithm.Key = CheckKeyLength(symmetricKey, legalKeySizes[0].MinSize, legalKeySizes[0].MaxSize);
+                        symmetricAlgorithm.Key = FitKeyToCipher(symmetricAlgorithm, symmetricKey);
                         // Reading IV without setting it yields the freshly generated random one.
                         // It has to be read after the key is set but before CreateEncryptor, and
                         // the caller must keep it to decrypt.
@@ -401,8 +415,7 @@ namespace SimCentral
                     //
                     // Accomodate Algorithms requirements: keysize = [min ... max]
                     //
-                    var legalKeySizes = symmetricAlgorithm.LegalKeySizes;
-                    symmetricAlgorithm.Key = CheckKeyLength(symmetricKey, legalKeySizes[0].MinSize, legalKeySizes[0].MaxSize);
+                    symmetricAlgorithm.Key = FitKeyToCipher(symmetricAlgorithm, symmetricKey);
                     // The key and IV must match those used to encrypt. A mismatch usually surfaces
                     // as a CryptographicException during reading, when the padding is checked.
                     symmetricAlgorithm.IV = initializationVector;
