@@ -372,7 +372,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
                 // before validation. Otherwise that row would be validated against its old value.
                 var item = work.DirtyItems.FirstOrDefault(item => string.Equals(item.Name, nextTemperature.Name, StringComparison.OrdinalIgnoreCase));
 
-                if (item != null && item.Doubles?["Temperature"] is { } && double.IsNaN(item.Doubles["Temperature"]))
+                if (item != null && item.Doubles != null && item.Doubles.TryGetValue("Temperature", out var nextValue) && double.IsNaN(nextValue))
                 {
                     nextTemperature.Temperature = default;
                 }
@@ -395,7 +395,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
             {
                 var item = work.DirtyItems.FirstOrDefault(item => string.Equals(item.Name, nextGravity.Name, StringComparison.OrdinalIgnoreCase));
 
-                if (item != null && item.Doubles?["Gravity"] is { } && double.IsNaN(item.Doubles["Gravity"]))
+                if (item != null && item.Doubles != null && item.Doubles.TryGetValue("Gravity", out var nextValue) && double.IsNaN(nextValue))
                 {
                     nextGravity.Gravity = default;
                 }
@@ -418,7 +418,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
             {
                 var item = work.DirtyItems.FirstOrDefault(item => string.Equals(item.Name, nextMolecularWeight.Name, StringComparison.OrdinalIgnoreCase));
 
-                if (item != null && item.Doubles?["MolecularWeight"] is { } && double.IsNaN(item.Doubles["MolecularWeight"]))
+                if (item != null && item.Doubles != null && item.Doubles.TryGetValue("MolecularWeight", out var nextValue) && double.IsNaN(nextValue))
                 {
                     nextMolecularWeight.MolecularWeight = default;
                 }
@@ -461,7 +461,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
             {
                 var item = work.DirtyItems.FirstOrDefault(item => string.Equals(item.Name, nextDistillation.Name, StringComparison.OrdinalIgnoreCase));
 
-                if (item != null && item.Doubles?["PercentDistilled"] is { } && double.IsNaN(item.Doubles["PercentDistilled"]))
+                if (item != null && item.Doubles != null && item.Doubles.TryGetValue("PercentDistilled", out var nextValue) && double.IsNaN(nextValue))
                 {
                     // Here NaN is kept rather than turned into null, so that ValidateError sees
                     // the cleared entry.
@@ -523,8 +523,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
             // sequence ids that the next call shifts down.
             var (previousDistillation, nextDistillation) = GetPreviousAndNextDistillations(molecularWeight, assayType.MolecularWeights);
 
-            // Renumbering replaces work.DirtyItems with the shifted rows. Neighbour messages added
-            // below are appended to that new array.
+            // Renumbering appends the shifted rows to work.DirtyItems. Neighbour messages added
+            // below are appended after them.
             UpdateSequenceIdsForRemainingMolecularWeights(assayType, molecularWeight, work);
 
             // Removal comes after renumbering. The renumbering step reads the removed row's
@@ -592,7 +592,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
 
         /// <summary>
         /// Closes the gap left by the removed row. Example: removing id 2 from ids 1 to 4 turns 3
-        /// and 4 into 2 and 3. These two rows become the whole dirty list.
+        /// and 4 into 2 and 3. These two rows are appended to the dirty list.
         /// </summary>
         private static void UpdateSequenceIdsForRemainingTemperatures(IAssayType assayType, IDistillationTemperature temperature, UnitOfWorkMsg work)
         {
@@ -607,7 +607,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
                 dirtyItems.Add(GenerateItemMsgVisitor.GenerateItemMsg(item));
             }
 
-            work.DirtyItems = dirtyItems.ToArray();
+            work.DirtyItems = work.DirtyItems == null ? dirtyItems.ToArray() : work.DirtyItems.Concat(dirtyItems).ToArray();
         }
         
         private static void UpdateSequenceIdsForRemainingGravities(IAssayType assayType, IDistillationGravity gravity, UnitOfWorkMsg work)
@@ -623,7 +623,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
                 dirtyItems.Add(GenerateItemMsgVisitor.GenerateItemMsg(item));
             }
 
-            work.DirtyItems = dirtyItems.ToArray();
+            work.DirtyItems = work.DirtyItems == null ? dirtyItems.ToArray() : work.DirtyItems.Concat(dirtyItems).ToArray();
         }
         
         private static void UpdateSequenceIdsForRemainingMolecularWeights(IAssayType assayType, IDistillationMolecularWeight molecularWeight, UnitOfWorkMsg work)
@@ -639,7 +639,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
                 dirtyItems.Add(GenerateItemMsgVisitor.GenerateItemMsg(item));
             }
 
-            work.DirtyItems = dirtyItems.ToArray();
+            work.DirtyItems = work.DirtyItems == null ? dirtyItems.ToArray() : work.DirtyItems.Concat(dirtyItems).ToArray();
         }
 
         /// <summary>
