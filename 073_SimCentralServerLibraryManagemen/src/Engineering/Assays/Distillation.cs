@@ -171,11 +171,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
         #region Implementation of IOmValidation
 
         /// <summary>
-        /// Only checks the 0 to 100 range; an empty percent distilled raises no error here, since
-        /// the missing-field check covers it.
+        /// Clears earlier errors, then only checks the 0 to 100 range; an empty percent distilled
+        /// raises no error here, since the missing-field check covers it.
         /// </summary>
         public virtual void ValidateError()
         {
+            Clear();
+
             if (PercentDistilled != null)
             {
                 if ((PercentDistilled < 0) || (PercentDistilled > 100))
