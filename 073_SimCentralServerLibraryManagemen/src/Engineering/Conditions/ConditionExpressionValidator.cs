@@ -62,6 +62,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
 					{
 						missingVariables.Add(missing);
 					}
+					else if (!supportCustomMessageExpressions && argumentList[argumentList.Count - 1].type == ArgumentType.Variable)
+					{
+						argumentList.RemoveAt(argumentList.Count - 1);
+						missingVariables.Add(missing);
+					}
 				}
 				else if (supportCustomMessageExpressions && varIndex != -1)
 				{
