@@ -248,7 +248,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
         /// <summary>
         /// Undoes SetupOldReferencedBy for the previous argumentList. Parameters are looked up by
         /// name, the other kinds by index. The count checks skip kinds whose dictionaries are
-        /// empty, but conditions are indexed without that check.
+        /// empty.
         /// </summary>
         private void InitOldReferencedBy(ISimObject condition, LmModelBase parentModel)
         {
@@ -273,7 +273,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
                         }
                         break;
                     case ArgumentType.Condition:
-                        parentModel.ConditionDictionary[argument.index].RemoveReferencedBy(condition.ObjectId);
+                        if (parentModel.ConditionDictionary.Count > 0)
+                        {
+                            parentModel.ConditionDictionary[argument.index].RemoveReferencedBy(condition.ObjectId);
+                        }
                         break;
                     case ArgumentType.Port:
                         if(parentModel.PortTemplateDictionary.Count > 0)
