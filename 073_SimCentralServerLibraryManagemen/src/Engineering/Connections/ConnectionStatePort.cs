@@ -390,7 +390,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Connections
 
                         if (this.ConnectionParent != connection &&
                             object.Equals(checkRelativePath, connectionState.ConnectionTo != null ? connectionState.ConnectionTo.RelativePath : string.Empty) &&
-                            connectionState.connectionFromIteratorTokenExpression == this.connectionFromIteratorTokenExpression)
+                            connectionState.connectionToIteratorTokenExpression == this.connectionToIteratorTokenExpression)
                         {
                             this.RequiresRuntimeCheck = true;
                             if (this.IsIteratorUsed())
