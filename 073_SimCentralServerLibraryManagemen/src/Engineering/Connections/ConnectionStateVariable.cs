@@ -62,10 +62,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Connections
             }
             foreach (var m in model.AllSubmodelsDictionary)
             {
-                // This ends the loop, so the flagged submodel and every submodel after it in the
-                // dictionary are left out of the list.
+                // This skips the flagged submodel, so it is left out of the list while the
+                // submodels after it in the dictionary are still listed.
                 if (m.HasCircularDependencyOnAnotherSubmodel)
-                { break; }
+                { continue; }
                 GenerateVariableNamesRecursive(m, variableFlattenNames, prefix);
             }
         }
