@@ -248,7 +248,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Curves
             string setName = string.Empty;
             if (CurveSet != null)
             {
-                setName = CurveSet.Name;
+                setName = owner.CurveSetDictionary[CurveSet.Name].ObjectId.ToString(CultureInfo.InvariantCulture);
                 newTableName = GenerateTableName(owner.IndependentVariable.ObjectId.ToString(CultureInfo.InvariantCulture), ind.ObjectId.ToString(CultureInfo.InvariantCulture), setName);
             }
             else
