@@ -23,6 +23,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Curves
             bool IsCurveTypeTableItemBeingLoaded(UnitOfWorkMsg unitOfWork)
             {
                 return unitOfWork.DirtyItems != null &&
+                       unitOfWork.DirtyItems.Length > 0 &&
                        unitOfWork.DirtyItems[0].ItemType == nameof(CurveTypeTable) &&
                        unitOfWork.DirtyItems[0].Bools != null &&
                        unitOfWork.DirtyItems[0].Bools.ContainsKey(nameof(MessagesBuilder.IsBeingLoaded));
@@ -83,7 +84,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Curves
                 CurveTypeVariable curveVariable = simObject as CurveTypeVariable; // for a dependent curve variable to work the parametric curve variable must be renamed before it is used.
                 UpdateFromUnitOfWorkDirtyItem(curveType, simObject, itemMsg);
 
-                if (curveVariable?.CurveVariableType == CurveVariableType.Parametric && itemMsg.Strings.TryGetValue("Rename", out string newName))
+                if (curveVariable?.CurveVariableType == CurveVariableType.Parametric && itemMsg.Strings != null && itemMsg.Strings.TryGetValue("Rename", out string newName))
                 {
                     foreach (var curveSet in curveType.CurveSetDictionary)
                     {
@@ -324,7 +325,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Curves
                 }
 
                 // Decide whether to insert or add. 
-                itemMsg.Bools.TryGetValue(InsertRowItemMsgKey, out bool insertRow);
+                bool insertRow = itemMsg.Bools != null && itemMsg.Bools.TryGetValue(InsertRowItemMsgKey, out bool insert) && insert;
 
                 // Calling values here as a list, so we can sort them to enable easy access to all pairs of values for insertion, if required. The Dictionary type does not inherently support sorting. 
                 var doubles = itemMsg.Doubles.OrderBy(element => int.Parse(element.Key, System.Globalization.CultureInfo.InvariantCulture)).ToList();
