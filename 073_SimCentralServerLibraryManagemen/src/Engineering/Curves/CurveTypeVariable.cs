@@ -195,7 +195,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Curves
             {
                 returnMe = new CurveTypeVariable(owner, name, curveVariableType);
                 // Setting an empty string from the initial null goes through the setter, but
-                // AssignVarTypeDefaults ignores empty types, so the tooltip stays invalid until
+                // AssignVarTypeDefaults treats empty types as invalid, so the tooltip stays invalid until
                 // the XML load supplies a type.
                 returnMe.DataType = string.Empty;
             }
@@ -212,13 +212,16 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Curves
         internal void AssignVarTypeDefaults()
         {
             VariableType varType;
-            // A lookup that fails leaves DisplayUnits and the tooltip as they were, so an unknown
-            // type keeps any earlier error text.
+            // A lookup that fails leaves DisplayUnits as they were and marks the type as invalid.
             if (!string.IsNullOrEmpty(DataType) && SystemVariableTypes.VariableTypes != null && SystemVariableTypes.VariableTypes.TryGetValue(DataType, out varType))
             {
                 // Selecting a type resets the display units to that type's internal unit.
                 DisplayUnits = varType.InternalUnit;
                 varTypeStatusToolTip = string.Empty;
+            }
+            else
+            {
+                varTypeStatusToolTip = InvalidVarTypeTooltip;
             }
         }
         #endregion
