@@ -57,7 +57,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.CutSets
 				if (itemMsg.ItemType == "CutSetTypeTemperature")
 				{
 					var cutSetEndTemperature = (ICutSetTypeTemperature)cutSetType.GetSimObjectByIdOrName(itemMsg.ObjectId, itemMsg.Name);
-					UpdateFromUnitOfWorkDirtyItem(cutSetType, work, itemMsg, cutSetEndTemperature);
+					if (cutSetEndTemperature != null)
+					{
+						UpdateFromUnitOfWorkDirtyItem(cutSetType, work, itemMsg, cutSetEndTemperature);
+					}
 				}
 			}
 		}
@@ -348,7 +351,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.CutSets
 				--remainItem.SequenceId;
 				updatedItems.Add(remainItem.GenerateItemMsg());
 			}
-			work.DirtyItems = updatedItems.ToArray();
+			work.DirtyItems = work.DirtyItems is null ? updatedItems.ToArray() : work.DirtyItems.Concat(updatedItems).ToArray();
 		}
 
 		private static ISimObject GetSimObjectByIdOrName(this ICutSetType cutSetType, long objectId, string name)
