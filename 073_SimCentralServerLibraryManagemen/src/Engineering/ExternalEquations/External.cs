@@ -74,7 +74,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.ExternalEquations
             // A DLL error drops the equation container so ExternalEquations falls back to the
             // factory set; a clean state clears only the DLL-error entry.
             if (ExternalDllInterfaceInfo.Error)
+            {
+                externalEquationSetContainer?.Dispose();
                 externalEquationSetContainer = null;
+            }
             else
                 ErrorList.ClearError(ModelErrorType.ExternalDllInterfaceHasErrors);
 
