@@ -578,6 +578,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.ExternalEquations
         {
             base.PreDelete();
             // The dictionary is emptied on delete.
+            RemoveConfigParameterReferencedBy();
+            RemoveParameterOrConditionReferencedBy();
             parameterDictionary.Clear();
 
             // Clear reference in equation and highest priority target if exist.
