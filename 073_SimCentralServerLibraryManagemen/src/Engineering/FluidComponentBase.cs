@@ -90,7 +90,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
             get
             {
                 // Warnings count only when there are no errors, and only for Liquid components.
-                return !HasComponentSectionError && fluidComponentDictionary.Any(item => item.CompType == FluidComponentCompTypes.Liquid && item.Warning);
+                return !HasComponentSectionError && FluidComponentDictionary.Any(item => item.CompType == FluidComponentCompTypes.Liquid && item.Warning);
             }
         }
 
