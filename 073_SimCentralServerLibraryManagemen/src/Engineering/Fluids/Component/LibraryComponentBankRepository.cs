@@ -59,11 +59,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids.Component
                 return;
             }
 
-            reset = false;
-
             this.PopulateCmpFileList();
             this.AddDatabanks();
             this.AddUserAddedDatabanks();
+
+            reset = false;
 
             RevisionNumber++;
         }
@@ -257,7 +257,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids.Component
             bool IsUserFile(string systemCmpFilePath)
             {
                 var fileName = Path.DirectorySeparatorChar + Path.GetFileName(systemCmpFilePath);
-                return userFiles.Any(b => b.EndsWith(fileName, StringComparison.Ordinal));
+                return userFiles.Any(b => b.EndsWith(fileName, StringComparison.OrdinalIgnoreCase));
             }
         }
 
