@@ -399,10 +399,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
                 }
 
                 // Check for component from wrong databank
-                var userAddedFluidType = ((IFluidComponentBase)Owner).UserAddedDataBank;
+                var userAddedFluidType = ((IFluidComponentBase)Owner)?.UserAddedDataBank;
 
                 // Not applicable to appearance only components
-                if (userAddedFluidType != "Default" && !Bank.Equals(userAddedFluidType, StringComparison.OrdinalIgnoreCase) && repository.Value.Databanks != null)
+                if (Owner != null && userAddedFluidType != "Default" && !Bank.Equals(userAddedFluidType, StringComparison.OrdinalIgnoreCase) && repository.Value.Databanks != null)
                 {
                     // Only fluid types saved before HysDb 64, are stored in databanks like REFS (BASIS1 databank under REFS category before SimCentral.
                     // In SimCentral all these components are already copied under System:User category, so if the Bank From which the component is present
@@ -419,18 +419,13 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
                     else
                     {
                         // If Bank is not found in the repository, or has no add-on metadata, the
-                        // component counts as valid.
+                        // databank check adds no error.
                         if (repository.Value.Databanks.TryGetValue(Bank, out var bankLoadInfo)
                             && (bankLoadInfo.Item1.Metadata != null) && bankLoadInfo.Item1.Metadata.ContainsKey("Add-onName"))
                         {
                             // If IFBD files are present in different folders inside the AddOns
                             ToolTip = "Component loaded from " + Bank + " databank. Consider deleting this component and adding it from the correct databank.";
                             Error = true;
-                        }
-                        else
-                        {
-                            ToolTip = null;
-                            Error = false;
                         }
                     }
                 }
