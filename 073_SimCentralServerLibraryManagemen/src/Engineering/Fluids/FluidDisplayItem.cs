@@ -173,6 +173,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             ComboOptions = source.ComboOptions;
             ComboKeys = source.ComboKeys;
             ComboValues = source.ComboValues;
+            Visibility = source.Visibility;
 
             // Copy the data value from the source object.  This is the actual data that's
             // used to track the user's choice.
@@ -466,7 +467,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         /// <returns></returns>
         public bool ValidateAssociatedModelTypes()
         {
-            if (Control == FluidDisplayItemTemplateControlType.ModelType)
+            if (Control == FluidDisplayItemTemplateControlType.ModelType && errorText != null)
             {
                 // Returns true only when the error text changed, so callers can tell whether a
                 // refresh is needed.
