@@ -2,6 +2,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -170,7 +171,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 
 			// Initial Value
 			string value = GetChildElement(item, "InitialValue", false);
-			if (value != null && Double.TryParse(value, out double initialValue))
+			if (value != null && Double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double initialValue))
 			{
 				InitialValue = initialValue;
 			}
@@ -266,7 +267,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 
 		private static double? GetValueAttribute(XmlElement option)
 		{
-			return double.TryParse(option.GetAttribute("Value"), out double value) ? value : (double?)null;
+			return double.TryParse(option.GetAttribute("Value"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value) ? value : (double?)null;
 		}
 
 		private void ReadCheckOrRadio(XmlElement item, FluidDisplayItemTemplateControlType type)
@@ -296,7 +297,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 			{
 				InitialValue = 1.0d;
 			}
-			else if (!double.TryParse(init, out value))
+			else if (!double.TryParse(init, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
 			{
 				InitialValue = 0.0d;
 			}
