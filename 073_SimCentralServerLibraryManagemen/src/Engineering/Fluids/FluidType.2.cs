@@ -200,37 +200,43 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             if (!creating && !validating)
             {
                 validating = true;
-                // The key dictionary is built once and shared by every item, so all items are
-                // checked against the same snapshot of values.
-                ParameterDictionary dict = BuildKeyDictionary();
+                try
+                {
+                    // The key dictionary is built once and shared by every item, so all items are
+                    // checked against the same snapshot of values.
+                    ParameterDictionary dict = BuildKeyDictionary();
 
-                foreach (IFluidDisplayItem item in ParameterDisplayItemDictionary)
-                {
-                    ValidateDisplayItem(item, dict);
+                    foreach (IFluidDisplayItem item in ParameterDisplayItemDictionary)
+                    {
+                        ValidateDisplayItem(item, dict);
+                    }
+                    foreach (IFluidDisplayItem item in StartingValueDisplayItemDictionary)
+                    {
+                        ValidateDisplayItem(item, dict);
+                    }
+                    foreach (IFluidDisplayItem item in MethodDisplayItemDictionary)
+                    {
+                        ValidateDisplayItem(item, dict);
+                    }
+                    foreach (IFluidDisplayItem item in EquilibriumMethodDisplayItemDictionary)
+                    {
+                        ValidateDisplayItem(item, dict);
+                    }
+                    foreach (IFluidDisplayItem item in PropertyMethodDisplayItemDictionary)
+                    {
+                        ValidateDisplayItem(item, dict);
+                    }
+                    foreach (IFluidDisplayItem item in TransportDisplayItemDictionary)
+                    {
+                        ValidateDisplayItem(item, dict);
+                    }
                 }
-                foreach (IFluidDisplayItem item in StartingValueDisplayItemDictionary)
+                finally
                 {
-                    ValidateDisplayItem(item, dict);
+                    // The flag is reset in a finally block, so a check that throws does not stop
+                    // later calls from running.
+                    validating = false;
                 }
-                foreach (IFluidDisplayItem item in MethodDisplayItemDictionary)
-                {
-                    ValidateDisplayItem(item, dict);
-                }
-                foreach (IFluidDisplayItem item in EquilibriumMethodDisplayItemDictionary)
-                {
-                    ValidateDisplayItem(item, dict);
-                }
-                foreach (IFluidDisplayItem item in PropertyMethodDisplayItemDictionary)
-                {
-                    ValidateDisplayItem(item, dict);
-                }
-                foreach (IFluidDisplayItem item in TransportDisplayItemDictionary)
-                {
-                    ValidateDisplayItem(item, dict);
-                }
-                // If a check throws, validating stays true and later calls do nothing, because the
-                // flag is not reset in a finally block.
-                validating = false;
             }
         }
 
@@ -248,14 +254,15 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
         }
 
         /// <summary>
-        /// An update goes to the client only when ValidateConditions returns true and unit-of-work
-        /// updates are not suppressed; each such item gets an update of its own.
+        /// An update goes to the client only when ValidateConditions returns true, unit-of-work
+        /// updates are not suppressed and a session service is set; each such item gets an update
+        /// of its own.
         /// </summary>
         private void ValidateDisplayItem(IFluidDisplayItem item, ParameterDictionary dict)
         {
             if (item.ValidateConditions(dict))
             {
-                if (!suppressUOW)
+                if (!suppressUOW && SimObject.SessionService != null)
                 {
                     WorkInProgress work = new WorkInProgress();
                     work.AddDirtyItem(item);
