@@ -70,9 +70,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 
                     this.AddExtension(flag);
                 }
-                // The setter always records true and ignores the assigned value. Once the flag is
-                // set, assigning false does not clear it.
-                flag.HasBeenReordered = true;
+                // The setter records the assigned value, so assigning false clears the flag.
+                flag.HasBeenReordered = value;
             }
         }
 
