@@ -51,16 +51,15 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 			// ordinal, so it is case-sensitive.
 			var compData = AllFluidComponentDictionary.Where(b => b.CompType.Equals(FluidComponentCompTypes.Pseudo))
 				.Select(b => b.Name)
-				.Except(UserComponentDefaultConstantData.GetAllOverriddenComponents(), StringComparer.Ordinal);
+				.Except(UserComponentDefaultConstantData.GetAllOverriddenComponents(), StringComparer.Ordinal)
+				.ToList();
 
-			// compData is a lazy query that is evaluated again on each use. It reads the
-			// overridden list when it runs, so the order of the fills below matters:
-			// FillDefaultUserComponentConstantData adds entries to that list.
+			// compData is evaluated once here. It reads the overridden list before the fills
+			// below, although FillDefaultUserComponentConstantData adds entries to that list.
 			if (compData.Any())
 			{
-				// The phase fill runs first, while compData still lists every target. After the
-				// constant data is filled, those names count as overridden and would drop out of
-				// compData.
+				// The phase fill runs first. After the constant data is filled, those names count
+				// as overridden, but compData keeps listing every target.
 				FillUserComponentPhaseType(thermoDataInterface, compData);
 				FillDefaultUserComponentConstantData(thermoDataInterface, compData);
 				FillDefaultUserComponentTemperatureDependentData(thermoDataInterface, compData);
@@ -69,8 +68,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 				foreach (var component in AllFluidComponentDictionary.Where(component =>
 					compData.Contains(component.Name, StringComparer.Ordinal)))
 				{
-					// The bank is cleared only for components that are still in compData at this
-					// point. That set is re-evaluated after the fills above have run.
+					// The bank is cleared for every component in compData. That set was taken
+					// before the fills above ran.
 					component.Bank = string.Empty;
 				}
 			}
