@@ -620,7 +620,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
                 {
                     ProcessBnkFilesActual(searchFolder, validBankTypes, banks, isSystemFilesfolderPath);
                 }
-                catch (IOException) when (retries <= retryCount)
+                catch (IOException) when (retries < retryCount)
                 {
                     LogUtilities.WriteDebug("FolderChangeDetect: IOException.  {0} out of {1} tries", retries, retryCount);
                     System.Threading.Tasks.Task.Delay(1000).Wait();
