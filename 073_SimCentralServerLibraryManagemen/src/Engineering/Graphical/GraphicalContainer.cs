@@ -417,7 +417,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
           LoadFromItemMsgVisitor.LoadFrom(newGraphicalObject, newItem);
 
           // Add the New data to the response message
-          newItems.Add(GenerateItemMsgVisitor.GenerateItemMsg(newGraphicalObject));
+          newItems[newItems.IndexOf(newItem)] = GenerateItemMsgVisitor.GenerateItemMsg(newGraphicalObject);
         }
       }
 
@@ -504,11 +504,14 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
     public override bool TryGetChildByName(string childName, out ISimObject child)
     {
       IGraphicalObject result;
-      // Unlike the other lookups here, this one does not fall back to the base class, so only
-      // graphical objects can be found through it.
-      bool found = graphicalObjects.TryGetValue(childName, out result);
-      child = result;
-      return found;
+      // Like the other lookups here, this one falls back to the base class when no graphical
+      // object matches.
+      if (graphicalObjects.TryGetValue(childName, out result))
+      {
+        child = result;
+        return true;
+      }
+      return base.TryGetChildByName(childName, out child);
     }
 
     /// <summary>
