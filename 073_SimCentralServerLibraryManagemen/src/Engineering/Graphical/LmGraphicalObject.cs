@@ -627,7 +627,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
         public void AddIntermediatePoint(LmPoint point)
         {
             this.intermideatePoints.Add(point);
-            var index = this.intermideatePoints.Count;
+            var index = this.intermideatePoints.Count - 1;
             this.doubles[IntermediatePointPositionX + index] = point.X;
             this.doubles[IntermediatePointPositionY + index] = point.Y;
         }
@@ -926,6 +926,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
                     var iconName = tokens[1];
                     this.icons.Remove(iconName);
                     this.sequenceIds.Remove(iconName);
+                    if (this.conditions.TryGetValue(iconName, out var oldConditionName) && !string.IsNullOrEmpty(oldConditionName) && ((ILmModelBase)Owner).ConditionDictionary.TryGetSimObject(oldConditionName, out var oldCondition))
+                    {
+                        oldCondition.RemoveReferencedBy(this.ObjectId);
+                    }
+
                     this.conditions.Remove(iconName);
                     this.descriptions.Remove(iconName);
                     this.portsData.Remove(iconName);
