@@ -190,7 +190,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
                 Library childLibrary = item as Library;
                 if (childLibrary != null)
                 {
-                    Library childCopy = new Library(sim, childLibrary.Name, childLibrary);
+                    Library childCopy = new Library(this, childLibrary.Name, childLibrary);
                     this.children.Add(childCopy.Name, childCopy);
                 }
                 else
