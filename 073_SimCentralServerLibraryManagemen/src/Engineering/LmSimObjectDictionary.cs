@@ -98,12 +98,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering
         /// <param name="simObject">The sim object.</param>
         public void AddOrUpdate(string name, T simObject)
         {
-            Dictionary[name] = simObject;
-            var forNameChange = simObject as LmModelBase;
-            if (forNameChange != null)
-            {
-                forNameChange.NameChanged += SimObjectNameChanged;
-            }
+            Remove(name);
+            Add(name, simObject);
         }
 
         /// <summary>
