@@ -143,12 +143,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering
             get => UseTheValue ? TheInternalDataValue : TheDefault;
             set
             {
-                if (TheInternalDataValue != null)
+                if (TheInternalDataValue != null || value != null)
                 {
-                    if (!TheInternalDataValue.Equals(value))
+                    if (!Equals(TheInternalDataValue, value))
                     {
+                        useTheValue = !Equals(TheInternalDefaultValue, value);
                         ChangeTheValue(value);
-                        UseTheValue = !TheInternalDefaultValue.Equals(value);
                     }
                 }
             }
