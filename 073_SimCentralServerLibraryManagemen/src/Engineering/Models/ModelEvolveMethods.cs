@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Linq;
 using Ixvoto.Utilities.Logging;
 using System.Xml.Linq;
@@ -346,6 +347,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                     if (newParameter != null)
                     {
                         newParams.Add(newParameter);
+                        newParameter = null;
                     }
                 }
 
@@ -1380,6 +1382,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                     if (newParameter != null)
                     {
                         newParams.Add(newParameter);
+                        newParameter = null;
                     }
                 }
 
@@ -2227,8 +2230,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
             var localElement = element.Element(name);
             double result;
             // A missing Value element or unparsable text gives the sentinel, not an exception.
-            // Parsing uses the current culture.
-            if (localElement == null || !double.TryParse(localElement.Value, out result))
+            // Parsing uses the invariant culture.
+            if (localElement == null || !double.TryParse(localElement.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
             {
                 return defaultValue;
             }
