@@ -791,7 +791,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                     }
                 }
 
-                AddChild(newSimObject);
+                if (newSimObject != null)
+                {
+                    AddChild(newSimObject);
+                }
             }
         }
 
