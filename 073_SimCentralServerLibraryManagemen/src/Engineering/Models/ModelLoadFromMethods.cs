@@ -264,7 +264,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                         case "GD":
                             // Unlike doubles, a missing graphical object is not created here.
                             var graphical = model.GetGraphicalObject(secondKey);
-                            graphical.SetIValue(thirdKey, val);
+                            graphical?.SetIValue(thirdKey, val);
                             break;
                     }
                 }
