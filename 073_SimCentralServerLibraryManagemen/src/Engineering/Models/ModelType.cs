@@ -337,9 +337,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                         }
 
                         SetupOldReferencedBy(tempVarName);
-                        // A valid stream list ends processing at once, so later names are not
-                        // checked and the owner's recompile list is not updated.
-                        return;
+                        // A valid stream list is complete, so processing moves on to the next name.
+                        continue;
                     }
 
                     if (tempVarName.Length > 0)
