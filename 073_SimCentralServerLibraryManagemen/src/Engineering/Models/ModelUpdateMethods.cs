@@ -644,10 +644,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
       // icons or none, new ports get no icon entry.
       InitPorstDataIfNotYet(go);
 
-      foreach (var key in go.PortsData.Keys)
+      foreach (var key in go.PortsData.Keys.ToList())
       {
-        // Assigning to the dictionary while its Keys are being enumerated is allowed in .NET
-        // Framework 4.7.2. Here it only happens for keys that already hold null.
+        // The keys are copied before the loop, so assigning to the dictionary here is safe.
+        // Here it only happens for keys that already hold null.
         var namedPoints = go.PortsData[key];
         if (namedPoints == null)
         {
