@@ -49,7 +49,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         public override void RemoveDirectedEdgeByValue(RelativeKey valueA, RelativeKey valueB)
         {
             if (valueA == null || valueB == null) return;
-            // Looks up the stored vertex rather than building a leaf key, so a key with no vertex
+            // Looks up the stored vertex for the leaf key, so a key with no vertex
             // gives null.
             var start = FindExistingLeafKey(valueA);
             var end = FindExistingLeafKey(valueB);
@@ -58,7 +58,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
         private RelativeKey FindExistingLeafKey(RelativeKey input)
         {
-            var existingVertex = Find(input);
+            var existingVertex = Find(GetLeafRelativeKey(input));
             return existingVertex?.Value;
         }
 
