@@ -494,11 +494,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
               ? new XElement(ns + "Favorite")
               : new XElement(ns + "Favorite", instanceParameter.IsFavorite));
         }
-        
-        if (instanceParameter.IsFavorite)
-        {
-          element.Add(new XElement(ns + "Favorite"));
-        }
 
         // Each typed branch returns its element; data types other than these four give null even
         // when overridden.
@@ -647,17 +642,17 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
     {
       // Values are compared with boxed Equals, so the same number stored as different numeric
       // types counts as changed.
-      if (!instanceParameter.InstanceValue.Equals(sourceParameter.InstanceValue) || instanceParameter.IsSetByUser)
+      if (!object.Equals(instanceParameter.InstanceValue, sourceParameter.InstanceValue) || instanceParameter.IsSetByUser)
       {
         element.Add(new XElement(ns + "Value", instanceParameter.InstanceValue));
       }
 
-      if ((int)instanceParameter.MinValue != (int)sourceParameter.MinValue || instanceParameter.IsMinSetByUser)
+      if ((int?)instanceParameter.MinValue != (int?)sourceParameter.MinValue || instanceParameter.IsMinSetByUser)
       {
         element.Add(new XElement(ns + "Min", instanceParameter.MinValue));
       }
 
-      if ((int)instanceParameter.MaxValue != (int)sourceParameter.MaxValue || instanceParameter.IsMaxSetByUser)
+      if ((int?)instanceParameter.MaxValue != (int?)sourceParameter.MaxValue || instanceParameter.IsMaxSetByUser)
       {
         element.Add(new XElement(ns + "Max", instanceParameter.MaxValue));
       }
