@@ -311,8 +311,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
         public string GetValidationErrorMessage() => string.Empty;
 
         /// <summary>
-        /// Any string compared against the bare parameter is reported equal. No name comparison is
-        /// done. Every other form throws with a message chosen by ErrorMsg.
+        /// The bare parameter compares its resolved instance value with the string. Every other
+        /// form throws with a message chosen by ErrorMsg.
         /// </summary>
         public bool TestEqual(string expression, string obj)
         {
@@ -320,7 +320,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
             if (pseudoProperty == PseudoProperty.InstanceValue)
             {
-                return true;
+                return string.Equals(InstanceStringValue, obj);
             }
 
             throw new ArgumentException(ErrorMsg(expression));
@@ -459,8 +459,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
         }
 
         /// <summary>
-        /// Like TestEqual on strings, this always returns true for the bare parameter. A condition
-        /// and its negation can therefore both hold.
+        /// The negation of TestEqual on strings for the bare parameter.
         /// </summary>
         public bool TestNotEqual(string expression, string obj)
         {
@@ -468,7 +467,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
             if (pseudoProperty == PseudoProperty.InstanceValue)
             {
-                return true;
+                return !string.Equals(InstanceStringValue, obj);
             }
 
             throw new ArgumentException(ErrorMsg(expression));
