@@ -493,9 +493,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
          }
          else
          {
-            // A simulation value that does not parse falls back to the XElement conversion, which
-            // throws on text that is not an integer.
-            v = (int?)xmlValue;
+            // A simulation value that does not parse yields no value.
+            v = null;
          }
 
          return v;
