@@ -27,12 +27,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
       }
 
       /// <summary>
-      /// The parent comes from the source and not from the parameter argument; that argument is
-      /// used only to work out the instance value.
+      /// The parent is the parameter argument, which is also used to work out the instance value.
       /// </summary>
       public ParameterStateModelType(IParameter parameter, ParameterStateModelType source)
       {
-         this.parent = source.Parent;
+         this.parent = parameter;
          this.defaultValue = source.defaultValue;
          this.instanceValue = ParameterStateFactory.UpdateInstanceValue(parameter, source);
          this.IsSetByUser = source.IsSetByUser;
