@@ -164,9 +164,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
         public bool IsValueInDefault()
         {
-            // Compares the stored fields and not the effective value, so a value that is not
-            // user-set can still differ from the default.
-            return instanceValue == null ? defaultValue == null : Equals(instanceValue, defaultValue);
+            // Compares the effective value, so a value that is not user-set always equals the
+            // default.
+            return InstanceStringValue == null ? defaultValue == null : Equals(InstanceStringValue, defaultValue);
         }
 
         public bool IsValueInRange()
