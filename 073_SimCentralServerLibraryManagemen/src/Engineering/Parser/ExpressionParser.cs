@@ -38,6 +38,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parser
             var p1 = Expression.Parameter(typeof(IDictionary<string, ISimObjectInConditionExpressions>));
             var expression = BoolExpr(p1);
 
+            if(look.TokenTag != EndMarker) {
+                throw new ParserException(StringUtilities.FormatWith("Error while trying to match '{0}'", (char)look.TokenTag), null, lex.Expression, lex.Index);
+            }
+
             return Expression.Lambda<Func<IDictionary<string, ISimObjectInConditionExpressions>, bool>>(expression, new[] { p1 });
         }
 
@@ -92,7 +96,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parser
             } 
         }
 
-        private Expression ArithExpr(ParameterExpression p1)
+        private Expression ArithTerm(ParameterExpression p1)
         {
             Expression x;
             // A leading sign is rejected here; negative literals reach the parser already scanned
@@ -119,16 +123,21 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parser
                     }
                     break;
             }
+            return x;
+        }
 
-            // Each right operand is parsed by a recursive ArithExpr that also takes the operators
-            // after it, so "a-b+c" becomes a-(b+c), giving 10-3+2 = 5, not 9.
+        private Expression ArithExpr(ParameterExpression p1)
+        {
+            var x = ArithTerm(p1);
+
+            // Each right operand is parsed as a single term, so "a-b+c" becomes (a-b)+c.
             while (look.TokenTag == '+' || look.TokenTag == '-') {
                 var t = look;
                 Move();
                 if (t.TokenTag == '+') {
-                    x = Expression.Add(x, ArithExpr(p1));
+                    x = Expression.Add(x, ArithTerm(p1));
                 } else if (t.TokenTag == '-') {
-                    x = Expression.Subtract(x, ArithExpr(p1));
+                    x = Expression.Subtract(x, ArithTerm(p1));
                 }
             }
             return x;
@@ -181,9 +190,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parser
         {
             if (look.TokenTag == Tag.NOT || look.TokenTag == Tag.NEGATE) {
                 Move();
-                // NOT binds to a single bracket group, constant or comparison, never to a whole
-                // AND chain.
-                return Expression.Not(ParenthsesExpr(p1));
+                // NOT binds to a single bracket group, constant, comparison or further NOT, never
+                // to a whole AND chain.
+                return Expression.Not(UnaryExpr(p1));
             }
 
             return ParenthsesExpr(p1);
