@@ -91,7 +91,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 
         /// <summary>
         /// Copy constructor for a new element. The solver value, fixed state, type, precision and
-        /// status are copied from the source, but the primary key is the source owner's.
+        /// status are copied from the source, and the primary key is the new owner's.
         /// </summary>
         public LmVariableData(IVariable owner, int index, ILmVariableData sourceData)
         {
@@ -117,7 +117,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             solverVariable.Fixed = sd.cacheFixed;
             solverVariable.VarTypeAttribute = sd.VarTypeAttribute;
             solverVariable.Precision = sd.solverVariable.Precision;
-            solverVariable.PrimaryKey = sd.owner.PrimaryKey.FullName;
+            solverVariable.PrimaryKey = owner.PrimaryKey.FullName;
             solverVariable.SolvedStatus = sd.solverVariable.SolvedStatus;
 
             // The in-use value is copied only when both owners share the same implementation type;
