@@ -348,18 +348,18 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 				element.Add(new XElement(ns + "Value", instanceVariable.Value));
 			}
 
-			// Min and Max are always converted to display units, even when no UOM element was
-			// written. The importer converts them back only when a UOM element is present.
+			// Min and Max are converted to display units only when a UOM element was written.
+			// The importer converts them back only when a UOM element is present.
 			if (IsMinValueOverridden(instanceVariable, sourceVariable))
 			{
-				var convertedMinValue = UomConverter.Convert(instanceVariable.DisplayUnits,
+				var convertedMinValue = !instanceVariable.UnitsOfMeasure.UseTheValue ? instanceVariable.MinValue : UomConverter.Convert(instanceVariable.DisplayUnits,
 						instanceVariable.InternalUnit, instanceVariable.MinValue, instanceVariable.VarType);
 				element.Add(new XElement(ns + "Min", convertedMinValue));
 			}
 
 			if (IsMaxValueOverridden(instanceVariable, sourceVariable))
 			{
-				var convertedMaxValue = UomConverter.Convert(instanceVariable.DisplayUnits,
+				var convertedMaxValue = !instanceVariable.UnitsOfMeasure.UseTheValue ? instanceVariable.MaxValue : UomConverter.Convert(instanceVariable.DisplayUnits,
 						instanceVariable.InternalUnit, instanceVariable.MaxValue, instanceVariable.VarType);
 				element.Add(new XElement(ns + "Max", convertedMaxValue));
 			}
@@ -717,7 +717,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 				var varType = SystemVariableTypes.GetVariableTypeObject(variable.VarType);
 				// An unknown UOM is logged and ignored. DisplayUnits stays as it was, yet the Max,
 				// Min and Value below are still converted because the UOM string is non-empty.
-				if (varType.CheckIfUnitExists(xmlDisplayUnit))
+				if (varType != null && varType.CheckIfUnitExists(xmlDisplayUnit))
 				{
 					variable.DisplayUnits = xmlDisplayUnit;
 					// UseTheValue is set directly so the value is not overridden by the variable's
@@ -732,7 +732,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 				else
 				{
 					Ixvoto.Utilities.Logging.LogUtilities.WriteLine("Simulation Import: Variable {0}.{1} has invalid UOM {2} provided for variable Type {3}.",
-						variable.Owner.Name, variable.Name, xmlDisplayUnit, varType.DisplayName);
+						variable.Owner.Name, variable.Name, xmlDisplayUnit, varType?.DisplayName);
 				}
 			}
 			
@@ -991,7 +991,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 			}
 
 			// Several Specified elements, one per mode, may be present. Elements without a
-			// recognised Mode attribute are ignored.
+			// Mode attribute are read as Process; an unrecognised Mode is ignored.
 			var specifieds = element.Elements(ns + "Specified").ToArray();
 			foreach (XElement specified in specifieds)
 			{
@@ -1037,7 +1037,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 		/// <param name="variable">The variable.</param>
 		private static void LoadFromXmlSpecified(XElement xmlSpecified, IVariable variable)
 		{
-			string mode = (string)xmlSpecified.Attribute("Mode");
+			string mode = (string)xmlSpecified.Attribute("Mode") ?? "Process";
 			switch (mode)
 			{
 				case "Process":
@@ -1080,7 +1080,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 		/// <param name="varData">The variable data.</param>
 		private static void LoadFromXmlSpecified(XElement xmlSpecified, ILmVariableData varData)
 		{
-			string mode = (string)xmlSpecified.Attribute("Mode");
+			string mode = (string)xmlSpecified.Attribute("Mode") ?? "Process";
 			switch (mode)
 			{
 				case "Process":
