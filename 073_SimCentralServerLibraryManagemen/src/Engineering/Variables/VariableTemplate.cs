@@ -211,8 +211,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
         {
             base.Accept(visitor);
             // The base visit runs first. After that the visitor is asked to visit this as a
-            // template; if the visitor is not an ILmSimObjectVisitor, the argument passed is null.
-            this.VisitVariableTemplate(visitor as ILmSimObjectVisitor);
+            // template; a visitor that is not an ILmSimObjectVisitor skips this step.
+            var lmVisitor = visitor as ILmSimObjectVisitor;
+            if (lmVisitor != null)
+            {
+                this.VisitVariableTemplate(lmVisitor);
+            }
         }
 
         /// <summary>
