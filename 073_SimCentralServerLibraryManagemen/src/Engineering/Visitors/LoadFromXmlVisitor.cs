@@ -2871,9 +2871,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			var minDoc = container.Element(ns + "Min");
 			if (minDoc != null)
 			{
-				// Min and Max are checked with the current culture but then cast with XML rules.
+				// Min and Max are checked with the invariant culture and then cast with XML rules.
 				// Text that is not a number is kept as a fluid-type link name.
-				if (double.TryParse(minDoc.Value, out _))
+				if (double.TryParse(minDoc.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
 				{
 					variable.MinimumValue.Value = (double)minDoc;
 				}
@@ -2889,7 +2889,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			var maxDoc = container.Element(ns + "Max");
 			if (maxDoc != null)
 			{
-				if (double.TryParse(maxDoc.Value, out _))
+				if (double.TryParse(maxDoc.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
 				{
 					variable.MaximumValue.Value = (double)maxDoc;
 				}
