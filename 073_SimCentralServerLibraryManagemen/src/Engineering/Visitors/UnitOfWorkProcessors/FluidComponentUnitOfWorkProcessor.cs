@@ -47,11 +47,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
                     message.Doubles = new Dictionary<string, double>();
                 }
 
-                // Add throws if the key is already present, so a message that carries both
-                // EnthalpyRoute and any of RefT, RefH or PhaseChangeT will throw here.
-                message.Doubles.Add("RefT", fluidComponent.EvaluatedRefT);
-                message.Doubles.Add("RefH", fluidComponent.EvaluatedRefH);
-                message.Doubles.Add("PhaseChangeT", fluidComponent.EvaluatedPhaseChangeT);
+                // Indexer assignment rather than Add, because the message may already carry
+                // RefT, RefH or PhaseChangeT alongside EnthalpyRoute.
+                message.Doubles["RefT"] = fluidComponent.EvaluatedRefT;
+                message.Doubles["RefH"] = fluidComponent.EvaluatedRefH;
+                message.Doubles["PhaseChangeT"] = fluidComponent.EvaluatedPhaseChangeT;
             }
 
             // The derived type flags are sent only when CompType was in the message; Bools is
