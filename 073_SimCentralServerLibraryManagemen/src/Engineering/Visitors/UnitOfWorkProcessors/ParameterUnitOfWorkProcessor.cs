@@ -340,7 +340,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
                 item.Bools = new Dictionary<string, bool>();
             }
 
-            // Strings must already exist, because the null check comes after these calls.
+            if (item.Strings == null)
+            {
+                item.Strings = new Dictionary<string, string>();
+            }
+
             item.Strings.Add("Dimension", parameter.Dimension);
             item.Strings.Add("DimensionChoices", parameter.ValidateAndGetDimensionChoices());
 
@@ -357,11 +361,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
             item.Bools.Add("IsSetByUser", parameter.IsSetByUser);
             item.Bools.Add("IsMinSetByUser", parameter.IsMinSetByUser);
             item.Bools.Add("IsMaxSetByUser", parameter.IsMaxSetByUser);
-
-            if (item.Strings == null)
-            {
-                item.Strings = new Dictionary<string, string>();
-            }
 
             item.Strings.Add("ServerDisplayUnits", parameter.DisplayUnits);
             item.Strings.Add("InternalUnit", parameter.InternalUnit);
