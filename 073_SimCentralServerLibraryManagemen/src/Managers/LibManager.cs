@@ -135,13 +135,17 @@ namespace SimCentral.Server.LibraryManagement.Managers
 			LogUtilities.LogMilestone("//Conn [{0}] LibManager - InitializeAsync", sessionId);
 			// Once libraries are open, a new session is only added to every loaded file instead of
 			// loading from disk again.
-			if (state == State.Open)
+			Task initLibTask;
+			lock (LibFilesSync)
 			{
-				AddToSessions(sessionId);
-				return Task.CompletedTask;
-			}
+				if (state == State.Open)
+				{
+					AddToSessions(sessionId);
+					return Task.CompletedTask;
+				}
 
-			var initLibTask = InitLibraries(sessionId, syncInit);
+				initLibTask = InitLibraries(sessionId, syncInit);
+			}
 			LogUtilities.LogInfo("'Load All Library(s)' completed");
 
 			return initLibTask;
@@ -149,8 +153,8 @@ namespace SimCentral.Server.LibraryManagement.Managers
 
 		private static void AddToSessions(int sessionId)
 		{
-			// The snapshot guards the loop against concurrent changes to LibFiles; the Sessions
-			// collections themselves are changed without a lock.
+			// The snapshot guards the loop against concurrent changes to LibFiles; the caller holds
+			// LibFilesSync while this changes the Sessions collections.
 			foreach (var fileKeyPair in LibFiles.ToList())
 			{
 				if (!fileKeyPair.Value.Sessions.Contains(sessionId))
@@ -1121,9 +1125,8 @@ namespace SimCentral.Server.LibraryManagement.Managers
 			}
 			else
 			{
-				// When no library file matches, this fallback reads SimulationLibrary without a
-				// null check, so it must be set whenever a simulation-namespace key can arrive.
-				if (primaryKey.InSimulationNamespace && SimulationLibrary.KeyNamespace == NameKey.KeyNamespace.Simulation)
+				// When no library file matches, this fallback reads SimulationLibrary if it is set.
+				if (primaryKey.InSimulationNamespace && SimulationLibrary != null && SimulationLibrary.KeyNamespace == NameKey.KeyNamespace.Simulation)
 				{
 					// It could also be a simulation model - for inner simulations. In this case, only the
 					// top level simulation child will have the NameKey.KeyNamespaces.Simulation.
@@ -1146,7 +1149,7 @@ namespace SimCentral.Server.LibraryManagement.Managers
 			}
 			else
 			{
-				if (primaryKey.InSimulationNamespace && SimulationLibrary.KeyNamespace == NameKey.KeyNamespace.Simulation)
+				if (primaryKey.InSimulationNamespace && SimulationLibrary != null && SimulationLibrary.KeyNamespace == NameKey.KeyNamespace.Simulation)
 				{   // It could also be a simulation model - for inner simulations. In this case, only the top level simulation child will have the NameKey.KeyNamespaces.Simulation.
 					return UpdateLibrary(sessionId, work, primaryKey, SimulationLibrary, SourceSimulationLibrary);
 				}
@@ -1410,15 +1413,20 @@ namespace SimCentral.Server.LibraryManagement.Managers
 		// Gets a map of library manifest names to (file) paths
 		public static IReadOnlyDictionary<string, StdLib> ResStdLibs => InternalResStdLibsCache ?? (InternalResStdLibsCache = GetStdLibListFromManifest());
 
-		private static Dictionary<string, StdLib> GetStdLibListFromManifest() =>
-				new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("SimCentral.Server.LibraryManagement.StandardLibraries.txt") ??
-					throw new InvalidOperationException("Could not find resource: SimCentral.Server.LibraryManagement.StandardLibraries.txt"))
+		private static Dictionary<string, StdLib> GetStdLibListFromManifest()
+		{
+			using (var reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("SimCentral.Server.LibraryManagement.StandardLibraries.txt") ??
+					throw new InvalidOperationException("Could not find resource: SimCentral.Server.LibraryManagement.StandardLibraries.txt")))
+			{
+				return reader
 					.ReadToEnd()
 					.Split(new string[] { Environment.NewLine, }, StringSplitOptions.RemoveEmptyEntries)
 					.Where(b => b.Trim().Length > 0)
 					.Select(b => b.Split('|'))
 					.Select(StdLibFilename)
 					.ToDictionary(GetLibSmallName, b => b, StringComparer.OrdinalIgnoreCase);
+			}
+		}
 
 		private static string GetLibSmallName(StdLib b) => (Path.GetFileNameWithoutExtension(b.Path) ?? string.Empty).ToLowerInvariant();
 
@@ -1487,10 +1495,9 @@ namespace SimCentral.Server.LibraryManagement.Managers
 			{
 				if (modelsForValidationInLibraries.TryGetValue(newName, out strConnModel))
 				{
-					// Finding newName clears every stored entry, including the one just added
-					// under oldName, before the other models in that set are merged into the
-					// caller's models.
-					modelsForValidationInLibraries.Clear();
+					// Finding newName removes its stored entry before the other models in that
+					// set are merged into the caller's models.
+					modelsForValidationInLibraries.Remove(newName);
 					foreach (var item in strConnModel.Where(b => !b.Name.Equals(newName, StringComparison.Ordinal)))
 					{
 						models.Add(item);
