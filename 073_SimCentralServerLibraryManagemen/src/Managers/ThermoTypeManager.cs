@@ -454,12 +454,20 @@ namespace SimCentral.Server.LibraryManagement.Managers
                 var files = Directory.EnumerateFiles(searchFolder, "*.xml");
                 foreach (var xmlPath in files)
                 {
-                    CheckAndPublishXml(list, xmlPath);
+                    try
+                    {
+                        CheckAndPublishXml(list, xmlPath);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtilities.LogError(ex, " issue while processing the built-in thermo type '{0}'", Path.GetFileName(xmlPath));
+                    }
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 // can't do much if things go bad
+                LogUtilities.LogError(ex, " issue while processing the built-in thermo types");
             }
         }
 
@@ -526,8 +534,12 @@ namespace SimCentral.Server.LibraryManagement.Managers
                 var xmlNode = foundNode;
                 var parentAttr = xmlNode.ParentNode.Attributes;
 
-                // Assumes each Publish element's parent carries a Type attribute; a missing
-                // attribute throws and aborts the whole scan of that folder.
+                // A Publish element whose parent carries no Type attribute is skipped.
+                if (parentAttr?["Type"] == null)
+                {
+                    continue;
+                }
+
                 var typeValue = parentAttr["Type"].Value;
                 var conditionVariable = xmlNode.InnerText;
 
