@@ -543,6 +543,7 @@ namespace SimCentral.Server.LibraryManagement.Repository
                 LogEvent(session, msg);
                 RenameFile(newName);
                 Name = newName;
+                dataFile = newName;
             }
             else
             {
@@ -556,6 +557,7 @@ namespace SimCentral.Server.LibraryManagement.Repository
                     // Name changes only after MoveFile returns, so a failed move keeps the old
                     // name.
                     Name = newName;
+                    dataFile = newName;
                 }
                 else
                 {
@@ -1151,7 +1153,8 @@ namespace SimCentral.Server.LibraryManagement.Repository
                     if (IsSupportedExportFormat(format))
                     {
                         // Every supported format, including ModelLib and Libx, is written as the
-                        // same XML, taken from the in-memory library rather than the stored file.
+                        // same XML, taken from the in-memory library, or from the stored file when
+                        // none is loaded.
                         ExportToXml(stream);
                     }
                     else
@@ -1365,14 +1368,18 @@ namespace SimCentral.Server.LibraryManagement.Repository
             }
         }
         /// <summary>
-        /// Takes no lock of its own; Export calls it under the read lock. The library must be
-        /// loaded.
+        /// Takes no lock of its own; Export calls it under the read lock. When no library is
+        /// loaded, the stored one is read for the export and disposed afterwards.
         /// </summary>
         public void ExportToXml(Stream exportStream)
         {
             var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
 
-            var xml = AssembleXmlMsgVisitor.AssembleXmlMsg(library, ns, Array.Empty<XElement>());
+            XElement xml;
+            using (var storedLibrary = library == null ? Load(Name) : null)
+            {
+                xml = AssembleXmlMsgVisitor.AssembleXmlMsg(library ?? storedLibrary, ns, Array.Empty<XElement>());
+            }
 
             var document = new XDocument();
             document.Add(xml);
