@@ -206,17 +206,18 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
 
             if(pBasisValue != null)
             {
-                // When Value is present but cannot be parsed, PBasisValue ends up as 0 rather than
-                // the default, because the result of TryParse is ignored. It is also parsed with
-                // the current culture.
-                double.TryParse(pBasisValue.Value, out var temp);
-                slate.PBasisValue = temp;
+                // When Value is present but cannot be parsed, PBasisValue keeps the default. It is
+                // parsed with the invariant culture.
+                if (double.TryParse(pBasisValue.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var temp))
+                {
+                    slate.PBasisValue = temp;
+                }
             }
         }
 
         private static void SetAnnualBasisValue(XElement annualBasisElement, UomSlate slate)
         {
-            // 8760 is used when AnnualBasis is missing or its Value cannot be parsed. Unlike the
+            // 8760 is used when AnnualBasis is missing or its Value cannot be parsed. As with the
             // pressure value, a parse failure here keeps the default.
             slate.AnnualBasisValue = 8760;
 
@@ -226,7 +227,7 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
             }
             XElement annualBasisValue = annualBasisElement.Element(SlateBasisValueElementName);
 
-            if (double.TryParse(annualBasisValue?.Value, out double annualBasisValAsDouble))
+            if (double.TryParse(annualBasisValue?.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double annualBasisValAsDouble))
             {
                 slate.AnnualBasisValue = annualBasisValAsDouble;
             }
@@ -326,7 +327,13 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
         {
             // This returns a new list each time, but the UomSlate objects in it are the cached
             // ones, so changes made through them change the cache.
-            get { return this.allSlatesCollection.Value.Item2.Values.ToList(); }
+            get
+            {
+                lock (LockObject)
+                {
+                    return this.allSlatesCollection.Value.Item2.Values.ToList();
+                }
+            }
         }
 
         #endregion
@@ -612,7 +619,7 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
                 slateMatch.Attribute("Description").Value = slate.Description ?? string.Empty;
                 // First throws if the name is not in the combined collection. This also builds a
                 // full copy of the list through Slates.
-                this.Slates.First(x => x.Name == slate.Name).Description = slate.Description;
+                this.Slates.First(x => IsNameMatch(x.Name, slate.Name)).Description = slate.Description;
             }
         }
 
@@ -708,10 +715,11 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
                 lock (LockObject)
                 {
                     // The scan runs under LockObject so two callers cannot interleave their writes
-                    // to the static lastMax; the string is built after the lock is released, so it
-                    // can still pick up another caller's value.
+                    // to the static lastMax; the string is built before the lock is released, so it
+                    // cannot pick up another caller's value.
                     List<int> fileSequence = GetFileSequenceIndex(customSlateResult);
                     GetUnusedSlateName(fileSequence);
+                    return "UomSlate" + lastMax.ToString();
                 }
             }
             // Without any slates the number-finding step is skipped and the static lastMax is used
