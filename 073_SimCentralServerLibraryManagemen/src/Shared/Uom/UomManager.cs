@@ -162,9 +162,9 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
             this.AddChild(uomSlate);
 
             // send message back to cliend
-            work.CleanItems = new[] { uomSlate.AssembleItemMsg() };
-            // Each created slate bumps the manager revision by one. Only the last created slate is
-            // reported in CleanItems, because the array is replaced on every pass.
+            work.CleanItems = (work.CleanItems ?? Enumerable.Empty<ItemMsg>()).Concat(new[] { uomSlate.AssembleItemMsg() }).ToArray();
+            // Each created slate bumps the manager revision by one. Every created slate is
+            // appended to CleanItems.
             ++ RevisionNumber;
         }
 
@@ -298,6 +298,10 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
 
             // Retrieve a copy of the slate with the variableTypes attached to it
             UomSlate uomSlate = this.LoadSlateWithVariableTypes(dirtyItem.Name);
+            if (uomSlate == null)
+            {
+                return;
+            }
 
             // Copy received message to slate
             uomSlate.LoadFrom(dirtyItem);
