@@ -63,11 +63,13 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
             {
                 var slateType = UomSlateType.Standard;
 
-                // Enum.IsDefined is case-sensitive and throws ArgumentNullException on a null
-                // SlateType. Unknown names default to Standard, which makes the slate undeletable.
-                if (Enum.IsDefined(typeof(UomSlateType), SlateType))
+                // Names are matched ignoring case. A null or unknown SlateType defaults to
+                // Standard, which makes the slate undeletable.
+                var matchedName = Enum.GetNames(typeof(UomSlateType))
+                    .FirstOrDefault(n => string.Equals(n, SlateType, StringComparison.OrdinalIgnoreCase));
+                if (matchedName != null)
                 {
-                    slateType = (UomSlateType)Enum.Parse(typeof(UomSlateType), SlateType, true);
+                    slateType = (UomSlateType)Enum.Parse(typeof(UomSlateType), matchedName, true);
                 }
 
                 return slateType == UomSlateType.Standard;
@@ -104,7 +106,7 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
                     ++count;
                 }
                 // Load Annual Basis Value from client received message
-                else if (message.Doubles.TryGetValue("AnnualBasisValue", out var annualBasisValue))
+                if (message.Doubles.TryGetValue("AnnualBasisValue", out var annualBasisValue))
                 {
                     AnnualBasisValue = annualBasisValue;
                     ++count;
@@ -117,7 +119,7 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
                 foreach(var prop in message.Strings)
                 {
                     // Every string key that is not a known property is treated as a variable type.
-                    // Keys such as "Rename", "CopySlate" or "AnnualBasisValue" would therefore
+                    // Keys such as "Rename" or "CopySlate" would therefore
                     // also be stored as variable types.
                     if (!IsProperty(prop.Key))
                     {
@@ -134,7 +136,7 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
         private static bool IsProperty(string keyValue)
         {
             // List of properties not to add in variable type collection
-            var properties = new List<string> { "Description", "PBasisValue", "PBasisSelectedUnit", "Name", "SlateType", "Category", "ClientID" };
+            var properties = new List<string> { "Description", "PBasisValue", "PBasisSelectedUnit", "Name", "SlateType", "Category", "ClientID", "AnnualBasisValue", "CreatedDate" };
             return properties.Contains(keyValue);
         }
 
