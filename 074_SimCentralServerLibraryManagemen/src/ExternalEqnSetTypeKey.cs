@@ -72,7 +72,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 
 		public override string ToString()
 		{
-			return base.ToString() + StringUtilities.FormatWith("  params='{0}'", string.Join(", ", this.parameters));
+			return base.ToString() + StringUtilities.FormatWith("  params='{0}'", string.Join(", ", this.parameters ?? new string[0]));
 		}
 	}
 }
