@@ -28,7 +28,8 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 		{
 			get
 			{
-				// Distinct and sorted, so each method's entries are visited once.
+				// Distinct and sorted, but case-sensitive: names differing only in case are listed
+				// separately, while GetMethodData matches either of them ignoring case.
 				return this.bipDataCollection.Select(i => i.MethodName).Distinct().OrderBy(i => i);
 			}
 		}
@@ -45,7 +46,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
 		{
 			this.bipDataCollection = new List<FluidTypeOverriddenBipDataForMethod>(source.bipDataCollection.Count);
 
-			foreach (var methodName in source.MethodNames)
+			foreach (var methodName in source.MethodNames.Distinct(StringComparer.OrdinalIgnoreCase))
 			{
 				foreach (var methodData in source.GetMethodData(methodName))
 				{
