@@ -26,7 +26,7 @@ namespace SimCentral.Server.LibraryManagement.Interfaces
         {
             // A set, so a component with several ready overrides is listed once; entries that are
             // not ready are skipped.
-            HashSet<string> compNames = new HashSet<string>(OverriddenProprs.Count);
+            HashSet<string> compNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var prop in OverriddenProprs.Where( i => i.IsReady) )
                 compNames.Add(prop.CompName);
             return compNames;
