@@ -247,7 +247,7 @@ namespace SimCentral.Server.OSIPIProvider
             {
                 // The count is checked before it is incremented, so the limit is tested against
                 // the number loaded so far. The count is passed by value, so increments made here
-                // and in recursive calls are not seen by the caller.
+                // are not seen by the caller; tags returned by recursive calls are added here.
                 if (HistorianProviderUtils.CheckMaxTags(elementToSearch, noOfAttributesLoaded++, maxAllowedAttributes, connectionResult))
                 {
                     break;
@@ -276,6 +276,7 @@ namespace SimCentral.Server.OSIPIProvider
                         // current count.
                         foreach (var tag in FindAttributesOfElement(actualServerDBName, attribute.Attributes, maxAllowedAttributes, elementToSearch, noOfAttributesLoaded, connectionResult))
                         {
+                            noOfAttributesLoaded++;
                             yield return tag;
                         }
                     }
