@@ -88,9 +88,10 @@ namespace SimCentral.Server.Repository
       {
          // Blocking on Result wraps any store failure in an AggregateException rather than the
          // original exception.
-         var stream = this.dataFileIo.LoadAsStreamAsync(filePath).Result;
-
-         return XDocument.Load(stream);
+         using (var stream = this.dataFileIo.LoadAsStreamAsync(filePath).Result)
+         {
+            return XDocument.Load(stream);
+         }
       }
 
       /// <summary>Retrieve as a byte array, used by the snapshot capture code</summary>
