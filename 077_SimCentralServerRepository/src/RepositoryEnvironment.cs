@@ -206,7 +206,7 @@ namespace SimCentral.Server.Repository
          }
 
          // if the repository path is not specified by the key path then try default repository + sub folder
-         if (repositoryRoot != null)
+         if (!string.IsNullOrEmpty(repositoryRoot))
          {
             // A relative root is resolved against the current working directory, e.g. root "Repo"
             // gives "<cwd>\Repo\Sims".
