@@ -51,22 +51,28 @@ namespace SimCentral.Server.Repository
 	  /// </summary>
 	  public IList<XElement> LoadVariableTypes()
       {
-		  Stream sourceStream = defResourceIo.LoadAsStreamAsync("VariableTypes").Result;
-		  // A null stream from the store gives null, not an empty list, so callers must check for
-		  // null.
-		  return sourceStream == null ? null : XElement.Load(sourceStream).Elements().ToList();
+		  using (Stream sourceStream = defResourceIo.LoadAsStreamAsync("VariableTypes").Result)
+		  {
+			  // A null stream from the store gives null, not an empty list, so callers must
+			  // check for null.
+			  return sourceStream == null ? null : XElement.Load(sourceStream).Elements().ToList();
+		  }
       }
 
       public XDocument LoadUomSlates()
       {
-		  Stream sourceStream = defResourceIo.LoadAsStreamAsync("UOMSlates").Result;
-		  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  using (Stream sourceStream = defResourceIo.LoadAsStreamAsync("UOMSlates").Result)
+		  {
+			  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  }
       }
 
       public XDocument LoadCustomUomSlates()
       {
-		  Stream sourceStream = customResIo.LoadAsStreamAsync("CustomUOMSlates").Result;
-		  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  using (Stream sourceStream = customResIo.LoadAsStreamAsync("CustomUOMSlates").Result)
+		  {
+			  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  }
       }
       
       public bool IsCustomUomExists()
@@ -95,14 +101,18 @@ namespace SimCentral.Server.Repository
       /// </summary>
       public IList<XElement> LoadRoles()
       {
-		  Stream sourceStream = defResourceIo.LoadAsStreamAsync("UserRoles").Result;
-		  return sourceStream == null ? null : XElement.Load(sourceStream).Elements().ToList();
+		  using (Stream sourceStream = defResourceIo.LoadAsStreamAsync("UserRoles").Result)
+		  {
+			  return sourceStream == null ? null : XElement.Load(sourceStream).Elements().ToList();
+		  }
       }
 
       public XDocument LoadCustomRoles()
       {
-		  Stream sourceStream = customResIo.LoadAsStreamAsync("CustomRoles").Result;
-		  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  using (Stream sourceStream = customResIo.LoadAsStreamAsync("CustomRoles").Result)
+		  {
+			  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  }
       }
       
       public bool IsCustomRoleExists()
@@ -123,14 +133,18 @@ namespace SimCentral.Server.Repository
 
       public XElement LoadFilters()
       {
-		  Stream sourceStream = defResourceIo.LoadAsStreamAsync("Filters").Result;
-		  return sourceStream == null ? null : XElement.Load(sourceStream);
+		  using (Stream sourceStream = defResourceIo.LoadAsStreamAsync("Filters").Result)
+		  {
+			  return sourceStream == null ? null : XElement.Load(sourceStream);
+		  }
       }
 
       public XDocument LoadCustomFilters()
       {
-		  Stream sourceStream = customResIo.LoadAsStreamAsync("CustomFilters").Result;
-		  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  using (Stream sourceStream = customResIo.LoadAsStreamAsync("CustomFilters").Result)
+		  {
+			  return sourceStream == null ? null : XDocument.Load(sourceStream);
+		  }
       }
 
       public XElement LoadFilterDetails(string filterType, string filterName)
