@@ -157,9 +157,8 @@ namespace SimCentral.Server.Repository
         /// <inheritdoc />
         public IEnumerable<ISimulationProperties> Simulations
         {
-            // Returns the live value collection, read without the lock. All returns a copy taken
-            // under the lock.
-            get { return this.simulationMetadatas.Values; }
+            // Returns a copy of the values taken under the lock, like All.
+            get { lock (this.syncRoot) { return this.simulationMetadatas.Values.ToList(); } }
         }
 
         /// <inheritdoc />
@@ -221,10 +220,9 @@ namespace SimCentral.Server.Repository
         internal void ProcessSimulationFilesActual(IEnumerable<string> simFiles,
             Func<string, IReadOnlyDictionary<string, string>> readFields)
         {
-            // Matching here is case-sensitive, so only names ending in lower-case ".simx" are
-            // read. If readFields throws, the exception leaves RefreshCollection with the
-            // catalogue already cleared and not saved.
-            this.ProcessSimulationFiles(simFiles.Where(s => s.EndsWith(".simx", StringComparison.Ordinal)).ToDictionary(file => file, readFields));
+            // Matching here ignores case, so names ending in ".simx" in any case are
+            // read. A file whose readFields gives null (an unreadable one) is skipped.
+            this.ProcessSimulationFiles(simFiles.Where(s => s.EndsWith(".simx", StringComparison.OrdinalIgnoreCase)).ToDictionary(file => file, readFields));
         }
 
         /// <inheritdoc />
@@ -313,8 +311,8 @@ namespace SimCentral.Server.Repository
             catch (Exception e)
             {
                 LogUtilities.LogWarning(e);
-                // A bare throw keeps the original stack trace after logging.
-                throw;
+                // An unreadable file yields no fields and is skipped by ProcessSimulationFiles.
+                return null;
             }
         }
 
@@ -407,9 +405,13 @@ namespace SimCentral.Server.Repository
         {
             string value = null;
             // ReSharper disable once MergeConditionalExpression
-            if (XNode.ReadFrom(reader) is XElement xel)
+            using (XmlReader subtree = reader.ReadSubtree())
             {
-                value = xel.Value;
+                subtree.MoveToContent();
+                if (XNode.ReadFrom(subtree) is XElement xel)
+                {
+                    value = xel.Value;
+                }
             }
 
             string returnValue = value ?? string.Empty;
