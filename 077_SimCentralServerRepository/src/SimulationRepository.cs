@@ -154,8 +154,7 @@ namespace SimCentral.Server.Repository
             // name. The backup must not be deleted then, or the only copy would be lost.
             if (!saveSucceeded)
             {
-                // if the save failed, the file may have been moved back to it's original position
-                oldFileExists = false;
+                throw new IOException(string.Format(CultureInfo.CurrentCulture, "Failed to save '{0}'; the previous version was restored.", destinationFileName));
             }
 
             if (oldFileExists)
