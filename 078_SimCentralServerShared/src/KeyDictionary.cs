@@ -56,8 +56,13 @@ namespace SimCentral.Server.Shared
         /// </summary>
         /// <typeparam name="T">The type of object</typeparam>
         /// <returns>An <see cref="IEnumerable{T}"/> of <see cref="ISimObject"/> of type T</returns>
-        public IEnumerable<ISimObject> GetAllObjectOfType<T>() where T : ISimObject =>
-            this.handleDictionary.Where(e => e.Value is T).OrderBy(e => e.Key).Select(e => e.Value);
+        public IEnumerable<ISimObject> GetAllObjectOfType<T>() where T : ISimObject
+        {
+            lock (this.handleDictionary)
+            {
+                return this.handleDictionary.Where(e => e.Value is T).OrderBy(e => e.Key).Select(e => e.Value).ToList();
+            }
+        }
 
         /// <summary>
         /// Adds the simple object to the underlying dictionary but does not check for the top object
