@@ -577,6 +577,21 @@ namespace SimCentral.Server.Shared
                     case ItemTypes.PrintInfo:
                         itemtype = "PrintInfo";
                         break;
+                    case ItemTypes.Flowsheet:
+                        itemtype = "Flowsheet";
+                        break;
+                    case ItemTypes.Optimization:
+                        itemtype = "Optimization";
+                        break;
+                    case ItemTypes.XVariableItem:
+                        itemtype = "XVariableItem";
+                        break;
+                    case ItemTypes.ExternalDataManager:
+                        itemtype = "ExternalDataManager";
+                        break;
+                    case ItemTypes.GlobalVarsContainer:
+                        itemtype = "GlobalVarsContainer";
+                        break;
                 }
                 return itemtype;
             }
@@ -1016,15 +1031,15 @@ namespace SimCentral.Server.Shared
 
         public bool IsAncestorOf(ISimObject o)
         {
-            ISimObject parent = Owner;
-            do
+            ISimObject parent = o?.Owner;
+            while (parent != null) // until top
             {
                 if (parent == this)
                 {
                     return true;
                 }
                 parent = parent.Owner;
-            } while (parent != null); // until top
+            }
             return false;
         }
         /// <summary>
