@@ -112,14 +112,14 @@ namespace SimCentral.Server.Shared
             if (StringUtilities.Contains(suffix, NamespaceDelimiter))
             {
                 throw new ArgumentException(
-                    StringUtilities.FormatWith("The primary key {0} may not have a namespace prefix in this constructor {1}", suffix, this.originalKey));
+                    StringUtilities.FormatWith("The primary key {0} may not have a namespace prefix in this constructor {1}", suffix, parent.originalKey));
             }
 
             // A leading '.' would create an empty level after joining.
             if (suffix.Length > 0 && suffix[0] == PrimaryKeyDelimiterChar)
             {
                 throw new ArgumentException(
-                    StringUtilities.FormatWith("The primary key suffex {0} may not start with a delimiter for this constructor {1}", suffix, this.originalKey));
+                    StringUtilities.FormatWith("The primary key suffex {0} may not start with a delimiter for this constructor {1}", suffix, parent.originalKey));
             }
 
             // A parent with no levels contributes nothing, so the suffix becomes the whole key
