@@ -219,7 +219,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
 
         private static void ProcessDirtyStrings(IGraphicalContainer graphicalContainer, ItemMsg dirtyItem, string graphicalObjectName)
         {
-            var graphicalStrings = graphicalContainer.GraphicalObjectsDictionary[graphicalObjectName].StringsDictionary;
+            var graphicalStrings = new Dictionary<string, string>(graphicalContainer.GraphicalObjectsDictionary[graphicalObjectName].StringsDictionary);
             // Integrator systems keep their raw keys without the "GD:" prefix and get only label
             // defaults.
             if (graphicalContainer.ItemType == SimObject.ItemTypes.IntegratorSystem)
@@ -252,7 +252,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
             {
                 dirtyItem.Strings.Add("GD:" + graphicalObjectName + ":FlipY", Constants.GraphicalSimObject.RemoveFlipString);
             }
-            // This adds to the container's live dictionary, so the default persists on the object.
+            // This adds to a copy of the container's dictionary, so the object itself is left as it is.
             if (!strings.ContainsKey("Route"))
             {
                 strings.Add("Route", "Automatic");
