@@ -139,7 +139,7 @@ public sealed class RandomPackingEquationSetType : IExternalEquationSetType, IDi
         }
         catch (XmlException ex)
         {
-            errorMsg = Resources.XmlParserException;
+            errorMsg = string.Format(Resources.XmlParserException, ex.Message);
             ex.LogError(errorMsg);
         }
         catch (Exception ex)
