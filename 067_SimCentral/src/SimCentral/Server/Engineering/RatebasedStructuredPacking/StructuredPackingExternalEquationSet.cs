@@ -48,8 +48,8 @@ namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
         /// </summary>
         private string errorMessage;
         /// <summary>
-        /// Only ever assigned by a failed lookup and never cleared here. After one failure,
-        /// GetErrorInformation keeps reporting Error.
+        /// Assigned by a failed lookup and cleared when the packing type is next set, so after a
+        /// failure GetErrorInformation reports Error until then.
         /// </summary>
         private string calcErrorMessage;
         private readonly IReadOnlyDictionary<string, IReadOnlyList<CoefficientDatum>> coefDataMap;
@@ -64,12 +64,13 @@ namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
         public StructuredPackingExternalEquationSet(IReadOnlyDictionary<string, IReadOnlyList<CoefficientDatum>> coefDataMap)
         {
             this.coefDataMap = coefDataMap;
-            // The numbers stay zero until a packing type is set. The initial type string below is
-            // not looked up.
+            // The numbers come from the table for the initial type below until another packing
+            // type is set.
             parameterValues = new double[ParameterCount - 1];
 
             // Set initial type
             parameterType = "Sulzer Mellapack 250Y P (250 m2/m3 - Structured)";
+            GetCoefficientValues(parameterType, out _);
         }
 
         /// <see cref="IExternalEquationSet.Initialize(int[])" />
@@ -213,6 +214,7 @@ namespace SimCentral.Server.Engineering.RatebasedStructuredPacking
                 // The type is stored before the lookup. An unknown name stays as the current type
                 // even though Error is returned.
                 parameterType = stringValue;
+                calcErrorMessage = string.Empty;
                 // "Other", in any letter case, keeps the current numbers. Later numeric writes
                 // then go straight into parameterValues.
                 if (stringValue.Equals("Other", StringComparison.OrdinalIgnoreCase))
