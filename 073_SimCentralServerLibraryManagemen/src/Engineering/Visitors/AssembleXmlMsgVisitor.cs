@@ -953,7 +953,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			// Attribute names for up to four components; an entry with more components would run
 			// past this list.
 			List<string> compNumTags = new List<string>() { "Comp_i", "Comp_j", "Comp_k", "Comp_l" };
-			List<string> MethodNamesListValues = fluidType.OverriddenBipData.MethodNames.ToList();
+			List<string> MethodNamesListValues = fluidType.OverriddenBipData.MethodNames.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
 			if (MethodNamesListValues.Count > 0)
 			{
 				XElement element1 = new XElement(ns + "MethodData");
