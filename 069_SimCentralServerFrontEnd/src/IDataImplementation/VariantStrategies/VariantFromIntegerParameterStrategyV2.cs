@@ -18,7 +18,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
 
         private static Variant GetVariantValue(IParameterInstance simObject, ItemDescriptionV2 itemDescription)
         {
-            int propertyValue = 0;
+            int propertyValue;
 
             if (string.IsNullOrEmpty(itemDescription.ArrayElementName))
             {
@@ -29,6 +29,10 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
                 if (simObject.TryGetArrayElementValue(itemDescription.ArrayElementName, out object value))
                 {
                     propertyValue = Convert.ToInt32(value, CultureInfo.InvariantCulture);
+                }
+                else
+                {
+                    return null;
                 }
             }
 
