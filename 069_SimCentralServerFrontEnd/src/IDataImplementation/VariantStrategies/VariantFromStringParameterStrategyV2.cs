@@ -29,14 +29,13 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
             }
             else
             {
-                // The return of the try call is not checked, so when the element is not found the
-                // value left by the call is used as is.
+                // If the element is not found the value stays null, and no variant is produced.
                 simObject.TryGetArrayElementValue(itemDescription.ArrayElementName, out value);
             }
 
-            // Returning null means nothing changed since the last read, so no new data value is
-            // sent for this item.
-            if (!VariantComparer.IsLastValueChanged(itemDescription, value))
+            // Returning null means the element was not found or nothing changed since the last
+            // read, so no new data value is sent for this item.
+            if (value == null || !VariantComparer.IsLastValueChanged(itemDescription, value))
             {
                 return null;
             }
