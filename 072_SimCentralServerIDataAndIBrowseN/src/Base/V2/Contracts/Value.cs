@@ -320,6 +320,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 {
                     Item = val;
                 }
+                else
+                {
+                    Item = false;
+                }
             }
             catch { Item = false; }
         }
@@ -405,6 +409,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 {
                     Item = val;
                 }
+                else
+                {
+                    Item = (sbyte)0;
+                }
             }
             catch { Item = (sbyte)0; }
         }
@@ -489,6 +497,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 if (DateTime.TryParse(typedValue, out val))
                 {
                     Item = val;
+                }
+                else
+                {
+                    Item = new DateTime();
                 }
             }
             catch { Item = new DateTime(); }
@@ -655,6 +667,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 {
                     Item = val.Date;
                 }
+                else
+                {
+                    Item = new DateTime().Date;
+                }
             }
             catch 
             {
@@ -744,6 +760,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 {
                     Item = val;
                 }
+                else
+                {
+                    Item = 0.0M;
+                }
             }
             catch { Item = 0.0M; }
         }
@@ -828,6 +848,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 if (double.TryParse(typedValue, out val))
                 {
                     Item = val;
+                }
+                else
+                {
+                    Item = 0.0;
                 }
             }
             catch { Item = 0.0; }
@@ -916,7 +940,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 }
                 Item = XmlConvert.ToString(val);
             }
-            catch { Item = new TimeSpan(); }
+            catch { Item = XmlConvert.ToString(new TimeSpan()); }
         }
         #endregion
 
@@ -999,6 +1023,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 if (float.TryParse(typedValue, out val))
                 {
                     Item = val;
+                }
+                else
+                {
+                    Item = 0.0f;
                 }
             }
             catch { Item = 0.0f; }
@@ -1808,6 +1836,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 else if (Item is string)
                 {   // Validate the string can be used as a HexBinary
                     byte[] testArray = ((string)this.Item).FromHexToByteArray();
+                    returnValue = true;
                 }
             }
             catch { returnValue = false; }
@@ -3524,6 +3553,11 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
                 case ValueDataType.TypeNonPositiveInteger:
                     {
                         this.SetNonPositiveInteger(data);
+                        break;
+                    }
+                case ValueDataType.TypeNormalizedString:
+                    {
+                        this.SetNormalizedString(data);
                         break;
                     }
                 case ValueDataType.TypePositiveInteger:
