@@ -188,7 +188,6 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
             connectionIdField = Guid.NewGuid();
             roleField = role;
             this.cryptographicConfigurationField = cryptographicConfiguration;
-            privateKeyField = GetPrivateKey(cryptographicConfiguration.KeySize);
             switch (keySelectorType)
             {
                 case SharedKeySelectorType.SolutionName:
@@ -217,6 +216,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                     cryptographicConfigurationField = CryptographicConfigurationRepository.Default;
                 }
             }
+            privateKeyField = GetPrivateKey(cryptographicConfigurationField.KeySize);
             localPublicKeyField = CalculatePublicKey(privateKeyField, cryptographicConfigurationField.Prime, cryptographicConfigurationField.Generator);
         }
 
@@ -483,7 +483,10 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                     {
                         ConnectionRepository.Remove(newConnection.connectionIdField);
                     }
-                    ConnectionRepository.Remove(currentConnectionId);
+                    else
+                    {
+                        ConnectionRepository.Remove(currentConnectionId);
+                    }
                 }
             }
             return newConnectionId;
@@ -501,7 +504,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                 if (authenticationInfo != null)
                 {
                     byte[] requestConnectionIdByteArray = currentConnection.Decypher(authenticationInfo.Data, authenticationInfo.InitializationVector);
-                    Guid testId = new Guid(requestConnectionIdByteArray);
+                    Guid testId = (requestConnectionIdByteArray != null && requestConnectionIdByteArray.Length == 16) ? new Guid(requestConnectionIdByteArray) : Guid.Empty;
                     if (testId == currentConnectionId)
                     {
                         if (request.NewConsumerPublicKey != null) {
@@ -583,7 +586,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                 if (authenticationData != null)
                 {
                     byte[] consumerDisconnectRequestConnectionIdByteArray = connection.Decypher(authenticationData.Data, authenticationData.InitializationVector);
-                    Guid consumerDisconnectRequestConnectionId = new Guid(consumerDisconnectRequestConnectionIdByteArray);
+                    Guid consumerDisconnectRequestConnectionId = (consumerDisconnectRequestConnectionIdByteArray != null && consumerDisconnectRequestConnectionIdByteArray.Length == 16) ? new Guid(consumerDisconnectRequestConnectionIdByteArray) : Guid.Empty;
                     if(consumerDisconnectRequestConnectionId == connection.Id)
                     {
                         RaiseBeforeDisconnect(consumerDisconnectRequestConnectionId);
