@@ -501,7 +501,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
 
                     if (result == Guid.Empty)
                         ConnectionRepository.Remove(newConnection.connectionIdField);
-                    ConnectionRepository.Remove(currentConnectionId);
+                    else
+                        ConnectionRepository.Remove(currentConnectionId);
                 }
             }
             return result;
@@ -520,7 +521,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
                 if (encryptedData != null) {
                     byte[] decryptedData = conn.Decypher(encryptedData.Data, encryptedData.InitializationVector);
 
-                    Guid decryptedConnectionId = new Guid(decryptedData);
+                    Guid decryptedConnectionId = (decryptedData != null && decryptedData.Length == 16) ? new Guid(decryptedData) : Guid.Empty;
                     if (decryptedConnectionId == oldConnectionId && request.NewConsumerPublicKey != null) {
                         string keySelector = conn.solutionNameField;
                         SharedKeySelectorType keySelectorType = SharedKeySelectorType.SolutionName;
@@ -622,7 +623,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
                     // Check if encrypted message was the correct connectionId
                     byte[] decryptedData = conn.Decypher(ad.Data, ad.InitializationVector);
 
-                    Guid decryptedConnectionId = new Guid(decryptedData);
+                    Guid decryptedConnectionId = (decryptedData != null && decryptedData.Length == 16) ? new Guid(decryptedData) : Guid.Empty;
                     if (decryptedConnectionId == conn.Id) {
                         // Remove the connection from the connection list
                         RaiseBeforeDisconnect(decryptedConnectionId);
