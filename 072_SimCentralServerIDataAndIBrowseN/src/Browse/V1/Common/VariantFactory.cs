@@ -566,7 +566,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
             {
                 payload.Length = 0;
                 payload.Payload = Array.Empty<byte>();
-                payload.Type = EnumFactory.DataTypeToInt(DataType.TypeEnum);
+                payload.Type = EnumFactory.DataTypeToInt(DataType.TypeEnumArray);
             }
             return payload;
         }
@@ -601,9 +601,17 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
 
             // This loop added to account for dimensions
             uint rank = (uint)arrayType.GetArrayRank();
+            int elementBytes = valueArray.Length * typeSize;
+            if (typeSize == 0)
+            {
+                foreach (object element in valueArray)
+                {
+                    elementBytes += PackArrayElement(element).Length;
+                }
+            }
             byte[] bytes = new byte[4 +
                                     (rank * 4) +
-                                    valueArray.Length * typeSize];
+                                    elementBytes];
             int payloadIndex = 0;
 
             byte[] dims = BitConverter.GetBytes(rank);
@@ -731,11 +739,11 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
             }
             if (element.GetType() == typeof(sbyte))
             {
-                return BitConverter.GetBytes((Int16)(sbyte)element);
+                return new byte[] { unchecked((byte)(sbyte)element) };
             }
             if (element.GetType() == typeof(byte))
             {
-                return BitConverter.GetBytes((Int16)(byte)element);
+                return new byte[] { (byte)element };
             }
             if (element.GetType() == typeof(ushort))
             {
