@@ -238,9 +238,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
         public static Variant MakeVariantValue(Guid value)
         {
             Variant retVal = new Variant();
-            retVal.Type = EnumFactory.DataTypeToInt(DataType.TypeGuid);
             String temp = value.ToString();
             retVal = MakeVariantValue(temp);
+            retVal.Type = EnumFactory.DataTypeToInt(DataType.TypeGuid);
             return retVal;
         }
 
@@ -724,7 +724,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
             {
                 returnValue.Length = 0;
                 returnValue.Payload = Array.Empty<byte>();
-                returnValue.Type = EnumFactory.DataTypeToInt(DataType.TypeEnum);
+                returnValue.Type = EnumFactory.DataTypeToInt(DataType.TypeEnumArray);
             }
 
             return returnValue;
@@ -765,7 +765,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
 
             // Calculate the size of the Array Header
             uint ArrayRank = (uint)valueArrayType.GetArrayRank();
-            int packedArrayLength = sizeof(uint) + (valueArray.Length * VariantElementSize) + ((int)(ArrayRank * sizeof(uint)));
+            int packedArrayLength = sizeof(uint) + (VariantElementSize > 0 ? valueArray.Length * VariantElementSize : valueArray.Cast<object>().Sum(e => PackArrayElement(e).Length)) + ((int)(ArrayRank * sizeof(uint)));
             byte[] packedArray = new byte[packedArrayLength];
             int packedArrayIndex = 0;
 
@@ -982,7 +982,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
             }
             else if (element.GetType() == typeof(DateTime))
             {
-                long lValue = ((DateTime)element).ToBinary();
+                long lValue = ((DateTime)element).ToFileTimeUtc();
                 return BitConverter.GetBytes(lValue);
             }
             else if (element.GetType() == typeof(Guid))
