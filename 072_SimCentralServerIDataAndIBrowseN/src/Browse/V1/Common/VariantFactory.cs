@@ -785,7 +785,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Browse.V1.Common
             }
             if (element.GetType() == typeof(DateTime))
             {
-                Int64 fpValue = ((DateTime)element).ToBinary();
+                Int64 fpValue = ((DateTime)element).ToFileTimeUtc();
                 return BitConverter.GetBytes(fpValue);
             }
             if (element.GetType() == typeof(Guid))
