@@ -726,8 +726,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
 
             int len = 0;
             List<byte> buffer = new List<byte>();
-            // A null or empty array yields an empty payload tagged with the single enum type code,
-            // not the array code.
+            // A null or empty array yields an empty payload, still tagged with the enum array type
+            // code.
             if (varEnum != null && varEnum.Length != 0)
             {
                 for (int i = 0; i < varEnum.Length; i++)
@@ -748,7 +748,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
             {
                 ret.Length = 0;
                 ret.Payload = Array.Empty<Byte>();
-                ret.Type = EnumFactory.DataTypeToInt(DataType.TypeEnum);
+                ret.Type = EnumFactory.DataTypeToInt(DataType.TypeEnumArray);
             }
             return ret;
 
