@@ -308,5 +308,16 @@ namespace SimCentral.Server.ApplicationServices.Tests
 
             Assert.Equal(new[] { "No Role", "Role1", "Role2" }, RoleNames());
         }
+
+        [Fact]
+        public void TwoRolesCreatedInOneWorkAreBothEchoedToTheClient()
+        {
+            var work = CreateRoleWork();
+            work.NewItems = new[] { work.NewItems[0], new ItemMsg { ItemType = "UserRole", Strings = new Dictionary<string, string>() } };
+
+            Apply(work);
+
+            Assert.Equal(new[] { "Role1", "Role2" }, work.CleanItems.Select(i => i.Name).ToArray());
+        }
     }
 }
