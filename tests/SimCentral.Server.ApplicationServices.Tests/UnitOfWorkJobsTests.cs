@@ -319,5 +319,23 @@ namespace SimCentral.Server.ApplicationServices.Tests
 
             Assert.Equal(new[] { "Role1", "Role2" }, work.CleanItems.Select(i => i.Name).ToArray());
         }
+
+        /// <summary>A client saves a role's settings: the role's whole message, several flags and a filter changed at once.</summary>
+        [Fact]
+        public void EveryFlagAndFilterOfAnEditedRoleIsTaken()
+        {
+            Apply(CreateRoleWork());
+            var edit = Roles.UserRoles.Single(r => r.Name == "Role1").AssembleItemMsg();
+            edit.Bools["FluidFlow"] = true;
+            edit.Bools["Dynamics"] = true;
+            edit.Bools["CanHideModel"] = true;
+            edit.Strings["ModelLibraryFilter"] = "Valves";
+
+            Apply(RoleWork(null, edit));
+
+            var role = Roles.UserRoles.Single(r => r.Name == "Role1");
+            Assert.True(role.FluidFlow && role.Dynamics && role.CanHideModel);
+            Assert.Equal("Valves", role.ModelLibraryFilter);
+        }
     }
 }
