@@ -68,6 +68,17 @@ namespace SimCentral.Server.Engineering.CompressorMap.Tests
             Assert.Equal(-1.0, derivatives[3]);
         }
 
+        [Theory]
+        [InlineData("Revision=0")]
+        [InlineData("Revision=1")]
+        public void AConfigWithoutACurveIsALoadError(string revision)
+        {
+            var main = Main.InitializeClass("dump.xml");
+            Assert.Equal(Severity.Error, main.CreateEquationSetType("CompressorMap", new[] { revision, "Config=<Curves xmlns='http://ZaldeLin.Com/NextGenSim/Schema2.0.0'/>" }, out _));
+            Assert.Equal(Severity.Error, main.GetErrorInformation(out var message));
+            Assert.Contains("Error trying to read curve data", message);
+        }
+
         private sealed class Close : System.Collections.Generic.IEqualityComparer<double>
         {
             private readonly double tolerance;
