@@ -41,5 +41,23 @@ namespace SimCentral.Server.Engineering.RatebasedRandomPacking.Tests
             Assert.Equal(Severity.Error, set.GetErrorInformation(out var message));
             Assert.Contains("Invalid correlation", message);
         }
+
+        [Fact]
+        public void AFreshSetHoldsTheDefaultPackingsData()
+        {
+            var set = CreateSet();
+            var values = new object[5];
+            Assert.Equal(Severity.OK, set.GetParameterValues(values));
+            Assert.Equal(new object[] { "Montz B1 300 (300 m2/m3 - Structured)", 0.012933, 300.0, 0.97, 0.075 }, values);
+        }
+
+        [Fact]
+        public void AKnownPackingTypeAfterAnUnknownOneClearsTheError()
+        {
+            var set = CreateSet();
+            Assert.Equal(Severity.Error, set.SetParameterValue(0, "Pall Ring 26mm Metal"));
+            Assert.Equal(Severity.OK, set.SetParameterValue(0, "Pall Ring 25mm Metal (223.5 m2/m3 - Random)"));
+            Assert.Equal(Severity.OK, set.GetErrorInformation(out _));
+        }
     }
 }
