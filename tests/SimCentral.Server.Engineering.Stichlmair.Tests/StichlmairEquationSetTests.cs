@@ -39,5 +39,23 @@ namespace SimCentral.Server.Engineering.Stichlmair.Tests
             Assert.Equal(Severity.Error, set.GetErrorInformation(out var message));
             Assert.Contains("Invalid correlation", message);
         }
+
+        [Fact]
+        public void AFreshSetHoldsTheDefaultPackingsConstants()
+        {
+            var set = CreateSet();
+            var values = new object[6];
+            Assert.Equal(Severity.None, set.GetParameterValues(values));
+            Assert.Equal(new object[] { "Montz B1 300 (300 m2/m3 - Structured)", 300.0, 0.97, 2.0, 3.0, 0.9 }, values);
+        }
+
+        [Fact]
+        public void AKnownPackingTypeAfterAnUnknownOneClearsTheError()
+        {
+            var set = CreateSet();
+            Assert.Equal(Severity.Error, set.SetParameterValue(0, "Montz B1 301"));
+            Assert.Equal(Severity.None, set.SetParameterValue(0, "Montz B1 300 (300 m2/m3 - Structured)"));
+            Assert.Equal(Severity.None, set.GetErrorInformation(out _));
+        }
     }
 }
