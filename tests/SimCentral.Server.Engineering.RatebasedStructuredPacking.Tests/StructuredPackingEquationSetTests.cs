@@ -42,5 +42,23 @@ namespace SimCentral.Server.Engineering.RatebasedStructuredPacking.Tests
             Assert.Equal(Severity.Error, set.GetErrorInformation(out var message));
             Assert.Contains("Invalid correlation", message);
         }
+
+        [Fact]
+        public void AFreshSetHoldsTheInitialPackingsGeometry()
+        {
+            var set = CreateSet();
+            var values = new object[7];
+            Assert.Equal(Severity.None, set.GetParameterValues(values));
+            Assert.Equal(new object[] { "Sulzer Mellapack 250Y P (250 m2/m3 - Structured)", 76.2, 0.039042, 0.079068, 0.055774, 0.85, 45.0 }, values);
+        }
+
+        [Fact]
+        public void AKnownPackingTypeAfterAnUnknownOneClearsTheError()
+        {
+            var set = CreateSet();
+            Assert.Equal(Severity.Error, set.SetParameterValue(0, "Sulzer Mellapack 251Y"));
+            Assert.Equal(Severity.None, set.SetParameterValue(0, "Sulzer Mellapack 250Y (250 m2/m3 - Structured)"));
+            Assert.Equal(Severity.None, set.GetErrorInformation(out _));
+        }
     }
 }
