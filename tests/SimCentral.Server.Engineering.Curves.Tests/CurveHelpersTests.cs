@@ -63,5 +63,16 @@ namespace SimCentral.Server.Engineering.Curves.Tests
             Assert.Equal(1.1 * HeadAt42_5, Head(at11, 1.1 * 42.5), 6);
             Assert.Equal(96.3 / 4.55, Rev2.CurveHelpers.FindSurgePoint(at09, SurgeLine), 9);
         }
+
+        [Fact]
+        public void Rev2SurgePointLiesOnTheHeadCurveWhenAnEarlierSurgeSegmentMeetsOnlyItsExtension()
+        {
+            // The first surge segment, (30, 105) to (40, 94), passes above the head curve and meets
+            // only the line of its last segment, 148 - 1.4 Q, at Q = 100 / 3; the second, down to
+            // (50, 60), meets its segment 124 - Q at Q = 106 / 2.4.
+            var head = new SimSciSpline(new[] { 0.0, 20.0, 40.0, 60.0, 80.0 }.Select(q => new Tuple<double, double>(q, 100.0 - 0.01 * q * q)), "Q", "H");
+            var surge = new SimSciSpline(new[] { Tuple.Create(30.0, 105.0), Tuple.Create(40.0, 94.0), Tuple.Create(50.0, 60.0) }, "Q", "H");
+            Assert.Equal(106 / 2.4, Rev2.CurveHelpers.FindSurgePoint(head, surge), 9);
+        }
     }
 }
