@@ -31,6 +31,16 @@ namespace SimCentral.Server.Engineering.CompressorMap.Tests
             "<Table><CurveSet>N4000</CurveSet><Dependent>Efficiency</Dependent><Data>1000,0.7;1500,0.79;2000,0.82;2500,0.79;3000,0.7</Data></Table>" +
             "</Tables></Curve>";
 
+        /// <summary>The 4000 rpm line of <see cref="Map"/> alone, with no speed parameter.</summary>
+        private const string OneLine =
+            "<Curve xmlns='http://ZaldeLin.Com/NextGenSim/Schema2.0.0'><Type>Map</Type><Independent><Name>Flow</Name></Independent>" +
+            "<Dependents><Dependent><Name>Head</Name><Interpolation>Spline</Interpolation></Dependent>" +
+            "<Dependent><Name>Efficiency</Name><Interpolation>Spline</Interpolation></Dependent></Dependents>" +
+            "<Parameters></Parameters><CurveSets><CurveSet><Name>N4000</Name></CurveSet></CurveSets><Tables>" +
+            "<Table><CurveSet>N4000</CurveSet><Dependent>Head</Dependent><Data>1000,75;1500,68.75;2000,60;2500,48.75;3000,35</Data></Table>" +
+            "<Table><CurveSet>N4000</CurveSet><Dependent>Efficiency</Dependent><Data>1000,0.7;1500,0.79;2000,0.82;2500,0.79;3000,0.7</Data></Table>" +
+            "</Tables></Curve>";
+
         [Fact]
         public void TheMapGivesHeadAndEfficiencyAtAFlowAndSpeed()
         {
@@ -77,6 +87,18 @@ namespace SimCentral.Server.Engineering.CompressorMap.Tests
             Assert.Equal(Severity.Error, main.CreateEquationSetType("CompressorMap", new[] { revision, "Config=<Curves xmlns='http://ZaldeLin.Com/NextGenSim/Schema2.0.0'/>" }, out _));
             Assert.Equal(Severity.Error, main.GetErrorInformation(out var message));
             Assert.Contains("Error trying to read curve data", message);
+        }
+
+        [Theory]
+        [InlineData("Revision=0", "SpeedRef=3600 rpm")]
+        [InlineData("Revision=1", "SpeedRef=3600 rpm")]
+        [InlineData("Revision=1", "GeomRef=1 m")]
+        public void AReferenceThatIsNotANumberKeepsItsDefault(string revision, string reference)
+        {
+            // Without parametric variables the one speed line is keyed by the reference speed (and
+            // geometry); a zero there would be reported as a bad parametric variable.
+            var main = Main.InitializeClass("dump.xml");
+            Assert.Equal(Severity.None, main.CreateEquationSetType("CompressorMap", new[] { revision, reference, "Config=" + OneLine }, out _));
         }
 
         private sealed class Close : System.Collections.Generic.IEqualityComparer<double>
