@@ -61,5 +61,27 @@ namespace SimCentral.Server.Shared.Tests
             Assert.Equal("SimOne", simulation.Name);
             Assert.Equal("Sim:SimOne", simulation.PrimaryKey.ToString());
         }
+
+        [Fact]
+        public void RemovingAModelFromTheKeyDictionaryRemovesItsChildrenToo()
+        {
+            var simulation = new Node(null, "Sim1", SimObject.ItemTypes.Simulation);
+            var pump = new Node(simulation, "Pump1", SimObject.ItemTypes.Model);
+            var port = new Node(pump, "In", SimObject.ItemTypes.Port);
+
+            simulation.PrimaryKeyDictionary.RemoveTree(pump);
+
+            Assert.Null(simulation.GetChildByHandle(pump.ObjectId));
+            Assert.Null(simulation.GetChildByHandle(port.ObjectId));
+        }
+
+        [Fact]
+        public void AFlowsheetMatchesItsOwnItemTypeName()
+        {
+            var simulation = new Node(null, "Sim1", SimObject.ItemTypes.Simulation);
+            var flowsheet = new Node(simulation, "FS1", SimObject.ItemTypes.Flowsheet);
+
+            Assert.False(flowsheet.HasItemTypeMismatch("Flowsheet"));
+        }
     }
 }
