@@ -148,6 +148,19 @@ namespace SimCentral.Server.Repository.Tests
         }
 
         [Fact]
+        public void ASimulationFileWrittenWithoutWhitespaceIsCataloguedWithAllItsFields()
+        {
+            Directory.CreateDirectory(Path.Combine(root, "Sims"));
+            Simulation("Plant").Save(Path.Combine(root, "Sims", "Plant.simx"), SaveOptions.DisableFormatting);
+
+            var catalogue = repository.SimulationPropertiesRepository;
+            catalogue.Initialize(repository, ServiceProvider.Instance.GetService<IRepositoryEnvironment>());
+            var plant = Assert.Single(catalogue.All);
+
+            Assert.Equal(("Plant", "ada", "two pumps"), (plant.Name, plant.Creator, plant.Description));
+        }
+
+        [Fact]
         public void LibrariesAreKeptInTheLibraryFolder()
         {
             var libraries = ServiceProvider.Instance.GetService<ILibraryRepository>();
