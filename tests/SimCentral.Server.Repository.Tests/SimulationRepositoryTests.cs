@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Xml.Linq;
 using Ixvoto.Utilities.DependencyContainer;
+using Ixvoto.Utilities.Env;
 using SimCentral.Server.Repository.Interfaces;
 using SimCentral.Server.Shared;
 using Xunit;
@@ -22,6 +25,34 @@ namespace SimCentral.Server.Repository.Tests
         public string ClientDisconnectionReason => Reasons.LastOrDefault();
 
         public void RequestDisconnection(string reason) => Reasons.Add(reason);
+    }
+
+    /// <summary>
+    /// The machine set for a temp folder on another volume (SC_SKIP_SIMREPOSITORY_TEMPFILE=1 sends
+    /// every save through the cross-volume move), where moving the written temp file onto a
+    /// simulation fails.
+    /// </summary>
+    public class FailingMoveEnvironment : RealProxy
+    {
+        private readonly ISystemEnvironment machine = new SystemEnvironment();
+
+        public FailingMoveEnvironment() : base(typeof(ISystemEnvironment)) { }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            if (call.MethodName == "GetEnvironmentVariable" && (string)call.Args[0] == "SC_SKIP_SIMREPOSITORY_TEMPFILE")
+            {
+                return new ReturnMessage("1", null, 0, call.LogicalCallContext, call);
+            }
+
+            if (call.MethodName == "FileMove" && ((string)call.Args[0]).EndsWith(".tmp"))
+            {
+                return new ReturnMessage(new IOException("The disk is full."), call);
+            }
+
+            return new ReturnMessage(call.MethodBase.Invoke(machine, call.Args), null, 0, call.LogicalCallContext, call);
+        }
     }
 
     public class SimulationRepositoryTests : IDisposable
@@ -158,6 +189,21 @@ namespace SimCentral.Server.Repository.Tests
             var plant = Assert.Single(catalogue.All);
 
             Assert.Equal(("Plant", "ada", "two pumps"), (plant.Name, plant.Creator, plant.Description));
+        }
+
+        [Fact]
+        public void ASaveWhoseFinalMoveFailsIsReportedAndKeepsThePreviousVersion()
+        {
+            var services = ServiceProvider.Instance;
+            var state = (RecordingApplicationState)services.GetService<IApplicationState>();
+            repository.Save(Simulation("Plant"), "Plant");
+            var otherVolume = new SimulationRepository(services.GetService<IRepositoryEnvironment>(), repository.SimulationPropertiesRepository,
+                services.GetService<ISimulationNameGenerator>(), state, (ISystemEnvironment)new FailingMoveEnvironment().GetTransparentProxy());
+
+            Assert.ThrowsAny<IOException>(() => otherVolume.Save(Simulation("Plant", "three pumps"), "Plant"));
+
+            Assert.Equal("two pumps", repository.Load("Plant").Root.Element(Ns + "Description").Value);
+            Assert.Contains("Plant", Assert.Single(state.Reasons));
         }
 
         [Fact]
