@@ -210,6 +210,25 @@ namespace SimCentral.Server.FrontEnd.Tests
             Assert.Contains("ClosedSimulationsStillInMemoryCount", answer.Result);
         }
 
+        /// <summary>049's TagCollectionManager.CreateTagCollection: a create refused for its description leaves no collection of that name behind.</summary>
+        [Fact]
+        public void A_tag_collection_refused_for_its_description_is_created_on_the_next_request()
+        {
+            var simulation = client.CreateSimulation(fixture.Server);
+            string Create(string parameters)
+            {
+                var answer = client.RequestDirectAccess("{\"InterfaceName\":\"ITagCollectionManager\",\"MethodName\":\"CreateTagCollection\",\"UowMsg\":null,\"Parameters\":[\"" + simulation.Name + "\"," + parameters + "],\"Timeout\":30000}");
+                Assert.True(answer.Wait(TimeSpan.FromSeconds(30)), "no answer");
+                return answer.Result;
+            }
+
+            var refused = Assert.ThrowsAny<Exception>(() => Create("\"Tags1\",5"));
+            Assert.Contains("Could not get TagCollection description", refused.ToString());
+
+            var created = Create("\"Tags1\",\"plant tags\"");
+            Assert.StartsWith("{\"State\":" + (int)StatusMsg.State.Success + ",", created);
+        }
+
         [Fact]
         public void An_unknown_command_is_not_found()
         {
