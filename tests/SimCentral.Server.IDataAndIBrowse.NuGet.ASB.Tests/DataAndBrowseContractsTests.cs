@@ -58,5 +58,37 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Tests
             Variant carriedVariant = WireRoundTrip.Data(VariantFactory.MakeVariantValue("Pump1"));
             Assert.Equal("Pump1", new VariantReader(carriedVariant).GetAsString());
         }
+
+        [Fact]
+        public void V3HmacUsesTheWholeSharedKeyAsTheClientDoes()
+        {
+            byte[] key = new byte[32];
+            for (int i = 0; i < key.Length; i++) key[i] = (byte)(i + 1);
+            byte[] data = System.Text.Encoding.UTF8.GetBytes("Sim1.T1");
+            using (var server = Services.Base.V3.Common.CryptographyExtensions.GetHMACAlgorithm(V3.CryptographicHashAlgorithm.SHA256, key))
+            using (var plain = new System.Security.Cryptography.HMACSHA256(key))
+            {
+                Assert.Equal(plain.ComputeHash(data), server.ComputeHash(data));
+            }
+        }
+
+        [Fact]
+        public void V2CypherWithA20ByteKeyDecryptsAsTheClientDoes()
+        {
+            byte[] key = new byte[20];
+            for (int i = 0; i < key.Length; i++) key[i] = (byte)(i + 1);
+            byte[] iv;
+            string cypherText = Services.Base.V2.Contracts.CryptographyExtensions.Encypher("Sim1.T1", key, out iv, Services.Base.V2.Contracts.SymmetricEncryptionAlgorithm.AES);
+            // The client zero-pads any key to the cipher's largest size, 32 bytes for AES.
+            byte[] clientKey = new byte[32];
+            System.Array.Copy(key, clientKey, key.Length);
+            using (var aes = System.Security.Cryptography.Aes.Create())
+            using (var decryptor = aes.CreateDecryptor(clientKey, iv))
+            {
+                byte[] cypherData = System.Convert.FromBase64String(cypherText);
+                byte[] clearData = decryptor.TransformFinalBlock(cypherData, 0, cypherData.Length);
+                Assert.Equal("Sim1.T1", System.Text.Encoding.UTF8.GetString(clearData));
+            }
+        }
     }
 }
