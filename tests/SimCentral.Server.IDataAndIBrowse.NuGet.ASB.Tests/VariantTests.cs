@@ -29,5 +29,19 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Tests
             Assert.Equal(new[] { 1.5, 2.5 }, new VariantReader(VariantFactory.MakeVariantValue(new[] { 1.5, 2.5 })).GetAsDoubleArray());
             Assert.Equal(new[] { "a", "bc" }, new VariantReader(VariantFactory.MakeVariantValue(new[] { "a", "bc" })).GetAsStringArray());
         }
+
+        [Fact]
+        public void BrowseFactoryPacksAByteArrayOneBytePerElement()
+        {
+            var variant = Services.Browse.V1.Common.VariantFactory.MakeVariantArray(new byte[] { 1, 2, 3 });
+            Assert.Equal(new byte[] { 1, 0, 0, 0, 3, 0, 0, 0, 1, 2, 3 }, variant.Payload);
+        }
+
+        [Fact]
+        public void RuntimeFactoryPacksAStringArray()
+        {
+            var variant = VariantFactory.MakeVariantArray(new[] { "a" });
+            Assert.Equal(new byte[] { 1, 0, 0, 0, 1, 0, 0, 0, (byte)'a', 0 }, variant.Payload);
+        }
     }
 }
