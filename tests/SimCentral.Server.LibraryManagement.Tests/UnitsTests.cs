@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixvoto.Utilities.DependencyContainer;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.LibraryManagement.Shared.Uom;
 using SimCentral.Server.Shared;
 using Xunit;
@@ -31,6 +32,23 @@ namespace SimCentral.Server.LibraryManagement.Tests
             Assert.Equal("kPa", types["Pressure"].InternalUnit);
             Assert.Equal("Mass Flow", types["MassFlow"].DisplayName);
             Assert.Equal(new[] { "K", "C", "F", "R" }, types["Temperature"].UomDisplayUnits.Select(u => u.Name));
+        }
+
+        [Fact]
+        public void ASlateEditSetsBothThePressureAndTheAnnualBasis()
+        {
+            var uom = ServiceProvider.Instance.GetService<IUomManager>();
+            var created = new UnitOfWorkMsg { NewItems = new[] { new ItemMsg { ItemType = "UomSlate" } } };
+            uom.UpdateFromUnitOfWork(created);
+            var name = created.CleanItems.Single().Name;
+
+            // A dirty item of a custom slate that carries both bases.
+            var bases = new Dictionary<string, double> { { "PBasisValue", 100 }, { "AnnualBasisValue", 8000 } };
+            uom.UpdateFromUnitOfWork(new UnitOfWorkMsg { DirtyItems = new[] { new ItemMsg { ItemType = "UomSlate", Name = name, Doubles = bases } } });
+
+            var slate = uom.FetchSlate(name);
+            Assert.Equal(100, slate.PBasisValue);
+            Assert.Equal(8000, slate.AnnualBasisValue);
         }
     }
 }
