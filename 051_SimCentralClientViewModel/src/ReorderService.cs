@@ -604,13 +604,12 @@ namespace SimCentral.Client.ViewModel
             List<IReorderServiceCollectionItem> selectedItems = this.GetSelectedItems(parameter);
             reorderItems = new List<IReorderData>();
             AssertUtilities.IsNotNull(selectedItems);
-            IEnumerable<IReorderServiceCollectionItem> afterItem = GetAfterItems(this.editorCollectionDictionary[parameter], this.GetFirstSequenceIdFromSelectedItems(parameter)).Except(selectedItems).ToList();
             // The highest id must be read before MoveLastAfterItems lowers the trailing items;
             // read afterwards it would be smaller and the selection would land too low. Example:
             // ids 1..5 with 2 and 3 selected, maxCount is 5, items 4 and 5 become 2 and 3, then 3
             // becomes 5 and 2 becomes 4.
             int maxCount = GetMaxCountFromSelectedItem(this.editorCollectionDictionary[parameter]);
-            foreach (IReorderServiceCollectionItem afterSelected in afterItem.OrderBy(item => item.SequenceId).ToList())
+            foreach (IReorderServiceCollectionItem afterSelected in GetAfterItems(this.editorCollectionDictionary[parameter], this.GetFirstSequenceIdFromSelectedItems(parameter)).Except(selectedItems).OrderBy(item => item.SequenceId).ToList())
             {
                 MoveLastAfterItems(new[] { afterSelected }, ref reorderItems, selectedItems.Count(item => item.SequenceId < afterSelected.SequenceId));
             }

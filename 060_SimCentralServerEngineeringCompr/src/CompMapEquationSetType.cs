@@ -392,12 +392,12 @@ namespace SimCentral.Server.Engineering.CompressorMap
                 int targetIndex = speedRef.IndexOf('=') + 1;
                 int speedRefLength = speedRef.Length - targetIndex;
                 string speedRefString = speedRef.Substring(targetIndex, speedRefLength);
-                // A value that does not parse gives the 3600 default, not the 0 TryParse leaves.
-                // For example, "SpeedRef" with no '=' makes IndexOf return -1, the whole string
-                // "SpeedRef" is parsed, and the default is used.
-                if (!double.TryParse(speedRefString, NumberStyles.Any, CultureInfo.InvariantCulture, out parameter))
+                // A value that does not parse keeps the 3600 default. For example, "SpeedRef" with
+                // no '=' makes IndexOf return -1, the whole string "SpeedRef" is parsed, and the
+                // default is used.
+                if (double.TryParse(speedRefString, NumberStyles.Any, CultureInfo.InvariantCulture, out double parsed))
                 {
-                    parameter = 3600d;
+                    parameter = parsed;
                 }
             }
 

@@ -578,19 +578,11 @@ namespace SimCentral.Server.Shared
                         itemtype = "PrintInfo";
                         break;
                     case ItemTypes.Flowsheet:
-                        itemtype = "Flowsheet";
-                        break;
                     case ItemTypes.Optimization:
-                        itemtype = "Optimization";
-                        break;
                     case ItemTypes.XVariableItem:
-                        itemtype = "XVariableItem";
-                        break;
                     case ItemTypes.ExternalDataManager:
-                        itemtype = "ExternalDataManager";
-                        break;
                     case ItemTypes.GlobalVarsContainer:
-                        itemtype = "GlobalVarsContainer";
+                        itemtype = ItemTypeName(ItemType);
                         break;
                 }
                 return itemtype;

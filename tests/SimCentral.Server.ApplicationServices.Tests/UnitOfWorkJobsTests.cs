@@ -313,7 +313,7 @@ namespace SimCentral.Server.ApplicationServices.Tests
         public void TwoRolesCreatedInOneWorkAreBothEchoedToTheClient()
         {
             var work = CreateRoleWork();
-            work.NewItems = new[] { work.NewItems[0], new ItemMsg { ItemType = "UserRole", Strings = new Dictionary<string, string>() } };
+            work.NewItems = new[] { work.NewItems[0], CreateRoleWork().NewItems[0] };
 
             Apply(work);
 

@@ -125,9 +125,13 @@ namespace SimCentral.Server.FrontEnd.Tests
         }
 
         /// <summary>049's VariableManager.GetVariableValue through direct access: the values, as the answer's JSON gives them.</summary>
-        internal static string VariableValues(this SimSessionClient client, SimulationMsg simulation, params string[] names)
+        internal static string VariableValues(this SimSessionClient client, SimulationMsg simulation, params string[] names) =>
+            client.DirectAccess("IVariableManager", "GetVariableValue", "\"" + simulation.Name + "\",[\"" + string.Join("\",\"", names) + "\"],null");
+
+        /// <summary>A direct-access JSON request for the interface's method with the parameters given as JSON: the answer's JSON.</summary>
+        internal static string DirectAccess(this SimSessionClient client, string interfaceName, string methodName, string parameters)
         {
-            var answer = client.RequestDirectAccess("{\"InterfaceName\":\"IVariableManager\",\"MethodName\":\"GetVariableValue\",\"UowMsg\":null,\"Parameters\":[\"" + simulation.Name + "\",[\"" + string.Join("\",\"", names) + "\"],null],\"Timeout\":30000}");
+            var answer = client.RequestDirectAccess("{\"InterfaceName\":\"" + interfaceName + "\",\"MethodName\":\"" + methodName + "\",\"UowMsg\":null,\"Parameters\":[" + parameters + "],\"Timeout\":30000}");
             Assert.True(answer.Wait(TimeSpan.FromSeconds(30)), "no answer");
             return answer.Result;
         }

@@ -215,12 +215,7 @@ namespace SimCentral.Server.FrontEnd.Tests
         public void A_tag_collection_refused_for_its_description_is_created_on_the_next_request()
         {
             var simulation = client.CreateSimulation(fixture.Server);
-            string Create(string parameters)
-            {
-                var answer = client.RequestDirectAccess("{\"InterfaceName\":\"ITagCollectionManager\",\"MethodName\":\"CreateTagCollection\",\"UowMsg\":null,\"Parameters\":[\"" + simulation.Name + "\"," + parameters + "],\"Timeout\":30000}");
-                Assert.True(answer.Wait(TimeSpan.FromSeconds(30)), "no answer");
-                return answer.Result;
-            }
+            string Create(string parameters) => client.DirectAccess("ITagCollectionManager", "CreateTagCollection", "\"" + simulation.Name + "\"," + parameters);
 
             var refused = Assert.ThrowsAny<Exception>(() => Create("\"Tags1\",5"));
             Assert.Contains("Could not get TagCollection description", refused.ToString());

@@ -82,13 +82,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Tests
             // The client zero-pads any key to the cipher's largest size, 32 bytes for AES.
             byte[] clientKey = new byte[32];
             System.Array.Copy(key, clientKey, key.Length);
-            using (var aes = System.Security.Cryptography.Aes.Create())
-            using (var decryptor = aes.CreateDecryptor(clientKey, iv))
-            {
-                byte[] cypherData = System.Convert.FromBase64String(cypherText);
-                byte[] clearData = decryptor.TransformFinalBlock(cypherData, 0, cypherData.Length);
-                Assert.Equal("Sim1.T1", System.Text.Encoding.UTF8.GetString(clearData));
-            }
+            Assert.Equal("Sim1.T1", Services.Base.V2.Contracts.CryptographyExtensions.Decypher(cypherText, clientKey, iv, Services.Base.V2.Contracts.SymmetricEncryptionAlgorithm.AES));
         }
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Xml.Linq;
 using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Env;
@@ -32,26 +30,19 @@ namespace SimCentral.Server.Repository.Tests
     /// every save through the cross-volume move), where moving the written temp file onto a
     /// simulation fails.
     /// </summary>
-    public class FailingMoveEnvironment : RealProxy
+    public class FailingMoveEnvironment : SystemEnvironment, ISystemEnvironment
     {
-        private readonly ISystemEnvironment machine = new SystemEnvironment();
+        public new string GetEnvironmentVariable(string variable) =>
+            variable == "SC_SKIP_SIMREPOSITORY_TEMPFILE" ? "1" : base.GetEnvironmentVariable(variable);
 
-        public FailingMoveEnvironment() : base(typeof(ISystemEnvironment)) { }
-
-        public override IMessage Invoke(IMessage msg)
+        public new int FileMove(string sourceFileName, string destFileName)
         {
-            var call = (IMethodCallMessage)msg;
-            if (call.MethodName == "GetEnvironmentVariable" && (string)call.Args[0] == "SC_SKIP_SIMREPOSITORY_TEMPFILE")
+            if (sourceFileName.EndsWith(".tmp"))
             {
-                return new ReturnMessage("1", null, 0, call.LogicalCallContext, call);
+                throw new IOException("The disk is full.");
             }
 
-            if (call.MethodName == "FileMove" && ((string)call.Args[0]).EndsWith(".tmp"))
-            {
-                return new ReturnMessage(new IOException("The disk is full."), call);
-            }
-
-            return new ReturnMessage(call.MethodBase.Invoke(machine, call.Args), null, 0, call.LogicalCallContext, call);
+            return base.FileMove(sourceFileName, destFileName);
         }
     }
 
@@ -181,7 +172,6 @@ namespace SimCentral.Server.Repository.Tests
         [Fact]
         public void ASimulationFileWrittenWithoutWhitespaceIsCataloguedWithAllItsFields()
         {
-            Directory.CreateDirectory(Path.Combine(root, "Sims"));
             Simulation("Plant").Save(Path.Combine(root, "Sims", "Plant.simx"), SaveOptions.DisableFormatting);
 
             var catalogue = repository.SimulationPropertiesRepository;
@@ -198,7 +188,7 @@ namespace SimCentral.Server.Repository.Tests
             var state = (RecordingApplicationState)services.GetService<IApplicationState>();
             repository.Save(Simulation("Plant"), "Plant");
             var otherVolume = new SimulationRepository(services.GetService<IRepositoryEnvironment>(), repository.SimulationPropertiesRepository,
-                services.GetService<ISimulationNameGenerator>(), state, (ISystemEnvironment)new FailingMoveEnvironment().GetTransparentProxy());
+                services.GetService<ISimulationNameGenerator>(), state, new FailingMoveEnvironment());
 
             Assert.ThrowsAny<IOException>(() => otherVolume.Save(Simulation("Plant", "three pumps"), "Plant"));
 

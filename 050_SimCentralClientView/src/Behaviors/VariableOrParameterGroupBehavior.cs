@@ -66,8 +66,7 @@ namespace SimCentral.Client.View.Behaviors
         {
             if (e.OldValue is MiniInspectorViewModel oldViewModel)
             {
-                oldViewModel.Model.Groups.CollectionChanged -= ModelGroupsCollectionChanged;
-                oldViewModel.Model.GetElevatedReferenceContainer().CollectionChanged -= ModelGroupsCollectionChanged;
+                RemoveModelGroupHandler(oldViewModel);
             }
             // Grouping is reset only when a data context exists and the preferences allow mini
             // inspector grouping.
@@ -100,7 +99,12 @@ namespace SimCentral.Client.View.Behaviors
             {
                 return;
             }
-            var model = ((MiniInspectorViewModel)AssociatedObject.DataContext).Model;
+            RemoveModelGroupHandler((MiniInspectorViewModel)AssociatedObject.DataContext);
+        }
+
+        private void RemoveModelGroupHandler(MiniInspectorViewModel viewModel)
+        {
+            var model = viewModel.Model;
 
             model.Groups.CollectionChanged -= ModelGroupsCollectionChanged;
             model.GetElevatedReferenceContainer().CollectionChanged -= ModelGroupsCollectionChanged;
@@ -207,11 +211,7 @@ namespace SimCentral.Client.View.Behaviors
         {
             // The handler ignores deleted records, ungrouped records and records grouped by any
             // field other than ModelGroupSequenceId.
-            if (recordHandlers.TryGetValue(@record, out var cached))
-            {
-                return cached;
-            }
-            PropertyChangedEventHandler handler = (_, arg) =>
+            return recordHandlers.GetValue(@record, key => (_, arg) =>
             {
                 if ((@record?.IsDeleted ?? false) ||
                     @record?.TopLevelGroup == null ||
@@ -246,9 +246,7 @@ namespace SimCentral.Client.View.Behaviors
                         }
                         break;
                 }
-            };
-            recordHandlers.Add(@record, handler);
-            return handler;
+            });
         }
 
         private bool DoesModelHaveAnyGroup()

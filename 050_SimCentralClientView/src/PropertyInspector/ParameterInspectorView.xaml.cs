@@ -123,8 +123,8 @@ namespace SimCentral.Client.View.PropertyInspector
                     igParametersGrid.FieldLayouts[1].Fields.Count != 0 &&
                     igParametersGrid.FieldLayouts[0].Fields != null && igParametersGrid.FieldLayouts[0].Fields.Count!=0)
                 {
-                    // The indexers need the field name to exist in both layouts; ModelType is
-                    // excluded from width syncing.
+                    // A field missing from either layout is skipped; ModelType is excluded from
+                    // width syncing.
                     var generalField = igParametersGrid.FieldLayouts[0].Fields.FirstOrDefault(f => f.Name == cvp.Field.Name);
                     if (generalField == null || generalField.Name.Equals("ModelType", StringComparison.Ordinal))
                     {
@@ -136,8 +136,8 @@ namespace SimCentral.Client.View.PropertyInspector
                         return;
                     }
 
-                    // The Parameters layout takes its width from the General field, and General
-                    // rows take theirs from the Parameters field.
+                    // A Parameters cell sizes the matching General field, and a General cell
+                    // sizes the matching Parameters field.
                     var field = cvp.Field.Owner.Key.ToString() == "Parameters" ? generalField : parameterField;
                     // The first time a pair is seen it is sized by
                     // IsRequiredParameterGridFieldWidthUpdate; after that only the width is

@@ -461,23 +461,31 @@ namespace SimCentral.Client.ViewModel.Base
                 componentBankRepository.Databanks["System:ZALDELIN"].Item2.OrderBy(key => key.FullNameKey));
             if (canApplyFilter)
             {
-                // "All" is not a Databanks key, so it loads every non-add-on bank other than the
-                // default one; any other filter must name a loaded bank.
-                if (BankFilter == "All")
-                {
-                    Components.AddRange(
-                        GetBanksForNonAddOnFluids().Where(a => a != "System:ZALDELIN").SelectMany(
-                            cmp => componentBankRepository.Databanks[cmp].Item2.OrderBy(key => key.FullNameKey)));
-                }
-                else if (BankFilter != "System:ZALDELIN")
-                {
-                    Components.AddRange(
-                        componentBankRepository.Databanks[BankFilter].Item2.OrderBy(key => key.FullNameKey));
-                }
-
+                AddSelectedBankComponents();
                 FilterManager.ApplyBankFilter();
             }
 
+        }
+
+        /// <summary>
+        /// Adds the components of the bank or banks BankFilter selects. The default bank is skipped
+        /// because it is already loaded. "All" is not a Databanks key, so it loads every bank except
+        /// the default one and add-on banks (whose components would duplicate the default ones);
+        /// any other filter must name a loaded bank or the lookup throws.
+        /// </summary>
+        private void AddSelectedBankComponents()
+        {
+            if (BankFilter == "All")
+            {
+                Components.AddRange(
+                    GetBanksForNonAddOnFluids().Where(a => a != "System:ZALDELIN").SelectMany(
+                        cmp => componentBankRepository.Databanks[cmp].Item2.OrderBy(key => key.FullNameKey)));
+            }
+            else if (BankFilter != "System:ZALDELIN")
+            {
+                Components.AddRange(
+                    componentBankRepository.Databanks[BankFilter].Item2.OrderBy(key => key.FullNameKey));
+            }
         }
 
         /// <summary>
@@ -525,32 +533,7 @@ namespace SimCentral.Client.ViewModel.Base
             // Removes as one Reset notification instead of one event per item.
             Components.RemoveRange(removablecomps, NotifyCollectionChangedAction.Reset);
 
-            if (bankFilter != "System:ZALDELIN")
-            {
-                if (bankFilter == "All")
-                {
-                    // Ignores the databanks that include an add-on name tag, else ZALDELIN components would be double
-                    // loaded
-                    var allOtherBanks =
-                        componentBankRepository.Databanks.Keys.Where(a => a != "System:ZALDELIN");
-
-                    var addOnBanks = componentBankRepository.Databanks.Where(
-                            a => a.Value.Item1.Metadata.ContainsKey("Add-onName"))
-                        .Select(a => a.Key).ToList();
-                    // For "All", loads every bank except the default one, which is already
-                    // present, and except add-on banks.
-                    var standardbanks = allOtherBanks.Except(addOnBanks);
-                    Components.AddRange(
-                        standardbanks.SelectMany(
-                            cmp => componentBankRepository.Databanks[cmp].Item2.OrderBy(key => key.FullNameKey)));
-                }
-                else
-                {
-                    // A single bank filter must be a key of Databanks or this lookup throws.
-                    Components.AddRange(
-                        componentBankRepository.Databanks[bankFilter].Item2.OrderBy(key => key.FullNameKey));
-                }
-            }
+            AddSelectedBankComponents();
 
             // Reapplied after every reload so the new entries respect the current bank filter.
             FilterManager.ApplyBankFilter();

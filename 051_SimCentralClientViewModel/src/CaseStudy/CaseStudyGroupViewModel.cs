@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
-using System.Linq;
 using System.Windows.Input;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
@@ -23,7 +21,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
     {
         private readonly ISharedPaneManagerServices sharedPaneManagerServices;
         private readonly IClientDataModel clientDataModel;
-        private INotifyCollectionChanged subscribedCaseStudies;
+        private SimObjectCollection<ICaseStudy> subscribedCaseStudies;
 
         [ImportingConstructor]
         public CaseStudyGroupViewModel(ISharedPaneManagerServices sharedPaneManagerServices, IClientDataModel clientDataModel)
@@ -117,13 +115,13 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         private void CaseStudyPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var selectedSimulation = SelectedSimulation;
-            var caseStudies = subscribedCaseStudies as IEnumerable;
-            if (selectedSimulation == null || caseStudies == null || !caseStudies.Cast<object>().Contains(sender))
+            var caseStudy = sender as ICaseStudy;
+            if (selectedSimulation == null || subscribedCaseStudies == null || !subscribedCaseStudies.Contains(caseStudy))
             {
                 return;
             }
 
-            CaseStudyContextHelper.GetCaseStudyEditorContext(selectedSimulation).UpdateSelectedCaseStudyForRunning((ICaseStudy)sender);
+            CaseStudyContextHelper.GetCaseStudyEditorContext(selectedSimulation).UpdateSelectedCaseStudyForRunning(caseStudy);
         }
 
         private void StopOrRunCaseStudy()

@@ -30,7 +30,6 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         public static readonly Dictionary<string, List<string>> CalculatedPropertiesMapping = NotificationObjectMapper.GetCalculatedPropertiesMapping<VarParamViewModel>();
         public static readonly Dictionary<string, List<MethodInfo>> CalculatedMethodsMapping = NotificationObjectMapper.GetCalculatedMethodsMapping<VarParamViewModel>();
         private readonly GlobalDisplayPrecisionConverter displayConverter;
-        private string axisType;
 
         #region Constructor
 
@@ -444,7 +443,6 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 // is seen here.
                 if (this.variableParameterData.AxisType != value)
                 {
-                    this.axisType = value;
                     this.variableParameterData.Update("AxisType", value);
                 }
             }

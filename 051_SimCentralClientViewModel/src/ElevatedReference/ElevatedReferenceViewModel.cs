@@ -305,6 +305,7 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
         /// Indicates whether the current variable is a required variable.
         /// </summary>
         [Ixvoto.Utilities.NotificationObjects.DependsOn(nameof(IElevatedReference.VariableEngType))]
+        [Ixvoto.Utilities.NotificationObjects.CalculatedUsing(nameof(CanShowFixed))]
         public bool IsSpecifiedRequired
         {
             get
@@ -339,7 +340,6 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
                 {
                     canShowFixed = value;
                     OnPropertyChanged(nameof(CanShowFixed));
-                    OnPropertyChanged(nameof(IsSpecifiedRequired));
                 }
             }
         }

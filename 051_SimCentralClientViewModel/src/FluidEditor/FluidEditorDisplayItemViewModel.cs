@@ -66,11 +66,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
     {
       FluidDisplayItem.PropertyChanged += OnFluidDisplayItemPropertyChangeEventHandler;
       ClientDataModel.PropertyChanged += OnClientDataModelPropertyChangeEventHandler;
-
-      if (ClientDataModel.SelectedRole != null)
-      {
-        this.ResetSelectedRoleEvents();
-      }
+      this.ResetSelectedRoleEvents();
     }
 
     /// <summary>
@@ -255,22 +251,25 @@ namespace SimCentral.Client.ViewModel.FluidEditor
       this.OnPropertyChanged("IsEnabled");
     }
 
-    private Action removeSelectedRoleHandler;
+    private Role subscribedRole;
 
     /// <summary>
     /// Resets (removes and adds) for the new SelectedRole object
     /// </summary>
     private void ResetSelectedRoleEvents()
     {
-      this.removeSelectedRoleHandler?.Invoke();
-      this.removeSelectedRoleHandler = null;
+      if (this.subscribedRole != null)
+      {
+        this.subscribedRole.PropertyChanged -= OnSelectedRolePropertyChangeEventHandler;
+      }
+
       var selectedRole = ClientDataModel.SelectedRole;
+      this.subscribedRole = selectedRole;
       if (selectedRole != null)
       {
         // Remove the event handle if added previously
         selectedRole.PropertyChanged -= OnSelectedRolePropertyChangeEventHandler;
         selectedRole.PropertyChanged += OnSelectedRolePropertyChangeEventHandler;
-        this.removeSelectedRoleHandler = () => selectedRole.PropertyChanged -= OnSelectedRolePropertyChangeEventHandler;
       }
     }
 

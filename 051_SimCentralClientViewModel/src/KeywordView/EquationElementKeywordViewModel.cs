@@ -255,8 +255,8 @@ namespace SimCentral.Client.ViewModel.KeywordView
 		
 		private void RemoveVariableElementViewModel(Variable variable)
 		{
-			var variableElementviewmodels = this.variableViewModels.Where(s =>
-				s is VariableElementViewModel && variable.VariableElements.Any(v => ((VariableElementViewModel)s).VariableElement.PrimaryKey == v.PrimaryKey)).ToList();
+			var variableElementviewmodels = this.variableViewModels.OfType<VariableElementViewModel>().Where(s =>
+				variable.VariableElements.Any(v => s.VariableElement.PrimaryKey == v.PrimaryKey)).ToList();
 			foreach (var variableElementviewmodel in variableElementviewmodels)
 			{
 				this.variableViewModels.Remove(variableElementviewmodel);

@@ -124,18 +124,13 @@ namespace SimCentral.Client.ViewModel.KeywordView
         }
 
         /// <summary>
-        /// On a role switch the old role's handler is detached first; otherwise favorites changes
-        /// on the previous role would still trigger refreshes.
+        /// On a role switch RefreshKeyword detaches the old role's handler before attaching the new
+        /// role's; otherwise favorites changes on the previous role would still trigger refreshes.
         /// </summary>
         private void ResetSelectedRoleEvents(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(clientDataModel.SelectedRole))
             {
-                if (state.Role != null)
-                {
-                    state.Role.PropertyChanged -= RolePropertyChanged;
-                }
-                RegisterRoleEvent();
                 // Rebuilds the grid so it reflects the newly selected role.
                 RefreshKeyword();
             }

@@ -175,12 +175,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
             // we need to clear the last found highlights
             if (!this.previousButton.IsEnabled)
             {
-                // Removing highlights changes character formatting in the document; the edit flag
-                // is saved, cleared and restored so that the flag ends up as it was before.
-                bool isHelpEdited = this.helpViewModel.IsHelpEdited;
-                this.helpViewModel.IsHelpEdited = false;
-                this.ClearPreviousHighlights();
-                this.helpViewModel.IsHelpEdited = isHelpEdited;
+                this.ClearPreviousHighlightsKeepingEditFlag();
             }
         }
 
@@ -225,6 +220,19 @@ namespace SimCentral.Client.ViewModel.ModelEditor
         {
             // Highlight none is used to remove all highlight that was applied earlier
             this.richTextEditor.Document.ApplyCharacterSettings(this.richTextEditor.Document.RootNode.Body.GetDocumentSpan(), HighlightStyleNone, out _);
+        }
+
+        /// <summary>
+        /// Clears the highlights without marking the help as edited: removing highlights changes
+        /// character formatting in the document, so the edit flag is saved, cleared and restored
+        /// so that the flag ends up as it was before.
+        /// </summary>
+        private void ClearPreviousHighlightsKeepingEditFlag()
+        {
+            bool isHelpEdited = this.helpViewModel.IsHelpEdited;
+            this.helpViewModel.IsHelpEdited = false;
+            this.ClearPreviousHighlights();
+            this.helpViewModel.IsHelpEdited = isHelpEdited;
         }
 
         /// <summary>
@@ -420,10 +428,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
             this.nextButton.Click -= this.OnNextButtonClick;
 
             // Clear when the help view pane is closed
-            bool isHelpEdited = this.helpViewModel.IsHelpEdited;
-            this.helpViewModel.IsHelpEdited = false;
-            this.ClearPreviousHighlights();
-            this.helpViewModel.IsHelpEdited = isHelpEdited;
+            this.ClearPreviousHighlightsKeepingEditFlag();
         }
     }
 }

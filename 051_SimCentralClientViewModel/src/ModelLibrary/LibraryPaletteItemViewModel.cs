@@ -115,7 +115,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             // attached in DataModelPropertyChanged.
             clientDataModel.PropertyChanged += DataModelPropertyChanged;
             if (clientDataModel.SelectedRole != null) clientDataModel.SelectedRole.PropertyChanged += SelectedRolePropertyChanged;
-            subscribedRole = clientDataModel.SelectedRole as INotifyPropertyChanged;
+            subscribedRole = clientDataModel.SelectedRole;
             simObject.PropertyChanged += SimObjectPropertyChanged;
         }
 
@@ -131,7 +131,6 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         {
             UnregisterLibraryEvents();
             clientDataModel.PropertyChanged -= DataModelPropertyChanged;
-            if (clientDataModel.SelectedRole != null) clientDataModel.SelectedRole.PropertyChanged -= SelectedRolePropertyChanged;
             if (subscribedRole != null) subscribedRole.PropertyChanged -= SelectedRolePropertyChanged;
             subscribedRole = null;
             simObject.PropertyChanged -= SimObjectPropertyChanged;
@@ -216,7 +215,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         private void ResetSelectedRoleEvents()
         {
             if (subscribedRole != null) subscribedRole.PropertyChanged -= SelectedRolePropertyChanged;
-            subscribedRole = clientDataModel.SelectedRole as INotifyPropertyChanged;
+            subscribedRole = clientDataModel.SelectedRole;
             if (clientDataModel.SelectedRole != null)
             {
                 // Removing before adding keeps exactly one subscription on the current role, even
@@ -233,7 +232,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         private readonly ILibraryTypeManager simObjectTypeManager;
         private readonly ILibrary library;
         private readonly IClientDataModel clientDataModel;
-        private INotifyPropertyChanged subscribedRole;
+        private Role subscribedRole;
         #endregion
     }
 }

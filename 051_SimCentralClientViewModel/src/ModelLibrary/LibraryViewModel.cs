@@ -28,7 +28,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
     {
         private readonly Lazy<IPaneManagerServices> paneManagerServices;
 
-        private Action detachSelectedRole;
+        private Role subscribedRole;
 
         public LibraryViewModel(ILibraryManagerViewModel libraryManagerViewModel, ILibraryContextMenuManager contextMenuManager, ISharedPaneManagerServices sharedPaneManagerServices, ILibrary lib, Lazy<IPaneManagerServices> paneManagerServices)
         {
@@ -371,8 +371,11 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         private void RemoveRoleListeners()
         {
             this.LibraryManagerViewModel.ClientDataModel.PropertyChanged -= this.OnClientDataModelPropertyChanged;
-            this.detachSelectedRole?.Invoke();
-            this.detachSelectedRole = null;
+            if (this.subscribedRole != null)
+            {
+                this.subscribedRole.PropertyChanged -= this.OnSelectedRolePropertyChanged;
+                this.subscribedRole = null;
+            }
         }
 
         public void RenameLibrary(object controlTextEditor)
@@ -560,13 +563,15 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         {
             // Removing before adding keeps the handler from being attached twice. The role that
             // was listened to before is detached, so a replaced role keeps no subscription.
-            this.detachSelectedRole?.Invoke();
-            this.detachSelectedRole = null;
-            var role = this.LibraryManagerViewModel.ClientDataModel.SelectedRole;
-            if (role != null)
+            if (this.subscribedRole != null)
             {
-                role.PropertyChanged += this.OnSelectedRolePropertyChanged;
-                this.detachSelectedRole = () => { role.PropertyChanged -= this.OnSelectedRolePropertyChanged; };
+                this.subscribedRole.PropertyChanged -= this.OnSelectedRolePropertyChanged;
+            }
+
+            this.subscribedRole = this.LibraryManagerViewModel.ClientDataModel.SelectedRole;
+            if (this.subscribedRole != null)
+            {
+                this.subscribedRole.PropertyChanged += this.OnSelectedRolePropertyChanged;
             }
         }
 

@@ -4,7 +4,6 @@ namespace SimCentral.Client.ViewModel.OptimizationSet
     using System.Collections.Specialized;
     using System.ComponentModel;
     using System.ComponentModel.Composition;
-    using System.Linq;
     using System.Windows.Input;
 
     using Ixvoto.Utilities.ViewModel;

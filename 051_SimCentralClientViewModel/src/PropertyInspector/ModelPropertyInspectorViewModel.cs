@@ -323,15 +323,15 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                 }
                 else
                 {
-                    // In this case, model value getting changed by Undo/Redo. Local value.
-                    // So get notified about value changed
-                    if (modelM != null && !Equals(modelM.PrimaryKeyInfo, new PrimaryKey(primaryKey)))
-                    {
-                        primaryKey = modelM.PrimaryKey;
-                    }
                     if (modelM == null)
                     {
                         return primaryKey;
+                    }
+                    // In this case, model value getting changed by Undo/Redo. Local value.
+                    // So get notified about value changed
+                    if (!Equals(modelM.PrimaryKeyInfo, new PrimaryKey(primaryKey)))
+                    {
+                        primaryKey = modelM.PrimaryKey;
                     }
                     return modelM.PrimaryKeyInfo.OriginalKey;
                 }                
@@ -855,13 +855,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             }
             IModel resolvedModel = modelPassedByIxvotoBrowser.Resolve();
             // The cached type is compared with a type derived the same way as in SetModelType.
-            string newModelType = resolvedModel.FullModelType != null
-                ? ExtractInformation.ExtractFields(resolvedModel.FullModelType, ExtractInformation.Field.TemplateName)
-                : resolvedModel.ModelType;
-            if (resolvedModel.Implementation == "Connector")
-            {
-                newModelType = "Connector";
-            }
+            string newModelType = GetModelType(resolvedModel);
             if (modelType != newModelType)
             {
                 ModelType = newModelType;
@@ -928,22 +922,22 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
         /// </summary>
         private void SetModelType()
         {
-            IModel model = modelM.Resolve();
+            modelType = GetModelType(modelM.Resolve());
+        }
+
+        /// <summary>
+        /// Gets the model type: the template name of the full model type, else the model type;
+        /// the Connector implementation overrides either.
+        /// </summary>
+        private static string GetModelType(IModel model)
+        {
             var fullModelType = model.FullModelType;
-            if (fullModelType != null)
-            {
-                modelType = ExtractInformation.ExtractFields(fullModelType, ExtractInformation.Field.TemplateName);
-            }
-            else
-            {
-                modelType = model.ModelType;
-            }
+            var type = fullModelType != null
+                ? ExtractInformation.ExtractFields(fullModelType, ExtractInformation.Field.TemplateName)
+                : model.ModelType;
 
             // The Connector implementation overrides any type that was derived above.
-            if (model.Implementation == "Connector")
-            {
-                modelType = "Connector";
-            }
+            return model.Implementation == "Connector" ? "Connector" : type;
         }
 
         private void DataAccessErrorMessageReceived(string key, string message)

@@ -397,7 +397,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
                     {
                         break;
                     }
-                    UpdateVariableBadgeStatus(i, badgesArguments);
+                    UpdateVariableBadgeStatus(ItemViewModels[i], badgesArguments);
                 }
             }
             else
@@ -428,11 +428,6 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             // Arguments are published even when there are no items, with all flags false, which
             // clears the badges in other inspectors.
             EventAggregator?.Publish(badgesArguments);
-        }
-
-        private void UpdateVariableBadgeStatus(int i, RefreshBadgesEventArguments badgesArguments)
-        {
-            UpdateVariableBadgeStatus(ItemViewModels[i], badgesArguments);
         }
 
         private void UpdateVariableBadgeStatus(VariableViewModel item, RefreshBadgesEventArguments badgesArguments)

@@ -8,6 +8,7 @@ namespace SimCentral.Client.ViewModel.Roles
 
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.DataServices.DataModel;
+    using SimCentral.Client.DataServices.Helpers;
     using SimCentral.Client.ViewModel.Base;
 
     using Ixvoto.Utilities;
@@ -35,7 +36,7 @@ namespace SimCentral.Client.ViewModel.Roles
             foreach (Role existingRole in this.ClientDataModel.Roles)
             {
                 // The "No Role" entry is never offered for selection.
-                if (existingRole.Name != "No Role")
+                if (existingRole.Name != CommonConstants.DefaultRoleName)
                 {
                     this.Roles.Add(existingRole);
                 }

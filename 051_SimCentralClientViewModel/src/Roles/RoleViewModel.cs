@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.Filters;
+using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.ViewModel.Roles
@@ -41,11 +42,7 @@ namespace SimCentral.Client.ViewModel.Roles
             }
             foreach (DataServices.DataModel.Role existingRole in this.ClientDataModel.Roles)
             {
-                if (existingRole.Name != "No Role")
-                {
-                    existingRole.PropertyChanged += RolePropertyChanged;
-                    AddRole(existingRole);
-                }
+                ListenAndAddRole(existingRole);
             }
         }
 
@@ -72,18 +69,22 @@ namespace SimCentral.Client.ViewModel.Roles
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Add:
                     // Only the first item is handled. Roles named "No Role" are skipped and get no
                     // listener.
-                    var addedRole = (DataServices.DataModel.Role)e.NewItems[0];
-                    if (addedRole.Name != "No Role")
-                    {
-                        addedRole.PropertyChanged += RolePropertyChanged;
-                        AddRole(addedRole);
-                    }
+                    ListenAndAddRole((DataServices.DataModel.Role)e.NewItems[0]);
                     break;
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
                     var removedRole = (DataServices.DataModel.Role)e.OldItems[0];
                     removedRole.PropertyChanged -= RolePropertyChanged;
                     DeleteRole(removedRole);
                     break;
+            }
+        }
+
+        private void ListenAndAddRole(DataServices.DataModel.Role role)
+        {
+            if (role.Name != CommonConstants.DefaultRoleName)
+            {
+                role.PropertyChanged += RolePropertyChanged;
+                AddRole(role);
             }
         }
 

@@ -394,11 +394,6 @@ namespace SimCentral.Client.ViewModel.Scenarios
             CleanUpOnSimulationSwitch();
             CleanUpReorderServiceReference();
 
-            if (this.clientDataModel.ActiveSimulation != null)
-            {
-                this.clientDataModel.ActiveSimulation.PropertyChanged -= this.ActiveSimulationPropertyChanged;
-            }
-
             this.clientDataModel.PropertyChanged -= this.OnClientDataModelPropertyChanged;
             base.CleanUp();
         }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -291,11 +292,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 case NotifyCollectionChangedAction.Add:
                     // Equations added to the model get the error handler here, matching those
                     // hooked at start-up in SubscribeFilterHandlers.
-                    foreach (IEquation equation in e.NewItems)
-                    {
-                        equation.PropertyChanged += OnEquationsPropertyChanged;
-                        hookedEquations.Add(equation);
-                    }
+                    HookEquations(e.NewItems);
 
                     UpdateErrorTypeAndTooltip();
                     break;
@@ -312,11 +309,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 // current ones hooked before the status is recomputed.
                 case NotifyCollectionChangedAction.Reset:
                     UnhookEquations();
-                    foreach (IEquation equation in modelM.Equations)
-                    {
-                        equation.PropertyChanged += OnEquationsPropertyChanged;
-                        hookedEquations.Add(equation);
-                    }
+                    HookEquations(modelM.Equations);
 
                     UpdateErrorTypeAndTooltip();
                     break;
@@ -349,10 +342,15 @@ namespace SimCentral.Client.ViewModel.SimManager
             // The collection handler is attached before hooking existing children so later
             // additions are covered too.
             modelM.Equations.CollectionChanged += OnEquationsCollectionChanged;
-            foreach (IEquation child in modelM.Equations)
+            HookEquations(modelM.Equations);
+        }
+
+        private void HookEquations(IEnumerable equations)
+        {
+            foreach (IEquation equation in equations)
             {
-                child.PropertyChanged += OnEquationsPropertyChanged;
-                hookedEquations.Add(child);
+                equation.PropertyChanged += OnEquationsPropertyChanged;
+                hookedEquations.Add(equation);
             }
         }
 

@@ -431,9 +431,7 @@ namespace SimCentral.Client.ViewModel.SimManager
             if (string.Equals(e.PropertyName, "Name", StringComparison.OrdinalIgnoreCase))
             {
                 // On a rename, non-component arrays use the same 1-based suffix as the constructor.
-                Name = VariableElementModel.Owner.IsCompList
-                           ? ((IContainerObject) VariableElementModel.Owner).Name + "[" + ((SimObjectElement) VariableElementModel).Name + "]"
-                           : ((IContainerObject) VariableElementModel.Owner).Name + "[" + (Index + 1) + "]";
+                Name = VariableElementModel.VariableElementName;
 
                 OnPropertyChanged("Name");
             }

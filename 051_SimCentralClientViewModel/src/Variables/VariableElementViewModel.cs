@@ -1000,7 +1000,7 @@ namespace SimCentral.Client.ViewModel.Variables
             // On an owner rename this rebuilds Name with the same label the constructor builds.
             if (string.Equals(e.PropertyName, nameof(this.Name), StringComparison.OrdinalIgnoreCase))
             {
-                this.Name = this.VariableElement.Owner.IsCompList ? this.VariableElement.Owner.Name + "[" + this.VariableElement.Name + "]" : this.VariableElement.Owner.Name + "[" + (this.VariableElement.Index + 1) + "]";
+                this.Name = this.VariableElement.VariableElementName;
             }
 
             // Owner property names are relayed through the shared mapping tables to the dependent

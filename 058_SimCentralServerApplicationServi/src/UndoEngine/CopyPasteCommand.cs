@@ -145,14 +145,6 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
             Task<AnalyzeAndSolveResult> returnValue = null;
             if (isNewItem)
             {
-                if (pasteSource == null && Changeset.SnapshotsPair.ContainsKey(key))
-                {
-                    // A full snapshot exists for this key, so the usual analyze-and-solve is
-                    // skipped and RevertModelSnapshot restores the state from the snapshot
-                    // instead.
-                    Simulation.IsUndoNotRequiredAnalyzeAndSolve = true;
-                }
-
                 if (pasteSource != null)
                 {
                     // This path leaves returnValue null, so the method returns a completed task
@@ -161,6 +153,14 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine
                 }
                 else
                 {
+                    if (Changeset.SnapshotsPair.ContainsKey(key))
+                    {
+                        // A full snapshot exists for this key, so the usual analyze-and-solve is
+                        // skipped and RevertModelSnapshot restores the state from the snapshot
+                        // instead.
+                        Simulation.IsUndoNotRequiredAnalyzeAndSolve = true;
+                    }
+
                     returnValue = this.ProcessUnitOfWork(Changeset.UnitOfWorkMsgPair[key]);
                     // Partial snapshots are reverted before the full model snapshot, and both only
                     // after the unit of work has been processed.

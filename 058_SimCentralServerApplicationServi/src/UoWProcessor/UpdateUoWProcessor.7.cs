@@ -215,18 +215,18 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor
             var saved = Task.FromResult(Saved.NoFile);
             foreach (var itemMsg in this.DirtyItemsWithRename())
             {
-                saved = saved.With(this.RenameLibActual(libUpdates, itemMsg, itemMsg));
+                saved = saved.With(this.RenameLibActual(libUpdates, itemMsg));
             }
 
             return saved;
         }
 
         [MustUseReturnValue]
-        private Task<Saved> RenameLibActual(WorkInProgress libUpdates, ItemMsg dirtyItem, ItemMsg itemMsg)
+        private Task<Saved> RenameLibActual(WorkInProgress libUpdates, ItemMsg itemMsg)
         {
             // The new name is checked against naming rules and existing library and simulation
             // names before the rename, so a clash throws before anything changes.
-            var libName = this.HandleHasSimulation(dirtyItem);
+            var libName = this.HandleHasSimulation(itemMsg);
             LibManager.RenameLibrary(this.sessionId, itemMsg.Name, libName, libUpdates);
             return this.RenameLibraryForOpenSimulations(itemMsg.Name, libName);
         }

@@ -186,8 +186,7 @@ namespace SimCentral.Server.ApplicationServices.UserRole
         private static IEnumerable<Role> FilterRolesByType(IEnumerable<Role> rolesInfo, string type)
         {
             var rolesInfoEnumerated = rolesInfo as Role[] ?? rolesInfo.ToArray();
-            return (rolesInfo != null && rolesInfoEnumerated.Length != 0)
-                                     ? rolesInfoEnumerated.Where(role => role.RoleType == type) : Enumerable.Empty<Role>();                   
+            return rolesInfoEnumerated.Where(role => role.RoleType == type);
         }
 
         /// <summary>

@@ -364,9 +364,9 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
                 // "SpeedRef=3000" yields "3000". With no '=', IndexOf gives -1 and the whole entry
                 // is parsed.
                 param = param.Substring(param.IndexOf('=') + 1);
-                if (!double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out speedRef))
+                if (double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out double parsed))
                 {
-                    speedRef = 3600.0;
+                    speedRef = parsed;
                 }
             }
             return speedRef;
@@ -381,9 +381,9 @@ namespace SimCentral.Server.Engineering.CompressorMap.Rev1
             if (!param.IsNullOrEmpty())
             {
                 param = param.Substring(param.IndexOf('=') + 1);
-                if (!double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out geomRef))
+                if (double.TryParse(param, NumberStyles.Any, CultureInfo.InvariantCulture, out double parsed))
                 {
-                    geomRef = 1;
+                    geomRef = parsed;
                 }
             }
             return geomRef;

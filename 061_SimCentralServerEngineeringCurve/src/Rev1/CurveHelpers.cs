@@ -36,8 +36,7 @@ namespace SimCentral.Server.Engineering.Curves.Rev1
                 // A point is dropped only when an earlier point lies within 2% of the inner range
                 // on both axes. For example, with an X range of 50, points closer than 1.0 in X
                 // and also close in Y count as duplicates.
-                var dx = ds.Exists(xVal => Math.Abs(xVal.Item1 - x) < rangeX * eps && Math.Abs(xVal.Item2 - y) < rangeY * eps);
-                if (!dx)
+                if (!ds.Exists(point => Math.Abs(point.Item1 - x) < rangeX * eps && Math.Abs(point.Item2 - y) < rangeY * eps))
                 {
                     //Ok, this is a good point
                     ds.Add(new Tuple<double, double>(x, y));

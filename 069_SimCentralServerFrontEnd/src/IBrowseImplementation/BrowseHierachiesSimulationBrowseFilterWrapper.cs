@@ -39,7 +39,7 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             // With filters present but no matching ItemType filter, Parse returns an empty
             // element, and the list is then not narrowed. Only the first value group is
             // read.
-            if (filter.FilterValue == null || !filter.FilterValue.Any())
+            if (filter.FilterValue == null)
             {
                 return this.availableSimulations;
             }

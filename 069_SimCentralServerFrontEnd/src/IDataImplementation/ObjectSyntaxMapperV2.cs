@@ -126,8 +126,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation
 
     private static void SetTimeValue(ItemDescriptionV2 itemDescription, IDictionary<string, string> keyValuePairs)
     {
-      if (!string.IsNullOrEmpty(keyValuePairs["TimeValue"]) &&
-          double.TryParse(keyValuePairs["TimeValue"], NumberStyles.Float, CultureInfo.InvariantCulture, out double timeValue))
+      if (double.TryParse(keyValuePairs["TimeValue"], NumberStyles.Float, CultureInfo.InvariantCulture, out double timeValue))
       {
         // Invariant culture keeps '.' as the decimal separator; a bare "-" or "." matches the
         // pattern but is not a number, so no time value is set.

@@ -82,7 +82,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
          // The method name comes from the first dirty item only. The equations are written back
          // under the same key, replacing the request value with the JSON answer. If no equations
          // are found, the request value is left as it was.
-         if (work.DirtyItems != null && work.DirtyItems.Any(b => b.Strings != null && work.DirtyItems[0].Strings != null && work.DirtyItems[0].Strings.TryGetValue("MethodEquationsJson", out methodName)))
+         if (work.DirtyItems != null && work.DirtyItems.Length > 0 && work.DirtyItems[0].Strings != null && work.DirtyItems[0].Strings.TryGetValue("MethodEquationsJson", out methodName))
          {
             var mdeq = fluidTypeCache.GetMethodEquations(methodName);
             if (!mdeq.IsNullOrEmpty())
@@ -99,7 +99,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
          int correlationNumber = -1;
          // The correlation number is read from the first dirty item's Ints. It stays -1 when the
          // key is absent.
-         if (work.DirtyItems != null && work.DirtyItems.Any(b => b.Ints != null && work.DirtyItems[0].Ints != null && work.DirtyItems[0].Ints.TryGetValue("CorrelationEquationsJson", out correlationNumber)))
+         if (work.DirtyItems != null && work.DirtyItems.Length > 0 && work.DirtyItems[0].Ints != null && work.DirtyItems[0].Ints.TryGetValue("CorrelationEquationsJson", out correlationNumber))
          {
             var correq = fluidTypeCache.GetCorrelationEquations(correlationNumber);
             if (!correq.IsNullOrEmpty())
@@ -136,9 +136,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
          if (work.DirtyItems != null)
          {
             string methodJson;
-            // The check passes if any item has strings, but the value is read from the first item,
-            // whose Strings is checked for null before the lookup.
-            if (work.DirtyItems.Any(b => b.Strings != null) && work.DirtyItems[0].Strings != null && (work.DirtyItems[0].Strings.TryGetValue("FluidTypeMethodDataJson", out methodJson)))
+            if (work.DirtyItems.Length > 0 && work.DirtyItems[0].Strings != null && (work.DirtyItems[0].Strings.TryGetValue("FluidTypeMethodDataJson", out methodJson)))
             {
                fluidTypeCache.SetupBinaryInteractionParameterDataSourceSection(methodJson);
                if (methodJson.Equals("eNRTL", System.StringComparison.OrdinalIgnoreCase))
@@ -293,16 +291,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering
          if (work.DirtyItems != null)
          {
             string bipJson;
-            if (work.DirtyItems.Any(b => b.Strings != null) && work.DirtyItems[0].Strings != null && (work.DirtyItems[0].Strings.TryGetValue("FluidTypeBipDataJson", out bipJson)))
+            if (work.DirtyItems.Length > 0 && work.DirtyItems[0].Strings != null && (work.DirtyItems[0].Strings.TryGetValue("FluidTypeBipDataJson", out bipJson)))
             {
-               var correlationNumber = -1;
-               var requestedNumber = -1;
-               // The lookup writes into a separate value, so correlationNumber keeps -1 when the
-               // first item carries no CorrelationNumber.
-               if (work.DirtyItems.Any(b => b.Ints != null && work.DirtyItems[0].Ints != null && (work.DirtyItems[0].Ints.TryGetValue("CorrelationNumber", out requestedNumber))))
-               {
-                  correlationNumber = requestedNumber;
-               }
+               // correlationNumber stays -1 when the first item carries no CorrelationNumber.
+               var correlationNumber = work.DirtyItems[0].Ints != null && work.DirtyItems[0].Ints.TryGetValue("CorrelationNumber", out var requestedNumber) ? requestedNumber : -1;
 
                fluidTypeCache.SetupBinaryInteractionParameterDataSection(bipJson, correlationNumber);
                // The request value under FluidTypeBipDataJson is overwritten with the fluid type's

@@ -143,13 +143,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering
             get => UseTheValue ? TheInternalDataValue : TheDefault;
             set
             {
-                if (TheInternalDataValue != null || value != null)
+                if (!Equals(TheInternalDataValue, value))
                 {
-                    if (!Equals(TheInternalDataValue, value))
-                    {
-                        useTheValue = !Equals(TheInternalDefaultValue, value);
-                        ChangeTheValue(value);
-                    }
+                    useTheValue = !Equals(TheInternalDefaultValue, value);
+                    ChangeTheValue(value);
                 }
             }
         }

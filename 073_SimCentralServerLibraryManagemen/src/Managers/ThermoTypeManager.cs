@@ -535,12 +535,13 @@ namespace SimCentral.Server.LibraryManagement.Managers
                 var parentAttr = xmlNode.ParentNode.Attributes;
 
                 // A Publish element whose parent carries no Type attribute is skipped.
-                if (parentAttr?["Type"] == null)
+                var typeAttr = parentAttr?["Type"];
+                if (typeAttr == null)
                 {
                     continue;
                 }
 
-                var typeValue = parentAttr["Type"].Value;
+                var typeValue = typeAttr.Value;
                 var conditionVariable = xmlNode.InnerText;
 
                 // An empty Publish element falls back to the parent's Name attribute as the

@@ -176,16 +176,14 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
         string modelType = newItem.ModelType;
         LmModelBase lmModel = simulation.MainFlowsheet.FindModelType(modelType);
 
-        // Skipped when an Old snapshot already exists, so a second call never overwrites it.
-        if (lmModel != null && !changeset.SnapshotsPair.ContainsKey(OldKey))
+        // Global variables or parameters are shared outside the model, so only a full snapshot can
+        // restore them. TakeFullSnapshot keeps an existing Old snapshot, so a second call never
+        // overwrites it.
+        if (lmModel != null &&
+            (lmModel.VariableDictionary.Any(b => b.IsGlobal) ||
+             lmModel.ParameterDictionary.Any(b => b.IsGlobal)))
         {
-          // Global variables or parameters are shared outside the model, so only a full snapshot can
-          // restore them.
-          if (lmModel.VariableDictionary.Any(b => b.IsGlobal) ||
-              lmModel.ParameterDictionary.Any(b => b.IsGlobal))
-          {
-            TakeFullSnapshot(changeset, OldKey, simulation);
-          }
+          TakeFullSnapshot(changeset, OldKey, simulation);
         }
       }
     }

@@ -141,7 +141,7 @@ namespace SimCentral.Server.ApplicationServices.UndoEngine.Assemblers
                                         {
                                             {
                                                 arrayName == null ? "Value" : "Value[" + arrayName + "]",
-                                                instanceValue == null ? null : instanceValue.ToString()
+                                                instanceValue?.ToString()
                                             }
                                         }
                                   : null,

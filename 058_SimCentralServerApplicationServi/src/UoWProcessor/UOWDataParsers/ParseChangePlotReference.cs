@@ -45,7 +45,7 @@ namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers
         {
         // Succeeds only when the strings dictionary holds at least one key that passes the filter,
         // so the call returns true only when properties are copied.
-        if (!CollectionUtilities.IsNullOrEmpty(strings) && PlotReferenceGraphicalDoubleAttributes.Any(strings.ContainsKey))
+        if (strings != null && PlotReferenceGraphicalDoubleAttributes.Any(strings.ContainsKey))
         {
             // These alignment values arrive as strings, despite the field name.
             BaseSimulationDataParser.FilterAndMergeDictionary(PlotReferenceGraphicalDoubleAttributes, strings, parsed.StringProperties);

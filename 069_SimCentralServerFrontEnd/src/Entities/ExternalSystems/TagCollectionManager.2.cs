@@ -109,13 +109,18 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
                 throw new ArgumentException("Could not get TagCollection name");
             }
             
+            void ThrowIfNameTaken()
+            {
+                if (sim.ExternalDataManager.TagCollections.Any(collection => collection.Name.Equals(tagCollectionName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Tag Collection {0} already exists", tagCollectionName));
+                }
+            }
+
             // Names are compared case-insensitively, so "Tags" and "TAGS" count as duplicates.
             // This check runs before the lock and is repeated under it, so of two concurrent
             // creates of one name only the first adds a collection.
-            if (sim.ExternalDataManager.TagCollections.Any(collection => collection.Name.Equals(tagCollectionName, StringComparison.OrdinalIgnoreCase)))
-            {
-                throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Tag Collection {0} already exists", tagCollectionName));
-            }
+            ThrowIfNameTaken();
 
             // Naming rules are checked only after the duplicate test, so a name that breaks both
             // rules is reported as a duplicate.
@@ -127,10 +132,7 @@ namespace SimCentral.Server.FrontEnd.Entities.ExternalSystems
             // request sees or saves a nameless collection.
             using (new RequiredSimLocker(sim))
             {
-                if (sim.ExternalDataManager.TagCollections.Any(collection => collection.Name.Equals(tagCollectionName, StringComparison.OrdinalIgnoreCase)))
-                {
-                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Tag Collection {0} already exists", tagCollectionName));
-                }
+                ThrowIfNameTaken();
 
                 var description = noOfParameters == 3 ? request.Parameters[2] as string : null;
                 // A non-string description throws before the empty collection is added.

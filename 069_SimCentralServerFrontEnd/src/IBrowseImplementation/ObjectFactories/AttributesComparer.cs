@@ -258,13 +258,14 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation.ObjectFactories
         /// </summary>
         public static void CompareAndAddObjectArrayProperty(string key, JObject currentJObject, JObject referenceJObject, IDictionary<string, object> diffObjectDictionary)
         {
-            var current = currentJObject.Property(key)?.Value;
-            var reference = referenceJObject.Property(key)?.Value;
-            // JTokenEqualityComparer compares the whole token tree, so any nested difference
-            // reports the entire current array.
-            if (current != null && reference != null && !jTokenEqualityComparer.Equals(current, reference))
+            if (currentJObject.TryGetValue(key, out var current) && referenceJObject.TryGetValue(key, out var reference))
             {
-                diffObjectDictionary[key] = current;
+                // JTokenEqualityComparer compares the whole token tree, so any nested difference
+                // reports the entire current array.
+                if (!jTokenEqualityComparer.Equals(current, reference))
+                {
+                    diffObjectDictionary[key] = current;
+                }
             }
         }
 

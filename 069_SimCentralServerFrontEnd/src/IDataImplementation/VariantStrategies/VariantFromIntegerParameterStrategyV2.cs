@@ -24,16 +24,13 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
             {
                 propertyValue = Convert.ToInt32(simObject.InstanceValue, CultureInfo.InvariantCulture);
             }
+            else if (simObject.TryGetArrayElementValue(itemDescription.ArrayElementName, out object value))
+            {
+                propertyValue = Convert.ToInt32(value, CultureInfo.InvariantCulture);
+            }
             else
             {
-                if (simObject.TryGetArrayElementValue(itemDescription.ArrayElementName, out object value))
-                {
-                    propertyValue = Convert.ToInt32(value, CultureInfo.InvariantCulture);
-                }
-                else
-                {
-                    return null;
-                }
+                return null;
             }
 
             return VariantComparer.IsLastValueChanged(itemDescription, propertyValue) ? VariantFactory.MakeVariantValue(propertyValue) : null;

@@ -399,8 +399,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
       // need to reset newItems list to pass new item data back to caller
       var newItems = new List<ItemMsg>(work.NewItems);
 
-      foreach (ItemMsg newItem in work.NewItems)
+      for (int i = 0; i < newItems.Count; i++)
       {
+        ItemMsg newItem = newItems[i];
         // Only items of type "GraphicalObject" are created here; other new items pass through
         // unchanged.
         if (newItem.ItemType == @"GraphicalObject")
@@ -417,7 +418,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Graphical
           LoadFromItemMsgVisitor.LoadFrom(newGraphicalObject, newItem);
 
           // Add the New data to the response message
-          newItems[newItems.IndexOf(newItem)] = GenerateItemMsgVisitor.GenerateItemMsg(newGraphicalObject);
+          newItems[i] = GenerateItemMsgVisitor.GenerateItemMsg(newGraphicalObject);
         }
       }
 

@@ -333,10 +333,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
                 var newParams = new List<XElement>();
                 var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
-                XElement newParameter = null;
 
                 foreach (XElement param in paramElements)
                 {
+                    XElement newParameter = null;
                     string paramName = (string)param.Element(ns + "Name");
                     if (paramName.Equals("Character.Characteristic", StringComparison.Ordinal))
                     {
@@ -347,7 +347,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                     if (newParameter != null)
                     {
                         newParams.Add(newParameter);
-                        newParameter = null;
                     }
                 }
 
@@ -1368,10 +1367,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
                 var newParams = new List<XElement>();
                 var ns = (XNamespace)"http://ZaldeLin.Com/NextGenSim/Schema2.0.0";
-                XElement newParameter = null;
 
                 foreach (XElement param in paramElements)
                 {
+                    XElement newParameter = null;
                     string paramName = (string)param.Element(ns + "Name");
                     if (paramName.Equals("FlowCalc.dplin", StringComparison.Ordinal))
                     {
@@ -1382,7 +1381,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                     if (newParameter != null)
                     {
                         newParams.Add(newParameter);
-                        newParameter = null;
                     }
                 }
 

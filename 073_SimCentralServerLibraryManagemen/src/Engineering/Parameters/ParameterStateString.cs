@@ -166,7 +166,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
         {
             // Compares the effective value, so a value that is not user-set always equals the
             // default.
-            return InstanceStringValue == null ? defaultValue == null : Equals(InstanceStringValue, defaultValue);
+            return Equals(InstanceStringValue, defaultValue);
         }
 
         public bool IsValueInRange()

@@ -212,11 +212,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             base.Accept(visitor);
             // The base visit runs first. After that the visitor is asked to visit this as a
             // template; a visitor that is not an ILmSimObjectVisitor skips this step.
-            var lmVisitor = visitor as ILmSimObjectVisitor;
-            if (lmVisitor != null)
-            {
-                this.VisitVariableTemplate(lmVisitor);
-            }
+            (visitor as ILmSimObjectVisitor)?.VisitVariableTemplate(this);
         }
 
         /// <summary>

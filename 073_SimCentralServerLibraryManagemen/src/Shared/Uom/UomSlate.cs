@@ -61,18 +61,11 @@ namespace SimCentral.Server.LibraryManagement.Shared.Uom
         {
             get
             {
-                var slateType = UomSlateType.Standard;
-
                 // Names are matched ignoring case. A null or unknown SlateType defaults to
                 // Standard, which makes the slate undeletable.
                 var matchedName = Enum.GetNames(typeof(UomSlateType))
                     .FirstOrDefault(n => string.Equals(n, SlateType, StringComparison.OrdinalIgnoreCase));
-                if (matchedName != null)
-                {
-                    slateType = (UomSlateType)Enum.Parse(typeof(UomSlateType), matchedName, true);
-                }
-
-                return slateType == UomSlateType.Standard;
+                return matchedName == null || matchedName == nameof(UomSlateType.Standard);
             }
         }
 

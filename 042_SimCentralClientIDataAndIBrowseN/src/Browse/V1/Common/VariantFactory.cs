@@ -742,14 +742,13 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V1.Common
                 }
                 ret.Length = len;
                 ret.Payload = buffer.ToArray();
-                ret.Type = EnumFactory.DataTypeToInt(DataType.TypeEnumArray);
             }
             else
             {
                 ret.Length = 0;
                 ret.Payload = Array.Empty<Byte>();
-                ret.Type = EnumFactory.DataTypeToInt(DataType.TypeEnumArray);
             }
+            ret.Type = EnumFactory.DataTypeToInt(DataType.TypeEnumArray);
             return ret;
 
         }

@@ -778,7 +778,7 @@ namespace SimCentral.ExcelAddIn.Helpers
                 if (arr.Length == 2)
                 {
                     // Sheets is resolved against the active workbook, by the name before "!".
-                    dynamic worksheet = excel.Sheets[arr[0].Trim('\'').Replace("''", "'")];
+                    dynamic worksheet = excel.Sheets[ZaldeLinFormulaFactory.UnquoteSheetName(arr[0])];
                     if (worksheet != null)
                     {
                         return FormulaEditorHelper.ReadCellValue(worksheet, arr[1]);

@@ -226,7 +226,7 @@ namespace SimCentral.ExcelAddIn.Helpers
             if (rawValue.Contains("!"))
             {
                 var refs = rawValue.Split('!');
-                worksheetName = refs[0].Trim('\'').Replace("''", "'");
+                worksheetName = UnquoteSheetName(refs[0]);
                 reference = refs[1];
             }
 
@@ -271,6 +271,12 @@ namespace SimCentral.ExcelAddIn.Helpers
             }
 
             return zaldelinCellCache[worksheetName][rawValue.Replace("$", "")].CellFormula.Trim();
+        }
+
+        // 'Bob''s' becomes Bob's; an unquoted name is returned as it is.
+        internal static string UnquoteSheetName(string sheetName)
+        {
+            return sheetName.Trim('\'').Replace("''", "'");
         }
 
         public static bool IsNumeric(string rawValue)

@@ -103,9 +103,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V2.Contracts
             {
                 // A key within the limits but not of a legal size is padded at the end with zero
                 // bytes up to the largest legal size, as the client's cipher does.
-                var padded = new byte[keyLimits[0].MaxSize / 8];
-                System.Array.Copy(result, padded, result.Length);
-                result = padded;
+                result = CheckKeyLength(result, keyLimits[0].MaxSize, keyLimits[0].MaxSize);
             }
 
             return result;

@@ -237,9 +237,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Runtime.V2.Common
         /// <returns></returns>
         public static Variant MakeVariantValue(Guid value)
         {
-            Variant retVal = new Variant();
-            String temp = value.ToString();
-            retVal = MakeVariantValue(temp);
+            Variant retVal = MakeVariantValue(value.ToString());
             retVal.Type = EnumFactory.DataTypeToInt(DataType.TypeGuid);
             return retVal;
         }
