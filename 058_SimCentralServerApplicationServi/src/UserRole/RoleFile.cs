@@ -185,8 +185,7 @@ namespace SimCentral.Server.ApplicationServices.UserRole
 
         private static IEnumerable<Role> FilterRolesByType(IEnumerable<Role> rolesInfo, string type)
         {
-            var rolesInfoEnumerated = rolesInfo as Role[] ?? rolesInfo.ToArray();
-            return rolesInfoEnumerated.Where(role => role.RoleType == type);
+            return rolesInfo.Where(role => role.RoleType == type);
         }
 
         /// <summary>

@@ -37,13 +37,13 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             var availableNames = new List<ISimulationProperties>();
 
             // With filters present but no matching ItemType filter, Parse returns an empty
-            // element, and the list is then not narrowed. Only the first value group is
-            // read.
+            // element, and the list is then not narrowed.
             if (filter.FilterValue == null)
             {
                 return this.availableSimulations;
             }
 
+            // Only the first value group is read.
             var itemTypes = BrowseHierachiesFilterInfoParser.ReadFilterValue(filter.FilterValue[0]);
 
             // Matches simulation names against the requested item types, ignoring case.

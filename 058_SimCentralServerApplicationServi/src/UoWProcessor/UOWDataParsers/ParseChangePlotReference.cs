@@ -4,7 +4,6 @@ using SimCentral.Server.Repository;
 using SimCentral.Server.Repository.Interfaces;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.SimulationBuilding.Interfaces;
-using Ixvoto.Utilities;
 
 
 namespace SimCentral.Server.ApplicationServices.UoWProcessor.UOWDataParsers

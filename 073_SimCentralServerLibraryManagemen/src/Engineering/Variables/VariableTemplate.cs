@@ -212,7 +212,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
             base.Accept(visitor);
             // The base visit runs first. After that the visitor is asked to visit this as a
             // template; a visitor that is not an ILmSimObjectVisitor skips this step.
-            (visitor as ILmSimObjectVisitor)?.VisitVariableTemplate(this);
+            if (visitor is ILmSimObjectVisitor lmVisitor)
+            {
+                this.VisitVariableTemplate(lmVisitor);
+            }
         }
 
         /// <summary>
