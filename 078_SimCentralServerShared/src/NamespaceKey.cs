@@ -32,7 +32,7 @@ namespace SimCentral.Server.Shared
             if( !Enum.TryParse( input.Substring( 0, index ), out keyNamespace ) )
             {
                throw new ArgumentException(
-                  String.Format( "Primary key {0} needs to be one of {1}.", name, Enum.GetNames( typeof( KeyNamespace ) ).ToReadableString() ) );
+                  String.Format( "Primary key {0} needs to be one of {1}.", input.Substring( 0, index ), Enum.GetNames( typeof( KeyNamespace ) ).ToReadableString() ) );
             }
          }
          else keyNamespace = KeyNamespace.Sim;

@@ -55,7 +55,7 @@ namespace SimCentral.Client.DataServices.DataModel
 				if (!Enum.TryParse(namespaceString, out this.keyNamespace))
 				{
 					throw new ArgumentException("Primary key {0} needs to be one of {1}.".FormatWith(
-						this.originalKey,
+						namespaceString,
 						Enum.GetNames(typeof(KeyNamespace)).ToReadableString()));
 				}
 			}
