@@ -215,9 +215,10 @@ namespace SimCentral.Server.Shared
             return false;
          }
 
-         // Equality rests only on the hash, so two different names whose upper-case strings
-         // collide compare equal.
-         return that.hashcode == hashcode;
+         // Equality checks the hash first, then the upper-cased full names.
+         return that.hashcode == hashcode &&
+            string.Equals( that.OriginalFullName.ToUpper( CultureInfo.InvariantCulture ),
+               OriginalFullName.ToUpper( CultureInfo.InvariantCulture ), StringComparison.Ordinal );
       }
 
       public override int GetHashCode()
