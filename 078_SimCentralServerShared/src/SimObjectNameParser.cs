@@ -119,10 +119,10 @@ namespace SimCentral.Server.Shared
         public static bool IsValidSimObjectNameFormat(string mainFlowsheetFullName, string simObjectName)
         {
             // Ordinal prefix match; the length check requires at least two more characters past
-            // the prefix. The character after the prefix is not checked to be a '.'.
+            // the prefix. The character after the prefix must be a '.'.
             if (simObjectName.StartsWith(mainFlowsheetFullName, StringComparison.Ordinal))
             {
-                if (simObjectName.Length > mainFlowsheetFullName.Length + 1)
+                if (simObjectName.Length > mainFlowsheetFullName.Length + 1 && simObjectName[mainFlowsheetFullName.Length] == '.')
                 {
                     //we have reached here because of having a valid simulation format e.g. sim.<fsname>.<varname>
                     return true;
