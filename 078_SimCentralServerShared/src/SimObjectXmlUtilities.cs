@@ -49,7 +49,7 @@ namespace SimCentral.Server.Shared
             // Enumerations have to be done with a ToString.
             if (propertyType.IsEnum || IsNullableEnum(propertyType))
             {
-                container.Add(new XElement(ns + memberInfo.Name, item.ToString()));
+                container.Add(new XElement(ns + memberInfo.Name, item == null ? null : item.ToString()));
             }
             
         }
