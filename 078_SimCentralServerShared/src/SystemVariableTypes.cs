@@ -169,13 +169,13 @@ namespace SimCentral.Server.Shared
         }
 
         /// <summary>
-        /// Text that does not parse, including an empty element, gives null rather than 0. It uses
-        /// the current culture, unlike GetDoubleValue.
+        /// Text that does not parse, including an empty element, gives null rather than 0. Like
+        /// GetDoubleValue, it uses the invariant culture.
         /// </summary>
         private static double? ConvertToNullableDouble(string value)
         {
             double? result = null;
-            if (double.TryParse(value, out double newValue))
+            if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double newValue))
             {
                 result = newValue;
             }
