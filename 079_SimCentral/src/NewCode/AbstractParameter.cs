@@ -56,6 +56,7 @@ namespace NewCode
                 Simulation s,
                 ModelKernel m,
                 IParameter parameterType)
+                : this()
         {
             LmParameterType = parameterType;
             if (m != null)
@@ -328,7 +329,7 @@ namespace NewCode
             get => IsMinSetByUser ? minValue : LmParameterType.MinValue;
             set
             {
-                if (value != LmParameterType.MinValue)
+                if (!Equals(value, LmParameterType.MinValue))
                 {
                     minValue = value;
                     IsMinSetByUser = true;
@@ -376,7 +377,7 @@ namespace NewCode
             get => IsMaxSetByUser ? maxValue : LmParameterType.MaxValue;
             set
             {
-                if (value != LmParameterType.MaxValue)
+                if (!Equals(value, LmParameterType.MaxValue))
                 {
                     maxValue = value;
                     IsMaxSetByUser = true;
