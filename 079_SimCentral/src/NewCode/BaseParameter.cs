@@ -124,7 +124,7 @@ namespace NewCode
                 {
                     // An element that already equals the default skips reference propagation and
                     // only re-runs the error handlers.
-                    if (!currentValue.Equals(Arr.Element[i].Item1))
+                    if (!Equals(currentValue, Arr.Element[i].Item1))
                     {
                         SetValueAndErrors((TV)currentValue, i);
                         // Update Reference
@@ -524,7 +524,7 @@ namespace NewCode
                         external.ExternalEquationSet.GetParameterValue(i, out val);
                         // Only values that differ are pushed, which limits how far changes travel
                         // through connected parameters.
-                        if (!param.InstanceValue.Equals(val))
+                        if (!Equals(param.InstanceValue, val))
                         {
                             param.UpdateInstanceValueFromExternal(val, simulation);
                         }
@@ -715,7 +715,7 @@ namespace NewCode
                 return;
             }
 
-            SetValue((Simulation) sim, GetModelKernel(model), (TV)Convert.ChangeType(paramValue, typeof(TV), CultureInfo.InvariantCulture), arrayIndex);
+            SetValue((Simulation) sim, GetModelKernel(model), (TV)Convert.ChangeType(paramValue, typeof(TV), CultureInfo.InvariantCulture), arrayIndex, isSetByUser);
         }
 
         public override bool UpdateInstanceValueBeforeSolve(object paramValue, ISimulationInternal sim, IModelInstance model, string arrayIndexName = null)
@@ -1103,7 +1103,11 @@ namespace NewCode
                         var submodelToUpdate = modelKernel.Models.Find(model => model.Type.ObjectId == item.Key);
                         if (submodelToUpdate != null)
                         {
-                            ModelHelpers.InvokeEventHandlersOnRemoveSubModel(modelKernel, new []{submodelToUpdate.Arr.Element[0]});
+                            var submodelElements = submodelToUpdate.Arr.Element;
+                            if (submodelElements != null && submodelElements.Length != 0)
+                            {
+                                ModelHelpers.InvokeEventHandlersOnRemoveSubModel(modelKernel, new []{submodelElements[0]});
+                            }
                             modelKernel.DeleteSubmodel(sim, submodelToUpdate.Type, false);
                         }
                         break;
