@@ -41,7 +41,7 @@ namespace NewCode
 
             // When KeepReferencedModel is true, the referenced model stays in the flowsheet and no
             // OnModelDelete is raised.
-            if (!KeepReferencedModel)
+            if (!KeepReferencedModel && referencedModelInstance != null)
             {
                 ((ModelKernel)referencedModelInstance?.Owner)?.DeleteSubmodel(simulation, ((Submodel)referencedModelInstance?.container)?.Type, false); // find owning model then calls DeleteModel
             
