@@ -117,7 +117,7 @@ namespace NewCode
                 {
                     // The table test looks through variableObjectIdMap for the same id, so an id
                     // with no entry there, or with only table entries, takes the bracketed form.
-                    var varName = !variableObjectIdMap.Any(v => v.Value == key && expansionTypes[v.Key] != ExpansionType.Table) ? "v" + key + "_" + value : "v" + key + "[" + (value + 1) + "]";
+                    var varName = variableObjectIdMap.Any(v => v.Value == key && expansionTypes[v.Key] != ExpansionType.Table) ? "v" + key + "_" + value : "v" + key + "[" + (value + 1) + "]";
                     symbols.Add(varName);
                     indexSymbolInfo.Add(refIndex, varName);
                     refIndex++;
@@ -754,9 +754,9 @@ namespace NewCode
 
                 tmpFormula = tmpFormula.Replace("{" + subString + "}", newVarName);
 
-                // Search resumes after the previous '}' position, so text already substituted
+                // Search resumes after the substituted text, so text already substituted
                 // before it is not scanned again.
-                start = tmpFormula.IndexOf('{', end);
+                start = tmpFormula.IndexOf('{', start + newVarName.Length);
 
                 if (start > -1)
                 {
