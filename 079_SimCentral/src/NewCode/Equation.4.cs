@@ -289,9 +289,10 @@ namespace NewCode
                             this.containerSize = 1;
                             return this.solnEquationElements;
                         }
-                        catch
+                        catch (Exception ex)
                         {
                             // If exception arise during the parsing process we need to remove the soln Equation elements.
+                            LogUtilities.WriteDebug(ex.ToString());
                             this.solnEquationElements.Clear();
                             // Any other failure also leaves an empty list with size 1, so no
                             // partial expansion is kept.
