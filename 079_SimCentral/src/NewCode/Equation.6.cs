@@ -91,8 +91,8 @@ namespace NewCode
             // name as resolved.
             if (flowsheet.Model.VariableCount <= 0)
                 return -1;
-            return flowsheet.Model.Variables.A.FirstOrDefault(a => a.LmVariableType != null && a.Name.Equals(variableName, StringComparison.OrdinalIgnoreCase))
-                .ObjectId;
+            return flowsheet.Model.Variables.A.Where(a => a.LmVariableType != null && a.Name.Equals(variableName, StringComparison.OrdinalIgnoreCase))
+                .Select(a => a.ObjectId).DefaultIfEmpty(long.MaxValue).First();
         }
 
         internal bool IsCompositeEqnInvalid()
@@ -153,6 +153,7 @@ namespace NewCode
             foreach (var v in tearVars)
             {
                 var tvName = v;
+                nameWithSubscript = string.Empty;
                 // Array tear entries look like "A[i,j]"; only the part before the bracket is
                 // compared, and the bracket text is kept for the fixed index below.
                 if (v.Contains('[')) //For arrays tearvars are stored in formatA[i,j]
@@ -181,9 +182,8 @@ namespace NewCode
                 // Tear variable ids are stored negated so the solver can tell a tear occurrence
                 // from a plain use of the same variable; an id of 0 cannot be told apart this way.
                 variableObjectIdMap.Add(key, -varObjectId);
-                // nameWithSubscript holds the subscript of the last array entry looked at, not
-                // only the matched one, so a matched scalar after an array entry still gets an
-                // index.
+                // nameWithSubscript holds the subscript of the matched entry only, so a matched
+                // scalar gets no index.
                 if (!string.IsNullOrEmpty(nameWithSubscript))
                 {
                     var sub = v.GetArrayIndexBasedOnDisplayIndexName(nameWithSubscript);
