@@ -247,7 +247,7 @@ namespace NewCode
 					{
 						// This rebuilds the list of elements not in the set, in array order, so
 						// the position matches the index produced by GetComplementarySetIndexName.
-						// Unlike that method, no first or last element is skipped here.
+						// Like that method, it skips the first or last element when those functions are used.
 						List<string> list = new List<string>();
 						var names = variable.GetElementComponentNames();
 						if (names == null)
@@ -257,12 +257,17 @@ namespace NewCode
 
 						// The cast to ICollection is needed for Count; it throws if the returned
 						// names are not a collection.
-						for (int i = 0; i < ((ICollection)names).Count; i++)
+						var equationTemplate = (EquationTemplate)this.type;
+						var elementNamesFromParameterValues = this.GetElementNamesFromParameterValues(indexedVariableName.model);
+						var rangeStartIndex = equationTemplate.FunctionsUsedInSet != null && equationTemplate.FunctionsUsedInSet.Contains(0) ? 1 : 0;
+						var rangeEndIndex = ((ICollection)names).Count - (equationTemplate.FunctionsUsedInSet != null && equationTemplate.FunctionsUsedInSet.Contains(2) ? 1 : 0);
+						for (int i = rangeStartIndex; i < rangeEndIndex; i++)
 						{
 							ISimObject component = names[i];
 							var elementName = component.Name;
 
-							if (this.FindIndexOfElementInTheSet(elementName) == -1)
+							if (this.FindIndexOfElementInTheSet(elementName) == -1
+								&& !elementNamesFromParameterValues.Contains(elementName, StringComparer.OrdinalIgnoreCase))
 							{
 								list.Add(elementName);
 							}
@@ -649,7 +654,7 @@ namespace NewCode
 					break;
 			}
 
-			if (this.FixVariableIndex.Exists(a => a.variableIndex == kvp.Key))
+			if (this.FixVariableIndex != null && this.FixVariableIndex.Exists(a => a.variableIndex == kvp.Key))
 			{
 				var indexTofix = this.FixVariableIndex.First(a => a.variableIndex == kvp.Key).elementIndex;
 				this.AddSolnEquationElement(
