@@ -146,7 +146,7 @@ namespace NewCode
                     {
                         var currentName = variable.GetElementComponentName(i, false);
                         // add only elements that are neither in the element set nor in the parameter values for the set
-                        if (!et.ElementsInSet.Contains(currentName, StringComparer.OrdinalIgnoreCase) && !counterParts.Contains(currentName))
+                        if (!et.ElementsInSet.Contains(currentName, StringComparer.OrdinalIgnoreCase) && !counterParts.Contains(currentName, StringComparer.OrdinalIgnoreCase))
                         {
                             AddSolnEquationElement(simulation, expansionTypes, i, computedIndexes, fullComputedIndexes, kvp.Key, (variable.ObjectId, i));
                         }
