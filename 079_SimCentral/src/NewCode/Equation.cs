@@ -507,7 +507,12 @@ namespace NewCode
                 // Vertical and horizontal lookups both write variableInfo; when a name is in both
                 // maps the horizontal entry wins.
                 var forVerticalExpansion = this.verticalInfo != null && this.verticalInfo.TryGetValue(kvPair.Value, out variableInfo);
-                var forHorizontalExpansion = this.horizontalInfo != null && this.horizontalInfo.TryGetValue(kvPair.Value, out variableInfo);
+                VariableXHandle horizontalVariableInfo = default(VariableXHandle);
+                var forHorizontalExpansion = this.horizontalInfo != null && this.horizontalInfo.TryGetValue(kvPair.Value, out horizontalVariableInfo);
+                if (forHorizontalExpansion)
+                {
+                    variableInfo = horizontalVariableInfo;
+                }
                 if (forVerticalExpansion || forHorizontalExpansion)
                 {
                     SetupEquationReferenceForVariableThatDoHorizOrVertExpansion(m, kvPair, variableInfo,
