@@ -83,13 +83,14 @@ namespace NewCode
                 variablesWithError.Value.Add(varIndex, hasInputErrors);
             }
 
-            if (hasInputErrors.Count <= arrayIndex)
+            while (hasInputErrors.Count <= arrayIndex)
             {
-                // An element past the list end is appended without telling the parent. It lands at
-                // the end, not at arrayIndex.
-                hasInputErrors.Add(hasError);
+                // An element past the list end is reached by padding the list with false up to
+                // arrayIndex.
+                hasInputErrors.Add(false);
             }
-            else if (hasError != hasInputErrors[arrayIndex])
+
+            if (hasError != hasInputErrors[arrayIndex])
             {
                 hasInputErrors[arrayIndex] = hasError;
                 childErrorChanged(hasError);
