@@ -379,7 +379,7 @@ namespace NewCode
         public IShape FindShape(string shapeName)
         {
             GraphicalObjectsDictionary.TryGetValue(shapeName, out var shape);
-            return (IShape)shape;
+            return shape as IShape;
         }
 
         public IPlot FindTrend(string trendName)
@@ -434,7 +434,7 @@ namespace NewCode
         public IVariableReference FindVariableReference(string variableReferenceName)
         {
             GraphicalObjectsDictionary.TryGetValue(variableReferenceName, out var val);
-            return (IVariableReference)val;
+            return val as IVariableReference;
         }
 
         public IVariableReference FindVariableReferenceByDisplayName(string variableReferenceDisplayName)
