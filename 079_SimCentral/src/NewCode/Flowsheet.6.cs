@@ -111,8 +111,8 @@ namespace NewCode
 			string text = oldName;
 			// Trailing digits are stripped so that a name like "Pump12" becomes the root "Pump"
 			// before a fresh suffix is chosen. A name made only of digits shrinks to empty, and
-			// the next IsDigit check on index -1 throws; an empty oldName throws the same way.
-			while (char.IsDigit(text, text.Length - 1))
+			// an empty root is then passed on; an empty oldName is passed on the same way.
+			while (text.Length > 0 && char.IsDigit(text, text.Length - 1))
 			{
 				text = text.Remove(text.Length - 1, 1);
 			}
@@ -175,8 +175,8 @@ namespace NewCode
 
 		public IEnumerable<IVariableInstance> GetVariables()
 		{
-			// An empty model yields an empty sequence here, whereas GetFirstOrDefaultVariable
-			// throws in the same case.
+			// An empty model yields an empty sequence here, and GetFirstOrDefaultVariable
+			// returns null in the same case.
 			if (this.Model.VariableCount <= 0)
 			{
 				yield break;
@@ -202,7 +202,7 @@ namespace NewCode
 		{
 			if (this.Model.VariableCount <= 0)
 			{
-				throw new InvalidOperationException();
+				return null;
 			}
 			for (int i = 0; i < this.VariableCount; i++)
 			{
