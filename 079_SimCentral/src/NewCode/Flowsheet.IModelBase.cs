@@ -584,9 +584,9 @@ namespace NewCode
             if (key != null && !string.IsNullOrEmpty(key.RelativePath))
             {
                 var lastPoint = key.RelativePath.LastIndexOf('.');
-                // A dot at index 0 or 1 gives an empty name; for "Pump1.Outlet" the dot sits at
+                // A dot at index 0 gives an empty name; for "Pump1.Outlet" the dot sits at
                 // index 5 and the name is "Pump1".
-                if (lastPoint > 1)
+                if (lastPoint > 0)
                 {
                     modelName = key.RelativePath.Substring(0, lastPoint);
                 }
