@@ -289,7 +289,7 @@ namespace NewCode
 			else
 			{
 				// Sync only applicable global parameters in the specified modelkernel
-				var globalParameters = modelKernel.ParametersRecursive.Where(a => a.IsGlobal);
+				var globalParameters = modelKernel.ParametersRecursive.Where(a => a.IsGlobal && !a.IsTrackingGlobalOff);
 				foreach(var parameter in globalParameters)
 				{
 					if (GlobalParametersRef.TryGetValue(parameter.Name, out var paramInstances) && paramInstances.Count > 1)
@@ -409,7 +409,7 @@ namespace NewCode
             }
             else
             {
-                var theseModelsVarList = modelKernel.GetVarsRecursively().Where(a => a.IsGlobal);
+                var theseModelsVarList = modelKernel.GetVarsRecursively().Where(a => a.IsGlobal && !a.IsTrackingGlobalOff);
                 foreach (var aTargetWrapper in theseModelsVarList)
                 {
                     // The source is the first id in the list, even when it is the target itself.
