@@ -154,6 +154,7 @@ namespace NewCode
 
 		public GraphicalContainer (ISimObject owner, SimCentral.Server.SimulationBuilding.Engineering.Graphical.GraphicalContainer source)
 		{
+			this.owner = owner;
 			foreach (ICanvasGraphicalObject sourceObj in source.GraphicalObjects) {
 				GraphicalObject destObj;
 
