@@ -93,7 +93,7 @@ namespace NewCode
         {
             foreach (var varRef in simulation.MainIFlowsheet.GraphicalObjectsDictionary.Values.OfType<IVariableReference>())
             {
-                varRef.Rename(oldName, modelInstance.Name, modelInstance is IPortConnector);
+                varRef.Rename(oldName, modelInstance.Name, modelInstance is IPortConnector || modelInstance.IsHiddenModel);
             }
         }
 
