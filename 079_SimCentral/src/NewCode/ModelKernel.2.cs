@@ -651,7 +651,7 @@ namespace NewCode
                         {
                             foreach (var arr in sm.Arr.Element)
                             {
-                                if (arr.Name.Equals(truncatedModelName, StringComparison.OrdinalIgnoreCase))
+                                if (arr != null && arr.Name.Equals(truncatedModelName, StringComparison.OrdinalIgnoreCase))
                                 {
                                     return arr;
                                 }
