@@ -828,10 +828,10 @@ namespace NewCode {
                 }
                 else
                 {
-                    // This path expects pTo to be non-null. The branch is chosen by pTo's
-                    // direction, although the wall id it clears belongs to the previous end.
+                    // This path expects pTo to be non-null. The branch is chosen by the previous
+                    // end's direction, matching the wall id it clears.
                     ModelKernel previousTo = (ModelKernel)portConnector.ToPortModel;
-                    if (pTo.Direction == DirectionType.Out)
+                    if (previousTo.Direction == DirectionType.Out)
                     {
                         previousTo.WallPortConnectorId = -1;
                         ((Port)previousTo.container).ClearWallPortConnection();
