@@ -784,7 +784,7 @@ namespace NewCode {
             }
             else //top level model
             {
-                UpdateRelatedVariableConnections(sim, ((Port)(container)).ConnectionSources); //SIM-1550 top level model connections. 
+                UpdateRelatedVariableConnections(sim, (container as Port)?.ConnectionSources); //SIM-1550 top level model connections. 
                 UpdateRelatedVariableConnectionFromType(sim, variableType); 
             }
 
