@@ -609,7 +609,7 @@ namespace NewCode
             }
             else
             {
-                ModelKernel localOwner = (ModelKernel)Owner;
+                ModelKernel localOwner = Owner as ModelKernel;
                 while (localOwner != null)
                 {
                     if (localOwner.IsArrayElementInSubmodelsContainer())
