@@ -486,8 +486,10 @@ namespace NewCode
                 var curveKeyName = string.Empty;
                 ICurveType curveType;
 
-                // Unlike the fluid case there is no null check, so a null curve name would throw
-                // in Count.
+                // As in the fluid case, a parameter with no curve name is not re-resolved.
+                if (curveNameValue == null)
+                    return;
+
                 if (curveNameValue.Count((v) => v == '.') == 1)
                 {
                     curveKeyName = NamespaceKey.NamespacePrefix.Lib + curveNameValue;
