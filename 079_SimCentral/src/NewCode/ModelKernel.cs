@@ -118,11 +118,10 @@ namespace NewCode
             {
                 return OptionalTransientData.GetExtension<Dictionary<(string id, string portName), double>>();
             }
-            // The setter ignores value and registers a new empty dictionary, so assigning this
-            // property always resets it to empty whatever is passed in.
+            // The setter stores the dictionary that is passed in.
             set
             {
-                OptionalTransientData.AddExtension(new Dictionary<(string id, string portName), double>());
+                OptionalTransientData.AddExtension(value);
             }
         }
 
@@ -132,7 +131,7 @@ namespace NewCode
             {
                 return OptionalTransientData.GetExtension<Dictionary<string, Dictionary<string, (object GraphicalValue, bool IsReference)>>>();
             }
-            // Unlike ReplaceableVariableValue, this setter stores the dictionary that is passed
+            // Like ReplaceableVariableValue, this setter stores the dictionary that is passed
             // in.
             set
             {
