@@ -59,6 +59,8 @@ namespace NewCode
 
 					for (var elementIndex = 0; elementIndex < numberOfElementsInVar; elementIndex++)
 					{
+						variableOverallFullName = variable.Name;
+
 						// Scalars keep the plain variable name, so the key matches the one Update
 						// builds from the same rules.
 						if (!variable.IsScalar)
