@@ -29,7 +29,7 @@ namespace NewCode.Parameters {
             this.SetCurveType(s, m, curveType);
 
             // Runs after SetCurveType because it branches on whether the lookup succeeded.
-            this.CheckForMissingCurveTypeAndUpdateLibUsage(s, m, curveTypeName);
+            this.CheckForMissingCurveTypeAndUpdateLibUsage(s, m, curveTypeName ?? string.Empty);
         }
 
         public override void SetValue(Simulation simulation, ModelKernel modelKernel, string v, int arrayIndex = 0, bool isSetByUser = true, IList<object>? firstParameterRequiringSolve = null) {
