@@ -39,9 +39,8 @@ namespace NewCode.Parameters {
         }
 
         public override bool TestNotEqual(string expression, string obj) {
-            // Inequality is a case-insensitive string check, while equality uses type equivalence,
-            // so the two are not exact opposites.
-            return !this.GetValue(0).Equals(obj, System.StringComparison.OrdinalIgnoreCase);
+            // Inequality is the exact opposite of equality, which uses type equivalence.
+            return !this.TestEqual(expression, obj);
         }
 
         public override bool TestEqual(string expression, string obj) {
