@@ -315,7 +315,7 @@ namespace NewCode
                 }
                 return r;
             }
-            set => revision = value;
+            set => revision = value - (SourceModelType?.Revision ?? 0);
         }
 
         readonly long objectId;

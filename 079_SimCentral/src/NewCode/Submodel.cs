@@ -418,9 +418,8 @@ namespace NewCode
                 return SourceModelType == null ? rev : rev + SourceModelType.Revision;
             }
 
-            // Only the local part is stored, so a value read back and written again also holds the
-            // source revision.
-            set => revision = value;
+            // Only the local part is stored, so the source revision is taken off the value written.
+            set => revision = value - (SourceModelType?.Revision ?? 0);
         }
 
         public long ObjectId { get; }
