@@ -77,7 +77,7 @@ namespace NewCode
             // check for end of string
             if ((e + 1) >= value.Length) return val;
 
-            val = value.Substring(e);
+            val = value.Substring(e + 1);
 
             return val;
         }
