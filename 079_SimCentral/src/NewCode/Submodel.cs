@@ -819,7 +819,7 @@ namespace NewCode
                         int namespaceDelimiterIndex = Type.ModelType.IndexOf(NamespaceKey.NamespaceDelimiter);
                         // The library name is the text between the namespace delimiter and the
                         // first dot of the declared type name.
-                        sim.LibrariesInUse.Add(Type.ModelType.Substring(namespaceDelimiterIndex + 1, Type.ModelType.IndexOf('.') - namespaceDelimiterIndex));   // Select library name without namespace.
+                        sim.LibrariesInUse.Add(Type.ModelType.Substring(namespaceDelimiterIndex + 1, Type.ModelType.IndexOf('.') - namespaceDelimiterIndex - 1));   // Select library name without namespace.
                     }
 
                     // The fluid resolved to the same key as the current source type, so the
@@ -879,7 +879,7 @@ namespace NewCode
                 if (resolvedType == null && !string.IsNullOrEmpty(Type.ModelType)) {
                     resolvedType = sim.FindModelType(Type.ModelType);
                     int namespaceDelimiterIndex = Type.ModelType.IndexOf(NamespaceKey.NamespaceDelimiter);
-                    sim.LibrariesInUse.Add(Type.ModelType.Substring(namespaceDelimiterIndex + 1, Type.ModelType.IndexOf('.') - namespaceDelimiterIndex));   // Select library name without namespace.
+                    sim.LibrariesInUse.Add(Type.ModelType.Substring(namespaceDelimiterIndex + 1, Type.ModelType.IndexOf('.') - namespaceDelimiterIndex - 1));   // Select library name without namespace.
                 }
             } else {
                 resolvedType = sim.FindModelType(NamespaceKey.NamespacePrefix.Sim + newModelTypeValue);
@@ -924,7 +924,7 @@ namespace NewCode
             } else if (!string.IsNullOrEmpty(Type.ModelType)) {
                 resolvedType = sim.FindModelType(Type.ModelType);
                 int namespaceDelimiterIndex = Type.ModelType.IndexOf(NamespaceKey.NamespaceDelimiter);
-                sim.LibrariesInUse.Add(Type.ModelType.Substring(namespaceDelimiterIndex + 1, Type.ModelType.IndexOf('.') - namespaceDelimiterIndex));   // Select library name without namespace.
+                sim.LibrariesInUse.Add(Type.ModelType.Substring(namespaceDelimiterIndex + 1, Type.ModelType.IndexOf('.') - namespaceDelimiterIndex - 1));   // Select library name without namespace.
                 if (resolvedType != null) {
                     SetModelTypeSource(sim, resolvedType);
                 }
@@ -1293,7 +1293,7 @@ namespace NewCode
 
             // The name falls back from the declared type's last name to the field name without its
             // first segment.
-            string smName = Type.ModelTypePrimaryKey?.LastName ?? fieldName.Substring(fieldName.IndexOf('.') + 1) ?? "CloneType";
+            string smName = Type.ModelTypePrimaryKey?.LastName ?? fieldName?.Substring(fieldName.IndexOf('.') + 1) ?? "CloneType";
             // A local copy of the deleted type is made and kept as a clone, so the submodel stays
             // usable and still keeps its old key.
             var newType = new ModelType(SourceModelType.Owner, smName, (LmModelBase)SourceModelType, false);
@@ -1481,7 +1481,7 @@ namespace NewCode
                 }
 
                 // look for missingModelTypes in submodels of this one
-                if ((SourceModelType != null) && (Arr.Element != null) && (Arr.Element.Length >= 0)) {
+                if ((SourceModelType != null) && (Arr.Element != null) && (Arr.Element.Length > 0)) {
                     var es = Arr.Element[0];
                     for (int i = 0; i < es.SubmodelCount; i++) {
                         IEnumerable<string> models = es.Models[i].MissingModelTypes;
