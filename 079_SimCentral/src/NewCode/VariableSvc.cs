@@ -704,7 +704,8 @@ namespace NewCode
             var toVarPriority = ComputeVardataPriority(toVariable, simulation, arrayIndex);
             // Ties go to the from side unless the roles were swapped; in that case the to side
             // takes the tie. When both sides are None, the merged value stays as it was.
-            if (fromVarPriority > MergeValuePriority.None && fromVarPriority >= toVarPriority && !swappedFromAndTo)
+            if (fromVarPriority > MergeValuePriority.None &&
+                (fromVarPriority > toVarPriority || (fromVarPriority == toVarPriority && !swappedFromAndTo)))
             {
                 UpdateMergedStateValueProperties(fromVariable, mergedVariableState, arrayIndex);
             }
