@@ -442,16 +442,17 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
         private async Task<bool> ExecuteCaseStudyRun(ICaseSampleGenerator sampleGenerator)
         {
             UpdateState(new CaseStudyInternalState(CaseStudyRunState.Running, string.Empty));
-            // Sample generation and the run engine both read the current token source. RequestStop
+            // Sample generation and the run engine both use the token read once here. RequestStop
             // cancels that token and then installs a fresh source, so a later run is not born
             // cancelled.
-            if (!await sampleGenerator.GenerateCases(CancellationTokenSource.Token).ConfigureAwait(false))
+            var cancellationToken = CancellationTokenSource.Token;
+            if (!await sampleGenerator.GenerateCases(cancellationToken).ConfigureAwait(false))
             {
                 UpdateState(new CaseStudyInternalState(CaseStudyRunState.ParameterError, string.Empty));
                 return false;
             }
 
-            if (!await runEngine.RunCaseStudy(CancellationTokenSource.Token).ConfigureAwait(false))
+            if (!await runEngine.RunCaseStudy(cancellationToken).ConfigureAwait(false))
             {
                 UpdateState(new CaseStudyInternalState(CaseStudyRunState.ParameterError, string.Empty));
                 return false;
@@ -586,7 +587,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
                 value = UomConverter.Convert(paramDisplayUnits, parameterInstance.DisplayUnits, (double)value, parameterInstance.ParameterType, false, simulation.CurrentSlateName, simulation.Slates);
             }
 
-            return Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            return value == null ? (double?)null : Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -861,7 +862,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             {
                 Configuration = new PlotConfiguration()
                 {
-                    ChartTitle = this.Name,
+                    ChartTitle = string.IsNullOrEmpty(this.ChartTitle) ? this.Name : this.ChartTitle,
                     XAxisScaleMode = ScalingMode,
                     YAxisScaleMode = yScalingMode
                 },
@@ -978,9 +979,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             foreach (var item in caseStudySamples)
             {
                 // Each distinct value of the parametric variable is grouped once. The ContainsKey
-                // check stops the FindAll scan from running again for a value already seen. This
-                // includes a null value, which groups the samples whose recorded value is null.
-                if (item.VariableParamsKeyValues.TryGetValue(parametricVariableName, out var value) && !impactedSamples.ContainsKey(value))
+                // check stops the FindAll scan from running again for a value already seen. A
+                // null value is skipped, because it cannot be used as a dictionary key.
+                if (item.VariableParamsKeyValues.TryGetValue(parametricVariableName, out var value) && value.HasValue && !impactedSamples.ContainsKey(value))
                 {
                     impactedSamples[value] = caseStudySamples.FindAll(delegate (ICaseStudySampleData t)
                     {
