@@ -171,8 +171,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 
         /// <summary>
         /// Writes results as comma-separated text inside CDATA. The first row is the header, then
-        /// one row per sample. The header takes its parameter names from the first sample's keys,
-        /// so every row's values must come in that same key order.
+        /// one row per sample. The header takes its parameter names from the keys of the first
+        /// sample that has values, so every row's values must come in that same key order.
         /// </summary>
         static void AssembleCaseStudyResults(XNamespace ns, IEnumerable<ICaseStudySampleData> sampleData, XElement rootElement)
         {
@@ -183,10 +183,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             sb.Append("Converged,");
             sb.Append("DurationInMs,");
 
-            // This reads the first sample even when it has no values. The caller only checks that
-            // some sample has values, so an empty first sample gives a header with no parameter
-            // columns.
-            foreach (var key in sampleData.First().VariableParamsKeyValues.Keys)
+            // This reads the first sample that has values. The caller only writes results when
+            // some sample has values, so such a sample always exists here.
+            foreach (var key in sampleData.First(s => s.VariableParamsKeyValues.Count > 0).VariableParamsKeyValues.Keys)
             {
                 sb.Append(key.CachedReferenceName);
                 sb.Append(',');
