@@ -194,9 +194,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
                 return;
             }
             UpdateVariableParameterData(propertyCollection, variableParameterData, caseStudy);
-            // Any parameter edit wipes earlier results, because they no longer match the
-            // configuration.
-            caseStudy.ResetToNeverRun();
+            // Any parameter edit other than a plot setting wipes earlier results, because they
+            // no longer match the configuration.
+            if (propertyCollection.Any(p => p.Name != "AxisType" && p.Name != "CanBePlotted"))
+            {
+                caseStudy.ResetToNeverRun();
+            }
             variableParameterData.Revision++;
         }
 
