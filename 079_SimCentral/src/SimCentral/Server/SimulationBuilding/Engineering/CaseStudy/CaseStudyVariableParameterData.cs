@@ -353,7 +353,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             }
 
             // A fractional stride produces non-integer samples. The caller runs this check only
-            // for Double parameters.
+            // for Integer parameters.
             if (this.Stride % 1 != 0)
             {
                 SetWarningErrorMessage(
@@ -420,7 +420,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
 
                     this.ProcessStepsValue();
 
-                    if (parameterInstance.LmParameterDataType == LmParameterDataType.Double)
+                    if (parameterInstance.LmParameterDataType == LmParameterDataType.Integer)
                     {
                         this.ProcessStrideValue();
                     }
