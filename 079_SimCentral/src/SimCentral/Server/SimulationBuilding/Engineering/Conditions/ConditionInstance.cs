@@ -146,9 +146,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Conditions
 
             set
             {
-                // The new value is applied only while the stored expression already differs from
-                // the template's, so on a fresh instance this setter has no effect.
-                if (this.expression != this.template.Expression)
+                // The new value is applied only when it differs from the stored expression.
+                if (this.expression != value)
                 {
                     this.expression = value;
                     if (this.template.Function != null)
