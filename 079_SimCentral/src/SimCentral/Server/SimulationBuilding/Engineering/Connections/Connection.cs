@@ -221,9 +221,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
                         this.connectionType = "Parameter";
                     }
 
-                    // The new state is built from the value as given, before the
-                    // empty-to-"Parameter" fallback, and no From or To key is passed to it.
-                    this.state = ConnectionState.Factory(this, value);
+                    // The new state is built from the resolved type and keeps the current
+                    // From and To keys.
+                    this.state = ConnectionState.Factory(this, this.connectionType);
                 }
             }
         }
@@ -684,7 +684,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
                 connectionTo = new RelativeKey(this.Owner!, new[] { toRelativePath });
             }
 
-            this.connectionType = sourceConnection.ConnectionType;
+            this.connectionType = string.IsNullOrEmpty(sourceConnection.ConnectionType) ? "Parameter" : sourceConnection.ConnectionType;
 
             this.state = ConnectionState.Factory(this, this.connectionType, connectionFrom, connectionTo);
         }
