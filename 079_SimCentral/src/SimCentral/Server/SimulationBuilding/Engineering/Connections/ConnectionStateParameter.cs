@@ -52,11 +52,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
             else if (fromParam.IsSetByUser) //if the user has set value then propagate this value
             {   
                 // A value the user set keeps its user-set status when propagated.
-                fromParam.SetValueByUserPropagate(fromParam.InstanceValue);
+                toParam.SetValueByUserPropagate(fromParam.InstanceValue);
             }
             else //push the value through as default
             {   
-                fromParam.SetDefaultValuePropagate(fromParam.InstanceValue);
+                toParam.SetDefaultValuePropagate(fromParam.InstanceValue);
             }
 
         }
