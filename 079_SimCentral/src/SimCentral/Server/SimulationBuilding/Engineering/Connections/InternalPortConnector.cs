@@ -431,7 +431,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Connections
             // both ends are known. A match on either end counts as a duplicate.
             return sourceTemplate!.State.RequiresRuntimeCheck && from is not null &&
                    to is not null &&
-                   ((ModelBase)Owner!).ModelConnectorDictionary.Any(cc => from.Equals(cc.FromPort) || to.Equals(cc.ToPort));
+                   ((ModelBase)Owner!).ModelConnectorDictionary.Any(cc => !ReferenceEquals(cc, this) && (from.Equals(cc.FromPort) || to.Equals(cc.ToPort)));
         }
         #endregion
 
