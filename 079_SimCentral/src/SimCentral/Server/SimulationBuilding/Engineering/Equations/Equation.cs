@@ -120,8 +120,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         {
             base.Accept(visitor);
             // The cast yields null for visitors that do not implement ISimObjectVisitor, and
-            // VisitEquation would then fail when it calls the visitor.
-            this.VisitEquation(visitor as ISimObjectVisitor);
+            // such visitors skip the equation-specific visit.
+            var simObjectVisitor = visitor as ISimObjectVisitor;
+            if (simObjectVisitor != null)
+            {
+                this.VisitEquation(simObjectVisitor);
+            }
         }
         public void VisitEquation(ISimObjectVisitor visitor)
         {
