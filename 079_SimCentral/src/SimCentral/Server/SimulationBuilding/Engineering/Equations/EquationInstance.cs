@@ -1264,9 +1264,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
             {
                 if (!(indexNames.Count > 0 && indexNames[indexNames.Count - 1].Equals(lastElementInCollection, StringComparison.OrdinalIgnoreCase)))
                 {
-                    // The last element is inserted at position 0, not appended, so it ends up at
-                    // the front of the list.
-                    indexNames.Insert(0, lastElementInCollection);
+                    // The last element is appended, so it ends up at the end of the list.
+                    indexNames.Add(lastElementInCollection);
                 }
             }
             return indexNames;
@@ -1861,12 +1860,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         //This method replaces unresolved totalized(var) calls in this equation with zeros.
         internal void ZeroOutForUnresolvedTotalization(IEnumerable<string> resolvedGroupNames)
         {
+            var zerofiedFormula = formula.ToLowerInvariant();
             foreach (var group in BaseEquation.TotalizedVariableNames.Except(resolvedGroupNames))
             {
                 // Each unresolved group's totalize call becomes the literal 0, and the scalar
                 // element is rebuilt from the modified formula. The text is lower-cased before
                 // matching, so the rebuilt formula is lower-case.
-                var zerofiedFormula = formula.ToLowerInvariant().Replace(@"totalize(""" + group.ToLowerInvariant() + @""")", "0");
+                zerofiedFormula = zerofiedFormula.Replace(@"totalize(""" + group.ToLowerInvariant() + @""")", "0");
                 var zerofiedEquationData = new EquationData(this, zerofiedFormula, equationType);
                 baseEquation.VarNamesInEquation.Clear();
                 foreach (var varName in zerofiedEquationData.SolnEquation.VarNamesInEquation)
@@ -2160,7 +2160,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
                         if (EquationTemplate.HasFluidProperties && EquationTemplate.ParameterNamesWithPseudoAttribute.TryGetValue(varParamNameWithoutPrefix, out var pseudoFluid))
                         {
                             //Only a component missing from the pseudo fluid is checked further.
-                            if (!(pseudoFluid.Item2 != null && missingComponents.Contains(EquationTemplate.ParameterNamesWithPseudoAttribute[varParamNameWithoutPrefix].Item2)))
+                            if (!(pseudoFluid.Item2 != null && missingComponents != null && missingComponents.Contains(EquationTemplate.ParameterNamesWithPseudoAttribute[varParamNameWithoutPrefix].Item2)))
                                 continue;
                         }
                     }
@@ -2176,10 +2176,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
                     {
                         if (baseEquation?.TotalizedVariableNames != null)
                         {
-                            // A totalized variable ends the scan: break leaves the loop, so names
-                            // after it are not checked.
+                            // A totalized variable is skipped: continue moves on, so names
+                            // after it are still checked.
                             if (baseEquation.TotalizedVariableNames.Contains(varParam))
-                                break;
+                                continue;
 
                             // Σ-prefixed names that match a system variable on the main flowsheet
                             // are generated totals, not missing variables.
@@ -2275,9 +2275,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
                     {
                         var replaceString = "[" + paramName + "]";
                         var replaceWithString = "[" + parameterInstance.InstanceValue + "]";
-                        // Each match rebuilds keyString from the original variableName, so only
-                        // the last parameter that is found and has a non-empty value takes effect.
-                        keyString = variableName.Replace(replaceString, replaceWithString, StringComparison.OrdinalIgnoreCase).ToLowerInvariant();
+                        // Each match is applied to keyString, so every parameter that is found
+                        // and has a non-empty value takes effect.
+                        keyString = keyString.Replace(replaceString, replaceWithString, StringComparison.OrdinalIgnoreCase).ToLowerInvariant();
                     }
                 }
             }
