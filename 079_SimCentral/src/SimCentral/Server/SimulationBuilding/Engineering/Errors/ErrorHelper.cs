@@ -435,13 +435,31 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 
 			// Each time a child specification error is cleared we need to decrement the child
 			// error count and inform the parents (only if all the children specification errors are cleared).
-			if (!hasError && errorCount != 0 && Interlocked.Decrement(ref errorCount) == 0)
+			if (!hasError && DecrementToZero(ref errorCount))
 			{
 				return true;
 			}
 
 			// no changes to propagate to parent as the child does not have any error yet or still has errors.
 			return false;
+		}
+
+		/// <summary>
+		/// Decrements the count unless it is already zero; returns true when it reaches zero.
+		/// </summary>
+		private static bool DecrementToZero(ref int errorCount)
+		{
+			int current;
+			do
+			{
+				current = errorCount;
+				if (current == 0)
+				{
+					return false;
+				}
+			}
+			while (Interlocked.CompareExchange(ref errorCount, current - 1, current) != current);
+			return current == 1;
 		}
 
 		/// <summary>
