@@ -97,6 +97,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
             if (this.HasInputError) { stringBuilder.Append("childrenWithInputError" + ": " + this.childrenWithInputError + "   "); }
             if (this.HasParserError) { stringBuilder.Append("childrenWithParserError" + ": " + this.childrenWithParserError + "   "); }
             if (this.HasInputOutOfRangeError) { stringBuilder.Append("childrenWithInputOutOfRangeError" + ": " + this.childrenWithInputOutOfRangeError + "   "); }
+            if (this.HasCorrOutOfRangeError) { stringBuilder.Append("childrenWithCorrOutOfRangeError" + ": " + this.childrenWithCorrOutOfRangeError + "   "); }
             if (this.HasSpecificationError) { stringBuilder.Append("childrenWithSpecificationError" + ": " + this.childrenWithSpecificationError + "   "); }
             if (this.HasStaleError) { stringBuilder.Append("childrenWithStaleError" + ": " + this.childrenWithStaleError + "   "); }
             // TrimEnd with an empty array removes trailing whitespace. The builder goes back to
@@ -286,11 +287,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
         {
             // The zero check guards the decrement. With a count of 0 nothing changes and the
             // method returns false.
-            if (!hasError &&
-                errorCount != 0 &&
-                (System.Threading.Interlocked.Decrement(ref errorCount) == 0))
+            int current;
+            while (!hasError &&
+                (current = System.Threading.Volatile.Read(ref errorCount)) != 0)
             {
-				return true;
+                if (System.Threading.Interlocked.CompareExchange(ref errorCount, current - 1, current) == current)
+                {
+                    return current == 1;
+                }
             }
             return false;
         }
