@@ -62,6 +62,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
                 if (externalEquationSetContainer != null)
                 {
                     externalEquationSetContainer.ExternalEquations.ClearAllErrors();
+                    externalEquationSetContainer.Dispose();
                     externalEquationSetContainer = null;
                 }
 
@@ -135,6 +136,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
             if (ExternalDllInterfaceInfo.Error)
             {
                 // Clear External's external equation set when new DLL has error.
+                externalEquationSetContainer?.Dispose();
                 externalEquationSetContainer = null;
                 // If DLL has error, external equation set is not created.
                 return;
