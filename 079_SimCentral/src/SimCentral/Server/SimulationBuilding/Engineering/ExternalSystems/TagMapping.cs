@@ -474,6 +474,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
             return Tag == null ||
                 Status == TagMappingStatus.TagStatusUndefined ||
                 Tag.TagDataType == TagDataType.Boolean ||
+                Tag.TagDataType == TagDataType.StringType ||
                 Status == TagMappingStatus.TagStatusCheckCannotComplete ||
                 Status == TagMappingStatus.TagNotFound;
         }
