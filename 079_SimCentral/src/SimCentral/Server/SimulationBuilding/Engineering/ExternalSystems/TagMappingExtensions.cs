@@ -58,12 +58,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalSystems
 		}
 
 		/// <summary>
-		/// This assumes VQT is set whenever Tag is set. A tag with a null VQT throws here, while
-		/// the quality and timestamp getters handle that case.
+		/// This does not assume VQT is set whenever Tag is set. A tag with a null VQT returns NaN here,
+		/// as the quality and timestamp getters also handle that case.
 		/// </summary>
 		public static double GetTagValue(this ITagMapping @this)
 		{
-			if (@this.Tag == null || !@this.Tag.VQT.Value.HasValue)
+			if (@this.Tag == null || @this.Tag.VQT == null || !@this.Tag.VQT.Value.HasValue)
 			{
 				return double.NaN;
 			}
