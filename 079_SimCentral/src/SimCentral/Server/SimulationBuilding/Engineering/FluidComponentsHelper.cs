@@ -294,9 +294,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
             if (fluidHasBeenReorder)
             {
 
-                // Unlike GetComponentAtIndex, this ordering does not filter on Included, so the
-                // two positions agree only when every component is included.
-                var processComps = comps
+                // Like GetComponentAtIndex, this ordering filters on Included, so the two
+                // positions agree.
+                var processComps = comps.Where(a => a.Included)
                     .OrderBy(a => a.SequenceId).ToList();
                 return processComps.IndexOf(comp);
             }
