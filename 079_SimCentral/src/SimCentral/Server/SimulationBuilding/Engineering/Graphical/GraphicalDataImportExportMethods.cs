@@ -428,11 +428,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
                 // "Bold", which is the form the exporters test for.
                 if (!string.IsNullOrEmpty(element.Value))
                 {
-                    dict.Add(internalProperty, element.Value);
+                    dict[internalProperty] = element.Value;
                 }
                 else
                 {
-                    dict.Add(internalProperty, graphicProperty);
+                    dict[internalProperty] = graphicProperty;
                 }
             }
         }
@@ -828,7 +828,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
                 LoadGraphicStrings(ns, label, "Font", stringsDictionary, string.Empty, "FontFamily");
                 LoadGraphicStrings(ns, label, "Size", stringsDictionary, string.Empty, "FontSize");
                 LoadGraphicStrings(ns, label, "Color", stringsDictionary, string.Empty, "ObjectTextColor");
-                // These entries are added with Add. The FlipX, FlipY, Thumbnail and Obstacle keys
+                // These entries are set with the indexer. The FlipX, FlipY, Thumbnail and Obstacle keys
                 // above must not collide with them.
                 LoadGraphicStringsStyle(ns, label, "Bold", stringsDictionary, string.Empty, "FontBold");
                 LoadGraphicStringsStyle(ns, label, "Italic", stringsDictionary, string.Empty, "FontItalic");
