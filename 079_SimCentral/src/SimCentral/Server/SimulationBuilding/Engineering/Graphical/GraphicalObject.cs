@@ -158,6 +158,32 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
         public void SetDValue(string key, double value)
         {
             this.DoublesDictionaryRaw[key] = value;
+            switch (key)
+            {
+                case "StartPointPositionX":
+                    this.startPoint = new Point { X = value, Y = this.startPoint.Y };
+                    break;
+
+                case "StartPointPositionY":
+                    this.startPoint = new Point { X = this.startPoint.X, Y = value };
+                    break;
+
+                case "EndPointPositionX":
+                    this.endPoint = new Point { X = value, Y = this.endPoint.Y };
+                    break;
+
+                case "EndPointPositionY":
+                    this.endPoint = new Point { X = this.endPoint.X, Y = value };
+                    break;
+
+                case "SourcePortLength":
+                    this.sourcePortLength = value;
+                    break;
+
+                case "TargetPortLength":
+                    this.targetPortLength = value;
+                    break;
+            }
         }
 
         /// <summary>
