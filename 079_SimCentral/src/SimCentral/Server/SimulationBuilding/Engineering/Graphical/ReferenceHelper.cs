@@ -24,12 +24,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
             {
                 var connectorname = '[' + oldName + ']';
 
-                // The containment test ignores case, but Replace is case-sensitive. A match that
-                // differs only in case returns true with the name unchanged.
+                // Both the containment test and Replace ignore case, so a match that differs only
+                // in case is renamed as well.
                 if (currentName.Contains(connectorname, StringComparison.OrdinalIgnoreCase))
                 {
                     var connectorRefname = '[' + newName + ']';
-                    newReferenceName = currentName.Replace(connectorname, connectorRefname);
+                    newReferenceName = currentName.Replace(connectorname, connectorRefname, StringComparison.OrdinalIgnoreCase);
 
                     return true;
                 }
