@@ -235,8 +235,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Graphical
             // The font size is parsed with the invariant culture, so it does not depend on the
             // server's regional settings.
             var invariantFloat = float.Parse("13", CultureInfo.InvariantCulture);
-            Font font = new Font("Segoe UI", invariantFloat);
-            using (Graphics g = Graphics.FromImage(new Bitmap(1, 1)))
+            using (Font font = new Font("Segoe UI", invariantFloat))
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bitmap))
             {
                 // Measures with a 1x1 bitmap as the drawing surface; the result is scaled and
                 // rounded up to whole units.
