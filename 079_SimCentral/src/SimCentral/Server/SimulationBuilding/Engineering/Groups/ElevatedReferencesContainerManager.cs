@@ -201,8 +201,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Groups
 			var subModuleFullName = ((ModelKernel)removedSubmodel).GetSubmodelFullName();  // SD-7803
 			var elevatedReferences = ((ModelKernel)modelInstance).container.GetElevatedReferenceContainer();
 			// The last dot segment is cut off before the prefix test, so "A.B.x" matches submodel
-			// "A.B". The match is a case-insensitive prefix, so "A.B" also matches "A.BC".
-			var storedReferencesForRemovedModel = elevatedReferences.Where(a => a.CachedReferenceName.Substring(0, a.CachedReferenceName.LastIndexOf('.')).StartsWith(subModuleFullName, StringComparison.OrdinalIgnoreCase)).ToArray();
+			// "A.B". The match is a case-insensitive prefix ending at a dot boundary, so "A.B" does not match "A.BC".
+			var storedReferencesForRemovedModel = elevatedReferences.Where(a =>
+			{
+				var ownerPath = a.CachedReferenceName.Substring(0, a.CachedReferenceName.LastIndexOf('.'));
+				return ownerPath.Equals(subModuleFullName, StringComparison.OrdinalIgnoreCase)
+					|| ownerPath.StartsWith(subModuleFullName + ".", StringComparison.OrdinalIgnoreCase);
+			}).ToArray();
 			foreach (var signalReference in storedReferencesForRemovedModel)
 			{
 				elevatedReferences.Remove(signalReference.Name);
