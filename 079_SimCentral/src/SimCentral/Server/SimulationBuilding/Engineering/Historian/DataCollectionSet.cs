@@ -158,31 +158,39 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
 
         public List<List<double>> Get()
         {
-            var i = timeSamples.LatestIndex;
-            var c = 0;
-            var ct = timeSamples.Count;
-            var data = new List<List<double>>(ct);
-            for (; c != ct; c++)
+            readerWriterLock.EnterReadLock();
+            try
             {
-                // Starting one past LatestIndex reads oldest to newest. With Count 4 and
-                // LatestIndex 1, the order is 2, 3, 0, 1.
-                i++;
-                if (i == ct)
+                var i = timeSamples.LatestIndex;
+                var c = 0;
+                var ct = timeSamples.Count;
+                var data = new List<List<double>>(ct);
+                for (; c != ct; c++)
                 {
-                    i = 0;
+                    // Starting one past LatestIndex reads oldest to newest. With Count 4 and
+                    // LatestIndex 1, the order is 2, 3, 0, 1.
+                    i++;
+                    if (i == ct)
+                    {
+                        i = 0;
+                    }
+
+                    // Each row holds the time followed by the variables in column order.
+                    var list = new List<double>(1 + valueSamples.Count) { timeSamples[i] };
+                    for (var j = 0; j < valueSamples.Count; j++)
+                    {
+                        list.Add(valueSamples[j][i]);
+                    }
+
+                    data.Add(list);
                 }
 
-                // Each row holds the time followed by the variables in column order.
-                var list = new List<double>(1 + valueSamples.Count) { timeSamples[i] };
-                for (var j = 0; j < valueSamples.Count; j++)
-                {
-                    list.Add(valueSamples[j][i]);
-                }
-
-                data.Add(list);
+                return data;
             }
-
-            return data;
+            finally
+            {
+                readerWriterLock.ExitReadLock();
+            }
         }
 
         public void Clear()
