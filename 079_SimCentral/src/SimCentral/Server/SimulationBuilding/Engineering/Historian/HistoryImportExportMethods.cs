@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
@@ -40,18 +41,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
                 for (var i = 0; i < len - 1; i++)
                 {
                     // NaN is written as an empty field. Other values use
-                    // StringBuilder.Append(double), which formats with the current culture.
+                    // the invariant culture, so the decimal separator is always a period.
                     if (double.IsNaN(sample[i]))
                         historyAsXml.Append(string.Empty);
                     else
-                        historyAsXml.Append(sample[i]);
+                        historyAsXml.Append(sample[i].ToString(CultureInfo.InvariantCulture));
                     historyAsXml.Append(",");
                 }
 
                 if (double.IsNaN(sample[len - 1]))
                     historyAsXml.Append(string.Empty);
                 else
-                    historyAsXml.Append(sample[len - 1]);
+                    historyAsXml.Append(sample[len - 1].ToString(CultureInfo.InvariantCulture));
                 historyAsXml.AppendLine(string.Empty);
             }
 
