@@ -152,8 +152,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
                 // prefix match ignores case.
                 if (pointName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))  // Ignore case for in name before '.'
                 {
-                    string newPointName = pointName.Replace(oldModelName, newModelName);
+                    string newPointName = newModelName + pointName.Substring(oldModelName.Length);
                     ((NewPoint)point).ObjectName = newPointName;
+                    int mappedIndex;
+                    if (this.historyIndexMap.TryGetValue(pointName, out mappedIndex))
+                    {
+                        this.historyIndexMap.Remove(pointName);
+                        this.historyIndexMap[newPointName] = mappedIndex;
+                    }
+
+                    if (this.trendIndexMap.TryGetValue(pointName, out mappedIndex))
+                    {
+                        this.trendIndexMap.Remove(pointName);
+                        this.trendIndexMap[newPointName] = mappedIndex;
+                    }
                 }
             }
         }
@@ -217,6 +229,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Historian
             {
                 var name = Points[index].ObjectName;
                 this.trendIndexMap.Remove(name);
+                this.historyIndexMap.Remove(name);
+                foreach (var key in this.historyIndexMap.Where(h => h.Value > index).Select(h => h.Key).ToList())
+                {
+                    this.historyIndexMap[key] = this.historyIndexMap[key] - 1;
+                }
                 this.indexMap.Remove(Points[index].UniqueId);
                 var nPoint = (NewPoint)Points[index];
                 UniqueIdMap.Remove(Tuple.Create(nPoint.ObjectId, nPoint.ElementIndex));
