@@ -27,10 +27,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Logs
                 return;
             }
 
-            // The log is reset first so it holds only the latest error, not an accumulated
+            // The log is overwritten so it holds only the latest error, not an accumulated
             // history.
-            logManager.SetLog(LogName, string.Empty);
-            logManager.AppendToLog(LogName, errorContent);
+            logManager.SetLog(LogName, errorContent);
 
             // If TagCollections is 0, exporting data to external it no longer monitoring tags, so don't notify clients
             if (((ISimulationInternal)sim).ExternalDataManager.TagCollections.Count > 0 && notifyClient)
