@@ -98,6 +98,15 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Logs
             }
         }
 
-        public IReadOnlyList<ILog> Logs => logs;
+        public IReadOnlyList<ILog> Logs
+        {
+            get
+            {
+                lock (lockObject)
+                {
+                    return logs.ToList();
+                }
+            }
+        }
     }
 }
