@@ -193,7 +193,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // Partial connect links only one side: the from-port to the hidden model's input, or
             // else the to-port to its output. Either branch is skipped when a reset flag is set
             // for that side.
-            if (fromPort != null && inPort != null && !this.FromPortReset && AreModelTypesEqual(fromPort, outPort))
+            if (fromPort != null && inPort != null && !this.FromPortReset && AreModelTypesEqual(fromPort, inPort))
             {
                 fromPort.ConnectorName = this.Name;
                 this.AddParameters(fromPort);
