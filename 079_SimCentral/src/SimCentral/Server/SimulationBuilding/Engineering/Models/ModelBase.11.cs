@@ -77,10 +77,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
             foreach (ModelBase modelInstance in ModelInstanceDictionary)
             {
-                // The returned report of each nested model is discarded, so nested models add
-                // nothing to this report; only this container's own port instances and connectors
-                // appear in it.
-                modelInstance.ModelConnectionsReport();
+                // The report of each nested model is appended, so nested port instances and
+                // connectors appear after this container's own.
+                sb.Append(modelInstance.ModelConnectionsReport());
             }
 
             return sb.ToString();
