@@ -36,6 +36,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 // Stores null instead of a copy of Name, so a later rename of the model keeps
                 // tracking Name. Example: Name "Pump1" and value "Pump1" leave submodelName null.
                 SubmodelName = (value != Name) ? value : null;
+                // Cached submodel full names are built from this name, so they are reset.
+                SimNameCacheControl.Revision++;
                 // Solver variable names are built from this name and go stale if it changes
                 // without this refresh.
                 kernel.UpdateSolverVariableNames();
@@ -56,9 +58,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             // level appends one name instead of rebuilding every ancestor.
             do
             {
-                // This uses Name, not submodelName, unlike the diagnostic branch of
-                // OriginalSubmodelFullName, which uses submodelName ?? Name.
-                stack.Push(curr.Name);
+                // This uses submodelName ?? Name, like the diagnostic branch of
+                // OriginalSubmodelFullName.
+                stack.Push(curr.submodelName ?? curr.Name);
                 if (curr.Owner != null)
                 {
                     stack.Push(curr.Owner.OriginalSubmodelFullName);
@@ -71,7 +73,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             PooledStringBuilder pb = PooledStringBuilder.GetInstance();
             var builder = pb.Builder;
             // The stack always holds at least one entry here, because the first pass always pushes
-            // Name, so Pop never runs on an empty stack.
+            // a name, so Pop never runs on an empty stack.
             while (true)
             {
                 string s = stack.Pop();
