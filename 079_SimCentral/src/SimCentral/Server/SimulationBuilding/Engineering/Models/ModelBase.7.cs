@@ -68,9 +68,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 }
             }
 
-            // Missing types are reported only when at least one name failed to resolve; a pass
-            // where everything resolves leaves the stored set unchanged.
-            if (fluidTypeNamesNotFoundInLibrary.Count != 0)
+            // Missing types are reported when at least one name failed to resolve or a stored set
+            // exists; a pass where everything resolves clears the stored set.
+            if (fluidTypeNamesNotFoundInLibrary.Count != 0 || missingFluidTypes != null)
             {
                 this.UpdateMissingFluidTypes(fluidTypeNamesNotFoundInLibrary, fluidTypeNamesFoundInLibrary);
             }
@@ -87,13 +87,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                                            .Where(curveTemplateTypeAndNameKey => curveTemplateTypeAndNameKey.Key == null)
                                            .Select(curveTemplateTypeAndNameKey => curveTemplateTypeAndNameKey.Value)
                                            .ToList();
-            // Nothing is missing now: the whole stored set is sent up as removed, but the stored
-            // set itself is not cleared here.
+            // Nothing is missing now: the whole stored set is sent up as removed, and the stored
+            // set itself is then cleared.
             if (missingCurveKeysFromParameters.Count == 0)
             {
                 if (missingCurveTypes != null)
                 {
-                    ((ModelBase)Owner).UpdateChildMissingCurve(missingCurveTypes, missingCurveKeysFromParameters);
+                    (Owner as ModelBase)?.UpdateChildMissingCurve(missingCurveTypes, missingCurveKeysFromParameters);
+                    missingCurveTypes.Clear();
                 }
                 return;
             }
