@@ -205,14 +205,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             this.kernel = new ModelKernel(this);
             this.implementation = implementationType;
-            this.InitializeCorePart();
             this.modelType = templateKey ?? template.PrimaryKey;
             this.sourceModelType = template;
+            this.InitializeCorePart();
         }
 
         private void SetSubmodelName(LmModelBase template)
         {
-            if (!string.IsNullOrEmpty(template.ConditionName))
+            if (!string.IsNullOrEmpty(template.SubmodelName))
             {
                 this.submodelName = template.SubmodelName;
             }
