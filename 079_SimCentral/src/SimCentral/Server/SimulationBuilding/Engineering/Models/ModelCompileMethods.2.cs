@@ -62,20 +62,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var updatedModels = new SimObjectCollection();
 
             var model = thirdPass.RemoveBottomObject();
-            // Holds at most one model that is being disconnected so it is processed after the
-            // remaining models; a second such model replaces the first, which is then never
-            // processed.
-            ModelBase defferModel = null;
+            // Holds the models that are being disconnected so they are processed after the
+            // remaining models, in the order they were deferred.
+            var defferModels = new Queue<ModelBase>();
 
-            // Runs while either a queued model or a deferred one remains, so the deferred model is
+            // Runs while either a queued model or a deferred one remains, so the deferred models are
             // still processed once the pass is empty.
-            while (model != null || defferModel != null)
+            while (model != null || defferModels.Count > 0)
             {
-                // The pass is empty, so the deferred model is taken up now.
+                // The pass is empty, so the next deferred model is taken up now.
                 if (model == null)
                 {
-                    model = defferModel;
-                    defferModel = null;
+                    model = defferModels.Dequeue();
                 }
                 else
                 {
@@ -83,7 +81,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     // neighbours are updated first.
                     if (model.IsBeingDisconnected)
                     {
-                        defferModel = model;
+                        defferModels.Enqueue(model);
                         model = thirdPass.RemoveBottomObject();
                         continue;
                     }
