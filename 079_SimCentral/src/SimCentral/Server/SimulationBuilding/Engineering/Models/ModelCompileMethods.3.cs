@@ -454,6 +454,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 }
                 else {
                     connectionsWithErrors.Add(connection);
+                    fromParameter = null;
+                    toParameter = null;
                 }
             }
         }
