@@ -397,8 +397,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                         if (to is IVariableInstance toVar)
                         {
                             // A connection is dropped and reset when its two ends carry different
-                            // fluid types, or when both are set but their component names differ.
-                            if (!Equals(fromVar.CurrentFluidType, toVar.CurrentFluidType) || (fromVar.CurrentFluidType != null && toVar.CurrentFluidType != null && !fromVar.CurrentFluidType.EqualsOrHasSameComponentNamesAs(toVar.CurrentFluidType)))
+                            // fluid types, unless both are set and their component names match.
+                            if (!Equals(fromVar.CurrentFluidType, toVar.CurrentFluidType) && (fromVar.CurrentFluidType == null || toVar.CurrentFluidType == null || !fromVar.CurrentFluidType.EqualsOrHasSameComponentNamesAs(toVar.CurrentFluidType)))
                             {
                                 if (connection.Owner is ModelBase owner)
                                 {
