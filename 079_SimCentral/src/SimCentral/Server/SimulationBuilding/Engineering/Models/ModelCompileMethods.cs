@@ -244,7 +244,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
                 // first pass through update/insert/deletes listed in models dictionary
                 // compile top-level model
-                for (var i = 1; i < models.Count; i++)
+                for (var i = 0; i < models.Count; i++)
                 {
                     ModelBase model = models[i];
 
@@ -253,11 +253,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                         ISimObject typeObject = GetModelTypeSource(model, false);
                         if (typeObject == null)
                         {
-                            // Returns from the whole rebuild, not just this model: later models,
-                            // connection rebinding, equation recompiles and
-                            // EndUsingMapOfNameToFluidTypes are all skipped when one model has no
-                            // type source.
-                            return;
+                            // Only this model is skipped when it has no type source; later
+                            // models, connection rebinding and equation recompiles still run.
+                            continue;
                         }
 
                         var modelTemplate = typeObject as LmModelBase;
@@ -325,8 +323,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
 
                 RecompileEquationsThatHaveStructuralErrors(modelsRequiringEqnRecompile);
 
-                // Ends the fluid-type name map opened at the start; an early return above leaves
-                // it open.
+                // Ends the fluid-type name map opened at the start.
                 ParameterStateFluidType.EndUsingMapOfNameToFluidTypes();
             }
         }
@@ -467,11 +464,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                     {
                         insertedVariableInstance.UpdateSpecificationForReplacingVariable(matchingCondOrToBeReplacedVar);
                         var x = insertedVariableInstance.VariableDataList;
-                        // Each source item's value overwrites element 0, so with several data
-                        // items only the last value is kept.
-                        foreach (IVariableData item in matchingCondOrToBeReplacedVar.VariableDataList)
+                        var y = matchingCondOrToBeReplacedVar.VariableDataList;
+                        // Each source item's value is copied to the element at the same position,
+                        // as far as both variables have elements.
+                        for (var idx = 0; idx < x.Count && idx < y.Count; idx++)
                         {
-                            x[0].Value = item.Value;
+                            x[idx].Value = y[idx].Value;
                         }
                     }
                 }
@@ -539,7 +537,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         {
             // Same start index as the first pass, so slot i of insertedConnectionsList and
             // deletedList always belongs to models[i].
-            for (var i = 1; i < models.Count; i++)
+            for (var i = 0; i < models.Count; i++)
             {
                 List<IConnection> insertedConnections = insertedConnectionsList[i];
                 ModelBase model = models[i];
