@@ -724,7 +724,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         public static string GetUniqueName(IGraphicalContainer owner, string oldName)
         {
             string str = oldName;
-            while (char.IsDigit(str, str.Length - 1))
+            while (str.Length > 0 && char.IsDigit(str, str.Length - 1))
                 str = str.Remove(str.Length - 1, 1);
             return ((GraphicalContainer)owner).UniqueName(str, oldName);
         }
@@ -782,7 +782,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
         public static string GetUniqueName(ModelBase owner, string oldName, int nameStatingNumber)
         {
             string str = oldName;
-            while (char.IsDigit(str, str.Length - 1))
+            while (str.Length > 0 && char.IsDigit(str, str.Length - 1))
                 str = str.Remove(str.Length - 1, 1);
 
             return owner.UniqueName(str, oldName, nameStatingNumber - 1);
