@@ -67,8 +67,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 {
                     return MultiportUsedForDimensioning.ElementsIndexNames;
                 }
+                // Component-set-sized arrays are indexed by component names.
+                if (IsComponentSetUsedForDimensioning && previousComponents != null)
+                {
+                    return new List<string>(previousComponents);
+                }
                 var elements = new List<string>();
-                // Integer and component arrays both get 1-based positional names here. For
+                // Integer arrays get 1-based positional names here. For
                 // example, a count of 3 gives "1", "2", "3".
                 for (var i = 1; i <= subModelInstances.Count; i++)
                 {
