@@ -365,7 +365,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 if (connection.ConnectionFrom == null && connection.ConnectionTo == null)
                 {
                     //these are implicit connection don't need add
-                    return;
+                    continue;
                 }
 
                 if (connection.ConnectionFrom != null && connection.ConnectionTo != null)
@@ -915,7 +915,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             if (!string.IsNullOrEmpty(fromPort) && !string.IsNullOrEmpty(toPort))
             {
                 hasMatch = model.ConnectorsRecursive
-                            .FirstOrDefault(connector => connector.FromPort != null && connector.FromPort.RelativePath == fromPort) != null;
+                            .FirstOrDefault(connector => connector.FromPort != null && connector.FromPort.RelativePath == fromPort
+                                                         && connector.ToPort != null && connector.ToPort.RelativePath == toPort) != null;
             }
 
             return hasMatch;
@@ -1177,7 +1178,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             if (itemMsg.ItemType == "VariableReference" && model.Implementation == ModelImplementationType.Fortran)
             {
                 simObject = model.GetSimObject(itemMsg.ObjectId);
-                UpdateVariableReference(simObject.Owner as ModelBase, simObject, itemMsg);
+                if (simObject != null)
+                {
+                    UpdateVariableReference(simObject.Owner as ModelBase, simObject, itemMsg);
+                }
             }
             else
             {
@@ -1319,7 +1323,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                 // canvas. When they differ, the canvas values overwrite the connector's.
                 if (!ConnectorGraphicalObjectDiffersFromPortLineStyles(canvas, model))
                 {
-                    UpdateConnectorGraphicalDataStringKeyValue((IPortConnector)ownerModel, canvas);
+                    UpdateConnectorGraphicalDataStringKeyValue(model, canvas);
                 }
                 else
                 {
