@@ -406,6 +406,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             ownerModelBase.Kernel.portInstanceDictionary.Remove(portElement.Name);
 
             portElement.Name = nodeName;
+            portElement.ConnectorName = newStreamName;
             ownerModelBase.Kernel.AddSimObject(portElement);
 
             this.multiPorts.Remove(streamName);
