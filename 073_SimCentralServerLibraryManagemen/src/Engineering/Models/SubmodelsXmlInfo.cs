@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 using SimCentral.Server.LibraryManagement.Interfaces;
@@ -172,9 +173,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
         {
             // Absent coordinates leave no entry, so an earlier value for that key is kept.
             if (string.IsNullOrEmpty(positionXml)) return;
-            // TryParse uses the current culture, so "1,5" and "1.5" can parse differently by
+            // TryParse uses the invariant culture, so a dot is the decimal separator on every
             // machine; unparsable text is stored as 0.
-            var ok = double.TryParse(positionXml, out var x);
+            var ok = double.TryParse(positionXml, NumberStyles.Float | NumberStyles.AllowThousands,
+                CultureInfo.InvariantCulture, out var x);
             this.doubles[key] = ok ? x : 0;
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using SimCentral.Server.LibraryManagement.Engineering;
 using SimCentral.Server.Shared;
@@ -98,14 +99,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             var y = (string)modelXElement.Element(xmlNameSpace + "Y");
             if (!string.IsNullOrEmpty(x))
             {
-                // Unparseable text stores 0 and uses the current culture, so "1,5" may parse
-                // differently between locales.
-                bool success = double.TryParse(x, out var value);
+                // Unparseable text stores 0; parsing uses the invariant culture, so a dot is the
+                // decimal separator in every locale.
+                bool success = double.TryParse(x, NumberStyles.Float | NumberStyles.AllowThousands,
+                    CultureInfo.InvariantCulture, out var value);
                 doubles["X"] = success ? value : 0;
             }
             if (!string.IsNullOrEmpty(y))
             {
-                bool success = double.TryParse(y, out var value);
+                bool success = double.TryParse(y, NumberStyles.Float | NumberStyles.AllowThousands,
+                    CultureInfo.InvariantCulture, out var value);
                 doubles["Y"] = success ? value : 0;
             }
         }
