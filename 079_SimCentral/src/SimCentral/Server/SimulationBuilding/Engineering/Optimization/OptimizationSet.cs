@@ -356,7 +356,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
                 var vid = currentOe.Id;
 
                 // fixed (dummy) varaibles retrieved from the full common dictionary
-                if (currentOe.IsActive)
+                if (currentOe.IsActive && currentOe.Fixed)
                 {
                     fixedVarTouchLookup.Add(vid, commonHashToUse[vid]);
                 }
@@ -475,9 +475,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
             ResetPerformanceCalculations();
 
             // A second call made while the optimizer runs waits on the same task instead of
-            // starting another run. optimizingTask is never assigned in this method.
+            // starting another run. optimizingTask is never assigned in this method, so with no
+            // task the call goes on to the checks below.
             bool isRunning = RunState == OptimizationSetRunState.Optimizing;
-            if (isRunning) {
+            if (isRunning && optimizingTask != null) {
                 return await optimizingTask;
             }
             // A set with its own errors, or any set already running in this manager, is reported
@@ -676,8 +677,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization {
                     // Minimising needs a relative drop larger than 1e-3, and maximising needs a
                     // relative rise larger than 1e-3. Any bound violation still counts as a
                     // failure even when the objective improved.
-                    if ((ObjectiveGoal == ObjectiveFunctionGoal.Minimize && improveObjective < 1e-3) ||
-                        (ObjectiveGoal == ObjectiveFunctionGoal.Maximize && -1 * improveObjective < 1e-3) ||
+                    if ((ObjectiveGoal == ObjectiveFunctionGoal.Minimize && -1 * improveObjective < 1e-3) ||
+                        (ObjectiveGoal == ObjectiveFunctionGoal.Maximize && improveObjective < 1e-3) ||
                         isOutSideBounds) {
                         //check for phrase for error for which you don't need to print data
                         if (errorMessage != null) {
