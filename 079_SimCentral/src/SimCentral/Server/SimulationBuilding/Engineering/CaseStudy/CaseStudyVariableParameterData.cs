@@ -479,6 +479,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.CaseStudy
             }
             else
             {
+                // If no element matches, SolnVariable is left null.
+                this.SolnVariable = null;
                 var arraySize = variableInstance.ArraySize;
                 for (var arrayIndex = 0; arrayIndex < arraySize; arrayIndex++)
                 {

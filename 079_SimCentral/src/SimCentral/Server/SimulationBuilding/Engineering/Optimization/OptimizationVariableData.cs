@@ -286,7 +286,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Optimization
                 var cnt = variableInstance.ArraySize;
 
                 // The element is matched by name, ignoring case, and the first match wins. If
-                // nothing matches, SolnVariable keeps its previous value, which may be null.
+                // nothing matches, SolnVariable is left null.
+                this.SolnVariable = null;
                 for (var i = 0; i < cnt; i++)
                 {
                     var iVarData = variableInstance.GetArrayElement(i);
