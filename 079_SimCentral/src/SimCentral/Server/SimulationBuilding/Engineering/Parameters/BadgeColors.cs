@@ -15,7 +15,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
     public static bool IsValidBadgeColor(string color)
     {
       // Exact, case-sensitive string comparison, so "blue" or null returns false.
-      return color == Blue || color == Green || color == Red || color == Transparent || color == Yellow;
+      return color == Blue || color == Green || color == Red || color == Transparent || color == Yellow || color == LightBlue;
     }
   }
 }
