@@ -1008,6 +1008,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                     case "String":
                         ParameterDataType = ParameterDataType.String;
                         break;
+                    case "CurveType":
                     case "Curve Type":
                         ParameterDataType = ParameterDataType.CurveType;
                         break;
@@ -1785,7 +1786,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             foreach (var external in ownerModel.Externals)
             {
-                if (external.ExternalDllInterfaceInfo.ParameterDictionary.ContainsKey(Name))
+                if (external.ExternalDllInterfaceInfo.ParameterDictionary.ContainsValue(Name))
                 {
                     analyzeAndSolve = true;
                     break;
@@ -1895,7 +1896,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 if (paramValue != null && paramValue.Equals("Track_Default"))
                 {
                     paramValue = string.Empty;
-                    matchedParamElement.IsSetByUser = false;
+                    isSetByUser = false;
                 }
 
                 if (paramValue != null && isSetByUser)
