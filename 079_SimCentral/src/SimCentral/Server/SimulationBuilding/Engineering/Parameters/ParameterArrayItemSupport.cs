@@ -25,10 +25,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         private IParameterState state;
         private BadgeColorManager badgeColorManager;
         /// <summary>
-        /// Starts true, so an item reports a type error until HasError is set otherwise; this flag
+        /// Starts false, so an item reports no type error until a type check sets HasError; this flag
         /// is separate from the badge-driven input error.
         /// </summary>
-        private bool hasTypeError = true;
+        private bool hasTypeError = false;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ParameterArrayItemSupport"/> class.
