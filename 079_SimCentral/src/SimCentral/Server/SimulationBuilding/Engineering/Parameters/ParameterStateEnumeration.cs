@@ -232,6 +232,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 if (!this.IsSetByUser)
                 {
                     this.instanceValue = this.defaultValue;
+                    this.solverParameter.ParameterEnumValue = this.instanceValue;
                 }
 
                 // The badge is refreshed after either field may have changed.
@@ -274,9 +275,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 this.IsSetByUser = actualInstanceValue.Length > 0;
                 this.instanceValue = actualInstanceValue;
 
-                // The solver variable is kept in step with the raw entered value, which may be ""
-                // even when reads return the default.
-                this.solverParameter.ParameterEnumValue = this.instanceValue;
+                // The solver variable is kept in step with the effective value, which is the
+                // default when the entered value is "".
+                this.solverParameter.ParameterEnumValue = this.InstanceStringValue;
 
                 this.UpdateBadgeColor();
             }
@@ -606,7 +607,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
             // from the same emptiness test. A non-string value throws InvalidCastException on the
             // cast.
             this.InstanceValue = (string)value;
-            this.IsSetByUser = !value.Equals(string.Empty);
+            this.IsSetByUser = !string.IsNullOrEmpty((string)value);
         }
 
         /// <summary>
