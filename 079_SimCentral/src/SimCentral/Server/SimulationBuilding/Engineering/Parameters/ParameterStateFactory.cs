@@ -78,6 +78,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                 return new ParameterStateString(parameter, typed6);
             }
 
+            if (state is ParameterStateModelType typed7)
+            {
+                return new ParameterStateModelType((SimulationBuildingInterfaces.IParameterInstance)parameter, typed7);
+            }
+
             // An unmatched state type always degrades to a null state instead of failing.
             return new ParameterStateNull();
         }
