@@ -898,7 +898,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             int? testResult = this.GetFluidIntegerParameterValue(expression);
 
-            return testResult.Value > obj;
+            return testResult.HasValue && testResult.Value > obj;
         }
 
         public bool TestGreaterThan(string expression, int obj)
@@ -918,7 +918,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             int? testResult = this.GetFluidIntegerParameterValue(expression);
 
-            return testResult.Value >= obj;
+            return testResult.HasValue && testResult.Value >= obj;
         }
 
         public bool TestGreaterThanOrEqual(string expression, int obj)
@@ -937,7 +937,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             int? testResult = this.GetFluidIntegerParameterValue(expression);
 
-            return testResult.Value < obj;
+            return testResult.HasValue && testResult.Value < obj;
         }
 
         public bool TestLessThan(string expression, int obj)
@@ -956,7 +956,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             int? testResult = this.GetFluidIntegerParameterValue(expression);
 
-            return testResult.Value <= obj;
+            return testResult.HasValue && testResult.Value <= obj;
         }
 
         public bool TestLessThanOrEqual(string expression, int obj)
@@ -999,7 +999,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         {
             int? testResult = this.GetFluidIntegerParameterValue(expression);
 
-            return testResult.Value != obj;
+            return !testResult.HasValue || testResult.Value != obj;
         }
 
         public bool TestNotEqual(string expression, int obj)
