@@ -842,9 +842,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
          }
          else
          {
-            // Bad text in a simulation file goes through the explicit XElement-to-int? cast, which
-            // throws a FormatException for non-numeric text.
-            instanceValue = (int?)xmlValue;
+            // Bad text in a simulation file yields no value, so the existing value is kept.
+            instanceValue = default(int?);
          }
 
          return instanceValue;
