@@ -154,9 +154,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters {
         /// <param name="state">parameter to compile updates from</param>
         public override void CompileUpdates(ILmParameterState state) {
             var ps = (LibraryManagement.Engineering.Parameters.ParameterStateModelType)state;
-            // The library's current instance value becomes the new default. The instance value is
-            // not touched here, and the setter's follow-up logic is bypassed.
-            this.defaultValue = ps.InstanceStringValue;
+            // The library's current instance value becomes the new default. The setter updates the
+            // instance value when the user has not overridden it, and refreshes the badge.
+            this.DefaultValue = ps.InstanceStringValue;
             this.ModelTypeChanged = true;
         }
 
