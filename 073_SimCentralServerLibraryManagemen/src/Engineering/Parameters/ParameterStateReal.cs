@@ -67,11 +67,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
             // and primary key come from the parent.
             this.parent = parent;
             solverParameter = CreateSolverParameter(0);
-            unitsOfMeasure.CopyFromSource(source.UnitsOfMeasure);
-            // Goes through the ParameterType setter, which resets values and limits to the
-            // variable-type defaults; the branches below then overwrite them with the source's
-            // values.
+            // Goes through the ParameterType setter, which resets values, limits and the unit to
+            // the variable-type defaults; the unit copy and the branches below then overwrite them
+            // with the source's.
             ParameterType = source.parameterType;
+            unitsOfMeasure.CopyFromSource(source.UnitsOfMeasure);
             AllowUomEdit = source.AllowUomEdit;
             AllowMinMaxEdit = source.AllowMinMaxEdit;
 

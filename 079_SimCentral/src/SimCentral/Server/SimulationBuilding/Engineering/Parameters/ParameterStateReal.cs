@@ -108,11 +108,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
       // The solver variable is created before ParameterType is copied, because the ParameterType
       // setter writes its data type and resets values through AssignParameterTypeDefaults.
       this.solverParameter = this.CreateSolverParameter(0);
-      this.unitsOfMeasure.CopyFromSource(source.UnitsOfMeasure);
       // Setting ParameterType resets the default, min and max values to the variable type
       // defaults, so the value copies below must come after this line or they would be
       // overwritten.
       this.ParameterType = source.parameterType;
+      this.unitsOfMeasure.CopyFromSource(source.UnitsOfMeasure);
       this.AllowUomEdit = source.AllowUomEdit;
       this.AllowMinMaxEdit = source.AllowMinMaxEdit;
       // When both parents share the same implementation, the source's user flags and values are
@@ -166,8 +166,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
       }
       this.parent = parent;
       this.solverParameter = this.CreateSolverParameter(0);
-      this.unitsOfMeasure.CopyFromSource(source.UnitsOfMeasure);
       this.ParameterType = source.parameterType;
+      this.unitsOfMeasure.CopyFromSource(source.UnitsOfMeasure);
       this.AllowUomEdit = source.AllowUomEdit;
       this.AllowMinMaxEdit = source.AllowMinMaxEdit;
       // The two implementation values belong to different types, so they are compared by their
@@ -356,9 +356,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
         double tmpValue = this.defaultValue;
         if (IsSetByUser)
         {
-          // When the text does not parse, TryParse sets tmpValue to 0, so the value becomes 0 and
-          // not the default, while IsSetByUser stays true.
-          Double.TryParse(value.ToString(), out tmpValue);
+          // When the text does not parse, the value falls back to the default and is not user set.
+          if (!Double.TryParse(value.ToString(), out tmpValue))
+          {
+            tmpValue = this.defaultValue;
+            this.IsSetByUser = false;
+          }
         }
         this.instanceValue = tmpValue;
         this.solverParameter.Value = tmpValue;
