@@ -41,6 +41,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
                 if (this.LastReferenceObjectRevision != simObject.Revision)
                 {
                     this.LastReferenceObjectRevision = simObject.Revision;
+                    if (objectIdOfReferenceObject > 0)
+                    {
+                        objectIdOfReferenceObject = simObject.ObjectId;
+                    }
                     this.referenceOwner.Revision++;
                 }
                 else if (objectIdOfReferenceObject > 0 && simObject.ObjectId != objectIdOfReferenceObject)
