@@ -197,7 +197,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
          // A name clash counts only against objects with a different ObjectId, so an object may
          // keep its own name. Types missing from ItemTypeNamingRules skip the duplicate check and
          // get only the generic rule below.
-         if (DoesOtherSimObjectWithSameNameExists(collection, newName, simObject.ObjectId) && ItemTypeNamingRules.TryGetValue(simObject.ItemType, out var itemTypeNamingRule))
+         if (simObject != null && DoesOtherSimObjectWithSameNameExists(collection, newName, simObject.ObjectId) && ItemTypeNamingRules.TryGetValue(simObject.ItemType, out var itemTypeNamingRule))
          {
             if (!itemTypeNamingRule.CanBeDuplicated)
             {
