@@ -266,11 +266,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             timeoutSetting = System.Configuration.ConfigurationManager.AppSettings.Get("CancelSolve_Timeout");
             if (!string.IsNullOrEmpty(timeoutSetting))
             {
-                // int.Parse throws on a non-numeric setting. Both values are derived from the same
-                // millisecond figure: 30000 gives 30 iterations of 500 ms, and 60000 gives 60
-                // iterations of 1000 ms.
+                // int.Parse throws on a non-numeric setting. The iteration count stays at 60 and the
+                // wait per iteration is derived from the millisecond figure: 30000 gives 60
+                // iterations of 500 ms, and 60000 gives 60 iterations of 1000 ms.
                 int timeoutMs = int.Parse(timeoutSetting, System.Globalization.CultureInfo.InvariantCulture);
-                maxIterations = timeoutMs / 1000;
+                maxIterations = 60;
                 waitPerIterationMs = timeoutMs / 60;
             }
         }
