@@ -44,21 +44,24 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// </summary>
         public IReadOnlyDictionary<string, object> GetSimulationActivities()
         {
-            if (lastReadSimRevision != simulation.Revision)
+            lock (activitiesLock)         // keep counters and revision consistent with the writer
             {
-                // Values are 0.5 or 0 rather than the counts, so readers see only whether an
-                // activity is in progress.
-                simulationActivities = new Dictionary<string, object>
+                if (lastReadSimRevision != simulation.Revision)
                 {
-                    ["Compiling"] = compilerNesting > 0 ? 0.5  /* anything over 0 indicates sim compile in progress */ : 0,
-                    ["Solving"] = solverNesting > 0 ? 0.5 /* anything over 0 indicates sim solve in progress */ : 0,
-                    ["Revision"] = simulation.Revision
-                };
+                    // Values are 0.5 or 0 rather than the counts, so readers see only whether an
+                    // activity is in progress.
+                    simulationActivities = new Dictionary<string, object>
+                    {
+                        ["Compiling"] = compilerNesting > 0 ? 0.5  /* anything over 0 indicates sim compile in progress */ : 0,
+                        ["Solving"] = solverNesting > 0 ? 0.5 /* anything over 0 indicates sim solve in progress */ : 0,
+                        ["Revision"] = simulation.Revision
+                    };
 
-                lastReadSimRevision = simulation.Revision;
+                    lastReadSimRevision = simulation.Revision;
+                }
+
+                return (dynamic)simulationActivities;
             }
-
-            return (dynamic)simulationActivities;
         }
 
         /// <summary>
@@ -177,7 +180,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
 
                 // Both counters zero after a change means an activity just finished; the pending
                 // test task completes and a fresh one waits for the next finish.
-                if (compilerNesting == 0 && solverNesting == 0) // this means one was 1 and other was 0 before, so it was a finish
+                if ((compilingIncrement.HasValue || solverIncrement.HasValue) && compilerNesting == 0 && solverNesting == 0) // this means one was 1 and other was 0 before, so it was a finish
                 {
                     nextSolveForTest?.SetResult(true);
                     nextSolveForTest = new TaskCompletionSource<bool>();
