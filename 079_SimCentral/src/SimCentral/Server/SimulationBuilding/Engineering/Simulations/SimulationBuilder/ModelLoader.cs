@@ -299,7 +299,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
                 // used only when that kernel is this submodel's first element, one of its models
                 // or one of its ports, because the same path text can name a kernel under a
                 // different submodel.
-                if (cache.TryGetValue(modelName, out targetOwner))
+                if (submodel != null && cache.TryGetValue(modelName, out targetOwner))
                 {
                     // For now, we make sure we are cheating in the right scenario.
                     // The reason is that I was getting too many weird errors, and was trying to make sure
