@@ -4,6 +4,7 @@ using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -76,8 +77,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
 
             var typeElementVal = typeElement.Value;
 
-            // Parameter must be assigned on the setter before this call; it is cleared afterwards
+            // The given parameter is assigned on the setter for this call; it is cleared afterwards
             // so a stale parameter is never reused.
+            parameterPropertySetter.Parameter = (IInternalParameterInstance)parameter;
             parameterPropertySetter.SetParameterType(typeElementVal);
             parameterPropertySetter.Parameter = null;
         }
@@ -222,9 +224,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             if (valueElement == null)
                 return null;
 
-            // Parsing uses the current culture, so a decimal separator that differs from the
-            // file's can fail and leave the value unset.
-            if (double.TryParse(valueElement.Value, out var doubleFromXml))
+            // Parsing uses the invariant culture, so the file's period decimal separator is read
+            // the same on every server.
+            if (double.TryParse(valueElement.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var doubleFromXml))
             {
                 return doubleFromXml;
             }
