@@ -119,10 +119,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             using (var reader = new StringReader(dataElement.Value))
             {
                 var line = reader.ReadLine();
-                // Reading stops at the first blank or whitespace-only line, so any commands after
-                // an empty line are never loaded.
-                while (!string.IsNullOrWhiteSpace(line))
+                // Blank or whitespace-only lines are skipped; reading continues to the end of the text.
+                while (line != null)
                 {
+                    if (string.IsNullOrWhiteSpace(line))
+                    {
+                        line = reader.ReadLine();
+                        continue;
+                    }
                     // The command is built and given its sequence before the line is checked, so a
                     // line with fewer than five fields still consumes a name and sequence step but
                     // is not added to Commands.
