@@ -56,13 +56,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
   
                 foreach (var item in library.Children)
                 {
-                    // Equation checks report to this per-item WorkInProgress, which is never sent,
-                    // while child-type validation reports to the shared wip that is sent below.
-                    WorkInProgress workInProgress = new WorkInProgress();
+                    // Equation checks and child-type validation both report to the shared wip
+                    // that is sent below.
                     LmModelBase model = item as LmModelBase;
                     if (model != null)
                     {
-                        ModelEquationMethods.CheckEquations(model.EquationDictionary, workInProgress);
+                        ModelEquationMethods.CheckEquations(model.EquationDictionary, wip);
                         ModelParameterMethods.ValidateModelChildTypes(model, wip);
                         SimManager.CompileAndAnalyzeSimObject(lams, model);
                     }
