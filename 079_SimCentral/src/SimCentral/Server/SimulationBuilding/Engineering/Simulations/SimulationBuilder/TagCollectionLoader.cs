@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -183,29 +184,29 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
       if (tagScreenedValue != null)
       {
         // Unparsable numbers load as 0 rather than failing, since TryParse sets the out value to
-        // 0. Parsing uses the current culture, not invariant.
-        double.TryParse(tagScreenedValue.Value, out double scValue);
+        // 0. Parsing uses the invariant culture, not the current one.
+        double.TryParse(tagScreenedValue.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double scValue);
         tagMapping.TagScreenedValue = scValue;
       }
 
       var tagLastGoodValue = tagMappingElement.XPathSelectElement(TagMappingTagLastGoodValue, Namespaces);
       if (tagLastGoodValue != null)
       {
-        double.TryParse(tagLastGoodValue.Value, out double lgValue);
+        double.TryParse(tagLastGoodValue.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double lgValue);
         tagMapping.TagLastGoodValue = lgValue;
       }
       
       var tagMinValue = tagMappingElement.XPathSelectElement(TagMappingTagMinimumValue, Namespaces);
       if (tagMinValue != null)
       {
-        double.TryParse(tagMinValue.Value, out double minValue);
+        double.TryParse(tagMinValue.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double minValue);
         tagMapping.TagMinimumValue = minValue;
       }
 
       var tagMaxValue = tagMappingElement.XPathSelectElement(TagMappingTagMaximumValue, Namespaces);
       if (tagMaxValue != null)
       {
-        double.TryParse(tagMaxValue.Value, out double maxValue);
+        double.TryParse(tagMaxValue.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double maxValue);
         tagMapping.TagMaximumValue = maxValue;
       }
 
