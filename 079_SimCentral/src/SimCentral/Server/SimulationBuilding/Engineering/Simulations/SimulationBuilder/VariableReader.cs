@@ -333,7 +333,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations.Simulatio
             // An empty Specified element means fixed; otherwise the text must parse as an XML
             // boolean or the cast throws.
             if (string.IsNullOrEmpty(xmlSpecified.Value)) {
-                this.variablePropertySetter.SetFixed(variable, string.Empty, true);
+                this.variablePropertySetter.SetFixed(variable, mode?.Value ?? string.Empty, true);
             } else {
                 this.variablePropertySetter.SetFixed(variable, mode?.Value ?? string.Empty, (bool)xmlSpecified);
             }
