@@ -26,6 +26,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         private volatile Thread thread;
         private volatile bool running;
         private readonly object cancellationTokenOperation = new object();
+        private readonly object threadOperation = new object();
         private CancellationTokenSource waitCancellationTokenSource;
 
         #endregion
@@ -60,16 +61,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         /// </summary>
         public void Start()
         {
-            running = true;
-
-            if (thread == null)
+            lock (threadOperation)
             {
-                thread = new Thread(ActionRunDynamics)
-                {
-                    Name = "Sim Clock"
-                };
+                running = true;
 
-                thread.Start();
+                if (thread == null)
+                {
+                    thread = new Thread(ActionRunDynamics)
+                    {
+                        Name = "Sim Clock"
+                    };
+
+                    thread.Start();
+                }
             }
         }
 
@@ -99,10 +103,19 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         public Task<Saved> Stop()
         {
             var result = Task.FromResult(default(Saved));
-            running = false;
-            if (thread != null)
+            var stopped = false;
+            lock (threadOperation)
             {
-                thread = null;
+                running = false;
+                if (thread != null)
+                {
+                    thread = null;
+                    stopped = true;
+                }
+            }
+
+            if (stopped)
+            {
                 result = result.With(simulation.SimulationDynamic.OnTimerStop());
             }
 
@@ -137,7 +150,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 {
                     simulation.SimulationDynamic.SampleInitialStateData();
 
-                    while (running)
+                    while (running && thread == Thread.CurrentThread)
                     {
                         // The token is read on each tick, so a tick after
                         // CancelCurrentDynamicsWait gets the fresh, uncancelled source.
@@ -160,13 +173,32 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             catch (Exception exc)
             {
                 LogUtilities.WriteLine(exc.ToString());
+                lock (threadOperation)
+                {
+                    if (thread == Thread.CurrentThread)
+                    {
+                        running = false;
+                    }
+                }
             }
 
             // Runs on every exit, including after an exception, with the span from start time to
             // the current simulation time.
             WritePerformanceReport(startTime, simulation.Time.Value, simulation.IsFastTime);
 
-            thread = null;
+            lock (threadOperation)
+            {
+                if (thread == Thread.CurrentThread)
+                {
+                    thread = null;
+                    // A Start that arrived after the loop left its while still saw this thread, so
+                    // the loop is started again here.
+                    if (running)
+                    {
+                        Start();
+                    }
+                }
+            }
         }
 
         private static void WritePerformanceReport(double startTime, double endTime, bool isFastTime)
