@@ -1101,6 +1101,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
             if (uniqueId == -1)
             {
                 //we don't want to add duplicated points
+                uniqueId = this.simulation.GetNextObjectCount();
                 this.DataHistory.AddPoint(new NewPoint(m, -1, (short)index, varName, _param.ObjectId, uniqueId, param));
             }
         }
