@@ -47,17 +47,28 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 // The session is registered before the load so the loader can find it.
                 simManager.AddSessionToSimulationSession(sessionId, sim);
 
-                LoadSimulation(sessionId, sim, element);
+                bool loaded = false;
+                try
+                {
+                    LoadSimulation(sessionId, sim, element);
+                    loaded = true;
+                }
+                finally
+                {
+                    if (!loaded)
+                    {
+                        var failed = simManager.Simulations.FirstOrDefault(a => a.Item1 == sim);
+                        if (failed != null)
+                        {
+                            simManager.Simulations.Remove(failed);
+                            failed.Item2.Clear();
+                        }
+                    }
+                }
 
-                if (sim == null)
+                if (!simManager.Simulations.Any(a => a.Item1 == sim))
                 {
                     // something went wrong during load, and the simulation has been removed
-                    var tuple = simManager.Simulations.FirstOrDefault(a => a.Item1 == sim);
-                    if (tuple != null)
-                    {
-                        simManager.Simulations.Remove(tuple);
-                        tuple.Item2.Clear();
-                    }
                     return null;
                 }
                 
