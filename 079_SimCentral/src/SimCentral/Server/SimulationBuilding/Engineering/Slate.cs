@@ -75,8 +75,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
       public Slate(ISimObject owner, string name, Slate source, ItemTypes itemType)
          : this(owner, name, itemType)
       {
-         // The name is taken from the source, so the name argument passed in is overwritten.
-         Name = source.Name;
+         // The name comes from the name argument; the other members are taken from the source.
+         Name = name;
          SlateType = source.SlateType;
          Category = source.Category;
          VariableTypes = source.VariableTypes;
@@ -125,9 +125,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering
       /// <returns></returns>
       public override ISimObject CopyItem(ISimObject parent, string newName)
       {
-         // The copy carries only the new name and default members, with no owner and no variables
-         // from this slate.
-         return new Slate(null, newName);
+         // The copy carries the new name, the given parent as owner, and the members of this slate.
+         return new Slate(parent, newName, this, SimObject.ItemTypes.Slate);
       }
 
       /// <summary>
