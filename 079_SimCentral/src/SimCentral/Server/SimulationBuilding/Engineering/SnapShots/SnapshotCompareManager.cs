@@ -176,7 +176,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
             if (param.IsGlobal
                 && simulation.GlobalsContainer.GlobalParametersRef.TryGetValue(param.Name, out var rootParams))
             {
-                addResult = string.Equals(paramName, rootParams[0].GetFullName(), StringComparison.OrdinalIgnoreCase);
+                addResult = addResult && string.Equals(paramName, rootParams[0].GetFullName(), StringComparison.OrdinalIgnoreCase);
             }
 
             return addResult;
