@@ -103,6 +103,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Snapshots
                 return Quality.Good;
             }
 
+            if (csvDataArray.Length < 8)
+            {
+                throw new IndexOutOfRangeException();
+            }
+
             tagNames.Add(csvDataArray[0]);
             variablePrimaryKeys.Add(csvDataArray[1]);
             tagValues.Add(GetNullableDouble(csvDataArray[2]));
