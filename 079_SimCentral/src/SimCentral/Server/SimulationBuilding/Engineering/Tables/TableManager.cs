@@ -527,8 +527,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Tables
       // dropped, so VariableCount can exceed this array's length.
       Variable[] variables = modelKernel.Variables.A?.Where(v => v.LmVariableType is not null).OrderBy(v => v.LmVariableType.SequenceId).ToArray();
 
-      // Indexing relies on VariableCount matching the filtered array length.
-      for (int i = 0; i < modelKernel.VariableCount; i++)
+      // Indexing is bounded by the filtered array length.
+      for (int i = 0; i < (variables?.Length ?? 0); i++)
       {
         ref Variable variable = ref variables[i];
         if (variable.IsFavorite)
