@@ -250,7 +250,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 }
 
                 // Check fluid type not electrolyte nrtl
-                if (FluidType?.ModelDisplayItemDictionary is null || FluidType.ModelDisplayItemDictionary != null && !string.Equals(FluidType.MethodDisplayItemDictionary["System"].TextValue, "Electrolyte NRTL", StringComparison.OrdinalIgnoreCase))
+                if (FluidType?.MethodDisplayItemDictionary is null || !FluidType.MethodDisplayItemDictionary.Contains("System") || !string.Equals(FluidType.MethodDisplayItemDictionary["System"].TextValue, "Electrolyte NRTL", StringComparison.OrdinalIgnoreCase))
                 {
                     // An accepted fluid rebuilds the component list. That can clear a selected
                     // first or second component that the new fluid does not contain.
