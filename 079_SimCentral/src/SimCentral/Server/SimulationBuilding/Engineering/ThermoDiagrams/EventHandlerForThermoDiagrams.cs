@@ -42,15 +42,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         public void OnModelRenamed(IModelInstance modelInstance, string oldName, ISimulationInternal simulation)
         {
             // The result is null when simulation is null or the main flowsheet is not a NewCode
-            // Flowsheet. Dereferencing it in the loops below would then throw for a connector
-            // rename.
+            // Flowsheet. The loops below are then skipped for a connector rename.
             var simInternal = simulation?.MainIFlowsheet as Flowsheet;
 
             var modelType = (modelInstance as Submodel)?.SourceModelType as ILmModelBase;
             // A rename counts as a connector rename when the submodel's source type is a
             // connection model, or when the instance itself is a port connector. Other renames are
             // ignored.
-            if ((modelType != null && modelType.IsConnectionModel) || modelInstance is IPortConnector)
+            if (simInternal != null && ((modelType != null && modelType.IsConnectionModel) || modelInstance is IPortConnector))
             {
                 foreach (var heatCurve in simInternal.HeatCurves)
                 {
