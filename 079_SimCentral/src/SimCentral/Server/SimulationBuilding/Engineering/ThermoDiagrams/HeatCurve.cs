@@ -1620,10 +1620,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 }
                 else
                 {
-                    connectionZ = ((IModelBase)startingConnectionModel.GetPorts().OfType<IPortInstance>().FirstOrDefault(x => x.Direction == DirectionType.In)).GetFirstOrDefaultVariable("z");
+                    connectionZ = ((IModelBase)startingConnectionModel.GetPorts().OfType<IPortInstance>().FirstOrDefault(x => x.Direction == DirectionType.In))?.GetFirstOrDefaultVariable("z");
                 }
 
-                copyCompositionFromStartingConnectionModel(fluidTypeSize, connectionZ);
+                // Without an inbound port or a z variable there is no composition to copy.
+                if (connectionZ != null)
+                {
+                    copyCompositionFromStartingConnectionModel(fluidTypeSize, connectionZ);
+                }
             }
         }
 

@@ -611,8 +611,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 }
 
                 // connectionZ can still be null here, for example when there is no outlet port or
-                // no z variable, and the copy below dereferences it.
-                this.CopyCompositionFromConnectionModel(fluidTypeSize, connectionZ);
+                // no z variable, and then no composition is copied.
+                if (connectionZ != null)
+                {
+                    this.CopyCompositionFromConnectionModel(fluidTypeSize, connectionZ);
+                }
             }
         }
 
