@@ -186,8 +186,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Plot2D
                 prefix += indexValue.ToString() + ".";
             }
 
-            // Metadata is read without a null check here, unlike the caller's SkipFromPlot test.
-            if (result.Metadata.TryGetValue(prefix + series.PlotTitle, out var title))
+            // Metadata may be null here, as the caller's SkipFromPlot test allows.
+            if (result.Metadata != null && result.Metadata.TryGetValue(prefix + series.PlotTitle, out var title))
             {
                 fallbackSeriesName = title;
             }
@@ -272,7 +272,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams.Plot2D
             SolutionEngine.SolutionEngine.ICurveResult result)
         {
             var fallbackSeriesName = result.DefaultTitle;
-            if (result.Metadata.TryGetValue("Title." + series.PlotTitle, out var title))
+            if (result.Metadata != null && result.Metadata.TryGetValue("Title." + series.PlotTitle, out var title))
             {
                 fallbackSeriesName = title;
             }
