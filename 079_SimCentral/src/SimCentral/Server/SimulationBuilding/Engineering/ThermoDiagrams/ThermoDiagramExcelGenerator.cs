@@ -434,10 +434,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             // The label column is placed two columns past the property columns. That leaves one
             // column (PropertyItems.Count + 1) as a gap, and the gap keeps its existing style.
             var singlePointsColumn = curveResult.PropertyItems.Count + 2;
-            // The point index is added to the first data row without any correction for the
-            // removed row. A point after the removed row therefore lands one row lower than its
-            // data.
-            var singlePointsRow = initialRow + int.Parse(pointAttribute.Value, CultureInfo.InvariantCulture);
+            // The point index is added to the first data row, less one for a point after the
+            // removed row, so it lands on the same row as its data.
+            var pointIndex = int.Parse(pointAttribute.Value, CultureInfo.InvariantCulture);
+            var firstAttributes = curveResult.PropertyItems[0].Attributes;
+            var removedPoint = firstAttributes.TryGetValue("SinglePoint.Fluid Starting Value", out var removedIndex) || firstAttributes.TryGetValue("SinglePoint.Operating Point", out removedIndex)
+                ? int.Parse(removedIndex, CultureInfo.InvariantCulture)
+                : -1;
+            var singlePointsRow = initialRow + pointIndex - (removedPoint >= 0 && pointIndex > removedPoint ? 1 : 0);
             // The cells from PropertyItems.Count up to the label column are created here because
             // the row was built only as wide as PropertiesData.Count.
             CreateCells(worksheet, singlePointsRow, curveResult.PropertyItems.Count, singlePointsColumn);
@@ -754,7 +758,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                     value = UomConverter.Convert(displayUnits, internalUnits, value.Value, variable);
                 }
 
-                this.FuildSheetExcelUtilities.SetValue(value.Value, fluidDataWorksheet.GetRow(cellRow).GetCell(1));
+                if (value != null)
+                {
+                    this.FuildSheetExcelUtilities.SetValue(value.Value, fluidDataWorksheet.GetRow(cellRow).GetCell(1));
+                }
+
                 fluidDataWorksheet.GetRow(cellRow).GetCell(1).CellStyle = this.stylesForThermoDiagramExcelGenerator[ValuesBackgroundStyle];
             }
         }
@@ -767,7 +775,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
         /// <returns>An integer value.</returns>
         private int AddContentToFluidDataExcelSheet(ISheet fluidDataWorksheet, int compositionRow)
         {
-            var resultNumberOfFluidComponent = 2;
+            var resultNumberOfFluidComponent = compositionRow - 1;
 
             // The method name replaces "Not available". Without a "System" method, the fluid type
             // name is shown instead and no composition is written.
@@ -825,8 +833,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
                 this.FuildSheetExcelUtilities.SetValue(this.diagram.FluidType.Name, fluidDataWorksheet.GetRow(1).GetCell(1));
             }
 
-            // The value returned is one row past the last component. With no components it is 3,
-            // which leaves a blank row as a gap.
+            // The value returned is one row past the last component. With no components it is
+            // compositionRow, which leaves a blank row as a gap.
             resultNumberOfFluidComponent++;
             return resultNumberOfFluidComponent;
         }
