@@ -36,11 +36,16 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             GraphicalDataImportExportMethods.AssembleGdStringProperties(thermoDiagram, ns, labelXElement, "Offset", "Offset");
 
             // The label is appended to graphicalDataElement after that element may already have
-            // been attached to the diagram element, so an empty GraphicData stays omitted even
-            // when label text exists.
+            // been attached to the diagram element, so GraphicData is attached here if label text
+            // is all it holds.
             if (!string.IsNullOrEmpty(labelXElement.Value))
             {
                 graphicalDataElement.Add(labelXElement);
+            }
+
+            if (graphicalDataElement.Parent == null && !string.IsNullOrEmpty(graphicalDataElement.Value))
+            {
+                thermoDiagramXElement.Add(graphicalDataElement);
             }
         }
 
