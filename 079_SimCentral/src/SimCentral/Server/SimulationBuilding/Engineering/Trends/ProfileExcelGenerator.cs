@@ -133,8 +133,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             var chartRowStartIndex = dataPoints.Count * 2 + 2;
             var chartRowEndIndex = 20;
             var chartColumnIndex = 1;
-            // This guard also protects the Min() calls below. Min() throws on an empty list, and
-            // the coordinate lists are only filled when series hold values.
+            // The Min() calls below fall back to 0 when an axis's coordinate list is empty, since
+            // the lists are only filled when series hold values.
             if (dataPoints.Count > 0 && dataPoints[0].Count > 0)
             {
                 if (leftChartDataPoints.Count > 0)
@@ -145,8 +145,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                     leftChart.SetTitle(chartTitle);
                     // Flooring lowers the axis start to a whole number at or below the smallest
                     // value. For example, 2.7 becomes 2 and -0.3 becomes -1.
-                    minLeftXCoordinate = Math.Floor(leftXAxisMinCoordinates.Min());
-                    minLeftYCoordinate = Math.Floor(leftYAxisMinCoordinates.Min());
+                    minLeftXCoordinate = Math.Floor(leftXAxisMinCoordinates.DefaultIfEmpty(0).Min());
+                    minLeftYCoordinate = Math.Floor(leftYAxisMinCoordinates.DefaultIfEmpty(0).Min());
                     AddChart(worksheet, leftChartDataPoints, leftChart, leftChartColumnIndex, minLeftXCoordinate, minLeftYCoordinate);
                 }
 
@@ -160,8 +160,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                     var rightAnchor = drawing.CreateAnchor(0, 0, 0, 0, chartRowStartIndex, chartColumnIndex, chartRowStartIndex + 9, chartRowEndIndex);
                     var rightChart = drawing.CreateChart(rightAnchor);
                     rightChart.SetTitle(chartTitle);
-                    minRightXCoordinate = Math.Floor(rightXAxisMinCoordinates.Min());
-                    minRightYCoordinate = Math.Floor(rightYAxisMinCoordinates.Min());
+                    minRightXCoordinate = Math.Floor(rightXAxisMinCoordinates.DefaultIfEmpty(0).Min());
+                    minRightYCoordinate = Math.Floor(rightYAxisMinCoordinates.DefaultIfEmpty(0).Min());
                     AddChart(worksheet, rightChartDataPoints, rightChart, rightChartColumnIndex, minRightXCoordinate, minRightYCoordinate);
                 }
             }
