@@ -471,11 +471,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
         /// <param name="newVariableName">New name of the variable.</param>
         public void ProcessFlowSheetVariableName(string existingVariableName, string newVariableName)
         {
-            // Unlike a model rename, the X variable is left unchanged here.
+            // As with a model rename, the X variable is renamed too.
             foreach (var item in this.VariableItems)
             {
                 item.Rename(existingVariableName, newVariableName, false);
             }
+
+            this.XAxisVariableItem?.Rename(existingVariableName, newVariableName, false);
         }
         #endregion
 
