@@ -306,13 +306,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             {
                 // An indexed name such as "Reactor[0]" is swapped for the matching array element,
                 // compared by its full name with the index. If no element has that name, nextModel
-                // becomes null but true is still returned, so the caller's HasElements check gets
-                // a null model.
+                // becomes null and false is returned, so the caller stops resolving the path.
                 if (!String.IsNullOrEmpty(nameWithIndex) && nextModel.AllArrayElements != null)      // e.g. "Reactor[0]"
                 {
                     nextModel = nextModel.AllArrayElements.FirstOrDefault(a => a.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
                 }
-                return true;
+                return nextModel != null;
             }
 
             // From here are the searching against paths, i.e. CachedReferenceName, which are not matching any of the following:
