@@ -24,12 +24,18 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
 
 
         /// <summary>
-        /// Copies keep only the base state; axis name, title, range and flags start at their
-        /// defaults.
+        /// Copies keep the base state together with the axis name, title, range and flags of
+        /// the source.
         /// </summary>
         internal TrendAxis(ISimObject owner, string name, TrendAxis source)
             : base(owner, name, source, ItemTypes.PlotAxis)
         {
+            AxisName = source.AxisName;
+            AxisTitle = source.AxisTitle;
+            Auto = source.Auto;
+            Min = source.Min;
+            Max = source.Max;
+            Flipped = source.Flipped;
         }
 
         public override string Description { get { return String.Empty; } set { } }
@@ -85,7 +91,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
         }
         public Dictionary<string, double> GetAxisDoubles()
         {
-            // Flipped is settable through SetAxis but is not exported here.
+            // Flipped is settable through SetAxis and is exported with the flags in GetAxisBools.
             return new Dictionary<string, double>()
             {
                 {"Max", Max},
@@ -96,7 +102,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
         {
             return new Dictionary<string, bool>()
             {
-                {"Auto", Auto}
+                {"Auto", Auto},
+                {"Flipped", Flipped}
             };
         }
     }
