@@ -107,7 +107,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             // OrderBy on a bool is stable and false sorts first, so left-axis series keep their
             // order and precede right-axis ones; the column index passed to AddChart relies on
             // this order.
-            trendTimeSeriesCollection = trendTimeSeriesCollection.OrderBy(x => x.Axis == "R").ToList();
+            trendTimeSeriesCollection = trendTimeSeriesCollection.OrderBy(x => !x.Axis.Equals("L", StringComparison.OrdinalIgnoreCase)).ToList();
 
             Snapshot defaultSnapshot = simulation.FindSnapshot("$DefaultSnapshot");
             // History is applied to the default snapshot before the sample collection is read, so
@@ -183,9 +183,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                 if (simulation.Time.Value > trend.TimeSpan)
                 {
                     timeAxisStartValue = simulation.Time.Value - trend.TimeSpan;
-                    // FindIndex returns -1 if no sample is later than the start value, which
-                    // shifts the chart range up one row.
-                    timeAxisStartIndex = timeIntervalSeriesLeftAXis[0].FindIndex(x => x > timeAxisStartValue);
+                    // FindIndex returns -1 if no sample is later than the start value; the range
+                    // then starts at the first data row.
+                    timeAxisStartIndex = Math.Max(0, timeIntervalSeriesLeftAXis[0].FindIndex(x => x > timeAxisStartValue));
                 }
 
                 if(timeIntervalSeriesLeftAxisLeftAXis.Count > 0)
@@ -375,9 +375,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
             while (currentTime <= maxTimeValueInHistory)
             {
                 timeIntervals.Add(currentTime);
-                // Rounding to 6 decimals before each step stops repeated addition error from
+                // Rounding to 6 decimals after each step stops repeated addition error from
                 // drifting the interval, so 0.1 steps stay at 0.1, 0.2, 0.3.
-                currentTime = Math.Round(currentTime, 6) + trend.ExcelTimeInterval;
+                currentTime = Math.Round(currentTime + trend.ExcelTimeInterval, 6);
             }
             return timeIntervals;
         }
