@@ -131,7 +131,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends
                 // side if that side is free. Otherwise, when the unit is shared, the unit change
                 // is undone and the message is rewritten to the old unit.
                 if (similarDisplayUnitItemCount == 2 && !IsAxisInUse(oldAxis))
-                    itemMsg.Strings.Add("Axis", oldAxis);
+                    itemMsg.Strings["Axis"] = oldAxis;
                 else if (similarDisplayUnitItemCount >= 2) //axis switch not allowed
                 {
                     trendTimeSeries.DisplayUnit = oldDisplayUnit;

@@ -136,6 +136,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
             if (doubleProperties != null) {
                 // The value read for "Size" is thrown away; the call has no effect on this series.
                 Plot.Unmarshal("Size", doubleProperties, -1.0);
+                Min = Plot.Unmarshal("Min", doubleProperties, Min);
+                Max = Plot.Unmarshal("Max", doubleProperties, Max);
             }
             if (boolProperties != null) {
                 Auto = Plot.Unmarshal("Auto", boolProperties, Auto);
@@ -158,12 +160,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
         /// <param name="stringProperties"> string properties </param>
         private void UpdateTrendTimeSeriesFromStringProperties(Dictionary<string, string> stringProperties) {
             if (stringProperties != null) {
-                Axis = Plot.Unmarshal("Axis", stringProperties, Axis);
                 // Read with a null default so that a missing DisplayUnit means no change.
                 string displayUnit = Plot.Unmarshal<string>("DisplayUnit", stringProperties, null);
-                // Must run before SeriesColor is read; it may add an "Axis" entry, but Axis was
-                // already read above, so that entry does not change Axis during this call.
+                // Must run before Axis and SeriesColor are read; it may set an "Axis" entry,
+                // which is then read into Axis below.
                 CheckAndUpdateAxisStringProperties(stringProperties, displayUnit);
+                Axis = Plot.Unmarshal("Axis", stringProperties, Axis);
                 SeriesColor = Plot.Unmarshal("SeriesColor", stringProperties, SeriesColor);
             }
         }
@@ -182,9 +184,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
                 string newAxis = Axis == "L" ? "R" : "L";
                 DisplayUnit = newDisplyUnit;
                 if (itemsWithSimilarUomCount == 2 && trend.IsAxisInUse(newAxis) == false) {
-                    // Dictionary.Add throws if the caller's dictionary already holds "Axis", and
+                    // The indexer replaces any "Axis" the caller's dictionary already holds, and
                     // it changes the dictionary the caller passed in.
-                    stringProperties.Add("Axis", newAxis);
+                    stringProperties["Axis"] = newAxis;
                 }
 
             }
