@@ -62,6 +62,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Trends {
             // settings kept.
             TrendTimeSeries removedTrendTimeSeries = trend.RemoveTrendTimeSeries(oldFullName);
             if (removedTrendTimeSeries != null) {
+                AddRemovedItemToWork(workInProgress, removedTrendTimeSeries);
                 AddNewTrendTimeSeriesToWork(workInProgress, newFullName, trend, removedTrendTimeSeries);
             }
         }
