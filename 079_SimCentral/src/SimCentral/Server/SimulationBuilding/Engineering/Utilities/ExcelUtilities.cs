@@ -132,9 +132,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Utilities
             for (var index=0;index<this.maxNumberOfCharacterPerColumn.Length;index++)
             {
                 var width = defaultWidth;
-                // headerFont is indexed by column index but sized by the list length, so a header
-                // column index must be below headerFontColumns.Length.
-                var font = headerFontColumns.Any(a=>a.Equals(index)) ? headerFont[index] : defaultFont;
+                // headerFont holds one font per listed header column, looked up by the column's
+                // position in headerFontColumns.
+                var font = headerFontColumns.Any(a=>a.Equals(index)) ? headerFont[Array.IndexOf(headerFontColumns, index)] : defaultFont;
 
                 var constructingStringSize = graphics.MeasureString(this.maxNumberOfCharacterPerColumn[index], font);
                 if (constructingStringSize.Width > 0)
@@ -146,6 +146,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Utilities
 
                 // NPOI column widths are in 1/256 of a character width.
                 this.worksheet.SetColumnWidth(index, width * 256);
+            }
+
+            graphics.Dispose();
+            image.Dispose();
+            defaultFont.Dispose();
+            foreach (var f in headerFont)
+            {
+                f.Dispose();
             }
         }
     }
