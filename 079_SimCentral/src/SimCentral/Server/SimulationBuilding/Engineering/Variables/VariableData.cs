@@ -155,6 +155,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
          // owner's solver variable.
          CreateSolnVariable( source.Owner );
          solverVariable.VarTypeAttribute = source.VarTypeAttribute;
+         solverVariable.Fixed = IsSpecified;
          solverVariable.Precision = source.SolverVariable.Precision;
 
          solverVariable.SolvedStatus = source.SolverVariable.SolvedStatus;
