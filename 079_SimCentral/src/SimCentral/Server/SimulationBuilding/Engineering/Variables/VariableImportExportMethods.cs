@@ -756,7 +756,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
                     // Unrecognised modes set the variable's general IsSpecified instead of a
                     // per-mode flag.
                     LoadFromXmlSpecifiedForBackwardCompatibility(xmlSpecified, variable);
-                    break;
+                    return;
             }
 
             // first, get spec set information.
