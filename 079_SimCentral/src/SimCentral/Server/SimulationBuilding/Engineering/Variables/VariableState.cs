@@ -1332,11 +1332,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
         /// <summary> helper function to reset variable value to default </summary>
         public void ClearValue()
         {
-            // Once set, the guard makes every later ClearValue call a no-op.
+            // While set, the guard makes a re-entrant ClearValue call a no-op.
             if (clearingValue)
             {
                 return;
             }
+            clearingValue = true;
             //clear this value of state data
             //clear this value of the var instant..
             VarData.ClearValue();
