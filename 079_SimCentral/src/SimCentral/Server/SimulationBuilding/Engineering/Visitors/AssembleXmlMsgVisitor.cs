@@ -305,7 +305,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
             }
 
             // A zero or negative SequenceId is left out. That child then keeps its place in
-            // AssembleXmlMsgElementBySequence only when no sibling has a SequenceId.
+            // AssembleXmlMsgElementBySequence only when no sibling has a SequenceId, and
+            // otherwise comes before the siblings that have one.
             if (simObject.SequenceId > 0)
             {
                 var sequenceId = new XElement(ns + "SequenceId", simObject.SequenceId);
@@ -631,9 +632,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
 
         private static IEnumerable<XElement> GetElementBySequence(XElement varelement, XNamespace ns)
         {
-            return varelement.Elements().Where(item => item.Element(ns + "SequenceId") != null
-                && item.Element(ns + "SequenceId").Value != null).OrderBy(
-                    item => int.Parse(item.Element(ns + "SequenceId").Value, CultureInfo.InvariantCulture));
+            return varelement.Elements().OrderBy(
+                    item => item.Element(ns + "SequenceId") == null
+                        ? 0
+                        : int.Parse(item.Element(ns + "SequenceId").Value, CultureInfo.InvariantCulture));
         }
 
         private void AssembleXmlMsgGraphics(GraphicalContainer graphicalContainer, bool isPort)
