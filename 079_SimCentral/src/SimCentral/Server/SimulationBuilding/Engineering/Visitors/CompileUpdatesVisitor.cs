@@ -469,6 +469,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                 // Only the From end is looked at. Connectors without a From port keep their
                 // current line thickness, color and style.
                 ModelBase fromMainFlowsheetChild = GetMainFlowsheetChild(model, model.FromPort);
+                if (fromMainFlowsheetChild == null)
+                {
+                    return;
+                }
                 //Connector Width
                 if (!string.IsNullOrEmpty(fromMainFlowsheetChild.PortLineThickness))
                 {
