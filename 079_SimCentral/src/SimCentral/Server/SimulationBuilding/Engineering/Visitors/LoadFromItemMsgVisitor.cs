@@ -229,10 +229,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
                 if (this.message.Strings.TryGetValue("SetSlate", out string strSetSlate))
                 {
                     SimManager.LogUserCommand(simulation, "UOM slate changed to " + strSetSlate);
-                    // The current updateCount is passed in and the returned value is added to it,
-                    // so the existing count is included twice when UpdateSlate returns a running
-                    // total.
-                    this.updateCount += simulation.UpdateSlate(message, this.updateCount, strSetSlate);
+                    // UpdateSlate returns the count it is given plus its own change, so it is
+                    // given 0 and the result is added to updateCount.
+                    this.updateCount += simulation.UpdateSlate(message, 0, strSetSlate);
                     simulation.Revision += 1;
                 }
             }
@@ -363,11 +362,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
             {
                 foreach (var kvp in this.message.Strings)
                 {
-                    // The fixed slate properties are skipped. Dictionary.Add throws if a variable
-                    // type key already exists on the slate.
+                    // The fixed slate properties are skipped. A variable type key that already
+                    // exists on the slate is overwritten.
                     if (IsProperty(kvp.Key) == false)
                     {
-                        slate.VariableTypes.Add(kvp.Key, kvp.Value);
+                        slate.VariableTypes[kvp.Key] = kvp.Value;
                     }
                 }
             }
@@ -380,9 +379,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
         {
             if (this.message.Bools != null)
             {
-                // LoadBools returns the running total it was given plus its own changes, and that
-                // total is added on top of updateCount.
-                this.updateCount += LoadBools(trend, this.message, this.updateCount);
+                // LoadBools returns the count it was given plus its own changes, so it is given
+                // 0 and the result is added to updateCount.
+                this.updateCount += LoadBools(trend, this.message, 0);
             }
             
             if (this.message.Doubles != null)
@@ -395,7 +394,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors
             {
                 // Every string key is counted, including keys that no case in LoadStrings
                 // recognises.
-                this.updateCount += LoadStringsFromMessage(trend, this.message.Strings, this.updateCount);
+                this.updateCount += LoadStringsFromMessage(trend, this.message.Strings, 0);
             }
         }
 
