@@ -41,7 +41,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkPr
                ++propertyCount;
             }
 
-            ((EquationInstance)equation).CheckEquationInModelInstance();
+            var equationInstance = equation as EquationInstance;
+            if (equationInstance != null)
+            {
+               equationInstance.CheckEquationInModelInstance();
+            }
             // Receives the count so far, which is 0 or 1 depending only on whether Formula was
             // present.
             UpdateVariablesIfSolveSufficiencyIsOff(equation, propertyCount);
