@@ -342,9 +342,11 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Visitors.UnitOfWorkPr
 
                     parameter.SetValueByUserPropagate(messageValue);
 
-                    // Only the double path calls this and does not refresh the badge colour,
-                    // unlike the int path.
+                    // Only the double path calls this; the badge colour is then refreshed as on
+                    // the int path.
                     parameter.SetIsModifiedWhenSolveSufficiencyModeOff();
+
+                    parameter.UpdateBadgeColor();
 
                     updateCount++;
                 }
