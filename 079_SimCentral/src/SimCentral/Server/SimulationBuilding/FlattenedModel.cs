@@ -261,11 +261,11 @@ namespace SimCentral.Server.SimulationBuilding
             this.reverseFreeNonOrphanVariables.Clear();
             this.variableNameToIndex.Clear();
             this.stateVariablePairs.Clear();
-            this.freeOrphanVariables.Clear();
+            this.freeOrphanVariables?.Clear();
 
             this.globalVariableIndexesInEquation.Clear();
             this.globalVariableIndexesInEquationWithTornSolver.Clear();
-            this.orphanVariables.Clear();
+            this.orphanVariables?.Clear();
 
             this.ResetVariables();
             this.ResetSolnEquations();
@@ -437,9 +437,8 @@ namespace SimCentral.Server.SimulationBuilding
             }
             else
             {
-                // The strict > leaves out index VariableCount itself, even though that is the
-                // first tear slot.
-                if (index > this.VariableCount && index < this.variableValueBuilder.Count)
+                // Index VariableCount itself is the first tear slot, so it is included.
+                if (index >= this.VariableCount && index < this.variableValueBuilder.Count)
                 {
                     return string.Format("a tear variable at {0}", index);
                 }
@@ -978,6 +977,7 @@ namespace SimCentral.Server.SimulationBuilding
             this.variableNotifyStatus.Add(variable.NotifyStatus);
 
             this.allVariablesStatus.Add(variable.Fixed ? VariableStatus.Fixed : VariableStatus.Free);
+            this.solnVariablesCount++;
         }
 
         public void AddStateVariablePairs(int stateVariableIndex, int prevStateVariableIndex)
@@ -1074,13 +1074,13 @@ namespace SimCentral.Server.SimulationBuilding
 
                     externalEquation.Incidence = this.GetVariableIncidence_NewCode((ISolnEquationElement)externalEquation);
 
-                    // External equations never carry tear or derivative incidence.
-                    this.tearIncidence.Add(null);
-                    this.derIncidence.Add(null);
-                    this.incidenceOfVariablesInTearAndNonTear.Add(null);
-
                     if (externalEquation.Index >= 0)
                     {
+                        // External equations never carry tear or derivative incidence.
+                        this.tearIncidence.Add(null);
+                        this.derIncidence.Add(null);
+                        this.incidenceOfVariablesInTearAndNonTear.Add(null);
+
                         this.SolnEquations.Add(externalEquation);
                     }
                 }
