@@ -1172,7 +1172,10 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 						}
 					}
 
-					AddSessionToSimulationSession(sessionId, simulation);
+					if (simulation != null)
+					{
+						AddSessionToSimulationSession(sessionId, simulation);
+					}
 				}
 
 				return simulation;
@@ -1935,13 +1938,13 @@ namespace SimCentral.Server.SimulationBuilding.Managers
 			try
 			{
 				SaveXmlDocument(simulation.GetXDocForSave(), simulation.Name, SimulationRepositoryUtility.GetMetadata(simulation));
-				return Task.FromResult(Saved.No);
+				return Task.FromResult(Saved.Yes);
 			}
 			catch (Exception ex)
 			{
 				//Just log an error. More saving errors may pop up seemingly as soon as valid ones are fixed
-				LogUtilities.LogInfo("Type: {0}", ex.GetType());
-				return Task.FromResult(Saved.Yes);
+				LogUtilities.LogError(ex, "Failed to save simulation {0}.", simulation.Name);
+				return Task.FromResult(Saved.No);
 			}
 		}
 
