@@ -235,8 +235,8 @@ namespace SimCentral.Server.SimulationBuilding.Repository
         /// <returns>Restored Slate</returns>
         public static Slate ToSlate(this XElement element, [NotNull] ISimObject owner)
         {
-            // Name, Type and Description attributes must all be present, because the getters below
-            // read Attribute(...).Value directly and a missing attribute throws.
+            // Name and Type attributes must be present, because their getters below read
+            // Attribute(...).Value directly and a missing attribute throws.
             var slate = new Slate(owner, element.GetSlateName())
             {
                 SlateType = element.GetSlateType(),
@@ -258,7 +258,7 @@ namespace SimCentral.Server.SimulationBuilding.Repository
                 {
                     // If the text cannot be parsed, TryParse leaves the value at 0, and 0 is still
                     // assigned to the slate.
-                    double.TryParse(pBasisValue.Value, out var slatePressureBasisValue);
+                    double.TryParse(pBasisValue.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var slatePressureBasisValue);
                     slate.PBasisValue = slatePressureBasisValue;
                 }
 
@@ -277,7 +277,7 @@ namespace SimCentral.Server.SimulationBuilding.Repository
                 {
                     // As with the pressure basis, text that cannot be parsed restores an annual
                     // basis of 0.
-                    double.TryParse(pBasisValue.Value, out var annualBasisValue);
+                    double.TryParse(pBasisValue.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var annualBasisValue);
                     slate.AnnualBasisValue = annualBasisValue;
                 }
             }
@@ -388,7 +388,7 @@ namespace SimCentral.Server.SimulationBuilding.Repository
         /// <returns>The Slate description</returns>
         private static string GetSlateDiscription([NotNull] this XElement element)
         {
-            return element.Attribute(SlateDescriptionAttributeName).Value;
+            return (string)element.Attribute(SlateDescriptionAttributeName);
         }
 
         /// <summary>
