@@ -24,6 +24,7 @@ namespace SimCentral.Server.SimulationBuilding.Search
         private readonly Timer timer;
         private readonly int maxResult;
         private readonly int minimumInterval;
+        private readonly object queryLock = new object();
 
         public SearchManager(ISimulation simulation, int maxResult = 300, int minimumInterval = 100)
         {
@@ -64,24 +65,27 @@ namespace SimCentral.Server.SimulationBuilding.Search
 
         public void ReQuery()
         {
-            // The container is always cleared, so an empty query empties the results;
-            // ModelTypeMatch alone does not trigger a search.
-            searchContainer.Clear();
-            if (!string.IsNullOrEmpty(NameMatch) || 
-                !string.IsNullOrEmpty(ModelMatch) || 
-                !string.IsNullOrEmpty(TypeMatch) || 
-                SpecMatch.HasValue)
+            lock (queryLock)
             {
-                var candidates = from current in EnumerateParameterInstance().Concat(EnumerateVariableInstance()) 
-                                 where MatchQuery(current)
-                                 select current;
+                // The container is always cleared, so an empty query empties the results;
+                // ModelTypeMatch alone does not trigger a search.
+                searchContainer.Clear();
+                if (!string.IsNullOrEmpty(NameMatch) || 
+                    !string.IsNullOrEmpty(ModelMatch) || 
+                    !string.IsNullOrEmpty(TypeMatch) || 
+                    SpecMatch.HasValue)
+                {
+                    var candidates = from current in EnumerateParameterInstance().Concat(EnumerateVariableInstance()) 
+                                     where MatchQuery(current)
+                                     select current;
 
-                // Lazy evaluation stops enumerating once maxResult matches have been found.
-                candidates.Take(maxResult)
-                    .ForEach(VisitForAdd);
+                    // Lazy evaluation stops enumerating once maxResult matches have been found.
+                    candidates.Take(maxResult)
+                        .ForEach(VisitForAdd);
+                }
+
+                ((ISimObject)((ISimulationInternal)simulation).MainIFlowsheet).Revision++;
             }
-
-            ((ISimObject)((ISimulationInternal)simulation).MainIFlowsheet).Revision++;
         }
 
         public void SuggestQuery()
