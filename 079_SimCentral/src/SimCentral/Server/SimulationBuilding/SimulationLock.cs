@@ -51,13 +51,20 @@ namespace SimCentral.Server.SimulationBuilding
             var gotALock = lockObject.TryEnterReadLock(timeOut);
             // Only the first reader starts a measurement; it is kept open until the read count
             // drops back to zero.
-            if (gotALock && LogUtilities.DiagLock.IsDiagnosticFlagsOn && readLockMeasurement == null)
-                readLockMeasurement = (LogUtilities.DiagLock.Measure.Block(null, LockerProfiler + ".ReaderLock"));
+            if (gotALock && LogUtilities.DiagLock.IsDiagnosticFlagsOn)
+            {
+                lock (readMeasurementSync)
+                {
+                    if (readLockMeasurement == null)
+                        readLockMeasurement = (LogUtilities.DiagLock.Measure.Block(null, LockerProfiler + ".ReaderLock"));
+                }
+            }
 
             return gotALock;
         }
 
         private IDisposable readLockMeasurement;
+        private readonly object readMeasurementSync = new object();
         private IDisposable writeLockMeasurement;
         public object SyncRoot { get; } = new object();
         public object MainSimSync { get; } = new object();
@@ -73,10 +80,13 @@ namespace SimCentral.Server.SimulationBuilding
 
                 // Closes the shared read measurement only when the last reader leaves, so nested
                 // or concurrent readers share one block.
-                if (readLockMeasurement != null && lockObject.CurrentReadCount == 0)
+                lock (readMeasurementSync)
                 {
-                    readLockMeasurement.Dispose();
-                    readLockMeasurement = null;
+                    if (readLockMeasurement != null && lockObject.CurrentReadCount == 0)
+                    {
+                        readLockMeasurement.Dispose();
+                        readLockMeasurement = null;
+                    }
                 }
             }
         }
@@ -129,7 +139,8 @@ namespace SimCentral.Server.SimulationBuilding
             // Cleared before releasing, so DowngradeToRead and UpgradeToWrite become no-ops for
             // this thread once the mode ends.
             threadEnteredInDowngradeableMode = null;
-            ExitWrite();
+            if (lockObject.IsWriteLockHeld)
+                ExitWrite();
 
             // Must come after ExitWrite; releasing the upgradeable lock while still holding write
             // would throw.
