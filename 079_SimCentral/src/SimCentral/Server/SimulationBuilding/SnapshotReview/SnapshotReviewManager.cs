@@ -173,7 +173,9 @@ namespace SimCentral.Server.SimulationBuilding.SnapshotReview
                                 if (!variableComparer.ShouldSkipVariable(variable.Name, owner.ModelType, conditionVarVal))
                                     break;
 
-                                var conditionVarKey = string.Join(".", owner.GetSubmodelFullName(), owner.Variables.A[index].Name);
+                                var conditionVarKey = string.IsNullOrEmpty(owner.GetSubmodelFullName())
+                                    ? owner.Variables.A[index].Name
+                                    : string.Join(".", owner.GetSubmodelFullName(), owner.Variables.A[index].Name);
                                 if (!snapshot.Names.TryGetValue(conditionVarKey, out var snapRowIndex))
                                     break;
                                 // Parameters and user-set values in the snapshot cannot serve as
@@ -257,10 +259,10 @@ namespace SimCentral.Server.SimulationBuilding.SnapshotReview
 
         private static void LogMismatch(string name, string type, double expectedValue, double currentValue, bool isCsv, Action<string> appendLog)
         {
-            // The CSV row joins the doubles using the current culture, so with a comma decimal
-            // separator the columns shift.
+            // The CSV row joins the doubles using the invariant culture, so the decimal separator
+            // never clashes with the column separator.
             if(isCsv)
-                appendLog(string.Join(",", name, type, expectedValue, currentValue));
+                appendLog(string.Join(",", name, type, expectedValue.ToString(CultureInfo.InvariantCulture), currentValue.ToString(CultureInfo.InvariantCulture)));
             else
                 appendLog(string.Format(CultureInfo.InvariantCulture, "value mismatch : variable {0} is {1:G6} in simulation but {2:G6} in snapshot", name, currentValue, expectedValue));
         }
