@@ -30,7 +30,7 @@ namespace SimCentral.Server.SimulationBuilding.SnapshotReview
     {
         private IReadOnlyDictionary<string, VariableTolerance> toleranceDictionary; 
         /// <summary>
-        /// Below this magnitude of the simulated value, percent mode falls back to an absolute
+        /// Below this magnitude of the reference value, percent mode falls back to an absolute
         /// difference to avoid dividing by a near-zero value.
         /// </summary>
         const double ThresholdLimit = 0.0001;
@@ -165,9 +165,9 @@ namespace SimCentral.Server.SimulationBuilding.SnapshotReview
             if (TryGetVariableTolerance(variableName, modelType, out var varToTolerance))
             {
                 // Percent mode example: a value of 102 against a reference of 100 gives a diff of
-                // 2, compared against a tolerance in percent. A reference of 0 gives infinity or
-                // NaN, and NaN never exceeds the tolerance.
-                var diff = varToTolerance.Mode == "Percent" && Math.Abs(variableValue) >= ThresholdLimit
+                // 2, compared against a tolerance in percent. A reference below the threshold
+                // falls back to the absolute difference.
+                var diff = varToTolerance.Mode == "Percent" && Math.Abs(referenceValue) >= ThresholdLimit
                     ? Math.Abs((variableValue - referenceValue) / referenceValue) * 100
                     : Math.Abs(variableValue - referenceValue);
 
