@@ -215,8 +215,8 @@ public class SpecSetManager : ISpecSetManager
     {
         var index = isScalar ? -1 : arrayIndex;
         var key = new VariableObjIdArrayIndex(variableObjectID, index);
-        // Uses the current simulation mode, not the simulationMode parameter.
-        var specSetsOfCurrentMode = VariableSpecificationInfo[simulation.CurrentSimulationMode];
+        // Uses the simulationMode parameter, which may differ from the current simulation mode.
+        var specSetsOfCurrentMode = VariableSpecificationInfo[simulationMode];
         if (specSetsOfCurrentMode.ContainsKey(key))
         {
             specSetsOfCurrentMode.Remove(key);
