@@ -43,13 +43,13 @@ namespace SimCentral.Server.SimulationBuilding.UnitOfWorkStrategies
                 if (model.ModelTypePrimaryKey == null || model.ModelTypePrimaryKey.OriginalKey != unitOfWork.NameKey)
                     continue;
                 bool isAnalyzeAndSolveRequiredForDirty = false;
-                // Each pass overwrites the flag, so for one model only the last dirty item's
-                // result counts toward the total.
+                // Each pass adds to the flag, so any dirty item of one model that needs analyse
+                // and solve counts toward the total.
                 foreach (var dirtyItem in unitOfWork.DirtyItems)
                 {
                     // An item type that is not in the map throws KeyNotFoundException here rather
                     // than falling back to a re-solve.
-                    isAnalyzeAndSolveRequiredForDirty = SupportedUnitOfWorkDirtyItemTypeStrategies[dirtyItem.ItemType].ProcessDirtyItem(model, work, dirtyItem);
+                    isAnalyzeAndSolveRequiredForDirty |= SupportedUnitOfWorkDirtyItemTypeStrategies[dirtyItem.ItemType].ProcessDirtyItem(model, work, dirtyItem);
                 }
                 isAnalyzeAndSolveRequired |= isAnalyzeAndSolveRequiredForDirty;
             }
