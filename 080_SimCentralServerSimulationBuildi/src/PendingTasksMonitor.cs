@@ -12,22 +12,30 @@ namespace SimCentral.Server.SimulationBuilding.Interfaces
 
         private ManualResetEventSlim pendingCountEvent = new ManualResetEventSlim(true);
 
+        private readonly object countLock = new object();
+
         public void Increment()
         {
-            Interlocked.Increment(ref pendingCount);
-            // CompareExchange with 0 and 0 is used as an atomic read of the count.
-            if (Interlocked.CompareExchange(ref pendingCount, 0, 0) > 0)
+            lock (countLock)
             {
-                pendingCountEvent.Reset();
+                Interlocked.Increment(ref pendingCount);
+                // CompareExchange with 0 and 0 is used as an atomic read of the count.
+                if (Interlocked.CompareExchange(ref pendingCount, 0, 0) > 0)
+                {
+                    pendingCountEvent.Reset();
+                }
             }
         }
 
         public void Decrement()
         {
-            Interlocked.Decrement(ref pendingCount);
-            if (Interlocked.CompareExchange(ref pendingCount, 0, 0) == 0)
+            lock (countLock)
             {
-                pendingCountEvent.Set();
+                Interlocked.Decrement(ref pendingCount);
+                if (Interlocked.CompareExchange(ref pendingCount, 0, 0) == 0)
+                {
+                    pendingCountEvent.Set();
+                }
             }
         }
 
