@@ -54,6 +54,16 @@ namespace SimCentral.Server.Solver.Interfaces
             return this.IsSame(otherBlockId.Id, otherBlockId.ParentId);
         }
 
+        public override bool Equals(object obj)
+        {
+            return this.Equals(obj as BlockId);
+        }
+
+        public override int GetHashCode()
+        {
+            return unchecked((this.Id * 397) ^ this.ParentId);
+        }
+
         public bool IsSubBlock => this.ParentId != -1;
     }
 }
