@@ -144,12 +144,9 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
 
 		                System.Xml.XmlNamespaceManager nsmgr =
 		                    new System.Xml.XmlNamespaceManager(xml.NameTable);
-		                int nsIndex = text.IndexOf("xmlns=", StringComparison.Ordinal);
-		                // The namespace value starts seven characters after the match, just past
-		                // the opening quote in xmlns=". It ends at the next double quote.
-		                int junk = text.IndexOf('"', nsIndex + 7);
-		                junk = junk - (nsIndex + 7);
-		                string defaultNameSpace = text.Substring(nsIndex + 7, junk);
+		                // The default namespace in scope on the root element is read from the parsed
+		                // document. It is an empty string when none is declared.
+		                string defaultNameSpace = xml.DocumentElement.GetNamespaceOfPrefix(string.Empty);
 		                // Default-namespace elements can't be matched by unprefixed XPath names,
 		                // so the document's default namespace is bound to the prefix "bk" for the
 		                // queries below.
