@@ -893,10 +893,9 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
 
             for (int i = 0; i < 7; i++)
             {
-                // The sum uses Ti^-1 for every term instead of an index-dependent power, so Htd =
-                // Ti^-1 * sum(b_visc). visc_T and visc_rho repeat this, and all three must stay
-                // consistent.
-                Htd += b_visc[i] * Math.Pow(Ti, (double)-1);
+                // The sum uses Ti^-i for term i. visc_T and visc_rho repeat this, and all three
+                // must stay consistent.
+                Htd += b_visc[i] * Math.Pow(Ti, (double)-i);
             }
 
             double eta2 = eta1 * Htd * Math.Pow(0.297, 3);
@@ -958,14 +957,14 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
 
             for (int i = 0; i < 7; i++)
             {
-                Htd += b_visc[i] * Math.Pow(Ti, (double)-1);
+                Htd += b_visc[i] * Math.Pow(Ti, (double)-i);
             }
 
             for (int i = 0; i < 7; i++)
             {
-                // Derivative of Ti^-1 with respect to T, -Ti^-2/30.41, applied per term to match
-                // the sum in Visc.
-                Htd_T -= b_visc[i] * Math.Pow(Ti, (double)-2) / 30.41;
+                // Derivative of Ti^-i with respect to T, -i Ti^(-i-1)/30.41, applied per term to
+                // match the sum in Visc.
+                Htd_T -= b_visc[i] * i * Math.Pow(Ti, (double)(-i - 1)) / 30.41;
             }
 
             double eta3 = Htd * Math.Pow(0.297, 3) * eta2 + (eta1 * Htd_T * Math.Pow(0.297, 3));
@@ -1011,7 +1010,7 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
 
             for (int i = 0; i < 7; i++)
             {
-                Htd += b_visc[i] * Math.Pow(Ti, (double)-1);
+                Htd += b_visc[i] * Math.Pow(Ti, (double)-i);
             }
 
             double eta2 = eta1 * Htd * Math.Pow(0.297, 3);
