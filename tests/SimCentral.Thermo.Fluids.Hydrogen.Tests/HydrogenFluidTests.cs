@@ -204,5 +204,17 @@ namespace SimCentral.Thermo.Fluids.Hydrogen.Tests
                 }
             }
         }
+
+        [Fact]
+        public void Config_WithoutNamespace_GivesTheSystemItNames()
+        {
+            IExternalClass main = Main.InitializeClass(string.Empty);
+            string config = "config=<Fluid><Methods><System>Para-hydrogen</System></Methods></Fluid>";
+            Assert.Equal(Severity.Ok, main.CreateEquationSetType("Hydrogen", new[] { config }, out IExternalEquationSetType type));
+            Assert.Equal(Severity.Ok, type.CreateEquationSet("Hydrogen", out IExternalEquationSet set));
+
+            // The pure parahydrogen set, not the default VLE mixture with its composition.
+            Assert.DoesNotContain("z[PH2]", set.VariableNames);
+        }
     }
 }
