@@ -83,5 +83,12 @@ namespace SimCentral.Server.Shared.Tests
 
             Assert.False(flowsheet.HasItemTypeMismatch("Flowsheet"));
         }
+
+        [Fact]
+        public void ANameIsOfTheMainFlowsheetOnlyWhenADotFollowsTheFlowsheetsName()
+        {
+            Assert.True(SimObjectNameParser.IsValidSimObjectNameFormat("Sim1.Main", "Sim1.Main.Pump1.T"));
+            Assert.False(SimObjectNameParser.IsValidSimObjectNameFormat("Sim1.Main", "Sim1.Main2.T"));
+        }
     }
 }
