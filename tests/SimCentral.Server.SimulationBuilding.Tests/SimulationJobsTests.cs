@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ixvoto.Utilities.Saving;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
@@ -8,6 +9,7 @@ using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
 using SimCentral.Server.SimulationBuilding.Interfaces;
+using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Solver.Interfaces;
 using Xunit;
 
@@ -66,6 +68,15 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             var series = ((NewCode.Flowsheet)loaded.MainIFlowsheet).Trends.Single().TrendTimeSeriesCollection.Single();
             Assert.Equal("V1.DP", series.CachedReferenceName);
             Assert.Equal(SimObject.ItemTypes.Variable, series.ReferencesType);
+        }
+
+        [Fact]
+        public void SynchronousSaveThatWritesTheSimulationReportsItSaved()
+        {
+            var simulation = NewSimulation();
+            ((SimManager)Manager).UseAsyncSave = false;
+
+            Assert.Equal(Saved.Yes, Manager.SaveSimulation(simulation).Result);
         }
 
         [Fact]
