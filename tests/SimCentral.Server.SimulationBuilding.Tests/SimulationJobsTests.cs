@@ -226,6 +226,14 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Single(loaded.CaseStudyManager.CaseStudies);
         }
 
+        [Fact]
+        public void ANameMadeOnlyOfDigitsGetsAUniqueName()
+        {
+            var flowsheet = (NewCode.Flowsheet)((ISimulationInternal)NewSimulation()).MainIFlowsheet;
+
+            Assert.Equal("1", flowsheet.GetUniqueNameFromExistingName("12"));
+        }
+
         private static PropertyCollection Properties(params (string name, object value)[] values)
         {
             var properties = new PropertyCollection();
