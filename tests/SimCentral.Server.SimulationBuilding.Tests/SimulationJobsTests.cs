@@ -234,6 +234,16 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal("1", flowsheet.GetUniqueNameFromExistingName("12"));
         }
 
+        [Fact]
+        public void ASubFlowsheetsNameFindsNoShapeAndNoVariableReference()
+        {
+            var flowsheet = (NewCode.Flowsheet)((ISimulationInternal)NewSimulation()).MainIFlowsheet;
+            flowsheet.AddSubFlowsheet("FS1", (GraphicalProperties)null);
+
+            Assert.Null(flowsheet.FindShape("FS1"));
+            Assert.Null(flowsheet.FindVariableReference("FS1"));
+        }
+
         private static PropertyCollection Properties(params (string name, object value)[] values)
         {
             var properties = new PropertyCollection();
