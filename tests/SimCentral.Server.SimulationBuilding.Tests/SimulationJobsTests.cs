@@ -213,6 +213,26 @@ namespace SimCentral.Server.SimulationBuilding.Tests
         }
 
         [Fact]
+        public void ChangingOnlyAPlotSettingKeepsTheCaseStudyRun()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            Specify(simulation, ("F1.Out.P", 500), ("F1.Out.W", 10), ("V1.DP", 100));
+            var manager = ((ISimulationInternal)simulation).CaseStudyManager;
+            manager.Add();
+            var study = manager.CaseStudies.Single();
+            manager.AddCaseStudyVariableParameterData(study.ObjectId, simulation.Name + ".Main.V1.DP");
+            manager.AddCaseStudyVariableParameterData(study.ObjectId, simulation.Name + ".Main.P1.In.P");
+            manager.Update(study.ObjectId, study.VariableParameters[0].ObjectId, Properties(("IsManipulated", true), ("Minimum", 100.0), ("Maximum", 300.0), ("Steps", 2)));
+            manager.Update(study.ObjectId, Properties(("RunState", "Run")));
+
+            // The client's plot pane edit: P1.In.P moved to the left axis.
+            manager.Update(study.ObjectId, study.VariableParameters[1].ObjectId, Properties(("AxisType", "Left")));
+
+            Assert.Equal(CaseStudyRunState.RunAllConverged, study.RunState);
+        }
+
+        [Fact]
         public void SavedCaseStudyLoadsAgain()
         {
             var simulation = NewSimulation();
