@@ -5,6 +5,7 @@ using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
@@ -262,6 +263,13 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
             Assert.Null(flowsheet.FindShape("FS1"));
             Assert.Null(flowsheet.FindVariableReference("FS1"));
+        }
+
+        [Fact]
+        public void RenamingAStreamRenamesItsPortElementWrittenInOtherCase()
+        {
+            Assert.True(ReferenceHelper.GetNewNameAfterRename("M1.In[s1].P", "S1", "S2", true, out var renamed));
+            Assert.Equal("M1.In[S2].P", renamed);
         }
 
         private static PropertyCollection Properties(params (string name, object value)[] values)
