@@ -1,11 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Ixvoto.Utilities.Saving;
+using System.Threading;
+using System.Xml.Linq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
+using SimCentral.Server.SimulationBuilding.Engineering.Historian;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
@@ -270,6 +275,25 @@ namespace SimCentral.Server.SimulationBuilding.Tests
         {
             Assert.True(ReferenceHelper.GetNewNameAfterRename("M1.In[s1].P", "S1", "S2", true, out var renamed));
             Assert.Equal("M1.In[S2].P", renamed);
+        }
+
+        [Fact]
+        public void SavedHistoryKeepsDecimalPointsUnderACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var samples = new SimSampleDataCollection(new List<string> { "V1.DP", "P1.In.P" }, new List<List<double>> { new List<double> { 0.5, 100.25, 400 } });
+
+                var history = HistoryImportExportMethods.AssembleHistoryXmlMsg(samples, XNamespace.None);
+
+                Assert.Equal(new[] { "t,V1.DP,P1.In.P", "0.5,100.25,400" }, history.Value.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         private static PropertyCollection Properties(params (string name, object value)[] values)
