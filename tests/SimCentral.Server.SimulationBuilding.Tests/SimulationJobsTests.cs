@@ -296,6 +296,27 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             }
         }
 
+        [Fact]
+        public void ImportedHistoryFillsTheColumnsOfThePointsLeftAfterARemoval()
+        {
+            var history = HistoryOfPoints("V1.DP", "P1.In.P", "P1.In.W");
+
+            history.RemovePoint("V1.DP");
+            history.SampleFromDataSet(DataSetType.Fast, new[] { 1.0 }, new List<List<double>> { new List<double> { 1, 400, 10 } }, new List<string> { "P1.In.P", "P1.In.W" });
+
+            Assert.Equal(new[] { 1.0, 400, 10 }, history.GetSamplesDataSetWise()[DataSetType.Fast].Single());
+        }
+
+        /// <summary>The history of a new simulation with the default configurations, holding a point for each name.</summary>
+        private static IDataHistory HistoryOfPoints(params string[] names)
+        {
+            var simulation = NewSimulation();
+            HistoryLoader.AddDefaultHistoryConfiguration(simulation);
+            var history = ((ISimulationInternal)simulation).DataHistory;
+            history.AddPoints(names.Select((name, i) => (IPoint)new NewPoint(null, i, 0, name, i + 1, i + 1)));
+            return history;
+        }
+
         private static PropertyCollection Properties(params (string name, object value)[] values)
         {
             var properties = new PropertyCollection();
