@@ -307,6 +307,17 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal(new[] { 1.0, 400, 10 }, history.GetSamplesDataSetWise()[DataSetType.Fast].Single());
         }
 
+        [Fact]
+        public void ImportedHistoryFillsTheColumnOfAPointWhoseModelWasRenamed()
+        {
+            var history = HistoryOfPoints("V1.DP", "P1.In.P");
+
+            history.UpdatePointNamesOnModelRename("V1", "V2");
+            history.SampleFromDataSet(DataSetType.Fast, new[] { 1.0 }, new List<List<double>> { new List<double> { 1, 100, 400 } }, new List<string> { "V2.DP", "P1.In.P" });
+
+            Assert.Equal(new[] { 1.0, 100, 400 }, history.GetSamplesDataSetWise()[DataSetType.Fast].Single());
+        }
+
         /// <summary>The history of a new simulation with the default configurations, holding a point for each name.</summary>
         private static IDataHistory HistoryOfPoints(params string[] names)
         {
