@@ -338,5 +338,30 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
             return properties;
         }
+
+        [Fact]
+        public void SavedParameterValueLoadsAgainOnAServerWithACommaDecimalCulture()
+        {
+            var simulation = NewSimulation();
+            var flowsheet = simulation.MainFlowsheet;
+            flowsheet.AddParameter("K1", "Real").UpdateInstanceValue(2.5, false, true, null, (ISimulationInternal)simulation, (IModelInstance)flowsheet);
+            var name = simulation.Name;
+            Manager.SaveSimulation(simulation).Wait();
+            Assert.True(Manager.CloseSimulation(SessionId, simulation));
+            var culture = Thread.CurrentThread.CurrentCulture;
+
+            // The file holds "2.5"; a German server reads "." as a thousands separator.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var loaded = (ISimulationInternal)Manager.OpenSimulation(SessionId, name);
+
+                Assert.Equal(2.5, loaded.MainIFlowsheet.FindParameter("K1").InstanceValue);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
