@@ -18,6 +18,7 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Solver.Interfaces;
 using Xunit;
+using SimCentral.Server.SimulationBuilding.Engineering;
 
 namespace SimCentral.Server.SimulationBuilding.Tests
 {
@@ -362,6 +363,20 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             {
                 Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public void CopiedSlateKeepsTheNewNameTheOwnerAndTheUnits()
+        {
+            var simulation = NewSimulation();
+            var slate = simulation.FindSlate(simulation.CreateSlate(null));
+            slate.SetVariable("Temperature", "C");
+
+            var copy = (Slate)slate.CopyItem(simulation, "Copy");
+
+            Assert.Equal("Copy", copy.Name);
+            Assert.Same(simulation, copy.Owner);
+            Assert.Equal("C", copy.VariableTypes["Temperature"]);
         }
     }
 }
