@@ -19,6 +19,7 @@ using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Solver.Interfaces;
 using Xunit;
 using SimCentral.Server.SimulationBuilding.Engineering;
+using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 
 namespace SimCentral.Server.SimulationBuilding.Tests
 {
@@ -377,6 +378,17 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal("Copy", copy.Name);
             Assert.Same(simulation, copy.Owner);
             Assert.Equal("C", copy.VariableTypes["Temperature"]);
+        }
+
+        [Fact]
+        public void NewLibraryDefaultOfAnEnumerationReachesTheSolver()
+        {
+            var flowsheet = (ISimObject)((ISimulationInternal)NewSimulation()).MainIFlowsheet;
+            var state = (ParameterStateEnumeration)new Parameter(flowsheet, "E1") { ParameterType = "Enumeration" }.State;
+
+            state.DefaultValue = "Open";
+
+            Assert.Equal("Open", state.SolverParameter.ParameterEnumValue);
         }
     }
 }
