@@ -390,5 +390,18 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
             Assert.Equal("Open", state.SolverParameter.ParameterEnumValue);
         }
+
+        [Fact]
+        public void ClearedEnumerationGivesTheSolverItsDefault()
+        {
+            var flowsheet = (ISimObject)((ISimulationInternal)NewSimulation()).MainIFlowsheet;
+            var state = (ParameterStateEnumeration)new Parameter(flowsheet, "E1") { ParameterType = "Enumeration" }.State;
+            state.DefaultValue = "Open";
+            state.InstanceValue = "Closed";
+
+            state.InstanceValue = string.Empty;
+
+            Assert.Equal("Open", state.SolverParameter.ParameterEnumValue);
+        }
     }
 }
