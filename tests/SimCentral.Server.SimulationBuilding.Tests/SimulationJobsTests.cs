@@ -403,5 +403,20 @@ namespace SimCentral.Server.SimulationBuilding.Tests
 
             Assert.Equal("Open", state.SolverParameter.ParameterEnumValue);
         }
+
+        [Fact]
+        public void ProfileWithAnEmptyLineOnTheRightAxisIsExportedToExcel()
+        {
+            var simulation = NewSimulation();
+            BuildFeedValveProduct(simulation);
+            var profile = Profile.AddProfile(((ISimulationInternal)simulation).MainIFlowsheet, "Pr1");
+            profile.AddProfileItem().AddVariableItem("V1.DP");
+            profile.AddProfileItem().Axis = "R";
+
+            using (var stream = profile.GenerateExcelFile())
+            {
+                Assert.True(stream.Length > 0);
+            }
+        }
     }
 }
