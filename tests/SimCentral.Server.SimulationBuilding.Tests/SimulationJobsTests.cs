@@ -88,6 +88,20 @@ namespace SimCentral.Server.SimulationBuilding.Tests
         }
 
         [Fact]
+        public void RenamingAFlowsheetVariableRenamesItAsAProfilesXVariable()
+        {
+            var simulation = NewSimulation();
+            var flowsheet = (NewCode.Flowsheet)((ISimulationInternal)simulation).MainIFlowsheet;
+            var length = flowsheet.AddVariable("L1", "Length");
+            var item = Profile.AddProfile(flowsheet, "Pr1").AddProfileItem();
+            item.AddXVariableItem("L1");
+
+            flowsheet.RenameFlowsheetVarParam(length, "L2");
+
+            Assert.Equal("L2", item.XAxisVariableItem.CachedReferenceName);
+        }
+
+        [Fact]
         public void FeedValveAndProductFromTheLibraryAreConnected()
         {
             var simulation = NewSimulation();
