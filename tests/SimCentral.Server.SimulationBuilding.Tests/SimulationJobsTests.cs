@@ -2,15 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Ixvoto.Utilities.Saving;
 using System.Threading;
 using System.Xml.Linq;
+using Ixvoto.Utilities.Saving;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Server.IConfig.NuGet.ASB.Base.V3.Data;
 using SimCentral.Server.IConfig.NuGet.ASB.Entities.V1.Data;
 using SimCentral.Server.Shared;
+using SimCentral.Server.SimulationBuilding.Engineering;
 using SimCentral.Server.SimulationBuilding.Engineering.Graphical;
 using SimCentral.Server.SimulationBuilding.Engineering.Historian;
+using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 using SimCentral.Server.SimulationBuilding.Engineering.Snapshots;
 using SimCentral.Server.SimulationBuilding.Engineering.Trends;
 using SimCentral.Server.SimulationBuilding.Engineering.Simulations;
@@ -18,8 +20,6 @@ using SimCentral.Server.SimulationBuilding.Interfaces;
 using SimCentral.Server.SimulationBuilding.Managers;
 using SimCentral.Server.Solver.Interfaces;
 using Xunit;
-using SimCentral.Server.SimulationBuilding.Engineering;
-using SimCentral.Server.SimulationBuilding.Engineering.Parameters;
 
 namespace SimCentral.Server.SimulationBuilding.Tests
 {
@@ -334,27 +334,6 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             Assert.Equal(new[] { 1.0, 100, 400 }, history.GetSamplesDataSetWise()[DataSetType.Fast].Single());
         }
 
-        /// <summary>The history of a new simulation with the default configurations, holding a point for each name.</summary>
-        private static IDataHistory HistoryOfPoints(params string[] names)
-        {
-            var simulation = NewSimulation();
-            HistoryLoader.AddDefaultHistoryConfiguration(simulation);
-            var history = ((ISimulationInternal)simulation).DataHistory;
-            history.AddPoints(names.Select((name, i) => (IPoint)new NewPoint(null, i, 0, name, i + 1, i + 1)));
-            return history;
-        }
-
-        private static PropertyCollection Properties(params (string name, object value)[] values)
-        {
-            var properties = new PropertyCollection();
-            foreach (var (name, value) in values)
-            {
-                properties.Add(new Property { Name = name, Value = new Value { Item = value } });
-            }
-
-            return properties;
-        }
-
         [Fact]
         public void SavedParameterValueLoadsAgainOnAServerWithACommaDecimalCulture()
         {
@@ -431,6 +410,27 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             {
                 Assert.True(stream.Length > 0);
             }
+        }
+
+        /// <summary>The history of a new simulation with the default configurations, holding a point for each name.</summary>
+        private static IDataHistory HistoryOfPoints(params string[] names)
+        {
+            var simulation = NewSimulation();
+            HistoryLoader.AddDefaultHistoryConfiguration(simulation);
+            var history = ((ISimulationInternal)simulation).DataHistory;
+            history.AddPoints(names.Select((name, i) => (IPoint)new NewPoint(null, i, 0, name, i + 1, i + 1)));
+            return history;
+        }
+
+        private static PropertyCollection Properties(params (string name, object value)[] values)
+        {
+            var properties = new PropertyCollection();
+            foreach (var (name, value) in values)
+            {
+                properties.Add(new Property { Name = name, Value = new Value { Item = value } });
+            }
+
+            return properties;
         }
     }
 }

@@ -447,7 +447,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
 		/// <summary>
 		/// Decrements the count unless it is already zero; returns true when it reaches zero.
 		/// </summary>
-		private static bool DecrementToZero(ref int errorCount)
+		internal static bool DecrementToZero(ref int errorCount)
 		{
 			int current;
 			do

@@ -287,16 +287,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Errors
         {
             // The zero check guards the decrement. With a count of 0 nothing changes and the
             // method returns false.
-            int current;
-            while (!hasError &&
-                (current = System.Threading.Volatile.Read(ref errorCount)) != 0)
-            {
-                if (System.Threading.Interlocked.CompareExchange(ref errorCount, current - 1, current) == current)
-                {
-                    return current == 1;
-                }
-            }
-            return false;
+            return !hasError && ErrorHelper.DecrementToZero(ref errorCount);
         }
 
         /// <summary>

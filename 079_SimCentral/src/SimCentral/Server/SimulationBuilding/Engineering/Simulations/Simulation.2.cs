@@ -270,7 +270,6 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 // wait per iteration is derived from the millisecond figure: 30000 gives 60
                 // iterations of 500 ms, and 60000 gives 60 iterations of 1000 ms.
                 int timeoutMs = int.Parse(timeoutSetting, System.Globalization.CultureInfo.InvariantCulture);
-                maxIterations = 60;
                 waitPerIterationMs = timeoutMs / 60;
             }
         }

@@ -47,23 +47,20 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
                 // The session is registered before the load so the loader can find it.
                 simManager.AddSessionToSimulationSession(sessionId, sim);
 
-                bool loaded = false;
                 try
                 {
                     LoadSimulation(sessionId, sim, element);
-                    loaded = true;
                 }
-                finally
+                catch
                 {
-                    if (!loaded)
+                    var failed = simManager.Simulations.FirstOrDefault(a => a.Item1 == sim);
+                    if (failed != null)
                     {
-                        var failed = simManager.Simulations.FirstOrDefault(a => a.Item1 == sim);
-                        if (failed != null)
-                        {
-                            simManager.Simulations.Remove(failed);
-                            failed.Item2.Clear();
-                        }
+                        simManager.Simulations.Remove(failed);
+                        failed.Item2.Clear();
                     }
+
+                    throw;
                 }
 
                 if (!simManager.Simulations.Any(a => a.Item1 == sim))

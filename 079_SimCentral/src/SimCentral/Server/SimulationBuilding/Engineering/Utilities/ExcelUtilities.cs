@@ -134,7 +134,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Utilities
                 var width = defaultWidth;
                 // headerFont holds one font per listed header column, looked up by the column's
                 // position in headerFontColumns.
-                var font = headerFontColumns.Any(a=>a.Equals(index)) ? headerFont[Array.IndexOf(headerFontColumns, index)] : defaultFont;
+                var headerIndex = Array.IndexOf(headerFontColumns, index);
+                var font = headerIndex >= 0 ? headerFont[headerIndex] : defaultFont;
 
                 var constructingStringSize = graphics.MeasureString(this.maxNumberOfCharacterPerColumn[index], font);
                 if (constructingStringSize.Width > 0)
