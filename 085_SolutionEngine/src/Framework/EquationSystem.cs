@@ -799,8 +799,15 @@ namespace SolutionEngine.Framework
                 // Re-evaluates with ramp exceptions off, so that the residual can be returned. The
                 // option is then set back to throwing only after the run.
                 SimSciMath.SelectRampOption = SelectRampExceptionOption.None; // don't throw exceptions, do NOT change this
-                var result = this.EvaluateResidNative(equationIndex, globalEquationIndex, globalVariableIndexesInThisEq, residualFunc);
-                SimSciMath.SelectRampOption = SelectRampExceptionOption.ExceptionAfterRunOnLargeChange;
+                double result;
+                try
+                {
+                    result = this.EvaluateResidNative(equationIndex, globalEquationIndex, globalVariableIndexesInThisEq, residualFunc);
+                }
+                finally
+                {
+                    SimSciMath.SelectRampOption = SelectRampExceptionOption.ExceptionAfterRunOnLargeChange;
+                }
 
                 if (this.selectInfo == null)
                     this.selectInfo = new Dictionary <int, SavedRampData>();
@@ -1190,7 +1197,7 @@ namespace SolutionEngine.Framework
                         // -InitializeOption=-<n> only initialize a block with exactly n equations
                         if (initializeOption < 0)
                         {
-                            if (-initializeOption == this.Size)
+                            if (-initializeOption != this.Size)
                                 return false;
                         }
                         break;
@@ -1242,7 +1249,7 @@ namespace SolutionEngine.Framework
                     {
                         0 => 1, // NOT Specified - use sim value / default
                         1 => 2, // ALWAYS
-                        2 => 0, // NEVER
+                        2 => 1, // NEVER
                         _ => 1,
                     };
                 }
@@ -2226,7 +2233,7 @@ namespace SolutionEngine.Framework
                 if (jacobian[i].IsInfinityOrNan() || Math.Abs(jacobian[i]) > 1E50)
                 {
                     var name = this.NameTable.GetEquationName(globalEquationIndex);
-                    var varIndex = this.DerivativeIndexes[eqnIndexForModelBlock][i];
+                    var varIndex = this.AssignedVariables[this.DerivativeIndexes[eqnIndexForModelBlock][i]];
                     var varName = this.NameTable.GetVariableName(varIndex);
                     this.Logger.AppendLog(StringUtilities.FormatWith("Error in CheckExternallyCalculatedValues:  Derivative of  {0}  with respect to  {1} = {2}.", name, varName, jacobian[i]), null, true);
                 }
