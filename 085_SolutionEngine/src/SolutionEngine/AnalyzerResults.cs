@@ -394,7 +394,7 @@ namespace SolutionEngine.SolutionEngine
                 // to remove.
                 int numEquationsToDelete = degreesOfFreedom - fixedVars.Count;
                 sb.AppendLine(("Unspecify {0} of the following variables and remove {1} of the following " +
-                               "equations:").FormatWith(degreesOfFreedom, numEquationsToDelete));
+                               "equations:").FormatWith(fixedVars.Count, numEquationsToDelete));
                 sb.AppendLine("   Variables: {0}".FormatWith(fixedVarsString));
                 sb.AppendLine("   Equations: {0}".FormatWith(equationsString));
             }
