@@ -832,7 +832,7 @@ namespace SolutionEngine.SolutionEngine
                         hasSeenHeteroConditions = true;
                         SetUpCurveResultsForLLE(curveResults);
                         index = GetCurveIndex(curveResults, "Liquid-Liquid Equilibrium");
-                        startingPoint = (CalculateAt == CalculateAtConstant.Pressure) ? 1 : 10;
+                        startingPoint = Sign(startingPoint) * ((CalculateAt == CalculateAtConstant.Pressure) ? 1 : 10);
                     }
                     ReportLLEProperties(name, analyzable, curveResults[index]);
                 }
@@ -905,11 +905,19 @@ namespace SolutionEngine.SolutionEngine
                 {
                     if (!CalculateBVLEDiagram(name, solnSimulation.Analyzable, curveResults, systemSolver, "Dew Point"))
                     {
-                        // Only curves 0 and 1 are cleared. Index 2 is the shared x = y curve and
-                        // must keep its points.
+                        // Curves 0 and 1 and any gamma-x curve are cleared. Index 2 is the shared
+                        // x = y curve and must keep its points.
                         for (var i = 0; i <= 1; i++)
                         {
                             foreach (var dataPoints in curveResults[i].PropertiesData)
+                            {
+                                dataPoints.Points.Clear();
+                            }
+                        }
+                        var gammaIndex = GetCurveIndex(curveResults, "gamma-x");
+                        if (gammaIndex != -1)
+                        {
+                            foreach (var dataPoints in curveResults[gammaIndex].PropertiesData)
                             {
                                 dataPoints.Points.Clear();
                             }
@@ -1193,6 +1201,7 @@ namespace SolutionEngine.SolutionEngine
 
 				if (fail > 0)
 				{
+					fail = 0;
 					analyzable.VariableValue[indexVf] = 0.5;
 				}
 				else
