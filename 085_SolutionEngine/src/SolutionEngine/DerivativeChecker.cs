@@ -129,6 +129,8 @@ namespace SolutionEngine.SolutionEngine
         /// </summary>
         public static string ClassifyDerivativeMismatch(double analyticalDerivative, double finiteDifferenceDerivative)
         {
+            if (double.IsNaN(analyticalDerivative) || double.IsNaN(finiteDifferenceDerivative))
+                return "NaN";
             var productOfSigns = Math.Sign(analyticalDerivative)*Math.Sign(finiteDifferenceDerivative);
             switch (productOfSigns)
             {
