@@ -749,9 +749,9 @@ namespace SolutionEngine.SolutionEngine
             // come before every assigned block's.
             var allDependentBlocks = new ModelBlockCollection(overSpecifiedModels.Concat(assignedModels).ToList()) { Name = "Combined over + assigned" };
 
-            // Only the dependents of block 0, the first overspecified block, are found and marked;
+            // The dependents of every overspecified block are found and marked;
             // every block returned has its status overwritten, whichever list it came from.
-            foreach (var dependentBlockIndex in allDependentBlocks.GetDependentBlocksFromBlock(0))
+            foreach (var dependentBlockIndex in Enumerable.Range(0, overSpecifiedModels.Count).SelectMany(overIndex => allDependentBlocks.GetDependentBlocksFromBlock(overIndex)))
             {
                 // this mutates the assignedSquare list, set all dependents to be the value Isolver.SquareStatus.DependentOverSpecified
                 // the caller of this MUST remove the assigned model if that model is depdendent from this list and add it to anohter list
