@@ -86,9 +86,9 @@ namespace SolutionEngine.SolutionEngine
 
         public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsSinglePhaseLiquid2 =
             new List<(string, string, string)> {
-                ("mul12", "Viscosity", "Viscosity"),
-                ("kappal12", "Conductivity", "Thermal_Conductivity"),
-                ("sigmal12", "Surface Tension", "Surface_Tension")
+                ("mul2", "Viscosity", "Viscosity"),
+                ("kappal2", "Conductivity", "Thermal_Conductivity"),
+                ("sigmal2", "Surface Tension", "Surface_Tension")
         };
 
         /// <summary>
