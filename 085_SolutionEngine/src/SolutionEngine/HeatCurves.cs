@@ -400,10 +400,9 @@ namespace SolutionEngine.SolutionEngine
             solnSimulation.Analyzable.VariableValue[indexVf] = vf;
 
             /* Step 8c: Solve the flash and insert the result along with variable bounds */
-            phaseChangeCounter = SolveAndInsertBubbleDewPoint(name, solnSimulation, curveResult, type, i, phaseChangeCounter);
-            // The counter goes up once per bracketed entry, which keeps later row indices aligned
+            // The counter goes up once per inserted point, which keeps later row indices aligned
             // with the rows already inserted.
-            phaseChangeCounter++;
+            phaseChangeCounter = SolveAndInsertBubbleDewPoint(name, solnSimulation, curveResult, type, i, phaseChangeCounter);
          }
       }
 
@@ -413,30 +412,33 @@ namespace SolutionEngine.SolutionEngine
          // A new analyzer and solver are built because the variable set being specified differs
          // from the one used on the curve.
          var equationAnalyzer = new EquationAnalyzer(solnSimulation.Analyzable, false);
-         var solver = new SystemSolver(equationAnalyzer.AnalyzerResults.Solvable, solnSimulation.Analyzable.Logger,
-                                       solnSimulation.SolverFactoryUtils, solnSimulation.Analyzable.IsDiagnosticOptionAdded,
-                                       solnSimulation.Analyzable);
-         foreach (IModelBlock block in solver.SubBlocksToSolve)
+         using (var solver = new SystemSolver(equationAnalyzer.AnalyzerResults.Solvable, solnSimulation.Analyzable.Logger,
+                                              solnSimulation.SolverFactoryUtils, solnSimulation.Analyzable.IsDiagnosticOptionAdded,
+                                              solnSimulation.Analyzable))
          {
-            block.SolvedState = SolvedStatus.NotSolved;
-            foreach (int parentEquationSetIndex in ((IModelBlockDataForEqnSystem)block).UniqueParentEquationSetIndexes)
+            foreach (IModelBlock block in solver.SubBlocksToSolve)
             {
-               block.GetParentEquationSet(parentEquationSetIndex).AlreadyInitialized = false;
-            }
-         }
-
-         if (solver.Solve(false))
-         {
-            /* Update the Plot Interval for the point where bubble/dew point was found */
-            foreach (ICurveResult result in curveResult)
-            {
-               // Records the row index at which the bubble or dew point is inserted, on both
-               // curves.
-               result.PropertyItems.FirstOrDefault(a => a.Name == "Temperature").Attributes["SinglePoint." + type]
-                  = (interval + phaseChangeCounter).ToString(CultureInfo.InvariantCulture);
+               block.SolvedState = SolvedStatus.NotSolved;
+               foreach (int parentEquationSetIndex in ((IModelBlockDataForEqnSystem)block).UniqueParentEquationSetIndexes)
+               {
+                  block.GetParentEquationSet(parentEquationSetIndex).AlreadyInitialized = false;
+               }
             }
 
-            InsertBubbleDewPointDataInCurveResults(name, solnSimulation.Analyzable, curveResult, interval, ref phaseChangeCounter);
+            if (solver.Solve(false))
+            {
+               /* Update the Plot Interval for the point where bubble/dew point was found */
+               foreach (ICurveResult result in curveResult)
+               {
+                  // Records the row index at which the bubble or dew point is inserted, on both
+                  // curves.
+                  result.PropertyItems.FirstOrDefault(a => a.Name == "Temperature").Attributes["SinglePoint." + type]
+                     = (interval + phaseChangeCounter).ToString(CultureInfo.InvariantCulture);
+               }
+
+               InsertBubbleDewPointDataInCurveResults(name, solnSimulation.Analyzable, curveResult, interval, ref phaseChangeCounter);
+               phaseChangeCounter++;
+            }
          }
 
          return phaseChangeCounter;
@@ -783,11 +785,12 @@ namespace SolutionEngine.SolutionEngine
             i += numCratProps;
          }
 
+         bool lle = fluidPhase == null || fluidPhase.Equals("VLLE", StringComparison.Ordinal) || fluidPhase.Equals("VLWE", StringComparison.Ordinal);
          if (phaseFractions[2] > tolerance)
          {
             i = AddCriticalPropertiesToReport(name, analyzable, curveResult, i, LiquidPhaseType.Liquid1, phaseFractions[2]);
          }
-         else if (availableLiquid1PhaseProperties[0] != null)
+         else if (lle)
          {
             i += numCratProps;
          }
@@ -796,7 +799,7 @@ namespace SolutionEngine.SolutionEngine
          {
             i = AddCriticalPropertiesToReport(name, analyzable, curveResult, i, LiquidPhaseType.Liquid2, phaseFractions[3]);
          }
-         else if (availableLiquid2PhaseProperties[0] != null)
+         else if (lle)
          {
             i += numCratProps;
          }
@@ -1443,7 +1446,7 @@ namespace SolutionEngine.SolutionEngine
 
          int indexTemperature = curveResult.PropertyItems.TakeWhile(propertyItem => propertyItem.Name != "Temperature").Count();
          int indexT2 = curveResult.PropertiesData[indexTemperature].Points.Count - 2;
-         double T2 = curveResult.PropertiesData[indexTemperature].Points[indexT2] - 273.0;
+         double T2 = curveResult.PropertiesData[indexTemperature].Points[indexT2];
 
          int indexEnthalpy = curveResult.PropertyItems.Select((propertyItem, index) => new { propertyItem, index }).FirstOrDefault(item => 
                                                               item.propertyItem.Name == "Enthalpy" && 
@@ -1742,7 +1745,7 @@ namespace SolutionEngine.SolutionEngine
                                                                   int phaseChangeInterval, int phaseChangeCounter, int L1orL2, int i, IReadOnlyCollection<(string id, string displayNameWithSymbol, string varType)> availablePhaseProperties,
                                                                   double phaseFraction)
       {
-         if (availablePhaseProperties != null)
+         if (fluidPhase == null || fluidPhase.Equals("VLLE", StringComparison.Ordinal) || fluidPhase.Equals("VLWE", StringComparison.Ordinal))
          {
             if (phaseFraction < tolerance)
             {
