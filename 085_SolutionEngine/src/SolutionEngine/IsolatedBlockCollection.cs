@@ -263,9 +263,9 @@ namespace SolutionEngine.SolutionEngine
                     {
                     continue;
                     }
-                // The exclusion check uses the block Id, but the caller adds block indexes to this
-                // set, so it only works where the Id equals the index.
-                if (excluded.Contains(modelBlock.Id))
+                // The exclusion check uses the block index, which is what the caller adds to this
+                // set.
+                if (excluded.Contains(indx))
                     {
                     continue;
                     }
