@@ -554,9 +554,10 @@ namespace SolutionEngine.SolutionEngine
         /// </summary>
         public void ClearAll()
         {
-            // Clears the list but not the moving-average queue, so older queued entries can carry
-            // into the next run.
+            // Clears the list and the moving-average queue, so no queued entries carry into the
+            // next run.
             this.Clear();
+            this.lastNiterations?.Clear();
             this.Solved = false;
             // Clears the shared bounds object itself rather than dropping the reference.
             this.activeBoundsAtEndOfFailedSolve?.Clear();
