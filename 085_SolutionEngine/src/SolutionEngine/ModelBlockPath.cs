@@ -217,7 +217,7 @@ namespace SolutionEngine.SolutionEngine
 					// and its formula. Otherwise it shows the summary followed by the variable.
 					if (calculatedByEquation.Length == 0)
 					{
-						string eqnFormula = block.GetEquationFormula(block.Equations[0]);
+						string eqnFormula = d.Equation1x1;
 						calculatedByEquation = varName1x1 + "  is calculated by equation " + eqnFormula;
 					}
 					else
@@ -312,10 +312,9 @@ namespace SolutionEngine.SolutionEngine
 			}
 			else
 			{
-				// This lookup searches the top-level blocks even when a parent id has switched the
-				// report to the inner solvable collection. The id must therefore exist in both
-				// collections.
-				if (blocks.Blocks.FindIndex(m => m.Id == blockId) == -1)
+				// This lookup searches the collection the report uses, which is the inner solvable
+				// collection when a parent id has switched the report to a torn block.
+				if (solver.Blocks.FindIndex(m => m.Id == blockId) == -1)
 				{
 					// If we don't find it then the Global Id is wrong or it's not in this model.
 					LogUtilities.WriteLine(LogLevel.Diagnostic, $"MakeBlockPathContextReport:  Block {blockId}  not found in blocks");
