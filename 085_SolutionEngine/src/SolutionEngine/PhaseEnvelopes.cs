@@ -240,10 +240,10 @@ namespace SolutionEngine.SolutionEngine
             int specIndex;
             int iter;
             double xx;
+            specIndex = this.compCount + 1;
             do
             {
                 iter = 0;
-                specIndex = this.compCount + 1;
 
                 this.previousResidual = 1.0;
                 this.itot++;
@@ -462,17 +462,15 @@ namespace SolutionEngine.SolutionEngine
                 curveResults[0].PropertiesData[1].Points.RemoveRange(firstBubblePointIndex, count - firstBubblePointIndex);
                 curveResults[0].PropertiesData[2].Points.RemoveRange(firstBubblePointIndex, count - firstBubblePointIndex);
 
-                // Only the first single point that falls in the removed range has its key dropped.
+                // Each single point that falls in the removed range has its key dropped.
                 if (indexCritical >= firstBubblePointIndex)
                 {
                     curveResults[0].PropertyItems[0].Attributes.Remove("SinglePoint.Critical Point");
-                    return;
                 }
 
                 if (indexCricondentherm >= firstBubblePointIndex)
                 {
                     curveResults[0].PropertyItems[0].Attributes.Remove("SinglePoint.Cricondentherm");
-                    return;
                 }
 
                 if (indexCricondenbar >= firstBubblePointIndex)
@@ -756,7 +754,7 @@ namespace SolutionEngine.SolutionEngine
                 {
                     if (this.zi[i] > 0.0)
                     {
-                        if (Math.Abs(this.sensitivitiesVector[i] - this.storeVecValues[0, i]) / this.step >= 1.1)
+                        if (Math.Abs((this.sensitivitiesVector[i] - this.storeVecValues[0, i]) / this.step) >= 1.1)
                         {
                             this.step = (2.0 * this.step) / 3.0;
                         }
@@ -903,7 +901,7 @@ namespace SolutionEngine.SolutionEngine
                 {
                     // On the dew curve, a sign change where some log K still moves quickly
                     // relative to the step is not taken as the critical point.
-                    if ((this.zi[imax] > 0.0) && ((Math.Abs(this.sensitivitiesVector[i] / this.step) > 0.1) && (ncurve == CurveType.Dew)))
+                    if ((this.zi[i] > 0.0) && ((Math.Abs(this.sensitivitiesVector[i] / this.step) > 0.1) && (ncurve == CurveType.Dew)))
                     {
                         this.foundCritical = false;
                         break;
