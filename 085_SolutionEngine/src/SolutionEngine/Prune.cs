@@ -55,7 +55,7 @@ namespace SolutionEngine.SolutionEngine
                 // produces a usable instance.
                 string msg = "Error Prune() constructor was passed a sub-block collection (i.e. inner tear block). Algorithm not yet implemented for sub-blocks.";
                 LogUtilities.WriteLine(msg);
-                throw new ArgumentException("subBlocksToSolve", msg );               
+                throw new ArgumentException(msg, "subBlocksToSolve");               
             }
             verbose = verboseReporting;
 
@@ -76,7 +76,7 @@ namespace SolutionEngine.SolutionEngine
         /// <returns>Returns the number of pruned blocks.</returns>
         public int PruneGraphForOptimization(int ObjFctBlock, List<int> BlocksWithFreeBounds, Dictionary<int, HashSet<int>> FixedIndependentVarsAppearInBlocks, StringBuilder verboseReport, ISolutionLog logger)
         {
-            prunedEqns = new List<ISolnEquation>();
+            prunedEqns ??= new List<ISolnEquation>();
 
             Stopwatch sw = Stopwatch.StartNew();
 
