@@ -178,6 +178,7 @@ namespace SolutionEngine.SolutionEngine
         public bool Calculate()
         {
             Stopwatch stopwatch = Stopwatch.StartNew();
+            Succeeded = true;
             // Initialize the dictionary for global sensitivity 
             globalSensitivity = new Dictionary<int, double>();
             
