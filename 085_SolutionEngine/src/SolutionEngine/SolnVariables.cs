@@ -225,11 +225,10 @@ namespace SolutionEngine.SolutionEngine
 
         public void CopyTo(ISolnVariable[] array, int arrayIndex)
         {
-            // The loop starts both the source and the target at arrayIndex, so it does not copy an
-            // offset range.
-            for (int i = arrayIndex; i < this.variables.Count; i++)
+            // The loop copies every variable, placing the first one at arrayIndex in the target.
+            for (int i = 0; i < this.variables.Count; i++)
             {
-                array[i] = this.variables[i];
+                array[arrayIndex + i] = this.variables[i];
             }
         }
 
