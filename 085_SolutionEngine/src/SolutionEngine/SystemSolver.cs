@@ -35,7 +35,9 @@ namespace SolutionEngine.SolutionEngine
         /// <summary>
         /// Static, so it counts calls across every instance, inner solvers included.
         /// </summary>
-        public static int TotalCallsToSolve { get; set; } = 0;
+        public static int TotalCallsToSolve { get => totalCallsToSolve; set => totalCallsToSolve = value; }
+
+        private static int totalCallsToSolve = 0;
         #endregion
 
         #region private variables
@@ -163,6 +165,9 @@ namespace SolutionEngine.SolutionEngine
             cancellationTokenSource = new CancellationTokenSource();
 
             AllModels = allModels;
+            // A negative time or dt index makes CurrentTime and CurrentDt return placeholder
+            // values and their setters throw.
+            timeIndex = analyzable.TimeIndex;
 
             var count = AllModels.Count;
             solvers = new List<ISolver>(count);
@@ -175,9 +180,6 @@ namespace SolutionEngine.SolutionEngine
                 solvers.Add(solver);
             }
 
-            // A negative time or dt index makes CurrentTime and CurrentDt return placeholder
-            // values and their setters throw.
-            timeIndex = analyzable.TimeIndex;
             SetSubBlocksToSolve(AllModels);
             CanReSolve = true;
 
@@ -250,7 +252,7 @@ namespace SolutionEngine.SolutionEngine
             // instead of reusing values from a previous solve.
             ResetClosedFormSolvableFlags(dynamicMode);
 
-            TotalCallsToSolve++;       
+            Interlocked.Increment(ref totalCallsToSolve);
 
             // Torn variables are copied to their tear counterparts before any block runs, so tear
             // iterations start from the current values.
@@ -1829,8 +1831,11 @@ namespace SolutionEngine.SolutionEngine
                             if (referencedIndex >= 0)
                             {
                                 var subindex = SubBlocksToSolve.GetBlockEquationAppearsIn(referencedIndex);
-                                SubBlocksToSolve[subindex].SolvedState = modelThatFailedToSolve.SolvedState;
-                                SubBlocksToSolve[subindex].SolverMessage = solver.ModelErrorMessage;
+                                if (subindex >= 0)
+                                {
+                                    SubBlocksToSolve[subindex].SolvedState = modelThatFailedToSolve.SolvedState;
+                                    SubBlocksToSolve[subindex].SolverMessage = solver.ModelErrorMessage;
+                                }
                             }
                         }
                     }

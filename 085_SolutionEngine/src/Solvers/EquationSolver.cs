@@ -81,7 +81,9 @@ namespace SolutionEngine.Solvers
         /// <summary>
         /// Counter variable to track how many times in a simulation the Solver.Solve method is called.  Is used for logging
         /// </summary>
-        public static int TotalCallsToSolve { get; set; } = 0;
+        public static int TotalCallsToSolve { get => totalCallsToSolve; set => totalCallsToSolve = value; }
+
+        private static int totalCallsToSolve = 0;
 
         /// <summary>
         /// Gets or sets the equation system.
@@ -564,7 +566,7 @@ namespace SolutionEngine.Solvers
             }
 
             // Shared by all instances, so it counts Solve calls across every block.
-            TotalCallsToSolve++;
+            System.Threading.Interlocked.Increment(ref totalCallsToSolve);
             this.isDynamicMode = dynamicMode;
             // Per-Solve budgets: the uphill cycles, random steps, step fraction and the Cauchy
             // count below all restart on every call.
