@@ -339,8 +339,8 @@ namespace SolutionEngine.SolutionEngine
             if (iPass == last)
             {
                 bstv.Index1 = 0; bstv.Index2 = iPass; bstv.Index3 = iPass - 1; bstv.FirstComp = index2;
-                bstv.SecondComp = index1; bstv.X1 = analyzable.VariableValue[indexV1];
-                bstv.X2 = 1.0 - analyzable.VariableValue[indexV1];
+                bstv.SecondComp = index1; bstv.X1 = 1.0 - analyzable.VariableValue[indexV1];
+                bstv.X2 = analyzable.VariableValue[indexV1];
             }
             else
             {
