@@ -400,7 +400,13 @@ namespace SolutionEngine.SolutionEngine
                 // comes back. A scope whose initialisation failed must therefore still be disposed
                 // to free the slot.
                 alreadyInUse = true;
-                int s = SCThermo_Initialize();
+                int s;
+                try {
+                    s = SCThermo_Initialize();
+                } catch {
+                    alreadyInUse = false;
+                    throw;
+                }
                 // The int is cast straight to Status. A code with no matching enum member still
                 // comes through as its raw number.
                 initStatus = (Status)s;
