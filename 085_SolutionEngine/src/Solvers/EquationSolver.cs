@@ -1219,6 +1219,11 @@ namespace SolutionEngine.Solvers
 
             if (this.AcceptCauchyStep())
             {
+                if (profile)
+                {
+                    CauchyStopwatch.Stop();
+                }
+
                 return true;
             }
 
