@@ -173,6 +173,7 @@ namespace SolutionEngine.Solvers
             for (int i = 0; i < size; i++)
             {
                 Array.Copy(aMatrix[i], aMatrixWork[i], size);
+                bp[i] = i;
             }
 
             // http://en.wikipedia.org/wiki/File:LU_decomposition.gif
