@@ -18,15 +18,14 @@ namespace SolutionEngine.Solvers
     {
         private const int MaxBisectorIterations = 75;
         /// <summary>
-        /// The tolerances are static, so setting them on one instance changes them for every
-        /// BisectorSolver, and each constructor resets them to the default.
+        /// Each instance keeps its own tolerances; the constructor sets them to the default.
         /// </summary>
-        private static double solverTol;
-        private static double variableTol;
+        private double solverTol;
+        private double variableTol;
         private const double DefaultTolerance = 1.0E-06;
 
         /// <summary>
-        /// The format strings are static too and are set by the most recent constructor: shorter
+        /// The format strings are static and are set by the most recent constructor: shorter
         /// widths and G4 under unit tests, G20 otherwise.
         /// </summary>
         private static string IterationLogFormat;     // {0,-2} {1,-25} {2,-25} {3,-25}";

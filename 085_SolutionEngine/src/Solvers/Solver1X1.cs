@@ -1101,9 +1101,9 @@ namespace SolutionEngine.Solvers
         private static string doubleFormat;
         private const short DefaultSolverMaximumIterations = 50;
         private const double DefaultTolerance = 0.000001;
-        private static short maxIterations;
-        private static double solverTol;
-        private static double variableTol;
+        private short maxIterations;
+        private double solverTol;
+        private double variableTol;
         private readonly IEquationSystem equationSet;
         private short iterationNumber;
         private readonly IIterationHistoryCollection iterationHistoryCollection;
@@ -1230,7 +1230,7 @@ namespace SolutionEngine.Solvers
                     equationSet.GetEquationDescription(0)));
                 ex.AppendLine("Formula : " + equation.Formula);
 
-                ex.AppendLine(equationSet.GetVariableInfoTable(0, equation));
+                ex.AppendLine(equationSet.GetVariableInfoTable(equationSet.Equations[0], equation));
 
                 throw new SensitivityAnalysisException(ex.ToString(), err);
             }
