@@ -308,6 +308,7 @@ namespace SolutionEngine.Solvers
 
             if (stopSolve)
             {
+                ResetStopSolve();
                 return false;
             }
 
