@@ -863,12 +863,16 @@ namespace TDMAccess
 		}
 
 		/// <summary>
-		/// The hash is reference-based while Equals is value-based, so two equal options can land
-		/// in different hash buckets.
+		/// The hash uses the same fields as Equals, so two equal options share a hash code.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			int hash = m_equation;
+			if (m_caseName != null) hash ^= m_caseName.GetHashCode();
+			if (m_calcOptName != null) hash ^= m_calcOptName.GetHashCode();
+			if (m_modelType != null) hash ^= m_modelType.GetHashCode();
+			if (m_regClass != null) hash ^= m_regClass.GetHashCode();
+			return hash;
 		}
 
 		/// <summary>
@@ -1020,7 +1024,10 @@ namespace TDMAccess
 				dbInfo = lmda.getDataBankInfo("HMIX", bankFormat);
 			}
 			if(dbInfo == null)
+			{
+				lmda.releaseLib();
 				return attrList;
+			}
 			else
 			{
 				attrNames = dbInfo.ATTRNAMES;
@@ -1062,8 +1069,7 @@ namespace TDMAccess
 				else
 					verboseAttrList.Add(attrList[j].ToString());
 			}
-			// The library is released only on this path. The early return when no bank info is
-			// found skips the release.
+			// The library is released here and on the early return when no bank info is found.
 			lmda.releaseLib();
 			return verboseAttrList;
 		}
@@ -1788,8 +1794,7 @@ namespace TDMAccess
 			// Translate the Method and Equation
 
 			objFunType = GetObjFuncType(m_objFunction);
-			// Any failure stops the remaining writes without a report, and isModifed is still
-			// cleared below.
+			// Any failure stops the remaining writes; the error is shown and isModifed stays set.
 			try
 			{
 				// Decimal.ToInt32 throws if the iteration count is outside the int range, and it
@@ -1845,8 +1850,10 @@ namespace TDMAccess
 					}
 				}
 			}
-			catch(Exception )
-			{				
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message);
+				return;
 			}
 			
 			isModifed = false;
