@@ -636,9 +636,10 @@ namespace TDMAccess
                         break;
                     }
                 }
-                // If the model type matches no description, sysIndex stays -1 and this index
-                // throws; only a matching ModelType yields a system code.
-                sys = sysArray[sysIndex];
+                // If the model type matches no description, sysIndex stays -1 and -1 is
+                // returned; only a matching ModelType yields a system code.
+                if (sysIndex > -1)
+                    sys = sysArray[sysIndex];
             }
             return sys;
         }
@@ -1010,7 +1011,7 @@ namespace TDMAccess
             {
                 //RegClass,ObjFunction,Max itr,Accuracy
                 rApi.SetBasicDetails(caseId, calcOptId, enumCount, Int32.Parse(m_objFunction),
-                                            decimal.ToInt32(m_maxIters), Convert.ToInt32(m_tolerance), 
+                                            decimal.ToInt32(m_maxIters), Convert.ToInt32(m_accuracy), 
                                             m_tolerance);
 
                 //For LACT,EOS,ALPHA Sys is stored in the parameter object.
@@ -1051,10 +1052,10 @@ namespace TDMAccess
                         rApi.SetMethodSlateForCalcOpt(caseId, calcOptId, Int32.Parse(this.MethodSlate));
                     }
                 }
+                //Reset the flag
+                this.isModifed = false;
             }
             catch (Exception) { }
-            //Reset the flag
-            this.isModifed = false;
         }                        
 
         //convert this ref data obj to an XML file
@@ -1069,12 +1070,17 @@ namespace TDMAccess
 
             System.IO.Stream outstream = System.IO.File.Open(xmlFile,
                                           System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
-            // The serializer is built for CalcOption while this instance is CalcOptionXML, so
-            // Serialize only succeeds if this object is assignable to that type.
-            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(CalcOption));
+            // The serializer is built for CalcOptionXML, the type of this instance.
+            try
+            {
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(CalcOptionXML));
 
-            serializer.Serialize(outstream, this);
-            outstream.Close();
+                serializer.Serialize(outstream, this);
+            }
+            finally
+            {
+                outstream.Close();
+            }
         }
 
         public void CalcOptiontoServer(string xmlFile, string strcaseName, string strCalcOpName)
@@ -1088,19 +1094,24 @@ namespace TDMAccess
             //read from the xml
             XmlSerializer deserializer = new XmlSerializer(typeof(CalcOptionXML));
             System.IO.StreamReader reader = System.IO.File.OpenText(xmlFile);
-            newOpt = (CalcOptionXML)deserializer.Deserialize(reader);
-            reader.Close();
+            try
+            {
+                newOpt = (CalcOptionXML)deserializer.Deserialize(reader);
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             // The reg class comes from this instance's m_regClass, not from the deserialized
             // newOpt, so the current object's RegClass decides the value sent to the server.
             Int16 regClass = TranslateTextToRegClass();
             //update the required data to the server
             strCalcOpName = newOpt.CalcOptName;
-            // Only equation, max iterations and tolerance are taken from the file here; the
-            // objective-function argument takes the equation and the accuracy argument is a
-            // literal 4.
-            rApi.SetBasicDetails(caseId, calcOptId, regClass, newOpt.m_equation,
-                                    (int)newOpt.MaxIters, 4, newOpt.Tolerance);
+            // Objective function, max iterations, accuracy and tolerance are taken from the
+            // file here.
+            rApi.SetBasicDetails(caseId, calcOptId, regClass, Int32.Parse(newOpt.m_objFunction),
+                                    (int)newOpt.MaxIters, Convert.ToInt32(newOpt.Accuracy), newOpt.Tolerance);
 
             //read the values from the system and update the opt with it th
             Hashtable methodSlates = rApi.GetMethodSlates(caseId, calcOptId);
@@ -1109,10 +1120,13 @@ namespace TDMAccess
                 if (newOpt.MethodSlate != null && !newOpt.MethodSlate.Equals(""))
                 {
                     // MethodSlate from the file is used as a key into the server's slate table; a
-                    // name missing from that table makes the indexer return null and ToString
-                    // throw.
-                    int slatID = Convert.ToInt32(methodSlates[newOpt.MethodSlate].ToString());
-                    rApi.SetMethodSlateForCalcOpt(caseId, calcOptId, slatID);
+                    // name missing from that table makes the indexer return null and no slate
+                    // is set.
+                    if (methodSlates[newOpt.MethodSlate] != null)
+                    {
+                        int slatID = Convert.ToInt32(methodSlates[newOpt.MethodSlate].ToString());
+                        rApi.SetMethodSlateForCalcOpt(caseId, calcOptId, slatID);
+                    }
                 }
             }            
         }
