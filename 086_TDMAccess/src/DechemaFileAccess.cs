@@ -326,17 +326,17 @@ namespace TDMAccess
                                         masterlib = masterdbnames[masterdbnames.Length - 1];
                                     }
                                     masterDbName.Add(masterlib);
-                                    // The key is the raw CID value, which may still end in '\r'. A
+                                    // The key is the CID value without any trailing '\r'. A
                                     // formula is stored under the CID only if no library match has
                                     // already filled that key.
-                                    tdmcnfmcomponents[temp] = tdmcomp;
+                                    tdmcnfmcomponents[temp.Replace("\r", "")] = tdmcomp;
                                     tdmmContainedComps.Add(tdmcomp);
                                 }
                                 else
                                     masterDbName.Add(null);
 
                             }
-                            if (i == 3 && val != "" && !formula.Contains(val))
+                            if (i == 3 && val != "")
                             {
                                 temp = temp.Replace("\r","");
                                 if (!tdmcnfmcomponents.Contains(temp))
@@ -518,13 +518,14 @@ namespace TDMAccess
 				readFile.Close();
 			rgServer = RGDataAccess.getInstance();
             int IDX = filename.LastIndexOf("\\");
-            int taildx = filename.LastIndexOf(".ikc");
-            int endLen = taildx - IDX;
-            // The case name is the file name without its folder, capped at 12 characters. When it
-            // is shorter, the length taildx-IDX keeps the '.' of ".ikc". For example,
-            // "C:\a\mix.ikc" gives "mix.".
+            int taildx = filename.ToLowerInvariant().LastIndexOf(".ikc");
+            if (taildx <= IDX)
+                taildx = filename.Length;
+            int endLen = taildx - IDX - 1;
+            // The case name is the file name without its folder and ".ikc", capped at 12
+            // characters. For example, "C:\a\mix.ikc" gives "mix".
             if (endLen < 12)
-                casename = filename.Substring(IDX+1, taildx - IDX).ToString();
+                casename = filename.Substring(IDX+1, endLen).ToString();
             else
                 casename = filename.Substring(IDX+1, 12).ToString();
 
@@ -653,6 +654,7 @@ namespace TDMAccess
             PurecompTags.Add(DECHEMA_STR_PURECOMPUNIT);
             PurecompTags.Add(DECHEMA_STR_PURECOMPDATA);
             ArrayList compnames = new ArrayList();
+            ArrayList compPositions = new ArrayList();
             try
             {
                 string[] comps = new string[numofcomps];
@@ -682,13 +684,13 @@ namespace TDMAccess
                     if (tablename.Trim().Length == 0)
                         indxFileTable = strContents.ToUpper().IndexOf("TABLE " + tablename.ToString() + "\r\n", startindex_file);
                     else
-                        indxFileTable = strContents.ToUpper().IndexOf("TABLE " + tablename.ToString() + "\n", startindex_file);
+                        indxFileTable = strContents.ToUpper().IndexOf("TABLE " + tablename.ToString().ToUpper() + "\n", startindex_file);
 
                     string tableEndTag = "";
                     if (tablename.ToString().Trim().Length == 0)
                         tableEndTag = "END TABLE \r\n";
                     else
-                        tableEndTag = "END " + tablename.ToString() + "\n\n";
+                        tableEndTag = "END " + tablename.ToString().ToUpper() + "\n\n";
                     if (indxFileTable == -1)
                     {
                         endIndex = -1;
@@ -834,6 +836,7 @@ namespace TDMAccess
                                         }
                                     }
                                     compnames.Add(tdmReqStr);
+                                    compPositions.Add(compIndx);
                                 }
                             }
                             rgdSet.compsSelected = compnames;
@@ -842,7 +845,7 @@ namespace TDMAccess
                             int[] sortedindex = new int[compnames.Count];
                             for (int z = 0; z < compnames.Count; z++)
                             {
-                                indexcompsselected[z] = complist.IndexOf(compnames[z].ToString());
+                                indexcompsselected[z] = (int)compPositions[z];
                                 sortedindex[z] = indexcompsselected[z];
                             }
 
@@ -1382,7 +1385,7 @@ namespace TDMAccess
                     Regex rgtemp = new Regex(DECHEMA_STR_PURECOMPTABLE, RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.IgnorePatternWhitespace | RegexOptions.CultureInvariant);
 
                     Match mctemp = rgtemp.Match(temp3);
-                    int tableIndx = 0;
+                    int tableIndx = mixBeginIndx;
                     int prevTableIndx = 0;
                     while (mctemp.Success)
                     {
