@@ -142,15 +142,17 @@ namespace TDMAccess
 		}
 
         /// <summary>
-        /// Throws if the file is missing or malformed; the reader is not closed on failure.
+        /// Throws if the file is missing or malformed; the reader is closed on failure as well.
         /// </summary>
         public static void Deserialize(out DipprInfo dipprInfo)
 		{
 			dipprInfo = null;
 			XmlSerializer deserializer = new XmlSerializer(typeof(DipprInfo));
-			TextReader reader = File.OpenText(TDMInstallInfo.GetInstance().HELPDIRPATH + "\\DipprInfo.xml");
-			dipprInfo = (DipprInfo)deserializer.Deserialize(reader);
-			reader.Close();
+			using (TextReader reader = File.OpenText(TDMInstallInfo.GetInstance().HELPDIRPATH + "\\DipprInfo.xml"))
+			{
+				dipprInfo = (DipprInfo)deserializer.Deserialize(reader);
+				reader.Close();
+			}
 		}
 	}
 }
