@@ -134,13 +134,16 @@ namespace TDMAccess
                         sw.WriteLine(casnToCompare + "\t" + alias[i].ToString());
                     }
                 }
-                // Inside try, so after an exception the writer is left open and the message only
-                // goes to the console.
-                sw.Close();
+                // After an exception the message only goes to the console; the writer is closed
+                // in finally.
             }
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                sw.Close();
             }
         }
 
@@ -195,7 +198,7 @@ namespace TDMAccess
             try
             {
                 // Open failures are swallowed, so masterDBName can stay null and ln can be null;
-                // the next use of its Length then throws.
+                // an empty databank list is then used.
                 LMDataAccess.tryOpenLibFile(ln.Path, ln.Password, ln.UserAccess, 0);
                 lmDataAccess = LMDataAccess.instance();
                 if (lmDataAccess != null)
@@ -207,6 +210,8 @@ namespace TDMAccess
             {
             }
 
+            if (masterDBName == null)
+                masterDBName = new string[0];
             masterDbCount = masterDBName.Length;
             idx_start_MasterDbCompPos = new int[masterDbCount];
             tmpFolderPath = TDMInstallInfo.GetInstance().TDM_TMP_FOLDER_PATH;
