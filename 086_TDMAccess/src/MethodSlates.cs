@@ -50,8 +50,8 @@ namespace TDMAccess
         {
             if (msl == null) return null;
             ArrayList slateIDs = new ArrayList();
-            // Items must not be null. A file with no Slate elements may leave it null, and then
-            // this throws.
+            // A file with no Slate elements may leave Items null; that too means no slates are set.
+            if (msl.Items == null) return null;
             for (int i = 0; i < msl.Items.Length; i++)
             {
                 slateIDs.Add(msl.Items[i].ID);
@@ -70,8 +70,14 @@ namespace TDMAccess
 
             System.Xml.Serialization.XmlSerializer reader = new System.Xml.Serialization.XmlSerializer(typeof(MethodSlates));
             System.IO.StreamReader file = new System.IO.StreamReader(infoFile);
-            msl = (MethodSlates)reader.Deserialize(file);
-            file.Close();
+            try
+            {
+                msl = (MethodSlates)reader.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
     }
 /// <summary>
