@@ -157,6 +157,7 @@ namespace TDMAccess
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             // Stays null if anything throws before the last step, so callers must null-check it.
             alphaData = null;
+            TextReader tr = null;
 
             try
             {
@@ -165,9 +166,9 @@ namespace TDMAccess
                 // exception the catch resets this to masterData, so callers never get a
                 // half-edited document.
                 modifiedData = masterData;
-                // The reader is closed only on the normal path. An exception thrown while reading
-                // skips tr.Close().
-                TextReader tr = new StreamReader(xmlPath);
+                // The reader is closed on the normal path and again in finally, so an exception
+                // thrown while reading still releases the file.
+                tr = new StreamReader(xmlPath);
                 String lineData;
                 int startPos, endPos;
                 // Every property not found in the file stays 0. The Tc/Pc guards below depend on
@@ -289,8 +290,8 @@ namespace TDMAccess
                         // correlations. Only the fallback branch clears it, and fallback entries
                         // are built here but never written into modifiedData.
                         bool isLiqDenAvailable = true;
-                        // If Tc or Pc are available calculate liq den, liq thermal, latent heat, liq enthalpy
-                        if (pdnTolInfo.CORRDATA[index].NAME.Equals("LiquidDensity") && (tempCrit != 0.0 || pressCrit != 0.0))
+                        // If Tc or Pc are available calculate liq thermal, latent heat, liq enthalpy; liq den needs both
+                        if (pdnTolInfo.CORRDATA[index].NAME.Equals("LiquidDensity") && (tempCrit != 0.0 && pressCrit != 0.0))
                         {
                             // Written on a weight basis. If the configuration also gives a BASIS,
                             // the tag carries two moleWtBasis attributes.
@@ -711,6 +712,8 @@ namespace TDMAccess
             }
             finally
             {
+                if (tr != null)
+                    tr.Close();
                 Thread.CurrentThread.CurrentCulture = origCulture;
             }
         }
@@ -726,6 +729,8 @@ namespace TDMAccess
             string[] vpTblDataArr = VapPresTblData.Split(',');
             TdmUtils tdmUtils = new TdmUtils();
             isVapPresDataApplicable = true;
+            int caseId = 0;
+            bool isTmpCaseAdded = false;
             try
             {
                 // WR#:5039805: FCC: Removed feature toggle
@@ -894,7 +899,8 @@ namespace TDMAccess
                                 }
                             }
                         }
-                        int caseId = rgAccess.addNewCase(caseName);
+                        caseId = rgAccess.addNewCase(caseName);
+                        isTmpCaseAdded = true;
                         ArrayList compList = new ArrayList();
                         compList.Add(strCompAliasName);
                         // The case draws only on the one pure-component bank "<library>:<bank>"
@@ -956,8 +962,8 @@ namespace TDMAccess
                             retDoubleArr[k] = rgParam1.ParamValue;
                         }
                         
-                        // The temporary case is deleted only on success. If anything before this
-                        // throws, the case stays in the library.
+                        // The temporary case is deleted here on success. If anything before this
+                        // throws, the catch below deletes it.
                         rgAccess.delCase(caseId);
                     }
                 }
@@ -966,6 +972,17 @@ namespace TDMAccess
             {
                 isVapPresDataApplicable = false;
                 System.Console.WriteLine(e.StackTrace);
+                if (isTmpCaseAdded)
+                {
+                    try
+                    {
+                        RGDataAccess.getInstance().delCase(caseId);
+                    }
+                    catch (Exception dex)
+                    {
+                        System.Console.WriteLine(dex.StackTrace);
+                    }
+                }
             }
             finally
             {
@@ -1199,12 +1216,12 @@ namespace TDMAccess
                     {
                         bool isSuccess = true;
                         string strHLTempUnit = "K", strHLPropUnit = "kJ/kg-mol";
-                        // isSuccess is passed by value, so a failure inside the conversion is not
-                        // seen here. A failed regression returns zeros, and those are copied
-                        // below.
+                        // isSuccess is passed by value, so a failure inside the conversion is read
+                        // from isLiqEnthConverted. The zeros a failed regression returns are not
+                        // copied below.
                         liqEnthCorrData = ConvertLiqEnthalpyCorrData(libraryNode, nmpTemp, nbpTemp, strHLTempUnit, strHLPropUnit, isSuccess);
 
-                        for (int index = 0; index < 5; index++)
+                        for (int index = 0; isLiqEnthConverted && index < 5; index++)
                         {
                             tDepHLiqData[index] = liqEnthCorrData[index];
                         }
@@ -1259,18 +1276,21 @@ namespace TDMAccess
         /// <summary>
         /// Regresses a 5-parameter liquid enthalpy correlation (equation 1) over tm to tb through a
         /// temporary regression case. It also rewrites the range, coefficient count, equation and
-        /// log basis of tDepHLiqData, but not its coefficients. Returns five zeros on failure; the
-        /// bool parameter is by value and does not report back.
+        /// log basis of tDepHLiqData, but not its coefficients. Returns five zeros on failure and
+        /// then clears isLiqEnthConverted; the bool parameter is by value and does not report back.
         /// </summary>
         public double[] ConvertLiqEnthalpyCorrData(LibraryNode libraryNode, double tm,
                 double tb, string strHLTempUnit, string strHLPropUnit, bool isLiqEnthDataApplicable)
         {
             double[] liqEnthCorrData = new double[5];
+            isLiqEnthConverted = true;
             TdmUtils tdmUtils = new TdmUtils();
             LMDataAccess lmDataAccess = LMDataAccess._instance;
             // Read before the library is released, while LMDataAccess still holds the component
             // data.
             double[] allPureCompData = lmDataAccess.GetAllPropertyData();
+            int caseId = 0;
+            bool isTmpCaseAdded = false;
             try
             {
                 if (lmDataAccess != null)
@@ -1350,7 +1370,8 @@ namespace TDMAccess
                         }
                     }
                 }
-                int caseId = rgAccess.addNewCase(caseName);
+                caseId = rgAccess.addNewCase(caseName);
+                isTmpCaseAdded = true;
                 ArrayList compList = new ArrayList();
                 compList.Add(strCompAliasName);
                 rgAccess.SetBankList(caseId, (int)TDMConstants.LibBankType._PURECOMP, new string[] { strRegLibname + ":" + strDataBank });
@@ -1422,13 +1443,25 @@ namespace TDMAccess
                     RGScenarioParam rgParam1 = (RGScenarioParam)rgAttrs[k];
                     liqEnthCorrData[k] = rgParam1.ParamValue;
                 }
-                // Deleted only on success; an exception leaves the temporary case behind.
+                // Deleted here on success; after an exception the catch below deletes it.
                 rgAccess.delCase(caseId);
             }
             catch (Exception e)
             {
                 isLiqEnthDataApplicable = false;
+                isLiqEnthConverted = false;
                 System.Console.WriteLine(e.StackTrace);
+                if (isTmpCaseAdded)
+                {
+                    try
+                    {
+                        RGDataAccess.getInstance().delCase(caseId);
+                    }
+                    catch (Exception dex)
+                    {
+                        System.Console.WriteLine(dex.StackTrace);
+                    }
+                }
             }
             finally
             {
@@ -1441,6 +1474,7 @@ namespace TDMAccess
         }
 
         private TempDepCompData tDepHLiqData;
+        private bool isLiqEnthConverted = false;
 
         /// <summary>
         /// This method gets the coefficient corrleations from TempDepCompData object
