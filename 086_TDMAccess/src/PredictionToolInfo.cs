@@ -74,8 +74,14 @@ namespace TDMAccess
             if (!System.IO.File.Exists(TDMInstallInfo.GetInstance().HELPDIRPATH + "\\PredictionToolInfo.xml")) pdnInfo.serialize();
             System.IO.StreamReader file = new System.IO.StreamReader(
                 TDMInstallInfo.GetInstance().HELPDIRPATH + "\\PredictionToolInfo.xml");
-            pdnInfo = (PredictionToolInfo)reader.Deserialize(file);
-            file.Close();
+            try
+            {
+                pdnInfo = (PredictionToolInfo)reader.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
     }
 
