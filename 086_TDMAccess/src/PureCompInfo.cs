@@ -33,13 +33,13 @@ namespace TDMAccess
         /// serializer, shares the same array. The last object deserialized replaces it for all
         /// callers.
         /// </summary>
-        private static DescInfo[] allDesc;
+        private static DescInfo[] allDesc = new DescInfo[0];
         #region Constructors
 
         /// <summary>
         /// On first use this creates an empty instance and then tries to load the file. If
-        /// PropInfo.xml is missing, the empty instance stays and allDesc remains null, so the
-        /// lookup methods below throw NullReferenceException.
+        /// PropInfo.xml is missing, the empty instance stays and allDesc remains empty, so the
+        /// lookup methods below fall back to their defaults.
         /// </summary>
         public static PureCompInfo getInstance()
         {
@@ -72,9 +72,10 @@ namespace TDMAccess
             if (!File.Exists(filename)) return;
 
             System.Xml.Serialization.XmlSerializer reader = new System.Xml.Serialization.XmlSerializer(typeof(PureCompInfo));
-            System.IO.StreamReader file = new System.IO.StreamReader(filename);
-            _instance = (PureCompInfo)reader.Deserialize(file);
-            file.Close();
+            using (System.IO.StreamReader file = new System.IO.StreamReader(filename))
+            {
+                _instance = (PureCompInfo)reader.Deserialize(file);
+            }
         }
 
         /// <summary>
@@ -102,10 +103,9 @@ namespace TDMAccess
                 // can still match.
                 string dispName = "";
                 if (allDesc[i].DISPLAYNAME != null) dispName = allDesc[i].DISPLAYNAME;
-                // The name is compared case-insensitively, but the display name is compared
-                // against the upper-cased prop as stored. For example, prop "tc" matches a display
-                // name "TC" but never "Tc". A null NAME throws.
-                if (prop.ToUpper() == allDesc[i].NAME.ToUpper() || prop.ToUpper() == dispName)
+                // The name and the display name are both compared case-insensitively. For example,
+                // prop "tc" matches a display name "TC" or "Tc". A null NAME throws.
+                if (prop.ToUpper() == allDesc[i].NAME.ToUpper() || prop.ToUpper() == dispName.ToUpper())
                 {
                     // The first matching entry wins; later duplicates are never consulted.
                     return allDesc[i].REQUIRED;
