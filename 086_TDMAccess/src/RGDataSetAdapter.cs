@@ -119,8 +119,10 @@ namespace TDMAccess
         /// </summary>
         public void SetDataRows(ArrayList dataRows, out RGDataSet rgDataSet)
         {
+            ArrayList incoming = new ArrayList(dataRows);
             this.dataRows.Clear();
-            this.dataRows.AddRange(dataRows);
+            this.dataRows.AddRange(incoming);
+            dataRows = incoming;
 
             int noOfCols = dataTableColInfo.Length;
             DataRow dataRow;
