@@ -222,9 +222,11 @@ namespace TDMAccess
                 if (!File.Exists(filename)) return;
 
                 System.Xml.Serialization.XmlSerializer reader = new System.Xml.Serialization.XmlSerializer(typeof(RequiredProperties));
-                System.IO.StreamReader file = new System.IO.StreamReader(filename);
-                rps = (RequiredProperties)reader.Deserialize(file);
-                file.Close();
+                using (System.IO.StreamReader file = new System.IO.StreamReader(filename))
+                {
+                    rps = (RequiredProperties)reader.Deserialize(file);
+                    file.Close();
+                }
             }
             catch (SystemException error)
             {
