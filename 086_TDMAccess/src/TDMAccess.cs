@@ -1027,8 +1027,8 @@ namespace TDMAccess
 			bool retStatus = true;
 			for(int j = 0; j < ePhase.Length; j++)
 			{
-				retStatus = (retStatus && ePhase[j] == ePhaseName.Crystal1)
-					|| ePhase[j] == ePhaseName.Gas || ePhase[j] == ePhaseName.Idealgas || ePhase[j] == ePhaseName.Liquid;
+				retStatus = retStatus && (ePhase[j] == ePhaseName.Crystal1
+					|| ePhase[j] == ePhaseName.Gas || ePhase[j] == ePhaseName.Idealgas || ePhase[j] == ePhaseName.Liquid);
 			}
 			return retStatus;
 		}
@@ -1038,8 +1038,8 @@ namespace TDMAccess
 			bool retStatus = true;
 			for(int j = 0; j < ePhase.Length; j++)
 			{
-				retStatus = (retStatus && ePhase[j].ePhase == ePhaseName.Crystal1)
-					|| ePhase[j].ePhase == ePhaseName.Gas || ePhase[j].ePhase == ePhaseName.Idealgas || ePhase[j].ePhase == ePhaseName.Liquid;
+				retStatus = retStatus && (ePhase[j].ePhase == ePhaseName.Crystal1
+					|| ePhase[j].ePhase == ePhaseName.Gas || ePhase[j].ePhase == ePhaseName.Idealgas || ePhase[j].ePhase == ePhaseName.Liquid);
 			}
 			return retStatus;
 		}
