@@ -162,7 +162,7 @@ namespace TDMAccess
                     // TC still comes from the critical data.
                     tempRegionFlag = GetTemperatureRegionFlag(NMP, corrminTemp, corrmaxTemp, TC);
                     retVal = GetCorrDataZaldelinExtrplt( tempRegionFlag, eqnSol, (int)objDataSolid.EQNNUM, NMP, out valSolidNMP, 
-                        tmpCoeffSolid, TC, PC, NBP, corrminTemp, corrmaxTemp) ;
+                        tmpCoeffSolid, TC, PC, NBP, corrminTemp, corrmaxTemp) && retVal;
 
                     // Convert HFUS into the UOM of the solid correlation
                     HFUS = ConvEnthDataFromMTInternalHFUStoCorrUOM(HFUS, mw, objDataSolid);
@@ -177,8 +177,7 @@ namespace TDMAccess
                 }
 
 				retCoeffSolid = tmpCoeffSolid;
-				// The method reports success whatever the two correlation evaluations returned.
-				retVal = true;
+				// The method reports success only when both correlation evaluations succeed.
 
 			}	
 			return retVal;
@@ -236,7 +235,7 @@ namespace TDMAccess
                         // calculate the vapour enthalpy sum.
                         retVal = GetCorrDataZaldelinExtrplt( tempRegionFlag, eqnSol, 
                             (int)objDataVap.EQNNUM, NBP,out valVapNBP,
-                            tmpCoeffVap, TC, PC, NBP,corrminTemp, corrmaxTemp );
+                            tmpCoeffVap, TC, PC, NBP,corrminTemp, corrmaxTemp ) && retVal;
 
                     }
 				
@@ -257,7 +256,7 @@ namespace TDMAccess
 						// calculate the hVap sum.
 						retVal = GetCorrDataZaldelinExtrplt( tempRegionFlag, eqnSol, 
 							(int)hvapObjData.EQNNUM, NBP,out valHvapNBP,
-							tmpCoeffHVap, TC, PC, NBP,corrminTemp, corrmaxTemp ) ;
+							tmpCoeffHVap, TC, PC, NBP,corrminTemp, corrmaxTemp ) && retVal;
 						valHvapNBP = ConvEnthDataUsingTempDepData(valHvapNBP,
 										mw, hvapObjData,objDataVap);
 						valLiqNBP = ConvEnthDataUsingTempDepData( valLiqNBP,
@@ -268,7 +267,6 @@ namespace TDMAccess
 						tmpCoeffVap[0] = valLiqNBP + valHvapNBP - valVapNBP;
 					}
 					retCoeffVap = tmpCoeffVap;
-					retVal = true;
 				}
 			}
 			return retVal;
@@ -432,8 +430,8 @@ namespace TDMAccess
 						RGDataAccess.getInstance().SetCalcTDepPropFlag(false);
 						sumEnthalpy = sumEnthalpy + (TC - corrmaxTemp)*gradVal[0];
 						RGDataAccess.getInstance().SetCalcTDepPropFlag(true);
-						// The slope for the part above Tc is taken at NBP, not at Tc.
-						dataAvailable = dataAvailable && eqnSol.executeEquation(eqnNo, out propValues, out gradVal,NBP, NBP , 1, coeffData, 
+						// The slope for the part above Tc is taken at Tc.
+						dataAvailable = dataAvailable && eqnSol.executeEquation(eqnNo, out propValues, out gradVal,TC, TC , 1, coeffData, 
 							TC,  NBP,  PC, corrminTemp, corrmaxTemp ) ;
 						RGDataAccess.getInstance().SetCalcTDepPropFlag(false);
 						sumEnthalpy = sumEnthalpy + (inpTemp - TC)*gradVal[0];
