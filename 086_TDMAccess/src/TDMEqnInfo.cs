@@ -44,9 +44,11 @@ namespace TDMAccess
 				XmlSerializer ser = new XmlSerializer (typeof (ThermoMLEquationInfo));
 				// The file is read from the help directory, and any missing file or parse error
 				// reaches the caller.
-				StreamReader sr = File.OpenText (TDMInstallInfo.GetInstance().HELPDIRPATH + @"\ThermoMLEqnInfo.xml");
-				thermoMLEqnInfo = (ThermoMLEquationInfo) ser.Deserialize (sr);
-				sr.Close ();
+				using (StreamReader sr = File.OpenText (TDMInstallInfo.GetInstance().HELPDIRPATH + @"\ThermoMLEqnInfo.xml"))
+				{
+					thermoMLEqnInfo = (ThermoMLEquationInfo) ser.Deserialize (sr);
+					sr.Close ();
+				}
 			} 
 			catch (Exception ex) 
 			{
