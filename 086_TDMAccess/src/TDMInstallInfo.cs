@@ -179,10 +179,13 @@ namespace TDMAccess
 			
 			// Searches up to four parent levels above the bin folder for a CMPFiles folder. If
 			// none is found, all four resource paths stay null. GetParent returns null at the
-			// drive root, and the next pass would then throw.
+			// drive root, where the search stops.
 			for(int i = 0; i < 4; i++)
 			{
-				parentDirPath = System.IO.Directory.GetParent(parentDirPath).FullName;
+				System.IO.DirectoryInfo parentDir = System.IO.Directory.GetParent(parentDirPath);
+				if(parentDir == null)
+					break;
+				parentDirPath = parentDir.FullName;
 				
 				if(!foundFlag && System.IO.Directory.Exists(parentDirPath + "\\CMPFiles") )
 				{
