@@ -150,8 +150,11 @@ namespace TDMAccess {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(DataReport));
 
                 StreamReader filereader = File.OpenText(this.m_FilePath);
-                this.m_DataReport = (DataReport)xmlSerializer.Deserialize(filereader);
-                filereader.Close();
+                try {
+                    this.m_DataReport = (DataReport)xmlSerializer.Deserialize(filereader);
+                } finally {
+                    filereader.Close();
+                }
             }
         }
 
@@ -533,7 +536,7 @@ namespace TDMAccess {
                                 // The "Invalid Number" text from CASNo.getCASString marks a number
                                 // that cannot form a CAS string. Such keys skip the lookup in the
                                 // same way.
-                                if (!casRegNumber.Equals("Invalid Number")) {
+                                if (!casRegNumber.Equals("Invalid Number") && lmDataAccess != null) {
                                     int genId;
                                     regNumberAliasMatch = lmDataAccess.GetCompIdAliasFromCasn(casRegNumber, out genId, out untitiledForRegNumber, out tdmAliasForRegNumber);
                                 }
@@ -571,6 +574,8 @@ namespace TDMAccess {
                                                                    libNodes[libCount].Password,
                                                                    libNodes[libCount].UserAccess, 0))
                                     lmDataAccess = LMDataAccess._instance;
+                                else
+                                    continue;
 
                                 dbNames = lmDataAccess.getDataBanks("PURECOMP", libNodes[libCount].Path, libNodes[libCount].Path, 0);
 
