@@ -116,14 +116,16 @@ namespace TDMAccess
 
 						Hashtable compDtlsMap = ((bIsCASNComp) ? m_CASNCompTDMBasicDtlsMap : m_OrgCompTDMBasicDtlsMap);
 						// The molecular weight comes from item 4, element 0, of the mapped
-						// component entry. If the component is not mapped, the value is left
-						// unscaled.
+						// component entry. If the component is not mapped, the value cannot be
+						// converted and is not stored.
 						if(compDtlsMap.ContainsKey(refKey))
 						{
 							ArrayList compStruct = (ArrayList)compDtlsMap[refKey];
 							double[] propfixedData = (double[])compStruct[4];
 							fixedProp = fixedProp* propfixedData[0];
 						}
+						else
+							return;
 					}
 					else
 					{
