@@ -75,9 +75,15 @@ namespace TDMAccess
 					// File.Exists above only logs. A missing file throws here, and the exception
 					// leaves the constructor.
 					StreamReader fs = File.OpenText(file_name);
-					tto = (TdmUomCfg) serializer.Deserialize(fs);
-					arrUom = ((TdmUomCfg)tto).Data;
-					fs.Close();
+					try
+					{
+						tto = (TdmUomCfg) serializer.Deserialize(fs);
+						arrUom = ((TdmUomCfg)tto).Data;
+					}
+					finally
+					{
+						fs.Close();
+					}
 
 					//populate the uom class names from the configuration file.
 					strUomClassNames = new String[arrUom.Length];
@@ -284,8 +290,10 @@ namespace TDMAccess
 					if (value.Equals(strSlateName))
 						return false;
 				}
-				userUomSlates.Add(strSlateName);
-				return userv.addNewSlate(strSlateName,parentSlate);
+				bool added = userv.addNewSlate(strSlateName,parentSlate);
+				if (added)
+					userUomSlates.Add(strSlateName);
+				return added;
 			}
 
 			//OPERATIONS FOR THE USER SLATES
@@ -306,11 +314,12 @@ namespace TDMAccess
 				}
 				// toSlate is listed once, but the copy runs in both cases and overwrites its
 				// values.
-				if (flag==false)
+				bool copied = userv.copySlate(fromSlate,toSlate);
+				if (flag==false && copied)
 				{
 					userUomSlates.Add(toSlate);
 				}
-				return userv.copySlate(fromSlate,toSlate);
+				return copied;
 			}
 
 			/// <summary>
