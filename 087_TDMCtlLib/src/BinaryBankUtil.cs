@@ -184,9 +184,6 @@ namespace TDMCtlLib
                                             gridx[x, y] = displayNullDataInCell(str);
                                             String[] strData = new String[2] { str, null };
                                             csStyle.setTagData(x, y, (Object)strData);
-                                            // Note the BOOLEAN branch looks up "required" from the
-                                            // tag of column 0 of this row, unlike the other
-                                            // branches, which use the tag of row 0 of this column.
                                             if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(x, 0))[0].ToString()))
                                             {
                                                 if (gridx[x, y].ToString() == "" || gridx[x, y].ToString() == TdmUtils.NULLDATA_STR)
@@ -203,7 +200,7 @@ namespace TDMCtlLib
                                             gridx[x, y] = displayNullDataInCell(str);
                                             String[] strData = new String[2] { str, null };
                                             csStyle.setTagData(x, y, (Object)strData);
-                                            if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(0, y))[0].ToString()))
+                                            if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(x, 0))[0].ToString()))
                                             {
                                                 if (gridx[x, y].ToString() == "" || gridx[x, y].ToString() == TdmUtils.NULLDATA_STR)
                                                     csStyle.setCellStyle(x, y, 2, Color.Red);
@@ -222,7 +219,7 @@ namespace TDMCtlLib
                                             gridx[x, y] = displayNullDataInCell(str);
                                             String[] strData = new String[2] { str, null };
                                             csStyle.setTagData(x, y, (Object)strData);
-                                            if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(0, y))[0].ToString()))
+                                            if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(x, 0))[0].ToString()))
                                             {
                                                 if (gridx[x, y].ToString() == "" || gridx[x, y].ToString() == TdmUtils.NULLDATA_STR)
                                                     csStyle.setCellStyle(x, y, 2, Color.Red);
@@ -238,7 +235,7 @@ namespace TDMCtlLib
                                             gridx[x, y] = displayNullDataInCell(str);
                                             String[] strData = new String[2] { str, null };
                                             csStyle.setTagData(x, y, (Object)strData);
-                                            if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(0, y))[0].ToString()))
+                                            if (PureCompInfo.getInstance().isRequired(((Object[])csStyle.getTagData(x, 0))[0].ToString()))
                                             {
                                                 if (gridx[x, y].ToString() == "" || gridx[x, y].ToString() == TdmUtils.NULLDATA_STR)
                                                     csStyle.setCellStyle(x, y, 2, Color.Red);
@@ -686,7 +683,7 @@ namespace TDMCtlLib
                     ArrayList arin = (ArrayList)ar[j];
                     int colIndex = startX;
                     int[] arNominalSlippage = null;
-                    if (expandRowsForArrayTypeAttribs)
+                    if (expandRowsForArrayTypeAttribs && arin.Count > attribAlphaIndex)
                     {
                         // The flag array is read from the EOS attribute. When expanding, each flag
                         // is expected as 1 or 2; any other value pulls the element from its
@@ -695,6 +692,7 @@ namespace TDMCtlLib
                     }
                     for (int attribIndex = 0; attribIndex < strAttrNames.Length; ++attribIndex)
                     {
+                        int attribCol = colIndex;
                         try
                         {
                             switch (eType[attribIndex])
@@ -736,10 +734,10 @@ namespace TDMCtlLib
                                                 {
                                                     if (nominalSlip_EvenRow)
                                                     {
-                                                        // Reading k + 1 or k - 1 can go past the ends of the
+                                                        // Reading k - 1 can go past the start of the
                                                         // arrays; the catch below absorbs that attribute for
                                                         // the whole record.
-                                                        if (arNominalSlippage[k + 1] == 1)
+                                                        if (k + 1 < arNominalSlippage.Length && arNominalSlippage[k + 1] == 1)
                                                             itrIndexToLookInForNominalSlippage = k + 1;
                                                     }
                                                     else
@@ -845,7 +843,7 @@ namespace TDMCtlLib
                                                 {
                                                     if (nominalSlip_EvenRow)
                                                     {
-                                                        if (arNominalSlippage[k + 1] == 1)
+                                                        if (k + 1 < arNominalSlippage.Length && arNominalSlippage[k + 1] == 1)
                                                             itrIndexToLookInForNominalSlippage = k + 1;
                                                     }
                                                     else
@@ -997,12 +995,11 @@ namespace TDMCtlLib
                         {
                             Console.WriteLine(ex.StackTrace);
                         }
-                        // In expand mode every attribute moves one column to the right here, on
-                        // top of any moves inside the branches, so a string, enum or skipped
-                        // attribute can shift later columns by two.
+                        // In expand mode every attribute takes exactly one column, whatever
+                        // moves were made inside the branches.
                         if (expandRowsForArrayTypeAttribs)
                         {
-                            colIndex++;
+                            colIndex = attribCol + 1;
                             
                         }
 
