@@ -221,6 +221,8 @@ namespace TDMCtlLib
             else
             {
                 this.Cursor = Cursors.WaitCursor;
+                try
+                {
                 LibraryInfo libcache = LibraryInfo.GetInstance();
                 TDMAccess.LibraryNode[] liblist = libcache.GetAllLibraries();
 
@@ -245,6 +247,8 @@ namespace TDMCtlLib
                         // iteration, so the next library replaces it in the shared instance.
                         LMDataAccess.tryOpenLibFile(lib.Path, lib.Password, lib.UserAccess, 0);
                         da = LMDataAccess.instance(); // start a new instance of LMDataAccess
+                        try
+                        {
                         dataBankInfo = da.getDataBanks("PURECOMP", lib.Path, "", 0); // The datatype can stay constant here...
                         dbInfoSize = dataBankInfo.Length;
                         // appending the library name to the DB name...
@@ -262,7 +266,11 @@ namespace TDMCtlLib
                             // everything appended for this entry.
                             tempBuffer.Remove(0,dataBankInfo[j].Length);
                         }
+                        }
+                        finally
+                        {
                         da.closeFile();					
+                        }
                     }
                 }
 
@@ -305,7 +313,12 @@ namespace TDMCtlLib
                 // ShowDialog blocks until the dialog closes, so the wait cursor stays up while the
                 // user picks.
                 sList.ShowDialog();
+                sList.Dispose();
+                }
+                finally
+                {
                 this.Cursor = Cursors.Default;
+                }
             }
         }
 

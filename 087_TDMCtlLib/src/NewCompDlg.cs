@@ -716,6 +716,7 @@ namespace TDMCtlLib
 			sList.selectList.SelectedIndexChanged += new EventHandler(listView1_SelectedIndexChanged);
 			sList.DBName.SelectedIndexChanged += new EventHandler(DBName_SelectedIndexChanged);
 			sList.ShowDialog();
+			sList.Dispose();
 			this.Cursor = Cursors.Default;
 		
 		}
