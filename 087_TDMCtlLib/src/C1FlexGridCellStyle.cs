@@ -53,7 +53,9 @@ namespace TDMCtlLib
             //avoid null style for a new group insert - see the setting of dataset value
             CellStyle cs =  _grd.GetCellStyle(row, col);
             Color backColor;
-            this.GetBackColor(CellStyleType.EDITABLE, out backColor);
+            CellStyleType csType;
+            if (!this.GetBackColor(out backColor, out csType))
+                this.GetBackColor(CellStyleType.EDITABLE, out backColor);
             
             if (cs!= null && cs.Name != null)
             {
