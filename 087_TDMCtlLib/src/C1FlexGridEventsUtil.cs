@@ -78,9 +78,10 @@ namespace TDMCtlLib
 			{
 				// Delete is handled as a paste of empty strings sized like the selection. For
 				// example, a 2x3 selection gives a 2x3 block of "", so it goes through the same
-				// access check and validation. Like any paste, it is written from the cursor cell
-				// (Row, Col).
+				// access check and validation. The cursor is first moved to the top-left cell of
+				// the selection, so the block is written over the selection.
 				object[] rArry = new object[3];
+				CellRange sel = _flex.Selection;
 
 				int rows = _flex.Selection.r2 - _flex.Selection.r1+1;
 				int cols = _flex.Selection.c2 - _flex.Selection.c1+1;
@@ -93,6 +94,8 @@ namespace TDMCtlLib
 						cData[i,j] = "";
 				}
 				rArry[2] = cData;
+				_flex.Row = sel.r1;
+				_flex.Col = sel.c1;
 				saveData(rArry, _flex);
 			}
 			else if (e.KeyCode == Keys.V) 
@@ -125,8 +128,10 @@ namespace TDMCtlLib
 		////////////////////////////////////////////////////////////////////////
 		public void _flex_DragEnter(object sender, System.Windows.Forms.DragEventArgs e) 
 		{	
-			object[] rArry = null;
-			((C1FlexGrid)sender).DoDragDrop(rArry,DragDropEffects.Copy);
+			if (e.Data.GetDataPresent(typeof(object[])))
+				e.Effect = DragDropEffects.Copy;
+			else
+				e.Effect = DragDropEffects.None;
 		}
 
 		////////////////////////////////////////////////////////////////////////
