@@ -154,6 +154,7 @@ namespace TDMCtlLib
 									}
 									++shiftGap;
 								}
+								newGridF.Dispose();
 							}
 
 							currentCount = (int)itemCount[(string)tempgrd[i,0].ToString()];
