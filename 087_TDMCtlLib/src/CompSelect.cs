@@ -400,7 +400,7 @@ namespace TDMCtlLib
 			selectList.View = System.Windows.Forms.View.Details;
 
 			int ind = 0;
-			while(ind < strColumn.Length)
+			while(strColumn != null && ind < strColumn.Length)
 			{
 				if(strColumn[ind].ToLower().IndexOf(txtbox.Text.ToLower()) == -1)
 				{
