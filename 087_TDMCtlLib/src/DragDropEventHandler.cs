@@ -168,6 +168,7 @@ namespace TDMCtlLib
 
         public void targetView_DragDrop(object sender, DragEventArgs e)
         {
+            LMDataAccess srcLib = null;
             try
             {
                 // The highlight is restored first, so an early return leaves no node coloured.
@@ -202,6 +203,7 @@ namespace TDMCtlLib
 
                     ldmCommTerm = OpenLib((int)ACCESS_MODE.READONLY, SOURCENODEDATA, bankInfo.strLibLocation);
                     if (ldmCommTerm == null) return;
+                    srcLib = ldmCommTerm;
 
                     TdmUtils tdmUtils = new TdmUtils();
                     // Pending edits in the source's temp file are committed before export, so the
@@ -212,6 +214,7 @@ namespace TDMCtlLib
                     // The source is reopened through the shared instance, and the target node
                     // becomes the context for the import.
                     ldmCommTerm = LMDataAccess.instance(bankInfo.strLibLocation, (int)ACCESS_MODE.READONLY);
+                    srcLib = ldmCommTerm;
                     ldmCommTerm.setContextNode(TARGETNODEDATA);
 
                     DialogResult confirmationResult = MessageBox.Show("Are you sure you want to paste the databank " + bankInfo.strDbankName +
@@ -258,7 +261,7 @@ namespace TDMCtlLib
                     {
                         File.Delete(filePath);
                     }
-                    if (SOURCENODEDATA.Path.Equals(TARGETNODEDATA.Path))
+                    if (!SOURCENODEDATA.Path.Equals(TARGETNODEDATA.Path))
                     {
                         if (!(SOURCENODEDATA.IsSystemOrCorpLib))
                         {
@@ -397,6 +400,11 @@ namespace TDMCtlLib
                 // Any failure during the drop ends it with the stack trace shown in a message box.
                 MessageBox.Show(exception.StackTrace);
             }
+            finally
+            {
+                if (srcLib != null)
+                    srcLib.releaseLib();
+            }
         }
         
         /// <summary>
@@ -519,6 +527,7 @@ namespace TDMCtlLib
 
             LMDataAccess ldmTargetDataAccess = OpenLib((int)ACCESS_MODE.READONLY,
                 TARGETNODEDATA, TARGETNODEDATA.Path);
+            if (ldmTargetDataAccess == null) return false;
             ArrayList aliasNames = null, compId = null, aliasCompId = null, aliasId = null;
             int nRecords;
             ArrayList compNames = ldmTargetDataAccess.getComponents(TARGETNODEDATA.Path,
@@ -627,6 +636,7 @@ namespace TDMCtlLib
             //retrieve information on existing components from the target bank
             LMDataAccess ldmDataAccess = OpenLib((int)ACCESS_MODE.READONLY,
                 TARGETNODEDATA, TARGETNODEDATA.Path);
+            if (ldmDataAccess == null) return false;
             // The primary library is set on the shared instance, because getComponents and
             // getCompID resolve ids against it.
             LMDataAccess._instance.setPrimaryLib(this.primaryLibFile);
@@ -696,6 +706,7 @@ namespace TDMCtlLib
                     confirmationResult = DialogResult.OK;
                     for (int compIndex1 = 0; compIndex1 < dataLength; compIndex1++)
                     {
+                        confirmationResult = DialogResult.OK;
                         // Self-pairs are skipped. So is any pair in which either component has no
                         // predefined id.
                         if (compIndex1 == compIndex2 || isOutOfPredefinedRange[compIndex2] ||
@@ -721,8 +732,9 @@ namespace TDMCtlLib
                         catch (Exception exception)
                         {
                             Console.WriteLine(exception.StackTrace);
+                            dataSet = null;
                         }
-                        // A failed read leaves dataSet as it was, and no prompt is shown for that
+                        // A failed read leaves dataSet null, and no prompt is shown for that
                         // pair.
                         ArrayList arrayList = (ArrayList)dataSet;
                         if (arrayList != null)
