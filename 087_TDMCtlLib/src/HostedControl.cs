@@ -179,7 +179,8 @@ namespace TDMCtlLib
 				rcDraw.X = rcDraw.Right - m.Right;	// reposition on cell right
 				rcDraw.Width = m.Right;		// set width to border width
                 g.FillRectangle(_bdrBrush, rcDraw);	// draw border
-				g.FillRegion(_bdrBrush, new Region(rcDraw));	// draw border                
+				using (Region rgn = new Region(rcDraw))
+					g.FillRegion(_bdrBrush, rgn);	// draw border
 			}
 		}
 	}
