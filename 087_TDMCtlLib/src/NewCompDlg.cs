@@ -127,7 +127,7 @@ namespace TDMCtlLib
 		/// </summary>
 		public static NewCompDlg getInstance()
 		{
-			if (_instance == null)
+			if (_instance == null || _instance.IsDisposed)
 				_instance = new NewCompDlg();
 			return _instance;
 		}
@@ -362,8 +362,9 @@ namespace TDMCtlLib
 			{
 				LibraryInfo LibInfo = LibraryInfo.GetInstance();
 				string t = DBBox.Text;
-				// DBBox.Text must contain ':'. For "LIB1::BANKA", libName is "LIB1" (before the
+				// Text without ':' keeps the dialog open. For "LIB1::BANKA", libName is "LIB1" (before the
 				// first ':') and dbName is "BANKA" (after the last ':').
+				if (t.IndexOf(":") == -1) return;
 				string libName = t.Substring(0,t.IndexOf(":"));
 				string dbName = t.Substring(t.LastIndexOf(":")+1);
 				LibraryNode ln = LibInfo.GetLibrary(libName);
@@ -387,6 +388,7 @@ namespace TDMCtlLib
 				if(dummy == null) return;
 				LibraryInfo info = LibraryInfo.GetInstance();
 				string t = DBBox.Text;
+				if(t.IndexOf(":") == -1) return;
 				string libName = t.Substring(0,t.IndexOf(":"));
 				string dbName = t.Substring(t.LastIndexOf(":")+1);
 				LibraryNode node = info.GetLibrary(libName);
@@ -481,7 +483,7 @@ namespace TDMCtlLib
 				// Reopens the open library and lists the target bank of actualDbType for the
 				// overwrite check below.
 				dummy = OpenLib(0);
-				dummy.getComponents(path,bankname,actualDbType,true,out idList,out aliasList);
+				dummy.getComponents(libOpen,bankname,actualDbType,true,out idList,out aliasList);
 				
 				//Upgrade case
 				if(compAddMode != e_CompAddMode.COPY && (node.IsSystemOrCorpLib || libName.Equals(library.LibName)))
@@ -551,7 +553,7 @@ namespace TDMCtlLib
 						{
 							// Relies on dIdList and AnalysisObjArray lining up index by index,
 							// which holds only if each bank returned lists of equal length.
-							idx = dIdList.IndexOf(compName);
+							idx = dIdList.IndexOf(compName.ToUpper());
 							if(idx != -1)
 							{
 								// Reusing the existing number makes the import overwrite that
