@@ -169,11 +169,16 @@ namespace TDMCtlLib
 
 		private void btn_OK_Click(object sender, System.EventArgs e)
 		{
-			// A trimmed length of at most 8 passes; an empty name also passes this check.
+			if(tb_DBName.Text.Trim().Length == 0)
+			{
+				MessageBox.Show("Please enter a DataBank Name","Rename DataBank");
+				return;
+			}
+			// A trimmed length of 1 to 8 passes; an empty name is rejected above.
 			if(tb_DBName.Text.Trim().Length < 9)
 			{
-				// Names are checked against the characters invalid in a path.
-				char[] invPath = System.IO.Path.GetInvalidPathChars();
+				// Names are checked against the characters invalid in a file name.
+				char[] invPath = System.IO.Path.GetInvalidFileNameChars();
 				if (tb_DBName.Text.Trim().IndexOfAny(invPath) != -1)
 				{
 					MessageBox.Show("The databank name :'" + tb_DBName.Text.Trim() + "' contains invalid characters",

@@ -119,11 +119,16 @@ namespace TDMCtlLib
 		
 		private void btn_OK_Click(object sender, System.EventArgs e)
 		{
-			// Trimmed names of up to 8 characters pass this check, including an empty name.
+			if(tb_DBName.Text.Trim().Length == 0)
+			{
+				MessageBox.Show("Please enter a DataBank Name","Rename DataBank");
+				return;
+			}
+			// Trimmed names of 1 to 8 characters pass this check; an empty name is rejected above.
 			if(tb_DBName.Text.Trim().Length < 9)
 			{
-				// Only characters from Path.GetInvalidPathChars are rejected here.
-				char [] ch_InvalidPathChars = Path.GetInvalidPathChars();
+				// Characters invalid in a file name are rejected here.
+				char [] ch_InvalidPathChars = Path.GetInvalidFileNameChars();
 				if(tb_DBName.Text.Trim().IndexOfAny(ch_InvalidPathChars) != -1)
 				{
 					MessageBox.Show("The databank name :'" + tb_DBName.Text.Trim() 
