@@ -173,6 +173,7 @@ namespace TDMCtlLib
 					}
 					if (cur_AxisMode == e_AxisMode.LOG)
 					{
+						GetAxisRangeData(chartObj, e_AxisType.X, out minXData, out maxXData);
 						X.minData = OFFSET * minXData;
 						X.maxData = maxXData;
 						double diffData = X.maxData - X.minData;
@@ -232,6 +233,7 @@ namespace TDMCtlLib
 					}
 					if (cur_AxisMode == e_AxisMode.LOG)
 					{
+						GetAxisRangeData(chartObj, e_AxisType.Y, out minYData, out maxYData);
 						Y.minData = OFFSET * minYData;
 						Y.maxData = maxYData;
 						double diffData = Y.maxData - Y.minData;
