@@ -216,7 +216,7 @@ namespace TDMCtlLib
 			}
 		}
 
-		public QuickAddBinary(Color[] colourList)
+		public QuickAddBinary(Color[] colourList) : this()
 		{
 			this.colourList = colourList;
 		}
@@ -676,8 +676,8 @@ namespace TDMCtlLib
 				{
 					if (cNames == null || cNames.Count == 0)
 						getAllCompounds(out cNames, out aliases, out formulas, out this.systemCompId, out localBankCompSize, out otherBankCompSize);
-					int indexOfCompi = this.systemCompId.IndexOf(compi);
-					int indexOfCompj = this.systemCompId.IndexOf(compj);
+					int indexOfCompi = this.aliases.IndexOf(compi);
+					int indexOfCompj = this.aliases.IndexOf(compj);
 					if (indexOfCompi != -1)
 						auditPair.COMPI = cNames[indexOfCompi].ToString();
 					if (indexOfCompj != -1)
@@ -823,12 +823,12 @@ namespace TDMCtlLib
 
 					// -1.5E+35 marks an empty REAL cell. It is skipped by unit conversion so the
 					// marker reaches storage unchanged. An empty integer cell becomes -2111111111
-					// instead, and that value does go through the conversion call.
-					if (tVal != - 1.5E+035)
+					// instead, and that value is skipped by the conversion call as well.
+					if (tVal != - 1.5E+035 && tVal != -2111111111)
 						tVal = pfvTempu.convert (tVal, pfcMDSymbol, style.getTagData(1,col).ToString(),dbUOM);
-					// pstr keeps the raw cell text when the value is the empty marker, so
-					// validation below sees the marker rather than a converted number.
-					if (tVal != - 1.5E+035) 
+					// pstr keeps the raw cell text when the value is the empty marker, or takes the
+					// marker when the cell holds no data, so validation never sees a converted marker.
+					if (tVal != - 1.5E+035 || pstr == null) 
 						pstr = tVal;
 
 					// outDetails[0] holds the value in database units and becomes the cell's tag,
@@ -1178,11 +1178,12 @@ namespace TDMCtlLib
 								sendAllCompId.Add(roSysCompId[icount].ToString());
 								
 								// The same name can appear more than once in one bank. Every
-								// occurrence after this one is appended as well, and icount jumps
-								// past them. Names already gathered from an earlier bank are
+								// occurrence after this one is appended as well, and icount then
+								// returns to this one. Names already gathered from an earlier bank are
 								// skipped.
 								clIndex = pfvTmp1.IndexOf(pfvTmp1[clIndex].ToString(),clIndex+1);
 								if (clIndex >-1) icount = clIndex;
+								else icount = pfvTmp1.IndexOf(pfvTmp1[icount].ToString());
 							}
 						}
 					}
@@ -1224,6 +1225,7 @@ namespace TDMCtlLib
 
 								clIndex = pfvTmp1.IndexOf(pfvTmp1[clIndex].ToString(),clIndex+1);
 								if (clIndex >-1) icount = clIndex;
+								else icount = pfvTmp1.IndexOf(pfvTmp1[icount].ToString());
 							}
 						}
 					}
@@ -1401,6 +1403,7 @@ namespace TDMCtlLib
 			// The original-format NRTL image name is mapped to the shared NRTL image file.
 			imgFilePath = imgFilePath.Replace ("nrtl_Original.bmp", "nrtl.bmp");
 
+			Image oldImage = this.viewer1.Image;
 			if (System.IO.File.Exists (imgFilePath))
 			{
 				this.viewer1.BackColor = SystemColors.Window;
@@ -1414,6 +1417,8 @@ namespace TDMCtlLib
 				this.viewer1.Image = null;
 				this.viewer1.BackColor = SystemColors.Control;
 			}
+			if (oldImage != null && oldImage != this.viewer1.Image)
+				oldImage.Dispose();
 
 			if (comboParams != null)
 			{
@@ -1433,7 +1438,10 @@ namespace TDMCtlLib
 			if (hasTitleImg)
 			{
 				this.imgHenryCaption.BackColor = SystemColors.Window;
+				Image oldCaption = this.imgHenryCaption.Image;
 				this.imgHenryCaption.Image = Image.FromFile(henryTitleCaptionImg);
+				if (oldCaption != null && oldCaption != this.imgHenryCaption.Image)
+					oldCaption.Dispose();
 				this.imgHenryCaption.ImageSizeMode = TDMCtlLib.SizeMode.Scrollable;
 
 				if (dbtype == "HENRY")
