@@ -22,8 +22,18 @@ namespace TDMCtlLib
 			if(gr == null)
 				gr = this.CreateGraphics();
 			// Width follows DropDownWidth, which can differ from the control's own width.
-			gr.DrawRectangle(new System.Drawing.Pen(cbColor, 1),
-				0, 0, this.DropDownWidth - 2, this.Height - 2);
+			using(System.Drawing.Pen pen = new System.Drawing.Pen(cbColor, 1))
+				gr.DrawRectangle(pen,
+					0, 0, this.DropDownWidth - 2, this.Height - 2);
+		}
+		protected override void OnHandleDestroyed(EventArgs e)
+		{
+			if(gr != null)
+			{
+				gr.Dispose();
+				gr = null;
+			}
+			base.OnHandleDestroyed(e);
 		}
 		private void InitializeComponent()
 		{
@@ -59,8 +69,9 @@ namespace TDMCtlLib
 			// This code to solve the problem of
 			// DrawItem event to draw the border
 			// around the list
-			gr.DrawRectangle(new System.Drawing.Pen(cbColor, 1),
-				0, 0, this.DropDownWidth - 2, this.Height - 2);
+			using(System.Drawing.Pen pen = new System.Drawing.Pen(cbColor, 1))
+				gr.DrawRectangle(pen,
+					0, 0, this.DropDownWidth - 2, this.Height - 2);
 		}
 	}
 }
