@@ -724,7 +724,7 @@ namespace TDMCtlLib
 			{
 				if (uomClass != "")
 				{
-					Regex myReg = new Regex(@"(<?=?)?(-{0,1}\d+.?\d*)(<?=?)?");
+					Regex myReg = new Regex(@"(<?=?)?(-{0,1}\d+\.?\d*(?:[eE][-+]?\d+)?)(<?=?)?");
 					String strData = messageIn;
 					MatchCollection m = myReg.Matches(strData);
 					String[] tempParse;
