@@ -905,7 +905,7 @@ namespace TDMCtlLib
                         {
                             for (int index = 0; index < filterCombo.Items.Count; ++index)
                             {
-                                string checkFileName = fileName.Replace("." + defaultExt,"");
+                                string checkFileName = fileName.Replace("." + defaultExtntn,"");
                                 // Each filter entry is parsed as in the AfterSelect handler, and
                                 // defaultExt is changed on every pass. If no file is found, it is
                                 // restored from defaultExtntn below; if one is found, the
@@ -1215,9 +1215,8 @@ namespace TDMCtlLib
         /// <param name="e"></param>
         private void filterCombo_SelectedValueChanged(object sender, System.EventArgs e)
         {
-            // filterIndex is stored one above the combo index, but the Activated handler indexes
-            // the combo with filterIndex directly, so a value read here and passed back in selects
-            // the next entry.
+            // filterIndex is stored one above the combo index, and the Activated handler takes
+            // one off again, so a value read here and passed back in selects the same entry.
             filterIndex = filterCombo.SelectedIndex + 1;
             int begIndex = filterCombo.Text.IndexOf(".") + 1;
             int endIndex = filterCombo.Text.IndexOf(")") - begIndex;
@@ -1342,9 +1341,10 @@ namespace TDMCtlLib
             if (winTitle != "")
                 this.Text = winTitle;
 
-            // This entry is added to the designer items; when a filter string is given, the list
-            // is cleared and rebuilt from it.
-            filterCombo.Items.Add("All files (*.*)");
+            // This entry is added unless the list already holds it; when a filter string is given,
+            // the list is cleared and rebuilt from it.
+            if (!filterCombo.Items.Contains("All files (*.*)"))
+                filterCombo.Items.Add("All files (*.*)");
 
             try
             {
@@ -1372,8 +1372,8 @@ namespace TDMCtlLib
                 }
 
                 // An out-of-range index throws, and the catch shows both the filter and the index.
-                if (filterIndex != -1)
-                    filterCombo.SelectedItem = filterCombo.Items[filterIndex];
+                if (filterIndex > 0)
+                    filterCombo.SelectedItem = filterCombo.Items[filterIndex - 1];
                 else
                     filterCombo.SelectedItem = filterCombo.Items[0];
             }
@@ -1446,6 +1446,7 @@ namespace TDMCtlLib
                 bool pathFound = false;
                 while ((chunk != null) && (chunk != ""))
                 {
+                    pathFound = false;
                     // Each segment is matched against the children of the current node, without
                     // regard to case. The walk stops at the first segment that is not found, which
                     // leaves a trailing file name such as "x.lb1" unmatched and the parent folder
@@ -1499,6 +1500,7 @@ namespace TDMCtlLib
             }
             catch (Exception e)
             {
+                inProcessPath = false;
                 Console.WriteLine(e.Message);
             }
         }
@@ -1535,10 +1537,9 @@ namespace TDMCtlLib
 
                 if (defaultExt != "")
                 {
-                    // This tests and uses the raw box text rather than the resolved name, so a
-                    // relative name without a dot is stored without its folder.
-                    if (selectedBox.Text.IndexOf(".") == -1)
-                        fileName = selectedBox.Text + "." + defaultExt;
+                    // A typed name without a dot gets defaultExt appended to the resolved name.
+                    if (fileTyped.IndexOf(".") == -1)
+                        fileName = fileName + "." + defaultExt;
                 }
             }
             SetSharedUserLibVisible();
