@@ -28,8 +28,9 @@ namespace TDMCtlLib
 			cbColor = aColor;
 			if(gr == null)
 				gr = this.CreateGraphics();
-			gr.DrawRectangle(new System.Drawing.Pen(cbColor, 1),
-				0, 0, this.Width - 6, this.Height - 6);
+			using(System.Drawing.Pen pen = new System.Drawing.Pen(cbColor, 1))
+				gr.DrawRectangle(pen,
+					0, 0, this.Width - 6, this.Height - 6);
 		}
 		private void InitializeComponent()
 		{
@@ -41,8 +42,19 @@ namespace TDMCtlLib
 		{
 			if(gr == null)
 				gr = this.CreateGraphics();
-			gr.DrawRectangle(new System.Drawing.Pen(cbColor, 1),
-				0, 0, this.Width - 6, this.Height - 6);
+			using(System.Drawing.Pen pen = new System.Drawing.Pen(cbColor, 1))
+				gr.DrawRectangle(pen,
+					0, 0, this.Width - 6, this.Height - 6);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing && gr != null)
+			{
+				gr.Dispose();
+				gr = null;
+			}
+			base.Dispose(disposing);
 		}
 	}
 }
