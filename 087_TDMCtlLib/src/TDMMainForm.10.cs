@@ -158,6 +158,7 @@ namespace TDMCtlLib
                 catch (System.Exception ex) 
 				{
 					System.Console.WriteLine(ex.Message);
+					MessageBox.Show(this, "Unable to complete property synthesis: " + ex.Message, "Property Synthesis failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
                 this.Parent.Enabled = true;
                 this.Parent.BringToFront();
@@ -189,13 +190,17 @@ namespace TDMCtlLib
 
                 ucd.COMPXMLFILEPATH = strCompFile;
 				ucd.ShowDialog() ;
+				if(ucd.DialogResult != DialogResult.OK)
+				{
+					ucd.Dispose() ;
+					return ;
+				}
 			
 				if(ucd.DialogResult == DialogResult.OK)
 				{
 					string name, aliasName, compId, expression, fileName;
 					ucd.GetComponentDetails(out name, out aliasName, out compId, out expression, out fileName);
-					// The dialog is disposed only on the OK path. Its details are read before
-					// disposing.
+					// On the OK path, the dialog's details are read before disposing.
 					ucd.Dispose() ;
 
                     TdmUtils utils = new TdmUtils();
@@ -268,7 +273,7 @@ namespace TDMCtlLib
                     bool isPureComp = tagName.StartsWith("PURECOMP");
                     if (isPureComp || dataValidn.IsUnaryBankType(tagName, LMDataAccess._instance))
                     {
-						successfullDelete = logData.Delete(listView1.Tag.ToString(), isPureComp ? "PURECOMP" : tagName, strCompAlias);
+						successfullDelete = logData.Delete(listView1.Tag.ToString(), isPureComp ? "PURECOMP" : tagName, strCompAlias) || successfullDelete;
                         try
                         {
                             if (isPureComp)
@@ -328,8 +333,7 @@ namespace TDMCtlLib
                         }
                     }
 				}
-				// Only the last component's Delete result is stored here, and the list reloads
-				// only when that result is true.
+				// The list reloads when any component's Delete result is true.
 				if( successfullDelete ) 
 				{
 					loadList(false, 0) ;
@@ -586,8 +590,8 @@ namespace TDMCtlLib
 		private void gridx_BeforeEdit(object sender, C1.Win.C1FlexGrid.RowColEventArgs e)
 		{
 			// Editing needs a nonzero write-access tag. A null tag, a zero tag, or an empty tag
-			// cancels the edit; an empty or non-numeric tag makes Convert.ToInt32 throw here.
-			if(WRITEACCESSTAG == null || System.Convert.ToInt32(WRITEACCESSTAG) == 0)
+			// cancels the edit; a non-numeric tag makes Convert.ToInt32 throw here.
+			if(WRITEACCESSTAG == null || WRITEACCESSTAG.ToString() == "" || System.Convert.ToInt32(WRITEACCESSTAG) == 0)
 			{
 				e.Cancel = true;
 				return ;
@@ -678,8 +682,8 @@ namespace TDMCtlLib
             int colcount = 0;
                 // The hovered column is found by comparing the pointer x against the cumulative
                 // widths of the first two columns.
-                if (mPoint.X - listView1.Left > listView1.Columns[0].Width) colcount = 1;
-                if (mPoint.X - listView1.Left > listView1.Columns[0].Width + listView1.Columns[1].Width) colcount = 2;
+                if (mPoint.X > listView1.Columns[0].Width) colcount = 1;
+                if (mPoint.X > listView1.Columns[0].Width + listView1.Columns[1].Width) colcount = 2;
             if (item == null)
                 toolTipDuration = 0;
             else
