@@ -178,7 +178,10 @@ namespace TDMCtlLib
 							{
 								// Non-numeric data cells, including empty ones, are written as the
 								// null-data marker.
-								m_xlSheet[i, j].Value = Convert.ToDouble(gridOth[i, j]);
+								if (gridOth[i, j] == null)
+									m_xlSheet[i, j].Value = TDMAccess.TdmUtils.NULLDATA_STR;
+								else
+									m_xlSheet[i, j].Value = Convert.ToDouble(gridOth[i, j]);
 							}
 							catch(Exception x)
 							{
@@ -323,6 +326,7 @@ namespace TDMCtlLib
 			#region PPDB Data Persistence
 			// Note that tmpXml file contains the complete writable database.  This is regardless
 			// of the mode
+			System.IO.TextReader tr = null;
 			try
 			{
 				
@@ -353,7 +357,7 @@ namespace TDMCtlLib
 				// Read the xml temp file into a string
 				string xmlLine; 
 				System.Text.StringBuilder sb;
-				System.IO.TextReader tr = new System.IO.StreamReader( tmpFile );
+				tr = new System.IO.StreamReader( tmpFile );
 				sb = new System.Text.StringBuilder( "" );
 				while ( (xmlLine=tr.ReadLine()) != null)
 				{
@@ -793,6 +797,8 @@ namespace TDMCtlLib
 					}
 			catch (Exception ce)
 			{
+				if (tr != null)
+					tr.Close();
 				MessageBox.Show(this, ce.StackTrace );
 			}
 		}
@@ -1199,9 +1205,10 @@ namespace TDMCtlLib
             {
                 if (ctrl is C1.Win.C1FlexGrid.C1FlexGrid)
                 {
-                    // For any grid, only gridx's selection is checked and copied.
-                    if (((gridx.RowSel >= 0) && (gridx.ColSel >= 0)))
-                        eventUtil._flex_keyDown(gridx, ke);
+                    // For any grid, the active grid's selection is checked and copied.
+                    C1.Win.C1FlexGrid.C1FlexGrid activeGrid = (C1.Win.C1FlexGrid.C1FlexGrid)ctrl;
+                    if (((activeGrid.RowSel >= 0) && (activeGrid.ColSel >= 0)))
+                        eventUtil._flex_keyDown(activeGrid, ke);
                 }
                 else if (ctrl is TextBox)
                 {
