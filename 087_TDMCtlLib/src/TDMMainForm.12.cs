@@ -87,11 +87,11 @@ namespace TDMCtlLib
 			{
 				if (control is C1.Win.C1FlexGrid.C1FlexGrid)
 				{
-					// Checks gridx, not the focused grid, before forwarding; both must have a
-					// selection for the paste to reach gridx.
-					if (gridx.RowSel >= 0 && gridx.ColSel >= 0)
+					// Checks the focused grid for a selection before forwarding the paste to it.
+					C1.Win.C1FlexGrid.C1FlexGrid focusedGrid = (C1.Win.C1FlexGrid.C1FlexGrid)control;
+					if (focusedGrid.RowSel >= 0 && focusedGrid.ColSel >= 0)
 					{
-						eventUtil._flex_keyDown(gridx, ke);
+						eventUtil._flex_keyDown(focusedGrid, ke);
 					}
 				}
 				else if (control is TextBox)
