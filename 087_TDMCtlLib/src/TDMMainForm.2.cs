@@ -27,7 +27,7 @@ namespace TDMCtlLib
 				C1FlexGridCellStyle cs2 = new C1FlexGridCellStyle(binGrid);
 				// The second component id comes from the cell's tag data, while the popup label
 				// uses the cell's displayed value and SubItems[0] rather than SubItems[1].
-				j = cs2.getTagData(delPairRow, delPairCol).ToString();
+				j = System.Convert.ToString(cs2.getTagData(delPairRow, delPairCol));
 				if (currentSel != null) i = currentSel.SubItems[1].Text;
 				if (i != "" && j != "")
 				{
@@ -71,7 +71,7 @@ namespace TDMCtlLib
 			// converts to 1. Any other cell or access value hides the delete item.
 			if (this.delPairCol == 0 && this.delPairRow >= 2 && System.Convert.ToInt32(this.WRITEACCESSTAG) == 1)
 			{
-				j = this.binGrid[this.delPairRow, this.delPairCol].ToString();
+				j = System.Convert.ToString(this.binGrid[this.delPairRow, this.delPairCol]);
 				if (this.currentSel != null) i = this.currentSel.SubItems[0].Text;
 				if (i != "" && j != "")
 				{
