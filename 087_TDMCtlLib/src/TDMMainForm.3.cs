@@ -161,14 +161,13 @@ namespace TDMCtlLib
                 this.libRefTypeList.Clear();
                 this.compIdRefList.Clear();
                 
-                cmp_nlist = null;
-                cmp_ialias = null;
-                cmp_calias = null;
+                cmp_nlist = new ArrayList();
+                cmp_ialias = new ArrayList();
+                cmp_calias = new ArrayList();
 
 
-                // For DIPPR files no reader is opened and cmp_nlist stays null; the code below
-                // assumes it was filled, so only the checked-components path can supply a list
-                // then.
+                // For DIPPR files no reader is opened and the lists stay empty; only the
+                // checked-components path can fill them then.
                 if (!libraryNode.IsDipprFile)
                 {
                     _tdmReader.setregSysLibFiles();
@@ -323,9 +322,10 @@ namespace TDMCtlLib
                 }
 
                 this.listView1.View = View.Details;
-                // No sorter is set while items are added, so ListView order matches compRefList
-                // order.
+                // No sorter or sort order is set while items are added, so ListView order matches
+                // compRefList order.
                 this.listView1.ListViewItemSorter = null;
+                this.listView1.Sorting = System.Windows.Forms.SortOrder.None;
 
 
                 System.Windows.Forms.ListViewItem[] lstItem = new System.Windows.Forms.ListViewItem[this.compNames.Length];
@@ -687,6 +687,9 @@ namespace TDMCtlLib
             }
 
 
+            // loadList clears the sort order; a list loaded since the last click starts again
+            // from Descending, as initListView sets it.
+            SortOrder currSorting = this.listView1.Sorting == SortOrder.None ? SortOrder.Descending : this.listView1.Sorting;
             // Only the Library ID column reloads with allAlias true; the other columns reload with
             // it false, so the list contents, not only the order, can change with the column.
             if (e.Column == (int)LISTVIEWSELECTIONCOLUMNS.LIBID_COL)
@@ -746,6 +749,7 @@ namespace TDMCtlLib
             this.listView1.Columns[0].Text = "Component Name";
             this.listView1.Columns[1].Text = "Library ID";
             this.listView1.Columns[2].Text = "Formula";
+            this.listView1.Sorting = currSorting;
 
             // A second click on the same column flips the order; a click on a new column keeps the
             // current direction.

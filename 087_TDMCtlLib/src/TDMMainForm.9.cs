@@ -276,9 +276,10 @@ namespace TDMCtlLib
 				string oldComp = "";
 				if (currentSel != null)
 					oldComp = currentSel.SubItems[0].Text;
-				// The sorter is removed so that list positions stay aligned with compRefList,
-				// libRefTypeList and compIdRefList, which are filled in the same order.
+				// The sorter and the sort order are removed so that list positions stay aligned with
+				// compRefList, libRefTypeList and compIdRefList, which are filled in the same order.
 				listView1.ListViewItemSorter = null;
+				listView1.Sorting = SortOrder.None;
 				string[] nameList = libraryNode.IsDipprFile ? compNames : alias;
 				listView1.Items.Clear();
 				compRefList.Clear();
