@@ -206,6 +206,8 @@ namespace TDMCtlLib
 
                 if (lm == null) {
                     MessageBox.Show("Unable to open Lib");
+                    gridx.ResumeLayout(false);
+                    Cursor = Cursors.Default;
                     return;
                 }
 
@@ -219,6 +221,7 @@ namespace TDMCtlLib
                 else {
                     checkType = componentCheckedType.IndexOf("LOCAL");
                 }
+                try {
                 for (int row = 2; row < gridx.Rows.Count; row++) {
                     if (checkType == -1) {
                         break;
@@ -404,11 +407,12 @@ namespace TDMCtlLib
 
                         // colI - 1 is the column just written. An empty or null-marked required
                         // value gets style 2; an additional one gets style 1.
-                        if (RequiredProperties.isRequired(((object[])gridCellStyle.getTagData(0, colI - 1))[0].ToString())) {
+                        object[] headerTag = gridCellStyle.getTagData(0, colI - 1) as object[];
+                        if (headerTag != null && RequiredProperties.isRequired(headerTag[0].ToString())) {
                             if (gridx[row, colI - 1].ToString() == "" || gridx[row, colI - 1].ToString() == TDMAccess.TdmUtils.NULLDATA_STR)
                                 gridCellStyle.setCellStyle(row, colI - 1, 2, colourList[2]);
                         }
-                        else if (RequiredProperties.isAdditional(((object[])gridCellStyle.getTagData(0, colI - 1))[0].ToString())) {
+                        else if (headerTag != null && RequiredProperties.isAdditional(headerTag[0].ToString())) {
                             if (gridx[row, colI - 1].ToString() == "" || gridx[row, colI - 1].ToString() == TDMAccess.TdmUtils.NULLDATA_STR)
                                 gridCellStyle.setCellStyle(row, colI - 1, 1, colourList[1]);
                         }
@@ -433,8 +437,11 @@ namespace TDMCtlLib
                     else
                         checkType = componentCheckedType.IndexOf("LOCAL", checkType + 1);
                 }
-                // The library is closed once, after all components have been read.
-                lm.closeFile();
+                }
+                finally {
+                    // The library is closed once, after all components have been read.
+                    lm.closeFile();
+                }
 
                 // Row 0 is the single fixed header. Column 0, the component names, stays in view
                 // while scrolling.
@@ -451,6 +458,9 @@ namespace TDMCtlLib
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                if (gridx != null)
+                    gridx.ResumeLayout(false);
+                Cursor = Cursors.Default;
             }
 
             applyUOMSlate();
@@ -510,6 +520,7 @@ namespace TDMCtlLib
                 if (lm == null)
                 {
                     MessageBox.Show("Unable to open Lib handleStructures");
+                    Cursor = Cursors.Default;
                     return;
                 }
 
@@ -535,6 +546,8 @@ namespace TDMCtlLib
                 // A component with no groups keeps only the header row. The label turns red to
                 // flag the missing structure.
                 if (totalGroups == 0) {
+                    lm.releaseLib();
+                    gridx.ResumeLayout(false);
                     Cursor = Cursors.Default;
                     listView1.Select();
                     unfLab.ForeColor = Color.Red;
@@ -618,6 +631,8 @@ namespace TDMCtlLib
                     pb.Height = 100;
                     pb.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
+                    Image pbImage = pb.Image;
+                    pb.Disposed += (s, e) => { pbImage.Dispose(); };
                     hc.Add(new HostedControl(gridx, pb, row, 2));
 
                     pb = null;

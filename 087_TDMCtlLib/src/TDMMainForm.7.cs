@@ -382,6 +382,7 @@ namespace TDMCtlLib {
                 if (l == null)
                 {
                     MessageBox.Show("Unable to open Lib");
+                    Cursor = Cursors.Default;
                 }
                 else
                 {
@@ -523,6 +524,7 @@ namespace TDMCtlLib {
                 if (myBanks2 == null)
                 {
                     MessageBox.Show("Unable to open Library to display binary summary data");
+                    Cursor = Cursors.Default;
                     return;
                 }
 
