@@ -20,12 +20,14 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
 
     private void componentTempDepProps(object sender)
     {
+        TDMAccess.LMDataAccess lmDataAccess = null;
+        bool bRestoreDefBtn = false;
         try
         {
             groupBox13.Visible = false;
             diagTempDepProp.Text = "";
 
-            bool bRestoreDefBtn = false;
+            bRestoreDefBtn = false;
             if ((sender.GetType() == typeof(Button)) && ((Button)sender).Text.Equals("Restore Default"))
             { //restore default btn clicked. hence get default data from MasterLib
                 bRestoreDefBtn = true;
@@ -53,7 +55,6 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
             ListViewItem selViewItem = currentSel;
             string compname = ((ListViewItem)selViewItem).SubItems[1].Text;
 
-            TDMAccess.LMDataAccess lmDataAccess;
             if (bRestoreDefBtn)
             {
                 lmDataAccess = TDMAccess.LMDataAccess.masterFileInstance(actualFileLocation, libraryNode.Password, libraryNode.UserAccess);
@@ -140,6 +141,8 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
                 idx = corrNo.FindStringExact(((TDMAccess.TempDepCompData)compData).EQNNUM.ToString());
             }
 
+            if (propBox.Image != null)
+                propBox.Image.Dispose();
             if (idx != -1)
             {
                 corrNo.Select(idx, 1);
@@ -415,7 +418,14 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
         }
         catch (Exception e)
         {
-            Console.WriteLine(e.InnerException);
+            Console.WriteLine(e.Message);
+            if (lmDataAccess != null)
+            {
+                if (bRestoreDefBtn)
+                    lmDataAccess.releaseMasterLib();
+                else
+                    lmDataAccess.releaseLib();
+            }
         }
         }
 
@@ -443,6 +453,8 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
         this.validateTDepTab(liquidThermRad,"LiquidThermal");
 
         this.tempDepCorr = saveTempDepCorr;
+        if (saveTempDepCorr >= 0 && saveTempDepCorr < this.tDepProps.Length)
+            this.componentTempDepProps(this.tDepProps[saveTempDepCorr]);
 
     }
     private void validateTDepTab(RadioButton aBut, string propStr)
@@ -634,15 +646,17 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
                     }
                 }
             } // already handled other component.  reset flag
-            // These early returns clear the re-entry flag but not the item's "Checked" tag.
+            // These early returns clear the re-entry flag and the item's "Checked" tag.
             if (libraryNode.IsDipprFile)
             {
+                listView1.Items[e.Index].Tag = "";
                 this.isItemCheckHandled = false;
                 return;
             }
             // Access level 2 with an empty password shows only the Basic tab's data.
             if ((libraryNode.UserAccess == 2) && (libraryNode.Password.Length == 0) && (!currentTab.Equals("Basic")))
             {
+                listView1.Items[e.Index].Tag = "";
                 this.isItemCheckHandled = false;
                 return;
             }
