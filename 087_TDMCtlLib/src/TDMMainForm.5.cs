@@ -107,7 +107,7 @@ namespace TDMCtlLib
 				hc.Add (new HostedControl (gridx, bt, rowCount, 3));
 
 				PictureBox pB = new PictureBox ();
-				pB.Image = strctPic.Image;
+				pB.Image = new Bitmap(strctPic.Image);
 				pB.SizeMode = PictureBoxSizeMode.StretchImage;
 				pB.BorderStyle = BorderStyle.FixedSingle;
 				hc.Add (new HostedControl (gridx, pB, rowCount, 2));

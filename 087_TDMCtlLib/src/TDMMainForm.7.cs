@@ -125,10 +125,9 @@ namespace TDMCtlLib {
                         expFactor.Focus();
                         return;
                     }
-                    // The chart instance is fetched only when it is new. Otherwise the existing cf
-                    // is reused as it stands.
-                    if (flag)
-                        cf = chartForm.getInstance(tempDepCorr,null);
+                    // The chart instance for this correlation is fetched each time, whether it is
+                    // new or already open.
+                    cf = chartForm.getInstance(tempDepCorr,null);
                     temparg = 0;
 
                     object pureCompData = new TDMAccess.PureComponentData();
@@ -157,7 +156,7 @@ namespace TDMCtlLib {
                         cf.PC = getConvertUomValue("PC", critCompData.PC, propUnt.Text);
                     if (logBasis.Text.ToUpper() == "LOG") cf.LOGBASE10 = true;
                     // For these two properties, isXInverse is set on the chart.
-                    if (cf.TITLEY.Trim().Equals("Vapor Pressure") || cf.TITLEY.Equals("Liquid Viscosity"))
+                    if (cf.TITLEY.Trim().Equals("Vapor Pressure") || cf.TITLEY.Trim().Equals("Liquid Viscosity"))
                         cf.isXInverse = true;
                     // The property unit is appended only after the title comparisons above,
                     // because those comparisons need the title without the unit.
@@ -239,6 +238,7 @@ namespace TDMCtlLib {
             // example, 123 becomes "0123" and gives unif0123.bmp.
             if (groupNo.Length == 3) groupNo = "0" + groupNo;
 
+            if (strctPic.Image != null) strctPic.Image.Dispose();
             strctPic.Image = null;
             string fname = TDMInstallInfo.GetInstance().BMPDIRPATH + "\\unif" + (groupNo) + ".bmp";
             if (File.Exists(fname) == true)
@@ -452,11 +452,12 @@ namespace TDMCtlLib {
         /// <summary>
         /// Fills binSummaryGrid with every component pair across all checked components. For n
         /// components that is n(n-1)/2 rows, plus n self pairs for self-associating banks. Errors
-        /// inside the try are only written to the console, and applyUOMSlate still runs afterwards.
+        /// inside the try are reported to the user, and applyUOMSlate still runs afterwards.
         /// </summary>
         private void displayBinarySummaryData()
         {
 
+            LMDataAccess myBanks2 = null;
             try
             {
                 string PURECOMPTAGSTR1 = PURECOMPTAG.ToString();
@@ -517,7 +518,6 @@ namespace TDMCtlLib {
                 // The column count is raised from 2 to 3 after the headers are written.
                 gridx.Cols.Count = 3;
 
-                LMDataAccess myBanks2;
 
                 myBanks2 = LMDataAccess.instance();
                 if (myBanks2 == null) myBanks2 = OpenLib();
@@ -602,6 +602,7 @@ namespace TDMCtlLib {
                                     new _DPVUOMEvents_UnitChangedEventHandler(l_uom_UnitChanged), false,LISTTAG.ToString());
 
                 myBanks2.releaseLib();
+                myBanks2 = null;
 
                 gridx.AutoSizeCols(20);
                 gridx.AutoResize = true;
@@ -621,6 +622,10 @@ namespace TDMCtlLib {
             catch (Exception ex)
             {
                 Console.WriteLine(ex.StackTrace);
+                if (myBanks2 != null) myBanks2.releaseLib();
+                binSummaryGrid.Clear();
+                Cursor = Cursors.Default;
+                MessageBox.Show("Unable to display binary summary data.\n" + ex.Message);
             }
             applyUOMSlate();
         }
