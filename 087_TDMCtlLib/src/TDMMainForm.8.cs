@@ -260,11 +260,14 @@ namespace TDMCtlLib
 				 if (myLib==null) 
  				{
                                 	myLib=OpenLibForWriting();	  
+					if (myLib!=null) myLib.releaseLib();
 					dataModified = false;
                                 	MessageBox.Show("This file is write protected. Please unlock it from the tree."); 
                                 	return;
 				 }
 
+                                try
+                                {
                                 object auditTrailEntities;
                                 // The returned entity list shows whether a binary record already
                                 // exists for this pair; it decides below between creating a new
@@ -363,9 +366,12 @@ namespace TDMCtlLib
 
                         }
 
-                               // The library is released only on the success path; an exception
-                               // thrown earlier skips this call.
+                                }
+                                finally
+                                {
+                               // The library is released on every path once it has been opened.
                                myLib.releaseLib();
+                                }
 
 
                         }
@@ -620,6 +626,7 @@ namespace TDMCtlLib
 				 if (myLib==null) 
  				   {
                                     myLib=OpenLibForWriting();	  
+					    if (myLib!=null) myLib.releaseLib();
 					    dataModified = false;
                                     MessageBox.Show("This file is write protected. Please unlock it from the tree."); 
  				   }
@@ -846,6 +853,7 @@ namespace TDMCtlLib
     {
         try
         {
+            bool tDepChangedBefore = this.tDepChanged;
             this.tDepChanged = true;
             //corrNo event handler
 
@@ -885,7 +893,9 @@ namespace TDMCtlLib
                     expFacLabel.Visible = false;
 
                 }
-                for (int i = 0; i < 10; i++)
+                bool eqnApplicable = dataValidn.IsEqnApplicableToCorrId(iValueSelected, tempDepCorr);
+                bool eqnIndependent = eqnApplicable && dataValidn.IsEqnNotDependentOnCorrId(iValueSelected, tempDepCorr);
+                for (int i = 0; i < 10 && eqnIndependent; i++)
                 {
                     tempDepCoeffs[i].setReadOnly(true);
                    // The handler is detached while the defaults are written so that the resets do
@@ -904,11 +914,11 @@ namespace TDMCtlLib
                 }
 
                 // An equation that does not apply to this property reverts to the previous choice
-                // and clears the changed flag.
-                if (dataValidn.IsEqnApplicableToCorrId(iValueSelected, tempDepCorr)==false)
+                // and restores the changed flag.
+                if (eqnApplicable==false)
                 {
                    
-                    this.tDepChanged = false;
+                    this.tDepChanged = tDepChangedBefore;
                     
                         if (prevSelectEqnNo == 0)
                         {
@@ -922,8 +932,9 @@ namespace TDMCtlLib
                     
                     return;
                 }
-                else if (dataValidn.IsEqnNotDependentOnCorrId(iValueSelected, tempDepCorr) == false)
+                else if (eqnIndependent == false)
                 {
+                    this.tDepChanged = tDepChangedBefore;
                     
                     if (prevSelectEqnNo == 0)
                     {
@@ -965,10 +976,12 @@ namespace TDMCtlLib
                 {
                     tempDepCoeffs[i].setReadOnly(!boolReadOnly);
                 }
+                System.Drawing.Image prevPropImage = this.propBox.Image;
                 //initializing with the default picture.
 
                 this.propBox.Image = null;
 
+                if (prevPropImage != null) prevPropImage.Dispose();
                 String pCorrPic = TDMAccess.RGUtil.getInstance().GetCalcOptionEqnFilePath("PROPERTY", iValueSelected, "", (short)0);
 
                 if (System.IO.File.Exists(pCorrPic))
@@ -1118,6 +1131,8 @@ namespace TDMCtlLib
                     return;  
  				}
 	
+        try
+        {
         if (isValidExpFactor() == false)
         {
                    return;
@@ -1239,6 +1254,11 @@ namespace TDMCtlLib
         // The flag is cleared only after a successful save, so an early return leaves the changes
         // pending.
         this.tDepChanged = false;
+        }
+        finally
+        {
+            myLib.releaseLib();
+        }
 
         #endregion
 

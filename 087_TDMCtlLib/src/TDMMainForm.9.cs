@@ -493,6 +493,7 @@ namespace TDMCtlLib
 			if (oLMDataAccess == null)
 			{
 				oLMDataAccess = OpenLibForWriting();
+				if (oLMDataAccess != null) oLMDataAccess.releaseLib();
 				dataModified = false;
 				MessageBox.Show("This file is write protected. Please unlock it from the tree.");
 				return;
@@ -627,6 +628,7 @@ namespace TDMCtlLib
 			if (cslLmd == null)
 			{
 				cslLmd = OpenLibForWriting();
+				if (cslLmd != null) cslLmd.releaseLib();
 				dataModified = false;
 				MessageBox.Show("This file is write protected. Please unlock it from the tree.");
 				return;
