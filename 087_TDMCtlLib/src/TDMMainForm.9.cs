@@ -360,10 +360,11 @@ namespace TDMCtlLib
 					}
 				}
 				// Drops the entries appended while the items were re-checked.
-				checkedComps.RemoveRange(beginCount, checkedComps.Count - beginCount);
-				namesOnlyCheckedList.RemoveRange(beginCount, checkedComps.Count - beginCount);
-				componentCheckedType.RemoveRange(beginCount, checkedComps.Count - beginCount);
-				systemIdChecked.RemoveRange(beginCount, checkedComps.Count - beginCount);
+				int addedCount = checkedComps.Count - beginCount;
+				checkedComps.RemoveRange(beginCount, addedCount);
+				namesOnlyCheckedList.RemoveRange(beginCount, addedCount);
+				componentCheckedType.RemoveRange(beginCount, addedCount);
+				systemIdChecked.RemoveRange(beginCount, addedCount);
 				CheckState firstCheckState = System.Windows.Forms.CheckState.Unchecked;
 				if (listView1.Items.Count == 0)
 				{
@@ -879,6 +880,8 @@ namespace TDMCtlLib
 				catch (Exception ex)
 				{
 					Console.WriteLine(ex.Message);
+					MessageBox.Show(ex.Message);
+					return;
 				}
 			}
 			else
@@ -886,9 +889,9 @@ namespace TDMCtlLib
 									coefs, this.minTVal.VALUE, this.maxTVal.VALUE, this.tcVal.VALUE, this.tbVal.VALUE, lblMaxUom.Text,
 									propUnt.Text, tempCurrent, this.tempDepCorr);
 			object tempObj;
-			lmd.getPureComponentData(listView1.Tag.ToString(), "PURECOMP", (int)PureComponentData.PureCompDataType.BASIC, comp, out tempObj);
 			if (lmd != null)
 			{
+				lmd.getPureComponentData(listView1.Tag.ToString(), "PURECOMP", (int)PureComponentData.PureCompDataType.BASIC, comp, out tempObj);
 				pDlg.FixedPropertyData = lmd.GetAllPropertyData();
 				pDlg.AllTempdepCorrData = lmd.GetAllTempDepPropertyData(this.listView1.Tag.ToString(), comp);
 			}
