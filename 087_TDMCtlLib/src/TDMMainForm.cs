@@ -173,9 +173,11 @@ namespace TDMCtlLib
                 XmlSerializer dc = new XmlSerializer(typeof(UnifacGroupObj[]));
 
                 s = TDMAccess.TDMInstallInfo.GetInstance().HELPDIRPATH + "\\UnifacGroups.xml";
-                StreamReader sr = File.OpenText(s);
-                uObj = (UnifacGroupObj[])dc.Deserialize(sr);
-                sr.Close();
+                using (StreamReader sr = File.OpenText(s))
+                {
+                    uObj = (UnifacGroupObj[])dc.Deserialize(sr);
+                    sr.Close();
+                }
             }
             catch (Exception e)
             {
@@ -414,7 +416,8 @@ namespace TDMCtlLib
         }
 
         /// <summary>
-        /// Handles Validating for both minTVal and maxTVal. It clears both error icons, then sets
+        /// Handles Validating for both minTVal and maxTVal. It clears the validated field's error
+        /// icon, and the other field's icon when that field passes its Tc check, then sets
         /// an error on the control being validated, or clears it, and sets boolError to match.
         /// </summary>
         void minTVal_Validated(object sender, CancelEventArgs e)
@@ -436,8 +439,8 @@ namespace TDMCtlLib
             string fieldNm = "Minimum";
             C1Float crled = minTVal;
             bool tbool = minFlg, visa = maxFlg;
-            errorProvider1.SetError(minTVal, "");
-            errorProvider1.SetError(maxTVal, "");
+            if (ctrl != maxTVal || minFlg) errorProvider1.SetError(minTVal, "");
+            if (ctrl == maxTVal || maxFlg) errorProvider1.SetError(maxTVal, "");
             if (ctrl == maxTVal)
             {
                 fieldNm = "Maximum";
