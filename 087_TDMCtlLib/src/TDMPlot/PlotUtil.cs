@@ -62,13 +62,15 @@ namespace TDMPlot
 
                 // Only appends when ".xls" appears nowhere in the name, so "a.xls.bak" or "a.xlsx"
                 // stay unchanged.
-                if (filePath.IndexOf(".xls") == -1) // .xls extension is not there
+                if (filePath.IndexOf(".xls", StringComparison.OrdinalIgnoreCase) == -1) // .xls extension is not there
                     filePath += ".xls";
 
                 // Taken from the dialog's name, so it does not depend on whether ".xls" was
                 // appended.
                 directoryPath = Path.GetDirectoryName(saveFileDialog.FileName);                
             }
+
+            saveFileDialog.Dispose();
 
             return filePath; 
         }
