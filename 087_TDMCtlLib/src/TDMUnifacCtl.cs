@@ -654,9 +654,9 @@ namespace TDMCtlLib
 																	indexBreak, out colorCode, colourList);
 
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
-
+					MessageBox.Show(ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 		}
@@ -797,8 +797,9 @@ namespace TDMCtlLib
 															indexBreak, out colorCode, colourList);
 
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					MessageBox.Show(ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 
 				// The flag is cleared on every path that set it, including after an exception.
@@ -910,9 +911,9 @@ namespace TDMCtlLib
 																	indexBreak, out colorCode, colourList);
 
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
-
+					MessageBox.Show(ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 			}
 
