@@ -610,7 +610,8 @@ namespace TDMCtlLib
 			// Splitting on '\r' drops the separators; every line but the last gets it back, so the
 			// row count is unchanged.
 			string[] newGridClip = gridClip.Split ('\r');
-			newGridClip[1] = string.Concat(uomClip);
+			if (newGridClip.Length > 1)
+				newGridClip[1] = string.Concat(uomClip);
 
 			for (int index=0; index<newGridClip.Length -1; index++)
 			{
@@ -781,6 +782,8 @@ namespace TDMCtlLib
 							+ (colNo == 1 ? "j" : "i") +"'.";
 
 						MessageBox.Show(err1 + "\n" + err2, "Duplicate Components", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);	
+						if (!isSelfAssocType)
+							return;
 					}
 					
 					comps[0]= compj.ToString();
@@ -920,6 +923,13 @@ namespace TDMCtlLib
 					catch (Exception convEx)
 					{
 						Console.WriteLine(convEx.Message);
+						// An empty or non-numeric entry goes on to the checks below; a number that
+						// could not be converted is not saved.
+						if (mppVal != Double.NegativeInfinity)
+						{
+							gridStyles.setCellStyle(ROW,COL,2,colourList[2]);
+							return;
+						}
 					}
 					#endregion
 
