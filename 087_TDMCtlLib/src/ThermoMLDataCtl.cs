@@ -291,9 +291,9 @@ namespace TDMCtlLib
 					ComponentDtlsGrid.SetCellStyle(forRow,7,GetGridStyle("COMP-DEFINED"));
 					ComponentDtlsGrid[forRow,1] = CASNum;
 					ComponentDtlsGrid[forRow,2] = MolFormula;
-                    ucd.Dispose();
 				}
 			}
+			ucd.Dispose();
 		}
 
         /// <summary>
@@ -359,6 +359,7 @@ namespace TDMCtlLib
 				for(int i=2;i<ComponentDtlsGrid.Rows.Count;i++)
 				{
 					allias = ComponentDtlsGrid[i,5].ToString();
+					lma = null;
 					System.IO.FileInfo primFileInfo = new System.IO.FileInfo(currNode.Path);
 					string bankLibPath = TDMInstallInfo.GetInstance().TDM_TMP_FOLDER_PATH + "\\" + primFileInfo.Name;
 					if(ComponentDtlsGrid.Rows[i].UserData != null)
