@@ -139,7 +139,11 @@ namespace TDMCtlLib
 			}
 
 			// NOW PREPROCESSED THE SLATES...
-			if (slates == null) return;		// This means none of the custom slates are there!
+			if (slates == null)		// This means none of the custom slates are there!
+			{
+				if (uomSlate != null) DefaultSlate = uomSlate.DEFAULTSLATE;
+				return;
+			}
 			
 			for(int ind = 0; ind < slates.Length; ind++)
 			{
@@ -194,6 +198,7 @@ namespace TDMCtlLib
 		// Use this function to save XML. Checked index is normally -1. If user checked something, then it will have value other than -1
 		public void saveXML(int checkedIndex)
 		{
+			Stream newFs = null;
 			try
 			{
 				ArrayList UserSlates = new ArrayList();
@@ -202,7 +207,7 @@ namespace TDMCtlLib
 				string path = TDMAccess.TDMInstallInfo.GetInstance().USER_APP_FOLDER_PATH + "\\CustomUom.xml";
 				// Serializing to a side file and copying it over the real one leaves the previous
 				// CustomUom.xml intact if serialization throws.
-				Stream newFs = File.Create(path + "_New"); 
+				newFs = File.Create(path + "_New"); 
 				XmlSerializer ser = new XmlSerializer(typeof(TDMAccess.UOMSlates)); 
 				TDMAccess.UOMSlates savedCustomSlates = new TDMAccess.UOMSlates();
 
@@ -257,6 +262,10 @@ namespace TDMCtlLib
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.InnerException);
+			}
+			finally
+			{
+				if (newFs != null) newFs.Close();
 			}
 			// Runs even when saving failed, because exceptions above are only written to the
 			// console.
