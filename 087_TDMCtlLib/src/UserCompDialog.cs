@@ -397,6 +397,8 @@ namespace TDMCtlLib
 			if ( req2 )
 				compName = firstAliasName ;            
             TDMAccess.LMDataAccess lmDataAccess = OpenLib(1);
+			if ( lmDataAccess == null )
+				return ;
 			
             // compName holds the first alias only when the alias text is valid; otherwise the
             // previous value, or null, is used for the lookup.
@@ -458,7 +460,7 @@ namespace TDMCtlLib
 			LMDataAccess lMDataAccess = LMDataAccess._instance ;
 			if(lMDataAccess == null)
 				lMDataAccess = OpenLib(1 );
-			return lMDataAccess.IsValidFormula(FormulaBox.Text.Trim()) ;
+			return lMDataAccess != null && lMDataAccess.IsValidFormula(FormulaBox.Text.Trim()) ;
 		}
 		private void OkButton_Click(object sender, System.EventArgs e)
 		{
@@ -510,8 +512,7 @@ namespace TDMCtlLib
 					return ;
 				}
 				// The assignment inside the condition records the formula check for later saving.
-				// An empty formula skips the check and runs alias validation in the else branch; a
-				// formula that fails the check but is accepted by the user skips alias validation.
+				// An empty formula skips the check; alias validation runs in every case.
 				if( FormulaBox.Text.Trim().Length > 0 && !(isValidFormula = IsValidFormula() ) )
 				{
 					DialogResult result = MessageBox.Show( this, 
@@ -526,7 +527,6 @@ namespace TDMCtlLib
 						return ;
 					}
 				}
-				else
 				{
 					bool isValidAliases=GuiValidateAliases(this,AliasBox) ;
 					if(!isValidAliases) return ;
@@ -545,6 +545,8 @@ namespace TDMCtlLib
 				nameChangedFromFileName = compAddMode == e_CompAddMode.UPDATE && compNameFromFile.Equals( NameBox.Text.Trim().ToUpper() ) ;
 
 				LMDataAccess lmDataAccess = OpenLib(1);
+				if ( lmDataAccess == null )
+					return ;
 				if( !nameChangedFromFileName )
 				{
 					ArrayList cname;
@@ -598,6 +600,8 @@ namespace TDMCtlLib
 				// The open library is reopened here because the primary-library scan above
 				// replaced the shared instance.
 				lmDataAccess=OpenLib(1);
+				if ( lmDataAccess == null )
+					return ;
 				if ( compAddMode != e_CompAddMode.UPDATE )
 				{
 					long compID=lmDataAccess.getCompID(libPrim, AliasBox.Text);
