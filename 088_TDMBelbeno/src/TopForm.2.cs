@@ -16,6 +16,7 @@ using RegressCtlLib;
 
 using Microsoft.Win32;
 using System.Security.Principal;
+using System.Security;
 
 namespace TDMBelbeno
 {
@@ -323,6 +324,7 @@ namespace TDMBelbeno
               tdmMainForm2.checkRequiredTdepProps();
               tdmMainForm2.updateCheckedItemsData();
           }
+          rsform.Dispose();
       }
 
       // Called when data file is loaded so that a databank is selected in order to display binary data.
@@ -560,7 +562,7 @@ namespace TDMBelbeno
       /// <summary>
       /// Picks the radio button from the bank types: PURECOMP or ALPHA selects unary, anything else
       /// selects Kij. Only the last entry in the list decides. With an empty list radiobut stays
-      /// null and the Visible check throws.
+      /// null and nothing further is done.
       /// </summary>
       private void SwitchMode(object sender, ModeSwitchArgs e)
       {
@@ -586,6 +588,8 @@ namespace TDMBelbeno
                       break;
               }
           }
+          if (radiobut == null)
+              return;
           if (!radiobut.Visible)
               radiobut.Visible = true;
           if (!radiobut.Enabled)
@@ -968,7 +972,7 @@ namespace TDMBelbeno
             string xmlFile = $"<?xml version='1.0' encoding='utf-8'?>" +
                 $"<ArrayOfLibCfg xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:xsd='http://www.w3.org/2001/XMLSchema'> " +
                 $"<LibCfg><Name>System</Name>" +
-                $"<Location>{sysLibFilePath}</Location>" +
+                $"<Location>{SecurityElement.Escape(sysLibFilePath)}</Location>" +
                 $"<Type>System</Type><IsPrimary>true</IsPrimary>" +
                 $"</LibCfg>";
 
@@ -993,8 +997,8 @@ namespace TDMBelbeno
                         case 111L:
                         case 211L:
                            xmlFile = $"{xmlFile}" +
-                           $"<LibCfg><Name>{Path.GetFileNameWithoutExtension(libPath)}</Name>" +
-                           $"<Location>{libPath}</Location>" +
+                           $"<LibCfg><Name>{SecurityElement.Escape(Path.GetFileNameWithoutExtension(libPath))}</Name>" +
+                           $"<Location>{SecurityElement.Escape(libPath)}</Location>" +
                            $"<Type>System</Type><IsPrimary>false</IsPrimary>" +
                            $"</LibCfg>";
                            break;
