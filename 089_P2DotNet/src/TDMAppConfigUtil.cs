@@ -212,12 +212,11 @@ public class TDMAppConfigUtil
             // Relative to execution folder..
             if (pathVal.ToString().StartsWith(".."))
             {
-                // A value starting with ".." is resolved against the parent of the folder holding
-                // this assembly, e.g. bin at C:\App\bin and "..\Lib" gives C:\App\..\Lib, which
-                // GetFullPath then reduces to C:\Lib.
+                // A value starting with ".." is resolved against the folder holding
+                // this assembly, e.g. bin at C:\App\bin and "..\Lib" gives C:\App\bin\..\Lib, which
+                // GetFullPath then reduces to C:\App\Lib.
                 string binFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                string installFolder = Path.GetDirectoryName(binFolder);
-                pathVal = Path.Combine(installFolder, pathVal.ToString());
+                pathVal = Path.Combine(binFolder, pathVal.ToString());
             }
             // End of Relative to execution folder..
 
