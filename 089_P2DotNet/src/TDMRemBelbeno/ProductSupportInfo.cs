@@ -54,8 +54,13 @@ namespace TDMRemBelbeno
             for (int i = 0; i < 4; ++i)
             {
                 // Walks up at most four parents; GetParent returns null at a drive root, and
-                // reading FullName then throws.
-                tdmLocationDir = Directory.GetParent(tdmLocationDir).FullName;
+                // the search stops there.
+                DirectoryInfo parentDir = Directory.GetParent(tdmLocationDir);
+                if (parentDir == null)
+                {
+                    break;
+                }
+                tdmLocationDir = parentDir.FullName;
                 if (Directory.Exists(tdmLocationDir + @"\Help"))
                 {
                     path = tdmLocationDir + @"\Help";
@@ -74,9 +79,15 @@ namespace TDMRemBelbeno
             // If no Help folder was found, path stays empty and the file is opened relative to the
             // current directory, throwing when it is absent.
             StreamReader file = File.OpenText(path + @"\ProdSupportInfo.xml");
-            prodSupportInfo = (ProductSupportInfo)reader.Deserialize(file);
-            // The reader is not closed if Deserialize throws.
-            file.Close();
+            try
+            {
+                prodSupportInfo = (ProductSupportInfo)reader.Deserialize(file);
+            }
+            finally
+            {
+                // The reader is closed even if Deserialize throws.
+                file.Close();
+            }
         }
     }
 
