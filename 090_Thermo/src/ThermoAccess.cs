@@ -31,7 +31,11 @@ namespace Thermo
                 Trace.WriteLine("-- Load assembly ThermoServer - 64-bit - Release mode");
                 Trace.WriteLine("--   Path " + Assembly.GetExecutingAssembly().Location);
 
+#if DEBUG
+                var h = DllImportNativeMethods.LoadLibrary("THPServerD.dll");
+#else
                 var h = DllImportNativeMethods.LoadLibrary("THPServer.dll");
+#endif
                 if (h == IntPtr.Zero)
                 {
                     InstanceCount--;
@@ -1743,6 +1747,7 @@ namespace Thermo
                     "THPServer.dll",
                                 #endif
                 EntryPoint = "THPAssay_ProcessAssay")]
+            [return: MarshalAs(UnmanagedType.U1)]
             public static extern bool THPAssay_ProcessAssay([MarshalAs(UnmanagedType.SysInt)] IntPtr assayPtr);
 
             [SuppressUnmanagedCodeSecurity]
@@ -1919,6 +1924,7 @@ namespace Thermo
                     "THPServer.dll",
                                 #endif
                 EntryPoint = "THPBlend_ProcessBlend")]
+            [return: MarshalAs(UnmanagedType.U1)]
             public static extern bool THPBlend_ProcessBlend(
                 [MarshalAs(UnmanagedType.SysInt)] IntPtr blendPtr,
                 [MarshalAs(UnmanagedType.SysInt)] IntPtr mws,
