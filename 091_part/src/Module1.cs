@@ -3390,7 +3390,7 @@ internal partial class Module1
 						}
 						catch (System.OutOfMemoryException)
 						{
-							System.IntPtr _Size2 = new System.IntPtr((int)(*__pexit_list_size * 4u + 8u));
+							System.IntPtr _Size2 = new System.IntPtr((int)(*__pexit_list_size * 4u + 16u));
 							System.IntPtr _Memblock2 = new System.IntPtr((void*)__first_free);
 							System.IntPtr _NewBlock2 = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(_Memblock2, _Size2);
 							__current_free_end = (delegate*<void>*)((byte*)_NewBlock2.ToPointer() - (byte*)__first_free + (byte*)__current_free_end);
