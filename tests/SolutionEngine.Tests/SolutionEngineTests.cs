@@ -283,5 +283,40 @@ namespace SolutionEngine.Tests
             {
             }
         }
+
+        /// <summary>
+        /// A model with more than one overspecified block, the solver setting InitializeOption, and
+        /// a derivative check that meets a NaN derivative.
+        /// </summary>
+        public class OverSpecifiedBlocksAndSolverSettings
+        {
+            [Fact]
+            public void BlocksThatReadAnyOverSpecifiedBlockAreNotSolvedAndTheAdviceCountsTheFixedVariables()
+            {
+                // x has three equations and one fixed variable, p, to free; the torn block t1, t2
+                // can't back-calculate u and v, which wv reads.
+                var model = new FlatModel();
+                model.AddVariable("p", 1.0, isFixed: true);
+                foreach (var name in new[] { "x", "z", "u", "v", "w" })
+                {
+                    model.AddVariable(name, 1.0, isFixed: false);
+                }
+
+                model.AddEquation("x1", "x = p");
+                model.AddEquation("x2", "x = 2*p");
+                model.AddEquation("x3", "x = 3*p");
+                model.AddEquation("zx", "z = x + 1");
+                model.AddEquation("t1", "u = tear(v) + p");
+                model.AddEquation("t2", "u = 2*tear(v)");
+                model.AddEquation("wv", "w = v + u");
+                model.FinishCreating();
+
+                var results = new EquationAnalyzer(model).AnalyzerResults;
+                Assert.Equal(2, results.OverSpecified.Count);
+                Assert.Equal(new[] { "wv", "zx" }, results.DependsOnOverSpecified.Select(b => model.GetEquationName(b.Equations[0])).OrderBy(n => n));
+                Assert.Empty(results.Solvable);
+                Assert.Contains("Unspecify 1 of the following variables and remove 1 of the following equations", results.ToStringRecipe());
+            }
+        }
     }
 }
