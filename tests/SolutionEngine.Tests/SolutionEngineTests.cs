@@ -290,6 +290,30 @@ namespace SolutionEngine.Tests
         /// </summary>
         public class OverSpecifiedBlocksAndSolverSettings
         {
+            /// <summary>
+            /// A FlatModel whose solver diagnostic setting InitializeOption is given.
+            /// </summary>
+            private sealed class InitializeOptionModel : FlatModel, IModelNameTable
+            {
+                public int InitializeOption { get; set; }
+
+                public new int GetSolverDiagnosticAttributeInt(string attribute) => attribute == "InitializeOption" ? InitializeOption : 0;
+            }
+
+            /// <summary>
+            /// The one-equation block of a SquareSet, u = 3 fixed.
+            /// </summary>
+            private static T SquareModel<T>(T model, SquareSet set) where T : FlatModel
+            {
+                model.AddVariable("u", 3.0, isFixed: true);
+                model.AddVariable("v", 1.0, isFixed: false);
+                var variableMap = new Dictionary<string, ISolnVariable> { { "u", new SolnVariable("u", 3.0) }, { "v", new SolnVariable("v", 1.0) } };
+                var container = new ExternalEquationSetContainer("Sq", "Square", set, variableMap) { ExternalVariableIndex = new[] { 0, 1 } };
+                model.Add("Sq.R", container.ExternalEquations[0], new[] { 0, 1 });
+                model.FinishCreating();
+                return model;
+            }
+
             [Fact]
             public void BlocksThatReadAnyOverSpecifiedBlockAreNotSolvedAndTheAdviceCountsTheFixedVariables()
             {
@@ -316,6 +340,18 @@ namespace SolutionEngine.Tests
                 Assert.Equal(new[] { "wv", "zx" }, results.DependsOnOverSpecified.Select(b => model.GetEquationName(b.Equations[0])).OrderBy(n => n));
                 Assert.Empty(results.Solvable);
                 Assert.Contains("Unspecify 1 of the following variables and remove 1 of the following equations", results.ToStringRecipe());
+            }
+
+            [Fact]
+            public void ANegativeInitializeOptionInitializesOnlyTheBlocksOfThatSize()
+            {
+                var model = SquareModel(new InitializeOptionModel(), new SquareSet());
+                var system = new EquationAnalyzer(model).AnalyzerResults.Solvable[0].GetEquationSystem();
+
+                model.InitializeOption = -2;
+                Assert.False(system.PreSolve(forceInitialize: true));
+                model.InitializeOption = -1;
+                Assert.True(system.PreSolve(forceInitialize: true));
             }
         }
     }
