@@ -179,6 +179,9 @@ namespace SolutionEngine.Tests
         {
             private readonly double[] values = new double[2];
 
+            /// <summary>Reports NaN as dR/du.</summary>
+            public bool NaNSlope { get; set; }
+
             public int EquationCount => 1;
             public int VariableCount => 2;
             public int ParameterCount => 0;
@@ -253,7 +256,7 @@ namespace SolutionEngine.Tests
 
             public Severity GetEquationDerivatives(int equationNumber, double[] outDerivatives)
             {
-                outDerivatives[0] = 2 * values[0];
+                outDerivatives[0] = NaNSlope ? double.NaN : 2 * values[0];
                 outDerivatives[1] = 1.0;
                 return Severity.None;
             }
@@ -290,6 +293,11 @@ namespace SolutionEngine.Tests
         /// </summary>
         public class OverSpecifiedBlocksAndSolverSettings
         {
+            static OverSpecifiedBlocksAndSolverSettings()
+            {
+                MefBootstrap.TryInitialize(new[] { typeof(LinearSolverFactory).Assembly });
+            }
+
             /// <summary>
             /// A FlatModel whose solver diagnostic setting InitializeOption is given.
             /// </summary>
@@ -352,6 +360,18 @@ namespace SolutionEngine.Tests
                 Assert.False(system.PreSolve(forceInitialize: true));
                 model.InitializeOption = -1;
                 Assert.True(system.PreSolve(forceInitialize: true));
+            }
+
+            [Fact]
+            public void DerivativeCheckListsANaNDerivative()
+            {
+                var model = SquareModel(new FlatModel(), new SquareSet { NaNSlope = true });
+                var blocks = new EquationAnalyzer(model).AnalyzerResults.Solvable;
+                Assert.True(new SystemSolver(blocks, model.Logger, new SolverFactory(), false, model).Solve(), model.Log);
+
+                DerivativeChecker.RunDerivativeCheck(blocks, 1, false);
+                var row = Assert.Single(model.Log.Split('\n'), l => l.Contains("Sq.R"));
+                Assert.Equal("NaN", row.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Last());
             }
         }
     }
