@@ -287,6 +287,29 @@ namespace SolutionEngine.Tests
             }
         }
 
+        [Fact]
+        public void OneSimulationsToleranceDoesNotLoosenAnothersSingleEquationBlock()
+        {
+            FlatModel Cubic()
+            {
+                var model = new FlatModel();
+                model.AddVariable("w", 10.0, isFixed: false);
+                model.AddEquation("cubic", "w^3 + w = 10");
+                model.FinishCreating();
+                return model;
+            }
+
+            var first = Cubic();
+            var firstSolver = new SystemSolver(new EquationAnalyzer(first).AnalyzerResults.Solvable, first.Logger, new SolverFactory(), false, first);
+            var second = Cubic();
+            var secondSolver = new SystemSolver(new EquationAnalyzer(second).AnalyzerResults.Solvable, second.Logger, new SolverFactory(), false, second);
+            Assert.IsType<Solver1X1>(secondSolver.GetSolver(0));
+            secondSolver.SetSolverParameters(new SolverParameters(new Dictionary<string, double> { { "SolverTolerance", 0.5 }, { "VariableTolerance", 0.5 } }));
+
+            Assert.True(firstSolver.Solve(), first.Log);
+            Assert.Equal(2.0, first.Value("w"), 8);
+        }
+
         /// <summary>
         /// A model with more than one overspecified block, the solver setting InitializeOption, and
         /// a derivative check that meets a NaN derivative.
