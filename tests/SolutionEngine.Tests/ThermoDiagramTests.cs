@@ -129,5 +129,53 @@ namespace SolutionEngine.Tests
 
             Assert.Contains(vf, v => v > 0 && v < 1);
         }
+
+        /// <summary>
+        /// A heat curve of benzene-toluene declared a two-liquid (VLLE) fluid, with the phase report
+        /// and without the transport report: no liquid1 appears, so its critical columns are
+        /// skipped and the flow rates land in their own columns, the vapour flow 1 kmol/h times VF.
+        /// </summary>
+        [Fact]
+        public void FlowRatesFollowTheSkippedLiquid1CriticalColumns()
+        {
+            var root = ComponentProperties.InitializeClass(string.Empty);
+            Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + TestFluids.BenzeneToluene }, out var type));
+            Assert.Equal(Severity.None, type.CreateEquationSet("S1", out var state));
+            var start = new double[state.VariableCount];
+            state.GetAllVariableValues(start);
+            var model = new FlatModel();
+            var variableMap = new Dictionary<string, ISolnVariable>();
+            for (int i = 0; i < state.VariableCount; i++)
+            {
+                string name = state.VariableNames[i];
+                model.AddVariable("S1." + name, start[i], name == "T" || name == "P" || name.StartsWith("z[", StringComparison.Ordinal));
+                variableMap[name] = new SolnVariable("S1." + name, start[i]);
+            }
+
+            var container = new ExternalEquationSetContainer("S1", "FluidState", state, variableMap);
+            container.ExternalVariableIndex = state.VariableNames.Select(n => model.VariableNameToIndex["S1." + n]).ToArray();
+            foreach (var equation in container.ExternalEquations)
+            {
+                state.GetVariableIncidence(equation.EquationIndex, out var incidence);
+                model.Add(equation.Name, equation, incidence.Select(i => container.ExternalVariableIndex[i]).ToArray());
+            }
+
+            model.FinishCreating();
+            var spec = XElement.Parse("<HCurveSpec><Input><Composition>0.5 0.5</Composition><MW>78.11 92.14</MW><PC>4895 4108</PC><TC>562.05 591.75</TC>" +
+                                      "<Points>14</Points><CompositionBasis>Mole</CompositionBasis><TotalMassFlowRate>85.125</TotalMassFlowRate>" +
+                                      "<TotalMolarFlowRate>1</TotalMolarFlowRate><TemperatureUom>K</TemperatureUom><PressureUom>kPa</PressureUom>" +
+                                      "<StartTemp>330</StartTemp><EndTemp>400</EndTemp><StartPres>101.325</StartPres><EndPres>101.325</EndPres>" +
+                                      "<IntervalSpacing>EqualTemperatures</IntervalSpacing><Cardinality>Single</Cardinality>" +
+                                      "<MarginPercentage>0</MarginPercentage><Phase>VLLE</Phase></Input><ReportOptions><Phase /></ReportOptions></HCurveSpec>");
+            var heatCurves = new HeatCurves(variableType => variableType, spec);
+            var variables = model.VariableNameToIndex.ToDictionary(p => p.Key, p => p.Value);
+            Assert.True(heatCurves.CalculateHeatCurve("S1", new SolnSimulation { Analyzable = model }, 101.325, variables, out var curves, out _), model.Log);
+
+            var moleCurve = curves[0];
+            var vf = moleCurve.PropertiesData[3].Points;
+            var columns = moleCurve.PropertyItems.Select((p, i) => (Group: p.Attributes.TryGetValue("Group", out var g) ? g : null, Index: i)).ToList();
+            Assert.Equal(vf, moleCurve.PropertiesData[columns.First(c => c.Group == "Total flow rate").Index].Points);
+            Assert.All(columns.Where(c => c.Group == "Liquid1 Properties"), c => Assert.Empty(moleCurve.PropertiesData[c.Index].Points));
+        }
     }
 }
