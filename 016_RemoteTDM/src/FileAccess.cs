@@ -432,7 +432,7 @@ namespace RemoteTDM
 					{
 						if (fileSystemAccessRule.AccessControlType.Equals(AccessControlType.Deny))
 						{
-							if ((fileSystemAccessRule.FileSystemRights & right) == right)
+							if ((fileSystemAccessRule.FileSystemRights & right) != 0)
 							{
 								bDenyInherited = fileSystemAccessRule.IsInherited;
 								if (!bDenyInherited)

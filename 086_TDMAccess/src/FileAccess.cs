@@ -574,7 +574,7 @@ namespace TDMAccess
 
                         // First check if AccType is Set to deny.Then if the rights Contained in the 
                         // request permission is defined...
-						if ((rule.FileSystemRights & right) == right)
+						if ((rule.FileSystemRights & right) != 0)
 						{
 							// An explicit deny wins at once. An inherited deny is only recorded,
 							// and each later matching deny overwrites the flag.
