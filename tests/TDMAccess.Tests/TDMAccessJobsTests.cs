@@ -195,4 +195,38 @@ public class TDMAccessJobsTests : IDisposable
         Assert.Contains("not a library", error.Message);
         Assert.Null(LMDataAccess._instance);
     }
+
+    // DECHEMA import (DechemaFileAccess), as the regression tree's Import runs it.
+    [Fact]
+    public void DechemaFileWithIsomersAndALowercaseTableIsImported()
+    {
+        string path = NewLibrary("system.lb1", "MYBANK");
+        RGDataAccess.getInstance().OpenLibrary("cases", dir);
+        LibraryNode node = new LibraryNode { LibName = "SYSTEM", Path = path, Password = "", Primary = true, Type = 13 };
+        LibraryInfo.GetInstance().AddLibrary(node, true);
+        string cmp = Path.Combine(TDMInstallInfo.GetInstance().TDM_TMP_FOLDER_PATH, "SYSTEM_MYBANK.cmp");
+        File.Delete(cmp);
+        string ikc = Path.Combine(dir, "butanes.ikc");
+        File.WriteAllText(ikc, "COMP-DEF\nCID 1\nNAME \"METHANE\"\nCAS-NR 74-82-8\nFORMULA CH4\nEND CID 1\n"
+            + "CID 2\nNAME \"N-BUTANE\"\nCAS-NR 106-97-8\nFORMULA C4H10\nEND CID 2\n"
+            + "CID 3\nNAME \"ISOBUTANE\"\nCAS-NR 75-28-5\nFORMULA C4H10\nEND CID 3\nEND COMP-DEF\n"
+            + "PURE-COMP-DATA\nTABLE vp1\nCOMPONENT 1\nPROPERTY T PVL\n UNIT K kPa\nDATA 100 34.4\nDATA 110 88.1\nEND vp1\n\nEND PURE-COMP-DATA\n");
+        try
+        {
+            DechemaFileAccess dechema = DechemaFileAccess.getInstance();
+            ArrayList names, casn, formula, master, cid;
+            ArrayList comps = dechema.processcompdata(ikc, out names, out casn, out formula, out master, out cid);
+            Assert.Equal(new object[] { "C1", "C4H10", "C4H10" }, comps.ToArray());
+
+            int caseId;
+            dechema.processpurecompdata(ikc, comps, names, casn, formula, master, cid, out caseId);
+            RGDataAccess rg = RGDataAccess.getInstance();
+            Assert.Equal(new[] { "C1", "2", "3" }, rg.getComponents(caseId).Cast<string>());
+            Assert.Equal(new[] { "vp1" }, rg.getAllDataSets(caseId).Keys.Cast<string>());
+        }
+        finally
+        {
+            File.Delete(cmp);
+        }
+    }
 }
