@@ -229,4 +229,18 @@ public class TDMAccessJobsTests : IDisposable
             File.Delete(cmp);
         }
     }
+
+    // Property prediction (PredictionToolAccess), as the component editor's prediction import runs it.
+    [Fact]
+    public void PredictionWithoutCriticalPressureWritesNoLiquidDensity()
+    {
+        string xml = Path.Combine(dir, "predicted.xml");
+        File.WriteAllText(xml, "<comp>\n<smiles>C</smiles>\n<property name=\"MW\" value=\"16.043\"/>\n<property name=\"NBP\" value=\"111.66\"/>\n"
+            + "<property name=\"NMP\" value=\"90.69\"/>\n<property name=\"ACENTRIC\" value=\"0.011\"/>\n<property name=\"TC\" value=\"190.56\"/>\n</comp>\n");
+        string modified;
+        AlphaCompData alpha;
+        PredictionToolAccess.instance().GetTempDepTag(xml, "<comp>\n</comp>", out modified, out alpha);
+        Assert.Contains("<correlation name=\"LiquidThermal\"", modified);
+        Assert.DoesNotContain("LiquidDensity", modified);
+    }
 }
