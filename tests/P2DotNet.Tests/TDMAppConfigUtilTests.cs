@@ -19,9 +19,9 @@ namespace P2DotNet.Tests
             TDMAppConfigUtil config = TDMAppConfigUtil.GetInstance();
 
             string path;
-            // "../SysLib" is taken from the folder above the one holding P2DotNet.dll.
+            // "../SysLib" is taken from the folder holding P2DotNet.dll: SysLib beside that folder.
             Assert.True(config.GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.SystemLibrary, out path));
-            Assert.Equal(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(binFolder), "../SysLib")), path);
+            Assert.Equal(Path.GetFullPath(Path.Combine(binFolder, "../SysLib")), path);
             Assert.True(config.GetLibfileFolderpath(TDMAppConfigUtil.PathInfo.UserLibrary, out path));
             Assert.Equal(Path.Combine(root, "UserLib"), path);
             Assert.True(config.GetLibconfigFolderpath(TDMAppConfigUtil.PathInfo.SystemLibrary, out path));
