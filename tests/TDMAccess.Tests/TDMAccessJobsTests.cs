@@ -243,4 +243,28 @@ public class TDMAccessJobsTests : IDisposable
         Assert.Contains("<correlation name=\"LiquidThermal\"", modified);
         Assert.DoesNotContain("LiquidDensity", modified);
     }
+
+    [Fact]
+    public void AWeightEditedInANewScenariosBlankRowsIsSaved()
+    {
+        RGDataAccess rg = RGDataAccess.getInstance();
+        rg.OpenLibrary("cases", dir);
+        int caseId = rg.addNewCase("VP");
+        int dsId = rg.AddNewDataSet(caseId, "DS1");
+        rg.SetDataGridDataArr(caseId, dsId, 1, new double[,] { { 110.0, 88.0 } }, new double[1, 2], new int[1, 2],
+            new[] { "K", "kPa" }, new double[2], new int[2]);
+        int scenId = rg.addNewCalcScen(caseId, "SC1");
+        RGDataSetAdapter adapter = new RGDataSetAdapter(new RGDataSet { caseId = caseId, dataSetId = dsId, scenarioId = scenId },
+            new DataTableColInfo[2]);
+
+        // as the scenario's data set grid saves an edited weight
+        int rows;
+        ArrayList dataRows = adapter.GetDataRows(out rows);
+        ((DataRow)dataRows[0]).weighing = 2.5;
+        RGDataSet saved;
+        adapter.SetDataRows(dataRows, out saved);
+
+        Assert.Equal(2.5, ((double[])rg.GetDataGridCalcArr(caseId, scenId, dsId)[2])[0]);
+    }
+
 }
