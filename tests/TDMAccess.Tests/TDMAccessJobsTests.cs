@@ -267,4 +267,13 @@ public class TDMAccessJobsTests : IDisposable
         Assert.Equal(2.5, ((double[])rg.GetDataGridCalcArr(caseId, scenId, dsId)[2])[0]);
     }
 
+    [Fact]
+    public void ASlateTheUnitsServiceRefusesIsNotListedAsAUserSlate()
+    {
+        UOMServ uom = UOMServ.instance();
+        // SI is a master slate, so no user slate of that name is made.
+        Assert.False(uom.addNewSlate("SI", "English"));
+        Assert.False(uom.copySlate("English", "SI"));
+        Assert.DoesNotContain("SI", uom.getUserSlates().Cast<string>());
+    }
 }
