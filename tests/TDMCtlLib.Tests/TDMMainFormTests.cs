@@ -251,3 +251,38 @@ public partial class TDMMainFormTests : IDisposable
         Assert.Equal(new[] { 150.0 }, (double[])((ArrayList)((ArrayList)data)[0])[0]);
     }
 }
+
+public partial class TDMMainFormTests
+{
+    [Fact]
+    public void EachPlottedPropertyKeepsItsOwnChart()
+    {
+        string path = NewLibrary("user.lb1");
+        TempDepCompData visc = new TempDepCompData { EQNNUM = 20, TEMPUNIT = 10, PROPUNIT = 40010, NUMCOEFFS = 3, MINTEMP = 91.0, MAXTEMP = 180.0 };
+        visc[0] = -5.0; visc[1] = 300.0; visc[2] = 0.0;
+        LMDataAccess.instance(path, WRITE).setPureCompData(path, "MYBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.TEMPDEP, "C1", visc,
+            (int)TempDepCompData.CorrelationIndex.LiquidViscosity);
+        LMDataAccess._instance.releaseLib();
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        SelectTab("pureCompTab", "TempDep");
+        // vapor pressure, liquid viscosity, then vapor pressure again, both windows open
+        foreach (string property in new[] { "vapPresRad", "liquidViscRad", "vapPresRad" })
+        {
+            Ctl<RadioButton>(property).Checked = true;
+            main.plotBut_Click(Ctl<Button>("plotBut"), EventArgs.Empty);
+        }
+        chartForm pressure = chartForm.getInstance(0, null), viscosity = chartForm.getInstance((int)TempDepCompData.CorrelationIndex.LiquidViscosity, null);
+        try
+        {
+            Assert.Equal(new[] { 2, 1 }, new[] { pressure, viscosity }.Select(c => c.chart.ChartGroups.Group0.ChartData.SeriesList.Count));
+            // liquid viscosity, like vapor pressure, against 1/T
+            Assert.StartsWith("1/T", viscosity.chart.ChartArea.AxisX.Text);
+        }
+        finally
+        {
+            pressure.Dispose();
+            viscosity.Dispose();
+        }
+    }
+}
