@@ -285,4 +285,23 @@ public partial class TDMMainFormTests
             viscosity.Dispose();
         }
     }
+
+    [Fact]
+    public void AnInvalidMinimumTemperatureKeepsItsErrorWhenTheMaximumIsLeft()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        SelectTab("pureCompTab", "TempDep");
+        ErrorProvider errors = (ErrorProvider)typeof(TDMMainForm).GetField("errorProvider1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+        C1Float min = Ctl<C1Float>("minTVal");
+        // -10 K typed as the minimum, then the maximum passed through unchanged
+        min.Focus();
+        min.VALUE = -10.0;
+        Ctl<C1Float>("maxTVal").Focus();
+        string error = errors.GetError(min);
+        Assert.NotEqual("", error);
+        Ctl<ComboBox>("corrNo").Focus();
+        Assert.Equal(error, errors.GetError(min));
+    }
 }
