@@ -140,3 +140,22 @@ public partial class TDMMainFormTests
         }
     }
 }
+
+public partial class TDMMainFormTests
+{
+    [Fact]
+    public void DeleteBlanksTheCellsSelectedUpward()
+    {
+        string path = NewLibrary("user.lb1");
+        Show(path, "MYBANK", "PURECOMP");
+        Check("METHANE");
+        Check("ETHANE");
+        C1FlexGrid grid = Ctl<C1FlexGrid>("gridBasic");
+        grid.Focus();
+        // the cursor on ethane's molecular weight, the selection dragged up to methane's
+        grid.Select(3, 5, 2, 5);
+        C1FlexGridEventsUtil.instance()._flex_keyDown(grid, new KeyEventArgs(Keys.Delete));
+        Assert.Equal("", Convert.ToString(grid[2, 5]));
+        Assert.NotEqual(16.043, ((BasicCompData)Data(LMDataAccess.instance(path, 0), "C1", PureComponentData.PureCompDataType.BASIC)).MW);
+    }
+}
