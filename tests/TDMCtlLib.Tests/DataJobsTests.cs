@@ -158,4 +158,15 @@ public partial class TDMMainFormTests
         Assert.Equal("", Convert.ToString(grid[2, 5]));
         Assert.NotEqual(16.043, ((BasicCompData)Data(LMDataAccess.instance(path, 0), "C1", PureComponentData.PureCompDataType.BASIC)).MW);
     }
+
+    [Fact]
+    public void ComponentBrowserWithNoBankChosenFiltersToAnEmptyList()
+    {
+        // the browser as the binary data controls open it when no library holds a pure-component bank
+        CompSelect browser = new CompSelect(new string[0], "PURECOMP");
+        browser.Show();
+        Ctl<TextBox>(browser, "compFilt").Text = "METH";
+        Assert.Empty(browser.selectList.Items);
+        browser.Dispose();
+    }
 }
