@@ -399,4 +399,22 @@ public partial class TDMJobsTests : IDisposable
         Assert.Equal(3, ds.dataRows.Count);
         Assert.Equal(110.0, ((DataItem)((DataRow)ds.dataRows[1]).data[0]).DataPoint);
     }
+
+    [Fact]
+    public void SystemLibraryWithAnAmpersandInItsNameIsRegisteredAtStart()
+    {
+        // A system library (type 11) named R&D in the system library folder.
+        string sysLib = Path.Combine(new TDMAccess.FileAccess().GetSystemLibraryFolderPath(), "R&D.lb1");
+        Directory.CreateDirectory(Path.GetDirectoryName(sysLib));
+        Assert.Equal(0, LMDataAccess.createNewLib(sysLib));
+        File.WriteAllText(sysLib, File.ReadAllText(sysLib).Replace("LibraryType=\"13\"", "LibraryType=\"11\""));
+        try
+        {
+            Session(TdmXml(), form => Assert.NotNull(Library(form, "R&D")));
+        }
+        finally
+        {
+            File.Delete(sysLib);
+        }
+    }
 }
