@@ -158,4 +158,33 @@ public partial class TDMMainFormTests
         copy.getPureComponentData("TBANK", "PURECOMP", (int)PureComponentData.PureCompDataType.CRITICAL, "C2", out critical);
         Assert.Equal(305.32, ((CriticalCompData)critical).TC);
     }
+
+    [Fact]
+    public void AliasesAreCheckedWhenAnInvalidFormulaIsAccepted()
+    {
+        string path = NewLibrary("user.lb1"), primary = Path.Combine(dir, "primary.lb1");
+        LMDataAccess.createNewLib(primary);
+        Show(path, "MYBANK", "PURECOMP");
+        UserCompDialog dlg = new UserCompDialog();
+        dlg.CurrentNodeData = main.LIBRARYNODE;
+        dlg.LIBOPEN = path;
+        dlg.LIBPRIM = primary;
+        dlg.DBTYPE = "PURECOMP";
+        dlg.BANKNAME = "MYBANK";
+        dlg.COMPONENTADDMODE = e_CompAddMode.NEW;
+        Ctl<TextBox>(dlg, "NameBox").Text = "PROPANE";
+        Ctl<TextBox>(dlg, "AliasBox").Text = "PROPANE12";
+        Ctl<TextBox>(dlg, "FormulaBox").Text = "c3h8";
+        Ctl<TextBox>(dlg, "CasBox").Text = "74-98-6";
+        Ctl<TextBox>(dlg, "IDBox").Text = "21000003";
+        // Yes to keeping the invalid formula
+        Dialogs.Answer(f => { f.DialogResult = f.Text == "Invalid formula" ? DialogResult.Yes : DialogResult.OK; return true; });
+        Call(dlg, "OkButton_Click", dlg, EventArgs.Empty);
+        // the alias of 9 characters is refused, and the component not added
+        Assert.True(main.loadList(true, 1));
+        Assert.Equal(2, Ctl<ListView>("listView1").Items.Count);
+        Assert.Contains(Dialogs.Seen, d => d.StartsWith("Invalid formula"));
+        Assert.Contains(Dialogs.Seen, d => d.Contains("maximum of 12 aliases"));
+        dlg.Dispose();
+    }
 }
