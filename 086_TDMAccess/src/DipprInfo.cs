@@ -151,7 +151,6 @@ namespace TDMAccess
 			using (TextReader reader = File.OpenText(TDMInstallInfo.GetInstance().HELPDIRPATH + "\\DipprInfo.xml"))
 			{
 				dipprInfo = (DipprInfo)deserializer.Deserialize(reader);
-				reader.Close();
 			}
 		}
 	}

@@ -730,7 +730,6 @@ namespace TDMAccess
             TdmUtils tdmUtils = new TdmUtils();
             isVapPresDataApplicable = true;
             int caseId = 0;
-            bool isTmpCaseAdded = false;
             try
             {
                 // WR#:5039805: FCC: Removed feature toggle
@@ -900,7 +899,6 @@ namespace TDMAccess
                             }
                         }
                         caseId = rgAccess.addNewCase(caseName);
-                        isTmpCaseAdded = true;
                         ArrayList compList = new ArrayList();
                         compList.Add(strCompAliasName);
                         // The case draws only on the one pure-component bank "<library>:<bank>"
@@ -972,17 +970,7 @@ namespace TDMAccess
             {
                 isVapPresDataApplicable = false;
                 System.Console.WriteLine(e.StackTrace);
-                if (isTmpCaseAdded)
-                {
-                    try
-                    {
-                        RGDataAccess.getInstance().delCase(caseId);
-                    }
-                    catch (Exception dex)
-                    {
-                        System.Console.WriteLine(dex.StackTrace);
-                    }
-                }
+                DeleteTemporaryCase(caseId);
             }
             finally
             {
@@ -1290,7 +1278,6 @@ namespace TDMAccess
             // data.
             double[] allPureCompData = lmDataAccess.GetAllPropertyData();
             int caseId = 0;
-            bool isTmpCaseAdded = false;
             try
             {
                 if (lmDataAccess != null)
@@ -1371,7 +1358,6 @@ namespace TDMAccess
                     }
                 }
                 caseId = rgAccess.addNewCase(caseName);
-                isTmpCaseAdded = true;
                 ArrayList compList = new ArrayList();
                 compList.Add(strCompAliasName);
                 rgAccess.SetBankList(caseId, (int)TDMConstants.LibBankType._PURECOMP, new string[] { strRegLibname + ":" + strDataBank });
@@ -1451,17 +1437,7 @@ namespace TDMAccess
                 isLiqEnthDataApplicable = false;
                 isLiqEnthConverted = false;
                 System.Console.WriteLine(e.StackTrace);
-                if (isTmpCaseAdded)
-                {
-                    try
-                    {
-                        RGDataAccess.getInstance().delCase(caseId);
-                    }
-                    catch (Exception dex)
-                    {
-                        System.Console.WriteLine(dex.StackTrace);
-                    }
-                }
+                DeleteTemporaryCase(caseId);
             }
             finally
             {
@@ -1475,6 +1451,23 @@ namespace TDMAccess
 
         private TempDepCompData tDepHLiqData;
         private bool isLiqEnthConverted = false;
+
+        /// <summary>
+        /// Deletes the temporary regression case left by a failed step, if one was made.
+        /// </summary>
+        private static void DeleteTemporaryCase(int caseId)
+        {
+            if (caseId <= 0)
+                return;
+            try
+            {
+                RGDataAccess.getInstance().delCase(caseId);
+            }
+            catch (Exception e)
+            {
+                System.Console.WriteLine(e.StackTrace);
+            }
+        }
 
         /// <summary>
         /// This method gets the coefficient corrleations from TempDepCompData object

@@ -225,7 +225,6 @@ namespace TDMAccess
                 using (System.IO.StreamReader file = new System.IO.StreamReader(filename))
                 {
                     rps = (RequiredProperties)reader.Deserialize(file);
-                    file.Close();
                 }
             }
             catch (SystemException error)

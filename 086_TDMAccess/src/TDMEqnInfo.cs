@@ -47,7 +47,6 @@ namespace TDMAccess
 				using (StreamReader sr = File.OpenText (TDMInstallInfo.GetInstance().HELPDIRPATH + @"\ThermoMLEqnInfo.xml"))
 				{
 					thermoMLEqnInfo = (ThermoMLEquationInfo) ser.Deserialize (sr);
-					sr.Close ();
 				}
 			} 
 			catch (Exception ex) 

@@ -176,7 +176,6 @@ namespace TDMCtlLib
                 using (StreamReader sr = File.OpenText(s))
                 {
                     uObj = (UnifacGroupObj[])dc.Deserialize(sr);
-                    sr.Close();
                 }
             }
             catch (Exception e)

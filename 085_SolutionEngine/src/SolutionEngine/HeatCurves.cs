@@ -46,6 +46,12 @@ namespace SolutionEngine.SolutionEngine
          new IReadOnlyCollection<(string id, string displayNameWithSymbol, string varType)>[2];
 
       private string fluidPhase = string.Empty;
+
+      /// <summary>
+      /// A two-liquid phase (VLLE, VLWE) or none given: the liquid1 and liquid2 critical columns exist.
+      /// </summary>
+      private bool MayHaveTwoLiquids => fluidPhase == null || fluidPhase.Equals("VLLE", StringComparison.Ordinal) || fluidPhase.Equals("VLWE", StringComparison.Ordinal);
+
       private readonly double[] totalFlowRate = new double[2];
 
       /* index data for the available properties */
@@ -785,7 +791,7 @@ namespace SolutionEngine.SolutionEngine
             i += numCratProps;
          }
 
-         bool lle = fluidPhase == null || fluidPhase.Equals("VLLE", StringComparison.Ordinal) || fluidPhase.Equals("VLWE", StringComparison.Ordinal);
+         bool lle = MayHaveTwoLiquids;
          if (phaseFractions[2] > tolerance)
          {
             i = AddCriticalPropertiesToReport(name, analyzable, curveResult, i, LiquidPhaseType.Liquid1, phaseFractions[2]);
@@ -1745,7 +1751,7 @@ namespace SolutionEngine.SolutionEngine
                                                                   int phaseChangeInterval, int phaseChangeCounter, int L1orL2, int i, IReadOnlyCollection<(string id, string displayNameWithSymbol, string varType)> availablePhaseProperties,
                                                                   double phaseFraction)
       {
-         if (fluidPhase == null || fluidPhase.Equals("VLLE", StringComparison.Ordinal) || fluidPhase.Equals("VLWE", StringComparison.Ordinal))
+         if (MayHaveTwoLiquids)
          {
             if (phaseFraction < tolerance)
             {
@@ -2178,7 +2184,7 @@ namespace SolutionEngine.SolutionEngine
       {
          // A null phase is treated as possibly two-liquid, so liquid1 and liquid2 critical items
          // are added.
-         bool lle = fluidPhase == null || fluidPhase.Equals("VLLE", StringComparison.Ordinal) || fluidPhase.Equals("VLWE", StringComparison.Ordinal);
+         bool lle = MayHaveTwoLiquids;
 
          // Bulk liquid critical items are added for any fluid that is not pure vapor.
          if (fluidPhase == null || !fluidPhase.Equals("Vapor", StringComparison.Ordinal))
