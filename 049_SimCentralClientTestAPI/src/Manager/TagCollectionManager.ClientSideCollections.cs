@@ -177,7 +177,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 foreach (var tag in tagMappingJSON)
                 {
-                    bool tagExitInCollection = false;
+                    bool tagExistsInCollection = false;
 
                     // Only the full tag name is matched here, case-sensitively, so a short name
                     // that works for the value queries is rejected. Every mapping with that full
@@ -185,12 +185,12 @@ namespace SimCentral.Client.Test.API.Manager
                     foreach (var tagMap in tagCollection.TagMappings.Where(tagMapping => tag.Key.ToString() == tagMapping.Tag.FullName))
                     {
                         Waiter.WaitForExecutionThenResult(sim, () => tagMap.HistoryData.UpdateFullyAsync(clientDataAccess).AsTask(), clientDataAccess);
-                        tagExitInCollection = true;
+                        tagExistsInCollection = true;
                     }
 
                     // Validation stops at the first missing tag, so history may already have been
                     // refreshed for tags listed earlier in the JSON.
-                    if (!tagExitInCollection)
+                    if (!tagExistsInCollection)
                         throw new ArgumentException("Tag doesn't exist in TagCollection ", tag.Key);
                 }
 
