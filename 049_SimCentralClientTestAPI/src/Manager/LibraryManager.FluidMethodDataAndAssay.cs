@@ -66,11 +66,11 @@ namespace SimCentral.Client.Test.API.Manager
             bool[] isUpdated;
             try
             {
-                isUpdated = Newtonsoft.Json.JsonConvert.DeserializeObject<bool[]>(((Response)result).Value);
+                isUpdated = Newtonsoft.Json.JsonConvert.DeserializeObject<bool[]>(result.Value);
             }
             catch (Newtonsoft.Json.JsonException)
             {
-                throw new InvalidOperationException(((Response)result).Value);
+                throw new InvalidOperationException(result.Value);
             }
 
             // The service answers with a JSON boolean array; one element is unwrapped to a bare

@@ -25,7 +25,7 @@ namespace SimCentral.Client.Test.API.Manager
             string optimizationSetName = (string) input.optimizationSetName;
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
             // Timeout.Value throws when Timeout has no value after filtering.
-            int timeout = (int) apiOptions.Timeout.Value;
+            int timeout = apiOptions.Timeout.Value;
             // Only a UseClientAccess entry naming GetOptimizationSet sends the lookup through the
             // timed task; otherwise the untimed overload receives the raw input.
             if (StringUtilities.Contains(apiOptions.UseClientAccess, "GetOptimizationSet", StringComparison.OrdinalIgnoreCase))

@@ -430,7 +430,7 @@ namespace SimCentral.Client.Test.API.Manager
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
 
             // The same timeout value goes to the local task runner and to the forwarded call.
-            int timeOut = (int)apiOptions.Timeout.Value;
+            int timeOut = apiOptions.Timeout.Value;
 
             // The check is a case-insensitive Contains on the UseClientAccess option against this
             // method's name. Only when it matches does the call run locally; otherwise it is
@@ -625,7 +625,7 @@ namespace SimCentral.Client.Test.API.Manager
             string unitName = (string)input.unit;
             ApiOptions apiOptions = ApiOptionsSupport.Filter(input.apiOptions);
 
-            int timeOut = (int)apiOptions.Timeout.Value;
+            int timeOut = apiOptions.Timeout.Value;
 
             // Same rule as the update method, matched on the name "ReadParameterValue".
             if (StringUtilities.Contains(apiOptions.UseClientAccess, "ReadParameterValue", StringComparison.OrdinalIgnoreCase))

@@ -75,7 +75,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 // Setting RunState to Submitted is what starts the run through the data model; the
                 // wait below then polls the same scenario object.
-                scenario.Update(nameof(scenario.RunState), (ScenarioRunState)ScenarioRunState.Submitted);
+                scenario.Update(nameof(scenario.RunState), ScenarioRunState.Submitted);
 
                 // Callbacks for this simulation are blocked for up to the timeout while the run
                 // completes.
@@ -173,7 +173,7 @@ namespace SimCentral.Client.Test.API.Manager
 
                 // Stopping only requests an abort by setting AbortRequested; it returns true
                 // without waiting for the run to actually stop.
-                scenario.Update(nameof(scenario.RunState), (ScenarioRunState)ScenarioRunState.AbortRequested);
+                scenario.Update(nameof(scenario.RunState), ScenarioRunState.AbortRequested);
 
                 return true;
             };
