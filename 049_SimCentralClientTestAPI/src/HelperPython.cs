@@ -171,8 +171,7 @@ namespace SimCentral.Client.Test.API
 		{
 			string? name = HelperPython.GetPyObjectClassName(pyobjValue);
 			var match = Regex.Match(name, classPattern, RegexOptions.None, TimeSpan.FromSeconds(1));
-			dynamic groups2 = match.Success ? match.Groups["Type"].Value : String.Empty;
-			return groups2;
+			return match.Success ? match.Groups["Type"].Value : String.Empty;
 		}
 	}
 }
