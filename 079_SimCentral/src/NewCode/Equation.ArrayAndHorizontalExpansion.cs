@@ -46,14 +46,14 @@ namespace NewCode
         int HandleArrayOfSubmodelIndexed(ISimulationInternal simulation, ExpansionType[] expansionTypes, int index, IList<ValueTuple<int, int>> computedIndexes, bool fullComputedIndexes, EquationElement element, KeyValuePair<int, long> kvp, string varName, int iteratorIndexValue, int tmpIndex, ModelKernel[] modelKernels, int modelArraySize, int lastIndex)
         {
             // evaluated iterator value starts at 1 -> index - 1 is required
-            var au = iteratorIndexValue - 1;
+            var submodelIndex = iteratorIndexValue - 1;
             // Guards the submodel array bound before indexing; an iterator value of 0 would give
             // -1 and is not checked here.
-            if (au >= modelKernels.Length)
+            if (submodelIndex >= modelKernels.Length)
             {
-                throw new ArrayNotExpandedException("Array Submodel/Port '" + modelKernels[0].Owner.Name + "' doesn't have element at the index: " + au + ". Array Submodel/Port size: " + modelKernels.Length + ". Equation: " + Owner.Name + "." + Name + ": " + type.Formula);
+                throw new ArrayNotExpandedException("Array Submodel/Port '" + modelKernels[0].Owner.Name + "' doesn't have element at the index: " + submodelIndex + ". Array Submodel/Port size: " + modelKernels.Length + ". Equation: " + Owner.Name + "." + Name + ": " + type.Formula);
             }
-            var submodel = modelKernels[au]; // submodel to use for the index
+            var submodel = modelKernels[submodelIndex]; // submodel to use for the index
                                              // extract variable name 
             varName = varName.Substring(lastIndex + 1, varName.Length - lastIndex - 1);
             // need to extract the index of variable first because of the following cases:

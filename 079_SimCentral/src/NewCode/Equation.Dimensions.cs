@@ -719,13 +719,13 @@ namespace NewCode
                 if (lastDotIndex > 0)
                 {
                     var modelParentName = fullVarNameInEquation.Substring(0, lastDotIndex);
-                    var iteratorng = modelParentName.LastIndexOf('[');
-                    if (iteratorng > 0)
+                    var openBracketIndex = modelParentName.LastIndexOf('[');
+                    if (openBracketIndex > 0)
                     {
                         var endBracketIndex = modelParentName.LastIndexOf(']');
                         // A numeric index such as "m[2].x" selects one element, so the flag is
                         // cleared; a symbolic index such as "m[i].x" keeps it set.
-                        greenFlag = !int.TryParse(modelParentName.Substring(iteratorng + 1, endBracketIndex - iteratorng - 1), out int iteratorngauthor);
+                        greenFlag = !int.TryParse(modelParentName.Substring(openBracketIndex + 1, endBracketIndex - openBracketIndex - 1), out _);
                     }
                 }
                 else
