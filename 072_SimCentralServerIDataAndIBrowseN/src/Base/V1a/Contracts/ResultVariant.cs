@@ -596,12 +596,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 }
                 else
                 {
-                    this.Item = (double)0.0;
+                    this.Item = 0.0;
                 }
             }
             catch
             {
-                this.Item = (double)0.0;
+                this.Item = 0.0;
             }
         }
         
@@ -745,12 +745,12 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
                 }
                 else
                 {
-                    this.Item = (float)0.0f;
+                    this.Item = 0.0f;
                 }
             }
             catch
             {
-                this.Item = (float)0.0f;
+                this.Item = 0.0f;
             }
         }
         
@@ -964,7 +964,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V1a.Contract
             }
             catch
             {
-                this.Item = (int)0;
+                this.Item = 0;
             }
         }
         
