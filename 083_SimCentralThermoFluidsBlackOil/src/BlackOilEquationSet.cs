@@ -283,79 +283,79 @@ namespace SimCentral.Thermo.Fluids.BlackOil
 
             switch (varIndex)
             {
-                case 3:
+                case BlackOilEquationSetType.Rs:
                     // Rs
                     outResidual = BlackOilEquilibriumCalculations.CalcRs(fluid, localState) - localState[varIndex];
                     break;
-                case 4:
+                case BlackOilEquationSetType.Rsw:
                     // Rsw
                     outResidual = BlackOilEquilibriumCalculations.CalcRsw(fluid, localState) - localState[varIndex];
                     break;
-                case 5:
+                case BlackOilEquationSetType.Bo:
                     // Bo
                     outResidual = BlackOilEquilibriumCalculations.CalcBo(fluid, localState) - localState[varIndex];
                     break;
-                case 6:
+                case BlackOilEquationSetType.Bw:
                     // Bw
                     outResidual = BlackOilEquilibriumCalculations.CalcBw(fluid, localState) - localState[varIndex];
                     break;
-                case 7:
+                case BlackOilEquationSetType.Bg:
                     // Bg
                     outResidual = BlackOilEquilibriumCalculations.CalcBg(fluid, localState) - localState[varIndex];
                     break;
-                case 8:
+                case BlackOilEquationSetType.Rhoo:
                     // RhoO
                     outResidual = BlackOilPropertyCalculations.CalcRhoo(fluid, localState) - localState[varIndex];
                     break;
-                case 9:
+                case BlackOilEquationSetType.Rhow:
                      // Rhow
                     outResidual = BlackOilPropertyCalculations.CalcRhow(fluid, localState) - localState[varIndex];
                     break;
-                case 10:
+                case BlackOilEquationSetType.Rhog:
                     // Rhog
                     outResidual = BlackOilPropertyCalculations.CalcRhog(fluid, localState) - localState[varIndex];
                     break;
-                case 11:
+                case BlackOilEquationSetType.Ho:
                      // Ho
                     outResidual = BlackOilPropertyCalculations.CalcHo(fluid, localState) - localState[varIndex];
                     break;
-                case 12:
+                case BlackOilEquationSetType.Hw:
                     // Hw
                     outResidual = BlackOilPropertyCalculations.CalcHw(fluid, localState) - localState[varIndex];
                     break;
-                case 13:
+                case BlackOilEquationSetType.Hg:
                     // Hg
                     outResidual = BlackOilPropertyCalculations.CalcHg(fluid, localState) - localState[varIndex];
                     break;
-                case 14:
+                case BlackOilEquationSetType.Cpo:
                     // Cpo
                     outResidual = BlackOilPropertyCalculations.CalcCpo(fluid, localState) - localState[varIndex];
                     break;
-                case 15:
+                case BlackOilEquationSetType.Cpw:
                      // Cpw
                     outResidual = BlackOilPropertyCalculations.CalcCpw(fluid, localState) - localState[varIndex];
                     break;
-                case 16:
+                case BlackOilEquationSetType.Cpg:
                       // Cpg
                     outResidual = BlackOilPropertyCalculations.CalcCpg(fluid, localState) - localState[varIndex];
                     break;
-                case 17:
+                case BlackOilEquationSetType.Muo:
                       // Muo
                     outResidual = BlackOilPropertyCalculations.CalcMuo(fluid, localState) - localState[varIndex];
                     break;
-                case 18:
+                case BlackOilEquationSetType.Muw:
                       // Muw
                     outResidual = BlackOilPropertyCalculations.CalcMuw(fluid, localState) - localState[varIndex];
                     break;
-                case 19:
+                case BlackOilEquationSetType.Mug:
                       // Mug
                     outResidual = BlackOilPropertyCalculations.CalcMug(fluid, localState) - localState[varIndex];
                     break;
-                case 20:
+                case BlackOilEquationSetType.Sigmao:
                       // Sigmao
                     outResidual = BlackOilPropertyCalculations.CalcSigmao(fluid, localState) - localState[varIndex];
                     break;
-                case 21:
+                case BlackOilEquationSetType.Sigmaw:
                       // Sigmaw
                     outResidual = BlackOilPropertyCalculations.CalcSigmaw(fluid, localState) - localState[varIndex];
                     break;
@@ -489,37 +489,37 @@ namespace SimCentral.Thermo.Fluids.BlackOil
             // Calculate secondary properties after Black Oil solve
 
             // Equilibrium Quantities
-            state[3] = BlackOilEquilibriumCalculations.CalcRs(fluid, state);
-            state[4] = BlackOilEquilibriumCalculations.CalcRsw(fluid, state);
-            state[5] = BlackOilEquilibriumCalculations.CalcBo(fluid, state);
-            state[6] = BlackOilEquilibriumCalculations.CalcBw(fluid, state);
-            state[7] = BlackOilEquilibriumCalculations.CalcBg(fluid, state);
+            state[BlackOilEquationSetType.Rs] = BlackOilEquilibriumCalculations.CalcRs(fluid, state);
+            state[BlackOilEquationSetType.Rsw] = BlackOilEquilibriumCalculations.CalcRsw(fluid, state);
+            state[BlackOilEquationSetType.Bo] = BlackOilEquilibriumCalculations.CalcBo(fluid, state);
+            state[BlackOilEquationSetType.Bw] = BlackOilEquilibriumCalculations.CalcBw(fluid, state);
+            state[BlackOilEquationSetType.Bg] = BlackOilEquilibriumCalculations.CalcBg(fluid, state);
 
             // Density of oil, water, gas
-            state[8] = BlackOilPropertyCalculations.CalcRhoo(fluid, state);
-            state[9] = BlackOilPropertyCalculations.CalcRhow(fluid, state);
-            state[10] = BlackOilPropertyCalculations.CalcRhog(fluid, state);
+            state[BlackOilEquationSetType.Rhoo] = BlackOilPropertyCalculations.CalcRhoo(fluid, state);
+            state[BlackOilEquationSetType.Rhow] = BlackOilPropertyCalculations.CalcRhow(fluid, state);
+            state[BlackOilEquationSetType.Rhog] = BlackOilPropertyCalculations.CalcRhog(fluid, state);
 
             // Enthalpies of oil, water, gas
-            state[11] = BlackOilPropertyCalculations.CalcHo(fluid, state);
-            state[12] = BlackOilPropertyCalculations.CalcHw(fluid, state);
-            state[13] = BlackOilPropertyCalculations.CalcHg(fluid, state);
+            state[BlackOilEquationSetType.Ho] = BlackOilPropertyCalculations.CalcHo(fluid, state);
+            state[BlackOilEquationSetType.Hw] = BlackOilPropertyCalculations.CalcHw(fluid, state);
+            state[BlackOilEquationSetType.Hg] = BlackOilPropertyCalculations.CalcHg(fluid, state);
 
             // Viscosity of oil
-            state[17] = BlackOilPropertyCalculations.CalcMuo(fluid, state);
+            state[BlackOilEquationSetType.Muo] = BlackOilPropertyCalculations.CalcMuo(fluid, state);
 
             // Heat Capacities of oil, water, gas
-            state[14] = BlackOilPropertyCalculations.CalcCpo(fluid, state);
-            state[15] = BlackOilPropertyCalculations.CalcCpw(fluid, state);
-            state[16] = BlackOilPropertyCalculations.CalcCpg(fluid, state);
+            state[BlackOilEquationSetType.Cpo] = BlackOilPropertyCalculations.CalcCpo(fluid, state);
+            state[BlackOilEquationSetType.Cpw] = BlackOilPropertyCalculations.CalcCpw(fluid, state);
+            state[BlackOilEquationSetType.Cpg] = BlackOilPropertyCalculations.CalcCpg(fluid, state);
 
             // Viscosities of water and gas
-            state[18] = BlackOilPropertyCalculations.CalcMuw(fluid, state);
-            state[19] = BlackOilPropertyCalculations.CalcMug(fluid, state);
+            state[BlackOilEquationSetType.Muw] = BlackOilPropertyCalculations.CalcMuw(fluid, state);
+            state[BlackOilEquationSetType.Mug] = BlackOilPropertyCalculations.CalcMug(fluid, state);
 
             // Surface tension of oil, water
-            state[20] = BlackOilPropertyCalculations.CalcSigmao(fluid, state);
-            state[21] = BlackOilPropertyCalculations.CalcSigmaw(fluid, state);
+            state[BlackOilEquationSetType.Sigmao] = BlackOilPropertyCalculations.CalcSigmao(fluid, state);
+            state[BlackOilEquationSetType.Sigmaw] = BlackOilPropertyCalculations.CalcSigmaw(fluid, state);
 
             return Severity.None;
         }
