@@ -400,8 +400,7 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
             double tau_current = temp / T;
             double delta_current = rho / rhoRed;
 
-            // This uses the literal 8.314472 rather than Rm, so both must change together.
-            return -8.314472 * (-1 + tau_current * tau_current * (helmholtzMixture.phi_0_tau2(rho, T, x) + helmholtzMixture.phi_r_tau2(rho, T, x)) +
+            return -Rm * (-1 + tau_current * tau_current * (helmholtzMixture.phi_0_tau2(rho, T, x) + helmholtzMixture.phi_r_tau2(rho, T, x)) +
             delta_current * tau_current * helmholtzMixture.phi_r_tau_delta(rho, T, x) - delta_current * helmholtzMixture.phi_r_delta(rho, T, x));
         }
 
