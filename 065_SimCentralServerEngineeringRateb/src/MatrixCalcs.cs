@@ -83,7 +83,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
             pivot = row;
         }
         if (Math.Abs(a[pivot, col]) < Tol)
-          throw new ArithmeticException(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "Matrix is singular: pivot {0:G4} in column {1} is below the tolerance {2:G4}", (object) a[pivot, col], (object) (col + 1), (object) Tol));
+          throw new ArithmeticException(string.Format(CultureInfo.InvariantCulture, "Matrix is singular: pivot {0:G4} in column {1} is below the tolerance {2:G4}", a[pivot, col], col + 1, Tol));
         for (int j = 0; j < n; ++j)
         {
           double t = a[col, j];

@@ -28,15 +28,15 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       string[] strArray = new string[11];
       string str3 = "-------------------------------------------------------------------------------------";
       stringBuilder.AppendLine(str3);
-      stringBuilder.AppendLine(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "Stage {0} Diffusion Flux Report - " + sPhase + " Phase - {1}", (object) Stage.ToString("0", (IFormatProvider) CultureInfo.InvariantCulture), (object) DateTime.Now.ToString("HH:mm:ss", (IFormatProvider) CultureInfo.InvariantCulture)));
+      stringBuilder.AppendLine(string.Format(CultureInfo.InvariantCulture, "Stage {0} Diffusion Flux Report - " + sPhase + " Phase - {1}", Stage.ToString("0", CultureInfo.InvariantCulture), DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture)));
       stringBuilder.AppendLine(str3);
       stringBuilder.Append("P  = ");
-      stringBuilder.Append(P.ToString("0.000", (IFormatProvider) CultureInfo.InvariantCulture));
+      stringBuilder.Append(P.ToString("0.000", CultureInfo.InvariantCulture));
       stringBuilder.AppendLine(" kPa");
       stringBuilder.Append('T');
       stringBuilder.Append(sPhi);
       stringBuilder.Append(" = ");
-      stringBuilder.Append(T.ToString("0.000", (IFormatProvider) CultureInfo.InvariantCulture));
+      stringBuilder.Append(T.ToString("0.000", CultureInfo.InvariantCulture));
       stringBuilder.AppendLine(" K");
       stringBuilder.AppendLine(str3);
       // Two header rows: str4 lists every component name, and str5 lists indices 1 to nr_comp-1
@@ -47,33 +47,33 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       {
         str4 += LIBIDNames[index].PadRight(12, ' ');
         if (index < nr_comp - 1)
-          str5 += string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0}", (object) (index + 1)).PadRight(12, ' ');
+          str5 += string.Format(CultureInfo.InvariantCulture, "{0}", index + 1).PadRight(12, ' ');
       }
       strArray[0] = "Pure Component Data";
       stringBuilder.AppendLine(strArray[0]);
       stringBuilder.AppendLine(str3);
       for (int index1 = 0; index1 <= nr_comp - 1; ++index1)
       {
-        string str6 = string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0}", (object) (index1 + 1)).PadLeft(2, ' ');
+        string str6 = string.Format(CultureInfo.InvariantCulture, "{0}", index1 + 1).PadLeft(2, ' ');
         stringBuilder.Append(LIBIDNames[index1].PadRight(10, ' '));
         stringBuilder.Append("z0[");
         stringBuilder.Append(str6);
         stringBuilder.Append("] = ");
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) Z0[index1]).PadRight(10, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", Z0[index1]).PadRight(10, ' '));
         stringBuilder.Append(" zI[");
         stringBuilder.Append(str6);
         stringBuilder.Append("] = ");
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) ZI[index1]).PadRight(10, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", ZI[index1]).PadRight(10, ' '));
         stringBuilder.Append(" MW[");
         stringBuilder.Append(str6);
         stringBuilder.Append("] = ");
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) MWi[index1]).PadRight(10, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", MWi[index1]).PadRight(10, ' '));
         stringBuilder.Append("kg/kmol" + "  NBP[" + str6 + "] = ");
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) NBPi[index1]).PadRight(10, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", NBPi[index1]).PadRight(10, ' '));
         stringBuilder.Append("K" + "  Lci[" + str6 + "] = ");
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) lci[index1]).PadRight(10, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", lci[index1]).PadRight(10, ' '));
         stringBuilder.Append("A" + "  muL[" + str6 + "] = ");
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) muLi[index1]).PadRight(10, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", muLi[index1]).PadRight(10, ' '));
         stringBuilder.AppendLine("cP");
       }
       strArray[1] = "Binary Infinite Diffusion Coefficients Dinf[,] in [m2/s]";
@@ -111,7 +111,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
                 num2 = 0.0;
                 break;
             }
-            stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) num2).PadRight(12, ' '));
+            stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", num2).PadRight(12, ' '));
           }
           stringBuilder.AppendLine();
         }
@@ -123,11 +123,11 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       stringBuilder.AppendLine(str5);
       for (int index5 = 0; index5 < nr_comp - 1; ++index5)
       {
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0}", (object) (index5 + 1)).PadRight(12, ' '));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0}", index5 + 1).PadRight(12, ' '));
         for (int index6 = 0; index6 < nr_comp - 1; ++index6)
         {
           double num3 = Mtx_R[index5, index6];
-          stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) num3).PadRight(12, ' '));
+          stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", num3).PadRight(12, ' '));
         }
         stringBuilder.AppendLine();
       }
@@ -142,11 +142,11 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
         stringBuilder.AppendLine(str5);
         for (int index7 = 0; index7 < nr_comp - 1; ++index7)
         {
-          stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0}", (object) (index7 + 1)).PadRight(12, ' '));
+          stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0}", index7 + 1).PadRight(12, ' '));
           for (int index8 = 0; index8 < nr_comp - 1; ++index8)
           {
             double num2 = Mtx_K0[index7, index8];
-            stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) num2).PadRight(12, ' '));
+            stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", num2).PadRight(12, ' '));
           }
           stringBuilder.AppendLine();
         }
@@ -165,7 +165,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
           stringBuilder.AppendLine(str5);
           for (int index10 = 0; index10 < nr_comp - 1; ++index10)
           {
-            stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0}", (object) (index10 + 1)).PadRight(12, ' '));
+            stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0}", index10 + 1).PadRight(12, ' '));
             for (int index11 = 0; index11 < nr_comp - 1; ++index11)
             {
               double num2;
@@ -187,7 +187,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
                   num2 = 0.0;
                   break;
               }
-              stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) num2).PadRight(12, ' '));
+              stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", num2).PadRight(12, ' '));
             }
             stringBuilder.AppendLine();
           }
@@ -209,15 +209,15 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
           {
             case 9:
               stringBuilder.Append(LIBIDNames[index12].PadRight(12, ' '));
-              StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("J[{0}] = ", (object) (index12 + 1)));
+              StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("J[{0}] = ", index12 + 1));
               // Fluxes are printed divided by v, undoing the scaling by v applied in the
               // calculation.
-              stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) (J[index12] / v)));
+              stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", J[index12] / v));
               break;
             case 10:
               stringBuilder.Append(LIBIDNames[index12].PadRight(12, ' '));
-              StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("keff[{0}] = ", (object) (index12 + 1)));
-              stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) km[index12]));
+              StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("keff[{0}] = ", index12 + 1));
+              stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", km[index12]));
               break;
           }
           stringBuilder.AppendLine();
@@ -227,10 +227,10 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
         {
           case 9:
             stringBuilder.Append(LIBIDNames[nr_comp - 1].PadRight(12, ' '));
-            StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("J[{0}] = ", (object) nr_comp));
+            StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("J[{0}] = ", nr_comp));
             // The last component's flux is minus the sum of the others, so the printed fluxes
             // always total zero.
-            stringBuilder.AppendLine(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) -a));
+            stringBuilder.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0:G4}", -a));
             continue;
           case 10:
             break;
@@ -238,10 +238,10 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
             continue;
         }
         stringBuilder.Append(LIBIDNames[nr_comp - 1].PadRight(12, ' '));
-        StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("keff[{0}] = ", (object) nr_comp));
+        StringUtilities.Append(stringBuilder, CultureInfo.InvariantCulture, string.Format("keff[{0}] = ", nr_comp));
         // The last keff uses the derived flux, rescaled by v, over the last driving difference
         // held in column 0 of Mtx_dZ.
-        stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:G4}", (object) (-a * v / Mtx_dZ[nr_comp - 1, 0])));
+        stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:G4}", -a * v / Mtx_dZ[nr_comp - 1, 0]));
         stringBuilder.AppendLine();
       }
       // The file name depends only on the phase, so each call overwrites the previous stage's
@@ -263,9 +263,9 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       // FlagPhase is compared against 1.1 and 2.1 so that whole numbers passed as doubles classify
       // reliably. Below 1.1 is vapor and from 1.1 to 2.1 is liquid. Any other value leaves every
       // diffusivity at zero.
-      bool flag1 = (double) FlagPhase < 1.1;
-      bool flag2 = (double) FlagPhase > 1.1 && (double) FlagPhase < 2.1;
-      bool flag3 = (double) FlagReport > 0.99;
+      bool flag1 = FlagPhase < 1.1;
+      bool flag2 = FlagPhase > 1.1 && FlagPhase < 2.1;
+      bool flag3 = FlagReport > 0.99;
       double[,] Mtx_dZ = new double[nr_comp, nr_comp];
       double[,] numArray1 = new double[nr_comp, nr_comp];
       double[,] numArray2 = new double[nr_comp, nr_comp];
@@ -278,7 +278,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       }
       // The vapor branch fills the binary diffusivities (numArray2) directly. The liquid branch
       // first fills infinite-dilution values in Mtx_dZ.
-      if ((double) FlagPhase < 1.1)
+      if (FlagPhase < 1.1)
       {
         double num1 = 1.06036;
         double num2 = 0.1561;
@@ -295,7 +295,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
             if (index2 != index3)
             {
               double num9 = 1.0;
-              if ((double) CoefD4 > 0.0)
+              if (CoefD4 > 0.0)
               {
                 double num10 = 1.15 * NBPi[index2];
                 double num11 = 1.15 * NBPi[index3];
@@ -309,17 +309,17 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
               // 2/(1/18 + 1/46) ≈ 25.9.
               double num14 = 2.0 / (1.0 / MWi[index2] + 1.0 / MWi[index3]);
               double num15 = Math.Pow(num14, 0.5);
-              double num16 = (double) CoefD3 * lci[index2] + (double) CoefD3 * lci[index3];
+              double num16 = CoefD3 * lci[index2] + CoefD3 * lci[index3];
               // Divides P by 100 and scales the result by 1e-4, so the correlation constants must
               // match those units. The diagonal stays 0 and is never used as a divisor.
-              numArray2[index2, index3] = 0.0001 * (double) (CoefD1 + CoefD2 / num15) * Math.Pow(T, (double) CoefD5) / ((double) P / 100.0 * num15 * Math.Pow(num16, 2.0) * num9);
+              numArray2[index2, index3] = 0.0001 * (CoefD1 + CoefD2 / num15) * Math.Pow(T, CoefD5) / (P / 100.0 * num15 * Math.Pow(num16, 2.0) * num9);
             }
             else
               numArray2[index2, index2] = 0.0;
           }
         }
       }
-      if ((double) FlagPhase > 1.1 && (double) FlagPhase < 2.1)
+      if (FlagPhase > 1.1 && FlagPhase < 2.1)
       {
         for (int index4 = 0; index4 <= nr_comp - 1; ++index4)
         {
@@ -333,9 +333,9 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
               // Sets a per-solvent factor from matching windows on MW and NBP of component index5.
               // Any other component keeps 1.0. If more than one window matched, the later
               // assignment would win.
-              bool flag6 = (double) MWi[index5] > 18.00627236 && (double) MWi[index5] < 18.02428764 && ((double) NBPi[index5] > 372.963425 && (double) NBPi[index5] < 373.336575);
-              bool flag4 = (double) MWi[index5] > 32.02613892 && (double) MWi[index5] < 32.05818108 && ((double) NBPi[index5] > 337.681075 && (double) NBPi[index5] < 338.018925);
-              bool flag5 = (double) MWi[index5] > 46.04600548 && (double) MWi[index5] < 46.09207452 && ((double) NBPi[index5] > 351.26428 && (double) NBPi[index5] < 351.61572);
+              bool flag6 = MWi[index5] > 18.00627236 && MWi[index5] < 18.02428764 && (NBPi[index5] > 372.963425 && NBPi[index5] < 373.336575);
+              bool flag4 = MWi[index5] > 32.02613892 && MWi[index5] < 32.05818108 && (NBPi[index5] > 337.681075 && NBPi[index5] < 338.018925);
+              bool flag5 = MWi[index5] > 46.04600548 && MWi[index5] < 46.09207452 && (NBPi[index5] > 351.26428 && NBPi[index5] < 351.61572);
               if (flag6)
                 num2 = 2.26;
               if (flag4)
@@ -344,8 +344,8 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
                 num2 = 1.5;
               // The exponent on the liquid viscosity depends on the cubed lci of component index4.
               // The viscosity is multiplied by 1000 before it is raised to that power.
-              double num3 = (double) CoefD7 / num1 + (double) CoefD8;
-              double num4 = (double) CoefD1 * Math.Pow(T, (double) CoefD3) * Math.Pow(num2 * MWi[index5], (double) CoefD2) * Math.Pow(1000.0 * muLi[index5], num3) * (Math.Pow(num1, (double) CoefD5) + (double) CoefD6);
+              double num3 = CoefD7 / num1 + CoefD8;
+              double num4 = CoefD1 * Math.Pow(T, CoefD3) * Math.Pow(num2 * MWi[index5], CoefD2) * Math.Pow(1000.0 * muLi[index5], num3) * (Math.Pow(num1, CoefD5) + CoefD6);
               Mtx_dZ[index4, index5] = num4 * 0.0001;
             }
             else
@@ -373,7 +373,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
           // D^CoefMTC2 * EF, and ERamp = 0 gives EF alone. Off-diagonal entries must be nonzero,
           // because R divides by them.
           if (index8 != index9)
-            numArray1[index8, index9] = (double) CoefMTC1 * Math.Pow(numArray2[index8, index9], (double) CoefMTC2) * EF[index8] * ERamp[index8] + EF[index8] * (1.0 - ERamp[index8]);
+            numArray1[index8, index9] = CoefMTC1 * Math.Pow(numArray2[index8, index9], CoefMTC2) * EF[index8] * ERamp[index8] + EF[index8] * (1.0 - ERamp[index8]);
         }
       }
       double[,] A3_1 = new double[nr_comp, 1];
@@ -416,12 +416,12 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       // flux follows from the fluxes summing to zero. For the low-flux case R is inverted straight
       // into the final K (A1_1). With high-flux correction it goes into K0 (Dst1) first, and the
       // correction factor is applied afterwards.
-      if ((double) FlagHighFluxCorrection < 1.0)
+      if (FlagHighFluxCorrection < 1.0)
         MatrixCalcs.M_Invert(A2_1, A1_1, 1E-06);
       else
         MatrixCalcs.M_Invert(A2_1, Dst1, 1E-06);
       double[,] numArray3 = new double[nr_comp - 1, nr_comp - 1];
-      if ((double) FlagHighFluxCorrection >= 1.0)
+      if (FlagHighFluxCorrection >= 1.0)
       {
         double[,] A3_3 = new double[nr_comp - 1, nr_comp - 1];
         for (int index14 = 1; index14 <= nr_comp - 1; ++index14)
@@ -450,7 +450,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
           ScalarNumber1 = 1.0;
           // Builds the factorial divisor, for example 1/24 when index16 = 4.
           for (int index17 = 2; index17 <= index16; ++index17)
-            ScalarNumber1 /= (double) index17;
+            ScalarNumber1 /= index17;
           MatrixCalcs.M_ScalarProduct(Src2_1, ScalarNumber1, A3_5);
           MatrixCalcs.M_Add(Src1, A3_5, Src1);
         }
@@ -480,8 +480,8 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       // Averages over the nr_comp*nr_comp - nr_comp off-diagonal entries, for example 6 entries
       // for 3 components. This requires nr_comp >= 2, which the (nr_comp-1)-sized arrays also
       // need.
-      Davg = (double) num18 / (double) (nr_comp * nr_comp - nr_comp);
-      Kavg = (double) num17 / (double) (nr_comp * nr_comp - nr_comp);
+      Davg = num18 / (nr_comp * nr_comp - nr_comp);
+      Kavg = num17 / (nr_comp * nr_comp - nr_comp);
       for (int index20 = 0; index20 < nr_comp - 1; ++index20)
       {
         // The caller's K must be at least (nr_comp-1) x (nr_comp-1). Only that block is written.
@@ -502,7 +502,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       // extra.
       if (!flag3)
         return;
-      if ((double) FlagHighFluxCorrection < 1.0)
+      if (FlagHighFluxCorrection < 1.0)
       {
         // In the low-flux case Dst1 was never filled. It is copied from K here so that the
         // report's K = 1 / R table shows the final coefficients.
@@ -514,7 +514,7 @@ namespace SimCentral.Server.Engineering.RatebasedDiffusionFluxes
       }
       // Argument order here maps A3_1 to the report's Mtx_dZ and Mtx_dZ to Dinf_mn. Reordering
       // either side changes which table each value appears under.
-      GenerateReport(Stage, flag1, flag2, (double) FlagHighFluxCorrection, nr_comp, LIBIDNames, P, T, Z0, ZI, MWi, lci, NBPi, muLi, v, J, numArray4, A3_1, Mtx_dZ, numArray2, numArray1, A2_1, Dst1, A1_1, A1_2, numArray3, reportPath);
+      GenerateReport(Stage, flag1, flag2, FlagHighFluxCorrection, nr_comp, LIBIDNames, P, T, Z0, ZI, MWi, lci, NBPi, muLi, v, J, numArray4, A3_1, Mtx_dZ, numArray2, numArray1, A2_1, Dst1, A1_1, A1_2, numArray3, reportPath);
     }
   }
 }
