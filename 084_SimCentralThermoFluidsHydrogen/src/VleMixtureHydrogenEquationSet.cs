@@ -511,33 +511,33 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
                     // The passed value of rho being provided may not satisfy the 
                     // region 3 PrhoT equation. This is a sanity check (shouldn't
                     // be a big delta) and can help avoid a convergence issue.
-                    outResidual = v[(int)_P] - properties.P(v[(int)_T], v[(int)_rho], x);
+                    outResidual = v[_P] - properties.P(v[_T], v[_rho], x);
                     break;
                 case 1:
 
                     // The passed value of rho being provided may not satisfy the 
                     // region 3 PrhoT equation. This is a sanity check (shouldn't
                     // be a big delta) and can help avoid a convergence issue.
-                    outResidual = v[(int)_U] - properties.U(v[(int)_T], v[(int)_rho], x);
+                    outResidual = v[_U] - properties.U(v[_T], v[_rho], x);
                     break;
                 case 2:
 
                     // The passed value of rho being provided may not satisfy the 
                     // region 3 PrhoT equation. This is a sanity check (shouldn't
                     // be a big delta) and can help avoid a convergence issue.
-                    outResidual = v[(int)_S] - properties.S(v[(int)_T], v[(int)_rho], x);
+                    outResidual = v[_S] - properties.S(v[_T], v[_rho], x);
                     break;
                 case 3:
                     // The relation V * rho = MW is kept in product form rather than V = MW / rho,
                     // so a zero density gives no division.
-                    outResidual = v[(int)_V] * v[(int)_rho] - MW;
+                    outResidual = v[_V] * v[_rho] - MW;
                     break;
                 case 4:
 
                     // The passed value of rho being provided may not satisfy the 
                     // region 3 PrhoT equation. This is a sanity check (shouldn't
                     // be a big delta) and can help avoid a convergence issue.
-                    outResidual = v[(int)_H] - properties.H(v[(int)_T], v[(int)_rho], x);
+                    outResidual = v[_H] - properties.H(v[_T], v[_rho], x);
                     break;
                 case 5:
                     outResidual = v[_MW] - MW;
@@ -749,7 +749,7 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
                 case 6:
                     // The vapour fraction comes from the mixture correlation at the overall
                     // density. Equation 7 then closes the liquid fraction as 1 - VF.
-                    outResidual = v[_VF] - properties.VfMix(v[(int)_T], v[(int)_rho], x);
+                    outResidual = v[_VF] - properties.VfMix(v[_T], v[_rho], x);
                     break;
                 case 7:
                     outResidual = v[_LF] + v[_VF] - 1.0;
@@ -1428,7 +1428,7 @@ namespace SimCentral.Thermo.Fluids.Hydrogen
                 // VL
                 case 10:
                     // Slots are Vl, V, MW, rhol. d(Vl*rhol - MW) gives rhol, 0, -1 and Vl.
-                    derivatives[equationNumber][0] = v[(int)_rhol];
+                    derivatives[equationNumber][0] = v[_rhol];
                     derivatives[equationNumber][1] = 0.0;
                     derivatives[equationNumber][2] = -1.0;
                     derivatives[equationNumber][3] = v[_Vl];
