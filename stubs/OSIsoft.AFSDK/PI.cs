@@ -70,7 +70,7 @@ namespace OSIsoft.AF.PI
                     PIPoint = this,
                     UOM = attribute?.SourceUOM,
                     Timestamp = AFStore.ParseTime(fields[0]),
-                    Value = double.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double number) ? number : (object)fields[1],
+                    Value = double.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double number) ? number : fields[1],
                     IsGood = !status.Equals("Bad", StringComparison.OrdinalIgnoreCase),
                     Questionable = status.Equals("Questionable", StringComparison.OrdinalIgnoreCase)
                 });

@@ -432,7 +432,7 @@ namespace Microsoft.Office.Interop.Excel
         /// </summary>
         public dynamic Formula
         {
-            get { return Read(cell => (object)(cell?.Formula ?? string.Empty)); }
+            get { return Read(cell => cell?.Formula ?? string.Empty); }
             set { Write(value); }
         }
 

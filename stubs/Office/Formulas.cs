@@ -59,7 +59,7 @@ namespace Microsoft.Office.Interop.Excel
                 return null;
             }
 
-            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? (object)number : text;
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : text;
         }
 
         public static string Text(object value)

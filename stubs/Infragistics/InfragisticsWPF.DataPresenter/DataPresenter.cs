@@ -948,7 +948,7 @@ namespace Infragistics.Windows.DataPresenter
         private void ApplyRecordFilters()
         {
             var filters = FieldLayouts[0].RecordFilters.ToList();
-            grid.Items.Filter = filters.Count == 0 ? (Predicate<object>)null : item => filters.All(filter => filter.Matches(item));
+            grid.Items.Filter = filters.Count == 0 ? null : item => filters.All(filter => filter.Matches(item));
         }
 
         private bool DeleteSelectedDataRecords()

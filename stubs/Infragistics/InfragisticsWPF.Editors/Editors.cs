@@ -213,7 +213,7 @@ namespace Infragistics.Windows.Editors
     /// <summary>A text editor whose value is a number (null when the text is not one).</summary>
     public class XamNumericEditor : XamTextEditor
     {
-        protected override object ValueOf(string text) => double.TryParse(text, out var number) ? number : (object)null;
+        protected override object ValueOf(string text) => double.TryParse(text, out var number) ? number : null;
     }
 
     public class XamCheckEditor : ValueEditor
