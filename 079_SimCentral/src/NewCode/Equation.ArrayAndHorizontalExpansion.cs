@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using SimCentral.Server.LibraryManagement.Engineering.Conditions;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
+using SetFunction = SimCentral.Server.LibraryManagement.Engineering.Variables.SetFunction;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
@@ -133,11 +134,11 @@ namespace NewCode
                     var counterParts = this.GetElementNamesFromParameterValues(parentModelKernel);
                     if (et.FunctionsUsedInSet != null)
                     {
-                        if (et.FunctionsUsedInSet.Contains(0))
+                        if (et.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
                         {
                             first++;
                         }
-                        if (et.FunctionsUsedInSet.Contains(2))
+                        if (et.FunctionsUsedInSet.Contains((int)SetFunction.sLast))
                         {
                             count--;
                         }
@@ -157,7 +158,7 @@ namespace NewCode
                     // Function 0 adds the first element and function 2 adds the last element
                     // around the named entries, so the expansion order is first element, set
                     // entries in order, then last element.
-                    if (et.FunctionsUsedInSet != null && et.FunctionsUsedInSet.Contains(0))
+                    if (et.FunctionsUsedInSet != null && et.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
                     {
                         AddSolnEquationElement(simulation, expansionTypes, 0, computedIndexes, fullComputedIndexes, kvp.Key, (variable.ObjectId, 0));
                     }
@@ -178,7 +179,7 @@ namespace NewCode
                             AddSolnEquationElement(simulation, expansionTypes, index, computedIndexes, fullComputedIndexes, kvp.Key, (variable.ObjectId, index));
                         }
                     }
-                    if (et.FunctionsUsedInSet != null && et.FunctionsUsedInSet.Contains(2))
+                    if (et.FunctionsUsedInSet != null && et.FunctionsUsedInSet.Contains((int)SetFunction.sLast))
                     {
                         AddSolnEquationElement(simulation, expansionTypes, variable.ArraySize - 1, computedIndexes, fullComputedIndexes, kvp.Key, (variable.ObjectId, variable.ArraySize - 1));
                     }
@@ -459,11 +460,11 @@ namespace NewCode
                         var counterParts = this.GetElementNamesFromParameterValues(parentModel);
                         if (et.FunctionsUsedInSet != null)
                         {
-                            if (et.FunctionsUsedInSet.Contains(0))
+                            if (et.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
                             {
                                 k++;
                             }
-                            if (et.FunctionsUsedInSet.Contains(2))
+                            if (et.FunctionsUsedInSet.Contains((int)SetFunction.sLast))
                             {
                                 count--;
                             }
@@ -501,13 +502,13 @@ namespace NewCode
                         // When the right-end element is requested, the last iteration
                         // (containerSize - 1) maps to the variable's final element rather than to
                         // a set entry; its index is the number of element names minus one.
-                        if (et.FunctionsUsedInSet.Contains(2) && index == this.containerSize - 1)
+                        if (et.FunctionsUsedInSet.Contains((int)SetFunction.sLast) && index == this.containerSize - 1)
                         {
                             var indexOfRight = ((ICollection)parentModel.Variables.A[varInfo.Item2].GetElementComponentNames()).Count - 1;
                             element.VarIdsAndIndexes.Add((kvp.Value, indexOfRight));
                             return;
                         }
-                        if (et.FunctionsUsedInSet.Contains(0))
+                        if (et.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
                         {
                             if (index == 0)
                             {

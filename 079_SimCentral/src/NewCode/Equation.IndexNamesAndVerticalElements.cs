@@ -6,6 +6,7 @@ using System.Linq;
 using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Engineering.Parser;
+using SetFunction = SimCentral.Server.LibraryManagement.Engineering.Variables.SetFunction;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.SimulationBuilding.Engineering;
@@ -259,8 +260,8 @@ namespace NewCode
 						// names are not a collection.
 						var equationTemplate = (EquationTemplate)this.type;
 						var elementNamesFromParameterValues = this.GetElementNamesFromParameterValues(indexedVariableName.model);
-						var rangeStartIndex = equationTemplate.FunctionsUsedInSet != null && equationTemplate.FunctionsUsedInSet.Contains(0) ? 1 : 0;
-						var rangeEndIndex = ((ICollection)names).Count - (equationTemplate.FunctionsUsedInSet != null && equationTemplate.FunctionsUsedInSet.Contains(2) ? 1 : 0);
+						var rangeStartIndex = equationTemplate.FunctionsUsedInSet != null && equationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sFirst) ? 1 : 0;
+						var rangeEndIndex = ((ICollection)names).Count - (equationTemplate.FunctionsUsedInSet != null && equationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sLast) ? 1 : 0);
 						for (int i = rangeStartIndex; i < rangeEndIndex; i++)
 						{
 							ISimObject component = names[i];
@@ -333,7 +334,7 @@ namespace NewCode
 				// Function 0 reserves solver index 0 for the variable's first element, so the
 				// remaining set indices shift down by one. Because index is passed by ref, the
 				// caller also sees this shift.
-				if (equationTemplate.FunctionsUsedInSet.Contains(0))
+				if (equationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
 				{
 					if (index == 0)
 					{
@@ -345,7 +346,7 @@ namespace NewCode
 
 				// Function 2 reserves the last element index, containerSize - 1, for the
 				// variable's last element.
-				if (equationTemplate.FunctionsUsedInSet.Contains(2) && index == this.containerSize - 1)
+				if (equationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sLast) && index == this.containerSize - 1)
 				{
 					return variable.GetElementComponentNames().Last().Name;
 				}
@@ -365,12 +366,12 @@ namespace NewCode
 
 			if (equationTemplate.FunctionsUsedInSet != null)
 			{
-				if (equationTemplate.FunctionsUsedInSet.Contains(0))
+				if (equationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
 				{
 					rangeStartIndex++;
 				}
 
-				if (equationTemplate.FunctionsUsedInSet.Contains(2))
+				if (equationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sLast))
 				{
 					rangeEndIndex--;
 				}

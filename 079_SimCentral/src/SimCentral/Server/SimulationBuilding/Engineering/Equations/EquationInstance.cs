@@ -14,6 +14,7 @@ using Ixvoto.Utilities;
 using SimCentral.Server.LibraryManagement;
 using SimCentral.Server.LibraryManagement.Engineering.Equations;
 using SimCentral.Server.LibraryManagement.Engineering.Fluids;
+using SetFunction = SimCentral.Server.LibraryManagement.Engineering.Variables.SetFunction;
 using SimCentral.Server.LibraryManagement.Interfaces;
 using SimCentral.Server.Shared;
 using SimCentral.Server.Solver.Interfaces;
@@ -1238,12 +1239,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
             string lastElementInCollection = string.Empty;
             if (EquationTemplate.FunctionsUsedInSet != null)
             {
-                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains(0))
+                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
                 {
                     firstElementInCollection = indexNames[0];
                 }
 
-                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains(2))
+                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sLast))
                 {
                     lastElementInCollection = indexNames[indexNames.Count - 1];
                 }
@@ -1279,12 +1280,12 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Equations
         {
             if (EquationTemplate.FunctionsUsedInSet != null)
             {
-                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains(0))
+                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sFirst))
                 {
                     indexNames.RemoveAt(0);
                 }
 
-                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains(2))
+                if (indexNames.Count > 0 && EquationTemplate.FunctionsUsedInSet.Contains((int)SetFunction.sLast))
                 {
                     indexNames.RemoveAt(indexNames.Count - 1);
                 }
