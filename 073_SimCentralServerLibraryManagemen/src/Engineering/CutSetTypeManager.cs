@@ -88,7 +88,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
 		/// </summary>
 		public ISimObject Create(ILibrary library, string newName)
 		{
-			var cutSetType = new CutSetType((ISimObject)library, newName, false);
+			var cutSetType = new CutSetType(library, newName, false);
 
 			// The icon is XAML on a 100 by 100 canvas, drawn as a black outline and grey fill.
 			cutSetType.SetIcon(@"<?xml version=""1.0"" encoding=""UTF-8""?>

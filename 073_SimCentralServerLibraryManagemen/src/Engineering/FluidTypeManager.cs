@@ -34,7 +34,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
       {
          var sourceTypeTyped = (Fluids.FluidType)source;
          // The copy keeps the source's name. Making the name unique is left to the caller.
-         var newItem = new Fluids.FluidType((ISimObject)library, sourceTypeTyped.Name, sourceTypeTyped);
+         var newItem = new Fluids.FluidType(library, sourceTypeTyped.Name, sourceTypeTyped);
          return newItem;
       }
 
@@ -484,7 +484,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
                </Canvas>
             </Viewbox>";
          // Every new fluid type starts as "Compositional" with the built-in grey container icon.
-         var item = new Fluids.FluidType((ISimObject)library, newName, "Compositional");
+         var item = new Fluids.FluidType(library, newName, "Compositional");
          item.SetIcon(DefaultIcon, false);
          return item;
       }

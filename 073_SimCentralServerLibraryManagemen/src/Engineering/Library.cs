@@ -113,7 +113,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
             bool processed = blend.ProcessBlend();
             if (processed)
             {
-                ((ISimulationReferenceSupport)fluidType).UpdateReference(
+                fluidType.UpdateReference(
                     Interfaces.SimulationReferenceSupport.PropagationReason.Changed,
                     Interfaces.SimulationReferenceSupport.PropagationTarget.Simulation,
                     fluidType.ObjectId);
@@ -140,7 +140,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering
 
             blend = null;
             // An empty or null blend collection throws rather than returning a null blend.
-            if (fluidType.Blends == null || ((ICollection)fluidType.Blends).Count == 0)
+            if (fluidType.Blends == null || fluidType.Blends.Count == 0)
             {
                 throw new InvalidOperationException("FluidType '" + fluidTypeName + "' does not contain any blends.");
             }
@@ -1000,11 +1000,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering
                 if (!(itemMsg.Strings is null) && itemMsg.Strings.ContainsKey("Classification")
                     && itemMsg.Strings["Classification"] == "PortTemplate")
                 {
-                    create = (LmModelBase) this.AddPortType(itemMsg.Name);
+                    create = this.AddPortType(itemMsg.Name);
                 }
                 else
                 {
-                    create = (LmModelBase) this.AddModelType(itemMsg.Name);
+                    create = this.AddModelType(itemMsg.Name);
                 }
                 LmModelBase newModel = create;
                 // The generated model type is written back into the message before loading, so the

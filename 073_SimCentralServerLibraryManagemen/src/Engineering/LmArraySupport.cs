@@ -833,6 +833,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering
         /// <summary>
         /// The dimension choices of the model that holds the array, the array being checked itself.
         /// </summary>
-        public string ValidateAndGetDimensionChoices() => ValidateAndGetDimensionChoices((ILmModelBaseTransitional)this.parent, (ISimObject)this.parent);
+        public string ValidateAndGetDimensionChoices() => ValidateAndGetDimensionChoices((ILmModelBaseTransitional)this.parent, this.parent);
     }
 }

@@ -494,7 +494,7 @@ namespace SimCentral.Server.LibraryManagement.Managers
                     GetPublishedVariables(xmlPath);
                     // The PanelManager is left null here and built on first request in
                     // PanelManager(string).
-                    list.Add(fileName, (xmlPath, (PanelManager)null));
+                    list.Add(fileName, (xmlPath, null));
                 }
                 else
                 {

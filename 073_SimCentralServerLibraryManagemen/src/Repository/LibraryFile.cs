@@ -850,7 +850,7 @@ namespace SimCentral.Server.LibraryManagement.Repository
             try
             {
                 // An unknown key changes nothing and returns an empty WorkInProgress.
-                if (library.PrimaryKeyDictionary.TryGetValueFromName((NameKey)primaryKey, out var simObject))
+                if (library.PrimaryKeyDictionary.TryGetValueFromName(primaryKey, out var simObject))
                 {
 
                     UpdateFromUnitOfWorkVisitor.Update(simObject, work);

@@ -1020,8 +1020,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
             {
                 // The distillation table needs at least two rows with valid data. With fewer, it
                 // always counts as an error, and only after that are row template errors checked.
-                return Temperatures.Where(b => ((IDistillation)b).HasValidData).Skip(1).Any()
-                    ? Temperatures.Any(x => ((ISimObject)x).HasTemplateError)
+                return Temperatures.Where(b => b.HasValidData).Skip(1).Any()
+                    ? Temperatures.Any(x => x.HasTemplateError)
                     : true;
             }
         }
@@ -1042,7 +1042,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
         private bool IsGravityErrorWithAverageValueOrAnyRecordHasError()
         {
             // A missing gravity average value is always an error, whatever the table holds.
-            return GravityAverageValue.HasValue ? Gravities.Any(x => ((ISimObject)x).HasTemplateError) : true;
+            return GravityAverageValue.HasValue ? Gravities.Any(x => x.HasTemplateError) : true;
         }
 
         private bool IsGravityErrorWithMinimumRecords()
@@ -1057,7 +1057,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
             get
             {
                 return
-                    MolecularWeights.Any(x => ((ISimObject)x).HasTemplateError) ||
+                    MolecularWeights.Any(x => x.HasTemplateError) ||
                     IsMolecularWeightOutOfBoundsError() ||
                     IsMolecularWeightErrorWithMinimumRecords() ||
                     IsMolecularWeightErrorWithAverageValueAndNoRecords();
@@ -1130,7 +1130,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
                 // A warning on the average value takes priority. If there is none, one general
                 // warning is shown when any row has a warning.
                 return string.IsNullOrEmpty(warning)
-                    ? Gravities.Any(x => !string.IsNullOrEmpty(((IDistillation)x).Warning))
+                    ? Gravities.Any(x => !string.IsNullOrEmpty(x.Warning))
                     ? StringResources.DistillationGravityWarning
                     : string.Empty
                     : warning;

@@ -89,7 +89,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Assays
         {
             foreach (IDistillationGravity distillationGravity in assayType.Gravities)
             {
-                ((IDistillation) distillationGravity).ValidateError();
+                distillationGravity.ValidateError();
                 AddDirtyItemMessage(work, GenerateItemMsgVisitor.GenerateItemMsg(distillationGravity));
             }
         }

@@ -264,9 +264,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
                         AddFluidParameters(dictionary, parameter);
                         break;
                     case LmParameterDataType.List:
-                        dictionary.Add(parameter.Name + ".NumberOfDependents", (ISimObjectInConditionExpressions)parameter);
-                        dictionary.Add(parameter.Name + ".NumberOfParameters", (ISimObjectInConditionExpressions)parameter);
-                        dictionary.Add(parameter.Name + ".Scaled", (ISimObjectInConditionExpressions)parameter);
+                        dictionary.Add(parameter.Name + ".NumberOfDependents", parameter);
+                        dictionary.Add(parameter.Name + ".NumberOfParameters", parameter);
+                        dictionary.Add(parameter.Name + ".Scaled", parameter);
                         break;
                 }
                 
@@ -277,7 +277,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
 
                 // Remembered above so that a declared MODE parameter prevents the system MODE
                 // parameter from being added.
-                dictionary.Add(parameter.Name, (ISimObjectInConditionExpressions)parameter);
+                dictionary.Add(parameter.Name, parameter);
             }
 
             foreach (LmModelBase portTemplate in parent.PortTemplateDictionary)
@@ -306,7 +306,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
 		{
 			foreach (var kvp in ThermoTypeManager.FluidConditionVariables)
 			{
-				dictionary.Add(parameter.Name + '.' + kvp.Key, (ISimObjectInConditionExpressions)parameter);
+				dictionary.Add(parameter.Name + '.' + kvp.Key, parameter);
 			}
 		}
 
@@ -352,7 +352,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Conditions
 				{
 					// CreateModeParameter is called before CurrentModeParameter is read.
 					sysModeParameter.CreateModeParameter();
-					dictionary.Add("MODE", (ISimObjectInConditionExpressions)sysModeParameter.CurrentModeParameter);
+					dictionary.Add("MODE", sysModeParameter.CurrentModeParameter);
 				}
 			}
 		}

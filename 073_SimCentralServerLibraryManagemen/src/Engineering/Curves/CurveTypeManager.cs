@@ -19,12 +19,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering
 
         public ISimObject Create(ILibrary library, string newName)
         {
-            return new CurveType((ISimObject)library, newName);
+            return new CurveType(library, newName);
         }
 
         public ISimObject Duplicate(ILibrary library, ISimObject source)
         {
-            return new CurveType((ISimObject)library, source.Name, (ICurveType)source);
+            return new CurveType(library, source.Name, (ICurveType)source);
         }
 
         public void RemoveItem(ItemMsg itemMsg, ILibrary library, ISimObject item)

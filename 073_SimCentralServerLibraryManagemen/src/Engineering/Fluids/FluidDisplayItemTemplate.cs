@@ -267,7 +267,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 
 		private static double? GetValueAttribute(XmlElement option)
 		{
-			return double.TryParse(option.GetAttribute("Value"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value) ? value : (double?)null;
+			return double.TryParse(option.GetAttribute("Value"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value) ? value : null;
 		}
 
 		private void ReadCheckOrRadio(XmlElement item, FluidDisplayItemTemplateControlType type)

@@ -333,7 +333,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             publishedValueDictionary[name] = Tuple.Create(control, numericValue, keyValue);
             if (control == FluidDisplayItemTemplateControlType.OnOffSwitch || control == FluidDisplayItemTemplateControlType.CheckBox)
             {
-                PublishedConditionDictionary[name] = (numericValue ?? (double)0);
+                PublishedConditionDictionary[name] = (numericValue ?? 0);
             }
             else if (control == FluidDisplayItemTemplateControlType.RadioButton || control == FluidDisplayItemTemplateControlType.ProductTable)
             {

@@ -306,9 +306,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             // propertyValue is cast to ConstantPropertyType. Boil is routed to the summary data
             // instead of per-column constant values.
             return groupName.Equals("Temperature Dependent", StringComparison.Ordinal)
-                ? (IReadOnlyList<IThermoPropertyData>)GetTemperatureDependentProperty(compNames, propertyValue, thermoDataInterface, plotAllComp, plotComponent)
+                ? GetTemperatureDependentProperty(compNames, propertyValue, thermoDataInterface, plotAllComp, plotComponent)
                 : (((ConstantPropertyType)propertyValue) != ConstantPropertyType.Boil
-                    ? (IReadOnlyList<IThermoPropertyData>)GetConstantPropertyValues(thermoDataInterface, (ConstantPropertyType)propertyValue, compNames, toolTips, headers)
+                    ? GetConstantPropertyValues(thermoDataInterface, (ConstantPropertyType)propertyValue, compNames, toolTips, headers)
                     : GetSummaryProperty(thermoDataInterface, toolTips, compNames)
                 );
         }

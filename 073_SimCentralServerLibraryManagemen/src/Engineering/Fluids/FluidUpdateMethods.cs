@@ -30,8 +30,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
                 // NewItems and RemovedItems.
                 if (work?.RemovedItems != null)
                 {
-                    ((ISimObject)fluid).Revision++;
-                    ((IGraphicalContainer)fluid).StopIntegratingTopObject();
+                    fluid.Revision++;
+                    fluid.StopIntegratingTopObject();
                     UpdateRemovedItems(fluid, work);
                     // Propagation runs only when a fluid component was removed; blend removals
                     // alone propagate nothing.
@@ -47,7 +47,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 
                 if (work?.NewItems != null)
                 {
-                    ((ISimObject)fluid).Revision++;
+                    fluid.Revision++;
                     UpdateNewItems(fluid, work);
                     if (IsAnyItemMessageWithFluidComponent(work.NewItems))
                     {
@@ -61,7 +61,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
 
                 if (work?.DirtyItems != null)
                 {
-                    ((ISimObject)fluid).Revision++;
+                    fluid.Revision++;
                     UpdateDirtyItems(fluid, work);
 
                     var skipPropagate = false;

@@ -20,7 +20,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Helps
             {
                 // A blank model name selects the library itself; otherwise the named child, or
                 // null when that child is missing or is not a help container.
-                return string.IsNullOrWhiteSpace(modelName) ? (IHelpContainer) library : library.GetChildByName(modelName) as IHelpContainer;
+                return string.IsNullOrWhiteSpace(modelName) ? library : library.GetChildByName(modelName) as IHelpContainer;
             }
 
             return null;

@@ -2367,7 +2367,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 // A solution engine needs updates when it has no "ParentCanvas" graphical or when
                 // that graphical's connector color, style or thickness differs from the source
                 // port line settings.
-                var graphObject = model.GetGraphicalObject("ParentCanvas") as IGraphicalObject;
+                var graphObject = model.GetGraphicalObject("ParentCanvas");
                 needsPortCompileUpdates = graphObject == null || ConnectorGraphicalObjectDiffersFromPortLineStyles(graphObject, sourceModel);
             }
 
@@ -2660,7 +2660,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 // Only "Variable" connections are expanded by the visitor.
                 if (item.ConnectionType == "Variable")
                 {
-                    CompileUpdatesVisitor expandEquationVisitor = new CompileUpdatesVisitor((IConnection)item);
+                    CompileUpdatesVisitor expandEquationVisitor = new CompileUpdatesVisitor(item);
                     item.Accept(expandEquationVisitor);
                 }
             }

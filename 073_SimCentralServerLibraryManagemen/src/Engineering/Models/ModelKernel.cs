@@ -1007,7 +1007,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
                 return null;
             }
 
-            return children.TryGetSimObjects(name, out var subModels) ? (IEnumerable<ISimObject>)subModels : allSubmodelsDictionary.Where(o => o.OriginalSubmodelLastName.Equals(name, StringComparison.OrdinalIgnoreCase));
+            return children.TryGetSimObjects(name, out var subModels) ? subModels : allSubmodelsDictionary.Where(o => o.OriginalSubmodelLastName.Equals(name, StringComparison.OrdinalIgnoreCase));
         }
 
         public ISimObject RenameChild(ISimObject child, string newName)

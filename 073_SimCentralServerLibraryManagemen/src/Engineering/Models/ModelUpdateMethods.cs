@@ -472,7 +472,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
     private static IParameter GetFluidTypeParameter(ILmModelBase model, PrimaryKey newFluidTypeLink)
     {
       return model.ParameterDictionary.FirstOrDefault(p => p.ParameterDataType == LmParameterDataType.FluidType &&
-                                                           ((NameKey)p.PrimaryKey).OriginalKey.Equals(((NameKey)newFluidTypeLink).OriginalKey, StringComparison.Ordinal));
+                                                           p.PrimaryKey.OriginalKey.Equals(newFluidTypeLink.OriginalKey, StringComparison.Ordinal));
     }
 
     private static ISimObject UpdateFromUnitOfWorkDirtyItemRename(ILmModelBase model, ISimObject child, ItemMsg itemMsg, string newName)
@@ -886,10 +886,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     private static void SetConnectionFromToPreviousSimObject(IConnection connection, string simObjectName)
     {
-      if (connection.ConnectionFrom != null && ((NameKey)connection.ConnectionFrom.NameKey).ToString() == simObjectName)
+      if (connection.ConnectionFrom != null && connection.ConnectionFrom.NameKey.ToString() == simObjectName)
         connection.ConnectionFrom.PreviousSimObject = null;
 
-      if (connection.ConnectionTo != null && ((NameKey)connection.ConnectionTo.NameKey).ToString() == simObjectName)
+      if (connection.ConnectionTo != null && connection.ConnectionTo.NameKey.ToString() == simObjectName)
       {
         connection.ConnectionTo.PreviousSimObject = null;
       }

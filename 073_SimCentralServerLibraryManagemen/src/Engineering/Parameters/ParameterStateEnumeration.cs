@@ -356,7 +356,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
                 var parameterName = builder[0].Substring(1);
 
-                if (!((ILmModelBase) ((ISimObject) parent).Owner).ParameterDictionary.TryGetSimObject(parameterName, out var dependentParam)
+                if (!((ILmModelBase) parent.Owner).ParameterDictionary.TryGetSimObject(parameterName, out var dependentParam)
                     || dependentParam.ParameterDataType != LmParameterDataType.FluidType)
                 {
                     validationMessage = $"Invalid dynamic expression ({parameterName} is not a FluidType parameter)";
@@ -365,7 +365,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
 
                 // Each valid dynamic entry registers this parameter as referenced by the fluid
                 // parameter.
-                dependentParam.AddReferencedBy(((ISimObject) parent).ObjectId, ReferenceByType.Enumeration);
+                dependentParam.AddReferencedBy(parent.ObjectId, ReferenceByType.Enumeration);
             }
 
             if (StringUtilities.StartsWith(instanceValue, DynamicEnumExpressionPrefix))

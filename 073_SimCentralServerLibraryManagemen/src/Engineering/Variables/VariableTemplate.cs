@@ -136,7 +136,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Variables
 
             // Without an LmModelBase owner, a free-standing template is created. With one, the
             // variable is added to the model, and a unique name may be generated for it.
-            IVariable var = mod == null ? new VariableTemplate(owner, xmlName, varType) : (IVariable)AddNewVariable(xmlName, mod, varType);
+            IVariable var = mod == null ? new VariableTemplate(owner, xmlName, varType) : AddNewVariable(xmlName, mod, varType);
 
             if (var != null)
             {

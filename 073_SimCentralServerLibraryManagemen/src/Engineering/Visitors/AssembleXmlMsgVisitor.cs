@@ -861,7 +861,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 		{
 			XName name = ns + "CurveSet";
 			element = new XElement(name, null, elements);
-			element.Add(new XElement(ns + "Name", ((ISimObject)curveSet).Name));
+			element.Add(new XElement(ns + "Name", curveSet.Name));
 			// Each curve set parameter becomes a Parameter element with its key as the Name
 			// attribute and its value as text.
 			foreach (var parameter in curveSet.Parameters)
@@ -878,7 +878,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			element = new XElement(name, null, elements);
 			if (curveTable.CurveSet != null)
 			{
-				element.Add(new XElement(ns + "CurveSet", ((ISimObject)curveTable.CurveSet).Name));
+				element.Add(new XElement(ns + "CurveSet", curveTable.CurveSet.Name));
 			}
 			// Dependent and Data are always written; each clip rectangle field only when
 			// non-empty.
@@ -1211,11 +1211,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			// Nothing is written when the curve has no name, including Description and Scaled.
 			if (!String.IsNullOrEmpty(curveType.Name))
 			{
-				XElement xType = new XElement(ns + "Type", ((ISimObject)curveType).Name);
+				XElement xType = new XElement(ns + "Type", curveType.Name);
 				element.Add(xType);
-				if (!String.IsNullOrEmpty(((ISimObject)curveType).Description))
+				if (!String.IsNullOrEmpty(curveType.Description))
 				{
-					XElement xDescription = new XElement(ns + "Description", ((ISimObject)curveType).Description);
+					XElement xDescription = new XElement(ns + "Description", curveType.Description);
 					element.Add(xDescription);
 				}
 				if (curveType.Scaled)
@@ -1229,11 +1229,11 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 		{
 			if (!String.IsNullOrEmpty(fluidType.Name))
 			{
-				element.Add(new XElement(ns + "Type", ((ISimObject)fluidType).Name));
+				element.Add(new XElement(ns + "Type", fluidType.Name));
 			}
-			if (!String.IsNullOrEmpty(((ISimObject)fluidType).Description))
+			if (!String.IsNullOrEmpty(fluidType.Description))
 			{
-				element.Add(new XElement(ns + "Description", ((ISimObject)fluidType).Description));
+				element.Add(new XElement(ns + "Description", fluidType.Description));
 			}
 			if (!String.IsNullOrEmpty(fluidType.ThermoType))
 			{
@@ -1338,12 +1338,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 		{
 			if (!string.IsNullOrEmpty(curveTypeVariable.Name))
 			{
-				var xName = new XElement(ns + "Name", ((ISimObject)curveTypeVariable).Name);
+				var xName = new XElement(ns + "Name", curveTypeVariable.Name);
 				xmlElement.Add(xName);
 			}
-			if (!String.IsNullOrEmpty(((ISimObject)curveTypeVariable).Description))
+			if (!String.IsNullOrEmpty(curveTypeVariable.Description))
 			{
-				var xDescription = new XElement(ns + "Description", ((ISimObject)curveTypeVariable).Description);
+				var xDescription = new XElement(ns + "Description", curveTypeVariable.Description);
 				xmlElement.Add(xDescription);
 			}
 			if (!String.IsNullOrEmpty(curveTypeVariable.DataType))
@@ -1948,7 +1948,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			var libraryVersion = VersionUtilities.ProductVersion;
 			if (sourceModel != null)
 			{
-				if (((ISimObject)sourceModel).TopObject is ILibrary library)
+				if (sourceModel.TopObject is ILibrary library)
 				{
 					libraryVersion = library.Version;
 				}
@@ -2532,12 +2532,12 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 			// Nothing, not even the intervals, is written for an unnamed cut set.
 			if (!string.IsNullOrEmpty(cutSetType.Name))
 			{
-				XElement xType = new XElement(ns + "Type", ((ISimObject)cutSetType).Name);
+				XElement xType = new XElement(ns + "Type", cutSetType.Name);
 				element.Add(xType);
 
-				if (!string.IsNullOrEmpty(((ISimObject)cutSetType).Description))
+				if (!string.IsNullOrEmpty(cutSetType.Description))
 				{
-					XElement xDescription = new XElement(ns + "Description", ((ISimObject)cutSetType).Description);
+					XElement xDescription = new XElement(ns + "Description", cutSetType.Description);
 					element.Add(xDescription);
 				}
 

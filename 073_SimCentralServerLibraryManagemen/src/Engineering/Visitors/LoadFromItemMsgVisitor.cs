@@ -809,16 +809,16 @@ public class LoadFromItemMsgVisitor : LmSimObjectVisitor
                         // NaN means the client sent no valid value. It passes validation and is
                         // stored as null, which clears the average.
                         ValidateGravity(value, assayType.GravityOptions);
-                        assayType.GravityAverageValue = double.IsNaN(value) ? null : (double?)value;
+                        assayType.GravityAverageValue = double.IsNaN(value) ? null : value;
                         updateCount++;
                         break;
                     case "MolecularWeightAverageValue":
                         ValidatePressureAndMolecularWeight(value);
-                        assayType.MolecularWeightAverageValue = double.IsNaN(value) ? null : (double?)value;
+                        assayType.MolecularWeightAverageValue = double.IsNaN(value) ? null : value;
                         updateCount++;
                         break;
                     case "InspectionPropertiesAverageValue":
-                        assayType.InspectionPropertiesAverageValue = double.IsNaN(value) ? null : (double?)value;
+                        assayType.InspectionPropertiesAverageValue = double.IsNaN(value) ? null : value;
                         updateCount++;
                         break;
                 }

@@ -826,7 +826,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors
 						// A bare type name gets the owner's first key level and ".Models."
 						// prepended. Example: "Crude" under a key whose first level is "Lib"
 						// becomes "Lib.Models.Crude".
-						simObjectType = ((NameKey)simObject.PrimaryKey).OriginalLevels[0] + ".Models." + simObjectType;
+						simObjectType = simObject.PrimaryKey.OriginalLevels[0] + ".Models." + simObjectType;
 					}
 				}
 

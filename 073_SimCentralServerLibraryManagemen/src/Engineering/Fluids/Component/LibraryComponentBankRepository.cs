@@ -457,8 +457,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids.Component
         {            
             // Columns 5 and 6 are optional doubles parsed in invariant culture, and lines with
             // fewer than 7 columns throw.
-            double? betaPhasePerturbationRadius = !String.IsNullOrWhiteSpace(tokens[5]) ? Convert.ToDouble(tokens[5], CultureInfo.InvariantCulture) : (double?)null;
-            double? criticalVolumeCorrection = !String.IsNullOrWhiteSpace(tokens[6]) ? Convert.ToDouble(tokens[6], CultureInfo.InvariantCulture) : (double?)null;
+            double? betaPhasePerturbationRadius = !String.IsNullOrWhiteSpace(tokens[5]) ? Convert.ToDouble(tokens[5], CultureInfo.InvariantCulture) : null;
+            double? criticalVolumeCorrection = !String.IsNullOrWhiteSpace(tokens[6]) ? Convert.ToDouble(tokens[6], CultureInfo.InvariantCulture) : null;
             var isHypothetical = false;
             var isSolid = false;
             int? saltId = null;

@@ -62,7 +62,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Visitors.UnitOfWorkPro
             item.Strings ??= new Dictionary<string, string>();
 
             item.Strings.Add(nameof(variable.Dimension), ((ILmArraySupport) variable).Dimension);
-            item.Strings.Add(nameof(variable.DimensionChoices), ((ILmArraySupport) variable).ValidateAndGetDimensionChoices());
+            item.Strings.Add(nameof(variable.DimensionChoices), variable.ValidateAndGetDimensionChoices());
             item.Strings.Add(nameof(variable.FluidTypeLinkVariable), variable.FluidTypeLinkVariable);
             item.Strings.Add(nameof(variable.FluidTypeLinkVariableMin), variable.FluidTypeLinkVariableMin);
             item.Strings.Add(nameof(variable.FluidTypeLinkVariableMax), variable.FluidTypeLinkVariableMax);
