@@ -47,7 +47,7 @@ namespace SimCentral.Client.View.AlarmPanel
                 return previous;
             });
 
-            this.Errors.AddRange(this.errorsFactory.Invoke((IModel)flowsheet));
+            this.Errors.AddRange(this.errorsFactory.Invoke(flowsheet));
 
             flowsheet.Submodels.CollectionChanged += this.SubmodelsOnCollectionChanged;
             // Connectors share the submodel handler, so an added or removed connector gains or

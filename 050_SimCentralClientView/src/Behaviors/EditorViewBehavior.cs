@@ -113,9 +113,9 @@ namespace SimCentral.Client.View.Behaviors
                 AddFluidTemplateChildrenListeners(currentFluidEditorViewModel);
                 // FluidType is cast to IContainerObject for Name and to ISimObject for
                 // PrimaryKeyInfo, so it must implement both interfaces or the cast throws.
-                currentFluidEditorViewModel.Name = ((IContainerObject)currentFluidEditorViewModel.FluidType).Name;
+                currentFluidEditorViewModel.Name = currentFluidEditorViewModel.FluidType.Name;
                 currentFluidEditorViewModel.ModelType =
-                    ((ISimObject)currentFluidEditorViewModel.FluidType).PrimaryKeyInfo.FullName;
+                    currentFluidEditorViewModel.FluidType.PrimaryKeyInfo.FullName;
                 if (currentFluidEditorViewModel.IconsEditor == null)
                 {
                     currentFluidEditorViewModel.SetIconEditor();

@@ -29,7 +29,7 @@ namespace SimCentral.Client.View.Behaviors
                 // Delta of 360 scrolls a full page, for example 600 px of scrolling in a 600 px
                 // tall view.
                 double newVerticalOffset = AssociatedObject.VerticalOffset -
-                                           (double)e.Delta
+                                           e.Delta
                                            / 360d
                                            * AssociatedObject.ActualHeight;
                 AssociatedObject.ScrollToVerticalOffset(newVerticalOffset);

@@ -352,7 +352,7 @@ namespace SimCentral.Client.View.ObjectProperties
             // Send is the highest dispatcher priority, so the close runs ahead of queued input and
             // layout, yet outside the event handler that asked for it. Every close path (mouse
             // move over a pane, tool window deactivation, preview mouse down) goes through here.
-            this.Dispatcher.BeginInvoke((Action)(() => { IsOpen = false; }), DispatcherPriority.Send);
+            this.Dispatcher.BeginInvoke(() => { IsOpen = false; }, DispatcherPriority.Send);
         }
         
         private void RootWindowPreviewDragEnter(object sender, DragEventArgs e)
