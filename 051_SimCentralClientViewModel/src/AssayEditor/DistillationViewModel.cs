@@ -79,7 +79,7 @@ namespace SimCentral.Client.ViewModel.AssayEditor
             {
                 // A NaN stored on the distillation is shown as empty, mirroring the setter, which
                 // sends NaN to mean cleared.
-                return Distillation.PercentDistilled.HasValue && !double.IsNaN((double)Distillation.PercentDistilled) ? (double?)Distillation.PercentDistilled : null;
+                return Distillation.PercentDistilled.HasValue && !double.IsNaN((double)Distillation.PercentDistilled) ? Distillation.PercentDistilled : null;
             }
 
             set

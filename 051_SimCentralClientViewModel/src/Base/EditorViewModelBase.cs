@@ -122,7 +122,7 @@ namespace SimCentral.Client.ViewModel.Base
         public bool IsIconDataLoaded { get; set; }
 
         /// <summary>The edited type, as the object whose sequence the server keeps.</summary>
-        public override ISequencible SequenceIdObject => this.sequenceIdObject ?? this.GraphicalTemplate as ISequencible;
+        public override ISequencible SequenceIdObject => this.sequenceIdObject ?? this.GraphicalTemplate;
 
         ISequencible IEditorViewModelBase.SequenceIdObject
         {

@@ -111,7 +111,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 AllSnapshots.Clear();
                 foreach (var item in simSnapshots)
                 {
-                    ((INotifyPropertyChanged)item).PropertyChanged -= SnapshotPropertyChanged;
+                    item.PropertyChanged -= SnapshotPropertyChanged;
                 }
                 simSnapshots.Clear();
                 Entity = null;
@@ -152,7 +152,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
         {
             foreach (var item in activeSimulation.Snapshots)
             {
-                ((INotifyPropertyChanged)item).PropertyChanged += SnapshotPropertyChanged;
+                item.PropertyChanged += SnapshotPropertyChanged;
                 simSnapshots.Add(item);
             }
         }
@@ -169,7 +169,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 {
                     foreach (var item in e.NewItems.Cast<ISnapshot>())
                     {
-                        ((INotifyPropertyChanged)item).PropertyChanged += SnapshotPropertyChanged;
+                        item.PropertyChanged += SnapshotPropertyChanged;
                         simSnapshots.Add(item);
                     }
                     break;
@@ -178,7 +178,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 {
                     foreach (var item in e.OldItems.Cast<ISnapshot>())
                     {
-                        ((INotifyPropertyChanged)item).PropertyChanged -= SnapshotPropertyChanged;
+                        item.PropertyChanged -= SnapshotPropertyChanged;
                         simSnapshots.Remove(item);
                     }
                     break;

@@ -250,7 +250,7 @@ namespace SimCentral.Client.ViewModel.CaseStudy
                 // Max. For example, Min 0, Max 100 and Steps 4 give 25. It is null when Steps is
                 // null or zero, so a zero step count never divides. It is also null when Min or
                 // Max is null, because nullable arithmetic carries the null through.
-                return this.Steps != null && this.Steps != 0? (this.Max - this.Min) / (double)this.Steps : (double?)null;
+                return this.Steps != null && this.Steps != 0? (this.Max - this.Min) / (double)this.Steps : null;
             }
 
             set

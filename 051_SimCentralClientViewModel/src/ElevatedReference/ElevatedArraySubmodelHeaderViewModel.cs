@@ -210,12 +210,12 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
       /// the cast throws.
       /// </summary>
       [DependsOn(nameof(IGroupable.ModelGroupSequenceId))]
-      public int ModelGroupSequenceId => ((IGroupable)this.elevatedReference).ModelGroupSequenceId;
+      public int ModelGroupSequenceId => this.elevatedReference.ModelGroupSequenceId;
       [DependsOn(nameof(IGroupable.ModelGroupDescription))]
-      public string ModelGroupDescription => ((IGroupable)this.elevatedReference).ModelGroupDescription;
+      public string ModelGroupDescription => this.elevatedReference.ModelGroupDescription;
       [DependsOn(nameof(IGroupable.GroupIsExpandedByDefault))]
-      public bool GroupIsExpandedByDefault => ((IGroupable)this.elevatedReference).GroupIsExpandedByDefault;
+      public bool GroupIsExpandedByDefault => this.elevatedReference.GroupIsExpandedByDefault;
       [DependsOn(nameof(IGroupable.Group))]
-      public string Group => ((IGroupable)this.elevatedReference).Group;
+      public string Group => this.elevatedReference.Group;
    }
 }

@@ -259,10 +259,10 @@ namespace SimCentral.Client.ViewModel.Entity
          foreach (var entity in simulationEntity)
          {
             // Rows are matched by primary key; an entity with no matching row is skipped.
-            var entityViewModel = this.FindEntityByPrimaryKey(((ISimObject)entity).PrimaryKey);
+            var entityViewModel = this.FindEntityByPrimaryKey(entity.PrimaryKey);
             if (entityViewModel != null)
             {
-               ((INotifyPropertyChanged)entityViewModel.Entity).PropertyChanged -= this.OnEntityPropertyChanged;
+               entityViewModel.Entity.PropertyChanged -= this.OnEntityPropertyChanged;
                // The handler is removed before CleanUp so the row gets no more notifications once
                // detached.
                this.EntityViewModels.Remove(entityViewModel);
@@ -354,7 +354,7 @@ namespace SimCentral.Client.ViewModel.Entity
       {
          foreach (EntityViewModel<T> entityViewModel in this.EntityViewModels)
          {
-            ((INotifyPropertyChanged)entityViewModel.Entity).PropertyChanged -= this.OnEntityPropertyChanged;
+            entityViewModel.Entity.PropertyChanged -= this.OnEntityPropertyChanged;
             entityViewModel.CleanUp();
          }
 

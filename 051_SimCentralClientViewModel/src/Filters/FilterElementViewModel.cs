@@ -123,7 +123,7 @@ namespace SimCentral.Client.ViewModel.Filters
             }
 
             GetFilter(dictionaryName)[Name] = IsApplied ?? true;
-            ((INotificationObject)filterService).OnPropertyChanged(dictionaryName);
+            filterService.OnPropertyChanged(dictionaryName);
         }
 
         private void UpdateFromChildren()

@@ -498,7 +498,7 @@ namespace SimCentral.Client.ViewModel.Filters
                 var oldFilterName = newSimObj.PrimaryKeyInfo.Name;
                 // The model's owner is its library, whose name selects the model collection to
                 // update.
-                var rootModelLibName = ((IContainerObject)newSimObj.Owner).Name;
+                var rootModelLibName = newSimObj.Owner.Name;
                 RenameModelFilter(rootModelLibName, name, oldFilterName);
             }
         }
@@ -651,7 +651,7 @@ namespace SimCentral.Client.ViewModel.Filters
             var rootFilterCollection = modelFilterElements.FirstOrDefault(f => IsNameMatch(f.Name, removedModel.PrimaryKey, removedModel.PrimaryKey.IndexOf('.')));
             if (rootFilterCollection != null)
             {
-                var filterElement = rootFilterCollection.FilterElementViewModels.FirstOrDefault(f => IsNameMatch(f.Name, ((IContainerObject)removedModel).Name));
+                var filterElement = rootFilterCollection.FilterElementViewModels.FirstOrDefault(f => IsNameMatch(f.Name, removedModel.Name));
                 // If no child matches, null is passed to Remove, which then does nothing.
                 rootFilterCollection.FilterElementViewModels.Remove(filterElement);
             }
@@ -799,7 +799,7 @@ namespace SimCentral.Client.ViewModel.Filters
         internal void RemoveTabularFilterItem(ILibrary library)
         {
             var tabularFilter =
-                modelFilterElements.FirstOrDefault(f => IsNameMatch(f.Name, ((IContainerObject)library).Name));
+                modelFilterElements.FirstOrDefault(f => IsNameMatch(f.Name, library.Name));
             if (tabularFilter != null)
             {
                 modelFilterElements.Remove(tabularFilter);

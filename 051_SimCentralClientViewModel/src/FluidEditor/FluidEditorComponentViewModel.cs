@@ -24,9 +24,9 @@ namespace SimCentral.Client.ViewModel.FluidEditor
 
         public string Name => this.FluidComponent.Name;
 
-        public override int SequenceId => ((ISequencible)this.FluidComponent).SequenceId;
+        public override int SequenceId => this.FluidComponent.SequenceId;
 
-        public override ISequencible SequenceIdObject => this.FluidComponent as ISequencible;
+        public override ISequencible SequenceIdObject => this.FluidComponent;
 
         public void AddFluidComponentListeners()
         {

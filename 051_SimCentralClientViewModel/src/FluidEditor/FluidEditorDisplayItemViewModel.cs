@@ -290,7 +290,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
         }
 
         // The cast throws if the display item does not also implement ISimObject.
-        var owner = ((ISimObject)this.FluidDisplayItem).Owner;
+        var owner = this.FluidDisplayItem.Owner;
         if (!(owner is IFluidType fluidType))
         {
           return false;
@@ -353,7 +353,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
         // NumericValue is held in the base unit and converted for display, e.g. 100 in the base
         // unit becomes 0.1 once the user picks a unit a thousand times larger.
         return FluidDisplayItem.NumericValue == null
-          ? (double?)null
+          ? null
           : ConvertValue(FluidDisplayItem.NumericValue.Value, FluidDisplayItem.BaseUnit, FluidDisplayItem.UomUnit);
       }
     }
@@ -387,11 +387,11 @@ namespace SimCentral.Client.ViewModel.FluidEditor
         }
         if (FluidDisplayItem.NumericValue == null)
         {
-          FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), (double?)baseValue, null);
+          FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), baseValue, null);
         }
         else if (FluidDisplayItem.NumericValue.Value != baseValue)
         {
-          FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), (double?)baseValue, null);
+          FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), baseValue, null);
         }
       }
     }
@@ -659,7 +659,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
         // resends 1.
         if ((int)newValue != (int)previous)
         {
-          FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), (double?)newValue, null);
+          FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), newValue, null);
         }
       }
     }
@@ -680,7 +680,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor
           // A radio button can only be turned on here. An attempt to turn it off is refused, and
           // the notification pushes the stored checked state back to the view.
           if ((int)newValue == 1)
-            FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), (double?)newValue, null);
+            FluidDisplayItem.UpdateValueOnServer(nameof(FluidDisplayItem.NumericValue), newValue, null);
           else
             this.OnPropertyChanged("RadioValue");
         }

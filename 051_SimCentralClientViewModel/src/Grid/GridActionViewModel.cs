@@ -161,7 +161,7 @@ using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
                 // The check is on ClientDataModel, but the call goes through ClientDataAccess.
                 if (ServerFactory.ClientDataModel != null)
                 {
-                    ((IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess).PasteRecords(pasteRecordsUow);
+                    ServerFactory.ClientDataAccess.PasteRecords(pasteRecordsUow);
                 }
             }
 
@@ -198,7 +198,7 @@ using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;
             private static async Task<Dictionary<string, string>> CopyRecords(UnitOfWorkMsg unitOfWorkMsg)
             {
                 // Returns null when there is no client data model, rather than calling the server.
-                var returnValue = ServerFactory.ClientDataModel != null ? await ((IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess).CopyRecords(unitOfWorkMsg).ConfigureAwait(true) : null;
+                var returnValue = ServerFactory.ClientDataModel != null ? await ServerFactory.ClientDataAccess.CopyRecords(unitOfWorkMsg).ConfigureAwait(true) : null;
 
                 return returnValue;
             }

@@ -63,7 +63,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
                {
                   // The new model type is the model's key namespace followed directly by the
                   // chosen value, with no separator added.
-                  var newModelType = StringUtilities.FormatWith("{0}{1}", ((ISimObject)selectedModel.Model).PrimaryKeyInfo.Namespace, e.Editor.Value);
+                  var newModelType = StringUtilities.FormatWith("{0}{1}", selectedModel.Model.PrimaryKeyInfo.Namespace, e.Editor.Value);
                   selectedModel.Model.ChangeModelType(selectedModel.Model.Classification, newModelType);
                   selectedModel.ModelType = e.Editor.Value.ToString();
                   if (editGrid.ActiveRecord != null)

@@ -238,7 +238,7 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
                 // The server is told "Rename" rather than "Name". FieldName stays "Rename" until
                 // the next edit overwrites it.
                 FieldName = "Rename";
-                ((IContainerObject)simObject).Name = stagedString;
+                simObject.Name = stagedString;
             }
             else if (FieldName == "SubmodelName")
             {

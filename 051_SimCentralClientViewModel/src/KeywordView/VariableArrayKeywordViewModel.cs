@@ -50,7 +50,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
             // them.
             if (this.CurrentVariable == null || this.CurrentVariable.IsScalar)
                 return;
-            monitoringService.GenericSetupMonitorForObject((IVariable)CurrentVariable);
+            monitoringService.GenericSetupMonitorForObject(CurrentVariable);
             var variableViewModel = new VariableViewModel(CurrentVariable, this.clientDataModel, this.monitoringService);
             this.SelectedVariable =variableViewModel;
             Name =CurrentVariable.
@@ -81,7 +81,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
             SelectedVariable.Variable.PropertyChanged -= VariablePropertyChanged;
             this.SelectedVariable = null;
             CurrentVariable.PropertyChanged -= VariablePropertyChanged;
-            monitoringService.GenericUnsubscribeMonitorForObject((IVariable)CurrentVariable);
+            monitoringService.GenericUnsubscribeMonitorForObject(CurrentVariable);
             this.CurrentVariable = null;
         }
     }

@@ -44,7 +44,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
         /// Returns a snapshot copy, so later changes to the rows do not affect the caller.
         /// </summary>
         protected internal override IReadOnlyCollection<IPreferenceProcessor> GetCollection() =>
-            (IReadOnlyCollection<IPreferenceProcessor>) this.variableElementViewModel.Cast<IPreferenceProcessor>().ToList<IPreferenceProcessor>();
+            this.variableElementViewModel.Cast<IPreferenceProcessor>().ToList<IPreferenceProcessor>();
 
         protected internal override void Initialize(object simObject)
         {

@@ -40,7 +40,7 @@ namespace SimCentral.Client.ViewModel.KeywordView
         }
 
         protected internal override IReadOnlyCollection<IPreferenceProcessor> GetCollection() =>
-            (IReadOnlyCollection<IPreferenceProcessor>) this.variableViewModels.Cast<IPreferenceProcessor>().ToList<IPreferenceProcessor>();
+            this.variableViewModels.Cast<IPreferenceProcessor>().ToList<IPreferenceProcessor>();
 
         protected internal override void Initialize(object simObject)
         {

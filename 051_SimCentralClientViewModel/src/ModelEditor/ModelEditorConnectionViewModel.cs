@@ -23,7 +23,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         public override ISimObject RelatedSimObject => this.Connection;
 
-        public override ISequencible SequenceIdObject => this.Connection as ISequencible;
+        public override ISequencible SequenceIdObject => this.Connection;
 
         /// <summary>
         /// Follows the connection's changes again (the editor view calls it when it is shown

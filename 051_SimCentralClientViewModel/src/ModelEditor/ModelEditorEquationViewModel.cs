@@ -23,7 +23,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         public override ISimObject RelatedSimObject => this.Equation;
 
-        public override ISequencible SequenceIdObject => this.Equation as ISequencible;
+        public override ISequencible SequenceIdObject => this.Equation;
 
         /// <summary>
         /// Follows the equation's changes again (the editor view calls it when it is shown

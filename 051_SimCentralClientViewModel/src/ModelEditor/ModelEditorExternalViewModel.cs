@@ -23,7 +23,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         public override ISimObject RelatedSimObject => this.ExternalDllInterface;
 
-        public override ISequencible SequenceIdObject => this.ExternalDllInterface as ISequencible;
+        public override ISequencible SequenceIdObject => this.ExternalDllInterface;
 
         /// <summary>
         /// Follows the external DLL interface's changes again (the editor view calls it when it is shown

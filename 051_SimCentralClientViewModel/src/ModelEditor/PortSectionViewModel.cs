@@ -85,7 +85,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
             AssertUtilities.IsNotNull(portDeclaration);
 
             ModelEditorModelViewModel vm =
-                new ModelEditorModelViewModel((IModel)portDeclaration, ServerFactory.ClientDataModel, this.iconsEditor);
+                new ModelEditorModelViewModel(portDeclaration, ServerFactory.ClientDataModel, this.iconsEditor);
             vm.PropertyChanged += this.IndividualModelPropertyChanged;
 
             this.iconsEditor.UpdatePortScaleFactor(vm);
@@ -100,7 +100,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         private void RecalculateError()
         {
-            SectionHasError = Source.Any(v => ((IModel)v).Error);
+            SectionHasError = Source.Any(v => v.Error);
         }
 
         private void IconNodeLoaded(object sender, EventArgs e)

@@ -32,7 +32,7 @@ namespace SimCentral.Client.ViewModel.ModelEditor
 
         protected override ModelEditorModelViewModel CreateViewModel(IModel source)
         {
-            return new ModelEditorModelViewModel((IModel)source, ClientDataModel);
+            return new ModelEditorModelViewModel(source, ClientDataModel);
         }
 
         private void RecalculateError()

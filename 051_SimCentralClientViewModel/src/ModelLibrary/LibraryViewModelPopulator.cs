@@ -37,7 +37,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
 
             foreach (var manager in Library.LibraryChildrenTypeManager)
             {
-                ((INotifyCollectionChanged)manager.GetCollection(libraryViewModel.Library)).CollectionChanged += GraphicalContainerCollectionChanged;
+                manager.GetCollection(libraryViewModel.Library).CollectionChanged += GraphicalContainerCollectionChanged;
             }
         }
 
@@ -144,7 +144,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             // against it.
             var item = GetCurrentPaletteItem(symbolPaletteGroup, simObject.PrimaryKey);
             var currentIndex = GetCurrentIndexOfSimobject(symbolPaletteGroup, item);
-            var newSequenceId = ((ISequencible)simObject).SequenceId;
+            var newSequenceId = simObject.SequenceId;
 
             // SequenceId is 1-based, so item at index i has SequenceId i + 1; e.g. moving the 4th
             // item (index 3) to SequenceId 2 removes at 3 and inserts at 1.
@@ -184,7 +184,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         /// </summary>
         public static void UpdateModelSequenceId(object item, int sequenceId)
         {
-            (item as ISimObject)?.UpdateValueOnServer(nameof(ISequencible.SequenceId), (int?)sequenceId, null);
+            (item as ISimObject)?.UpdateValueOnServer(nameof(ISequencible.SequenceId), sequenceId, null);
         }
 
         private void UpdateGraphicalProperties(IGraphicalContainer container, string propertyName)

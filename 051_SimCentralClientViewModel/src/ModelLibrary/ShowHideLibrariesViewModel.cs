@@ -46,7 +46,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
             // This subscription keeps the object alive through the data model. CleanUp has to be
             // called to detach these handlers.
             this.clientDataModel.LibraryManager.Libraries.CollectionChanged += this.LibrariesCollectionChanged;
-            (this.clientDataModel as INotifyPropertyChanged).PropertyChanged += this.ClientDataModelPropertyChanged;
+            this.clientDataModel.PropertyChanged += this.ClientDataModelPropertyChanged;
         }
         #endregion Constructor
 
@@ -320,7 +320,7 @@ namespace SimCentral.Client.ViewModel.ModelLibrary
         public void CleanUp()
         {
             this.clientDataModel.LibraryManager.Libraries.CollectionChanged -= this.LibrariesCollectionChanged;
-            (this.clientDataModel as INotifyPropertyChanged).PropertyChanged -= this.ClientDataModelPropertyChanged;
+            this.clientDataModel.PropertyChanged -= this.ClientDataModelPropertyChanged;
             this.clientDataModel = null;
         }
     }

@@ -203,7 +203,7 @@ namespace SimCentral.Client.ViewModel.Parameters
             // Since IParameter.PropertyChanged will only notify when Value is set by the user (model API), need to
             // subscribe to the IModel.PropertyChanged as well.  This will be used to notify GUI when model has changed
             // the parameter's value due to some other external even (i.e., deserialization).  
-            ((INotifyPropertyChanged)parameter).PropertyChanged += GenericModelPropertyChanged;
+            parameter.PropertyChanged += GenericModelPropertyChanged;
             // The owning model is also observed because it can change the value without the
             // parameter raising its own event. Unsubscribing must check the same Owner, so Owner
             // has to stay the same between subscribe and unsubscribe.
@@ -222,7 +222,7 @@ namespace SimCentral.Client.ViewModel.Parameters
             {
                 model.PropertyChanged -= GenericModelPropertyChanged;
             }
-            ((INotifyPropertyChanged)parameter).PropertyChanged -= GenericModelPropertyChanged;
+            parameter.PropertyChanged -= GenericModelPropertyChanged;
         }
 
         /// <summary>

@@ -438,7 +438,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
 		public void ExpandMainModelGroup(XamDataGrid dataGrid)
 		{
 			foreach (var record in dataGrid.Records)
-				if (record.RecordType == RecordType.GroupByField && record.TopLevelGroup.Value.ToString() == ((IContainerObject)this.Model).Name)
+				if (record.RecordType == RecordType.GroupByField && record.TopLevelGroup.Value.ToString() == this.Model.Name)
 				{
 					((GroupByRecord)record).IsExpanded = true;
 					break;

@@ -906,7 +906,7 @@ namespace SimCentral.Client.ViewModel.PropertyInspector
             // Both desc can be empty string after pressing ctrl + z ..delaing with null values
             if (this.modelM != null && oldPropertyValue != newPropertyValue)
             {              
-                ((ISimObject)this.modelM).UpdateValueOnServer(nameof(Description), newPropertyValue);                                      
+                this.modelM.UpdateValueOnServer(nameof(Description), newPropertyValue);                                      
             }
         }
 

@@ -158,7 +158,7 @@ namespace SimCentral.Client.ViewModel.Scenarios
         protected override SimObjectCollection<IScenario> GetEntities()
         {
             // The as cast yields null if Scenarios is not a SimObjectCollection.
-            return ActiveSimulation.Scenarios as SimObjectCollection<IScenario>;
+            return ActiveSimulation.Scenarios;
         }
 
         /// <summary>

@@ -167,8 +167,8 @@ namespace SimCentral.Client.ViewModel.SimManager
 
         private void SubscribeConnectorEvents()
         {
-            ((INotifyPropertyChanged)connectorInstance).PropertyChanged += ConnectorPropertyChanged;
-            ((INotifyPropertyChanged)graphicalObject).PropertyChanged += GraphicalObjectPropertyChanged;
+            connectorInstance.PropertyChanged += ConnectorPropertyChanged;
+            graphicalObject.PropertyChanged += GraphicalObjectPropertyChanged;
             connectorInstance.Resolve().Submodels.CollectionChanged += ModelsCollectionChanged;
             connectorInstance.Resolve().PortInstances.CollectionChanged += ModelsCollectionChanged;
             equationProvider.SubscribeToCollection();
@@ -591,8 +591,8 @@ namespace SimCentral.Client.ViewModel.SimManager
             // RemoveHandlers clears the instance, so a second call does nothing here.
             if (connectorInstance != null)
             {
-                ((INotifyPropertyChanged)graphicalObject).PropertyChanged -= GraphicalObjectPropertyChanged;
-                ((INotifyPropertyChanged)connectorInstance).PropertyChanged -= ConnectorPropertyChanged;
+                graphicalObject.PropertyChanged -= GraphicalObjectPropertyChanged;
+                connectorInstance.PropertyChanged -= ConnectorPropertyChanged;
                 connectorInstance.Resolve().Submodels.CollectionChanged -= ModelsCollectionChanged;
                 connectorInstance.Resolve().PortInstances.CollectionChanged -= ModelsCollectionChanged;
 

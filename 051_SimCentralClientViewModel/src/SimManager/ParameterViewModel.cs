@@ -720,7 +720,7 @@ namespace SimCentral.Client.ViewModel.SimManager
             Parameter = parameterInstance;
             Name = Parameter.Name;
 
-            ((INotifyPropertyChanged)Parameter).PropertyChanged += ParameterPropertyChanged;
+            Parameter.PropertyChanged += ParameterPropertyChanged;
         }
 
         /// <summary>
@@ -767,7 +767,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         {
             if (Parameter != null)
             {
-                ((INotifyPropertyChanged)Parameter).PropertyChanged -= ParameterPropertyChanged;
+                Parameter.PropertyChanged -= ParameterPropertyChanged;
             }
         }
 

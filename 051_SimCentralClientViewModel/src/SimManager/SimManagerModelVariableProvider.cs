@@ -108,7 +108,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                     // While the simulation is loading and this node is collapsed, added variables
                     // are not inserted or subscribed. They are picked up later through
                     // InsertToTreeView, since that method reads the whole Variables collection.
-                    if (((ISimObject)this.context.Node).Sim.IsLoading && !this.context.IsExpanded)
+                    if (this.context.Node.Sim.IsLoading && !this.context.IsExpanded)
                     {
                         return;
                     }

@@ -177,7 +177,7 @@ namespace SimCentral.Client.ViewModel.SimManager
 
         public void AddEquation(object parameter)
         {
-            ((IModel)Flowsheet).CreateObject("Equation", null, (Dictionary<string, double>)null, (Dictionary<string, string>)null);
+            Flowsheet.CreateObject("Equation", null, (Dictionary<string, double>)null, (Dictionary<string, string>)null);
         }
      
         /// <summary>Add a parameter to the associated IVariableCollection</summary>

@@ -63,8 +63,8 @@ namespace SimCentral.Client.ViewModel.SimManager
             VariableElementModel = varElement;
 
             Name = VariableElementModel.Owner.IsCompList
-                      ? ((IContainerObject) varElement.Owner).Name + "[" + ((SimObjectElement) varElement).Name + "]"
-                      : ((IContainerObject) varElement.Owner).Name + "[" + (varElement.Index + 1) + "]";
+                      ? varElement.Owner.Name + "[" + varElement.Name + "]"
+                      : varElement.Owner.Name + "[" + (varElement.Index + 1) + "]";
             this.clientDataModel = clientDataModel;
             SubscribeEvents();
             EditModeCommand = new DelegateCommand(SetEditMode);
@@ -128,7 +128,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         }
 
         [DependsOn("Description")]
-        public string Description => ((ISimObject) VariableElementModel.Owner).Description;
+        public string Description => VariableElementModel.Owner.Description;
 
         [DependsOn("IsChangeRequired")]
         public bool Required => VariableElementModel.Owner.IsChangeRequired;
@@ -139,12 +139,12 @@ namespace SimCentral.Client.ViewModel.SimManager
         [DependsOn("DefaultValue")]
         public double DefaultValue => VariableElementModel.Owner.DefaultValue;
 
-        public override int SequenceId => ((ISequencible) VariableElementModel.Owner).SequenceId;
+        public override int SequenceId => VariableElementModel.Owner.SequenceId;
 
         [DependsOn("GuiDisplayUnits", "InternalUnit", "GuiVarType", "MinValue")]
         public double MinValue
         {
-            get => ((ISimObject) VariableElementModel.Owner).UomConverter().Convert(
+            get => VariableElementModel.Owner.UomConverter().Convert(
                 VariableElementModel.Owner.GuiDisplayUnits,
                 VariableElementModel.Owner.InternalUnit,
                 VariableElementModel.Owner.GuiVarType,
@@ -155,7 +155,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         [DependsOn("GuiDisplayUnits", "InternalUnit", "GuiVarType", "MaxValue")]
         public double MaxValue
         {
-            get => ((ISimObject) VariableElementModel.Owner).UomConverter().Convert(
+            get => VariableElementModel.Owner.UomConverter().Convert(
                 VariableElementModel.Owner.GuiDisplayUnits,
                 VariableElementModel.Owner.InternalUnit,
                 VariableElementModel.Owner.GuiVarType,
@@ -178,7 +178,7 @@ namespace SimCentral.Client.ViewModel.SimManager
             // unit to the display unit before formatting.
             get => string.IsNullOrEmpty(VariableElementModel.Owner.GuiDisplayUnits) && !string.IsNullOrEmpty(VariableElementModel.Owner.InternalUnit)
                        ? VariableElementModel.GuiValue.ToString(CultureInfo.InvariantCulture)
-                       : CommonUtilities.ConvertType<string>(((ISimObject) VariableElementModel.Owner).UomConverter().Convert(
+                       : CommonUtilities.ConvertType<string>(VariableElementModel.Owner.UomConverter().Convert(
                            VariableElementModel.Owner.GuiDisplayUnits,
                            VariableElementModel.Owner.InternalUnit,
                            VariableElementModel.Owner.GuiVarType,
@@ -196,11 +196,11 @@ namespace SimCentral.Client.ViewModel.SimManager
                 // match the server's element key.
                 if (string.IsNullOrWhiteSpace(value))
                 {
-                    ((SimObjectElement) VariableElementModel).Sim.MainFlowsheet.ResetValuesToDefaultForVarAndParams(new[] { PrimaryKey });
+                    VariableElementModel.Sim.MainFlowsheet.ResetValuesToDefaultForVarAndParams(new[] { PrimaryKey });
                     return;
                 }
 
-                value = CommonUtilities.ConvertType<string>(((ISimObject) VariableElementModel.Owner).UomConverter().Convert(
+                value = CommonUtilities.ConvertType<string>(VariableElementModel.Owner.UomConverter().Convert(
                     VariableElementModel.Owner.InternalUnit,
                     VariableElementModel.Owner.GuiDisplayUnits,
                     VariableElementModel.Owner.GuiVarType,
@@ -212,7 +212,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 {
                     VariableElementModel.Owner.VariableElementGuiSetValue(
                         Convert.ToDouble(value, CultureInfo.InvariantCulture),
-                        ((SimObjectElement) VariableElementModel).Name,
+                        VariableElementModel.Name,
                         true);
                 }
                 else
@@ -264,7 +264,7 @@ namespace SimCentral.Client.ViewModel.SimManager
                 // by a 1-based position.
                 if (VariableElementModel.Owner.IsCompList)
                 {
-                    VariableElementModel.Owner.VariableElementSetFixed(value, ((SimObjectElement) VariableElementModel).Name);
+                    VariableElementModel.Owner.VariableElementSetFixed(value, VariableElementModel.Name);
                 }
                 else
                 {
@@ -312,12 +312,12 @@ namespace SimCentral.Client.ViewModel.SimManager
                                         ? string.Format(
                                             CultureInfo.InvariantCulture,
                                             "{0}[{1}]",
-                                            ((ISimObject) VariableElementModel.Owner).PrimaryKey,
-                                            ((SimObjectElement) VariableElementModel).Name)
+                                            VariableElementModel.Owner.PrimaryKey,
+                                            VariableElementModel.Name)
                                         : string.Format(
                                             CultureInfo.InvariantCulture,
                                             "{0}[{1}]",
-                                            ((ISimObject) VariableElementModel.Owner).PrimaryKey,
+                                            VariableElementModel.Owner.PrimaryKey,
                                             VariableElementModel.Index + 1);
 
         [DependsOn("IsCompList", "PrimaryKeyInfo", "Name")]
@@ -325,12 +325,12 @@ namespace SimCentral.Client.ViewModel.SimManager
                                                 ? string.Format(
                                                     CultureInfo.InvariantCulture,
                                                     "{0}[{1}]",
-                                                    ((ISimObject) VariableElementModel.Owner).PrimaryKeyInfo.OriginalKey,
-                                                    ((SimObjectElement) VariableElementModel).Name)
+                                                    VariableElementModel.Owner.PrimaryKeyInfo.OriginalKey,
+                                                    VariableElementModel.Name)
                                                 : string.Format(
                                                     CultureInfo.InvariantCulture,
                                                     "{0}[{1}]",
-                                                    ((ISimObject) VariableElementModel.Owner).PrimaryKeyInfo.OriginalKey,
+                                                    VariableElementModel.Owner.PrimaryKeyInfo.OriginalKey,
                                                     VariableElementModel.Index + 1);
 
         public bool IsEditingMode
@@ -393,7 +393,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         /// once rather than poll it.
         /// </summary>
         public NotifyTaskCompletion<string> SpecSetInfo => new NotifyTaskCompletion<string>(
-            TooltipHelper.GetSpecSetInfo(((SimObjectElement) VariableElementModel).Sim.MainFlowsheet, IsSpecifiedOverridden, VariableElementModel.SpecSet));
+            TooltipHelper.GetSpecSetInfo(VariableElementModel.Sim.MainFlowsheet, IsSpecifiedOverridden, VariableElementModel.SpecSet));
 
         public bool HasChildren => false;
 
@@ -439,7 +439,7 @@ namespace SimCentral.Client.ViewModel.SimManager
             {
                 // A component-list change always uses the component-name form, whatever IsCompList
                 // reports.
-                Name = ((IContainerObject) VariableElementModel.Owner).Name + "[" + ((SimObjectElement) VariableElementModel).Name + "]";
+                Name = VariableElementModel.Owner.Name + "[" + VariableElementModel.Name + "]";
                 OnPropertyChanged("Name");
             }
 
@@ -455,7 +455,7 @@ namespace SimCentral.Client.ViewModel.SimManager
         /// <param name="parameter">parameter of type object</param>
         public void SetEditMode(object parameter)
         {
-            if (((ISimObject) VariableElementModel.Owner).Editable)
+            if (VariableElementModel.Owner.Editable)
             {
                 IsEditingMode = true;
             }

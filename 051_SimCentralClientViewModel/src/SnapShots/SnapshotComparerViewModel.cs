@@ -77,7 +77,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
         private void InitializeEvents()
         {
             mainLayoutViewModel.PropertyChanged += GenericModelPropertyChanged;
-            ((ObservableCollection<ISnapshot>)activeSimulation.Snapshots).CollectionChanged += SnapshotsCollectionChanged;
+            activeSimulation.Snapshots.CollectionChanged += SnapshotsCollectionChanged;
             EditorContext.PropertyChanged += GenericModelPropertyChanged;
         }
 
@@ -443,7 +443,7 @@ namespace SimCentral.Client.ViewModel.SnapShots
         private void UnRegisterEvents()
         {
             EditorContext.PropertyChanged -= GenericModelPropertyChanged;
-            ((ObservableCollection<ISnapshot>)activeSimulation.Snapshots).CollectionChanged -= SnapshotsCollectionChanged;
+            activeSimulation.Snapshots.CollectionChanged -= SnapshotsCollectionChanged;
             mainLayoutViewModel.PropertyChanged -= GenericModelPropertyChanged;
         }
 

@@ -26,7 +26,7 @@ namespace SimCentral.Client.ViewModel.Transfer
                 // ImportSim returns without throwing.
                 using (var stream = SimulationUtilities.GetImportStream(FilePath))
                 {
-                    ((ISimulationDataAccess) clientDataModel.ClientDataAccess).ImportSim(Name, Environment.UserName, stream); 
+                    clientDataModel.ClientDataAccess.ImportSim(Name, Environment.UserName, stream); 
                     Imported = true;
                     ToImport = false;
                 }

@@ -167,7 +167,7 @@ namespace SimCentral.Client.ViewModel.Trends
         /// when the binding re-reads it.
         /// </summary>
         public IEnumerable<string> XLabelVariableNames =>
-            ((ISimObject)profileItem)
+            profileItem
             .Sim
             .AllVariablesAndParametersNamesInSimulationForPlots
             .OrderBy(e => e);

@@ -185,20 +185,20 @@ namespace SimCentral.Client.ViewModel.Trends
                 // This is a hard cast, so it throws InvalidCastException if ProfileItem is not an
                 // IPlotPointSeries. PlotPointSeries uses "as" instead and yields null in that
                 // case.
-                return ((IPlotPointSeries)ProfileItem).FlippedAxis;
+                return ProfileItem.FlippedAxis;
             }
 
             // This is one-way binding, the value should only be retrieved from the underlying source, not set it.
         }
 
-        public IPlotPointSeries PlotPointSeries => ProfileItem as IPlotPointSeries;
+        public IPlotPointSeries PlotPointSeries => ProfileItem;
 
         [DependsOn(nameof(IProfileItem.Label), nameof(Name))]
         public string Name
         {
             get
             {
-                return ((IPlotPointSeries)ProfileItem).PlottableItemName;
+                return ProfileItem.PlottableItemName;
             }
         }
 
@@ -313,7 +313,7 @@ namespace SimCentral.Client.ViewModel.Trends
         {
             get
             {
-                return ((IPlotPointSeries)ProfileItem).VarType;
+                return ProfileItem.VarType;
             }
         }
 

@@ -86,7 +86,7 @@ namespace SimCentral.Client.ViewModel.Variables
             // index. Index 0 shows as "Owner[1]".
             this.Name = this.VariableElement.Owner.IsCompList ? this.VariableElement.Owner.Name + "[" + this.VariableElement.Name + "]" : this.VariableElement.Owner.Name + "[" + (variableElement.Index + 1) + "]";
             this.AcceptCurrentValueCommand = new DelegateCommand(this.AcceptCurrentValue);
-            ((IMonitoringService)this.monitoringService).GenericSubscribeIDataPoints(variableElement);
+            this.monitoringService.GenericSubscribeIDataPoints(variableElement);
             // Subscribing last means the handlers only fire once Name, the command and the
             // monitoring subscription are in place.
             this.SubscribeChangeEvents();
@@ -112,7 +112,7 @@ namespace SimCentral.Client.ViewModel.Variables
             this.sequenceId = variableElement.Owner.SequenceId;
             this.Name = this.VariableElement.Owner.IsCompList ? this.VariableElement.Owner.Name + "[" + this.VariableElement.Name + "]" : this.VariableElement.Owner.Name + "[" + (variableElement.Index + 1) + "]";
             this.AcceptCurrentValueCommand = new DelegateCommand(this.AcceptCurrentValue);
-            ((IMonitoringService)this.monitoringService).GenericSubscribeIDataPoints(variableElement);
+            this.monitoringService.GenericSubscribeIDataPoints(variableElement);
             this.SubscribeChangeEvents();
         }
 
@@ -560,7 +560,7 @@ namespace SimCentral.Client.ViewModel.Variables
             get
             {
                 // This is null when the owner is not an ISimObject or its owner is not an IModel.
-                return (this.VariableElement.Owner as ISimObject)?.Owner is IModel model ? ((IContainerObject)model).Name : null;
+                return (this.VariableElement.Owner as ISimObject)?.Owner is IModel model ? model.Name : null;
             }
         }
 
@@ -596,7 +596,7 @@ namespace SimCentral.Client.ViewModel.Variables
             {
                 // This differs from SolvedStatus: StrongTear counts as solved here, while
                 // SolvedStatus reports it as "Stale".
-                if ((CommonConstants.SolvedStatusReason)this.VariableElement.SolvedStatus == CommonConstants.SolvedStatusReason.None || (CommonConstants.SolvedStatusReason)this.VariableElement.SolvedStatus == CommonConstants.SolvedStatusReason.StrongTear)
+                if (this.VariableElement.SolvedStatus == CommonConstants.SolvedStatusReason.None || this.VariableElement.SolvedStatus == CommonConstants.SolvedStatusReason.StrongTear)
                 {
                     return false;
                 }

@@ -708,7 +708,7 @@ namespace SimCentral.Client.ViewModel.Variables
         }
 
         [DependsOn("SequenceId")]
-        public override int SequenceId => ((ISequencible)this.Variable).SequenceId;
+        public override int SequenceId => this.Variable.SequenceId;
 
         public int GroupSequenceId { get; set; }
 

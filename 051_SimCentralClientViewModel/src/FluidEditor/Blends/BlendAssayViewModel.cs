@@ -228,8 +228,8 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
         /// <param name="blendAssay">The block assay data model that is being wrapped.</param>
         private void Initialize(IBlendAssay blendAssay)
         {
-            ((INotifyPropertyChanged) BlendAssay).PropertyChanged += BlendAssayPropertyChanged;
-            ((INotifyCollectionChanged) BlendAssay.OwnerCollection).CollectionChanged += BlendAssaysCollectionChanged;
+            BlendAssay.PropertyChanged += BlendAssayPropertyChanged;
+            BlendAssay.OwnerCollection.CollectionChanged += BlendAssaysCollectionChanged;
             // Raised once at startup so a view bound before any collection change still gets the
             // current enable state.
             OnPropertyChanged(nameof(CanEnableBlendRatio));
@@ -306,8 +306,8 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
         /// </summary>
         public override void CleanUp()
         {
-            ((INotifyPropertyChanged) BlendAssay).PropertyChanged -= BlendAssayPropertyChanged;
-            ((INotifyCollectionChanged) BlendAssay.OwnerCollection).CollectionChanged -= BlendAssaysCollectionChanged;
+            BlendAssay.PropertyChanged -= BlendAssayPropertyChanged;
+            BlendAssay.OwnerCollection.CollectionChanged -= BlendAssaysCollectionChanged;
             ClientDataModel.ClientDataAccess.ErrorMessageReceived -= DataAccessErrorMessageReceived;
             // Base clean-up runs last, after this type's own handlers are detached.
             base.CleanUp();

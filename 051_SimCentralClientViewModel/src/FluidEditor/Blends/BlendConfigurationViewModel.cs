@@ -54,7 +54,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
         /// </summary>
         void Initialize()
         {
-            ((INotifyPropertyChanged) Blend).PropertyChanged += BlendPropertyChanged;
+            Blend.PropertyChanged += BlendPropertyChanged;
             // Blend basis is editable only with more than one assay, so the flag is refreshed on
             // every collection change.
             Blend.BlendAssays.CollectionChanged += BlendAssaysCollectionChanged;
@@ -211,7 +211,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
         /// </summary>
         public override void CleanUp()
         {
-            ((INotifyPropertyChanged) Blend).PropertyChanged -= BlendPropertyChanged;
+            Blend.PropertyChanged -= BlendPropertyChanged;
             Blend.BlendAssays.CollectionChanged -= BlendAssaysCollectionChanged;
             // Base clean-up runs after this type's own handlers are detached.
             base.CleanUp();

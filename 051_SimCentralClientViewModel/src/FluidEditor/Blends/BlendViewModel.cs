@@ -90,7 +90,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
         {
             // The assigned Blend is needed by every following step, so it must come first.
             Blend = blend;
-            ((INotifyPropertyChanged) Blend).PropertyChanged += BlendPropertyChanged;
+            Blend.PropertyChanged += BlendPropertyChanged;
             // The configuration view model wraps the same blend and subscribes to it on its own;
             // it is cleaned up in CleanUp.
             ConfigViewModels.Add(new BlendConfigurationViewModel(Blend, ClientDataModel));
@@ -311,7 +311,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.Blends
             // Detached first so no assay wrapper is added or removed while the children below are
             // cleaned up.
             Blend.BlendAssays.CollectionChanged -= BlendAssaysCollectionChanged;
-            ((INotifyPropertyChanged) Blend).PropertyChanged -= BlendPropertyChanged;
+            Blend.PropertyChanged -= BlendPropertyChanged;
             foreach (BlendConfigurationViewModel cvm in ConfigViewModels)
             {
                 cvm.CleanUp();

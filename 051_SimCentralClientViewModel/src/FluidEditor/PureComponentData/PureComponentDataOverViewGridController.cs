@@ -775,8 +775,8 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 		private void UpdateComponentParameters(int index, string componentName)
 		{
 			var cellHader =
-				((HeaderCellView)GetGridChildForHeaderCellValueAndColumnIndex(componentName,
-					componentNameColumnIndex)).DataContext.As<IGridHeaderViewModel>();
+				GetGridChildForHeaderCellValueAndColumnIndex(componentName,
+					componentNameColumnIndex).DataContext.As<IGridHeaderViewModel>();
 			// The cells and the header model are removed before the row is re-added at the same
 			// row number. The sort restores row order because AddParameters appends the new header
 			// at the end.
@@ -816,7 +816,7 @@ namespace SimCentral.Client.ViewModel.FluidEditor.PureComponentData
 			// A component with no row yet is only renamed in the cache.
 			if (cellView != null)
 			{
-				var headerCell = ((HeaderCellView)cellView).DataContext.As<IGridHeaderViewModel>();
+				var headerCell = cellView.DataContext.As<IGridHeaderViewModel>();
 				RemoveRowCellViews(headerCell.Row);
 				GridViewModel.RowHeaderViewModels.Remove(headerCell);
 				AddParameters(headerCell.Row, newComponentName, 0);

@@ -84,7 +84,7 @@ namespace SimCentral.Client.ViewModel.SimManager.ContextMenu
             {
                 // Adds one entry per graphical occurrence of the model, in visual order. This
                 // assumes every non-flowsheet model is a graphical container.
-                foreach (var reference in ((IGraphicalContainer)model).GraphicalObjects.OrderBy(a => a, GraphicalObjectVisualOrdering.Instance))
+                foreach (var reference in model.GraphicalObjects.OrderBy(a => a, GraphicalObjectVisualOrdering.Instance))
                 {
                     // References hold the owning flowsheet id as an invariant-culture string, so
                     // the id is compared in that form.
