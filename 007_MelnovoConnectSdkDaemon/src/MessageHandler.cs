@@ -41,7 +41,7 @@ namespace Melnovo.Connect.Sdk.Daemon
             var content = request.Content;
             return content is BaseRequest
                 ? HandleRequestAsync(request).Result
-                : (object) null;
+                : null;
         }
 
         /// <summary>
