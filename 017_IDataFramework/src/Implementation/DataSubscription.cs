@@ -147,7 +147,7 @@ namespace IDataFramework.Implementation
                     SetSubscriptionParameterOrSourceId(variantReader);
                     break;
                 default:
-                    return ResultFactory.MakeResult((int)EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.NotSupported));
+                    return ResultFactory.MakeResult(EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.NotSupported));
             }
             return ResultFactory.MakeGoodResult();
         }
@@ -252,7 +252,7 @@ namespace IDataFramework.Implementation
                 }
                 return updated ?
                 ResultFactory.MakeGoodResult() :
-                    ResultFactory.MakeResult((int)
+                    ResultFactory.MakeResult(
                         EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.DataNotYetAvailable));
             }
 

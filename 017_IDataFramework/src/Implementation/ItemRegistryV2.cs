@@ -177,7 +177,7 @@ namespace IDataFramework.Implementation
             // The overall result is good if at least one item registered. If every item fails, or
             // the request is empty, the result is HDA_INTERNAL_ERROR; per-item codes are in
             // status.
-            ArchestrAResult result = anySucceeded ? ResultFactory.MakeGoodResult() : ResultFactory.MakeResult((int)EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.HDA_INTERNAL_ERROR));
+            ArchestrAResult result = anySucceeded ? ResultFactory.MakeGoodResult() : ResultFactory.MakeResult(EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.HDA_INTERNAL_ERROR));
             if (errorMessages.Count != 0)
             {
                 result.ErrorMessages = errorMessages;
@@ -235,7 +235,7 @@ namespace IDataFramework.Implementation
 
             // Same rule as registration: good if any item was found, otherwise HDA_INTERNAL_ERROR,
             // including for an empty sequence.
-            var result = anySucceeded ? ResultFactory.MakeGoodResult() : ResultFactory.MakeResult((int)EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.HDA_INTERNAL_ERROR));
+            var result = anySucceeded ? ResultFactory.MakeGoodResult() : ResultFactory.MakeResult(EnumASBFactory.ArchestrAErrorToInt(ArchestrAError.HDA_INTERNAL_ERROR));
             if (errorMessages.Count != 0)
             {
                 result.ErrorMessages = errorMessages;
