@@ -71,7 +71,7 @@ namespace Ixvoto.Math
                 columnString = Convert.ToChar('A' + modulo) + columnString;
                 // Subtracting the remainder before dividing makes the division exact, e.g. 27:
                 // modulo 0, then 26/26 = 1.
-                columnNumber = (int)((columnNumber - modulo) / 26);
+                columnNumber = (columnNumber - modulo) / 26;
             }
             return columnString;
         }

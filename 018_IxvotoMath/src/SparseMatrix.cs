@@ -427,7 +427,7 @@ namespace Ixvoto.Math
                 var value = this.ValueArray[pair.Value];
 
                 // decode row and col from the key
-                long row = System.Math.DivRem( key, (long)Sparsity.Columns, out long col );
+                long row = System.Math.DivRem( key, Sparsity.Columns, out long col );
                 // apply this vector
                 x[col] += b[row] * value;
             }
