@@ -233,7 +233,7 @@ namespace Ixvoto.Utilities.Logging
                 }
 
                 // queue new log entry
-                Queue.Enqueue(((ILogMeta)logMeta.With(message)));
+                Queue.Enqueue(logMeta.With(message));
             }
             return false;
         }

@@ -178,7 +178,7 @@ namespace lanvetra.core
             string extension = Path.GetExtension(e.FullPath);
             if (IsIncluded(extension) || IsAllowedFolderPath(e.FullPath))
             {
-                this._events.Add((object) new DelayedEvent(e));
+                this._events.Add(new DelayedEvent(e));
              }
         }
 
@@ -296,7 +296,7 @@ namespace lanvetra.core
             set
             {
                 this._consolidationInterval = value;
-                this._serverTimer.Interval = (double) value;
+                this._serverTimer.Interval = value;
             }
         }
 
