@@ -1768,10 +1768,10 @@ namespace SimCentral.Client.DataServices.DataAccess
 
                         // The result code, cast to int, serves as the command handle, and the
                         // callback reports that same number to OnUpdateUnitOfWork.
-                        AddCommand((int)result.resultCodeField,
+                        AddCommand(result.resultCodeField,
                             _ =>
                             {
-                                ClientCallbacks.OnUpdateUnitOfWork((int)result.resultCodeField);
+                                ClientCallbacks.OnUpdateUnitOfWork(result.resultCodeField);
                                 taskSource.SetResult(true);
                             }
                         );
@@ -1823,7 +1823,7 @@ namespace SimCentral.Client.DataServices.DataAccess
 
                     // The status object is stored with the callback as a pair in the command
                     // collection.
-                    AddCommand((int)result.resultCodeField, cmd =>
+                    AddCommand(result.resultCodeField, cmd =>
                         {
                             ClientCallbacks.OnOpenSim(proxy.GetSimHandle(cmd), true);
                             taskCompletionSource.SetResult(true);
@@ -1875,8 +1875,8 @@ namespace SimCentral.Client.DataServices.DataAccess
                     LogUtilities.LogInfo("Command: Delete Sim.");
                     LogUtilities.DiagClientCmdLogging.LogInfo("AddCommand({0}, DeleteSim)", result);
 
-                    AddCommand((int)result.resultCodeField, _ => {
-                        ClientCallbacks.OnDeleteSim(proxy.ClearSimHandle((int)result.resultCodeField));
+                    AddCommand(result.resultCodeField, _ => {
+                        ClientCallbacks.OnDeleteSim(proxy.ClearSimHandle(result.resultCodeField));
                         taskCompletionSource.SetResult(true);
                         LogUtilities.DiagClientCmdLogging.LogInfo("DiagClientCmdLogging - ClientCallbacks.OnDeleteSim done");
                     },
@@ -1906,7 +1906,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                 LogUtilities.LogInfo("Command: Rename Sim.");
                 LogUtilities.DiagClientCmdLogging.LogInfo("AddCommand({0}, RenameSim)", result);
 
-                AddCommand((int)result.resultCodeField, _ => ClientCallbacks.OnUpdateUnitOfWork((int)result.resultCodeField), status);
+                AddCommand(result.resultCodeField, _ => ClientCallbacks.OnUpdateUnitOfWork(result.resultCodeField), status);
             }
         }
 
@@ -1940,7 +1940,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                 LogUtilities.LogInfo("Command: Copy Sim.");
                 LogUtilities.DiagClientCmdLogging.LogInfo("AddCommand({0}, CopySim)", result);
 
-                AddCommand((int)result.resultCodeField, cmd =>
+                AddCommand(result.resultCodeField, cmd =>
                     ClientCallbacks.OnCopySim(proxy.GetSimHandle(cmd), simulation.Name, newName),
                     status);
             }
@@ -2184,7 +2184,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                     LogUtilities.LogInfo("Command: Open Entity.");
                     LogUtilities.DiagClientCmdLogging.LogInfo("AddCommand({0}, OpenEntityForSimulation)", result);
 
-                    AddCommand((int)result.resultCodeField, cmd =>
+                    AddCommand(result.resultCodeField, cmd =>
                     {
                         var msg = proxy.GetSimHandle(cmd);
                         ClientCallbacks.OnOpenSim(msg, false);

@@ -64,7 +64,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
             var item = new ItemMsg { ObjectId = simObject.ObjectId };
 
             // Use ConnModelName instead of Name for SimConnection
-            item.Name = simObject is IConnectionModel ? ((IConnectionModel)simObject).ConnModelName : ((IContainerObject)simObject).Name;
+            item.Name = simObject is IConnectionModel ? ((IConnectionModel)simObject).ConnModelName : simObject.Name;
 
             item.ItemType = simObject.EOType;
             item.ModelType = simObject.FullModelType;

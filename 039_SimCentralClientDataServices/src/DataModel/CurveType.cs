@@ -164,10 +164,10 @@ namespace SimCentral.Client.DataServices.DataModel
                             var selectedGraphic = GetGraphicalObject(item.ObjectId);
                             if (selectedGraphic == null)
                             {
-                                selectedGraphic = new GraphicalObject((ISimObject)this, item);
-                                GraphicalObjects.Add((IGraphicalObject)selectedGraphic);
+                                selectedGraphic = new GraphicalObject(this, item);
+                                GraphicalObjects.Add(selectedGraphic);
                             }
-                            ((ISimObject)selectedGraphic).ProcessDirtyItemMsg(item);
+                            selectedGraphic.ProcessDirtyItemMsg(item);
                         }
                         break;
                     case "CurveTypeVariable":

@@ -396,7 +396,7 @@ namespace SimCentral.Client.DataServices.DataModel
                             this.GraphicalObjects.Add(go);
                         }
 
-                        ((ISimObject) go).ProcessDirtyItemMsg(item);
+                        go.ProcessDirtyItemMsg(item);
                         break;
                     case "CutSetTypeTemperature":
                         // A cut item already listed under the same id (a clean reload) is not

@@ -777,7 +777,7 @@ namespace SimCentral.Client.DataServices.DataModel
             foreach (var element in this.EquationElements)
             {
                 // Subscribing Errors.Errors in JSON Format as parameter  
-                ((IContainer)Sim).ContainerMonitoring.DataModelAttributes.SubscribeObjectValuesForArrays(ObjectId, this, EngType, element.Name, IDataKey.Errors, false);
+                Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValuesForArrays(ObjectId, this, EngType, element.Name, IDataKey.Errors, false);
             }
         }
 
@@ -827,8 +827,8 @@ namespace SimCentral.Client.DataServices.DataModel
         public void SubscribeIDataPoints()
         {
             // Subscribing Errors.Errors in JSON Format as parameter
-            ((IContainer)Sim).ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(ObjectId, this, EngType, IDataKey.Errors, true);
-            ((IContainer)Sim).ContainerMonitoring.DataModelAttributes.MonitorObjectValues(0, true);
+            Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValues(ObjectId, this, EngType, IDataKey.Errors, true);
+            Sim.ContainerMonitoring.DataModelAttributes.MonitorObjectValues(0, true);
         }
 
         /// <summary>
@@ -836,7 +836,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public void UnSubscribeIDataPoints()
         {
-            ((IContainer)Sim).ContainerMonitoring.DataModelAttributes.UnsubscribeDeletedSimObjectItems(ObjectId);
+            Sim.ContainerMonitoring.DataModelAttributes.UnsubscribeDeletedSimObjectItems(ObjectId);
         }
         #endregion IDataPointsEntity Implementaitons
     }

@@ -1153,7 +1153,7 @@ namespace SimCentral.Client.DataServices.DataModel
             {
                 // Sim must be an IContainerObject or the cast throws. Null is returned when
                 // ClientDataModel is not set.
-                var msg = await ServerFactory.ClientDataAccess.GetVariablesForSpecSet(((IContainerObject)Sim).Name, specSet).ConfigureAwait(false);
+                var msg = await ServerFactory.ClientDataAccess.GetVariablesForSpecSet(Sim.Name, specSet).ConfigureAwait(false);
                 return msg;
             }
 

@@ -526,7 +526,7 @@ namespace SimCentral.Client.DataServices.DataModel
           case "GraphicalObject":
             // Dirty graphical objects that are unknown on the client are skipped; they are never
             // created here.
-            ISimObject graph = (ISimObject)GraphicalObjects.GetSimObject(itemMsg.ObjectId);
+            ISimObject graph = GraphicalObjects.GetSimObject(itemMsg.ObjectId);
             if (graph == null)
               continue;
             graph.ProcessDirtyItemMsg(itemMsg);
@@ -554,7 +554,7 @@ namespace SimCentral.Client.DataServices.DataModel
           // An item with no type is routed to the graphical object named "MyCanvas", matching the
           // name given to unnamed graphical objects in ProcessUnitOfWorkNewItems.
           case null:
-            ISimObject canvas = (ISimObject)GraphicalObjects.GetSimObject("MyCanvas");
+            ISimObject canvas = GraphicalObjects.GetSimObject("MyCanvas");
             canvas?.ProcessDirtyItemMsg(itemMsg);
             break;
         }

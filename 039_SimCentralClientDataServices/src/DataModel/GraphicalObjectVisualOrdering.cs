@@ -24,8 +24,8 @@ namespace SimCentral.Client.DataServices.DataModel
 
          // Anything that is not IPlaceable must be an IContainerObject, otherwise the cast throws
          // InvalidCastException.
-         var xName = x is IPlaceable xMe ? xMe.PlacableName : ((IContainerObject)x).Name;
-         var yName = y is IPlaceable yMe ? yMe.PlacableName : ((IContainerObject)y).Name;
+         var xName = x is IPlaceable xMe ? xMe.PlacableName : x.Name;
+         var yName = y is IPlaceable yMe ? yMe.PlacableName : y.Name;
          return string.Compare(xName, yName, StringComparison.OrdinalIgnoreCase);
       }
    }

@@ -38,7 +38,7 @@ namespace SimCentral.Client.DataServices.DataModel
          return true;
       }
 
-      public string Name => ((IContainerObject)container).Name;
+      public string Name => container.Name;
 
       public string HelpContainerType => container.EOType;
 

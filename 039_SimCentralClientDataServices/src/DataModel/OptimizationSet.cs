@@ -286,19 +286,19 @@ namespace SimCentral.Client.DataServices.DataModel
                 {
                     this.IsParserError = true;
                     this.HasObjectiveFunctionError = true;
-                    this.ObjectiveFunctionErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)error).Tooltip;
+                    this.ObjectiveFunctionErrorMessage = error.Tooltip;
                 }
                 else if (error.ErrorType == OptimizationSetErrorType.VariablesDomainError)
                 {
                     this.VariablesError = VariableErrorType.Error;
-                    this.VariablesErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)error).Tooltip;
+                    this.VariablesErrorMessage = error.Tooltip;
                 }
                 else if (error.ErrorType == OptimizationSetErrorType.VariablesDomainWarning && this.VariablesError != VariableErrorType.Error)
                 {
                     // With both domain error and warning present, the error decides
                     // VariablesError; a warning never replaces an error.
                     this.VariablesError = VariableErrorType.Warning;
-                    this.VariablesErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)error).Tooltip;
+                    this.VariablesErrorMessage = error.Tooltip;
                 }
                 else if (error.ErrorType == OptimizationSetErrorType.OptimizerParserError)
                 {
@@ -315,7 +315,7 @@ namespace SimCentral.Client.DataServices.DataModel
 
                 // Runs for every entry, so ErrorMessage ends up as the tooltip of the last error
                 // in the list. The cast requires each entry to implement IErrorWarningInfo.
-                this.ErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)error).Tooltip;
+                this.ErrorMessage = error.Tooltip;
             }
         }
 

@@ -375,12 +375,12 @@ namespace SimCentral.Client.DataServices.DataModel
                 if (errorInfo.ErrorType == OptimizationSetErrorType.OptimizerParserError)
                 {
                     this.VariableStatus = VariableStatusType.Error;
-                    this.ErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)errorInfo).Tooltip;
+                    this.ErrorMessage = errorInfo.Tooltip;
                 }
                 else if (errorInfo.ErrorType == OptimizationSetErrorType.OptimizerStaleError)
                 {
                     this.VariableStatus = VariableStatusType.Warning;
-                    this.ErrorMessage = ((IErrorWarningInfo<OptimizationSetErrorType>)errorInfo).Tooltip;
+                    this.ErrorMessage = errorInfo.Tooltip;
                 }
             }
         }

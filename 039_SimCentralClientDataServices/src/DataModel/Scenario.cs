@@ -24,7 +24,7 @@ namespace SimCentral.Client.DataServices.DataModel
         private bool isSolverError;
 
         public Scenario(ISimulationScenario simulation, string name)
-            : base((ISimObject)simulation, name, "Scenario")
+            : base(simulation, name, "Scenario")
         {
         }
 

@@ -327,7 +327,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 Collection<RuntimeDataRequest<byte[]>> runtimeDataRequests =
                     this.GetRuntimeDataRequests(this.ObjectId, RuntimeDataKeys.HistoryData);
                 SubscriptionManagerDataPoint.SubscribeItems(
-                    ((ISimObject)this.Sim).ObjectId, runtimeDataRequests, true);
+                    this.Sim.ObjectId, runtimeDataRequests, true);
             }
         }
 
@@ -508,7 +508,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             Collection<RuntimeDataRequest<byte[]>> runtimeDataRequests = this.GetRuntimeDataRequests(this.ObjectId, RuntimeDataKeys.HistoryDataForCurrentTimespan);
 
-            List<Tuple<ulong, string>> requests = SubscriptionManagerDataPoint.SubscribeItemsForRead(((ISimObject)this.Sim).ObjectId, runtimeDataRequests);
+            List<Tuple<ulong, string>> requests = SubscriptionManagerDataPoint.SubscribeItemsForRead(this.Sim.ObjectId, runtimeDataRequests);
             var itemId = new List<string> { requests[0].Item2 };
             var task = SubscriptionManagerDataPoint.ReadAsync<byte[]>(itemId, new[] { requests[0].Item1 });
             this.ProcessIDataRead(task.Result, InsertPosition.Prepend);

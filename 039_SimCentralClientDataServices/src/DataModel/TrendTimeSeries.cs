@@ -372,11 +372,11 @@ namespace SimCentral.Client.DataServices.DataModel
             switch (VariableEngType)
             {
                 case EngineeringType.StaticInfo:
-                    ((IContainer)Owner.Sim).ContainerMonitoring.DataModelAttributes.SubscribeObjectValuesWithObjectName(primaryKeyWithoutSim, 
+                    Owner.Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValuesWithObjectName(primaryKeyWithoutSim, 
                         this, VariableEngType, null, IDataKey.StaticValue);
                     break;
                 case EngineeringType.Parameter:
-                    ((IContainer)Owner.Sim).ContainerMonitoring.DataModelAttributes.SubscribeObjectValuesWithObjectName(primaryKeyWithoutSim,
+                    Owner.Sim.ContainerMonitoring.DataModelAttributes.SubscribeObjectValuesWithObjectName(primaryKeyWithoutSim,
                         this, VariableEngType, null, IDataKey.StaticValue);
                     break;
             }

@@ -65,7 +65,7 @@ namespace SimCentral.Client.DataServices.DataModel
             : base(owner, null)
         {
             this.Owner = owner;
-            ((INotifyPropertyChanged)this.Owner).PropertyChanged += this.VariablePropertyChanged;
+            this.Owner.PropertyChanged += this.VariablePropertyChanged;
             this.Index = index;
         }
 
@@ -580,7 +580,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// </summary>
         public override void CleanReferences()
         {
-            ((INotifyPropertyChanged)this.Owner).PropertyChanged -= this.VariablePropertyChanged;
+            this.Owner.PropertyChanged -= this.VariablePropertyChanged;
             //For compound variable/array all the variable elements gets removed before Connectionmodel gets deleted.
             if (this.Owner.VariableElements.Count == 0)
             {

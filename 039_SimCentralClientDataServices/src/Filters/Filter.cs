@@ -81,7 +81,7 @@ namespace SimCentral.Client.DataServices.Filters
             if (!isSelected) return;
             var primaryKey = new PrimaryKey(DataModel.PrimaryKey.KeyNamespace.Filter, new[] { PrimaryKey });
             if (DiagClientCmdLogging.IsDiagnosticFlagsOn) DiagClientCmdLogging.LogInfo<string>("DiagClientCmdLogging - FetchFilter: {0}", primaryKey.FullName);
-            ((IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess).FetchUnitOfWork(primaryKey);
+            ServerFactory.ClientDataAccess.FetchUnitOfWork(primaryKey);
         }
 
         public string PrimaryKey

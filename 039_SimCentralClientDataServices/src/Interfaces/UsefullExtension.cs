@@ -19,7 +19,7 @@ namespace SimCentral.Client.DataServices.Interfaces
             // simulation's first library is used, which assumes it has at least one.
             ILibrary library = primaryKey.InLibraryNamespace
                 ? clientDataModel.LibraryManager.FindLibrary(primaryKey.FirstName)
-                : ((ISimulationLibraries)model.Sim).Libraries[0];
+                : model.Sim.Libraries[0];
 
             if (library == null)
             {

@@ -12,7 +12,7 @@ namespace SimCentral.Client.DataServices.ModelVisitors
     {
         public void Visit(ISimObject simObject)
         {
-            ((IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess).FetchUnitOfWork(simObject);
+            ServerFactory.ClientDataAccess.FetchUnitOfWork(simObject);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace SimCentral.Client.DataServices.ModelVisitors
         public void Visit(ISimObject simObject)
         {
             // We need to release the dictionary entry that stores the primary key mapped to the unit of work
-            ((IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess).ReleaseUnitOfWork(simObject.PrimaryKeyInfo);
+            ServerFactory.ClientDataAccess.ReleaseUnitOfWork(simObject.PrimaryKeyInfo);
 
             // Additionally, the day this is called, the object is either known by name AND primary key,
             // OR all that is known is the primary key, because it is a new model.  In either case, using the primary key
@@ -21,7 +21,7 @@ namespace SimCentral.Client.DataServices.ModelVisitors
             // examining the dictionary, we are sure that for the object for which a Rename occurred, the original primary
             // key mapped to the unit of work is still there.  So as long as we release earlier using the PrimaryKeyInfo (which contains the original primary key),
             // this one will always succeed.
-            ((IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess).ReleaseUnitOfWork(simObject);
+            ServerFactory.ClientDataAccess.ReleaseUnitOfWork(simObject);
         }
     }
 }

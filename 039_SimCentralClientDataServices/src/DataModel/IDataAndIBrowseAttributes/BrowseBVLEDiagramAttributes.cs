@@ -73,7 +73,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
             if (bvleDiagram != null)
             {
-                ((IContainerObject)bvleDiagram).Monitoring.ClearAllSubscription(bvleDiagram.Sim);
+                bvleDiagram.Monitoring.ClearAllSubscription(bvleDiagram.Sim);
                 // Subscriptions are cleared before the diagram leaves the collection, and cleanup
                 // runs only after it has been removed.
                 flowsheet.GetBvleDiagrams().Remove(bvleDiagram);

@@ -170,7 +170,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 				connectorEmbeddedModel.ReferencedModel.Description = description;
 				connectorEmbeddedModel.ConnModelName = connectorData.GetPropertyValue<string>("ModelName");
 
-				var internalModel = (IModel)connectorEmbeddedModel.ReferencedModel;
+				var internalModel = connectorEmbeddedModel.ReferencedModel;
 				if (internalModel is not null)
 				{
 					((IInternalModel)parentModel).RegisterModelProperties((IInternalModel)internalModel);}

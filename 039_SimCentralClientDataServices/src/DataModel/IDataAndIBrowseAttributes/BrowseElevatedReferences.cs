@@ -31,7 +31,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 			if (simObject is not null)
 			{
 				((ElevatedReference)simObject).ReferenceManager.ClearIDataSubscription();
-				((IContainerObject)simObject).Monitoring?.ClearAllSubscription(simObject.Sim);
+				simObject.Monitoring?.ClearAllSubscription(simObject.Sim);
 				parentModel.GetElevatedReferenceContainer().Remove(simObject);
 			}
 		}

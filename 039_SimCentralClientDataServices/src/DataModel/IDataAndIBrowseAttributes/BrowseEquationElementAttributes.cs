@@ -61,14 +61,14 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 switch (notifyCollectionChangedEventArgs.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        using (DiagCommunication.Measure.Block(((IContainerObject)equation).Name, "NotifyCollectionChangedAction.Add"))
+                        using (DiagCommunication.Measure.Block(equation.Name, "NotifyCollectionChangedAction.Add"))
                         {
                             AddEquationElementsFromNotification((Equation)equation, notifyCollectionChangedEventArgs);
                         }
 
                         break;
                     case NotifyCollectionChangedAction.Remove:
-                        using (DiagCommunication.Measure.Block(((IContainerObject)equation).Name, "NotifyCollectionChangedAction.Remove"))
+                        using (DiagCommunication.Measure.Block(equation.Name, "NotifyCollectionChangedAction.Remove"))
                         {
                             RemoveEquationElementsFromNotification((Equation)equation, notifyCollectionChangedEventArgs);
                         }
@@ -78,7 +78,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                     // new ones, and the order matters: removing first keeps names that appear in
                     // both old and new items from being dropped after they are added.
                     case NotifyCollectionChangedAction.Replace:
-                        using (DiagCommunication.Measure.Block(((IContainerObject)equation).Name, "NotifyCollectionChangedAction.Replace"))
+                        using (DiagCommunication.Measure.Block(equation.Name, "NotifyCollectionChangedAction.Replace"))
                         {
                             RemoveEquationElementsFromNotification((Equation)equation, notifyCollectionChangedEventArgs);
                             AddEquationElementsFromNotification((Equation)equation, notifyCollectionChangedEventArgs);

@@ -61,7 +61,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
                 // Runs for both new and existing parameters, so the loading flag always follows
                 // the owning model element.
-                parameter.IsLoading = ((IModelElement)parameter.Sim).IsLoading;
+                parameter.IsLoading = parameter.Sim.IsLoading;
             }
         }
 

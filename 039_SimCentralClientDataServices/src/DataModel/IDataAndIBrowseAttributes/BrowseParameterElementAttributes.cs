@@ -141,7 +141,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             }
 
             // Without a Sim the elements are still removed, but the comma list is left as it was.
-            if (((ISimObject)parameter).Sim == null)
+            if (parameter.Sim == null)
             {
                 return;
             }

@@ -104,7 +104,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             IProfile profile = parent.Profiles.FirstOrDefault(a => a.ObjectId == ownerObjectKey);
             // Removal looks the object up by key, cast to long, unlike add and update, which look
             // it up by name; a missing profile yields null and nothing is removed.
-            IGraphicalObject graphicalObjectToBeDeleted = profile?.GraphicalObjects.GetSimObject((long)profileReferenceObjectId);
+            IGraphicalObject graphicalObjectToBeDeleted = profile?.GraphicalObjects.GetSimObject(profileReferenceObjectId);
 
             if (graphicalObjectToBeDeleted != null)
             {

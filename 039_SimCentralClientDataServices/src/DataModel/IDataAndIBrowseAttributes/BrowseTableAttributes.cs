@@ -224,10 +224,10 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // since its ObjectId was already counted among the entries to keep.
             if (name != null && dataType != null)
             {
-                var tvparam = table.TableVariableParameters.FirstOrDefault(a => a.ObjectId.Equals((long)varParamObjectIdValue));
+                var tvparam = table.TableVariableParameters.FirstOrDefault(a => a.ObjectId.Equals(varParamObjectIdValue));
                 if (tvparam == null)
                 {
-                    table.TableVariableParameters.Add(new TableVariableParameter((long)varParamObjectIdValue, name, dataType) { SequenceId = sequenceId });
+                    table.TableVariableParameters.Add(new TableVariableParameter(varParamObjectIdValue, name, dataType) { SequenceId = sequenceId });
                 }
                 else
                 {

@@ -108,7 +108,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
             ITrend trend = parentModel.Trends.FirstOrDefault( t => t.ObjectId == ownerObjectKey );
             // The int key is widened to long so the lookup matches by object key and not by name.
-            var trendReference = trend != null ? trend.GraphicalObjects.GetSimObject( (long)objectId ) : null;
+            var trendReference = trend != null ? trend.GraphicalObjects.GetSimObject( objectId ) : null;
             if ( trendReference != null )
             {
                 trend.GraphicalObjects.Remove( trendReference );

@@ -27,7 +27,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
             var variableReference = CreateVariableReference(entityParser, parent);
             BrowseItemAttributes.UpdateGraphicalObject(graphicObject, variableReference);
-            ((VariableReference)variableReference).ReferenceManager.ProcessIBrowseUpdate(entityParser);
+            variableReference.ReferenceManager.ProcessIBrowseUpdate(entityParser);
             // Added to the flowsheet only after its graphics and references are populated, so the
             // collection never holds a half-built reference.
             parent.GetVariableReferences().Add(variableReference);
@@ -48,7 +48,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             {                
                 BrowseItemAttributes.UpdateGraphicalObject(graphicObject, variableReference);
             }
-            ((VariableReference)variableReference).ReferenceManager.ProcessIBrowseUpdate(entityParser);
+            variableReference.ReferenceManager.ProcessIBrowseUpdate(entityParser);
         }
 
         public void RemoveObject(IFlowsheet parent, EntityParser entityParser)
@@ -59,7 +59,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             var variableReference = parent.GetVariableReferences().GetSimObject(objectKey);
             if (variableReference == null) return;
             ((VariableReference)variableReference).ReferenceManager.ClearIDataSubscription();
-            ((IContainerObject)variableReference).Monitoring.ClearAllSubscription(((ISimObject)variableReference).Sim);
+            variableReference.Monitoring.ClearAllSubscription(variableReference.Sim);
             parent.GetVariableReferences().Remove(variableReference);
         }
 

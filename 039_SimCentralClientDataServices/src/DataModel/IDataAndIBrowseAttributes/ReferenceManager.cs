@@ -116,7 +116,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 .AllVariablesInSimulationDictionary.TryGetValue(referenceName, out variable)
                 && variable?.ObjectId == runtimeData.ObjectKey)
             {
-                ((IPublishable)variable).ProcessIDataUpdate(runtimeData);
+                variable.ProcessIDataUpdate(runtimeData);
             }
         }
 

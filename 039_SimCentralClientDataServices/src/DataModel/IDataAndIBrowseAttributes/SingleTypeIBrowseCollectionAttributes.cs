@@ -30,7 +30,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                     case NotifyCollectionChangedAction.Add:
                         // The casts assume parent implements IContainerObject; otherwise the timer
                         // label throws InvalidCastException before any item is handled.
-                        using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{((IContainerObject)parent).Name}", "NotifyCollectionChangedAction.Add"))
+                        using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{parent.Name}", "NotifyCollectionChangedAction.Add"))
                         {
                             this.PreAdd(parent);
                             foreach (EntityInfo entityInfo in e.NewItems)
@@ -44,7 +44,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                         }
                         break;
                     case NotifyCollectionChangedAction.Replace:
-                        using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{((IContainerObject)parent).Name}", "NotifyCollectionChangedAction.Replace"))
+                        using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{parent.Name}", "NotifyCollectionChangedAction.Replace"))
                         {
                             foreach (EntityInfo entityInfo in e.NewItems)
                             {
@@ -56,7 +56,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                         }
                         break;
                     case NotifyCollectionChangedAction.Remove:
-                        using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{((IContainerObject)parent).Name}", "NotifyCollectionChangedAction.Remove"))
+                        using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{parent.Name}", "NotifyCollectionChangedAction.Remove"))
                         {
                             foreach (EntityInfo entityInfo in e.OldItems)
                             {

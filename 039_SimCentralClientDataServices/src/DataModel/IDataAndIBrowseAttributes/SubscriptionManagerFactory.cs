@@ -23,7 +23,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         {
             // This cast requires the shared IDataClient to also implement IDataClientV2Operation;
             // if it does not, InvalidCastException is thrown.
-            var manager = new SubscriptionManager<T>((IDataClientV2Operation)ServerFactory.ClientDataAccess.IDataClient);
+            var manager = new SubscriptionManager<T>(ServerFactory.ClientDataAccess.IDataClient);
             manager.Create(queueSize, sampleInterval, pollingPeriod);
             return manager;
         }
