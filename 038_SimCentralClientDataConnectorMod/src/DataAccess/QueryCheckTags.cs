@@ -49,8 +49,8 @@ namespace SimCentral.Client.DataConnector.Model.DataAccess
             entity.Status = entityParser.GetPropertyValue<HistorianQueryStatus>("Status");
             // AFRootStatus is read only for the PIAFSDK provider; every other provider gets the
             // zero value.
-            entity.AFRootStatus = (AFRootStatus) (entity.Provider == ExternalHistorianProviders.PIAFSDK
-                ? entityParser.GetPropertyValue<AFRootStatus>("AFRootStatus") : 0);
+            entity.AFRootStatus = entity.Provider == ExternalHistorianProviders.PIAFSDK
+                ? entityParser.GetPropertyValue<AFRootStatus>("AFRootStatus") : 0;
             UpdateTagMappings(entityParser, entity);
         }
 

@@ -52,8 +52,8 @@ namespace SimCentral.Client.DataConnector.Model.DataAccess
             // Status is set before the per-mapping pass because
             // ResetTagMappingsIfServerErrorOrTagsCheckPending checks it.
             entity.Status = status;
-            entity.AFRootStatus = (AFRootStatus)(entity.Provider == ExternalHistorianProviders.PIAFSDK
-                ? entityParser.GetPropertyValue<AFRootStatus>("AFRootStatus") : 0);
+            entity.AFRootStatus = entity.Provider == ExternalHistorianProviders.PIAFSDK
+                ? entityParser.GetPropertyValue<AFRootStatus>("AFRootStatus") : 0;
 
             //update current observable collection
             UpdateTagsReadData(entityParser, entity);

@@ -49,8 +49,8 @@ namespace SimCentral.Client.DataConnector.Model.DataAccess
             
             entity.ErrorMessage = errorMessage;
             entity.Status = status;
-            entity.AFRootStatus = (AFRootStatus)(entity.Provider == ExternalHistorianProviders.PIAFSDK
-                ? entityParser.GetPropertyValue<AFRootStatus>("AFRootStatus") : 0);
+            entity.AFRootStatus = entity.Provider == ExternalHistorianProviders.PIAFSDK
+                ? entityParser.GetPropertyValue<AFRootStatus>("AFRootStatus") : 0;
 
             // Results replace the earlier list; a reply without "Tags" leaves it empty.
             entity.Tags.Clear();
