@@ -40,7 +40,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
             // Success follows the enum comparison, not the converted integer. SpecificErrorCode
             // keeps its default of zero, and the ushort status widens losslessly, so 65535 stays
             // 65535.
-            return new ArchestrAResult { ErrorCode = EnumASBFactory.ArchestrAErrorToInt(error), Status = (uint)status, Success = error == ArchestrAError.Success };
+            return new ArchestrAResult { ErrorCode = EnumASBFactory.ArchestrAErrorToInt(error), Status = status, Success = error == ArchestrAError.Success };
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         public static ArchestrAResult MakeResult(ArchestrAError error, ushort status, uint specificError)
         {
             // ResultCode writes the same field that ErrorCode writes in the overloads above.
-            return new ArchestrAResult { ResultCode = EnumASBFactory.ArchestrAErrorToInt(error), Status = (uint)status, SpecificErrorCode = specificError, Success = error == ArchestrAError.Success };
+            return new ArchestrAResult { ResultCode = EnumASBFactory.ArchestrAErrorToInt(error), Status = status, SpecificErrorCode = specificError, Success = error == ArchestrAError.Success };
         }
 
         /// <summary>
