@@ -490,7 +490,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V2.Common
             }
             connectionId = Guid.Empty;
 
-            Contracts.IArchestrAService service = (Contracts.IArchestrAService)implementation;
+            Contracts.IArchestrAService service = implementation;
             try
             {
                 Contracts.CryptographicConfiguration cryptoConfig = cryptographicConfiguration;
