@@ -73,10 +73,10 @@ namespace SimCentral.Client.Shared.Utilities
 
             // models supply their own graphics for the preview node
             IModel model = libraryPaletteItem.Tag as IModel;
-            if (model != null && !string.IsNullOrEmpty(((IGraphicalContainer)model).CanvasIcons))
+            if (model != null && !string.IsNullOrEmpty(model.CanvasIcons))
             {
                 // attempt to display abstracted object as rendered widget
-                var viewBoxNode = XamlReader.Parse(((IGraphicalContainer)model).CanvasIcons);
+                var viewBoxNode = XamlReader.Parse(model.CanvasIcons);
                 if (viewBoxNode != null)
                 {
                     // The icon markup must have a Viewbox as its root, otherwise this cast throws.
