@@ -95,7 +95,7 @@ namespace SimCentral.Client.Shell.View
                     // dock layout can change them. The captured values are used to restore or
                     // collapse the views afterwards.
                     var editorPreviousVisibilityState = this.mainLayoutView.ModelEditorView.Visibility;
-                    var panePreviousVisibleState = ((IPaneLayoutView)this.mainLayoutView.ModelEditorView).ContentPaneView.Visibility;
+                    var panePreviousVisibleState = this.mainLayoutView.ModelEditorView.ContentPaneView.Visibility;
                     var libraryPreviousVisibleState = this.mainLayoutView.ShowHideLibraryView.Visibility;
                     this.mainLayoutView.MainDockManager.LoadLayout(stream);
 
@@ -221,7 +221,7 @@ namespace SimCentral.Client.Shell.View
                 }
                 
                 this.CollapseOpenView(
-                        ((IPaneLayoutView)this.mainLayoutView.ModelEditorView).ContentPaneView, 
+                        this.mainLayoutView.ModelEditorView.ContentPaneView, 
                         canCollapseView, 
                         panePreviousVisibleState);
             }

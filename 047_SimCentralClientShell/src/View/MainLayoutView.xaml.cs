@@ -211,7 +211,7 @@ namespace SimCentral.Client.Shell.View
         /// </summary>
         private void RegisterClientDataModelEvents()
         {
-            ((INotifyPropertyChanged)ServerFactory.ClientDataModel.ClientDataAccess).PropertyChanged += OnClientDataAccessPropertyChanged;
+            ServerFactory.ClientDataModel.ClientDataAccess.PropertyChanged += OnClientDataAccessPropertyChanged;
         }
 
         /// <summary>

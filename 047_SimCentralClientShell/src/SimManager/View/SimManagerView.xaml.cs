@@ -234,7 +234,7 @@ namespace SimCentral.Client.Shell.SimManager.View
         public void BringIntoViewAndSelect(ISimObject canvasObject)
         {
             var simulation = GetTreeViewItem(SimulationTreeView, canvasObject.Sim);
-            var catagory = GetTreeViewItem(simulation, (ISimObject)canvasObject.Owner);
+            var catagory = GetTreeViewItem(simulation, canvasObject.Owner);
             var item = GetTreeViewItem(catagory, canvasObject);
             if (item != null)
                 item.IsSelected = true;

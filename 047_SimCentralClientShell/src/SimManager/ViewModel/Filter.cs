@@ -35,7 +35,7 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
                     this.filterService.PartialFilter[value] = true;
                 }
 
-                ((INotificationObject)this.filterService).OnPropertyChanged("PartialFilter");
+                this.filterService.OnPropertyChanged("PartialFilter");
             }
         }
     }

@@ -153,7 +153,7 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
             if (e.PropertyName != nameof(clientDataModel.ActiveSimulation)
                 || clientDataModelLocal.ActiveSimulation == null) return;
             
-            var simulationViewModel = this.FindSimulationByName(((IContainerObject)clientDataModelLocal.ActiveSimulation).Name);
+            var simulationViewModel = this.FindSimulationByName(clientDataModelLocal.ActiveSimulation.Name);
             if (simulationViewModel != null)
             {
                 simulationViewModel.IsItemSelected = true;
@@ -167,7 +167,7 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
         /// </summary>
         private ISimulationViewModel FindSimulationByName(string simulationName)
         {
-            return Simulations.FirstOrDefault(vm => ((IContainerObject)vm.Model).Name.Equals(simulationName, StringComparison.OrdinalIgnoreCase));
+            return Simulations.FirstOrDefault(vm => vm.Model.Name.Equals(simulationName, StringComparison.OrdinalIgnoreCase));
         }
 
         public void ExecuteSelectionChanged(object parameter)
@@ -289,9 +289,9 @@ namespace SimCentral.Client.Shell.SimManager.ViewModel
             // when no view model is found.
             simulation.DisposeEditorFactory();
 
-            var simulationName = ((IContainerObject)simulation).Name;
+            var simulationName = simulation.Name;
             var simulationViewModel = FindSimulationByName(simulationName)
-                ?? hiddenSimulations.FirstOrDefault(vm => ((IContainerObject)vm.Model).Name.Equals(simulationName, StringComparison.OrdinalIgnoreCase));
+                ?? hiddenSimulations.FirstOrDefault(vm => vm.Model.Name.Equals(simulationName, StringComparison.OrdinalIgnoreCase));
             hiddenSimulations.Remove(simulationViewModel);
             simulationViewModel?.CleanUp();
             Simulations.Remove(simulationViewModel);
