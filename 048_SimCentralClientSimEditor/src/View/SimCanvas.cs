@@ -170,7 +170,7 @@ namespace SimCentral.Client.SimEditor.View
             {
                 // The graphical object is looked up under the key "ParentCanvas", and the chained
                 // casts throw if the connector does not implement those interfaces.
-                var connectorGraphicalObj = (IConnectorGraphicalObject)((IGraphicalContainer)connector.Connector).GetGraphicalObject("ParentCanvas");
+                var connectorGraphicalObj = (IConnectorGraphicalObject)connector.Connector.GetGraphicalObject("ParentCanvas");
                 graphInfo.BringIntoCenter(new Rect(connectorGraphicalObj.StartPointPositionX, connectorGraphicalObj.StartPointPositionY, DefaultPortWidth, DefaultPortHeight));
             }
         }

@@ -34,7 +34,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
 			this.assignedWriter = assignedWriter;
 			this.connectorViewModelNode = connectorViewModelNode;
 			this.connectorInstance = connectorInstance;
-			IConnectorGraphicalObject connectorGraphicalObject = ((IGraphicalContainer)this.connectorInstance).GetGraphicalObject("ParentCanvas") as IConnectorGraphicalObject;
+			IConnectorGraphicalObject connectorGraphicalObject = this.connectorInstance.GetGraphicalObject("ParentCanvas") as IConnectorGraphicalObject;
 			// The connector must have a graphical object for "ParentCanvas"; without it
 			// construction throws.
 			Ixvoto.Utilities.Utilities.Extensions.ThrowIfNullArgument(connectorGraphicalObject, "connectorGraphicalObject", "");

@@ -147,7 +147,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
 		{
 			get
 			{
-				return ((IContainerObject)SimObject).Name;
+				return SimObject.Name;
 			}
 			// Nothing is stored locally. The change is sent to the server, and the getter always
 			// reads the name from SimObject.
@@ -625,7 +625,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
 			// Nodes are searched before connectors. An item matches on either its simulation
 			// object or its graphical object.
 			var item = Nodes.OfType<IBaseViewModel>().FirstOrDefault(a => Equals(a.SimObject, simObject) || Equals(a.GraphicalObject, simObject)) ??
-								 (IBaseViewModel)Connectors.OfType<IBaseViewModel>().FirstOrDefault(a => Equals(a.SimObject, simObject) || Equals(a.GraphicalObject, simObject));
+								 Connectors.OfType<IBaseViewModel>().FirstOrDefault(a => Equals(a.SimObject, simObject) || Equals(a.GraphicalObject, simObject));
 
 			IGroupable groupable = item as IGroupable;
 			// If nothing matches, or the match is not groupable, the selection stays cleared.

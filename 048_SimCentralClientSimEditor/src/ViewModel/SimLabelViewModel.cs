@@ -56,7 +56,7 @@ namespace SimCentral.Client.SimEditor.ViewModel
         /// </summary>
         public string Label
         {
-            get => ((IContainerObject)LabelledObject).Name;
+            get => LabelledObject.Name;
             set
             {
                 if (string.IsNullOrWhiteSpace(value) || value == Label)

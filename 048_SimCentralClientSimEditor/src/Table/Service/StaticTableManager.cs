@@ -68,7 +68,7 @@ namespace SimCentral.Client.SimEditor.Table.Service
         {
             // The selected object must be both an ITable and an IStaticTable, or the casts throw.
             var table = (ITable)this.editor.GetSelectedItems().First().SimObject;
-            ((IStaticTable)table).SendRequestToServerToFetchTableData();
+            table.SendRequestToServerToFetchTableData();
             // The name "StaticTable" must match the BasePaneExport name on StaticTablePane.
             this.sharedPaneManager.ShowPane("StaticTable", table, true, null);
         }

@@ -131,7 +131,7 @@ public class StaticTableViewModel : NotificationObjectMapper, IDisposable, IExpo
         set
         {
             if(value != Table.TableRemovedRows){
-                ((ISimObject)Table).UpdateValueOnServer(nameof(TableRemovedRows), value);
+                Table.UpdateValueOnServer(nameof(TableRemovedRows), value);
             }
         }
     }
@@ -143,7 +143,7 @@ public class StaticTableViewModel : NotificationObjectMapper, IDisposable, IExpo
         {
             if(value != Table.ExcludedVariablesParametersForExcelReport){
                 
-                ((ISimObject)Table).UpdateValueOnServer(nameof(ExcludedVariablesParametersForExcelReport), value);
+                Table.UpdateValueOnServer(nameof(ExcludedVariablesParametersForExcelReport), value);
             }
         }
     }
@@ -258,7 +258,7 @@ public class StaticTableViewModel : NotificationObjectMapper, IDisposable, IExpo
     /// </summary>
     private async Task RefreshTable() {
         SetProgressBarState(Visibility.Visible, false, 0.7);
-        await ((IStaticTable)Table).SendRequestToServerToFetchTableData();
+        await Table.SendRequestToServerToFetchTableData();
         timer.Stop();
         SetProgressBarState(Visibility.Collapsed, true, 1);
     }

@@ -15,7 +15,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     {
         public static IMenuItem GetMenuItem(ISimEditorCacheMenu menuCache, string header)
         {
-            return GetMenuItem(menuCache, header, (ICommand)null);
+            return GetMenuItem(menuCache, header, null);
         }
 
         public static IMenuItem GetMenuItem(ISimEditorCacheMenu menuCache, string header, ICommand command, string formatID = null)

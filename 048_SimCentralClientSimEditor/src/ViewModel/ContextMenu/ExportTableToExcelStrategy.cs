@@ -165,8 +165,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             }
             return selectedObject.EOType switch
             {
-                "TrendReference" or "ProfileReference" => ((IContainerObject)selectedObject.Owner).Name,
-                _ => ((IContainerObject)selectedObject).Name
+                "TrendReference" or "ProfileReference" => selectedObject.Owner.Name,
+                _ => selectedObject.Name
             };
         }
 
@@ -181,8 +181,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         {
             return selectedObject.EOType switch
             {
-                "TrendReference" or "ProfileReference" => (((IContainerObject)selectedObject.Owner).Name, selectedObject.Owner.EOType),
-                _ => (((IContainerObject)selectedObject).Name, selectedObject.EOType),
+                "TrendReference" or "ProfileReference" => (selectedObject.Owner.Name, selectedObject.Owner.EOType),
+                _ => (selectedObject.Name, selectedObject.EOType),
             };
         }
         private void AddSubMenuItemsForGenerateExcelReport(bool canEnableMenu, ISimEditorCacheMenu menuCache, IMenuItem menuItems, string objectName, string objectType)

@@ -53,13 +53,13 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
       // Only connector and model menus get navigation entries; every other menu type gets null,
       // which contributes no group.
       if (menuType != MenuType.Connector && menuType != MenuType.Model)
-        return (IList<IMenuItem>) null;
-      ISimEditorCacheMenu plugin = ((ISimulationEditorViewModel) this.editor).GetPlugin<ISimEditorCacheMenu>();
-      this.menuItems = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.Navigation, (ICommand) null);
+        return null;
+      ISimEditorCacheMenu plugin = this.editor.GetPlugin<ISimEditorCacheMenu>();
+      this.menuItems = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.Navigation, null);
       // The group item comes from the plugin's menu cache, so the same instance can come back on
       // every call; clearing it first keeps entries from piling up across openings.
       ContextMenuUtility.ClearMenu(this.menuItems);
-      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.CenterInView, (ICommand) new DelegateCommand(new Action(this.CenterInView), (Func<bool>) (() => true))));
+      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.CenterInView, new DelegateCommand(new Action(this.CenterInView), () => true)));
       if (menuType == MenuType.Model)
       {
         // First throws when no model reference is selected, so this branch relies on the Model
@@ -69,12 +69,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         IGraphicalObject graphicalObject = model.GraphicalObject;
         // One entry per view of the model, ordered by GraphicalObjectVisualOrdering so the list is
         // stable; the view being clicked is marked as selected.
-        foreach (IGraphicalObject otherGraphicalObject in simObject.GraphicalObjects.OrderBy<IGraphicalObject, IGraphicalObject>((Func<IGraphicalObject, IGraphicalObject>) (a => a), (IComparer<IGraphicalObject>) GraphicalObjectVisualOrdering.Instance))
+        foreach (IGraphicalObject otherGraphicalObject in simObject.GraphicalObjects.OrderBy<IGraphicalObject, IGraphicalObject>(a => a, GraphicalObjectVisualOrdering.Instance))
         {
           // Flowsheets are matched by comparing the invariant-culture text of ObjectId with the
           // stored OwnerFlowsheetId ordinally, so both sides must use the same formatting.
           string flowsheetId = otherGraphicalObject.GetSValue("OwnerFlowsheetId");
-          this.AddMenuItem(this.editor.Flowsheet.GetGraphicalFlowsheets().FirstOrDefault<IGraphicalFlowsheet>((Func<IGraphicalFlowsheet, bool>) (a => a.ObjectId.ToString((IFormatProvider) CultureInfo.InvariantCulture).Equals(flowsheetId, StringComparison.Ordinal))), otherGraphicalObject, otherGraphicalObject == graphicalObject);
+          this.AddMenuItem(this.editor.Flowsheet.GetGraphicalFlowsheets().FirstOrDefault<IGraphicalFlowsheet>(a => a.ObjectId.ToString(CultureInfo.InvariantCulture).Equals(flowsheetId, StringComparison.Ordinal)), otherGraphicalObject, otherGraphicalObject == graphicalObject);
         }
       }
       if (menuType == MenuType.Connector)
@@ -82,21 +82,21 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         // One command serves both directions; the parameter is true for upstream and false for
         // downstream, and CanNavigate disables an entry with no node to reach.
         DelegateCommand<bool?> command = new DelegateCommand<bool?>(new Action<bool?>(this.Navigate), new Predicate<bool?>(this.CanNavigate));
-        IMenuItem menuItem1 = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateUpstream, (ICommand) command);
-        menuItem1.CommandParameter = (object) true;
+        IMenuItem menuItem1 = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateUpstream, command);
+        menuItem1.CommandParameter = true;
         this.menuItems.AddMenuItem(menuItem1);
-        IMenuItem menuItem2 = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateDownstream, (ICommand) command);
-        menuItem2.CommandParameter = (object) false;
+        IMenuItem menuItem2 = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateDownstream, command);
+        menuItem2.CommandParameter = false;
         this.menuItems.AddMenuItem(menuItem2);
       }
-      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.BrowseInSimManager, (ICommand) new DelegateCommand(new Action(this.BrowseInSimManager), (Func<bool>) (() => true))));
+      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.BrowseInSimManager, new DelegateCommand(new Action(this.BrowseInSimManager), () => true)));
       // The source model is looked up once, while the menu is built; the two predicates below
       // reuse that result, so they reflect the selection at that moment.
       ISimObject sourceModel = this.GetSourceModel();
-      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.ShowModelEditor, (ICommand) new DelegateCommand(new Action(this.OpenModelEditor), (Func<bool>) (() => sourceModel != null))));
-      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.ShowModelHelp, SimEditorResources.ShowModelHelpGesture, (ICommand) new DelegateCommand(new Action(this.ShowHelp), (Func<bool>) (() => sourceModel != null))));
+      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.ShowModelEditor, new DelegateCommand(new Action(this.OpenModelEditor), () => sourceModel != null)));
+      this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.ShowModelHelp, SimEditorResources.ShowModelHelpGesture, new DelegateCommand(new Action(this.ShowHelp), () => sourceModel != null)));
       // All entries are returned nested under the single Navigation group item.
-      return (IList<IMenuItem>) new List<IMenuItem>(1)
+      return new List<IMenuItem>(1)
       {
         this.menuItems
       };
@@ -111,9 +111,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         text += " (Selected)";
       MenuItem menuItem = new MenuItem()
       {
-        Content = (object) text.Replace("_", "__", StringComparison.Ordinal),
-        Command = (ICommand) new DelegateCommand<(IGraphicalFlowsheet, IGraphicalObject)>(new Action<(IGraphicalFlowsheet, IGraphicalObject)>(this.NavigateView)),
-        CommandParameter = (object) ((flowsheet, graphicalObject))
+        Content = text.Replace("_", "__", StringComparison.Ordinal),
+        Command = new DelegateCommand<(IGraphicalFlowsheet, IGraphicalObject)>(new Action<(IGraphicalFlowsheet, IGraphicalObject)>(this.NavigateView)),
+        CommandParameter = (flowsheet, graphicalObject)
       };
       this.menuItems.AddMenuItem(menuItem);
     }
@@ -124,7 +124,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     /// </summary>
     private void CenterInView() => this.canvas.SelectAndFocus(this.editor.GetSelectedItems().OfType<IGroupable>().First<IGroupable>());
 
-    private void NavigateView((IGraphicalFlowsheet flowsheet, IGraphicalObject graphicalObject) parameter) => this.navigationService.Navigate(parameter.graphicalObject.Sim, parameter.flowsheet, (ISimObject) parameter.graphicalObject);
+    private void NavigateView((IGraphicalFlowsheet flowsheet, IGraphicalObject graphicalObject) parameter) => this.navigationService.Navigate(parameter.graphicalObject.Sim, parameter.flowsheet, parameter.graphicalObject);
 
     private void BrowseInSimManager()
     {
@@ -185,7 +185,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     private INode GetNode(bool? upstreamNotDownstream)
     {
       if (!upstreamNotDownstream.HasValue)
-        return (INode) null;
+        return null;
       SimConnectorViewModel connectorViewModel = this.editor.GetSelectedConnectors().OfType<SimConnectorViewModel>().First<SimConnectorViewModel>();
       // The model name is the text before the first dot of the port name, e.g. "Pump1.Outlet"
       // gives "Pump1".
@@ -209,8 +209,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
 
     public void Dispose()
     {
-      this.editor = (ISimulationEditorDiagramViewModel) null;
-      this.canvas = (ISimCanvas) null;
+      this.editor = null;
+      this.canvas = null;
     }
   }
 }

@@ -34,13 +34,13 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
           // Besides single models and connectors, the entry is shown for mixed connector and node
           // selections, and for multiple selected nodes only if at least one of them is a model.
           if (menuType != MenuType.ConnectorsAndNodes && (menuType != MenuType.MultiSelectedNodes || !GetSelectedModels(this.editor).Any<IBaseViewModel>()))
-            return (IList<IMenuItem>) null;
+            return null;
           break;
       }
-      ISimEditorCacheMenu plugin = ((ISimulationEditorViewModel) this.editor).GetPlugin<ISimEditorCacheMenu>();
-      return (IList<IMenuItem>) new List<IMenuItem>()
+      ISimEditorCacheMenu plugin = this.editor.GetPlugin<ISimEditorCacheMenu>();
+      return new List<IMenuItem>()
       {
-        ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.FullProperties, (ICommand) new DelegateCommand(new Action<object>(this.ShowProperty)))
+        ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.FullProperties, new DelegateCommand(new Action<object>(this.ShowProperty)))
       };
     }
 
@@ -49,7 +49,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
       List<IBaseViewModel> list = GetSelectedModels(this.editor).ToList<IBaseViewModel>();
       // Selected connectors are added after the models, so each gets its own property inspector
       // pane after the models' panes.
-      list.AddRange((IEnumerable<IBaseViewModel>) this.editor.GetSelectedConnectors());
+      list.AddRange(this.editor.GetSelectedConnectors());
       foreach (IBaseViewModel baseViewModel in list)
       {
         if (baseViewModel != null)
@@ -60,14 +60,14 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     /// <summary>
     /// Only nodes whose EOType is exactly "Model" count; other node kinds are left out.
     /// </summary>
-    private static IEnumerable<IBaseViewModel> GetSelectedModels(ISimulationEditorDiagramViewModel editor) => editor.GetSelectedNodes().Where<IBaseViewModel>((Func<IBaseViewModel, bool>) (n => n.SimObject.EOType == "Model"));
+    private static IEnumerable<IBaseViewModel> GetSelectedModels(ISimulationEditorDiagramViewModel editor) => editor.GetSelectedNodes().Where<IBaseViewModel>(n => n.SimObject.EOType == "Model");
 
     public void Initialize(ISimCanvas canvas, ISimulationEditorDiagramViewModel viewModel) => this.editor = viewModel;
 
     public void Dispose()
     {
-      this.editor = (ISimulationEditorDiagramViewModel) null;
-      this.SharedPaneManager = (ISharedPaneManagerServices) null;
+      this.editor = null;
+      this.SharedPaneManager = null;
     }
   }
 }

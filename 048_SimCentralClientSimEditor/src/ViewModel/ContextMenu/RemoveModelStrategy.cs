@@ -24,7 +24,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
 
     public void Initialize(ISimCanvas canvas, ISimulationEditorDiagramViewModel viewModel) => this.editor = viewModel;
 
-    public void Dispose() => this.editor = (ISimulationEditorDiagramViewModel) null;
+    public void Dispose() => this.editor = null;
 
     public double MenuOrder => 497.0;
 
@@ -33,29 +33,29 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
       // Offered only for connection-model menus, and only when a selected connector is a
       // connection model whose resolved model has a model type.
       if (menuType != MenuType.ConnectionModel)
-        return (IList<IMenuItem>) null;
+        return null;
       List<ISimConnectorViewModel> connectionModels = this.GetConnectionModels();
       if (!connectionModels.Any<ISimConnectorViewModel>())
-        return (IList<IMenuItem>) null;
-      IList< IGrouping<string, ISimConnectorViewModel>> modelGroups = GetModelGroups((IEnumerable<ISimConnectorViewModel>) connectionModels);
+        return null;
+      IList< IGrouping<string, ISimConnectorViewModel>> modelGroups = GetModelGroups(connectionModels);
       if (!modelGroups.Any<IGrouping<string, ISimConnectorViewModel>>())
-        return (IList<IMenuItem>) null;
-      this.RefreshMenu((IEnumerable<IGrouping<string, ISimConnectorViewModel>>) modelGroups);
-      return (IList<IMenuItem>) new List<IMenuItem>()
+        return null;
+      this.RefreshMenu(modelGroups);
+      return new List<IMenuItem>()
       {
         this.menuItem
       };
     }
 
-    private List<ISimConnectorViewModel> GetConnectionModels() => this.editor.GetSelectedConnectors().OfType<ISimConnectorViewModel>().Where<ISimConnectorViewModel>((Func<ISimConnectorViewModel, bool>) (a => a.IsConnectionModel)).ToList<ISimConnectorViewModel>();
+    private List<ISimConnectorViewModel> GetConnectionModels() => this.editor.GetSelectedConnectors().OfType<ISimConnectorViewModel>().Where<ISimConnectorViewModel>(a => a.IsConnectionModel).ToList<ISimConnectorViewModel>();
 
     private void RefreshMenu(
       IEnumerable< IGrouping<string, ISimConnectorViewModel>> modelGroups)
     {
-      ISimEditorCacheMenu plugin = ((ISimulationEditorViewModel) this.editor).GetPlugin<ISimEditorCacheMenu>();
+      ISimEditorCacheMenu plugin = this.editor.GetPlugin<ISimEditorCacheMenu>();
       // The cached parent item can be reused between openings, so its old children are cleared
       // before rebuilding.
-      this.menuItem = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.RemoveModel, (ICommand) null);
+      this.menuItem = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.RemoveModel, null);
       if (this.menuItem.Items != null && this.menuItem.Items.Any<DiagramMenuItem>())
         this.menuItem.Items.Clear();
       this.BuildMenu(modelGroups, plugin);
@@ -70,9 +70,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
       {
         // One child per model type; the cache key "RemoveModel" plus the type keeps children of
         // different types apart in the menu cache.
-        IMenuItem menuItem = ContextMenuUtility.GetMenuItem(menuCache, modelGroup.Key, (ICommand) command, string.Format((IFormatProvider) CultureInfo.InvariantCulture, "RemoveModel{0}", (object) modelGroup.Key));
+        IMenuItem menuItem = ContextMenuUtility.GetMenuItem(menuCache, modelGroup.Key, command, string.Format(CultureInfo.InvariantCulture, "RemoveModel{0}", modelGroup.Key));
         // The parameter is a lazy projection over the group, evaluated only when the command runs.
-        menuItem.CommandParameter = (object) modelGroup.Select<ISimConnectorViewModel, IConnectorInstance>((Func<ISimConnectorViewModel, IConnectorInstance>) (a => a.Connector));
+        menuItem.CommandParameter = modelGroup.Select<ISimConnectorViewModel, IConnectorInstance>(a => a.Connector);
         this.menuItem.AddMenuItem(menuItem);
       }
     }
@@ -82,11 +82,11 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     {
       // Connectors whose resolved model has an empty FullModelType are dropped, because
       // GetModelType is given only non-empty type strings.
-      return selectedModels.Where<ISimConnectorViewModel>((Func<ISimConnectorViewModel, bool>) (a =>
+      return selectedModels.Where<ISimConnectorViewModel>(a =>
       {
-        IModel model = (IModel) a.Connector;
-        return !string.IsNullOrEmpty(((ISimObject) model.Resolve()).FullModelType);
-      })).GroupBy<ISimConnectorViewModel, string>((Func<ISimConnectorViewModel, string>) (a => ExtensionMethods.GetModelType(((ISimObject) ((IModel) a.Connector).Resolve()).FullModelType))).ToList<IGrouping<string, ISimConnectorViewModel>>();
+        IModel model = a.Connector;
+        return !string.IsNullOrEmpty(model.Resolve().FullModelType);
+      }).GroupBy<ISimConnectorViewModel, string>(a => ExtensionMethods.GetModelType(a.Connector.Resolve().FullModelType)).ToList<IGrouping<string, ISimConnectorViewModel>>();
     }
 
     /// <summary>
@@ -101,12 +101,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
       foreach (IConnectorInstance connector in connectors)
       {
         IConnectionModel connectionModel = (IConnectionModel) connector;
-        ItemMsg itemMsgWithString = UowUtilities.CreateItemMsgWithString((ISimObject) connectionModel, "ConnModel.Remove:Name", connectionModel.ConnModelName + ";" + connectionModel.Name);
-        itemMsgWithString.ModelType = ((ISimObject) ((IModel) connector).Resolve()).FullModelType;
+        ItemMsg itemMsgWithString = UowUtilities.CreateItemMsgWithString(connectionModel, "ConnModel.Remove:Name", connectionModel.ConnModelName + ";" + connectionModel.Name);
+        itemMsgWithString.ModelType = connector.Resolve().FullModelType;
         itemMsgList.Add(itemMsgWithString);
       }
-      UnitOfWorkMsg uow = ((ISimObject) this.editor.Flowsheet).CreateUow((IEnumerable<ItemMsg>) itemMsgList);
-      ((ISimObject) this.editor.Flowsheet).RequestServerUpdate(uow);
+      UnitOfWorkMsg uow = this.editor.Flowsheet.CreateUow(itemMsgList);
+      this.editor.Flowsheet.RequestServerUpdate(uow);
     }
   }
 }

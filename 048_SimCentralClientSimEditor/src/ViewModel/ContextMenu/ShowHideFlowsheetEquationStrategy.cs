@@ -48,7 +48,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
             }
 
             ISimEditorCacheMenu menuCache = this.editor.GetPlugin<ISimEditorCacheMenu>();
-            menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.FlowsheetEquation, (ICommand)null);
+            menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.FlowsheetEquation, null);
             AddSubMenu(menuCache, SimEditorResources.ShowName, FlowsheetEquationShowOptions.Name);
             AddSubMenu(menuCache, SimEditorResources.ShowFormula, FlowsheetEquationShowOptions.Formula);
             ContextMenuUtility.BuildMenu(menuItems, MenuType.ModeGroup, this.editor.GetPlugins<IModeStrategy>());

@@ -59,7 +59,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
 
             ISimEditorCacheMenu menuCache = this.editor.GetPlugin<ISimEditorCacheMenu>();
 
-            menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.VariableReference, (ICommand)null);
+            menuItems = ContextMenuUtility.GetMenuItem(menuCache, SimEditorResources.VariableReference, null);
 
             AddSubMenu(menuCache, SimEditorResources.ShowName, ShowOptions.Name);
             AddSubMenu(menuCache, SimEditorResources.ShowDescription, ShowOptions.Description);

@@ -142,7 +142,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             {
                 // GraphicalFlowsheet is referenced as "owner" for a locators parent.  We set that object to null.  Hence, we need to use the flowsheet
                 // to delete.
-				((ISimObject)editorViewModel.Flowsheet).RequestDeleteCollection(selectedItems, new Dictionary<string, string>());
+				editorViewModel.Flowsheet.RequestDeleteCollection(selectedItems, new Dictionary<string, string>());
             }
 
             // Resets the pseudo-selection so the next delete gesture starts from a fresh snapshot.

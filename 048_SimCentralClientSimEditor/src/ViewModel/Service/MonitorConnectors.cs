@@ -78,7 +78,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         {
             // A connector is drawn here only when the context accepts its ParentCanvas graphical
             // object.
-            return context.AreRelated(((IGraphicalContainer)connectorInstance).GetGraphicalObject("ParentCanvas"));
+            return context.AreRelated(connectorInstance.GetGraphicalObject("ParentCanvas"));
         }
 
         public void UnRegisterCollectionChangedEvents()
@@ -120,8 +120,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         {
             foreach (var connectorInstance in connectorInstances)
             {
-                var connector = ((IGraphicalContainer)connectorInstance).GetGraphicalObject("ParentCanvas");
-                ((INotifyPropertyChanged)connector).PropertyChanged += MoveBetweenFlowsheetIfRequired;
+                var connector = connectorInstance.GetGraphicalObject("ParentCanvas");
+                connector.PropertyChanged += MoveBetweenFlowsheetIfRequired;
             }
         }
 
@@ -129,8 +129,8 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         {
             foreach (var connectorInstance in connectorInstances)
             {
-                var connector = ((IGraphicalContainer)connectorInstance).GetGraphicalObject("ParentCanvas");
-                ((INotifyPropertyChanged)connector).PropertyChanged -= MoveBetweenFlowsheetIfRequired;
+                var connector = connectorInstance.GetGraphicalObject("ParentCanvas");
+                connector.PropertyChanged -= MoveBetweenFlowsheetIfRequired;
             }
         }
 

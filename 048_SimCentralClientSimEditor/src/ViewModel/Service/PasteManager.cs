@@ -70,12 +70,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             editorViewModel = viewModel;
             // The helper is obtained per flowsheet, so its paste count and positions are shared
             // state that other paste plug-ins on the same flowsheet may also read.
-            copyPasteHelper = Helper.CopyPasteHelper(((ISimulationEditorViewModel)editorViewModel).Flowsheet);
+            copyPasteHelper = Helper.CopyPasteHelper(editorViewModel.Flowsheet);
 
             PasteCommand = new DelegateCommand(PasteCopiedItems, CanExecutePaste);
             // Flowsheet is set last, so a throw inside Initialize can leave it unset while the
             // command already exists.
-            Flowsheet = ((ISimulationEditorViewModel)editorViewModel).Flowsheet;
+            Flowsheet = editorViewModel.Flowsheet;
         }
 
         public IList<IMenuItem> GetMenuConfiguration(MenuType menuType)

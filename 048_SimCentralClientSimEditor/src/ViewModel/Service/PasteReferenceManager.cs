@@ -55,7 +55,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
             Ixvoto.Utilities.Utilities.Extensions.ThrowIfNullArgument(viewModel, "viewModel");
 
             editorViewModel = viewModel;
-            copyPasteHelper = Helper.CopyPasteHelper(((ISimulationEditorViewModel)editorViewModel).Flowsheet);
+            copyPasteHelper = Helper.CopyPasteHelper(editorViewModel.Flowsheet);
 
             PasteReferenceCommand = new DelegateCommand(PasteCopiedItems, CanExecutePaste);
             Flowsheet = editorViewModel.Flowsheet;
@@ -93,7 +93,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         private void PasteCopiedItems(object args)
         {
             ClearSelectedNodes();
-            SelectedOnCreate.EnableFor(((ISimulationEditorViewModel)editorViewModel).Flowsheet.Sim);
+            SelectedOnCreate.EnableFor(editorViewModel.Flowsheet.Sim);
             InvokeFlowsheetPaste();
         }
 
@@ -122,7 +122,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         private void InvokeFlowsheetPaste()
         {
             Dictionary<string, double> doublesCollection = GetGraphicalDoublesForPaste();
-            string parentFlowsheetId = ((ISimulationEditorViewModel)editorViewModel).GraphicalFlowsheet != null ? editorViewModel.GraphicalFlowsheet.ObjectId.ToString(CultureInfo.InvariantCulture) : "0";
+            string parentFlowsheetId = editorViewModel.GraphicalFlowsheet != null ? editorViewModel.GraphicalFlowsheet.ObjectId.ToString(CultureInfo.InvariantCulture) : "0";
             Flowsheet.PasteReferences(doublesCollection, parentFlowsheetId);
         }
     }

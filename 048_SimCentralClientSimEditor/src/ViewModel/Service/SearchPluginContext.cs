@@ -117,12 +117,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service
         {
             // The context is created once for each flowsheet and then reused, so it can be shared
             // across editor canvases and plugin instances.
-            SearchPluginContext searchPluginContext = ((IDataExtension)mainFlowsheet).GetExtension<SearchPluginContext>();
+            SearchPluginContext searchPluginContext = mainFlowsheet.GetExtension<SearchPluginContext>();
 
             if (searchPluginContext == null)
             {
                 searchPluginContext = new SearchPluginContext();
-                ((IDataExtension)mainFlowsheet).AddExtension<SearchPluginContext>(searchPluginContext);
+                mainFlowsheet.AddExtension<SearchPluginContext>(searchPluginContext);
             }
 
             return searchPluginContext;

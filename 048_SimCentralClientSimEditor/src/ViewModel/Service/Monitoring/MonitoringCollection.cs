@@ -114,7 +114,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Monitoring
 			//I am putting this at MonitoringCollection level to have a consistent way of monitoring move to flowsheet for all graphical objects.
 			foreach (var instance in graphicalObjects)
 			{
-				((INotifyPropertyChanged)instance).PropertyChanged += MoveBetweenFlowsheetIfRequired;
+				instance.PropertyChanged += MoveBetweenFlowsheetIfRequired;
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.Monitoring
 		{
 			foreach (var instance in graphicalObjects)
 			{
-				((INotifyPropertyChanged)instance).PropertyChanged -= MoveBetweenFlowsheetIfRequired;
+				instance.PropertyChanged -= MoveBetweenFlowsheetIfRequired;
 			}
 		}
 

@@ -104,7 +104,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
         /// </summary>
         [DependsOn(nameof(ConfigurationBasis))]
  
-        public bool IsConnectionNamesEnabled => ((IThermoDiagramExtended)this.HeatCurve).ConfigurationBasis == ConfigurationBasis.IntervalBound;
+        public bool IsConnectionNamesEnabled => this.HeatCurve.ConfigurationBasis == ConfigurationBasis.IntervalBound;
 
         /// <summary>Gets a value indicating whether number of isobaric curves visibility is enabled.
         /// </summary>
@@ -127,7 +127,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
         {
             ConfigurationBasis result;
             Enum.TryParse(configurationBasis, true, out result);
-            if (((IThermoDiagramExtended)this.HeatCurve).ConfigurationBasis != result)
+            if (this.HeatCurve.ConfigurationBasis != result)
             {
                 // The enum is sent as its integer value.
                 SetServerProperty(nameof(IThermoDiagramExtended.ConfigurationBasis), (int)result);
@@ -142,7 +142,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service.ThermoDiagrams.HeatCurve
         /// <summary>Gets a value indicating whether the fluid report options is enabled.
         /// </summary>
         [DependsOn("CompositionBasis", "PlotData", nameof(Cardinality))]
-        public override bool IsFluidReportOptionsEnabled => ThermoDiagram.PlotData.HasValues && ((IThermoDiagramExtended)this.HeatCurve).CompositionBasis == Basis.Mole && this.HeatCurve.Cardinality == CurveCardinality.CompositionAndPressure;
+        public override bool IsFluidReportOptionsEnabled => ThermoDiagram.PlotData.HasValues && this.HeatCurve.CompositionBasis == Basis.Mole && this.HeatCurve.Cardinality == CurveCardinality.CompositionAndPressure;
 
         /// <summary>Property Changed Call back for mapped properties.
         /// </summary>
