@@ -82,12 +82,12 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
         // One command serves both directions; the parameter is true for upstream and false for
         // downstream, and CanNavigate disables an entry with no node to reach.
         DelegateCommand<bool?> command = new DelegateCommand<bool?>(new Action<bool?>(this.Navigate), new Predicate<bool?>(this.CanNavigate));
-        IMenuItem menuItem1 = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateUpstream, command);
-        menuItem1.CommandParameter = true;
-        this.menuItems.AddMenuItem(menuItem1);
-        IMenuItem menuItem2 = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateDownstream, command);
-        menuItem2.CommandParameter = false;
-        this.menuItems.AddMenuItem(menuItem2);
+        IMenuItem upstreamItem = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateUpstream, command);
+        upstreamItem.CommandParameter = true;
+        this.menuItems.AddMenuItem(upstreamItem);
+        IMenuItem downstreamItem = ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.NavigateDownstream, command);
+        downstreamItem.CommandParameter = false;
+        this.menuItems.AddMenuItem(downstreamItem);
       }
       this.menuItems.AddMenuItem(ContextMenuUtility.GetMenuItem(plugin, SimEditorResources.BrowseInSimManager, new DelegateCommand(new Action(this.BrowseInSimManager), () => true)));
       // The source model is looked up once, while the menu is built; the two predicates below
