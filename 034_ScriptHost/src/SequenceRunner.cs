@@ -149,7 +149,7 @@ namespace ScriptHost
 
             // The set drops a repeated directory, e.g. when the current directory is the bin
             // folder, so each is searched once.
-            var refDirs = (List<string>)(new HashSet<string>
+            var refDirs = (new HashSet<string>
             {
                 sequenceDirPath,
                 Common.GetBinDirectory(),
