@@ -1,4 +1,4 @@
-// Stand-in for the native entry points that the C++/CLI LMAccessWrapper (021_RemoteTDM) calls
+// Stand-in for the native entry points that the C++/CLI LMAccessWrapper (RemoteTDM) calls
 // through its Module1 class: the LM library's start-up and its catalog of bank types, and the C
 // runtime's malloc/free.
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for the native headers of the LM component library (LibMaint, LibFile, LibSearch,
 // ILMBankDef, Key) and of the thermo servers (MTServer, MTGUI, Modular_Flash, Modular_Thermo) that
-// the C++/CLI LMAccessWrapper (021_RemoteTDM) was compiled against. The native objects are opaque:
+// the C++/CLI LMAccessWrapper (RemoteTDM) was compiled against. The native objects are opaque:
 // the wrapper's LibMaint and LibFile pointers are handles to the library store's open libraries
 // (see LMAccessWrapper), and its thermo server pointers stay null.
 

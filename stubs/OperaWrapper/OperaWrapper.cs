@@ -1,4 +1,4 @@
-// Stand-in for the Opera optimizer: the C++/CLI wrapper OperaWrapper.dll (025_vc keeps only its fields)
+// Stand-in for the Opera optimizer: the C++/CLI wrapper OperaWrapper.dll (the folder OperaWrapper/ keeps only its fields)
 // over the native NLP solver SLV.NLPSolver_OPERA, which can't be had here. It optimizes on the feasible
 // path only: every point is solved through the helper, the objective's slope to each independent variable
 // is taken by a small difference, and the variables move up or down their slopes by their trust bounds,

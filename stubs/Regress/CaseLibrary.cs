@@ -1,5 +1,5 @@
 // Stand-in for the regression engine's case storage (Regress library, pRGLib) that
-// RGAccessWrapper (091_part) drives: regression cases, each with named data sets, calculation
+// RGAccessWrapper (ZaldeLinTools) drives: regression cases, each with named data sets, calculation
 // options, scenarios and method slates, every one holding its fields by key. Cases are kept in a
 // case library file beside the primary component library, rewritten after every change. The
 // engine's numerics and catalogs are not here: see Engine.

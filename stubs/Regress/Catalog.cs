@@ -1,5 +1,5 @@
 // Stand-in for the regression engine's catalog of data-set types and variables (Regress
-// library, GetDataSetupFixedArr), which RGAccessWrapper (091_part) hands to TDM: the two data
+// library, GetDataSetupFixedArr), which RGAccessWrapper (ZaldeLinTools) hands to TDM: the two data
 // types TDM's data-set control names (Equil, equilibrium data; TDepProp, temperature-dependent
 // property data) and their variables, with the variable ids TDM's CalcOption.e_DSVARS uses and
 // the unit classes of the units-of-measure server.

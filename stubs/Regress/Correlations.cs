@@ -1,5 +1,5 @@
 // Stand-in for the regression engine's evaluation of a temperature-dependent correlation
-// (Regress library, GetCalcTDepCorrelation), which RGAccessWrapper (091_part) hands on: the
+// (Regress library, GetCalcTDepCorrelation), which RGAccessWrapper (ZaldeLinTools) hands on: the
 // library equation forms that TDM's code names, each with its DIPPR equivalent (DipprInfo in
 // TDMAccess): 1 the polynomial (DIPPR 100), 20 the extended Kirchhoff form (101), 19 (102),
 // 46 (104), 16 the Rackett form (105), 15 the Watson form (106), 17 the Aly-Lee enthalpy (107

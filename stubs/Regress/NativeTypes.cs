@@ -1,5 +1,5 @@
 // Stand-in for the native regression engine (Regress library, pRGLib) that RGAccessWrapper
-// (091_part) drives: the opaque engine objects and the data-set variable ids the wrapper names.
+// (ZaldeLinTools) drives: the opaque engine objects and the data-set variable ids the wrapper names.
 namespace Regress
 {
     /// <summary>Native regression server object (opaque).</summary>

@@ -3,7 +3,7 @@
  * calls, with only the entry points the project's code calls (the scope's initialise and shut
  * down, and what the phase envelope calls through ThermoAccessNativeWrapper: load a fluid from
  * XML, a pure component's constants, ln(fugacity coefficients), dew and bubble temperatures).
- * Built with gcc into libSCThermoAccess.so by 085_SolutionEngine/SolutionEngine.csproj; Mono finds
+ * Built with gcc into libSCThermoAccess.so by SolutionEngine/SolutionEngine.csproj; Mono finds
  * it beside SolutionEngine.dll for "SCThermoAccess.dll".
  *
  * The fluid is the server's fluid XML with the component constants in it (stubs/IdealFluid):

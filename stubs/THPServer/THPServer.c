@@ -3,7 +3,7 @@
  * 090's ThermoAccess calls, with only the entry points the project's code calls (ThermoAccess's
  * load and release, Root, FluidStateType, FluidState), and kernel32's LoadLibrary, which
  * ThermoAccess calls to load the server. Built with gcc into libTHPServer.so by
- * 090_Thermo/ThermoServer.csproj; ThermoServer.dll.config maps the DLL names to it under Mono.
+ * ThermoServer/ThermoServer.csproj; ThermoServer.dll.config maps the DLL names to it under Mono.
  *
  * A fluid-state type is made from the fluid the server hands over in the "config=" parameter
  * (stubs/IdealFluid: component constants from the fluid, a petroleum component's characterised

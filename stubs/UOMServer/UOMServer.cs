@@ -1,5 +1,5 @@
 // Stand-in for the units-of-measure COM server (IUOMServer/IUOMSlates/IUOMUnits/IUOMClasses)
-// that UOMWrapper (091_part) drives: the unit classes and units that TDM names, conversions
+// that UOMWrapper (ZaldeLinTools) drives: the unit classes and units that TDM names, conversions
 // between them, the master slates (English, Metric, SI and the internal MTInternal slate) and
 // user slates derived from them. One server serves the whole process, as the COM server did.
 using System;

@@ -135,7 +135,7 @@ namespace SimCentral.Client.DataServices.Tests
 
                 // The library manager's import: a library file, named by the file.
                 var file = Path.Combine(Path.GetTempPath(), "Pumps" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".libx");
-                var standard = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48", "DataFiles", "Product", "Library", "process.libx");
+                var standard = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "SimCentral.Server.ConsoleServiceHost", "bin", "Debug", "net48", "DataFiles", "Product", "Library", "process.libx");
                 File.WriteAllText(file, File.ReadAllText(standard).Replace("<Name>process</Name>", "<Name>" + Path.GetFileNameWithoutExtension(file) + "</Name>"));
                 try
                 {

@@ -123,7 +123,7 @@ namespace SimCentral.Server.FrontEnd.Tests
 
         /// <summary>The server program's build output.</summary>
         internal static string Output { get; } = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..",
-            "059_SimCentralServerConsoleServiceHo", "bin", "Debug", "net48"));
+            "SimCentral.Server.ConsoleServiceHost", "bin", "Debug", "net48"));
 
         /// <summary>The standard libraries the program ships (XML), which an installer puts in the repository.</summary>
         internal static string StandardLibraries => Path.Combine(Output, "DataFiles", "Product", "Library");
