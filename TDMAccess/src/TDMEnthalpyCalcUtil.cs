@@ -240,7 +240,7 @@ namespace TDMAccess
                     }
 				
 					// Without latent heat data, element 0 of the vapour coefficients is left as it
-					// was passed in, yet the method still returns true.
+					// was passed in, and the result is that of the liquid and vapour evaluations.
 					if(isHVapDataAvailable)
 					{
 						eqnSol.PROPUNIT	  = (int)hvapObjData.PROPUNIT;

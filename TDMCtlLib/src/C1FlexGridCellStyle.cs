@@ -53,8 +53,7 @@ namespace TDMCtlLib
             //avoid null style for a new group insert - see the setting of dataset value
             CellStyle cs =  _grd.GetCellStyle(row, col);
             Color backColor;
-            CellStyleType csType;
-            if (!this.GetBackColor(out backColor, out csType))
+            if (!this.GetBackColor(out backColor, out _))
                 this.GetBackColor(CellStyleType.EDITABLE, out backColor);
             
             if (cs!= null && cs.Name != null)

@@ -261,12 +261,9 @@ namespace TDMCtlLib
                     {
                         File.Delete(filePath);
                     }
-                    if (!SOURCENODEDATA.Path.Equals(TARGETNODEDATA.Path))
+                    if (!(SOURCENODEDATA.IsSystemOrCorpLib))
                     {
-                        if (!(SOURCENODEDATA.IsSystemOrCorpLib))
-                        {
-                            tdmUtils.CopyFileFromOrigToTemp(SOURCENODEDATA, ldmCommTerm);
-                        }
+                        tdmUtils.CopyFileFromOrigToTemp(SOURCENODEDATA, ldmCommTerm);
                     }
                 }
                 else
@@ -703,7 +700,6 @@ namespace TDMCtlLib
                 for (int compIndex2 = 0; compIndex2 < dataLength; compIndex2++)
                 {
 
-                    confirmationResult = DialogResult.OK;
                     for (int compIndex1 = 0; compIndex1 < dataLength; compIndex1++)
                     {
                         confirmationResult = DialogResult.OK;

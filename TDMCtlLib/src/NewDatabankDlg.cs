@@ -178,8 +178,8 @@ namespace TDMCtlLib
 			if(tb_DBName.Text.Trim().Length < 9)
 			{
 				// Names are checked against the characters invalid in a file name.
-				char[] invPath = System.IO.Path.GetInvalidFileNameChars();
-				if (tb_DBName.Text.Trim().IndexOfAny(invPath) != -1)
+				char[] invFileNameChars = System.IO.Path.GetInvalidFileNameChars();
+				if (tb_DBName.Text.Trim().IndexOfAny(invFileNameChars) != -1)
 				{
 					MessageBox.Show("The databank name :'" + tb_DBName.Text.Trim() + "' contains invalid characters",
 						"Invalid DataBank Name",MessageBoxButtons.OK, MessageBoxIcon.Hand);

@@ -128,8 +128,8 @@ namespace TDMCtlLib
 			if(tb_DBName.Text.Trim().Length < 9)
 			{
 				// Characters invalid in a file name are rejected here.
-				char [] ch_InvalidPathChars = Path.GetInvalidFileNameChars();
-				if(tb_DBName.Text.Trim().IndexOfAny(ch_InvalidPathChars) != -1)
+				char [] ch_InvalidFileNameChars = Path.GetInvalidFileNameChars();
+				if(tb_DBName.Text.Trim().IndexOfAny(ch_InvalidFileNameChars) != -1)
 				{
 					MessageBox.Show("The databank name :'" + tb_DBName.Text.Trim() 
 						+ "' contains invalid characters","Invalid DataBank Name",

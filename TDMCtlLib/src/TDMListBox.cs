@@ -47,14 +47,14 @@ namespace TDMCtlLib
 					0, 0, this.Width - 6, this.Height - 6);
 		}
 
-		protected override void Dispose(bool disposing)
+		protected override void OnHandleDestroyed(EventArgs e)
 		{
-			if(disposing && gr != null)
+			if(gr != null)
 			{
 				gr.Dispose();
 				gr = null;
 			}
-			base.Dispose(disposing);
+			base.OnHandleDestroyed(e);
 		}
 	}
 }

@@ -190,11 +190,6 @@ namespace TDMCtlLib
 
                 ucd.COMPXMLFILEPATH = strCompFile;
 				ucd.ShowDialog() ;
-				if(ucd.DialogResult != DialogResult.OK)
-				{
-					ucd.Dispose() ;
-					return ;
-				}
 			
 				if(ucd.DialogResult == DialogResult.OK)
 				{
@@ -243,6 +238,8 @@ namespace TDMCtlLib
                     }
 					listView1.EndUpdate() ;
 				}
+				else
+					ucd.Dispose() ;
 			}
 			else
 			{

@@ -27,7 +27,6 @@ public partial class TDMMainForm : System.Windows.Forms.UserControl
             groupBox13.Visible = false;
             diagTempDepProp.Text = "";
 
-            bRestoreDefBtn = false;
             if ((sender.GetType() == typeof(Button)) && ((Button)sender).Text.Equals("Restore Default"))
             { //restore default btn clicked. hence get default data from MasterLib
                 bRestoreDefBtn = true;

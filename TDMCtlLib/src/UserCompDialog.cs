@@ -527,10 +527,8 @@ namespace TDMCtlLib
 						return ;
 					}
 				}
-				{
-					bool isValidAliases=GuiValidateAliases(this,AliasBox) ;
-					if(!isValidAliases) return ;
-				}
+				bool isValidAliases=GuiValidateAliases(this,AliasBox) ;
+				if(!isValidAliases) return ;
 			    this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 				// In UPDATE mode the component name is read back from the XML file so an unchanged
 				// name can skip the duplicate-name checks below.

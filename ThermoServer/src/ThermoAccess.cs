@@ -1783,6 +1783,7 @@ namespace Thermo
                     "THPServer.dll",
                                 #endif
                 EntryPoint = "THPAssay_GenerateSimulatedAssayCurve")]
+            [return: MarshalAs(UnmanagedType.U1)]
             public static extern bool THPAssay_GenerateSimulatedAssayCurve(
                 [MarshalAs(UnmanagedType.SysInt)] IntPtr assayPtr);
 

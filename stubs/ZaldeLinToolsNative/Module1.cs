@@ -1,4 +1,4 @@
-// Stand-in for the native entry points that the C++/CLI module of ZaldeLinTools (ZaldeLinTools) calls
+// Stand-in for the native entry points that the C++/CLI module of ZaldeLinTools calls
 // through its Module1 class: the Windows calls (CoUninitialize, FreeLibrary), the native component
 // list, and the prediction tool library (PDNFiles), which can't be had here. The prediction tool
 // reports that it is not available.

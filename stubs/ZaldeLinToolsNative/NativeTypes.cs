@@ -1,4 +1,4 @@
-// Stand-in for the native headers that the C++/CLI wrapper assembly ZaldeLinTools (ZaldeLinTools) was
+// Stand-in for the native headers that the C++/CLI wrapper assembly ZaldeLinTools was
 // compiled against: the opaque native objects its wrappers hold pointers to, and the enumerations
 // of the Modular_Thermo, LM and regression libraries that its data maps name. The native objects
 // carry no state here; the wrappers keep their pointers null.

@@ -311,91 +311,79 @@ namespace SolutionEngine.Tests
         }
 
         /// <summary>
-        /// A model with more than one overspecified block, the solver setting InitializeOption, and
-        /// a derivative check that meets a NaN derivative.
+        /// A FlatModel whose solver diagnostic setting InitializeOption is given.
         /// </summary>
-        public class OverSpecifiedBlocksAndSolverSettings
+        private sealed class InitializeOptionModel : FlatModel, IModelNameTable
         {
-            static OverSpecifiedBlocksAndSolverSettings()
+            public int InitializeOption { get; set; }
+
+            public new int GetSolverDiagnosticAttributeInt(string attribute) => attribute == "InitializeOption" ? InitializeOption : 0;
+        }
+
+        /// <summary>
+        /// The one-equation block of a SquareSet, u = 3 fixed.
+        /// </summary>
+        private static T SquareModel<T>(T model, SquareSet set) where T : FlatModel
+        {
+            model.AddVariable("u", 3.0, isFixed: true);
+            model.AddVariable("v", 1.0, isFixed: false);
+            var variableMap = new Dictionary<string, ISolnVariable> { { "u", new SolnVariable("u", 3.0) }, { "v", new SolnVariable("v", 1.0) } };
+            var container = new ExternalEquationSetContainer("Sq", "Square", set, variableMap) { ExternalVariableIndex = new[] { 0, 1 } };
+            model.Add("Sq.R", container.ExternalEquations[0], new[] { 0, 1 });
+            model.FinishCreating();
+            return model;
+        }
+
+        [Fact]
+        public void BlocksThatReadAnyOverSpecifiedBlockAreNotSolvedAndTheAdviceCountsTheFixedVariables()
+        {
+            // x has three equations and one fixed variable, p, to free; the torn block t1, t2
+            // can't back-calculate u and v, which wv reads.
+            var model = new FlatModel();
+            model.AddVariable("p", 1.0, isFixed: true);
+            foreach (var name in new[] { "x", "z", "u", "v", "w" })
             {
-                MefBootstrap.TryInitialize(new[] { typeof(LinearSolverFactory).Assembly });
+                model.AddVariable(name, 1.0, isFixed: false);
             }
 
-            /// <summary>
-            /// A FlatModel whose solver diagnostic setting InitializeOption is given.
-            /// </summary>
-            private sealed class InitializeOptionModel : FlatModel, IModelNameTable
-            {
-                public int InitializeOption { get; set; }
+            model.AddEquation("x1", "x = p");
+            model.AddEquation("x2", "x = 2*p");
+            model.AddEquation("x3", "x = 3*p");
+            model.AddEquation("zx", "z = x + 1");
+            model.AddEquation("t1", "u = tear(v) + p");
+            model.AddEquation("t2", "u = 2*tear(v)");
+            model.AddEquation("wv", "w = v + u");
+            model.FinishCreating();
 
-                public new int GetSolverDiagnosticAttributeInt(string attribute) => attribute == "InitializeOption" ? InitializeOption : 0;
-            }
+            var results = new EquationAnalyzer(model).AnalyzerResults;
+            Assert.Equal(2, results.OverSpecified.Count);
+            Assert.Equal(new[] { "wv", "zx" }, results.DependsOnOverSpecified.Select(b => model.GetEquationName(b.Equations[0])).OrderBy(n => n));
+            Assert.Empty(results.Solvable);
+            Assert.Contains("Unspecify 1 of the following variables and remove 1 of the following equations", results.ToStringRecipe());
+        }
 
-            /// <summary>
-            /// The one-equation block of a SquareSet, u = 3 fixed.
-            /// </summary>
-            private static T SquareModel<T>(T model, SquareSet set) where T : FlatModel
-            {
-                model.AddVariable("u", 3.0, isFixed: true);
-                model.AddVariable("v", 1.0, isFixed: false);
-                var variableMap = new Dictionary<string, ISolnVariable> { { "u", new SolnVariable("u", 3.0) }, { "v", new SolnVariable("v", 1.0) } };
-                var container = new ExternalEquationSetContainer("Sq", "Square", set, variableMap) { ExternalVariableIndex = new[] { 0, 1 } };
-                model.Add("Sq.R", container.ExternalEquations[0], new[] { 0, 1 });
-                model.FinishCreating();
-                return model;
-            }
+        [Fact]
+        public void ANegativeInitializeOptionInitializesOnlyTheBlocksOfThatSize()
+        {
+            var model = SquareModel(new InitializeOptionModel(), new SquareSet());
+            var system = new EquationAnalyzer(model).AnalyzerResults.Solvable[0].GetEquationSystem();
 
-            [Fact]
-            public void BlocksThatReadAnyOverSpecifiedBlockAreNotSolvedAndTheAdviceCountsTheFixedVariables()
-            {
-                // x has three equations and one fixed variable, p, to free; the torn block t1, t2
-                // can't back-calculate u and v, which wv reads.
-                var model = new FlatModel();
-                model.AddVariable("p", 1.0, isFixed: true);
-                foreach (var name in new[] { "x", "z", "u", "v", "w" })
-                {
-                    model.AddVariable(name, 1.0, isFixed: false);
-                }
+            model.InitializeOption = -2;
+            Assert.False(system.PreSolve(forceInitialize: true));
+            model.InitializeOption = -1;
+            Assert.True(system.PreSolve(forceInitialize: true));
+        }
 
-                model.AddEquation("x1", "x = p");
-                model.AddEquation("x2", "x = 2*p");
-                model.AddEquation("x3", "x = 3*p");
-                model.AddEquation("zx", "z = x + 1");
-                model.AddEquation("t1", "u = tear(v) + p");
-                model.AddEquation("t2", "u = 2*tear(v)");
-                model.AddEquation("wv", "w = v + u");
-                model.FinishCreating();
+        [Fact]
+        public void DerivativeCheckListsANaNDerivative()
+        {
+            var model = SquareModel(new FlatModel(), new SquareSet { NaNSlope = true });
+            var blocks = new EquationAnalyzer(model).AnalyzerResults.Solvable;
+            Assert.True(new SystemSolver(blocks, model.Logger, new SolverFactory(), false, model).Solve(), model.Log);
 
-                var results = new EquationAnalyzer(model).AnalyzerResults;
-                Assert.Equal(2, results.OverSpecified.Count);
-                Assert.Equal(new[] { "wv", "zx" }, results.DependsOnOverSpecified.Select(b => model.GetEquationName(b.Equations[0])).OrderBy(n => n));
-                Assert.Empty(results.Solvable);
-                Assert.Contains("Unspecify 1 of the following variables and remove 1 of the following equations", results.ToStringRecipe());
-            }
-
-            [Fact]
-            public void ANegativeInitializeOptionInitializesOnlyTheBlocksOfThatSize()
-            {
-                var model = SquareModel(new InitializeOptionModel(), new SquareSet());
-                var system = new EquationAnalyzer(model).AnalyzerResults.Solvable[0].GetEquationSystem();
-
-                model.InitializeOption = -2;
-                Assert.False(system.PreSolve(forceInitialize: true));
-                model.InitializeOption = -1;
-                Assert.True(system.PreSolve(forceInitialize: true));
-            }
-
-            [Fact]
-            public void DerivativeCheckListsANaNDerivative()
-            {
-                var model = SquareModel(new FlatModel(), new SquareSet { NaNSlope = true });
-                var blocks = new EquationAnalyzer(model).AnalyzerResults.Solvable;
-                Assert.True(new SystemSolver(blocks, model.Logger, new SolverFactory(), false, model).Solve(), model.Log);
-
-                DerivativeChecker.RunDerivativeCheck(blocks, 1, false);
-                var row = Assert.Single(model.Log.Split('\n'), l => l.Contains("Sq.R"));
-                Assert.Equal("NaN", row.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Last());
-            }
+            DerivativeChecker.RunDerivativeCheck(blocks, 1, false);
+            var row = Assert.Single(model.Log.Split('\n'), l => l.Contains("Sq.R"));
+            Assert.Equal("NaN", row.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries).Last());
         }
     }
 }

@@ -62,10 +62,11 @@ namespace SolutionEngine.Tests
             }
         }
 
-        [Fact]
-        public void HeatCurveOfABinaryMixture()
+        /// <summary>
+        /// The stream S1: a fluid state of the thermo server for benzene and toluene, its T, P and z fixed.
+        /// </summary>
+        private static FlatModel BenzeneTolueneStream()
         {
-            // The stream S1: a fluid state of the thermo server, its T, P and z fixed.
             var root = ComponentProperties.InitializeClass(string.Empty);
             Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + TestFluids.BenzeneToluene }, out var type));
             Assert.Equal(Severity.None, type.CreateEquationSet("S1", out var state));
@@ -90,6 +91,13 @@ namespace SolutionEngine.Tests
             }
 
             model.FinishCreating();
+            return model;
+        }
+
+        [Fact]
+        public void HeatCurveOfABinaryMixture()
+        {
+            var model = BenzeneTolueneStream();
             var spec = XElement.Parse("<HCurveSpec><Input><Composition>0.5 0.5</Composition><MW>78.11 92.14</MW><PC>4895 4108</PC><TC>562.05 591.75</TC>" +
                                       "<Points>14</Points><CompositionBasis>Mole</CompositionBasis><TotalMassFlowRate>85.125</TotalMassFlowRate>" +
                                       "<TotalMolarFlowRate>1</TotalMolarFlowRate><TemperatureUom>K</TemperatureUom><PressureUom>kPa</PressureUom>" +
@@ -138,29 +146,7 @@ namespace SolutionEngine.Tests
         [Fact]
         public void FlowRatesFollowTheSkippedLiquid1CriticalColumns()
         {
-            var root = ComponentProperties.InitializeClass(string.Empty);
-            Assert.Equal(Severity.None, root.CreateEquationSetType(string.Empty, new[] { "config=" + TestFluids.BenzeneToluene }, out var type));
-            Assert.Equal(Severity.None, type.CreateEquationSet("S1", out var state));
-            var start = new double[state.VariableCount];
-            state.GetAllVariableValues(start);
-            var model = new FlatModel();
-            var variableMap = new Dictionary<string, ISolnVariable>();
-            for (int i = 0; i < state.VariableCount; i++)
-            {
-                string name = state.VariableNames[i];
-                model.AddVariable("S1." + name, start[i], name == "T" || name == "P" || name.StartsWith("z[", StringComparison.Ordinal));
-                variableMap[name] = new SolnVariable("S1." + name, start[i]);
-            }
-
-            var container = new ExternalEquationSetContainer("S1", "FluidState", state, variableMap);
-            container.ExternalVariableIndex = state.VariableNames.Select(n => model.VariableNameToIndex["S1." + n]).ToArray();
-            foreach (var equation in container.ExternalEquations)
-            {
-                state.GetVariableIncidence(equation.EquationIndex, out var incidence);
-                model.Add(equation.Name, equation, incidence.Select(i => container.ExternalVariableIndex[i]).ToArray());
-            }
-
-            model.FinishCreating();
+            var model = BenzeneTolueneStream();
             var spec = XElement.Parse("<HCurveSpec><Input><Composition>0.5 0.5</Composition><MW>78.11 92.14</MW><PC>4895 4108</PC><TC>562.05 591.75</TC>" +
                                       "<Points>14</Points><CompositionBasis>Mole</CompositionBasis><TotalMassFlowRate>85.125</TotalMassFlowRate>" +
                                       "<TotalMolarFlowRate>1</TotalMolarFlowRate><TemperatureUom>K</TemperatureUom><PressureUom>kPa</PressureUom>" +

@@ -139,10 +139,7 @@ public partial class TDMMainFormTests
             Assert.Equal(UOMServ.instance().convert(190.56, "temp", "K", unit), sheet.GetRow(2).GetCell(1).NumericCellValue, 6);
         }
     }
-}
 
-public partial class TDMMainFormTests
-{
     [Fact]
     public void DeleteBlanksTheCellsSelectedUpward()
     {

@@ -250,10 +250,7 @@ public partial class TDMMainFormTests : IDisposable
         LMDataAccess.instance(path, 0).getBinaryData("KIJ", "NRTL", "C1", new[] { "C2" }, out data);
         Assert.Equal(new[] { 150.0 }, (double[])((ArrayList)((ArrayList)data)[0])[0]);
     }
-}
 
-public partial class TDMMainFormTests
-{
     [Fact]
     public void EachPlottedPropertyKeepsItsOwnChart()
     {

@@ -1766,7 +1766,7 @@ namespace SimCentral.Client.DataServices.DataAccess
                         LogUtilities.LogInfo("Command: IConfig Request.");
                         LogUtilities.LogDebug("AddCommand({0}, IConfigRequest", result);
 
-                        // The result code, cast to int, serves as the command handle, and the
+                        // The result code serves as the command handle, and the
                         // callback reports that same number to OnUpdateUnitOfWork.
                         AddCommand(result.resultCodeField,
                             _ =>

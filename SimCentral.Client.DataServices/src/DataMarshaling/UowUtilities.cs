@@ -3,7 +3,6 @@ namespace SimCentral.Client.DataServices.DataMarshaling
     using Ixvoto.Utilities;
     using NextGenServices.Proxy.ISimSessionService.SimSessionService;
     using NextGenServices.Contract.ISimSessionService.Messages;
-    using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
     using System;
     using System.Collections.Generic;
@@ -59,8 +58,7 @@ namespace SimCentral.Client.DataServices.DataMarshaling
         /// <returns></returns>
         public static ItemMsg CreateItemMsg(ISimObject simObject)
         {
-            // The name comes from ConnModelName for connection models. Any other object must be an
-            // IContainerObject, or the cast throws InvalidCastException.
+            // The name comes from ConnModelName for connection models, else from Name.
             var item = new ItemMsg { ObjectId = simObject.ObjectId };
 
             // Use ConnModelName instead of Name for SimConnection

@@ -10,7 +10,6 @@ using Ixvoto.Utilities.Utilities;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
@@ -1151,8 +1150,7 @@ namespace SimCentral.Client.DataServices.DataModel
         {
             if (ServerFactory.ClientDataModel != null)
             {
-                // Sim must be an IContainerObject or the cast throws. Null is returned when
-                // ClientDataModel is not set.
+                // Null is returned when ClientDataModel is not set.
                 var msg = await ServerFactory.ClientDataAccess.GetVariablesForSpecSet(Sim.Name, specSet).ConfigureAwait(false);
                 return msg;
             }

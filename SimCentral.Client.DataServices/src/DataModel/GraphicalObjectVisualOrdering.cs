@@ -1,4 +1,3 @@
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -22,8 +21,6 @@ namespace SimCentral.Client.DataServices.DataModel
          if (xFid != yFid)
             return string.Compare(xFid, yFid, StringComparison.OrdinalIgnoreCase);
 
-         // Anything that is not IPlaceable must be an IContainerObject, otherwise the cast throws
-         // InvalidCastException.
          var xName = x is IPlaceable xMe ? xMe.PlacableName : x.Name;
          var yName = y is IPlaceable yMe ? yMe.PlacableName : y.Name;
          return string.Compare(xName, yName, StringComparison.OrdinalIgnoreCase);

@@ -1,7 +1,6 @@
 using Ixvoto.Utilities;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using NextGenServices.Contract.ISimSessionService.Messages;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using System.Collections.Generic;
 using System.Linq;

@@ -314,7 +314,7 @@ namespace SimCentral.Client.DataServices.DataModel
                 }
 
                 // Runs for every entry, so ErrorMessage ends up as the tooltip of the last error
-                // in the list. The cast requires each entry to implement IErrorWarningInfo.
+                // in the list.
                 this.ErrorMessage = error.Tooltip;
             }
         }

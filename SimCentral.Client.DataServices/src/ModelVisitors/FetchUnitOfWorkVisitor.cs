@@ -1,12 +1,10 @@
-using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.DataServices.ModelVisitors
 {
     /// <summary>
-    /// Fetches the unit of work for each visited object through the client data access, which must
-    /// implement IUnitOfWorkDataAccess or the cast throws.
+    /// Fetches the unit of work for each visited object through the client data access.
     /// </summary>
     public class FetchUnitOfWorkVisitor : IModelChildVisitor
     {

@@ -1,7 +1,6 @@
 namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 {
     using System;
-    using System.Collections;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Runtime;

@@ -168,8 +168,8 @@ namespace SimCentral.Client.SimEditor.View
             }
             else if (selection is ISimConnectorViewModel connector)
             {
-                // The graphical object is looked up under the key "ParentCanvas", and the chained
-                // casts throw if the connector does not implement those interfaces.
+                // The graphical object is looked up under the key "ParentCanvas", and the cast throws
+                // if it is not an IConnectorGraphicalObject.
                 var connectorGraphicalObj = (IConnectorGraphicalObject)connector.Connector.GetGraphicalObject("ParentCanvas");
                 graphInfo.BringIntoCenter(new Rect(connectorGraphicalObj.StartPointPositionX, connectorGraphicalObj.StartPointPositionY, DefaultPortWidth, DefaultPortHeight));
             }

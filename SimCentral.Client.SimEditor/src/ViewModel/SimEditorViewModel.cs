@@ -5,7 +5,6 @@ using Ixvoto.Utilities.Messaging;
 using Ixvoto.Utilities.NotificationObjects;
 using static Ixvoto.Utilities.Utilities.Extensions;
 using Ixvoto.Utilities.ViewModel;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper;
 using SimCentral.Client.IUIServices;

@@ -7,7 +7,6 @@ using System.Windows;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataMarshaling;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using Syncfusion.UI.Xaml.Diagram;
 

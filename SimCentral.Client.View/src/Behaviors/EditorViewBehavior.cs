@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ixvoto.Utilities;
 using Microsoft.Xaml.Behaviors;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.FluidEditor;
@@ -111,8 +110,6 @@ namespace SimCentral.Client.View.Behaviors
             {
                 currentFluidEditorViewModel.AddFluidTypeListeners();
                 AddFluidTemplateChildrenListeners(currentFluidEditorViewModel);
-                // FluidType is cast to IContainerObject for Name and to ISimObject for
-                // PrimaryKeyInfo, so it must implement both interfaces or the cast throws.
                 currentFluidEditorViewModel.Name = currentFluidEditorViewModel.FluidType.Name;
                 currentFluidEditorViewModel.ModelType =
                     currentFluidEditorViewModel.FluidType.PrimaryKeyInfo.FullName;

@@ -205,10 +205,6 @@ namespace SimCentral.Client.ViewModel.ElevatedReference
       /// </summary>
       public int ElementSequenceId { get; }
 
-      /// <summary>
-      /// These group properties require the elevated reference to implement IGroupable; otherwise
-      /// the cast throws.
-      /// </summary>
       [DependsOn(nameof(IGroupable.ModelGroupSequenceId))]
       public int ModelGroupSequenceId => this.elevatedReference.ModelGroupSequenceId;
       [DependsOn(nameof(IGroupable.ModelGroupDescription))]

@@ -15,7 +15,6 @@ using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Filters;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;

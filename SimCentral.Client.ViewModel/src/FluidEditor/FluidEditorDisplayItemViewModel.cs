@@ -289,7 +289,6 @@ namespace SimCentral.Client.ViewModel.FluidEditor
           return false;
         }
 
-        // The cast throws if the display item does not also implement ISimObject.
         var owner = this.FluidDisplayItem.Owner;
         if (!(owner is IFluidType fluidType))
         {

@@ -4,7 +4,6 @@ using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Editors;
 using SimCentral.Client.ViewModel.ModelEditor;
 using Ixvoto.Utilities;
-using ISimObject = SimCentral.Client.DataServices.Interfaces.ISimObject;
 
 namespace SimCentral.Client.ViewModel.GridEventHelpers
 {

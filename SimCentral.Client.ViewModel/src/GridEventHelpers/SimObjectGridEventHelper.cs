@@ -3,7 +3,6 @@ using Infragistics.Windows.DataPresenter.Events;
 using Ixvoto.Utilities;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Helpers;

@@ -12,7 +12,6 @@ using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using Ixvoto.Utilities.ViewModel.Helpers;
 using Ixvoto.Utilities.ViewModel.PropertyInspector;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared;

@@ -157,7 +157,6 @@ namespace SimCentral.Client.ViewModel.Scenarios
         /// <returns>SimObjectCollection of IScenario</returns>
         protected override SimObjectCollection<IScenario> GetEntities()
         {
-            // The as cast yields null if Scenarios is not a SimObjectCollection.
             return ActiveSimulation.Scenarios;
         }
 

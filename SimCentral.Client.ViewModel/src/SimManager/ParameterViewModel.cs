@@ -18,7 +18,6 @@ using SimCentral.Client.ViewModel.Parameters;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;

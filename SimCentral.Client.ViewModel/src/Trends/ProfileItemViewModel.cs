@@ -182,9 +182,6 @@ namespace SimCentral.Client.ViewModel.Trends
         {
             get
             {
-                // This is a hard cast, so it throws InvalidCastException if ProfileItem is not an
-                // IPlotPointSeries. PlotPointSeries uses "as" instead and yields null in that
-                // case.
                 return ProfileItem.FlippedAxis;
             }
 

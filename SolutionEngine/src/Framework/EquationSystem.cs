@@ -2233,8 +2233,7 @@ namespace SolutionEngine.Framework
                 if (jacobian[i].IsInfinityOrNan() || Math.Abs(jacobian[i]) > 1E50)
                 {
                     var name = this.NameTable.GetEquationName(globalEquationIndex);
-                    var varIndex = this.AssignedVariables[this.DerivativeIndexes[eqnIndexForModelBlock][i]];
-                    var varName = this.NameTable.GetVariableName(varIndex);
+                    var varName = this.GetVariableName(eqnIndexForModelBlock, i);
                     this.Logger.AppendLog(StringUtilities.FormatWith("Error in CheckExternallyCalculatedValues:  Derivative of  {0}  with respect to  {1} = {2}.", name, varName, jacobian[i]), null, true);
                 }
             }

@@ -905,7 +905,7 @@ namespace SolutionEngine.SolutionEngine
                 {
                     if (!CalculateBVLEDiagram(name, solnSimulation.Analyzable, curveResults, systemSolver, "Dew Point"))
                     {
-                        // Curves 0 and 1 and any gamma-x curve are cleared. Index 2 is the shared
+                        // Curves 0 and 1 and the gamma-x curve, if there is one, are cleared. Index 2 is the shared
                         // x = y curve and must keep its points.
                         for (var i = 0; i <= 1; i++)
                         {

@@ -125,7 +125,8 @@ namespace SolutionEngine.SolutionEngine
 
         /// <summary>
         /// Compares signs only. Opposite signs give "2:_Signs_differ"; a zero on either side gives
-        /// "1:_StepOrRamp?", for example 0 against 3.5; matching nonzero signs give "0".
+        /// "1:_StepOrRamp?", for example 0 against 3.5; matching nonzero signs give "0"; a NaN on either
+        /// side gives "NaN".
         /// </summary>
         public static string ClassifyDerivativeMismatch(double analyticalDerivative, double finiteDifferenceDerivative)
         {

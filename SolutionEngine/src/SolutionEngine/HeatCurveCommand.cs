@@ -74,7 +74,7 @@ namespace SolutionEngine.SolutionEngine
         };
 
         /// <summary>
-        /// Unlike the other single-phase lists, this one reuses the liquid1 keys, the same keys as
+        /// Like the liquid2 list, this one reuses its phase's keys: the liquid1 keys, the same keys as
         /// TransportPropsL1.
         /// </summary>
         public static readonly IReadOnlyList<(string id, string displayNameWithSymbol, string varType)> TransportPropsSinglePhaseLiquid1 =

@@ -791,12 +791,11 @@ namespace SolutionEngine.SolutionEngine
             i += numCratProps;
          }
 
-         bool lle = MayHaveTwoLiquids;
          if (phaseFractions[2] > tolerance)
          {
             i = AddCriticalPropertiesToReport(name, analyzable, curveResult, i, LiquidPhaseType.Liquid1, phaseFractions[2]);
          }
-         else if (lle)
+         else if (MayHaveTwoLiquids)
          {
             i += numCratProps;
          }
@@ -805,7 +804,7 @@ namespace SolutionEngine.SolutionEngine
          {
             i = AddCriticalPropertiesToReport(name, analyzable, curveResult, i, LiquidPhaseType.Liquid2, phaseFractions[3]);
          }
-         else if (lle)
+         else if (MayHaveTwoLiquids)
          {
             i += numCratProps;
          }
@@ -1651,9 +1650,9 @@ namespace SolutionEngine.SolutionEngine
          i = InsertCriticalPropertiesToCurveResults(name, analyzable, curveResult, phaseChangeInterval, phaseChangeCounter, i, 
                                                     availableLiquidPhaseProperties[basisIndex], liqFrac);
          i = InsertL1L2PhaseCriticalPropertiesToCurveResults(name, analyzable, curveResult, phaseChangeInterval, phaseChangeCounter, 1, i,
-                                                             availableLiquid1PhaseProperties[basisIndex], phaseFractions[2]);
+                                                             phaseFractions[2]);
          i = InsertL1L2PhaseCriticalPropertiesToCurveResults(name, analyzable, curveResult, phaseChangeInterval, phaseChangeCounter, 2, i,
-                                                             availableLiquid2PhaseProperties[basisIndex], phaseFractions[3]);
+                                                             phaseFractions[3]);
          #endregion
 
          if (ReportOption.HasFlag(ReportOptions.Phase) && !double.IsNaN(totalFlowRate[(int)Basis.Mass]))
@@ -1748,7 +1747,7 @@ namespace SolutionEngine.SolutionEngine
       }
 
       private int InsertL1L2PhaseCriticalPropertiesToCurveResults(string name, IAnalyzable analyzable, ICurveResult curveResult,
-                                                                  int phaseChangeInterval, int phaseChangeCounter, int L1orL2, int i, IReadOnlyCollection<(string id, string displayNameWithSymbol, string varType)> availablePhaseProperties,
+                                                                  int phaseChangeInterval, int phaseChangeCounter, int L1orL2, int i,
                                                                   double phaseFraction)
       {
          if (MayHaveTwoLiquids)
@@ -2184,7 +2183,6 @@ namespace SolutionEngine.SolutionEngine
       {
          // A null phase is treated as possibly two-liquid, so liquid1 and liquid2 critical items
          // are added.
-         bool lle = MayHaveTwoLiquids;
 
          // Bulk liquid critical items are added for any fluid that is not pure vapor.
          if (fluidPhase == null || !fluidPhase.Equals("Vapor", StringComparison.Ordinal))
@@ -2198,7 +2196,7 @@ namespace SolutionEngine.SolutionEngine
             }
          }
 
-         if (lle)
+         if (MayHaveTwoLiquids)
          {
             foreach ((_, string displayNameWithSymbol, string varType) in HeatCurvePropertiesDefinition.CriticalProperties)
             {

@@ -225,11 +225,7 @@ namespace SolutionEngine.SolutionEngine
 
         public void CopyTo(ISolnVariable[] array, int arrayIndex)
         {
-            // The loop copies every variable, placing the first one at arrayIndex in the target.
-            for (int i = 0; i < this.variables.Count; i++)
-            {
-                array[arrayIndex + i] = this.variables[i];
-            }
+            this.variables.CopyTo(array, arrayIndex);
         }
 
         public ISolnVariable GetVariableFromFlattenedIndex(int flattenedIndex)

@@ -6,7 +6,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 
     using Ixvoto.Utilities;
 
-    using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.DataModel.ThermoDiagrams;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;

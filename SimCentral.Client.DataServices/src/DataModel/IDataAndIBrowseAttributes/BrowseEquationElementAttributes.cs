@@ -9,7 +9,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
     using Ixvoto.Utilities.IBrowse;
     using static Ixvoto.Utilities.Logging.LogUtilities;
 
-    using SimCentral.Client.DataServices.DataModel.Abstract;
     using SimCentral.Client.DataServices.Interfaces;
     using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
     using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;

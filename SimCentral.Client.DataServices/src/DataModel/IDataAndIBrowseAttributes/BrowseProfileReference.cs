@@ -102,7 +102,7 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             var profileReferenceObjectId = entityParser.GetPropertyValue<int>("ObjectKey");
             var ownerObjectKey = entityParser.GetPropertyValue<long>("OwnerObjectKey");
             IProfile profile = parent.Profiles.FirstOrDefault(a => a.ObjectId == ownerObjectKey);
-            // Removal looks the object up by key, cast to long, unlike add and update, which look
+            // Removal looks the object up by key (widened to long), unlike add and update, which look
             // it up by name; a missing profile yields null and nothing is removed.
             IGraphicalObject graphicalObjectToBeDeleted = profile?.GraphicalObjects.GetSimObject(profileReferenceObjectId);
 

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Ixvoto.Utilities.Utilities;
 using Newtonsoft.Json.Linq;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;

@@ -1,6 +1,5 @@
 namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
 {
-    using Abstract;
     using Interfaces;
     using Ixvoto.Utilities.IBrowse;
     using Ixvoto.Utilities.Logging;
@@ -28,8 +27,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        // The casts assume parent implements IContainerObject; otherwise the timer
-                        // label throws InvalidCastException before any item is handled.
                         using (var timer = LogUtilities.DiagCommunication.Measure.Block($"{parent.Name}", "NotifyCollectionChangedAction.Add"))
                         {
                             this.PreAdd(parent);

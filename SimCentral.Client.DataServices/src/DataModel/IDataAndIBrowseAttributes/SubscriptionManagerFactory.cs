@@ -21,8 +21,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// <inheritdoc cref="ISubscriptionManagerFactory.CreateSubscriptionManager{T}"/>
         public IInternalSubscriptionManager<T> CreateSubscriptionManager<T>(long queueSize, ulong sampleInterval, double pollingPeriod)
         {
-            // This cast requires the shared IDataClient to also implement IDataClientV2Operation;
-            // if it does not, InvalidCastException is thrown.
             var manager = new SubscriptionManager<T>(ServerFactory.ClientDataAccess.IDataClient);
             manager.Create(queueSize, sampleInterval, pollingPeriod);
             return manager;

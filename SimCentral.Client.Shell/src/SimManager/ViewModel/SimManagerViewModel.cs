@@ -10,7 +10,6 @@ using Ixvoto.Utilities;
 using Ixvoto.Utilities.IBrowse;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;

@@ -66,7 +66,7 @@ namespace SimCentral.Client.SimEditor.Table.Service
 
         private void OpenPane(object obj)
         {
-            // The selected object must be both an ITable and an IStaticTable, or the casts throw.
+            // The selected object must be an ITable, or the cast throws.
             var table = (ITable)this.editor.GetSelectedItems().First().SimObject;
             table.SendRequestToServerToFetchTableData();
             // The name "StaticTable" must match the BasePaneExport name on StaticTablePane.

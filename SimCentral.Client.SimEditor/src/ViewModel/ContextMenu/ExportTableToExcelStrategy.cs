@@ -7,7 +7,6 @@ using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.Env;
 using Ixvoto.Utilities.ViewModel;
 using Ixvoto.Utilities.ViewModel.Async;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
 using SimCentral.Client.SimEditor.Interfaces;

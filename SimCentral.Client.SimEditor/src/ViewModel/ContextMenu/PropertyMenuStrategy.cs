@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using System.Windows.Input;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Shared.Interfaces;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
-using System.Windows.Input;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
@@ -82,11 +81,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     {
       // Connectors whose resolved model has an empty FullModelType are dropped, because
       // GetModelType is given only non-empty type strings.
-      return selectedModels.Where<ISimConnectorViewModel>(a =>
-      {
-        IModel model = a.Connector;
-        return !string.IsNullOrEmpty(model.Resolve().FullModelType);
-      }).GroupBy<ISimConnectorViewModel, string>(a => ExtensionMethods.GetModelType(a.Connector.Resolve().FullModelType)).ToList<IGrouping<string, ISimConnectorViewModel>>();
+      return selectedModels.Where<ISimConnectorViewModel>(a => !string.IsNullOrEmpty(a.Connector.Resolve().FullModelType)).GroupBy<ISimConnectorViewModel, string>(a => ExtensionMethods.GetModelType(a.Connector.Resolve().FullModelType)).ToList<IGrouping<string, ISimConnectorViewModel>>();
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
-using System.Windows.Input;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.Helpers;
 using SimCentral.Client.DataServices.Interfaces;

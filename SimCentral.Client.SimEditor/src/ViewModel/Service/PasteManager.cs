@@ -13,7 +13,6 @@ using SimCentral.Client.DataServices.Extensions;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared;
 using SimCentral.Client.Shared.Helpers;
-using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.View;
 using SimCentral.Client.SimEditor.ViewModel.ContextMenu;

@@ -15,7 +15,6 @@ using SimCentral.Client.SimEditor.ViewModel.ContextMenu;
 using System.Globalization;
 using Syncfusion.UI.Xaml.Diagram;
 using SimCentral.Client.Shared.Helpers;
-using SimCentral.Client.Shared.Interfaces;
 
 namespace SimCentral.Client.SimEditor.ViewModel.Service
 {

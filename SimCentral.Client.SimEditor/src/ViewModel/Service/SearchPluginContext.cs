@@ -1,4 +1,3 @@
-using Ixvoto.Utilities.DependencyContainer;
 using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.DataServices.Interfaces;

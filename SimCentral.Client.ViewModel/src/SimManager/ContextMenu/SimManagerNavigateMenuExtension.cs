@@ -82,8 +82,7 @@ namespace SimCentral.Client.ViewModel.SimManager.ContextMenu
 
             if (flowsheet != null)
             {
-                // Adds one entry per graphical occurrence of the model, in visual order. This
-                // assumes every non-flowsheet model is a graphical container.
+                // Adds one entry per graphical occurrence of the model, in visual order.
                 foreach (var reference in model.GraphicalObjects.OrderBy(a => a, GraphicalObjectVisualOrdering.Instance))
                 {
                     // References hold the owning flowsheet id as an invariant-culture string, so
