@@ -115,7 +115,7 @@ namespace Melnovo.Connect.Sdk.Authentication
         }
 
         /// <summary>
-        /// Here the audience string itself is both the requested audience and the cache key, and
+        /// Here the audience string is the requested audience and, with the scopes, the cache key;
         /// scopes are passed through unchanged as a space-separated string.
         /// </summary>
         public async Task<string> GetAccessTokenAsync(string audience, string scopes)
@@ -133,9 +133,10 @@ namespace Melnovo.Connect.Sdk.Authentication
 
             _logger.LogDebug($"GetAccessTokenAsync for client {_options.ClientId}, audience - {audience}, scopes - {scopes}");
 
-            // Shares the cache with the audience-id overload, so an audience value equal to an
-            // audience id reuses that token even if its scopes differ.
-            if (!_tokenCache.Valid(audience))
+            // The key joins audience and scopes with a line break, so it stays apart from the
+            // audience ids and from other scopes for the same audience.
+            var cacheKey = audience + "\n" + scopes;
+            if (!_tokenCache.Valid(cacheKey))
             {
                 _logger.LogDebug($"GetAccessTokenAsync access token cache not valid for {_options.ClientId}");
                 // By making getting/refreshing the credentials serialized, if there is a flood of threads 
@@ -145,7 +146,7 @@ namespace Melnovo.Connect.Sdk.Authentication
                 try
                 {
                     // re-evaluate validity once the thread has obtained the semaphore, the prior threads may have already refreshed the tokens
-                    if (!_tokenCache.Valid(audience))
+                    if (!_tokenCache.Valid(cacheKey))
                     {
                         _logger.LogDebug($"GetAccessTokenAsync inside Semaphore access token cache not valid for {_options.ClientId}");
 	
@@ -166,7 +167,7 @@ namespace Melnovo.Connect.Sdk.Authentication
                             _logger.LogDebug($"GetAccessTokenAsync get access token using client credentials for {_options.ClientId}");
 		                    TokenResponse tokenResponse = await _oidcProtocolHandler.RequestClientCredentialsTokenAsync(request);
 							var value = ConnectionTokenFactory.Create(tokenResponse);
-		                    _tokenCache.Set(value, audience);
+		                    _tokenCache.Set(value, cacheKey);
 
                             _logger.LogInformation($"GetAccessTokenAsync successfully got access token for client {_options.ClientId}");
 						}
@@ -178,7 +179,7 @@ namespace Melnovo.Connect.Sdk.Authentication
                 }
             }
 
-            return _tokenCache.Get(audience).AccessToken;
+            return _tokenCache.Get(cacheKey).AccessToken;
         }
 
         public async Task<string> GetAuthorizationHeaderAsync()

@@ -46,6 +46,27 @@ namespace Melnovo.Connect.Sdk.Authentication.Tests
         }
 
         [Fact]
+        public async Task ServiceToServiceTokensForAnAudienceAreCachedPerScopes()
+        {
+            var options = new AuthenticationOptions
+            {
+                Authority = _identityProvider.Authority,
+                ClientId = "service-tests",
+                ClientSecret = "service-secret",
+                AdditionalAudiences = new Dictionary<string, string> { ["am"] = "https://am.connect.example" }
+            };
+            var connection = new ServiceToServiceConnection(options, new HttpClient(), new DefaultConnectionTokenCache(), new DefaultConnectLogger());
+
+            await connection.GetAccessTokenAsync("am");
+            var readToken = new JwtSecurityToken(await connection.GetAccessTokenAsync("am", "read"));
+            var writeToken = new JwtSecurityToken(await connection.GetAccessTokenAsync("am", "write"));
+
+            Assert.Equal("am", readToken.Audiences.Single());
+            Assert.Equal("read", readToken.Claims.Single(c => c.Type == "scope").Value);
+            Assert.Equal("write", writeToken.Claims.Single(c => c.Type == "scope").Value);
+        }
+
+        [Fact]
         public async Task ARefreshTokenConnectionRenewsTheStoredSession()
         {
             var storage = new UserProfileRefreshTokenStorage("batch-tests");
