@@ -10,8 +10,8 @@ namespace RegressCtlLib
 {
 	/// <summary>
 	/// Edits the fitted parameters of one component pair: the fixed flag, the initial estimate and
-	/// the bounds. Every cell edit is written into the scenario in memory, but only Apply stores
-	/// it.
+	/// the bounds. Cell edits stay in the dialog until Apply writes them into the scenario and
+	/// stores it; Cancel drops them.
 	/// </summary>
 	public class DetailedParamDlg : System.Windows.Forms.Form
 	{
@@ -30,6 +30,7 @@ namespace RegressCtlLib
 		private RGScenario rgScenario;
 		private CalcOption calcOption;
 		private RGScenarioBinParams paramToParse;
+		private RGScenarioBinParams editedParams;
 		private string compi;
 		private string compj;
 
@@ -285,7 +286,7 @@ namespace RegressCtlLib
 
 		private void detParamGrid_AfterEdit(object sender, C1.Win.C1FlexGrid.RowColEventArgs e)
 		{
-			// The whole pair is rebuilt on every edit, so Cancel leaves earlier edits in
+			// The whole pair is rebuilt on every edit and kept until Apply sets it in
 			// rgScenario.
 			ParseRegParamGrid();
 		}
@@ -328,18 +329,21 @@ namespace RegressCtlLib
 				regParams.Add(p);
 			}
 
-			// create and update the rgScenario
+			// create the pair
 			rgScenarioParam.CompiNm = compi;
 			rgScenarioParam.CompjNm = compj;
 			rgScenarioParam.Params = regParams;
 
-			// set the parameters in the rgscenario object
-			rgScenario.SetBinParams(rgScenarioParam);
+			// keep the parameters until Apply sets them in the rgscenario object
+			editedParams = rgScenarioParam;
 		}
 
 		private void btnApply_Click(object sender, System.EventArgs e)
 		{
 			RGDataAccess rgAccess = RGDataAccess.getInstance();
+
+			if (editedParams != null)
+				rgScenario.SetBinParams(editedParams);
 
 			// Apply stores the scenario's whole RegParams list, not only this pair.
 			int caseID = rgAccess.getRegressCaseId(rgScenario.CaseNm);

@@ -376,6 +376,24 @@ public partial class TDMJobsTests : IDisposable
     }
 
     [Fact]
+    public void DetailedParametersEditedAndCancelledAreNotKeptInTheScenario()
+    {
+        RGScenarioParam a12 = new RGScenarioParam { ParamNm = "A12", InitialValue = 1.0, LoBound = -1.5e+35, UpBound = -1.5e+35 };
+        RGScenarioBinParams pair = new RGScenarioBinParams { CompiNm = "C1", CompjNm = "C2", Params = new ArrayList { a12 } };
+        RGScenario scenario = new RGScenario { CaseNm = "VLE", ScenarioNm = "SC1" };
+        scenario.RegParams.Add(pair);
+        RegressCtlLib.DetailedParamDlg dlg = new RegressCtlLib.DetailedParamDlg(scenario, null) { Compi = "C1", Compj = "C2" };
+        dlg.Show();
+        C1.Win.C1FlexGrid.C1FlexGrid grid = Field<C1.Win.C1FlexGrid.C1FlexGrid>(dlg, "detParamGrid");
+        grid[1, 2] = "2.5";
+        Call(dlg, "detParamGrid_AfterEdit", grid, new C1.Win.C1FlexGrid.RowColEventArgs(1, 2));
+        Call(dlg, "btnCancel_Click", dlg, EventArgs.Empty);
+
+        Assert.Same(pair, scenario.RegParams.Cast<object>().Single());
+        Assert.Equal(1.0, a12.InitialValue);
+    }
+
+    [Fact]
     public void DechemaFileIsImportedIntoANewCase()
     {
         Session(TdmXml(), form =>
