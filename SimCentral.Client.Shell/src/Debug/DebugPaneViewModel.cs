@@ -146,8 +146,9 @@ namespace SimCentral.Client.Shell.Debug
         {
             get
             {
-                // Unlike the title, this assumes a selected simulation and throws when there is
-                // none.
+                // With no selected simulation there is no server activity to show.
+                if (mainLayoutViewModel.SelectedSimViewModel == null)
+                    return string.Empty;
                 var api = mainLayoutViewModel.SelectedSimViewModel.RelatedSimulation.GetExtension<IServerActivitiesIDataConsumer>();
                 // Invariant culture keeps the progress numbers in the same format whatever the
                 // user's locale.
