@@ -7,6 +7,7 @@ using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.Instances;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.Shared.Utilities;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.ViewModel;
@@ -86,6 +87,38 @@ namespace SimCentral.Client.SimEditor.Tests
             Assert.Equal(("Connector", "Pump1.Out", "Valve1.In"), (created["Implementation"], created["FromPort"], created["ToPort"]));
             Assert.Empty(editor.Object.Connectors);
             manager.ItemAddedCommand.Execute(((INodePort)from).Node);
+        }
+
+        /// <summary>
+        /// A finished draw the utilities give no connector info for (from a port whose type has a connection model
+        /// configured) creates nothing and only takes the drawn connector off the canvas.
+        /// </summary>
+        [Fact]
+        public void AConnectorDrawnWithoutConnectorInfoIsOnlyTakenOffTheCanvas()
+        {
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.OpenSims).Returns(new ObservableCollection<ISimulation>());
+            var access = new Mock<IClientDataAccess>();
+            access.Setup(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>())).Returns(Task.CompletedTask);
+            ServerFactory.Register(access.Object, model.Object);
+            var simulation = new Simulation("Sim1", 7, model.Object);
+            simulation.ConnectionModels.Add(new ConnectionModelConfiguration(simulation, "Fluid", "ConnectionModel") { PortName = "Fluid", ConfiguredModel = "Pipe" });
+            var pump = new Model(new Flowsheet(simulation, "Main"), "Pump1");
+            var canvas = new GraphicalObject(pump, "ParentCanvas");
+            pump.GraphicalObjects.Add(canvas);
+            var port = new PortInstance(pump, "Out") { FullModelType = "Sim:Sim1.Models.Fluid" };
+            pump.PortInstances.Add(port);
+            IPort from = new SimPortViewModel(port, new ModelReferenceViewModel(canvas, null, null, null, null));
+            var drawn = Mock.Of<IConnector>(c => c.SourcePort == from);
+            var editor = new Mock<ISimulationEditorDiagramViewModel>();
+            editor.SetupGet(e => e.Connectors).Returns(new ObservableRangeCollection<IConnector> { drawn });
+            var manager = new ConnectionManager(Mock.Of<IDiagramConnectorUtilities>());
+            manager.Initialize(null, editor.Object);
+
+            manager.ObjectDrawnCommand.Execute(new ObjectDrawnEventArgs { Item = drawn, State = DragState.Completed });
+
+            Assert.Empty(editor.Object.Connectors);
+            editor.VerifyGet(e => e.Flowsheet, Times.Never());
         }
     }
 }

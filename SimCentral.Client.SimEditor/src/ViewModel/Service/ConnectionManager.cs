@@ -89,11 +89,9 @@ namespace SimCentral.Client.SimEditor.ViewModel.Service {
 
             var connectorInfo = this.connectorUtilities.GetConnectorInfo(connector);
 
-            // Runs before the null check on connectorInfo, so a null info with a resolved model
-            // configuration would fail here.
-            GetConnectionModelConfigurationInfo(connector, connectorInfo);
-
             if (connectorInfo != null) {
+                GetConnectionModelConfigurationInfo(connector, connectorInfo);
+
                 if (attachedViewModel.GraphicalFlowsheet != null) {
                     // The owning flowsheet id is written with invariant culture so the text does
                     // not depend on the user's locale.
