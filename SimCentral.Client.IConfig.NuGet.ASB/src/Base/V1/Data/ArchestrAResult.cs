@@ -209,7 +209,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="result">
         /// An <see cref="ArchestrAResult"/>.
         /// </param>
-        public static void Concatenate(this ArchestrAResult target, ArchestrAResult result)
+        public static void Concatenate(this ref ArchestrAResult target, ArchestrAResult result)
         {
             if (!result.Success)
             {
@@ -282,9 +282,9 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="arguments">
         /// Any format arguments.
         /// </param>
-        public static void AddSuccessMessage(this ArchestrAResult target, string message, params object[] arguments)
+        public static void AddSuccessMessage(this ref ArchestrAResult target, string message, params object[] arguments)
         {
-            AddSuccessMessage(target, FormatMessage(message, arguments));
+            AddSuccessMessage(ref target, FormatMessage(message, arguments));
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="message">
         /// The success message.
         /// </param>
-        public static void AddSuccessMessage(this ArchestrAResult target, string message)
+        public static void AddSuccessMessage(this ref ArchestrAResult target, string message)
         {
             if (!string.IsNullOrEmpty(message))
             {
@@ -323,9 +323,9 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="arguments">
         /// Any format arguments.
         /// </param>
-        public static void AddInformationMessage(this ArchestrAResult target, string message, params object[] arguments)
+        public static void AddInformationMessage(this ref ArchestrAResult target, string message, params object[] arguments)
         {
-            AddInformationMessage(target, FormatMessage(message, arguments));
+            AddInformationMessage(ref target, FormatMessage(message, arguments));
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="message">
         /// The information message.
         /// </param>
-        public static void AddInformationMessage(this ArchestrAResult target, string message)
+        public static void AddInformationMessage(this ref ArchestrAResult target, string message)
         {
             if (!string.IsNullOrEmpty(message))
             {
@@ -364,9 +364,9 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="arguments">
         /// Any format arguments.
         /// </param>
-        public static void AddErrorMessage(this ArchestrAResult target, string message, params object[] arguments)
+        public static void AddErrorMessage(this ref ArchestrAResult target, string message, params object[] arguments)
         {
-            AddErrorMessage(target, FormatMessage(message, arguments));
+            AddErrorMessage(ref target, FormatMessage(message, arguments));
         }
 
         /// <summary>
@@ -378,7 +378,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="message">
         /// The error message.
         /// </param>
-        public static void AddErrorMessage(this ArchestrAResult target, string message)
+        public static void AddErrorMessage(this ref ArchestrAResult target, string message)
         {
             if (!string.IsNullOrEmpty(message))
             {
@@ -402,7 +402,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="messages">
         /// A collection of error messages.
         /// </param>
-        public static void AddErrorMessage(this ArchestrAResult target, IEnumerable<string> messages)
+        public static void AddErrorMessage(this ref ArchestrAResult target, IEnumerable<string> messages)
         {
             if (messages != null)
             {
@@ -433,12 +433,12 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// Any format arguments.
         /// </param>
         public static void AddException(
-            this ArchestrAResult target,
+            this ref ArchestrAResult target,
             Exception exception,
             string message,
             params object[] arguments)
         {
-            AddException(target, exception, FormatMessage(message, arguments));
+            AddException(ref target, exception, FormatMessage(message, arguments));
         }
 
         /// <summary>
@@ -454,12 +454,12 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// The error message for the exception.
         /// </param>
         public static void AddException(
-            this ArchestrAResult target,
+            this ref ArchestrAResult target,
             Exception exception,
             string message)
         {
-            AddErrorMessage(target, message);
-            AddException(target, exception);
+            AddErrorMessage(ref target, message);
+            AddException(ref target, exception);
         }
 
         /// <summary>
@@ -471,14 +471,14 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="exception">
         /// The exception.
         /// </param>
-        public static void AddException(this ArchestrAResult target, Exception exception)
+        public static void AddException(this ref ArchestrAResult target, Exception exception)
         {
             if (exception != null)
             {
                 if (ApplicationSettings.CollectStackTracesInResult)
                 {
                     AddErrorMessage(
-                        target,
+                        ref target,
                         "<Exception><Message>{0}</Message><Source>{1}</Source><StackTrace>{2}</StackTrace></Exception>",
                         exception.Message,
                         exception.Source,
@@ -486,10 +486,10 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
                 }
                 else
                 {
-                    AddErrorMessage(target, exception.Message);
+                    AddErrorMessage(ref target, exception.Message);
                 }
 
-                AddException(target, exception.InnerException);
+                AddException(ref target, exception.InnerException);
             }
         }
         #endregion

@@ -79,7 +79,7 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Base.V1.Data
         /// <param name="ValueType">
         /// The value type.
         /// </param>
-        public static void AddExtension(this ArchestrAResult Result, string Name, object Value, ResultVariantDataType ValueType)
+        public static void AddExtension(this ref ArchestrAResult Result, string Name, object Value, ResultVariantDataType ValueType)
         {
             // Get current extensions
             NamedValue[] Extensions = null;
