@@ -120,7 +120,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
                 V1a.PublicKey servicePublicKeyV1;
                 V1a.AuthenticationData serviceAuthenticationDataV1;
                 var v1Result = this.V1InnerProxy.Connect(connectionId, consumerPublicKeyV1, out servicePublicKeyV1, out serviceAuthenticationDataV1, out connectionLifetime);
-                result.Concatenate(v1Result.SerializedCopy<ArchestrAResult>());
+                result.Concatenate(v1Result.ConvertToV3());
                 servicePublicKey = servicePublicKeyV1.SerializedCopy<PublicKey>();
                 serviceAuthenticationData = serviceAuthenticationDataV1.SerializedCopy<AuthenticationData>();
             }
@@ -135,7 +135,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         {
             System.IAsyncResult result = null;
 
-            result = this.V3InnerProxy.BeginConnect(connectionId,solutionName,securityToken,consumerPublicKey,cryptographicConfiguration, callback, asyncState);
+            if (this.V3InnerProxy != null)
+                result = this.V3InnerProxy.BeginConnect(connectionId,solutionName,securityToken,consumerPublicKey,cryptographicConfiguration, callback, asyncState);
+            else if (this.V1InnerProxy != null)
+                result = this.V1InnerProxy.BeginConnect(connectionId, consumerPublicKey.SerializedCopy<V1a.PublicKey>(), callback, asyncState);
 
             return result;
         }
@@ -146,14 +149,33 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult EndConnect(System.IAsyncResult result, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.PublicKey servicePublicKey, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData serviceAuthenticationData, out string connectionLifetime)
         {
             var arachestrAResult = ArchestrAResult.Create(null);
-            
-            arachestrAResult.Concatenate(this.V3InnerProxy.EndConnect(result, out servicePublicKey, out serviceAuthenticationData, out connectionLifetime));
+
+            servicePublicKey = null;
+            serviceAuthenticationData = null;
+            connectionLifetime = string.Empty;
+
+            if (this.V3InnerProxy != null)
+            {
+                arachestrAResult.Concatenate(this.V3InnerProxy.EndConnect(result, out servicePublicKey, out serviceAuthenticationData, out connectionLifetime));
+            }
+            else if (this.V1InnerProxy != null)
+            {
+                V1a.PublicKey servicePublicKeyV1;
+                V1a.AuthenticationData serviceAuthenticationDataV1;
+                arachestrAResult.Concatenate(this.V1InnerProxy.EndConnect(result, out servicePublicKeyV1, out serviceAuthenticationDataV1, out connectionLifetime).ConvertToV3());
+                servicePublicKey = servicePublicKeyV1.SerializedCopy<PublicKey>();
+                serviceAuthenticationData = serviceAuthenticationDataV1.SerializedCopy<AuthenticationData>();
+            }
             return arachestrAResult;
         }
         
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult AuthenticateMe(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData consumerAuthenticationData)
         {
-            return this.V3InnerProxy.AuthenticateMe(consumerAuthenticationData);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.AuthenticateMe(consumerAuthenticationData);
+            if (this.V1InnerProxy != null)
+                this.V1InnerProxy.AuthenticateMe(consumerAuthenticationData.SerializedCopy<V1a.AuthenticationData>());
+            return ArchestrAResult.Create(null);
         }
         
         ///<summary>
@@ -161,7 +183,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public System.IAsyncResult BeginAuthenticateMe(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData consumerAuthenticationData, System.AsyncCallback callback, object asyncState)
         {
-            return this.V3InnerProxy.BeginAuthenticateMe(consumerAuthenticationData, callback, asyncState);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.BeginAuthenticateMe(consumerAuthenticationData, callback, asyncState);
+            return this.V1InnerProxy?.BeginAuthenticateMe(consumerAuthenticationData.SerializedCopy<V1a.AuthenticationData>(), callback, asyncState);
         }
         
         ///<summary>
@@ -169,14 +193,32 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult EndAuthenticateMe(System.IAsyncResult result)
         {
-            return this.V3InnerProxy.EndAuthenticateMe(result);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.EndAuthenticateMe(result);
+            this.V1InnerProxy?.EndAuthenticateMe(result);
+            return ArchestrAResult.Create(null);
         }
         
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult Renew(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData consumerAuthenticationData, System.Guid newConnectionId, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.PublicKey newConsumerPublicKey, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.CryptographicConfiguration cryptographicConfiguration, out string newConnectionLifetime, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.PublicKey newServicePublicKey, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData newServiceAuthenticationData)
         {
             var arachestrAResult = ArchestrAResult.Create(null);
-            
-            arachestrAResult.Concatenate(this.V3InnerProxy.Renew(consumerAuthenticationData,newConnectionId,newConsumerPublicKey,cryptographicConfiguration, out newConnectionLifetime, out newServicePublicKey, out newServiceAuthenticationData));
+
+            newConnectionLifetime = string.Empty;
+            newServicePublicKey = null;
+            newServiceAuthenticationData = null;
+
+            if (this.V3InnerProxy != null)
+            {
+                arachestrAResult.Concatenate(this.V3InnerProxy.Renew(consumerAuthenticationData,newConnectionId,newConsumerPublicKey,cryptographicConfiguration, out newConnectionLifetime, out newServicePublicKey, out newServiceAuthenticationData));
+            }
+            else if (this.V1InnerProxy != null)
+            {
+                V1a.PublicKey newServicePublicKeyV1;
+                V1a.AuthenticationData newServiceAuthenticationDataV1;
+                arachestrAResult.Concatenate(this.V1InnerProxy.Renew(consumerAuthenticationData.SerializedCopy<V1a.AuthenticationData>(), newConnectionId, newConsumerPublicKey.SerializedCopy<V1a.PublicKey>(), out newConnectionLifetime, out newServicePublicKeyV1, out newServiceAuthenticationDataV1).ConvertToV3());
+                newServicePublicKey = newServicePublicKeyV1.SerializedCopy<PublicKey>();
+                newServiceAuthenticationData = newServiceAuthenticationDataV1.SerializedCopy<AuthenticationData>();
+            }
             return arachestrAResult;
         }
         
@@ -185,7 +227,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public System.IAsyncResult BeginRenew(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData consumerAuthenticationData, System.Guid newConnectionId, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.PublicKey newConsumerPublicKey, SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.CryptographicConfiguration cryptographicConfiguration, System.AsyncCallback callback, object asyncState)
         {
-            return this.V3InnerProxy.BeginRenew(consumerAuthenticationData, newConnectionId, newConsumerPublicKey, cryptographicConfiguration, callback, asyncState);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.BeginRenew(consumerAuthenticationData, newConnectionId, newConsumerPublicKey, cryptographicConfiguration, callback, asyncState);
+            return this.V1InnerProxy?.BeginRenew(consumerAuthenticationData.SerializedCopy<V1a.AuthenticationData>(), newConnectionId, newConsumerPublicKey.SerializedCopy<V1a.PublicKey>(), callback, asyncState);
         }
         
         ///<summary>
@@ -194,8 +238,23 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult EndRenew(System.IAsyncResult result, out string newConnectionLifetime, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.PublicKey newServicePublicKey, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData newServiceAuthenticationData)
         {
             var arachestrAResults = ArchestrAResult.Create(null);
-            
-            arachestrAResults.Concatenate(this.V3InnerProxy.EndRenew(result, out newConnectionLifetime, out newServicePublicKey, out newServiceAuthenticationData));
+
+            newConnectionLifetime = string.Empty;
+            newServicePublicKey = null;
+            newServiceAuthenticationData = null;
+
+            if (this.V3InnerProxy != null)
+            {
+                arachestrAResults.Concatenate(this.V3InnerProxy.EndRenew(result, out newConnectionLifetime, out newServicePublicKey, out newServiceAuthenticationData));
+            }
+            else if (this.V1InnerProxy != null)
+            {
+                V1a.PublicKey newServicePublicKeyV1;
+                V1a.AuthenticationData newServiceAuthenticationDataV1;
+                arachestrAResults.Concatenate(this.V1InnerProxy.EndRenew(result, out newConnectionLifetime, out newServicePublicKeyV1, out newServiceAuthenticationDataV1).ConvertToV3());
+                newServicePublicKey = newServicePublicKeyV1.SerializedCopy<PublicKey>();
+                newServiceAuthenticationData = newServiceAuthenticationDataV1.SerializedCopy<AuthenticationData>();
+            }
             return arachestrAResults;
         }
         
@@ -203,7 +262,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         {
             var result = ArchestrAResult.Create(null);
 
-            result.Concatenate(this.V3InnerProxy.GetStatusItems(out items));
+            items = null;
+            if (this.V3InnerProxy != null)
+                result.Concatenate(this.V3InnerProxy.GetStatusItems(out items));
             
             return result;
         }
@@ -213,7 +274,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public System.IAsyncResult BeginGetStatusItems(System.AsyncCallback callback, object asyncState)
         {
-            return this.V3InnerProxy.BeginGetStatusItems(callback, asyncState);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.BeginGetStatusItems(callback, asyncState);
+            return new UnsupportOperationAsyncResult(callback, asyncState);
         }
         
         ///<summary>
@@ -222,16 +285,20 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult EndGetStatusItems(System.IAsyncResult result, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections.StringCollection items)
         {
             var possibleServerWarning = ArchestrAResult.Create(null);
-            
-            possibleServerWarning.Concatenate(this.V3InnerProxy.EndGetStatusItems(result, out items));
+
+            items = null;
+            if (this.V3InnerProxy != null)
+                possibleServerWarning.Concatenate(this.V3InnerProxy.EndGetStatusItems(result, out items));
             return possibleServerWarning;
         }
         
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult GetStatus(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections.StringCollection itemsToReturn, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.NamedValueCollection items)
         {
             var result = ArchestrAResult.Create(null);
-            
-            result.Concatenate(this.V3InnerProxy.GetStatus(itemsToReturn, out items));
+
+            items = null;
+            if (this.V3InnerProxy != null)
+                result.Concatenate(this.V3InnerProxy.GetStatus(itemsToReturn, out items));
             return result;
         }
         
@@ -240,7 +307,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public System.IAsyncResult BeginGetStatus(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections.StringCollection itemsToReturn, System.AsyncCallback callback, object asyncState)
         {
-            return this.V3InnerProxy.BeginGetStatus(itemsToReturn, callback, asyncState);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.BeginGetStatus(itemsToReturn, callback, asyncState);
+            return new UnsupportOperationAsyncResult(callback, asyncState);
         }
         
         ///<summary>
@@ -249,14 +318,19 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         public SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult EndGetStatus(System.IAsyncResult result, out SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.NamedValueCollection items)
         {
             var archestrAResult = ArchestrAResult.Create(null);
-            
-            archestrAResult.Concatenate(this.V3InnerProxy.EndGetStatus(result, out items));
+
+            items = null;
+            if (this.V3InnerProxy != null)
+                archestrAResult.Concatenate(this.V3InnerProxy.EndGetStatus(result, out items));
             return archestrAResult;
         }
         
         public void UpdateSystemAuthenticationConfiguration(byte[] encryptedConfigurationData, byte[] initializationVector)
         {
-            this.V3InnerProxy.UpdateSystemAuthenticationConfiguration(encryptedConfigurationData,initializationVector);
+            if (this.V3InnerProxy != null)
+                this.V3InnerProxy.UpdateSystemAuthenticationConfiguration(encryptedConfigurationData,initializationVector);
+            else if (this.V1InnerProxy != null)
+                this.V1InnerProxy.UpdateSystemAuthenticationConfiguration(encryptedConfigurationData, initializationVector);
         }
         
         ///<summary>
@@ -264,7 +338,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public System.IAsyncResult BeginUpdateSystemAuthenticationConfiguration(byte[] encryptedConfigurationData, byte[] initializationVector, System.AsyncCallback callback, object asyncState)
         {
-            return this.V3InnerProxy.BeginUpdateSystemAuthenticationConfiguration(encryptedConfigurationData,initializationVector, callback, asyncState);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.BeginUpdateSystemAuthenticationConfiguration(encryptedConfigurationData,initializationVector, callback, asyncState);
+            return this.V1InnerProxy?.BeginUpdateSystemAuthenticationConfiguration(encryptedConfigurationData, initializationVector, callback, asyncState);
         }
         
         ///<summary>
@@ -272,12 +348,18 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public void EndUpdateSystemAuthenticationConfiguration(System.IAsyncResult result)
         {
-            this.V3InnerProxy.EndUpdateSystemAuthenticationConfiguration(result);
+            if (this.V3InnerProxy != null)
+                this.V3InnerProxy.EndUpdateSystemAuthenticationConfiguration(result);
+            else if (this.V1InnerProxy != null)
+                this.V1InnerProxy.EndUpdateSystemAuthenticationConfiguration(result);
         }
 
         public void Disconnect(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData consumerAuthenticationData)
         {
-            this.V3InnerProxy.Disconnect(consumerAuthenticationData);
+            if (this.V3InnerProxy != null)
+                this.V3InnerProxy.Disconnect(consumerAuthenticationData);
+            else if (this.V1InnerProxy != null)
+                this.V1InnerProxy.Disconnect(consumerAuthenticationData.SerializedCopy<V1a.AuthenticationData>());
         }
         
         ///<summary>
@@ -285,7 +367,9 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public System.IAsyncResult BeginDisconnect(SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts.AuthenticationData consumerAuthenticationData, System.AsyncCallback callback, object asyncState)
         {
-            return this.V3InnerProxy.BeginDisconnect(consumerAuthenticationData, callback, asyncState);
+            if (this.V3InnerProxy != null)
+                return this.V3InnerProxy.BeginDisconnect(consumerAuthenticationData, callback, asyncState);
+            return this.V1InnerProxy?.BeginDisconnect(consumerAuthenticationData.SerializedCopy<V1a.AuthenticationData>(), callback, asyncState);
         }
         
         ///<summary>
@@ -293,7 +377,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common
         ///</summary>
         public void EndDisconnect(System.IAsyncResult result)
         {
-            this.V3InnerProxy.EndDisconnect(result);
+            if (this.V3InnerProxy != null)
+                this.V3InnerProxy.EndDisconnect(result);
+            else if (this.V1InnerProxy != null)
+                this.V1InnerProxy.EndDisconnect(result);
         }
 
         #endregion
