@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixvoto.Utilities.Errors;
+using Moq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.DataModel;
@@ -204,6 +205,15 @@ namespace SimCentral.Client.DataServices.Tests
         {
             Assert.Equal(client, server.ToClient());
             Assert.Equal(server.ToString(), client.ToServerName());
+        }
+
+        [Fact]
+        public void APureComponentRequestOnTheTemperatureDependentGroupNamesThatGroup()
+        {
+            var group = Mock.Of<IAggregatePropertyData>(a => a.Group == "Temperature Dependent" && a.PropertyList == new[] { Mock.Of<IPropertyDefinition>() });
+            var fluidType = Mock.Of<IFluidType>(f => f.AggregatedData == new List<IAggregatePropertyData> { group });
+
+            Assert.Equal("TemperatureDependentProperty", FluidTypeThermoDataHelper.GetPropertyType(fluidType));
         }
 
         [Fact]

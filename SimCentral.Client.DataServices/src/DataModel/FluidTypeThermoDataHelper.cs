@@ -43,12 +43,12 @@ namespace SimCentral.Client.DataServices.DataModel {
         public static string GetPropertyType(IFluidType fluidType) {
             // Uses the first aggregated group with any property; throws if none has properties.
             var firstProperty = fluidType.AggregatedData.First(a => a.PropertyList.Any());
-            // A "Temperature Dependent" first group yields "ConstantProperty" and any other yields
-            // "TemperatureDependentProperty", the reverse of the matching names.
+            // A "Temperature Dependent" first group yields "TemperatureDependentProperty" and any
+            // other yields "ConstantProperty".
             if (firstProperty.Group.Equals("Temperature Dependent", StringComparison.Ordinal)) {
-                return "ConstantProperty";
+                return "TemperatureDependentProperty";
             }
-            return "TemperatureDependentProperty";
+            return "ConstantProperty";
         }
 
         /// <summary>
