@@ -153,6 +153,22 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
+        public void AFlowsheetUpdateThatEndsLazyLoadingClearsTheSimulationsLoadingFlag()
+        {
+            var flowsheet = new Flowsheet(new Simulation("Sim1", 7, null), "Main");
+            var browse = (IBrowseTypeAttributes<IModel>)System.Activator.CreateInstance(typeof(IBrowseTypeAttributes<>).Assembly.GetType(typeof(IBrowseTypeAttributes<>).Namespace + ".BrowseFlowsheetAttributes"), new object[] { null });
+            var entity = new EntityParser();
+
+            entity.Parse("{ \"ItemType\": \"Flowsheet\", \"LazyLoading\": true }");
+            browse.UpdateObject(flowsheet, entity);
+            Assert.True(flowsheet.Sim.IsLoading);
+            entity.Parse("{ \"ItemType\": \"Flowsheet\", \"LazyLoading\": false }");
+            browse.UpdateObject(flowsheet, entity);
+
+            Assert.False(flowsheet.Sim.IsLoading);
+        }
+
+        [Fact]
         public void AFlowsheetWithNoDataExtensionListsItsChildren()
         {
             Assert.Empty(new Flowsheet(new Simulation("Sim1", 7, null), "Main").Children);

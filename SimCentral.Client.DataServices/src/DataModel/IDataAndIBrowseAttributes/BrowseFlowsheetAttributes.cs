@@ -98,9 +98,9 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         /// </param>
         public static void UpdateFlowsheet(EntityParser entityParser, IModel parentModel)
         {
-            // The lazy-loading flag is copied only while the simulation is not already loading, so
-            // a true value is never set back to false here.
-            if (!parentModel.Sim.IsLoading)
+            // The lazy-loading flag is copied whenever the entity carries it, so a later false
+            // clears an earlier true; an entity without it leaves the flag as it is.
+            if (entityParser.IsPropertyExist("LazyLoading"))
             {
                 parentModel.Sim.IsLoading = entityParser.GetPropertyValue<bool>("LazyLoading");
             }
