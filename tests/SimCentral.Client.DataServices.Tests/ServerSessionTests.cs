@@ -1,15 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Ixvoto.Utilities.DependencyContainer;
+using Moq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
 using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts;
+using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
+using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
 using SimCentral.Server.FrontEnd.Tests;
 using Xunit;
 using static SimCentral.Client.DataServices.Tests.ClientSession;
@@ -122,6 +127,36 @@ namespace SimCentral.Client.DataServices.Tests
                 server.WaitFor(() => model.SlatesList.Count >= 3 ? model : null);
                 Assert.Equal(new[] { "English", "Metric", "SI" }, model.SlatesList.Select(s => s.Name).OrderBy(n => n));
             });
+        }
+
+        /// <summary>
+        /// Needs no server, but sets the client's data access and model as a session does, so it runs in this class,
+        /// apart from the sessions.
+        /// </summary>
+        [Fact]
+        public void The_repositorys_simulation_templates_are_listed_each_as_it_comes()
+        {
+            var access = Mock.Of<IClientDataAccess>();
+            var templates = new SimulationTemplates();
+            ServerFactory.Register(access, Mock.Of<IClientDataModel>(m => m.ClientDataAccess == access && m.SimulationTemplates == templates), Mock.Of<IClientCallbacks>());
+            try
+            {
+                // As the monitoring service sets it up once the client is connected.
+                typeof(IMonitoringService).Assembly.GetType(typeof(IMonitoringService).Namespace + ".BrowseRepositoryAttributes").GetMethod("SetupIBrowseForLibraryTemplate").Invoke(null, new object[] { templates });
+                var monitor = (IInternalMonitor)templates.Monitor;
+                foreach (var name in new[] { "Process", "Dynamics" })
+                {
+                    var template = new EntityInfo { UniqueKey = name, ValueCollection = new ValueCollection { new Value { DataType = ValueDataType.TypeString, Item = "{ \"ItemType\": \"SimulationTemplate\", \"Name\": \"" + name + "\" }" } } };
+                    monitor.Entities.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new List<EntityInfo> { template }));
+                }
+
+                Assert.Equal(new[] { "Process", "Dynamics" }, templates.Templates.Select(t => t.Name));
+            }
+            finally
+            {
+                templates.Monitor?.Dispose();
+                ServerFactory.Reset();
+            }
         }
 
         [Fact]

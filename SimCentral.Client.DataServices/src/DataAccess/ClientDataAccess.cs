@@ -641,8 +641,8 @@ namespace SimCentral.Client.DataServices.DataAccess
                 backgroundTimer = null;
             }
 
-            // Runs after the simulations are closed. The repository and slate monitors are
-            // disposed and cleared first, then each open simulation's data connections are
+            // Runs after the simulations are closed. The repository, template and slate monitors
+            // are disposed and cleared first, then each open simulation's data connections are
             // dropped, and communication errors are swallowed.
             DeleteSubscription();
 
@@ -671,6 +671,12 @@ namespace SimCentral.Client.DataServices.DataAccess
             {
                 ServerFactory.ClientDataModel.RepositoryMonitor.Dispose();
                 ServerFactory.ClientDataModel.RepositoryMonitor = null;
+            }
+
+            if (ServerFactory.ClientDataModel.SimulationTemplates.Monitor != null)
+            {
+                ServerFactory.ClientDataModel.SimulationTemplates.Monitor.Dispose();
+                ServerFactory.ClientDataModel.SimulationTemplates.Monitor = null;
             }
 
             foreach (var slate in ServerFactory.ClientDataModel.SlatesList)

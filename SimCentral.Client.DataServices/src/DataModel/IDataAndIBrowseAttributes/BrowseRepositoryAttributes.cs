@@ -495,9 +495,6 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
             // may only just have arrived.
             ServerFactory.ClientDataModel.SimulationTemplates.Add(newTemplate);
             SetDefaultSimulationTemplate();
-            // The template monitor is disposed after the first template is added, so later
-            // templates from this browse are not received.
-            ServerFactory.ClientDataModel.SimulationTemplates.Monitor.Dispose();
         }
 
         /// <summary>
