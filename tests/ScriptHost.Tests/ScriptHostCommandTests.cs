@@ -83,6 +83,16 @@ namespace ScriptHost.Tests
         }
 
         [Fact]
+        public void Interactive_reports_a_line_that_throws_and_goes_on()
+        {
+            var (exitCode, output, _) = Run("int zero = 0;\n1 / zero\nzero + 5\n#quit\n", "interactive");
+
+            Assert.Equal(0, exitCode);
+            Assert.Contains("> Attempted to divide by zero.", output);
+            Assert.Contains("> 5", output);
+        }
+
+        [Fact]
         public void Compile_error_is_reported_with_its_place_and_a_failing_exit_code()
         {
             string script = WriteScript("bad.csx", "int n = 1;\nreturn n + missing;");

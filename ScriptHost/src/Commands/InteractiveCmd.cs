@@ -75,7 +75,7 @@ namespace ScriptHost.Commands
                     done = true;
                     try
                     {
-                        scriptState = scriptState.ContinueWithAsync(line, scriptOptions).Result;
+                        scriptState = scriptState.ContinueWithAsync(line, scriptOptions, e => true).Result;
                     }
                     catch (CompilationErrorException e)
                     {
