@@ -105,7 +105,7 @@ namespace ScriptHost.Commands
         /// </summary>
         private static bool Recovery(Exception e, ref string line, ref bool done)
         {
-            if (e.Message.Contains("error CS1002: ; expected"))
+            if (e.Message.Contains("error CS1002: ; expected") && !line.EndsWith(";"))
             {
                 line += ";";
                 done = false;
@@ -114,7 +114,7 @@ namespace ScriptHost.Commands
 
             Match m = Regex.Match(e.Message,
                 @"error CS0103: The name '(.+)' does not exist in the current context");
-            if (m.Success)
+            if (m.Success && !line.StartsWith("var "))
             {
                 line = "var " + line;
                 done = false;
