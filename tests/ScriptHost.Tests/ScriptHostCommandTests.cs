@@ -93,6 +93,16 @@ namespace ScriptHost.Tests
         }
 
         [Fact]
+        public void Interactive_reports_a_line_that_does_not_compile_instead_of_the_last_value()
+        {
+            var (exitCode, output, _) = Run("int n = 4;\nn\nn.Length\n#quit\n", "interactive");
+
+            Assert.Equal(0, exitCode);
+            Assert.Contains("> 4\n> error CS1061: 'int' does not contain a definition for 'Length'", output);
+            Assert.DoesNotContain("4\n> 4", output);
+        }
+
+        [Fact]
         public void Compile_error_is_reported_with_its_place_and_a_failing_exit_code()
         {
             string script = WriteScript("bad.csx", "int n = 1;\nreturn n + missing;");

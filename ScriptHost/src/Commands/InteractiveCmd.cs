@@ -79,10 +79,12 @@ namespace ScriptHost.Commands
                     }
                     catch (CompilationErrorException e)
                     {
-                        // When Recovery declines, the state is unchanged, so the previous
-                        // exception and return value are printed again.
+                        // When Recovery declines, the compilation error is reported and the
+                        // state is unchanged.
                         if (Recovery(e, ref line, ref done))
                             continue;
+                        ReportException(e);
+                        continue;
                     }
 
                     if (scriptState.Exception != null)
