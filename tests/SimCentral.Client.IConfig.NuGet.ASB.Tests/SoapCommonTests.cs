@@ -21,6 +21,19 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.Tests
         }
 
         [Fact]
+        public void HmacSha256KeepsTheWholeOfA32ByteKey()
+        {
+            byte[] key = Enumerable.Range(1, 32).Select(i => (byte)i).ToArray();
+            byte[] data = { 1, 2, 3, 4, 5 };
+
+            using (System.Security.Cryptography.HMAC hmac = CryptographyExtensions.GetHMACAlgorithm(HashAlgorithm.SHA256, key))
+            using (var expected = new System.Security.Cryptography.HMACSHA256(key))
+            {
+                Assert.Equal(expected.ComputeHash(data), hmac.ComputeHash(data));
+            }
+        }
+
+        [Fact]
         public void AYearEndingInZeroIsAValidGYear()
         {
             var value = new VariantValue();

@@ -15,8 +15,8 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
     {
         /// <summary>
         /// Key lengths are passed in bits and CheckKeyLength divides by 8, so SHA256 gets exactly
-        /// an 8 byte key and SHA384/SHA512 exactly 16 bytes. Any other enum value throws rather
-        /// than falling back.
+        /// a 64 byte key and SHA384/SHA512 exactly 128 bytes, their block sizes. Any other enum
+        /// value throws rather than falling back.
         /// </summary>
         public static HMAC GetHMACAlgorithm(HashAlgorithm algorithm, byte[] symmetricKey)
         {
@@ -27,17 +27,17 @@ namespace SimCentral.Client.IConfig.NuGet.ASB.SOAP.Common.Extensions
             switch (algorithm)
             {
                 case HashAlgorithm.SHA256:
-                    key = CheckKeyLength(symmetricKey, 64, 64);
+                    key = CheckKeyLength(symmetricKey, 64 * 8, 64 * 8);
                     hmac = new HMACSHA256(key);
                     break;
 
                 case HashAlgorithm.SHA384:
-                    key = CheckKeyLength(symmetricKey, 128, 128);
+                    key = CheckKeyLength(symmetricKey, 128 * 8, 128 * 8);
                     hmac = new HMACSHA384(key);
                     break;
 
                 case HashAlgorithm.SHA512:
-                    key = CheckKeyLength(symmetricKey, 128, 128);
+                    key = CheckKeyLength(symmetricKey, 128 * 8, 128 * 8);
                     hmac = new HMACSHA512(key);
                     break;
 
