@@ -37,5 +37,56 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Tests
 
             Assert.False(response.Result.Success);
         }
+
+        [Fact]
+        public void ConnectIsRefusedWhenTheServicesAuthenticationDataIsWrong()
+        {
+            SolutionConfigurationRepository.Add(new SystemAuthenticationConfiguration { SolutionName = "S3", SharedSecret = Convert.ToBase64String(new byte[] { 1, 2, 3, 4 }), SharedSecretFormat = SharedSecretType.Base64ByteArray });
+
+            Connection.Connect(new ServiceWithWrongAuthenticationData(), "S3", string.Empty, null, out Guid connectionId);
+
+            Assert.Equal(Guid.Empty, connectionId);
+        }
+
+        /// <summary>
+        /// A service that answers the connect with success, a public key and authentication data
+        /// that its key did not make.
+        /// </summary>
+        private sealed class ServiceWithWrongAuthenticationData : IArchestrAService
+        {
+            public ConnectResponse Connect(ConnectRequest request)
+            {
+                var response = new ConnectResponse(ArchestrAResult.Create(), new PublicKey { Data = new byte[] { 5 } }, new AuthenticationData { Data = new byte[] { 1, 2, 3 }, InitializationVector = new byte[16] }, TimeSpan.FromHours(1));
+                response.MessageInformation = new MessageInformation { ConnectionId = request.ConnectionId, MessageNumber = 1 };
+                return response;
+            }
+
+            public AuthenticateMeResponse AuthenticateMe(AuthenticateMeRequest request)
+            {
+                var response = new AuthenticateMeResponse(ArchestrAResult.Create());
+                response.MessageInformation = new MessageInformation { ConnectionId = request.MessageInformation.ConnectionId, MessageNumber = 2 };
+                return response;
+            }
+
+            public IAsyncResult BeginConnect(ConnectRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public ConnectResponse EndConnect(IAsyncResult result) { throw new NotSupportedException(); }
+            public IAsyncResult BeginAuthenticateMe(AuthenticateMeRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public AuthenticateMeResponse EndAuthenticateMe(IAsyncResult result) { throw new NotSupportedException(); }
+            public RenewResponse Renew(RenewRequest request) { throw new NotSupportedException(); }
+            public IAsyncResult BeginRenew(RenewRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public RenewResponse EndRenew(IAsyncResult result) { throw new NotSupportedException(); }
+            public GetStatusItemsResponse GetStatusItems(GetStatusItemsRequest request) { throw new NotSupportedException(); }
+            public IAsyncResult BeginGetStatusItems(GetStatusItemsRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public GetStatusItemsResponse EndGetStatusItems(IAsyncResult result) { throw new NotSupportedException(); }
+            public GetStatusResponse GetStatus(GetStatusRequest request) { throw new NotSupportedException(); }
+            public IAsyncResult BeginGetStatus(GetStatusRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public GetStatusResponse EndGetStatus(IAsyncResult result) { throw new NotSupportedException(); }
+            public void UpdateSystemAuthenticationConfiguration(UpdateSystemAuthenticationConfigurationRequest request) { throw new NotSupportedException(); }
+            public IAsyncResult BeginUpdateSystemAuthenticationConfiguration(UpdateSystemAuthenticationConfigurationRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public void EndUpdateSystemAuthenticationConfiguration(IAsyncResult result) { throw new NotSupportedException(); }
+            public void Disconnect(DisconnectRequest request) { throw new NotSupportedException(); }
+            public IAsyncResult BeginDisconnect(DisconnectRequest request, AsyncCallback callback, object asyncState) { throw new NotSupportedException(); }
+            public void EndDisconnect(IAsyncResult result) { throw new NotSupportedException(); }
+        }
     }
 }

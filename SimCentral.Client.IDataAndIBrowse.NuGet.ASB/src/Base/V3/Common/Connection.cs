@@ -292,8 +292,10 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
 
                 if (response != null && response.Result != null && response.Result.Success && response.ServicePublicKey != null) {
                     conn.remotePublicKeyField = response.ServicePublicKey.Data;
-                    // Test the session
-                    if (conn.ValidResponse(response)) {
+                    AuthenticationData serviceAuthenticationData = response.ServiceAuthenticationData;
+                    // Test the session and the service's authentication data
+                    if (conn.ValidResponse(response) && serviceAuthenticationData != null && serviceAuthenticationData.Data != null
+                        && serviceAuthenticationData.Data.CompareTo(conn.CalculateAuthenticationData(conn.remotePublicKeyField, conn.localPublicKeyField, serviceAuthenticationData.InitializationVector)) == 0) {
                         conn.successfulConnectField = true;
                         conn.ConnectionLifetime = response.ConnectionLifetimeTimeSpan;
                         RaiseAfterConnect(connectionId);
@@ -490,7 +492,8 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
                     RenewResponse response = implementation.Renew(request);
                     if (response != null && response.NewServicePublicKey != null)
                         newConnection.remotePublicKeyField = response.NewServicePublicKey.Data;
-                    if (newConnection.ValidResponse(response)) {
+                    if (newConnection.ValidResponse(response) && response.NewServiceAuthenticationData != null && response.NewServiceAuthenticationData.Data != null
+                        && response.NewServiceAuthenticationData.Data.CompareTo(newConnection.CalculateAuthenticationData(newConnection.remotePublicKeyField, newConnection.localPublicKeyField, response.NewServiceAuthenticationData.InitializationVector)) == 0) {
                         result = newConnection.Id;
                         newConnection.successfulConnectField = true;
                         newConnection.successfulAuthenticateMeField = conn.successfulAuthenticateMeField;

@@ -316,7 +316,9 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                 if (response != null && response.Result != null && response.Result.Success && response.ServicePublicKey != null)
                 {
                     local.remotePublicKeyField = response.ServicePublicKey.Data;
-                    if (local.ValidResponse(response))
+                    AuthenticationData serviceAuthenticationData = response.ServiceAuthenticationData;
+                    if (local.ValidResponse(response) && serviceAuthenticationData != null && serviceAuthenticationData.Data != null
+                        && serviceAuthenticationData.Data.CompareTo(local.CalculateAuthenticationData(local.remotePublicKeyField, local.localPublicKeyField, serviceAuthenticationData.InitializationVector)) == 0)
                     {
                         local.successfulConnectField = true;
                         local.ConnectionLifetime = response.ConnectionLifetimeTimeSpan;
@@ -471,7 +473,8 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                     RaiseBeforeRenew(currentConnectionId, newConnection.connectionIdField);
                     RenewResponse response = implementation.Renew(request);
                     newConnection.remotePublicKeyField = (response != null && response.NewServicePublicKey != null) ? response.NewServicePublicKey.Data : null;
-                    if (newConnection.ValidResponse(response))
+                    if (newConnection.ValidResponse(response) && response.NewServiceAuthenticationData != null && response.NewServiceAuthenticationData.Data != null
+                        && response.NewServiceAuthenticationData.Data.CompareTo(newConnection.CalculateAuthenticationData(newConnection.remotePublicKeyField, newConnection.localPublicKeyField, response.NewServiceAuthenticationData.InitializationVector)) == 0)
                     {
                         newConnectionId = newConnection.Id;
                         newConnection.successfulConnectField = true;
