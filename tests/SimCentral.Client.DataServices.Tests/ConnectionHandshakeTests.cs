@@ -44,6 +44,38 @@ namespace SimCentral.Client.DataServices.Tests
             }
         }
 
+        [Fact]
+        public void A_connection_renewed_without_a_configuration_is_authenticated_on_both_sides()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var address = "net.tcp://127.0.0.1:" + port + "/Base";
+            var binding = new NetTcpBinding(SecurityMode.None);
+
+            var host = new ServiceHost(typeof(ArchestrAService));
+            host.AddServiceEndpoint(typeof(Service.Contracts.IArchestrAService), binding, address);
+            host.Open();
+            var proxy = new ArchestrAProxy(binding, new EndpointAddress(address));
+            try
+            {
+                Guid connectionId = proxy.ConnectionId;
+
+                proxy.RenewChannelConnection(null);
+
+                Assert.NotEqual(connectionId, proxy.ConnectionId);
+                Assert.Equal(ProxyTrustLevel.Full, proxy.ConnectionStatus);
+                Assert.True(Service.Common.Connection.AuthenticateMeSuccessful(proxy.ConnectionId));
+            }
+            finally
+            {
+                proxy.StopAutomaticConnectionRenewal();
+                proxy.Abort();
+                host.Close();
+            }
+        }
+
         private sealed class ArchestrAService : Service.Common.ArchestrAServiceImplementationBase<Service.Contracts.IArchestrAService, ArchestrAService>
         {
         }

@@ -463,6 +463,7 @@ namespace SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Common {
                         cryptoConfiguration.Hash = conn.CryptographicConfiguration.Hash;
                         cryptoConfiguration.Prime = conn.CryptographicConfiguration.Prime;
                         cryptoConfiguration.SymmetricAlgorithm = conn.CryptographicConfiguration.SymmetricAlgorithm;
+                        cryptoConfiguration.KeySize = conn.CryptographicConfiguration.KeySize;
                     }
 
                     string keySelector = conn.solutionNameField;

@@ -452,6 +452,7 @@ namespace SimCentral.Server.IDataAndIBrowse.NuGet.ASB.Services.Base.V3.Common
                         specifiedCryptographicConfiguration.Hash = currentConnection.CryptographicConfiguration.Hash;
                         specifiedCryptographicConfiguration.Prime = currentConnection.CryptographicConfiguration.Prime;
                         specifiedCryptographicConfiguration.SymmetricAlgorithm = currentConnection.CryptographicConfiguration.SymmetricAlgorithm;
+                        specifiedCryptographicConfiguration.KeySize = currentConnection.CryptographicConfiguration.KeySize;
                     }
                     string keySelector = currentConnection.solutionNameField;
                     SharedKeySelectorType keySelectorType = SharedKeySelectorType.SolutionName;
