@@ -11,7 +11,7 @@ namespace TDMCtlLib
 	{
 		private System.Drawing.Color cbColor = System.Drawing.Color.Black;
 		/// <summary>
-		/// Created once with CreateGraphics and kept for the life of the control.
+		/// Created with CreateGraphics when first needed and released when the handle is destroyed.
 		/// </summary>
 		private Graphics gr = null;
 

@@ -95,10 +95,11 @@ namespace ScriptHost.Tests
         [Fact]
         public void Interactive_reports_a_line_that_does_not_compile_instead_of_the_last_value()
         {
-            var (exitCode, output, _) = Run("int n = 4;\nn\nn.Length\n#quit\n", "interactive");
+            var (exitCode, output, _) = Run("int n = 4;\nn\nn.Length\nint x 5\n#quit\n", "interactive");
 
             Assert.Equal(0, exitCode);
             Assert.Contains("> 4\n> error CS1061: 'int' does not contain a definition for 'Length'", output);
+            Assert.Contains("> error CS1002: ; expected", output);
             Assert.DoesNotContain("4\n> 4", output);
         }
 
@@ -219,9 +220,9 @@ namespace ScriptHost.Tests
             process.StandardInput.Write(input ?? string.Empty);
             process.StandardInput.Close();
             var error = process.StandardError.ReadToEndAsync();
-            string output = process.StandardOutput.ReadToEnd();
+            var output = process.StandardOutput.ReadToEndAsync();
             Assert.True(process.WaitForExit(240000), program + " did not exit");
-            return (process.ExitCode, output, error.Result);
+            return (process.ExitCode, output.Result, error.Result);
         }
     }
 }

@@ -150,13 +150,7 @@ namespace SolutionEngine.Tests
         public void DerivativeCheckFlagsAWrongDerivative()
         {
             var set = new SquareSet();
-            var model = new FlatModel();
-            model.AddVariable("u", 3.0, isFixed: true);
-            model.AddVariable("v", 1.0, isFixed: false);
-            var variableMap = new Dictionary<string, ISolnVariable> { { "u", new SolnVariable("u", 3.0) }, { "v", new SolnVariable("v", 1.0) } };
-            var container = new ExternalEquationSetContainer("Sq", "Square", set, variableMap) { ExternalVariableIndex = new[] { 0, 1 } };
-            model.Add("Sq.R", container.ExternalEquations[0], new[] { 0, 1 });
-            model.FinishCreating();
+            var model = SquareModel(new FlatModel(), set);
 
             var blocks = new EquationAnalyzer(model).AnalyzerResults.Solvable;
             var solver = new SystemSolver(blocks, model.Logger, new SolverFactory(), false, model);

@@ -10,7 +10,6 @@ using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing.EntityModel;
 using SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime;
 
 namespace SimCentral.Client.DataServices.DataModel

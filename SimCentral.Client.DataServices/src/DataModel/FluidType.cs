@@ -12,7 +12,6 @@ using Ixvoto.Utilities.ThermoData;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SimCentral.Client.DataServices.DataMarshaling;
-using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.Interfaces;
 
 namespace SimCentral.Client.DataServices.DataModel
@@ -585,9 +584,8 @@ namespace SimCentral.Client.DataServices.DataModel
             var newBlend = new Blend(this, itemMsg);
             newBlend.ProcessDirtyItemMsg(itemMsg);
             Blends.Add(newBlend);
-            // This is a direct cast, so it throws if the data access does not implement
-            // IUnitOfWorkDataAccess. The null check covers only a null ClientDataAccess.
-            var uow = (IUnitOfWorkDataAccess)ServerFactory.ClientDataAccess;
+            // The null check covers only a null ClientDataAccess.
+            var uow = ServerFactory.ClientDataAccess;
             // The blend is already in Blends when its own children are fetched, so any fetched
             // updates can be routed to it.
             uow?.FetchUnitOfWork(newBlend);

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ixvoto.Utilities.Logging;
 using NextGenServices.Proxy.ISimSessionService;
-using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using static Ixvoto.Utilities.Logging.LogUtilities;
 using ItemMsg = NextGenServices.Contract.ISimSessionService.Messages.ItemMsg;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ixvoto.Utilities;
 using Microsoft.Xaml.Behaviors;
-using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.ViewModel.Base;
 using SimCentral.Client.ViewModel.FluidEditor;
 using SimCentral.Client.ViewModel.ModelEditor;

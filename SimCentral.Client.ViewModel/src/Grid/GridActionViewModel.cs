@@ -13,7 +13,6 @@ using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using NextGenServices.Proxy.ISimSessionService;
-using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;

@@ -17,7 +17,6 @@ using SimCentral.Server.LibraryManagement.Managers;
 using SimCentral.Server.LibraryManagement.UnitOfWorkStrategies;
 using SimCentral.Server.Shared;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;

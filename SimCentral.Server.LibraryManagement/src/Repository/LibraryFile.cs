@@ -783,9 +783,7 @@ namespace SimCentral.Server.LibraryManagement.Repository
                         "LibraryFile.AssembleLibrary - NameKey '{0}' not found", handleKey.Handle));
                 }
 
-                // The handle's object must have a NameKey primary key, or this cast throws
-                // InvalidCastException.
-                work.NameKey = ((NameKey)simObject.PrimaryKey).OriginalKey;
+                work.NameKey = simObject.PrimaryKey.OriginalKey;
                 work.ItemType = simObject.ItemTypeString;
                 AssembleChildItemMsgVisitor.AssembleItems(simObject, cleanItems);
             }

@@ -1648,7 +1648,7 @@ namespace SolutionEngine.SolutionEngine
          #region critical properties
          double liqFrac = GetLiquidFraction(name, analyzable);
          i = InsertCriticalPropertiesToCurveResults(name, analyzable, curveResult, phaseChangeInterval, phaseChangeCounter, i, 
-                                                    availableLiquidPhaseProperties[basisIndex], liqFrac);
+                                                    liqFrac);
          i = InsertL1L2PhaseCriticalPropertiesToCurveResults(name, analyzable, curveResult, phaseChangeInterval, phaseChangeCounter, 1, i,
                                                              phaseFractions[2]);
          i = InsertL1L2PhaseCriticalPropertiesToCurveResults(name, analyzable, curveResult, phaseChangeInterval, phaseChangeCounter, 2, i,
@@ -1703,7 +1703,7 @@ namespace SolutionEngine.SolutionEngine
       }
 
       private int InsertCriticalPropertiesToCurveResults(string name, IAnalyzable analyzable, ICurveResult curveResult, 
-                                                         int phaseChangeInterval, int phaseChangeCounter, int i, IReadOnlyCollection<(string id, string displayNameWithSymbol, string varType)> availablePhaseProperties, 
+                                                         int phaseChangeInterval, int phaseChangeCounter, int i, 
                                                          double phaseFraction)
       {
          bool skipLiqPhase = fluidPhase == null || !fluidPhase.Equals("Vapor", StringComparison.Ordinal);

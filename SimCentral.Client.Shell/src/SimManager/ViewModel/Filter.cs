@@ -1,5 +1,4 @@
 using Ixvoto.Utilities;
-using Ixvoto.Utilities.NotificationObjects;
 using Ixvoto.Utilities.Utilities;
 using SimCentral.Client.IUIServices;
 

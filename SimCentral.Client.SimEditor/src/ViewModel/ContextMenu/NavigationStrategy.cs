@@ -4,11 +4,9 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Controls;
-using System.Windows.Input;
 using Ixvoto.Utilities;
 using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataModel;
-using SimCentral.Client.DataServices.DataModel.Abstract;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices.UILayout;
 using SimCentral.Client.Shared.Helpers;
@@ -106,7 +104,7 @@ namespace SimCentral.Client.SimEditor.ViewModel.ContextMenu
     {
       // With no matching graphical flowsheet, the entry falls back to the name of the graphical
       // object's owner's owner.
-      string text = flowsheet != null ? (flowsheet as IContainerObject).Name : ((IContainerObject) graphicalObject.Owner.Owner).Name;
+      string text = flowsheet != null ? flowsheet.Name : graphicalObject.Owner.Owner.Name;
       if (isCurrentlySelected)
         text += " (Selected)";
       MenuItem menuItem = new MenuItem()

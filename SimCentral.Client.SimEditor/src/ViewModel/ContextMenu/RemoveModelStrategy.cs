@@ -7,7 +7,6 @@ using Ixvoto.Utilities.ViewModel;
 using SimCentral.Client.DataServices.DataMarshaling;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.Shared.Helpers;
-using SimCentral.Client.Shared.Interfaces;
 using SimCentral.Client.SimEditor.Interfaces;
 using SimCentral.Client.SimEditor.View;
 using Syncfusion.UI.Xaml.Diagram.Controls;

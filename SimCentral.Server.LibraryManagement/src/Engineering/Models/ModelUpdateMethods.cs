@@ -463,10 +463,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Models
 
     private static IParameter GetModelTypeParameter(ILmModelBase model, PrimaryKey newModelType)
     {
-      // Matching uses the original key with an ordinal, case-sensitive comparison. Both keys must
-      // really be NameKeys or the casts throw.
+      // Matching uses the original key with an ordinal, case-sensitive comparison.
       return model.ParameterDictionary.FirstOrDefault(p => p.ParameterDataType == LmParameterDataType.ModelType &&
-                                                           ((NameKey)p.PrimaryKey).OriginalKey.Equals(((NameKey)newModelType).OriginalKey, StringComparison.Ordinal));
+                                                           p.PrimaryKey.OriginalKey.Equals(newModelType.OriginalKey, StringComparison.Ordinal));
     }
 
     private static IParameter GetFluidTypeParameter(ILmModelBase model, PrimaryKey newFluidTypeLink)

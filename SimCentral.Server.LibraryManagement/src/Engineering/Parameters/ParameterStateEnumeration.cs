@@ -282,11 +282,10 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Parameters
         Solver.Interfaces.ISolnVariable CreateSolverParameter(string value)
         {
             // The solver variable is keyed by the parent's flattened name and full primary key.
-            // The parent must be an ISimObject with a NameKey key, or the casts throw.
             var parameter = SolutionEngine.Factory.SolutionEngineFactory.Instance.GetSolnVariable(parent.FlattenName(), value);
             parameter.IsParameterType = true;
             parameter.ParameterDataType = "Enumeration";
-            parameter.PrimaryKey = ((NameKey) ((ISimObject) parent).PrimaryKey).FullName;
+            parameter.PrimaryKey = parent.PrimaryKey.FullName;
 
             return parameter;
         }
