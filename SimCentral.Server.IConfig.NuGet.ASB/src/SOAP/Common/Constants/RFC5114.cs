@@ -45,7 +45,7 @@ namespace SimCentral.Server.IConfig.NuGet.ASB.SOAP.Common.Constants
 
         // GROUP 2.2 2048-bit MODP Group with 224-bit Prime Order Subgroup
         public const string GROUP_2_2_2048_224_MODP_PRIME = "AD107E1E9123A9D0D660FAA79559C51FA20D64E5683B9FD1" +
-                                                            "B54B159761D0A756FA141D95A56DBF9A3C407BA1DF" +
+                                                            "B54B1597B61D0A75E6FA141DF95A56DBAF9A3C407BA1DF" +
                                                             "15EB3D688A309C180E1DE6B85A1274A0A66D3F8152AD6A" +
                                                             "C2129037C9EDEFDA4DF8D91E8FEF55B7394B7AD5B7D0B6" +
                                                             "C12207C9F98D11ED34DBF6C6BA0B2C8BBC27BE6A00E0A0" +
