@@ -184,26 +184,31 @@ namespace SimCentral.Rts.ServerLib
                 return;
             }
 
-            // Mark Running and persist before invoking, then Completed afterwards, so the stored state
-            // reflects an in-progress run.
+            // Mark Running and persist before invoking, then Completed afterwards (also when the run
+            // throws), so the stored state reflects an in-progress run.
             nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Running;
             SequenceRunState.Write();
             string histTimestamp = nextJobToRun.NextRunTime.ToString(CultureInfo.InvariantCulture);
             SequenceRunResponse result = new SequenceRunResponse(ScriptRunStatus.None);
             DateTime lastActualRunStartTime = DateTime.Now;
 
-            await ProcessScheduledRunForTimestampAsync(nextJobToRun, sequenceName, scriptHostName, histTimestamp, ct).ConfigureAwait(false);
+            try
+            {
+                await ProcessScheduledRunForTimestampAsync(nextJobToRun, sequenceName, scriptHostName, histTimestamp, ct).ConfigureAwait(false);
+            }
+            finally
+            {
+                // result here is still the local seeded with None; attempts assign the
+                // captured variable inside the local functions, so this records the last attempt's
+                // status.
+                nextJobToRun.LastActualStatus = result.ScriptRunStatus;
+                nextJobToRun.LastActualNextRunTime = nextJobToRun.NextRunTime;
+                nextJobToRun.LastActualRunStartTime = lastActualRunStartTime;
+                nextJobToRun.LastActualRunEndTime = DateTime.Now;
 
-            // result here is still the local seeded with None; attempts assign the
-            // captured variable inside the local functions, so this records the last attempt's
-            // status.
-            nextJobToRun.LastActualStatus = result.ScriptRunStatus;
-            nextJobToRun.LastActualNextRunTime = nextJobToRun.NextRunTime;
-            nextJobToRun.LastActualRunStartTime = lastActualRunStartTime;
-            nextJobToRun.LastActualRunEndTime = DateTime.Now;
-
-            nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Completed;
-            SequenceRunState.Write();
+                nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Completed;
+                SequenceRunState.Write();
+            }
 
 
             // Uses the last attempt's response; the connection may already have been closed inside

@@ -7,6 +7,9 @@ using Google.Protobuf.WellKnownTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RtsTaskCommon;
+using SimCentral.Rts.ServerLib;
+using SimCentral.Rts.ServerLib.RunInfo;
+using SimCentral.Rts.Shared.Logging;
 using SimCentral.Rts.Shared.Settings;
 using Simcentralrts;
 using Xunit;
@@ -142,6 +145,23 @@ namespace RtsServer.Tests
         }
 
         [Fact]
+        public void Scheduled_run_whose_script_host_cannot_be_reached_is_saved_as_completed()
+        {
+            var stateFactory = new StateFactory(SequenceRunState.Read(Path.Combine(f.Root, "job_queue_state.json")));
+            var run = new ScheduledRunInfo { SequenceName = "Sample", RunName = "default", SequenceStateCommon = new SequenceStateCommon { SequenceSettings = new SequenceSettings { script_host = "default" } } };
+            stateFactory.SequenceRunState.ScheduledRuns["Sample"] = run;
+            var connections = new UnreachableScriptHosts();
+            var jobQueue = new JobQueueManager(f.Container.GetExport<CommonContext>(), f.Container.GetExport<InternalSettingsService>(), stateFactory, connections, null, null, f.Container.GetExport<LoggerUtilities>(), null);
+
+            jobQueue.Enqueue(run);
+            Assert.True(connections.Opened.Wait(Timeout));
+            jobQueue.Dispose();
+
+            // The failed run is saved as done, so the scheduler gives it its next slot.
+            Assert.Equal("Completed", (string)JObject.Parse(File.ReadAllText(stateFactory.SequenceRunState.FilePath))["ScheduledRuns"]["Sample"]["RunStatus"]);
+        }
+
+        [Fact]
         public void Schedule_with_a_zero_interval_gets_no_next_run_and_a_message()
         {
             var settings = new SequenceSettings();
@@ -186,6 +206,39 @@ namespace RtsServer.Tests
 
             Assert.True(server.HasExited);
             Assert.False(File.Exists(portFile));
+        }
+
+        private sealed class StateFactory : ISequenceRunStateFactory
+        {
+            public StateFactory(SequenceRunState state)
+            {
+                SequenceRunState = state;
+            }
+
+            public SequenceRunState SequenceRunState { get; }
+
+            public void Reset()
+            {
+            }
+
+            public (SequenceRunState, bool) ValidateStateFile() => (SequenceRunState, true);
+        }
+
+        private sealed class UnreachableScriptHosts : IScriptHostConnectionManager
+        {
+            public ManualResetEventSlim Opened { get; } = new ManualResetEventSlim();
+
+            public ScriptHostConnectionManager.ScriptHostConnection OpenConnection(string scriptHost)
+            {
+                Opened.Set();
+                throw new InvalidOperationException("Cannot connect to " + scriptHost + ".");
+            }
+
+            public void CloseConnection(string scriptHostName)
+            {
+            }
+
+            public bool IsConnectionOpen(string scriptHostName) => false;
         }
     }
 }
