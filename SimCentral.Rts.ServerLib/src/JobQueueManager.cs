@@ -168,11 +168,13 @@ namespace SimCentral.Rts.ServerLib
         {
             // Check if sequence is background running
             string sequenceName = nextJobToRun.SequenceName;
-            // A sequence already running in the background is skipped entirely, with no status
-            // change or timings written.
+            // A sequence already running in the background is skipped, marked Completed so the
+            // scheduler gives it its next slot, with no timings written.
             if (SequenceRunState.BackgroundRuns.TryGetValue(sequenceName, out BackfillRunInfo runInfo))
             {
                 Log.Information("The Sequence '{0}' is already running in background for timestamp '{1}'", sequenceName, runInfo);
+                nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Completed;
+                SequenceRunState.Write();
                 return;
             }
 
@@ -181,6 +183,8 @@ namespace SimCentral.Rts.ServerLib
             if (scriptHostName == null)
             {
                 Log.Error("{0}", error);
+                nextJobToRun.RunStatus = ActiveScheduleRec.Types.SequenceRunStatus.Completed;
+                SequenceRunState.Write();
                 return;
             }
 

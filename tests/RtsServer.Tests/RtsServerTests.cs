@@ -162,6 +162,23 @@ namespace RtsServer.Tests
         }
 
         [Fact]
+        public void Scheduled_run_due_while_its_sequence_backfills_is_saved_as_completed()
+        {
+            var stateFactory = new StateFactory(SequenceRunState.Read(Path.Combine(f.Root, "job_queue_backfill_state.json")));
+            var run = new ScheduledRunInfo { SequenceName = "Sample", RunName = "default", SequenceStateCommon = new SequenceStateCommon { SequenceSettings = new SequenceSettings { script_host = "default" } } };
+            stateFactory.SequenceRunState.ScheduledRuns["Sample"] = run;
+            stateFactory.SequenceRunState.BackgroundRuns["Sample"] = new BackfillRunInfo { SequenceName = "Sample", Timestamp = "range" };
+            var jobQueue = new JobQueueManager(f.Container.GetExport<CommonContext>(), f.Container.GetExport<InternalSettingsService>(), stateFactory, new UnreachableScriptHosts(), null, null, f.Container.GetExport<LoggerUtilities>(), null);
+
+            jobQueue.Enqueue(run);
+            Assert.True(SpinWait.SpinUntil(() => run.RunStatus == ActiveScheduleRec.Types.SequenceRunStatus.Completed, Timeout));
+            jobQueue.Dispose();
+
+            // The skipped run is saved as done, so the scheduler gives it its next slot.
+            Assert.Equal("Completed", (string)JObject.Parse(File.ReadAllText(stateFactory.SequenceRunState.FilePath))["ScheduledRuns"]["Sample"]["RunStatus"]);
+        }
+
+        [Fact]
         public void Schedule_with_a_zero_interval_gets_no_next_run_and_a_message()
         {
             var settings = new SequenceSettings();
