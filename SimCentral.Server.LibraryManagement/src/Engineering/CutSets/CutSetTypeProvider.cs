@@ -8,6 +8,8 @@ namespace SimCentral.Server.LibraryManagement.Engineering.CutSets
     /// </summary>
     public class CutSetTypeProvider : TypeProvider, ICutSetTypeProvider
     {
+        private ICutSetType cutSetType;
+
         public CutSetTypeProvider(ISimObject parent): base(parent)
         {
         }
@@ -19,7 +21,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.CutSets
         public ICutSetType CutSetType
         {
             get => GetCutSetType();
-            set => CutSetType = value;
+            set => cutSetType = value;
         }
 
         /// <summary>
