@@ -644,9 +644,9 @@ namespace SimCentral.Server.LibraryManagement.Engineering.Fluids
             else
             {
                 double numericValue;
-                // Parsed with the current culture, so the decimal separator depends on the server
-                // locale. When the text does not parse, the value is left as it was.
-                if (double.TryParse(stringValue, System.Globalization.NumberStyles.Float, CultureInfo.CurrentCulture, out numericValue))
+                // Parsed with the invariant culture the library file is written in, whatever the
+                // server locale. When the text does not parse, the value is left as it was.
+                if (double.TryParse(stringValue, System.Globalization.NumberStyles.Float, CultureInfo.InvariantCulture, out numericValue))
                 {
                     NumericValue = numericValue;
                 }
