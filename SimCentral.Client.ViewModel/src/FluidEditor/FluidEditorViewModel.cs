@@ -543,10 +543,9 @@ namespace SimCentral.Client.ViewModel.FluidEditor
         public bool PropertyMethodVisibility => fluidEditorPropertyMethodViewModels.Count > 0;
 
         /// <summary>
-        /// Transport rows are shown based on the method row count together with a compositional
-        /// fluid class, not on the transport row count.
+        /// Transport rows are shown when there are any and the fluid class is compositional.
         /// </summary>
-        public bool TransportVisibility => (fluidEditorMethodViewModels.Count > 0) && (string.Equals(FluidClass, Compositional, StringComparison.OrdinalIgnoreCase));
+        public bool TransportVisibility => (fluidEditorTransportViewModels.Count > 0) && (string.Equals(FluidClass, Compositional, StringComparison.OrdinalIgnoreCase));
 
         private bool isComponentDataExpanded;
 
