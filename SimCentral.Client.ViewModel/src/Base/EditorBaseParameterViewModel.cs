@@ -131,11 +131,11 @@ namespace SimCentral.Client.ViewModel.Base
             // If Enumeration Value is not null then we can delete it
             if (!string.IsNullOrEmpty(enumValueForDelete))
             {
-                // The list is rebuilt from the server's comma-separated string, not from the
-                // cached ParameterEnumValues, so the deletion works against what the server last
-                // reported. List.Remove drops only the first match: with "A,B,A" deleting "A"
+                // The list is rebuilt from the values edited so far (the server's until the first
+                // edit), not from the cached ParameterEnumValues, so values added before the
+                // deletion stay. List.Remove drops only the first match: with "A,B,A" deleting "A"
                 // leaves "B,A".
-                var enumValues = Parameter.ServerParameterEnumValues.Split(',').ToList();
+                var enumValues = (Parameter.GuiParameterEnumValues ?? Parameter.ServerParameterEnumValues).Split(',').ToList();
                 enumValues.Remove(enumValueForDelete);
                 // The reduced list is written to the Gui side only; the server copy changes when
                 // ServerParameterEnumValues is raised again, which in turn refreshes

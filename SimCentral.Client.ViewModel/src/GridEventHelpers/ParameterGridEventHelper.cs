@@ -100,19 +100,21 @@ namespace SimCentral.Client.ViewModel.GridEventHelpers
         /// <returns>The <see cref="bool"/></returns>
         private bool UpdateParameterValue(string value, IParameter parameter)
         {
-            // The duplicate check is ordinal and case-sensitive: with server values "Low,High",
-            // "High" is rejected but "high" is added.
+            // The values edited so far (the server values until the first edit) are the base. The
+            // duplicate check is ordinal and case-sensitive: with values "Low,High", "High" is
+            // rejected but "high" is added.
+            var enumValues = parameter.GuiParameterEnumValues ?? parameter.ServerParameterEnumValues;
             if (!string.IsNullOrEmpty(value)
                 && allowedEnumerationValues.IsMatch(value)
-                && !parameter.ServerParameterEnumValues.Split(',').ToList()
+                && !enumValues.Split(',').ToList()
                     .Any(d => d.Equals(value, StringComparison.Ordinal)))
             {
-                // The new list is built from the server values, not the previous GUI list, so only
-                // the latest added value is kept on top of them: "Low,High" plus "Mid" gives
-                // "Low,High,Mid".
-                parameter.GuiParameterEnumValues = string.IsNullOrEmpty(parameter.ServerParameterEnumValues)
+                // The new value is added to the previous GUI list, so values added before it stay:
+                // "Low,High" plus "Mid" gives "Low,High,Mid", and then plus "Top"
+                // "Low,High,Mid,Top".
+                parameter.GuiParameterEnumValues = string.IsNullOrEmpty(enumValues)
                     ? value
-                    : string.Join(",", parameter.ServerParameterEnumValues, value);
+                    : string.Join(",", enumValues, value);
                 return true;
             }
             return false;
