@@ -183,6 +183,23 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task The_snapshot_export_answers_with_the_simulations_snapshots()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                string snapshot = await sc.GetService<ISnapshotManager>().CreateSnapshot(sim, 60000);
+                dynamic input = new System.Dynamic.ExpandoObject();
+                input.simulationName = sim;
+                input.timeOut = 60000;
+
+                object answer = await new SimCentral.Client.Test.API.Export.SnapshotExport().GetAllSnapshots((object)input);
+
+                Assert.Contains(snapshot, Assert.IsType<ExternalType.SnapshotMetadata[]>(answer).Select(s => s.name));
+            });
+        }
+
+        [Fact]
         public async Task A_scenario_created_for_the_simulation_is_listed_run_and_its_status_read()
         {
             await WithServer(async sc =>
