@@ -421,6 +421,23 @@ namespace SimCentral.Client.Auto.Tests
         }
 
         [Fact]
+        public async Task The_tag_collection_export_answers_with_the_simulations_tag_collections()
+        {
+            await WithServer(async sc =>
+            {
+                string sim = await sc.GetService<ISimulationManager>().CreateSim("tester", null, 120000);
+                Assert.True(await sc.GetService<ITagCollectionManager>().CreateTagCollection(sim, "TC1", "tags"));
+                dynamic input = new System.Dynamic.ExpandoObject();
+                input.simulationName = sim;
+                input.apiOptions = null;
+
+                object answer = await new SimCentral.Client.Test.API.Export.TagCollectionExport().GetTagCollections((object)input);
+
+                Assert.Equal("TC1", Assert.Single(Assert.IsType<ExternalType.TagCollection[]>(answer)).name);
+            });
+        }
+
+        [Fact]
         public async Task SetTimeSpan_sets_the_collections_time_span_read_back()
         {
             await WithServer(async sc =>
