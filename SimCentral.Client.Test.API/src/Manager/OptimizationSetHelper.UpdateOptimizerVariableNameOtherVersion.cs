@@ -29,7 +29,7 @@ namespace SimCentral.Client.Test.API.Manager
                 return await Waiter.ExecuteTask(
                     () =>
                     {
-                        return UpdateOptimizerVariableName_DirectAccess(
+                        return Update_OptimizationVariable(
                             simulationName,
                             optimizationSetName,
                             optimizationVariableName,
