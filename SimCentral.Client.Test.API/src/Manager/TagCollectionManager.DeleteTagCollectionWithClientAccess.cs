@@ -36,7 +36,7 @@ namespace SimCentral.Client.Test.API.Manager
             {
                 // The lambda captures the two names so Waiter can run the deletion under the
                 // configured timeout.
-                Func<object> theTaskMethod = () => DeleteTagCollection_DirectAccess(simulationName, tagCollectionName);
+                Func<object> theTaskMethod = () => DeleteTagCollection(simulationName, tagCollectionName);
                 return await Waiter.ExecuteTask(theTaskMethod, timeout, null);
             }
             else
