@@ -86,9 +86,9 @@ namespace SimCentral.Client.ViewModel.Tests
             dispatcher.Setup(d => d.Execute(It.IsAny<System.Action>())).Callback<System.Action>(a => a());
             var files = new Mock<ISystemEnvironment>();
             files.Setup(f => f.DirectoryExists(It.IsAny<string>())).Returns(true);
-            files.Setup(f => f.GetFiles(It.Is<string>(p => p.EndsWith("UserScriptsFolderPath")), "*.csx", SearchOption.AllDirectories))
+            files.Setup(f => f.GetFiles(It.Is<string>(p => p.EndsWith("UserScripts")), "*.csx", SearchOption.AllDirectories))
                 .Returns<string, string, SearchOption>((folder, _, __) => new[] { Path.Combine(folder, "first.csx"), Path.Combine(folder, "second.csx") });
-            files.Setup(f => f.GetFiles(It.Is<string>(p => p.EndsWith("SystemScriptsFolderPath")), "*.csx", SearchOption.AllDirectories)).Returns(new string[0]);
+            files.Setup(f => f.GetFiles(It.Is<string>(p => p.EndsWith("SystemScripts")), "*.csx", SearchOption.AllDirectories)).Returns(new string[0]);
             var runner = new Mock<IScriptRunner>();
             runner.Setup(r => r.ExecuteScript(It.IsAny<string>(), It.IsAny<bool>(), null)).ReturnsAsync(0);
             var group = new RunScriptGroupViewModel(model.Object, Mock.Of<IDisplayMessageService>(), dispatcher.Object, Mock.Of<IApplicationEnvironment>(), runner.Object, files.Object, null);
@@ -100,6 +100,21 @@ namespace SimCentral.Client.ViewModel.Tests
 
             runner.Verify(r => r.ExecuteScript(It.Is<string>(p => p.EndsWith("second.csx")), true, null));
             Assert.Equal("Pass", group.Status);
+        }
+
+        [Fact]
+        public void OpenUserScriptsFolderOpensTheConfiguredFolder()
+        {
+            var model = new Mock<IClientDataModel>();
+            model.SetupGet(m => m.Preferences).Returns(Mock.Of<IUserPreferences>());
+            var files = new Mock<ISystemEnvironment>();
+            files.Setup(f => f.DirectoryExists(It.IsAny<string>())).Returns(true);
+            var group = new RunScriptGroupViewModel(model.Object, Mock.Of<IDisplayMessageService>(), Mock.Of<IDispatcherInvoke>(), Mock.Of<IApplicationEnvironment>(), Mock.Of<IScriptRunner>(), files.Object, null);
+
+            group.OpenUserScriptsFolder();
+
+            // The folder App.config gives as UserScriptsFolderPath.
+            files.Verify(f => f.OpenFile(Path.GetFullPath("UserScripts")));
         }
 
         [Fact]

@@ -341,8 +341,8 @@ namespace SimCentral.Client.ViewModel.RunScript
 
         private string GetUserScriptsFolderPath()
         {
-            // The constant is passed through environment variable expansion and made absolute, so
-            // a relative result resolves against the current directory.
+            // The setting the constant names is read, its environment variables expanded and made
+            // absolute, so a relative result resolves against the current directory.
             return Path.GetFullPath(Helper.ExpandEnvironmentVariables(UserScriptsFolderPath));
         }
 

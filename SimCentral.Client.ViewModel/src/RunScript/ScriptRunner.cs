@@ -200,7 +200,7 @@ namespace SimCentral.Client.ViewModel.RunScript
 
         private void CreateUserScriptsFolder()
         {
-            // The folder path comes from the "UserScriptsFolderPath" environment setting. It is
+            // The folder path comes from the "UserScriptsFolderPath" application setting. It is
             // created once, when the shared instance is constructed.
             var userScriptsFolderPath = Helper.ExpandEnvironmentVariables("UserScriptsFolderPath");
             if (!this.systemEnvironment.DirectoryExists(userScriptsFolderPath))
