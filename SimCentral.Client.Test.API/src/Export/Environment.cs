@@ -114,7 +114,7 @@ namespace SimCentral.Client.Test.API.Export
         /// </summary>
         public async Task<object> SimCentralInfo(object config)
         {
-            return SystemHelper.Instance.Value.GetSimCentralInfo();
+            return await SystemHelper.Instance.Value.GetSimCentralInfo();
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace SimCentral.Client.Test.API.Export
         /// </summary>
         public async Task<object> Disconnect(object config)
         {
-            return SystemHelper.Instance.Value.Disconnect();
+            return await SystemHelper.Instance.Value.Disconnect();
         }
         public async Task<object> ExpandPath(object config)
         {

@@ -12,15 +12,15 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> GetModels(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<Diagram.DiagramManager>().GetModels(input);
+                return  await SystemHelper.Instance.Value.GeHelper<Diagram.DiagramManager>().GetModels(input);
             }
             public async Task<object> GetModelTypes(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<Diagram.DiagramManager>().GetModelTypes(input);
+                return  await SystemHelper.Instance.Value.GeHelper<Diagram.DiagramManager>().GetModelTypes(input);
             }
             public async Task<object> GetConnectors(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<Diagram.DiagramManager>().GetConnectors(input);
+                return  await SystemHelper.Instance.Value.GeHelper<Diagram.DiagramManager>().GetConnectors(input);
             }
     }
 
@@ -32,27 +32,27 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> AddConnector(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().AddConnector(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().AddConnector(input);
             }
             public async Task<object> RemoveConnector(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().RemoveConnector(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().RemoveConnector(input);
             }
             public async Task<object> AddConnectionModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().AddConnectionModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().AddConnectionModel(input);
             }
             public async Task<object> AddSISOConnectionModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().AddSISOConnectionModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().AddSISOConnectionModel(input);
             }
             public async Task<object> GetPortConnectionCount(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().GetPortConnectionCount(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().GetPortConnectionCount(input);
             }
             public async Task<object> GetConnectorList(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().GetConnectorList(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ConnectorManager>().GetConnectorList(input);
             }
     }
 
@@ -64,23 +64,23 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> Copy(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().Copy(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().Copy(input);
             }
             public async Task<object> Paste(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().Paste(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().Paste(input);
             }
             public async Task<object> PasteRecords(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().PasteRecords(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().PasteRecords(input);
             }
             public async Task<object> CopyRecords(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().CopyRecords(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().CopyRecords(input);
             }
             public async Task<object> CopyRecordValues(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().CopyRecordValues(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.CopyPasteManager>().CopyRecordValues(input);
             }
     }
 
@@ -92,27 +92,27 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> AddFlowsheet(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().AddFlowsheet(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().AddFlowsheet(input);
             }
             public async Task<object> RemoveFlowsheet(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().RemoveFlowsheet(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().RemoveFlowsheet(input);
             }
             public async Task<object> RenameFlowsheet(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().RenameFlowsheet(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().RenameFlowsheet(input);
             }
             public async Task<object> RemoveEquation(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().RemoveEquation(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().RemoveEquation(input);
             }
             public async Task<object> CreateEquation(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().CreateEquation(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().CreateEquation(input);
             }
             public async Task<object> SetEquationActiveInMode(object input)
             {
-                return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().SetEquationActiveInMode(input);
+                return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.FlowsheetManager>().SetEquationActiveInMode(input);
             }
     }
 
@@ -124,11 +124,11 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> GetFolderFullPath(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetFolderFullPath(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetFolderFullPath(input);
             }
             public async Task<object> GetInternalProductVersion(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetInternalProductVersion(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.HelpersManager>().GetInternalProductVersion(input);
             }
     }
 
@@ -140,51 +140,51 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> ImportLib(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ImportLib(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ImportLib(input);
             }
             public async Task<object> DeleteLib(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().DeleteLib(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().DeleteLib(input);
             }
             public async Task<object> GetLibraries(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetLibraries(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetLibraries(input);
             }
             public async Task<object> GetLibraryError(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetLibraryError(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetLibraryError(input);
             }
             public async Task<object> LoadModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().LoadModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().LoadModel(input);
             }
             public async Task<object> AddParameter(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().AddParameter(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().AddParameter(input);
             }
             public async Task<object> AddComponent(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().AddComponent(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().AddComponent(input);
             }
             public async Task<object> CreateFluid(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().CreateFluid(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().CreateFluid(input);
             }
             public async Task<object> CreateEmptyFluid(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().CreateEmptyFluid(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().CreateEmptyFluid(input);
             }
             public async Task<object> RenameFluid(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().RenameFluid(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().RenameFluid(input);
             }
             public async Task<object> GetFluids(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetFluids(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().GetFluids(input);
             }
             public async Task<object> UpdateFluidMethodData(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateFluidMethodData(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateFluidMethodData(input);
             }
             public async Task<object> UpdateFluidFromAssay(object input)
             {
@@ -192,51 +192,51 @@ namespace SimCentral.Client.Test.API.Export
             }
             public async Task<object> UpdateComponentData(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateComponentData(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateComponentData(input);
             }
             public async Task<object> UpdateParameter(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateParameter(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateParameter(input);
             }
             public async Task<object> ChangeModelType(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ChangeModelType(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ChangeModelType(input);
             }
             public async Task<object> IsModelError(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().IsModelError(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().IsModelError(input);
             }
             public async Task<object> UpdatePetroComponent(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdatePetroComponent(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdatePetroComponent(input);
             }
             public async Task<object> UpdateBIPParameter(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateBIPParameter(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateBIPParameter(input);
             }
             public async Task<object> UpdateTernaryInteractionParameter(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateTernaryInteractionParameter(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateTernaryInteractionParameter(input);
             }
             public async Task<object> UpdateQuaternaryInteractionParameter(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateQuaternaryInteractionParameter(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateQuaternaryInteractionParameter(input);
             }
             public async Task<object> ProcessBlend(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ProcessBlend(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ProcessBlend(input);
             }
             public async Task<object> ReadTempDependentOverride(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ReadTempDependentOverride(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ReadTempDependentOverride(input);
             }
             public async Task<object> ClearTempDependentOverride(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ClearTempDependentOverride(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().ClearTempDependentOverride(input);
             }
             public async Task<object> UpdateTempDependentOverride(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateTempDependentOverride(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.LibraryManager>().UpdateTempDependentOverride(input);
             }
     }
 
@@ -248,39 +248,39 @@ namespace SimCentral.Client.Test.API.Export
     {
             public async Task<object> AddModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().AddModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().AddModel(input);
             }
             public async Task<object> RemoveModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().RemoveModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().RemoveModel(input);
             }
             public async Task<object> RenameModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().RenameModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().RenameModel(input);
             }
             public async Task<object> ChangeModelType(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().ChangeModelType(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().ChangeModelType(input);
             }
             public async Task<object> ExtendModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().ExtendModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().ExtendModel(input);
             }
             public async Task<object> GetModelBadgeStatus(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().GetModelBadgeStatus(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().GetModelBadgeStatus(input);
             }
             public async Task<object> GetModelErrorMessages(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().GetModelErrorMessages(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().GetModelErrorMessages(input);
             }
             public async Task<object> HideModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().HideModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().HideModel(input);
             }
             public async Task<object> ShowModel(object input)
             {
-                return  SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().ShowModel(input);
+                return  await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ModelManager>().ShowModel(input);
             }
     }
 

@@ -20,11 +20,11 @@ public class ParameterExport
 {
     public async Task<dynamic> UpdateParameterValue(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ParameterManager>().UpdateParameterValue(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ParameterManager>().UpdateParameterValue(input);
     }
     public async Task<dynamic> ReadParameterValue(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ParameterManager>().ReadParameterValue(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ParameterManager>().ReadParameterValue(input);
     }
 }
 }

@@ -20,19 +20,19 @@ public class ScenarioExport
 {
     public async Task<dynamic> RunScenario(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().RunScenario(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().RunScenario(input);
     }
     public async Task<dynamic> StopScenario(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().StopScenario(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().StopScenario(input);
     }
     public async Task<dynamic> GetScenarios(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().GetScenarios(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().GetScenarios(input);
     }
     public async Task<dynamic> GetScenarioStatus(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().GetScenarioStatus(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ScenarioHelper>().GetScenarioStatus(input);
     }
 }
 }

@@ -20,35 +20,35 @@ public class ThermoDiagramExport
 {
     public async Task<dynamic> GetHeatCurves(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetHeatCurves(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetHeatCurves(input);
     }
     public async Task<dynamic> GetPhaseEnvelopes(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetPhaseEnvelopes(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetPhaseEnvelopes(input);
     }
     public async Task<dynamic> GetBinaryPhases(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetBinaryPhases(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetBinaryPhases(input);
     }
     public async Task<dynamic> GetTernaryPhases(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetTernaryPhases(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetTernaryPhases(input);
     }
     public async Task<dynamic> GetHeatCurveExcel(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetHeatCurveExcel(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetHeatCurveExcel(input);
     }
     public async Task<dynamic> GetPhaseEnvelopeExcel(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetPhaseEnvelopeExcel(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetPhaseEnvelopeExcel(input);
     }
     public async Task<dynamic> GetBinaryPhaseExcel(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetBinaryPhaseExcel(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetBinaryPhaseExcel(input);
     }
     public async Task<dynamic> GetTernaryPhaseExcel(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetTernaryPhaseExcel(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.ThermoDiagramManager>().GetTernaryPhaseExcel(input);
     }
 }
 }

@@ -20,35 +20,35 @@ public class VariableExport
 {
     public async Task<dynamic> GetVariableValue(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableValue(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableValue(input);
     }
     public async Task<dynamic> DoesVariableExist(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().DoesVariableExist(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().DoesVariableExist(input);
     }
     public async Task<dynamic> GetVariableValueFromSnapshotHistory(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableValueFromSnapshotHistory(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableValueFromSnapshotHistory(input);
     }
     public async Task<dynamic> SetVariableValue(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().SetVariableValue(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().SetVariableValue(input);
     }
     public async Task<dynamic> GetVariableSpecification(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableSpecification(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableSpecification(input);
     }
     public async Task<dynamic> SetVariableSpecification(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().SetVariableSpecification(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().SetVariableSpecification(input);
     }
     public async Task<dynamic> GetVariableIsTrackingGlobalOff(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableIsTrackingGlobalOff(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().GetVariableIsTrackingGlobalOff(input);
     }
     public async Task<dynamic> SetVariableIsTrackingGlobalOff(dynamic input) 
     {
-         return SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().SetVariableIsTrackingGlobalOff(input);
+         return await SystemHelper.Instance.Value.GeHelper<SimCentral.Client.Test.API.Manager.VariableManager>().SetVariableIsTrackingGlobalOff(input);
     }
 }
 }
