@@ -114,9 +114,10 @@ namespace SimCentral.Server.FrontEnd.Commands
 
 		public override string ToString()
 		{
-			// Result is read only once the task has completed, so formatting a queued or running
-			// command does not block.
-			string resultString = Task.IsCompleted ? Result.ToString() : StringUtilities.FormatWith("status: {0}", Task.Status);
+			// Result is read only once the task has run to completion, so formatting a queued or
+			// running command does not block and a faulted or canceled one does not throw; a command
+			// that failed silently has no result.
+			string resultString = Task.Status == TaskStatus.RanToCompletion ? Result?.ToString() : StringUtilities.FormatWith("status: {0}", Task.Status);
 
 			return StringUtilities.FormatWith("State: {0}\n SessionId: {1}\n Result: {2}",
 				State,
