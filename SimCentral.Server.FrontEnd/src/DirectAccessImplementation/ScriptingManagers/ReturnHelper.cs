@@ -20,9 +20,9 @@ namespace SimCentral.Server.FrontEnd.DirectAccessImplementation.ScriptingManager
 
         public static DirectAccessMethodReturnValue AsError(string errorMessage)
         {
-            // The error text is carried in the response payload with State.Failed; no save is
-            // needed for an error.
-            return new DirectAccessMethodReturnValue(response: new Response(State.Error, OperationState.Success, errorMessage), analyzeAndSolveStatus: null, Task.FromResult(Ixvoto.Utilities.Saving.Saved.NotRequired));
+            // The error text is carried in the response payload with State.Error and
+            // OperationState.Failed; no save is needed for an error.
+            return new DirectAccessMethodReturnValue(response: new Response(State.Error, OperationState.Failed, errorMessage), analyzeAndSolveStatus: null, Task.FromResult(Ixvoto.Utilities.Saving.Saved.NotRequired));
         }
 
         public static DirectAccessMethodReturnValue AsModificationChange(Response response, (AnalyzeAndSolveStatus analyzeAndSolveStatus, Task<Ixvoto.Utilities.Saving.Saved> saveResult) solveAndSave)
