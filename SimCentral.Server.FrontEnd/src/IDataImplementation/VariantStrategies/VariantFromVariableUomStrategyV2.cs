@@ -118,9 +118,8 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
             }
             else
             {
-                // This throws when the strategy was built without a slate function and a non-Sim
-                // slate name is given.
-                dataSrv = this.uomSlateNameFunc.Invoke(slateName);
+                // A strategy built without a slate function finds no shared slate.
+                dataSrv = this.uomSlateNameFunc?.Invoke(slateName);
             }
 
             return dataSrv;
