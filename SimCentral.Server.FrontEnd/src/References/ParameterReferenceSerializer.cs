@@ -28,9 +28,9 @@ namespace SimCentral.Server.FrontEnd.References
                 Name = parameterInstance.Name,
                 ModelOwner = parameterInstance.Owner.OriginalFullName,
                 Description = parameterInstance.Description,
-                Value = parameterInstance.ParameterType,
-                DisplayUnits = parameterInstance.DisplayUnits,
-                Uom = parameterInstance.InternalUnit,
+                ServerObjectType = parameterInstance.ParameterType,
+                ServerDisplayUnits = parameterInstance.DisplayUnits,
+                InternalUnit = parameterInstance.InternalUnit,
                 IsScalar = parameterInstance.IsScalar,
                 AllowUomEdit = parameterInstance.AllowUomEdit,
                 ItemType = parameterInstance.ItemTypeString,
@@ -47,7 +47,7 @@ namespace SimCentral.Server.FrontEnd.References
                 InvariantType = parameterInstance.InvariantType,
                 IsTrackingGlobal = parameterInstance.IsTrackingGlobal,
                 IsTrackingGlobalOff = parameterInstance.IsTrackingGlobalOff,
-                ParameterEnumValues = parameterInstance.ParameterEnumValues,
+                ServerParameterEnumValues = parameterInstance.ParameterEnumValues,
                 ModelType = ((IModelBase)parameterInstance.Owner).ModelType
             };
         }
