@@ -191,8 +191,11 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
             //This action item is called when nodes are browsed to register the node info of a node id
             nodeIdRegistererAction = (x, y) =>
                 {
-                    this.nodeIdsCache.Remove(x.SourceId);
-                    this.nodeIdsCache.Add(x.SourceId, y);
+                    lock (this.nodeIdsCache)
+                    {
+                        this.nodeIdsCache.Remove(x.SourceId);
+                        this.nodeIdsCache.Add(x.SourceId, y);
+                    }
                 };
         }
 
@@ -204,9 +207,12 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
         {
             if (disposing)
             {
-                foreach (string simName in this.openedSimulations)
+                lock (this.openedSimulations)
                 {
-                    this.simManagerHelper.CloseSimulation(simName);
+                    foreach (string simName in this.openedSimulations)
+                    {
+                        this.simManagerHelper.CloseSimulation(simName);
+                    }
                 }
             }
         }
@@ -909,16 +915,22 @@ namespace SimCentral.Server.FrontEnd.IBrowseImplementation
         /// <param name="simulation"> The simulation being registered. </param>
         private void RegisterOpenedSimulation(string simName, SourceHandle nodeId, ISimulation simulation)
         {
-            if (!this.openedSimulations.Contains(simName))
+            // The open task registers from its own thread, while browse calls register nodes and
+            // open simulations.
+            lock (this.openedSimulations)
+            lock (this.nodeIdsCache)
             {
-                this.openedSimulations.Add(simName);
-            }
-            KeyValuePair<ushort, SimulationNamespaceNodeInfo> keyValuePair = this.nodeIdsCache.FirstOrDefault(item => nodeId != null && item.Key == nodeId.SourceId);
-            if (keyValuePair.Value != null)
-            {
-                SimulationNamespaceNodeInfo namespaceNodeInfo = keyValuePair.Value;
-                namespaceNodeInfo.Handle = simulation.ObjectId;
-                namespaceNodeInfo.TopHandle = simulation.ObjectId;
+                if (!this.openedSimulations.Contains(simName))
+                {
+                    this.openedSimulations.Add(simName);
+                }
+                KeyValuePair<ushort, SimulationNamespaceNodeInfo> keyValuePair = this.nodeIdsCache.FirstOrDefault(item => nodeId != null && item.Key == nodeId.SourceId);
+                if (keyValuePair.Value != null)
+                {
+                    SimulationNamespaceNodeInfo namespaceNodeInfo = keyValuePair.Value;
+                    namespaceNodeInfo.Handle = simulation.ObjectId;
+                    namespaceNodeInfo.TopHandle = simulation.ObjectId;
+                }
             }
         }
 
