@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using NextGenServices.Contract.ISimSessionService.Messages;
 using NextGenServices.Proxy.ISimSessionService.SimSessionService;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Runtime.V2.Common;
@@ -35,6 +36,22 @@ namespace SimCentral.Server.FrontEnd.Tests
             var data = new IDataClientV2(new ASBDataProxyV2Wrapper(new NetTcpBinding(SecurityMode.None), new EndpointAddress(fixture.Server.IDataAddress)));
             var ids = new ulong[1];
             Assert.True(data.RegisterItems(new[] { "Sim::" + simulation.ObjectId + ".V1.DP:UOM{Default}" }, ref ids).Success, fixture.Server.Log());
+
+            var result = data.ReadItems(ids, out RuntimeValueCollection values);
+
+            Assert.True(result.Success, string.Join("; ", result.ErrorMessages ?? new StringCollection()));
+            Assert.Equal(string.Empty, new VariantReader(values[0].Value).GetAsString());
+        }
+
+        /// <summary>The data service's parameter strategy has no lookup of the shared slates either.</summary>
+        [Fact]
+        public void A_parameters_unit_in_a_slate_the_data_service_cannot_look_up_is_read_as_empty()
+        {
+            var simulation = client.CreateSimulation(fixture.Server);
+            Assert.Equal(StatusMsg.State.Success, client.Finish(client.AddModel(simulation, "Lib:process.FluidFeed", "F1"), fixture.Server).Status);
+            var data = new IDataClientV2(new ASBDataProxyV2Wrapper(new NetTcpBinding(SecurityMode.None), new EndpointAddress(fixture.Server.IDataAddress)));
+            var ids = new ulong[1];
+            Assert.True(data.RegisterItems(new[] { "Sim::" + simulation.ObjectId + ".F1.Fluid:UOM{Default}" }, ref ids).Success, fixture.Server.Log());
 
             var result = data.ReadItems(ids, out RuntimeValueCollection values);
 

@@ -41,7 +41,7 @@ namespace SimCentral.Server.FrontEnd.IDataImplementation.VariantStrategies
                 return simObject.InternalUnit;
             }
             // Convert to input slate UOM
-            var uomSlate = uomSlateNameFunc(slateName);
+            var uomSlate = uomSlateNameFunc?.Invoke(slateName);
             if (uomSlate == null)
             {
                 // An unknown slate gives an empty unit, while a slate lacking this variable type
