@@ -9,9 +9,9 @@ namespace Ixvoto.Utilities.Utilities
     public static class Helper
     {
         /// <summary>The application setting of that name (the name itself when it is not set) with each %NAME% replaced by the environment variable's value.</summary>
-        public static string ExpandEnvironmentVariables(string text)
+        public static string ExpandEnvironmentVariables(string settingName)
         {
-            text = ConfigurationManager.AppSettings[text] ?? text;
+            var text = ConfigurationManager.AppSettings[settingName] ?? settingName;
             return text == null ? null : Environment.ExpandEnvironmentVariables(text);
         }
     }

@@ -8,8 +8,6 @@ namespace SimCentral.Server.LibraryManagement.Engineering.CutSets
     /// </summary>
     public class CutSetTypeProvider : TypeProvider, ICutSetTypeProvider
     {
-        private ICutSetType cutSetType;
-
         public CutSetTypeProvider(ISimObject parent): base(parent)
         {
         }
@@ -21,7 +19,7 @@ namespace SimCentral.Server.LibraryManagement.Engineering.CutSets
         public ICutSetType CutSetType
         {
             get => GetCutSetType();
-            set => cutSetType = value;
+            set => InstanceValue = value?.OriginalFullName;
         }
 
         /// <summary>
