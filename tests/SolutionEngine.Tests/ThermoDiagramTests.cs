@@ -163,5 +163,38 @@ namespace SolutionEngine.Tests
             Assert.Equal(vf, moleCurve.PropertiesData[columns.First(c => c.Group == "Total flow rate").Index].Points);
             Assert.All(columns.Where(c => c.Group == "Liquid1 Properties"), c => Assert.Empty(moleCurve.PropertiesData[c.Index].Points));
         }
+
+        /// <summary>
+        /// A binary whose vapour always has the feed's composition is an azeotrope at once; the
+        /// search reports it and gives back the vapour fraction it set near zero.
+        /// </summary>
+        [Fact]
+        public void BinaryAzeotropeSearchRestoresTheVapourFraction()
+        {
+            var model = new FlatModel();
+            model.AddVariable("S.z[A]", 0.3, isFixed: true);
+            model.AddVariable("S.z[B]", 0.7, isFixed: true);
+            model.AddVariable("S.VF", 0.5, isFixed: true);
+            model.AddVariable("S.y[A]", 0.3, isFixed: false);
+            model.AddEquation("S.yA", "S.y[A] = S.z[A]");
+            model.FinishCreating();
+            var solver = new SystemSolver(new EquationAnalyzer(model).AnalyzerResults.Solvable, model.Logger, new SolverFactory(), false, model);
+            var context = new AzeotropeContext();
+
+            BVLECalcEngine.CalculateBinaryAzeotropes(context, "S", model, new List<ICurveResult>(), solver, model.VariableNameToIndex.ToDictionary(p => p.Key, p => p.Value));
+            Assert.Equal(1, context.Reports);
+            Assert.Equal(0.5, model.Value("S.VF"));
+        }
+
+        private sealed class AzeotropeContext : IBVLECalcContext
+        {
+            public int Reports;
+
+            public string FirstComponentStr => "A";
+
+            public string SecondComponentStr => "B";
+
+            public void ReportProperties(string name, IAnalyzable analyzable, List<ICurveResult> curveResults, string type) => Reports++;
+        }
     }
 }

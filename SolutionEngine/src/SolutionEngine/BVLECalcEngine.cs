@@ -20,6 +20,9 @@ namespace SolutionEngine.SolutionEngine
 
             // Uses the VFu variable when the block has one, otherwise VF.
             int vf = VariableNameToIndex.ContainsKey(name + "." + "VFu") ? VariableNameToIndex[name + "." + "VFu"] : VariableNameToIndex[name + "." + "VF"];
+            // The snapshot is taken before VF is changed, so the restored state keeps the
+            // caller's vapour fraction.
+            var variablesSnapshot = SaveSnapShotOfInterval(analyzable);
             analyzable.VariableValue[vf] = 0.0001; //Setting VF to be a small number only we get both compositions.
 
             // Marks the sub-blocks unsolved so the following Solve calls recompute them.
@@ -27,10 +30,6 @@ namespace SolutionEngine.SolutionEngine
             {
                 systemSolverSubBlock.SolvedState = SolvedStatus.NotSolved;
             }
-
-            // The snapshot is taken after VF is changed, so the restored state keeps the small
-            // vapour fraction.
-            var variablesSnapshot = SaveSnapShotOfInterval(analyzable);
 
             analyzable.VariableValue[vapmf1] = 0.5; // make initial guesses of vapor mole fractions
             analyzable.VariableValue[vapmf2] = 0.5; // make initial guesses of vapor mole fractions
