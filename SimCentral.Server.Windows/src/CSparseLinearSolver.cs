@@ -316,7 +316,9 @@ namespace SimCentral.Server.Windows
         /// <param name="disposing"></param>
         protected virtual void Dispose(bool disposing)
         {
-
+            NativeMethods.Free(csn, css);
+            csn = null;
+            css = null;
         }
 
         #endregion

@@ -85,7 +85,7 @@ namespace SimCentral.Server.Windows
             Marshal.Copy(solution, 0, (IntPtr)x, n);
         }
 
-        private static void Free(Csn* csn, Css* css)
+        internal static void Free(Csn* csn, Css* css)
         {
             if (csn != null)
             {
