@@ -614,8 +614,6 @@ namespace TDMCtlLib
 			boolUomBatchProcess = true;
 			message = null;
 			
-			//Assign column cell styles
-			C1FlexGridCellStyle cellStyle = new C1FlexGridCellStyle(gridx);
 			if (binaryDataBut.Checked)
 			{
 				if (currentTab == "Data") gridx = binGrid;
@@ -628,6 +626,8 @@ namespace TDMCtlLib
 				else if (currentTab == "Other") gridx = gridOth;
 				else gridx = grid1;
 			}
+			//Assign column cell styles
+			C1FlexGridCellStyle cellStyle = new C1FlexGridCellStyle(gridx);
 			AxPVUOM l_uom = (AxPVUOM)sender;
 			int tag = Convert.ToInt32(l_uom.Tag);
 			// Row 0 of the column holds the property name, row 1 the unit of measure, and data
