@@ -476,6 +476,17 @@ namespace TDMBelbeno
 
 						if(fileValidated)
 						{
+							// The import is confirmed before an existing bank is overwritten, so a
+							// cancel leaves the library and its tree as they were.
+							DialogResult chkImport = MessageBox.Show(this,"If you select OK, this library will be saved upon successful import.\nIf you need to undo this import, use the 'Delete Databank' option after Importing.",
+								"Import Data", MessageBoxButtons.OKCancel,
+								MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+
+							if (chkImport == DialogResult.Cancel)
+							{
+								return;
+							}
+
 							dataAccessObj = OpenLib(1);
 							// we need to know if the target bank already exists
 							string[] dBanks = dataAccessObj.getDataBanks(dBankType,libPath,"",0);
@@ -521,23 +532,13 @@ namespace TDMBelbeno
 								}
 							}
 
-							// The library is released before the confirm prompt and the import
-							// call. The import opens the file by its path, and the library is
-							// reopened afterwards to read back the bank list.
+							// The library is released before the import call. The import opens the
+							// file by its path, and the library is reopened afterwards to read back
+							// the bank list.
 							dataAccessObj.releaseLib();
-							DialogResult chkImport = MessageBox.Show(this,"If you select OK, this library will be saved upon successful import.\nIf you need to undo this import, use the 'Delete Databank' option after Importing.",
-								"Import Data", MessageBoxButtons.OKCancel,
-								MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
-
-							if (chkImport == DialogResult.Cancel)
+							if (selNodeIndex != -1)
 							{
-								return;
-							}
-							else if (selNodeIndex != -1)
-							{
-								// The old tree node is removed only after the user confirms. If
-								// the user cancels, the bank has already been deleted from the
-								// library but its node stays in the tree.
+								// The old tree node goes with its deleted bank.
 								this.treeView1.SelectedNode.Nodes.RemoveAt(selNodeIndex);
 							}
 
