@@ -29,5 +29,19 @@ namespace SimCentral.Server.SimulationBuilding.Tests
             var spec = XElement.Parse(heatCurve.CachedSpecificationInXml);
             Assert.Equal(IntervalSpecificationType.EqualEnthalpy, new HeatCurves(t => t, spec).IntervalSpec);
         }
+
+        [Fact]
+        public void EndTemperatureFromAStartingConnectionThatIsGoneIsEmpty()
+        {
+            var simulation = NewSimulation();
+            var heatCurve = ((ISimulationInternal)simulation).MainIFlowsheet.AddHeatCurve("HC1");
+            var fluid = new Mock<IFluidTypeProvider>();
+            fluid.Setup(p => p.FluidType).Returns(new Mock<IFluidType> { DefaultValue = DefaultValue.Mock }.Object);
+            heatCurve.FluidTypeProvider = fluid.Object;
+            heatCurve.ConfigurationBasis = ConfigurationBasis.Connections;
+            heatCurve.StartingConnectionName = "S1";
+
+            Assert.Equal(string.Empty, heatCurve.EndingTemperature);
+        }
     }
 }

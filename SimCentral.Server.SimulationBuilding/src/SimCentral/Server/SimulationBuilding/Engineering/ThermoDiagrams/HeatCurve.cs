@@ -898,7 +898,13 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ThermoDiagrams
             {
                 // get current value and add D or subtract D depending on T or P. update this.endingTemperature/Pressure
                 this.MainFlowsheet().TryGetChildByName(startingConnection, out var startingConnectionModel);
-                var connectionValue = ((IModelBase)startingConnectionModel).GetFirstOrDefaultVariable(modelVarName);
+                var connectionValue = ((IModelBase)startingConnectionModel)?.GetFirstOrDefaultVariable(modelVarName);
+                if (connectionValue == null)
+                {
+                    // A starting connection that is gone, or lacks the variable, supplies no end value.
+                    fillEndValue = false;
+                    return;
+                }
                 currentConnectionValue = connectionValue.Value;
                 // Temperature: start + 50. Pressure: start - 10, but never below 1. Example: P = 5
                 // gives 1, and P = 30 gives 20.
