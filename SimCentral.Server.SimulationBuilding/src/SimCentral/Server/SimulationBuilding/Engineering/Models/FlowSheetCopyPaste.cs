@@ -487,7 +487,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
             }
 
             // Keys are kept in LengthComparer order, so UpdateFormula tries them in that order at
-            // each position.
+            // each position and takes the first that matches.
             var toReturn = new SortedDictionary<string, string>(new LengthComparer());
 
             foreach (string varParamName in varNamesInEquation)
@@ -550,6 +550,9 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Models
                         // increment after the inner loop counts one of them, so only valueLength-1
                         // is added here.
                         diff = diff + (valueLength - 1);
+                        // The longest key that matches here wins; the others are not tried at the
+                        // shifted position.
+                        break;
                     }
                 }
 
