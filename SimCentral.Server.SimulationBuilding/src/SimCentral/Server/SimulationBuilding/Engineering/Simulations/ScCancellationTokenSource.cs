@@ -50,17 +50,14 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Simulations
         public bool IsCancellationRequested {
             get
             {
-                // Logs when the simulation is closing as well, but closing alone does not make the
-                // result true.
+                // A closing simulation counts as a cancellation request as well.
                 if (cancellationTokenSource.IsCancellationRequested || ((ISimulationInternal)simulation).IsClosing)
                 {
                     LogUtilities.LogDebug($"ICancellationTokenSource.IsCancellationRequested - true" +
                                           $"{(((ISimulationInternal)simulation).IsClosing ? ",  sim closing" : string.Empty)}");
                 }
 
-                // Only the wrapped source decides the result; callers that must stop on close
-                // still need to check IsClosing.
-                return cancellationTokenSource.IsCancellationRequested;
+                return cancellationTokenSource.IsCancellationRequested || ((ISimulationInternal)simulation).IsClosing;
             }
         }
     }
