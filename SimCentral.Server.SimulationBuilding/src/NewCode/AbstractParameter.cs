@@ -1251,9 +1251,13 @@ namespace NewCode
         {
             string instVal = DefaultValue.ToString();
 
-            if (!string.IsNullOrEmpty(instVal))
+            if (!string.IsNullOrEmpty(instVal) && instVal.IndexOf('.') >= 0)
             {
                 string temp = instVal.Substring(0, instVal.IndexOf('.'));
+                if (oldSimName.Equals(temp, StringComparison.OrdinalIgnoreCase))
+                {
+                    LmParameterType.InstanceValue = newSimName + instVal.Substring(instVal.IndexOf('.'));
+                }
             }
         }
 
