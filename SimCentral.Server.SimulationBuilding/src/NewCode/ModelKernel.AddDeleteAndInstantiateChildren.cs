@@ -165,9 +165,10 @@ namespace NewCode {
                     {
                         sim.CheckFlowsheetEquations(true);
                     }
-                    // This raises this kernel's Revision; the other add and delete methods here
-                    // raise sim.Revision.
+                    // This raises this kernel's Revision and, as the other add and delete methods
+                    // here do, sim.Revision.
                     Revision++;
+                    sim.Revision++;
                     return subModel;
                 }
             }
