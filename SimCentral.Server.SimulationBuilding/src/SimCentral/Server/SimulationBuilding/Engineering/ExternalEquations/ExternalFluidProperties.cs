@@ -99,8 +99,8 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.ExternalEquations
               foreach (var prop in parameterPropertyMap[fluidProperty.Key.Name])
               {
                 // Revision changed, so every cached value for this fluid's properties is stale and
-                // must be refetched.
-                fluidPropertiesData.Remove(prop);
+                // must be refetched. A component's property ("Prop[Comp]") is cached under "Prop".
+                fluidPropertiesData.Remove(prop.Split('[')[0]);
               }
               UpdateFluidProperties(prefix, ref formula, fluidProperty, propertiesDict, ref missingComponents);
             }
