@@ -57,6 +57,44 @@ namespace IDataFramework.Tests
             }
         }
 
+        [Fact]
+        public void RevertPendingOverAPublishWithNothingNewIsSentWithTheNextValues()
+        {
+            var source = new VariableSource();
+            source.Values["Sim1.T1"] = 300.0;
+            var registry = new ItemRegistryV2(new RegisteredItemFactoryV2());
+            registry.AddDataSource(source);
+            using (IDataSubscription subscription = new DataSubscriptionFactory().CreateSubscription(registry, 10, 10))
+            {
+                var items = new MonitoredItemCollection { new MonitoredItem { Item = new ItemIdentity { Name = "Sim1.T1", Type = (ushort)ItemIdentityType.NameOnly }, Active = true } };
+                subscription.AddMonitoredItems(items, false, out ItemStatusCollection _, out ItemRegistrationCollection _);
+                Assert.True(PublishUntil(subscription, 300.0));
+
+                Ixvoto.Utilities.GlobalEvents.OnDynamicRevert(null, 5);
+                subscription.Publish(out ItemStatusCollection _, out MonitoredItemValueCollection nothing);
+                Assert.Empty(nothing);
+                source.Change("Sim1.T1", 310.0);
+
+                Assert.True(PublishUntil(subscription, 310.0));
+                Assert.Equal(5, source.ResetPulledRevision);
+            }
+        }
+
+        private static bool PublishUntil(IDataSubscription subscription, double expected)
+        {
+            for (int attempt = 0; attempt < 200; attempt++)
+            {
+                Thread.Sleep(10);
+                subscription.Publish(out ItemStatusCollection _, out MonitoredItemValueCollection values);
+                if (values.Any(v => (double)new VariantReader(v.Value.Value).GetAsDouble() == expected))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
         /// <summary>
         /// A data source of named double values, as the session's simulation source serves
         /// variables: registering names a value, and each change raises the source revision.
@@ -150,9 +188,9 @@ namespace IDataFramework.Tests
 
             public object GetSimulation(ulong dataSourceHandle) => null;
 
-            public void SetResetPulledRevisionOfSimulation(long sourceId, long revision)
-            {
-            }
+            public long ResetPulledRevision { get; private set; } = -1;
+
+            public void SetResetPulledRevisionOfSimulation(long sourceId, long revision) => this.ResetPulledRevision = revision;
 
             private sealed class NoLock : IDisposable
             {

@@ -236,13 +236,12 @@ namespace IDataFramework.Implementation
                         if (revision != -1)
                         {
                             // The revision reset is sent only if this call actually sent
-                            // something, but the pending revision is dropped either way.
+                            // something; until then the pending revision is kept.
                             if (updatedCount > 0)
                             {
                                 source.SetResetPulledRevisionOfSimulation(sourceId, revision);
+                                revision = -1;
                             }
-
-                            revision = -1;
                         }
 
                         updated = true;
