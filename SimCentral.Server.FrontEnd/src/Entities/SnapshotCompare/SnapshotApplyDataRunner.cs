@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -41,15 +42,23 @@ namespace SimCentral.Server.FrontEnd.Entities.SnapshotCompare
                 return Task.FromResult(Saved.No);
             }
             
-            // The task is not awaited; a failure in ApplySnapshot or in parsing the id is not
-            // reported to the caller.
+            // The task is not awaited; a failure in parsing the id is not reported to the caller.
             Task.Run(async() =>
             {
                 // LongOperationId must be an invariant-culture integer; parsing happens inside the
                 // background task, so a bad value ends only that task.
                 var uow = AssembleChildItemMsgVisitor.CreateLongOperationUnitOfWorkMsg(long.Parse(parseData.LongOperationId, CultureInfo.InvariantCulture));
-                var compareJsonText = await simulation.GetSnapshotCompareManager()
-                    .ApplySnapshot(snapshotName, isSpecificationMismatchOpted, isValueMismatchOpted, isIncludeOrphansOpted, isIncludeCalculatedOpted, tolerance, selection);
+                string compareJsonText = null;
+                try
+                {
+                    compareJsonText = await simulation.GetSnapshotCompareManager()
+                        .ApplySnapshot(snapshotName, isSpecificationMismatchOpted, isValueMismatchOpted, isIncludeOrphansOpted, isIncludeCalculatedOpted, tolerance, selection);
+                }
+                catch (Exception)
+                {
+                    // A failed apply is still answered, with no result, so the client's wait for
+                    // it ends.
+                }
                 uow.NewItems = new[]
                 {
                     new ItemMsg

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -40,15 +41,23 @@ namespace SimCentral.Server.FrontEnd.Entities.SnapshotCompare
                 return Task.FromResult(Saved.No);
             }
 
-            // The task is not awaited, so errors in comparing or parsing the id never reach the
-            // caller.
+            // The task is not awaited, so errors in parsing the id never reach the caller.
             Task.Run(() =>
             {
                 var uow = AssembleChildItemMsgVisitor.CreateLongOperationUnitOfWorkMsg(long.Parse(parseData.LongOperationId,
                     CultureInfo.InvariantCulture));
                 // CompareSnapshot is called synchronously here, while apply awaits its result.
-                var compareJsonText = simulation.GetSnapshotCompareManager().CompareSnapshot(snapshotName,
-                    isSpecificationMismatchOpted, isValueMismatchOpted, isIncludeOrphansOpted, isIncludeCalculatedOpted, tolerance);
+                string compareJsonText = null;
+                try
+                {
+                    compareJsonText = simulation.GetSnapshotCompareManager().CompareSnapshot(snapshotName,
+                        isSpecificationMismatchOpted, isValueMismatchOpted, isIncludeOrphansOpted, isIncludeCalculatedOpted, tolerance);
+                }
+                catch (Exception)
+                {
+                    // A failed compare is still answered, with no result, so the client's wait for
+                    // it ends.
+                }
                 uow.NewItems = new[]
                 {
                     new ItemMsg
