@@ -541,16 +541,16 @@ namespace SimCentral.Client.DataServices.DataModel
             // or the lookup throws KeyNotFoundException.
             var newConnectorEndX = uowMsg.NewItems[0].Doubles["GD:ParentCanvas:X"];
             var newConnectorEndY = uowMsg.NewItems[0].Doubles["GD:ParentCanvas:Y"];
-            // A positive target port length means the dirty connector keeps its target end and has
-            // its start moved to the new model. Zero or a negative length moves the dirty
-            // connector's end to the new model instead.
+            // The dirty connector's ToPort goes to the new model, so with or without a target port
+            // length its end moves to the new model and the new connector runs from there to the
+            // dirty connector's old end.
             if (fifoDirtyConnectorTargetPortLength > 0)
             {
                 //we have port length need to move the dirty connector
                 var dirtyItemDoubles = new Dictionary<string, double>
                 {
-                    { RelDBConstants.StartPointPositionX, newConnectorEndX},
-                    { RelDBConstants.StartPointPositionY, newConnectorEndY}
+                    { RelDBConstants.EndPointPositionX, newConnectorEndX},
+                    { RelDBConstants.EndPointPositionY, newConnectorEndY}
                 };
                 // Replacing the Doubles dictionary drops any doubles GenerateDirtyItemsForUpdate
                 // put on the dirty item. Only the moved endpoint and, later, the target port
@@ -560,12 +560,12 @@ namespace SimCentral.Client.DataServices.DataModel
                 // when autoConnections or the "New" FIFO entry added one, otherwise this index
                 // throws. GenerateConnectorWork always gives it a Doubles dictionary, so Add is
                 // safe to call here.
-                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.EndPointPositionX, newConnectorEndX);
-                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.EndPointPositionY, newConnectorEndY);
-                // The new connector takes over the old start point of the dirty connector, so the
+                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.StartPointPositionX, newConnectorEndX);
+                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.StartPointPositionY, newConnectorEndY);
+                // The new connector takes over the old end point of the dirty connector, so the
                 // pair spans the same path split at the new model.
-                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.StartPointPositionX, graphicObject.GetDValue(RelDBConstants.StartPointPositionX));
-                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.StartPointPositionY, graphicObject.GetDValue(RelDBConstants.StartPointPositionY));
+                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.EndPointPositionX, graphicObject.GetDValue(RelDBConstants.EndPointPositionX));
+                uowMsg.NewItems[1].Doubles.Add(RelDBConstants.EndPointPositionY, graphicObject.GetDValue(RelDBConstants.EndPointPositionY));
             }
             else
             {
@@ -591,7 +591,7 @@ namespace SimCentral.Client.DataServices.DataModel
         /// <summary>
         /// This builds the dirty (existing) connector update that reroutes its ToPort to the first
         /// part of the "Dirty" entry. It returns that connector's current target port length, which
-        /// decides how the endpoints are split.
+        /// goes over to the new connector when positive.
         /// </summary>
         private double AssembleFifoDirtyConnector(IReadOnlyDictionary<string, string> fifoConnectors, UnitOfWorkMsg uowMsg, IConnectorGraphicalObject graphicObject)
         {
