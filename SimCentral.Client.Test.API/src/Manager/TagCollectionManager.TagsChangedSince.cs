@@ -35,7 +35,7 @@ namespace SimCentral.Client.Test.API.Manager
                 // The timeout applies only to this branch; the forwarded request gets none here.
                 var completedTask = Waiter.ExecuteTask(() =>
                 {
-                    var newTagValuesChanged = GetScreenedValue_DirectAccess(apiOptions, simulationName);
+                    var newTagValuesChanged = GetTagValues(tagNamesStr, simulationName, tagCollectionName);
                     return newTagValuesChanged;
                 }  , timeoutMilliSec);
                 return await completedTask;
