@@ -331,6 +331,7 @@ namespace NewCode
                 owner.SourceModelType.PrimaryKeyDictionary.TryGetValueFromHandleWithoutLock(r.Key, out var type);
                 var modelVarType = (IVariable)type;
                 var isSameVariableType = false;
+                var slotIndex = -1;
                 for (int i = 0; i < ownerModelKernel.VariableCount; i++)
                 {
                     var varType = ownerModelKernel.Variables.A[i].LmVariableType;
@@ -366,6 +367,7 @@ namespace NewCode
                         }
 
                         isSameVariableType = true;
+                        slotIndex = i;
                         break;
                     }
                 }
@@ -380,6 +382,7 @@ namespace NewCode
                     }
                     ownerModelKernel.AddVariable(sim, modelVarType);
                     // AddVariable is taken to append, so the new variable is the last slot.
+                    slotIndex = ownerModelKernel.VariableCount - 1;
                     ref var addVariable = ref ownerModelKernel.Variables.A[ownerModelKernel.VariableCount - 1];
                     if (ownerModelKernel.ReplaceableVariableValue != null)
                     {
@@ -438,15 +441,15 @@ namespace NewCode
                 }
 
                 ownerModelKernel.UpdateVariableConnections(sim, modelVarType);
-                // The last slot is synced and reported whether it was just added or an existing
-                // slot was only retyped.
+                // The slot is synced and reported whether it was just added or an existing slot
+                // was only retyped.
                 if (ownerModelKernel.VariableCount > 0)
                 {
-                    var handle = ownerModelKernel.Variables.A[ownerModelKernel.VariableCount - 1].ObjectId;
+                    var handle = ownerModelKernel.Variables.A[slotIndex].ObjectId;
                     sim.GlobalsContainer.SyncGlobalVariable(handle);
                     foreach (var handler in ModelHelpers.ModelEventHandlers)
                     {
-                        handler.OnVariableAdded(ownerModelKernel, ownerModelKernel.VariableCount - 1);
+                        handler.OnVariableAdded(ownerModelKernel, slotIndex);
                     }
                 }
             }
