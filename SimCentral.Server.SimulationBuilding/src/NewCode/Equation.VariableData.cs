@@ -807,7 +807,7 @@ namespace NewCode
                     arrayVariableWithNoElementsDetected = true;
                     // we REALLY don't want to generate any output, so we don't do this condition flagging.
                 }
-                else if (variableData.Count > 1 && containerSize != targetVarArraySize)
+                else if (variableData.Count > 0 && containerSize != targetVarArraySize)
                 {
                     for (var i = 0; i < currentVarIndexBeingProcessed; i++)
                     {
