@@ -13,21 +13,19 @@ namespace NewCode
         /// <summary>
         /// Process specifier.
         /// </summary>
-        [FieldOffset(1)]
+        [FieldOffset(4)]
         public int Process;
 
         /// <summary>
         /// Ff specifier.
         /// </summary>
-        [FieldOffset(1)]
+        [FieldOffset(8)]
         public int Ff;
 
         /// <summary>
-        /// Process, Ff and Dynamic all sit at offset 1, so they read and write the same four bytes.
-        /// Those bytes also overlap the upper three bytes of Value at offset 0, so setting any one
-        /// field changes the others.
+        /// Dynamic specifier.
         /// </summary>
-        [FieldOffset(1)]
+        [FieldOffset(12)]
         public int Dynamic;
 
         /// <summary>
