@@ -78,12 +78,7 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Parameters
                     break;
 
                 case LmParameterDataType.Bool:
-                    // Bool values are applied only outside bulk updates; with the default
-                    // isBulkUpdate of true they are ignored.
-                    if (!isBulkUpdate)
-                    {
-                        parameter.UpdateInstanceValueBeforeSolve(value, simulation, (IModelBase)((ISimObject)parameter).Owner, arrayElementName);
-                    }
+                    parameter.UpdateInstanceValueBeforeSolve(value, simulation, (IModelBase)((ISimObject)parameter).Owner, arrayElementName);
 
                     break;
                 default:
