@@ -1123,10 +1123,10 @@ namespace SimCentral.Server.SimulationBuilding.Engineering.Variables
                 if (variableStateOwner.Declaration == null || variableStateOwner.Declaration.IsChangeRequired == false)
                 {
                     ownerModel = (variableStateOwner.Owner as ModelBase);
-                    // Passing true here is deliberate. Expressions that are not change-required
-                    // never refresh their change-required flag, so the model must be told again
-                    // once the error is gone. Example: H * 0.25 with H = 0.
-                    ownerModel.ChildInputErrorChanged(true);
+                    // Expressions that are not change-required never refresh their change-required
+                    // flag, so the model is told again that the error is gone. Example: H * 0.25
+                    // with H = 0.
+                    ownerModel.ChildInputErrorChanged(false);
                 }
             }
 
