@@ -1271,6 +1271,11 @@ namespace SimCentral.Client.ViewModel.CurveEditor
                 {
                     this.MinimumIndependentVariableValue = updateAxisscale.Item2;
                 }
+                else if (!string.IsNullOrEmpty(value))
+                {
+                    // Text that does not parse is not sent to the table either.
+                    return;
+                }
 
                 // The table receives the value converted to internal units, and null when it is
                 // empty. The cached display field is updated later by
@@ -1298,6 +1303,10 @@ namespace SimCentral.Client.ViewModel.CurveEditor
                 {
                     this.MaximumIndependentVariableValue = updateAxisscale.Item2;
                 }
+                else if (!string.IsNullOrEmpty(value))
+                {
+                    return;
+                }
 
                 this.activeCurveTypeTable.ClipRectangleMaxX = this.ConvertClipRectangleXvalueToInternalUnits(value);
             }
@@ -1321,6 +1330,10 @@ namespace SimCentral.Client.ViewModel.CurveEditor
                 {
                     this.MinimumDependentVariableValue = updateAxisscale.Item2;
                 }
+                else if (!string.IsNullOrEmpty(value))
+                {
+                    return;
+                }
 
                 this.activeCurveTypeTable.ClipRectangleMinY = this.ConvertClipRectangleYValueToInternalUnits(value);
             }
@@ -1343,6 +1356,10 @@ namespace SimCentral.Client.ViewModel.CurveEditor
                 if (updateAxisscale.Item1)
                 {
                     this.MaximumDependentVariableValue = updateAxisscale.Item2;
+                }
+                else if (!string.IsNullOrEmpty(value))
+                {
+                    return;
                 }
 
                 this.activeCurveTypeTable.ClipRectangleMaxY = this.ConvertClipRectangleYValueToInternalUnits(value);
@@ -1411,8 +1428,9 @@ namespace SimCentral.Client.ViewModel.CurveEditor
                 return new Tuple<bool, double>(false, double.NaN);
             }
 
-            // Text that does not parse reports false, so the axis keeps its current limit.
-            if (!double.TryParse(value, out convertedValue))
+            // Text that does not parse reports false, so the axis keeps its current limit. The
+            // text is read in the invariant culture the boxes show and the table stores.
+            if (!double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out convertedValue))
             {
                 return new Tuple<bool, double>(false, double.NaN);
             }
@@ -2230,8 +2248,9 @@ namespace SimCentral.Client.ViewModel.CurveEditor
 
             double convertTodouble;
             // The table's stored string is parsed, not the cached display string, because the
-            // stored value is in internal units. When the parse fails the value is 0.
-            double.TryParse(this.activeCurveTypeTable.ClipRectangleMaxY, out convertTodouble);
+            // stored value is in internal units, in the invariant culture the table stores it in.
+            // When the parse fails the value is 0.
+            double.TryParse(this.activeCurveTypeTable.ClipRectangleMaxY, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out convertTodouble);
             this.MaximumDependentVariableValue = this.ConvertDependentValueToDisplayUnits(convertTodouble);
             // The cached display string is rewritten directly and the property change is raised.
             // Going through the ClipRectangleMaxY setter would send the value back to the table.
@@ -2253,7 +2272,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
             }
 
             double convertTodouble;
-            double.TryParse(this.activeCurveTypeTable.ClipRectangleMinY, out convertTodouble);
+            double.TryParse(this.activeCurveTypeTable.ClipRectangleMinY, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out convertTodouble);
             this.MinimumDependentVariableValue = this.ConvertDependentValueToDisplayUnits(convertTodouble);
             this.clipRectangleMinY = Convert.ToString(this.MinimumDependentVariableValue, CultureInfo.InvariantCulture);
             this.OnPropertyChanged("ClipRectangleMinY");
@@ -2272,7 +2291,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
             }
 
             double convertTodouble;
-            double.TryParse(this.activeCurveTypeTable.ClipRectangleMaxX, out convertTodouble);
+            double.TryParse(this.activeCurveTypeTable.ClipRectangleMaxX, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out convertTodouble);
             this.MaximumIndependentVariableValue = this.ConvertIndependentValueToDisplayUnits(convertTodouble);
             this.clipRectangleMaxX = Convert.ToString(this.MaximumIndependentVariableValue, CultureInfo.InvariantCulture);
             this.OnPropertyChanged("ClipRectangleMaxX");
@@ -2291,7 +2310,7 @@ namespace SimCentral.Client.ViewModel.CurveEditor
             }
 
             double convertTodouble;
-            double.TryParse(this.activeCurveTypeTable.ClipRectangleMinX, out convertTodouble);
+            double.TryParse(this.activeCurveTypeTable.ClipRectangleMinX, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out convertTodouble);
             this.MinimumIndependentVariableValue = this.ConvertIndependentValueToDisplayUnits(convertTodouble);
             this.clipRectangleMinX = Convert.ToString(this.MinimumIndependentVariableValue, CultureInfo.InvariantCulture);
             this.OnPropertyChanged("ClipRectangleMinX");

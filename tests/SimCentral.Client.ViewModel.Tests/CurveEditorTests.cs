@@ -1,0 +1,33 @@
+using Moq;
+using NextGenServices.Contract.ISimSessionService.Messages;
+using SimCentral.Client.DataServices.DataAccess;
+using SimCentral.Client.DataServices.DataModel;
+using SimCentral.Client.DataServices.Interfaces;
+using SimCentral.Client.IUIServices;
+using SimCentral.Client.ViewModel.CurveEditor;
+using Xunit;
+
+namespace SimCentral.Client.ViewModel.Tests
+{
+    /// <summary>
+    /// The curve editor's clip limit boxes as the user types in them.
+    /// </summary>
+    [Collection("ServerFactory")]
+    public class CurveEditorTests
+    {
+        [Fact]
+        public void TextThatIsNoNumberInAClipLimitBoxSendsNothing()
+        {
+            var access = new Mock<IClientDataAccess>();
+            ServerFactory.Register(access.Object, Mock.Of<IClientDataModel>());
+            var owner = Mock.Of<ICurveType>();
+            var table = new CurveTypeTable(owner, "T", new CurveTypeVariable(owner, "Y", CurveVariableType.Dependent));
+            table.InsertCurveTableRow(0, 1.0, 2.0);
+            var editor = new CurveEditorViewModel(null, Mock.Of<IFileDialogService>(), Mock.Of<IClientDataModel>()) { ActiveCurveTypeTable = table };
+
+            editor.ClipRectangleMaxX = "abc";
+
+            access.Verify(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>()), Times.Never);
+        }
+    }
+}
