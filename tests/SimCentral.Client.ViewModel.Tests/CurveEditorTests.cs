@@ -1,16 +1,18 @@
+using System.Reflection;
 using Moq;
 using NextGenServices.Contract.ISimSessionService.Messages;
 using SimCentral.Client.DataServices.DataAccess;
 using SimCentral.Client.DataServices.DataModel;
 using SimCentral.Client.DataServices.Interfaces;
 using SimCentral.Client.IUIServices;
+using SimCentral.Client.ViewModel.Behaviors;
 using SimCentral.Client.ViewModel.CurveEditor;
 using Xunit;
 
 namespace SimCentral.Client.ViewModel.Tests
 {
     /// <summary>
-    /// The curve editor's clip limit boxes as the user types in them.
+    /// The curve editor's clip limit boxes as the user types in them, and its table's paste as it reads the clipboard text.
     /// </summary>
     [Collection("ServerFactory")]
     public class CurveEditorTests
@@ -28,6 +30,14 @@ namespace SimCentral.Client.ViewModel.Tests
             editor.ClipRectangleMaxX = "abc";
 
             access.Verify(a => a.UpdateUnitOfWork(It.IsAny<UnitOfWorkMsg>()), Times.Never);
+        }
+
+        [Fact]
+        public void PastedRowsWithACellThatIsNoNumberAreRefused()
+        {
+            var read = typeof(CurveEditorTableClipBoardOperationsBehavior).GetMethod("CreateTuplesListFromPastedData", BindingFlags.NonPublic | BindingFlags.Static);
+
+            Assert.Null(read.Invoke(null, new object[] { "Flow\tHead\r\n1.5\t2\r\n" }));
         }
     }
 }

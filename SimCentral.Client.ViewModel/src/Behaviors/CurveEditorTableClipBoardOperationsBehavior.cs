@@ -75,8 +75,8 @@ namespace SimCentral.Client.ViewModel.Behaviors
             var tuples = CreateTuplesListFromPastedData(Clipboard.GetData(DataFormats.Text) as string);
             if (tuples == null)
             {
-                // The clipboard text could not be read as two columns, so both value fields are
-                // blocked from clipboard changes for the paste that goes ahead in the grid.
+                // The clipboard text could not be read as two columns of numbers, so both value
+                // fields are blocked from clipboard changes for the paste that goes ahead in the grid.
                 SetDisallowModificationViaClipboard(true);
                 return;
             }
@@ -211,12 +211,10 @@ namespace SimCentral.Client.ViewModel.Behaviors
 
                 for (var j = 0; j < numberOfColumns; j++)
                 {
-                    // A cell that does not parse as a double is left at 0 rather than failing the
-                    // paste.
-                    if (double.TryParse(columns[j], out var d))
-                    {
-                        dataPoints[i, j] = d;
-                    }
+                    // A cell that does not parse as a double, such as a header, fails the whole
+                    // paste as well.
+                    if (!double.TryParse(columns[j], out var d)) return false;
+                    dataPoints[i, j] = d;
                 }
             }
             return true;
