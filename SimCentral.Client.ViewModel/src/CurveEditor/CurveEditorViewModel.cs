@@ -1804,23 +1804,24 @@ namespace SimCentral.Client.ViewModel.CurveEditor
         /// </summary>
         private void UpdateTransformationsAppliedToClippedPicture()
         {
-            // A location that fails to parse becomes 0, so the picture is then not shifted on that
+            // The values are parsed in the invariant culture the clip rectangle is stored in. A
+            // location that fails to parse becomes 0, so the picture is then not shifted on that
             // axis.
             double translateValueX;
-            Double.TryParse(this.ClipRectangleLocationX, out translateValueX);
+            Double.TryParse(this.ClipRectangleLocationX, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out translateValueX);
 
             double translateValueY;
-            Double.TryParse(this.ClipRectangleLocationY, out translateValueY);
+            Double.TryParse(this.ClipRectangleLocationY, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out translateValueY);
 
             // Negated so that the clip rectangle's top-left corner moves to the plot origin.
             this.TranslateTransformX = -translateValueX;
             this.TranslateTransformY = -translateValueY;
 
             double clipRectangleWidth;
-            Double.TryParse(this.ClipRectangleWidth, out clipRectangleWidth);
+            Double.TryParse(this.ClipRectangleWidth, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out clipRectangleWidth);
 
             double clipRectangleHeight;
-            Double.TryParse(this.ClipRectangleHeight, out clipRectangleHeight);
+            Double.TryParse(this.ClipRectangleHeight, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out clipRectangleHeight);
 
             // The clipped region is scaled to fill the plot area. For example, a width of 341
             // gives 682 / 341 = 2.0. A width that is zero or unparsable leaves the previous scale
