@@ -55,10 +55,10 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing
                 filterRequest.CursorCriteria, filterRequest.RowNumber);
         }
 
-        public virtual void GetChangedNodes(Guid filterId, out bool isInitialResult, out uint indexOfFirstEntityWithinTotalResults, out uint totalEntityCount, out EntityInfoCollection added,
+        public virtual NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult GetChangedNodes(Guid filterId, out bool isInitialResult, out uint indexOfFirstEntityWithinTotalResults, out uint totalEntityCount, out EntityInfoCollection added,
             out EntityInfoCollection updated, out NuGet.ASB.Consumers.Common.Collections.StringCollection deleted)
         {
-            proxyWrapper.GetChangedNodes(filterId, out isInitialResult, out indexOfFirstEntityWithinTotalResults, out totalEntityCount, out added, out updated, out deleted);
+            return proxyWrapper.GetChangedNodes(filterId, out isInitialResult, out indexOfFirstEntityWithinTotalResults, out totalEntityCount, out added, out updated, out deleted);
         }
 
         public virtual NuGet.ASB.Consumers.Base.V3.Contracts.ArchestrAResult Browse(ArchestraBrowseNode nodesToBrowse,
