@@ -169,6 +169,21 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
+        public void AFlowsheetUpdateTakesTheFlowsheetsStringsFromItsOwnCanvasOnly()
+        {
+            var simulation = new Simulation("Sim1", 7, null);
+            var flowsheet = new Flowsheet(simulation, "Main");
+            simulation.MainFlowsheet = flowsheet;
+            var browse = (IBrowseTypeAttributes<IModel>)System.Activator.CreateInstance(typeof(IBrowseTypeAttributes<>).Assembly.GetType(typeof(IBrowseTypeAttributes<>).Namespace + ".BrowseFlowsheetAttributes"), new object[] { null });
+            var entity = new EntityParser();
+
+            entity.Parse("{ \"ItemType\": \"Flowsheet\", \"LazyLoading\": false, \"GraphicObjects\": { \"ParentCanvas\": { \"StringsDictionary\": { \"ShowModelLabel\": \"false\" } }, \"Sub1\": { \"StringsDictionary\": { \"ShowModelLabel\": \"true\" } } } }");
+            browse.UpdateObject(flowsheet, entity);
+
+            Assert.False(flowsheet.ShowModelLabel);
+        }
+
+        [Fact]
         public void AFlowsheetWithNoDataExtensionListsItsChildren()
         {
             Assert.Empty(new Flowsheet(new Simulation("Sim1", 7, null), "Main").Children);

@@ -145,9 +145,13 @@ namespace SimCentral.Client.DataServices.DataModel.IDataAndIBrowseAttributes
         {
             foreach (var graphicProperty in (JObject)value["StringsDictionary"])
             {
-                // Each string property is written both to the main flowsheet and to the object
-                // itself, with the same key on both.
-                graphicalObject.Sim.MainFlowsheet.SetSValue(graphicProperty.Key, graphicProperty.Value.ToString());
+                // Each string property is written to the object itself, and those of the
+                // flowsheet's own canvas also to the main flowsheet, with the same key on both.
+                if (graphicalObject.Name == "ParentCanvas")
+                {
+                    graphicalObject.Sim.MainFlowsheet.SetSValue(graphicProperty.Key, graphicProperty.Value.ToString());
+                }
+
                 graphicalObject.SetSValue(graphicProperty.Key, graphicProperty.Value.ToString());
             }
         }
