@@ -184,6 +184,15 @@ namespace SimCentral.Client.DataServices.Tests
         }
 
         [Fact]
+        public void ASiblingWhoseNameBeginsWithAKeyIsNotInItsSubtree()
+        {
+            var valve1 = new PrimaryKey("Sim:Sim 1.Main.Valve1");
+
+            Assert.True(valve1.SubtreeMatchMessage(new UnitOfWorkMsg { Namespace = "Sim:", NameKey = "Sim 1.Main.Valve1" }));
+            Assert.False(valve1.SubtreeMatchMessage(new UnitOfWorkMsg { Namespace = "Sim:", NameKey = "Sim 1.Main.Valve10.DP" }));
+        }
+
+        [Fact]
         public void AFlowsheetWithNoDataExtensionListsItsChildren()
         {
             Assert.Empty(new Flowsheet(new Simulation("Sim1", 7, null), "Main").Children);

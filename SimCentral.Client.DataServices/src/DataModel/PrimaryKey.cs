@@ -565,10 +565,11 @@ namespace SimCentral.Client.DataServices.DataModel
 		/// <returns></returns>
 		public bool SubtreeMatchMessage(Messages.UnitOfWorkMsg work)
 		{
-			// A plain string prefix, so siblings that share leading text also match.
+			// The key itself or a key below it; a sibling that only shares leading text does not match.
 			return work != null &&
 				this.Namespace == work.Namespace &&
-				work.NameKey.StartsWith(this.originalKey, StringComparison.OrdinalIgnoreCase);
+				work.NameKey.StartsWith(this.originalKey, StringComparison.OrdinalIgnoreCase) &&
+				(work.NameKey.Length == this.originalKey.Length || this.originalKey.Length == 0 || work.NameKey[this.originalKey.Length] == PrimaryKey.PrimaryKeyDelimiterChar);
 		}
 
 		/// <summary>
