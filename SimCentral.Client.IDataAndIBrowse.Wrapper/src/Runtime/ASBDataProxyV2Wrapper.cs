@@ -206,9 +206,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                 // every batch in batch order.
                 status = new ItemStatusCollection();
 
-                // Holds the result of the most recent batch call only. The value returned is that
-                // of the last batch, whatever earlier batches returned.
-                ArchestrAResult result = new ArchestrAResult();
+                // Gathers the results of every batch call, so a failed batch fails the whole
+                // delete.
+                ArchestrAResult result = ArchestrAResult.Create();
 
                 for (int i = 0; i < batchItemIds.Count; i++)
                 {
@@ -228,7 +228,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
 
                     // Each batch is sent as its own call, one after another. No batch starts until
                     // the previous call has returned.
-                    result = this.dataClientProxy.DeleteMonitoredItems(subscriptionId, batchedIds, out scopedStatus);
+                    result.Concatenate(this.dataClientProxy.DeleteMonitoredItems(subscriptionId, batchedIds, out scopedStatus));
 
                     // Appending keeps the statuses in the same order as the batches were sent.
                     foreach (var stat in scopedStatus)
@@ -357,7 +357,7 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
             // across all batches.
             itemCapabilities = new ItemRegistrationCollection();
 
-            ArchestrAResult result = new ArchestrAResult();
+            ArchestrAResult result = ArchestrAResult.Create();
 
             for (int i = 0; i < batchItemIds.Count; i++)
             {
@@ -376,9 +376,9 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Runtime
                     batchedIds.Add(identity);
                 }
 
-                // Overwrites the result on every iteration. Only the last batch's result is
-                // returned, while statuses and capabilities from every batch are kept.
-                result = dataClientProxy.AddMonitoredItems(subscriptionId, batchedIds, requireId, out scopedStatus, out scopedCapabilites);
+                // Every batch's result is gathered into the one returned, as are the statuses and
+                // capabilities from every batch.
+                result.Concatenate(dataClientProxy.AddMonitoredItems(subscriptionId, batchedIds, requireId, out scopedStatus, out scopedCapabilites));
 
                 foreach (var stat in scopedStatus)
                 {
