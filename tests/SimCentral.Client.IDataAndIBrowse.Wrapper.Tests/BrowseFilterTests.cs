@@ -1,6 +1,6 @@
 using System;
+using Moq;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Base.V3.Contracts;
-using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Common;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Browse.V3.Contracts;
 using SimCentral.Client.IDataAndIBrowse.NuGet.ASB.Consumers.Common.Collections;
 using SimCentral.Client.IDataAndIBrowse.Wrapper.Browsing;
@@ -30,7 +30,13 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Tests
         [Fact]
         public void TheChangesOfARegisteredFilterReportTheServicesFailure()
         {
-            var client = new IBrowseHierarchiesClient(new FailingBrowseService());
+            bool isInitial;
+            uint first, total;
+            EntityInfoCollection added, updated;
+            StringCollection deleted;
+            var service = new Mock<IBrowseHierarchiesProxyWrapper>();
+            service.Setup(s => s.GetChangedNodes(It.IsAny<Guid>(), out isInitial, out first, out total, out added, out updated, out deleted)).Returns(new ArchestrAResult { Success = false });
+            var client = new IBrowseHierarchiesClient(service.Object);
 
             ArchestrAResult result = client.GetChangedNodes(Guid.NewGuid(), out _, out _, out _, out _, out _, out _);
 
@@ -43,37 +49,6 @@ namespace SimCentral.Client.IDataAndIBrowse.Wrapper.Tests
             Assert.Equal(attribute, leaf.FilterData.Name);
             Assert.Equal(BrowseFilterOperator.Equal, leaf.FilterData.FilterValue.Operator);
             Assert.Equal(value, leaf.FilterData.FilterValue.Value[0].GetString());
-        }
-
-        /// <summary>A browse service that answers the change poll with a failure and no changes.</summary>
-        private sealed class FailingBrowseService : IBrowseHierarchiesProxyWrapper
-        {
-            public ArchestrAResult GetChangedNodes(Guid filterId, out bool isInitialResult, out uint indexOfFirstEntityWithinTotalResults, out uint totalEntityCount, out EntityInfoCollection added, out EntityInfoCollection updated, out StringCollection deleted)
-            {
-                (isInitialResult, indexOfFirstEntityWithinTotalResults, totalEntityCount, added, updated, deleted) = (false, 0, 0, null, null, null);
-                return new ArchestrAResult { Success = false };
-            }
-
-            public bool IsConnected => true;
-            public BrowseHierarchiesChannelProxy V3InnerProxy => null;
-            public ArchestraRelationshipCollection GetRelationships() => throw new NotSupportedException();
-            public ArchestrAResult Browse(ArchestraBrowseNode nodesToBrowse, ushort maxResult, bool fillUserData, bool allDescendents, out ArchestraBrowseResult browseResult) => throw new NotSupportedException();
-            public ArchestrAResult BrowseNext(ulong continuationPoint, ushort maxResult, out ArchestraBrowseResult browseResult) => throw new NotSupportedException();
-            public ArchestrAResult GetNodeDetail(UInt64Collection nodeID, bool fillUserData, out ArchestrAEntityCollection entity) => throw new NotSupportedException();
-            public ArchestrAResult AddBrowseFilter(BrowseFilterCollection filters) => throw new NotSupportedException();
-            public ArchestrAResult DeleteBrowseFilter(BrowseFilterCollection filters) => throw new NotSupportedException();
-            public ArchestrAResult GetBrowseFilters(out BrowseFilterCollection filters) => throw new NotSupportedException();
-            public ArchestrAResult SelectBrowseFilter(BrowseFilter filter) => throw new NotSupportedException();
-            public ArchestrAResult GetAttributeDetail(string attributeFullName, out ArchestrAAttribute attribute) => throw new NotSupportedException();
-            public ArchestrAResult GetNodeDetailEx(ArchestraBrowseNodeCollection nodeUniqueID, bool fillUserData, out ArchestrAEntityCollection entity) => throw new NotSupportedException();
-            public ArchestrAResult ActivateSession(string securityToken) => throw new NotSupportedException();
-            public ArchestrAResult GetTotalCount(Guid filterId, out uint totalCount) => throw new NotSupportedException();
-            public ArchestrAResult RegisterFilter(ref Guid filterId, SortPropertyCollection sortOrder, StringCollection propertiesToInclude, uint maxResults, TimeSpan suggestedPollInterval, FilterExpression filterCriteria, FilterExpression cursorCriteria, uint rowNumber) => throw new NotSupportedException();
-            public ArchestrAResult UnregisterFilter(Guid filterId) => throw new NotSupportedException();
-            public void Connect() => throw new NotSupportedException();
-            public void Disconnect() => throw new NotSupportedException();
-            public void DisconnectAndClearProxy() => throw new NotSupportedException();
-            public void Close() => throw new NotSupportedException();
         }
     }
 }
